@@ -1,0 +1,56 @@
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+using System.Windows.Media;
+using AddinService.Enum;
+
+namespace RalmeNix.ResourceCenter.Converter
+{
+    /// <summary>
+    /// Maps an upload status to a brush: one colour while waiting or uploading, another for every
+    /// other status.
+    /// </summary>
+    public class UpLoadProgessColorConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter,
+            CultureInfo culture)
+        {
+            if (value == null || value == DependencyProperty.UnsetValue)
+            {
+                return value;
+            }
+
+            // A value that is not an UpLoadStatus is treated as NotDone, so it gets the second
+            // colour rather than failing.
+            var enValue = value is ResourceUpload.UpLoadStatus
+                              ? (ResourceUpload.UpLoadStatus)value
+                              : ResourceUpload.UpLoadStatus.NotDone;
+
+            if (enValue == ResourceUpload.UpLoadStatus.Waiting || enValue == ResourceUpload.UpLoadStatus.UpLoading)
+            {
+                // A new brush is built on every call; the null checks only guard the cast from the
+                // parsed object.
+                var s = ColorConverter.ConvertFromString("#38A9F9");
+                if (s != null)
+                {
+                    return new SolidColorBrush((Color)s);
+                }
+                return null;
+            }
+
+            var ss = ColorConverter.ConvertFromString("#F3A42D");
+            if (ss != null)
+            {
+                return new SolidColorBrush((Color)ss);
+            }
+            return null;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter,
+            CultureInfo culture)
+        {
+            return null;
+        }
+    }
+}

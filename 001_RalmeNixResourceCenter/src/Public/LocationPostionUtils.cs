@@ -1,0 +1,38 @@
+using AddinService.Enum.ResourceCenter;
+using RalmeNix.Utils;
+
+namespace RalmeNix.ResourceCenter.Public
+{
+    /// <summary>
+    /// 位置辅助
+    /// </summary>
+    internal class LocationPostionUtils
+    {
+        /// <summary>
+        /// When several location flags are set, the first match wins in the order Url, Local,
+        /// Works, CloudFile; with none set the result is CloudFilePosition.
+        /// </summary>
+        public static LocationPosition GetLocationPosition(ResourceCenterJoint resourceCenterJoint)
+        {
+            var joint = LocationPosition.CloudFilePosition;
+            if (BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.LocationUrl))
+            {
+                //url自定义文件
+                joint = LocationPosition.NetFilePosition;
+            }
+            else if (BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.LocationLocal))
+            {
+                joint = LocationPosition.LocalFilePosition;
+            }
+            else if (BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.LocationWorks))
+            {
+                joint = LocationPosition.WorksPosition;
+            }
+            else if (BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.LocationCloudFile))
+            {
+                joint = LocationPosition.CloudFilePosition;
+            }
+            return joint;
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using MelroRex.LaunchUtils;
+
+namespace RalmeNix.CommonUIControl.QuestionControl.Core
+{
+    /// <summary>
+    /// 题目模块类型
+    /// </summary>
+    public enum ItemTypeEnum
+    {
+        /// <summary>
+        /// 是题
+        /// </summary>
+        [EnumDescription("0")]
+        Item = 0,
+        /// <summary>
+        /// 字数
+        /// </summary>
+        [EnumDescription("1")]
+        TextLength = 1,
+        /// <summary>
+        /// 要点
+        /// </summary> 
+        [EnumDescription("2")]
+        Gist = 2,
+        /// <summary>
+        /// 答案
+        /// </summary> 
+        [EnumDescription("3")]
+        Answer = 3
+    }
+
+
+    public enum RomanNumeral
+    {
+        /// <summary>
+        /// Never insert or reorder members; doing so shifts every later numeric value.
+        /// </summary>
+        I,
+        II,
+        III,
+        IV,
+        V,
+        VI,
+        VII,
+        VIII,
+        IX,
+        X,
+        XI,
+        XII,
+        XIII,
+        XIV,
+        XV,
+        XVI,
+        XVII,
+        XVIII,
+        XIX,
+        XX,
+        XXI,
+        XXII,
+        XXIII,
+        XXIV,
+        XXV,
+        XXVI,
+        XXVII,
+        XXVIII,
+        XXIX,
+        XXX,
+        XXXI,
+        XXXII,
+        XXXIII,
+        XXXIV,
+        XXXV,
+        XXXVI,
+        XXXVII,
+        XXXVIII,
+        XXXIX,
+        XXXX,
+        XXXXI,
+        XXXXII,
+        XXXXIII,
+        XXXXIV,
+        XXXXV,
+        XXXXVI,
+        XXXXVII,
+        XXXXVIII,
+        XXXXIX,
+        XXXXXX,
+    }
+}

@@ -1,0 +1,19 @@
+namespace NorteTra.Aiplayer.Avcore
+{
+    /// <summary>
+    /// 0 means success; each failure in Open has its own negative code.
+    /// </summary>
+    public enum AvErrorEnum
+    {
+        Success = 0,
+        ErrorPlayerOrSourceNotClose=-1,
+        ErrorReadSource=-2,
+        ErrorAllocPlayer=-3,
+        ErrorAllocSource =-4,
+        ErrorInitPlayer=-5,
+        ErrorAllocAudioRender=-6,
+        ErrorAllocVideoRender=-7,
+        ErrorAudioDevice=-8,
+        ErrorOffline = -9
+    }
+}

@@ -1,0 +1,17 @@
+namespace RalmeNix.TeacherCenter.Enum
+{
+    /// <summary>
+    /// 状态
+    /// </summary>
+    public enum TeachState
+    {
+        /// <summary>
+        /// 正常
+        /// </summary>
+        Normal = 1,
+        /// <summary>
+        /// 上课
+        /// </summary>
+        OnDesk = 2,
+    }
+}

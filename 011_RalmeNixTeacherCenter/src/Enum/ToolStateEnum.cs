@@ -1,0 +1,12 @@
+namespace RalmeNix.TeacherCenter.Enum
+{
+    /// <summary>
+    /// State of a tool button.
+    /// </summary>
+    public enum ToolStateEnum
+    {
+        Normal,
+        Working,
+        Disable
+    }
+}

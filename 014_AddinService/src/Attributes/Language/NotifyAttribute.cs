@@ -1,0 +1,11 @@
+using System;
+
+namespace AddinService.Attributes.Language
+{
+    /// <summary>
+    /// 附加属性
+    /// </summary>
+    public class NotifyAttribute : Attribute
+    {
+    }
+}

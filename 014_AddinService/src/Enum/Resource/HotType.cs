@@ -1,0 +1,469 @@
+using AiTheacher.LaunchUtils;
+
+namespace AddinService.Enum.Resource
+{
+    /// <summary>
+    /// 资源类型
+    /// </summary>
+    public enum HotType
+    {
+        /// <summary>
+        /// None has no EnumNeedDownload attribute, unlike most members, so any lookup of that
+        /// attribute must handle its absence.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// 全部
+        /// </summary>
+        [EnumNeedDownload(false)]All,
+
+        /// <summary>
+        /// 图书类型:不可下载
+        /// </summary>
+        [EnumNeedDownload(true)]Book,
+
+        /// <summary>
+        /// 资源：不可下载
+        /// </summary>
+        [EnumNeedQueryDetails(true), EnumNeedDownload(true)]Resource,
+
+        /// <summary>
+        /// 试卷类型
+        /// </summary>
+        [EnumNeedDownload(false)]TestPaper,
+
+        /// <summary>
+        /// 预览试卷结果
+        /// </summary>
+        [EnumNeedDownload(false)]PreviewResultPaper,
+
+        /// <summary>
+        /// 投票
+        /// </summary>
+        [EnumNeedDownload(false)]Vote,
+
+        /// <summary>
+        /// 课时
+        /// </summary>
+        [EnumNeedDownload(false)]CourseHour,
+
+        /// <summary>
+        /// 问题
+        /// </summary>
+        [EnumNeedDownload(false)]Questions,
+
+        /// <summary>
+        /// 问答
+        /// </summary>
+        [EnumNeedDownload(false)]Discuss,
+
+        /// <summary>
+        /// 备课资源
+        /// </summary>
+        [EnumNeedDownload(false)]PreLesson,
+
+        /// <summary>
+        /// 备课EPUB预览
+        /// </summary>
+        [EnumNeedDownload(false)]EpubPreLog,
+
+        /// <summary>
+        /// 备课EPUB3预览
+        /// </summary>
+        [EnumNeedDownload(false)]Epub3PreLog,
+
+        /// <summary>
+        /// 备课PPT预览
+        /// </summary>
+        [EnumNeedDownload(true)]PptPreLog,
+
+        /// <summary>
+        /// 备课NONE类型预览
+        /// </summary>
+        [EnumNeedDownload(false)]NonePreLog,
+
+        /// <summary>
+        /// 教案，有编辑能力
+        /// </summary>
+        [EnumNeedDownload(true)]TeachPlan,
+
+        /// <summary>
+        /// 资源中心的内置资源会包含试卷、文档、图片，视频、音频，压缩包等
+        /// </summary>
+        [EnumNeedDownload(true),EnumNeedQueryDetails(false)]BuildInHot,
+
+        /// <summary>
+        /// 学生答案
+        /// </summary>
+        [EnumNeedDownload(true),EnumNeedQueryDetails(false)]StudentsAnswer,
+
+        /// <summary>
+        /// 课题
+        /// </summary>
+        [EnumNeedDownload(false)]TopicGroup,
+
+        /// <summary>
+        /// 投票 统计 资源类型
+        /// </summary>
+        [EnumNeedDownload(false)]TeachResultVote,
+
+        /// <summary>
+        /// 公式编辑器
+        /// </summary>
+        [EnumNeedDownload(true),EnumNeedQueryDetails(true)]FormulaEditor,
+
+        /// <summary>
+        /// 几何画板
+        /// </summary>
+        [EnumNeedDownload(true)]GeoPanel,
+
+        /// <summary>
+        /// 专用工具
+        /// </summary>
+        [EnumNeedDownload(true)]SubjectTool,
+
+        /// <summary>
+        /// 压缩文件
+        /// </summary>
+        [EnumNeedDownload(true)]ZipFile,
+
+        /// <summary>
+        /// 纯链接资源
+        /// </summary>
+        [EnumNeedDownload(false)]Coursewarelinks,
+
+        /// <summary>
+        /// 思维导图
+        /// </summary>
+        [EnumNeedDownload(true)]MindMap,
+
+        /// <summary>
+        /// 课堂问答智能识别
+        /// </summary>
+        [EnumNeedDownload(false)]Recognize,
+
+        /// <summary>
+        /// 游戏化练习
+        /// </summary>
+        [EnumNeedDownload(false)]GameExercise,
+
+        /// <summary>
+        /// 课堂练习
+        /// </summary>
+        [EnumNeedDownload(false)]Exercise,
+
+         /// <summary>
+        /// 课后练习
+        /// </summary>
+        [EnumNeedDownload(false)]HomeWork,
+
+        /// <summary>
+        /// 发布课堂投影
+        /// </summary>
+        [EnumNeedDownload(false)]Projection,
+
+        /// <summary>
+        /// 发布投影不提交
+        /// </summary>
+        [EnumNeedDownload(false)]NoSubmitProjection,
+
+        /// <summary>
+        /// 单个加分学生
+        /// </summary>
+        [EnumNeedDownload(false)]SingStudentAnswer,
+
+        /// <summary>
+        /// 班级所有学生加分
+        /// </summary>
+        [EnumNeedDownload(false)]ClassQuestion,
+
+        /// <summary>
+        /// 备课学력
+        /// </summary>
+        [EnumNeedDownload(false)]Learn,
+
+        /// <summary>
+        /// 发布端推送内容列表
+        /// </summary>
+        [EnumNeedDownload(false), EnumNeedQueryDetails(false)]PushList,
+
+        /// <summary>
+        /// 接收端推送详细信息
+        /// </summary>
+        [EnumNeedDownload(false)]PushInfo,
+
+        /// <summary>
+        /// 插入特殊题库试题
+        /// </summary>
+        [EnumNeedDownload(false)]
+        SpecialQuestion,
+
+        /// <summary>
+        /// 课堂生成试卷发布
+        /// </summary>
+        [EnumNeedDownload(false), EnumDescription("ProjectionStudents")]
+        ProjectionStudents,
+
+        /// <summary>
+        /// 预览中课件预览
+        /// </summary>
+        [EnumNeedDownload(false)]
+        SelectCourseWareview,
+
+        /// <summary>
+        /// 课堂提问投票学生提交页
+        /// </summary>
+        [EnumNeedDownload(false)]
+        VoteStudent,
+
+        /// <summary>
+        /// 客观题统计弹窗可对比组件
+        /// </summary>
+        [EnumNeedDownload(false)]
+        ComparedQuestionResult,
+
+        /// <summary>
+        /// 目录提问
+        /// </summary>
+        [EnumNeedDownload(false)]
+        CatalogQuestion,
+
+        /// <summary>
+        /// 截屏拍照
+        /// </summary>
+        [EnumNeedDownload(false)]
+        DeskTopCapture,
+
+        /// <summary>
+        /// 章回书切换
+        /// </summary>
+        [EnumNeedDownload(false)]
+        SwitchBookCatalog,
+
+        /// <summary>
+        /// 板书接头
+        /// </summary>
+        [EnumNeedDownload(true)]
+        HandwrittenRecognition,
+
+        /// <summary>
+        /// 工具栏配置
+        /// </summary>
+        ToolBarConfig,
+
+        /// <summary>
+        /// 作品库
+        /// </summary>
+        [EnumNeedDownload(false)]
+        WorksLibrary ,  
+
+        /// <summary>
+        /// 作品库作品排名
+        /// </summary>
+        [EnumNeedDownload(false)]
+        WorksRanking ,  
+
+        /// <summary>
+        /// 作品库作品评论
+        /// </summary>
+        [EnumNeedDownload(false)]
+        WorksEvaluate ,  
+
+        /// <summary>
+        /// 扫码拍照
+        /// </summary>
+        [EnumNeedDownload(false)]
+        ScanCapture,
+
+        /// <summary>
+        /// 备教场景试卷资源统计
+        /// </summary>
+        [EnumNeedDownload(false)]
+        PrepareLessonPaperStudentResult,
+
+        /// <summary>
+        /// 授课场景试卷资源统计
+        /// </summary>
+        [EnumNeedDownload(false)]
+        PaperStudentResult,
+
+        /// <summary>
+        /// 授课场景游戏试卷资源统计（目前服务端返回都一样的数据，暂时和授课场景试卷区分开）
+        /// </summary>
+        [EnumNeedDownload(false)]
+        GameExerciseStudentResult,
+
+        /// <summary>
+        /// 添加附件
+        /// </summary>
+        [EnumNeedDownload(false),EnumNeedQueryDetails(false)]
+        AddAttach,
+
+        /// <summary>
+        /// 在线资源
+        /// </summary>
+        [EnumNeedDownload(false)]
+        OnlineResource,
+
+        /// <summary>
+        /// 网页资源
+        /// </summary>
+        [EnumNeedDownload(false)]
+        WebResource,
+
+        /// <summary>
+        /// 授课场景试卷习题对比换题
+        /// </summary>
+        [EnumNeedDownload(false)]
+        ComparisonChangeQuetsion,
+
+        /// <summary>
+        /// 授课场景试卷习题对比换题 查询其他习题
+        /// </summary>
+        [EnumNeedDownload(false)]
+        QueryQuetsion,
+
+        /// <summary>
+        /// 典型卷资源
+        /// </summary>
+        [EnumNeedDownload(false)]
+        ExamPaper,
+
+        /// <summary>
+        /// 学生答案对比录播资源库统计
+        /// </summary>
+        [EnumNeedDownload(false)]
+        StudentAnswerCompareLibrary,
+
+        /// <summary>
+        /// 学生答案对比查看报表
+        /// </summary>
+        [EnumNeedDownload(false)]
+        StudentAnswerCompare,
+
+        /// <summary>
+        /// 学生答案列表统计
+        /// </summary>
+        [EnumNeedDownload(false)]
+        StudentAnswerStatics,
+
+        /// <summary>
+        /// 答案统计弹窗-学生筛选面板
+        /// </summary>
+        [EnumNeedDownload(false)]
+        AnswerStaticsStudentResultInfo,
+        /// <summary>
+        /// 把题目转换成课题
+        /// </summary>
+        [EnumNeedDownload(false)]
+        QuestionConvertTopic,
+
+        /// <summary>
+        /// 更新自动分组
+        /// </summary>
+        [EnumNeedDownload(false)]
+        MantainAutoGroup,
+
+        /// <summary>
+        /// 微课
+        /// </summary>
+        [EnumNeedDownload(false)]
+        MicroCourse,
+        /// <summary>
+        /// 计算器
+        /// </summary>
+        [EnumNeedDownload(false)]
+        Calc,
+
+        /// <summary>
+        /// 时钟
+        /// </summary>
+        [EnumNeedDownload(false)]
+        Clock,
+
+        /// <summary>
+        /// 微课课堂测试试卷资源统计
+        /// </summary>
+        [EnumNeedDownload(false)]
+        MicroCurriculumPaperStudentResult,
+        
+        /// <summary>
+        /// 微课课堂测试单题试题统计详情
+        /// </summary>
+        [EnumNeedDownload(false)]
+        QuestionStudentAnswerDetailResult,
+
+        /// <summary>
+        /// 拍照投影素材
+        /// </summary>
+        [EnumNeedDownload(false), EnumNeedQueryDetails(false)]
+        PhotoProjection,
+
+        /// <summary>
+        /// 视频录屏素材
+        /// </summary>
+        [EnumNeedDownload(false), EnumNeedQueryDetails(false)]
+        VideoScreen,
+
+        /// <summary>
+        /// 在线资源-活动前
+        /// </summary>
+        [EnumNeedDownload(false)]
+        LearningBefore,
+
+        /// <summary>
+        /// 在线资源-课堂活动
+        /// </summary>
+        [EnumNeedDownload(false)]
+        ClassRoomActivity,
+
+        /// <summary>
+        /// 在线资源-课后作业
+        /// </summary>
+        [EnumNeedDownload(false)]
+        HomeWorkActivity,
+
+        /// <summary>
+        /// 在线资源-授课资源
+        /// </summary>
+        [EnumNeedDownload(false)]
+        ResourceForTeach,
+
+        /// <summary>
+        /// 默认，通用配置
+        /// </summary>
+        [EnumNeedDownload(false), EnumNeedQueryDetails(false)]
+        DefaultNormal,
+
+        /// <summary>
+        /// 现在
+        /// </summary>
+        [EnumNeedDownload(false), EnumNeedQueryDetails(false)]
+        MindMapOldPicAttachment,
+
+        /// <summary>
+        /// 新增智能组卷统计页-课堂测试
+        /// </summary>
+        [EnumNeedDownload(false)]
+        TeachResultSamrtExam,
+
+        /// <summary>
+        /// 智能组卷
+        /// </summary>
+        [EnumNeedDownload(false)]
+        SmartOrganizePaper,
+
+        /// <summary>
+        /// 作品word
+        /// </summary>
+        [EnumNeedDownload(true), EnumNeedQueryDetails(false)]
+        WorksWord,
+
+        /// <summary>
+        /// 作品文本
+        /// </summary>
+        [EnumNeedDownload(true), EnumNeedQueryDetails(false)]
+        WorksText,
+    }
+}

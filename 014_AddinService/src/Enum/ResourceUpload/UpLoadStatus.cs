@@ -1,0 +1,28 @@
+using System;
+
+namespace AddinService.Enum.ResourceUpload
+{
+    /// <summary>
+    /// Upload state of one file. Invalid takes 1, which shifts every shared name up by one compared
+    /// with FileStatusEnum, for example SizeError is 2 here and 1 there.
+    /// </summary>
+    public enum UpLoadStatus
+    {
+        FileOk = 0,
+        Invalid = 1,
+        SizeError = 2,       //文件过大
+        TypeError = 3,         //文件格式不符
+        OccupyError = 4,       //文件不存在或被占用
+        Uploading = 5,         //上传中
+        UploadWating = 6,      //上传等待中
+        UploadCanceled = 7,      //取消上传
+        UploadSucceed = 8,      //上传成功
+        UploadFailed = 9,      //上传失败
+        NullFile = 10,          //空文件
+        FileProtection = 11,     //受保护的文件
+        MediaNeedCoverttering = 12,	//音频视频文件等待转换
+        MediaConvertering = 13,		//音频频视文件正在转换
+        MediaConverterFailed = 14,	//音频频视文件转换失败
+        MediaConverterCanceled = 15 //音频频视文件转换已取消
+    }
+}

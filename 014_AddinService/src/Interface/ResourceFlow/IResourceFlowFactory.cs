@@ -1,0 +1,20 @@
+using AddinService.Interface.ResourceFlow.Service;
+using RalmeNix.Core.Interface.Addin;
+
+namespace AddinService.Interface.ResourceFlow
+{
+    /// <summary>
+    /// Gives the services that run a resource through query, download, decryption and unpacking.
+    /// </summary>
+    public interface IResourceFlowFactory : IServiceFactoryBase
+    {
+        IResourceFlowService GetResourceFlowService();
+        IResourceInfoService ResourceInfoService();
+        IWebResourceService GetWebResourceService();
+        /// <summary>
+        /// The method is spelled "Ge..."; callers must use this exact name.
+        /// </summary>
+        IResourceDetailsService GeResourceDetailsService();
+        IOfflinePictureProvider GetOfflinePictureProvider();
+    }
+}

@@ -1,0 +1,11 @@
+namespace AddinService.Model.Resource
+{
+    public class ProtocolPrefix
+    {
+        /// <summary>
+        /// Used to tell streamed media apart by URI prefix.
+        /// </summary>
+        public const string StreamPrefix = "rtmp://";
+        public static readonly string[] DownloadPrefxi = new[] { "http://", "https://" };
+    }
+}

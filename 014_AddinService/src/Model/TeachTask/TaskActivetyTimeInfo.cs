@@ -1,0 +1,24 @@
+using System;
+
+namespace AddinService.Model.TeachTask
+{
+   public class TaskActivetyTimeInfo
+    {
+       /// <summary>
+       /// 活动是否没有时间限制
+       /// </summary>
+       public bool IsActiveTimeNoLimit;
+
+       /// <summary>
+       /// Starts with no time limit, so the two DateTime properties keep default(DateTime) until
+       /// they are set.
+       /// </summary>
+       public TaskActivetyTimeInfo()
+       {
+           this.IsActiveTimeNoLimit = true;
+       }
+
+       public DateTime ActiveStartTime { get; set; }
+       public DateTime ActiveEndTime { get; set; }
+    }
+}

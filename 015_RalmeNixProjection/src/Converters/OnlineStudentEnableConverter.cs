@@ -1,0 +1,30 @@
+using System;
+using System.Windows.Data;
+using System.Globalization;
+using System.Windows;
+
+namespace RalmeNix.Projection.Converters
+{
+    public class OnlineStudentEnableConverter : IMultiValueConverter
+    {
+        /// <summary>
+        /// True if either value is true. Both values must be booleans, because the casts are
+        /// unchecked. Fewer than two values gives false.
+        /// </summary>
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            if (null == values || DependencyProperty.UnsetValue == values || 2 > values.Length) return false;
+
+            bool defaultValue = (bool)values[0];
+            bool bRetVal = (bool)values[1];
+            if (bRetVal) return true;
+            return defaultValue;
+        }
+
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            // One-way binding only. Nothing is converted back.
+            return null;
+        }
+    }
+}

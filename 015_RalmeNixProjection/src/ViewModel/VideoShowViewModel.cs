@@ -1,0 +1,26 @@
+using RalmeNix.LaunchMVVM.ViewModel;
+using RalmeNix.Projection.Enum;
+using RalmeNix.Projection.Model;
+using RalmeNix.Projection.Utils.DecodeOut;
+using RalmeNix.Projection.View;
+using RalmeNix.Projection.Service;
+using System.Windows;
+using System.Windows.Controls;
+using AddinService.Message;
+using AiTheacher.LaunchUtils;
+
+namespace RalmeNix.Projection.ViewModel
+{
+    /// <summary>
+    /// Holds the student and session shown in one video view; it adds no behaviour of its own.
+    /// </summary>
+    public class VideoShowViewModel : ViewModelBase
+    {
+        public UserInfo CurrentUserInfo { get; set; }
+        public DataSession Session { get; set; }
+
+        public VideoShowViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using AddinService.Interface.ResourceFlow;
+using AddinService.Interface.ResourceFlow.Service;
+using RalmeNix.Core.Interface.Addin;
+using RalmeNix.ResourceFlow.Services;
+
+namespace RalmeNix.ResourceFlow
+{
+    /// <summary>
+    /// Every getter returns a new service instance, so no state is shared between callers.
+    /// </summary>
+    internal class ResourceFlowFactory : IResourceFlowFactory, IServiceFactoryBase
+    {
+        public IResourceFlowService GetResourceFlowService()
+        {
+            return new ResourceFlowServiceImpl();
+        }
+
+        public IResourceInfoService ResourceInfoService()
+        {
+            return new ResourceInfoService();
+        }
+
+        public IWebResourceService GetWebResourceService()
+        {
+            return new WebResourceService();
+        }
+
+        /// <summary>
+        /// The misspelled name comes from the interface, so renaming it here would break the
+        /// implementation.
+        /// </summary>
+        public IResourceDetailsService GeResourceDetailsService()
+        {
+            return new ResourceDetailsService();
+        }
+
+        public IOfflinePictureProvider GetOfflinePictureProvider()
+        {
+            return new OfflinePictureProviderService();
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+using IxbeRa.CliperService;
+
+namespace IxbeRa.CliperService
+{
+    /// <summary>
+    /// A node rule read from XML: the node type, a name, and the pattern text.
+    /// </summary>
+    public class RagnePatt
+    {
+        public RagnePatt(string nodeType, string nodeName, string patters)
+        {
+            // Parsing is case-sensitive. An unknown type name throws and stops rule loading.
+            _nodeType = (NodeType)Enum.Parse(typeof(NodeType), nodeType);
+            _nodeName = nodeName;
+            _patters = patters;
+        }
+
+        private NodeType _nodeType;
+
+        public NodeType NodeType
+        {
+            get { return _nodeType; }
+            set { _nodeType = value; }
+        }
+
+        private string _nodeName;
+
+        public string NodeName
+        {
+            get { return _nodeName; }
+            set { _nodeName = value; }
+        }
+
+        private string _patters;
+
+        public string Patters
+        {
+            get { return _patters; }
+            set { _patters = value; }
+        }
+
+        private RagnePatt _childPatt;
+
+        /// <summary>
+        /// Only one child rule is kept. When several are read, the last one wins.
+        /// </summary>
+        public RagnePatt ChildPatt
+        {
+            get { return _childPatt; }
+            set { _childPatt = value; }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using AddinService.Enum;
+using RalmeNix.HttpCommom.Language;
+
+namespace RalmeNix.BusinessFramework.BaseBusiness
+{
+    internal class LanguageBiz
+    {
+        /// <summary>
+        /// Holds no state of its own. Reads and writes go straight through to LanguageTypeStroage.
+        /// </summary>
+        public static LanguageType LanguageType
+        {
+            get { return LanguageTypeStroage.LanguageType; }
+            set { LanguageTypeStroage.LanguageType = value; }
+        }
+    }
+}

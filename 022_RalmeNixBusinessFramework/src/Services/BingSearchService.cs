@@ -1,0 +1,188 @@
+using AddinService.Interface.BusinessFramework;
+using RalmeNix.BusinessFramework.RemoteHelps;
+using RalmeNix.HttpCommom;
+using RalmeNix.JsonModel.WebSearch;
+using Img = RalmeNix.JsonModel.WebSearch.Bing.SearchApiBingModel.Img;
+using Web = RalmeNix.JsonModel.WebSearch.Bing.SearchApiBingModel.Web;
+using MelroRex.LaunchUtils;
+using System;
+using System.Collections.Generic;
+
+namespace RalmeNix.BusinessFramework.Services
+{
+    /// <summary>
+    /// Bing搜索方案
+    /// </summary>
+    internal class BingSearchService : ISearchApi
+    {
+        #region 成员属性
+        /// <summary>
+        /// Used as both user name and password for the request credentials.
+        /// </summary>
+        private string AccountKey { get; set; }
+        /// <summary>
+        /// 图片搜索格式
+        /// </summary>
+        private string SearchUrlImg { get; set; }
+        /// <summary>
+        /// 文件搜索格式
+        /// </summary>
+        private string SearchUrlWeb { get; set; }
+        #endregion
+
+        #region 构造函数
+        public BingSearchService()
+        {
+            AccountKey = @"YOUR_BING_ACCOUNT_KEY";
+            SearchUrlImg = @"https://api.datamarket.azure.com/Bing/Search/Image?";
+            SearchUrlWeb = @"https://api.datamarket.azure.com/Bing/Search/v1/Web?";
+        }
+        #endregion
+
+        #region 实现接口
+        /// <summary>
+        /// Per-request state lives in fields, so one instance running overlapping searches lets a
+        /// later call overwrite an earlier one's callback, type and page.
+        /// </summary>
+        private Action<bool, SearchApiListResp, Exception> _callback;
+        private string _reqStr;
+        public string _reqType;
+        public int _pageIndx;
+        public void GetListModel(SearchApiReq req, Action<bool, SearchApiListResp, Exception> callback)
+        {
+            var proxy = HttpProxyHelper.GetInstance().GetwWebProxy(CurrentContext.Value.Proxy);
+            var http = HttpManager.GetInstance().CreateHttp(null, proxy, ServerLinkHelper.CanLinkToService,
+                NetType.HttpWeb);
+            // Credentials can only be set when the created object is an HttpWeb; otherwise the
+            // request goes without them.
+            if (http is HttpWeb)
+            {
+                (http as HttpWeb).SetCredentials(AccountKey, AccountKey);
+            }
+            _reqType = req.type;
+            _pageIndx = req.curPage;
+            _reqStr = string.Empty;
+            if (req.type == SearchApiDictionary.SearchApiTypeValue.IMGTypeValue)
+            {
+                // The key is wrapped in single quotes without escaping, so a quote in the key
+                // changes the query.
+                _reqStr = SearchUrlImg + "Query='" + req.key + "'";
+            }
+            else if (req.type == SearchApiDictionary.SearchApiTypeValue.DOCTypeValue)
+            {
+                _reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='DOC'";
+            }
+            else if (req.type == SearchApiDictionary.SearchApiTypeValue.PPTTypeValue)
+            {
+                _reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='PPT'";
+            }
+            else if (req.type == SearchApiDictionary.SearchApiTypeValue.PDFTypeValue)
+            {
+                // An unrecognised type leaves the base URL empty, so only the paging suffix below
+                // is sent.
+                _reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='PDF'";
+            }
+            // Paging is zero-based: pageSize 20 and curPage 2 give $top=20&$skip=40.
+            _reqStr += "&Market='zh-CN'&$format=json&$top=" + req.pageSize + "&$skip=" + (req.pageSize * req.curPage);
+            _callback = callback;
+            http.BCheck = false;
+            http.SetParam(_reqStr);
+            HttpManager.GetInstance().AddHttp(http);
+            // Queued before the handler is attached, like the Baidu search.
+            http.OnDataComplete = OnDataComplete;
+        }
+
+        /// <summary>
+        /// 下载数据完成
+        /// </summary>
+        /// <param name="b"></param>
+        /// <param name="s"></param>
+        /// <param name="arg3"></param>
+        private void OnDataComplete(bool b, string s, Exception arg3)
+        {
+            if (b)
+            {
+                if (_callback != null)
+                {
+                    var result = new SearchApiListResp();
+                    result.list = new List<SearchApiResp>();
+                    // The reply is parsed by the type saved when the request was built, since the
+                    // handler cannot see the request.
+                    if (_reqType == SearchApiDictionary.SearchApiTypeValue.IMGTypeValue)
+                    {
+                        var searchApiResp = JsonConvertUtils.JsonToObject<Img.RootObject>(s);
+                        // Assumes d and d.results are present in every successful reply.
+                        foreach (Img.Result res in searchApiResp.d.results)
+                        {
+                            result.list.Add(new SearchApiResp
+                            {
+                                twTitle = res.Title,
+                                twType = SearchApiDictionary.SearchApiType.IMGType,
+                                fId = res.ID,
+                                ServerPath = res.MediaUrl,
+                                thumbImg = res.Thumbnail != null ? res.Thumbnail.MediaUrl : "",
+                                FileSize = res.FileSize,
+                                author = res.FileSize,
+                                w = res.Width,
+                                h = res.Height,
+                                album = res.DisplayUrl,
+                                pageIndx =_pageIndx
+                            });
+                        }
+                    }
+                    else
+                    {
+                        var searchApiResp = JsonConvertUtils.JsonToObject<Web.RootObject>(s);
+                        foreach (Web.Result res in searchApiResp.d.results)
+                        {
+                            var dat = new SearchApiResp
+                            {
+                                twTitle = res.Title,
+                                fId = res.ID,
+                                ServerPath = res.Url,
+                                author = res.Description,
+                                album = res.DisplayUrl,
+                                pageIndx = _pageIndx
+                            };
+                            // Any web type other than DOC, PPT or PDF leaves twType and thumbImg
+                            // unset.
+                            if (_reqType == SearchApiDictionary.SearchApiTypeValue.DOCTypeValue)
+                            {
+                                dat.twType = SearchApiDictionary.SearchApiType.DOCType;
+                                dat.thumbImg = SearchApiDictionary.SearchApiIcoPath.DOCIcoPath;
+                            }
+                            else if (_reqType == SearchApiDictionary.SearchApiTypeValue.PPTTypeValue)
+                            {
+                                dat.twType = SearchApiDictionary.SearchApiType.PPTType;
+                                dat.thumbImg = SearchApiDictionary.SearchApiIcoPath.PPTIcoPath;
+                            }
+                            else if (_reqType == SearchApiDictionary.SearchApiTypeValue.PDFTypeValue)
+                            {
+                                dat.twType = SearchApiDictionary.SearchApiType.PDFType;
+                                dat.thumbImg = SearchApiDictionary.SearchApiIcoPath.PDFIcoPath;
+                            }
+                            result.list.Add(dat);
+                        }
+                    }
+                    Log.Write(Log.LogType.Info, "bing查询列表!", "count=" + result.list.Count, "reqStr:" + _reqStr);
+                    _callback(true, result, null);
+                }
+            }
+            else
+            {
+                if (_callback != null)
+                {
+                    Log.Write(Log.LogType.Info, "bing查询列表失败!", "reqStr:" + _reqStr, "");
+                    _callback(false, null, arg3);
+                }
+            }
+        }
+
+        public void GetOneModel(SearchApiReq req, Action<bool, SearchApiResp, Exception> callback)
+        {
+            // Bing searches only return lists; asking for a single item always throws.
+            throw new NotSupportedException();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using AddinService.Interface.BusinessFramework;
+using RalmeNix.DBCommon.Resource;
+
+namespace RalmeNix.BusinessFramework.Services
+{
+    /// <summary>
+    /// Thin adapter that forwards each call to LocalResourceUtils.
+    /// </summary>
+    class LocalResourceIdService : ILocalResourceId
+    {
+        public string GetNewLoacalResourceId()
+        {
+            return  LocalResourceUtils.GetNewLoacalResourceId();
+        }
+
+        public string GetNewLoacalResourceCode(string id)
+        {
+            return LocalResourceUtils.GetGetNewLoacalResourceCode(id);
+        }
+
+        public bool IsLocalResource(string id)
+        {
+            return LocalResourceUtils.IsLocalResource(id);
+        }
+    }
+}

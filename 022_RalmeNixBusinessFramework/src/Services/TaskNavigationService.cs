@@ -1,0 +1,64 @@
+using AddinService.Interface.BusinessFramework;
+using RalmeNix.BusinessFramework.BaseBusiness;
+using RalmeNix.JsonModel.Enum;
+using System.Collections.Generic;
+
+namespace RalmeNix.BusinessFramework.Services
+{
+    /// <summary>
+    /// Builds the class-task tabs from configuration. The cached list is shared by all three
+    /// methods.
+    /// </summary>
+    class TaskNavigationService : ITaskNavigationService
+    {
+        List<TaskNavigation> list = new List<TaskNavigation>();
+
+        /// <summary>
+        /// Every call appends three more entries to the cached list, so calling this method
+        /// repeatedly duplicates the tabs.
+        /// </summary>
+        public List<TaskNavigation> GetAllTaskNavigation()
+        {
+            list.Add(new TaskNavigation() { key = TaskNavigationEnum.AFTERCLASS, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.TABTASK_AFTERCLASS_NAME, false), isEnable = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.TABTASK_AFTERCLASS_STATE, false) });
+            // The in-class tab is always enabled and cannot be configured.
+            list.Add(new TaskNavigation() { key = TaskNavigationEnum.INCLASS, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.TABTASK_INCLASS_NAME, false), isEnable = "1" });//课中不可配置
+            list.Add(new TaskNavigation() { key = TaskNavigationEnum.BEFORECLASS, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.TABTASK_BEFORECLASS_NAME, false), isEnable = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.TABTASK_BEFORECLASS_STATE, false) });
+           return list;
+        }
+
+
+        public TaskNavigation GetBaseTaskNavigation()
+        {
+            // The list is built lazily on first use.
+            if (list.Count == 0)
+            {
+                list = GetAllTaskNavigation();
+            }
+            return list.Find(navigation => navigation.key == TaskNavigationEnum.INCLASS);
+
+        }
+
+        public List<TaskNavigation> GetShowTaskNavigation()
+        {
+             if (list.Count == 0)
+            {
+                list = GetAllTaskNavigation();
+            }
+             // ls refers to the same list object, so removing disabled tabs also removes them from
+             // the cache. After this call, GetBaseTaskNavigation only sees enabled tabs.
+             List<TaskNavigation> ls = list;
+             for (int i = ls.Count - 1; i >= 0; i--)
+             {
+                 // Only the exact string "1" counts as enabled. Any other configured value,
+                 // including an empty one, hides the tab.
+                 if (ls[i].isEnable != "1")
+                 {
+                     ls.RemoveAt(i);
+                 }
+             }
+             return ls;
+            
+
+        }
+    }
+}

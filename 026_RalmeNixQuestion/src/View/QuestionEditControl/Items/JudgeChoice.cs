@@ -1,0 +1,69 @@
+using RalmeNix.CommonUIControl.QuestionControl.Core;
+using RalmeNix.GlobalLanguage;
+using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
+using System;
+
+namespace RalmeNix.Question.View.QuestionEditControl.Items
+{
+    /// <summary>
+    /// A true/false question is a single choice with exactly two fixed options that cannot be added
+    /// to.
+    /// </summary>
+    public class JudgeChoice : SingleChoice
+    {
+        public override string DefaultScore
+        {
+            get
+            {
+                return "2";
+            }
+        }
+
+        public override int MaxItmes
+        {
+            get
+            {
+                return 2;
+            }
+        }
+
+        public override bool IsAddItems
+        {
+            get { return false;}
+        }
+
+        public override string Text
+        {
+            get
+            {
+                return LanguageFactory.LanguageKeys.GlobalLanguage_JudgeQuestion;
+            }
+            set
+            {
+                base.Text = value;
+            }
+        }
+
+
+        public override void AddItems()
+        {
+            // Both options share one new GUID as their group name, so they behave as one radio
+            // group apart from other questions on the screen.
+            var guid = Guid.NewGuid().ToString();
+            ItemList = new System.Collections.ObjectModel.ObservableCollection<ItemModel>();
+            var corre = new ItemModel();
+            corre.sequenceno = "0";
+            corre.IsSelected = true;
+            corre.content =LanguageFactory.LanguageKeys.GlobalLanguage_Correct;
+            corre.ThisGroupName = guid;
+            ItemList.Add(corre);
+
+            var wrong = new ItemModel();
+            wrong.IsSelected = false;
+            wrong.sequenceno = "1";
+            wrong.content = LanguageFactory.LanguageKeys.GlobalLanguage_Wrong;
+            wrong.ThisGroupName = guid;
+            ItemList.Add(wrong);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using AddinService.Enum;
+
+namespace RalmeNix.HttpCommom.Language
+{
+    class LanguageTypeStroage
+    {
+        /// <summary>
+        /// Static setting, so one language applies to the whole process.
+        /// </summary>
+        public static LanguageType LanguageType { get; set; }
+    }
+}

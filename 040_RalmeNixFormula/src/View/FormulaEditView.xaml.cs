@@ -1,0 +1,90 @@
+using AddinService.EventArgs.Resource;
+using AddinService.Interface.Resource.Other;
+using AddinService.Interface.Resource.Panel;
+using RalmeNix.Formula.Controls;
+using RalmeNix.Formula.ViewModel;
+using System.Windows.Controls;
+using AddinService;
+using AddinService.Interface.Formula;
+using RalmeNix.BusinessCommon;
+using RalmeNix.CommonUIControl.PropertyControl;
+using RalmeNix.Core.UserCenter;
+using System;
+using AddinService.Utils;
+
+
+namespace RalmeNix.Formula.View
+{
+    public partial class FormulaEditView : UserControl, IResourceView
+    {
+        public FormulaEditViewModel ViewModel { get; set; }
+
+        #region 构造
+
+        public FormulaEditView()
+        {
+            InitializeComponent();
+            Loaded+=FormulaEditView_Loaded;
+        }
+
+        private void FormulaEditView_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (ScienceWordHelper.CheckNetwork() == false) return;
+            ScienceWordHelper.Check(ViewModel._resourceInfo);
+        }
+
+        public void SetViewModel(object viewModel)
+        {
+            ViewModel = viewModel as FormulaEditViewModel;
+            if (ViewModel == null) return;
+            ViewModel.SetEdit(MyFormulaEditControl);
+            DataContext = ViewModel;
+            if (String.IsNullOrEmpty(ViewModel.FormulaId))
+            {
+                MyFormulaEditControl.New(FormulaType.Normal);
+            }
+            else
+            {
+                if (ViewModel.DesignModel.geometricImageList != null)
+                    if (ViewModel.DesignModel.geometricImageList.Count > 0 && ViewModel.DesignModel.geometricImageList[0] != null)
+                        MyFormulaEditControl.LoadFile(ViewModel.DesignModel.geometricImageList[0].sourceFilePath, FormulaType.Normal);
+            }
+        }
+
+        public UserControl GetUIObject()
+        {
+            return this;
+        }
+
+        public void Dispose()
+        {
+            ViewModel = null;
+            MyFormulaEditControl.Dispose();
+        }
+
+        public bool IsWinFormHostable()
+        {
+            return true;
+        }
+
+        public void ShadowedWinForm(bool needCapture)
+        {
+            MyFormulaEditControl.CaptureImage(needCapture);
+        }
+
+        public void UnShadowedWinForm()
+        {
+            MyFormulaEditControl.UnCaptureImage();
+        }
+
+        #endregion
+
+        void PropControl_OnResourcePropertyChanged(object sender, System.Windows.RoutedPropertyChangedEventArgs<ResourcePropertyChangedEventArgs> e)
+        {
+            if (ViewModel!=null)
+            {
+                ViewModel.HaveEdited = true;
+            }
+        }
+    }
+}

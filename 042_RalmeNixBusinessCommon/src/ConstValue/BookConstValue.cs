@@ -1,0 +1,33 @@
+using System;
+using RalmeNix.BusinessFramework.BaseBusiness;
+using AiTheacher.LaunchUtils;
+
+namespace RalmeNix.BusinessCommon.ConstValue
+{
+    public class BookConstValue
+    {
+        /// <summary>
+        /// epub书籍路径
+        /// </summary>
+        public static string EPUBBOOK_PATH
+        {
+            get { return SystemConstValueBiz.EPUBBOOK_PATH; }
+        }
+
+        /// <summary>
+        /// 默认头像路径
+        /// </summary>
+        public static string DefaultBookLogo
+        {
+            get
+            {
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() !=
+                    AddinService.Enum.LanguageType.Chinese)
+                {
+                    return "pack://application:,,,/RalmeNix.UIResources;component/Resources/Book/NoBookBackground_en.png";
+                }
+                return "pack://application:,,,/RalmeNix.UIResources;component/Resources/Book/NoBookBackground_cn.png";
+            }
+        }
+    }
+}

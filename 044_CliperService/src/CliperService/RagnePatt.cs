@@ -1,0 +1,54 @@
+using System;
+
+namespace CliperService.CliperService
+{
+    /// <summary>
+    /// One range rule read from the configuration: a pattern over the paragraph token string plus
+    /// the node type and name to give each match.
+    /// </summary>
+    public class RagnePatt
+    {
+        NodeType _nodeType;
+
+        string _nodeName;
+
+        string _patters;
+
+        RagnePatt _childPatt;
+
+        public RagnePatt(string nodeType, string nodeName, string patters)
+        {
+            // Throws when the text is not a NodeType member name; case must match.
+            _nodeType=(NodeType) Enum.Parse(typeof(NodeType),nodeType);
+            _nodeName = nodeName;
+            _patters = patters;
+        }
+
+        public NodeType NodeType
+        {
+            get { return _nodeType; }
+            set { _nodeType = value; }
+        }
+
+        public string NodeName
+        {
+            get { return _nodeName; }
+            set { _nodeName = value; }
+        }
+
+        public string Patters
+        {
+            get { return _patters; }
+            set { _patters = value; }
+        }
+
+        /// <summary>
+        /// Holds only one child rule; loading overwrites it, so the last ChildPatt element wins.
+        /// </summary>
+        public RagnePatt ChildPatt
+        {
+            get { return _childPatt; }
+            set { _childPatt = value; }
+        }
+    }
+}

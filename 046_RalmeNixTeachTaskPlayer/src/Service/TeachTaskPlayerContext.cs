@@ -1,0 +1,52 @@
+using AddinService.Enum;
+using AddinService.Interface.Context;
+using AddinService.Model;
+using AddinService.Model.SystemConfig;
+using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
+using RalmeNix.JsonModel.Other.PrepareLogin;
+using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
+using RalmeNix.JsonModel.Question.Public.GetUserInitInfo;
+using RalmeNix.JsonModel.System.getVncInfo;
+using AddinService.Enum.ResourcePlayer;
+using System.Collections.Generic;
+
+namespace RalmeNix.TeachTaskPlayer.Service
+{
+    /// <summary>
+    /// A plain property bag that implements IContext and receives the values copied by
+    /// ContextService.
+    /// </summary>
+    class TeachTaskPlayerContext : IContext
+    {
+        public bool IsLicenseExpired { get; set; }
+
+        public ContextType ContextType { get; set; }
+
+        public string LoginID { get; set; }
+
+        public RunType RunType { get; set; }
+
+        public TeachModel TeachModel { get; set; }
+
+        public SystemModels SystemModel { get; set; }
+
+        public ProxyInfo Proxy { get; set; }
+
+        public LoginResp CurrentLoginUser { get; set; }
+
+        public PrepareLogInfo CurrentCourseware { get; set; }
+
+        public LessonPackageInfo CurrentLessonPackage { get; set; }
+
+        public GetUserInfoResp UserTeachingInfo { get; set; }
+
+        public List<UserInitInfo> UserTeachingInfos { get; set; }
+
+        public SystemConfigModel SystemConfig { get; set; }
+
+        public ObjVNC VncInfo { get; set; }
+
+        public ResourceEnvironment Environment { get; set; }
+        public bool IsAnweModel { get; set; }
+    }
+}

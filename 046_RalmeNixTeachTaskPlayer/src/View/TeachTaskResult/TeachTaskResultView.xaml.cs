@@ -1,0 +1,171 @@
+using System.Windows.Controls;
+using AddinService.Interface.TeachTask;
+using AddinService.Model.TeachTask;
+using AiMVVM.TemplateSelect;
+using RalmeNix.LaunchMVVM.Interface;
+using RalmeNix.LaunchMVVM.ViewModel;
+using RalmeNix.TeachTaskPlayer.Message;
+using RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskResult;
+using System.ComponentModel;
+using System;
+using System.Linq;
+using System.Windows.Input;
+using System.Windows;
+using RalmeNix.UIResources.Controls;
+
+namespace RalmeNix.TeachTaskPlayer.View.TeachTaskResult
+{
+    /// <summary>
+    /// 授课内容区
+    /// </summary>
+    public partial class TeachTaskResultView : UserControl, ITeachTaskView
+    {
+        private readonly TeachTaskResultViewModel _teachTaskResultViewModel;
+
+        public TeachTaskResultView()
+        {
+            InitializeComponent();
+            _teachTaskResultViewModel = new TeachTaskResultViewModel();
+
+            this.DataContext = _teachTaskResultViewModel;
+        }
+
+        private void GridBigTitle_OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            var grid = sender as Grid;
+            if (grid == null)
+            {
+                return;
+            }
+            var taskInfo = grid.Tag as TeachTaskInfo;
+            if (taskInfo == null)
+            {
+                return;
+            }
+            // With no sub-steps or only one there is nothing to expand, so the header click does
+            // nothing.
+            if (taskInfo.TeachChildTaskInfos == null || taskInfo.TeachChildTaskInfos.Count <= 1)
+            {
+                return;
+            }
+            taskInfo.IsChildExpanded = !taskInfo.IsChildExpanded;
+        }
+
+        private void LbChildTask_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var lb = sender as AiListBox;
+            if (lb == null)
+            {
+                return;
+            }
+            var childTaskInfo = lb.SelectedItem as TeachChildTaskInfo;
+            if (childTaskInfo == null)
+            {
+                return;
+            }
+            // Uses the class id stored by SetClassId; if it was never called, null is passed.
+            _teachTaskResultViewModel.SelecedChildTaskInfoChanged(_classId, childTaskInfo);
+        }
+
+        /// <summary>
+        /// The view model gets the task, class and child index only on Loaded, so SetTeachTaskInfo,
+        /// SetClassId and SetOpenChildIndex must be called before the view is shown.
+        /// </summary>
+        private void TeachTaskResultView_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            _teachTaskResultViewModel.LayerKey = LayerKey;
+            // Made here, once the control exists, so the view model can find the window that owns
+            // this view.
+            _teachTaskResultViewModel.OwnWindowService = new GetOwnWindowService(this);
+            _teachTaskResultViewModel.SetTeachTaskInfo(_currenTeachTaskInfo, _classId, _childIndex);
+        }
+
+        /// <summary>
+        /// 设置通栏信息
+        /// </summary>
+        /// <param name="teachTaskInfo"></param>
+        public void SetTeachTaskInfo(TeachTaskInfo teachTaskInfo)
+        {
+            // Only stored; it reaches the view model when the view loads, so calling this after
+            // Loaded has no effect.
+            _currenTeachTaskInfo = teachTaskInfo;
+        }
+
+        private TeachTaskInfo _currenTeachTaskInfo;
+        private int _childIndex;
+        
+        /// <summary>
+        /// 设置打开子页码
+        /// </summary>
+        /// <param name="index"></param>
+        public void SetOpenChildIndex(int index)
+        {
+            // Which sub-step opens first; defaults to 0 when never set.
+            _childIndex = index;
+        }
+
+        private string _classId;
+
+        /// <summary>
+        /// 设置班级
+        /// </summary>
+        /// <param name="classId"></param>
+        public void SetClassId(string classId)
+        {
+            _classId = classId;
+        }
+
+        #region ITeachTaskView 成员
+
+        /// <summary>
+        /// 获取UI对象
+        /// </summary>
+        /// <returns></returns>
+        public UserControl GetUIObject()
+        {
+            return this;
+        }
+
+        public event AddinService.EventHandler.Resource.CloseEventHandler CloseEvent;
+
+        #endregion
+
+        /// <summary>
+        /// 创建链接
+        /// </summary>
+        public string LayerKey { get; set; }
+
+        /// <summary>
+        /// The host passes its close event here, so the view model can set Cancel to keep the
+        /// window open.
+        /// </summary>
+        public void Closing(object sender, CancelEventArgs e)
+        {
+            _teachTaskResultViewModel.Closing(sender, e);
+        }
+
+        /// <summary>
+        /// 释放资源
+        /// </summary>
+        public void Dispose()
+        {
+            _teachTaskResultViewModel.Dispose();
+        }
+
+        private void GrdSmallTitle_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            _teachTaskResultViewModel.IsShowTaskList = false;
+        }
+
+        private void GridTask_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            // A task with more than one sub-step keeps the list open so a sub-step can be picked;
+            // single-step tasks close it on click.
+            if (_teachTaskResultViewModel.CurrentTeachTaskInfo.TeachChildTaskInfos.Count > 1)
+            {
+                return;
+            }
+            _teachTaskResultViewModel.IsShowTaskList = false;
+        }
+    }
+}

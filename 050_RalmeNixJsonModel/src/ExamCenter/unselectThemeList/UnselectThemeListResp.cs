@@ -1,0 +1,25 @@
+using RalmeNix.JsonModel.Attributes;
+using RalmeNix.JsonModel.Interface;
+using RalmeNix.JsonModel.Public;
+#region
+
+#endregion
+
+namespace RalmeNix.JsonModel.ExamCenter.unselectThemeList
+{
+    /// <summary>
+    /// Carries only the common server result for unselectThemeList.
+    /// </summary>
+    [Portal(ProtalName = "unselectThemeList")]
+    public class UnselectThemeListResp : IRespBase
+    {
+        #region 公共属性
+
+        /// <summary>
+        ///     接口通用返回结果
+        /// </summary>
+        public ServerResult serverResult { get; set; }
+
+        #endregion
+    }
+}

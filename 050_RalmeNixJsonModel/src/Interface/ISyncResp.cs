@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace RalmeNix.JsonModel.Interface
+{
+    /// <summary>
+    /// Sync result giving resource codes, sub content and the ids known after sync.
+    /// </summary>
+    interface ISyncResp
+    {
+        List<string> ResourceCodeList { get; }
+
+        string SubContent { get; }
+        List<string> AfterSyncIdList { get; }
+    }
+}

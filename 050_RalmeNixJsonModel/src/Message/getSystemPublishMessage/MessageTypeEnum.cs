@@ -1,0 +1,15 @@
+using AiTheacher.LaunchUtils;
+
+namespace RalmeNix.JsonModel.Message.getSystemPublishMessage
+{
+    /// <summary>
+    /// The wire codes are 12 and 13, not the member order.
+    /// </summary>
+    public enum MessageTypeEnum
+    {
+        [EnumDescription("12")]
+        PushMessage,
+        [EnumDescription("13")]
+        DeliverMessage
+    }
+}

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using RalmeNix.JsonModel.Interface;
+using RalmeNix.JsonModel.Public;
+using Newtonsoft.Json;
+using RalmeNix.JsonModel.Attributes;
+using RalmeNix.JsonModel.Enum;
+using AiTheacher.LaunchUtils;
+using RalmeNix.JsonModel.Public.Enum;
+
+namespace RalmeNix.JsonModel.MindMap.modifyMindMap
+{
+    [Portal(ProtalName = "modifyMindMap")]
+    public class ModifyMindMapResp : IOfflineResp, IRespBase, ISyncResp
+    {
+        public string lastModifyTime { get; set; }
+        public string mindMapId { get; set; }
+        public ServerResult serverResult { get; set; }
+        #region 实现断网情况的接口
+        /// <summary>
+        /// Offline path: the last id in the list becomes mindMapId, and an empty list leaves it
+        /// unchanged. The whole list is kept as the ids from before sync.
+        /// </summary>
+        public void OfflineResp(List<string> idList)
+        {
+            foreach (string item in idList)
+            {
+                this.mindMapId = item;
+            }
+            BeforeSyncIdList = idList;
+        }
+        #endregion
+        #region 实现ISyncResp的返回值
+        private List<string> _afterSyncIdList;
+        public List<string> BeforeSyncIdList { get; private set; }
+        /// <summary>
+        /// Built lazily from mindMapId on first read, then cached; a later change to mindMapId is
+        /// not reflected.
+        /// </summary>
+        public List<string> AfterSyncIdList
+        {
+            get
+            {
+                if (_afterSyncIdList == null)
+                {
+                    _afterSyncIdList = new List<string>() { mindMapId };
+                }
+                return _afterSyncIdList;
+            }
+        }
+        #endregion
+        #region 实现请求队列模块需新增的接口
+        /// <summary>
+        /// Shares one backing list with AfterSyncIdList, so whichever is read first fixes the value
+        /// for both.
+        /// </summary>
+        public List<string> ResourceCodeList
+        {
+            get
+            {
+                if (_afterSyncIdList == null)
+                {
+                    _afterSyncIdList = new List<string>() { mindMapId };
+                }
+                return _afterSyncIdList;//其实这里传入的是资源主键，但是与资源编码等同
+            }
+        }
+        public string SubContent { get { return EnumUtils.EnumToString(SubContentTypeEnum.MindMap); } }
+        #endregion
+    }
+}

@@ -1,0 +1,19 @@
+using AiTheacher.LaunchUtils;
+
+namespace RalmeNix.JsonModel.Other.PrepareLogin
+{
+    /// <summary>
+    /// The wire code for each member equals its index, from 0 to 3.
+    /// </summary>
+    public enum OrganizationTypeEnum
+    {
+        [EnumDescription("0")]
+        Valvira,
+        [EnumDescription("1")]
+        EducationBureau,
+        [EnumDescription("2")]
+        School,
+        [EnumDescription("3")]
+        Other
+    }
+}

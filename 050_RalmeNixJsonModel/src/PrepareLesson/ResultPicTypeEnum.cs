@@ -1,0 +1,23 @@
+using AiTheacher.LaunchUtils;
+
+namespace RalmeNix.JsonModel.PrepareLesson
+{
+    /// <summary>
+    /// Members are not in code order; the code comes from EnumDescription, not the member index.
+    /// </summary>
+    public enum ResultPicTypeEnum
+    {
+        [EnumDescription("1")]
+        Common,
+        [EnumDescription("5")]
+        DrawPanel,
+        [EnumDescription("7")]
+        MindMap,
+        [EnumDescription("9")]
+        Paper,
+        [EnumDescription("6")]
+        Resource,
+        [EnumDescription("3")]
+        WorksText
+    }
+}

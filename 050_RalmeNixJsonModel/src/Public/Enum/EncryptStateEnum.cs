@@ -1,0 +1,29 @@
+using AiTheacher.LaunchUtils;
+using System;
+
+namespace RalmeNix.JsonModel.Public.Enum
+{
+    /// <summary>
+    /// 资源的解密状态
+    /// </summary>
+    public enum EncryptStateEnum
+    {
+        // 待解密
+        [EnumDescription("1")]
+        NotDecryption,
+        // 即将解密
+        [EnumDescription("2")]
+        ReadyDecryption,
+        // 正在解密
+        [EnumDescription("3")]
+        IsDecrypting,
+        // 解密成功
+        [EnumDescription("4")]
+        SuccessDecryption,
+        // 解密失败
+        [EnumDescription("5")]
+        FailDecryption,
+    }
+
+
+}

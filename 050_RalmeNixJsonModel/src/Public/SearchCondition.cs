@@ -1,0 +1,54 @@
+namespace RalmeNix.JsonModel.Public
+{
+    using AiTheacher.LaunchUtils;
+
+    public class SearchCondition
+    {
+        public enum OperatorEnum
+        {
+            /// <summary>
+            /// The server matches the description strings; the member names may be renamed, but the
+            /// descriptions must not change.
+            /// </summary>
+            [EnumDescription("GREATER_THAN")]
+            Greater,
+
+            [EnumDescription("LESS_THAN")]
+            Less,
+
+            [EnumDescription("EQUAL")]
+            Equal,
+
+            [EnumDescription("NOT_EQUAL")]
+            NotEqual,
+
+            [EnumDescription("GREATER_EQUAL")]
+            GreaterEqual,
+
+            [EnumDescription("LESS_EQUAL")]
+            LessEqual,
+
+            [EnumDescription("MATCH")]
+            Match,
+
+            [EnumDescription("FUZZY_MATCH")]
+            FuzzyMatch,
+
+            [EnumDescription("IN")]
+            In,
+
+            [EnumDescription("NOT_IN")]
+            NOT_IN,
+        }
+
+        #region 属性
+
+        public string key { get; set; }
+
+        public string value { get; set; }
+
+        public string @operator { get; set; }
+
+        #endregion 属性
+    }
+}

@@ -1,0 +1,38 @@
+using AiTheacher.LaunchUtils.StringUtil;
+using Newtonsoft.Json;
+
+using RalmeNix.JsonModel.TeachPlan.getMyTeachingPlanList;
+using AiTheacher.LaunchUtils;
+
+namespace RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan
+{
+    /// <summary>
+    /// 课程类型
+    /// </summary>
+    public enum TeachPlanTypeEnum
+    {
+        /// <summary>
+        /// 学案
+        /// </summary>
+        [EnumDescription("0")]
+        Old,
+
+        /// <summary>
+        /// ppt
+        /// </summary>
+        [EnumDescription("1")]
+        New,
+
+        /// <summary>
+        /// 学科教研共享模板
+        /// </summary>
+        [EnumDescription("8")]
+        SubjectTemplate,
+
+        /// <summary>
+        /// 默认模板
+        /// </summary>
+        [EnumDescription("9")]
+        DefaultTemplate
+    }
+}

@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+
+namespace RalmeNix.JsonModel.Topic.SubmitClassTeam
+{
+    using RalmeNix.JsonModel.Attributes;
+    using RalmeNix.JsonModel.Interface;
+    using RalmeNix.JsonModel.Public;
+    using RalmeNix.JsonModel.Public.Enum;
+
+    /// <summary>
+    /// 提交互动交流组队请求
+    /// </summary>
+    [Portal(ProtalName = "submitClassTeam")]
+    public class SubmitClassTeamReq : IReqBase
+    {
+        /// <summary>
+        /// 互动交流历史记录标识
+        /// </summary>
+        public string historyRecordId { set; get; }
+
+        /// <summary>
+        /// 老师Id
+        /// </summary>
+        public string teacherId { set; get; }
+
+        /// <summary>
+        /// 班级Id
+        /// </summary>
+        public string classId { set; get; }
+
+        /// <summary>
+        /// 当前间状态
+        /// 进行中：inprocess
+        /// 暂停：suspendInprocess
+        /// 完成：complete
+        /// </summary>
+        public string status { set; get; }
+
+        /// <summary>
+        /// 历史记录名称
+        /// </summary>
+        public string recordName { set; get; }
+
+        /// <summary>
+        /// 学生信息
+        /// </summary>
+        public List<Topic.GetClassStudents.studentInfo> studentInfoList { set; get; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace RalmeNix.JsonModel.WebSearch.SearchApiDictionary
+{
+    /// <summary>
+    /// 需要请求的网络搜索源，目前支持的搜索源为必应、谷歌
+    /// </summary>
+    public enum SearchApi
+    {
+        /// <summary>
+        /// Explicit values, not EnumDescription codes; changing them changes the integer sent for
+        /// each source.
+        /// </summary>
+        Bing = 1,//微软必应
+        Google = 2//谷歌
+    }
+}

@@ -1,0 +1,78 @@
+using System;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
+using AddinService.Interface.Resource.Other;
+using AddinService.Interface.ResourcePlayer.Component.Editor;
+using AddinService.Model.Resource;
+using RalmeNix.BusinessCommon.MsgBoxService;
+
+namespace RalmeNix.GeneralFile.ViewModel.Public
+{
+    /// <summary>
+    /// PDFViewModel类
+    /// </summary>
+    [ResourceContract(TypeHot = HotType.Document, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PublicVersion)]
+    [ResourceContract(TypeHot = HotType.Document, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Teacher)]
+    [ResourceContract(TypeHot = HotType.Common, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PublicVersion)]
+    [ResourceContract(TypeHot = HotType.Common, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Teacher)]
+    public class PDFViewModel : PubViewModeBase, ILocalDownload, IResourcePart
+    {
+        #region Override Methods
+
+        public override void SetResourceInfo(ResourceInfo resourceInfo)
+        {
+            this.Uri = resourceInfo.UriInfo.Uri;
+            base.SetResourceInfo(resourceInfo);
+        }
+
+        #region ILocalDownload
+
+        /// <summary>
+        /// 是否可以本地下载
+        /// </summary>
+        /// <returns>true可以；false不可以</returns>
+        public bool CanLocalDownload()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// 准备下载
+        /// </summary>
+        /// <param name="prepareCompleted">准备下载或者下载结果回调</param>
+        public void PrepareDownLoad(Action<bool, ResourceInfo, string> prepareCompleted)
+        {
+            if (prepareCompleted != null)
+            {
+                prepareCompleted(true, this.ResourceInfo, this.SaveAsTitle);
+            }
+        }
+
+        #endregion
+
+        #region IResourceSaveAs
+
+        /// <summary>
+        /// 资源另存为
+        /// </summary>
+        /// <param name="saveAsTitle">资源另存为标题名称</param>
+        /// <param name="shareRange">另存为资源共享范围</param>
+        /// <param name="saveAsCompleted">资源存储完成回调方法</param>
+        public override void SaveAs(string saveAsTitle, string shareRange, Action<bool, ResourceInfo, string> saveAsCompleted = null)
+        {
+            this.SaveAsTitle = saveAsTitle;
+            bool result = this.SaveSyn(null, true, false, shareRange);
+
+            if (saveAsCompleted != null)
+            {
+                saveAsCompleted(result, this.ResourceInfo, saveAsTitle);
+            }
+        }
+
+        #endregion
+
+        #endregion
+    }
+
+}

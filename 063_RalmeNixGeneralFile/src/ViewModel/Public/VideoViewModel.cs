@@ -1,0 +1,104 @@
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
+using AddinService.Interface.Resource.Other;
+using AddinService.Interface.ResourcePlayer.Component.Editor;
+using AddinService.Model.Resource;
+using RalmeNix.BusinessCommon.ServerConfig;
+using RalmeNix.CustomControls.SaveAs;
+using RalmeNix.GeneralFile.Service;
+using RalmeNix.LaunchMVVM.Command;
+using System;
+using System.Windows;
+using RalmeNix.GlobalLanguage;
+
+namespace RalmeNix.GeneralFile.ViewModel.Public
+{
+    /// <summary>
+    /// 远程播放多媒体
+    /// </summary>
+    [ResourceContract(TypeHot = HotType.ResourceImage, TypeFile = FormatType.Video2,UsageEnvironment=ResourceEnvironment.Editor)]
+    [ResourceContract(TypeHot = HotType.ResourceGeneral, TypeFile = FormatType.Video2, UsageEnvironment = ResourceEnvironment.Editor)]
+    public class VideoViewModel : PubViewModeBase, ILocalDownload
+    {
+        /// <summary>
+        /// 是不是流文
+        /// </summary>
+        public bool IsStreamFile
+        {
+            get;
+            private set;
+        }
+
+        public Window Owner
+        {
+            get;
+            private set;
+        }
+
+        /// <summary>
+        /// 设置L编辑器资源对象
+        /// </summary>
+        /// <param name="resourceInfo"></param>
+        public override void SetResourceInfo(ResourceInfo resourceInfo)
+        {
+            // Streams may be http URLs and resolve by file type. Other resources resolve as a
+            // relative path or file id.
+            if (resourceInfo.UriInfo.IsStream)
+            {
+                     //有可能为http
+                Uri = ServerUriService.GetStreamUri( url: resourceInfo.UriInfo.Uri, type: resourceInfo.TypeInfo.TypeFile);
+           }
+            else
+            {
+                     //本地文件
+                Uri = ServerUriService.GetServerUriByRelativePathOrFileId(resourceInfo.UriInfo.Uri);
+            }
+            IsStreamFile = resourceInfo.UriInfo.IsStream;
+            // Keeps the owner window from the resource so the view can parent its dialogs to it.
+            Owner = resourceInfo.Owner;
+            base.SetResourceInfo(resourceInfo);
+        }
+
+        #region 下载到本地
+
+        /// <summary>
+        /// 视屏可以下载到本地
+        /// </summary>
+        /// <returns></returns>
+        public bool CanLocalDownload() 
+        {
+
+            return true;
+        }
+
+        
+        /// <summary>
+        /// The video is already stored, so the callback reports success right away without saving.
+        /// </summary>
+        public void PrepareDownLoad(Action<bool, ResourceInfo, string> prepareCompleted)
+        {
+            if (prepareCompleted != null) prepareCompleted(true, ResourceInfo, SaveAsTitle);
+        }
+        #endregion
+
+        /// <summary>
+        /// 另存为
+        /// </summary>
+        /// <param name="saveAsTitle">另存为标题</param>
+        /// <param name="shareRange">共享范围</param>
+        /// <param name="saveAsCompleted">保存成功标记</param>
+        public override void SaveAs(string saveAsTitle, string shareRange, Action<bool, ResourceInfo, string> saveAsCompleted = null) 
+        {
+            SaveAsTitle = saveAsTitle;
+            // This is a synchronous save, so the callback runs on the caller's thread without a
+            // dispatcher hop.
+            bool result = SaveSyn(shareRange: shareRange);
+            if (saveAsCompleted != null)
+            {
+                saveAsCompleted(result, ResourceInfo, saveAsTitle);
+            }
+            
+        }
+    }
+}

@@ -1,0 +1,92 @@
+using System;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
+using AddinService.Interface.Resource.Other;
+using AddinService.Interface.ResourcePlayer.Component.Editor;
+using AddinService.Model.Resource;
+using RalmeNix.BusinessCommon;
+using RalmeNix.GeneralFile.ViewModel.Public;
+using MelroRex.LaunchUtils;
+using System.IO;
+
+namespace RalmeNix.GeneralFile.ViewModel.Public {
+    /*
+     * 资源包Html
+     */
+    [ResourceContract(TypeHot = HotType.ResourceLibrary,
+                      TypeFile = FormatType.ZHtml5,
+                      UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreCreate |
+                                         AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreLoad |
+                                         AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreVerify)]
+    [ResourceContract(TypeHot = HotType.MyResource,
+                      TypeFile = FormatType.ZHtml5,
+                      UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreCreate |
+                                         AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreLoad |
+                                         AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreVerify)]
+    public class ZHtmlViewModel : PubViewModeBase, ILocalDownload, IResourcePart {
+
+        #region 成员变量
+
+        private string _uri;
+
+        private string _folder;
+        private string _fileName;
+
+        #endregion
+
+        public string Uri {
+            get { return _uri; }
+            private set {
+                if (value != _uri) {
+                    base.Uri = value;
+                    _uri = value;
+                    RaisePropertyChanged("Uri");
+                }
+            }
+        }
+
+        public override void SetResourceInfo(ResourceInfo resourceInfo) {
+            base.SetResourceInfo(resourceInfo);
+            string uri = resourceInfo.UriInfo.Uri;
+            _folder = FileUtils.GetFilePath(uri);
+            _fileName = FileUtils.GetFileNameNoneExt(uri);
+
+            //如果解压目录已经存在并且里面index.thml也存在则直接使用 无需再次解压
+            if (Directory.Exists(_folder) && FileUtils.Exists(_folder + _fileName + "\\index.html")) {
+                this.Uri = _folder + _fileName + "\\index.html";
+                return;
+            }
+
+            //解压到本地文件夹
+            var ex = BusinessFactory.GetInstance().GetExExtractService();
+
+            ex.ExtractFileSync(uri, _folder + _fileName);
+            this.Uri = _folder + _fileName + "\\index.html";
+            base.SetResourceInfo(resourceInfo);
+        }
+
+        #region ILocalDownload 成员
+
+        public bool CanLocalDownload() {
+            return true;
+        }
+
+        public void PrepareDownLoad(Action<bool, ResourceInfo, string> prepareCompleted) {
+            if (prepareCompleted != null) {
+                prepareCompleted(true, this.ResourceInfo, this.SaveAsTitle);
+            }
+        }
+
+        public override void SaveAs(string saveAsTitle, string shareRange, Action<bool, ResourceInfo, string> saveAsCompleted = null) {
+            this.SaveAsTitle = saveAsTitle;
+            bool result = this.SaveSyn(null, true, false, shareRange);
+            if (saveAsCompleted != null) {
+                saveAsCompleted(result, this.ResourceInfo, saveAsTitle);
+            }
+        }
+
+        #endregion
+
+    }
+}
