@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using CommonUtils;
+using MelroRex.LaunchUtils;
 using BusinessModel;
 
 using System.Xml;
@@ -77,10 +77,10 @@ namespace BusinessServer
             XmlDocument doc = new XmlDocument();
 
             XmlElement infors = doc.CreateElement("dir");
-            infors.SetAttribute(Infor.NAME.ToString(), dirRoot.dirInfors.dirName);
-            infors.SetAttribute(Infor.HASH.ToString(), dirRoot.dirInfors.dirHash);
-            infors.SetAttribute(Infor.SIZE.ToString(), dirRoot.dirInfors.dirSize.ToString());
-            infors.SetAttribute(Infor.VERSION.ToString(), dirRoot.Version);
+            infors.SetAttribute(Infor.name.ToString(), dirRoot.dirInfors.dirName);
+            infors.SetAttribute(Infor.hash.ToString(), dirRoot.dirInfors.dirHash);
+            infors.SetAttribute(Infor.size.ToString(), dirRoot.dirInfors.dirSize.ToString());
+            infors.SetAttribute(Infor.version.ToString(), dirRoot.Version);
 
             doc.AppendChild(infors);
             OutputDirInfor(doc, dirRoot.dirInfors, infors);
@@ -121,7 +121,7 @@ namespace BusinessServer
                 return null;
             }
             // Only the lowercase "version" attribute is read here; the writer names attributes
-            // with Infor.VERSION.ToString(), so both must spell the same text for a saved manifest
+            // with Infor.version.ToString(), so both must spell the same text for a saved manifest
             // to load back its version.
             dirRoot.Version = root.GetAttribute("version");
 
@@ -140,9 +140,9 @@ namespace BusinessServer
                 {
                     XmlElement xmlFile = null;
                     xmlFile = doc.CreateElement("file");
-                    xmlFile.SetAttribute(Infor.NAME.ToString(), file.fileName);
-                    xmlFile.SetAttribute(Infor.HASH.ToString(), file.fileHash);
-                    xmlFile.SetAttribute(Infor.SIZE.ToString(), file.fileSize.ToString());
+                    xmlFile.SetAttribute(Infor.name.ToString(), file.fileName);
+                    xmlFile.SetAttribute(Infor.hash.ToString(), file.fileHash);
+                    xmlFile.SetAttribute(Infor.size.ToString(), file.fileSize.ToString());
                     pntXmlNode.AppendChild(xmlFile);
                 }
             }
@@ -152,9 +152,9 @@ namespace BusinessServer
                 foreach (var nextdirInfo in dirInfor.DirInfors)
                 {
                     XmlElement dirInfors = doc.CreateElement("dir");
-                    dirInfors.SetAttribute(Infor.NAME.ToString(), nextdirInfo.dirName);
-                    dirInfors.SetAttribute(Infor.HASH.ToString(), nextdirInfo.dirHash);
-                    dirInfors.SetAttribute(Infor.SIZE.ToString(), nextdirInfo.dirSize.ToString());
+                    dirInfors.SetAttribute(Infor.name.ToString(), nextdirInfo.dirName);
+                    dirInfors.SetAttribute(Infor.hash.ToString(), nextdirInfo.dirHash);
+                    dirInfors.SetAttribute(Infor.size.ToString(), nextdirInfo.dirSize.ToString());
 
                     pntXmlNode.AppendChild(dirInfors);
                     OutputDirInfor(doc, nextdirInfo, dirInfors);

@@ -5,7 +5,7 @@ namespace RalmeNix.GlobalLanguage
     using System;
     using System.Windows;
 
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     #endregion
 

@@ -1,0 +1,58 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Windows.Threading;
+
+namespace MelroRex.LaunchUtils
+{
+    /// <summary>
+    /// Runs work on the application's UI thread. Without a WPF application (a service or a test
+    /// under Mono, where PresentationFramework is absent) the work runs on the calling thread.
+    /// </summary>
+    public static class DispatcherUtils
+    {
+        public static void Invoke(Action action)
+        {
+            var dispatcher = UiDispatcher();
+            if (dispatcher == null || dispatcher.CheckAccess())
+            {
+                action();
+            }
+            else
+            {
+                dispatcher.Invoke(action);
+            }
+        }
+
+        public static void BeginInvoke(Action action)
+        {
+            var dispatcher = UiDispatcher();
+            if (dispatcher == null)
+            {
+                action();
+            }
+            else
+            {
+                dispatcher.BeginInvoke(action);
+            }
+        }
+
+        private static Dispatcher UiDispatcher()
+        {
+            try
+            {
+                return ApplicationDispatcher();
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static Dispatcher ApplicationDispatcher()
+        {
+            var application = System.Windows.Application.Current;
+            return application == null ? null : application.Dispatcher;
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace MelroRex.LaunchUtils
+{
+    /// <summary>
+    /// The program's log: one text file a day under <see cref="LogRootPath"/>.
+    /// </summary>
+    public static class Log
+    {
+        public enum LogType
+        {
+            Error,
+            WARN,
+        }
+
+        private static readonly object SyncRoot = new object();
+
+        private static string _logRootPath;
+
+        /// <summary>Folder of the log files; "log" beside the program unless set.</summary>
+        public static string LogRootPath
+        {
+            get { return _logRootPath ?? Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "log"); }
+            set { _logRootPath = value; }
+        }
+
+        /// <summary>How many errors were written since it was last cleared.</summary>
+        public static int ErrorCount { get; set; }
+
+        public static void Write(LogType type, string message, string title = "", string source = "", string extra = "")
+        {
+            if (type == LogType.Error)
+            {
+                ErrorCount++;
+            }
+            var line = new StringBuilder();
+            line.Append(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff")).Append(" [").Append(type).Append("] ").Append(message);
+            foreach (var part in new[] { title, source, extra })
+            {
+                if (!string.IsNullOrEmpty(part))
+                {
+                    line.Append(" | ").Append(part);
+                }
+            }
+            Append(DateTime.Now.ToString("yyyy-MM-dd") + ".log", line.ToString());
+        }
+
+        public static void Write(LogType type, Exception exception, string title = "", string source = "", string extra = "")
+        {
+            Write(type, exception == null ? string.Empty : exception.ToString(), title, source, extra);
+        }
+
+        public static void Write(LogType type, object message, string title = "", string source = "", string extra = "")
+        {
+            Write(type, message == null ? string.Empty : message.ToString(), title, source, extra);
+        }
+
+        private static void Append(string fileName, string line)
+        {
+            try
+            {
+                lock (SyncRoot)
+                {
+                    Directory.CreateDirectory(LogRootPath);
+                    File.AppendAllText(Path.Combine(LogRootPath, fileName), line + Environment.NewLine, Encoding.UTF8);
+                }
+            }
+            catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
+        }
+    }
+}
