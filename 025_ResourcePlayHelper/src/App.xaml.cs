@@ -8,7 +8,7 @@ using RalmeNix.ResourcePlayer.Model;
 using RalmeNix.TeachTaskPlayer.Component;
 using ResourcePlayHelper.Competent;
 using RalmeNix.BusinessCommon.ConstValue;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace ResourcePlayHelper
 {

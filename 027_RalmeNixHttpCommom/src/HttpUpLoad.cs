@@ -304,7 +304,7 @@ namespace RalmeNix.HttpCommom
                         exce);
                 }
                 base.WorkState = WorkState.Complete;
-                Log.Write(Log.LogType.ERROR, "上传请求失败",
+                Log.Write(Log.LogType.Error, "上传请求失败",
                           "localUrl:" + LocalUrl +
                           "  serurl:" + ServerUrl +
                           "   " + exce, "HttpUpload.DoWork");
@@ -357,7 +357,7 @@ namespace RalmeNix.HttpCommom
                         LanguageFactory.LanguageKeys.msg_FileUploadResponseException + "！\"}}",
                         ex);
                 }
-                Log.Write(Log.LogType.ERROR, "上传响应失败",
+                Log.Write(Log.LogType.Error, "上传响应失败",
                           "localUrl:" + LocalUrl +
                           "  serurl:" + ServerUrl +
                           "   " + ex, "HttpUpload.DoWork");
@@ -440,7 +440,7 @@ namespace RalmeNix.HttpCommom
             catch (Exception exce)
             {
                 fs.Close();
-                Log.Write(Log.LogType.ERROR, "上传请求失败",
+                Log.Write(Log.LogType.Error, "上传请求失败",
                           "localUrl:" + LocalUrl +
                           "  serurl:" + ServerUrl +
                           "   " + exce, "HttpUpload.DoWork");
@@ -466,7 +466,7 @@ namespace RalmeNix.HttpCommom
             }
             catch (Exception ex1)
             {
-                Log.Write(Log.LogType.ERROR, "上传响应失败",
+                Log.Write(Log.LogType.Error, "上传响应失败",
                           "localUrl:" + LocalUrl +
                           "  serurl:" + ServerUrl +
                           "   " + ex1, "HttpUpload.DoWork");

@@ -98,7 +98,7 @@ namespace RalmeNix.HttpCommom
             {
                 returnValue = LanguageFactory.LanguageKeys.msg_RequestException + "！";
                 exce = ex;
-                Log.Write(Log.LogType.ERROR, "HttpWeb请求失败",
+                Log.Write(Log.LogType.Error, "HttpWeb请求失败",
                           "serurl:" + ServerUrl +
                           "   " + ex, "HttpWeb.DoWork");
             }
@@ -144,7 +144,7 @@ namespace RalmeNix.HttpCommom
                 success = false;
                 retVal = LanguageFactory.LanguageKeys.msg_RequestException + "！";
 
-                Log.Write(Log.LogType.ERROR, "HttpWeb请求失败",
+                Log.Write(Log.LogType.Error, "HttpWeb请求失败",
                           "serurl:" + ServerUrl +
                           "   " + exce, "HttpWeb.DoWork");
             }

@@ -170,7 +170,7 @@ namespace RalmeNix.HttpCommom
                 {
                     OnDataComplete(false, LanguageFactory.LanguageKeys.msg_DownloadFileException + "！", ex);
                 }
-                Log.Write(Log.LogType.ERROR, "下载失败",
+                Log.Write(Log.LogType.Error, "下载失败",
                           "localUrl:" + LocalUrl +
                           "  serurl:" + ServerUrl +
                           "   " + ex, "HttpWebDownload.DoWork");
@@ -259,7 +259,7 @@ namespace RalmeNix.HttpCommom
                 {
                     LocalUrl = LocalUrl.Substring(0, LocalUrl.Length - ".tmp".Length);
                 }
-                Log.Write(Log.LogType.ERROR, "下载失败",
+                Log.Write(Log.LogType.Error, "下载失败",
                           "localUrl:" + LocalUrl +
                           "  serurl:" + ServerUrl +
                           "   " + exce, "HttpWebDownload.DoWork");

@@ -123,7 +123,7 @@ namespace RalmeNix.HttpCommom
                             xBussinessTime = "";
                             strResult = "{\"serverResult\":{\"resultCode\":10010,\"resultMessage\":\"" + LanguageFactory.LanguageKeys.msg_ConnectingToServerFailed + "\"}}";
                             int resCode = (int)wq.StatusCode;
-                            Log.Write(Log.LogType.ERROR, @"流不可读 StatusCode:" + resCode + @"StatusDescription :" + wq.StatusDescription, "", "");
+                            Log.Write(Log.LogType.Error, @"流不可读 StatusCode:" + resCode + @"StatusDescription :" + wq.StatusDescription, "", "");
                         }
                         else
                         {
@@ -142,7 +142,7 @@ namespace RalmeNix.HttpCommom
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex, url, "");
+                Log.Write(Log.LogType.Error, ex, url, "");
 
                 // On failure xBussinessTime becomes the local time in invariant format, so callers
                 // always get some value.

@@ -260,7 +260,7 @@ namespace RalmeNix.Aiplayer.View
 							{
 								this.TextBlockDownLoadProcess.Foreground = new SolidColorBrush(Colors.Red);
 							}), new object[0]);
-							Log.Write(Log.LogType.INFO, error, "Http media download failed!", "HttpDownLoadCompleted");
+							Log.Write(Log.LogType.Info, error, "Http media download failed!", "HttpDownLoadCompleted");
 						}
 						// The cached file is opened on the UI thread once the download reports
 						// completion.
@@ -324,7 +324,7 @@ namespace RalmeNix.Aiplayer.View
 						}
 						catch (Exception ex)
 						{
-							Log.Write(Log.LogType.INFO, ex.StackTrace, "PlayEndEvent执行错误!", "");
+							Log.Write(Log.LogType.Info, ex.StackTrace, "PlayEndEvent执行错误!", "");
 						}
 					}
 					this.CurrentPosition = 0;
@@ -828,7 +828,7 @@ namespace RalmeNix.Aiplayer.View
 							{
 								this.TextBlockDownLoadProcess.Foreground = new SolidColorBrush(Colors.Red);
 							}), new object[0]);
-							Log.Write(Log.LogType.INFO, error, "Http media download failed!", "HttpDownLoadCompleted");
+							Log.Write(Log.LogType.Info, error, "Http media download failed!", "HttpDownLoadCompleted");
 							return;
 						}
 						this.Dispatcher.Invoke(new Action(() =>

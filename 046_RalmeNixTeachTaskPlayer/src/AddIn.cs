@@ -1,5 +1,5 @@
 using AddinService.Interface.TeachTaskPlayer;
-using AiMVVM;
+using RalmeNix.LaunchMVVM;
 using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Addin;

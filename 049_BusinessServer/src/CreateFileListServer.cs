@@ -26,7 +26,7 @@ namespace BusinessServer
             // check for null.
             if (String.IsNullOrEmpty(folderPath) || !Directory.Exists(folderPath))
             {
-                Log.Write(Log.LogType.WARN, folderPath, "产生xml时传入了非法路径");
+                Log.Write(Log.LogType.Warn, folderPath, "产生xml时传入了非法路径");
                 return null;
             }
             dirInfor.dirName = Path.GetFileName(folderPath);
@@ -97,7 +97,7 @@ namespace BusinessServer
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.WARN, e.Message, "xml文件保存异常");
+                Log.Write(Log.LogType.Warn, e.Message, "xml文件保存异常");
             }
         }
 

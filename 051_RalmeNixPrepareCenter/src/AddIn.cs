@@ -53,7 +53,7 @@ namespace RalmeNix.PrepareCenter
             {
                 return data.fileUrl;
             }
-            Log.Write(Log.LogType.WARM, "获取流媒体地址错误", msg);
+            Log.Write(Log.LogType.Warn, "获取流媒体地址错误", msg);
             return string.Empty;
         }
     }

@@ -33,7 +33,7 @@ using RalmeNix.PrepareCenter.View.EnviromentDetect;
 using RalmeNix.PrepareCenter.View.HistoryLesson;
 using RalmeNix.PrepareCenter.ViewModel;
 using RalmeNix.PrepareCenter.ViewModel.HistoryLesson;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using RalmeNix.UIResources.Enums;
 using AddinService.Interface.CommonUIControl;
@@ -457,7 +457,7 @@ namespace RalmeNix.PrepareCenter
             }
             catch (Exception ex)
             {
-                MelroRex.LaunchUtils.Log.Write(Log.LogType.ERROR, ex, "");
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, ex, "");
             }
             if (!string.IsNullOrEmpty(requestUrl))
             {
@@ -565,7 +565,7 @@ namespace RalmeNix.PrepareCenter
             }
             catch (WebException ex)
             {
-                MelroRex.LaunchUtils.Log.Write(Log.LogType.ERROR, ex.StackTrace);
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, ex.StackTrace);
                 return false;
             }
             return false;
@@ -1053,7 +1053,7 @@ namespace RalmeNix.PrepareCenter
             }
             catch (Exception ex)
             {
-                MelroRex.LaunchUtils.Log.Write(Log.LogType.ERROR, ex, "读取是否展示指导提示页面配置文件失败!");
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, ex, "读取是否展示指导提示页面配置文件失败!");
             }
             return isShow;
         }
@@ -1105,7 +1105,7 @@ namespace RalmeNix.PrepareCenter
             }
             catch (Exception ex)
             {
-                MelroRex.LaunchUtils.Log.Write(Log.LogType.ERROR, ex, " 写入是否展示指导提示页面配置文件失败!");
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, ex, " 写入是否展示指导提示页面配置文件失败!");
                 return false;
             }
             return true;

@@ -78,12 +78,12 @@ namespace RalmeNix.PrepareCenter
                 if (BusinessFactory.GetInstance().GetTeachLoginService().IS_InClass)
                 {
                     if (!SystemProcessControl.FinishClass(PrepareContext, out msg))
-                        Log.Write(Log.LogType.WARM, msg, "下课有错");
+                        Log.Write(Log.LogType.Warn, msg, "下课有错");
                     BusinessFactory.GetInstance().GetTeachLoginService().IS_InClass = false;
                 }
 
                 if (!LauchProcessControl.LoginoutSystem(PrepareContext, ref msg))
-                    Log.Write(Log.LogType.WARM, msg, "登出有错");
+                    Log.Write(Log.LogType.Warn, msg, "登出有错");
                 ApplicationManager.ReStart();
             }));
         }
@@ -99,12 +99,12 @@ namespace RalmeNix.PrepareCenter
                 if (BusinessFactory.GetInstance().GetTeachLoginService().IS_InClass)
                 {
                     if (!SystemProcessControl.FinishClass(PrepareContext, out msg))
-                        Log.Write(Log.LogType.WARM, msg, "下课有错");
+                        Log.Write(Log.LogType.Warn, msg, "下课有错");
                     BusinessFactory.GetInstance().GetTeachLoginService().IS_InClass = false;
                 }
 
                 if (!LauchProcessControl.LoginoutSystem(PrepareContext, ref msg))
-                    Log.Write(Log.LogType.WARM, msg, "登出有错");
+                    Log.Write(Log.LogType.Warn, msg, "登出有错");
                 Application.Current.Shutdown();
             }));
         }

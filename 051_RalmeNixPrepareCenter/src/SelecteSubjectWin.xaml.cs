@@ -85,7 +85,7 @@ namespace RalmeNix.PrepareCenter
         {
             if (string.IsNullOrEmpty(_schoolSection))
             {
-                Log.Write(Log.LogType.WARM, "上课班级没有学段ID","");
+                Log.Write(Log.LogType.Warn, "上课班级没有学段ID","");
                 return;
             }
             TeachingSubjects.Clear();

@@ -20,9 +20,9 @@ using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.Utils;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.DllImportUtils;
-using Log = AiTheacher.LaunchUtils.Log;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
+using Log = MelroRex.LaunchUtils.Log;
 using Timer=System.Timers.Timer;
 
 namespace RalmeNix.Bootstrap
@@ -343,7 +343,7 @@ namespace RalmeNix.Bootstrap
             req.randomCode = _guid;
             if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddRandomCodeReq, AddRandomCodeResp>().GetJsonData(req, out _, out _, true))
             {
-                Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, "上传随机码失败", "", "");
+                Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "上传随机码失败", "", "");
             }
 
             DispatcherUtils.Invoke((() =>
@@ -388,7 +388,7 @@ namespace RalmeNix.Bootstrap
                     {
                         vm.ErrMsgContent = rep.serverResult.resultMessage;
                     }
-                    Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, rep.serverResult.resultMessage, "", "");
+                    Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, rep.serverResult.resultMessage, "", "");
                 }
                 else
                 {
@@ -425,7 +425,7 @@ namespace RalmeNix.Bootstrap
                     {
                         if (!b)
                         {
-                            Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, "getBindUser查询用户绑定关系失败", "", "");
+                            Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "getBindUser查询用户绑定关系失败", "", "");
                             return;
                         }
 
@@ -448,7 +448,7 @@ namespace RalmeNix.Bootstrap
                     }
                     catch (Exception)
                     {
-                        Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, "getBindUser查询用户绑定关系失败", "", "");
+                        Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "getBindUser查询用户绑定关系失败", "", "");
                     }
                     finally
                     {

@@ -21,10 +21,10 @@ using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.Bootstrap.ViewModel.Systems;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.MVVM;
+using MelroRex.LaunchUtils;
+using RalmeNix.LaunchMVVM;
 using AddinService.Interface.Context;
-using AiTheacher.LaunchUtils.MVVM.Command;
+using RalmeNix.LaunchMVVM.Command;
 using AddinService.Enum.GlobalEnum;
 
 

@@ -5,7 +5,7 @@ using System.IO;
 using System.Threading;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.ConstValue;
 using System.Drawing;
 
@@ -136,7 +136,7 @@ namespace WinFormOffice
             }
             catch(Exception e)
             {
-                Log.Write(Log.LogType.WARN, e.StackTrace);
+                Log.Write(Log.LogType.Warn, e.StackTrace);
             }
             return null;
         }
@@ -191,7 +191,7 @@ namespace WinFormOffice
             }
             catch(Exception e)
             {
-                Log.Write(Log.LogType.WARN, "不能创建内嵌的程序，找不到句柄", e.ToString());
+                Log.Write(Log.LogType.Warn, "不能创建内嵌的程序，找不到句柄", e.ToString());
             }
         }
 

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using System.IO;
 using WinFormOffice;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.MsgBoxService;
 
 namespace WinFormOffice
@@ -95,7 +95,7 @@ namespace WinFormOffice
                         errMsg = "文件打开失败，请检查office是否安装正常或者文件是否损坏。";
                     }
                     DispatcherUtils.Invoke(() => { MsgBoxService.ShowPopupMsg(errMsg, true); });
-                    Log.Write(Log.LogType.WARN, errMsg+"   "+e[1]);
+                    Log.Write(Log.LogType.Warn, errMsg+"   "+e[1]);
                 }
             }
             else if (cmd == (int)ElOperateCommand.cmdSaveAs)
@@ -174,7 +174,7 @@ namespace WinFormOffice
                 return;
             if (!IsSafeFile(path))
             {
-                Log.Write(Log.LogType.WARN, ("excel文件头数据和文件不匹配"+path));
+                Log.Write(Log.LogType.Warn, ("excel文件头数据和文件不匹配"+path));
                 DispatcherUtils.Invoke(() =>
                 {
                     MsgBoxService.ShowPopupMsg(@"打开失败，不可识别的文件", true);

@@ -7,8 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using System.Text;
-using AiTheacher.LaunchUtils.DllImportUtils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.MsgBoxService;
 
 namespace WinFormOffice
@@ -61,7 +61,7 @@ namespace WinFormOffice
             {
                 return false;
             }
-            string fileExtNonePoint = AiTheacher.LaunchUtils.FileUtils.GetFileExtNonePoint(filePath);
+            string fileExtNonePoint = MelroRex.LaunchUtils.FileUtils.GetFileExtNonePoint(filePath);
             if (fileExtNonePoint != "ppt" && fileExtNonePoint != "pptx")
             {
                 return false;
@@ -557,7 +557,7 @@ namespace WinFormOffice
             int count = 0;
             new System.Threading.Thread(() =>
             {
-                AiTheacher.LaunchUtils.DllImportUtils.User32ImportUtils.RECT rc = new AiTheacher.LaunchUtils.DllImportUtils.User32ImportUtils.RECT();
+                MelroRex.LaunchUtils.DllImportUtils.User32ImportUtils.RECT rc = new MelroRex.LaunchUtils.DllImportUtils.User32ImportUtils.RECT();
                 while (true)
                 {
                     // Walks the chain from the current start window until the class matches or the
@@ -565,7 +565,7 @@ namespace WinFormOffice
                     if (startForceHandle != IntPtr.Zero)
                     {
                         StringBuilder strClass = new StringBuilder(256);
-                        AiTheacher.LaunchUtils.DllImportUtils.User32ImportUtils.GetClassName(startForceHandle, strClass, 256);
+                        MelroRex.LaunchUtils.DllImportUtils.User32ImportUtils.GetClassName(startForceHandle, strClass, 256);
                         string targetClassName = strClass.ToString();
                         if (targetClassName.Equals("screenClass"))
                         {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.MsgBoxService;
 
 namespace WinFormOffice
@@ -111,11 +111,11 @@ namespace WinFormOffice
         public bool IsSafeFile(string filePath)
         {
             filePath = filePath.ToLower();
-            if (!AiTheacher.LaunchUtils.FileUtils.Exists(filePath))
+            if (!MelroRex.LaunchUtils.FileUtils.Exists(filePath))
             {
                 return false;
             }
-            string fileExtNonePoint = AiTheacher.LaunchUtils.FileUtils.GetFileExtNonePoint(filePath);
+            string fileExtNonePoint = MelroRex.LaunchUtils.FileUtils.GetFileExtNonePoint(filePath);
             if (fileExtNonePoint != "doc" && fileExtNonePoint != "docx")
             {
                 return false;

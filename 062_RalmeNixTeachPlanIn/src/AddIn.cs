@@ -1,7 +1,7 @@
 using RalmeNix.Core.Interface.Addin;
 using AddinService.Interface.TeachPlan;
 using RalmeNix.Core;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message.Utils;
 using AddinService.Model.Search;
 using AddinService.Utils;

@@ -9,10 +9,35 @@ namespace MelroRex.LaunchUtils
     /// </summary>
     public static class Log
     {
+        /// <summary>Levels and topics of a log line, one spelling each, as the callers name them.</summary>
         public enum LogType
         {
             Error,
-            WARN,
+            Warn,
+            Info,
+            Debug,
+            Exception,
+            Normal,
+            Fatal,
+            Critical,
+            High,
+            Trace,
+            Process,
+            Application,
+            FileLog,
+            THINKING,
+            FORC,
+            STATUS,
+            All,
+            Bug,
+            Gui,
+            LOCAL,
+            SimpleProgram,
+            EXCEPTIONINFO,
+            todo,
+            console,
+            网络,
+            加载,
         }
 
         private static readonly object SyncRoot = new object();

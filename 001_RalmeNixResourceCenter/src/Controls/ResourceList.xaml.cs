@@ -11,9 +11,9 @@ using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.ResourceCenter.Service;
 using RalmeNix.ResourceCenter.ViewModel;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using resource = RalmeNix.JsonModel.ResourceOperate.getResourceList.resource;
-using StringUtils = AiTheacher.LaunchUtils.StringUtils;
+using StringUtils = MelroRex.LaunchUtils.StringUtils;
 
 namespace RalmeNix.ResourceCenter.Controls
 {

@@ -1,6 +1,6 @@
 using RalmeNix.GlobalLanguage;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.ResourceCenter.ViewModel;
 using System.Collections.Generic;
 

@@ -12,8 +12,8 @@ using RalmeNix.ResourceCenter.Service;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.UIResources.UIHelper;
-using AiTheacher.LaunchUtils;
-using StringUtils = AiTheacher.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils;
+using StringUtils = MelroRex.LaunchUtils.StringUtils;
 
 namespace RalmeNix.ResourceCenter.Controls
 {

@@ -9,7 +9,7 @@ using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.ResourceCenter.ForPresentation_Web;
 using RalmeNix.ResourceCenter.Service;
 using RalmeNix.Utils;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.CommonUIControl.BookCatalog;
 
 using RalmeNix.JsonModel.Book.GetAllBookList;

@@ -6,7 +6,7 @@ using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.ResourceCenter.Constant;
 using RalmeNix.ResourceCenter.Service;
 using AddinService.Enum;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Sys;
 using RalmeNix.BusinessCommon;
 using AddinService.Enum.Resource;

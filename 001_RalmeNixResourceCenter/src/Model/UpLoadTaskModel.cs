@@ -30,7 +30,7 @@ using RalmeNix.Core.Interface.Message;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.ResourceCenter.Service;
 using RalmeNix.Utils;
 using System.Threading;

@@ -12,7 +12,7 @@ using RalmeNix.ResourceCenter.Public;
 using RalmeNix.ResourceCenter.View;
 using AddinService.Message;
 using RalmeNix.ResourceCenter.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows.Interop;
 
 

@@ -28,7 +28,7 @@ using RalmeNix.ResourceCenter.Model;
 using RalmeNix.ResourceCenter.Service;
 using RalmeNix.ResourceCenter.View;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.Utils;
@@ -390,7 +390,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.error, ex.StackTrace, ex.Message, "图片加载失败");
+                    Log.Write(Log.LogType.Error, ex.StackTrace, ex.Message, "图片加载失败");
                 }
                 finally
                 {
@@ -441,7 +441,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.error, "exception", ex.ToString(), "UpLoad Error");
+                Log.Write(Log.LogType.Error, "exception", ex.ToString(), "UpLoad Error");
             }
         }
         private void UnRegisterMessage()
@@ -562,7 +562,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                     }
                     catch (Exception ex)
                     {
-                        Log.Write(Log.LogType.error, ex, ex.ToString(), "上传资源出错");
+                        Log.Write(Log.LogType.Error, ex, ex.ToString(), "上传资源出错");
                     }
                 }
             }
@@ -718,7 +718,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.error, e.StackTrace, "无法刷新上传按钮", "");
+                Log.Write(Log.LogType.Error, e.StackTrace, "无法刷新上传按钮", "");
             }
         }
         #endregion
@@ -1018,7 +1018,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.error, e, "", "");
+                Log.Write(Log.LogType.Error, e, "", "");
             }
             RefreshResourceList();
             // UpLoadFinish(true) resets the busy flags but skips the result summary.
@@ -1073,7 +1073,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.error, e.StackTrace, "无法刷新上传按钮", "");
+                    Log.Write(Log.LogType.Error, e.StackTrace, "无法刷新上传按钮", "");
                 }
 
             }
@@ -1096,7 +1096,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.error, e.StackTrace, "无法还原上传按钮", "");
+                Log.Write(Log.LogType.Error, e.StackTrace, "无法还原上传按钮", "");
             }
         }
 

@@ -2,8 +2,8 @@ using RalmeNix.Core;
 using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using AiTheacher.LaunchUtils.DllImportUtils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Message;
 namespace RalmeNix.ResourceCenter.ViewModel
 {

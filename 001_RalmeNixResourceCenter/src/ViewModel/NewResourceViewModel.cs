@@ -11,7 +11,7 @@ using System.Windows.Input;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.Model.Resource;
 using AddinService.Model.ResourcePlayer;
@@ -36,7 +36,7 @@ using RalmeNix.ResourceCenter.Controls;
 using RalmeNix.ResourceCenter.ResourceConverter;
 using RalmeNix.ResourceCenter.Service;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Exception=System.Exception;
 
 namespace RalmeNix.ResourceCenter.ViewModel
@@ -176,7 +176,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                             && !string.IsNullOrEmpty(
                                                           getResourceListResp.serverResult.resultMessage))
                         {
-                            Log.Write(Log.LogType.debug, getResourceListResp.serverResult.resultMessage, "资源查询失败",
+                            Log.Write(Log.LogType.Debug, getResourceListResp.serverResult.resultMessage, "资源查询失败",
                                       "getResourceListResp");
                         }
                     }
@@ -194,7 +194,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 catch (Exception ex)
                 {
                     SearchDataIsNullToolTip = Visibility.Visible;
-                    Log.Write(Log.LogType.error, ex.StackTrace, "资源搜索异常");
+                    Log.Write(Log.LogType.Error, ex.StackTrace, "资源搜索异常");
                 }
                 // The searched message is sent after every reply that passes the sequence check,
                 // including failures and exceptions, so the busy indicator is always released;
@@ -611,7 +611,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.error, ex.StackTrace, "资源下载异常");
+                Log.Write(Log.LogType.Error, ex.StackTrace, "资源下载异常");
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_DownLoadFaile"),
                                       MsgButton.Warning, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"),
                                       ShowModes.StayOnWindow);

@@ -10,7 +10,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using AddinService.Enum.Resource;
 using AddinService.Model.Pagination;
 using RalmeNix.ResourceCenter.Service.ContextService;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.ResourceCenter.ViewModel
 {
@@ -81,7 +81,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 // When encryption is not allowed, only the NotEncrypt value (compared as the
                 // EnumToString text) passes. Any other text rejects the resource and ends the
                 // checks.
-                if ((!_isAllowEncryp) && (!resourceInfo.isEncrypt.Equals(AiTheacher.LaunchUtils.EnumUtils.EnumToString(EncryptStateEnum.NotEncrypt))))
+                if ((!_isAllowEncryp) && (!resourceInfo.isEncrypt.Equals(MelroRex.LaunchUtils.EnumUtils.EnumToString(EncryptStateEnum.NotEncrypt))))
                 {
                     resourceInfo.IsAllowUse = false;
                     return;

@@ -8,11 +8,11 @@ using System.Windows.Input;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.ResourcePlayer.Base;
 using RalmeNix.Core;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Topic.GetTopicSuggestList;
 using RalmeNix.ExamCenter.Service;
 using RalmeNix.UIResources.Controls;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.JsonModel.CloudFile.getFileList;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
@@ -142,7 +142,7 @@ namespace RalmeNix.ExamCenter.View
             }
             // When format is empty, the extension of fileUrl is used, lower-cased and without its
             // dot, e.g. "a/B.DOCX" gives "docx".
-            string fileType = string.IsNullOrEmpty(info.format) ? AiTheacher.LaunchUtils.FileUtils.GetFileExtNonePoint(info.fileUrl).ToLower() : info.format;
+            string fileType = string.IsNullOrEmpty(info.format) ? MelroRex.LaunchUtils.FileUtils.GetFileExtNonePoint(info.fileUrl).ToLower() : info.format;
 
             var fileEx = new FileExt()
             {
@@ -212,7 +212,7 @@ namespace RalmeNix.ExamCenter.View
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, ex.ToString());
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, ex.ToString());
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_AddAttachmentMsg3"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), RalmeNix.UIResources.Enums.ShowModes.Info);
             }
         }
@@ -237,7 +237,7 @@ namespace RalmeNix.ExamCenter.View
             // through.
             if (string.IsNullOrEmpty(resourceInfo.isEncrypt))
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, "AddAttachControl 加密状态为空 resourceid =" +resourceInfo.resourcesId);
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "AddAttachControl 加密状态为空 resourceid =" +resourceInfo.resourcesId);
             }
             //判断加密
             if (!string.IsNullOrEmpty(resourceInfo.isEncrypt) && resourceInfo.isEncrypt != EnumUtils.EnumToString(EncryptStateEnum.NoEncrypt) && resourceInfo.isEncrypt != EnumUtils.EnumToString(EncryptStateEnum.Official))
@@ -328,7 +328,7 @@ namespace RalmeNix.ExamCenter.View
 
             if (null != fileInfo)
             {
-                string fileExt = AiTheacher.LaunchUtils.FileUtils.GetFileExtNonePoint(fileInfo.fileType);
+                string fileExt = MelroRex.LaunchUtils.FileUtils.GetFileExtNonePoint(fileInfo.fileType);
 
                 AddinService.Enum.Resource.ResourceShowType showFileType = AddinService.Enum.Resource.ResourceShowType.Preview;
                 // Swf files open in Studying mode; every other format opens in Preview.

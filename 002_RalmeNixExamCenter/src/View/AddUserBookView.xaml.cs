@@ -9,7 +9,7 @@ using RalmeNix.ExamCenter.ViewModel;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.ExamCenter.addSmartThemeInfo;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Message;
 
 namespace RalmeNix.ExamCenter.View

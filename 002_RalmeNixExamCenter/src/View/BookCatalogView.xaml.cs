@@ -1,4 +1,4 @@
-using AiMVVM.Collection;
+using RalmeNix.LaunchMVVM.Collection;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessLaunchCommon;
@@ -33,7 +33,7 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.Resource;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.ViewModelBase;
 using System;

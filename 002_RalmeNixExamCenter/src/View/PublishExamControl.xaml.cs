@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AddinService.Message;
-using AiMVVM.Collection;
+using RalmeNix.LaunchMVVM.Collection;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.CommonUIControl.QueryControl;
@@ -23,7 +23,7 @@ using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Teach.getAllClassList;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using GetAllClassListResp = RalmeNix.JsonModel.Teach.getAllClassList.GetAllClassListResp;
 
 namespace RalmeNix.ExamCenter.View
@@ -287,7 +287,7 @@ namespace RalmeNix.ExamCenter.View
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.NORMAL, "试卷分数转换出错"+e.Message);
+                Log.Write(Log.LogType.Normal, "试卷分数转换出错"+e.Message);
                 throw;
             }
             Loaded += new RoutedEventHandler(Loaded_Func);
@@ -411,7 +411,7 @@ namespace RalmeNix.ExamCenter.View
             }
             else
             {
-                Log.Write(Log.LogType.NORMAL, "查询测验类型出错！ GetPaperExamTypeReq");
+                Log.Write(Log.LogType.Normal, "查询测验类型出错！ GetPaperExamTypeReq");
             }
         }
 
@@ -647,7 +647,7 @@ namespace RalmeNix.ExamCenter.View
                     }
                     catch (Exception ex)
                     {
-                        Log.Write(Log.LogType.NORMAL, ex.StackTrace, "无法发送刷新智能测验消息");
+                        Log.Write(Log.LogType.Normal, ex.StackTrace, "无法发送刷新智能测验消息");
                     }
                 }
                 else
@@ -657,7 +657,7 @@ namespace RalmeNix.ExamCenter.View
             }
             catch (Exception)
             {
-                Log.Write(Log.LogType.NORMAL, "发布智能测验失败！");
+                Log.Write(Log.LogType.Normal, "发布智能测验失败！");
                 throw;
             }
             // Reached after both a successful and a failed server reply, so the window closes

@@ -25,7 +25,7 @@ namespace RalmeNix.ExamCenter.View
     using RalmeNix.BusinessLaunchCommon;
     using RalmeNix.JsonModel.Public.Enum;
     using MelroRex.LaunchUtils;
-    using AddinService.Interface.CoreService;
+    using static AddinService.Interface.CoreService;
     using AddinService.Model.ResourcePlayer;
     using AddinService.Message;
     using System.Windows.Input;
@@ -334,7 +334,7 @@ namespace RalmeNix.ExamCenter.View
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.Err, ex.Message, ex.StackTrace);
+                Log.Write(Log.LogType.Error, ex.Message, ex.StackTrace);
             }
         }
         #endregion
@@ -435,7 +435,7 @@ namespace RalmeNix.ExamCenter.View
                     // Log the platform code and message so a failed delete can be traced from the
                     // log.
                     var text = string.Format("平台返回信息：code={0} message={1}", respData.serverResult.resultCode, respData.serverResult.resultMessage);
-                    Log.Write(Log.LogType.Err, "删除失败", text, respData.serverResult.resultMessage);
+                    Log.Write(Log.LogType.Error, "删除失败", text, respData.serverResult.resultMessage);
                 }
             }
             return false;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
-using AiMVVM.Collection;
+using RalmeNix.LaunchMVVM.Collection;
 using RalmeNix.CommonUIControl.QuestionControl.Core;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;

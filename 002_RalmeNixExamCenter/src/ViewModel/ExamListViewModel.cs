@@ -5,9 +5,9 @@ using System.Windows;
 using AddinService.Enum;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.ResourcePlayer;
-using AiMVVM.Collection;
+using RalmeNix.LaunchMVVM.Collection;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.ExamCenter.Service;
@@ -20,7 +20,7 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.GlobalLanguage;
 
 namespace RalmeNix.ExamCenter.ViewModel

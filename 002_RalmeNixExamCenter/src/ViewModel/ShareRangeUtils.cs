@@ -4,7 +4,7 @@ using RalmeNix.CustomControls.SaveAs;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.ObjectModel;
 
 namespace RalmeNix.ExamCenter.ViewModel

@@ -3,7 +3,7 @@ using AddinService.Enum.Resource;
 using AddinService.Interface;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
-using AiMVVM;
+using RalmeNix.LaunchMVVM;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
@@ -19,7 +19,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDeta
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -11,7 +11,7 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using NoteFileList = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.NoteFileList;
 
 namespace RalmeNix.ExamCenter.ViewModel

@@ -12,7 +12,7 @@ using RalmeNix.JsonModel.ExamCenter.GetTeacherPublishedThemePaper;
 using RalmeNix.BusinessCommon;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.ExamCenter.Service;
 
 namespace RalmeNix.ExamCenter.ViewModel

@@ -1,9 +1,9 @@
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.ResourcePlayer;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.Common;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 using System.Windows;
 using System.Windows.Controls;

@@ -17,7 +17,7 @@ using RalmeNix.JsonModel.Book.UnselectBookList;
 using RalmeNix.JsonModel.Book.ModifyLastTeachmaterial;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.LaunchMVVM.Command;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using AddinService.Interface.BusinessFramework;

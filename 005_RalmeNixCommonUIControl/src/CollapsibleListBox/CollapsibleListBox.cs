@@ -9,7 +9,7 @@ namespace RalmeNix.CommonUIControl.CollapsibleListBox
     using RalmeNix.CommonUIControl.MainItemsControl;
     using RalmeNix.GlobalLanguage;
     using RalmeNix.LaunchMVVM.Model;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 可伸缩ListBox控件

@@ -6,7 +6,7 @@ using AddinService.Model;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.BusinessCommon.WaterMark;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.Converters
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Data;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.Converters
 {
@@ -37,7 +37,7 @@ namespace RalmeNix.CommonUIControl.Converters
             {
                 // A binding converter must not throw, so any failure is logged and an empty string
                 // is shown.
-                Log.Write(Log.LogType.异常, ex.ToString(), "评分显示的转换器异常", "");
+                Log.Write(Log.LogType.Exception, ex.ToString(), "评分显示的转换器异常", "");
                 return "";
             }
 

@@ -7,7 +7,7 @@ using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.ResourceOperate;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using IResourceInfoConverter = AddinService.Interface.ResourceFlow.Component.IResourceInfoConverter;
 using RalmeNix.BusinessCommon.ServerConfig;
 

@@ -2,7 +2,7 @@ using System;
 using RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
 using QstModel.Paper;
 using System.Windows.Data;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;
 

@@ -8,8 +8,8 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Paper.UserSubmitPaper;
 using RalmeNix.JsonModel.Task.QueryTaskList;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.StringUtils;
 using System.Globalization;
 using System.Collections.ObjectModel;
 

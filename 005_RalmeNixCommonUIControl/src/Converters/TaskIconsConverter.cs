@@ -9,8 +9,8 @@ using AddinService.Enum.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Task.QueryTaskList;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.StringUtils;
 using System.Globalization;
 
 namespace RalmeNix.CommonUIControl.Converters

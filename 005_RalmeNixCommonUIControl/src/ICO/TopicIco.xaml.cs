@@ -6,7 +6,7 @@ namespace RalmeNix.CommonUIControl.ICO
     using RalmeNix.BusinessCommon.ServerConfig;
     using RalmeNix.JsonModel.Enum;
     using RalmeNix.JsonModel.Topic;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using System.Windows;
     using System.Windows.Data;
 

@@ -1,5 +1,5 @@
 using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -11,7 +11,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.LaunchMVVM;
 using AddinService.Message;
 using AddinService.Model.Resource;
@@ -27,7 +27,7 @@ using RalmeNix.JsonModel.ResourceOperate.addFavoriteItem;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.MyCloudDisk {
     /// <summary>

@@ -10,7 +10,7 @@ using RalmeNix.JsonModel.MyCloudDisk.TreeAndResource;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

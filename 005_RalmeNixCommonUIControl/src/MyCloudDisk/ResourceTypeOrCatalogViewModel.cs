@@ -14,7 +14,7 @@ using RalmeNix.JsonModel.Book.GetLastTeachmaterial;
 using RalmeNix.JsonModel.MyCloudDisk.QueryCloudResource;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Message;
 using RalmeNix.JsonModel.MyCloudDisk.TreeAndResource;
 

@@ -17,7 +17,7 @@ using MelroRex.LaunchUtils;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.Model.Resource;
 using RalmeNix.CommonUIControl.Converters;

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.OrderRadio
 {

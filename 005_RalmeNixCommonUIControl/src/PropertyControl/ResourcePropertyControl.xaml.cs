@@ -478,7 +478,7 @@ namespace RalmeNix.CommonUIControl.PropertyControl
             }
             catch (Exception exception)
             {
-                Log.Write(Log.LogType.error,"知识点文件丢失","堆栈信息："+exception,"");
+                Log.Write(Log.LogType.Error,"知识点文件丢失","堆栈信息："+exception,"");
                 // Any failure while opening or reading the dialog ends here, and the current
                 // selection is left unchanged.
                 MsgBoxService.ShowMsg(CommonUIControlLanguageKeys.CommonUIControl_RestartToGetKnowledge, MsgButton.OK, GlobalLanguageKeys.GlobalLanguage_Error, ShowModes.FollowGlobalType);
@@ -1481,7 +1481,7 @@ namespace RalmeNix.CommonUIControl.PropertyControl
                         propertyInfoModel.DictName = GlobalLanguageKeys.GlobalLanguage_School;
                         propertyInfoModel.DictId = EnumUtils.EnumToString(AddResourceShareingEnum.PRIVATE_SCHOOL);
                         propertyInfoModel.DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.PRIVATE_SCHOOL);
-                        Log.Write(Log.LogType.error, value, "共享范围值异常,请检查值来源.", "");
+                        Log.Write(Log.LogType.Error, value, "共享范围值异常,请检查值来源.", "");
                     }
                     break;
                 case PropertyFactorEnum.SectionFactor:

@@ -1,7 +1,7 @@
 using System;
 using AddinService.Enum.Resource;
-using AddinService.Interface.CoreService;
-using AiTheacher.LaunchUtils;
+using static AddinService.Interface.CoreService;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Microkclive;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;

@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using ContextService;
 
 namespace RalmeNix.CommonUIControl.QueryControl

@@ -11,9 +11,9 @@ using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
-using Log = AiTheacher.LaunchUtils.Log;
+using Log = MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.CommonUIControl.QueryControl
 {

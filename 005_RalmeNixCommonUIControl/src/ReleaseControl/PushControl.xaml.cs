@@ -11,7 +11,7 @@ using RalmeNix.CommonUIControl.ReleaseControl.ServiceClass;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.ReleaseControl
 {

@@ -9,7 +9,7 @@ using AddinService.Model.BusinessFramework;
 using RalmeNix.BusinessCommon;
 using RalmeNix.CommonUIControl.Annotations;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 
 namespace RalmeNix.CommonUIControl.Resolution

@@ -23,7 +23,7 @@ using RalmeNix.UIResources.Enums;
 using RalmeNix.Utils;
 using System.Windows;
 using System.Windows.Input;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using MessageBox = System.Windows.MessageBox;
 using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 

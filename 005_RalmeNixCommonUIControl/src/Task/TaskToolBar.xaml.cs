@@ -11,7 +11,7 @@ using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.JsonModel.Task.CommonModel;
 using RalmeNix.JsonModel.Task.QueryTaskList;
 using RalmeNix.JsonModel.Task.UpdateTaskView;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 
 namespace RalmeNix.CommonUIControl.Task

@@ -9,7 +9,7 @@ using RalmeNix.JsonModel.Task.CommonModel;
 using RalmeNix.JsonModel.Task.QueryTaskList;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.Task
 {
@@ -372,7 +372,7 @@ namespace RalmeNix.CommonUIControl.Task
                     if (taskNavigation == null)
                     {
                         //Task type not exist! cannot find the corresponding taskNavigation
-                        Log.Write(Log.LogType.EXCEPTION, task, "任务无法找到对应的类型");
+                        Log.Write(Log.LogType.Exception, task, "任务无法找到对应的类型");
                         continue;
                     }
                     AllTaskList.Add(new TaskWithHeader

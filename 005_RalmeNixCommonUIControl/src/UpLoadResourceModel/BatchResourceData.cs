@@ -17,7 +17,7 @@ using RalmeNix.CommonUIControl.GridViewControl.ManagerLocalResGridView;
 using RalmeNix.JsonModel.ResourceOperate.getFileInfoByMd5List;
 using RalmeNix.JsonModel.ResourceOperate.getContentListByMd5Req;
 using RalmeNix.JsonModel.ResourceOperate.addMyContent;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.WebSearch;
 
 namespace RalmeNix.CommonUIControl.UpLoadResourceModel
@@ -639,7 +639,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, "exception", ex.ToString(), "GetFileInfoByMd5List");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "exception", ex.ToString(), "GetFileInfoByMd5List");
                 return false;
             }
         }

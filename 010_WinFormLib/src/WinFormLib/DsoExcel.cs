@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Microsoft.Office.Interop.Excel;
 using System.Timers;
 using Timer = System.Timers.Timer;
@@ -80,7 +80,7 @@ namespace WinFormLib
             }
             catch (Exception exception)
             {
-                Log.Write(Log.LogType.WARN, "excel ActiveDoc error", exception.ToString(), "");
+                Log.Write(Log.LogType.Warn, "excel ActiveDoc error", exception.ToString(), "");
                 return false;
             }
             return true;
@@ -95,7 +95,7 @@ namespace WinFormLib
             }
             catch (Exception exception)
             {
-                Log.Write(Log.LogType.WARN, "excel IsDirty error", exception.ToString(), "");
+                Log.Write(Log.LogType.Warn, "excel IsDirty error", exception.ToString(), "");
                 // A failure is reported as not modified, so callers may skip a save.
                 return false;
             }
@@ -176,14 +176,14 @@ namespace WinFormLib
                             }
                             catch (Exception ex)
                             {
-                                Log.Write(Log.LogType.WARN, "EXCEL CloseFile-Quit error", ex.ToString(), "");
+                                Log.Write(Log.LogType.Warn, "EXCEL CloseFile-Quit error", ex.ToString(), "");
                             }
                         }
                         return bClose;
                     }
                     catch (Exception ex)
                     {
-                        Log.Write(Log.LogType.WARN, "EXCEL CloseFile-Quit error", ex.ToString(), "");
+                        Log.Write(Log.LogType.Warn, "EXCEL CloseFile-Quit error", ex.ToString(), "");
                     }
                 }
             }
@@ -214,7 +214,7 @@ namespace WinFormLib
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.WARN, "EXCEL timer CloseFile-Quit error", ex.ToString(), "");
+                    Log.Write(Log.LogType.Warn, "EXCEL timer CloseFile-Quit error", ex.ToString(), "");
                 }
             };
             time.AutoReset = false;

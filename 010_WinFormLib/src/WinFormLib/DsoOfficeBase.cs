@@ -5,8 +5,8 @@ using System.Timers;
 using System.Windows.Forms;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using AxDSOFramer;
 using DSOFramer;
 using RalmeNix.BusinessCommon.MsgBoxService;
@@ -88,7 +88,7 @@ namespace WinFormLib
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.WARN, "dso OpenAsync error     0\r\nfile=" + filePath, ex.ToString(), "");
+                    Log.Write(Log.LogType.Warn, "dso OpenAsync error     0\r\nfile=" + filePath, ex.ToString(), "");
 
                     System.Timers.Timer time2 = new Timer(50);
                     time2.Elapsed += delegate(object o, ElapsedEventArgs eventArgs)
@@ -116,7 +116,7 @@ namespace WinFormLib
                         }
                         catch (Exception ex2)
                         {
-                            Log.Write(Log.LogType.WARN, "dso OpenAsync error     1\r\nfile=" + filePath, ex2.ToString(), "");
+                            Log.Write(Log.LogType.Warn, "dso OpenAsync error     1\r\nfile=" + filePath, ex2.ToString(), "");
                             MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OfficeOpenError, true);
                         }
                     };
@@ -175,7 +175,7 @@ namespace WinFormLib
                     }
                     catch (Exception ex)
                     {
-						Log.Write(Log.LogType.WARN, "dso GetDoc error", ex.ToString(), "");
+						Log.Write(Log.LogType.Warn, "dso GetDoc error", ex.ToString(), "");
                         obj = null;
                         indx++;
                     }
@@ -215,7 +215,7 @@ namespace WinFormLib
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.WARN, "dso SaveAsync error", ex.ToString(), "");
+                    Log.Write(Log.LogType.Warn, "dso SaveAsync error", ex.ToString(), "");
                 }
             };
             time.AutoReset = false;
@@ -233,7 +233,7 @@ namespace WinFormLib
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.WARN, "dso SaveAsync error", ex.ToString(), "");
+                Log.Write(Log.LogType.Warn, "dso SaveAsync error", ex.ToString(), "");
             }
         }
 
@@ -270,7 +270,7 @@ namespace WinFormLib
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.WARN, "dso CloseFile error", ex.ToString(), "");
+                Log.Write(Log.LogType.Warn, "dso CloseFile error", ex.ToString(), "");
                 return false;
             }
             return true;
@@ -313,7 +313,7 @@ namespace WinFormLib
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.WARN, ex.StackTrace, "", "");
+                Log.Write(Log.LogType.Warn, ex.StackTrace, "", "");
             }
             return null;
         }

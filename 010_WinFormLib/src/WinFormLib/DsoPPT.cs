@@ -4,8 +4,8 @@ using System.Linq;
 using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using AxDSOFramer;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
@@ -162,7 +162,7 @@ namespace WinFormLib
                 }            }
             catch (Exception exception)
             {
-                Log.Write(Log.LogType.WARN, "ppt ActiveDoc error", exception.ToString(), "");
+                Log.Write(Log.LogType.Warn, "ppt ActiveDoc error", exception.ToString(), "");
                 return false;
             }
             return true;
@@ -180,7 +180,7 @@ namespace WinFormLib
             }
             catch (Exception exception)
             {
-                Log.Write(Log.LogType.WARN, "ppt IsDirty error", exception.ToString(), "");
+                Log.Write(Log.LogType.Warn, "ppt IsDirty error", exception.ToString(), "");
                 return false;
             }
         }
@@ -226,7 +226,7 @@ namespace WinFormLib
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.WARN, "ppt SaveAs error", ex.ToString(), "");
+                Log.Write(Log.LogType.Warn, "ppt SaveAs error", ex.ToString(), "");
             }
         }
         
@@ -248,7 +248,7 @@ namespace WinFormLib
                     }
                     catch (Exception ex)
                     {
-                        Log.Write(Log.LogType.WARN, "ppt CloseFile-Quit error", ex.ToString(), "");
+                        Log.Write(Log.LogType.Warn, "ppt CloseFile-Quit error", ex.ToString(), "");
                     }
                     ListOpenFile.Remove(StrCurrentOpenFile);
                     bool bClose =  base.CloseFile(bExit);
@@ -269,7 +269,7 @@ namespace WinFormLib
                         }
                         catch (Exception ex)
                         {
-                            Log.Write(Log.LogType.WARN, "ppt CloseFile-Quit error", ex.ToString(), "");
+                            Log.Write(Log.LogType.Warn, "ppt CloseFile-Quit error", ex.ToString(), "");
                         }
                     }
                     return bClose;
@@ -304,7 +304,7 @@ namespace WinFormLib
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.WARN, "ppt timer CloseFile-Quit error", ex.ToString(), "");
+                    Log.Write(Log.LogType.Warn, "ppt timer CloseFile-Quit error", ex.ToString(), "");
                 }
             };
             time.AutoReset = false;

@@ -1,4 +1,4 @@
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Microsoft.Office.Interop.Word;
 using System;
 using System.Collections.Generic;
@@ -104,7 +104,7 @@ namespace WinFormLib
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.ERR, "word ActiveDoc error", e.ToString());
+                Log.Write(Log.LogType.Error, "word ActiveDoc error", e.ToString());
                 return false;
             }
             return true;
@@ -124,7 +124,7 @@ namespace WinFormLib
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.ERR, "word IsDirty error", e.ToString());
+                Log.Write(Log.LogType.Error, "word IsDirty error", e.ToString());
                 return false;
             }
         }
@@ -257,7 +257,7 @@ namespace WinFormLib
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.ERR, "word CloseFile-Quit error", e.ToString());
+                    Log.Write(Log.LogType.Error, "word CloseFile-Quit error", e.ToString());
                 }
             }
             // Also runs when the close-and-quit above throws, so the base close is called again
@@ -289,7 +289,7 @@ namespace WinFormLib
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.ERR, "word timer CloseFile-Quit error", e.ToString());
+                    Log.Write(Log.LogType.Error, "word timer CloseFile-Quit error", e.ToString());
                 }
             };
             time.AutoReset = false;

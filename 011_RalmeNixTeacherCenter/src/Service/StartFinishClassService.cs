@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message;
 using RalmeNix.BusinessCommon;

@@ -20,7 +20,7 @@ using AddinService.Model.BusinessModel;
 using AddinService.Modules;
 using AddinService.Message;
 
-using AiMVVM.ViewModel;
+using RalmeNix.LaunchMVVM.ViewModel;
 
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;

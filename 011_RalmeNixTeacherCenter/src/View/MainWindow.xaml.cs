@@ -19,7 +19,7 @@ using AddinService.EventArgs.Resource;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.Context;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.Runtime;

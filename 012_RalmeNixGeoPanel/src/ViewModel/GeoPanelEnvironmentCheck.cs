@@ -12,7 +12,7 @@ using RalmeNix.GeoPanel.View;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Microsoft.Win32;
 using System;
 using System.Diagnostics;

@@ -17,7 +17,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Diagnostics;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;

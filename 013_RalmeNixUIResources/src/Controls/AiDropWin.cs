@@ -7,11 +7,11 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
 
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.UIHelper;
-using User32 = AiTheacher.LaunchUtils.DllImportUtils.User32ImportUtils;
+using User32 = MelroRex.LaunchUtils.DllImportUtils.User32ImportUtils;
 using Point = System.Windows.Point;
 
 namespace RalmeNix.UIResources.Controls

@@ -9,7 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Image = System.Windows.Controls.Image;
 
 #endregion

@@ -6,8 +6,8 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
 using RalmeNix.Utils;
-using RalmeNix.Launch.MVVM;
-using AiTheacher.LaunchUtils;
+using RalmeNix.LaunchMVVM;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.UIResources.Controls
 {

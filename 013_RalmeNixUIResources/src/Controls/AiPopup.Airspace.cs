@@ -5,8 +5,8 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Interop;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 
 namespace RalmeNix.UIResources.Controls
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls.Primitives;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using System.Windows.Interop;
 
 namespace RalmeNix.UIResources.Controls

@@ -1,4 +1,4 @@
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using RalmeNix.UIResources.Enums;
 using System;
 using System.Collections.Generic;

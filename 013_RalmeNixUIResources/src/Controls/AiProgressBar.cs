@@ -2,7 +2,7 @@ using System;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.UIResources.Controls
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Interop;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 
 namespace RalmeNix.UIResources.Controls
 {

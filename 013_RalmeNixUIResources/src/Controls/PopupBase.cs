@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using System.Windows.Interop;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

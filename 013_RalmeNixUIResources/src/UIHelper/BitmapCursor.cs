@@ -36,7 +36,7 @@ namespace RalmeNix.UIResources.UIHelper
 
         protected override bool ReleaseHandle()
         {
-            bool isDestroied = AiTheacher.LaunchUtils.DllImportUtils.User32ImportUtils.DestroyIcon(this.handle);
+            bool isDestroied = MelroRex.LaunchUtils.DllImportUtils.User32ImportUtils.DestroyIcon(this.handle);
             // Resets the handle to the invalid marker so that IsInvalid reports true after
             // release.
             this.handle = new IntPtr(-1);

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using AddinService.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace AddinService.Utils
 {
@@ -30,7 +30,7 @@ namespace AddinService.Utils
             {
                 // Any failure is logged along with the path and then swallowed, so the caller
                 // can't tell whether the language loaded.
-                Log.Write(Log.LogType.错误日志, "resxPath = " + resxPath, ex.StackTrace);
+                Log.Write(Log.LogType.Error, "resxPath = " + resxPath, ex.StackTrace);
             }
         }
     }

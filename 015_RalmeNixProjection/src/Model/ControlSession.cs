@@ -1,9 +1,9 @@
 using RalmeNix.Projection.Service;
 using RalmeNix.Projection.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Net.Sockets;
 using System.Threading;
-using static AiTheacher.LaunchUtils.Log;
+using static MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.Projection.Model
 {

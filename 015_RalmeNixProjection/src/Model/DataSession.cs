@@ -2,11 +2,11 @@ using RalmeNix.Core;
 using RalmeNix.Projection.Enum;
 using RalmeNix.Projection.Service;
 using RalmeNix.Projection.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Net.Sockets;
 using System.Threading;
-using static AiTheacher.LaunchUtils.Log;
+using static MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.Projection.Model
 {

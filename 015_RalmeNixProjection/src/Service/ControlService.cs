@@ -12,10 +12,10 @@ using AddinService.Interface.Projection;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.Projection.Model;
 using Amib.Threading;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Message;
 using RalmeNix.Projection.View;
-using AiTheacher.LaunchUtils.Log;
+using MelroRex.LaunchUtils.Log;
 using RalmeNix.Projection.Enum;
 using RalmeNix.JsonModel.Login;
 
@@ -120,7 +120,7 @@ namespace RalmeNix.Projection.Service
             messager.UnRegister(ProjectionMsg.MSG_PROJECTION_VIEW_LOADED_CHANGED, this);
             _viewLoadedState = ViewLoadedStateEnum.Unloaded;
 
-            Log.Write(LogType.INFO, "ShutdownServer 关闭控制服务器 Start", "");
+            Log.Write(LogType.Info, "ShutdownServer 关闭控制服务器 Start", "");
             //停止发送心跳的定时器
             if (_heartBeatTimer != null)
             {
@@ -155,12 +155,12 @@ namespace RalmeNix.Projection.Service
                     }
                     catch (Exception e)
                     {
-                        Log.Write(LogType.ERROR, "ControlService.ShutdownServer Err socketId = " + (socket == null ? IntPtr.Zero : socket.Handle), e.ToString());
+                        Log.Write(LogType.Error, "ControlService.ShutdownServer Err socketId = " + (socket == null ? IntPtr.Zero : socket.Handle), e.ToString());
                     }
                 }
             }
             base.ShutDownServer();
-            Log.Write(LogType.INFO, "ShutdownServer 关闭控制服务器 End", "");
+            Log.Write(LogType.Info, "ShutdownServer 关闭控制服务器 End", "");
         }
 
         public override void OnReciveData(Socket socket, byte[] data)
@@ -211,7 +211,7 @@ namespace RalmeNix.Projection.Service
         /// </summary>
         public void SendMsgButTheSocket(SocketMsg msg, Socket theSocket)
         {
-            Log.Write(LogType.INFO, "SendMsg 同步发送消息 Start msg = " + SocketMsg.ToString(msg), "");
+            Log.Write(LogType.Info, "SendMsg 同步发送消息 Start msg = " + SocketMsg.ToString(msg), "");
 
             lock (_sessions.SyncRoot)
             {
@@ -236,7 +236,7 @@ namespace RalmeNix.Projection.Service
                     var socket = entry.Key as Socket;
                     if (socket == null || !socket.Connected)
                     {
-                        Log.Write(LogType.INFO, "SendMsg 同步发送消息失败 _currentSocketObj = null msg: " + SocketMsg.ToString(msg), "");
+                        Log.Write(LogType.Info, "SendMsg 同步发送消息失败 _currentSocketObj = null msg: " + SocketMsg.ToString(msg), "");
                     }
                     else if (IsTeacherSocket(socket))
                     {
@@ -250,7 +250,7 @@ namespace RalmeNix.Projection.Service
                 }
             }
 
-            Log.Write(LogType.INFO, "SendMsg 同步发送消息 End  msg = " + SocketMsg.ToString(msg), "");
+            Log.Write(LogType.Info, "SendMsg 同步发送消息 End  msg = " + SocketMsg.ToString(msg), "");
         }
 
         /// <summary>
@@ -308,7 +308,7 @@ namespace RalmeNix.Projection.Service
                 }
 
                 AppList[appId] = socket;
-                Log.Write(LogType.ERROR, "controlProtocol.CheckAppId " + appId, "_appList containsKey, replace happened!");
+                Log.Write(LogType.Error, "controlProtocol.CheckAppId " + appId, "_appList containsKey, replace happened!");
             }
         }
 
@@ -326,7 +326,7 @@ namespace RalmeNix.Projection.Service
             if (string.IsNullOrEmpty(userId))
             {
                 CloseSocket(socket);
-                Log.Write(LogType.ERROR, "CheckUserId : userid is null disconnect", "");
+                Log.Write(LogType.Error, "CheckUserId : userid is null disconnect", "");
                 return;
             }
 
@@ -364,13 +364,13 @@ namespace RalmeNix.Projection.Service
         {
             lock (_sessions.SyncRoot)
             {
-                Log.Write(LogType.INFO, "SendMsg 同步发送消息 Start msg = " + SocketMsg.ToString(msg), "");
+                Log.Write(LogType.Info, "SendMsg 同步发送消息 Start msg = " + SocketMsg.ToString(msg), "");
                 foreach (DictionaryEntry entry in _sessions)
                 {
                     var socket = entry.Key as Socket;
                     if (socket == null || !socket.Connected)
                     {
-                        Log.Write(LogType.INFO, "SendMsg 同步发送消息失败 _currentSocketObj = null msg: " + SocketMsg.ToString(msg), "");
+                        Log.Write(LogType.Info, "SendMsg 同步发送消息失败 _currentSocketObj = null msg: " + SocketMsg.ToString(msg), "");
                     }
                     else if (IsTeacherSocket(socket) && theSocket != null)
                     {
@@ -380,7 +380,7 @@ namespace RalmeNix.Projection.Service
                         }
                     }
                 }
-                Log.Write(LogType.INFO, "SendMsg 同步发送消息 End  msg = " + SocketMsg.ToString(msg), "");
+                Log.Write(LogType.Info, "SendMsg 同步发送消息 End  msg = " + SocketMsg.ToString(msg), "");
             }
         }
 
@@ -391,20 +391,20 @@ namespace RalmeNix.Projection.Service
         {
             lock (_sessions.SyncRoot)
             {
-                Log.Write(LogType.INFO, "SendMsg 同步发送消息 Start msg = " + SocketMsg.ToString(msg), "");
+                Log.Write(LogType.Info, "SendMsg 同步发送消息 Start msg = " + SocketMsg.ToString(msg), "");
                 foreach (DictionaryEntry entry in _sessions)
                 {
                     var socket = entry.Key as Socket;
                     if (socket == null || !socket.Connected)
                     {
-                        Log.Write(LogType.INFO, "SendMsg 同步发送消息失败 _currentSocketObj = null msg: " + SocketMsg.ToString(msg), "");
+                        Log.Write(LogType.Info, "SendMsg 同步发送消息失败 _currentSocketObj = null msg: " + SocketMsg.ToString(msg), "");
                     }
                     else if (IsTeacherSocket(socket) || isSendToStudent)
                     {
                         SyncSend(socket, msg);
                     }
                 }
-                Log.Write(LogType.INFO, "SendMsg 同步发送消息 End  msg = " + SocketMsg.ToString(msg), "");
+                Log.Write(LogType.Info, "SendMsg 同步发送消息 End  msg = " + SocketMsg.ToString(msg), "");
             }
         }
 
@@ -468,7 +468,7 @@ namespace RalmeNix.Projection.Service
                 return;
             }
             
-            Log.Write(LogType.INFO, "ControlService.MessageDispatch 接受到控制消息", SocketMsg.ToString(msg));
+            Log.Write(LogType.Info, "ControlService.MessageDispatch 接受到控制消息", SocketMsg.ToString(msg));
 
             switch (msg.Type)
             {
@@ -611,12 +611,12 @@ namespace RalmeNix.Projection.Service
         /// <param name="socket"></param>
         private void OnSocketZoomIn(byte[] content, Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.OnSocketZoomIn 放大投影 Start", SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.OnSocketZoomIn 放大投影 Start", SocketMsg.BytesToString(content));
 
             var info = UserInfo.GetUserInfoByByte(content);
             if (info == null)
             {
-                Log.Write(LogType.ERROR, "ControlService.OnSocketZoomIn ", "用户信息格式错误" + SocketMsg.BytesToString(content));
+                Log.Write(LogType.Error, "ControlService.OnSocketZoomIn ", "用户信息格式错误" + SocketMsg.BytesToString(content));
                 return;
             }
 
@@ -628,7 +628,7 @@ namespace RalmeNix.Projection.Service
                     {
                         if (UserInfoList.Count == 1)
                         {
-                            Log.Write(LogType.INFO, "ControlService.OnSocketZoomIn ", "单个放大直接返回" + SocketMsg.BytesToString(content));
+                            Log.Write(LogType.Info, "ControlService.OnSocketZoomIn ", "单个放大直接返回" + SocketMsg.BytesToString(content));
                             return;
                         }
                         if (UserInfoList.ContainsKey(info.UserId))
@@ -657,12 +657,12 @@ namespace RalmeNix.Projection.Service
                 case UserInfoTypeEnum.Response:
                     if (info.IsSuccess == "0")
                     {
-                        Log.Write(LogType.INFO, "ControlService.OnSocketZoomIn 放大投影同步到pad失败 ", SocketMsg.BytesToString(content));
+                        Log.Write(LogType.Info, "ControlService.OnSocketZoomIn 放大投影同步到pad失败 ", SocketMsg.BytesToString(content));
                     }
                     break;
             }
             
-            Log.Write(LogType.INFO, "ControlService.OnSocketZoomIn 放大投影 End", SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.OnSocketZoomIn 放大投影 End", SocketMsg.BytesToString(content));
         }
 
         /// <summary>
@@ -672,12 +672,12 @@ namespace RalmeNix.Projection.Service
         /// <param name="socket"></param>
         private void OnSocketZoomOut(byte[] content, Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.OnSocketZoomOut 缩小投影 Start", SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.OnSocketZoomOut 缩小投影 Start", SocketMsg.BytesToString(content));
 
             var info = UserInfo.GetUserInfoByByte(content);
             if (info == null)
             {
-                 Log.Write(LogType.ERROR, "ControlService.OnSocketZoomOut ", "用户信息格式错误" + SocketMsg.BytesToString(content));
+                 Log.Write(LogType.Error, "ControlService.OnSocketZoomOut ", "用户信息格式错误" + SocketMsg.BytesToString(content));
                 return;
             }
 
@@ -689,7 +689,7 @@ namespace RalmeNix.Projection.Service
                     {
                         if (UserInfoList.Count == 1)
                         {
-                            Log.Write(LogType.INFO, "ControlService.OnSocketZoomOut ", "单个还原直接返回" + SocketMsg.BytesToString(content));
+                            Log.Write(LogType.Info, "ControlService.OnSocketZoomOut ", "单个还原直接返回" + SocketMsg.BytesToString(content));
                             return;
                         }
                         if (UserInfoList.ContainsKey(info.UserId))
@@ -717,13 +717,13 @@ namespace RalmeNix.Projection.Service
                 case UserInfoTypeEnum.Response:
                     if (info.IsSuccess == "0")
                     {
-                        Log.Write(LogType.INFO, "ControlService.OnSocketZoomOut 缩小投影同步到pad失败 ", SocketMsg.BytesToString(content));
+                        Log.Write(LogType.Info, "ControlService.OnSocketZoomOut 缩小投影同步到pad失败 ", SocketMsg.BytesToString(content));
                     }
 
                     break;
             }
 
-            Log.Write(LogType.INFO, "ControlService.OnSocketZoomOut 缩小投影 End", SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.OnSocketZoomOut 缩小投影 End", SocketMsg.BytesToString(content));
         }
 
         /// <summary>
@@ -733,12 +733,12 @@ namespace RalmeNix.Projection.Service
         /// <param name="socket"></param>
         private void PreparePorjection(byte[] content, Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.PreparePorjection Start", "准备投影" + SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.PreparePorjection Start", "准备投影" + SocketMsg.BytesToString(content));
 
             var userInfo = new UserInfo();
             if (userInfo.InitByPrepareProjection(content) < 0)
             {
-                Log.Write(LogType.ERROR, "ControlService.PreparePorjection ", "用户信息格式错误" + SocketMsg.BytesToString(content));
+                Log.Write(LogType.Error, "ControlService.PreparePorjection ", "用户信息格式错误" + SocketMsg.BytesToString(content));
                 return;
             }
 
@@ -759,7 +759,7 @@ namespace RalmeNix.Projection.Service
             {
                 if (UserInfoList.Count >= ProjectionPanel.DefaultMaxProjection)
                 {
-                    Log.Write(LogType.ERROR, "ControlService.PreparePorjection ", "投影人数超过 " + ProjectionPanel.DefaultMaxProjection);
+                    Log.Write(LogType.Error, "ControlService.PreparePorjection ", "投影人数超过 " + ProjectionPanel.DefaultMaxProjection);
                     ResponsePreparePorjection(false, userInfo.ToStringWithOutStatus(), socket);
                     return;
                 }
@@ -773,7 +773,7 @@ namespace RalmeNix.Projection.Service
                 }
                 else
                 {
-                    Log.Write(LogType.INFO, "ControlService.PreparePorjection ", "更新用户信息" + SocketMsg.BytesToString(content));
+                    Log.Write(LogType.Info, "ControlService.PreparePorjection ", "更新用户信息" + SocketMsg.BytesToString(content));
                     var user = UserInfoList[userInfo.UserId] as UserInfo;
                     if (user != null)
                     {
@@ -786,7 +786,7 @@ namespace RalmeNix.Projection.Service
                     }
                     else
                     {
-                        Log.Write(LogType.ERROR, "ControlService.PreparePorjection ", "更新用户信息 用户缓存列表中用户信息为空" + SocketMsg.BytesToString(content));
+                        Log.Write(LogType.Error, "ControlService.PreparePorjection ", "更新用户信息 用户缓存列表中用户信息为空" + SocketMsg.BytesToString(content));
                     }
                 }
             }
@@ -830,7 +830,7 @@ namespace RalmeNix.Projection.Service
 
                 recordCommonSvc.SubmitRecordCommon(RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon.RecordCommonType.Type_240210, recordCommonReq);
 
-                Log.Write(LogType.INFO, "ControlService.PreparePorjection Start", "准备投影" + SocketMsg.BytesToString(content));
+                Log.Write(LogType.Info, "ControlService.PreparePorjection Start", "准备投影" + SocketMsg.BytesToString(content));
             });
         }
 
@@ -863,7 +863,7 @@ namespace RalmeNix.Projection.Service
             string userId, userName;
             if (!UserInfo.GetUserName(content, out userId, out userName))
             {
-                Log.Write(LogType.ERROR, "ControlService.OnSetUserName ", "分离用户名错误");
+                Log.Write(LogType.Error, "ControlService.OnSetUserName ", "分离用户名错误");
                 return;
             }
 
@@ -915,12 +915,12 @@ namespace RalmeNix.Projection.Service
         /// <param name="socket"></param>
         public void ShutdownProjection(byte[] content, Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.ShutdownProjection Start", "关闭单个投影" + SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.ShutdownProjection Start", "关闭单个投影" + SocketMsg.BytesToString(content));
 
             var userInfo = new UserInfo();
             if (userInfo.InitByPrepareProjection(content) < 0)
             {
-                Log.Write(LogType.ERROR, "ControlService.ShutdownProjection ", "用户信息格式错误" + SocketMsg.BytesToString(content));
+                Log.Write(LogType.Error, "ControlService.ShutdownProjection ", "用户信息格式错误" + SocketMsg.BytesToString(content));
                 return;
             }
 
@@ -937,7 +937,7 @@ namespace RalmeNix.Projection.Service
             {
                 //用户id不存在
                 SendNoSuchUserInfo(userInfo.ToStringWithOutStatus(), socket);
-                Log.Write(LogType.ERROR, "ControlService.ShutdownProjection ", "无此用户: " + userInfo.UserId);
+                Log.Write(LogType.Error, "ControlService.ShutdownProjection ", "无此用户: " + userInfo.UserId);
                 return;
             }
 
@@ -949,7 +949,7 @@ namespace RalmeNix.Projection.Service
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger()
                       .NotifyColleagues(ProjectionMsg.MSG_PROJECTION_CLEAR_ONE, tempUserInfo.UserId);
                 
-                Log.Write(LogType.INFO, "ControlService.ShutdownProjection ", "数据请求尚未到达时,关闭指令已经到达" + SocketMsg.BytesToString(content));
+                Log.Write(LogType.Info, "ControlService.ShutdownProjection ", "数据请求尚未到达时,关闭指令已经到达" + SocketMsg.BytesToString(content));
             }
             else
             {
@@ -994,7 +994,7 @@ namespace RalmeNix.Projection.Service
                 .NotifyColleagues(ProjectionMsg.MSG_PROJECTION_ALL_CLOSED);
             }
 
-            Log.Write(LogType.INFO, "ControlService.ShutdownProjection End", "关闭单个投影" + SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.ShutdownProjection End", "关闭单个投影" + SocketMsg.BytesToString(content));
         }
 
         private void HideProjection()
@@ -1019,7 +1019,7 @@ namespace RalmeNix.Projection.Service
 
         private void SyncOtherApplication(Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.SyncOtherApplication Start", "同步给其他应用程序名单");
+            Log.Write(LogType.Info, "ControlService.SyncOtherApplication Start", "同步给其他应用程序名单");
             var userIdList = string.Empty;
             var i = 0;
             lock (UserInfoList.SyncRoot)
@@ -1045,7 +1045,7 @@ namespace RalmeNix.Projection.Service
             msg.Size = msg.Content.Length;
             SendMsgButTheSocket(msg, socket);
 
-            Log.Write(LogType.INFO, "ControlService.SyncOtherApplication End", "同步投影名单:" + SocketMsg.ToString(msg));
+            Log.Write(LogType.Info, "ControlService.SyncOtherApplication End", "同步投影名单:" + SocketMsg.ToString(msg));
         }
 
         private void HeartBeat(object sender, ElapsedEventArgs e)
@@ -1053,7 +1053,7 @@ namespace RalmeNix.Projection.Service
             var socketMsg = new SocketMsg {Type = 117440517, Size = 0 };
             if (AsyncSendMsg(socketMsg) == false)
             {
-                Log.Write(LogType.ERROR, "发送心跳消息 失败", "");
+                Log.Write(LogType.Error, "发送心跳消息 失败", "");
             }
 
             if (_heartBeatTimer != null)
@@ -1102,7 +1102,7 @@ namespace RalmeNix.Projection.Service
         /// </summary>
         public void SendNoSuchUserInfo(string content, Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.SendNoSuchUserInfo Start", "发送无此用户回应");
+            Log.Write(LogType.Info, "ControlService.SendNoSuchUserInfo Start", "发送无此用户回应");
 
             var msg = new SocketMsg
                 {
@@ -1112,7 +1112,7 @@ namespace RalmeNix.Projection.Service
             msg.Size = msg.Content == null ? 0 : msg.Content.Length;
             SendMsg(msg, socket);
 
-            Log.Write(LogType.INFO, "ControlService.SendNoSuchUserInfo End", "发送无此用户回应:" + SocketMsg.ToString(msg));
+            Log.Write(LogType.Info, "ControlService.SendNoSuchUserInfo End", "发送无此用户回应:" + SocketMsg.ToString(msg));
         }
 
         /// <summary>
@@ -1120,12 +1120,12 @@ namespace RalmeNix.Projection.Service
         /// </summary>
         private void ResponsePorjectionZoomIn(byte[] content, bool isSuccess, Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.ResponsePorjectionZoomIn 响应放大投影 Start", SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.ResponsePorjectionZoomIn 响应放大投影 Start", SocketMsg.BytesToString(content));
 
             var info = UserInfo.GetUserInfoByByte(content);
             if (info == null)
             {
-                Log.Write(LogType.ERROR, "ControlService.ResponsePorjectionZoomIn ", "用户信息格式错误" + SocketMsg.BytesToString(content));
+                Log.Write(LogType.Error, "ControlService.ResponsePorjectionZoomIn ", "用户信息格式错误" + SocketMsg.BytesToString(content));
                 return;
             }
 
@@ -1137,7 +1137,7 @@ namespace RalmeNix.Projection.Service
             msg.Size = msg.Content.Length;
             SendMsg(msg, socket);
 
-            Log.Write(LogType.INFO, "ControlService.ResponsePorjectionZoomIn 响应放大投影 End", SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.ResponsePorjectionZoomIn 响应放大投影 End", SocketMsg.BytesToString(content));
         }
 
         /// <summary>
@@ -1145,12 +1145,12 @@ namespace RalmeNix.Projection.Service
         /// </summary>
         private void ResponsePorjectionZoomOut(byte[] content, bool isSuccess, Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.ResponsePorjectionZoomOut 响应缩小投影 Start", SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.ResponsePorjectionZoomOut 响应缩小投影 Start", SocketMsg.BytesToString(content));
 
             var info = UserInfo.GetUserInfoByByte(content);
             if (info == null)
             {
-                Log.Write(LogType.ERROR, "ControlService.ResponsePorjectionZoomOut ", "用户信息格式错误" + SocketMsg.BytesToString(content));
+                Log.Write(LogType.Error, "ControlService.ResponsePorjectionZoomOut ", "用户信息格式错误" + SocketMsg.BytesToString(content));
                 return;
             }
 
@@ -1162,7 +1162,7 @@ namespace RalmeNix.Projection.Service
             msg.Size = msg.Content.Length;
             SendMsg(msg, socket);
 
-            Log.Write(LogType.INFO, "ControlService.ResponsePorjectionZoomOut 响应缩小投影 End", SocketMsg.BytesToString(content));
+            Log.Write(LogType.Info, "ControlService.ResponsePorjectionZoomOut 响应缩小投影 End", SocketMsg.BytesToString(content));
         }
 
         /// <summary>
@@ -1170,7 +1170,7 @@ namespace RalmeNix.Projection.Service
         /// </summary>
         private void ResponseShutdownAllPorjection(string content, bool isSuccess, Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.ResponseShutdownAllPorjection Start", "响应关闭全部投影");
+            Log.Write(LogType.Info, "ControlService.ResponseShutdownAllPorjection Start", "响应关闭全部投影");
 
             if (isSuccess)
             {
@@ -1185,7 +1185,7 @@ namespace RalmeNix.Projection.Service
             msg.Size = msg.Content == null ? 0 : msg.Content.Length;
             SendMsg(msg, socket);
 
-            Log.Write(LogType.INFO, "ControlService.ResponseShutdownAllPorjection End", "响应关闭全部投影:" + SocketMsg.ToString(msg));
+            Log.Write(LogType.Info, "ControlService.ResponseShutdownAllPorjection End", "响应关闭全部投影:" + SocketMsg.ToString(msg));
         }
 
         /// <summary>
@@ -1193,7 +1193,7 @@ namespace RalmeNix.Projection.Service
         /// </summary>
         private void ResponsePreparePorjection(bool isSuccess, string userInfo, Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.ResponsePreparePorjection Start", "回应准备投影");
+            Log.Write(LogType.Info, "ControlService.ResponsePreparePorjection Start", "回应准备投影");
 
             var result = isSuccess ? "1" : "0";
             result = result + "_" + userInfo;
@@ -1206,7 +1206,7 @@ namespace RalmeNix.Projection.Service
             msg.Size = msg.Content.Length;
             SendMsg(msg, socket);
 
-            Log.Write(LogType.INFO, "ControlService.ResponsePreparePorjection End", "回应准备投影" + SocketMsg.ToString(msg));
+            Log.Write(LogType.Info, "ControlService.ResponsePreparePorjection End", "回应准备投影" + SocketMsg.ToString(msg));
         }
 
         /// <summary>
@@ -1224,17 +1224,17 @@ namespace RalmeNix.Projection.Service
 
             if (typeSent && sizeSent && contentSent)
             {
-                Log.Write(LogType.INFO, "SendMsg 同步发送消息成功   msg: " + SocketMsg.ToString(msg), "");
+                Log.Write(LogType.Info, "SendMsg 同步发送消息成功   msg: " + SocketMsg.ToString(msg), "");
             }
             else
             {
-                Log.Write(LogType.ERROR, "SendMsg 同步发送消息失败   msg: " + SocketMsg.ToString(msg), "");
+                Log.Write(LogType.Error, "SendMsg 同步发送消息失败   msg: " + SocketMsg.ToString(msg), "");
             }
         }
 
         private void SyncUserList(Socket socket)
         {
-            Log.Write(LogType.INFO, "ControlService.SyncUserList Start", "同步投影名单");
+            Log.Write(LogType.Info, "ControlService.SyncUserList Start", "同步投影名单");
             var userIdList = string.Empty;
             var i = 0;
             lock (UserInfoList.SyncRoot)
@@ -1259,27 +1259,27 @@ namespace RalmeNix.Projection.Service
             msg.Size = msg.Content.Length;
             SendMsg(msg, socket);
 
-            Log.Write(LogType.INFO, "ControlService.SyncUserList End", "同步投影名单:" + SocketMsg.ToString(msg));
+            Log.Write(LogType.Info, "ControlService.SyncUserList End", "同步投影名单:" + SocketMsg.ToString(msg));
         }
 
         private void SendFinishClassMsg()
         {
-            Log.Write(LogType.INFO, "ControlService.SendFinishClassMsg Start", "发送下课消息");
+            Log.Write(LogType.Info, "ControlService.SendFinishClassMsg Start", "发送下课消息");
 
             var msg = new SocketMsg { Type = 50397189, Size = 0 };
             SendMsgToAllSocket(msg, true);
 
-            Log.Write(LogType.INFO, "ControlService.SendFinishClassMsg End", "发送下课消息");
+            Log.Write(LogType.Info, "ControlService.SendFinishClassMsg End", "发送下课消息");
         }
 
         public void SendShutdownAllProjectionMsg()
         {
-            Log.Write(LogType.INFO, "ControlService.SendShutdownAllProjectionMsg Start", "向发送关闭全部投影");
+            Log.Write(LogType.Info, "ControlService.SendShutdownAllProjectionMsg Start", "向发送关闭全部投影");
 
             var msg = new SocketMsg { Type = 83886085, Size = 0 };
             SendMsgToAllSocket(msg, true);
 
-            Log.Write(LogType.INFO, "ControlService.SendShutdownAllProjectionMsg End", "向发送关闭全部投影");
+            Log.Write(LogType.Info, "ControlService.SendShutdownAllProjectionMsg End", "向发送关闭全部投影");
         }
 
         private void SendMsgByVisiual(DataSession session, int controlMsgType)

@@ -16,7 +16,7 @@ using RalmeNix.JsonModel.System.getVncInfo;
 using RalmeNix.Projection.Enum;
 using RalmeNix.Projection.Model;
 using RalmeNix.Projection.View;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Utils;
 
 namespace RalmeNix.Projection.Service
@@ -63,17 +63,17 @@ namespace RalmeNix.Projection.Service
         {
             if (socket != null)
             {
-                Log.Write(Log.LogType.info, "DataService.RemoveSession", "Start ", string.Empty);
+                Log.Write(Log.LogType.Info, "DataService.RemoveSession", "Start ", string.Empty);
 
                 //判断视图缓存里面是否存在这个key
                 if (_sessions.ContainsKey(socket))
                 {
-                    Log.Write(Log.LogType.info, "DataService.RemoveSession", "End ", string.Empty);
+                    Log.Write(Log.LogType.Info, "DataService.RemoveSession", "End ", string.Empty);
                     // 不会点击关闭，但是学生完全退出了，需要关闭其之前登录过的投影服务端的数据socket 只关闭socket
                     return OnlyShutDownDataSocket(socket);
                 }
             }
-            Log.Write(Log.LogType.info, "DataService.RemoveSession", "待移除的投影为空 ", string.Empty);
+            Log.Write(Log.LogType.Info, "DataService.RemoveSession", "待移除的投影为空 ", string.Empty);
             return -1;
         }
 
@@ -84,7 +84,7 @@ namespace RalmeNix.Projection.Service
         /// <returns></returns>
         private int OnlyShutDownDataSocket(Socket socket)
         {
-            Log.Write(Log.LogType.info, "DataService.OnlyShutDownDataSocket", "start ", string.Empty);
+            Log.Write(Log.LogType.Info, "DataService.OnlyShutDownDataSocket", "start ", string.Empty);
             SocketMsg msg = new SocketMsg();
             msg.Type = 117440773;
             msg.Size = 0;
@@ -114,13 +114,13 @@ namespace RalmeNix.Projection.Service
                 {
                     int screenPosition = session.Index;
                     session.Dispose();
-                    Log.Write(Log.LogType.info, "Remove _sessions.count = " + _sessions.Count, "", string.Empty);
+                    Log.Write(Log.LogType.Info, "Remove _sessions.count = " + _sessions.Count, "", string.Empty);
                     lock (_sessions.SyncRoot)
                     {
                         _sessions.Remove(socket);
                     }
                     //投影不关闭只删除该socket
-                    Log.Write(Log.LogType.info, "DataService.OnlyShutDownDataSocket", "end ", string.Empty);
+                    Log.Write(Log.LogType.Info, "DataService.OnlyShutDownDataSocket", "end ", string.Empty);
                     return screenPosition;
                 }
                 else
@@ -138,7 +138,7 @@ namespace RalmeNix.Projection.Service
         public int ShutDownDataSocket(Socket socket, string userId = null)
         {
             
-            Log.Write(Log.LogType.info, "DataService.ShutDownDataSocket", "start ", string.Empty);
+            Log.Write(Log.LogType.Info, "DataService.ShutDownDataSocket", "start ", string.Empty);
 
             SocketMsg msg = new SocketMsg();
             msg.Type = 117440773;
@@ -182,8 +182,8 @@ namespace RalmeNix.Projection.Service
                 {
                     _sessions.Remove(socket);
                 }
-                Log.Write(Log.LogType.info, "Remove _sessions.count = " + _sessions.Count, "", string.Empty);
-                Log.Write(Log.LogType.info, "DataService.ShutDownDataSocket", "end ", string.Empty);
+                Log.Write(Log.LogType.Info, "Remove _sessions.count = " + _sessions.Count, "", string.Empty);
+                Log.Write(Log.LogType.Info, "DataService.ShutDownDataSocket", "end ", string.Empty);
                 return 0;
             }
             else
@@ -203,7 +203,7 @@ namespace RalmeNix.Projection.Service
                 {
                     _sessions.Add(socket, session);
                 }
-                Log.Write(Log.LogType.info, "add _sessions.count = " + _sessions.Count, "", string.Empty);
+                Log.Write(Log.LogType.Info, "add _sessions.count = " + _sessions.Count, "", string.Empty);
 
                 session.StartReadMsg();
             }
@@ -434,7 +434,7 @@ namespace RalmeNix.Projection.Service
 
         private VerifyResultEnum VerifyUserInfo(Socket newSocket, out Socket oldSocket, SocketMsg msg, out string userName, out int screenPosition)
         {
-            Log.Write(Log.LogType.info, "DataService.VerifyUserInfo Start", "验证用户信息" + SocketMsg.ToString(msg), string.Empty);
+            Log.Write(Log.LogType.Info, "DataService.VerifyUserInfo Start", "验证用户信息" + SocketMsg.ToString(msg), string.Empty);
             UserInfo curUserInfo = new UserInfo();
             if (curUserInfo.InitByPrepareProjection(msg.Content) < 0)
             {
@@ -486,7 +486,7 @@ namespace RalmeNix.Projection.Service
 
             userName = saveUserInfo.UserName;
 
-            Log.Write(Log.LogType.info, "DataService.VerifyUserInfo End", "验证用户信息" + SocketMsg.ToString(msg), string.Empty);
+            Log.Write(Log.LogType.Info, "DataService.VerifyUserInfo End", "验证用户信息" + SocketMsg.ToString(msg), string.Empty);
 
 
             if (string.IsNullOrEmpty(curUserInfo.ScreenPosition))

@@ -13,11 +13,11 @@ using RalmeNix.Projection.Enum;
 using RalmeNix.Projection.Model;
 using RalmeNix.Projection.Utils;
 using RalmeNix.Projection.View;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using static AiTheacher.LaunchUtils.Log;
+using static MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.Projection.Service
 {

@@ -1,7 +1,7 @@
 using System.Text;
 using System.Windows;
 using System.Windows.Forms;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Projection.Utils
 {

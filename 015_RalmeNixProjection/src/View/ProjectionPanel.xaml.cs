@@ -11,7 +11,7 @@ using RalmeNix.Projection.Enum;
 using RalmeNix.Projection.Model;
 using RalmeNix.Projection.Service;
 using RalmeNix.Projection.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Utils;
 
 namespace RalmeNix.Projection.View

@@ -76,7 +76,7 @@ namespace RalmeNix.Projection.View {
         
         public void Active(object reserve)
         {
-            if (reserve is string && AiTheacher.LaunchUtils.EnumUtils.EnumToString(AddinService.Enum.Resource.HotType.ProjectionView).Equals(reserve.ToString()))
+            if (reserve is string && MelroRex.LaunchUtils.EnumUtils.EnumToString(AddinService.Enum.Resource.HotType.ProjectionView).Equals(reserve.ToString()))
             {
                 _projectionViewModel.ProjectionViewEnum = RalmeNix.Projection.Enum.ProjectionViewEnum.StudentsView;
             }

@@ -81,7 +81,7 @@ namespace RalmeNix.Projection.View {
         private void OnDataInit(RalmeNix.Projection.Model.DataInitModel model)
         {
             //最大化
-            AiTheacher.LaunchUtils.DispatcherUtils.Invoke(delegate {
+            MelroRex.LaunchUtils.DispatcherUtils.Invoke(delegate {
                 if(model.Position != RalmeNix.Projection.View.ProjectionPanel.DefaultMaxProjection){
                     //不是指定窗口
                     return;
@@ -92,7 +92,7 @@ namespace RalmeNix.Projection.View {
         
         private void ShutdownSession(RalmeNix.Projection.Model.DataSession session)
         {
-            AiTheacher.LaunchUtils.DispatcherUtils.Invoke(delegate {
+            MelroRex.LaunchUtils.DispatcherUtils.Invoke(delegate {
                 if (object.Equals(VideoShow.Session , session)){
                     VideoShow.Clear();
                 }
@@ -104,7 +104,7 @@ namespace RalmeNix.Projection.View {
             int position;
             if(int.TryParse(user.ScreenPosition, out position)){
                 if (position == RalmeNix.Projection.View.ProjectionPanel.DefaultMaxProjection) {
-                    AiTheacher.LaunchUtils.DispatcherUtils.Invoke(delegate {
+                    MelroRex.LaunchUtils.DispatcherUtils.Invoke(delegate {
                         VideoShow.SetUserName(user.UserName, user.UserId, user.ScreenPosition);
                     });
                 }

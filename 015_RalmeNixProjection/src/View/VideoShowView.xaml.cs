@@ -9,7 +9,7 @@ using RalmeNix.Projection.Utils.DecodeOut;
 using RalmeNix.Projection.View;
 using RalmeNix.UIResources.Controls;
 using System.Windows.Threading;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Core;
 using AddinService.Message;
 using System.Timers;
@@ -101,7 +101,7 @@ lock(videoShow.SyncRoot){
         /// </summary>
         private void _checkTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            AiTheacher.LaunchUtils.DispatcherUtils.Invoke(delegate
+            MelroRex.LaunchUtils.DispatcherUtils.Invoke(delegate
             {
                 StateEnum = ProjectionStateEnum.Failed;
             });

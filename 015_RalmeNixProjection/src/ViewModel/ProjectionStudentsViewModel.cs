@@ -21,7 +21,7 @@ using RalmeNix.Projection.Model;
 using RalmeNix.Projection.Service;
 using RalmeNix.Projection.Utils;
 using RalmeNix.Projection.View;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Projection.ViewModel
 {
@@ -505,7 +505,7 @@ namespace RalmeNix.Projection.ViewModel
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.ERROR, ex.Message);
+                    Log.Write(Log.LogType.Error, ex.Message);
                 }
             });
         }
@@ -540,13 +540,13 @@ namespace RalmeNix.Projection.ViewModel
 
             if(!b)
             {
-                Log.Write(Log.LogType.ERROR, null != resp ? resp.serverResult.resultMessage : ex.StackTrace, "投影获取班级学生失败");
+                Log.Write(Log.LogType.Error, null != resp ? resp.serverResult.resultMessage : ex.StackTrace, "投影获取班级学生失败");
                 return;
             }
 
             if (resp.studentInfoList.IsEmpty())
             {
-                Log.Write(Log.LogType.ERROR, "班级无学生", "获取学生座位表失败");
+                Log.Write(Log.LogType.Error, "班级无学生", "获取学生座位表失败");
                 DispatcherUtils.Invoke(() => NobodyOnline = true);
                 return;
             }

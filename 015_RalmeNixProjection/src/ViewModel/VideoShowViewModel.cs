@@ -7,7 +7,7 @@ using RalmeNix.Projection.Service;
 using System.Windows;
 using System.Windows.Controls;
 using AddinService.Message;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Projection.ViewModel
 {

@@ -4,7 +4,7 @@ using System.IO;
 using AddinService.EventArgs.Resource;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.ResourceFlow.Base;
 using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model.Resource;

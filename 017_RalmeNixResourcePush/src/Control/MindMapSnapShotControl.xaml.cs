@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using AddinService.Interface.MindMap.Service;
 using AddinService.Message;
 using AddinService.Model.Ratio;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 
 namespace RalmeNix.ResourcePush.Control
 {

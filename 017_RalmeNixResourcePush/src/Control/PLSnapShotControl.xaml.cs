@@ -12,7 +12,7 @@ using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.ResourcePush.Service;
 using RalmeNix.ResourcePush.ViewModel.RatioViewModel;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows.Input;
 
 namespace RalmeNix.ResourcePush.Control

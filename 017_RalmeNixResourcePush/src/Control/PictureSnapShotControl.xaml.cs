@@ -3,7 +3,7 @@ using AddinService.Interface.TeachCenter;
 using AddinService.Model.Ratio;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.PushResource.GetContentPutAnswer;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Enum.ResourcePlayer;
 using System.Windows;
 using System.Windows.Input;

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using RalmeNix.UIResources;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.GlobalLanguage;
 using System.Windows.Data;
 

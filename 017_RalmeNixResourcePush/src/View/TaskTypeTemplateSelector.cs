@@ -1,5 +1,5 @@
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -13,7 +13,7 @@ using System.Windows.Input;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.TeachCenter;
@@ -33,7 +33,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.ResourcePush.Service;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.LaunchMVVM.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Action = System.Action;
 
 #endregion

@@ -11,7 +11,7 @@ using RalmeNix.UIResources.Controls;
 using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.ResourcePlayer;
 using RalmeNix.Core.Interface.Message;
 using AddinService.Enum.ResourcePlayer;

@@ -6,7 +6,7 @@ using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.WorksLibrary.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.WorksLibrary.Controls
 {

@@ -8,7 +8,7 @@ using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.WorksLibrary.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.WorksLibrary.Controls
 {

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.WorksLibrary.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.WorksLibrary.Controls
 {

@@ -25,7 +25,7 @@ using RalmeNix.Utils;
 using RalmeNix.WorksLibrary.Service;
 
 using MelroRex.LaunchUtils;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.CommonUIControl.QueryControl;
 using System.Windows.Media;
 

@@ -17,7 +17,7 @@ using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.WorksLibrary.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.WorksLibrary.View
 {

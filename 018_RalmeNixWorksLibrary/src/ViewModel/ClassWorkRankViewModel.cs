@@ -18,7 +18,7 @@ using RalmeNix.WorksLibrary.Helper;
 using MelroRex.LaunchUtils;
 using AddinService.Model.WorksLibrary;
 using AddinService.Model.Resource;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.WorksLibrary.View;
 
 namespace RalmeNix.WorksLibrary.ViewModel

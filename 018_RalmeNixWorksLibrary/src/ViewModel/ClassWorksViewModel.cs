@@ -7,7 +7,7 @@ using System.Windows.Input;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.ResourcePlayer.Service;
 using AddinService.Interface.ResourcePlayer.ViewModel;
 using AddinService.Message;

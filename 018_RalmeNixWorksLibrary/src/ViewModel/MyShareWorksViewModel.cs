@@ -14,7 +14,7 @@ using RalmeNix.JsonModel.WorksLibrary.removePictureFromClassCatalog;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.CommonUIControl.QueryControl;
 using RalmeNix.WorksLibrary.Helper;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.JsonModel.WorksLibrary;
 using AddinService.Model.WorksLibrary;
 using AddinService.Model.Resource;

@@ -6,7 +6,7 @@ using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.LaunchMVVM.ViewModel;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.BusinessCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Topic.ChoklUpload;

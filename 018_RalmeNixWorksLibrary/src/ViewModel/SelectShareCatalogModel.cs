@@ -11,7 +11,7 @@ using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.JsonModel.Topic.GetTeachClassList;
 using RalmeNix.JsonModel.WorksLibrary.getPicAndCatalog;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog;
 namespace RalmeNix.WorksLibrary.ViewModel
 {

@@ -497,7 +497,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             {
                 Directory.CreateDirectory(MediaConverDir);
             }
-            Log.Write(Log.LogType.Infomation, "删除压缩临时文件夹", "", "");
+            Log.Write(Log.LogType.Info, "删除压缩临时文件夹", "", "");
             string[] supportFileFilter = SuppotFileTypes.Select(ext => "*." + ext).ToArray();
             string flt = string.Join(";", supportFileFilter);
             List<string> fileList =
@@ -2197,7 +2197,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             {
                 FileUtils.DeleteWholeDir(MediaConverDir);
             }
-            Log.Write(Log.LogType.Infomation, "删除音频转码目录", "", "");
+            Log.Write(Log.LogType.Info, "删除音频转码目录", "", "");
             return true;
         }
 

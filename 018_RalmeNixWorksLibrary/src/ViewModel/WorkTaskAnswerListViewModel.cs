@@ -27,7 +27,7 @@ using AddinService.Model.TeachTask;
 using RalmeNix.WorksLibrary.Helper;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.WorksLibrary.View;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.LaunchMVVM.Model;
 using AddinService.Interface.BusinessCommon;
 using RalmeNix.Core;

@@ -40,7 +40,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
     using RalmeNix.LaunchMVVM.Utils;
     using RalmeNix.LaunchMVVM.ViewModel;
     using RalmeNix.WorksLibrary.Helper;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using RalmeNix.WorksLibrary.Language;
     using RalmeNix.WorksLibrary.Service;
     using RalmeNix.CommonUIControl.PushManger;
@@ -50,10 +50,10 @@ namespace RalmeNix.WorksLibrary.ViewModel
     using RalmeNix.UIResources.Enums;
     using RalmeNix.UIResources.Controls;
     using AddinService.Interface.BusinessFramework;
-    using AddinService.Interface.CoreService;
+    using static AddinService.Interface.CoreService;
     using AddinService.Interface.BusinessCommon;
     using System.Collections.ObjectModel;
-    using AiTheacher.LaunchUtils.StringUtils;
+    using MelroRex.LaunchUtils.StringUtils;
 
     /// <summary>
     /// 资源管理器组件签约
@@ -374,7 +374,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     picId = CurrentSelectPicture.picId,
                     contentType = "1",
                     creatorId = userId,
-                    content = AiTheacher.LaunchUtils.StringUtils.SpecialSignConvert.SignToCharsEx(MyselefComments)
+                    content = MelroRex.LaunchUtils.StringUtils.SpecialSignConvert.SignToCharsEx(MyselefComments)
                 };
 
                 var itemService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<addPictureCommentReq, addPictureCommentResp>();

@@ -2,7 +2,7 @@ using System.Windows.Input;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Model.Resource;

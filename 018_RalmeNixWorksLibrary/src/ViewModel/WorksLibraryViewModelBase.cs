@@ -7,7 +7,7 @@ using System.Windows.Input;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using AddinService.Model.Pagination;
 using AddinService.Model.Resource;

@@ -16,7 +16,7 @@ using RalmeNix.WorksLibrary.Helper;
 using RalmeNix.WorksLibrary.Language;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.WorksLibrary.View;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;

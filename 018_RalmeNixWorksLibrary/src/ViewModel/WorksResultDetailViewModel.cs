@@ -29,12 +29,12 @@ using AddinService.Model.TeachTask;
 using AddinService.Model.Pagination;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.BusinessLaunchCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.CommonUIControl.StudentSelector;
 using RalmeNix.JsonModel.PrepareLesson;
 using AddinService.Model.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.WorksLibrary.Helper;
 using RalmeNix.Utils.TrainingWork;
@@ -44,8 +44,8 @@ using RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog;
 using RalmeNix.JsonModel.WorksLibrary.deleteClassPicture;
 using AddinService.Enum.Resource;
 using System.Windows.Controls;
-using AiTheacher.LaunchUtils.StringUtils;
-using AiTheacher.LaunchUtils.Resource;
+using MelroRex.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils.Resource;
 using RalmeNix.BusinessCommon;
 using AddinService.Interface.BusinessCommon;
 using RalmeNix.Utils.Controls.Button;
@@ -708,7 +708,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             }
             else if (pic.resourceType == "6")
             {
-                string ext = AiTheacher.LaunchUtils.FileUtils.GetFileExtNonePoint(pic.picUrl);
+                string ext = MelroRex.LaunchUtils.FileUtils.GetFileExtNonePoint(pic.picUrl);
                 // Document works (type "6") are mapped by URL extension. Unknown extensions, and
                 // both old and new Office formats, are grouped under "doc", "xls" or "ppt".
                 switch (ext.ToLower())

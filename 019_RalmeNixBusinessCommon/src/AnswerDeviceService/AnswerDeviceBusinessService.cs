@@ -4,7 +4,7 @@ using AddinService.Interface.BusinessFramework;
 using BusinessLaunchCommon;
 using RalmeNix.JsonModel.Teach.GetAnsweringDeviceEquipment;
 using RalmeNix.JsonModel.Teach.StartClassSuccess;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.AnswerDeviceService
 {
@@ -44,12 +44,12 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
             var isSuccess = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetAnsweringDeviceEquipmentReq, GetAnsweringDeviceEquipmentResp>().GetJsonData(req, out resp, true);
             if (!isSuccess)
             {
-                Log.Write(Log.LogType.ERROR, "获取学生设备绑定关系失败");
+                Log.Write(Log.LogType.Error, "获取学生设备绑定关系失败");
                 return;
             }
             if (resp == null || resp.studentDeviceList == null)
             {
-                Log.Write(Log.LogType.ERROR, "获取学生设备绑定关系失败");
+                Log.Write(Log.LogType.Error, "获取学生设备绑定关系失败");
                 return;
             }
             //写入白名单

@@ -4,7 +4,7 @@ using AddinService.Interface.BusinessFramework;
 using RalmeNix.BusinessFramework.BaseBusiness.SunVoteImport;
 using RalmeNix.BusinessFramework.Utils.SunVoteImport;
 using RalmeNix.Core;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.AnswerDeviceService
 {

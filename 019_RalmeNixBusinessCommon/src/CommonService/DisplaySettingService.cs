@@ -7,8 +7,8 @@ using AddinService.Model.BusinessFramework;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.System.getVncInfo;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using AddinService.Message.BusinessFramework;
 using RalmeNix.Core;
 

@@ -6,7 +6,7 @@ using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.JsonModel.WebSearch;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.CommonService
 {

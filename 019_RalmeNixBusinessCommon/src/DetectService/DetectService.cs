@@ -7,7 +7,7 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.DataAcquisition.SubmitDeviceAndSoftWare;
 using RalmeNix.JsonModel.DataAcquisition.SubmitDeviceInfo;
 using RalmeNix.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Microsoft.Win32;
 using System.IO;
 

@@ -9,7 +9,7 @@ using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.JsonModel.TaskRecord.getTeacherResourceType;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Utils;
 
 namespace RalmeNix.BusinessCommon.EvaluateService
@@ -95,7 +95,7 @@ namespace RalmeNix.BusinessCommon.EvaluateService
             if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetEvaluateItemListReq, GetEvaluateItemListResp>().GetJsonData(req, out resp, out resultDesc, true))
             {
                 _evaluateItemList = null;
-                Log.Write(Log.LogType.FatalError, resultDesc, "评分获取错误");
+                Log.Write(Log.LogType.Fatal, resultDesc, "评分获取错误");
                 return;
             }
             // Assigned before the image loop so the list is available even if some downloads are
@@ -130,7 +130,7 @@ namespace RalmeNix.BusinessCommon.EvaluateService
                             {
                                 if (!b)
                                 {
-                                    Log.Write(Log.LogType.FatalError, path, "下载评价项图片失败");
+                                    Log.Write(Log.LogType.Fatal, path, "下载评价项图片失败");
                                 }
                             };
                             string serurl = ServerUriService.GetServerUriByRelativePathOrFileId(evaluateSectionItemModule.displayUI, null);

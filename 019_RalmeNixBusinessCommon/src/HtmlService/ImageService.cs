@@ -13,7 +13,7 @@ using RalmeNix.Core.GlobalEntity;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.FileUpload;
 using RalmeNix.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.HtmlService
 {

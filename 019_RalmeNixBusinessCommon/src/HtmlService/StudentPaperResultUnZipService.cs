@@ -9,7 +9,7 @@ using RalmeNix.Core.Log;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Interface.BusinessFramework;
 using System.Drawing;
 

@@ -17,7 +17,7 @@ using RalmeNix.JsonModel.User.pcTeachingLogin;
 using RalmeNix.JsonModel.User.pcTeachingLogout;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
 using AddinService.Interface.RemoteService.SendInfoByAsync;
 using RalmeNix.Core;
@@ -30,7 +30,7 @@ using AddinService.Interface.PrepareCenter;
 using AddinService.Interface.PrepareCenter.Service;
 using RalmeNix.BusinessCommon.RemoteServices.SendInfoByAsyncServices;
 using RalmeNix.BusinessCommon.TeachControlMessageServices;
-using AiTheacher.LaunchUtils.Air;
+using MelroRex.LaunchUtils.Air;
 using System.Windows;
 using RalmeNix.BusinessCommon.NetService;
 

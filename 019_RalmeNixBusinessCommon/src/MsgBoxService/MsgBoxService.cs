@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
 using RalmeNix.Core;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using System.Windows.Interop;
@@ -164,7 +164,7 @@ namespace RalmeNix.BusinessCommon.MsgBoxService
                                {
                                    // Exceptions are logged and swallowed, so the caller just
                                    // receives Close.
-                                   Log.Write(Log.LogType.ERROR,e);
+                                   Log.Write(Log.LogType.Error,e);
                                }
                            }
                 );

@@ -5,7 +5,7 @@ using AddinService.Interface.Context;
 using AddinService.Interface.Runtime;
 using AddinService.Model.Runtime;
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Linq;
 
 namespace RalmeNix.BusinessCommon.PropcessControl
@@ -137,7 +137,7 @@ namespace RalmeNix.BusinessCommon.PropcessControl
         {
             if (part == null)
             {
-                Log.Write(Log.LogType.ERROR, "添加上下课部件失败", "TeachingService.AddPart", "");
+                Log.Write(Log.LogType.Error, "添加上下课部件失败", "TeachingService.AddPart", "");
                 return;
             }
 
@@ -174,7 +174,7 @@ namespace RalmeNix.BusinessCommon.PropcessControl
         {
             if (part == null)
             {
-                Log.Write(Log.LogType.ERROR, "移除上下课部件失败", "TeachingService.AddPart", "");
+                Log.Write(Log.LogType.Error, "移除上下课部件失败", "TeachingService.AddPart", "");
                 return;
             }
 
@@ -258,7 +258,7 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                         {
                             if (!startClassPart.PartStartTeaching(args, out error))
                             {
-                                Log.Write(Log.LogType.ERROR, error.ErrorMessage, "TeachingService.StartClass",
+                                Log.Write(Log.LogType.Error, error.ErrorMessage, "TeachingService.StartClass",
                                                       "");
                                 flag = false;
                                 // Stops the run here, unlike FinishClass, which runs every part
@@ -326,10 +326,10 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                         {
                             // Logs each part's type before it runs, so a hang or crash can be
                             // traced to that part.
-                            Log.Write(Log.LogType.INFO, finishClassPart.GetType().FullName, "下课流程");
+                            Log.Write(Log.LogType.Info, finishClassPart.GetType().FullName, "下课流程");
                             if (!finishClassPart.PartFinishClass(context, out errorMessage))
                             {
-                                Log.Write(Log.LogType.ERROR, errorMessage, finishClassPart.GetType().FullName,
+                                Log.Write(Log.LogType.Error, errorMessage, finishClassPart.GetType().FullName,
                                           "TeachingService.FinishClass");
                                 flag = false;
                             }

@@ -4,7 +4,7 @@ using AddinService.Interface.BusinessCommon;
 using AddinService.Model.SystemConfig;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.BusinessFramework.RemoteHelps;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.PushResourceServices
 {

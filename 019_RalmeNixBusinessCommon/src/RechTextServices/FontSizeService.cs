@@ -1,7 +1,7 @@
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessLaunchCommon;
 using System;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Enum.Business;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.StudyState;

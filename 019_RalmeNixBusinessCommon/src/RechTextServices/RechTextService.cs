@@ -1,7 +1,7 @@
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessLaunchCommon;
 using System.Collections.Generic;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.RechTextServices
 {

@@ -1,7 +1,7 @@
 using AddinService.Enum.Resource;
 using AddinService.Interface.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;
 using System;
 using System.Windows;

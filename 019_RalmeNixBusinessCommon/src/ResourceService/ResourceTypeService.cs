@@ -1,7 +1,7 @@
 using AddinService.Enum.Resource;
 using RalmeNix.BusinessCommon.RechTextServices;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Security.Principal;

@@ -12,8 +12,8 @@ using RalmeNix.BusinessFramework;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Utils;
-using AiTheacher.LaunchUtils;
-using Log = AiTheacher.LaunchUtils.Log;
+using MelroRex.LaunchUtils;
+using Log = MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.BusinessCommon.Ribbon
 {
@@ -117,7 +117,7 @@ namespace RalmeNix.BusinessCommon.Ribbon
 						// When reflection fails, the type-name string is put back so the tab still
 						// has content and the ribbon still loads.
 						item.FrameContent = str;
-						Log.Write(Log.LogType.DEBUG, ex.Message);
+						Log.Write(Log.LogType.Debug, ex.Message);
 					}
 				}
 			}
@@ -204,7 +204,7 @@ namespace RalmeNix.BusinessCommon.Ribbon
 				{
 					// The failing Key is logged before rethrowing, so a bad element can be found
 					// in the debug log.
-					Log.Write(Log.LogType.DEBUG, ex?.ToString() + "\r\n Ribbon Read setting file error:" + n.Attribute("Key"));
+					Log.Write(Log.LogType.Debug, ex?.ToString() + "\r\n Ribbon Read setting file error:" + n.Attribute("Key"));
 					throw ex;
 				}
 			});
@@ -230,7 +230,7 @@ namespace RalmeNix.BusinessCommon.Ribbon
 				}
 				catch (Exception ex)
 				{
-					Log.Write(Log.LogType.DEBUG, ex?.ToString() + "\r\n Ribbon Read setting file error:" + n.Attribute("Key"));
+					Log.Write(Log.LogType.Debug, ex?.ToString() + "\r\n Ribbon Read setting file error:" + n.Attribute("Key"));
 					throw ex;
 				}
 			});
@@ -277,7 +277,7 @@ namespace RalmeNix.BusinessCommon.Ribbon
 					}
 					catch (Exception ex)
 					{
-						Log.Write(Log.LogType.DEBUG, ex?.ToString() + "\r\n Ribbon Read setting file error:" + n.Attribute("Key"));
+						Log.Write(Log.LogType.Debug, ex?.ToString() + "\r\n Ribbon Read setting file error:" + n.Attribute("Key"));
 						throw ex;
 					}
 				}

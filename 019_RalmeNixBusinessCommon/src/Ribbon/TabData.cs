@@ -1,6 +1,6 @@
 using AddinService.Enum;
 using RalmeNix.LaunchMVVM.Command;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

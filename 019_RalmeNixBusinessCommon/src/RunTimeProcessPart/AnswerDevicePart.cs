@@ -2,7 +2,7 @@ using AddinService.Model.Runtime;
 using AddinService.KeyValueStore;
 using RalmeNix.BusinessCommon.AnswerDeviceService;
 using AddinService.Enum;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
 using AddinService.Interface.Runtime;

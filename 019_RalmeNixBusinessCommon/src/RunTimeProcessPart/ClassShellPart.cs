@@ -4,7 +4,7 @@ using AddinService.Interface.Runtime;
 using RalmeNix.BusinessCommon.Language;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using RalmeNix.JsonModel.Other.GetCurriculumWeekInfo;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon;
 namespace RalmeNix.BusinessCommon.RunTimeProcessPart
 {

@@ -3,7 +3,7 @@ using AddinService.Interface.Context;
 using AddinService.Interface.Runtime;
 using AddinService.Model.SystemConfig;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.RunTimeProcessPart
 {

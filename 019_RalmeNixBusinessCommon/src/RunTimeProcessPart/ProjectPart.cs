@@ -1,6 +1,6 @@
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
 using AddinService.Interface.Context;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Runtime;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using RalmeNix.Utils;

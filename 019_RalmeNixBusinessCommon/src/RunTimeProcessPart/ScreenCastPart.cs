@@ -3,7 +3,7 @@
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
 using AddinService.Interface.Context;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon;
 using AddinService.Interface.Runtime;
 using AddinService.Model.Runtime;

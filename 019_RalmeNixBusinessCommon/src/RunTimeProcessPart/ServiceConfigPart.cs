@@ -4,7 +4,7 @@ using AddinService.Interface.Context;
 using AddinService.Interface.Runtime;
 using RalmeNix.BusinessCommon.Language;
 using RalmeNix.BusinessCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.LoginServices;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.JsonModel.Other.GetDevicelogin;
@@ -13,7 +13,7 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Other.GetClassContentInfo;
 using RalmeNix.Utils.UiHelper;
 using RalmeNix.BusinessCommon.CommonService;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 namespace RalmeNix.BusinessCommon.RunTimeProcessPart
 {

@@ -4,7 +4,7 @@ using RalmeNix.BusinessCommon.LoginServices;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using AddinService.Enum;
 using AddinService.Interface.Runtime;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.RunTimeProcessPart
 {

@@ -5,7 +5,7 @@ using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessCommon.Xmpp;
 using RalmeNix.JsonModel.Other.GetDevicelogin;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.ServerConfig;
 using AddinService.Enum;
 using AddinService.Interface.Runtime;

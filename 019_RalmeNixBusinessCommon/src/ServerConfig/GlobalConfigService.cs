@@ -1,6 +1,6 @@
 using System;
 using AddinService.Interface.BusinessCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.JsonModel.Enum;
 
@@ -49,7 +49,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                 {
                     // A config read failure is logged at INFO and does not propagate; callers get
                     // the default of 5.
-                    Log.Write(AiTheacher.LaunchUtils.Log.LogType.INFO, ex.ToString());
+                    Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, ex.ToString());
                     return attachLimitNormalResDefaultValue;//如果异常就返回5张
                 }
             }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.JsonModel.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.ServerConfig
 {

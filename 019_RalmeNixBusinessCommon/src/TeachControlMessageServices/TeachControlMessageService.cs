@@ -20,7 +20,7 @@ using RalmeNix.JsonModel.Task.AddTask;
 using RalmeNix.JsonModel.System.receipt;
 using RalmeNix.JsonModel.System.sysTeachLogRecord;
 using RalmeNix.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.TeachControlMessageServices
 {
@@ -214,7 +214,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
         {
             if (resourceInfo == null)
             {
-                Log.Write(Log.LogType.ERROR, "获取推送参数失败！", "", "PushResource");
+                Log.Write(Log.LogType.Error, "获取推送参数失败！", "", "PushResource");
                 resultMsg = LanguageFactory.LanguageKeys.GlobalLanguage_PushingFailed;
                 return false;
             }
@@ -297,7 +297,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             bool result = BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddOrUpdateTaskReq, AddOrUpdateTaskResp>().GetJsonData(req, out resp, out message, true);
             if (!result)
             {
-                Log.Write(Log.LogType.ERROR, "授课推送资源失败", message, "");
+                Log.Write(Log.LogType.Error, "授课推送资源失败", message, "");
                 resultMsg = message;
                 return result;
             }

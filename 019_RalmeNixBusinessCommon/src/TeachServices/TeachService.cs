@@ -15,7 +15,7 @@ using RalmeNix.JsonModel.Teach.SubmitTeachingRecord;
 using AddinService.Enum;
 using AddinService.Enum.ResourcePlayer;
 using RalmeNix.BusinessCommon.ServerConfig;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.LaunchMVVM.Service;
 using AddinService.Interface.BusinessCommon;

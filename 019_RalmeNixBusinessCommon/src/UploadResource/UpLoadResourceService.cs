@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.BusinessCommon.ConstValue;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessLaunchCommon;
 using AddinService.Model;
 

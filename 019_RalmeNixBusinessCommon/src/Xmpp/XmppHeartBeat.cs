@@ -13,7 +13,7 @@ namespace RalmeNix.BusinessCommon.Xmpp
     using RalmeNix.BusinessCommon.ConstValue;
     using RalmeNix.BusinessCommon.Language;
     using RalmeNix.BusinessCommon.MsgBoxService;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using BusinessLaunchCommon;
 
     using UIResources.Enums;

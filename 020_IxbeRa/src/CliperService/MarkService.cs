@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using NetOffice.WordApi;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Reflection;
 using System.Text.RegularExpressions;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Xml;
 using System.IO;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using QuestionImport.Word;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace IxbeRa.CliperService
 {
@@ -648,7 +648,7 @@ namespace IxbeRa.CliperService
         private void BreakInternetPictureLinks(MSWordForImport wordForImport)
         {
             // The connection is checked once and used for both loops.
-            bool connect = AiTheacher.LaunchUtils.NetWorkUtils.InternetConnectionAvailable;
+            bool connect = MelroRex.LaunchUtils.NetWorkUtils.InternetConnectionAvailable;
             var shapes = wordForImport.Document.Shapes.Count;
             var inlineShapes = wordForImport.Document.InlineShapes.Count;
             if (shapes > 0)

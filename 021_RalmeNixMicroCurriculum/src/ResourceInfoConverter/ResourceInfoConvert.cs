@@ -37,7 +37,7 @@ namespace RalmeNix.MicroCurriculum.ResourceInfoConverter
                 if (resource.fileList != null)
                 {
                     //媒体文件
-                    var fileId = AiTheacher.LaunchUtils.EnumUtils.EnumToString(FileTypeEnum.MediaFile);
+                    var fileId = MelroRex.LaunchUtils.EnumUtils.EnumToString(FileTypeEnum.MediaFile);
                     // Only the first file of the media type is used; later media files are
                     // ignored.
                     foreach (var fileItem in resource.fileList)
@@ -57,7 +57,7 @@ namespace RalmeNix.MicroCurriculum.ResourceInfoConverter
                     AddInfo = addInfo,
                     EncryptInfo = new ResourceEncryptInfo
                     {
-                        EncryptState = (resource.encryptStates == AiTheacher.LaunchUtils.EnumUtils.EnumToString(EncryptStateEnum.EncryptSucceed)) ? ResourceEncryptStatus.GetSuccessDecryption() : ResourceEncryptStatus.GetNotDecryption(),
+                        EncryptState = (resource.encryptStates == MelroRex.LaunchUtils.EnumUtils.EnumToString(EncryptStateEnum.EncryptSucceed)) ? ResourceEncryptStatus.GetSuccessDecryption() : ResourceEncryptStatus.GetNotDecryption(),
                         ContentKey = resource.contentKey,//contentKey
                     },
                     ResourceDetails = null,
@@ -70,7 +70,7 @@ namespace RalmeNix.MicroCurriculum.ResourceInfoConverter
                     },
                     UriInfo = new ResourceUriInfo()
                     {
-                        IsStream = mediaFileInfo != null ? (mediaFileInfo.isStreamFile == AiTheacher.LaunchUtils.EnumUtils.EnumToString(BooleanEnum.Yes)) : false
+                        IsStream = mediaFileInfo != null ? (mediaFileInfo.isStreamFile == MelroRex.LaunchUtils.EnumUtils.EnumToString(BooleanEnum.Yes)) : false
                     },
                     SubContentType = resource.subContentType,
                 };

@@ -7,7 +7,7 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.EventHandler.Resource;
 using AddinService.Help;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.CoreService.Resource.Service;
 using AddinService.Interface.CoreService.TaskRecord.Tasks;
 using AddinService.Interface.CoreService.TaskRecord.View;

@@ -9,7 +9,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using AddinService.Model.TeachTask;
 using RalmeNix.JsonModel.MicroCurriculum;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.LaunchMVVM.Command;
@@ -233,7 +233,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
             catch (Exception ex)
             {
                 string message = string.Format("刷新微课程作答成果异常，失败信息: :{0}", ex.Message);
-                Log.Write(Log.LogType.error, message, "刷新微课程作答成果异常", "M.AutoRefresh");
+                Log.Write(Log.LogType.Error, message, "刷新微课程作答成果异常", "M.AutoRefresh");
             }
             finally
             {
@@ -363,7 +363,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                 }
                 else
                 {
-                    Log.Write(Log.LogType.error, msg, "获取微课程成果列表增量数据出错", "GetMicroCurriculumList()");
+                    Log.Write(Log.LogType.Error, msg, "获取微课程成果列表增量数据出错", "GetMicroCurriculumList()");
                     return null;
                 }
             }
@@ -696,7 +696,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                             else
                             {
                                 String message = string.Format("增量学生数据(Id:{0},Name:{1})在本地缓存中找不到", queryStuInfo.studentId, queryStuInfo.studentName);
-                                Log.Write(Log.LogType.error, message, "微课程成果增量刷新UI呈现", "UIPresent");
+                                Log.Write(Log.LogType.Error, message, "微课程成果增量刷新UI呈现", "UIPresent");
                             }
                         }
                     }

@@ -15,8 +15,8 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.MicroCurriculum.Service;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.StringUtils;
 using System.Timers;
 using System.Globalization;
 

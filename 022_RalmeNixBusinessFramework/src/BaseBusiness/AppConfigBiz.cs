@@ -5,8 +5,8 @@ using RalmeNix.BusinessFramework.Model;
 using RalmeNix.BusinessFramework.Services;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.System.getAppConfigInfo;
-using AiTheacher.LaunchUtils;
-using RalmeNixLogType = AiTheacher.LaunchUtils.Log.LogType;
+using MelroRex.LaunchUtils;
+using RalmeNixLogType = MelroRex.LaunchUtils.Log.LogType;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {

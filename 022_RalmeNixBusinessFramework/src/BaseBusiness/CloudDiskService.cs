@@ -1,8 +1,8 @@
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.BusinessFramework.Services;
 using RalmeNix.JsonModel.CloudFile.userLogin;
-using AiTheacher.LaunchUtils;
-using RalmeNixLogType = AiTheacher.LaunchUtils.Log.LogType;
+using MelroRex.LaunchUtils;
+using RalmeNixLogType = MelroRex.LaunchUtils.Log.LogType;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {

@@ -13,7 +13,7 @@ using RalmeNix.JsonModel.PrepareLog.Enums;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using RalmeNix.JsonModel.Question.Public.GetUserInitInfo;
 using RalmeNix.BusinessFramework.RemoteHelps;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {

@@ -4,8 +4,8 @@ using RalmeNix.JsonModel.Dimension.GetSubjectList;
 using RalmeNix.JsonModel.Question.Public.GetAllTypeLevelLabelInfo;
 using RalmeNix.BusinessFramework.Language;
 using RalmeNix.BusinessFramework.Services;
-using AiTheacher.LaunchUtils;
-using Log = AiTheacher.LaunchUtils.Log;
+using MelroRex.LaunchUtils;
+using Log = MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {

@@ -8,7 +8,7 @@ using RalmeNix.BusinessFramework.Local.Cache.Internal;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.DBCommon.Resource;
 using RalmeNix.HttpCommom;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 
 namespace RalmeNix.BusinessFramework.BaseBusiness

@@ -4,7 +4,7 @@ using System.IO;
 using SevenZip;
 using AddinService.Enum.BusinessFramework;
 using AddinService.Interface.BusinessFramework;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {

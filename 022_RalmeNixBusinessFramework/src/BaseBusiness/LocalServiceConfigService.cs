@@ -5,7 +5,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
 using AddinService.Model.BusinessModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessFramework.RemoteHelps;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessFramework.Services;
 using RalmeNix.JsonModel.DataAcquisition.SubmitClassHistory;
 

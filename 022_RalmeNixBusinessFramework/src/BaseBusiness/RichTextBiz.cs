@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.DBCommon.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Text.RegularExpressions;
 using AddinService.Model.BusinessFramework;
 using AddinService;

@@ -3,7 +3,7 @@ using AddinService.Enum;
 using RalmeNix.Core;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.JsonModel.Other.GetCurrentTime;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.ComponentModel;
 using System.Timers;
@@ -90,7 +90,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                         // running to the end while a new worker starts alongside it.
                         if (_bkHeartBea.IsBusy)
                         {
-                            Log.Write(Log.LogType.正常, "上次心跳未结束");
+                            Log.Write(Log.LogType.Normal, "上次心跳未结束");
                             _bkHeartBea.CancelAsync();
                         }
                         _bkHeartBea.DoWork -= _bkHeartBea_DoWork;
@@ -156,7 +156,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                         ServerHeartBeat._now = serverTime;
                     }
                 }
-                Log.Write(Log.LogType.正常, newRunType.ToString(), "网络状态心跳");
+                Log.Write(Log.LogType.Normal, newRunType.ToString(), "网络状态心跳");
             }
             // The run type is always stored. The change message is sent only when moving into or
             // out of 网络不可用; a switch between two available types is not announced.
@@ -165,7 +165,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             {
                 if (newRunType != RunType.网络不可用)
                 {
-                    Log.Write(Log.LogType.正常, newRunType.ToString(), "网络状态切换");
+                    Log.Write(Log.LogType.Normal, newRunType.ToString(), "网络状态切换");
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(SystemMsg.MSG_RUNTYPE_CHANGING, newRunType);
                 }
             }
@@ -173,7 +173,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             {
                 if (newRunType == RunType.网络不可用)
                 {
-                    Log.Write(Log.LogType.正常, newRunType.ToString(), "网络状态切换");
+                    Log.Write(Log.LogType.Normal, newRunType.ToString(), "网络状态切换");
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(SystemMsg.MSG_RUNTYPE_CHANGING, newRunType);
                 }
             }

@@ -4,8 +4,8 @@ using AddinService.Enum;
 using AddinService.Enum.BusinessFramework;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.JsonModel.Enum;
-using AiTheacher.LaunchUtils;
-using EnumUtils = AiTheacher.LaunchUtils.EnumUtils;
+using MelroRex.LaunchUtils;
+using EnumUtils = MelroRex.LaunchUtils.EnumUtils;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {

@@ -13,10 +13,10 @@ using AddinService.Model.BusinessModel;
 using RalmeNix.JsonModel.Other.getChunkFileByMD5;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.DBCommon.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Other.getChunkFile;
 using getFileInfoByMd5List = RalmeNix.JsonModel.ResourceOperate.getFileInfoByMd5List;
-using Log = AiTheacher.LaunchUtils.Log;
+using Log = MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {
@@ -190,7 +190,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                          // The works library is told of the new path and MD5 on
                                          // the dispatcher, and this is the only path that notifies
                                          // it.
-                                         AiTheacher.LaunchUtils.DispatcherUtils.BeginInvoke(() =>
+                                         MelroRex.LaunchUtils.DispatcherUtils.BeginInvoke(() =>
                                              iMgr.GetMessanger()
                                                  .NotifyColleagues(WorksLibraryMsg.MSG_MODIFYWORKSWORD, wordInfos));
                                          OnDataCompleteFunc(b, fileUpRsp, arg3);
@@ -209,9 +209,9 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             {
                 // When hasMd5 is false the cache key is the MD5 of the remote path string, not of
                 // the file contents.
-                fileMd5 = AiTheacher.LaunchUtils.StringUtils.ToMD5(remotePath);
+                fileMd5 = MelroRex.LaunchUtils.StringUtils.ToMD5(remotePath);
             }
-            string ext = AiTheacher.LaunchUtils.FileUtils.GetFileExtNonePoint(strLocUrl);
+            string ext = MelroRex.LaunchUtils.FileUtils.GetFileExtNonePoint(strLocUrl);
             string cachePath = SystemConstValueBiz.CachePath + "\\" + fileMd5 + "." + ext;
             FileUtils.CreatePath(SystemConstValueBiz.CachePath);
             if (!FileUtils.Exists(cachePath))

@@ -1,6 +1,6 @@
 using System;
 using RalmeNix.JsonModel.System.getXmppInfo;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {

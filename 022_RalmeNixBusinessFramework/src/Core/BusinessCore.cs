@@ -4,7 +4,7 @@ using System.Reflection;
 using AddinService.Model.BusinessFramework;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessFramework.Core
 {

@@ -11,8 +11,8 @@ using RalmeNix.BusinessFramework.Local.Cache.Internal;
 using RalmeNix.DBCommon.Resource;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
-using AiTheacher.LaunchUtils;
-using RalmeNixLogType = AiTheacher.LaunchUtils.Log.LogType;
+using MelroRex.LaunchUtils;
+using RalmeNixLogType = MelroRex.LaunchUtils.Log.LogType;
 
 namespace RalmeNix.BusinessFramework.Filter
 {

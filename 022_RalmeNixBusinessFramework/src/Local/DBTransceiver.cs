@@ -2,7 +2,7 @@ using System;
 using AddinService.Interface.Context;
 using RalmeNix.BusinessFramework.Local.Cache;
 using RalmeNix.JsonModel.Interface;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessFramework.Local
 {

@@ -1,5 +1,5 @@
 using System;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessFramework.Model
 {

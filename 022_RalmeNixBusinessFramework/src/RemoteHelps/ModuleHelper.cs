@@ -12,7 +12,7 @@ using RalmeNix.JsonModel.Interface;
 using AddinService.Model;
 using RalmeNix.BusinessFramework.Language;
 using RalmeNix.Core.Views.Login;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessFramework.RemoteHelps
 {

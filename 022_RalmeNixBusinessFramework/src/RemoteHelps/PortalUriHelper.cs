@@ -9,7 +9,7 @@ using RalmeNix.BusinessFramework.Core;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.System.getXmppInfo;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Web;
 
 namespace RalmeNix.BusinessFramework.RemoteHelps
@@ -126,7 +126,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                     return _configPortalUrl;
                 }
                 _configPortalUrl = LocalServiceConfigService.GetDefaultConfigPort();
-                Log.Write(Log.LogType.INFO, "读取到默认PortalUrl:" + _configPortalUrl, "", "ServerConfigService.ConfigPortalUrl");
+                Log.Write(Log.LogType.Info, "读取到默认PortalUrl:" + _configPortalUrl, "", "ServerConfigService.ConfigPortalUrl");
                 return _configPortalUrl;
             }
         }
@@ -220,7 +220,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                     // relative path instead of null.
                     if (string.IsNullOrEmpty(xmppURL))
                     {
-                        Log.Write(Log.LogType.ERROR, "XMPP Url获取为空");
+                        Log.Write(Log.LogType.Error, "XMPP Url获取为空");
                         xmppURL = string.Empty;
                     }
                     url = xmppURL.EndsWith("/") ? xmppURL + portalInfo.PortalName : xmppURL + "/" + portalInfo.PortalName;
@@ -252,7 +252,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                     }
                     catch (Exception ex)
                     {
-                        Log.Write(Log.LogType.ERROR, ex.StackTrace);
+                        Log.Write(Log.LogType.Error, ex.StackTrace);
                     }
 
                     if (string.IsNullOrEmpty(url))

@@ -5,7 +5,7 @@ using System.Text;
 using System.Threading;
 using System.Web;
 using RalmeNix.JsonModel.Other.GetCurrentTime;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Net.NetworkInformation;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.JsonModel.Enum;
@@ -48,7 +48,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             if (!NetworkInterface.GetIsNetworkAvailable())
             {
                 runType = RunType.Offline;
-                Log.Write(Log.LogType.INFO, "断网");
+                Log.Write(Log.LogType.Info, "断网");
                 return systemTime;
             }
             if (canIntranet && TryLinkIntranet(out systemTime))
@@ -57,14 +57,14 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                 canIntranet = true;
                 return systemTime;
             }
-            Log.Write(Log.LogType.INFO, "内网不通");
+            Log.Write(Log.LogType.Info, "内网不通");
             if (TryLinkExtranet(out systemTime))
             {
                 runType = RunType.Extranet;
                 canIntranet = false;
                 return systemTime;
             }
-            Log.Write(Log.LogType.INFO, "外网不通");
+            Log.Write(Log.LogType.Info, "外网不通");
             runType = RunType.Offline;
             // Going offline re-enables the Intranet attempt so the next try starts from the LAN
             // side again.
@@ -83,11 +83,11 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             try
             {
                 portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LanPortalUrl_PttPortal, true);
-                Log.Write(Log.LogType.INFO, portalUrl,"内网Portal地址");
+                Log.Write(Log.LogType.Info, portalUrl,"内网Portal地址");
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex.Message);
+                Log.Write(Log.LogType.Error, ex.Message);
             }
             // Probe with a 5000 ms timeout; an empty or unreadable config address fails without
             // any request being sent.
@@ -105,11 +105,11 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             try
             {
                 portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.WanPortalUrl_PttPortal, true);
-                Log.Write(Log.LogType.INFO, portalUrl,"外网Portal地址");
+                Log.Write(Log.LogType.Info, portalUrl,"外网Portal地址");
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex.Message);
+                Log.Write(Log.LogType.Error, ex.Message);
             }
             return !string.IsNullOrEmpty(portalUrl) && TryLinkServerUrl(_currentUrl = portalUrl + "ClientApi/getCurrentTime", 5000, out systemTime);
         }
@@ -151,7 +151,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             if (timedOut)
             {
                 HttpWebRequest request = state as HttpWebRequest;
-                Log.Write(Log.LogType.INFO, state, "网络心跳超时：" + _currentUrl);
+                Log.Write(Log.LogType.Info, state, "网络心跳超时：" + _currentUrl);
                 if (request != null) request.Abort();
             }
 
@@ -183,7 +183,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.INFO, ex.StackTrace, "网络心跳异常：" + url);
+                Log.Write(Log.LogType.Info, ex.StackTrace, "网络心跳异常：" + url);
                 IsTryingLink = false;
                 CanLinkToService = false;
                 return;
@@ -218,7 +218,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             }
             catch (WebException ex)
             {
-                Log.Write(Log.LogType.INFO, ex.StackTrace, "网络心跳异常：" + _currentUrl);
+                Log.Write(Log.LogType.Info, ex.StackTrace, "网络心跳异常：" + _currentUrl);
                 // Only WebException is caught here; any other exception leaves allDone unsignalled
                 // and the WaitOne in Post never returns.
                 CanLinkToService = false;
@@ -263,7 +263,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             }
             catch (WebException ex)
             {
-                Log.Write(Log.LogType.INFO, ex.StackTrace, "网络心跳异常：" + _currentUrl);
+                Log.Write(Log.LogType.Info, ex.StackTrace, "网络心跳异常：" + _currentUrl);
                 CanLinkToService = false;
             }
             finally

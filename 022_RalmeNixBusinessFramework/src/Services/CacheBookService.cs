@@ -10,7 +10,7 @@ using RalmeNix.DBCommon.Resource;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.Book.GetBookAllPage;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.IO;
 
@@ -57,7 +57,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (!result)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.INFO, subFile, "", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, subFile, "", "");
             }
             return result;
         }

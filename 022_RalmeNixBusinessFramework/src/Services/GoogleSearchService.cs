@@ -5,7 +5,7 @@ using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.HttpCommom;
 using RalmeNix.JsonModel.WebSearch;
 using RalmeNix.JsonModel.WebSearch.Google.SearchApiGoogleModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -134,7 +134,7 @@ namespace RalmeNix.BusinessFramework.Services
                                     data.list.Add(obj);
                                 }
                             }
-                            Log.Write(Log.LogType.INFO, "google查询列表!", "count=" + data.list.Count, "reqStr:" + logReqStr);
+                            Log.Write(Log.LogType.Info, "google查询列表!", "count=" + data.list.Count, "reqStr:" + logReqStr);
                             callback(true, data, null);
 
                         }
@@ -143,7 +143,7 @@ namespace RalmeNix.BusinessFramework.Services
                     {
                         if (callback != null)
                         {
-                            Log.Write(Log.LogType.INFO, "bing查询列表失败!", "reqStr:" + logReqStr, "");
+                            Log.Write(Log.LogType.Info, "bing查询列表失败!", "reqStr:" + logReqStr, "");
                             callback(false, null, E);
                         }
                     }

@@ -3,7 +3,7 @@ using AddinService.Interface.BusinessFramework;
 using AddinService.Model.BusinessFramework;
 using RalmeNix.BusinessFramework.Core;
 using RalmeNix.BusinessFramework.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -43,13 +43,13 @@ namespace RalmeNix.BusinessFramework.Services
                 mediaDetail = JsonConvertUtils.JsonToObject<MediaDetailInfo>(str);
                 if (mediaDetail == null)
                 {
-                    Log.Write(Log.LogType.INFO, "获取不到媒体格式信息", str, "");
+                    Log.Write(Log.LogType.Info, "获取不到媒体格式信息", str, "");
                 }
             }
             catch (Exception ex)
             {
                 mediaDetail = null;
-                Log.Write(Log.LogType.INFO, "GetMediaDetail", ex.Message, "");
+                Log.Write(Log.LogType.Info, "GetMediaDetail", ex.Message, "");
             }
             return ret;
         }
@@ -68,7 +68,7 @@ namespace RalmeNix.BusinessFramework.Services
             if (!dir.Exists) {
                 dir.Create();
             }
-            Log.Write(Log.LogType.FILE, "####ConverMediaToStandard:"+DateTime.Now.ToString("O"), "","");
+            Log.Write(Log.LogType.FileLog, "####ConverMediaToStandard:"+DateTime.Now.ToString("O"), "","");
             // ffmpeg.exe -vcodec libx264 -i movie_1.flv -r 24 -ac 2 -b 300000 -pix_fmt yuv420p -threads 3 -metadata:s:v:0 rotate=0 movie_1.mp4
            string moreParm = " -vcodec libx264 -r 24 -ac 2 -b 300000 -pix_fmt yuv420p -threads 3 -metadata:s:v:0 rotate=0";
 
@@ -77,7 +77,7 @@ namespace RalmeNix.BusinessFramework.Services
           // and success is only 1.
           if (i == -9|| i==-99)
           {
-              Log.Write(Log.LogType.FILE, "####ConverMediaToStandard re:" + DateTime.Now.ToString("O")+",ret:"+i,"","");
+              Log.Write(Log.LogType.FileLog, "####ConverMediaToStandard re:" + DateTime.Now.ToString("O")+",ret:"+i,"","");
               // Joining the current thread waits 500 ms before the retry.
               Thread.CurrentThread.Join(500);
               // The parameter is passed by value, so the caller's variable still holds the old
@@ -87,7 +87,7 @@ namespace RalmeNix.BusinessFramework.Services
               return i == 1;
           }
           else {
-              Log.Write(Log.LogType.FILE, "####ConverMediaToStandard:" + DateTime.Now.ToString("O") + ",ret:" + i, "", "");
+              Log.Write(Log.LogType.FileLog, "####ConverMediaToStandard:" + DateTime.Now.ToString("O") + ",ret:" + i, "", "");
           }
 
           return i == 1;

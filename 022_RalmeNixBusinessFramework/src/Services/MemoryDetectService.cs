@@ -2,8 +2,8 @@ using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -106,11 +106,11 @@ namespace RalmeNix.BusinessFramework.Services
                     UseShellExecute = true,
                     WindowStyle = ProcessWindowStyle.Hidden
                 });
-                Log.Write(Log.LogType.FILE, "Memory clearer Launched!", "", "ClearMemory");
+                Log.Write(Log.LogType.FileLog, "Memory clearer Launched!", "", "ClearMemory");
             }
             else
             {
-                Log.Write(Log.LogType.INFO, "File Path: " + _clearerPath, "Clearer file not find!", "ClearMemory");
+                Log.Write(Log.LogType.Info, "File Path: " + _clearerPath, "Clearer file not find!", "ClearMemory");
             }
 
         }

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using AddinService.Interface.BusinessFramework;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Microsoft.Office.Interop.Excel;
 
 namespace RalmeNix.BusinessFramework.Services

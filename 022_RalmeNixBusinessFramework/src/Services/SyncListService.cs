@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using RalmeNix.BusinessFramework.Core;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Model.BusinessFramework;
 using RalmeNix.JsonModel;
 using AddinService.Interface.BusinessFramework;
@@ -125,7 +125,7 @@ namespace RalmeNix.BusinessFramework.Services
                 
                 if (!SyncList.ContainsKey(key))
                 {
-                    AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.INFO, "RemoveSyncTask failed", "", "");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, "RemoveSyncTask failed", "", "");
                     return;
                 }
                 SyncList.Remove(key);

@@ -267,7 +267,7 @@ namespace RalmeNix.BusinessFramework.Services
             var className = new StringBuilder(1024);
             if (User32ImportUtils.GetClassName(fildWnd, className, 1024) == 0)
             {
-                Log.Write(Log.LogType.error, "获取窗口类型失败title=" + title, "processId=" + processId);
+                Log.Write(Log.LogType.Error, "获取窗口类型失败title=" + title, "processId=" + processId);
                 return 1;
             }
             int count = 0;
@@ -542,7 +542,7 @@ namespace RalmeNix.BusinessFramework.Services
             catch(Exception ex)
             {
                 OnDocEmployEventHanlder(strFilePath, ReturnVal.Fail);
-                Log.Write(Log.LogType.error, "MinimizeDoc ex:" + ex.StackTrace);
+                Log.Write(Log.LogType.Error, "MinimizeDoc ex:" + ex.StackTrace);
             }
         }
 
@@ -608,7 +608,7 @@ namespace RalmeNix.BusinessFramework.Services
             catch (Exception ex)
             {
                 OnDocEmployEventHanlder(strFilePath, ReturnVal.Fail);
-                Log.Write(Log.LogType.error, "ActiveDoc ex:" + ex.StackTrace);
+                Log.Write(Log.LogType.Error, "ActiveDoc ex:" + ex.StackTrace);
             }
         }
 
@@ -683,7 +683,7 @@ namespace RalmeNix.BusinessFramework.Services
             catch (Exception ex)
             {
                 OnDocEmployEventHanlder(strFilePath, ReturnVal.Fail);
-                Log.Write(Log.LogType.error, "ActiveDoc ex:" + ex.StackTrace);
+                Log.Write(Log.LogType.Error, "ActiveDoc ex:" + ex.StackTrace);
             }
         }
 
@@ -715,7 +715,7 @@ namespace RalmeNix.BusinessFramework.Services
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.error, "CloseFullScreen ex:" + ex.StackTrace);
+                    Log.Write(Log.LogType.Error, "CloseFullScreen ex:" + ex.StackTrace);
                     // Unlike the other operations, this rethrows after logging, so the caller sees
                     // the exception.
                     throw;
@@ -775,7 +775,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (fileP == null)
             {
-                Log.Write(Log.LogType.error, "close processId=" + fileP, "");
+                Log.Write(Log.LogType.Error, "close processId=" + fileP, "");
                 return;
             }
             try
@@ -821,7 +821,7 @@ namespace RalmeNix.BusinessFramework.Services
             {
                 // A process that has already exited makes GetProcessById throw; this is logged at
                 // debug level and closing continues.
-                Log.Write(Log.LogType.debug, e.StackTrace, "office进程已退出");
+                Log.Write(Log.LogType.Debug, e.StackTrace, "office进程已退出");
             }
             // The path is dropped from the keep list even when closing failed.
             RemainRemoveDoc(strfilepath);
@@ -876,7 +876,7 @@ namespace RalmeNix.BusinessFramework.Services
             catch (Exception ex)
             {
                 OnDocEmployEventHanlder(strfilepath, ReturnVal.FileDamaged);
-                Log.Write(Log.LogType.error, "WatchFileOnce ex:" + ex.StackTrace);
+                Log.Write(Log.LogType.Error, "WatchFileOnce ex:" + ex.StackTrace);
                 return;
             }                
 
@@ -899,7 +899,7 @@ namespace RalmeNix.BusinessFramework.Services
                             catch (Exception ex)
                             {
                                 OnDocEmployEventHanlder(strfilepath, ReturnVal.GetTaskFail);
-                                Log.Write(Log.LogType.error, "取进程name ex:" + ex.StackTrace);
+                                Log.Write(Log.LogType.Error, "取进程name ex:" + ex.StackTrace);
                                 return;
                             }
 
@@ -924,14 +924,14 @@ namespace RalmeNix.BusinessFramework.Services
                         else
                         {
                             OnDocEmployEventHanlder(strfilepath, ReturnVal.GetTaskFail);
-                            Log.Write(Log.LogType.error, "未获取到进程id");
+                            Log.Write(Log.LogType.Error, "未获取到进程id");
                             return;
                         }
                     }
 
                 
             }
-            Log.Write(Log.LogType.debug, "processId = " + initpid);
+            Log.Write(Log.LogType.Debug, "processId = " + initpid);
 
         }
 
@@ -1013,7 +1013,7 @@ namespace RalmeNix.BusinessFramework.Services
                     {
                         // Reading HasExited can throw for a process this one cannot access; that
                         // process is skipped for this round only.
-                        Log.Write(Log.LogType.error, e.StackTrace, "遍历进程，访问HasExited报错了");
+                        Log.Write(Log.LogType.Error, e.StackTrace, "遍历进程，访问HasExited报错了");
                     }
                 }
                 if (nExitedCount == 0)

@@ -5,7 +5,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using RalmeNix.CommonUIControl.RankControls;
 using RalmeNix.Topic.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Controls;

@@ -12,7 +12,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.JsonModel.Topic.ModifyTaskAuthority;
 using RalmeNix.Topic.Service;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Enum;
 using AddinService.Interface.ResourcePlayer;
 using AddinService.Message;

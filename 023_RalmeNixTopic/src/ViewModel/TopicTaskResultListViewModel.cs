@@ -9,7 +9,7 @@ using System.Windows.Input;
 using AddinService.Config.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message;
 using AddinService.Model.Resource;
@@ -45,7 +45,7 @@ using RalmeNix.Topic.Service;
 using RalmeNix.Topic.View;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Task.EvaluateConfig;
 using RalmeNix.BusinessCommon.EvaluateService;
 
@@ -666,7 +666,7 @@ namespace RalmeNix.Topic.ViewModel
                         }
                         if (!string.IsNullOrEmpty(suggest.content))
                         {
-                            suggest.content = AiTheacher.LaunchUtils.StringUtils.SpecialSignConvert.CharsToSignEx(suggest.content);
+                            suggest.content = MelroRex.LaunchUtils.StringUtils.SpecialSignConvert.CharsToSignEx(suggest.content);
                         }
                     }
 
@@ -856,7 +856,7 @@ namespace RalmeNix.Topic.ViewModel
                         }
                         if (!string.IsNullOrEmpty(reply.replyContent))
                         {
-                            reply.replyContent = AiTheacher.LaunchUtils.StringUtils.SpecialSignConvert.CharsToSignEx(reply.replyContent);
+                            reply.replyContent = MelroRex.LaunchUtils.StringUtils.SpecialSignConvert.CharsToSignEx(reply.replyContent);
                         }
                     }
                     foreach (SuggestInfo suggestInfo in TopicSuggestListModeList)
@@ -1558,7 +1558,7 @@ namespace RalmeNix.Topic.ViewModel
             {
                 creatorId = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount,
                 suggestId = data.suggestId,
-                content = AiTheacher.LaunchUtils.StringUtils.SpecialSignConvert.SignToCharsEx(ctrl.Text),
+                content = MelroRex.LaunchUtils.StringUtils.SpecialSignConvert.SignToCharsEx(ctrl.Text),
                 type = "2"
             };
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SubmitTopicSuggestReplyReq, SubmitTopicSuggestReplyResp>().GetJsonData(req,
@@ -1609,7 +1609,7 @@ namespace RalmeNix.Topic.ViewModel
                 Suggest = new Suggest()
                 {
                     creatorId = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount,
-                    content = AiTheacher.LaunchUtils.StringUtils.SpecialSignConvert.SignToCharsEx(btn.Text),
+                    content = MelroRex.LaunchUtils.StringUtils.SpecialSignConvert.SignToCharsEx(btn.Text),
                     topicTaskId = _teachChildTask.TopicTaskId,
                     publishId = clsInfo.PublishId
                 }

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using RalmeNix.JsonModel.MindMap.getMindMapPushActivityDetail;
 using System.Windows.Controls;
-using AiMVVM.ViewModel;
+using RalmeNix.LaunchMVVM.ViewModel;
 using System.Collections.ObjectModel;
 
 namespace RalmeNix.MindMap.Model

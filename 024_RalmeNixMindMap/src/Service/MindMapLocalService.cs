@@ -8,7 +8,7 @@ using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.ResourceFlow.Service;
 using AddinService.Interface.TeachCenter;
 using AddinService.Interface.TeachTaskPlayer;

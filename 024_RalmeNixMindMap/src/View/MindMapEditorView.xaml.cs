@@ -24,11 +24,11 @@ using RalmeNix.UIResources;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.UIResources.UIHelper;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using DispatcherTimer = System.Windows.Threading.DispatcherTimer;
 using RalmeNix.Core.Interface.Message;
 using AddinService.Enum.TeachTask;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using System.Collections.Generic;
 
 namespace RalmeNix.MindMap.View

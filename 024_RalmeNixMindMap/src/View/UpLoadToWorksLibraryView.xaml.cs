@@ -12,7 +12,7 @@ using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.MindMap.ViewModel;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.MindMap.View
 {

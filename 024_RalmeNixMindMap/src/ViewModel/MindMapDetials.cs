@@ -6,7 +6,7 @@ using AddinService.Model.Resource;
 using RalmeNix.MindMap.Service;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.MindMap.getMindMapDetail;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 

@@ -19,7 +19,7 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.ResourceUpload;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourcePlayer.Base;

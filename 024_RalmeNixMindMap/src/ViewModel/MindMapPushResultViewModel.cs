@@ -14,7 +14,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Factory;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Hot;
 using AddinService.Interface.ResourcePlayer;
 using AddinService.Message;
@@ -31,7 +31,7 @@ using AddinService.Model.ResourcePlayer;
 using AddinService.Model.Setting;
 using AddinService.Model.TeachMode;
 using AddinService.Model.VideoPlay;
-using AiMVVM;
+using RalmeNix.LaunchMVVM;
 using NorteTra.Aiplayer.Avcore35.Model;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.BackFileDownloaderCore;
@@ -62,7 +62,7 @@ using RalmeNix.MindMap.Service;
 using RalmeNix.MindMap.UIUtils;
 using RalmeNix.MindMap.View;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Microsoft.Win32;
 
 namespace RalmeNix.MindMap.ViewModel

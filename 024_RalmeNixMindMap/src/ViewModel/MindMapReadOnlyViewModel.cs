@@ -24,7 +24,7 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.UIResources.Enums;
 using AddinService.Enum.ResourcePlayer;
 using RalmeNix.MindMap.Language;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using System.Globalization;
 using RalmeNix.BusinessCommon.Resource;
 using AddinService.Interface.ResourceFlow.Component.ResourceShow;
@@ -158,7 +158,7 @@ namespace RalmeNix.MindMap.ViewModel
                 resourceInfo.UriInfo.Uri = dataDir + figureAttachmentInfo.localUrl.Replace("/", @"\");
                 // Files that really are images open in the launch centre. Other files go to the
                 // generic joint.
-                if (AiTheacher.LaunchUtils.FileUtils.IsImage(resourceInfo.UriInfo.Uri))
+                if (MelroRex.LaunchUtils.FileUtils.IsImage(resourceInfo.UriInfo.Uri))
                 {
                     CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>().LoadMedia(resourceInfo, ResourceShowType.Main, null, ResourceJoint.LaunchCenter, ResourceLevel.Level2);
                     return;

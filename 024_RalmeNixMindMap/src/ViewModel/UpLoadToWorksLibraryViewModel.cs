@@ -89,7 +89,7 @@ namespace RalmeNix.MindMap.ViewModel
             }
             else
             {
-                Log.Write(Log.LogType.error, "获取任教班级失败");
+                Log.Write(Log.LogType.Error, "获取任教班级失败");
             }
         }
         /// <summary>
@@ -337,7 +337,7 @@ namespace RalmeNix.MindMap.ViewModel
                     {
                         if (upRsp.failFiles != null && upRsp.failFiles.Count > 0)
                         {
-                            Log.Write(Log.LogType.error, LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed+"："+upRsp.failReason);
+                            Log.Write(Log.LogType.Error, LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed+"："+upRsp.failReason);
                             MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed);
                             return false;
                         }
@@ -384,7 +384,7 @@ namespace RalmeNix.MindMap.ViewModel
                     }
                     else
                     {
-                        Log.Write(Log.LogType.error, LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + upRsp.failReason);
+                        Log.Write(Log.LogType.Error, LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + upRsp.failReason);
                         MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed);
                         return false;
                     }

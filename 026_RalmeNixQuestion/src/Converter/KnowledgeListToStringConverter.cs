@@ -2,7 +2,7 @@ namespace RalmeNix.Question.Converter
 {
     using RalmeNix.GlobalLanguage;
     using RalmeNix.JsonModel.Question;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using System;
     using System.Collections;
     using System.Collections.Generic;

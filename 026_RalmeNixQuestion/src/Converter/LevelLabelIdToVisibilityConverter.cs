@@ -1,6 +1,6 @@
 namespace RalmeNix.Question.Converter
 {
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using System;
     using System.Globalization;
     using System.Windows;

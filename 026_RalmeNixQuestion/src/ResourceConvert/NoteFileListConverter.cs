@@ -7,7 +7,7 @@ using RalmeNix.Question.Service;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using AddinService.Enum.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Model.Resource.Base;
 
 namespace RalmeNix.Question.ResourceConvert

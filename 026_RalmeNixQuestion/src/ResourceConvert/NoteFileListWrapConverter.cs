@@ -9,7 +9,7 @@ using AddinService.Model.Resource;
 using AddinService.Model.Resource.Base;
 using RalmeNix.BusinessCommon.ServerConfig;
 using AddinService.Enum.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Enum;
 

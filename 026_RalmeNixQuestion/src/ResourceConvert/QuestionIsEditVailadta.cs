@@ -1,7 +1,7 @@
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.JsonModel.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Linq;
 
 using System;

@@ -16,7 +16,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
 using RalmeNix.Question.Language;
 using RalmeNix.Question.View.QuestionEditControl.Items;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Question.Service
 {

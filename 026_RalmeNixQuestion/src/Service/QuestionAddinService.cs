@@ -7,8 +7,8 @@ using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.Question.View.QuestionEditControl;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.Threading;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.Threading;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -118,7 +118,7 @@ namespace RalmeNix.Question.Service
             {
                 return false;
             }
-            var level = AiTheacher.LaunchUtils.EnumUtils.StringToEnum<AddinService.Enum.Question.QuestionTypeLevelEnum>(childquestionlist.typelevel);
+            var level = MelroRex.LaunchUtils.EnumUtils.StringToEnum<AddinService.Enum.Question.QuestionTypeLevelEnum>(childquestionlist.typelevel);
             switch (level)
             {
                 case AddinService.Enum.Question.QuestionTypeLevelEnum.单选题:
@@ -160,7 +160,7 @@ namespace RalmeNix.Question.Service
             {
                 return false;
             }
-            var currLevel = AiTheacher.LaunchUtils.EnumUtils.StringToEnum<AddinService.Enum.Question.QuestionTypeLevelEnum>(question.typelevel);
+            var currLevel = MelroRex.LaunchUtils.EnumUtils.StringToEnum<AddinService.Enum.Question.QuestionTypeLevelEnum>(question.typelevel);
             switch (currLevel)
             {
                 case AddinService.Enum.Question.QuestionTypeLevelEnum.单选题:

@@ -11,7 +11,7 @@ using RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Question.View.QuestionEditControl.Items;
 using RalmeNix.UIResources.Enums;
 

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Lesson.Language
 {

@@ -15,7 +15,7 @@ using RalmeNix.JsonModel.Question.Public.GetDownLoadPath;
 using RalmeNix.JsonModel.Question.Public.GetUserInitInfo;
 using RalmeNix.JsonModel.System.getVncInfo;
 using RalmeNix.JsonModel.System.UserLogonInfo;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.Generic;
 
 namespace RalmeNix.Lesson.Service

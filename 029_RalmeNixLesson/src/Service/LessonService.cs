@@ -6,7 +6,7 @@ using AddinService;
 using AddinService.Enum;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Lesson.Service;
 using AddinService.Interface.ResourcePlayer.Service;
 using RalmeNix.BusinessCommon;
@@ -23,9 +23,9 @@ using RalmeNix.Lesson.View;
 using RalmeNix.Lesson.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Linq;
-using AiTheacher.LaunchUtils.Disposable_Utils;
+using MelroRex.LaunchUtils.Disposable_Utils;
 
 namespace RalmeNix.Lesson.Service
 {

@@ -4,8 +4,8 @@ using System.Runtime.InteropServices;
 using AddinService.Message;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 
 namespace RalmeNix.Lesson.Utils
 {
@@ -45,7 +45,7 @@ namespace RalmeNix.Lesson.Utils
                 if ((int) wParam == 514 ||
                     (int) wParam == 517)
                 {
-                    Log.Write(Log.LogType.ERROR, "全局钩子msg.", "", "");
+                    Log.Write(Log.LogType.Error, "全局钩子msg.", "", "");
                     var cusor = User32ImportUtils.LoadCursor(IntPtr.Zero, User32ImportUtils.CursorType.IDC_ARROW);
                     User32ImportUtils.SetCursor(cusor);
 
@@ -80,14 +80,14 @@ namespace RalmeNix.Lesson.Utils
                     // assume the hook is active.
                     if (IntPtr.Zero == _hookId)
                     {
-                        Log.Write(Log.LogType.ERROR, "全局钩子设置失败", "错误码：" + Marshal.GetLastWin32Error(), "");
+                        Log.Write(Log.LogType.Error, "全局钩子设置失败", "错误码：" + Marshal.GetLastWin32Error(), "");
                         var cusor = User32ImportUtils.LoadCursor(IntPtr.Zero, User32ImportUtils.CursorType.IDC_ARROW);
                         User32ImportUtils.SetCursor(cusor);
                         _hookId = IntPtr.Zero;
                         _proc = null;
                     }
 
-                    Log.Write(Log.LogType.ERROR, "全局钩子设置.", "", "");
+                    Log.Write(Log.LogType.Error, "全局钩子设置.", "", "");
                     var msgservice = CoreFactory.GetInstance().GetMessangerService();
                     msgservice.GetMessanger().NotifyColleagues(SystemMsg.MSG_APPDragStart);
                 }
@@ -110,13 +110,13 @@ namespace RalmeNix.Lesson.Utils
 
                     if (!User32ImportUtils.UnhookWindowsHookEx(_hookId))
                     {
-                        Log.Write(Log.LogType.ERROR, "全局钩子释放失败", "错误码：" + Marshal.GetLastWin32Error(), "");
+                        Log.Write(Log.LogType.Error, "全局钩子释放失败", "错误码：" + Marshal.GetLastWin32Error(), "");
                     }
                     var cusor = User32ImportUtils.LoadCursor(IntPtr.Zero, User32ImportUtils.CursorType.IDC_ARROW);
                     User32ImportUtils.SetCursor(cusor);
                     _hookId = IntPtr.Zero;
                     _proc = null;
-                    Log.Write(Log.LogType.ERROR, "全局钩子释放.", "", "");
+                    Log.Write(Log.LogType.Error, "全局钩子释放.", "", "");
                 }
             }));
         }

@@ -25,13 +25,13 @@ using RalmeNix.JsonModel.ActivitieResourceList;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.BusinessCommon;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources;
-using DispatcherUtils = AiTheacher.LaunchUtils.DispatcherUtils;
-using EnumUtils = AiTheacher.LaunchUtils.EnumUtils;
-using FileUtils = AiTheacher.LaunchUtils.FileUtils;
-using Log = AiTheacher.LaunchUtils.Log;
-using UriHelper = AiTheacher.LaunchUtils.UriHelper;
+using DispatcherUtils = MelroRex.LaunchUtils.DispatcherUtils;
+using EnumUtils = MelroRex.LaunchUtils.EnumUtils;
+using FileUtils = MelroRex.LaunchUtils.FileUtils;
+using Log = MelroRex.LaunchUtils.Log;
+using UriHelper = MelroRex.LaunchUtils.UriHelper;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.UIResources.Enums;
@@ -195,7 +195,7 @@ namespace RalmeNix.Lesson.Utils
                 {
                     string messageStr =String.Format("打开ppt课件（pk:{0},ppt:{1}）,文件下载错误,s:{2},l:{3}", 
                         currentResourceInfo.resourcesId, currentCourseTaskRecordInfo.courseRecordId, s, pptLocalFilePath);
-                    Log.Write(Log.LogType.ERROR, messageStr, "PPT下载出错", "");
+                    Log.Write(Log.LogType.Error, messageStr, "PPT下载出错", "");
                 }
             }
         }
@@ -222,7 +222,7 @@ namespace RalmeNix.Lesson.Utils
                 string messageStr = String.Format("打开ppt课件（pk:{0},ppt:{1}）,文件下载错误,l:{2}",
                     pptInfo.CurrentResourceInfo.resourcesId, pptInfo.CurrentCourseTaskRecordInfo.courseRecordId,
                     pptInfo.PptLocalFilePath);
-                Log.Write(Log.LogType.ERROR, messageStr, "PPT下载出错", "");
+                Log.Write(Log.LogType.Error, messageStr, "PPT下载出错", "");
             }
             else if (!DrmUnpackaged(pptInfo))
             {
@@ -230,7 +230,7 @@ namespace RalmeNix.Lesson.Utils
                 string messageStr = String.Format("打开ppt课件（pk:{0},ppt:{1}）,文件解密错误,l:{2}",
                     pptInfo.CurrentResourceInfo.resourcesId, pptInfo.CurrentCourseTaskRecordInfo.courseRecordId,
                     pptInfo.PptLocalFilePath);
-                Log.Write(Log.LogType.ERROR, messageStr, "PPT解密出错", "");
+                Log.Write(Log.LogType.Error, messageStr, "PPT解密出错", "");
             }
             else _officeDocService.OpenDoc(pptInfo.OpenPptLocalFilePath, obj, _callback,false);
         }
@@ -312,7 +312,7 @@ namespace RalmeNix.Lesson.Utils
             if (!packagePptInfo.CurrentCourseTaskRecordInfo.isNeedSave)
             {
                 curOpenFile.Remove(packagePptInfo.PptLocalFilePath);
-                Log.Write(Log.LogType.DEBUG, "isNeedSave", "", "");
+                Log.Write(Log.LogType.Debug, "isNeedSave", "", "");
                 return;
             }
             // The flag is cleared before the upload, so a repeated close notification for the same
@@ -333,11 +333,11 @@ namespace RalmeNix.Lesson.Utils
                 {
                     if (FileUtils.IsEmploy(packagePptInfo.PptLocalFilePath))
                     {
-                        Log.Write(Log.LogType.DEBUG, "FileUtils.IsEmploy=false", "", "");
+                        Log.Write(Log.LogType.Debug, "FileUtils.IsEmploy=false", "", "");
                         System.Threading.Thread.CurrentThread.Join(100);
                         continue;
                     }
-                    Log.Write(Log.LogType.DEBUG, "FileUtils.IsEmploy=true:" + count, "", "");
+                    Log.Write(Log.LogType.Debug, "FileUtils.IsEmploy=true:" + count, "", "");
                     break;
                 }
             }
@@ -349,7 +349,7 @@ namespace RalmeNix.Lesson.Utils
             if (packagePptInfo.CurrentCourseTaskRecordInfo.fileMd5.Equals(tempMd5))
             {
                 curOpenFile.Remove(packagePptInfo.PptLocalFilePath);
-                Log.Write(Log.LogType.DEBUG, "tempMd5", "", "");
+                Log.Write(Log.LogType.Debug, "tempMd5", "", "");
                 return;
             }
             var str =
@@ -358,7 +358,7 @@ namespace RalmeNix.Lesson.Utils
                     packagePptInfo.CurrentCourseTaskRecordInfo.fileMd5,
                     packagePptInfo.CurrentCourseTaskRecordInfo.filePath,
                     tempMd5, packagePptInfo.OpenPptLocalFilePath);
-            Log.Write(Log.LogType.DEBUG, str, "", "");
+            Log.Write(Log.LogType.Debug, str, "", "");
             // IsShowProcess drives UI binding, so it is changed on the dispatcher.
             DispatcherUtils.Invoke((Action) (() =>
             {
@@ -399,7 +399,7 @@ namespace RalmeNix.Lesson.Utils
             // If the file is still unreadable, the upload is abandoned here with only a debug log.
             if (!FileUtils.IsCanRead(packagePptInfo.OpenPptLocalFilePath))
             {
-                Log.Write(Log.LogType.DEBUG, "文件被占用", "", "");
+                Log.Write(Log.LogType.Debug, "文件被占用", "", "");
                 return;
             }
             FileUpRsp fileUpRsp;
@@ -427,7 +427,7 @@ namespace RalmeNix.Lesson.Utils
                 string messageStr = String.Format("打开ppt课件（pk:{0},ppt:{1}）,文件上传错误,l:{2}",
                     packagePptInfo.CurrentResourceInfo.resourcesId,
                     packagePptInfo.CurrentCourseTaskRecordInfo.courseRecordId, packagePptInfo.PptLocalFilePath);
-                Log.Write(Log.LogType.ERROR, messageStr, "PPT上传出错", "");
+                Log.Write(Log.LogType.Error, messageStr, "PPT上传出错", "");
                 return;
             }
             
@@ -462,9 +462,9 @@ namespace RalmeNix.Lesson.Utils
                 if (!b)
                 {
                     if (resp != null && resp.serverResult.resultCode != 0)
-                        Log.Write(Log.LogType.ERROR, "ppt保存后课件信息更新出错!" + resp.serverResult.resultMessage, "UpdatePreparelogInfoReq", "");
+                        Log.Write(Log.LogType.Error, "ppt保存后课件信息更新出错!" + resp.serverResult.resultMessage, "UpdatePreparelogInfoReq", "");
                     if (arg3 != null)
-                        Log.Write(Log.LogType.ERROR, "异常了!", "UpdatePreparelogInfoReq err", arg3.ToString());
+                        Log.Write(Log.LogType.Error, "异常了!", "UpdatePreparelogInfoReq err", arg3.ToString());
                     return;
                 }
                 //上报ppt编辑
@@ -536,13 +536,13 @@ namespace RalmeNix.Lesson.Utils
             {
                 if (resp != null && resp.serverResult.resultMessage != "0")
                 {
-                    Log.Write(Log.LogType.ERROR, "删除ppt错误",resp.serverResult.resultMessage,"");
+                    Log.Write(Log.LogType.Error, "删除ppt错误",resp.serverResult.resultMessage,"");
                     MsgBoxService.ShowMsg(resp.serverResult.resultMessage,
                         LanguageFactory.LanguageKeys.GlobalLanguage_Warning);
                 }
                 if (exception != null)
                 {
-                    Log.Write(Log.LogType.ERROR, "删除ppt错误,异常了！",exception.ToString(),"");
+                    Log.Write(Log.LogType.Error, "删除ppt错误,异常了！",exception.ToString(),"");
                    
                 }
                 _isMyPPT = false;

@@ -17,12 +17,12 @@ using RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.Lesson.Service;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.ConstValue;
 using System.Windows;
 using System.Collections.Generic;
 using System.Threading;
-using Log = AiTheacher.LaunchUtils.Log;
+using Log = MelroRex.LaunchUtils.Log;
 using TeachingPlanInfo = RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan.TeachingPlanInfo;
 
 namespace RalmeNix.Lesson.Utils
@@ -133,7 +133,7 @@ namespace RalmeNix.Lesson.Utils
                     _officeDocService = null;
                     string str = string.Format("打开教案（pk:{0},名称:{1}）,文件下载错误,l:{2}",
                         tp.teachingPlanId, tp.title, tp.fileUrl);
-                    Log.Write(Log.LogType.ERROR, str, "教案下载出错");
+                    Log.Write(Log.LogType.Error, str, "教案下载出错");
                 }
             }
         }
@@ -153,7 +153,7 @@ namespace RalmeNix.Lesson.Utils
                     tpData.CurrenteachPlanInfo.teachingPlanId,
                     tpData.CurrenteachPlanInfo.title,
                     tpData.CurrenteachPlanInfo.fileUrl);
-                Log.Write(Log.LogType.ERROR, str, "教案下载出错");
+                Log.Write(Log.LogType.Error, str, "教案下载出错");
                 return;
             }
 
@@ -182,7 +182,7 @@ namespace RalmeNix.Lesson.Utils
             if (!tpData.isNeedSave)
             {
                 curOpenFile.Remove(tpData.DownloadLocalPath);
-                Log.Write(Log.LogType.INFO, "isNeedSave");
+                Log.Write(Log.LogType.Info, "isNeedSave");
                 return;
             }
 
@@ -193,12 +193,12 @@ namespace RalmeNix.Lesson.Utils
             {
                 if (FileUtils.IsEmploy(tpData.DownloadLocalPath))
                 {
-                    Log.Write(Log.LogType.INFO, "FileUtils.IsEmploy=false");
+                    Log.Write(Log.LogType.Info, "FileUtils.IsEmploy=false");
                     Thread.CurrentThread.Join(100);
                 }
                 else
                 {
-                    Log.Write(Log.LogType.INFO, "FileUtils.IsEmploy=true:" + i);
+                    Log.Write(Log.LogType.Info, "FileUtils.IsEmploy=true:" + i);
                     break;
                 }
             }
@@ -215,13 +215,13 @@ namespace RalmeNix.Lesson.Utils
                 s2 = s2 + "LocalSrcMD5:" + tpData.fileMd5;
                 s2 = s2 + ",LocalNewMD5:" + strNewMd5;
                 s2 = s2 + ",tpData.DownloadLocalPath:" + tpData.DownloadLocalPath;
-                Log.Write(Log.LogType.INFO, s2);
+                Log.Write(Log.LogType.Info, s2);
                 return;
             }
 
             string str =
                 string.Format("###   tpData:fileMd5='{0}',path='{1}' \r\n local:md5='{2}',path='{3}'", tpData.fileMd5, tpData.CurrenteachPlanInfo.fileUrl, strNewMd5, tpData.DownloadLocalPath);
-            Log.Write(Log.LogType.INFO, str);
+            Log.Write(Log.LogType.Info, str);
 
             // The loop waits up to 88 × 100 ms (about 8.8 s) for the file to become readable. The
             // check after it decides whether the upload runs at all.
@@ -235,7 +235,7 @@ namespace RalmeNix.Lesson.Utils
 
             if (!FileUtils.IsCanRead(tpData.DownloadLocalPath))
             {
-                Log.Write(Log.LogType.INFO, "文件被占用");
+                Log.Write(Log.LogType.Info, "文件被占用");
                 return;
             }
 
@@ -263,7 +263,7 @@ namespace RalmeNix.Lesson.Utils
                 curOpenFile.Remove(tpData.DownloadLocalPath);
             if (!b)
             {
-                Log.Write(Log.LogType.ERROR, "教案上传出错:" + s);
+                Log.Write(Log.LogType.Error, "教案上传出错:" + s);
                 return;
             }
             string title = string.Empty;
@@ -371,9 +371,9 @@ namespace RalmeNix.Lesson.Utils
                 if (!b)
                 {
                     if (resp != null && resp.serverResult.resultCode != 0)
-                        Log.Write(Log.LogType.ERROR, "新增教案出错!", "AddTeachingPlanReq err", resp.serverResult.resultMessage);
+                        Log.Write(Log.LogType.Error, "新增教案出错!", "AddTeachingPlanReq err", resp.serverResult.resultMessage);
                     if (arg3 != null)
-                        Log.Write(Log.LogType.ERROR, "异常了!", "AddTeachingPlanReq err", arg3.ToString());
+                        Log.Write(Log.LogType.Error, "异常了!", "AddTeachingPlanReq err", arg3.ToString());
                     // Only the add path shows the server message to the user. The modify path only
                     // logs it.
                     if (resp != null) MsgBoxService.ShowMsg(resp.serverResult.resultMessage, string.Empty, ShowModes.Information);
@@ -407,9 +407,9 @@ namespace RalmeNix.Lesson.Utils
                 if (!b)
                 {
                     if (resp != null && resp.serverResult.resultCode != 0)
-                        Log.Write(Log.LogType.ERROR, "修改教案出错!", "ModifyTeachingPlanReq err", resp.serverResult.resultMessage);
+                        Log.Write(Log.LogType.Error, "修改教案出错!", "ModifyTeachingPlanReq err", resp.serverResult.resultMessage);
                     if (arg3 != null)
-                        Log.Write(Log.LogType.ERROR, "异常了!", "ModifyTeachingPlanReq err", arg3.ToString());
+                        Log.Write(Log.LogType.Error, "异常了!", "ModifyTeachingPlanReq err", arg3.ToString());
                 }
                 else
                 {

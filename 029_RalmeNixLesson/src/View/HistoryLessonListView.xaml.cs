@@ -2,7 +2,7 @@ using System.Windows.Controls;
 using AddinService.Interface.LocalVideoPlayer.Model;
 using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
 using RalmeNix.Lesson.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Lesson.View
 {

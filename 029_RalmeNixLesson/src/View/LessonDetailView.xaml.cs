@@ -14,7 +14,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.Lesson.Controls.View;
 using RalmeNix.Lesson.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Task.GetTaskInfo;
 using RalmeNix.UIResources.Enums;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.ResourceCenter;
 using AddinService.EventHandler.Resource;
 using AddinService.Model.ResourceCenter;

@@ -23,7 +23,7 @@ using RalmeNix.Lesson.Controls.ViewModel;
 using RalmeNix.Lesson.Service;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 using System.Windows;
 using System.Windows.Input;

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Lesson;
 using AddinService.Interface.Lesson.Service;
 using AddinService.Interface.Lesson.Service.Interface;
@@ -22,8 +22,8 @@ using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.Lesson.Service;
 using RalmeNix.Lesson.View;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.Log;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.Lesson.ViewModel
 {
@@ -437,7 +437,7 @@ namespace RalmeNix.Lesson.ViewModel
             var user = BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().GetCurrentLoginUser();
             if (user.isParentOrgTypeDistrict || 
                 (!string.IsNullOrEmpty(fselectDistrictFlag)
-                && fselectDistrictFlag.Equals(AiTheacher.LaunchUtils.EnumUtils.EnumToString(JsonModel.Other.PrepareLogin.OrganizationTypeEnum.region))))
+                && fselectDistrictFlag.Equals(MelroRex.LaunchUtils.EnumUtils.EnumToString(JsonModel.Other.PrepareLogin.OrganizationTypeEnum.region))))
             {
                 SearchRangeList.Add(new DictInfoViewModel()
                 {

@@ -5,7 +5,7 @@ using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.IntelligenceLearnTest.GetIntelligenceLearnTestResource;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Interface.ResourceFlow.Component;
 
 namespace RalmeNix.LearnToPractice.ResourceInfoConverter

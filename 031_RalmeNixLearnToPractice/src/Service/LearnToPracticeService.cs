@@ -1,5 +1,5 @@
 using AddinService.Enum.ResourceCenter;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.LearnToPractice;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Question;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.LearnToPractice.Utils
 {

@@ -1,5 +1,5 @@
 using AddinService.Enum.Resource;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.Model.ResourceCenter;
 using RalmeNix.BusinessCommon;
@@ -24,7 +24,7 @@ using RalmeNix.LearnToPractice.Utils;
 using RalmeNix.LearnToPractice.View;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -83,7 +83,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             {
                 if (!_isModified)
                 {
-                    AiTheacher.LaunchUtils.DispatcherUtils.Invoke(() => { _isModified = EditFlag; });
+                    MelroRex.LaunchUtils.DispatcherUtils.Invoke(() => { _isModified = EditFlag; });
                 }
                 return _isModified;
             }
@@ -396,7 +396,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                 SubjectId = _currenThemeInformation.SubjectId,
             });
             // The dialog edits a deep copy. Cancelling it leaves the bound list as it was.
-            addAttachControl.SelectedResources = AiTheacher.LaunchUtils.JsonConvertUtils.CopyObject<ObservableCollection<LearnTestResource>>(LearnTestResources);
+            addAttachControl.SelectedResources = MelroRex.LaunchUtils.JsonConvertUtils.CopyObject<ObservableCollection<LearnTestResource>>(LearnTestResources);
             var parent = OwnWindowService.GetOwnWindow();
             PlayerFactory.GetResourceLoader(addAttachControl, AddinService.Enum.ResourcePlayer.ResourceEnvironment.教师端).ShowAsDialog(parent, AddinService.Enum.ResourcePlayer.ResourceJoint.班级群, AddinService.Enum.ResourcePlayer.ResourceLevel.初级);
         }
@@ -526,7 +526,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             LearnTestResources.Clear();
             // The collection instance is replaced, not refilled, so bindings update through the
             // property change. The copy separates it from the dialog's objects.
-            LearnTestResources = AiTheacher.LaunchUtils.JsonConvertUtils.CopyObject<ObservableCollection<LearnTestResource>>(conAttach);
+            LearnTestResources = MelroRex.LaunchUtils.JsonConvertUtils.CopyObject<ObservableCollection<LearnTestResource>>(conAttach);
             IsModified = true;
         }
 

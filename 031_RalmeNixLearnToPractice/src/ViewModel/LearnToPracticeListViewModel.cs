@@ -1,5 +1,5 @@
 using AddinService.EventArgs.CommonUIControl;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
@@ -13,7 +13,7 @@ using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.LearnToPractice.Service;
 using RalmeNix.LearnToPractice.View;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -41,7 +41,7 @@ using System.Windows.Input;
 using AddinService.Enum;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.TeachTask;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Resource.ViewModel
 {

@@ -19,7 +19,7 @@ using RalmeNix.Resource.ViewModel;
 using RalmeNix.UIResources.Controls;
 
 using AddinService.EventHandler.Resource;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message;
@@ -35,7 +35,7 @@ using RalmeNix.Core.Service.Handler;
 using RalmeNix.JsonModel.Response;
 using RalmeNix.UIResources.Enums;
 
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 using CheckState = RalmeNix.JsonModel.PrepareLesson.CheckState;
 using Size = System.Windows.Size;
@@ -770,13 +770,13 @@ namespace RalmeNix.Resource.ViewModel
         else
         {
           picItem.fileType =
-            AiTheacher.LaunchUtils.FileHelper.GetFileExtNonePoint(
+            MelroRex.LaunchUtils.FileHelper.GetFileExtNonePoint(
               answerInfo.userAnswer);
         }
 
         picItem.fileUrl = answerInfo.userAnswer;
         picItem.fileId =
-          AiTheacher.LaunchUtils.FileHelper.GetFileNameNoneExt(
+          MelroRex.LaunchUtils.FileHelper.GetFileNameNoneExt(
             answerInfo.userAnswer);
       }
 

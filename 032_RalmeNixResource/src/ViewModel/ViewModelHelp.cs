@@ -20,7 +20,7 @@ using RalmeNix.JsonModel.PushResource.getContentTaskAnswer;
 using RalmeNix.Resource.Service;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 
 namespace RalmeNix.Resource.ViewModel

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using AddinService.Enum;
 using AddinService.Message;
 using RalmeNix.Core;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CustomControls.Offline
 {

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using AddinService.Message;
 using RalmeNix.Core;
 using RalmeNix.CustomControls.Language.LanguageFactory;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 
 

@@ -10,7 +10,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using RalmeNix.CustomControls.Args;
 using RalmeNix.CustomControls.Gif;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Threading;
 
 namespace RalmeNix.CustomControls.Picture

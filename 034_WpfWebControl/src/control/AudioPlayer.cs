@@ -1,6 +1,6 @@
 using System;
 using NorteTra.AiPlayer.AvCore;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Timers;
 
 namespace WpfWebControl.control

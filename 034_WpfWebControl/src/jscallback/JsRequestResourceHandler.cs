@@ -5,7 +5,7 @@ using System.Linq;
 using System.Collections.Specialized;
 using System.Reflection;
 using System.Text;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Xilium.CefGlue;
 using Xilium.CefGlue.Helpers.Log;
 

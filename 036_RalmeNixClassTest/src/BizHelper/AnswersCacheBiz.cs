@@ -206,7 +206,7 @@ namespace RalmeNix.ClassTest.BizHelper
             // Devices that map to students outside the task's list are logged and dropped.
             if (!_studentList.Contains(stuId))
             {
-                Log.Write(Log.LogType.Warning, answerInfo.ObjToJson(false), "学生Id未包含在任务适用对象名单内", "AnswersCacheBiz.AnswerDeviceMsgOnRecived");
+                Log.Write(Log.LogType.Warn, answerInfo.ObjToJson(false), "学生Id未包含在任务适用对象名单内", "AnswersCacheBiz.AnswerDeviceMsgOnRecived");
                 return;
             }
             if (_resultInfo != null)

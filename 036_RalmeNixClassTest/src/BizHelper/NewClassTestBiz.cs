@@ -468,7 +468,7 @@ namespace RalmeNix.ClassTest.BizHelper
                     string msg = ex == null ? "" : "\n" + ex.Message;
                     // The failure is logged as a warning as well as shown, with the exception text
                     // when there is one.
-                    Log.Write(Log.LogType.WARN, "发布课堂测试出错", msg);
+                    Log.Write(Log.LogType.Warn, "发布课堂测试出错", msg);
                     MsgBoxService.MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.ClassTest_ClassTestPublishFailed + msg,
                         MsgButton.OK, GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.ModeOne);
                     callback(false);

@@ -3,7 +3,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.TeachTask;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.TeachTask;
 using AddinService.Message;
@@ -30,7 +30,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.ClassTest.View
 {

@@ -1,6 +1,6 @@
 using AddinService.Enum.Question;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message;
 using AddinService.Model.Ratio;
@@ -16,7 +16,7 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.JsonModel.Schoolbag.GetStudentStatus;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-using AiTheacher.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils.StringUtils;
 
 namespace RalmeNix.TaskRecord.Converters
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Data;
 using RalmeNix.GlobalLanguage;
 using System.Windows;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.Converters
 {
@@ -41,7 +41,7 @@ namespace RalmeNix.TaskRecord.Converters
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.FILE, ex.ToString(), "回复显示的转换器异常", ""); 
+                Log.Write(Log.LogType.FileLog, ex.ToString(), "回复显示的转换器异常", ""); 
             }
             return retStr;
         }

@@ -7,7 +7,7 @@ using AddinService.Enum.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.TaskRecord.Utils;
 using RalmeNix.TaskRecord.Service;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.Converters
 {

@@ -8,7 +8,7 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.JsonModel.TaskRecord;
 
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Topic.GetTopicSuggestList;
 

@@ -15,7 +15,7 @@ using RalmeNix.JsonModel.MicroCurriculum;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM;
 using RalmeNix.TaskRecord.View.Papper.TeachCenter;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PrepareLesson;
 
 namespace RalmeNix.TaskRecord.ResourceInfoConverter

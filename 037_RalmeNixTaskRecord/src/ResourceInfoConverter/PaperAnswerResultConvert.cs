@@ -15,7 +15,7 @@ using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM;
 using RalmeNix.ResourceView.View;
 using RalmeNix.TaskRecord.View.Papper.TeachCenter;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.ResourceInfoConverter
 {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using CommonUtils;
+using MelroRex.LaunchUtils;
 using Core;
 using Setup.Service;
 
@@ -24,7 +24,7 @@ namespace Setup.Control.ViewModel
 
         public bool CanEndSetup()
         {
-            return CommonUtils.Log.ErrorCount == 0;
+            return MelroRex.LaunchUtils.Log.ErrorCount == 0;
         }
 
         public void EndSetupEx()
@@ -43,7 +43,7 @@ namespace Setup.Control.ViewModel
             if (!File.Exists(exePath))
             {
                 MessageBox.Show("启动程序路径出错");
-                Log.Write(Log.LogType.ERROR, path, "启动程序路径出错","路径");
+                Log.Write(Log.LogType.Error, path, "启动程序路径出错","路径");
                 return;
             }
 

@@ -28,7 +28,7 @@ namespace Setup.Control.ViewModel
             Title = string.Format("{0}{1}....",LocalizationService.GetThemeRes("BeingInstalled"), ContextService.configure.ShortcutName);
             // The log folder sits under the install path, so the path must be chosen before this
             // view model is created.
-            CommonUtils.Log.LogRootPath = ContextService.SetupPath+"\\log";
+            MelroRex.LaunchUtils.Log.LogRootPath = ContextService.SetupPath+"\\log";
         }
 
         public string Title
@@ -105,23 +105,23 @@ namespace Setup.Control.ViewModel
             Thread.Sleep(1000);
             BackgroundWorker worker = sender as BackgroundWorker;
             if (worker == null) return;
-            CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, "开始安装");
+            MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, "开始安装");
             // The end panel reads this counter to decide whether to launch the program, so it is
             // reset before any step can log.
-            CommonUtils.Log.ErrorCount = 0;
+            MelroRex.LaunchUtils.Log.ErrorCount = 0;
             if (!ContextService.SetupConfigeExists())
             {
                 worker.ReportProgress(0, LocalizationService.GetThemeRes("InstallErr"));
                 return;
             }
             var modulePath = SetupPath + "\\" + ContextService.configure.ModuleName;
-            CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO,modulePath, "模块安装路径");
+            MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info,modulePath, "模块安装路径");
             if (ContextService.configure.ClearSteupDir && Directory.Exists(modulePath))
             {
                  // Errors from the delete are detected only through the log counter checked below.
-                 CommonUtils.FileUtils.DeleteDir(modulePath);
+                 MelroRex.LaunchUtils.FileUtils.DeleteDir(modulePath);
                  Directory.CreateDirectory(modulePath); //创建一个空的插件目录
-                 if (CommonUtils.Log.ErrorCount != 0)
+                 if (MelroRex.LaunchUtils.Log.ErrorCount != 0)
                  {
                      MessageBox.Show("删除安装目录失败,请尝试重启后重新安装!");
                      return;
@@ -129,22 +129,22 @@ namespace Setup.Control.ViewModel
             }
             // Unsubscribed in RunWorkerCompleted; without that a second run would report every
             // file twice.
-            CommonUtils.ZipHelper.ReportProgress += ZipHelper_ReportProgress;
+            MelroRex.LaunchUtils.ZipHelper.ReportProgress += ZipHelper_ReportProgress;
             // The 0.97 factor keeps unzip progress at or below 97%, leaving 97–100 for the
             // shortcut, registry and helper steps.
-            CommonUtils.ZipHelper.UnZip(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\')+"\\temp.zip", SetupPath,0.97);
-            if (CommonUtils.Log.ErrorCount > 0)
+            MelroRex.LaunchUtils.ZipHelper.UnZip(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('\\')+"\\temp.zip", SetupPath,0.97);
+            if (MelroRex.LaunchUtils.Log.ErrorCount > 0)
             {
                 MessageBox.Show(LocalizationService.GetThemeRes("InstallErr").ToString());
                 return;
             }
             // The percentages after the unzip are fixed steps, not measured, and must stay above
             // the 97% the unzip can reach.
-            worker.ReportProgress(97, LocalizationService.GetThemeRes("CreateDesktopShortcut")+":"+CommonUtils.Shortcut.GetDeskDir()+"\\"+ContextService.configure.ShortcutName+".lnk");
-            CommonUtils.Shortcut.CreateDesktopShortcut(SetupPath+"\\"+ContextService.configure.ProgramDirectoryName+"\\"+ContextService.configure.ExeName,ContextService.configure.ShortcutName);
+            worker.ReportProgress(97, LocalizationService.GetThemeRes("CreateDesktopShortcut")+":"+MelroRex.LaunchUtils.Shortcut.GetDeskDir()+"\\"+ContextService.configure.ShortcutName+".lnk");
+            MelroRex.LaunchUtils.Shortcut.CreateDesktopShortcut(SetupPath+"\\"+ContextService.configure.ProgramDirectoryName+"\\"+ContextService.configure.ExeName,ContextService.configure.ShortcutName);
             worker.ReportProgress(98, LocalizationService.GetThemeRes("CreateStartMenu"));
-            CommonUtils.Shortcut.CreateProgramsShortcut(SetupPath + "\\" + ContextService.configure.ProgramDirectoryName + "\\" + ContextService.configure.ExeName, ContextService.configure.ShortcutName, ContextService.configure.ProductName, ContextService.configure.ModuleName);
-            CommonUtils.Shortcut.CreateProgramsShortcut(SetupPath + "\\" + ContextService.configure.ProgramDirectoryName + "\\Uninstall\\Uninstall.exe", LocalizationService.GetThemeRes("Uninstall") + ContextService.configure.ShortcutName, ContextService.configure.ProductName, ContextService.configure.ModuleName);
+            MelroRex.LaunchUtils.Shortcut.CreateProgramsShortcut(SetupPath + "\\" + ContextService.configure.ProgramDirectoryName + "\\" + ContextService.configure.ExeName, ContextService.configure.ShortcutName, ContextService.configure.ProductName, ContextService.configure.ModuleName);
+            MelroRex.LaunchUtils.Shortcut.CreateProgramsShortcut(SetupPath + "\\" + ContextService.configure.ProgramDirectoryName + "\\Uninstall\\Uninstall.exe", LocalizationService.GetThemeRes("Uninstall") + ContextService.configure.ShortcutName, ContextService.configure.ProductName, ContextService.configure.ModuleName);
             worker.ReportProgress(99, LocalizationService.GetThemeRes("WriteRegistry"));
             ProductServiceHelper.RegProductService(ContextService.configure,SetupPath);
 
@@ -159,13 +159,13 @@ namespace Setup.Control.ViewModel
             if (!string.IsNullOrEmpty(ContextService.configure.BatFileName))
             {
                 var batFilePath = path + ContextService.configure.BatFileName;
-                if (CommonUtils.FileUtils.Exists(batFilePath))
+                if (MelroRex.LaunchUtils.FileUtils.Exists(batFilePath))
                 {
                     ExBatFile(batFilePath);
                 }
                 else
                 {
-                    CommonUtils.Log.Write(CommonUtils.Log.LogType.ERROR,batFilePath, "bat文件缺失");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error,batFilePath, "bat文件缺失");
                 }
               
             }
@@ -193,12 +193,12 @@ namespace Setup.Control.ViewModel
                     // Returning here skips the vcredist step and the final 100% report.
                     if (!process.Start())
                     {
-                        CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, "正在执行Inspect.exe");
+                        MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, "正在执行Inspect.exe");
                         if (process != null)
                             process.Close();
                         return;
                     }
-                    CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, "1、正在执行RalmeNix.exe -SetupRalmeNix");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, "1、正在执行RalmeNix.exe -SetupRalmeNix");
                     // Blocks the worker until the helper finishes, so the progress display stays
                     // at 99% meanwhile.
                     process.WaitForExit();
@@ -206,7 +206,7 @@ namespace Setup.Control.ViewModel
                 }
                 catch (Exception ex)
                 {
-                    CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO,ex.Message);
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info,ex.Message);
                 }
             }
            
@@ -227,12 +227,12 @@ namespace Setup.Control.ViewModel
                 // with an error.
                 if (!process.Start())
                 {
-                    CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, "正在执行vcredist_x86_sp1.exe");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, "正在执行vcredist_x86_sp1.exe");
                     if (process != null)
                         process.Close();
                     return;
                 }
-                CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, "2、正在执行vcredist_x86_sp1.exe");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, "2、正在执行vcredist_x86_sp1.exe");
                 process.WaitForExit();
                 process.Close();
             }
@@ -268,7 +268,7 @@ namespace Setup.Control.ViewModel
         /// </summary>
         public void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            CommonUtils.ZipHelper.ReportProgress -= ZipHelper_ReportProgress;
+            MelroRex.LaunchUtils.ZipHelper.ReportProgress -= ZipHelper_ReportProgress;
             PanelChanged(ControlPanel.InstallEnd);
         }
 
@@ -288,7 +288,7 @@ namespace Setup.Control.ViewModel
             }
             catch (Exception ex)
             {
-                CommonUtils.Log.Write(CommonUtils.Log.LogType.ERROR, ex.StackTrace, ex.Message,"执行bat文件出错");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, ex.StackTrace, ex.Message,"执行bat文件出错");
             }
         }
     }

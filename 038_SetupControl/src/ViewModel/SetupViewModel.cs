@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using Core;
 using System.Windows.Forms;
-using CommonUtils;
+using MelroRex.LaunchUtils;
 using Setup.Service;
 
 namespace Setup.Control.ViewModel
@@ -183,11 +183,11 @@ namespace Setup.Control.ViewModel
             }
             // Reset before uninstalling and deleting so the check below sees only errors from
             // these steps.
-            CommonUtils.Log.ErrorCount = 0;//日志计数器，清零
+            MelroRex.LaunchUtils.Log.ErrorCount = 0;//日志计数器，清零
             ////卸载旧版
            var isDUnInstallok= UnInstallOldProductServer.DeleteOldProduct();
             if(isDUnInstallok)
-                CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO,"已卸载旧版安装程序");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info,"已卸载旧版安装程序");
 
             var path = SetupPath + "\\" + ContextService.configure.ProgramDirectoryName;
             if (Directory.Exists(path))
@@ -198,9 +198,9 @@ namespace Setup.Control.ViewModel
                 Directory.CreateDirectory(path);
             }
 
-            if (CommonUtils.Log.ErrorCount > 0)
+            if (MelroRex.LaunchUtils.Log.ErrorCount > 0)
             {
-                CommonUtils.Log.Write(CommonUtils.Log.LogType.ERROR,"清空安装目录失败");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error,"清空安装目录失败");
                 System.Windows.MessageBox.Show(LocalizationService.GetThemeRes("InstallErr").ToString());
                 return;
             }
@@ -269,7 +269,7 @@ namespace Setup.Control.ViewModel
                 moduleFullPath = Path.Combine(moduleFullPath, "TWPaperImport_x86.dll");
                 if (!File.Exists(moduleFullPath))
                 {
-                    CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, "没有找到文件{0}", moduleFullPath, "注册试题导入");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, "没有找到文件{0}", moduleFullPath, "注册试题导入");
                     return;
                 }
 
@@ -284,7 +284,7 @@ namespace Setup.Control.ViewModel
                         var arguments = string.Format("\"{0}\"",moduleFullPath); 
                         if (File.Exists(regAsmPath))
                         { 
-                                CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO,"{0}",RunCmd(regAsmPath, arguments + " /u"), "注册试题导入");
+                                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info,"{0}",RunCmd(regAsmPath, arguments + " /u"), "注册试题导入");
                         } 
                     }
                 }
@@ -299,7 +299,7 @@ namespace Setup.Control.ViewModel
                 moduleFullPath = Path.Combine(moduleFullPath, "TWPaperImport_x64.dll");
                 if (!File.Exists(moduleFullPath))
                 {
-                    CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, "没有找到文件{0}", moduleFullPath, "注册试题导入X64");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, "没有找到文件{0}", moduleFullPath, "注册试题导入X64");
                     return;
                 }
 
@@ -312,7 +312,7 @@ namespace Setup.Control.ViewModel
                         var arguments = string.Format("\"{0}\"", moduleFullPath);
                         if (File.Exists(regAsmPath))
                         {
-                            CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, "{0}", RunCmd(regAsmPath, arguments + " /u"), "注册试题导入X64");
+                            MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, "{0}", RunCmd(regAsmPath, arguments + " /u"), "注册试题导入X64");
                             // Unlike the 32-bit loop, only the first 64-bit RegAsm found is used.
                             break;
                         }
@@ -324,7 +324,7 @@ namespace Setup.Control.ViewModel
             catch (Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show("反注册试题导入错误！");
-                CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, ex.StackTrace, "删除安装目录出错", ex.Message);
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, ex.StackTrace, "删除安装目录出错", ex.Message);
 
             }
         }
@@ -351,7 +351,7 @@ namespace Setup.Control.ViewModel
             catch (Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show("反注册试题导入错误2！");
-                CommonUtils.Log.Write(CommonUtils.Log.LogType.INFO, ex.StackTrace, "删除安装目录出错", ex.Message);
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info, ex.StackTrace, "删除安装目录出错", ex.Message);
                 return "";
             }
         }

@@ -6,7 +6,7 @@ using System.Windows.Data;
 using RalmeNix.JsonModel.Topic;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.Utils;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Vote.Service;
 using AddinService.Enum;

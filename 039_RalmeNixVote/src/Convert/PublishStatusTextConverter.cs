@@ -1,5 +1,5 @@
 using AddinService.Enum.TeachTask;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Windows;
 using System.Windows.Data;

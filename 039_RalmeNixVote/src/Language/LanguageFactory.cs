@@ -23,7 +23,7 @@ namespace RalmeNix.Vote.Language
             {
                 // The null check runs inside the dispatcher call, so the instance is created on
                 // that thread only; the getter itself can be called from any thread.
-                AiTheacher.LaunchUtils.DispatcherUtils.Invoke(() =>
+                MelroRex.LaunchUtils.DispatcherUtils.Invoke(() =>
                 {
                     if (_languageKeys == null)
                     {

@@ -2,7 +2,7 @@ using AddinService.Interface.ResourceFlow.Component;
 using RalmeNix.JsonModel.Vote;
 using AddinService.Model.Resource;
 using AddinService.Enum.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon;
 
 namespace RalmeNix.Vote.ResourceInfoConverter

@@ -12,7 +12,7 @@ using RalmeNix.JsonModel.Vote.VoteRecord;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.Vote.Service;
 using RalmeNix.Vote.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

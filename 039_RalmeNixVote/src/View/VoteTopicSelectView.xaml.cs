@@ -21,7 +21,7 @@ using RalmeNix.UIResources.Enums;
 using RalmeNix.UIResources.Events;
 using RalmeNix.Vote.Service;
 using RalmeNix.Vote.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 

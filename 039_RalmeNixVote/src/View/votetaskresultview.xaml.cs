@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Report;
 using AddinService.Interface.TeachCenter;
 using AddinService.Interface.TeachTask;
@@ -360,7 +360,7 @@ namespace RalmeNix.Vote.View
             //读取关联投票数据
             if (!handleGetReq.GetJsonData(req, out rsp, out strErro) || rsp == null || rsp.voteInfo == null)
             {
-                Log.Write(Log.LogType.ERROR, strErro, "数据更新失败！");
+                Log.Write(Log.LogType.Error, strErro, "数据更新失败！");
                 return;
             }
 
@@ -584,7 +584,7 @@ namespace RalmeNix.Vote.View
             DelVoteInfoServiceResp resp;
             if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DelVoteInfoServiceReq, DelVoteInfoServiceResp>().GetJsonData(reqPara, out resp, out strErro))
             {
-                Log.Write(Log.LogType.ERROR, strErro, "数据清空失败！");
+                Log.Write(Log.LogType.Error, strErro, "数据清空失败！");
                 return;
             }
             // The view model is reloaded after the server delete so the chart starts from the

@@ -9,7 +9,7 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.Vote.Service;
 using RalmeNix.JsonModel.Message.SendControlMessage;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Vote.Language;
 using RalmeNix.JsonModel.Vote.AddVote;
 

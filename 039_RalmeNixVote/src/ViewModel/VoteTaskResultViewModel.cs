@@ -15,7 +15,7 @@ using AddinService.Interface.BusinessFramework;
 using AddinService.Message;
 using AddinService.Model.Resource;
 using AddinService.Model.TeachTask;
-using AiMVVM.Collection;
+using RalmeNix.LaunchMVVM.Collection;
 using RalmeNix.BusinessCommon;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
 using RalmeNix.Core;
@@ -30,7 +30,7 @@ using RalmeNix.JsonModel.Vote.VoteRecord;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Vote.Service;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 
 namespace RalmeNix.Vote.ViewModel
@@ -723,7 +723,7 @@ namespace RalmeNix.Vote.ViewModel
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, ex.StackTrace, "刷新投票异常", "M.AutoRefresh");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, ex.StackTrace, "刷新投票异常", "M.AutoRefresh");
             }
             finally
             {
@@ -763,7 +763,7 @@ namespace RalmeNix.Vote.ViewModel
 
             if (!voteRecordSvr.GetJsonData(req, out rsp, out errMsg, true) || rsp == null || rsp.voteInfo == null)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, errMsg, "投票任务记录刷新失败了！");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, errMsg, "投票任务记录刷新失败了！");
                 return;
             }
 
@@ -1224,7 +1224,7 @@ namespace RalmeNix.Vote.ViewModel
 
             if (!voteRecordSvr.GetJsonData(req, out rsp, out errMsg, true) || rsp == null || rsp.voteInfo == null)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, errMsg, "投票任务记录刷新失败了！");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, errMsg, "投票任务记录刷新失败了！");
                 return;
             }
 
@@ -1501,7 +1501,7 @@ namespace RalmeNix.Vote.ViewModel
             }
             else
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, "获取子任务适用对象详情出错", errMsg, "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "获取子任务适用对象详情出错", errMsg, "");
             }
             return list;
         }

@@ -38,7 +38,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                 catch (Exception ex)
                 {
                     ErrorMessage = LanguageKeys.BusinessLaunchCommon_CheckUserFailed;
-                    Log.Write(Log.LogType.error, "用户数据文件夹创建错误!请确定您是否有文件夹权限!    " + ex, "", "ApplicationHelper.CheckUser");
+                    Log.Write(Log.LogType.Error, "用户数据文件夹创建错误!请确定您是否有文件夹权限!    " + ex, "", "ApplicationHelper.CheckUser");
                     return false;
                 }
             }
@@ -52,7 +52,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.error, ex.Message, "CheckUser", "");
+                    Log.Write(Log.LogType.Error, ex.Message, "CheckUser", "");
                     FileInfo fileInfo = new FileInfo(SystemConstValue.USERINFO_FILE);
                     // A corrupt file is deleted and rewritten as an empty Users root, so any user
                     // entries in it are lost.
@@ -65,7 +65,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     catch (Exception ex2)
                     {
                         ErrorMessage = LanguageKeys.BusinessLaunchCommon_CheckUserFailed;
-                        Log.Write(Log.LogType.error, "用户数据文件夹创建错误!请确定您是否有文件夹权限!    " + ex2, "", "ApplicationHelper.CheckUser");
+                        Log.Write(Log.LogType.Error, "用户数据文件夹创建错误!请确定您是否有文件夹权限!    " + ex2, "", "ApplicationHelper.CheckUser");
                         return false;
                     }
                 }
@@ -155,7 +155,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             catch (Exception ex)
             {
                 ErrorMessage = LanguageKeys.BusinessLaunchCommon_CheckDirectoryFailed;
-                Log.Write(Log.LogType.error, "缓冲数据文件夹创建错误!请确定您是否有文件夹权限!    " + ex, "", "ApplicationHelper.CheckDirectory");
+                Log.Write(Log.LogType.Error, "缓冲数据文件夹创建错误!请确定您是否有文件夹权限!    " + ex, "", "ApplicationHelper.CheckDirectory");
                 return false;
             }
             return true;

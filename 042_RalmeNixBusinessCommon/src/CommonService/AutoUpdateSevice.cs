@@ -45,7 +45,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                         }
                         //获取域名和外网的配置
                         startInfo.Arguments += GetDlsAndAppConfig();
-                        Log.Write(Log.LogType.info, "调用升级工具参数:" + startInfo.Arguments, "", "");
+                        Log.Write(Log.LogType.Info, "调用升级工具参数:" + startInfo.Arguments, "", "");
                         Process p = new Process();
                         p.StartInfo = startInfo;
                         p.Start();
@@ -57,7 +57,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     else
                     {
                         bSucess = false;
-                        Log.Write(Log.LogType.warn, "升级程序不存在", "", "RunAutoUpdate()");
+                        Log.Write(Log.LogType.Warn, "升级程序不存在", "", "RunAutoUpdate()");
                     }
                 };
                 // Runs the launch asynchronously; exceptions inside the lambda are not caught by

@@ -91,7 +91,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             catch (Exception ex)
             {
-                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.warn, "读取配置错误:" + ex, "", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Warn, "读取配置错误:" + ex, "", "");
             }
 
             if (dataset.Tables.Count <= 0)
@@ -251,7 +251,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     }
                     catch (Exception ex)
                     {
-                        Log.Write(Log.LogType.error, ex, "", "");
+                        Log.Write(Log.LogType.Error, ex, "", "");
                     }
                 }
                 curSize -= file.Size;

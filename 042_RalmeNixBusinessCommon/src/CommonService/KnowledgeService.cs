@@ -152,7 +152,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             else
             {
-                Log.Write(Log.LogType.ERROR, @"知识点获取失败", "", "");
+                Log.Write(Log.LogType.Error, @"知识点获取失败", "", "");
             }
 
         }

@@ -107,7 +107,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex, " 读取多语言文件配置文件失败!");
+                Log.Write(Log.LogType.Error, ex, " 读取多语言文件配置文件失败!");
             }
 
             return language;
@@ -210,7 +210,7 @@ namespace RalmeNix.BusinessCommon.CommonService
         internal void LoadingLanguageResource()
         {
             //基础获取
-            Log.Write(Log.LogType.INFO, @"读取多语言配置文件;");
+            Log.Write(Log.LogType.Info, @"读取多语言配置文件;");
             string language = ReadLanguage();
 
             if (StringUtils.IsNullOrWhiteSpace(language))
@@ -218,7 +218,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                 language = "zh_CN";
             }
 
-            Log.Write(Log.LogType.INFO, @"开始加载多语言;");
+            Log.Write(Log.LogType.Info, @"开始加载多语言;");
             try
             {
                 // Case-insensitive parse of the stored name; an unknown value falls back to zh_CN
@@ -228,10 +228,10 @@ namespace RalmeNix.BusinessCommon.CommonService
             catch (Exception ex)
             {
                 LanguageType = LanguageType.zh_CN;
-                Log.Write(Log.LogType.ERROR, @"开始加载多语言;", language + "-" + ex.StackTrace, "");
+                Log.Write(Log.LogType.Error, @"开始加载多语言;", language + "-" + ex.StackTrace, "");
             }
 
-            Log.Write(Log.LogType.INFO, @"加载多语言完毕;");
+            Log.Write(Log.LogType.Info, @"加载多语言完毕;");
         }
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex, " 写入多语言文件配置文件失败!");
+                Log.Write(Log.LogType.Error, ex, " 写入多语言文件配置文件失败!");
                 return false;
             }
 

@@ -10,7 +10,7 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessFramework.RemoteHelps;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 #endregion
 

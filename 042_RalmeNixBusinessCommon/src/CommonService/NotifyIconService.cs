@@ -12,7 +12,7 @@ using AddinService.Message;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.Core;
 using RalmeNix.LaunchMVVM.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Timer = System.Windows.Forms.Timer;
 
 #endregion

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.Language;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 #endregion
 

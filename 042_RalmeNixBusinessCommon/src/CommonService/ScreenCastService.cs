@@ -5,7 +5,7 @@ using AddinService.Enum.ScreenCast;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Model.ScreenCast;
 using RalmeNix.BusinessCommon.ConstValue;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.JsonModel.Enum;
 using System.Xml.Serialization;
@@ -62,7 +62,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.NORMAL, ex.StackTrace);
+                Log.Write(Log.LogType.Normal, ex.StackTrace);
             }
             return positions;
         }
@@ -113,7 +113,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.NORMAL, ex.StackTrace);
+                Log.Write(Log.LogType.Normal, ex.StackTrace);
                 return false;
             }
         }
@@ -165,42 +165,42 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.NORMAL, ex, "高清配置获取失败");
+                Log.Write(Log.LogType.Normal, ex, "高清配置获取失败");
             }
             if (string.IsNullOrEmpty(hightDefinitionStr))
             {
-                Log.Write(Log.LogType.NORMAL , "高清配置获取失败");
+                Log.Write(Log.LogType.Normal , "高清配置获取失败");
                 return null;
             }
             var strs = hightDefinitionStr.Split(new[] { ';' });
             if (strs.Length !=4)
             {
-                Log.Write(Log.LogType.NORMAL , "高清配置格式有误");
+                Log.Write(Log.LogType.Normal , "高清配置格式有误");
                 return null;
             }
             int resolustion;
             if (!int.TryParse(strs[0], out resolustion))
             {
-                Log.Write(Log.LogType.NORMAL , "高清配置格式有误");
+                Log.Write(Log.LogType.Normal , "高清配置格式有误");
                 return null;
             }
             int frameRate;
             if (!int.TryParse(strs[1], out frameRate))
             {
-                Log.Write(Log.LogType.NORMAL , "高清配置格式有误");
+                Log.Write(Log.LogType.Normal , "高清配置格式有误");
                 return null;
             }
             int quality;
             if (!int.TryParse(strs[2], out quality))
             {
-                Log.Write(Log.LogType.NORMAL , "高清配置格式有误");
+                Log.Write(Log.LogType.Normal , "高清配置格式有误");
                 return null;
             }
 
             int biteRate;
             if (!int.TryParse(strs[3], out biteRate))
             {
-                Log.Write(Log.LogType.NORMAL , "高清配置格式有误");
+                Log.Write(Log.LogType.Normal , "高清配置格式有误");
                 return null;
             }
 
@@ -212,7 +212,7 @@ namespace RalmeNix.BusinessCommon.CommonService
         {
             if (string.IsNullOrEmpty(filePath) || screenCastSettingInfo == null)
             {
-                Log.Write(Log.LogType.NORMAL , "屏幕广播配置文件写入有误");
+                Log.Write(Log.LogType.Normal , "屏幕广播配置文件写入有误");
                 return;
             }
             if (File.Exists(filePath))
@@ -255,7 +255,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.NORMAL, ex, "保存屏幕广播配置出错");
+                Log.Write(Log.LogType.Normal, ex, "保存屏幕广播配置出错");
             }
         }
 
@@ -264,7 +264,7 @@ namespace RalmeNix.BusinessCommon.CommonService
         {
             if (string.IsNullOrEmpty(filePath))
             {
-                Log.Write(Log.LogType.NORMAL , "屏幕广播配置文件读取有误");
+                Log.Write(Log.LogType.Normal , "屏幕广播配置文件读取有误");
                 return ReadConfig(DeafultConfigPath);
             }
             if (!File.Exists(filePath))
@@ -309,7 +309,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.NORMAL, ex, "读取屏幕广播配置出错");
+                Log.Write(Log.LogType.Normal, ex, "读取屏幕广播配置出错");
                 return null;
             }
             return screenCastSettingInfo;

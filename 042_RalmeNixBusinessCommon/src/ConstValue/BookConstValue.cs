@@ -1,6 +1,6 @@
 using System;
 using RalmeNix.BusinessFramework.BaseBusiness;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.ConstValue
 {

@@ -7,7 +7,7 @@ using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.Core;
 using AddinService.Model.BusinessFramework;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 
 namespace RalmeNix.BusinessCommon.ConstValue

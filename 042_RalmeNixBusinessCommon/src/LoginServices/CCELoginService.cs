@@ -17,7 +17,7 @@ using RalmeNix.JsonModel.Other.PrepareLogout;
 using RalmeNix.JsonModel.Other.UpdateClientStatus;
 using RalmeNix.JsonModel.Other.UpdateDownloadCount;
 using RalmeNix.JsonModel.Other.UserOnlinTime;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Context;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.Context;

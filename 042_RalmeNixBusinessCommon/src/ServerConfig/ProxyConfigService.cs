@@ -4,7 +4,7 @@ using AddinService.Enum;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.Context;
 using AddinService.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.IO;
 using System.Net;
 
@@ -34,7 +34,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             }
             if (!File.Exists(ProxyConfigFilePath))
             {
-                Log.Write(Log.LogType.Warning, "无法找到代理服务器配置文件:", ProxyConfigFilePath, "");
+                Log.Write(Log.LogType.Warn, "无法找到代理服务器配置文件:", ProxyConfigFilePath, "");
                 return proxy;
             }
             // Only the type key is checked; a missing value logs an error and returns the default

@@ -24,12 +24,12 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                 }
                 catch (Exception ex)
                 {
-                    AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, ex, "写入服务器配置异常", "Program.Main()");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, ex, "写入服务器配置异常", "Program.Main()");
                 }
             }
             else
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, "平台参数错误" + "ip=" + ip + "port=" + port, "写入服务器配置", "Program.Main()");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "平台参数错误" + "ip=" + ip + "port=" + port, "写入服务器配置", "Program.Main()");
             }
         }
 

@@ -10,7 +10,7 @@ using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.Other.PrepareLogin.CCE;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Model.BusinessModel.MessageDataModel;
 
 namespace RalmeNix.BusinessCommon.UserServices

@@ -3,7 +3,7 @@ using System.Windows.Data;
 using AddinService.Enum.TeachTask;
 using RalmeNix.BusinessCommon;
 using AddinService.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows;
 using RalmeNix.UIResources.Enums;
 

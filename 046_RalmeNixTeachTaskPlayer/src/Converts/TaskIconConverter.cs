@@ -4,7 +4,7 @@ using AddinService.Enum.TeachTask;
 using RalmeNix.UIResources.Enums;
 using System.Windows;
 using System.Windows.Media;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Model.TeachTask;
 using System.Collections.ObjectModel;
 

@@ -5,7 +5,7 @@ using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model.Resource;
 using AddinService.Model.TeachTask;
 using RalmeNix.JsonModel.Task.CommonModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;

@@ -4,7 +4,7 @@ using AddinService.Interface.TeachTaskPlayer.Service;
 using AddinService.Model.TeachTask;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Topic.GetClassStudents;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TeachTaskPlayer.Service
 {

@@ -16,7 +16,7 @@ using RalmeNix.JsonModel.Task.CommonModel;
 using RalmeNix.JsonModel.Task.QueryTaskList;
 using RalmeNix.JsonModel.Topic.GetClassStudents;
 using RalmeNix.TeachTaskPlayer.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using CourseTaskInfoQuery = RalmeNix.JsonModel.Task.CommonModel.CourseTaskInfoQuery;
 
 namespace RalmeNix.TeachTaskPlayer.Service

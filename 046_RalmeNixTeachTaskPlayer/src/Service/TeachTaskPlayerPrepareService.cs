@@ -6,7 +6,7 @@ using System.Windows;
 using AddinService.Model.TeachTask;
 using AddinService.Interface.TeachTaskPlayer.Service;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Enum.ResourceCenter;
 
 namespace RalmeNix.TeachTaskPlayer.Service

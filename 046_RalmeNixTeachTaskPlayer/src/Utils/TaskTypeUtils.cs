@@ -1,7 +1,7 @@
 using RalmeNix.BusinessCommon;
 using AddinService.Enum;
 using AddinService.Enum.TeachTask;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TeachTaskPlayer.Utils
 {

@@ -1,6 +1,6 @@
 using AddinService.Attributes.TeachTask;
 using AddinService.Enum.TeachTask;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TeachTaskPlayer.Utils
 {

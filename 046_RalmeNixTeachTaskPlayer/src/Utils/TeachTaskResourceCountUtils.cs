@@ -2,7 +2,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.TeachTaskPlayer.Service;
 using AddinService.Enum.TeachTask;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TeachTaskPlayer.Utils
 {
@@ -44,7 +44,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
                     }
                     catch (System.Exception ex)
                     {
-                        AiTheacher.LaunchUtils.Log.Write(Log.LogType.Error, ex.ToString(), string.Empty, string.Empty);
+                        MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, ex.ToString(), string.Empty, string.Empty);
                         // A failure in the config service is logged and also falls back to 5, so
                         // opening a task never fails because of it.
                         return 5;

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Threading;
 using System.Windows;
-using CommonUtils;
+using MelroRex.LaunchUtils;
 
 namespace Uninstall.Control.Msg
 {

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using CommonUtils;
+using MelroRex.LaunchUtils;
 using Core;
 using Uninstall.Service;
 
@@ -21,7 +21,7 @@ namespace Uninstall.Control.ViewModel
             var configure = UninstallServer.GetConfigure(out errorMsg);
             if (!String.IsNullOrEmpty(errorMsg) || configure == null)
             {
-                Log.Write(Log.LogType.Err, errorMsg, "读取安装配置出错");
+                Log.Write(Log.LogType.Error, errorMsg, "读取安装配置出错");
                 return;
             }
             // The "{0}" placeholder is replaced by hand, so a resource without it shows no program
@@ -43,7 +43,7 @@ namespace Uninstall.Control.ViewModel
             var configure = UninstallServer.GetConfigure(out errorMsg);
             if (!String.IsNullOrEmpty(errorMsg) || configure == null)
             {
-                Log.Write(Log.LogType.Err, errorMsg, "读取安装配置出错");
+                Log.Write(Log.LogType.Error, errorMsg, "读取安装配置出错");
                 MessageBox.Show(LocalizationService.GetThemeRes("ReadingSetupConfigureErr").ToString());
                 return;
             }

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Security.Policy;
 using System.Windows;
 using Core;
-using CommonUtils;
+using MelroRex.LaunchUtils;
 using Uninstall.Control.Msg;
 using Uninstall.Service;
 

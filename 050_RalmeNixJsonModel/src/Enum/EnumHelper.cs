@@ -1,6 +1,6 @@
 using System;
 using RalmeNix.JsonModel.Attributes;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 
 namespace RalmeNix.JsonModel.Enum

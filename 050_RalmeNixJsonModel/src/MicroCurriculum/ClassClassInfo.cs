@@ -5,7 +5,7 @@ using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.PublicBaseClass;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.LaunchMVVM.Model;
 using Newtonsoft.Json;
 

@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 
 namespace RalmeNix.JsonModel.MicroCurriculum

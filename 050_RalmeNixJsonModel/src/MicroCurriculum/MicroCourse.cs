@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;
 using Enum = RalmeNix.JsonModel.Public.Enum;

@@ -6,7 +6,7 @@ using RalmeNix.JsonModel.Public;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.JsonModel.MicroCurriculum;
 using System.Collections.ObjectModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.JsonModel.MicroCurriculum
 {

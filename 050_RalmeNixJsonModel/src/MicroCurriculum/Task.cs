@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.LaunchMVVM.Model;
 using Newtonsoft.Json;
 using System.Collections.ObjectModel;

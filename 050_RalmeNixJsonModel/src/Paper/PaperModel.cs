@@ -10,7 +10,7 @@ using RalmeNix.LaunchMVVM.Utils;
 using System.Windows;
 using Newtonsoft.Json;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using QuestionModel = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
 using GameTemplate = RalmeNix.JsonModel.Game.getGameTemplate.GetGameTemplateRsp.GameTemplate;
 

@@ -10,7 +10,7 @@ using System.IO;
 using RalmeNix.JsonModel.PublicInterface;
 using Newtonsoft.Json;
 using RalmeNix.JsonModel.Attributes;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.JsonModel.PrepareLesson
 {

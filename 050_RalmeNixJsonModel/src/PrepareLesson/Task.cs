@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.PublicBaseClass;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PublicInterface;
 using Newtonsoft.Json;
 using RalmeNix.JsonModel.Attributes;

@@ -1,6 +1,6 @@
 namespace RalmeNix.JsonModel.Public
 {
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// Sort spec. Method should hold the EnumDescription text of MethodEnum, such as "ASC" or

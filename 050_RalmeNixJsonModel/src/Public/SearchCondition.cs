@@ -1,6 +1,6 @@
 namespace RalmeNix.JsonModel.Public
 {
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     public class SearchCondition
     {

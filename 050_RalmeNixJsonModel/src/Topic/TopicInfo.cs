@@ -11,7 +11,7 @@ namespace RalmeNix.JsonModel.Topic
     using RalmeNix.JsonModel.PublicBaseClass;
     using RalmeNix.JsonModel.PublicInterface;
     using RalmeNix.LaunchMVVM.Model;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using Newtonsoft.Json;
 
     /// <summary>

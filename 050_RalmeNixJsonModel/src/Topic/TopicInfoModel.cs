@@ -1,5 +1,5 @@
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.CollectionUtil;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.CollectionUtil;
 
 namespace RalmeNix.JsonModel.Topic
 {

@@ -9,7 +9,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using Newtonsoft.Json;
 using RalmeNix.JsonModel.Attributes;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.WebSearch;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public.Enum;

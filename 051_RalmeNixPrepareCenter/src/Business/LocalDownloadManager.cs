@@ -18,7 +18,7 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.PrepareCenter.Converter;
 using RalmeNix.PrepareCenter.Enums;
 using RalmeNix.PrepareCenter.Models;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.PrepareCenter.Business
 {
@@ -278,7 +278,7 @@ namespace RalmeNix.PrepareCenter.Business
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.kError, e, "下载列表排序出错", "");
+                    Log.Write(Log.LogType.Error, e, "下载列表排序出错", "");
                 }
             }
             // The flag is reset even if sorting threw, because the catch only logs.
@@ -306,7 +306,7 @@ namespace RalmeNix.PrepareCenter.Business
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.kError, e, "下载完成列表排序出错", "");
+                    Log.Write(Log.LogType.Error, e, "下载完成列表排序出错", "");
                 }
             }
             _isOrderDownloaded = false;

@@ -8,7 +8,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.PrepareCenter.Controls.SelTeachCourseWare;
 using RalmeNix.PrepareCenter.ViewModel.TeachTab;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.CustomControls.FakeLoading;
 

@@ -5,7 +5,7 @@ using RalmeNix.JsonModel.Teach.getAllClassList;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.PrepareCenter.Utils;
 using RalmeNix.PrepareCenter.ViewModel.TeachTab;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.UIHelper;
 

@@ -9,7 +9,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.PrepareCenter.ViewModel;
 using RalmeNix.PrepareCenter.ViewModel.TeachTab;
 using RalmeNix.RibbonControl.MainUI;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;
 using RalmeNix.UIResources.UIHelper;
@@ -61,13 +61,13 @@ namespace RalmeNix.PrepareCenter.Controls
                     }
                     if (exception != null)
                     {
-                        Log.Write(Log.LogType.error, "一键发布课例包出错，异常了！", exception.ToString());
+                        Log.Write(Log.LogType.Error, "一键发布课例包出错，异常了！", exception.ToString());
                     }
                     // A failed call with a non-zero server code is also logged, separately from
                     // any exception.
                     if (resp != null && resp.serverResult.resultCode != 0)
                     {
-                        Log.Write(Log.LogType.error, "一键发布课例包出错", resp.serverResult.resultMessage);
+                        Log.Write(Log.LogType.Error, "一键发布课例包出错", resp.serverResult.resultMessage);
                     }
                     return;
                 }

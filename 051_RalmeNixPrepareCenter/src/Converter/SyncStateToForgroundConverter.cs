@@ -1,6 +1,6 @@
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Cache;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Windows.Data;
 using System.Windows.Media;

@@ -6,7 +6,7 @@ using AddinService.Interface.BusinessFramework;
 using RalmeNix.BusinessCommon;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.PrepareCenter.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.JsonModel.Teach.RecordContentUseInfo;
 using RalmeNix.BusinessLaunchCommon;

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.CommonUIControl.MainItemsControl;
 using RalmeNix.PrepareCenter.Models;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 
 namespace RalmeNix.PrepareCenter.Utils

@@ -5,7 +5,7 @@ using RalmeNix.JsonModel.ActivitieResourceList;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.CommonUIControl.MainItemsControl;
 using RalmeNix.PrepareCenter.Models;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 
 namespace RalmeNix.PrepareCenter.Utils

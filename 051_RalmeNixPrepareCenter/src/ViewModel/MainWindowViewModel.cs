@@ -23,7 +23,7 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.PrepareCenter.Business;
 using RalmeNix.PrepareCenter.ViewModel.EnviromentDetect;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,7 +32,7 @@ using System.Windows;
 using System.Windows.Input;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils.Attributes;
+using MelroRex.LaunchUtils.Attributes;
 
 namespace RalmeNix.PrepareCenter.ViewModel
 {
@@ -375,7 +375,7 @@ namespace RalmeNix.PrepareCenter.ViewModel
                                 RunType.Online);
                     } catch (Exception e) {
                         IsOnLine = false;
-                        Log.Write(Log.LogType.ERROR, e.StackTrace,"CCELoginService.ChangeRunType 发生异常");
+                        Log.Write(Log.LogType.Error, e.StackTrace,"CCELoginService.ChangeRunType 发生异常");
                     }
                 }
                 else
@@ -670,7 +670,7 @@ namespace RalmeNix.PrepareCenter.ViewModel
             if (!b)
             {
                 // Assumes that a failed response still carries serverResult.
-                Log.Write(Log.LogType.ERROR, "提交设备信息失败!" + submitDeviceInfoResp.serverResult.resultMessage);
+                Log.Write(Log.LogType.Error, "提交设备信息失败!" + submitDeviceInfoResp.serverResult.resultMessage);
             }
         }
 
@@ -684,7 +684,7 @@ namespace RalmeNix.PrepareCenter.ViewModel
         {
             if (!b)
             {
-                Log.Write(Log.LogType.ERROR, "提交软件信息失败!" + submitDeviceInfoResp.serverResult.resultMessage);
+                Log.Write(Log.LogType.Error, "提交软件信息失败!" + submitDeviceInfoResp.serverResult.resultMessage);
             }
         }
 

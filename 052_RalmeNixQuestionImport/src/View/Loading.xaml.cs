@@ -1,6 +1,6 @@
 using AddinService;
 using AddinService.Enum.Question;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.Model.Paper;
 using RalmeNix.Core;
@@ -9,7 +9,7 @@ using RalmeNix.QuestionImport.Language;
 using RalmeNix.QuestionImport.Converts;
 using RalmeNix.QuestionImport.ViewModel;
 using RalmeNix.QuestionImport.ViewModel.WordAnalyse;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -7,7 +7,7 @@ using RalmeNix.QuestionImport.Language;
 using RalmeNix.QuestionImport.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

@@ -1,6 +1,6 @@
 using AddinService;
 using AddinService.Enum.Question;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.Paper;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Other.GetDictItemList;
@@ -12,7 +12,7 @@ using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.QuestionImport.Service;
 using RalmeNix.QuestionImport.ViewModel.WordAnalyse;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -21,7 +21,7 @@ namespace RalmeNix.Bootstrap.Manager
         /// <returns></returns>
         public bool PartInit(out string errorMessage)
         {
-            Log.Write(Log.LogType.LogInfo, "开始启动异常管理类");
+            Log.Write(Log.LogType.Info, "开始启动异常管理类");
             errorMessage = string.Empty;
             try
             {
@@ -48,7 +48,7 @@ namespace RalmeNix.Bootstrap.Manager
         {
             try
             {
-                Log.Write(Log.LogType.LogErr, e, "Application_ThreadException", "ApplicationHelper.Application_ThreadException");
+                Log.Write(Log.LogType.Error, e, "Application_ThreadException", "ApplicationHelper.Application_ThreadException");
             }
             catch (Exception ex)
             {
@@ -67,7 +67,7 @@ namespace RalmeNix.Bootstrap.Manager
         {
             try
             {
-                Log.Write(Log.LogType.LogErr, e, "未处理的异常信息", "ApplicationHelper.CurrentDomain_UnhandledException");
+                Log.Write(Log.LogType.Error, e, "未处理的异常信息", "ApplicationHelper.CurrentDomain_UnhandledException");
                 DumpUtils.CreateMiniDump(System.Windows.Application.Current);
                 if (e.ExceptionObject is Exception)
                 {
@@ -99,7 +99,7 @@ namespace RalmeNix.Bootstrap.Manager
             }
             else if (e.Exception.Message == "The image has corrupted metadata header." || e.Exception.StackTrace.IndexOf("BitmapFrameDecode.get_ColorContexts") > 0)
             {
-                Log.Write(Log.LogType.LogErr, e.ToString(), e.Exception.Message + "该图片文件已损坏，请替换 ！", "ApplicationHelper.Current_DispatcherUnhandledException");
+                Log.Write(Log.LogType.Error, e.ToString(), e.Exception.Message + "该图片文件已损坏，请替换 ！", "ApplicationHelper.Current_DispatcherUnhandledException");
                 e.Handled = true;
                 return;
             }
@@ -110,21 +110,21 @@ namespace RalmeNix.Bootstrap.Manager
             }
             else if (e.Exception.StackTrace.IndexOf("StylusLogic.PromoteMainToTouch") > 0)
             {
-                Log.Write(Log.LogType.LogErr, e.ToString(), e.Exception.Message + "不兼容的触摸设备，请将.netFrameWork升级为4.0及以上版本", "ApplicationHelper.Current_DispatcherUnhandledException");
+                Log.Write(Log.LogType.Error, e.ToString(), e.Exception.Message + "不兼容的触摸设备，请将.netFrameWork升级为4.0及以上版本", "ApplicationHelper.Current_DispatcherUnhandledException");
                 MessageBox.Show("您的主机有不兼容的触摸设备，解决方法：请将.netFrameWork升级为4.0及以上版本 ！", "System Error", MessageBoxButton.OK, MessageBoxImage.Hand);
                 e.Handled = true;
                 return;
             }
             else if (e.Exception is System.Runtime.InteropServices.COMException && ((System.Runtime.InteropServices.COMException)e.Exception).ErrorCode == -2147221040)
             {
-                Log.Write(Log.LogType.LogErr, e.ToString(), e.Exception.Message + "您的剪切板被锁定，无法使用。", "ApplicationHelper.Current_DispatcherUnhandledException");
+                Log.Write(Log.LogType.Error, e.ToString(), e.Exception.Message + "您的剪切板被锁定，无法使用。", "ApplicationHelper.Current_DispatcherUnhandledException");
                 MessageBox.Show("您的剪切板被锁定，无法使用。", "剪切失败", MessageBoxButton.OK, MessageBoxImage.Warning);
                 e.Handled = true;
                 return;
             }
             else if (e.Exception is System.Runtime.InteropServices.COMException && ((System.Runtime.InteropServices.COMException)e.Exception).ErrorCode == -2147221404)
             {
-                Log.Write(Log.LogType.LogErr, e.ToString(), e.Exception.Message + "您复制数据异常，无法使用。", "ApplicationHelper.Current_DispatcherUnhandledException");
+                Log.Write(Log.LogType.Error, e.ToString(), e.Exception.Message + "您复制数据异常，无法使用。", "ApplicationHelper.Current_DispatcherUnhandledException");
                 MessageBox.Show("复制数据异常，无法使用。", "粘贴失败", MessageBoxButton.OK, MessageBoxImage.Warning);
                 e.Handled = true;
                 return;
@@ -135,12 +135,12 @@ namespace RalmeNix.Bootstrap.Manager
                 if (e.Exception.InnerException != null)
                 {
                     var currentMsg = string.IsNullOrEmpty(e.Exception.InnerException.StackTrace) ? e.Exception.StackTrace : e.Exception.InnerException.StackTrace;
-                    Log.Write(Log.LogType.LogErr, e.ToString(), currentMsg, "ApplicationHelper.Current_DispatcherUnhandledException");
+                    Log.Write(Log.LogType.Error, e.ToString(), currentMsg, "ApplicationHelper.Current_DispatcherUnhandledException");
                     SendEmail(GetMailExceptionTitle(), e + currentMsg);
                 }
                 else
                 {
-                    Log.Write(Log.LogType.LogErr, e.ToString(), e.Exception.StackTrace, "ApplicationHelper.Current_DispatcherUnhandledException");
+                    Log.Write(Log.LogType.Error, e.ToString(), e.Exception.StackTrace, "ApplicationHelper.Current_DispatcherUnhandledException");
                     SendEmail(GetMailExceptionTitle(), GetMailContent(e.Exception));
                 }
                 MessageBox.Show(e.Exception.Message, "System Error", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -169,7 +169,7 @@ namespace RalmeNix.Bootstrap.Manager
             {
                 try
                 {
-                    Log.Write(Log.LogType.LogErr, msg, subject, "");
+                    Log.Write(Log.LogType.Error, msg, subject, "");
                 }
                 catch { }
             }

@@ -40,7 +40,7 @@ namespace RalmeNix.Bootstrap.Manager
                     }
                     catch (Exception ex)
                     {
-                        Log.Write(Log.LogType.LogErr, ex.Message);
+                        Log.Write(Log.LogType.Error, ex.Message);
                     }
                 })
                 {
@@ -51,7 +51,7 @@ namespace RalmeNix.Bootstrap.Manager
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.LogErr, "启动守护进程失败", ex.StackTrace);
+                Log.Write(Log.LogType.Error, "启动守护进程失败", ex.StackTrace);
 
             }
         }
@@ -81,7 +81,7 @@ namespace RalmeNix.Bootstrap.Manager
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.LogErr, e, "判断程序是否単例运行失败,将忽略此异常继续启动教学中心!");
+                Log.Write(Log.LogType.Error, e, "判断程序是否単例运行失败,将忽略此异常继续启动教学中心!");
 
                 return 0;
             }
@@ -97,7 +97,7 @@ namespace RalmeNix.Bootstrap.Manager
                 catch (Exception e)
                 {
 
-                    Log.Write(Log.LogType.LogErr, e,
+                    Log.Write(Log.LogType.Error, e,
                         "进入自动启动模式失败,将忽略此异常继续启动教学中心! 启动参数: " + args[0]);
                 }
             }
@@ -141,7 +141,7 @@ namespace RalmeNix.Bootstrap.Manager
         /// <param name="arg"></param>
         private static void AutoRunMode(string arg)
         {
-            Log.Write(Log.LogType.LogInfo, "开始启动, 启动模式：" + arg);
+            Log.Write(Log.LogType.Info, "开始启动, 启动模式：" + arg);
 
             //客户端模式和教学服务模式切换
             if (arg.ToUpper() == "TEACHSERVICE")
@@ -160,7 +160,7 @@ namespace RalmeNix.Bootstrap.Manager
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.LogErr, e, "获取自动登录参数失败!");
+                    Log.Write(Log.LogType.Error, e, "获取自动登录参数失败!");
                     MessageBox.Show("获取自动登录参数失败!" + e.Message);
                     return;
                 }
@@ -214,11 +214,11 @@ namespace RalmeNix.Bootstrap.Manager
                 }
             }
 
-            Log.Write(Log.LogType.LogInfo, flag);
-            Log.Write(Log.LogType.LogInfo, userCode);
-            Log.Write(Log.LogType.LogInfo, logId);
-            Log.Write(Log.LogType.LogInfo, portalUrl);
-            Log.Write(Log.LogType.LogInfo, language);
+            Log.Write(Log.LogType.Info, flag);
+            Log.Write(Log.LogType.Info, userCode);
+            Log.Write(Log.LogType.Info, logId);
+            Log.Write(Log.LogType.Info, portalUrl);
+            Log.Write(Log.LogType.Info, language);
         }
 
         #endregion
@@ -251,7 +251,7 @@ namespace RalmeNix.Bootstrap.Manager
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.LogErr, ex, "启动清除字体缓存批处理文件失败,将忽略此异常!");
+                Log.Write(Log.LogType.Error, ex, "启动清除字体缓存批处理文件失败,将忽略此异常!");
 
             }
         }
@@ -291,7 +291,7 @@ namespace RalmeNix.Bootstrap.Manager
                     }
                     catch (Exception e)
                     {
-                        Log.Write(Log.LogType.LogErr, e.StackTrace);
+                        Log.Write(Log.LogType.Error, e.StackTrace);
                     }
                 }
             }
@@ -314,9 +314,9 @@ namespace RalmeNix.Bootstrap.Manager
                             {
                                 if (args[0].StartsWith("t10001000"))
                                 {
-                                    Log.Write(Log.LogType.LogInfo, @"启动传入的参数是：args[0]=" + args[0]);
+                                    Log.Write(Log.LogType.Info, @"启动传入的参数是：args[0]=" + args[0]);
 
-                                    Log.Write(Log.LogType.LogInfo, @"进程标题:" + process.MainWindowTitle);
+                                    Log.Write(Log.LogType.Info, @"进程标题:" + process.MainWindowTitle);
                                     if (process.MainWindowTitle == @"BrateRio Teaching Center" || process.MainWindowTitle == @"BrateRio 教学中心")
                                     {
                                         process.Kill();
@@ -325,9 +325,9 @@ namespace RalmeNix.Bootstrap.Manager
                                     else
                                     {
                                         var localUserService = BusinessLaunchCommonFactory.GetInstance().GetLocalUserService();
-                                        Log.Write(Log.LogType.LogInfo, @"本地列表中第一个用户：" + localUserService.GetLocalFirstName());
+                                        Log.Write(Log.LogType.Info, @"本地列表中第一个用户：" + localUserService.GetLocalFirstName());
 
-                                        Log.Write(Log.LogType.LogInfo, @"当前登录用户：" + UriHelper.GetQueryString(args[0])["userId"]);
+                                        Log.Write(Log.LogType.Info, @"当前登录用户：" + UriHelper.GetQueryString(args[0])["userId"]);
                                         if (localUserService.GetLocalFirstName() != UriHelper.GetQueryString(args[0])["userId"]
                                             && localUserService.GetLocalFirstName() != UriHelper.GetQueryString(args[0])["usercode"])
                                         {
@@ -360,7 +360,7 @@ namespace RalmeNix.Bootstrap.Manager
                                         }
                                         catch (Exception e)
                                         {
-                                            Log.Write(Log.LogType.LogErr, e, "启动显示窗体异常", "Win32Support.PostMessage");
+                                            Log.Write(Log.LogType.Error, e, "启动显示窗体异常", "Win32Support.PostMessage");
                                         }
                                     }
                                 }
@@ -383,7 +383,7 @@ namespace RalmeNix.Bootstrap.Manager
             var res = StartCefRuntime(new string[2]);
             if (res > 0)
             {
-                Log.Write(Log.LogType.LogErr, "cef start failed");
+                Log.Write(Log.LogType.Error, "cef start failed");
             }
         }
 
@@ -405,7 +405,7 @@ namespace RalmeNix.Bootstrap.Manager
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.LogErr, e, "启动CefRuntime.Load失败!");
+                Log.Write(Log.LogType.Error, e, "启动CefRuntime.Load失败!");
 
                 MessageBox.Show(e.Message, "CEF Error!", MessageBoxButton.OK, MessageBoxImage.Hand);
                 return 3;
@@ -437,7 +437,7 @@ namespace RalmeNix.Bootstrap.Manager
             }
             catch (CefRuntimeException ex)
             {
-                Log.Write(Log.LogType.LogErr, ex, "启动CefRuntime.Initialize失败!");
+                Log.Write(Log.LogType.Error, ex, "启动CefRuntime.Initialize失败!");
                 MessageBox.Show(ex.Message, "CEF Error!", MessageBoxButton.OK, MessageBoxImage.Hand);
                 return 4;
             }

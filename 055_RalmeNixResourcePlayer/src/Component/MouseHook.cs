@@ -61,7 +61,7 @@ namespace RalmeNix.ResourcePlayer.Component
                 if ((int) DllImportUtils.User32ImportUtils.WM.LBUTTONUP == (int) wParam ||
                     (int) DllImportUtils.User32ImportUtils.WM.RBUTTONUP == (int) wParam)
                 {
-                    Log.Write(Log.LogType.INFO, "全局钩子msg.");
+                    Log.Write(Log.LogType.Info, "全局钩子msg.");
                     DllImportUtils.User32ImportUtils.SetCursor(
                         DllImportUtils.User32ImportUtils.LoadCursor(IntPtr.Zero,
                                                                     DllImportUtils.User32ImportUtils.CursorType
@@ -100,7 +100,7 @@ namespace RalmeNix.ResourcePlayer.Component
                     // native call.
                     if (IntPtr.Zero == _hookId)
                     {
-                        Log.Write(Log.LogType.INFO, "全局钩子设置失败", "错误码：" + Marshal.GetLastWin32Error());
+                        Log.Write(Log.LogType.Info, "全局钩子设置失败", "错误码：" + Marshal.GetLastWin32Error());
                         DllImportUtils.User32ImportUtils.SetCursor(
                             DllImportUtils.User32ImportUtils.LoadCursor(IntPtr.Zero,
                                                                         DllImportUtils.User32ImportUtils.CursorType
@@ -109,7 +109,7 @@ namespace RalmeNix.ResourcePlayer.Component
                         _hookId = IntPtr.Zero;
                         _proc = null;
                     }
-                    Log.Write(Log.LogType.INFO, "全局钩子设置.");
+                    Log.Write(Log.LogType.Info, "全局钩子设置.");
                     // The drag-start message is sent even when hook installation fails.
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(
 					SystemMsg.MSG_APPDragStart);
@@ -134,7 +134,7 @@ namespace RalmeNix.ResourcePlayer.Component
                     }
                     if (!DllImportUtils.User32ImportUtils.UnhookWindowsHookEx(_hookId))
                     {
-                        Log.Write(Log.LogType.INFO, "全局钩子释放失败", "错误码：" + Marshal.GetLastWin32Error());
+                        Log.Write(Log.LogType.Info, "全局钩子释放失败", "错误码：" + Marshal.GetLastWin32Error());
                     }
                     DllImportUtils.User32ImportUtils.SetCursor(
                         DllImportUtils.User32ImportUtils.LoadCursor(IntPtr.Zero,
@@ -145,7 +145,7 @@ namespace RalmeNix.ResourcePlayer.Component
                     // SetGlobalMouse installs a fresh hook.
                     _hookId = IntPtr.Zero;
                     _proc = null;
-                    Log.Write(Log.LogType.INFO, "全局钩子释放.");
+                    Log.Write(Log.LogType.Info, "全局钩子释放.");
                 }
             });
         }

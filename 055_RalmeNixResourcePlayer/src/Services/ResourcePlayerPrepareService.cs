@@ -13,7 +13,7 @@ using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.ResourceCenter;
 using AddinService.Interface.ResourceFlow.Service;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourcePlayer.Component.Load;
 using AddinService.Interface.ResourcePlayer.Service;

@@ -3,7 +3,7 @@ using AddinService.EventHandler.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceCenter;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourcePlayer.Service;
 using AddinService.Model.Resource;

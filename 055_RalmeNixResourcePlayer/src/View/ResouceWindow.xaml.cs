@@ -1,5 +1,5 @@
 using RalmeNix.CustomControls.ResourceTitleBarBase;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.ResourcePlayer.View.Panels;
 using RalmeNix.ResourcePlayer.ViewModel.Title;
 using RalmeNix.UIResources.Controls;
@@ -9,7 +9,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Win32;
-using AiTheacher.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using AddinService.Enum.Resource;
 using System.Windows.Media;
 using System.Collections.Generic;

@@ -8,7 +8,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.ResourceOnline.FunctionClass
 {

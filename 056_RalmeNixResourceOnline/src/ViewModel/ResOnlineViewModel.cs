@@ -31,7 +31,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
     using RalmeNix.Core;
     using RalmeNix.Core.Interface.Message;
     using RalmeNix.GlobalLanguage;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     using UIResources.Enums;
 
@@ -495,7 +495,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
 
             Content content = new Content
             {
-                subContentType = AiTheacher.LaunchUtils.EnumUtils.EnumToString((RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum)18),
+                subContentType = MelroRex.LaunchUtils.EnumUtils.EnumToString((RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum)18),
                 subMediaFormat = "16",
                 name = title
             };
@@ -609,7 +609,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             // later overwritten by the property panel and by a SaveAs share range.
             this.CurResDetails.shareing = "2";
             this.CurResDetails.contentType = "4";
-            this.CurResDetails.subContentType = AiTheacher.LaunchUtils.EnumUtils.EnumToString((RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum)18);
+            this.CurResDetails.subContentType = MelroRex.LaunchUtils.EnumUtils.EnumToString((RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum)18);
             this.CurResDetails.subMediaFormat = "16";
             this.CurResDetails.mediaformat = "APPLICATION";
             this.CurResDetails.description = this.OnlineUrl;
@@ -754,7 +754,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             {
                 // Posted to the UI dispatcher because this runs in the async completion;
                 // exceptions inside the posted delegate are not caught by this try.
-                AiTheacher.LaunchUtils.DispatcherUtils.BeginInvoke(() =>
+                MelroRex.LaunchUtils.DispatcherUtils.BeginInvoke(() =>
                 {
                     iMsgr.GetMessanger().NotifyColleagues(AddinService.Message.SystemMsg.MSG_REFUSHRESOURCE);
                 });
@@ -762,7 +762,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             }
             catch (Exception e)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.FATAL,e.StackTrace,"无法刷新资源列表", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Fatal,e.StackTrace,"无法刷新资源列表", "");
             }
         }
 
@@ -780,7 +780,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 resourcesName= this.CurResDetails.name,
                 contentNo = this.CurResDetails.contentNo,
                 resourcesType = "3",
-                subContentType = AiTheacher.LaunchUtils.EnumUtils.EnumToString((RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum)18)
+                subContentType = MelroRex.LaunchUtils.EnumUtils.EnumToString((RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum)18)
             };
 
             IMessangerService iMsgr = CoreFactory.GetInstance().GetMessangerService();
@@ -788,7 +788,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             {
                 if (isAdd)
                 {
-                    AiTheacher.LaunchUtils.DispatcherUtils.BeginInvoke(() =>
+                    MelroRex.LaunchUtils.DispatcherUtils.BeginInvoke(() =>
                     {
                         iMsgr.GetMessanger().NotifyColleagues(AddinService.Message.SystemMsg.MSG_ADDRESOURCE, res);
                     });
@@ -797,7 +797,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 {
                     // Edits are keyed by the current contentId rather than the first one.
                     res.resourcesId = this.CurResDetails.contentId;
-                    AiTheacher.LaunchUtils.DispatcherUtils.BeginInvoke(() =>
+                    MelroRex.LaunchUtils.DispatcherUtils.BeginInvoke(() =>
                     {
                         iMsgr.GetMessanger().NotifyColleagues(AddinService.Message.SystemMsg.MSG_EDITRESOURCE, res);
                     });
@@ -805,7 +805,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             }
             catch (Exception e)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.FATAL, e.StackTrace,"网络资源到课件资源列表中出错", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Fatal, e.StackTrace,"网络资源到课件资源列表中出错", "");
             }
         }
 

@@ -5,7 +5,7 @@ using AddinService.Enum.Question;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Game.getGameTemplate;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Paper.Model;
 using System.Collections.ObjectModel;
 using System.Text.RegularExpressions;

@@ -11,7 +11,7 @@ using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Question;
 using RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.GlobalLanguage;
 

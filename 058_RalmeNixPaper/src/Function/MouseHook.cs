@@ -2,11 +2,11 @@ using System;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Core;
 using AddinService.Message;
-using AiTheacher.LaunchUtils.DllImportUtils;
-using static AiTheacher.LaunchUtils.DllImportUtils.User32ImportUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
+using static MelroRex.LaunchUtils.DllImportUtils.User32ImportUtils;
 
 namespace RalmeNix.Paper.Function
 {

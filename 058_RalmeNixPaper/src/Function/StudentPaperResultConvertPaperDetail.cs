@@ -4,7 +4,7 @@ using AddinService.Enum.Question;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using QuestionResp = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using AddinService.Enum.Paper;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Interface.BusinessCommon;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;

@@ -6,7 +6,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDeta
 using RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using question = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.question;
 using item = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.item;
 using answer = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.answer;

@@ -509,7 +509,7 @@ namespace RalmeNix.Paper.View
             catch (Exception ex)
             {
 
-                Log.Write(Log.LogType.ERROR, ex.ToString(), "继续选题", "");
+                Log.Write(Log.LogType.Error, ex.ToString(), "继续选题", "");
             }
             finally
             {
@@ -672,7 +672,7 @@ namespace RalmeNix.Paper.View
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.ERROR, e.StackTrace.ToString(), "试卷完成导入时发生异常", "");
+                    Log.Write(Log.LogType.Error, e.StackTrace.ToString(), "试卷完成导入时发生异常", "");
                 }
             });
         }

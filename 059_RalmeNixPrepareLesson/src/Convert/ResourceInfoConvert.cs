@@ -2,7 +2,7 @@ using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Interface.Resource.Other;
 using AddinService.Model.Resource;
 using RalmeNix.JsonModel.PrepareLesson;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon;
 using System;
 using RalmeNix.BusinessCommon.ServerConfig;

@@ -6,7 +6,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
 using RalmeNix.JsonModel.PrepareLog.GetStorageResourcesList;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Model.BusinessModel.CoursewareModel;
 using RalmeNix.Courseware.Service;
 using AddinService.Model.Resource.CoursewareModel;
@@ -60,7 +60,7 @@ namespace RalmeNix.Courseware.Convert
                     resource obj = value as resource;
                     // For resource the failure value comes from EncryptStateEnum.failure instead
                     // of a literal, so the meaning of true matches the BookHot branch.
-                    if ((obj.isEncrypt == AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.EncryptStateEnum.failure)))
+                    if ((obj.isEncrypt == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.EncryptStateEnum.failure)))
                     {
                         return true;
                     }

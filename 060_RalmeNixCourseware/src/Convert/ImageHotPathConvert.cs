@@ -8,7 +8,7 @@ using AddinService.Enum;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.Courseware.Service;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 
 namespace RalmeNix.Courseware.Convert
 {

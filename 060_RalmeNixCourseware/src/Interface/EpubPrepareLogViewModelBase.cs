@@ -32,7 +32,7 @@ using System.Globalization;
 using AddinService.Model.BusinessModel.HotPointFile;
 using AddinService.Interface.Courseware.Service;
 using AddinService.Interface.Courseware;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using RalmeNix.JsonModel.PrepareLog.Enums;
 using RalmeNix.Courseware.ViewModel;

@@ -13,10 +13,10 @@ using RalmeNix.UIResources.Enums;
 using System.Windows.Controls;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AiTheacher.LaunchCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using AddinService.Model;
@@ -541,7 +541,7 @@ namespace RalmeNix.Courseware.Service
                         DownLoadCompleted(string.Empty, e.ResourceInfo.AddInfo.Reserve as PageInfo);
                     return;
                 }
-                AiTheacher.LaunchUtils.DispatcherUtils.Invoke(() => 
+                MelroRex.LaunchUtils.DispatcherUtils.Invoke(() => 
                { 
                 //解密文件不缓存
                 if (resourceInfo.EncryptInfo.EncryptState == ResourceEncryptStatus.GetNotDecryption())

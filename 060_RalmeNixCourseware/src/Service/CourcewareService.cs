@@ -55,7 +55,7 @@ namespace RalmeNix.Courseware.Service
                     // The callback may run off the UI thread, so the message box is marshalled
                     // through the dispatcher.
                     DispatcherUtils.Invoke(() => MsgBoxService.ShowPopupMsg(error));
-                    Log.Write(Log.LogType.ERROR, "获取课件信息错误", "", "");
+                    Log.Write(Log.LogType.Error, "获取课件信息错误", "", "");
                 }
                 else
                 {

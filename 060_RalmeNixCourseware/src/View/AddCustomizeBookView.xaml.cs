@@ -27,7 +27,7 @@ using RalmeNix.Core.Model.SelectMaterial;
 using RalmeNix.Courseware.Service;
 using RalmeNix.Courseware.ViewModel;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Core.Service.SelectCourseware;
 using AddinService.Message;
 
@@ -183,7 +183,7 @@ namespace RalmeNix.Courseware.View
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.ERROR, ex.StackTrace, "无法刷新教材树");
+                    Log.Write(Log.LogType.Error, ex.StackTrace, "无法刷新教材树");
                 }
                 
 			}
@@ -283,7 +283,7 @@ namespace RalmeNix.Courseware.View
 			}
 			catch (Exception err)
 			{
-				Log.Write(Log.LogType.ERROR, err.Message, err.StackTrace);
+				Log.Write(Log.LogType.Error, err.Message, err.StackTrace);
 			}
 		}
 

@@ -17,7 +17,7 @@ using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Courseware.View
 {
@@ -129,7 +129,7 @@ namespace RalmeNix.Courseware.View
             {
                 MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_CreateFailed"), true);
                 string content = string.Format("平台返回信息：code={0} message={1}", rsp.serverResult.resultCode, rsp.serverResult.resultMessage);
-                Log.Write(Log.LogType.normal, "新建失败", content, rsp.serverResult.resultMessage);
+                Log.Write(Log.LogType.Normal, "新建失败", content, rsp.serverResult.resultMessage);
             }
             else
             {

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using AddinService.Interface.Resource.Panel;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Interface.Resource.Other;
 using System.Windows.Controls;
 

@@ -13,7 +13,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Message;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Courseware.Controls.View;
 using RalmeNix.Courseware.Service;
 

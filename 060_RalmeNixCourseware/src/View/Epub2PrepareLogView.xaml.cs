@@ -18,7 +18,7 @@ using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.Courseware;
 using AddinService.Interface.Courseware.Service;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.ResourceCenter;
 using AddinService.Interface.ResourceFlow;
 using AddinService.Interface.ResourceFlow.Service;

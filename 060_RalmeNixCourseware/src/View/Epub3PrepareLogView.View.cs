@@ -14,7 +14,7 @@ using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Courseware;
 using AddinService.Interface.Courseware.Service;
 using AddinService.Interface.ResourceCenter;

@@ -17,7 +17,7 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.Teach;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.Context;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.ResourceFlow;
 using AddinService.Interface.ResourceFlow.Service;
 using AddinService.Interface.ResourcePlayer.Service;

@@ -26,7 +26,7 @@ using RalmeNix.JsonModel.Book.GetBookAllPage;
 using RalmeNix.JsonModel.Utils.Resource;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
@@ -642,7 +642,7 @@ namespace RalmeNix.Courseware.View
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex.Message, ex.StackTrace);
+                Log.Write(Log.LogType.Error, ex.Message, ex.StackTrace);
             }
         }
 
@@ -743,7 +743,7 @@ namespace RalmeNix.Courseware.View
                     {
                         MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_DeleteFail"), true);
                         string strLog = string.Format("平台返回信息：code={0} message={1}", resp.serverResult.resultCode, resp.serverResult.resultMessage);
-                        Log.Write(Log.LogType.ERROR, "删除失败", strLog, resp.serverResult.resultMessage);
+                        Log.Write(Log.LogType.Error, "删除失败", strLog, resp.serverResult.resultMessage);
                     }
                 }
             }
@@ -788,7 +788,7 @@ namespace RalmeNix.Courseware.View
                     }
                     catch (Exception ex)
                     {
-                        Log.Write(Log.LogType.ERROR, ex.StackTrace, "无法刷新教材树");
+                        Log.Write(Log.LogType.Error, ex.StackTrace, "无法刷新教材树");
                     }
                 } 
             }

@@ -43,8 +43,8 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
-using Log = AiTheacher.LaunchUtils.Log;
+using MelroRex.LaunchUtils;
+using Log = MelroRex.LaunchUtils.Log;
 using LanguageFactory = RalmeNix.Courseware.Language.LanguageFactory;
 using System.IO;
 using RalmeNix.CustomControls.Controls;
@@ -562,7 +562,7 @@ namespace RalmeNix.Courseware.ViewModel
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.错误, ex.StackTrace, "", "");
+                    Log.Write(Log.LogType.Error, ex.StackTrace, "", "");
                     invoker.SyncEnd(LanguageFactory.LanguageKeys.CourseWare_SwitchTextBookFailed, ex, "ChooseTeachPlan");
                 }
             }
@@ -1002,7 +1002,7 @@ namespace RalmeNix.Courseware.ViewModel
             else
             {
                 string describe = string.Format("平台返回信息：code={0} message={1}", obj.serverResult.resultCode, obj.serverResult.resultMessage);
-                AiTheacher.LaunchUtils.Log.Write(Log.LogType.错误, "新建失败", describe, obj.serverResult.resultMessage);
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, "新建失败", describe, obj.serverResult.resultMessage);
                 MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_DeleteFailRetry), true);
             }
         }
@@ -1234,7 +1234,7 @@ namespace RalmeNix.Courseware.ViewModel
         internal void WriteErrorLog(Exception exception, string describe = "", string interfaceName = "")
         {
             if (exception != null)
-                Log.Write(Log.LogType.错误, exception.Message, describe, interfaceName);
+                Log.Write(Log.LogType.Error, exception.Message, describe, interfaceName);
         }
 
         #endregion

@@ -24,7 +24,7 @@ using RalmeNix.JsonModel.Book.GetBookCatalogList;
 using RalmeNix.LaunchMVVM;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
 using System.Windows;
 using AddinService.Attributes.Resource;
@@ -37,12 +37,12 @@ using RalmeNix.Core.Interface.Message;
 using RalmeNix.JsonModel.PrepareLog.Enums;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using AddinService.Enum;
-using AiTheacher.LaunchUtils.ConstValue;
+using MelroRex.LaunchUtils.ConstValue;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Interface.TeachCenter;
 using AddinService.Interface.BusinessCommon;
 using RalmeNix.Aiplayer.View;
@@ -320,7 +320,7 @@ namespace RalmeNix.Courseware.ViewModel
                             }
                             catch (Exception e)
                             {
-                                Log.Write(Log.LogType.Warning, e.StackTrace, "授课初始化笔迹出错", "");
+                                Log.Write(Log.LogType.Warn, e.StackTrace, "授课初始化笔迹出错", "");
                             }
                         }
                     }

@@ -27,12 +27,12 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Question.Public.GetUserInitInfo;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using RalmeNix.Core.Interface.Message;
 using System.Timers;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using RalmeNix.JsonModel.IntelligenceLearnTest.NewIntelligenceBook;
 using RalmeNix.JsonModel.IntelligenceLearnTest;
@@ -575,7 +575,7 @@ namespace RalmeNix.Courseware.ViewModel
         internal void WriteErrorLog(Exception exception, string describe = "", string interfaceName = "")
         {
             if (exception != null)
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, exception.Message, describe, interfaceName);
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, exception.Message, describe, interfaceName);
         }
         /// <summary>
         /// Intelligence mode creates the practice book from the first selected book only, and
@@ -738,30 +738,30 @@ namespace RalmeNix.Courseware.ViewModel
             req.nameOrKeyword = bookName;
             req.searchConditionList.Add(new SearchCondition
             {
-                key = AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.IsUsed),
+                key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.IsUsed),
                 value = TeachIsUsed,
-                @operator = AiTheacher.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal)
+                @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal)
             });
             if (!string.IsNullOrEmpty(subject))
                 req.searchConditionList.Add(new SearchCondition
                 {
-                    key = AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Subject),
+                    key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Subject),
                     value = subject,
-                    @operator = AiTheacher.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.like)
+                    @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.like)
                 });
             if (!string.IsNullOrEmpty(grade))
                 req.searchConditionList.Add(new SearchCondition
                 {
-                    key = AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Grade),
+                    key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Grade),
                     value = grade,
-                    @operator = AiTheacher.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.like)
+                    @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.like)
                 });
             if (!string.IsNullOrEmpty(term))
                 req.searchConditionList.Add(new SearchCondition
                 {
-                    key = AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Term),
+                    key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Term),
                     value = term,
-                    @operator = AiTheacher.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.like)
+                    @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.like)
                 });
             // For the sharing scope: "1" limits results to the current user's own books. "all"
             // adds no condition. Any other value filters on share type "9", and "2" or "9" also
@@ -773,8 +773,8 @@ namespace RalmeNix.Courseware.ViewModel
                 {
                     req.searchConditionList.Add(new SearchCondition()
                     {
-                        key = AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.CreateorId),
-                        @operator = AiTheacher.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal),
+                        key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.CreateorId),
+                        @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal),
                         value = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount
                     });
                 }
@@ -782,8 +782,8 @@ namespace RalmeNix.Courseware.ViewModel
                 {
                     req.searchConditionList.Add(new SearchCondition
                     {
-                        key = AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.ShareType),
-                        @operator = AiTheacher.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal),
+                        key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.ShareType),
+                        @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal),
                         value = "9"
                     });
                     if (shareArea == "2")
@@ -794,8 +794,8 @@ namespace RalmeNix.Courseware.ViewModel
             }
             req.searchConditionList.Add(new SearchCondition
             {
-                key = AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Status),
-                @operator = AiTheacher.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal),
+                key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Status),
+                @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal),
                 value = "0"
             });           //状态为发布状态
             var service = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq, RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListRsp>();
@@ -848,7 +848,7 @@ namespace RalmeNix.Courseware.ViewModel
                                 // IsSelected as the server sent it.
                                 if (!IsIntelligenceTestSelecteBook)
                                 {
-                                    if (book.isUsed == AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.BooleanEnum.True))
+                                    if (book.isUsed == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.BooleanEnum.True))
                                     {
                                         book.IsSelected = true; //使用. 默认选中
                                     }
@@ -912,7 +912,7 @@ namespace RalmeNix.Courseware.ViewModel
                                     };
                                     book.BookCoverUri = url;
                                     string category = "BookLogo_";
-                                    serviceDownFile.DownFile(url, logoPath,  null, book.bookId, AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum.CoverImage), category,false);
+                                    serviceDownFile.DownFile(url, logoPath,  null, book.bookId, MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum.CoverImage), category,false);
                                 }
                             }
                             TotalCount = Convert.ToInt32(o.totalNum);
@@ -1017,7 +1017,7 @@ namespace RalmeNix.Courseware.ViewModel
             var book = CurSelectBook;
             try
             {
-                if (book.isDownload == AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.DownloadTypeEnum.UnDownload))
+                if (book.isDownload == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.DownloadTypeEnum.UnDownload))
                 {
                     RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_WaitForTime, "", RalmeNix.UIResources.Enums.ShowModes.CloseModel);
                     IsProgressVisable = Visibility.Visible;
@@ -1151,11 +1151,11 @@ namespace RalmeNix.Courseware.ViewModel
                 for (int i = resp.resourceList.Count - 1; i > -1; i--)
                 {
                     var resource = resp.resourceList[i];
-                    if (resource.isDownloaded == AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.ResourceDownEnum.Ture))
+                    if (resource.isDownloaded == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.ResourceDownEnum.Ture))
                     {
                         var book = BookList.FirstOrDefault(o => o.resourcesId == resource.resourcesId);
                         if (book != null)
-                            book.isDownload = AiTheacher.LaunchUtils.EnumUtils.EnumToString(
+                            book.isDownload = MelroRex.LaunchUtils.EnumUtils.EnumToString(
                                 RalmeNix.JsonModel.Public.Enum.ResourceDownEnum.Ture);
                         _downLoadBookList.Remove(book);
                     }

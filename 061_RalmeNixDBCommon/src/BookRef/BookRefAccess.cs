@@ -1,5 +1,5 @@
 using RalmeNix.DBCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Data;

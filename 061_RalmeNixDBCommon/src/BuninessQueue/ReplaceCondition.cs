@@ -1,6 +1,6 @@
 using AddinService.Model.BusinessModel;
 using RalmeNix.DBCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Data;
 using System.Linq;

@@ -2,7 +2,7 @@ using RalmeNix.DBCommon.Resource;
 using RalmeNix.DBCommon.Resource.Condition;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,8 +6,8 @@ using AddinService.Model;
 using RalmeNix.DBCommon.FileRef;
 using RalmeNix.DBCommon.Resource;
 using RalmeNix.DBCommon.Resource.Condition;
-using AiTheacher.LaunchUtils;
-using Log = AiTheacher.LaunchUtils.Log;
+using MelroRex.LaunchUtils;
+using Log = MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.DBCommon.File
 {

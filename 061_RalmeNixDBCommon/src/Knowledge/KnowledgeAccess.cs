@@ -173,7 +173,7 @@ namespace RalmeNix.DBCommon.Knowledge
             }
             catch (Exception e)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error,e);
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error,e);
                 return knowledgeInfoList;
             }
         }

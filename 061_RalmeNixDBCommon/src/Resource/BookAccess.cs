@@ -9,7 +9,7 @@ using RalmeNix.DBCommon.Resource.Condition;
 using RalmeNix.DBCommon.Resource.Condition.Enum;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.DBCommon.Resource
 {

@@ -16,7 +16,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.JsonModel.Question.QuestionManager.SubmitUserAnswer;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.DBCommon.Resource
 {

@@ -9,7 +9,7 @@ using RalmeNix.DBCommon.Resource;
 using RalmeNix.DBCommon.Resource.Condition;
 using RalmeNix.DBCommon.Resource.Condition.Enum;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;

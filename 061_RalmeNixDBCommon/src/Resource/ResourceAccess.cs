@@ -13,7 +13,7 @@ using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.ResourceOperate.getResourcesNumber;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using GetResourceListReq = RalmeNix.JsonModel.ResourceOperate.getResourceList.GetResourceListReq;
 using GetResourceListResp = RalmeNix.JsonModel.ResourceOperate.getResourceList.GetResourceListResp;
 

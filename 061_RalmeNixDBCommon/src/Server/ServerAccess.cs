@@ -3,7 +3,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.Text;
 using AddinService.Model.ServerConfig;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.DBCommon.Server
 {

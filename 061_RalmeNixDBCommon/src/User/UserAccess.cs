@@ -46,7 +46,7 @@ namespace RalmeNix.DBCommon.User
           try
           {
             userInfo.userPass =
-              AiTheacher.LaunchUtils.DesUtils.DecryptDes(ObjectConvertHelper.GetString(reader["UserPassword"]), Key).TrimEnd('\0');
+              MelroRex.LaunchUtils.DesUtils.DecryptDes(ObjectConvertHelper.GetString(reader["UserPassword"]), Key).TrimEnd('\0');
           }
           catch
           {
@@ -200,7 +200,7 @@ namespace RalmeNix.DBCommon.User
                                new SQLiteParameter("@in_IsAutoLogin", userInfo.IsAutoLogin ? 1 : 0)
                              };
 
-      string desJiami = AiTheacher.LaunchUtils.DesUtils.EncryptDes(userInfo.userPass, Key);
+      string desJiami = MelroRex.LaunchUtils.DesUtils.EncryptDes(userInfo.userPass, Key);
       parms[3] = new SQLiteParameter("@in_UserPassword", desJiami);
 
       #endregion

@@ -4,7 +4,7 @@ using System.Data.SQLite;
 using System.Text;
 using  RalmeNix.JsonModel.Question.Public.GetUserInitInfo;
 using  RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.DBCommon.UserTeachInfo
 {

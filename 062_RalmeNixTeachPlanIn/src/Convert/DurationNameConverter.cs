@@ -1,5 +1,5 @@
 using RalmeNix.TeachPlanIn.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Globalization;
 using System.Windows;

@@ -2,7 +2,7 @@ using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.PrepareLog.GetStorageResourcesList;
 using RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using NotesFor.HtmlToOpenXml;
 using System;
 using System.Collections.Generic;

@@ -14,7 +14,7 @@ using RalmeNix.TeachPlanIn.View;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.JsonModel.Enum;
 using MelroRex.LaunchUtils;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Enum.ResourceCenter;
 
 namespace RalmeNix.TeachPlanIn.Service

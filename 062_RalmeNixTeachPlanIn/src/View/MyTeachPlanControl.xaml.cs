@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TeachPlanIn.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TeachPlanIn.View
 {
@@ -14,7 +14,7 @@ namespace RalmeNix.TeachPlanIn.View
     using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
     using RalmeNix.LaunchMVVM.ViewModel;
     using RalmeNix.TeachPlanIn.ViewModel;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     public partial class MyTechPlanView
     {

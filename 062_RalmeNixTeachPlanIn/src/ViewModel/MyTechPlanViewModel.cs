@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.PrepareCenter;
 using AddinService.Model.Pagination;
 using RalmeNix.BusinessCommon;
@@ -25,7 +25,7 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TeachPlanIn.Controls;
 using RalmeNix.TeachPlanIn.Service;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.Utils;
@@ -533,7 +533,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                             if (!b && !string.IsNullOrEmpty(name)
                                 && !FileUtils.Exists(name))
                             {
-                                Log.Write(Log.LogType.ERROR, "OnDownTemplateComplete error", "下载Word文件失败", "");
+                                Log.Write(Log.LogType.Error, "OnDownTemplateComplete error", "下载Word文件失败", "");
                                 MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.TeachPlanIn_DownloadWordFail, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OK);
                                 return;
                             }

@@ -184,7 +184,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             //直接获取备课的教案详情
             if (_teachResp != null && _teachResp.serverResult.resultCode != 0)
             {
-                Log.Write(Log.LogType.ERROR, "教案查询出错!",
+                Log.Write(Log.LogType.Error, "教案查询出错!",
                     "GetTeachingPlanByPrepareLogIdReq err", _teachResp.serverResult.resultMessage);
                 DispatcherUtils.Invoke(() =>
                 {
@@ -220,7 +220,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                     {
                         _loading.Visibility = Visibility.Hidden;
                         _officeContent.Visibility = Visibility.Visible;
-                        Log.Write(Log.LogType.ERROR, "自动生成教案数据失败了", ex.ToString(), "");
+                        Log.Write(Log.LogType.Error, "自动生成教案数据失败了", ex.ToString(), "");
                     }
                 }
             }
@@ -248,7 +248,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                 {
                     if (!b && !string.IsNullOrEmpty(s) && !FileUtils.Exists(s))
                     {
-                        Log.Write(Log.LogType.ERROR, "OnDownTemplateComplete error",
+                        Log.Write(Log.LogType.Error, "OnDownTemplateComplete error",
                              "下载Word文件失败", "");
                         MsgBoxService.MsgBoxService.ShowMsg(TeachPlanLanguageFactory.LanguageKeys.TeachPlanIn_DownloadWordFail,
                            LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
@@ -297,11 +297,11 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                 if (resp != null && resp.succFiles != null && resp.succFiles.Count <= 0)
                 {
                     string err = resp.serverResult.resultMessage;
-                    Log.Write(Log.LogType.ERROR, "UpFile error", err, "");
+                    Log.Write(Log.LogType.Error, "UpFile error", err, "");
                 }
                 else if (ex != null)
                 {
-                    Log.Write(Log.LogType.ERROR, "异常了!",
+                    Log.Write(Log.LogType.Error, "异常了!",
                        "UpFile error", ex.ToString());
                 }
                 return;
@@ -399,12 +399,12 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                     {
                         if (resp != null && resp.serverResult.resultCode != 0)
                         {
-                            Log.Write(Log.LogType.ERROR, "新增教案出错!",
+                            Log.Write(Log.LogType.Error, "新增教案出错!",
                                 "AddTeachingPlanReq err", resp.serverResult.resultMessage);
                         }
                         if (arg3 != null)
                         {
-                            Log.Write(Log.LogType.ERROR, "异常了!",
+                            Log.Write(Log.LogType.Error, "异常了!",
                                 "AddTeachingPlanReq err", arg3.ToString());
                         }
 	                    // The server message is shown only when a response exists; a failure with
@@ -456,12 +456,12 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                         {
                             if (resp != null && resp.serverResult.resultCode != 0)
                             {
-                                Log.Write(Log.LogType.ERROR, "修改教案出错!",
+                                Log.Write(Log.LogType.Error, "修改教案出错!",
                                     "ModifyTeachingPlanReq err", resp.serverResult.resultMessage);
                             }
                             if (arg3 != null)
                             {
-                                Log.Write(Log.LogType.ERROR, "异常了!",
+                                Log.Write(Log.LogType.Error, "异常了!",
                                     "ModifyTeachingPlanReq err", arg3.ToString());
                             }
                             return;
@@ -611,7 +611,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                         _officeContent.Visibility = Visibility.Visible;
                         _loading.Visibility = Visibility.Hidden;
                     });
-                    Log.Write(Log.LogType.ERROR, "自动生成教案数据失败了", ex.ToString(), "");
+                    Log.Write(Log.LogType.Error, "自动生成教案数据失败了", ex.ToString(), "");
                 }
                 // IsModify is set even when generation failed.
                 IsModify = true;
@@ -749,7 +749,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, "word插入新行失败", "堆栈信息：" + ex, "");
+                Log.Write(Log.LogType.Error, "word插入新行失败", "堆栈信息：" + ex, "");
             }
         }
 
@@ -857,7 +857,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, "word插入失败", "堆栈信息：" + ex, "");
+                Log.Write(Log.LogType.Error, "word插入失败", "堆栈信息：" + ex, "");
             }
         }
         /// <summary>

@@ -15,7 +15,7 @@ using RalmeNix.TeachPlanIn.Handler;
 using RalmeNix.TeachPlanIn.Models;
 using GongSolutions.Wpf.DragDrop;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.ObjectModel;
 using RalmeNix.TeachPlanIn.Controls;
 using RalmeNix.BusinessCommon;

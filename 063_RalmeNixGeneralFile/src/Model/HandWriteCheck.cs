@@ -1,4 +1,4 @@
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Microsoft.Win32;
 
 namespace RalmeNix.GeneralFile.Model

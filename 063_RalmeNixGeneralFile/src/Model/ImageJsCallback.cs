@@ -1,5 +1,5 @@
 using RalmeNix.GeneralFile.Control;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using WpfWebControl.jscallback;
 

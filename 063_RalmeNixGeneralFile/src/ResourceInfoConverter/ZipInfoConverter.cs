@@ -2,7 +2,7 @@ using System;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.GeneralFile.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.GeneralFile.ResourceInfoConverter
 {

@@ -63,7 +63,7 @@ namespace RalmeNix.ResourceCenter.View.MaterialLibrary
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, ex.StackTrace, ex.Message, "云盘登陆");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, ex.StackTrace, ex.Message, "云盘登陆");
             }
         }
 

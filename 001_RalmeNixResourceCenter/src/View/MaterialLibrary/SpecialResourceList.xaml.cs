@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using RalmeNix.BusinessCommon;
 using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
@@ -16,7 +16,7 @@ using RalmeNix.ResourceCenter.ViewModel;
 using RalmeNix.ResourceCenter.ViewModel.MaterialLibrary;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.GlobalLanguage;
 
 namespace RalmeNix.ResourceCenter.View.MaterialLibrary

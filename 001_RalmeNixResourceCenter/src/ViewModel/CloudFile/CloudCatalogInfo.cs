@@ -9,7 +9,7 @@ using RalmeNix.BusinessCommon.JsonDataService;
 using RalmeNix.JsonModel.CloudFile.getCatalogList;
 using RalmeNix.JsonModel.CloudFile.getFileList;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using XYEditor.Education;
 using FileInfo = RalmeNix.JsonModel.CloudFile.getFileList.FileInfo;
 using RalmeNix.ResourceCenter.Language;

@@ -46,7 +46,7 @@ using System.Windows.Documents;
 using System.Runtime.InteropServices;
 using Log = MelroRex.LaunchUtils.Log;
 using AddinService.Model.CloudFile;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Enum;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;

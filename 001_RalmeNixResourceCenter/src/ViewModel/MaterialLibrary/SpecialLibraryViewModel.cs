@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Input;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.Resource;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;

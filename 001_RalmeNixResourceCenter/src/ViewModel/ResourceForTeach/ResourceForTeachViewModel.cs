@@ -12,7 +12,7 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.Context;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourcePlayer.Service;
 using AddinService.Interface.TeachCenter;
@@ -38,7 +38,7 @@ using RalmeNix.ResourceCenter.Language;
 using RalmeNix.ResourceCenter.Service;
 using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using InnerNote = RalmeNix.ResourceCenter.Language.LanguageFactory.LanguageKeys;
 using System.IO;
 using System.Timers;
@@ -350,18 +350,18 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 OrderMethod ordermethod;
                 if (SynResSubTabIndex == 0)
                 {
-                    ordermethod = new OrderMethod() { field = "heat", Method = AiTheacher.LaunchUtils.EnumUtils.EnumToString(OrderMethod.MethodEnum.DESC) };
+                    ordermethod = new OrderMethod() { field = "heat", Method = MelroRex.LaunchUtils.EnumUtils.EnumToString(OrderMethod.MethodEnum.DESC) };
                 }
                 else
                 {
-                    ordermethod = new OrderMethod() { field = "lastUpdatetime", Method = AiTheacher.LaunchUtils.EnumUtils.EnumToString(OrderMethod.MethodEnum.DESC) };
+                    ordermethod = new OrderMethod() { field = "lastUpdatetime", Method = MelroRex.LaunchUtils.EnumUtils.EnumToString(OrderMethod.MethodEnum.DESC) };
                 }
                 orders = new List<OrderMethod>() { ordermethod };
             }
             else if (MainTabIndex == (int)MTabIndex.SynchroTest)
             {
                 resTypes = new List<string>() {
-                    AiTheacher.LaunchUtils.EnumUtils.EnumToString(ResourceType.TEST),
+                    MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceType.TEST),
                     "CNBJTW0100000000008"
                 };
             }
@@ -452,14 +452,14 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 }
                 else
                 {
-                    AiTheacher.LaunchUtils.Log.Write(Log.LogType.Error, "教学资源推送失败！", "获取当前窗口失败，将停止推送！");
+                    MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, "教学资源推送失败！", "获取当前窗口失败，将停止推送！");
                     //提示推送资源失败
                     MsgBoxService.ShowMsg(LanguageKeys.GlobalLanguage_PushingFailed, RalmeNix.UIResources.Enums.MsgButton.OK, LanguageKeys.GlobalLanguage_Warning, RalmeNix.UIResources.Enums.ShowModes.Normal);
                 }
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(Log.LogType.Error, "教学资源推送失败！", ex.Message);
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, "教学资源推送失败！", ex.Message);
                 //提示推送资源失败
                 MsgBoxService.ShowMsg(LanguageKeys.GlobalLanguage_PushingFailed, RalmeNix.UIResources.Enums.MsgButton.OK, LanguageKeys.GlobalLanguage_Warning, RalmeNix.UIResources.Enums.ShowModes.Normal);
             }
@@ -488,7 +488,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 lessonId = ContextService.AddInDataCtx.CurrentLessonPackage.lessonPackageId,
                 operationType = "4",
                 pagination = new Pagination() { numPerPage = pageSize, pageNo = pageIndex.ToString() },
-                resourceType = AiTheacher.LaunchUtils.EnumUtils.EnumToString(ResourceType.COURSEWARE),
+                resourceType = MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceType.COURSEWARE),
                 requestType = "1",
                 userid =
                     ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount
@@ -503,7 +503,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 return;
             }
 
-            AiTheacher.LaunchUtils.Log.Write(Log.LogType.Error, "BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetTeachingResourceReq, GetTeachingResourceResp>()", "获取服务失败！");
+            MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, "BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetTeachingResourceReq, GetTeachingResourceResp>()", "获取服务失败！");
         }
 
         /// <summary>
@@ -680,11 +680,11 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 return true;
             // Only resources whose shareRange is REQUEST are downloaded from the cloud. Everything
             // else, and anything already downloaded ("1"), is treated as usable.
-            if (selResource.shareRange != AiTheacher.LaunchUtils.EnumUtils.EnumToString(AddResourceShareingEnum.REQUEST) || selResource.isDownloaded.Equals("1"))
+            if (selResource.shareRange != MelroRex.LaunchUtils.EnumUtils.EnumToString(AddResourceShareingEnum.REQUEST) || selResource.isDownloaded.Equals("1"))
             {
                 return true;
             }
-            if (selResource.shareRange == AiTheacher.LaunchUtils.EnumUtils.EnumToString(AddResourceShareingEnum.REQUEST) && selResource.isDownloaded.Equals("2"))
+            if (selResource.shareRange == MelroRex.LaunchUtils.EnumUtils.EnumToString(AddResourceShareingEnum.REQUEST) && selResource.isDownloaded.Equals("2"))
             {
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_ResourceIsDownloding"), RalmeNix.UIResources.Enums.MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.Modal);
                 return false;
@@ -845,7 +845,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 for (var i = resp.resourceList.Count - 1; i > -1; i--)
                 {
                     var resource = resp.resourceList[i];
-                    if (resource.isDownloaded == AiTheacher.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.DOWNLOADED))//已经下载
+                    if (resource.isDownloaded == MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.DOWNLOADED))//已经下载
                     {
                         // The displayed status is updated only for items found in
                         // ResourceForTeachList. The item is removed from the pending list either
@@ -853,7 +853,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                         var findResult = ResourceForTeachList.FirstOrDefault(o => o.resourceId == resource.resourcesId);
                         if (findResult != null)
                         {
-                            findResult.isDownloaded = AiTheacher.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.DOWNLOADED);
+                            findResult.isDownloaded = MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.DOWNLOADED);
                         }
                         _downLoadResourceList.Remove(findResult);//找出当前请求的资源并删除
                     }

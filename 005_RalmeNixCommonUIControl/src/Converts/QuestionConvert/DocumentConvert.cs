@@ -37,7 +37,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.DEBUG, ex.ToString(), "文档转换错误!", "");
+                Log.Write(Log.LogType.Debug, ex.ToString(), "文档转换错误!", "");
             }
             return null;
         }

@@ -69,7 +69,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 string message = "字符串转换为流文档失败！输入的内容是:( " + content + " )无法转换。  详细信息为：" + ex;
                 // A failed parse is logged with the full input and returns null.
-                Log.Write(Log.LogType.DEBUG, message, "题库中心:文档转换", "QuestionConvertToEdit.ConvertFromString");
+                Log.Write(Log.LogType.Debug, message, "题库中心:文档转换", "QuestionConvertToEdit.ConvertFromString");
             }
             finally
             {
@@ -253,7 +253,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                         catch (Exception ex)
                         {
                             string message = "文档空格失败！输入的内容是:( " + title + " )无法转换。  详细信息为：" + ex;
-                            MelroRex.LaunchUtils.Log.Write(Log.LogType.DEBUG, message, "题库中心：文档转换失败", "QuestionConverToEdit.ConvertBlankToImg");
+                            MelroRex.LaunchUtils.Log.Write(Log.LogType.Debug, message, "题库中心：文档转换失败", "QuestionConverToEdit.ConvertBlankToImg");
                         }
                     }
                 }
@@ -280,7 +280,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             catch (Exception ex)
             {
                 string message = "文档转换远程http失败！输入的内容是:( " + content + " )无法转换。  详细信息为：" + ex;
-                Log.Write(Log.LogType.DEBUG, message, "文档转换", "");
+                Log.Write(Log.LogType.Debug, message, "文档转换", "");
             }
             return content;
         }
@@ -341,7 +341,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             // An img with no src, or a src of {x:Null}, is removed from the content.
             if (string.IsNullOrEmpty(src) || src == "{x:Null}")//图片路径为空不返回转换结果
             {
-                Log.Write(Log.LogType.DEBUG, "获取图片路径错误", "", "");
+                Log.Write(Log.LogType.Debug, "获取图片路径错误", "", "");
                 return "";
             }
 
@@ -353,7 +353,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             string httpUrl = ServerUriService.ApacheUrl;
             if (string.IsNullOrEmpty(httpUrl))
             {
-                Log.Write(Log.LogType.DEBUG, "获取图片资源http服务器地址失败", "获取图片", "");
+                Log.Write(Log.LogType.Debug, "获取图片资源http服务器地址失败", "获取图片", "");
             }
             // Only relative sources get the server prefix; absolute ones are kept. If the server
             // address is empty, this is logged and the relative src stays as it is.

@@ -10,7 +10,7 @@ using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.BusinessCommon.ServerConfig;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.CommonUIControl.Language;
 using RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion;
 using QuestionManager = RalmeNix.JsonModel.Question.QuestionManager;

@@ -11,7 +11,7 @@ using AddinService.EventArgs.CommonUIControl;
 using AddinService.Model;
 using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using BookInfo = RalmeNix.JsonModel.Book.GetAllBookList.BookInfo;
 
 

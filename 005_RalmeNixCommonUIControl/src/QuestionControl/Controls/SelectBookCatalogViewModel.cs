@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -16,7 +16,7 @@ using AddinService;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 {

@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Markup;
-using RalmeNix.LaunchUtils;
+using MelroRex.LaunchUtils;
 using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.EditHelper

@@ -10,7 +10,7 @@ using Image = System.Windows.Controls.Image;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 {

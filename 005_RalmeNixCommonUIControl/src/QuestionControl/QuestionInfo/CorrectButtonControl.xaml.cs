@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using RalmeNix.CommonUIControl.Language.LanguageFactory;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 {

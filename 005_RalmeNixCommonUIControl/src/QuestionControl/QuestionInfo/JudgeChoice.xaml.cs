@@ -36,7 +36,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                         // Returns on the first item without the named grid, so later items keep
                         // their style.
                         if (childGrid == null) return;
-                        var rb = AiTheacher.LaunchUtils.VisualTreeUtils.GetChildObject<UIResources.Controls.AiRadioButton>(childGrid, "");
+                        var rb = MelroRex.LaunchUtils.VisualTreeUtils.GetChildObject<UIResources.Controls.AiRadioButton>(childGrid, "");
                         if (rb != null)
                         {
                             rb.Style = null;

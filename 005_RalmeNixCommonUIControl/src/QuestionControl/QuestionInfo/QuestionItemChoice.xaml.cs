@@ -2,7 +2,7 @@ using RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl;
 using RalmeNix.UIResources.Controls;
 using System.Windows;
 using System.Windows.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 {

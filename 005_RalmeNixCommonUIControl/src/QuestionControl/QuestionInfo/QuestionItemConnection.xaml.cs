@@ -13,7 +13,7 @@ using System.Windows.Input;
 using System;
 using System.ComponentModel;
 using System.Linq;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo

@@ -20,11 +20,11 @@ using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.Context;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using AddinService.Model.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 {
@@ -222,7 +222,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.DEBUG, ex.StackTrace, "试题下载异常", "");
+                Log.Write(Log.LogType.Debug, ex.StackTrace, "试题下载异常", "");
                 MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DownLoadFaile, true);
             }
             return false;

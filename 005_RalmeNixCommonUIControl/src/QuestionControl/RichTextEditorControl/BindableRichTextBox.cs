@@ -15,14 +15,14 @@ using System.Windows.Resources;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using AddinService.Model.Decode;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 {

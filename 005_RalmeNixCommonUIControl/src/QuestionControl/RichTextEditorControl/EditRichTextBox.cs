@@ -9,7 +9,7 @@ using RalmeNix.CommonUIControl.QuestionControl.EditHelper;
 using RalmeNix.CommonUIControl.QuestionControl.ImageResizing;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
 using RalmeNix.GlobalLanguage.LanguageFactory;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;
 using System;
 using System.Collections.Generic;
@@ -168,7 +168,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, ex.StackTrace, "EditRichTextBox.OnSelectionChanged", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, ex.StackTrace, "EditRichTextBox.OnSelectionChanged", "");
             }
         }
 

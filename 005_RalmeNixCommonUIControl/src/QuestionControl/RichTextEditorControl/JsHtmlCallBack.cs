@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using WpfWebControl.jscallback;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
@@ -33,7 +33,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 
         public void saveLog(string logStr)
         {
-            Log.Write(Log.LogType.INFO, logStr, "", "");
+            Log.Write(Log.LogType.Info, logStr, "", "");
         }
 
         /// <summary>

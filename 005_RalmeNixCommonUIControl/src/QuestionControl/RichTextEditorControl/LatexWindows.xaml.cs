@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using AddinService.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon;
 using RalmeNix.UIResources.Controls;
 
@@ -125,7 +125,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         {
             // Closing is queued through the dispatcher, matching the callback path that may run
             // off the UI thread.
-            AiTheacher.LaunchUtils.DispatcherUtils.BeginInvoke(new Action(() =>
+            MelroRex.LaunchUtils.DispatcherUtils.BeginInvoke(new Action(() =>
             {
                 this.IsSave = false;
                 this.Close();
@@ -138,7 +138,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         public void SaveImageCallBack()
         {
             //由Js回调的延时调用封装执行需要保存的函数
-            AiTheacher.LaunchUtils.DispatcherUtils.BeginInvoke(new Action(() =>
+            MelroRex.LaunchUtils.DispatcherUtils.BeginInvoke(new Action(() =>
             {
                 this.IsSave = true;
                 this.Close();

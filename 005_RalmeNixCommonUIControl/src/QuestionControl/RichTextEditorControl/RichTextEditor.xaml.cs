@@ -1,7 +1,7 @@
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;

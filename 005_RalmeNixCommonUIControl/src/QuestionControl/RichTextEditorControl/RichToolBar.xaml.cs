@@ -14,7 +14,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using AddinService.Enum;
 using AddinService.Interface.CommonUIControl;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Formula;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;

@@ -9,7 +9,7 @@ using RalmeNix.CommonUIControl.ReleaseControl.ServiceClass;
 using RalmeNix.JsonModel.PublicBaseClass;
 using RalmeNix.JsonModel.Topic;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
 {

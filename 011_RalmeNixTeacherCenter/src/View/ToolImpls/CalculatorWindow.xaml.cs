@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Interop;
 using AddinService.Enum;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;

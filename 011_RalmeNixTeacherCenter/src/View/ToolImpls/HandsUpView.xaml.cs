@@ -16,7 +16,7 @@ using AddinService.Interface.TeachCenter;
 using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.UIResources.Controls.Utils;
 using AddinService.Interface.Resource.Other;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.UIResources.Enums;

@@ -12,7 +12,7 @@ using AddinService.Enum;
 using AddinService.Enum.Question;
 using AddinService.Enum.Resource;
 using AddinService.Interface.Context;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Runtime;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
@@ -28,8 +28,8 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.UIResources.UIHelper;
-using AiTheacher.LaunchUtils;
-using Log = AiTheacher.LaunchUtils.Log;
+using MelroRex.LaunchUtils;
+using Log = MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.TeacherCenter.View.ToolImpls
 {
@@ -405,7 +405,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             }
             catch (Exception exception)
             {
-                AiTheacher.LaunchUtils.Log.Write(Log.LogType.Error, "课堂提问截屏异常："+exception.Message, "UpdateDrawArea()方法异常了");
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, "课堂提问截屏异常："+exception.Message, "UpdateDrawArea()方法异常了");
             }
         }
 

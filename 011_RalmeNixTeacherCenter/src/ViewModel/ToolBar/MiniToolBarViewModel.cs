@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Media;
 using System.Xml.Linq;
 using AddinService.Enum.TeachCenter;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.BusinessModel;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
@@ -189,7 +189,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolBar
             {
                 // Any failure while reading leaves the settings already applied from this record
                 // and keeps the rest at their defaults.
-                Log.Write(Log.LogType.错误, ex.StackTrace, "加载用户工具栏设置信息失败");
+                Log.Write(Log.LogType.Error, ex.StackTrace, "加载用户工具栏设置信息失败");
             }
         }
 
@@ -274,7 +274,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolBar
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.错误, ex.StackTrace, "保存用户工具栏设置信息失败");
+                Log.Write(Log.LogType.Error, ex.StackTrace, "保存用户工具栏设置信息失败");
             }
         }
         #region 属性

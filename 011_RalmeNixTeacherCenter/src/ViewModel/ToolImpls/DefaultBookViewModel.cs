@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.ResourcePlayer.Base;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.LaunchMVVM.ViewModel;
 using NorteTra.Aiplayer.Avcore35.BasicCore.Common;
 using AddinService.Interface.Resource.Panel;

@@ -7,7 +7,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using AddinService.Enum;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Projection.Service;
 using AddinService.Message;
 using NorteTra.AiPlayer.AvCore;

@@ -13,7 +13,7 @@ using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TeacherCenter.Common;
 using RalmeNix.UIResources;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Evaluate;
 using System.Windows.Controls;
 using RalmeNix.GlobalLanguage;

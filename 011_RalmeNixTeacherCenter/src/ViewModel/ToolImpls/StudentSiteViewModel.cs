@@ -313,7 +313,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.INFO, ex, "排座异常");
+                Log.Write(Log.LogType.Info, ex, "排座异常");
             }
         }
 
@@ -369,7 +369,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             {
                 if (!result)
                 {
-                    Log.Write(Log.LogType.INFO, "重新排座失败");
+                    Log.Write(Log.LogType.Info, "重新排座失败");
                 }
             }, true);
         }
@@ -390,13 +390,13 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             // are not reset.
             if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetClassStudentsReq, GetClassStudentsResp>().GetJsonData(req, out resp, out msg, true))
             {
-                Log.Write(Log.LogType.INFO, msg, "获取学生座位表失败");
+                Log.Write(Log.LogType.Info, msg, "获取学生座位表失败");
                 return;
             }
 
             if (CollectionUtils.IsEmpty(resp.studentInfoList))
             {
-                Log.Write(Log.LogType.INFO, "班级无学生", "获取学生座位表失败");
+                Log.Write(Log.LogType.Info, "班级无学生", "获取学生座位表失败");
                 return;
             }
 

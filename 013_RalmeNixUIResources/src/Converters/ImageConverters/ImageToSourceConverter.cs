@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Media.Imaging;
 using System.Windows.Data;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.IO;
 
 namespace RalmeNix.UIResources.Converters.ImageConverters

@@ -1,6 +1,6 @@
 using RalmeNix.JsonModel.Paper.QuestionAnswerStats;
 using RalmeNix.JsonModel.TaskRecord.getQuestionAnswer;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace AddinService.Enum.Question
 {

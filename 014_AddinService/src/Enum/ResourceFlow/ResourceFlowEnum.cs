@@ -2,7 +2,7 @@ namespace AddinService.Enum.ResourceFlow
 {
     using System;
     using System.Runtime.InteropServices;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 资源流程控制枚举

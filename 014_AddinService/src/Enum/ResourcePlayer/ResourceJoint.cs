@@ -1,5 +1,5 @@
 using System;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Runtime.InteropServices;
 
 namespace AddinService.Enum.ResourcePlayer

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Paper.QuestionAnswerStats;
 using RalmeNix.JsonModel.TaskRecord.getQuestionAnswer;
 using System.Collections.ObjectModel;
@@ -196,7 +196,7 @@ namespace AddinService.Model.Paper
             {
                 if (CollectionUtils.IsEmpty(statsResp.fillCountList))
                 {
-                    Log.Write(Log.LogType.ERROR, "getQuestionAnswerStats接口未返回填空题每空的信息");
+                    Log.Write(Log.LogType.Error, "getQuestionAnswerStats接口未返回填空题每空的信息");
                     // With no per-blank counts the output list stays empty and no students are
                     // collected.
                     return;

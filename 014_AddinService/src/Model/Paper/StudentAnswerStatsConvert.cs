@@ -2,7 +2,7 @@ using RalmeNix.JsonModel.Paper.QuestionAnswerStats;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace AddinService.Model.Paper
 {

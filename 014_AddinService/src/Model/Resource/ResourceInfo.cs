@@ -1,7 +1,7 @@
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.EventHandler.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows;
 
 namespace AddinService.Model.Resource

@@ -11,7 +11,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using RalmeNix.Core;
 using RalmeNix.LaunchMVVM.Utils;
@@ -21,7 +21,7 @@ using System.Timers;
 using RalmeNix.ResourcePush.ViewModel;
 using AddinService.Attributes.Resource;
 using RalmeNix.UIResources.Models;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.GlobalLanguage;
 
 namespace RalmeNix.ResourcePush.View.PushFileInfo

@@ -19,7 +19,7 @@ using RalmeNix.ResourcePush.Control;
 using RalmeNix.ResourcePush.ViewModel.RatioViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Timers;
 using AddinService.Interface.ResourcePlayer.Base;
 using RalmeNix.Launch.Common;

@@ -6,7 +6,7 @@ using AddinService.Model.TeachTask;
 using RalmeNix.Core;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 

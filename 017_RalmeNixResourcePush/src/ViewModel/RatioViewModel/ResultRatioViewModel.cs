@@ -27,8 +27,8 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.ResourcePush.Service;
 using RalmeNix.ResourcePush.View.ResultRatio;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.StringUtils;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Model.Association;
 using RalmeNix.JsonModel.MindMap.getMindMapDetail;
@@ -304,7 +304,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.APP, "随机选择异常，异常信息: " + ex.Message);
+                Log.Write(Log.LogType.Application, "随机选择异常，异常信息: " + ex.Message);
             }
             finally
             {
@@ -861,7 +861,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.APP, ex.Message, "对比讲解方法SearchStudentAnswerCallBask异常");
+                Log.Write(Log.LogType.Application, ex.Message, "对比讲解方法SearchStudentAnswerCallBask异常");
             }
         }
 

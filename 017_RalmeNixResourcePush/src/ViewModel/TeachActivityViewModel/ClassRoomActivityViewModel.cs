@@ -9,7 +9,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.ResourcePush.Service;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
 {

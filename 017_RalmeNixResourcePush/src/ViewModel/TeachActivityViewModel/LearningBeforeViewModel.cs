@@ -12,7 +12,7 @@ using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.ResourceOperate.getTeachingActivityList;
 using RalmeNix.ResourcePush.Service;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 #endregion
 

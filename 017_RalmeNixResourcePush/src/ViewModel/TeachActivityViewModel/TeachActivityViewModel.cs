@@ -18,7 +18,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Input;
 using RalmeNix.BusinessCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 
 namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel

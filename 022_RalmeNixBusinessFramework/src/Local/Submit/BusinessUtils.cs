@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Attributes;
 using AddinService.Model.BusinessModel;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Interface.Context;
 using RalmeNix.BusinessFramework.Local.Cache.Internal;
 using RalmeNix.BusinessFramework.RemoteHelps;

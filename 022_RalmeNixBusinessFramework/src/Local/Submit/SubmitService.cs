@@ -23,7 +23,7 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.PrepareLog.GetPreparelogDetailInfo;
 using RalmeNix.JsonModel.Public.Enum;
-using RalmeNix.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 #endregion
 

@@ -117,7 +117,7 @@ namespace RalmeNix.BusinessFramework.Utils.SunVoteImport
         /// </summary>
         public override void SetLogEventCallBack_imp(SunVoteImportUtilsDef.LogEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE,"SetLogEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace,"SetLogEventCallBack_imp:" + cb);
             SetLogEventCallBack(cb);
         }
 
@@ -132,17 +132,17 @@ namespace RalmeNix.BusinessFramework.Utils.SunVoteImport
 
         public override void SetConnectEventCallBack_imp(SunVoteImportUtilsDef.ConnectEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE,"SetConnectEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace,"SetConnectEventCallBack_imp:" + cb);
             SetConnectEventCallBack(cb);
         }
         public override void SetVoteEventCallBack_imp(SunVoteImportUtilsDef.VoteEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE,"SetVoteEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace,"SetVoteEventCallBack_imp:" + cb);
             SetVoteEventCallBack(cb);
         }
         public override void SetHDParamEventCallBack_imp(SunVoteImportUtilsDef.HDParamEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE, "SetHDParamEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace, "SetHDParamEventCallBack_imp:" + cb);
             SetHDParamEventCallBack(cb);
         }
 
@@ -201,7 +201,7 @@ namespace RalmeNix.BusinessFramework.Utils.SunVoteImport
 
         public override void SetKeyEventCallBack_imp(SunVoteImportUtilsDef.KeyEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE,"SetKeyEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace,"SetKeyEventCallBack_imp:" + cb);
              SetKeyEventCallBack(cb);
         }
     }
@@ -302,7 +302,7 @@ namespace RalmeNix.BusinessFramework.Utils.SunVoteImport
 
         public override void SetLogEventCallBack_imp(SunVoteImportUtilsDef.LogEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE,"SetLogEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace,"SetLogEventCallBack_imp:" + cb);
             SetLogEventCallBack(cb);
         }
 
@@ -313,17 +313,17 @@ namespace RalmeNix.BusinessFramework.Utils.SunVoteImport
 
         public override void SetConnectEventCallBack_imp(SunVoteImportUtilsDef.ConnectEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE,"SetConnectEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace,"SetConnectEventCallBack_imp:" + cb);
             SetConnectEventCallBack(cb);
         }
         public override void SetVoteEventCallBack_imp(SunVoteImportUtilsDef.VoteEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE,"SetVoteEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace,"SetVoteEventCallBack_imp:" + cb);
             SetVoteEventCallBack(cb);
         }
         public override void SetHDParamEventCallBack_imp(SunVoteImportUtilsDef.HDParamEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE, "SetHDParamEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace, "SetHDParamEventCallBack_imp:" + cb);
             SetHDParamEventCallBack(cb);
         }
 
@@ -374,7 +374,7 @@ namespace RalmeNix.BusinessFramework.Utils.SunVoteImport
 
         public override void SetKeyEventCallBack_imp(SunVoteImportUtilsDef.KeyEventCallBack cb)
         {
-            Log.Write(Log.LogType.TRACE, "SetKeyEventCallBack_imp:" + cb);
+            Log.Write(Log.LogType.Trace, "SetKeyEventCallBack_imp:" + cb);
             SetKeyEventCallBack(cb);
         }
     }

@@ -32,7 +32,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.MsgBoxService;
 
 namespace RalmeNix.Question.View.QuestionEditControl

@@ -14,8 +14,8 @@ using RalmeNix.Core.ViewManagement.Msg;
 using RalmeNix.Core.ViewManagement.Msg.Arg;
 using RalmeNix.Lesson.Controls.ViewModel;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
-using AiTheacher.LaunchUtils.DllImportUtils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
+using MelroRex.LaunchUtils;
 using System.Windows.Media.Effects;
 
 namespace RalmeNix.Lesson.Controls.View

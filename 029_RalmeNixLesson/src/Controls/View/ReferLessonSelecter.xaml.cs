@@ -1,5 +1,5 @@
 using RalmeNix.Core.Common;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

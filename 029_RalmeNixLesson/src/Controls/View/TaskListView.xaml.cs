@@ -1,6 +1,6 @@
 using RalmeNix.JsonModel.Task.QueryTaskList;
 using RalmeNix.Lesson.Controls.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

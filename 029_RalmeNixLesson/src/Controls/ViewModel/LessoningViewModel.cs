@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 using RalmeNix.Core;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.JsonModel.Public;
@@ -511,13 +511,13 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 {
                     if (ex != null)
                     {
-                        Log.Write(Log.LogType.ERROR, "添加云盘资源出错，异常了！", ex.ToString(), "");
+                        Log.Write(Log.LogType.Error, "添加云盘资源出错，异常了！", ex.ToString(), "");
                     }
                     if (rsp != null)
                     {
                         if (rsp.serverResult.resultCode != 0)
                         {
-                            Log.Write(Log.LogType.ERROR, "添加云盘资源出错", rsp.serverResult.resultMessage, "");
+                            Log.Write(Log.LogType.Error, "添加云盘资源出错", rsp.serverResult.resultMessage, "");
                         }
                     }
                     // Without a response only the log entry is written. No prompt is shown.
@@ -587,13 +587,13 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 {
                     if (ex != null)
                     {
-                        Log.Write(Log.LogType.ERROR, "引用天闻云盘资源出错，异常了！", ex.ToString(), "");
+                        Log.Write(Log.LogType.Error, "引用天闻云盘资源出错，异常了！", ex.ToString(), "");
                     }
                     if (rsp != null)
                     {
                         if (rsp.serverResult.resultCode != 0)
                         {
-                            Log.Write(Log.LogType.ERROR, "添加云盘资源出错", rsp.serverResult.resultMessage, "");
+                            Log.Write(Log.LogType.Error, "添加云盘资源出错", rsp.serverResult.resultMessage, "");
                         }
                     }
                     if (rsp == null) return;

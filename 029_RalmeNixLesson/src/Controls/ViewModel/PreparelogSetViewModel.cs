@@ -33,7 +33,7 @@ using RalmeNix.Lesson.Service;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 
@@ -350,12 +350,12 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                     if (arg3 != null)
                     {
                         errStr = "获取课件数据出错了！";
-                        Log.Write(Log.LogType.error, "异常了！", arg3.ToString());
+                        Log.Write(Log.LogType.Error, "异常了！", arg3.ToString());
                     }
                     if (resp != null && resp.serverResult.resultCode != 0)
                     {
                         errStr = "获取课件错误," + resp.serverResult.resultMessage;
-                        Log.Write(Log.LogType.error, "获取课件列表错误", resp.serverResult.resultMessage);
+                        Log.Write(Log.LogType.Error, "获取课件列表错误", resp.serverResult.resultMessage);
                     }
                 }
                 // An empty package list also counts as an error, even when the call itself
@@ -364,7 +364,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 if (resp == null || resp.lessonPackageList == null || resp.lessonPackageList.Count <= 0)
                 {
                     errStr = "没有课件数据！";
-                    Log.Write(Log.LogType.error, "没有课件数据！");
+                    Log.Write(Log.LogType.Error, "没有课件数据！");
                 }
                 if (!string.IsNullOrEmpty(errStr))
                 {
@@ -496,7 +496,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 if (!bRetVal)
                 {
                     DispatcherUtils.BeginInvoke(() => { MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_PPTUploadFail"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Confirm); });
-                    Log.Write(Log.LogType.error, "上传ppt文件出错");
+                    Log.Write(Log.LogType.Error, "上传ppt文件出错");
                     UploadLoop(sender);
                 }
                 else
@@ -709,7 +709,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                         if (arg3 != null)
                         {
                             DispatcherUtils.Invoke(()=> MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("Lesson_AddCourcewareError"), "", ShowModes.Confirm));
-                            Log.Write(Log.LogType.error, @"新增ppt课件，添加课件资源出错");
+                            Log.Write(Log.LogType.Error, @"新增ppt课件，添加课件资源出错");
                             return;
                         }
                     }
@@ -728,7 +728,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
             catch (Exception e)
             {
                 UploadLoop(sender);
-                Log.Write(Log.LogType.error, "AddContentError", e.ToString(), "AddMyContent");
+                Log.Write(Log.LogType.Error, "AddContentError", e.ToString(), "AddMyContent");
             }
         }
 
@@ -835,11 +835,11 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 {
                     if (arg3 != null)
                     {
-                        Log.Write(Log.LogType.error, "删除ppt，异常了！", arg3.ToString());
+                        Log.Write(Log.LogType.Error, "删除ppt，异常了！", arg3.ToString());
                     }
                     if (resp != null && resp.serverResult.resultCode != 0)
                     {
-                        Log.Write(Log.LogType.error, "删除ppt", resp.serverResult.resultMessage);
+                        Log.Write(Log.LogType.Error, "删除ppt", resp.serverResult.resultMessage);
                     }
                 }
                 else
@@ -867,11 +867,11 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 {
                     if (arg3 != null)
                     {
-                        Log.Write(Log.LogType.error, "引用ppt，异常了！", arg3.ToString());
+                        Log.Write(Log.LogType.Error, "引用ppt，异常了！", arg3.ToString());
                     }
                     if (resp != null && resp.serverResult.resultCode != 0)
                     {
-                        Log.Write(Log.LogType.error, "引用ppt", resp.serverResult.resultMessage);
+                        Log.Write(Log.LogType.Error, "引用ppt", resp.serverResult.resultMessage);
                     }
                 }
                 else

@@ -19,7 +19,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
     using RalmeNix.Lesson.Service;
     using RalmeNix.UIResources.Controls;
     using RalmeNix.UIResources.Enums;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -14,7 +14,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Helpers;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Media.BaseImp;
 using AddinService.Interface.ResourcePlayer.Base;
 using AddinService.Interface.ResourcePlayer.Loader;
@@ -36,10 +36,10 @@ using RalmeNix.JsonModel.Topic.GetTopicSuggestList;
 using RalmeNix.TaskRecord.Service;
 using RalmeNix.TaskRecord.Views.HierarchyCenter;
 using RalmeNix.UIResources.Controls;
-using Log = AiTheacher.LaunchUtils.Log;
+using Log = MelroRex.LaunchUtils.Log;
 using Thread = System.Threading.Thread;
 using Timer = System.Timers.Timer;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.Controls.View
 {
@@ -354,7 +354,7 @@ namespace RalmeNix.TaskRecord.Controls.View
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.error, ex.ToString());
+                Log.Write(Log.LogType.Error, ex.ToString());
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_AddAttachmentMsg3"),
                     LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), UIResources.Enums.ShowModes.Yes);
             }
@@ -577,7 +577,7 @@ namespace RalmeNix.TaskRecord.Controls.View
             // An empty encryption state is only logged and the item is still accepted.
             if (string.IsNullOrEmpty(resourceInfo.isEncrypt))
             {
-                Log.Write(Log.LogType.error, "AddAttachControl 加密状态为空 resourceid =" + resourceInfo.resourcesId);
+                Log.Write(Log.LogType.Error, "AddAttachControl 加密状态为空 resourceid =" + resourceInfo.resourcesId);
             }
             // Only unencrypted or successfully decrypted resources may be attached.
             if (!string.IsNullOrEmpty(resourceInfo.isEncrypt) &&

@@ -9,7 +9,7 @@ using System.Windows.Media;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.SystemConfig;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
@@ -22,8 +22,8 @@ using RalmeNix.TaskRecord.Service;
 using RalmeNix.UIResources;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.StringUtils;
 
 namespace RalmeNix.TaskRecord.Controls.View
 {

@@ -18,7 +18,7 @@ using RalmeNix.JsonModel.Topic.SubmitTopicSuggestReply;
 using RalmeNix.TaskRecord.Service;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 
 namespace RalmeNix.TaskRecord.Controls.View

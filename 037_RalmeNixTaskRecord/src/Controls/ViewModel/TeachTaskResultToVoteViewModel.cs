@@ -24,7 +24,7 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TaskRecord.Service;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 using RalmeNix.Utils.AutoNum;
 using Json=RalmeNix.JsonModel.Task.CommonModel;

@@ -2,7 +2,7 @@ using RalmeNix.TaskRecord.ViewModel.Examination;
 using System.Windows;
 using System.Windows.Controls;
 using AddinService.Model.TeachTask;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.View.Examination
 {

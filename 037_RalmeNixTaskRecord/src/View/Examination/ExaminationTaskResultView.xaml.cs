@@ -12,7 +12,7 @@ using RalmeNix.TaskRecord.ViewModel.Papper;
 using AddinService.Model.TeachTask;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
@@ -147,7 +147,7 @@ namespace RalmeNix.TaskRecord.View.Examination
             // Resources must not be null here, since it is iterated without a check.
             foreach (var info in _teachChildTaskInfo.Resources)
             {
-                if (info.SubContentType == AiTheacher.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum.Game))
+                if (info.SubContentType == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum.Game))
                 {
                     _hasGame = true;
                     break;

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AddinService.Message;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Core;
 using RalmeNix.CommonUIControl.RankControls;
 using RalmeNix.JsonModel.PrepareLesson;

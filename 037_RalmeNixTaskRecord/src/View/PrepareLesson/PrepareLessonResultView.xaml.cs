@@ -12,7 +12,7 @@ using AddinService.Message;
 using AddinService.Model.TeachTask;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.TaskRecord.ViewModel.Papper;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.CommonUIControl.Task;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TaskRecord.Service;

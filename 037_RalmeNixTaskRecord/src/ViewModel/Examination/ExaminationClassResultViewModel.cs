@@ -10,7 +10,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message;
 using AddinService.Model.Paper;
@@ -28,7 +28,7 @@ using RalmeNix.TaskRecord.Service;
 using RalmeNix.TaskRecord.View.Examination;
 using RalmeNix.TaskRecord.ViewModel.Papper;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Application = System.Windows.Application;
 using GetRecordOfTeachingActivity = RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using OutdatedCourseRecord = RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity.OutdatedCourseRecord;
@@ -653,14 +653,14 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                 var group = PaperResult.groupInfoList.FirstOrDefault(o => Equals(o.groupId, groupId));
                 if (group == null || group.student4GroupList.IsEmpty())
                 {
-                    AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Debug, "后台刷新测试任务班级成功失败，无法找到对应的组 或 当前组无学生", groupId, "");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Debug, "后台刷新测试任务班级成功失败，无法找到对应的组 或 当前组无学生", groupId, "");
                     return false;
                 }
 
                 var studentInfo = group.student4GroupList.FirstOrDefault(o => Equals(o.studentId, findStudent.studentId));
                 if (studentInfo == null)
                 {
-                    AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Debug, "后台刷新测试任务班级成功失败，当前组无此学生", findStudent.studentId, "");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Debug, "后台刷新测试任务班级成功失败，当前组无此学生", findStudent.studentId, "");
                     return false;
                 }
 
@@ -722,7 +722,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Debug, "试卷任务记录界面学生作答情况刷新失败: " + ex, "", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Debug, "试卷任务记录界面学生作答情况刷新失败: " + ex, "", "");
             }
             return false;
         }

@@ -26,7 +26,7 @@ using System.Windows.Input;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.TaskRecord.CommonControl;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using TaskRecordLanguageFactory = RalmeNix.TaskRecord.Language.LanguageFactory;
 
 namespace RalmeNix.TaskRecord.ViewModel.Examination

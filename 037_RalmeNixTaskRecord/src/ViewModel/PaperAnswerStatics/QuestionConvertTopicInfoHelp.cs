@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using AddinService.Enum.Question;
 using RalmeNix.CommonUIControl.QuestionControl.Core;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 
 namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics

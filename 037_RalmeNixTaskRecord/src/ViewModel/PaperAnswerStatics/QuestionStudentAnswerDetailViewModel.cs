@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Input;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Message;

@@ -27,7 +27,7 @@ using RalmeNix.JsonModel.Topic;
 using RalmeNix.JsonModel.PublicBaseClass;
 using AddinService.Model.Paper;
 using RalmeNix.BusinessCommon.SelectClassService;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
 {

@@ -1,7 +1,7 @@
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.TaskRecord.getQuestionAnswer;
 using RalmeNix.JsonModel.TaskRecord.getQuestionAnswerRank;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources;

@@ -14,7 +14,7 @@ using RalmeNix.JsonModel.TaskRecord;
 using RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.LaunchMVVM;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.ViewModel.Papper
 {

@@ -43,8 +43,8 @@ using RalmeNix.LaunchMVVM.ViewModel.AddIn;
 using RalmeNix.TaskRecord.ResourceInfoConverter;
 using RalmeNix.UIResources;
 using RalmeNix.Utils.RuntimeContext;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.StringUtils;
 using Timer = System.Timers.Timer;
 
 namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
@@ -647,7 +647,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                                          {
                                              //和服务端的通讯故障.清空增量数据,回到第一次请求的状态.
                                              _resp = null;
-                                             Log.Write(Log.LogType.ERROR, ex.Message, "获取预习成果列表增量数据出错",
+                                             Log.Write(Log.LogType.Error, ex.Message, "获取预习成果列表增量数据出错",
                                                  "GetPrepareLessonResultList()");
                                          }
 
@@ -1062,7 +1062,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                     MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ModifyCommentFail"),
                 LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"));
                 }       
-                Log.Write(Log.LogType.ERROR, resp.serverResult.resultMessage, "", "");
+                Log.Write(Log.LogType.Error, resp.serverResult.resultMessage, "", "");
             }
         }
 

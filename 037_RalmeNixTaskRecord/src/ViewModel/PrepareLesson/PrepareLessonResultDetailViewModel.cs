@@ -32,7 +32,7 @@ using AddinService.Interface.Resource.Other;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface;
 using AddinService.Model.Paper;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Enum.Resource;
 using RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;

@@ -29,7 +29,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TaskRecord.Service;
 using RalmeNix.TaskRecord.View.Papper.TeachCenter;
 using RalmeNix.TaskRecord.ViewModel.Papper;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
 {

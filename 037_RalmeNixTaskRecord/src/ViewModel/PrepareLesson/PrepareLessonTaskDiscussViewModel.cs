@@ -10,7 +10,7 @@ using RalmeNix.JsonModel.StudyReportManager.Task;
 using System.Windows.Input;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.TaskRecord.Service;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Public;
 using System.Globalization;
 using System.Windows.Controls;
@@ -204,7 +204,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
             {
                 string msg = string.Format("刷新预习讨论异常，失败信息: :{0}", ex.Message);
 
-                Log.Write(Log.LogType.ERROR, msg, "刷新预习讨论异常", "M.AutoRefresh");
+                Log.Write(Log.LogType.Error, msg, "刷新预习讨论异常", "M.AutoRefresh");
             }
             finally
             {
@@ -516,14 +516,14 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                             }
                             else
                             {
-                                Log.Write(Log.LogType.ERROR, errMsg, "成果讨论发表评价出错", "AddTaskCommand()");
+                                Log.Write(Log.LogType.Error, errMsg, "成果讨论发表评价出错", "AddTaskCommand()");
                                 MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SendFail"), true);
                             }
 
                         }
                         catch (Exception ex)
                         {
-                            Log.Write(Log.LogType.ERROR, ex.ToString(), "成果讨论发表评价出错", "AddTaskCommand()");
+                            Log.Write(Log.LogType.Error, ex.ToString(), "成果讨论发表评价出错", "AddTaskCommand()");
                             MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SendFail"), true);
                         }
                     }, (obj) =>

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using AddinService.Interface.TeachTask;
 using AddinService.Model.TeachTask;
-using AiMVVM.TemplateSelect;
+using RalmeNix.LaunchMVVM.TemplateSelect;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TeachTaskPlayer.Message;

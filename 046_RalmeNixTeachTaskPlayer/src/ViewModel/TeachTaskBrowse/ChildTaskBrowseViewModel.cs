@@ -13,7 +13,7 @@ using AddinService.Enum.TeachTask;
 using AddinService.Interface.TeachCenter;
 using AddinService.Model.Resource;
 using AddinService.Model.TeachTask;
-using AiMVVM.Collection;
+using RalmeNix.LaunchMVVM.Collection;
 using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
@@ -26,7 +26,7 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.TeachTaskPlayer.ResourceConverter;
 using RalmeNix.TeachTaskPlayer.Service;
 using RalmeNix.TeachTaskPlayer.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
 {
@@ -450,7 +450,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
             }
             else
             {
-                Log.Write(Log.LogType.ERROR, "获取子任务适用对象详情出错", msg);
+                Log.Write(Log.LogType.Error, "获取子任务适用对象详情出错", msg);
             }
             return result;
         }

@@ -6,7 +6,7 @@ using System.Windows.Input;
 using AddinService.Enum;
 using AddinService.Enum.ResourceCenter;
 using AddinService.Enum.TeachTask;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachTaskPlayer;
 using AddinService.Interface.TeachTaskPlayer.Service;
 using AddinService.Message;
@@ -31,7 +31,7 @@ using RalmeNix.TeachTaskPlayer.Utils;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.Utils;
 using System.Windows;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
 {
@@ -735,7 +735,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             }
             else
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.LOCAL, "获取任教班级失败");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.LOCAL, "获取任教班级失败");
             }
         }
 

@@ -8,7 +8,7 @@ using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.PublicInterface;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 #region
 

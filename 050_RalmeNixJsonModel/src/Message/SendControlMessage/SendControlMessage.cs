@@ -1,7 +1,7 @@
 namespace RalmeNix.JsonModel.Message.SendControlMessage {
 
     using System.Collections.Generic;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Interface;
     using RalmeNix.JsonModel.Public;

@@ -9,7 +9,7 @@ namespace RalmeNix.JsonModel.MicroCurriculum.Converters
     using RalmeNix.JsonModel.MicroCurriculum.GetMicroCourse;
     using RalmeNix.JsonModel.Public;
 
-    using Utils = AiTheacher.LaunchUtils.JsonConvertUtils;
+    using Utils = MelroRex.LaunchUtils.JsonConvertUtils;
 
     /// <summary>
     /// Registered for micro-course resources so cached add and modify operations can be turned into

@@ -3,7 +3,7 @@ namespace RalmeNix.JsonModel.MicroCurriculum.EditBatchMicroCourse
     #region 请求
 
     using System.Collections.Generic;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Enum;
     using RalmeNix.JsonModel.Interface;

@@ -4,7 +4,7 @@ namespace RalmeNix.JsonModel.MicroCurriculum.PublishBatchMicroCourse
     using Enum = RalmeNix.JsonModel.Enum;
     using System;
     using System.Collections.Generic;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using RalmeNix.JsonModel.Public;
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Interface;

@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Interface.Converters.Resource;
 using RalmeNix.JsonModel.MindMap.getMindMapDetail;
 using RalmeNix.JsonModel.MindMap.addMindMap;

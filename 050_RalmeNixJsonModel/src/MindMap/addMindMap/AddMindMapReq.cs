@@ -2,7 +2,7 @@ using RalmeNix.JsonModel.Interface;
 using Newtonsoft.Json;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Public.Enum;
 
 namespace RalmeNix.JsonModel.MindMap.addMindMap

@@ -4,7 +4,7 @@ using RalmeNix.JsonModel.Public;
 using Newtonsoft.Json;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Public.Enum;
 
 namespace RalmeNix.JsonModel.MindMap.addMindMap

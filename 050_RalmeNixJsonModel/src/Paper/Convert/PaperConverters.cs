@@ -4,7 +4,7 @@ using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Interface.Converters.Resource;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 

@@ -1,4 +1,4 @@
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 namespace RalmeNix.JsonModel.Paper.QuestionAnswerStats
 {
     /// <summary>

@@ -1,7 +1,7 @@
 using RalmeNix.JsonModel.Interface.Converters.Resource;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Attributes;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PrepareLesson.QueryPrepareLessonDetail;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Public;

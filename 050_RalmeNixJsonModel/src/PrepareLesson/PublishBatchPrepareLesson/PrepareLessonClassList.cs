@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.PublicBaseClass;
 using RalmeNix.JsonModel.Topic.PublishTopic;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 using RalmeNix.JsonModel.Task.PublishMergeTask;
 using RalmeNix.JsonModel.Attributes;

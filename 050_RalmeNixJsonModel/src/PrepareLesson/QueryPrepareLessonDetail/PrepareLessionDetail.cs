@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.PublicBaseClass;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PublicInterface;
 using Newtonsoft.Json;
 

@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 
 namespace RalmeNix.JsonModel.PrepareLesson.QueryPrepareLessonDetail

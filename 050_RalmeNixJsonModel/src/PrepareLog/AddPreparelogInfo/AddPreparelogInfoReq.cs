@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.PrepareLog.Enums;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 
 namespace RalmeNix.JsonModel.PrepareLog.AddPreparelogInfo

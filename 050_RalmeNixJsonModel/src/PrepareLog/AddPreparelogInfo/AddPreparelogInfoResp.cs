@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.PrepareLog.Resps.Sync;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.Generic;
 
 namespace RalmeNix.JsonModel.PrepareLog.AddPreparelogInfo

@@ -2,7 +2,7 @@ using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.JsonModel.PrepareLog.AddStorageCatalog
 {

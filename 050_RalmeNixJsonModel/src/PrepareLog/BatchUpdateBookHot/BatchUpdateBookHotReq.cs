@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.PrepareLog.BatchInsertBookHot;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.Generic;
 
 namespace RalmeNix.JsonModel.PrepareLog.BatchUpdateBookHot

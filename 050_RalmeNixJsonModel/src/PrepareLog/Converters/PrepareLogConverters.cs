@@ -4,7 +4,7 @@ using RalmeNix.JsonModel.Interface.Converters.Resource;
 using RalmeNix.JsonModel.PrepareLog.GetPreparelogDetailInfo;
 using RalmeNix.JsonModel.PrepareLog.GetStorageResourcesList;
 using RalmeNix.JsonModel.PrepareLog.UpdatePreparelogInfo;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.PrepareLog.BatchAddStorageResources;

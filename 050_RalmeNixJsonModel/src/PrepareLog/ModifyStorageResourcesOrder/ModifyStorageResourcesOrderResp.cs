@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.PrepareLog.BatchAddStorageResources;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.Generic;
 
 namespace RalmeNix.JsonModel.PrepareLog.ModifyStorageResourcesOrder

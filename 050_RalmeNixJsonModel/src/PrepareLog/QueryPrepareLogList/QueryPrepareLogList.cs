@@ -7,7 +7,7 @@ namespace RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList
     using RalmeNix.JsonModel.Interface;
     using RalmeNix.JsonModel.Public;
 
-    using global::AiTheacher.LaunchUtils;
+    using global::MelroRex.LaunchUtils;
 
     using Newtonsoft.Json;
 

@@ -1,6 +1,6 @@
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 using System;
 using System.Xml.Serialization;

@@ -8,7 +8,7 @@ namespace RalmeNix.JsonModel.PrepareLog.UpdatePreparelogInfo
     using RalmeNix.JsonModel.Public;
     using RalmeNix.JsonModel.Public.Enum;
 
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     using Newtonsoft.Json;
     using PrepareLog.Enums;

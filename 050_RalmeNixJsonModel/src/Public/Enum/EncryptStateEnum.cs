@@ -1,4 +1,4 @@
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 
 namespace RalmeNix.JsonModel.Public.Enum

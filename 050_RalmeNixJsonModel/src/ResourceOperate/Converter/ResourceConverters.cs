@@ -4,7 +4,7 @@ using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Interface.Converters.Resource;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 
 namespace RalmeNix.JsonModel.ResourceOperate.Converter

@@ -59,7 +59,7 @@ namespace RalmeNix.JsonModel.ResourceOperate.UpdateMyContent
 
         public string SubContent
         {
-            get { return AiTheacher.LaunchUtils.EnumUtils.EnumToString(Public.Enum.SubContentTypeEnum.Resource); }
+            get { return MelroRex.LaunchUtils.EnumUtils.EnumToString(Public.Enum.SubContentTypeEnum.Resource); }
         }
     }
 }

@@ -1,7 +1,7 @@
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 
 namespace RalmeNix.JsonModel.ResourceOperate.addMyContent

@@ -72,7 +72,7 @@ namespace RalmeNix.JsonModel.ResourceOperate.addMyContent
         /// </summary>
         public string SubContent 
         {
-            get { return AiTheacher.LaunchUtils.EnumUtils.EnumToString(Public.Enum.SubContentTypeEnum.Resource); }
+            get { return MelroRex.LaunchUtils.EnumUtils.EnumToString(Public.Enum.SubContentTypeEnum.Resource); }
         }
     }
 }

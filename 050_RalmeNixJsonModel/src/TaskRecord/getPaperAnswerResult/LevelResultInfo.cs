@@ -1,5 +1,5 @@
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Windows;

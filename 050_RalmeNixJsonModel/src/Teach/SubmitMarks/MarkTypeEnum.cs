@@ -1,4 +1,4 @@
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 using RalmeNix.LaunchMVVM;
 using Newtonsoft.Json;

@@ -1,6 +1,6 @@
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.CollectionUtil;
-using AiTheacher.LaunchUtils.StringUtil;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.CollectionUtil;
+using MelroRex.LaunchUtils.StringUtil;
 
 namespace RalmeNix.JsonModel.TeachPlan.getMyTeachingPlanList
 {

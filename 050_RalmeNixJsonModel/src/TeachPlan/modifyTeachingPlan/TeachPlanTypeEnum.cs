@@ -1,8 +1,8 @@
-using AiTheacher.LaunchUtils.StringUtil;
+using MelroRex.LaunchUtils.StringUtil;
 using Newtonsoft.Json;
 
 using RalmeNix.JsonModel.TeachPlan.getMyTeachingPlanList;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan
 {

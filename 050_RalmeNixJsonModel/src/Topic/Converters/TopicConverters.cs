@@ -4,7 +4,7 @@ using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Interface.Converters.Resource;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Topic.GetTopicDetail;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.JsonModel.Topic.Converters
 {

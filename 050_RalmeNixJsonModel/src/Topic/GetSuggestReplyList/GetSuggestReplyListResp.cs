@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils.StringUtils;
+using MelroRex.LaunchUtils.StringUtils;
 
 namespace RalmeNix.JsonModel.Topic.GetSuggestReplyList
 {

@@ -5,7 +5,7 @@ using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.JsonModel.TaskRecord;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.JsonModel.Topic.GetTopicGroupRankList
 {

@@ -11,7 +11,7 @@ namespace RalmeNix.JsonModel.Topic.GetTopicSuggestList
     using RalmeNix.LaunchMVVM;
     using RalmeNix.LaunchMVVM.Model;
     using RalmeNix.LaunchMVVM.ViewModel;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 获取课题建议列表响应

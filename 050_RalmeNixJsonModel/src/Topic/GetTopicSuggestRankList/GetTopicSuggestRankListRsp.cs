@@ -8,7 +8,7 @@ namespace RalmeNix.JsonModel.Topic.GetTopicSuggestRankList
     using RalmeNix.JsonModel.Public.Enum;
     using RalmeNix.LaunchMVVM;
     using RalmeNix.LaunchMVVM.ViewModel;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 获取建议排行榜响应

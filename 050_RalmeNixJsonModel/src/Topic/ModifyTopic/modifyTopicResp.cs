@@ -9,7 +9,7 @@ namespace RalmeNix.JsonModel.Topic.ModifyTopic
     using RalmeNix.JsonModel.Public.Enum;
     using RalmeNix.LaunchMVVM;
     using RalmeNix.LaunchMVVM.ViewModel;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 修改课题响应

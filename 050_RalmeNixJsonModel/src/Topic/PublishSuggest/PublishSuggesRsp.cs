@@ -6,7 +6,7 @@ namespace RalmeNix.JsonModel.Topic.PublishSuggest
     using RalmeNix.JsonModel.Public.Enum;
     using RalmeNix.LaunchMVVM;
     using RalmeNix.LaunchMVVM.ViewModel;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 发布建议响应

@@ -10,7 +10,7 @@ namespace RalmeNix.JsonModel.Topic.PublishSuggest
     using RalmeNix.LaunchMVVM;
     using RalmeNix.LaunchMVVM.Model;
     using RalmeNix.LaunchMVVM.ViewModel;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 发布建议类

@@ -6,7 +6,7 @@ namespace RalmeNix.JsonModel.Topic.SubmitClassTeam
     using RalmeNix.JsonModel.Public.Enum;
     using RalmeNix.LaunchMVVM;
     using RalmeNix.LaunchMVVM.ViewModel;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 提交互动交流组队响应

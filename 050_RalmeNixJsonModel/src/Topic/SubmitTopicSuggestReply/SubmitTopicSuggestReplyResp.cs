@@ -6,7 +6,7 @@ namespace RalmeNix.JsonModel.Topic.SubmitTopicSuggestReply
     using RalmeNix.JsonModel.Public.Enum;
     using RalmeNix.LaunchMVVM;
     using RalmeNix.LaunchMVVM.ViewModel;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 提交课题建议回复响应

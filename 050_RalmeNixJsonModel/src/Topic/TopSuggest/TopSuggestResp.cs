@@ -6,7 +6,7 @@ namespace RalmeNix.JsonModel.Topic.TopSuggest
     using RalmeNix.JsonModel.Public.Enum;
     using RalmeNix.LaunchMVVM;
     using RalmeNix.LaunchMVVM.ViewModel;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
 
     /// <summary>
     /// 学生建议置顶响应

@@ -170,7 +170,7 @@ namespace RalmeNix.PrepareCenter.View.AppBox
             {
                 BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(PrepareCenter.Language.LanguageFactory.LanguageKeys.PrepareCenter_NoUserInfoCannotOpenResourceCenter, GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_Error"), UIResources.Enums.ShowModes.NoButton);
 
-                Log.Write(Log.LogType.ERROR, "", "未能获取到当前用户信息，无法打开资源中心", "ResourceCenterTabView::ResourceCenter_OnMouseLeftButtonUp()");
+                Log.Write(Log.LogType.Error, "", "未能获取到当前用户信息，无法打开资源中心", "ResourceCenterTabView::ResourceCenter_OnMouseLeftButtonUp()");
 
                 return;
             }
@@ -191,7 +191,7 @@ namespace RalmeNix.PrepareCenter.View.AppBox
             {
                 BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(PrepareCenter.Language.LanguageFactory.LanguageKeys.PrepareCenter_NoResourceCenterConfigCannotOpenResourceCenter, GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_Error"), UIResources.Enums.ShowModes.NoButton);
 
-                Log.Write(Log.LogType.ERROR, "", "未能获取到资源中心地址配置项，无法打开资源中心", "ResourceCenterTabView::ResourceCenter_OnMouseLeftButtonUp()");
+                Log.Write(Log.LogType.Error, "", "未能获取到资源中心地址配置项，无法打开资源中心", "ResourceCenterTabView::ResourceCenter_OnMouseLeftButtonUp()");
 
                 return;
             }
@@ -234,7 +234,7 @@ namespace RalmeNix.PrepareCenter.View.AppBox
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex, "", "ResourceCenterTabView::GetCCEResUrl()");
+                Log.Write(Log.LogType.Error, ex, "", "ResourceCenterTabView::GetCCEResUrl()");
             }
 
             return resUrl;
@@ -250,7 +250,7 @@ namespace RalmeNix.PrepareCenter.View.AppBox
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex, "", "ResourceCenterTabView::GetCCEResUrl()");
+                Log.Write(Log.LogType.Error, ex, "", "ResourceCenterTabView::GetCCEResUrl()");
             }
 
             return resUrl;
@@ -280,7 +280,7 @@ namespace RalmeNix.PrepareCenter.View.AppBox
             {
                 this.Evaluate.Visibility = Visibility.Collapsed;
 
-                Log.Write(Log.LogType.ERROR, ex.Message, "", "");
+                Log.Write(Log.LogType.Error, ex.Message, "", "");
             }
 
             if (this.InitQrcodeUri())

@@ -3,7 +3,7 @@ using System.Windows;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.PrepareCenter.ViewModel.EnviromentDetect;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Microsoft.Win32;
 
 namespace RalmeNix.PrepareCenter.View.EnviromentDetect

@@ -25,7 +25,7 @@ using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 using RalmeNix.JsonModel.Task.GetTaskInfo;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.PrepareCenter.ViewModel.HistoryLesson;
 using RalmeNix.UIResources.Enums;
 using WpfWebControl.handler;

@@ -7,7 +7,7 @@ using AddinService.EventHandler.MyCloudDisk;
 using AddinService.Interface.MyCloudDisk;
 using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
 using RalmeNix.PrepareCenter.ViewModel.HistoryLesson;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.PrepareCenter.View.HistoryLesson
 {

@@ -9,7 +9,7 @@ using RalmeNix.LaunchMVVM;
 using RalmeNix.PrepareCenter.ViewModel.HistoryLesson;
 using RalmeNix.PrepareCenter.ViewModel.MembershipPoint;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 namespace RalmeNix.PrepareCenter.View.MembershipPoint
 {
     public partial class MembershipPointView : UserControl

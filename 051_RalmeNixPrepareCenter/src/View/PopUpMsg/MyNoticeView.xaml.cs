@@ -1,5 +1,5 @@
 using System.Windows;
-using AiMVVM;
+using RalmeNix.LaunchMVVM;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using RalmeNix.CustomControls;
 using RalmeNix.CustomControls.CustomClass;

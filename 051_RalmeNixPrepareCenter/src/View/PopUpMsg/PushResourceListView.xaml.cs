@@ -8,7 +8,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
 using RalmeNix.JsonModel.ResourceOperate.getSystemPublishResources;
 using RalmeNix.PrepareCenter.ViewModel.PopUpMsg;
@@ -43,7 +43,7 @@ namespace RalmeNix.PrepareCenter.View.PopUpMsg
         /// </summary>
         private void TitleBar_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            var win = AiTheacher.LaunchUtils.VisualTreeUtils.GetParentObject<AiPopWin>(this, "");
+            var win = MelroRex.LaunchUtils.VisualTreeUtils.GetParentObject<AiPopWin>(this, "");
             if (null != win)
             {
                 win.DragMove();

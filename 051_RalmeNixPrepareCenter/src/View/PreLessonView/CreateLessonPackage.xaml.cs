@@ -18,7 +18,7 @@ using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.PrepareCenter.Utils;
 using RalmeNix.PrepareCenter.ViewModel.PreLesson;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.PrepareCenter.View.PreLessonView
 {

@@ -85,7 +85,7 @@ namespace RalmeNix.PrepareCenter.View.PreLessonView {
 		/// <param name="taskInfo"></param>
 		private void RefreshTaskStatus(CourseTaskInfoQuery taskInfo) {
 			if (taskInfo == null) {
-				Log.Write(Log.LogType.Warnning, "编辑任务刷新数据为空");
+				Log.Write(Log.LogType.Warn, "编辑任务刷新数据为空");
 				return;
 			}
 			// Statuses "2", "3" and "9" leave the unpublished bookkeeping unchanged.

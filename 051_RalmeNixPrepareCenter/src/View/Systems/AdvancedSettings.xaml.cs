@@ -5,7 +5,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.Ribbon;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.PrepareCenter.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;

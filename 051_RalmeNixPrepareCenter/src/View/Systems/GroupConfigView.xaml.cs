@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using AiMVVM.AttachedBehavior.DragBehavior;
+using RalmeNix.LaunchMVVM.AttachedBehavior.DragBehavior;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;

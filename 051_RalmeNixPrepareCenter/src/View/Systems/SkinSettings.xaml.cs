@@ -110,7 +110,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
             }
             catch (System.Exception e)
             {
-                Log.Write(Log.LogType.error, e.StackTrace);
+                Log.Write(Log.LogType.Error, e.StackTrace);
             }
             var req = new ChangeThemeInfoReq
             {

@@ -8,7 +8,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;
 using Microsoft.Win32;
 using RegistryKey = Microsoft.Win32.RegistryKey;

@@ -18,7 +18,7 @@ using NorteTra.Aiplayer.Avcore35.Enum;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
 {

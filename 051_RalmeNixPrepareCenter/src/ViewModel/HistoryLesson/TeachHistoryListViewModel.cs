@@ -1,4 +1,4 @@
-using AiMVVM.Collection;
+using RalmeNix.LaunchMVVM.Collection;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.QueryControl;
@@ -22,7 +22,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Enum.ResourceCenter;
 using AddinService.Enum.ResourcePlayer;
 using RalmeNix.JsonModel.LessonPackage.UpdateTask;

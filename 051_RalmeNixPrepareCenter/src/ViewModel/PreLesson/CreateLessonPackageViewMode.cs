@@ -15,7 +15,7 @@ using login = RalmeNix.JsonModel.Other.PrepareLogin;
 using request = RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using PreResp = RalmeNix.JsonModel.PrePareIndex.GetUserResourceList;
 using resp = RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using RalmeNix.JsonModel.PrePareIndex.GetUserResourceList;
 using RalmeNix.BusinessCommon;

@@ -1,4 +1,4 @@
-using AiMVVM;
+using RalmeNix.LaunchMVVM;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.MainItemsControl;

@@ -27,7 +27,7 @@ using RalmeNix.JsonModel.Topic.SelectClassTeam;
 using RalmeNix.JsonModel.PublicBaseClass;
 using RalmeNix.JsonModel.Topic.SubmitClassTeam;
 using RalmeNix.Core;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources;
 using RalmeNix.JsonModel.Topic.ArrangeStudentSeats;
 using RalmeNix.JsonModel.Topic.ModifyClassTeam;
@@ -1132,7 +1132,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.ERROR, ex, "排座异常");
+                    Log.Write(Log.LogType.Error, ex, "排座异常");
                 }
             }
             #endregion

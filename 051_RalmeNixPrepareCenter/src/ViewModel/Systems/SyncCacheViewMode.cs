@@ -8,7 +8,7 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.PrepareCenter.Language.LanguageFactory;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Timers;

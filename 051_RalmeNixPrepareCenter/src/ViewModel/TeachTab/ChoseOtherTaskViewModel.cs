@@ -180,7 +180,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
                     // The server message is appended to the localized failure text and is empty
                     // when no result came back.
                     var resultMessage = rsp != null && rsp.serverResult != null ? rsp.serverResult.resultMessage : string.Empty;
-                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.DEBUG, resultMessage, "自动发布任务失败!");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Debug, resultMessage, "自动发布任务失败!");
                     DispatcherInvoke(() =>
                     {
                         MsgBoxService.ShowMsg(

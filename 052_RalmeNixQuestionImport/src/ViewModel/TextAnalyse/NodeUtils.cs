@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using RalmeNix.QuestionImport.ViewModel.TextAnalyse;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Lucene.Chinese;
 using System;
 

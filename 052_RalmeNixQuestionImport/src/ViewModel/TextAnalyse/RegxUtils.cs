@@ -70,7 +70,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         /// </summary>
         public static string PreImage(string text)
         {
-            text = AiTheacher.LaunchUtils.StringUtils.ToDBC(text);
+            text = MelroRex.LaunchUtils.StringUtils.ToDBC(text);
             // Matches one or more image markers followed by one punctuation mark. Inside [] the |
             // characters are literal, so a '|' after an image is matched too.
             var regex = new Regex(@"(\$img\d+\$)+[\.|:|、|：|）|)]");

@@ -7,7 +7,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
     using RalmeNix.JsonModel.Other.GetDictItemList;
     using RalmeNix.JsonModel.Question.QuestionManager;
     using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -233,7 +233,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             catch (Exception e1)
             {
                 SetProcess(LanguageFactory.LanguageKeys.QuestionImport_FailedtoAnalyzeDoc, 100);
-                Log.Write(Log.LogType.ERROR, "word文档分析失败 异常信息为：" + e1);
+                Log.Write(Log.LogType.Error, "word文档分析失败 异常信息为：" + e1);
                 // The pause keeps the failure message on screen before the finally block
                 // overwrites it.
                 Thread.Sleep(3000);
@@ -253,7 +253,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                     }
                     catch (Exception e2)
                     {
-                        Log.Write(Log.LogType.ERROR, "word资源释放失败：" + e2);
+                        Log.Write(Log.LogType.Error, "word资源释放失败：" + e2);
                     }
                 }
 
@@ -273,7 +273,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                 var ts = DateTime.Now - start;
                 string msg = string.Format(LanguageFactory.LanguageKeys.QuestionImport_CompleteAnalyzeDoc,
                     ts.Minutes, ts.Seconds);
-                Log.Write(Log.LogType.INFO, msg, "试题导入完成：");
+                Log.Write(Log.LogType.Info, msg, "试题导入完成：");
                 // An empty result jumps the bar to 100. Otherwise it stops at 73–75, leaving the
                 // rest for whoever shows the questions.
                 SetProcess(msg, isNull ? 100 : 73);
@@ -305,7 +305,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                 }
                 catch (Exception e1)
                 {
-                    Log.Write(Log.LogType.ERROR, "word资源释放失败：" + e1);
+                    Log.Write(Log.LogType.Error, "word资源释放失败：" + e1);
                 }
             }
 
@@ -573,7 +573,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.ERROR, "word表格分析失败 异常信息为：" + e);
+                    Log.Write(Log.LogType.Error, "word表格分析失败 异常信息为：" + e);
                 }
             })).Wait();
         }
@@ -615,7 +615,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.ERROR, "word图片分析失败 异常信息为：" + e);
+                    Log.Write(Log.LogType.Error, "word图片分析失败 异常信息为：" + e);
                 }
             })).Wait();
         }
@@ -654,7 +654,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.ERROR, "word公式分析失败 异常信息为：" + e);
+                    Log.Write(Log.LogType.Error, "word公式分析失败 异常信息为：" + e);
                 }
             })).Wait();
         }
@@ -686,7 +686,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                 }
                 catch (Exception e)
                 {
-                    Log.Write(Log.LogType.ERROR, "word公式域分析失败 异常信息为：" + e);
+                    Log.Write(Log.LogType.Error, "word公式域分析失败 异常信息为：" + e);
                 }
             })).Wait();
         }
@@ -937,7 +937,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.ERROR, "word表格内容分析失败 异常信息为：" + e);
+                Log.Write(Log.LogType.Error, "word表格内容分析失败 异常信息为：" + e);
                 // A failed table yields an empty string, and the caller then inserts nothing
                 // before deleting the table.
                 return string.Empty;
@@ -1060,7 +1060,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.ERROR, "word图片分析失败 异常信息为：" + e);
+                Log.Write(Log.LogType.Error, "word图片分析失败 异常信息为：" + e);
             }
         }
 
@@ -1106,7 +1106,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.ERROR, "word公式分析失败 异常信息为：" + e);
+                Log.Write(Log.LogType.Error, "word公式分析失败 异常信息为：" + e);
             }
         }
 
@@ -1192,7 +1192,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.ERROR, "word公式域分析失败 异常信息为：" + e);
+                Log.Write(Log.LogType.Error, "word公式域分析失败 异常信息为：" + e);
             }
         }
 
@@ -1350,7 +1350,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception e)
             {
-                Log.Write(Log.LogType.ERROR, "word文档表格分析失败 异常信息为：" + e);
+                Log.Write(Log.LogType.Error, "word文档表格分析失败 异常信息为：" + e);
             }
         }
 
@@ -1430,7 +1430,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception exc)
             {
-                Log.Write(Log.LogType.ERROR, "去掉试题末尾的br失败 异常信息为：" + exc);
+                Log.Write(Log.LogType.Error, "去掉试题末尾的br失败 异常信息为：" + exc);
             }
         }
 
@@ -1508,7 +1508,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception exc)
             {
-                Log.Write(Log.LogType.ERROR, "试题空格替换失败 异常信息为：" + exc);
+                Log.Write(Log.LogType.Error, "试题空格替换失败 异常信息为：" + exc);
             }
         }
 
@@ -1631,7 +1631,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception exc)
             {
-                Log.Write(Log.LogType.ERROR, "试题空格替换失败 异常信息为：" + exc);
+                Log.Write(Log.LogType.Error, "试题空格替换失败 异常信息为：" + exc);
             }
         }
 
@@ -1691,7 +1691,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception exc)
             {
-                Log.Write(Log.LogType.ERROR, "word文档分析失败 异常信息为：" + exc);
+                Log.Write(Log.LogType.Error, "word文档分析失败 异常信息为：" + exc);
             }
         }
 
@@ -1730,7 +1730,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception exc)
             {
-                Log.Write(Log.LogType.ERROR, "word文档分析失败 异常信息为：" + exc);
+                Log.Write(Log.LogType.Error, "word文档分析失败 异常信息为：" + exc);
             }
         }
 

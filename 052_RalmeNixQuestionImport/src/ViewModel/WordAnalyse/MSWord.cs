@@ -1,6 +1,6 @@
 using System;
 using System.Reflection;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
 {
@@ -116,7 +116,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             }
             catch (Exception e)
             {
-                AiTheacher.LaunchUtils.Log.Write(Log.LogType.Error, "资源释放发生异常", "MSWord资源释放发生异常,异常信息:" + e.ToString());
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, "资源释放发生异常", "MSWord资源释放发生异常,异常信息:" + e.ToString());
             }
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.QuestionImport.ViewModel.WordAnalyse;
 
 namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse

@@ -10,7 +10,7 @@ using System.Xml;
 using System.Xml.Linq;
 using AddinService.Enum;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.Model;
 using AddinService.Model.BusinessModel;
@@ -24,7 +24,7 @@ using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.Other.ThirdPartyLogin;
 using RalmeNix.JsonModel.System.getBindUser;
 using RalmeNix.UIResources.Themes;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Bootstrap.Language;
@@ -673,7 +673,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Normal, ex, string.Empty, string.Empty);
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Normal, ex, string.Empty, string.Empty);
             }
             //检测登录界面是否需要升级
             if (Bootstrapper.DeafultContext.RunType != RunType.HC_OFFLINE)
@@ -856,7 +856,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
         {
             ClosePreUpgradeProcess("AutoUpdateNew");
             BusinessLaunchCommonFactory.GetInstance().GetAutoUpdateSevice().Start(action);
-            Log.Write(AiTheacher.LaunchUtils.Log.LogType.Debug, "基本服务启动完毕,开始显示加载界面");
+            Log.Write(MelroRex.LaunchUtils.Log.LogType.Debug, "基本服务启动完毕,开始显示加载界面");
         }
 
         /// <summary>
@@ -1141,7 +1141,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
 
             if (!File.Exists(x86DllPath))
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Normal, "没有找到文件{0}", x86DllPath, "注册试题导入");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Normal, "没有找到文件{0}", x86DllPath, "注册试题导入");
                 return;
             }
             if (Directory.Exists(Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.System)) + @"\Microsoft.NET\Framework")) //判断32位是否安装了.net framework
@@ -1163,7 +1163,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                         string cmdIndex = string.Format("\"{0}\" ", x86DllPath);
                         if (File.Exists(regasmFile))
                         {
-                            AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Info,
+                            MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info,
                                                             "{0}", RunCmd(regasmFile, cmdIndex), "注册试题导入"
                                 );
                         }
@@ -1178,7 +1178,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
             dllx64Path = System.IO.Path.Combine(dllx64Path, "TWPaperImport_x64.dll");
             if (!File.Exists(dllx64Path))
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Normal, "没有找到文件{0}", dllx64Path, "注册试题导入X64");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Normal, "没有找到文件{0}", dllx64Path, "注册试题导入X64");
                 return;
             }
             if (Directory.Exists(Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.System)) + @"\Microsoft.NET\Framework64")) //判断64位是否安装了.net framework
@@ -1199,7 +1199,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                         string cmdIndex = string.Format("\"{0}\"", dllx64Path);
                         if (File.Exists(regasmX64File))
                         {
-                            AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Info,
+                            MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Info,
                                                             "{0}", RunCmd(regasmX64File, cmdIndex),
                                                             "注册试题导入X64");
                             return;
@@ -1375,7 +1375,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
             }
             catch (Exception e)
             {
-                AiTheacher.LaunchUtils.Log.Write(Log.LogType.Normal, e.Message, "");
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Normal, e.Message, "");
             }
 
         }
@@ -1395,7 +1395,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
             }
             catch (Exception e)
             {
-                AiTheacher.LaunchUtils.Log.Write(Log.LogType.Normal, e.Message, "");
+                MelroRex.LaunchUtils.Log.Write(Log.LogType.Normal, e.Message, "");
             }
         }
         /// <summary>

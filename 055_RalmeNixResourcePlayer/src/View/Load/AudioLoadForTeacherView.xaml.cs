@@ -1,5 +1,5 @@
 using System.CodeDom.Compiler;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;
 using AddinService.Interface.ResourcePlayer.Component.Load;

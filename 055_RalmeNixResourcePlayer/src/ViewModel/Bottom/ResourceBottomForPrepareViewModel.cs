@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.ResourcePlayer.Component.Bottom;
 using AddinService.Interface.ResourcePlayer.Component.Editor;
@@ -23,7 +23,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.ResourcePlayer.Services;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
 {
@@ -41,11 +41,11 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         /// <summary>
         /// 右侧条ViewModel
         /// </summary>
-        private AiTheacher.LaunchUtils.WeakReferencePlus<SideBar.ResourceSideBarViewModel> _sidebarViewModel;
+        private MelroRex.LaunchUtils.WeakReferencePlus<SideBar.ResourceSideBarViewModel> _sidebarViewModel;
         public SideBar.ResourceSideBarViewModel SideBarViewModel
         {
             get { return _sidebarViewModel == null ? null : _sidebarViewModel.Target; }
-            set { _sidebarViewModel = new AiTheacher.LaunchUtils.WeakReferencePlus<SideBar.ResourceSideBarViewModel>(value); }
+            set { _sidebarViewModel = new MelroRex.LaunchUtils.WeakReferencePlus<SideBar.ResourceSideBarViewModel>(value); }
         }
 
         private ISaveAndLocalDownloadService _saveAndLocalDownloadService;

@@ -253,7 +253,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         {
             // Grouping is wanted unless the command parameter equals the string form of
             // BooleanEnum.False, so a null or other parameter means grouping.
-            PushService.Push(_resourceInfo, needGroup == AiTheacher.LaunchUtils.EnumUtils.EnumToString(BooleanEnum.False));
+            PushService.Push(_resourceInfo, needGroup == MelroRex.LaunchUtils.EnumUtils.EnumToString(BooleanEnum.False));
         }
         private void FontSizeChangeCommand_Execute()
         {

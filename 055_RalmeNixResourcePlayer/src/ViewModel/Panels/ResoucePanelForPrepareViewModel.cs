@@ -23,7 +23,7 @@ using RalmeNix.BusinessCommon.WindowService;
 using AddinService.Interface.ResourcePlayer.Component.DetailsQuery;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.ResourcePlayer.Component.Editor;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.Resource;
 using RalmeNix.ResourcePlayer.UCs;
 using RalmeNix.Core;

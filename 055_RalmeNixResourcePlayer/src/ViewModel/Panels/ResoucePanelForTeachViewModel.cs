@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AddinService.EventArgs.Resource;
 using AddinService.EventHandler.Resource;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourceFlow.Service;
 using AddinService.Interface.ResourcePlayer.Component.Bottom;
@@ -21,7 +21,7 @@ using RalmeNix.ResourcePlayer.ViewModel.SideBar;
 using RalmeNix.ResourcePlayer.ViewModel.Title;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.BusinessCommon.ServerConfig;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.ResourcePlayer.ViewModel.Panels
 {

@@ -20,7 +20,7 @@ using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.UIResources.Enums;
 using AddinService.Enum.Resource;
 using AddinService.Message;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Enum.ResourcePlayer;
 using RalmeNix.ResourcePlayer.Services;
 

@@ -9,7 +9,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Threading;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Question.Service;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.QuestionControl.QuestionInfo;
@@ -152,7 +152,7 @@ namespace RalmeNix.Paper.View.CustomControl
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.error, "试题上移、下移失败", "详细信息：" + ex, "");
+                Log.Write(Log.LogType.Error, "试题上移、下移失败", "详细信息：" + ex, "");
             }
 
         }

@@ -42,7 +42,7 @@ using RalmeNix.Paper.Service;
 using RalmeNix.Paper.ViewModel.StudentPaperResult;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using EventHandler = AddinService.EventHandler.Resource.CloseEventHandler;
 using MessageBox = RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService;
 using GlobalLanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;

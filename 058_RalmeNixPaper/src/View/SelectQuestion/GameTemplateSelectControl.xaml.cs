@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ServerConfig;
@@ -215,7 +215,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             }
             catch (Exception ex)
             {
-                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.ERROR, "游戏练习预览:" + ex.StackTrace);
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "游戏练习预览:" + ex.StackTrace);
             }
         }
     }

@@ -22,7 +22,7 @@ using RalmeNix.Paper.Model;
 using RalmeNix.Paper.ResourceConvert;
 using RalmeNix.Paper.Service;
 using RalmeNix.Paper.ViewModel.SelectQuestionViewModel;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Message;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Model;

@@ -9,7 +9,7 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using AddinService.EventArgs.CommonUIControl;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Question.Service;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Message;
@@ -36,8 +36,8 @@ using RalmeNix.Paper.Service;
 using RalmeNix.Paper.ViewModel.SelectQuestionViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
-using Log = AiTheacher.LaunchUtils.Log;
+using MelroRex.LaunchUtils;
+using Log = MelroRex.LaunchUtils.Log;
 using UserControl = System.Windows.Controls.UserControl;
 
 namespace RalmeNix.Paper.View.SelectQuestion
@@ -142,7 +142,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                     return getRedirectStreamMediaResp.fileUrl;
                 }
             }
-            Log.Write(Log.LogType.ERROR, @"获取流媒体地址错误", errMsg, @"");
+            Log.Write(Log.LogType.Error, @"获取流媒体地址错误", errMsg, @"");
             return string.Empty;
         }
 
@@ -243,7 +243,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
 
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.ERROR, ex.ToString(), @"试卷完成导入时发生异常");
+                    Log.Write(Log.LogType.Error, ex.ToString(), @"试卷完成导入时发生异常");
                 }
             });
         }
@@ -1244,7 +1244,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex.ToString(), "点击共享范围试题查询");
+                Log.Write(Log.LogType.Error, ex.ToString(), "点击共享范围试题查询");
                 messanger.GetMessanger().NotifyColleagues(PaperMsg.MSG_QUESTIONHIDELOADING);
             }
         }
@@ -1351,7 +1351,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex.ToString(), "点击题型试题查询");
+                Log.Write(Log.LogType.Error, ex.ToString(), "点击题型试题查询");
                 messanger.GetMessanger().NotifyColleagues(PaperMsg.MSG_QUESTIONHIDELOADING);
             }
 
@@ -1451,7 +1451,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex.ToString(), @"点击难度试题查询");
+                Log.Write(Log.LogType.Error, ex.ToString(), @"点击难度试题查询");
                 messanger.GetMessanger().NotifyColleagues(PaperMsg.MSG_QUESTIONHIDELOADING);
             }
         }
@@ -1520,7 +1520,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, ex.ToString(), "点击共享范围试题查询");
+                Log.Write(Log.LogType.Error, ex.ToString(), "点击共享范围试题查询");
                 messanger.GetMessanger().NotifyColleagues(PaperMsg.MSG_QUESTIONHIDELOADING);
             }
         }
@@ -1697,7 +1697,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.ERROR, ex.StackTrace, @"获取试题模板出错");
+                    Log.Write(Log.LogType.Error, ex.StackTrace, @"获取试题模板出错");
                 }
                 if (gdQuestionDetail == null)
                 {
@@ -2156,7 +2156,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                     }
                     catch (Exception ex)
                     {
-                        Log.Write(Log.LogType.ERROR, ex.StackTrace.ToString(CultureInfo.InvariantCulture), @"设置试题编辑状态失败", @"");
+                        Log.Write(Log.LogType.Error, ex.StackTrace.ToString(CultureInfo.InvariantCulture), @"设置试题编辑状态失败", @"");
                     }
                 }
             }

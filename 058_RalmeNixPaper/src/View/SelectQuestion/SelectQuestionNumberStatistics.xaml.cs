@@ -17,7 +17,7 @@ using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.Paper.ViewModel.SelectQuestionViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Paper.View.SelectQuestion
 {

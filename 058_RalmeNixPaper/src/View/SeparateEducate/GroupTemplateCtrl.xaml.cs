@@ -7,10 +7,10 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
 
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService;
 using AddinService.Interface;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Enum;

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 using AddinService.Interface.CoreService.ResourcesCenterFactory;
 using System.Collections.ObjectModel;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using NorteTra.Aiplayer.Avcore35.View.controls;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Enum;

@@ -21,7 +21,7 @@ using RalmeNix.Paper.Service;
 using RalmeNix.Paper.ViewModel.SmartOrganizePaper;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Paper.Model;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 

@@ -13,14 +13,14 @@ using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.CommonUIControl.QueryControl;
 using RalmeNix.GlobalLanguage.LanguageFactory;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Paper.Model;
 using RalmeNix.Paper.Service;
 using RalmeNix.Paper.ViewModel.SmartOrganizePaper;
 using RalmeNix.UIResources.UIHelper;
 using RalmeNix.UIResources.Enums;
 using ListBox = RalmeNix.UIResources.Controls.AiListBox;
-using Log = AiTheacher.LaunchUtils.Log;
+using Log = MelroRex.LaunchUtils.Log;
 
 #endregion
 namespace RalmeNix.Paper.View.SmartOrganizePaper

@@ -8,7 +8,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl;
 using RalmeNix.Core;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Paper.View.StudentAnswerComparison
 {

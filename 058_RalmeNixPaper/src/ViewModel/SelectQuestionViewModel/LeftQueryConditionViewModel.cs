@@ -541,7 +541,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                 {
                                     // Failures while converting are only logged, so the screen
                                     // keeps whatever state the lists reached before the exception.
-                                    Log.Write(Log.LogType.INFO, ex.ToString(), "AAAAAAA", "");
+                                    Log.Write(Log.LogType.Info, ex.ToString(), "AAAAAAA", "");
                                 }
                             });
                         }

@@ -26,7 +26,7 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.Core;
 using AddinService.Message;
 using RalmeNix.Core.Interface.Message;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.ResourceOperate.RefreshDownloadStatus;
 using RalmeNix.JsonModel.ResourceOperate.downloadCloud;
@@ -34,7 +34,7 @@ using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.JsonModel.User.GetStageSubjectRelation;
 using RalmeNix.Paper.View.PaperHistoryListView;
 using RalmeNix.Paper.View;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.Paper;
 using RalmeNix.Paper.Function;
 using RalmeNix.UIResources.Enums;
@@ -1055,7 +1055,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(PaperMsg.MSG_QUESTIONHIDELOADING);
             }
         }
@@ -1090,7 +1090,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(PaperMsg.MSG_QUESTIONHIDELOADING);
             }
         }
@@ -1109,7 +1109,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(PaperMsg.MSG_QUESTIONHIDELOADING);
             }
         }
@@ -1137,7 +1137,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(PaperMsg.MSG_QUESTIONHIDELOADING);
             }
         }
@@ -1193,7 +1193,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Exception, ex.ToString(), "精品试题查询", "");
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(PaperMsg.MSG_QUESTIONHIDELOADING);
             }
             finally
@@ -1413,7 +1413,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Exception, ex.ToString(), "试题查询", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Exception, ex.ToString(), "试题查询", "");
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(
                     PaperMsg.MSG_QUESTIONHIDELOADING);
             }
@@ -1496,7 +1496,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             }
             catch (Exception ex1)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Exception, ex1.StackTrace, "试题资源搜索异常", "");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Exception, ex1.StackTrace, "试题资源搜索异常", "");
             }
             finally
             {
@@ -2175,7 +2175,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             }
             catch (Exception ex)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Exception, ex.StackTrace, "试题下载异常",
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Exception, ex.StackTrace, "试题下载异常",
                                                      "");
                 MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageKeys.Paper_DownloadFailed);
             }

@@ -21,7 +21,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.GetAllKnowledgeInformationList
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Paper.Function;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows.Controls.Primitives;
 using RalmeNix.Paper.Model;
 using RalmeNix.UIResources.Enums;

@@ -18,7 +18,7 @@ using RalmeNix.Paper.ResourceConvert;
 using RalmeNix.Paper.Service;
 using RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
 {

@@ -9,7 +9,7 @@ using AddinService.Enum.Question;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.EventHandler.Resource;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.ResourcePlayer.Base;

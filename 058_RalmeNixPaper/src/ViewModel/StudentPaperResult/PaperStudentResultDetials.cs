@@ -13,7 +13,7 @@ using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.Paper.Function;
 using RalmeNix.UIResources;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Windows;
 

@@ -8,7 +8,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Paper.Service;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourcePlayer.Service;

@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using AddinService.EventArgs.CommonUIControl;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.CommonUIControl.QueryControl;

@@ -164,7 +164,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, LanguageKeys.CourseWare_UploadingFileFailed + filePath, ex.ToString(), "");
+                Log.Write(Log.LogType.Error, LanguageKeys.CourseWare_UploadingFileFailed + filePath, ex.ToString(), "");
                 SetProcess(LanguageKeys.CourseWare_UploadingFileFailed + ex.Message, 60);
                 this.Complete(false);
                 return false;
@@ -227,7 +227,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, "epub文件数据无法解压" + _filePath, ex.ToString(), "");
+                Log.Write(Log.LogType.Error, "epub文件数据无法解压" + _filePath, ex.ToString(), "");
                 SetProcess(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_UnzipFailed + ex.Message, 0);
                 IsCancel = true;
                 this.Complete(false);
@@ -339,7 +339,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
         {
             if (!FileUtils.Exists(_filePath))
             {
-                Log.Write(Log.LogType.ERROR, "epub文件不存在", _extractFilePath, "");
+                Log.Write(Log.LogType.Error, "epub文件不存在", _extractFilePath, "");
                 SetProcess(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_FileExistError, 0);
                 Complete(false);
                 return false;
@@ -355,7 +355,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                     if (!File.Exists(_extractFilePath+"\\META-INF\\container.xml"))
                     {
                         errMsg += "epub文件数据已经被损坏,不存在\\META-INF\\container.xml";
-                        Log.Write(Log.LogType.ERROR, errMsg, _extractFilePath, "");
+                        Log.Write(Log.LogType.Error, errMsg, _extractFilePath, "");
                         SetProcess(LanguageKeys.CourseWare_FileExistError, 45);
                         Complete(false);
                         return false;
@@ -381,7 +381,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                         CoverPath = _extractFilePath + "META-INF\\" + _bookInfo.CoverImg.Replace("/", "\\");
                         if (!FileUtils.Exists(CoverPath))
                         {
-                            Log.Write(Log.LogType.ERROR, "epub封面文件不存在", CoverPath, "");
+                            Log.Write(Log.LogType.Error, "epub封面文件不存在", CoverPath, "");
                             SetProcess(LanguageKeys.CourseWare_CoverNotExist, 45);
                             Complete(false);
                             return false;
@@ -398,7 +398,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 catch (Exception ex)
                 {
                     errMsg += RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("Courseware_EpubFileDataError") + _filePath + ex.Message;
-                    Log.Write(Log.LogType.ERROR, "epub文件数据已经被损坏" + _filePath, ex.ToString(), "");
+                    Log.Write(Log.LogType.Error, "epub文件数据已经被损坏" + _filePath, ex.ToString(), "");
                     SetProcess(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_EpubDamaged, 45);
                     Complete(false);
                     return false;
@@ -417,7 +417,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 catch (Exception ex)
                 {
                     errMsg += RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("Courseware_EpubFileDataError") + _filePath + ex.Message;
-                    Log.Write(MelroRex.LaunchUtils.Log.LogType.ERROR, "epub文件数据已经被损坏,电子书因没有教材目录配置文件" + _filePath, ex.ToString(), "");
+                    Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "epub文件数据已经被损坏,电子书因没有教材目录配置文件" + _filePath, ex.ToString(), "");
                     SetProcess(LanguageKeys.CourseWare_EpubDamaged, 55);
                     Complete(false);
                     return false;
@@ -564,7 +564,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             catch (Exception ex)
             {
                 errMsg += RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("Courseware_EpubFileParseError") + _filePath + ex.Message;
-                Log.Write(Log.LogType.ERROR, "epub文件数据已经被损坏" + _filePath, ex.ToString(), "");
+                Log.Write(Log.LogType.Error, "epub文件数据已经被损坏" + _filePath, ex.ToString(), "");
                 SetProcess(LanguageKeys.CourseWare_EpubDamaged + ex.Message, 55);
                 Complete(false);
                 return false;
@@ -586,14 +586,14 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             // non-null in this case.
             if (resp == null)
             {
-                Log.Write(Log.LogType.ERROR, "文件上传失败:", exception.Message, "");
+                Log.Write(Log.LogType.Error, "文件上传失败:", exception.Message, "");
                 SetProcess(LanguageKeys.CourseWare_UploadingFileFailed2, 60);
                 Complete(false);
                 return;
             }
             else if(!isSuccess)
             {
-                Log.Write(Log.LogType.ERROR, "文件上传失败:" + resp.serverResult.resultMessage, "", "");
+                Log.Write(Log.LogType.Error, "文件上传失败:" + resp.serverResult.resultMessage, "", "");
                 SetProcess(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_UploadingFileFailed2 + resp.serverResult.resultMessage, 60);
                 Complete(false);
                 return;
@@ -602,7 +602,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             // replaced its content. This check guards only the object itself.
             if (objUploading == null)
             {
-                Log.Write(Log.LogType.ERROR, "文件上传失败:上传文件体对象为空。", "", "");
+                Log.Write(Log.LogType.Error, "文件上传失败:上传文件体对象为空。", "", "");
                 SetProcess(LanguageKeys.CourseWare_UploadingFileFailed2 + resp.serverResult.resultMessage, 60);
                 Complete(false);
                 return;
@@ -616,7 +616,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 if (resp.failFiles != null && resp.failFiles.Count > 0)
                 {
                    SetProcess(LanguageKeys.CourseWare_UploadingFileFailed2 + resp.failReason, 60);
-                    Log.Write(Log.LogType.ERROR, "文件上传失败:" + resp.failReason, "", "");
+                    Log.Write(Log.LogType.Error, "文件上传失败:" + resp.failReason, "", "");
                     Complete(false);
                     return;
                 }
@@ -686,7 +686,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             else
             {
                 SetProcess(LanguageKeys.CourseWare_UploadingFileFailed2 + resp.serverResult.resultMessage, 60);
-                Log.Write(Log.LogType.ERROR, "文件上传失败:" + resp.serverResult.resultMessage, "", "");
+                Log.Write(Log.LogType.Error, "文件上传失败:" + resp.serverResult.resultMessage, "", "");
                 Complete(false);
                 return;
             }
@@ -764,7 +764,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                     else
                     {
                         SetProcess(LanguageKeys.CourseWare_ResourceSaveFailed + retMyContent.serverResult.resultMessage, 100);//保存资源失败
-                        Log.Write(MelroRex.LaunchUtils.Log.LogType.ERROR, "资源保存失败:" + retMyContent.serverResult.resultMessage, returnMsg, "");
+                        Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "资源保存失败:" + retMyContent.serverResult.resultMessage, returnMsg, "");
                         Complete(false);
                         return false;
                     }
@@ -797,7 +797,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                         RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SaveFailed"), RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.ICON_EXCLAMATION);
 
                         string errMsg = string.Format("平台返回信息：code={0} message={1}", retMyContent.serverResult.resultCode, retMyContent.serverResult.resultMessage);
-                        Log.Write(MelroRex.LaunchUtils.Log.LogType.ERROR, "保存失败", errMsg, retMyContent.serverResult.resultMessage);
+                        Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "保存失败", errMsg, retMyContent.serverResult.resultMessage);
                         Complete(false);
                         SetProcess(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_ResourceSaveFailed + retMyContent.serverResult.resultMessage, 100);//保存资源失败
                         return false;
@@ -831,7 +831,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 if (!jSonService.GetJsonData(tReq, out tResp, true))
                 {
                     SetProcess(LanguageKeys.CourseWare_SaveFailed + resultMessage, 100);//保存资源失败
-                    Log.Write(MelroRex.LaunchUtils.Log.LogType.ERROR, "服务器解压书本失败:" + resultMessage, returnMsg, "");
+                    Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "服务器解压书本失败:" + resultMessage, returnMsg, "");
                     Complete(false);
                     return false;
                 }
@@ -1069,7 +1069,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SaveFailed"), RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.ICON_EXCLAMATION);
 
                 string errMsg = string.Format("平台返回信息：code={0} message={1}", retMyContent.serverResult.resultCode, retMyContent.serverResult.resultMessage);
-                Log.Write(MelroRex.LaunchUtils.Log.LogType.ERROR, "保存失败", errMsg, retMyContent.serverResult.resultMessage);
+                Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "保存失败", errMsg, retMyContent.serverResult.resultMessage);
                 return false;
             }
             //修改后通知列表更新

@@ -1,5 +1,5 @@
 using RalmeNix.DBCommon.Resource.Condition.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.DBCommon.Resource.Condition
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using RalmeNix.JsonModel.Public;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.DBCommon.Resource.Condition
 {

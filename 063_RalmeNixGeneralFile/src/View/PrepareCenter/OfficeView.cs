@@ -9,7 +9,7 @@ using AddinService.Interface.ResourcePlayer.Component.Panel;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.GeneralFile.Language;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

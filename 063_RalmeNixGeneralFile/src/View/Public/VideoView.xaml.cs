@@ -6,12 +6,12 @@ namespace RalmeNix.GeneralFile.View.Public
     using RalmeNix.CustomControls;
     using RalmeNix.GeneralFile.Service;
     using RalmeNix.GeneralFile.ViewModel.Public;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using AddinService;
     using AddinService.Attributes.Resource;
     using AddinService.Enum.Resource;
     using AddinService.Enum.ResourcePlayer;
-    using AddinService.Interface.CoreService;
+    using static AddinService.Interface.CoreService;
     using AddinService.Interface.GeneralFile;
     using AddinService.Interface.GeneralFile.Service;
     using AddinService.Interface.Resource.Other;

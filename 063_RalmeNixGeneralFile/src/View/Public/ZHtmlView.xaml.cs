@@ -67,7 +67,7 @@ namespace RalmeNix.GeneralFile.View.Public
         {
             // The browser control belongs to the UI thread, so it is disposed through the
             // dispatcher even when Dispose is called from another thread.
-            AiTheacher.LaunchUtils.DispatcherUtils.Invoke(delegate
+            MelroRex.LaunchUtils.DispatcherUtils.Invoke(delegate
             {
                 WebKit.Dispose();
             });

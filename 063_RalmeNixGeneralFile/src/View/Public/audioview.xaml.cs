@@ -11,13 +11,13 @@ namespace RalmeNix.GeneralFile.View.Public
     using RalmeNix.UIResources.Controls;
     using RalmeNix.UIResources.Enums;
     using NorteTra.Aiplayer.Avcore;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using AddinService;
     using AddinService.Attributes.Resource;
     using AddinService.Enum;
     using AddinService.Enum.Resource;
     using AddinService.Enum.ResourcePlayer;
-    using AddinService.Interface.CoreService;
+    using static AddinService.Interface.CoreService;
     using AddinService.Interface.TeachCenter;
     using AddinService.Message;
     using System;

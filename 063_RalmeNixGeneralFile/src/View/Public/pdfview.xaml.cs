@@ -6,8 +6,8 @@ namespace RalmeNix.GeneralFile.View.Public
     using RalmeNix.GeneralFile.ViewModel.Public;
     using RalmeNix.LaunchMVVM;
     using RalmeNix.UIResources.Controls;
-    using AiTheacher.LaunchUtils;
-    using AddinService.Interface.CoreService;
+    using MelroRex.LaunchUtils;
+    using static AddinService.Interface.CoreService;
     using AddinService.Interface.Resource.Other;
     using AddinService.Interface.Resource.Panel;
     using System;

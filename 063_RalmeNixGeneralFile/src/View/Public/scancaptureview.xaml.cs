@@ -8,11 +8,11 @@ namespace RalmeNix.GeneralFile.View.Public
     using RalmeNix.LaunchMVVM;
     using RalmeNix.UIResources.Controls;
     using RalmeNix.Utils;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using AddinService.Attributes.Resource;
     using AddinService.Enum.Resource;
     using AddinService.Enum.ResourcePlayer;
-    using AddinService.Interface.CoreService;
+    using static AddinService.Interface.CoreService;
     using AddinService.Interface.GeneralFile;
     using AddinService.Interface.GeneralFile.Service;
     using AddinService.Interface.Resource.Other;

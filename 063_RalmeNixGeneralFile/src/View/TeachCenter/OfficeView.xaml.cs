@@ -12,7 +12,7 @@ using RalmeNix.Core;
 using RalmeNix.GeneralFile.Language;
 using RalmeNix.GeneralFile.ViewModel.TeachCenter;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.GeneralFile.View.TeachCenter
 {

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using AddinService.Message;
 using RalmeNix.Core;
 using RalmeNix.GeneralFile.ViewModel.TeachCenter;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 

@@ -12,7 +12,7 @@ using AddinService.Enum.Business;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourcePlayer.Component.Editor;
@@ -38,7 +38,7 @@ using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
 using RalmeNix.LaunchMVVM.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.UIModels.Button;
 using RalmeNix.Utils;
 using RalmeNix.GlobalLanguage;
@@ -570,7 +570,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             catch (Exception ex)
             {
 
-                Log.Write(Log.LogType.ERROR, ex.ToString(), "", "PictureBrowserControl.BindShowImage");
+                Log.Write(Log.LogType.Error, ex.ToString(), "", "PictureBrowserControl.BindShowImage");
             }
         }
         /// <summary>
@@ -793,7 +793,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             // A null list is logged and otherwise ignored, which leaves earlier pictures in place.
             if (pictureList == null)
             {
-                Log.Write(Log.LogType.ERROR, "PictureBrowserControl.LoaderPicturesToQueue pictureList is Null");
+                Log.Write(Log.LogType.Error, "PictureBrowserControl.LoaderPicturesToQueue pictureList is Null");
                 return;
             }
             // The shown list is cleared but the download queue is not. Items already queued stay
@@ -1001,13 +1001,13 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                       {
                           if (rsp != null && rsp.serverResult.resultCode != 0)
                           {
-                              Log.Write(Log.LogType.ERROR, "GetContentPutAnswer error", rsp.serverResult.resultMessage);
+                              Log.Write(Log.LogType.Error, "GetContentPutAnswer error", rsp.serverResult.resultMessage);
                           }
                           else
                           {
                               if (exception != null)
                               {
-                                  Log.Write(Log.LogType.ERROR, LanguageFactory.LanguageKeys.GlobalLanguage_Abnormal, "GetContentPutAnswer error", exception.ToString());
+                                  Log.Write(Log.LogType.Error, LanguageFactory.LanguageKeys.GlobalLanguage_Abnormal, "GetContentPutAnswer error", exception.ToString());
                               }
                           }
                           return;

@@ -22,8 +22,8 @@ using AddinService.Enum.Business;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message.EventArgs;
 using System.Windows.Interop;
-using FileUtils = AiTheacher.LaunchUtils.FileUtils;
-using DispatcherUtils = AiTheacher.LaunchUtils.DispatcherUtils;
+using FileUtils = MelroRex.LaunchUtils.FileUtils;
+using DispatcherUtils = MelroRex.LaunchUtils.DispatcherUtils;
 using RalmeNix.GeneralFile.Language;
 
 namespace RalmeNix.GeneralFile.View.TeachCenter

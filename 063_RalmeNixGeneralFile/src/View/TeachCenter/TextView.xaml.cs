@@ -15,7 +15,7 @@ using RalmeNix.UIResources.Enums;
 using AddinService.Interface.Projection.Service;
 using AddinService.Interface.ResourceManage;
 using RalmeNix.BusinessCommon;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Microsoft.Win32;
 using AddinService.Message;
 using RalmeNix.LaunchMVVM.Screen;

@@ -10,7 +10,7 @@ using RalmeNix.GeneralFile.Language;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.LaunchMVVM.Screen;
 using WpfWebControl.handler;
-using DispatcherUtils = AiTheacher.LaunchUtils.DispatcherUtils;
+using DispatcherUtils = MelroRex.LaunchUtils.DispatcherUtils;
 
 namespace RalmeNix.GeneralFile.View.TeachCenter
 {

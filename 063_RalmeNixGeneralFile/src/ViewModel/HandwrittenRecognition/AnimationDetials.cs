@@ -10,7 +10,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.GeneralFile.Language;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 
 namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
@@ -98,7 +98,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             }
             // Image files are always loaded whole rather than streamed, whatever the server flag
             // says.
-            if (localContentFile != null && AiTheacher.LaunchUtils.FileUtils.IsImage(localContentFile.format))
+            if (localContentFile != null && MelroRex.LaunchUtils.FileUtils.IsImage(localContentFile.format))
             {
                 localContentFile.isStreamFile = "0";
             }

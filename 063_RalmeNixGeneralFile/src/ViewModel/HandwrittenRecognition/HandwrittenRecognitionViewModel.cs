@@ -21,7 +21,7 @@ using RalmeNix.GeneralFile.Language;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.PinYinHelper.Entity;
 using AddinService.Attributes.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using AddinService.Enum;
 using RalmeNix.UIResources.Enums;

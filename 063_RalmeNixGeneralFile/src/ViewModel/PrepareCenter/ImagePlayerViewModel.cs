@@ -12,7 +12,7 @@ using RalmeNix.GeneralFile.ViewModel.Public;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.GlobalLanguage;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Utils;
 using AddinService.Interface.Resource.Other;
 using System.Collections.ObjectModel;

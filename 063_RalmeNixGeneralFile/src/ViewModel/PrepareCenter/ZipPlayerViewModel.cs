@@ -10,7 +10,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.EventArgs.Resource;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.ResourceFlow;
 using AddinService.Interface.ResourceFlow.Service;
 using AddinService.Interface.Resource.Other;

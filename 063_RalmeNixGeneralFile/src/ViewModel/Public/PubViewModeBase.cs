@@ -8,7 +8,7 @@ using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.CustomControls.SaveAs;
 using RalmeNix.GeneralFile.Model;
 using RalmeNix.GeneralFile.Service;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel;
@@ -630,7 +630,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.error, ex.ToString(), "PubViewModeBase-InterPubSave");
+                Log.Write(Log.LogType.Error, ex.ToString(), "PubViewModeBase-InterPubSave");
             }
             finally
             {
@@ -673,7 +673,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                         string.Format("平台返回信息：code={0} message={1}",
                             jsonResult.serverResult.resultCode,
                             jsonResult.serverResult.resultMessage);
-                    Log.Write(Log.LogType.error, "保存失败", err, jsonResult.serverResult.resultMessage);
+                    Log.Write(Log.LogType.Error, "保存失败", err, jsonResult.serverResult.resultMessage);
                     return false;
                 }
 
@@ -699,7 +699,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                         string.Format("平台返回信息：code={0} message={1}",
                             jsonResult.serverResult.resultCode,
                             jsonResult.serverResult.resultMessage);
-                    Log.Write(Log.LogType.error, "另存失败", err, jsonResult.serverResult.resultMessage);
+                    Log.Write(Log.LogType.Error, "另存失败", err, jsonResult.serverResult.resultMessage);
                     return false;
                 }
 
@@ -742,15 +742,15 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                 if (rsp != null)
                 {
                     string err = JsonConvertUtils.ObjToJson(rsp);
-                    Log.Write(Log.LogType.error, "UpFile error", err);
+                    Log.Write(Log.LogType.Error, "UpFile error", err);
                 }
                 else if (arg3 != null)
                 {
-                    Log.Write(Log.LogType.error, "异常", "UpFile error", arg3.ToString());
+                    Log.Write(Log.LogType.Error, "异常", "UpFile error", arg3.ToString());
                 }
                 else
                 {
-                    Log.Write(Log.LogType.error, "错误", "UpFile error");
+                    Log.Write(Log.LogType.Error, "错误", "UpFile error");
                 }
             }
             else
@@ -759,7 +759,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                 // is attempted.
                 if (rsp.succFiles == null)
                 {
-                    Log.Write(Log.LogType.error, "", "UpFile error", rsp.failReason);
+                    Log.Write(Log.LogType.Error, "", "UpFile error", rsp.failReason);
                 }
                 else
                 {
@@ -850,7 +850,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.error, ex.StackTrace, "无法添加公式到课件资源列表中");
+                    Log.Write(Log.LogType.Error, ex.StackTrace, "无法添加公式到课件资源列表中");
                 }
             }
             DispatcherUtils.BeginInvoke(() =>

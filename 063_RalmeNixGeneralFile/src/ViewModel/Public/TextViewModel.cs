@@ -8,7 +8,7 @@ using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.CustomControls.SaveAs;
 using RalmeNix.GeneralFile.Service;
 using RalmeNix.LaunchMVVM.Command;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.ObjectModel;
 using System.IO;

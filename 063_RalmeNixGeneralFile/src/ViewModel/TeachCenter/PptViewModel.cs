@@ -15,9 +15,9 @@ using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using RalmeNix.Core;
 using RalmeNix.GeneralFile.Service;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.EventHandler.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using AddinService.Interface.Runtime;
 using RalmeNix.GlobalLanguage;
 

@@ -8,7 +8,7 @@ using AddinService.Message;
 using AddinService.Model.Resource;
 using RalmeNix.Core;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
 {

@@ -30,7 +30,7 @@ using RalmeNix.JsonModel.PushResource;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
 {

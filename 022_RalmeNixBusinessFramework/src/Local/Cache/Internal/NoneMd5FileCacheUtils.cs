@@ -4,7 +4,7 @@ using RalmeNix.DBCommon;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Resource.ResourceCut;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,7 +77,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                                 // The MD5 of the path string stands in for a content hash; the
                                 // three lists grow together so index k refers to the same file in
                                 // each.
-                                var MD5Code = AiTheacher.LaunchUtils.StringUtils.ToMD5(ftpPath);
+                                var MD5Code = MelroRex.LaunchUtils.StringUtils.ToMD5(ftpPath);
                                 MD5Codes.Add(MD5Code);
                                 string containingDir;
                                 var relativePath = new DownFileBiz().GetRelativePath(ftpPath, out containingDir);

@@ -12,7 +12,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.Converters;
 using RalmeNix.JsonModel.Question.QuestionManager.GetPreQuestionList;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.JsonModel.Question.Shared;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,7 +27,7 @@ using RalmeNix.JsonModel.Resource.ResourceCut;
 using RalmeNix.JsonModel.Resources.GetResourceDetail;
 using RalmeNix.JsonModel.Resources.GetBookHotList;
 using RalmeNix.JsonModel.Resources.GetStorageResourcesList;
-using AiTheacher.LaunchUtils.Enums;
+using MelroRex.LaunchUtils.Enums;
 
 namespace RalmeNix.BusinessFramework.Local.Cache.Internal
 {

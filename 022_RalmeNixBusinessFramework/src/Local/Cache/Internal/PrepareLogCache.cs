@@ -2,12 +2,12 @@ using RalmeNix.BusinessFramework.Interface.Cache;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.JsonModel.PrepareLog.GetPreparelogDetailInfo;
 using RalmeNix.DBCommon.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessFramework.Core;
 using AddinService.Model.BusinessFramework;
 using RalmeNix.DBCommon;
-using AiTheacher.LaunchUtils.Enums;
+using MelroRex.LaunchUtils.Enums;
 
 namespace RalmeNix.BusinessFramework.Local.Cache.Internal
 {

@@ -2,13 +2,13 @@ using AddinService.Model.BusinessFramework;
 using RalmeNix.BusinessFramework.Core;
 using RalmeNix.BusinessFramework.Interface.Cache;
 using RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo;
-using AiTheacher.LaunchUtils;
-using AiTheacher.LaunchUtils.NetUtils.ParameterEntitys;
+using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.NetUtils.ParameterEntitys;
 using System.Collections.Generic;
 using System.Linq;
 using RalmeNix.JsonModel.Question.Public.GetAllTypeLevelLabelInfo;
 using RalmeNix.JsonModel.Question.QuestionManager;
-using AiTheacher.LaunchUtils.Enums;
+using MelroRex.LaunchUtils.Enums;
 
 namespace RalmeNix.BusinessFramework.Local.Cache.Internal
 {

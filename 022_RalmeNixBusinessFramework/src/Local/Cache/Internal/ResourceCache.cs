@@ -210,7 +210,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 {
                     if (string.IsNullOrEmpty(resourceCache.subContentType))
                     {
-                        Log.Write(Log.LogType.DEBUG, "resourece Info is wrong");
+                        Log.Write(Log.LogType.Debug, "resourece Info is wrong");
                         resp = default(TResp);
                         returnMsg = string.Empty;
                         return false;
@@ -268,7 +268,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             }
             else
             {
-                Log.Write(Log.LogType.DEBUG, "Cache type is wrong", req.GetType().FullName);
+                Log.Write(Log.LogType.Debug, "Cache type is wrong", req.GetType().FullName);
             }
             resp = default(TResp);
             returnMsg = string.Empty;
@@ -307,7 +307,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 {
                     if (string.IsNullOrEmpty(resourceCache.subContentType))
                     {
-                        Log.Write(Log.LogType.DEBUG, "resourece Info is wrong");
+                        Log.Write(Log.LogType.Debug, "resourece Info is wrong");
                         resp = default(TResp);
                         returnMsg = string.Empty;
                         return false;
@@ -319,7 +319,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             }
             else
             {
-                Log.Write(Log.LogType.DEBUG, "Cache type is wrong", req.GetType().FullName);
+                Log.Write(Log.LogType.Debug, "Cache type is wrong", req.GetType().FullName);
             }
             resp = default(TResp);
             returnMsg = string.Empty;
@@ -348,7 +348,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 {
                     if (string.IsNullOrEmpty(resourceCache.subContentType))
                     {
-                        Log.Write(Log.LogType.DEBUG, "resourece Info is wrong");
+                        Log.Write(Log.LogType.Debug, "resourece Info is wrong");
                         return false;
                     }
                     DeleteResource(resourceCache.resourcesId, resourceCache.subContentType);
@@ -357,7 +357,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             }
             else
             {
-                Log.Write(Log.LogType.DEBUG, "Cache type is wrong", req.GetType().FullName);
+                Log.Write(Log.LogType.Debug, "Cache type is wrong", req.GetType().FullName);
             }
             return false;
         }
@@ -495,7 +495,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 }
                 if (string.IsNullOrEmpty(singleCache.resourcesId) || string.IsNullOrEmpty(singleCache.subContentType))
                 {
-                    Log.Write(Log.LogType.DEBUG, "resourece Info is wrong");
+                    Log.Write(Log.LogType.Debug, "resourece Info is wrong");
                     return null;
                 }
                 caches.Add(singleCache);
@@ -600,7 +600,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     }
                     if (string.IsNullOrEmpty(resourceCache.resourcesId) || string.IsNullOrEmpty(resourceCache.subContentType))
                     {
-                        Log.Write(Log.LogType.DEBUG, "resourece Info is wrong");
+                        Log.Write(Log.LogType.Debug, "resourece Info is wrong");
                         return;
                     }
                     object respdata;
@@ -650,7 +650,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             }
             else
             {
-                Log.Write(Log.LogType.DEBUG, "Cache type is wrong", resp.GetType().FullName);
+                Log.Write(Log.LogType.Debug, "Cache type is wrong", resp.GetType().FullName);
             }
         }
 
@@ -759,7 +759,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             var attr = IsLegal(req, out TResp resp, out string returnMsg);
             if (attr == null)
             {
-                Log.Write(Log.LogType.DEBUG, "GetResourceCaches attr is null");
+                Log.Write(Log.LogType.Debug, "GetResourceCaches attr is null");
                 return null;
             }
             var resourceCaches = GetResourceCaches<IResourceKey>(req, attr);

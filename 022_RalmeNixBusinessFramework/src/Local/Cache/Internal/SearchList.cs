@@ -2,7 +2,7 @@ using System;
 using RalmeNix.BusinessFramework.Interface.Cache;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.DBCommon.Resource;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.BusinessFramework.Core;
 using AddinService.Model.BusinessFramework;
 using RalmeNix.DBCommon;

@@ -32,7 +32,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 return;
             }
             string currBaseDir = JsonUtils.GetJsonDir() + portalName + @"\";
-            Log.Write(Log.LogType.DEBUG, currBaseDir);
+            Log.Write(Log.LogType.Debug, currBaseDir);
             #region 缓存文件
             string portal = string.Empty;
             string portalWAN = string.Empty;
@@ -73,7 +73,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.ERROR, ex, "内网portal没有配置");
+                    Log.Write(Log.LogType.Error, ex, "内网portal没有配置");
                 }
 
                 try
@@ -82,7 +82,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.ERROR, ex, "内网portal没有配置");
+                    Log.Write(Log.LogType.Error, ex, "内网portal没有配置");
                 }
             }
 
@@ -92,13 +92,13 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             {
 
                 string currFile = currBaseDir + JsonUtils.CreateServerCacheFileName(portal);
-                Log.Write(Log.LogType.DEBUG, currFile);
+                Log.Write(Log.LogType.Debug, currFile);
                 JsonHelper.SaveObject(currFile, resp);
             }
             if (!string.IsNullOrEmpty(portalWAN))
             {
                 string currFile = currBaseDir + JsonUtils.CreateServerCacheFileName(portalWAN);
-                Log.Write(Log.LogType.DEBUG, currFile);
+                Log.Write(Log.LogType.Debug, currFile);
                 JsonHelper.SaveObject(currFile, resp);
             }
             #endregion

@@ -39,7 +39,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.ERROR, ex);
+                    Log.Write(Log.LogType.Error, ex);
                 }
             }
             else if (portalName == "queryFunctionConfig"||portalName=="getAllClassList")

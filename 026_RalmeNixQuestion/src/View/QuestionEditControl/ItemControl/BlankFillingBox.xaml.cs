@@ -12,7 +12,7 @@ using RalmeNix.Question.Language.LanguageFactory;
 using RalmeNix.Question.Utils;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Application = System.Windows.Application;
 using Control = System.Windows.Controls.Control;
 using UserControl = System.Windows.Controls.UserControl;

@@ -15,7 +15,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.Question.Language.LanguageFactory;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using UserControl = System.Windows.Controls.UserControl;
 using GlobalLanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
 using QuestionLanguageKeys = RalmeNix.Question.Language.LanguageFactory.LanguageKeys;

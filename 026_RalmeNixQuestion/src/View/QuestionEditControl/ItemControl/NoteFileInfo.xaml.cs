@@ -15,7 +15,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
     using AddinService.Enum.ResourceFlow;
     using AddinService.Enum.ResourcePlayer;
     using AddinService.Interface.BusinessFramework;
-    using AddinService.Interface.CoreService;
+    using static AddinService.Interface.CoreService;
     using AddinService.Interface.TeachCenter;
     using NorteTra.Aiplayer.Avcore;
     using RalmeNix.Aiplayer.View;
@@ -33,8 +33,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
     using RalmeNix.UIResources.Controls;
     using RalmeNix.UIResources.Enums;
     using RalmeNix.Utils;
-    using AiTheacher.LaunchUtils;
-    using AiTheacher.LaunchUtils.CommonTools;
+    using MelroRex.LaunchUtils;
+    using MelroRex.LaunchUtils.CommonTools;
     
     
     /// <summary>
@@ -455,7 +455,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                             {
                                 if (upRsp.failFiles != null && upRsp.failFiles.Count > 0)
                                 {
-                                    AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.debug, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + upRsp.failReason);
+                                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Debug, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + upRsp.failReason);
                                     MsgBoxService.ShowPopupMsg(upRsp.failReason, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed);
                                     // Returning null stops at the first failing file. Files
                                     // earlier in the loop have already been switched to server
@@ -470,21 +470,21 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                             }
                             else
                             {
-                                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.debug, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + upRsp.failReason);
+                                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Debug, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + upRsp.failReason);
                                 MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AudioUploadFailed, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed);
                                 return null;
                             }
                         }
                         else
                         {
-                            AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.debug, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + err);
+                            MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Debug, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + err);
                             MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AudioUploadFailed, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed);
                             return null;
                         }
                     }
                     else
                     {
-                        AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.debug, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + err);
+                        MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Debug, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "：" + err);
                         MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AudioUploadFailed, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed);
                         return null;
                     }

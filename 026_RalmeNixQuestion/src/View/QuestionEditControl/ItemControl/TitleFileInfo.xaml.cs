@@ -4,7 +4,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Model.Resource;
 using NorteTra.Aiplayer.Avcore;
 using RalmeNix.Aiplayer.View;
@@ -22,7 +22,7 @@ using RalmeNix.UIResources.Enums;
 using RalmeNix.Question.Language;
 using RalmeNix.Question.Service;
 using RalmeNix.Utils;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -103,7 +103,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
             }
             // Surrounding spaces are trimmed before the length check, so a name counts only by its
             // visible characters and may have at most 50.
-            if(AiTheacher.LaunchUtils.FileUtils.GetFileName(strfilepath).TrimStart().TrimEnd().Length > 50)
+            if(MelroRex.LaunchUtils.FileUtils.GetFileName(strfilepath).TrimStart().TrimEnd().Length > 50)
             {
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("Question_AttachmentName50Char"),MsgButton.OK,GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
@@ -426,7 +426,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                                         {
                                             if (uploadResult.failFiles != null && uploadResult.failFiles.Count > 0)
                                             {
-                                                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.APPLICATION,GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "："+uploadResult.failReason,"");
+                                                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Application,GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed + "："+uploadResult.failReason,"");
                                                 MsgBoxService.ShowPopupMsg(uploadResult.failReason, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_UploadingFileFailed);
                                                 return null;
                                             }
@@ -440,7 +440,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                                         }
                                         else
                                         {
-                                            AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.APPLICATION,
+                                            MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Application,
                                                 GlobalLanguage.LanguageFactory.LanguageKeys.
                                                 GlobalLanguage_UploadingFileFailed + "：" +
                                                 uploadResult.failReason, "");
@@ -450,7 +450,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                                     }
                                     else
                                     {
-                                        AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.APPLICATION,
+                                        MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Application,
                                                 GlobalLanguage.LanguageFactory.LanguageKeys.
                                                 GlobalLanguage_UploadingFileFailed + "：" +
                                                 message, "");
@@ -461,7 +461,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                                 }
                                 else
                                 {
-                                    AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.APPLICATION,
+                                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Application,
                                                 GlobalLanguage.LanguageFactory.LanguageKeys.
                                                 GlobalLanguage_UploadingFileFailed + "：" +
                                                 message, "");
@@ -535,14 +535,14 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         /// </summary>
         private void DisplayItemOpt_MouseLeave(object sender, MouseEventArgs e)
         {
-            var btn = AiTheacher.LaunchUtils.VisualTreeUtils.GetChildObject<Button>((Grid)sender, "btnDelete");
+            var btn = MelroRex.LaunchUtils.VisualTreeUtils.GetChildObject<Button>((Grid)sender, "btnDelete");
             if (btn != null)
                 btn.Visibility = Visibility.Hidden;
         }
 
         private void DisplayItemOpt_MouseMove(object sender, MouseEventArgs e)
         {
-            var btn = AiTheacher.LaunchUtils.VisualTreeUtils.GetChildObject<Button>((Grid)sender, "btnDelete");
+            var btn = MelroRex.LaunchUtils.VisualTreeUtils.GetChildObject<Button>((Grid)sender, "btnDelete");
             if (btn != null)
                 btn.Visibility = Visibility.Visible;
 

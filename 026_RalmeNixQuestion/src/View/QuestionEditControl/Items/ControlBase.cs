@@ -33,7 +33,7 @@ using RalmeNix.JsonModel.Other;
 using RalmeNix.JsonModel.Question;
 using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Question.Converter;
 using RalmeNix.Question.Language;
 using RalmeNix.Question.ResourceConvert;

@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo;
 using RalmeNix.Question.Language;
 using RalmeNix.Question.View.QuestionEditControl.ItemControl;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

@@ -1,6 +1,6 @@
 using RalmeNix.Question.Language;
 using RalmeNix.Question.View.QuestionEditControl.ItemControl;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Windows.Controls;
 using ListeningComprehensionModel = RalmeNix.Question.View.QuestionEditControl.Items.ListeningComprehension;
 

@@ -5,7 +5,7 @@ using RalmeNix.CommonUIControl.QuestionControl.Core;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
 using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.Question.Language;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;

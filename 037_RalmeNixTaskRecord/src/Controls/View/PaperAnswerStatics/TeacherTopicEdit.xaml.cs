@@ -1,12 +1,12 @@
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Topic;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics;
 using RalmeNix.UIResources.Controls;
 using System;

@@ -6,11 +6,11 @@ namespace RalmeNix.TaskRecord.Controls.View.PaperAnswerStatics
     using AddinService.Enum.Resource;
     using AddinService.Enum.ResourceFlow;
     using AddinService.Enum.ResourcePlayer;
-    using AddinService.Interface.CoreService;
+    using static AddinService.Interface.CoreService;
     using AddinService.Interface.Resource.Panel;
     using AddinService.Model.Resource;
     using RalmeNix.BusinessCommon;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics;
 
     #endregion

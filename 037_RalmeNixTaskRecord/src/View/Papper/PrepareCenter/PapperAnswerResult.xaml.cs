@@ -10,7 +10,7 @@ using AddinService;
 using AddinService.Enum;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.TeachCenter;
@@ -32,7 +32,7 @@ using RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.UIResources.Models;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.ComponentModel;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
@@ -447,7 +447,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                 }
                 catch (Exception ex)
                 {
-                    Log.Write(Log.LogType.ERROR, "游戏练习预览:" + ex.StackTrace);
+                    Log.Write(Log.LogType.Error, "游戏练习预览:" + ex.StackTrace);
                 }
             }
             else
@@ -457,7 +457,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                     MessageImage.Error, false);
 
                 // With no address configured, the user sees an error and the report does not open.
-                Log.Write(Log.LogType.ERROR, "无考试中心统计分析配置项");
+                Log.Write(Log.LogType.Error, "无考试中心统计分析配置项");
             }
         }
         /// <summary>
@@ -647,7 +647,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, "隐藏分组补全数据失败：: " + ex.StackTrace);
+                Log.Write(Log.LogType.Error, "隐藏分组补全数据失败：: " + ex.StackTrace);
             }
             finally
             {

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message;
 using AddinService.Model.Paper;
@@ -22,7 +22,7 @@ using RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult;
 using RalmeNix.TaskRecord.Service;
 using RalmeNix.TaskRecord.ViewModel.Papper;
 using RalmeNix.UIResources.Controls;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
 {

@@ -28,7 +28,7 @@ using RalmeNix.JsonModel.Paper.GetComparedQuestionResult;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.JsonModel.TaskRecord;
 using RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using RalmeNix.TaskRecord.Controls.Model.ReportModel.Result;
 using RalmeNix.TaskRecord.Controls.View.PaperAnswerStatics;
 using RalmeNix.TaskRecord.Language;
@@ -474,7 +474,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             }
             catch (Exception ex)
             {
-                Log.Write(Log.LogType.ERROR, "试卷任务记录定时刷新学生状态失败：" + ex, "", "");
+                Log.Write(Log.LogType.Error, "试卷任务记录定时刷新学生状态失败：" + ex, "", "");
             }
         }
 

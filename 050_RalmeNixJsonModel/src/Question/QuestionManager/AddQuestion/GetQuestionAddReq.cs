@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public.Enum;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 
 namespace RalmeNix.JsonModel.Question.QuestionManager.AddQuestion

@@ -4,7 +4,7 @@ using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

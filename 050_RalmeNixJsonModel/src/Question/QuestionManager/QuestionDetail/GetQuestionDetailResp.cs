@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.LaunchMVVM.Model;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 namespace RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail
 {

@@ -17,7 +17,7 @@ using RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter;
 using RalmeNix.UIResources.Controls;
 using System.Collections.ObjectModel;
 using RalmeNix.CustomControls.Paper;
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 using System.Globalization;
 
 namespace RalmeNix.Paper.View.PaperView.TeacherCenter

@@ -5,7 +5,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
     using RalmeNix.LaunchMVVM.ViewModel;
     using RalmeNix.UIResources.Controls;
     using RalmeNix.UIResources.Enums;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using System;
     using System.Windows.Input;
     using LanguageKeys = RalmeNix.Paper.Language.LanguageFactory.LanguageKeys;

@@ -2,7 +2,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
 {
     using AddinService.Enum.Question;
     using RalmeNix.Paper.Model;
-    using AiTheacher.LaunchUtils;
+    using MelroRex.LaunchUtils;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -60,7 +60,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
 
             if (question.itemlist != null)
             {
-                if (question.typelevel == AiTheacher.LaunchUtils.EnumUtils.EnumToString(QuestionTypeLevelEnum.transform))//换位样式
+                if (question.typelevel == MelroRex.LaunchUtils.EnumUtils.EnumToString(QuestionTypeLevelEnum.transform))//换位样式
                 {
                     // Transform questions are limited per column: items are grouped by colNo and
                     // each group checked separately.

@@ -39,14 +39,14 @@ using RalmeNix.Paper.Service;
 using AddinService.Enum;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.CoreService;
+using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Message;
 using AddinService.Message.Msg;
 using AddinService.Model.Resource;
 
-using AiTheacher.LaunchUtils;
+using MelroRex.LaunchUtils;
 
 using RalmeNix.UIResources.Enums;
 using RalmeNix.Paper.View.GameExerciseView.PrepareCenter;

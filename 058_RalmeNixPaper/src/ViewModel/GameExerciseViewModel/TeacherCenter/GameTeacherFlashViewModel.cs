@@ -176,7 +176,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
             // show an empty prompt.
             if (resourceInfo == null)
             {
-                AiTheacher.LaunchUtils.Log.Write(AiTheacher.LaunchUtils.Log.LogType.Error, "获取推送参数失败！", "", "PushResource");
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "获取推送参数失败！", "", "PushResource");
                 resultMsg = LanguageKeys.Paper_FailedPush;
                 resultCode = -1;
                 return false;
