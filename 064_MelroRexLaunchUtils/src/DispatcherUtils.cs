@@ -55,4 +55,31 @@ namespace MelroRex.LaunchUtils
             return application == null ? null : application.Dispatcher;
         }
     }
+
+    /// <summary>Runs a handler with its argument on the UI thread, as <see cref="DispatcherUtils.Invoke(Action)"/> does.</summary>
+    public static class DispatcherUtils<T>
+    {
+        public static void Invoke(Action<T> action, T arg)
+        {
+            DispatcherUtils.Invoke(() => action(arg));
+        }
+    }
+
+    /// <summary>Runs a handler with its arguments on the UI thread, as <see cref="DispatcherUtils.Invoke(Action)"/> does.</summary>
+    public static class DispatcherUtils<T1, T2>
+    {
+        public static void Invoke(Action<T1, T2> action, T1 arg1, T2 arg2)
+        {
+            DispatcherUtils.Invoke(() => action(arg1, arg2));
+        }
+    }
+
+    /// <summary>Runs a handler with its arguments on the UI thread, as <see cref="DispatcherUtils.Invoke(Action)"/> does.</summary>
+    public static class DispatcherUtils<T1, T2, T3>
+    {
+        public static void Invoke(Action<T1, T2, T3> action, T1 arg1, T2 arg2, T3 arg3)
+        {
+            DispatcherUtils.Invoke(() => action(arg1, arg2, arg3));
+        }
+    }
 }
