@@ -4,7 +4,9 @@ using System.Windows.Input;
 namespace RalmeNix.LaunchMVVM.Command
 {
     /// <summary>
-    /// Command that runs an action and asks an optional predicate whether it may run.
+    /// Command that runs an action and asks an optional predicate whether it may run. With a
+    /// predicate it follows WPF's CommandManager.RequerySuggested, so CanExecute is asked again
+    /// whenever WPF requeries (CommandManager.InvalidateRequerySuggested).
     /// </summary>
     public class RelayCommand : ICommand
     {
@@ -18,7 +20,11 @@ namespace RalmeNix.LaunchMVVM.Command
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { if (_canExecute != null) CommandRequery.Add(value); }
+            remove { if (_canExecute != null) CommandRequery.Remove(value); }
+        }
 
         public bool CanExecute(object parameter)
         {
@@ -28,12 +34,6 @@ namespace RalmeNix.LaunchMVVM.Command
         public void Execute(object parameter)
         {
             if (CanExecute(parameter)) _execute();
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            var handler = CanExecuteChanged;
-            if (handler != null) handler(this, EventArgs.Empty);
         }
     }
 
@@ -52,7 +52,11 @@ namespace RalmeNix.LaunchMVVM.Command
             _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { if (_canExecute != null) CommandRequery.Add(value); }
+            remove { if (_canExecute != null) CommandRequery.Remove(value); }
+        }
 
         public bool CanExecute(object parameter)
         {
@@ -62,12 +66,6 @@ namespace RalmeNix.LaunchMVVM.Command
         public void Execute(object parameter)
         {
             if (CanExecute(parameter)) _execute(Cast(parameter));
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            var handler = CanExecuteChanged;
-            if (handler != null) handler(this, EventArgs.Empty);
         }
 
         private static T Cast(object parameter)

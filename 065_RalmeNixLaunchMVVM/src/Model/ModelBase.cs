@@ -59,9 +59,14 @@ namespace RalmeNix.LaunchMVVM.Model
 
         public void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression)
         {
+            RaisePropertyChanged(PropertyName(propertyExpression));
+        }
+
+        private static string PropertyName<T>(Expression<Func<T>> propertyExpression)
+        {
             var member = propertyExpression.Body as MemberExpression;
             if (member == null) throw new ArgumentException("The expression must name a property.", "propertyExpression");
-            RaisePropertyChanged(member.Member.Name);
+            return member.Member.Name;
         }
 
         /// <summary>
@@ -89,6 +94,16 @@ namespace RalmeNix.LaunchMVVM.Model
                 if (!_values.TryGetValue(propertyName, out value)) return default(T);
             }
             return (T)value;
+        }
+
+        protected T GetValue<T>(Expression<Func<T>> propertyExpression)
+        {
+            return GetValue<T>(PropertyName(propertyExpression));
+        }
+
+        protected void SetValue<T>(Expression<Func<T>> propertyExpression, T value)
+        {
+            SetValue(PropertyName(propertyExpression), value);
         }
 
         protected void SetValue<T>(string propertyName, T value)
