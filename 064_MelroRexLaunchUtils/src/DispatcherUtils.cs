@@ -19,7 +19,7 @@ namespace MelroRex.LaunchUtils
             }
             else
             {
-                dispatcher.Invoke(action);
+                dispatcher.Invoke((Delegate)action);
             }
         }
 
