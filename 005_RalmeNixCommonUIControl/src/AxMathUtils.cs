@@ -144,7 +144,7 @@ namespace RalmeNix.CommonUIControl
                 if (result == AxMathErrEnum.VcRedisNotInstall)
                 {
                     var msgResult = BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg("请安装vcredist_x86_sp01"
-                    , UIResources.Enums.MsgButton.OKAndCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt
+                    , UIResources.Enums.MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt
                     , UIResources.Enums.ShowModes.TopMost);
                     if (msgResult == UIResources.Enums.MsgResult.OK)
                     {

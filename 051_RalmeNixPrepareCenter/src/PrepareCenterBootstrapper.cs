@@ -127,7 +127,7 @@ namespace RalmeNix.PrepareCenter
         /// <param name="arg"></param>
         static void NotifyIconService_LoginOutEvent(object sender, AddinService.EventArgs.BusinessCommon.RunTimeProcessPart.LoginOutEventArgs arg)
         {
-            if (MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.PrepareCenter_CheckLogOut, MsgButton.OK_CANCEL, Application.Current.MainWindow, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.OK)
+            if (MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.PrepareCenter_CheckLogOut, MsgButton.OkCancel, Application.Current.MainWindow, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.OK)
             {
                 LoginOut();
             }

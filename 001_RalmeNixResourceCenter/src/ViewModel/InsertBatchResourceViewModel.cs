@@ -933,7 +933,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             //1.提示正在上传
             if (IsUploading || (_threadMediaConverter != null && _threadMediaConverter.IsAlive))
             {
-                var reuslt = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_InsertDoing"), MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
+                var reuslt = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_InsertDoing"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
                 if (reuslt != MsgResult.OK) return false;
                 Close();
                 return true;
@@ -942,7 +942,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             //2.等待上传
             if (InsertLocalFiles.Any(f => f.Status == UpLoadStatus.Init))
             {
-                var reuslt = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("ResourceCenter_InsertWaiting"), MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Modal);
+                var reuslt = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("ResourceCenter_InsertWaiting"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Modal);
                 if (reuslt != MsgResult.OK) return false;
                 Close();
                 return true;

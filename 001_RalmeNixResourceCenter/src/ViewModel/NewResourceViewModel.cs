@@ -775,7 +775,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 return;
             }
             if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_IsDeleteResource"),
-                           MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
+                           MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                            ShowModes.StayOnWindow) == MsgResult.Cancel)
             {
                 return;

@@ -921,7 +921,7 @@ namespace RalmeNix.ExamCenter.View
             if (theme.isPaper != EnumUtils.EnumToString(BooleanEnum.Yes))
             {
                 if (MsgBoxService.ShowMsg(string.Format(ExamCenter.Language.LanguageFactory.LanguageKeys.ExamCenter_DeletePaper, count)
-                    , MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.ShowCenter) != MsgResult.OK)
+                    , MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.ShowCenter) != MsgResult.OK)
                 {
                     return;
                 }
@@ -933,7 +933,7 @@ namespace RalmeNix.ExamCenter.View
             else
             {
                 if (MsgBoxService.ShowMsg(string.Format(ExamCenter.Language.LanguageFactory.LanguageKeys.ExamCenter_DeletePaper2, theme.themeName)
-                    , MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.ShowCenter) != MsgResult.OK)
+                    , MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.ShowCenter) != MsgResult.OK)
                 {
                     return;
                 }
@@ -1022,13 +1022,13 @@ namespace RalmeNix.ExamCenter.View
                 ModifySmartThemeInfoResp resp;
                 if (BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<ModifySmartThemeInfoReq, ModifySmartThemeInfoResp>().GetJsonData(req, out resp))
                 {
-                    MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.GetStringByKey("ExamCenter_TipsOK"), GlobalLanguage.LanguageFactory.GetStringByKey("ExamCenter_TipsOK"), MessageImage.Warning);
+                    MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.GetStringByKey("ExamCenter_TipsOK"), GlobalLanguage.LanguageFactory.GetStringByKey("ExamCenter_TipsOK"), MessageImage.Warn);
                     // The local name changes only after the server accepts the rename.
                     theme.themeName = req.themeName;
                 }
                 else
                 {
-                    MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.GetStringByKey("ExamCenter_TipsFail"), GlobalLanguage.LanguageFactory.GetStringByKey("ExamCenter_TipsFail"), MessageImage.Warning);
+                    MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.GetStringByKey("ExamCenter_TipsFail"), GlobalLanguage.LanguageFactory.GetStringByKey("ExamCenter_TipsFail"), MessageImage.Warn);
                 }
             }
         }

@@ -403,7 +403,7 @@ namespace RalmeNix.ExamCenter.View
                     // modified.
                     if (double.Parse(question.QuestionDefaultScore) <= 0)
                     {
-                        MsgBoxService.ShowPopupMsg(@"请输入正确的分数","验证失败", RalmeNix.UIResources.Enums.MessageImage.Warning);
+                        MsgBoxService.ShowPopupMsg(@"请输入正确的分数","验证失败", RalmeNix.UIResources.Enums.MessageImage.Warn);
                         return;
                     }
                 }
@@ -427,7 +427,7 @@ namespace RalmeNix.ExamCenter.View
             // validates it again.
             if (text == null || !StringUtils.IsNumeric(text.Replace(StringUtils.GetLocalSdecimal(), ".")) || double.Parse(text) <= 0)
             {
-                MsgBoxService.ShowPopupMsg(@"请输入正确的分数", "验证失败", RalmeNix.UIResources.Enums.MessageImage.Warning);
+                MsgBoxService.ShowPopupMsg(@"请输入正确的分数", "验证失败", RalmeNix.UIResources.Enums.MessageImage.Warn);
                 return;
             }
         }

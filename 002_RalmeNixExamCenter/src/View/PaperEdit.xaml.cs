@@ -176,7 +176,7 @@ namespace RalmeNix.ExamCenter.View
         private void BtnMoveDel_OnClick(object sender, RoutedEventArgs e)
         {
             if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmDeleteQuestion),
-                                      MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
+                                      MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
             {
                 return;
             }
@@ -466,7 +466,7 @@ namespace RalmeNix.ExamCenter.View
                     bool isKnow = iquestionService.IsQuestionLackOfKnowledge(publishqs);
                     if (isKnow)
                     {
-                        MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SetQuestionKnowledge), MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                        MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SetQuestionKnowledge), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                         return;
                     }
                     // The callback is set before saving so PaperQuestionEditSave gets the saved

@@ -132,7 +132,7 @@ namespace RalmeNix.ExamCenter.View
             // against the paper being left.
             if (_viewModel.IsPaperChanged())
             {
-                MsgResult result = MsgBoxService.MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.ExamCenter_PassNotSaved, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgResult result = MsgBoxService.MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.ExamCenter_PassNotSaved, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (result != MsgResult.OK)
                 {
                     return false;
@@ -152,7 +152,7 @@ namespace RalmeNix.ExamCenter.View
         private void AiButtonSmartExam_OnClick(object sender, RoutedEventArgs e)
         {
             SwitchTextBookView view = new SwitchTextBookView();
-            AiPopupWin.Show(Window.GetWindow(this), view, Language.LanguageFactory.LanguageKeys.ExamCenter_AddBook, ModelStatus.MODAL, true,
+            AiPopupWin.Show(Window.GetWindow(this), view, Language.LanguageFactory.LanguageKeys.ExamCenter_AddBook, ModelStatus.Model, true,
                 false, false, false, false, true, true);
         }
 
@@ -265,7 +265,7 @@ namespace RalmeNix.ExamCenter.View
 
             // The popup is modal, so the code after this line runs only once the picker has
             // closed.
-            AiPopupWin.Show(VisualTreeUtils.GetAncestor<Window>(this), control, size, new Thickness(0, 0, 0, 0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectQuestion"), ModelStatus.MODAL, true,
+            AiPopupWin.Show(VisualTreeUtils.GetAncestor<Window>(this), control, size, new Thickness(0, 0, 0, 0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectQuestion"), ModelStatus.Model, true,
                      false, false, false);
             // The picker signals a confirmed choice by setting its Uid to "Save"; any other
             // outcome leaves the paper untouched.
@@ -372,7 +372,7 @@ namespace RalmeNix.ExamCenter.View
 
             if (_viewModel.CurSelectedPaperInfo == null)
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_Msg5"), "", MessageImage.INFO, false);
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_Msg5"), "", MessageImage.Information, false);
                 return;
             }
 
@@ -413,7 +413,7 @@ namespace RalmeNix.ExamCenter.View
                 PublishExamControl ctrl = new PublishExamControl(selectBook.SelectedInRecentBook,
                     _viewModel.CurSelectedPaperInfo, modelLeft);
                 AiPopupWin.Show(owner, ctrl, size, new Thickness(0, 0, 0, 0),
-                    LanguageFactory.GetStringByKey("ExamCenter_PublicSmartTest"), ModelStatus.MODAL, true,
+                    LanguageFactory.GetStringByKey("ExamCenter_PublicSmartTest"), ModelStatus.Model, true,
                     false, true, false);
             }
         }

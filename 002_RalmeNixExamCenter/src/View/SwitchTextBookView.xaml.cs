@@ -348,7 +348,7 @@ namespace RalmeNix.ExamCenter.View
             // Preview needs the server, so in offline mode it shows a prompt and returns.
             if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.OffLine)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), MsgButton.OKCancle, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
         }
@@ -385,7 +385,7 @@ namespace RalmeNix.ExamCenter.View
         private bool DeleteSelectedBook(JsonModel.ResourceOperate.getResourceList.resource content, string bookId)
         {
             // Confirm before deleting. Answering NO returns false, and nothing is sent.
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("CourseWare_ConfirmDeleteBook"), MsgButton.YESNO, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.NO)
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("CourseWare_ConfirmDeleteBook"), MsgButton.YesNo, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.No)
             {
                 return false;
             }
@@ -507,7 +507,7 @@ namespace RalmeNix.ExamCenter.View
             }
 
             if (MsgBoxService.ShowMsg(string.Format(ExamCenter.Language.LanguageFactory.LanguageKeys.ExamCenter_DeletePaper3, bookType, paperCount),
-               MsgButton.YESNO, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.YES)
+               MsgButton.YesNo, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Yes)
             {
                 var reqSmt = new JsonModel.ExamCenter.deleteSmartThemeInfo.DeleteSmartThemeInfoReq()
                 {

@@ -351,9 +351,9 @@ namespace RalmeNix.ExamCenter.ViewModel
         /// <param name="classInfo"></param>
         internal void DeleteClassExam(ExamInfo examInfo, ClassInfo classInfo = null)
         {
-            var result = MsgBoxService.ShowMsg("删除操作将删除智能测验发布记录以及学生作答，是否继续？", MsgButton.yesOrno,
+            var result = MsgBoxService.ShowMsg("删除操作将删除智能测验发布记录以及学生作答，是否继续？", MsgButton.YesNo,
                                                LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.order);
-            if (result == MsgResult.no)
+            if (result == MsgResult.No)
             {
                 return;
             }

@@ -758,7 +758,7 @@ namespace RalmeNix.ExamCenter.ViewModel
             {
                 type = LanguageFactory.GetStringByKey("GlobalLanguage_ReferenceBook");
             }
-            if (MsgBoxService.ShowMsg(string.Format(Language.LanguageFactory.LanguageKeys.ExamCenter_DeletePaper3, type, count), RalmeNix.UIResources.Enums.MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) != RalmeNix.UIResources.Enums.MsgResult.OK)
+            if (MsgBoxService.ShowMsg(string.Format(Language.LanguageFactory.LanguageKeys.ExamCenter_DeletePaper3, type, count), RalmeNix.UIResources.Enums.MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) != RalmeNix.UIResources.Enums.MsgResult.OK)
             {
                 return;
             }

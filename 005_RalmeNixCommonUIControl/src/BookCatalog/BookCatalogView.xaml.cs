@@ -97,7 +97,7 @@ namespace RalmeNix.CommonUIControl.BookCatalog
             // isUserDefinedBook is compared as the string "1"; custom textbooks cannot be browsed.
             if (_viewModel.CurrentBook.isUserDefinedBook == 1.ToString())
             {
-                MsgBoxService.ShowMsg("自定义教材不支持浏览操作", "提示", UIResources.Enums.ShowModes.Ok);
+                MsgBoxService.ShowMsg("自定义教材不支持浏览操作", "提示", UIResources.Enums.ShowModes.OK);
             }
             else
             {
@@ -186,7 +186,7 @@ namespace RalmeNix.CommonUIControl.BookCatalog
         {
             if (_viewModel.CurrentBook.isUserDefinedBook == 1.ToString())
             {
-                MsgBoxService.ShowMsg("自定义教材不支持浏览操作", "提示", UIResources.Enums.ShowModes.Ok);
+                MsgBoxService.ShowMsg("自定义教材不支持浏览操作", "提示", UIResources.Enums.ShowModes.OK);
             }
             else
             {

@@ -443,7 +443,7 @@ namespace RalmeNix.CommonUIControl.BookCatalog
             // stays in the list.
             if (id.Equals(BookId))
             {
-                MsgBoxService.ShowMsg("教材正在使用，不能删除。", "", ShowModes.ERROR);
+                MsgBoxService.ShowMsg("教材正在使用，不能删除。", "", ShowModes.Error);
                 return;
             }
             // The book is removed locally before the server confirms. First throws if the id is

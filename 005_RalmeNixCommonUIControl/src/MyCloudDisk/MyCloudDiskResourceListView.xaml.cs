@@ -171,7 +171,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk {
                 die = LanguageFactory.LanguageKeys.GlobalLanguage_IsSureDelete;
                 dis = LanguageFactory.LanguageKeys.GlobalLanguage_DeleteResourceSuccess;
             }
-            MsgResult result = MsgBoxService.ShowMsg(die, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+            MsgResult result = MsgBoxService.ShowMsg(die, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             if (result == MsgResult.Cancel)
                 return;
             DeleteMyCloudResourceReq req = new DeleteMyCloudResourceReq

@@ -166,7 +166,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
                 promptMeg = LanguageFactory.LanguageKeys.GlobalLanguage_DeleteResourceSuccess;
             }
 
-            var result = MsgBoxService.ShowMsg(tipMeg, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OnlyOne);
+            var result = MsgBoxService.ShowMsg(tipMeg, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OnlyOne);
             if (result == MsgResult.Cancel) return;
 
             DeleteMyCloudResourceReq req = new DeleteMyCloudResourceReq();

@@ -81,7 +81,7 @@ namespace RalmeNix.TeacherCenter.Controls
 
         private void BtnYes_OnClick(object sender, RoutedEventArgs e)
         {
-            MsgResult = MsgResult.YES;
+            MsgResult = MsgResult.Yes;
             // Yes applies exactly one of the two comment commands: agree all when AgreeComment is
             // true, otherwise clear all. Clear all also runs when neither comment radio was
             // touched, because AgreeComment defaults to false.
@@ -99,7 +99,7 @@ namespace RalmeNix.TeacherCenter.Controls
 
         private void BtnNo_OnClick(object sender, RoutedEventArgs e)
         {
-            MsgResult = MsgResult.NO;
+            MsgResult = MsgResult.No;
             CloseWindow();
         }
 

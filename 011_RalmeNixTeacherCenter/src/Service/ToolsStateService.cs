@@ -78,7 +78,7 @@ namespace RalmeNix.TeacherCenter.Service {
             // Reapplied after every change so the window sits at the top right, even when it was
             // just replaced.
             if (_stateWin != null) {
-                _stateWin.StartLocation = RalmeNix.UIResources.Enums.StartLocation.TopRight;
+                _stateWin.StartLocation = RalmeNix.UIResources.Enums.StartLocation.RightTop;
             }
         }
 
@@ -94,7 +94,7 @@ namespace RalmeNix.TeacherCenter.Service {
             }
             if (_stateWin != null) {
                 _stateWin.ShowMemWarningBtn(usedPecent);
-                _stateWin.StartLocation = RalmeNix.UIResources.Enums.StartLocation.TopRight;
+                _stateWin.StartLocation = RalmeNix.UIResources.Enums.StartLocation.RightTop;
             }
         }
 

@@ -121,7 +121,7 @@ namespace RalmeNix.TeacherCenter.Service
                 // This runs on the calling thread, not the dispatcher, so the wait delays only
                 // this thread before the prompt appears. Answering No ends the class.
                 Thread.Sleep(8000);
-                MsgResult result = MsgBoxService.ShowMsg(msg, MsgButton.YESNO, window, GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_Prompt")) ;
+                MsgResult result = MsgBoxService.ShowMsg(msg, MsgButton.YesNo, window, GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_Prompt")) ;
                 if (result == MsgResult.No)
                 {
                     DispatcherUtils.Invoke(() =>

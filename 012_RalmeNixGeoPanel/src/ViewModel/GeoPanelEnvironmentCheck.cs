@@ -87,7 +87,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                     result = MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.GeoPanel_DownloadInstallation, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Normal);
                 }
 
-                if (result == MsgResult.Ok)
+                if (result == MsgResult.OK)
                 {
                     // OpenFlower and CloseFlower are empty, so this try/finally only pairs them
                     // around the download popup.

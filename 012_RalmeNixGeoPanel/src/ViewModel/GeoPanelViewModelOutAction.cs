@@ -641,12 +641,12 @@ namespace RalmeNix.GeoPanel.ViewModel
             }
             if (ContextService.AddInDataCtx.TeachModel == AddinService.Enum.TeachModel.OfflineTeach)
             {
-                MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.Ok);
+                MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.OK);
                 return;
             }
             if (ContextService.AddInDataCtx.TeachModel == AddinService.Enum.TeachModel.Preview)
             {
-                MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_CantPushPreview, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.Ok);
+                MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_CantPushPreview, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.OK);
                 return;
             }
             try

@@ -20,6 +20,16 @@ namespace RalmeNix.UIResources.Enums
         /// <summary>
         /// 智能老师
         /// </summary>
-        Yellow
+        Yellow,
+
+        // Names the callers use.
+        DarkGray,
+        GripLover,
+        LightGray,
+        LostLove,
+        Orange,
+        Purple,
+        Red,
+        SameColor,
     }
 }

@@ -14,7 +14,14 @@ namespace RalmeNix.UIResources.Enums
         
         Question,                  
         
-        Warn
+        Warn,
 
+        // Names the callers use.
+        Attention,
+        Exclamation,
+        None,
+        Popup,
+        Prompt,
+        Success,
     }
 }

@@ -12,7 +12,40 @@ namespace RalmeNix.UIResources.Enums
         /// <summary>
         /// 非模式对话窗体
         /// </summary>
-        Modeless
-        
+        Modeless,
+
+        // Names the callers use.
+        APPNORUSUALLY,
+        CenterMin,
+        Change,
+        Close,
+        Edit,
+        Flight,
+        Free,
+        General,
+        HiddenTaskbar,
+        Idle,
+        INFOMSG,
+        InitialModel,
+        Maximum,
+        ModelDialog,
+        ModelN,
+        ModelUnFreeze,
+        NoChanged,
+        None,
+        Normal,
+        Null,
+        Ok,
+        OnlyCloseBtn,
+        OnlyPopup,
+        Original,
+        Readonly,
+        Return,
+        Show,
+        ShowModalDialog,
+        TopMost,
+        UnknowEvent,
+        WindowModel,
+        Yes,
     }
 }

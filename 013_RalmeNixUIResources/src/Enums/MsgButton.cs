@@ -33,8 +33,23 @@ namespace RalmeNix.UIResources.Enums
         /// <summary>
         /// 删除和取消
         /// </summary>
-        DelOrCancel
+        DelOrCancel,
 
+        // Names the callers use.
+        AllButton,
+        BtnSure,
+        Cancel,
+        Confirm,
+        ErrorClose,
+        OKCancelYes,
+        OKCancleRetry,
+        OKNo,
+        OkNoCancle,
+        RightBtn,
+        SaveButton,
+        Sure,
+        Warning,
+        Yes,
     }
 
     /// <summary>
@@ -60,6 +75,12 @@ namespace RalmeNix.UIResources.Enums
         /// <summary>
         /// 删除
         /// </summary>
-        Del
+        Del,
+
+        // Names the callers use.
+        Button1,
+        Missing,
+        None,
+        RightBtn,
     }
 }

@@ -608,7 +608,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                 ItemID = "0",
                 ItemName = LanguageFactory.LanguageKeys.GlobalLanguage_NotParticipating,
                 ItemValue = double.Parse(noParticipate),
-                ItemBrush = AiCharBrushes.Gray,
+                ItemBrush = AiCharBrushes.Gary,
                 ChartItemIsChecked = ChartSelectedItemId == "0" ? true : false,
                 ChartItemIsEnabled = double.Parse(noParticipate) > 0
             };
@@ -1202,7 +1202,7 @@ namespace RalmeNix.ResourcePush.ViewModel
         private void EndActionCommandExcute()
         {
             ShowModes showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Home ? ShowModes.Window : ShowModes.Popup;
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmEnd"), MsgButton.OKCancle, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showMode) == MsgResult.Cancle)
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmEnd"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showMode) == MsgResult.Cancel)
                 return;
             EndContentPutReq req = new EndContentPutReq();
             req.putId = SelectTaskRecord.courseRecordId;

@@ -442,9 +442,9 @@ namespace RalmeNix.ResourcePush.ViewModel
             // Cancel returns without doing anything; any other result goes ahead with the delete.
             var result = MsgBoxService.ShowMsg(
                 Language.LanguageFactory.LanguageKeys.ResourcePush_IsDeleteTaskRecord,
-                MsgButton.Msg_Ok_Cancel,
+                MsgButton.OkCancel,
                 GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Normal);
-            if (result == MsgResult.Msg_Cancel)
+            if (result == MsgResult.Cancel)
             {
                 return;
             }

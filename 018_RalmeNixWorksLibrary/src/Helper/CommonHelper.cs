@@ -66,7 +66,7 @@ namespace RalmeNix.WorksLibrary.Helper
                     // status "0". Both show the same deleted-work message.
                     if(resp.pictureInfo==null || resp.pictureInfo.status=="0")
                     {
-                        MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.WorksLibrary_OpenDeleteWork, "", ShowModes.OnlyOk);
+                        MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.WorksLibrary_OpenDeleteWork, "", ShowModes.OnlyOK);
                         return false;
                     }
                     else
@@ -80,12 +80,12 @@ namespace RalmeNix.WorksLibrary.Helper
                     // Other failures show the server's own message text.
                     if (resp.serverResult.resultCode == 101036)
                     {
-                        MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.WorksLibrary_OpenDeleteWork, "", ShowModes.OnlyOk);
+                        MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.WorksLibrary_OpenDeleteWork, "", ShowModes.OnlyOK);
                         return false;
                     }
                     else
                     {
-                        MsgBoxService.ShowMsg(resp.serverResult.resultMessage, "", ShowModes.OnlyOk);
+                        MsgBoxService.ShowMsg(resp.serverResult.resultMessage, "", ShowModes.OnlyOK);
                         return false;
                     }
 
@@ -111,7 +111,7 @@ namespace RalmeNix.WorksLibrary.Helper
 
                     if (resp.pictureInfo == null || resp.pictureInfo.status == "0")
                     {
-                        MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.WorksLibrary_OpenDeleteWork, "", ShowModes.OnlyOk);
+                        MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.WorksLibrary_OpenDeleteWork, "", ShowModes.OnlyOK);
                         return false;
                     }
                     else
@@ -125,12 +125,12 @@ namespace RalmeNix.WorksLibrary.Helper
                     // 101036 means the work was deleted.
                     if (resp.serverResult.resultCode == 101036)
                     {
-                        MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.WorksLibrary_OpenDeleteWork, "", ShowModes.OnlyOk);
+                        MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.WorksLibrary_OpenDeleteWork, "", ShowModes.OnlyOK);
                         return false;
                     }
                     else
                     {
-                        MsgBoxService.ShowMsg(resp.serverResult.resultMessage, "", ShowModes.OnlyOk);
+                        MsgBoxService.ShowMsg(resp.serverResult.resultMessage, "", ShowModes.OnlyOK);
                         return false;
                     }
 

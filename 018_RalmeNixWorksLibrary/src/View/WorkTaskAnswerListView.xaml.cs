@@ -191,7 +191,7 @@ namespace RalmeNix.WorksLibrary.View
             {
                 AiPopupWin.Show(Window.GetWindow(this),
                     _multipleStudentsSelector, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"),
-                    ModelStatus.Modal, isShowBottomBar: true);
+                    ModelStatus.Model, isShowBottomBar: true);
                 //资源窗口直接更新学生数据
                 MultipleStudentsSelectorCloseEvent(_multipleStudentsSelector);
             }
@@ -278,7 +278,7 @@ namespace RalmeNix.WorksLibrary.View
             {
                 AiPopupWin.Show(Window.GetWindow(this),
                     list, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_OutAnswerStudents"),
-                    ModelStatus.Modal, isShowBottomBar: true);
+                    ModelStatus.Model, isShowBottomBar: true);
             }
             else
             {

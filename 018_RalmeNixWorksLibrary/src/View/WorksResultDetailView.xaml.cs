@@ -201,7 +201,7 @@ namespace RalmeNix.WorksLibrary.View
             // Deletion runs only after the teacher confirms with OK; Cancel or closing the box
             // does nothing.
             if(MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("WorksLibrary_ConfirmDelete"), MsgButton.OkCancel,
-                    LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.NoIcon) == MsgResult.Ok)
+                    LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.NoIcon) == MsgResult.OK)
             {
                 var vm = this.DataContext as WorksResultDetailViewModel;
                 if (vm != null && vm.DelPicInfo())

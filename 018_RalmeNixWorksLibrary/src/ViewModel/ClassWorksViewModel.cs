@@ -418,7 +418,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // also deletes its contents.
             if (reqDeleteFromClass.catalogIdList.Count > 0)
                 promptText += "\n\n删除作品集将会删除他的作品集和作品。";
-            MsgResult msgResult = BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(promptText, MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+            MsgResult msgResult = BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(promptText, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             if (msgResult == MsgResult.Cancel) return;
 
             bool re = false;

@@ -545,7 +545,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             {
                 confirmMsg += "\n\n删除共享作品后，本作品在班级作品库将同步删除。";
             }
-            var messageResult = MsgBoxService.ShowMsg(confirmMsg, MsgButton.OKCANCEL, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+            var messageResult = MsgBoxService.ShowMsg(confirmMsg, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             if (messageResult == MsgResult.Cancel)
                 return;
 

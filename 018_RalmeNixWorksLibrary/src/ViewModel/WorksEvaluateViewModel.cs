@@ -302,7 +302,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // The confirmation uses the touch style in the Teacher environment and the no-touch
             // style elsewhere.
             ShowModes showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teacher ? ShowModes.Touch : ShowModes.NoTouch;
-            MsgResult result = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"), MsgButton.OKCancel,
+            MsgResult result = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"), MsgButton.OkCancel,
                                     Language.LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"),showModes);
             // Cancel aborts. The argument may be a commentInfo or a bare comment id string, and
             // any other type is ignored.

@@ -232,7 +232,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                         DispatcherUtils.Invoke(() =>
                         {
                             if (MsgBoxService.MsgBoxService.ShowMsg(resp.serverResult.resultMessage,
-                                         MsgButton.OKCancel, Application.Current.MainWindow,
+                                         MsgButton.OkCancel, Application.Current.MainWindow,
                                          LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.OK)
                             {
                                 PcTeachingLoginReq req2 = new PcTeachingLoginReq();

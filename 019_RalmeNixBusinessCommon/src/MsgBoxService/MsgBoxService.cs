@@ -54,7 +54,7 @@ namespace RalmeNix.BusinessCommon.MsgBoxService
         /// <returns></returns>
         public static MsgResult ShowMsg(string content, string title = "", ShowModes showMode = ShowModes.Window)
         {
-            return ShowMsg(content, MsgButton.OK_Cancel, null, title, showMode);
+            return ShowMsg(content, MsgButton.OkCancel, null, title, showMode);
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace RalmeNix.BusinessCommon.MsgBoxService
         public static MsgResult ShowMsg(string content, Window owner, string title = "",
             ShowModes showMode = ShowModes.Window)
         {
-            return ShowMsg(content, MsgButton.OK_Cancel, owner, title, showMode);
+            return ShowMsg(content, MsgButton.OkCancel, owner, title, showMode);
         }
 
         /// <summary>

@@ -188,7 +188,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         }
 
                         ShowModes mode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile ? ShowModes.Default : ShowModes.Win10;
-                        if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteDiscuss"), MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), mode) == MsgResult.Cancel)
+                        if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteDiscuss"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), mode) == MsgResult.Cancel)
                         {
                             return;
                         }
@@ -343,7 +343,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                     _deleteReplyCommand = new RelayCommand<Reply>((Reply reply) =>
                     {
                         ShowModes mode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile ? ShowModes.Default : ShowModes.Win10;
-                        if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"), MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), mode) == MsgResult.Cancel)
+                        if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), mode) == MsgResult.Cancel)
                         {
                             return;
                         }

@@ -655,7 +655,7 @@ namespace RalmeNix.Topic.ViewModel
             {
                 return;
             }
-            var ret = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.Topic_ConfirmDeleteReply), MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
+            var ret = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.Topic_ConfirmDeleteReply), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
             // Only an explicit Cancel stops the deletion. Any other result goes ahead.
             if (ret == MsgResult.Cancel)
             {

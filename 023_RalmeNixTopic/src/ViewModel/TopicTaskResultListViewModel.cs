@@ -1213,7 +1213,7 @@ namespace RalmeNix.Topic.ViewModel
 
             string title = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
             if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Topic_ConfirmDeleteSuggest"),
-                MsgButton.OKCancel, title) == MsgResult.Cancel)
+                MsgButton.OkCancel, title) == MsgResult.Cancel)
             {
                 return;
             }
@@ -1454,7 +1454,7 @@ namespace RalmeNix.Topic.ViewModel
 
             string title = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
             if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Topic_ConfirmDeleteReply"),
-                MsgButton.OKCancel, title) == MsgResult.Cancel)
+                MsgButton.OkCancel, title) == MsgResult.Cancel)
             {
                 return;
             }

@@ -2429,7 +2429,7 @@ namespace RalmeNix.MindMap.Controls
             {
                 show = ShowModes.Main;
             }
-            if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.MindMap_MakesuerDeleteAttach, MsgButton.OKCancel, GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt, show) == MsgResult.Cancel)
+            if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.MindMap_MakesuerDeleteAttach, MsgButton.OkCancel, GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt, show) == MsgResult.Cancel)
             { return; }
             int resultCode;
             IntPtr buff;

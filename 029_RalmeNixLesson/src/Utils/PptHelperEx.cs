@@ -502,7 +502,7 @@ namespace RalmeNix.Lesson.Utils
             }
             MsgResult result = MsgBoxService.ShowMsg(
                 string.Format(LanguageFactory.GetStringByKey("PrepareCenter_DeletePPT"),
-                currentCourseTaskRecordInfo.courseRecordName), MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                currentCourseTaskRecordInfo.courseRecordName), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             if (result == MsgResult.Cancel)
                 return;
          

@@ -104,7 +104,7 @@ namespace RalmeNix.Lesson.View
                 {
                     DispatcherUtils.Invoke(() =>
                     {
-                        MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_QueryTaskDetailFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Ok);//查询任务详情失败
+                        MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_QueryTaskDetailFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OK);//查询任务详情失败
                     });
                     return;
                 }
@@ -118,7 +118,7 @@ namespace RalmeNix.Lesson.View
                 {
                     DispatcherUtils.Invoke(() =>
                     {
-                        MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_QueryTaskDetailFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Ok);//查询任务详情失败
+                        MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_QueryTaskDetailFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OK);//查询任务详情失败
                     });
                     return;
                 }

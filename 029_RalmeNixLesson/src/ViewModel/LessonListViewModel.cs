@@ -605,7 +605,7 @@ namespace RalmeNix.Lesson.ViewModel
 
             // This asks for confirmation. Any answer other than Yes leaves the default unchanged.
             var res = MsgBoxService.MsgBoxService.ShowMsg("是否选用为默认课例？",
-                UIResources.Enums.MsgButton.YesAndNo, "", UIResources.Enums.ShowModes.Modal);
+                UIResources.Enums.MsgButton.YesNo, "", UIResources.Enums.ShowModes.Modal);
             if (res != UIResources.Enums.MsgResult.Yes)
                 return;
             var req = new RalmeNix.JsonModel.LessonPackage.SetDefaultLessonPackage.SetDefaultLessonPackageReq()
@@ -701,7 +701,7 @@ namespace RalmeNix.Lesson.ViewModel
 
             // This asks for confirmation first. Only Yes sends the delete request.
             var res = MsgBoxService.MsgBoxService.ShowMsg("确认删除课例？",
-               UIResources.Enums.MsgButton.YesAndNo, "", UIResources.Enums.ShowModes.Modal);
+               UIResources.Enums.MsgButton.YesNo, "", UIResources.Enums.ShowModes.Modal);
             if (res != UIResources.Enums.MsgResult.Yes)
                 return;
 

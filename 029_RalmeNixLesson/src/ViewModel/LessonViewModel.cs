@@ -632,7 +632,7 @@ namespace RalmeNix.Lesson.ViewModel
         private void OnPreparelogDeleteCommandExecute(PrepareLogInfo prepareLogInfo)
         {
             string title = LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
-            MsgResult result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Lesson_ConfirmDeletePPT"), MsgButton.OKCancel, title, ShowModes.Center);
+            MsgResult result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Lesson_ConfirmDeletePPT"), MsgButton.OkCancel, title, ShowModes.Center);
 
             // Only an explicit Cancel stops the delete; any other result from the dialog goes
             // ahead.

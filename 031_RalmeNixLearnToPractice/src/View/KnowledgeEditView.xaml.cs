@@ -400,7 +400,7 @@ namespace RalmeNix.LearnToPractice.View
                                                 if (!suppportLearnTest)
                                                 {
                                                     if (MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey(
-                                                        "GlobalLanguage_EditLearnTestQuestionTips"), MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.OK)
+                                                        "GlobalLanguage_EditLearnTestQuestionTips"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.OK)
                                                     {
                                                         // The user chose to keep the unsupported question,
                                                         // and this flag makes SetQuestionSaved handle it as

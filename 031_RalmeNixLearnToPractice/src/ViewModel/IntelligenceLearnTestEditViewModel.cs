@@ -704,7 +704,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             // exists, and a selection only comes after KnowledgeEditViewModel was created.
             if (_knowledgeEditViewModel.IsModified)
             {
-                switch (MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("LearnToPractice_CloseEditTips"), MsgButton.CancelNoYes, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.System))
+                switch (MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("LearnToPractice_CloseEditTips"), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.System))
                 {
                     case MsgResult.Yes:
                         // If the save fails, false is returned, which vetoes the selection change.
@@ -735,7 +735,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             if (_currentSelctedCatalogKnowledge == null) return true;
             if (_knowledgeEditViewModel.IsModified)
             {
-                switch (MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("LearnToPractice_CloseEditTips"), MsgButton.CancelNoYes, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.System))
+                switch (MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("LearnToPractice_CloseEditTips"), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.System))
                 {
                     case MsgResult.Yes:
                         if (KnowledgeEditViewModel.Save())

@@ -237,7 +237,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register<object>(IntelligenceLearnTestMsg.MSG_LEARNTEST_SELECTEDBOOK, this.SelectedBook, this);
             //载入选择参考教材的窗口
             UserControl usercontrol = CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.Courseware.ICourcewareServiceFactory>().GetBookService().GetSwitchBookView(null, true, _currentSearchCondition);
-            AiPopupWin.Show(this.OwnWindowService.GetOwnWindow(), usercontrol, LanguageFactory.GetStringByKey("GlobalLanguage_PleaseSelectBook"), UIResources.Enums.ModelStatus.Noraml, true);
+            AiPopupWin.Show(this.OwnWindowService.GetOwnWindow(), usercontrol, LanguageFactory.GetStringByKey("GlobalLanguage_PleaseSelectBook"), UIResources.Enums.ModelStatus.Normal, true);
         }
 
         //参考自定义资料
@@ -248,7 +248,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             // The picker gets the same search condition as the list, so it opens filtered to the
             // teacher's current subject, grade and term.
             UserControl usercontrol = CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.Courseware.ICourcewareServiceFactory>().GetBookService().GetAddCustomizeBookView(CommonUIControl.BookCatalog.BookCatalogViewModel.GetInstance().RecentBooks, true, _currentSearchCondition);
-            AiPopupWin.Show(this.OwnWindowService.GetOwnWindow(), usercontrol, LanguageFactory.GetStringByKey("GlobalLanguage_AddCustomTextbooks"), UIResources.Enums.ModelStatus.Noraml, true);
+            AiPopupWin.Show(this.OwnWindowService.GetOwnWindow(), usercontrol, LanguageFactory.GetStringByKey("GlobalLanguage_AddCustomTextbooks"), UIResources.Enums.ModelStatus.Normal, true);
         }
 
         //删除智能学练
@@ -258,7 +258,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             if (theme == null) return;
 
             // Only an explicit Cancel stops the delete; any other result goes on to the request.
-            if (BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("LearnToPractice_DeleteIntelligenceLearnTestTip"), UIResources.Enums.MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), UIResources.Enums.ShowModes.ShowDialog) == UIResources.Enums.MsgResult.Cancel)
+            if (BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("LearnToPractice_DeleteIntelligenceLearnTestTip"), UIResources.Enums.MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), UIResources.Enums.ShowModes.ShowDialog) == UIResources.Enums.MsgResult.Cancel)
             {
                 return;
             }

@@ -325,7 +325,7 @@ namespace RalmeNix.Resource.ViewModel
       if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.CommonWindow)
       {
         AiPopupWin.Show(OwnWindowService.GetOwnWindow(), ssselector,
-          new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"), ModelStatus.ok, true, false, false, false);
+          new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"), ModelStatus.Ok, true, false, false, false);
         SingleStudentSelectorCloseEvent(ssselector);
       }
       else

@@ -1324,7 +1324,7 @@ namespace RalmeNix.TaskRecord.ViewModel
         private void DelSuggestCommandExecute(object obj)
         {
             // The confirmation comes before the type check, so any parameter shows the dialog.
-            if (MsgBoxService.ShowMsg(LanguageKeys.TaskRecord_DeterminedDelete, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showMode) == MsgResult.Cancel)
+            if (MsgBoxService.ShowMsg(LanguageKeys.TaskRecord_DeterminedDelete, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showMode) == MsgResult.Cancel)
             {
                 //取消
                 return;
@@ -1512,7 +1512,7 @@ namespace RalmeNix.TaskRecord.ViewModel
             // Any non-null value must be a bool.
             if (isShow == null || (bool)isShow)
             {
-                if (MsgBoxService.ShowMsg(LanguageKeys.TaskRecord_DetermineEnd, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModel) == MsgResult.Cancel)
+                if (MsgBoxService.ShowMsg(LanguageKeys.TaskRecord_DetermineEnd, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModel) == MsgResult.Cancel)
                 {
                     return;
                 }

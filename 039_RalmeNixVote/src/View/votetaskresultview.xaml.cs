@@ -559,7 +559,7 @@ namespace RalmeNix.Vote.View
         {
             // Restart clears the votes already sent, so it asks first; Cancel leaves everything
             // unchanged.
-            if (MsgBoxService.ShowMsg("将清空已提交信息，是否继续?", MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
+            if (MsgBoxService.ShowMsg("将清空已提交信息，是否继续?", MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
                 return;
 
             //先判断基站是否连接

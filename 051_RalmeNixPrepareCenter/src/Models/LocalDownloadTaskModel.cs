@@ -275,7 +275,7 @@ namespace RalmeNix.PrepareCenter.Models
                     {
                         resourceName = ResourceName;
                     }
-                    BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg("【"+resourceName + "】"+LanguageFactory.GetStringByKey("PrepareCenter_RedownloadFailed"),LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Ok);
+                    BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg("【"+resourceName + "】"+LanguageFactory.GetStringByKey("PrepareCenter_RedownloadFailed"),LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OK);
                 }
                 Log.Write(Log.LogType.Error, s, "资源本地下载失败", "");
                 DownloadState = LocalDownloadState.DownloadFailed;

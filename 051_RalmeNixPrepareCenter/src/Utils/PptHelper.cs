@@ -611,7 +611,7 @@ namespace RalmeNix.PrepareCenter.Utils
             }
             else
             {
-                if (MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.PrepareCenter_DeletePPT), currentCourseTaskRecordInfo.courseRecordName), UIResources.Enums.MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup) != UIResources.Enums.MsgResult.Cancel)
+                if (MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.PrepareCenter_DeletePPT), currentCourseTaskRecordInfo.courseRecordName), UIResources.Enums.MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup) != UIResources.Enums.MsgResult.Cancel)
                 {
                     var lessonPackageInfo = currentResourceInfo.primaryObject as LessonPackageInfo;
                     var lessonResourceInfo = currentCourseTaskRecordInfo.primaryObject as LessonResourceInfo;
@@ -647,7 +647,7 @@ namespace RalmeNix.PrepareCenter.Utils
             }
             else
             {
-                if (MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.PrepareCenter_DeletePPT), attachment.courseRecordName), UIResources.Enums.MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup) != UIResources.Enums.MsgResult.Cancel)
+                if (MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.PrepareCenter_DeletePPT), attachment.courseRecordName), UIResources.Enums.MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup) != UIResources.Enums.MsgResult.Cancel)
                 {
                     var lessonPackageInfo = lessonPackage.PrimaryObject as LessonPackageInfo;
                     var lessonResourceInfo = attachment.PrimaryObject as LessonResourceInfo;

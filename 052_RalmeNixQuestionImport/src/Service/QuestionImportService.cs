@@ -40,7 +40,7 @@ namespace RalmeNix.QuestionImport.Service
             {
                 // Another import is running; continuing cancels it through the message below, and
                 // cancelling leaves it running.
-                var result = MsgBoxService.ShowMsg("有word文档正在导入，请确认是否导入？", MsgButton.OKCancel, owner, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Ok);
+                var result = MsgBoxService.ShowMsg("有word文档正在导入，请确认是否导入？", MsgButton.OkCancel, owner, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OK);
                 if (result == MsgResult.Cancel)
                 {
                     return;

@@ -388,7 +388,7 @@ namespace RalmeNix.Paper.Function
             {
                 MsgBoxService.ShowPopupMsg(
             GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_MediaFailed,
-            GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_NotUploadFile, UIResources.Enums.MessageImage.Warning);
+            GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_NotUploadFile, UIResources.Enums.MessageImage.Warn);
             }
             return null;
         }
@@ -465,7 +465,7 @@ namespace RalmeNix.Paper.Function
             {
                 MsgBoxService.ShowPopupMsg(
             GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_MediaFailed,
-            GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_NotUploadFile, UIResources.Enums.MessageImage.Warning);
+            GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_NotUploadFile, UIResources.Enums.MessageImage.Warn);
             }
             return null;
         }
@@ -557,7 +557,7 @@ namespace RalmeNix.Paper.Function
                     if (!addService.GetJsonData(req, out resp, true))
                     {
                         MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.Paper_FailedToModify,
-                            Language.LanguageFactory.LanguageKeys.Paper_FailedToModify, UIResources.Enums.MessageImage.Warning, false);
+                            Language.LanguageFactory.LanguageKeys.Paper_FailedToModify, UIResources.Enums.MessageImage.Warn, false);
                     }
                     //试题导入成功
                     if (resp.questionIdList != null)
@@ -598,7 +598,7 @@ namespace RalmeNix.Paper.Function
                     if (!service.GetJsonData(questionAddReq, out questionAddResp, true))
                     {
                         MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.Paper_FailedImportQuestion,
-                            Language.LanguageFactory.LanguageKeys.Paper_FailedImportQuestion, UIResources.Enums.MessageImage.Warning, false);
+                            Language.LanguageFactory.LanguageKeys.Paper_FailedImportQuestion, UIResources.Enums.MessageImage.Warn, false);
                         return null;
                     }
                     if (questionAddResp.questionList != null && questionAddResp.questionList.Count > 0)
@@ -613,7 +613,7 @@ namespace RalmeNix.Paper.Function
             }
             catch
             {
-                MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.Paper_FailedImportQuestion, Language.LanguageFactory.LanguageKeys.Paper_FailedImportQuestion, UIResources.Enums.MessageImage.Warning, false);
+                MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.Paper_FailedImportQuestion, Language.LanguageFactory.LanguageKeys.Paper_FailedImportQuestion, UIResources.Enums.MessageImage.Warn, false);
                 return null;
             }
             // Rebuilds the input order: the i-th edited question takes the i-th modify id and the

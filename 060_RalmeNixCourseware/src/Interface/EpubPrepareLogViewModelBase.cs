@@ -227,21 +227,21 @@ namespace RalmeNix.Courseware.Interface
         public MsgResult AlertMessage(NeedSaveType eNst)
         {
             // NO here lets the caller close without a prompt.
-            if(eNst == NeedSaveType.Non) return MsgResult.NO;
+            if(eNst == NeedSaveType.Non) return MsgResult.No;
 
             if (eNst == NeedSaveType.SaveCatalog)
             {
                 string strMsg = RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_ConfirmSaveCatalog;
-                MsgResult msgResult = MsgBoxService.ShowMsg(strMsg, MsgButton.YESNOCANCEL, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgResult msgResult = MsgBoxService.ShowMsg(strMsg, MsgButton.YesNoCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return msgResult;
             }
             else if (eNst == NeedSaveType.SaveRes || eNst == NeedSaveType.SaveResAndCatalog)
             {
                 string strMsg = RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_ConfirmSaveCourseWare;
-                MsgResult msgResult = MsgBoxService.ShowMsg(strMsg, MsgButton.YESNOCANCEL, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgResult msgResult = MsgBoxService.ShowMsg(strMsg, MsgButton.YesNoCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return msgResult;
             }
-            return MsgResult.NO;
+            return MsgResult.No;
         }
         #endregion
         #region ClearData
@@ -823,17 +823,17 @@ namespace RalmeNix.Courseware.Interface
 
             switch (AlertMessage(eNst))
             {
-                case MsgResult.YES:
+                case MsgResult.Yes:
                     // YES starts the save and cancels this close. CloseAuto records that the close
                     // was requested, and ClearData clears it again.
                     OnSaveCourseWareCommand.Execute(null);
                     CloseAuto = true;
                     e.Cancel = true;
                     break;
-                case MsgResult.NO:
+                case MsgResult.No:
                     e.Cancel = false;
                     break;
-                case MsgResult.CANCEL:
+                case MsgResult.Cancel:
                     e.Cancel = true;
                     break;
             }

@@ -1322,7 +1322,7 @@ namespace RalmeNix.Courseware.View
                         this.ViewModel.OnSaveCourseWareCommand.Execute(null);
                     return false;
                 }
-                var ret1 = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_OpenCourseWare, MsgButton.OKCancel,
+                var ret1 = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_OpenCourseWare, MsgButton.OkCancel,
                     Application.Current.MainWindow, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (ret1 == MsgResult.OK)
                     return false;

@@ -1217,7 +1217,7 @@ namespace RalmeNix.Courseware.View
          {
             if (ViewModel.NeedSaveRes(true))
             {
-               MsgResult ret = MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_SaveCourseWareFirst, MsgButton.OKCancel, Application.Current.MainWindow, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Stay);
+               MsgResult ret = MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_SaveCourseWareFirst, MsgButton.OkCancel, Application.Current.MainWindow, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Stay);
                if (ret == MsgResult.Cancel) return false;
                if (ret == MsgResult.OK) ViewModel.OnSaveCourseWareCommand.Execute(null);
                return false;

@@ -693,7 +693,7 @@ namespace RalmeNix.Courseware.View
         private bool DeleteSelectedBook(RalmeNix.JsonModel.ResourceOperate.getResourceList.resource content, string bookId)
         {
             // Cancel returns false before any request is built, so nothing is sent.
-            var result = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("CourseWare_ConfirmDeleteBook"), RalmeNix.UIResources.Enums.MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.POP);
+            var result = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("CourseWare_ConfirmDeleteBook"), RalmeNix.UIResources.Enums.MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.POP);
             SubContentTypeEnum typeEnum = default(SubContentTypeEnum);
             if (result == RalmeNix.UIResources.Enums.MsgResult.Cancel)
                 return false;

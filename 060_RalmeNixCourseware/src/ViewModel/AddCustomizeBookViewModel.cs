@@ -982,7 +982,7 @@ namespace RalmeNix.Courseware.ViewModel
                 return;
             }
             
-            MsgResult result = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_ConfirmDeleteBook), MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+            MsgResult result = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_ConfirmDeleteBook), MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             if (result == MsgResult.Cancel) return;
             var req = new DeleteUserDefinedBookReq();
             req.bookId = book.bookId;

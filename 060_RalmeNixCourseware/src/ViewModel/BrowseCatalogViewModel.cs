@@ -236,7 +236,7 @@ namespace RalmeNix.Courseware.ViewModel
             // Cancel falls through and closes without saving.
             if (SaveButtonEnable)
             {
-                MsgResult msgResult = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_ConfirmUpdateBook, MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.ShowDlg);
+                MsgResult msgResult = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_ConfirmUpdateBook, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.ShowDlg);
                 if (msgResult == MsgResult.OK)
                 {
                     SaveBookCommandExecute();

@@ -364,7 +364,7 @@ namespace RalmeNix.Courseware.ViewModel
         {
             if (oCatalog.storageResourceList != null && oCatalog.storageResourceList.Count > 0)
             {
-                var msgStatus = MsgBoxService.ShowMsg(LanguageKeys.CourseWare_ConfirmDeleteCatalog, MsgButton.OKCancel, GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                var msgStatus = MsgBoxService.ShowMsg(LanguageKeys.CourseWare_ConfirmDeleteCatalog, MsgButton.OkCancel, GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (msgStatus != MsgResult.OK)
                     return;
             }

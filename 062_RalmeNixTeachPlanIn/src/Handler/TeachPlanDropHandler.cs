@@ -72,7 +72,7 @@ namespace RalmeNix.TeachPlanIn.Handler
                 if (targetCollection != null && targetCollection.Any(o => o.LinkType == sourceItem.LinkType))
                 {
                     if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TeachPlanIn_ConfirmCite,
-                            MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) ==
+                            MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) ==
                         MsgResult.Cancel)
                     {
                         // Leaving NotHandled false tells the drag library that the drop is

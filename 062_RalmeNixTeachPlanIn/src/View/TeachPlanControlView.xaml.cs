@@ -179,7 +179,7 @@ namespace RalmeNix.TeachPlanIn.View
             // keeps the panel open. Any other result lets the close go ahead.
             switch (result)
             {
-                case MsgResult.Ok:
+                case MsgResult.OK:
                     e.Cancel = true;
                     return;
                 case MsgResult.No:

@@ -94,7 +94,7 @@ namespace RalmeNix.TeachPlanIn.View
             {
                 // The save prompt appears only when the current plan has edits and the view is
                 // editable. The switch to choosing another plan happens whatever the answer.
-                if (MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("TeachPlanIn_SaveTip"), MsgButton.YESNO,
+                if (MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("TeachPlanIn_SaveTip"), MsgButton.YesNo,
                     GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                     ShowModes.TextAndImage) == MsgResult.Yes)
                 {
@@ -122,14 +122,14 @@ namespace RalmeNix.TeachPlanIn.View
         {
             // Auto-set fills the plan from the template. Answering No leaves everything as it is,
             // and nothing is saved.
-            if (MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("TeachPlanIn_NewTeachPlanAutosetTips"), MsgButton.YESNO,
+            if (MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("TeachPlanIn_NewTeachPlanAutosetTips"), MsgButton.YesNo,
                 GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                 ShowModes.TextAndImage) == MsgResult.No)
                 return;
             // 保存修改
             if (TeachPlanCtl.IsModified)
             {
-                if (MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("TeachPlanIn_SaveTip"), MsgButton.YESNO,
+                if (MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("TeachPlanIn_SaveTip"), MsgButton.YesNo,
                     GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                     ShowModes.TextAndImage) == MsgResult.Yes)
                 {
@@ -338,7 +338,7 @@ namespace RalmeNix.TeachPlanIn.View
             // the view model is disposed even then. Any other answer closes and disposes.
             switch (result)
             {
-                case MsgResult.Ok:
+                case MsgResult.OK:
                     e.Cancel = true;
                     return;
                 case MsgResult.Yes:// 保存

@@ -514,7 +514,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary
             }
             else
             {
-                MsgBoxService.ShowPopupMsg(errorMessage, errorMessage, MessageImage.NONE, false);
+                MsgBoxService.ShowPopupMsg(errorMessage, errorMessage, MessageImage.None, false);
             }
         }
 

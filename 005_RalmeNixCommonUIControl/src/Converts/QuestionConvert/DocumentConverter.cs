@@ -39,7 +39,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                 catch (Exception)
                 {
                     // A parse failure shows a message box with no timeout and then returns null.
-                    MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.CommonUIControl_TranslatFailed, UIResources.Enums.MsgButton.Ok, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.WithoutTimeout);
+                    MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.CommonUIControl_TranslatFailed, UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.WithoutTimeout);
                 }
             }
             return null;

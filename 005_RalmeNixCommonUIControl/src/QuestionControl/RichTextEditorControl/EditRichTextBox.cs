@@ -592,12 +592,12 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 // IndexOf > 0 treats a "<Table" at position 0 as absent.
                 if (bCheck && pasteValue.IndexOf("<Table") > 0)
                 {
-                    MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteNotTable, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteLimit, MessageImage.Warning);
+                    MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteNotTable, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteLimit, MessageImage.Warn);
                     return;
                 }
                 if (!this._isCanInsertTable && pasteValue.IndexOf("<Table") > 0)
                 {
-                    MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteNotTable, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteLimit, MessageImage.Warning);
+                    MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteNotTable, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteLimit, MessageImage.Warn);
                     return;
                 }
 
@@ -623,7 +623,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             catch (Exception ex)
             {
                 Clipboard.Clear();
-                MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PaseError, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_SaveFailed, MessageImage.Warning);
+                MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PaseError, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_SaveFailed, MessageImage.Warn);
                 Log.Write(Log.LogType.Error, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_SaveClipboardData + "\n" + ex.Message, "", "");
             }
         }

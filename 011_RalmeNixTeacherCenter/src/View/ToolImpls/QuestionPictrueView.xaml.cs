@@ -79,7 +79,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             // opened to add a class test.
             if (e.KeyStates == (Keyboard.GetKeyStates(Key.Escape)))
             {
-                if (MsgBoxService.ShowMsg(_addNewClassTest? LanguageFactory.GetStringByKey("TeacherCenter_ExitClassTest"): LanguageFactory.GetStringByKey("TeacherCenter_ExitClassQuestion"), MsgButton.YesOrNo, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.FullScreen) == MsgResult.OK)
+                if (MsgBoxService.ShowMsg(_addNewClassTest? LanguageFactory.GetStringByKey("TeacherCenter_ExitClassTest"): LanguageFactory.GetStringByKey("TeacherCenter_ExitClassQuestion"), MsgButton.YesNo, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.FullScreen) == MsgResult.OK)
                 {
                     Close();
                 }

@@ -1126,7 +1126,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
         {
             if (!string.IsNullOrEmpty(message))
             {
-                MsgBoxService.ShowMsg(message, MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.ShowMsg(message, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
         }
 

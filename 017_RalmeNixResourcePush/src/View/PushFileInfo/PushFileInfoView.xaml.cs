@@ -113,7 +113,7 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
                             else
                             {
                                 ////获取资源失败
-                                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(info, RalmeNix.UIResources.Enums.MsgButton.OK_CANCEL,
+                                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(info, RalmeNix.UIResources.Enums.MsgButton.OkCancel,
                                                                   LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"));
                             }
                         }

@@ -113,7 +113,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             // opens.
             if (StudentList.Count(o => o.IsChoice) != 2)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_Select2Students"), MsgButton.Ok,
+                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_Select2Students"), MsgButton.OK,
                     LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
@@ -189,7 +189,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                 if (StudentList == null || !StudentList.Any(o => o.studentId.Equals(SelStudent.studentId)) ||
                     !StudentList.Any(o => o.studentId.Equals(RatioStudent.studentId)))
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("ResourcePush_DataChanged"), MsgButton.Ok,
+                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("ResourcePush_DataChanged"), MsgButton.OK,
                         LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return false;
                 }

@@ -342,7 +342,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().
                     NotifyColleagues(PushMsg.MSG_DownComplate);
                 MsgBoxService.MsgBoxService.ShowMsg(ResourcePushLanguageFactory.LanguageKeys.ResourcePush_NoRandom,
-                    MsgButton.Ok,
+                    MsgButton.OK,
                     GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AddInType);
                 return;
             }

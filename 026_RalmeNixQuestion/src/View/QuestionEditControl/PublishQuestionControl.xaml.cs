@@ -881,7 +881,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
             if (PublishQuestionVm.ThisQuestion == null)
                 return;
             if  (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.msg_QuestionClear, 
-                UIResources.Enums.MsgButton.OKCancel, 
+                UIResources.Enums.MsgButton.OkCancel, 
                 GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) != UIResources.Enums.MsgResult.OK)
             {
                 return;

@@ -820,7 +820,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
             if (pptinfo == null)
                 return;
             var title = LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
-            var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Lesson_ConfirmDeletePPT"), MsgButton.OKCancel, title, ShowModes.Confirm);
+            var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Lesson_ConfirmDeletePPT"), MsgButton.OkCancel, title, ShowModes.Confirm);
             // Only an explicit Cancel stops the delete; any other result goes ahead.
             if (result == MsgResult.Cancel)
                 return;
@@ -949,7 +949,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
             if (btnSp.Name.Equals("spUp2"))
             {
                 var title = LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
-                var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Lesson_ConfirmImportTeachPlan"), MsgButton.OKCancel, title, ShowModes.Confirm);
+                var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Lesson_ConfirmImportTeachPlan"), MsgButton.OkCancel, title, ShowModes.Confirm);
                 if (result == MsgResult.Cancel)
                     return;
             }

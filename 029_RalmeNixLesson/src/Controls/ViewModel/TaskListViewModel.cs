@@ -579,7 +579,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 // and nothing opens.
                 if(taskTypeList.Count<=0)
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Lesson_TaskTypeNotAvailable"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.SHOWDIALOG);
+                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Lesson_TaskTypeNotAvailable"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.ShowDialog);
                     return;
                 }
 
@@ -613,7 +613,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 {
                     var title = LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
                     var content = LanguageFactory.GetStringByKey("GlobalLanguage_TaskPublishedContinueEdit");
-                    if (MsgBoxService.ShowMsg(content, MsgButton.OKCancel, title, ShowModes.SHOWDIALOG) == MsgResult.Cancel)
+                    if (MsgBoxService.ShowMsg(content, MsgButton.OkCancel, title, ShowModes.ShowDialog) == MsgResult.Cancel)
                         return;
                 }
                 ShowTask(sender, task, AddinService.Enum.TeachTask.TeachTaskShowType.Edit);
@@ -813,7 +813,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
             // Cancel stops the delete.
             if ((taskData.status == "2") || (taskData.status == "3") || (taskData.status == "4"))
                 content = LanguageFactory.GetStringByKey("GlobalLanguage_TaskPublishedCheckDelete");
-            if (MsgBoxService.ShowMsg(content, MsgButton.OKCancel, title, ShowModes.SHOWDIALOG) == MsgResult.Cancel)
+            if (MsgBoxService.ShowMsg(content, MsgButton.OkCancel, title, ShowModes.ShowDialog) == MsgResult.Cancel)
                 return;
 
             var reqdata = new DeleteTaskReq { courseTaskId = taskData.courseTaskId };

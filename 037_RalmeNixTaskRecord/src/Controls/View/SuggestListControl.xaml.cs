@@ -328,7 +328,7 @@ namespace RalmeNix.TaskRecord.Controls.View
         {
             // The user confirms before anything is checked or raised; Cancel stops here without
             // touching the list.
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_DeleteComment"), MsgButton.OkAndCancel,
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_DeleteComment"), MsgButton.OkCancel,
                 LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OnlyOneButton) == MsgResult.Cancel)
             {
                 return;

@@ -367,7 +367,7 @@ namespace RalmeNix.TaskRecord.Controls.View
         {
             // Asks for confirmation before anything else, so the prompt appears even if sender is
             // not a Button.
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_DeleteComment"), MsgButton.OKCancel,
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_DeleteComment"), MsgButton.OkCancel,
                     LanguageFactory.GetStringByKey("GlobalLanguage_Prompt")) ==
                 MsgResult.Cancel)
             {

@@ -407,7 +407,7 @@ namespace RalmeNix.TaskRecord.View.Examination
             // At least one of standard answer, marks or analysis has to be sent back.
             if (!PapperBackControl.StandardSelected && !PapperBackControl.MarkSelected && !PapperBackControl.AnalyseSelected)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SelectSendBackContent"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Model);
+                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SelectSendBackContent"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
                 return;
             }
 
@@ -419,7 +419,7 @@ namespace RalmeNix.TaskRecord.View.Examination
             else
             {
                 // tmpDt is inserted into the localized failure text.
-                MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_SendBackFail"), tmpDt), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Model);
+                MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_SendBackFail"), tmpDt), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
             }
         }
 

@@ -159,7 +159,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             // does nothing else.
             if (Student4GroupList.Count(o => o.IsChecked) != 2)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_Select2Students"), MsgButton.OKOnly, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_Select2Students"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             QuestionRatioParam questionRatioParam = new QuestionRatioParam { PublishId = _taskRecord.courseRecordId, ClassId = _taskRecord.classId };
@@ -181,7 +181,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                    || groupInfoList[0].student4GroupList[0].paperLevelList[0].questionResultNumInfoList.Count <= 0
                    || groupInfoList[0].student4GroupList[0].paperLevelList[0].questionResultNumInfoList[0] == null)
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_PaperDataException"), MsgButton.OKOnly, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_PaperDataException"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
                 if (!string.IsNullOrEmpty(groupInfoList[0].student4GroupList[0].paperLevelList[0].questionResultNumInfoList[0].childId))

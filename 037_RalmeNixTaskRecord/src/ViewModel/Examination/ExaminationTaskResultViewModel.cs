@@ -452,7 +452,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             // untouched.
             if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Client)
             {
-                if (MsgBoxService.ShowMsg(TaskRecordLanguageFactory.LanguageKeys.TaskRecord_EndExercise, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Client) ==
+                if (MsgBoxService.ShowMsg(TaskRecordLanguageFactory.LanguageKeys.TaskRecord_EndExercise, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Client) ==
                     MsgResult.Cancel)
                 {
                     return;
@@ -460,7 +460,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             }
             else
             {
-                if (MsgBoxService.ShowMsg(TaskRecordLanguageFactory.LanguageKeys.TaskRecord_EndExercise, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Server) ==
+                if (MsgBoxService.ShowMsg(TaskRecordLanguageFactory.LanguageKeys.TaskRecord_EndExercise, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Server) ==
                     MsgResult.Cancel)
                 {
                     return;

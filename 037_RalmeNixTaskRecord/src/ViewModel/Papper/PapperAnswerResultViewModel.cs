@@ -1659,7 +1659,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach)
             {
                 if (MsgBoxService.MsgBoxService.ShowMsg(errStr,
-                    MsgButton.OKCancel) ==
+                    MsgButton.OkCancel) ==
                     MsgResult.Cancel)
                 {
                     return;
@@ -1667,7 +1667,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             }
             else
             {
-                if (MsgBoxService.MsgBoxService.ShowMsg(errStr, MsgButton.OKCancel, ShowModes.Prepare) ==
+                if (MsgBoxService.MsgBoxService.ShowMsg(errStr, MsgButton.OkCancel, ShowModes.Prepare) ==
                     MsgResult.Cancel)
                 {
                     return;

@@ -735,7 +735,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
             // On the blackboard the popup is modal, so the close handler is called directly after
             // it returns. In Teach mode the selector is non-modal and reports through CloseEvent.
             if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.WorkBlackBoard) {
-                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), singleStudentSelector, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"), ModelStatus.Modal, true);
+                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), singleStudentSelector, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"), ModelStatus.Model, true);
                 SingleStudentSelectorCloseEvent(singleStudentSelector);
             } else {
                 singleStudentSelector.CloseEvent += SingleStudentSelectorCloseEvent;
@@ -851,7 +851,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
             ShowModes showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach
                                       ? ShowModes.Modal
                                       : ShowModes.Tip;
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"), MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), showModes) == MsgResult.Cancel) {
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), showModes) == MsgResult.Cancel) {
                 return;
             }
             DeletePrepareLessonResultReplyReq req = new DeletePrepareLessonResultReplyReq {

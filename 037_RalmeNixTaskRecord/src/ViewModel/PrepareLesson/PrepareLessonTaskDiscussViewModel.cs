@@ -631,7 +631,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                             : ShowModes.Inside_LessonPlay;
                         if (MsgBoxService.ShowMsg(
                             LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteDiscuss"),
-                            MsgButton.OKCancel,
+                            MsgButton.OkCancel,
                             LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"),
                                showModes) 
                             == MsgResult.Cancel)
@@ -874,7 +874,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                             ? ShowModes.Outside_Teach
                             : ShowModes.Inside_LessonPlay;
                         if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"),
-                            MsgButton.OKCancel,
+                            MsgButton.OkCancel,
                             LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"),
                             showModes) == MsgResult.Cancel)
                         {

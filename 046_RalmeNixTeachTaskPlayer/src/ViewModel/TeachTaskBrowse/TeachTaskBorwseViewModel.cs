@@ -137,7 +137,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                 if (CurrentTeachTaskInfo.Status == "2" || CurrentTeachTaskInfo.Status == "3" || CurrentTeachTaskInfo.Status == "4")
                 {
                     string title = LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
-                    if (BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_TaskPublishedContinueEdit"), MsgButton.OKCancel, title, ShowModes.Topmost) == MsgResult.Cancel)
+                    if (BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_TaskPublishedContinueEdit"), MsgButton.OkCancel, title, ShowModes.TopMost) == MsgResult.Cancel)
                     {
                         return;
                     }

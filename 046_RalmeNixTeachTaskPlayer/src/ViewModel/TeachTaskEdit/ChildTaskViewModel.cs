@@ -313,7 +313,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 // matched by ContentNo plus SubContentType.
                 if (CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos.Any(ao => ao.IsResourceGroup))
                 {
-                    var msgResult =    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TeachTaskPlayer_ConfirmDeleteResTask"), MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"),ShowModes.OnlyOne);
+                    var msgResult =    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TeachTaskPlayer_ConfirmDeleteResTask"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"),ShowModes.OnlyOne);
                     // When the dialog returns Missing, the whole delete is abandoned. Any other
                     // answer than Yes still removes the resource from the task lists below, but
                     // the groups are left untouched.

@@ -1608,12 +1608,12 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             {
                 var taskTypeNotSameTips = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskTypeNotSameTips);
                 var taskName = taskInfo.TeachChildTaskInfos[0].TeachTaskType.GetTeachTaskNameByTeachTaskType();
-                var rst = MsgBoxService.ShowMsg(string.Format(taskTypeNotSameTips, taskName), MsgButton.YesNoCancle, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                var rst = MsgBoxService.ShowMsg(string.Format(taskTypeNotSameTips, taskName), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
                 if (rst == MsgResult.Yes)
                 {
                     taskInfo.TeachTaskType = taskInfo.TeachChildTaskInfos[0].TeachTaskType;
                 }
-                else if (rst == MsgResult.Cancle)
+                else if (rst == MsgResult.Cancel)
                 {
                     return;
                 }
@@ -1905,12 +1905,12 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             {
                 var taskTypeSameTips = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskTypeNotSameTips);
                 var taskName = taskInfo.TeachChildTaskInfos[0].TeachTaskType.GetTeachTaskNameByTeachTaskType();
-                var rst = MsgBoxService.ShowMsg(string.Format(taskTypeSameTips, taskName), MsgButton.YesNoCancle, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                var rst = MsgBoxService.ShowMsg(string.Format(taskTypeSameTips, taskName), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
                 if (rst == MsgResult.Yes)
                 {
                     taskInfo.TeachTaskType = taskInfo.TeachChildTaskInfos[0].TeachTaskType;
                 }
-                else if (rst == MsgResult.Cancle)
+                else if (rst == MsgResult.Cancel)
                 {
                     return false;
                 }
@@ -1982,7 +1982,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             }
             else if (ChildTaskViewModels[0].CurrentTeachChildTaskInfo.Resources.Count > 0 || ChildTaskViewModels[0].CurrentTeachChildTaskInfo.Papers.Count > 0 || ChildTaskViewModels[0].CurrentTeachChildTaskInfo.Videos.Count > 0)
             {                
-                if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_ConfirmSwitchType), MsgButton.YesNoCancle, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt)) == MsgResult.Yes)//存在子任务数据的提示
+                if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_ConfirmSwitchType), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt)) == MsgResult.Yes)//存在子任务数据的提示
                 {
                     TeachTaskType = typemodel.TeachTaskType;
                     foreach (var taskTypeSelecteModel in TaskTypeSelecteModels.Where(taskTypeSelecteModel => taskTypeSelecteModel.TeachTaskType != typemodel.TeachTaskType))

@@ -314,7 +314,7 @@ namespace RalmeNix.PrepareCenter.View.AppBox
                 new Thickness(0),
 
                 "",
-                UIResources.Enums.ModelStatus.NONE,
+                UIResources.Enums.ModelStatus.None,
                 false,
                 false,
                 false,

@@ -84,7 +84,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
                 switch (tags)
                 {
                     case "DelGroupDetail":
-                        if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_ConfirmDelete"), MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OwnerCenter) == MsgResult.OK)
+                        if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_ConfirmDelete"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OwnerCenter) == MsgResult.OK)
                         {
                             DelGroupInfo(record);
                         }

@@ -90,7 +90,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 			if (classGroupViewModel != null && !isChanging && classGroupViewModel.hasChange)
 			{
 				var msgResult = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.PrepareCenter_SaveConfigModify,
-					MsgButton.YesOrNo, LanguageFactory.GetStringByKey(@"GlobalLanguage_Prompt"));
+					MsgButton.YesNo, LanguageFactory.GetStringByKey(@"GlobalLanguage_Prompt"));
 				switch (msgResult)
 				{
 					case MsgResult.No:
@@ -341,7 +341,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 				if (viewModel.GroupList == null || viewModel.GroupList.Count > 1)
 				{
 					//已按{0}种类型分组，是否更改？
-					if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.PrepareCenter_GroupExist, MsgButton.OKOrCancel, LanguageFactory.GetStringByKey(@"GlobalLanguage_Prompt")) == MsgResult.Cancel)
+					if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.PrepareCenter_GroupExist, MsgButton.OkCancel, LanguageFactory.GetStringByKey(@"GlobalLanguage_Prompt")) == MsgResult.Cancel)
 					{
 						(sender as ComboBox).SelectedItem = e.RemovedItems[0];
 						isChanging = false;
@@ -375,7 +375,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 				//已分组,是否更改
 				if (viewModel.GroupList == null || viewModel.GroupList.Count > 1)
 				{
-					if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.PrepareCenter_GroupExist, MsgButton.OKOrCancel, LanguageFactory.GetStringByKey(@"GlobalLanguage_Prompt")) == MsgResult.Cancel)
+					if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.PrepareCenter_GroupExist, MsgButton.OkCancel, LanguageFactory.GetStringByKey(@"GlobalLanguage_Prompt")) == MsgResult.Cancel)
 					{
 						(sender as ComboBox).SelectedItem = e.RemovedItems[0];
 						isChanging = false;

@@ -204,7 +204,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
         private bool SaveConfigLanguageOption()
         {
             switch (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_cfgSaveSuccessReborn"),
-                MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt")))
+                MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt")))
             {
                 case MsgResult.Cancel:
                     return false;
@@ -413,7 +413,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
         {
             switch (
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_cfgSaveSuccessNotReborn"),
-                                      MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt")))
+                                      MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt")))
             {
                 case MsgResult.Cancel:
                     return false;

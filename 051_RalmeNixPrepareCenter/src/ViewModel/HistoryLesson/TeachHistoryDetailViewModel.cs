@@ -235,7 +235,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
         /// </summary>
         private void OnClearDataCommandExecute()
         {
-            var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_ConfirmClearTaskReplyData"), MsgButton.OKCancel);
+            var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_ConfirmClearTaskReplyData"), MsgButton.OkCancel);
             if (result != MsgResult.OK)
             {
                 return;

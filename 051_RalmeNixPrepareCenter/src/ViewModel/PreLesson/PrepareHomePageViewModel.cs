@@ -994,7 +994,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.AppMainPop);
                 return;
             }
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_ConfirmDeleteLessonpackage"), MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.AppMainPop) == MsgResult.Cancel)
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_ConfirmDeleteLessonpackage"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.AppMainPop) == MsgResult.Cancel)
             {
                 return;
             }
@@ -1259,7 +1259,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                 return;
             }
             string title = LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_TaskPublishedCheckDelete"), MsgButton.OKCancel, title, ShowModes.AppMainPop)
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_TaskPublishedCheckDelete"), MsgButton.OkCancel, title, ShowModes.AppMainPop)
                 == MsgResult.Cancel)
             {
                 return;

@@ -273,7 +273,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
 
         private void ClearGroupCommandExecute()
         {
-            if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.PrepareCenter_GroupClear, MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
+            if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.PrepareCenter_GroupClear, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
             {
                 return;
             }
@@ -830,7 +830,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
         {
             if (deleteGroup.studentInfoList != null && deleteGroup.studentInfoList.Count > 0)
             {
-                if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.PrepareCenter_StudentsExist, MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
+                if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.PrepareCenter_StudentsExist, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
                 {
                     return;
                 }

@@ -164,7 +164,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
                 {
                     //是否使用答题器模式
 
-                    MsgResult result = BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_SelectAnswerModelTip"),MsgButton.OKCancel,LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"));
+                    MsgResult result = BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_SelectAnswerModelTip"),MsgButton.OkCancel,LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"));
                     if (result == MsgResult.OK)
                     {
                         // Choosing OK saves answer mode as the default, so later clicks with a
@@ -246,7 +246,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
                         var unpublishedInfo = new UnpublishedInfo(item);
 
                         AiPopupWin.Show(Application.Current.MainWindow, unpublishedInfo,
-                            LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ModelStatus.Modal);
+                            LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ModelStatus.Model);
                     }
                 }
                 #endregion
@@ -262,7 +262,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
                 }, false);
                 if (isShow)
                 {
-                    AiPopupWin.Show(Application.Current.MainWindow, choseOtherTaskControl, LanguageFactory.GetStringByKey("PrepareCenter_ChoiceCourseware"), ModelStatus.Modal);
+                    AiPopupWin.Show(Application.Current.MainWindow, choseOtherTaskControl, LanguageFactory.GetStringByKey("PrepareCenter_ChoiceCourseware"), ModelStatus.Model);
                 }
 
                 var choseVm = choseOtherTaskControl.DataContext as ChoseOtherTaskViewModel;
@@ -316,7 +316,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
                 }, true);
                 if (isShow)
                 {
-                    AiPopupWin.Show(Application.Current.MainWindow, choseOtherTaskControl, LanguageFactory.GetStringByKey("PrepareCenter_ChoiceCourseware"), ModelStatus.Modal);
+                    AiPopupWin.Show(Application.Current.MainWindow, choseOtherTaskControl, LanguageFactory.GetStringByKey("PrepareCenter_ChoiceCourseware"), ModelStatus.Model);
                 }
 
                 var choseVm = choseOtherTaskControl.DataContext as ChoseOtherTaskViewModel;

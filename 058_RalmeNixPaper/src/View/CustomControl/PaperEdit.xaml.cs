@@ -176,7 +176,7 @@ namespace RalmeNix.Paper.View.CustomControl
             }
 
             // Only an explicit Cancel aborts the delete. Any other result goes ahead.
-            var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteQuestion"), MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OnlyMainWindow);
+            var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteQuestion"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OnlyMainWindow);
             if (result == MsgResult.Cancel)
             {
                 return;

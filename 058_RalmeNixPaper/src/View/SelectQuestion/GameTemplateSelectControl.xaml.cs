@@ -127,7 +127,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                     // switches at once.
                     if (QueryGameTemplateVm.SelectGameTemplateInfo != null && !string.IsNullOrEmpty(QueryGameTemplateVm.SelectGameTemplateInfo.templateId) && gameTemplate.templateId != QueryGameTemplateVm.SelectGameTemplateInfo.templateId && hasSelect)
                     {
-                        MsgResult msgResult = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.Paper_ReselectSelectedQuestion, MsgButton.OKCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Simple);
+                        MsgResult msgResult = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.Paper_ReselectSelectedQuestion, MsgButton.OkCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Simple);
                         if (msgResult == MsgResult.Cancel)
                         {
                             // On cancel, re-checks the previous template and unchecks the clicked

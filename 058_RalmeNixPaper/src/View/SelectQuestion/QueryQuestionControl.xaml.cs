@@ -999,7 +999,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             {
                 return;
             }
-            if (MsgBoxService.ShowMsg(RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("Paper_DeleteQuestionRecovered"), MsgButton.OKAndCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
+            if (MsgBoxService.ShowMsg(RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("Paper_DeleteQuestionRecovered"), MsgButton.OkCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
             {
                 return;
             }
@@ -1965,7 +1965,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 if (QueryQuestionVm.IsIntelligenceLearnTest && curQuestion != null && curQuestion.IsSelect &&
                 !questionView.CheckIsSupportIntelligenceLearnTest(qsEdit1))
                 {
-                    if (MsgBoxService.ShowMsg(RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_EditLearnTestQuestionTips"), MsgButton.YesAndNo,
+                    if (MsgBoxService.ShowMsg(RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_EditLearnTestQuestionTips"), MsgButton.YesNo,
                         RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Yes)
                     {
                         _isDeleteAfterSave = true;

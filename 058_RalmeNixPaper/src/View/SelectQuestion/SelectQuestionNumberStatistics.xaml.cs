@@ -136,7 +136,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             //删除含有题目的层级弹出提示操作
             if (ValidationLeveledContainQuestion(paperLevel))
             {
-                if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("msg_LayerDelete"), MsgButton.OKCancel,
+                if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("msg_LayerDelete"), MsgButton.OkCancel,
                         LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal) == MsgResult.Cancel)
                     return;
             }

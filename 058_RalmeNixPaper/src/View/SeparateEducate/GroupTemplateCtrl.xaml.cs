@@ -436,7 +436,7 @@ namespace RalmeNix.Paper.View.SeparateEducate
         private void BtnDelete_OnClick(object sender, RoutedEventArgs e)
         {
             ///弹出提示
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Paper_AlertMsg122"), MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Dialog) != MsgResult.OK)
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Paper_AlertMsg122"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Dialog) != MsgResult.OK)
             {
                 return;
             }

@@ -149,7 +149,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             //若切换组卷方式，提示当前有条件，切换组卷方式会清空
             if (_vm.CurrentConditions.IsNotEmpty() || (vm != null && vm.ConditionList.IsNotEmpty()))
             {
-                var result = MsgBoxService.ShowMsg("切换组卷方式将清空你的当前设置，是否继续", MsgButton.OKCancel, "提示");
+                var result = MsgBoxService.ShowMsg("切换组卷方式将清空你的当前设置，是否继续", MsgButton.OkCancel, "提示");
                 if (result == MsgResult.Cancel)
                 {
                     // Cancel puts the radio buttons back as they were before the click; both are
@@ -195,7 +195,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             //若切换组卷方式，提示当前有条件，切换组卷方式会清空
             if (_vm.CurrentConditions.IsNotEmpty() || (vm != null && vm.ConditionList.IsNotEmpty()))
             {
-                var result = MsgBoxService.ShowMsg("切换组卷方式将清空你的当前设置，是否继续", MsgButton.OKCancel, "提示");
+                var result = MsgBoxService.ShowMsg("切换组卷方式将清空你的当前设置，是否继续", MsgButton.OkCancel, "提示");
                 if (result == MsgResult.Cancel)
                 {
                     AiRadCatalog.IsChecked = false;
@@ -426,7 +426,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                 //与上次选择的书不一致，且存在选择的题   弹窗提示用户选择是否清空上次选择的条件 草稿箱没有记录此位置
                 if(_vm.IsBookChanged(node,vm.ConditionList))
                 {
-                    var result = MsgBoxService.ShowMsg("切换书本将清空你的当前设置，是否继续", MsgButton.OKCancel, "提示");
+                    var result = MsgBoxService.ShowMsg("切换书本将清空你的当前设置，是否继续", MsgButton.OkCancel, "提示");
                     if (result == MsgResult.Cancel)
                     {
                         // Cancel undoes the check the click has just made, so the earlier book

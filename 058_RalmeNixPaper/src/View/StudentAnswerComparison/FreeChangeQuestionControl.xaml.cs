@@ -392,7 +392,7 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
             if (null == PaperDetailVm.PaperInfo || null == PaperDetailVm.PaperInfo.paperLevelList ||
                 PaperDetailVm.PaperInfo.paperLevelList.Count <= 0)
             {
-                MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OKOnly);
+                MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OK);
                 return;
             }
 
@@ -414,14 +414,14 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
             }
             if (questionDetailList.Count <= 0)
             {
-                MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OKOnly);
+                MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OK);
                 return;
             }
             // This check is still needed because questions in levels or pages not currently shown
             // count as well.
             if (questionDetailList.Count > 1)
             {
-                MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseSelectOnlyQuestion, MsgButton.OKOnly);
+                MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseSelectOnlyQuestion, MsgButton.OK);
                 return;
             }
 

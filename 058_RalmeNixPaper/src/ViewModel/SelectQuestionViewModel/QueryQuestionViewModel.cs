@@ -2376,7 +2376,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                     bool flag = false;
                     switch (MsgBoxService
                         .MsgBoxService
-                        .ShowMsg(LanguageKeys.Paper_EmptyTheSelectedQuestions, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt))
+                        .ShowMsg(LanguageKeys.Paper_EmptyTheSelectedQuestions, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt))
                     {
                         case MsgResult.OK:
                             flag = true;

@@ -490,7 +490,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 return;
             }
             MsgResult isOk = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("Paper_DeleteQuestionSelected"),
-                            RalmeNix.UIResources.Enums.MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                            RalmeNix.UIResources.Enums.MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             if (isOk == MsgResult.No)
             {
                 return;
@@ -558,7 +558,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 MsgResult isOk = MsgBoxService.ShowMsg(
                     String.Format(LanguageFactory.LanguageKeys.Paper_DeleteThoseQuestions,
                                   tip, selectQuestionInfo.QuestionTypeName),
-                    RalmeNix.UIResources.Enums.MsgButton.OKCancel,
+                    RalmeNix.UIResources.Enums.MsgButton.OkCancel,
                     GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (isOk == MsgResult.No)
                 {

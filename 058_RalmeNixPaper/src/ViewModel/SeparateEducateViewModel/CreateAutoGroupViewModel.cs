@@ -147,13 +147,13 @@ namespace RalmeNix.Paper.ViewModel.SeparateEducateViewModel
             {
                 if (obj != null && obj.serverResult != null && !string.IsNullOrEmpty(obj.serverResult.resultMessage))
                 {
-                    MsgBoxService.ShowMsg(obj.serverResult.resultMessage, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(obj.serverResult.resultMessage, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 }
                 else
                 {
                     // When the call fails with no server message, ex is read here without a null
                     // check.
-                    MsgBoxService.ShowMsg(ex.Message, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(ex.Message, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 }
                 
             }
@@ -238,7 +238,7 @@ namespace RalmeNix.Paper.ViewModel.SeparateEducateViewModel
         /// </summary>
         private void DeleteGroupRecord()
         {
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Paper_AlertMsg124"), MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.OK)
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Paper_AlertMsg124"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.OK)
             {
                 if (string.IsNullOrEmpty(AutoGroupId))
                 {
@@ -268,11 +268,11 @@ namespace RalmeNix.Paper.ViewModel.SeparateEducateViewModel
             {
                 if (obj != null && obj.serverResult != null && !string.IsNullOrEmpty(obj.serverResult.resultMessage))
                 {
-                    MsgBoxService.ShowMsg(obj.serverResult.resultMessage, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(obj.serverResult.resultMessage, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 }
                 else
                 {
-                    MsgBoxService.ShowMsg(ex.Message, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(ex.Message, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 }
                 
             }

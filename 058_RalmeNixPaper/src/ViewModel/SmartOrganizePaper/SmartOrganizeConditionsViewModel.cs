@@ -304,7 +304,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                     {
                         DispatcherUtils.Invoke(
                             () =>
-                                MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.Ok, "",
+                                MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.OK, "",
                                     ShowModes.OK));
 
                     }
@@ -531,7 +531,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                     {
                         DispatcherUtils.Invoke(
                             () =>
-                                MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.Ok, LanguageKeys.GlobalLanguage_Prompt,
+                                MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt,
                                     ShowModes.OK));
                         return;
                     }
@@ -540,7 +540,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                     if (resp == null || resp.paperQuestionList == null)
                     {
                         DispatcherUtils.Invoke(
-                                           () => MsgBoxService.ShowMsg("未获取任何试题", MsgButton.Ok,
+                                           () => MsgBoxService.ShowMsg("未获取任何试题", MsgButton.OK,
                                                LanguageKeys.GlobalLanguage_Prompt, ShowModes.OK));
                         return;
                     }
@@ -662,7 +662,7 @@ AddQuestionCount > MaxQuestionCount)
                 {
                     DispatcherUtils.Invoke(
                     () =>
-                        MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.Ok, "",
+                        MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.OK, "",
                             ShowModes.OK));
                 }
                 // An empty or missing list leaves the types empty and TypeLevel unchanged.

@@ -534,7 +534,7 @@ namespace RalmeNix.Courseware.Controls.View
             if (_isUploading && popWin != null && popWin.ShowMiniButton &&
                 BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(
                     $"{GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_InsertDoing")}",
-                    MsgButton.OKCancel,
+                    MsgButton.OkCancel,
                     GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                     ShowModes.TipSure) != MsgResult.OK) // 正在上传学科确认Tips
             {

@@ -139,7 +139,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                 else
                 {
                     MsgBoxService.ShowPopupMsg(QuestionLanguageKeys.msg_QuestionItemThan15 + MaxItemCount + GlobalLanguageKeys.GlobalLanguage_Individual,
-                     GlobalLanguageKeys.GlobalLanguage_Warning, MessageImage.Warning);
+                     GlobalLanguageKeys.GlobalLanguage_Warning, MessageImage.Warn);
                 }
             }
         }

@@ -106,7 +106,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
             var result = MsgBoxService.ShowMsg(QuestionLanguageFactory.LanguageKeys.msg_DeleteFile,
-                 MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                 MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             if (result == MsgResult.OK)
             {
                 var itemCollect = DataContext as ObservableCollection<Filelist>;
@@ -402,7 +402,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
             }
             catch (Exception)
             {
-                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_MediaFailed, LanguageFactory.LanguageKeys.GlobalLanguage_NotUploadFile, MessageImage.Warning);
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_MediaFailed, LanguageFactory.LanguageKeys.GlobalLanguage_NotUploadFile, MessageImage.Warn);
             }
             list = null;
             return list;

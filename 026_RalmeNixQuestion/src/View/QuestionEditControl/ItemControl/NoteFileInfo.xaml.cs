@@ -165,7 +165,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         /// <param name="e">MouseEventArgs</param>
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
-            if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.msg_DeleteFile, MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.OK)
+            if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.msg_DeleteFile, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.OK)
             {
                 var oc = DataContext as ObservableCollection<NoteFileList>;
                 var fre = sender as FrameworkElement;

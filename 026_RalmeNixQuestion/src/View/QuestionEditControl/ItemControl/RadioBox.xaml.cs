@@ -114,7 +114,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                         Language.LanguageFactory.LanguageKeys.msg_QuestionItemThan15 + MaxItemCount +
                         GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Individual,
                         GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Warning,
-                        UIResources.Enums.MessageImage.Warning, false);
+                        UIResources.Enums.MessageImage.Warn, false);
                 }
             }
         }

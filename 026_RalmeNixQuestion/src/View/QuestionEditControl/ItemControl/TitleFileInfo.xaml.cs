@@ -132,7 +132,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
 
         private void btnDelete_Click(object sender, RoutedEventArgs e)
         {
-            if (MsgBoxService.ShowMsg(LanguageKeys.msg_DeleteFile, MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == (MsgResult.OK))
+            if (MsgBoxService.ShowMsg(LanguageKeys.msg_DeleteFile, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == (MsgResult.OK))
             {
                 var dataSource = this.DataContext as ObservableCollection<Filelist>;
                 var btn = sender as AiButton;

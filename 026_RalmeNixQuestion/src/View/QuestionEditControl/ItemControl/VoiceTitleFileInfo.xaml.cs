@@ -127,7 +127,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
             var mes = MsgBoxService.MsgBoxService.ShowMsg(Question.Language.LanguageFactory.LanguageKeys.msg_DeleteFile,
-                                                          MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
+                                                          MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                                                           ShowModes.TopScreen);
             if (mes == MsgResult.OK)
             {

@@ -140,7 +140,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             {
                 // A warning is shown only when the answer list is missing or empty. An empty
                 // answer string is passed over without a warning.
-                MsgBoxService.ShowPopupMsg(RalmeNix.Question.Language.LanguageFactory.LanguageKeys.msg_NoAnswerReturned, RalmeNix.Question.Language.LanguageFactory.LanguageKeys.msg_RequireFailed, MessageImage.Warning);
+                MsgBoxService.ShowPopupMsg(RalmeNix.Question.Language.LanguageFactory.LanguageKeys.msg_NoAnswerReturned, RalmeNix.Question.Language.LanguageFactory.LanguageKeys.msg_RequireFailed, MessageImage.Warn);
             }
         }
 

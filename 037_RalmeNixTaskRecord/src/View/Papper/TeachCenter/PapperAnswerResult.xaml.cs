@@ -160,7 +160,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                 // Only students whose status is FINISH have answers to show.
                 if (groupStudent.status != EnumUtils.EnumToString(JsonModel.TaskRecord.ParticipateStatus.FINISH))
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TaskRecord_StudentNotAnswerx, MsgButton.OKCancel);
+                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TaskRecord_StudentNotAnswerx, MsgButton.OkCancel);
                     return;
                 }
 
@@ -218,7 +218,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             // before a send-back is attempted.
             if (!PapperBackControl.StandardSelected && !PapperBackControl.MarkSelected && !PapperBackControl.AnalyseSelected)
             {
-                MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SelectSendBackContent"), MsgButton.OKCancel);
+                MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SelectSendBackContent"), MsgButton.OkCancel);
                 return;
             }
             string failMsg;
@@ -233,7 +233,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             {
                 MsgBoxService.ShowMsg(
                     string.Format( GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SendBackFail"), failMsg),
-                    MsgButton.OKCancel);
+                    MsgButton.OkCancel);
             }
             
         }

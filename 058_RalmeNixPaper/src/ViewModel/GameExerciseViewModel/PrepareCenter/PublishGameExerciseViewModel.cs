@@ -689,7 +689,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         {
             if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
             {
-                MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             //保存
@@ -717,7 +717,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         {
             if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
             {
-                MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
 
@@ -877,7 +877,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             //判断当前试题是否编辑
             if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
             {
-                MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Paper_SaveQuestionBeingEdited"), MsgButton.Ok, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"));
+                MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Paper_SaveQuestionBeingEdited"), MsgButton.OK, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"));
                 return;
             }
 
@@ -1021,7 +1021,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
 
                     if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddMyPapeReq, AddMyPaperResp>().GetJsonData(addMyPaperReq, out addMyPaperResp))
                     {
-                        MsgBoxService.MsgBoxService.ShowMsg(addMyPaperResp.serverResult.resultMessage, MsgButton.Ok);
+                        MsgBoxService.MsgBoxService.ShowMsg(addMyPaperResp.serverResult.resultMessage, MsgButton.OK);
                         Log.Write(Log.LogType.Error, "游戏练习保存失败", string.Format("平台返回信息：code={0} message={1}", addMyPaperResp.serverResult.resultCode, addMyPaperResp.serverResult.resultMessage));
                         return false;
                     }
@@ -1084,7 +1084,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                     ModifyMyPaperResp modifyMyPaperResp;
                     if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<ModifyMyPaperReq, ModifyMyPaperResp>().GetJsonData(modifyMyPaperReq, out modifyMyPaperResp))
                     {
-                        MsgBoxService.MsgBoxService.ShowMsg(modifyMyPaperResp.serverResult.resultMessage, MsgButton.Ok);
+                        MsgBoxService.MsgBoxService.ShowMsg(modifyMyPaperResp.serverResult.resultMessage, MsgButton.OK);
                         Log.Write(Log.LogType.Error, "游戏练习保存失败", string.Format("平台返回信息：code={0} message={1}", modifyMyPaperResp.serverResult.resultCode, modifyMyPaperResp.serverResult.resultMessage));
                         return false;
                     }
@@ -1337,14 +1337,14 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             //判断当前试题是否编辑
             if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
             {
-                MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
 
             //离线不允许发布
             if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
-                MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
 
@@ -1416,22 +1416,22 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             {
                 if (rootObj2.serverResult.resultCode == 101598)
                 {
-                    MsgBoxService.MsgBoxService.ShowMsg(rootObj2.serverResult.resultMessage, MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.MsgBoxService.ShowMsg(rootObj2.serverResult.resultMessage, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
                 if (rootObj2.serverResult.resultCode == 121323)
                 {
                     MsgBoxService.MsgBoxService.ShowMsg(rootObj2.serverResult.resultMessage,
-                        MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                        MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
                 if (rootObj2.serverResult.resultCode == -1)
                 {
-                    MsgBoxService.MsgBoxService.ShowMsg(rootObj2.serverResult.resultMessage, MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.MsgBoxService.ShowMsg(rootObj2.serverResult.resultMessage, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
                 MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_GameExerciseReleasedFailed,
-                    MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
             else
             {
@@ -1637,7 +1637,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                         //判断当前试题是否编辑
                         if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
                         {
-                            MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.Ok, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                            MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                             return false;
                         }
                         // Timestamped default name offered when a non-creator is asked to save a

@@ -145,7 +145,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
             // only this path shows the success text as a tip.
             if (code == 101598)
             {
-                if (MsgBoxService.ShowMsg(LanguageKeys.Paper_GamePushAgain, MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Layer) == MsgResult.OK)
+                if (MsgBoxService.ShowMsg(LanguageKeys.Paper_GamePushAgain, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Layer) == MsgResult.OK)
                 {
                     // The retry result is shown whatever its code, so a second 101598 is not asked
                     // about again.

@@ -2652,7 +2652,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
             //询问是否保存试卷提示界面
             MsgResult dr =
-                MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveThePaper, MsgButton.YESNOCANCEL,
+                MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveThePaper, MsgButton.YesNoCancel,
                                       LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             switch (dr)
             {
