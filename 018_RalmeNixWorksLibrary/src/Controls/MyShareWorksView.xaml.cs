@@ -22,8 +22,6 @@ using AddinService.Interface.General;
 using System.Windows.Markup;
 using RalmeNix.Core.Interface.Plugin.Livedata;
 using Newtonsoft.Json;
-using AddinService.Interface.CoreService.Common;
-using AddinService.Interface.CoreService.App;
 using RalmeNix.UIResources.Theme;
 using RalmeNix.UIResources.Language;
 using AddinService.Enum.PubPlatform;

@@ -38,7 +38,6 @@ using System.Windows.Media;
 using Brush = System.Windows.Media.Brush;
 using FontFamily = System.Windows.Media.FontFamily;
 using GetPaperInfo = RalmeNix.JsonModel.Paper.GetPaperInfo;
-using PlayerFactory = AddinService.Interface.CoreService.PlayerFactory;
 
 namespace RalmeNix.LearnToPractice.ViewModel
 {

@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
-using AddinService.Interface.CoreService.ResourcesCenterFactory;
 using System.Collections.ObjectModel;
 using static AddinService.Interface.CoreService;
 using NorteTra.Aiplayer.Avcore35.View.controls;
