@@ -65,13 +65,13 @@ namespace RalmeNix.TeacherCenter
 
                 // These fields reset the per-lesson state each time a lesson starts, so values
                 // left from an earlier lesson do not carry over.
-                TeacherContext.Environment = ResourceEnvironment.Teach;
+                TeacherContext.Environment = ResourceEnvironment.TeachCenter;
                 TeacherContext.DeviceID = args.DeviceID;
                 TeacherContext.DefaultPpt = args.DefaultPpt;
                 TeacherContext.PreviewClassId = args.PreviewClassId;            
                 // Setting None here calls FloatWindowService.Refresh only when the previous
                 // condition was not None.
-                TeacherContext.CurrentTeachCondition = TeachCondition.None;
+                TeacherContext.CurrentTeachCondition = TeachCondition.Normal;
                 TeacherContext.IsClassLockOpen = false;
                 TeacherContext.IsScreenOpen = false;
                 TeacherContext.IsSyncPadOpen = false;
@@ -106,7 +106,7 @@ namespace RalmeNix.TeacherCenter
         {
             get
             {
-                return ContextType.Teach;
+                return ContextType.TeacherCenter;
             }
             set { }
         }

@@ -49,7 +49,7 @@ namespace RalmeNix.TeachTaskPlayer
         {
             // Preparing mode gets the prepare service, which also needs the lesson package; every
             // other environment falls through to the teaching service, which ignores the package.
-            if (teachTaskInfo.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.Preparing)
+            if (teachTaskInfo.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.PrepareCenter)
             {
                 return new TeachTaskPlayerPrepareService(teachTaskInfo, lessonPackage, classId, childIndex);
             }
@@ -64,7 +64,7 @@ namespace RalmeNix.TeachTaskPlayer
         /// <returns>教学环节服务</returns>
         public ITeachTaskPlayerService GetTeachTaskPlayerService(TeachTaskMetaData metaData,LessonPackageInfo lessonPackage)
         {
-            if (metaData.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.Preparing)
+            if (metaData.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.PrepareCenter)
             {
                 // A new task from metadata can only be opened in preparing mode; any other
                 // environment throws with a localized message.

@@ -127,7 +127,7 @@ namespace RalmeNix.PrepareCenter
         {
             // Each registration is preceded by UnRegister, so a repeated Loaded event does not
             // attach a second handler for the same message.
-            var exam = RibbonManager.GetTab(Tabs.Exam);
+            var exam = RibbonManager.GetTab(Tabs.S_Exam);
             exam.SelectChanging += tabExem_SelectChanging;
             var messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             messanger.UnRegister(SystemProcessMsg.MSG_FINISHCLASS_COMPLETED, this);
@@ -227,11 +227,11 @@ namespace RalmeNix.PrepareCenter
         {
             // The exam tab starts with a string placeholder. On the first selection it is replaced
             // by the real control and the handler detaches itself, so the control is built once.
-            if (RibbonManager.GetTab(Tabs.Exam).FrameContent is string)
+            if (RibbonManager.GetTab(Tabs.S_Exam).FrameContent is string)
             {
                var userControl = ExamCentereFactory.GetExamCenterService().ShowExamCenterControl();
-                RibbonManager.GetTab(Tabs.Exam).FrameContent = userControl;
-                RibbonManager.GetTab(Tabs.Exam).SelectChanging -= tabExem_SelectChanging;
+                RibbonManager.GetTab(Tabs.S_Exam).FrameContent = userControl;
+                RibbonManager.GetTab(Tabs.S_Exam).SelectChanging -= tabExem_SelectChanging;
             }
         }
         /// <summary>
@@ -342,7 +342,7 @@ namespace RalmeNix.PrepareCenter
         /// <param name="e"></param>
         private void MainWindow_OnClosed(object sender, EventArgs e)
         {
-            View.AnalyzeCenter.AnalyzeCenterView analyzeCenterView = RibbonManager.GetTab(Tabs.Analyze).FrameContent as View.AnalyzeCenter.AnalyzeCenterView;
+            View.AnalyzeCenter.AnalyzeCenterView analyzeCenterView = RibbonManager.GetTab(Tabs.S_AnalyzeCenter).FrameContent as View.AnalyzeCenter.AnalyzeCenterView;
             if (analyzeCenterView != null)
             {
                 analyzeCenterView.WebKit.Dispose();
@@ -773,7 +773,7 @@ namespace RalmeNix.PrepareCenter
         /// </summary>
         public void OnlineStatusChanged(RunType runType)
         {
-            RibbonManager.GetTab(Tabs.Exam).IsEnabled = !(runType == RunType.Offline);
+            RibbonManager.GetTab(Tabs.S_Exam).IsEnabled = !(runType == RunType.Offline);
         }
 
         #endregion

@@ -60,7 +60,7 @@ namespace RalmeNix.PrepareCenter
                 PrepareContext.SystemConfig = context.SystemConfig;
                 PrepareContext.VncInfo = context.VncInfo;
                 PrepareContext.IsLicenseExpired = context.IsLicenseExpired;
-                PrepareContext.Environment = ResourceEnvironment.备课;
+                PrepareContext.Environment = ResourceEnvironment.PrepareCenter;
             }
             BusinessLaunchCommonFactory.GetInstance().GetContextManager().UpdateContext(PrepareContext);
         }

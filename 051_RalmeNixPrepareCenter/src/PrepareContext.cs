@@ -20,7 +20,7 @@ namespace RalmeNix.PrepareCenter
         /// </summary>
         public ContextType ContextType
         {
-            get { return ContextType.PrepareContext; }
+            get { return ContextType.PrepareCenter; }
             set { }
         }
 

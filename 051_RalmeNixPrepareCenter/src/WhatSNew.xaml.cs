@@ -23,7 +23,7 @@ namespace RalmeNix.PrepareCenter
             Init();
         }
 
-        private static readonly  string path =SystemConstValue.CURRENT_PATH+ (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.Chinese ? "File\\WhatSNew_CH.HTM" : "File\\WhatSNew_EN.HTM");
+        private static readonly  string path =SystemConstValue.CURRENT_PATH+ (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.zh_CN ? "File\\WhatSNew_CH.HTM" : "File\\WhatSNew_EN.HTM");
 
         /// <summary>
         /// 启动新功能演示

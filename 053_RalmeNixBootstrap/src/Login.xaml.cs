@@ -42,7 +42,7 @@ namespace RalmeNix.Bootstrap
                 // The caps-lock hint image style follows the current UI language: the Chinese
                 // style for Chs, otherwise the default style.
                 var routeIdCn = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType();
-                var styleKey = routeIdCn== LanguageType.Chs ? "ImgCapsCnStyle" : "ImgCapsStyle";
+                var styleKey = routeIdCn== LanguageType.zh_CN ? "ImgCapsCnStyle" : "ImgCapsStyle";
                 var findResource = TryFindResource(styleKey) as Style;
 
                 // If the style key is not found, TryFindResource returns null and the image keeps

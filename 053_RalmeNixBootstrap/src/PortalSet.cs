@@ -376,7 +376,7 @@ namespace RalmeNix.Bootstrap
                     // assigns by default.
                     case ProxyType.Default:
                         break;
-                    case ProxyType.Self:
+                    case ProxyType.Http:
                         string address = info.Address;
                         if(address.StartsWith("http://"))
                         {
@@ -467,7 +467,7 @@ namespace RalmeNix.Bootstrap
                     proxy.Type = ProxyType.Default;
                     break;
                 case 1:
-                    proxy.Type = ProxyType.Self;
+                    proxy.Type = ProxyType.Http;
                     proxy.Address = this.TbxProxyAddress.Text.Trim();
                     proxy.Port = this.TbxProxyPort.Text.Trim();
                     proxy.UserName = this.TbxProxyUserName.Text.Trim();
@@ -496,7 +496,7 @@ namespace RalmeNix.Bootstrap
             this.CmbProxyType.SelectedIndex = EnumUtils.GetNumberByEnum(Bootstrapper.DeafultContext.Proxy.Type);
             switch (Bootstrapper.DeafultContext.Proxy.Type)
             {
-                case ProxyType.Self:
+                case ProxyType.Http:
                     this.TbxProxyAddress.IsReadOnly = false;
                     this.TbxProxyPort.IsReadOnly = false;
                     this.TbxProxyUserName.IsReadOnly = false;

@@ -42,7 +42,7 @@ namespace RalmeNix.ResourcePlayer
        {
            // Only prepare selects the prepare service; every other environment falls through to
            // the teach service.
-           if (resourceMetaType.UageEnvironment == ResourceEnvironment.prepare)
+           if (resourceMetaType.UageEnvironment == ResourceEnvironment.PrepareCenter)
            {
                return new ResourcePlayerPrepareService(resourceMetaType, reserve);
            }
@@ -61,7 +61,7 @@ namespace RalmeNix.ResourcePlayer
        /// <returns></returns>
        public IResourcePlayerService GetResourceLoader(UserControl userControl, ResourceEnvironment uageEnvironment, string title = null, object reserve = null, bool hasWinformhost = false, ResourceCenterJoint resourceCenterJiont = ResourceCenterJoint.None)
        {
-           if (uageEnvironment == ResourceEnvironment.prepare)
+           if (uageEnvironment == ResourceEnvironment.PrepareCenter)
            {
                return new ResourcePlayerPrepareService(userControl, title, reserve, hasWinformhost, resourceCenterJiont);
            }
@@ -83,7 +83,7 @@ namespace RalmeNix.ResourcePlayer
        /// <returns></returns>
        public IResourcePlayerService GetResourceLoader(object resource, ResourceEnvironment uageEnvironment, ResourceShowType resourceShowType = ResourceShowType.Window, object reserve = null, ResourceFlowEnum resourceFlowEnum = ResourceFlowEnum.canAutoOpen | ResourceFlowEnum.canEdit | ResourceFlowEnum.canDrag | ResourceFlowEnum.canClose)
        {
-           if (uageEnvironment == ResourceEnvironment.prepare)
+           if (uageEnvironment == ResourceEnvironment.PrepareCenter)
            {
                // The caller's flow flags reach only the prepare service; the teach service always
                // receives false here.
@@ -103,7 +103,7 @@ namespace RalmeNix.ResourcePlayer
        /// <param name="reserve">保留字</param>
        public IResourcePlayerService GetJustFileLoader(object resource, ResourceEnvironment uageEnvironment, ResourceShowType resourceShowType = ResourceShowType.Window, object reserve = null)
        {
-           if (uageEnvironment == ResourceEnvironment.prepare)
+           if (uageEnvironment == ResourceEnvironment.PrepareCenter)
            {
                // The same flags as the default of GetResourceLoader minus canAutoOpen, so a file
                // opened only for its content is never opened automatically.

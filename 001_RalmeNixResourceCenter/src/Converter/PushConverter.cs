@@ -14,13 +14,13 @@ namespace RalmeNix.ResourceCenter.Converter
             //检查参数是否符合条件
             if (values == null || values.Length < 2)
             {
-                return AddinService.Enum.Business.PushSupport.NotSupport;
+                return AddinService.Enum.Business.PushSupport.FormatNotSupport;
             }
 
             if (values[0] == null || values[0] == DependencyProperty.UnsetValue ||
                 values[1] == null || values[1] == DependencyProperty.UnsetValue)
             {
-                return AddinService.Enum.Business.PushSupport.NotSupport;
+                return AddinService.Enum.Business.PushSupport.FormatNotSupport;
             }
 
             var extension = values[0].ToString();

@@ -23,9 +23,9 @@ namespace RalmeNix.ResourceCenter.Converter
             // A value that is not an UpLoadStatus is treated as NoUpLoad, which stays collapsed.
             var result = value is UpLoadStatus ? (UpLoadStatus)value : UpLoadStatus.NoUpLoad;
             if (result == UpLoadStatus.NullFile ||
-                result == UpLoadStatus.ResourceProtection ||
-                result == UpLoadStatus.FileLimitSizeError ||
-                result == UpLoadStatus.FileTypeError ||
+                result == UpLoadStatus.FileProtection ||
+                result == UpLoadStatus.SizeError ||
+                result == UpLoadStatus.TypeError ||
                 result == UpLoadStatus.UpLoadFailedResourceOccupied)
             {
                 return Visibility.Visible;
@@ -33,7 +33,7 @@ namespace RalmeNix.ResourceCenter.Converter
 
             // HadUpLoaded is not in this list, so a successful upload shows no warning icon, while
             // the text converter still shows its link.
-            if (result == UpLoadStatus.TranscodeFailure)
+            if (result == UpLoadStatus.MediaConverterFailed)
             {
                 return Visibility.Visible;
             }

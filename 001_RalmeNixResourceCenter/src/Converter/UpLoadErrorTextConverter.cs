@@ -31,12 +31,12 @@ namespace RalmeNix.ResourceCenter.Converter
                 return LanguageFactory.GetStringByKey("GlobalLanguage_NullFile");
               
             }
-            else if (result == UpLoadStatus.FileLimitSizeError)
+            else if (result == UpLoadStatus.SizeError)
             {
                 return LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_SizeError");
                 
             }
-            else if (result == UpLoadStatus.ResourceProtection)
+            else if (result == UpLoadStatus.FileProtection)
             {
                 return LanguageFactory.GetStringByKey("GlobalLanguage_FileProtection");
                 
@@ -48,14 +48,14 @@ namespace RalmeNix.ResourceCenter.Converter
                 return LanguageFactory.GetStringByKey("GlobalLanguage_FileStatusOccupyErr");
 
             }
-            else if (result == UpLoadStatus.FileTypeError)
+            else if (result == UpLoadStatus.TypeError)
             {
 
                 return LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_TypeError");
                 
 
             }
-            else if (result == UpLoadStatus.TranscodeFailure)
+            else if (result == UpLoadStatus.MediaConverterFailed)
             {
 
                 return LanguageFactory.GetStringByKey("ResourceCenter_TranscodingFailure");

@@ -25,15 +25,15 @@ namespace RalmeNix.ResourceCenter.Converter
             var result = value is UpLoadStatus ? (UpLoadStatus)value : UpLoadStatus.NoUpLoad;
             //当文件内容为空、文件大小不符合平台要求、素材禁用时显示处理提示。
             if (result == UpLoadStatus.NullFile ||
-                result == UpLoadStatus.ResourceProtection ||
-                result == UpLoadStatus.FileLimitSizeError ||
-                result == UpLoadStatus.FileTypeError ||
+                result == UpLoadStatus.FileProtection ||
+                result == UpLoadStatus.SizeError ||
+                result == UpLoadStatus.TypeError ||
                 result == UpLoadStatus.UpLoadFailedResourceOccupied)
             {
                 return Visibility.Visible;
             }
 
-            if (result == UpLoadStatus.TranscodeFailure)//转码失败（平台返回的状态）
+            if (result == UpLoadStatus.MediaConverterFailed)//转码失败（平台返回的状态）
             {
                 return Visibility.Visible;
             }

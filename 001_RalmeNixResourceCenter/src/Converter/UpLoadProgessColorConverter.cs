@@ -27,7 +27,7 @@ namespace RalmeNix.ResourceCenter.Converter
                               ? (ResourceUpload.UpLoadStatus)value
                               : ResourceUpload.UpLoadStatus.NotDone;
 
-            if (enValue == ResourceUpload.UpLoadStatus.Waiting || enValue == ResourceUpload.UpLoadStatus.UpLoading)
+            if (enValue == ResourceUpload.UpLoadStatus.UploadWating || enValue == ResourceUpload.UpLoadStatus.Uploading)
             {
                 // A new brush is built on every call; the null checks only guard the cast from the
                 // parsed object.

@@ -28,11 +28,11 @@ namespace RalmeNix.ResourceCenter.Converter
                               ? (ResourceUpload.UpLoadStatus)value
                               : ResourceUpload.UpLoadStatus.NotDone;
 
-            if (enValue == ResourceUpload.UpLoadStatus.Waiting)
+            if (enValue == ResourceUpload.UpLoadStatus.UploadWating)
             {
                 return LanguageFactory.GetStringByKey("ResourceCenter_WatingForUpload");
             }
-            if (enValue == ResourceUpload.UpLoadStatus.UpLoading)
+            if (enValue == ResourceUpload.UpLoadStatus.Uploading)
             {
                 return LanguageFactory.GetStringByKey("ResourceCenter_UpLoading");
             }

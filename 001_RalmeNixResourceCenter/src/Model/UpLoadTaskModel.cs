@@ -243,7 +243,7 @@ namespace RalmeNix.ResourceCenter.Model
                 else
                 {
                     Log.Write(Log.LogType.Error, FullName + "转码失败", "", "");
-                    Status = UpLoadStatus.MediaConvertFail;
+                    Status = UpLoadStatus.MediaConverterFailed;
                 }
             }
             else
@@ -253,7 +253,7 @@ namespace RalmeNix.ResourceCenter.Model
                     ms.FreeConvertIntPtrContext(iConveterPtr);
                     iConveterPtr = IntPtr.Zero;
                 }
-                Status = UpLoadStatus.MediaConvertFail;
+                Status = UpLoadStatus.MediaConverterFailed;
             }
         }
 
@@ -855,7 +855,7 @@ namespace RalmeNix.ResourceCenter.Model
         public void MediaConverter()
         {
             UpProcess = 0;
-            if (Status != UpLoadStatus.MediaConverting)
+            if (Status != UpLoadStatus.MediaConvertering)
             {
                 OnCheckConverterCompleted(false);
                 return;
@@ -892,7 +892,7 @@ namespace RalmeNix.ResourceCenter.Model
                         else
                         {
                             Log.Write(Log.LogType.Error, FullName + "转码失败", "", "");
-                            Status = UpLoadStatus.MediaConvertFail;
+                            Status = UpLoadStatus.MediaConverterFailed;
                         }
                     }
                     else
@@ -953,24 +953,24 @@ namespace RalmeNix.ResourceCenter.Model
             _mediaDuration = string.IsNullOrEmpty(media.streams[0].duration) ? media.format.duration : media.streams[0].duration;
             if (string.IsNullOrEmpty(_mediaDuration))
             {
-                Status = UpLoadStatus.MediaConvertFail;
+                Status = UpLoadStatus.MediaConverterFailed;
                 return;
             }
             if (_mediaType == -1 || _mediaType == 0)
             {
-                Status = UpLoadStatus.MediaConverting;
+                Status = UpLoadStatus.MediaConvertering;
                 return;
             }
             // Audio that is not already .mp3, and video that is not already .mp4, is converted
             // even when the media type would allow it to be kept.
             if (FileUtils.IsAudio(FullName) && FileUtils.GetFileExtNonePoint(FullName).ToLower() != "mp3")
             {
-                Status = UpLoadStatus.MediaConverting;
+                Status = UpLoadStatus.MediaConvertering;
                 return;
             }
             if (FileUtils.IsVedio(FullName) && FileUtils.GetFileExtNonePoint(FullName).ToLower() != "mp4")
             {
-                Status = UpLoadStatus.MediaConverting;
+                Status = UpLoadStatus.MediaConvertering;
                 return;
             }
 
@@ -1046,7 +1046,7 @@ namespace RalmeNix.ResourceCenter.Model
                 ms.FreeConvertIntPtrContext(iConveterPtr);
                 iConveterPtr = IntPtr.Zero;
             }
-            Status = UpLoadStatus.MediaConvertCanceled;
+            Status = UpLoadStatus.MediaConverterCanceled;
         }
 
         /// <summary>
@@ -1064,7 +1064,7 @@ namespace RalmeNix.ResourceCenter.Model
             else if (_isCancelConverter)
             {
                 _isCancelConverter = false;
-                Status = UpLoadStatus.MediaConvertCanceled;
+                Status = UpLoadStatus.MediaConverterCanceled;
             }
             if (CheckConverterCompleted != null)
                 CheckConverterCompleted(isSucceed, SessionId);
@@ -1076,7 +1076,7 @@ namespace RalmeNix.ResourceCenter.Model
         /// </summary>
         protected virtual void OnUpLoadCompleted(bool isSucceed, string message)
         {
-            Status = isSucceed ? UpLoadStatus.UploadOK : UpLoadStatus.UploadFail;
+            Status = isSucceed ? UpLoadStatus.UploadSucceed : UpLoadStatus.UploadFailed;
             if (UpLoadCompleted != null)
                 UpLoadCompleted(SessionId, isSucceed, message);
         }

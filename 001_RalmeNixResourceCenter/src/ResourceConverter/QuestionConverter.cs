@@ -35,7 +35,7 @@ namespace RalmeNix.ResourceCenter.ResourceConverter
                 EncryptInfo = new ResourceEncryptInfo() { EncryptState = ResourceEncryptStatus.GetNotDecryption(), ContentKey = "" },
                 ResourceDetails = null,
                 Title = question.title,
-                TypeInfo = new ResourceTypeInfo() { TypeHot = HotType.Question },
+                TypeInfo = new ResourceTypeInfo() { TypeHot = HotType.Questions },
                 UriInfo = new ResourceUriInfo() { IsStream = false, Uri = "" },
 
             };

@@ -166,7 +166,7 @@ namespace RalmeNix.ResourceCenter.Service
             var ext = FileUtils.GetFileExtNonePoint(filepath).ToLower();
             if (!_suppotFileTypes.Contains(ext))
             {
-                return UpLoadStatus.Unsupport;
+                return UpLoadStatus.TypeError;
             }
             // A zero-size file of any type returns IsNullExcelFile, not only Excel files.
             if (FileUtils.GetFileSizeByKb(filepath) <= 0)
@@ -214,7 +214,7 @@ namespace RalmeNix.ResourceCenter.Service
             var limitSize = BusinessFactory.GetInstance().GetUploadFileSizeConfigService().GetLimitedSize(FileUtils.GetFileExtNonePoint(filepath).ToLower(), isWorks);
             if (FileUtils.GetFileSizeByMb(filepath) < limitSize)
             {
-                return UpLoadStatus.Success;
+                return UpLoadStatus.UploadSucceed;
             }
 
             //如果文件扩展名不再压缩之列则报错
@@ -223,7 +223,7 @@ namespace RalmeNix.ResourceCenter.Service
             if (fileType == ImageCompressUtils.ImageType.FileType_Else ||
                 fileType == ImageCompressUtils.ImageType.FileType_PNG)
             {
-                return UpLoadStatus.FileStreanIsLarger;
+                return UpLoadStatus.SizeError;
             }
 
             // The folder name uses minutes, not hours, e.g. 20240105 and 3007 for 30:07, so it can
@@ -237,11 +237,11 @@ namespace RalmeNix.ResourceCenter.Service
                 if (FileUtils.GetFileSizeByMb(compressfilepath) < limitSize)
                 {
                     newPath = compressfilepath;
-                    return UpLoadStatus.Success;
+                    return UpLoadStatus.UploadSucceed;
                 }
-                return UpLoadStatus.FileStreanIsLarger;
+                return UpLoadStatus.SizeError;
             }
-            return UpLoadStatus.FileStreanIsLarger;
+            return UpLoadStatus.SizeError;
         }
 
         /// <summary>
@@ -252,11 +252,11 @@ namespace RalmeNix.ResourceCenter.Service
             newPath = String.Empty;
             var status = CheckFileTypeAndLength(filepath, out newPath, isWorks);
             CloseExcel();
-            if (status == UpLoadStatus.Success)
+            if (status == UpLoadStatus.UploadSucceed)
             {
                 // Readability is tested on the source path even when newPath points to a
                 // compressed copy.
-                return FileUtils.IsCanRead(filepath) ? UpLoadStatus.Success : UpLoadStatus.FileCanNotRead;
+                return FileUtils.IsCanRead(filepath) ? UpLoadStatus.UploadSucceed : UpLoadStatus.FileCanNotRead;
             }
             return status;
         }

@@ -258,12 +258,12 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 data.StopUpload();
                 return;
             }
-            if (data.Status == UpLoadStatus.Convering)
+            if (data.Status == UpLoadStatus.MediaConvertering)
             {
                 data.CancelConvering();
                 return;
             }
-            if (data.Status == UpLoadStatus.UpLoadSucceed && !WorkLibraryIsVisibity)
+            if (data.Status == UpLoadStatus.UploadSucceed && !WorkLibraryIsVisibity)
             {
                 if (data.ContentInfo == null)
                 {
@@ -300,7 +300,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                     return;
                 }
             }
-            else if (data.Status == UpLoadStatus.UpLoadSucceed && WorkLibraryIsVisibity)
+            else if (data.Status == UpLoadStatus.UploadSucceed && WorkLibraryIsVisibity)
             {
                 if (data.SavePictureInfo == null)
                 {
@@ -512,11 +512,11 @@ namespace RalmeNix.ResourceCenter.ViewModel
                                 }
                             }
 
-                            if (uploadTask.Status == UpLoadStatus.FsizeLimit)
+                            if (uploadTask.Status == UpLoadStatus.SizeError)
                             {
                                 uploadTask.ErrorTip = LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_SizeError");
                             }
-                            else if (uploadTask.Status == UpLoadStatus.EmptyFile)
+                            else if (uploadTask.Status == UpLoadStatus.NullFile)
                             {
                                 uploadTask.ErrorTip = LanguageFactory.GetStringByKey("GlobalLanguage_NullFile");
                             }
@@ -557,7 +557,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                         // their status, so StartUpLoad never picks them up.
                         if (uploadTask.Status == UpLoadStatus.Init)
                         {
-                            uploadTask.Status = UpLoadStatus.Watting;
+                            uploadTask.Status = UpLoadStatus.UploadWating;
                         }
                     }
                     catch (Exception ex)
@@ -752,7 +752,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 {
                     return;
                 }
-                var waittingTask = InsertLocalFiles.FirstOrDefault(t => t.Status == UpLoadStatus.Watting);
+                var waittingTask = InsertLocalFiles.FirstOrDefault(t => t.Status == UpLoadStatus.UploadWating);
                 if (waittingTask == null)
                 {
                     // When there is no waiting task, the batch is treated as finished. The finish
@@ -802,7 +802,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
 
             // The next task is chained here directly and does not go through StartUpLoad.
             // IsUploading stays true for the whole run of the batch until UpLoadFinish clears it.
-            var newTask = InsertLocalFiles.FirstOrDefault(t => t.Status == UpLoadStatus.Watting);
+            var newTask = InsertLocalFiles.FirstOrDefault(t => t.Status == UpLoadStatus.UploadWating);
             if (newTask != null)
             {
                 newTask.IsWorks = WorkLibraryIsVisibity;
@@ -838,8 +838,8 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 }
                 // Items that failed conversion and items that failed upload both count as errors.
                 // If nothing succeeded or failed, no prompt is shown.
-                var uploadErrorCount = InsertLocalFiles.Where(t => t.Status == UpLoadStatus.ConverFailure || t.Status == UpLoadStatus.UpLoadFailure).ToArray().Length;
-                var uploadSucceedCount = InsertLocalFiles.Where(t => t.Status == UpLoadStatus.UpLoadSucceed).ToArray().Length;
+                var uploadErrorCount = InsertLocalFiles.Where(t => t.Status == UpLoadStatus.MediaConverterFailed || t.Status == UpLoadStatus.UploadFailed).ToArray().Length;
+                var uploadSucceedCount = InsertLocalFiles.Where(t => t.Status == UpLoadStatus.UploadSucceed).ToArray().Length;
                 if (uploadSucceedCount == 0 && uploadErrorCount == 0)
                 {
                     return;
@@ -858,17 +858,17 @@ namespace RalmeNix.ResourceCenter.ViewModel
                         // if it has work to do.
                         foreach (var item in InsertLocalFiles)
                         {
-                            if (item.Status == UpLoadStatus.UpLoadFailure)
+                            if (item.Status == UpLoadStatus.UploadFailed)
                             {
-                                item.Status = UpLoadStatus.Watting;
+                                item.Status = UpLoadStatus.UploadWating;
                             }
-                            else if (item.Status == UpLoadStatus.ConverFailure)
+                            else if (item.Status == UpLoadStatus.MediaConverterFailed)
                             {
                                 item.Status = UpLoadStatus.Voice;
                             }
                         }
                         // 重新上传后需要重新转码和上传。
-                        if (InsertLocalFiles.Any(t => t.Status == UpLoadStatus.Watting))
+                        if (InsertLocalFiles.Any(t => t.Status == UpLoadStatus.UploadWating))
                         {
                             StartUpLoad();
                         }
@@ -1121,12 +1121,12 @@ namespace RalmeNix.ResourceCenter.ViewModel
         public void ReUpLoad(UpLoadTaskModel task)
         {
             if (task == null) return;
-            if (task.Status == UpLoadStatus.UpLoadFailure)
+            if (task.Status == UpLoadStatus.UploadFailed)
             {
-                task.Status = UpLoadStatus.Watting;
+                task.Status = UpLoadStatus.UploadWating;
                 StartUpLoad();
             }
-            else if (task.Status == UpLoadStatus.ConverFailure)
+            else if (task.Status == UpLoadStatus.MediaConverterFailed)
             {
                 task.Status = UpLoadStatus.Voice;
                 if (!_isMediaConverting)

@@ -20,10 +20,10 @@ namespace RalmeNix.ResourceCenter.ViewModel
         /// </summary>
         public static void AgainQuery(ResourceCenterJoint resourceCenterJoint)
         {
-            bool isContainsEncrypt = BitUitls.IsContainMask((int) resourceCenterJoint, (int) ResourceCenterJoint.Encrypt);
-            bool isContainsZip = BitUitls.IsContainMask((int) resourceCenterJoint, (int) ResourceCenterJoint.Zip);
+            bool isContainsEncrypt = BitUitls.IsContainMask((int) resourceCenterJoint, (int) ResourceCenterJoint.EncrypResource);
+            bool isContainsZip = BitUitls.IsContainMask((int) resourceCenterJoint, (int) ResourceCenterJoint.ZipResource);
             bool isContainsPic = BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.CommonImage);
-            bool isContainsVedio = BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.Audio);
+            bool isContainsVedio = BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.AudioResource);
             List<string> reseourceCenterJointList=new List<string>();
             
             // Every enum member whose bits are all set in the mask adds its sub-content types. A

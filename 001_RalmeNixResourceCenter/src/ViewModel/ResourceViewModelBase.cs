@@ -114,7 +114,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 if (_subContentList != null && (!resourceInfo.IsAllowUse) && (!string.IsNullOrEmpty(resourceInfo.format)))
                 {
                     var format = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(resourceInfo.format.ToLower());
-                    if (isAllowPic && format.Equals(FormatType.Image))
+                    if (isAllowPic && format.Equals(FormatType.Picture))
                     {
                         resourceInfo.IsAllowUse = true;
                     }

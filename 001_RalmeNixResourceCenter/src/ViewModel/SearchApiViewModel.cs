@@ -87,7 +87,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             TypeItemList = new List<CustomComboBoxItem>();
             // Only the display text depends on the language; both branches give the same values in
             // the same order, so index 0 is always the image type.
-            if (languageStr == AddinService.Enum.LanguageType.Chinese.ToString())//cn
+            if (languageStr == AddinService.Enum.LanguageType.zh_CN.ToString())//cn
             {
                 TypeItemList.Add(new CustomComboBoxItem(SearchApiDictionary.SearchApiTypeDisplayCn.IMGTypeDisplay, SearchApiDictionary.SearchApiTypeValue.IMGTypeValue));
                 TypeItemList.Add(new CustomComboBoxItem(SearchApiDictionary.SearchApiTypeDisplayCn.DOCTypeDisplay, SearchApiDictionary.SearchApiTypeValue.DOCTypeValue));

@@ -332,7 +332,7 @@ namespace RalmeNix.ExamCenter.View
 
                 AddinService.Enum.Resource.ResourceShowType showFileType = AddinService.Enum.Resource.ResourceShowType.Preview;
                 // Swf files open in Studying mode; every other format opens in Preview.
-                if (BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(fileExt) == AddinService.Enum.Resource.FormatType.ResourceFormatType_Swf)
+                if (BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(fileExt) == AddinService.Enum.Resource.FormatType.Swf)
                 {
                     showFileType = AddinService.Enum.Resource.ResourceShowType.Studying;
                 }

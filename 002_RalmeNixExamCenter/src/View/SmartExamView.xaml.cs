@@ -364,7 +364,7 @@ namespace RalmeNix.ExamCenter.View
             }
             // The offline check comes after the save, so pending edits are still saved locally
             // before publishing is refused.
-            if (ContextService.AddInDataCtx.RunType == RunType.OffLine)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;

@@ -346,7 +346,7 @@ namespace RalmeNix.ExamCenter.View
         private void BookPreview(object obj)
         {
             // Preview needs the server, so in offline mode it shows a prompt and returns.
-            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.OffLine)
+            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), MsgButton.OKCancle, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
@@ -370,7 +370,7 @@ namespace RalmeNix.ExamCenter.View
                 {
                     TypeHot = AddinService.Enum.Resource.HotType.SwitchTryReadBook,//试教图书            
                     UageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TryTeach,
-                    ShowType = AddinService.Enum.Resource.ResourceShowType.PreView
+                    ShowType = AddinService.Enum.Resource.ResourceShowType.Preview
                 };
                 Window curWin = null;
                 curWin = Window.GetWindow(this);

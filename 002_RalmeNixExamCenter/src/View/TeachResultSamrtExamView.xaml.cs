@@ -120,7 +120,7 @@ namespace RalmeNix.ExamCenter.View
                         {
                             TypeHot = HotType.SamrtExamReport,
                             ShowType = ResourceShowType.OtherType,
-                            UageEnvironment = ResourceEnvironment.TeacherPrepareLessons
+                            UageEnvironment = ResourceEnvironment.PrepareCenter
                         };
                         var service = CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>(null);
                         // The report is opened through the teach center service with the filled-in

@@ -314,7 +314,7 @@ namespace RalmeNix.ExamCenter.ViewModel
             var res = new ResourceMetaType
             {
                 TypeHot = HotType.Hot_AiExam,
-                UageEnvironment = ResourceEnvironment.teacher,
+                UageEnvironment = ResourceEnvironment.Teacher,
                 ShowType = ResourceShowType.Default
             };
 
@@ -332,8 +332,8 @@ namespace RalmeNix.ExamCenter.ViewModel
                 owner = Application.Current.MainWindow;
             }
 
-            var play = PlayerFactory.GetResourceLoader(res, ResourceEnvironment.teacher);
-            play.ShowAsDialog(owner, ResourceJoint.neighbor, ResourceLevel.primary, true);
+            var play = PlayerFactory.GetResourceLoader(res, ResourceEnvironment.Teacher);
+            play.ShowAsDialog(owner, ResourceJoint.neighbor, ResourceLevel.PrimaryLevel, true);
 
             #endregion
         }

@@ -494,7 +494,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                     // A fresh baseline object is filled from the server copy, so later edits to
                     // PaperInfo show up as differences.
                     DetailModel.OldPaperInfo = new PaperList();
-                    StudentPaperResultConvertPaperDetail.PaperStudentResultConvertPaperDetail(tempResp.paperList[0], "14", HotType.Paper, DetailModel.OldPaperInfo);
+                    StudentPaperResultConvertPaperDetail.PaperStudentResultConvertPaperDetail(tempResp.paperList[0], "14", HotType.TestPaper, DetailModel.OldPaperInfo);
                 }
             }
         }

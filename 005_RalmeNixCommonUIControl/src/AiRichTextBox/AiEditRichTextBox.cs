@@ -562,7 +562,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
         }
 
         // 插入公式
-        public void InsertImage(string strImagePath, string tag, FlowDocument textBox, AddinService.Interface.Formula.FormulaType type = AddinService.Interface.Formula.FormulaType.LaTeM)
+        public void InsertImage(string strImagePath, string tag, FlowDocument textBox, AddinService.Interface.Formula.FormulaType type = AddinService.Interface.Formula.FormulaType.LaText)
         {
             if (string.IsNullOrEmpty(strImagePath))
             {

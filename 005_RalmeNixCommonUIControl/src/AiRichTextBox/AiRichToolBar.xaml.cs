@@ -409,7 +409,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
         {
             // Formula editing is disabled while offline; the other buttons stay enabled.
             if (InsertFormula != null)
-                InsertFormula.IsEnabled = runType != RunType.OffLine;
+                InsertFormula.IsEnabled = runType != RunType.Offline;
         }
 	}
 }

@@ -60,7 +60,7 @@ namespace RalmeNix.CommonUIControl.BookList
         }
 
         public static readonly DependencyProperty LanguageTypeProperty =
-            DependencyProperty.Register("LanguageType", typeof(LanguageType), typeof(PrepareBookListControl), new PropertyMetadata(LanguageType.Chinese));
+            DependencyProperty.Register("LanguageType", typeof(LanguageType), typeof(PrepareBookListControl), new PropertyMetadata(LanguageType.zh_CN));
         /// <summary>
         /// 语言类型
         /// </summary>

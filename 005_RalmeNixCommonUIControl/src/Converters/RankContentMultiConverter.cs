@@ -27,7 +27,7 @@ namespace RalmeNix.CommonUIControl.Converters
                     evalModeCn = values[1].ToString();
                 else
                     evalModeCn = RalmeNix.BusinessCommon.BusinessFactory.GetInstance().GetEvaluateService().PrepareLessonEvaluateMode
-                        ??ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.PrepareLesson].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.EvaluateMode].KeyValue;
+                        ??ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.P_PrepareLesson].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.EvaluateMode].KeyValue;
 
                 // GetScore comes from ContentConverterBase; the score text, evaluate mode and
                 // converter parameter go straight through to it.

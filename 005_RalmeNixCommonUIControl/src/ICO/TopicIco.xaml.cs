@@ -36,7 +36,7 @@ namespace RalmeNix.CommonUIControl.ICO
             }
 
             //从项目中获取资源地址
-            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.offline)
+            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.Offline)
             {
                 var filePath = values[0];
                 // In offline mode the file list is not read at all; the picture provider resolves

@@ -150,9 +150,9 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk {
             MyCloudResourceConverterService service = new MyCloudResourceConverterService();
             var resource = service.CloudResourceConverterToResource(itemResource);
             PlayerFactory.GetResourceLoader(resource, ResourceEnvironment.MY_RESOURCE,
-                ResourceShowType.NORMAL, null, ResourceFlowEnum.MY).ShowAsDialog(Window.GetWindow(this),
+                ResourceShowType.Normal, null, ResourceFlowEnum.MY).ShowAsDialog(Window.GetWindow(this),
                     ResourceJoint.MY_RESOURCES,
-                    ResourceLevel.NORMAL);
+                    ResourceLevel.Normal);
         }
 
         private void BtnDel_Click(object sender, RoutedEventArgs e) {
@@ -332,9 +332,9 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk {
                 var resource = service.CloudResourceConverterToResource(itemResource);
                 if (resource == null) return;
                 PlayerFactory.GetResourceLoader(resource, ResourceEnvironment.MY_RESOURCE,
-                    ResourceShowType.NORMAL, null, ResourceFlowEnum.MY).ShowAsDialog(Window.GetWindow(this),
+                    ResourceShowType.Normal, null, ResourceFlowEnum.MY).ShowAsDialog(Window.GetWindow(this),
                         ResourceJoint.MY_RESOURCES,
-                        ResourceLevel.NORMAL);
+                        ResourceLevel.Normal);
             }
         }
 

@@ -49,7 +49,7 @@ namespace RalmeNix.CommonUIControl.PushManger
         {
             // Offline and preview modes both stop here with a prompt before the storage object is
             // converted, so nothing is sent to the server.
-            if (context.TeachModel == TeachModel.OffLine)//离线模式时，推送按钮置灰不能点击，发布主题资源时给予弹窗提示离线模式下不能推送资源
+            if (context.TeachModel == TeachModel.OfflineTeach)//离线模式时，推送按钮置灰不能点击，发布主题资源时给予弹窗提示离线模式下不能推送资源
             {
                 MsgBoxService.ShowMsg(LanguageKeys.GlobalLanguage_OffLineCanotUse, LanguageKeys.GlobalLanguage_Prompt);
                 return;
@@ -66,8 +66,8 @@ namespace RalmeNix.CommonUIControl.PushManger
                 // title and type in the message.
                 switch (resource.TypeInfo.TypeHot)
                 {
-                    case HotType.在线资源:
-                    case HotType.附件:
+                    case HotType.OnlineResource:
+                    case HotType.AddAttach:
                     case HotType.在线网站:
                     case HotType.特色资源:
                     case HotType.微课推送:
@@ -155,7 +155,7 @@ namespace RalmeNix.CommonUIControl.PushManger
             // resources.
             if (resource.TypeInfo.TypeHot == HotType.在线网站 || resource.TypeInfo.TypeHot == HotType.特色资源)
             {
-                hotType = HotType.在线资源;
+                hotType = HotType.OnlineResource;
             }
             else
             {
@@ -331,7 +331,7 @@ namespace RalmeNix.CommonUIControl.PushManger
                 if ("3" != resp.status)
                 {
                     MsgBoxService.ShowPopupMsg(msgTip, true);
-                    if (ContextService.AddInDataCtx.Environment == ResourcePlayer.ResourceEnvironment.TeacherTeaching)
+                    if (ContextService.AddInDataCtx.Environment == ResourcePlayer.ResourceEnvironment.TeachCenter)
                     {
                         var ser = CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>();
                         if (ser == null) return;
@@ -401,7 +401,7 @@ namespace RalmeNix.CommonUIControl.PushManger
                     // Outside normal teaching the popup window is closed instead of showing a
                     // success message.
                     AiPopupWin.Close();
-                    if (ContextService.AddInDataCtx.Environment == ResourcePlayer.ResourceEnvironment.TeacherTeaching)
+                    if (ContextService.AddInDataCtx.Environment == ResourcePlayer.ResourceEnvironment.TeachCenter)
                     {
                         var ser = CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>();
                         if (ser == null) return;

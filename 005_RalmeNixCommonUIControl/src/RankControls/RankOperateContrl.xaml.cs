@@ -35,7 +35,7 @@ namespace RalmeNix.CommonUIControl.RankControls
         {
             rankCtrl.SceneType = RalmeNix.BusinessCommon.BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode ??
                                  AddInDataCtx.SystemConfig.PreparationConfig
-                                     .ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.Topic]
+                                     .ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.A_Topic]
                                      .FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.Topic00001].KeyValue;
 
             // On the pad environment only, the confirm button gets the highlight style and a

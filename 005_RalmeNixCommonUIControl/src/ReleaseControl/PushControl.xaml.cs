@@ -509,7 +509,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl
                     _hotType == HotType.HT_PK_RUSH ||
                     _hotType == HotType.HT_ALL_LIKE ||
                     _hotType == HotType.HT_TEST_SURVEY ||
-                    _hotType == HotType.HT_TEST_PAPER);
+                    _hotType == HotType.TestPaper);
         }
     }
 }

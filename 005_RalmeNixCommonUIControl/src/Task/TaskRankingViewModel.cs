@@ -151,7 +151,7 @@ namespace RalmeNix.CommonUIControl.Task
                     GetRankList();
                     break;
                 case RankingModeEnum.Topic:
-                    SceneType = evaluateService.TopicEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Topic].FunctionSettings[FunctionKey.TaskRank].KeyValue;
+                    SceneType = evaluateService.TopicEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Topic].FunctionSettings[FunctionKey.TaskRank].KeyValue;
                     GetTopicRankList();
                     break;
                 case RankingModeEnum.Question:

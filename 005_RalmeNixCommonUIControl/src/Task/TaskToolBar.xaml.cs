@@ -270,7 +270,7 @@ namespace RalmeNix.CommonUIControl.Task
         {
             // This only works in class teaching mode. In any other mode the click does nothing: no
             // request is sent and the task is not changed.
-            if (ContextService.AddInDataCtx.TeachModel != AddinService.Enum.TeachModel.Class) return;
+            if (ContextService.AddInDataCtx.TeachModel != AddinService.Enum.TeachModel.Normal) return;
             //调用授课服务
             var req = new UpdateTaskViewReq()
             {

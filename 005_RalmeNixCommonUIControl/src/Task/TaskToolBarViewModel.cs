@@ -47,7 +47,7 @@ namespace RalmeNix.CommonUIControl.Task
             _taskNavigations.Add(new TaskNavigation
             {
                 isEnable = "1",
-                key = TaskNavigationEnum.ExtentdTask,
+                key = TaskNavigationEnum.Extended,
                 name = "拓展任务"
             });
         }
@@ -273,7 +273,7 @@ namespace RalmeNix.CommonUIControl.Task
         private void SortExtentdTasksByTime()
         {
             var extentHeader =
-                AllTaskList.FirstOrDefault(o => o.TaskType == TaskNavigationEnum.ExtentdTask);
+                AllTaskList.FirstOrDefault(o => o.TaskType == TaskNavigationEnum.Extended);
             if (extentHeader == null || CollectionUtils.IsEmpty(extentHeader.Tasks))
             {
                 return;
@@ -337,7 +337,7 @@ namespace RalmeNix.CommonUIControl.Task
             // tasks with 3 subtasks and 0 subtasks give 4.
             return AllTaskList.Where(
                 taskWithHeader =>
-                    !(taskWithHeader.TaskType != TaskNavigationEnum.ExtentdTask &&
+                    !(taskWithHeader.TaskType != TaskNavigationEnum.Extended &&
                       taskWithHeader.TaskType != TaskNavigationEnum.WholeTask &&
                       taskWithHeader.TaskType != TaskNavigationEnum.IndividualTask) ||
                     taskWithHeader.TaskType == TaskNavigationEnum.singleTask).Sum(taskWithHeader =>

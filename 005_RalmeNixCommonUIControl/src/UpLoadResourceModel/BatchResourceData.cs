@@ -42,7 +42,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
         private bool _isSelected = false;
         private string _name = string.Empty;
         private string _directoryName = string.Empty;
-        private FileStatusEnum _status = FileStatusEnum.FILE_STATUS_SELECTED;
+        private FileStatusEnum _status = FileStatusEnum.FileOk;
         private string _sourceFilePath;
         private string _sourceMd5Hash;
         private string _fullName;
@@ -340,7 +340,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
         {
             // Only files that CheckMediaInfo marked NOCONVER get converted; every other file still
             // raises the completion event, with false.
-            if (Status != AddinService.Enum.ResourceUpload.FileStatusEnum.FILE_STATUS_NOCONVER)
+            if (Status != AddinService.Enum.ResourceUpload.FileStatusEnum.MediaNeedCoverttering)
             {
                 OnCheckConverterCompleted(false);
                 return;
@@ -368,7 +368,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
             {
                 case 0://直接转码，失败时进度条转码
                     Result = LanguageFactory.GetStringByKey("GlobalLanguage_MediaConvertering");
-                    Status = FileStatusEnum.FILE_STATUS_CONVERING;
+                    Status = FileStatusEnum.MediaConvertering;
                     // If the direct conversion reports failure, the progress-reporting conversion
                     // is tried as a fallback.
                     if (ms.ConverMediaToStandard(FullName, detPath))
@@ -377,7 +377,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
                         // non-empty before FullName is moved to it.
                         if (System.IO.File.Exists(detPath) && FileUtils.GetFileSize(detPath) > 0)
                         {
-                            Status = FileStatusEnum.FILE_STATUS_SELECTED;
+                            Status = FileStatusEnum.FileOk;
                             IsMediaConverterSucceed = true;
                             // From here on FullName, FileSize and Md5Hash describe the converted
                             // copy, while SourceFilePath and SourceMd5Hash still describe the
@@ -407,7 +407,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
                     // always lives in the temp conversion folder.
                     FileUtils.Copy(FullName, detPath);
                    
-                    Status = FileStatusEnum.FILE_STATUS_SELECTED;
+                    Status = FileStatusEnum.FileOk;
                     IsMediaConverterSucceed = true;
                     FullName = detPath;
                     FileSize = FileUtils.GetFileSize(detPath);
@@ -434,7 +434,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
         public void CheckMediaInfo(out string realExt)
         {
             realExt = null;
-            if (Status != FileStatusEnum.FILE_STATUS_SELECTED)//没有通过大小检查
+            if (Status != FileStatusEnum.FileOk)//没有通过大小检查
             {
                 return;
             }
@@ -473,7 +473,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
             {
                 Result = LanguageFactory.GetStringByKey("GlobalLanguage_WaitForConverter");
                 IsSelected = false;
-                Status = FileStatusEnum.FILE_STATUS_NOCONVER;
+                Status = FileStatusEnum.MediaNeedCoverttering;
             }
             else
             {
@@ -482,7 +482,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
                 {
                     Result = LanguageFactory.GetStringByKey("GlobalLanguage_WaitForConverter");
                     IsSelected = false;
-                    Status = FileStatusEnum.FILE_STATUS_NOCONVER;
+                    Status = FileStatusEnum.MediaNeedCoverttering;
                     return
 ;
                 }
@@ -490,7 +490,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
                 {
                     Result = LanguageFactory.GetStringByKey("GlobalLanguage_WaitForConverter");
                     IsSelected = false;
-                    Status = FileStatusEnum.FILE_STATUS_NOCONVER;
+                    Status = FileStatusEnum.MediaNeedCoverttering;
                     return
 ;
                 }
@@ -541,7 +541,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
             // window closes mid-conversion.
             iConveterPtr = ms.GetIntPtrConvertContext();
             Result = LanguageFactory.GetStringByKey("GlobalLanguage_MediaConvertering");
-            Status = FileStatusEnum.FILE_STATUS_CONVERING;
+            Status = FileStatusEnum.MediaConvertering;
             if (ms.ConverMediaToStandard(FullName, detPath, duration, iConveterPtr, new AddinService.EventHandler.BusinessFramework.MediaConvertCallBackHandler(ConverterMediaCallback)))
             {
                 if (iConveterPtr != IntPtr.Zero)
@@ -551,7 +551,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
                 }
                 if (System.IO.File.Exists(detPath) && FileUtils.GetFileSize(detPath) > 0)
                 {
-                    Status = FileStatusEnum.FILE_STATUS_SELECTED;
+                    Status = FileStatusEnum.FileOk;
                     FullName = detPath;
                     FileSize = FileUtils.GetFileSize(detPath);
                     Md5Hash = FileUtils.GetMd5HashFromFile(detPath);

@@ -127,7 +127,7 @@ namespace RalmeNix.TeacherCenter.Helper
             // The messages below are registered only for a class-mode session on a non-Resource
             // portal. In any other setup, lock screen, tablet sync, broadcast and roll-call
             // messages are never handled here.
-            if (ServerUriService.protalLoginType.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.Resource)) || TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.Class)
+            if (ServerUriService.protalLoginType.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.Resource)) || TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.Normal)
                 return;
             messager.UnRegister(TeachCenterBookMsg.MSG_XMPPSYNCBOOK, this);
             messager.Register(TeachCenterBookMsg.MSG_XMPPSYNCBOOK, XmppSyncBookCallback, this);
@@ -390,7 +390,7 @@ namespace RalmeNix.TeacherCenter.Helper
         {
             // The external lock request is ignored outside class mode and when the lock is already
             // on. This keeps it from being recorded or announced twice.
-            if (TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.Class) return;
+            if (TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.Normal) return;
             if (TeacherCenterBootstrapper.TeacherContext.IsClassLockOpen) return;
             IRecordCommonService recordCommonService = BusinessLaunchCommonFactory.GetInstance().GetRecordCommonService();
             var bizRequest = recordCommonService.GetReq(RecordCommonType.TeachCenter_ClassLockSubmit);
@@ -554,7 +554,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 return;
             // The student lock works only in class mode. The context flag decides whether this
             // click ends or starts the lock.
-            if (TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.Class)
+            if (TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.Normal)
                 return;
             var msgService = CoreFactory.GetInstance().GetMessangerService();
             if (TeacherCenterBootstrapper.TeacherContext.IsClassLockOpen)
@@ -840,7 +840,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 UageEnvironment = ResourceEnvironment.Class,
                 ShowType = ResourceShowType.Top,
             };
-            button.TeachCenterService.LoadMedia(resType, null, ResourceJoint.ToolBarBottom, ResourceLevel.Resource);
+            button.TeachCenterService.LoadMedia(resType, null, ResourceJoint.Bottom, ResourceLevel.Resource);
         }
 
         /// <summary>
@@ -1147,7 +1147,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 TypeHot = HotType.SettingMenu,
                 ShowType = ResourceShowType.Top,
             };
-            button.TeachCenterService.LoadMedia(resType, null, ResourceJoint.ToolBarBottom, ResourceLevel.Resource);
+            button.TeachCenterService.LoadMedia(resType, null, ResourceJoint.Bottom, ResourceLevel.Resource);
         }
 
         /// <summary>

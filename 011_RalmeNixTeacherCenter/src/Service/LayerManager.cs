@@ -128,7 +128,7 @@ namespace RalmeNix.TeacherCenter.Service
                 {
                     case LayerType.MainLayer: z = 0; break;
                     case LayerType.LayerMainLayerList: z = 4000; break;
-                    case LayerType.CoursewareLayer: z = 5000; break;
+                    case LayerType.Courseware: z = 5000; break;
                     case LayerType.HeaderLayer: z = 10000; break;
                     case LayerType.PrepareBuffer: z = 20000; break;
                     default: z = -1; break;
@@ -171,7 +171,7 @@ namespace RalmeNix.TeacherCenter.Service
         }
         public LayerItem GetTopMainlayer(Environment environment)
         {
-            if (environment == Environment.Desk)
+            if (environment == Environment.TeachOnDesk)
             {
                 if (_layerItemListDesk.Count == 0) return null;
                 int maxZIndex = -999999;
@@ -532,7 +532,7 @@ namespace RalmeNix.TeacherCenter.Service
         /// <param name="dWidth">标注宽</param>
         public void InitTeachMark(string strFilePath, int iCurPage, int iMarkPage, double dHeight, double dWidth)
         {
-            var books = GetLayersByType(LayerType.CoursewareLayer, true);
+            var books = GetLayersByType(LayerType.Courseware, true);
             if (books.IsEmpty())
             {
                 return;
@@ -608,7 +608,7 @@ namespace RalmeNix.TeacherCenter.Service
                 return;
             }
 
-            var books = GetLayersByType(LayerType.CoursewareLayer, true);
+            var books = GetLayersByType(LayerType.Courseware, true);
             if (books.IsEmpty())
             {
                 return;
@@ -658,7 +658,7 @@ namespace RalmeNix.TeacherCenter.Service
         /// <returns></returns>
         public bool IsCoursewareMarkChanged()
         {
-            var books = GetLayersByType(LayerType.CoursewareLayer, true);
+            var books = GetLayersByType(LayerType.Courseware, true);
             if (books == null || books.Values.Count == 0)
             {
                 return false;
@@ -680,7 +680,7 @@ namespace RalmeNix.TeacherCenter.Service
         {
             get
             {
-                return JobsPriority.High;
+                return JobsPriority.Higher;
             }
             set
             {

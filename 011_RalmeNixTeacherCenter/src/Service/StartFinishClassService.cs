@@ -58,7 +58,7 @@ namespace RalmeNix.TeacherCenter.Service
                 BusinessLaunchCommonFactory.GetInstance().GetNotifyIconService().IconButtonEnable("111");
                 // TeachModel is set to Prepare before the context goes to the prepare center in
                 // FinishClassEventArgs.
-                TeacherCenterBootstrapper.TeacherContext.TeachModel = TeachModel.Prepare;
+                TeacherCenterBootstrapper.TeacherContext.TeachModel = TeachModel.Preview;
                 FinishClassEventArgs e = new FinishClassEventArgs()
                 {
                     Context = TeacherCenterBootstrapper.TeacherContext,

@@ -190,7 +190,7 @@ namespace RalmeNix.TeacherCenter.Service
                         var floatWnd = floatWndValue.Reference.Target as IFloatWindow;
                         // TeachCondition is used as flags: the window hides when any of its hide
                         // conditions shares a bit with the current condition.
-                        var bIsHideWindow = floatWnd.HideConditions.Any(condition => (curCondition & condition) != TeachCondition.None);
+                        var bIsHideWindow = floatWnd.HideConditions.Any(condition => (curCondition & condition) != TeachCondition.Normal);
 
                         floatWndValue.IsVisible = !bIsHideWindow;
                         floatWnd.Refresh(!bIsHideWindow);
@@ -198,7 +198,7 @@ namespace RalmeNix.TeacherCenter.Service
                 }
                 StartTimer();
                 // Back to None applies topmost at once instead of waiting for the next 3 s tick.
-                if (curCondition == TeachCondition.None)
+                if (curCondition == TeachCondition.Normal)
                 {
                     TopMostExcute();
                 }

@@ -107,7 +107,7 @@ namespace RalmeNix.TeacherCenter.Service
         {
             // Re-login is attempted only while in class. Outside class a reconnect leaves the
             // teacher offline.
-            if (TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.InClass) return;
+            if (TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.Normal) return;
             string msg;
             // A failure with an empty message is ignored silently. Only a failure that carries
             // text prompts the user.
@@ -448,7 +448,7 @@ namespace RalmeNix.TeacherCenter.Service
                 {
                     TypeHot = HotType.PROJECT_XMPPRESOURCE,
                     ShowType = ResourceShowType.Task,
-                    UageEnvironment = ResourceEnvironment.ClassRoom
+                    UageEnvironment = ResourceEnvironment.Classroom
                 };
 
                 iTeachCenter.LoadMedia(resourceMetaType, putMsg);
@@ -495,7 +495,7 @@ namespace RalmeNix.TeacherCenter.Service
                         TypeFile = FormatType.File,
                         TypeHot = HotType.PROJECT_PHOTOPROJECTION
                     },
-                    UsageEnvironment = ResourceEnvironment.ClassRoom,
+                    UsageEnvironment = ResourceEnvironment.Classroom,
                     ShowType = ResourceShowType.PlayControl,
                     AddInfo = new ResourceAddInfo
                     {
@@ -550,7 +550,7 @@ namespace RalmeNix.TeacherCenter.Service
                 
                 DispatcherUtils.Invoke(() =>
                 {
-                    iMsgr.GetMessanger().NotifyColleagues(TeachCenterBookMsg.MSG_CLOSESPECIALTOOL, ToolBarButtons.SyncPad);
+                    iMsgr.GetMessanger().NotifyColleagues(TeachCenterBookMsg.MSG_CLOSESPECIALTOOL, ToolBarButtons.PadSync);
                 });
             }
             else

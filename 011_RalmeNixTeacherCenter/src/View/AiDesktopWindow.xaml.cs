@@ -1388,7 +1388,7 @@ namespace RalmeNix.TeacherCenter.View
                 return;
             }
             // Turning a PPT page erases the annotations drawn over it.
-            if (layer.Layer.GetResourceTypeInfo().TypeFile == AddinService.Enum.Resource.FormatType.PPT)
+            if (layer.Layer.GetResourceTypeInfo().TypeFile == AddinService.Enum.Resource.FormatType.Ppt)
             {
                 //批注页变更了
                 ClearStrokes();
@@ -1404,7 +1404,7 @@ namespace RalmeNix.TeacherCenter.View
             {
                 return;
             }
-            if (layer.Layer.GetResourceTypeInfo().TypeFile == AddinService.Enum.Resource.FormatType.PPT)
+            if (layer.Layer.GetResourceTypeInfo().TypeFile == AddinService.Enum.Resource.FormatType.Ppt)
             {
                 //批注页变更了
                 ClearStrokes();
@@ -1498,7 +1498,7 @@ namespace RalmeNix.TeacherCenter.View
                 return false;
             }
             ResourceTypeInfo typeInfo = layer.Layer.GetResourceTypeInfo();
-            return typeInfo.TypeFile == AddinService.Enum.Resource.FormatType.PPT ||
+            return typeInfo.TypeFile == AddinService.Enum.Resource.FormatType.Ppt ||
                    typeInfo.TypeHot == AddinService.Enum.Resource.HotType.Resource_Topic ||
                    typeInfo.TypeHot == AddinService.Enum.Resource.HotType.Resource_Topic_Old;
         }

@@ -108,7 +108,7 @@ namespace RalmeNix.TeacherCenter.View
                 return;
             }
 
-            if (TeacherCenterBootstrapper.TeacherContext.TeachModel == TeachModel.FormalTeach)
+            if (TeacherCenterBootstrapper.TeacherContext.TeachModel == TeachModel.Normal)
             {
                 BusinessFactory.GetInstance().GeTeachControlMessageService().StartScreenBroadcast(true, true, false);
             }
@@ -265,7 +265,7 @@ namespace RalmeNix.TeacherCenter.View
                 case TeachModel.OfflineTeach:
                     MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.TeacherCenter_OfflineTeach, true);
                     break;
-                case TeachModel.PreviewTeach:
+                case TeachModel.Preview:
                     MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.TeacherCenter_PreviewTeach, true);
                     break;
                 default:
@@ -630,7 +630,7 @@ namespace RalmeNix.TeacherCenter.View
             ITeachControlMessageService ITeachControlMessageService = BusinessFactory.GetInstance().GeTeachControlMessageService();
             // Broadcast and lock screen are only ended in FormalTeach, which matches the start in
             // the constructor.
-            if (TeacherCenterBootstrapper.TeacherContext.TeachModel == TeachModel.FormalTeach)
+            if (TeacherCenterBootstrapper.TeacherContext.TeachModel == TeachModel.Normal)
             {
                 if (TeacherCenterBootstrapper.TeacherContext.CurrentCourseware != null)
                 {
@@ -720,13 +720,13 @@ namespace RalmeNix.TeacherCenter.View
             if (!justFile)
             {
                 resourcePanelView = PlayerFactory
-                                     .GetResourceLoader(resource, ResourceEnvironment.Prepare, showType, reserve, ResourceFlowEnum.Default)
+                                     .GetResourceLoader(resource, ResourceEnvironment.PrepareCenter, showType, reserve, ResourceFlowEnum.Default)
                                      .ShowAsUserControl(this, joint, level);
             }
             else
             {
                 resourcePanelView = PlayerFactory
-                                     .GetJustFileLoader(resource, ResourceEnvironment.Prepare, showType, reserve)
+                                     .GetJustFileLoader(resource, ResourceEnvironment.PrepareCenter, showType, reserve)
                                      .ShowAsUserControl(this, joint, level);
             }
             #endregion 显示播放器
@@ -883,7 +883,7 @@ namespace RalmeNix.TeacherCenter.View
             }
 
             // Every panel opened from this window is in the Prepare environment.
-            resourceMetaType.UageEnvironment = ResourceEnvironment.Prepare;
+            resourceMetaType.UageEnvironment = ResourceEnvironment.PrepareCenter;
             IResourcePanelView resourcePanelView = PlayerFactory
                 .GetResourceLoader(resourceMetaType, reserve)
                 .ShowAsUserControl(this, joint, level);
@@ -919,7 +919,7 @@ namespace RalmeNix.TeacherCenter.View
             }
 
             IResourcePanelView resourcePanelView = PlayerFactory
-              .GetResourceLoader(userControl, ResourceEnvironment.Prepare, title, reserve, false, ResourceCenterJoint.Normal)
+              .GetResourceLoader(userControl, ResourceEnvironment.PrepareCenter, title, reserve, false, ResourceCenterJoint.Normal)
               .ShowAsUserControl(this, joint, level);// 此处设置播放器层级.
             if (resourcePanelView != null)
             {

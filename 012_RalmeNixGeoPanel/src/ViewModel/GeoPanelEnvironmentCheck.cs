@@ -23,7 +23,7 @@ namespace RalmeNix.GeoPanel.ViewModel
 {
     //检查几何画板环境（是否安装，版本，下载）
     [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourcePlayer.ResourceEnvironment._ONLINE_CLASS)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourcePlayer.ResourceEnvironment._ONLINE_CLASS, ShowType= ResourceShowType._ONLY_BROWSE)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourcePlayer.ResourceEnvironment._ONLINE_CLASS, ShowType= ResourceShowType.Browse)]
     public class GeoPanelEnvironmentCheck: IEnvironmentCheck
     {
         // 下载路径

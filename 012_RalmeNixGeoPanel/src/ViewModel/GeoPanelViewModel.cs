@@ -30,12 +30,12 @@ namespace RalmeNix.GeoPanel.ViewModel
 
     // 授课
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._PREPARE_LESSON, UsageEnvironment = ResourcePlayer.ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._ONLY_BROWSE, UsageEnvironment = ResourcePlayer.ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourcePlayer.ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourcePlayer.ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
 
     // 备课
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._ONLY_BROWSE, UsageEnvironment = ResourcePlayer.ResourceEnvironment._COURSE_WARE)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourcePlayer.ResourceEnvironment._COURSE_WARE)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourcePlayer.ResourceEnvironment.Courseware)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourcePlayer.ResourceEnvironment.Courseware)]
     #endregion
     public class GeoPanelViewModel : ViewModelBase, IResourceViewModel
     {
@@ -89,7 +89,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                     Model.CanSaveAs = true;
                 }
 
-                if (ContextService.AddInDataCtx.Environment == ResourcePlayer.ResourceEnvironment._COURSE_WARE)
+                if (ContextService.AddInDataCtx.Environment == ResourcePlayer.ResourceEnvironment.Courseware)
                 {
                     Model.SaveState = Visibility.Hidden;
                     Model.SaveAsState = Visibility.Hidden;
@@ -106,7 +106,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                 {
                     Model.PropertyVisible = Visibility.Collapsed;
                 }
-                if (resourceInfo.ShowType == ResourceShowType._ONLY_BROWSE)
+                if (resourceInfo.ShowType == ResourceShowType.Browse)
                 {
                     Model.SaveState = Visibility.Hidden;
                     Model.SaveAsState = Visibility.Hidden;

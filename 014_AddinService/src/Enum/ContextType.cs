@@ -19,5 +19,7 @@ namespace AddinService.Enum
         /// 授课场景
         /// </summary>
         TeacherCenter = 3,
+        PersonalLessonPrepare = 4,
+        PreviewAndUpload = 5,
     }
 }

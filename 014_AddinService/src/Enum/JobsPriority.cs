@@ -28,6 +28,9 @@ namespace AddinService.Enum
         /// <summary>
         /// 最高
         /// </summary>
-        Highest  
+        Highest,
+        DisName,
+        EarlyPhase,
+        knockoffFinish,
     }
 }

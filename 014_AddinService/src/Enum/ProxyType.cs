@@ -18,6 +18,7 @@ namespace AddinService.Enum
         /// <summary>
         /// 和WindowsNet一样
         /// </summary>
-        Default = 2
+        Default = 2,
+        Dns = 3,
     }
 }

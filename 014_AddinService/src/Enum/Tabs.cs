@@ -15,6 +15,9 @@ namespace AddinService.Enum
         S_Exam=2,
         S_AppCenter =3,
         S_Notice=4,
-        None=5
+        None=5,
+        AiHomeTab = 6,
+        Lesson = 7,
+        集体备课 = 8,
     }
 }

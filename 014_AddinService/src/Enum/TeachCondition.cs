@@ -37,5 +37,17 @@ namespace AddinService.Enum
         /// </summary>
         [Description("课堂提问中")]
         Question = 8,
+        [Description("CaptureScene")]
+        CaptureScene = 16,
+        [Description("HideBrush")]
+        HideBrush = 32,
+        [Description("HideSpotlight")]
+        HideSpotlight = 64,
+        [Description("TeachPage")]
+        TeachPage = 128,
+        [Description("TeachToolsbarRecordsHide")]
+        TeachToolsbarRecordsHide = 256,
+        [Description("TeachToolsbarToolsHide")]
+        TeachToolsbarToolsHide = 512,
     }
 }

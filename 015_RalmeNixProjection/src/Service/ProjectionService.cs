@@ -136,7 +136,7 @@ namespace RalmeNix.Projection.Service
                 {
                     TypeHot = HotType.AntiStudentProjection,
                     ShowType = ResourceShowType.DesktopAndPlayer,
-                    UageEnvironment = ResourceEnvironment.Teachering
+                    UageEnvironment = ResourceEnvironment.TeachCenter
                 };
 
 

@@ -20,7 +20,7 @@ namespace RalmeNix.Projection.View {
     /// <summary>
     /// ProjectionView
     /// </summary>
-    [global::AddinService.Attributes.Resource.ResourceContractAttribute(TypeHot=AddinService.Enum.Resource.HotType.ProjectionView, UsageEnvironment=AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teaching, ShowType=AddinService.Enum.Resource.ResourceShowType.AlwaysShow)]
+    [global::AddinService.Attributes.Resource.ResourceContractAttribute(TypeHot=AddinService.Enum.Resource.HotType.ProjectionView, UsageEnvironment=AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter, ShowType=AddinService.Enum.Resource.ResourceShowType.AlwaysShow)]
     public partial class ProjectionView : System.Windows.Controls.UserControl, AddinService.Interface.Resource.Panel.IResourceView, AddinService.Interface.Resource.Other.IWinFormHostable, AddinService.Interface.Resource.Other.IResourcePart, System.IDisposable, AddinService.Interface.Projection.Service.IFinishClass, AddinService.Interface.Resource.Other.IActive, System.Windows.Markup.IComponentConnector {
         
         #pragma warning disable 649

@@ -23,8 +23,8 @@ namespace RalmeNix.Projection.ViewModel
     /// <summary>
     /// 投屏视图模型
     /// </summary>
-    [ResourceContract(TypeHot = HotType.OpenProjectionResource, UsageEnvironment = ResourceEnvironment.Teaching, ShowType = ResourceShowType.Other)]
-    [ResourceContract(TypeHot = HotType.OpenProjection, UsageEnvironment = ResourceEnvironment.Teaching, ShowType = ResourceShowType.Other)]
+    [ResourceContract(TypeHot = HotType.OpenProjectionResource, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Other)]
+    [ResourceContract(TypeHot = HotType.OpenProjection, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Other)]
     public class ProjectionViewModel : ViewModelBase, IResourceViewModel
     {
         /// <summary>

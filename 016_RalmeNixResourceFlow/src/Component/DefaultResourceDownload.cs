@@ -42,7 +42,7 @@ namespace RalmeNix.ResourceFlow.Component
             string ret = _resourceInfo.Id + "." + _resourceInfo.TypeInfo.FileExtension;
 
             // Streams while online, or an empty Uri, get no file name.
-            if ((_resourceInfo.UriInfo.IsStream && ContextService.AddInDataCtx.RunType != AddinService.Enum.RunType.OffLine) ||
+            if ((_resourceInfo.UriInfo.IsStream && ContextService.AddInDataCtx.RunType != AddinService.Enum.RunType.Offline) ||
                 string.IsNullOrEmpty(_resourceInfo.UriInfo.Uri))
             {
                 return null;
@@ -92,7 +92,7 @@ namespace RalmeNix.ResourceFlow.Component
             }
             // A stream while online is not stored locally, so its remote Uri is returned as the
             // path.
-            if (_resourceInfo.UriInfo == null || (_resourceInfo.UriInfo.IsStream && ContextService.AddInDataCtx.RunType != AddinService.Enum.RunType.OffLine))
+            if (_resourceInfo.UriInfo == null || (_resourceInfo.UriInfo.IsStream && ContextService.AddInDataCtx.RunType != AddinService.Enum.RunType.Offline))
             {
                 if (_resourceInfo.UriInfo != null)
                     return _resourceInfo.UriInfo.Uri;
@@ -116,7 +116,7 @@ namespace RalmeNix.ResourceFlow.Component
             // A non-download Uri is treated as a file already on disk and its path is used as is.
             if (!_resourceInfo.UriInfo.IsDownloadUri())
             {
-                if (!_resourceInfo.UriInfo.IsStream || ContextService.AddInDataCtx.RunType != AddinService.Enum.RunType.OffLine)
+                if (!_resourceInfo.UriInfo.IsStream || ContextService.AddInDataCtx.RunType != AddinService.Enum.RunType.Offline)
                 {
                     string fileExtNonePoint = FileUtils.GetFileExtNonePoint(_resourceInfo.UriInfo.Uri);
                     if (!string.IsNullOrEmpty(fileExtNonePoint))
@@ -162,7 +162,7 @@ namespace RalmeNix.ResourceFlow.Component
             _localPath = GetLocalPath();
             #region 是stream并且不是离线 直接返回
 
-            if (_resourceInfo.UriInfo.IsStream && ContextService.AddInDataCtx.RunType != AddinService.Enum.RunType.OffLine)
+            if (_resourceInfo.UriInfo.IsStream && ContextService.AddInDataCtx.RunType != AddinService.Enum.RunType.Offline)
             {
                 var args = new CompletedEventArgs
                 {
@@ -270,7 +270,7 @@ namespace RalmeNix.ResourceFlow.Component
             {
                 // Failure messages are replaced by localized text, offline getting its own
                 // message.
-                if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.OffLine)
+                if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.Offline)
                 {
                     args.ErrorMessage = LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse;
                 }
@@ -290,7 +290,7 @@ namespace RalmeNix.ResourceFlow.Component
                 var prs = new ProgressEventArgs
                 {
                     ProgressPercentage = (int) ratio,
-                    CurrentProcess = AddinService.Enum.ResourceFlow.ResourceCurrentProcess.Downloading
+                    CurrentProcess = AddinService.Enum.ResourceFlow.ResourceCurrentProcess.DownloadResource
                 };
                 ProgressChanged(this, prs);
             }

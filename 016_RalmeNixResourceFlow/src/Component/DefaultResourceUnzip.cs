@@ -60,7 +60,7 @@ namespace RalmeNix.ResourceFlow.Component
                 bool ret = true;
                 switch (zipFileType)
                 {
-                    case AddinService.Enum.BusinessFramework.ZipFileType.NeedPassword:
+                    case AddinService.Enum.BusinessFramework.ZipFileType.Encryption:
                         // The password prompt runs through DispatcherUtils, as it is UI. With no
                         // handler attached, ret stays true and extraction goes ahead without a
                         // password.
@@ -117,7 +117,7 @@ namespace RalmeNix.ResourceFlow.Component
             {
                 var p = new ProgressEventArgs
                             {
-                                CurrentProcess = AddinService.Enum.ResourceFlow.ResourceCurrentProcess.Unziping,
+                                CurrentProcess = AddinService.Enum.ResourceFlow.ResourceCurrentProcess.DecompressionResource,
                                 ProgressPercentage = e.ProgressPercentage
                             };
                 UnzipProgress(this, p);

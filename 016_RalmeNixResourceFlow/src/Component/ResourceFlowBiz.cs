@@ -144,7 +144,7 @@ namespace RalmeNix.ResourceFlow.Component
             // but continues with download using the resource as given.
             if (((_controlMask.GetNumberByEnum() & ResourceFlowEnum.QueryDetails.GetNumberByEnum()) == ResourceFlowEnum.QueryDetails.GetNumberByEnum()) && isNeedGetDetails && isIdCanNotNull && CheckResourceLevel(_resourceInfo))
             {
-                ReportProgress(ResourceCurrentProcess.GetDetail, 0); 
+                ReportProgress(ResourceCurrentProcess.GetResourceDetails, 0); 
                 var eventArgs = new DetailsEventArgs() {ResourceInfo = _resourceInfo};
                 _resourceDetailsWorker = new ResourceWorker(eventArgs);
                 _resourceDetailsWorker.DoWork += _resourceDetailsWorker_DoWork;
@@ -252,7 +252,7 @@ namespace RalmeNix.ResourceFlow.Component
 
             bool isNeedDownload = EnumUtils.IsNeedDownload(_resourceInfo.TypeInfo.TypeHot);
             bool uriIsStream = false;
-            if (((int) _controlMask).IsContainMask(((int) ResourceFlowEnum.Download)) && isNeedDownload)
+            if (((int) _controlMask).IsContainMask(((int) ResourceFlowEnum.ResourceDownload)) && isNeedDownload)
             {
                 // Details are only converted for free resources or offline mode, which mirrors the
                 // level check done before the details fetch.
@@ -284,7 +284,7 @@ namespace RalmeNix.ResourceFlow.Component
             // This reads the uri info possibly replaced by the conversion above, so the stream
             // decision uses the converted uri.
             uriIsStream = _resourceInfo.UriInfo.IsStream;
-            if (uriIsStream && ((int) _controlMask).IsContainMask((int) ResourceFlowEnum.StreamDowload))
+            if (uriIsStream && ((int) _controlMask).IsContainMask((int) ResourceFlowEnum.DownloadStream))
             {
                
                 // With stream-download set, a stream resource is downloaded from its remote uri
@@ -303,13 +303,13 @@ namespace RalmeNix.ResourceFlow.Component
                 uriIsStream=false;
                 
             }
-            if (((int)_controlMask).IsContainMask((int)ResourceFlowEnum.Download) && !uriIsStream && isNeedDownload)
+            if (((int)_controlMask).IsContainMask((int)ResourceFlowEnum.ResourceDownload) && !uriIsStream && isNeedDownload)
             {
                
                 // PreHandleMask must run before the first progress report, because the total step
                 // count comes from the bits left in the mask.
                 PreHandleMask();
-                this.ReportProgress(ResourceCurrentProcess.Download, 0);
+                this.ReportProgress(ResourceCurrentProcess.DownloadResource, 0);
                 _resourceDownload = new DefaultResourceDownload(_defaultDownloadRootPath);
                 _resourceDownload.SetResourceInfo(_resourceInfo);
                 _resourceDownload.ProgressChanged += _resourceDownload_ProgressChanged;
@@ -340,7 +340,7 @@ namespace RalmeNix.ResourceFlow.Component
                 CompletedEventArgs downloadCompletedEventArgs = new CompletedEventArgs { IsSuccess = true, ResourceInfo = _resourceInfo };
                 if (uriIsStream)
                 {
-                    this.ReportProgress(ResourceCurrentProcess.StreamDowload, 0);
+                    this.ReportProgress(ResourceCurrentProcess.DownloadResource, 0);
                 }
                 this._resourceDownload_WorkerCompleted(this, downloadCompletedEventArgs);
             }
@@ -394,7 +394,7 @@ namespace RalmeNix.ResourceFlow.Component
             bool uriIsStream = _resourceInfo.UriInfo.IsStream;
             if (((int)_controlMask).IsContainMask((int)ResourceFlowEnum.Decryption) && !uriIsStream)
             {
-                this.ReportProgress(ResourceCurrentProcess.Decryption, 0);
+                this.ReportProgress(ResourceCurrentProcess.DecryptionResource, 0);
                 // Relies on a download object existing; when the download step was skipped but
                 // decryption is still requested, the download object is null here.
                 string localPath = _resourceDownload.GetLocalPath();
@@ -469,9 +469,9 @@ namespace RalmeNix.ResourceFlow.Component
         {
             // The UnZip bit may already have been cleared by PreHandleMask when the extension is
             // not an archive type.
-            if (((int)_controlMask).IsContainMask((int)ResourceFlowEnum.UnZip))
+            if (((int)_controlMask).IsContainMask((int)ResourceFlowEnum.Unzip))
             {
-                this.ReportProgress(ResourceCurrentProcess.UnZip, 0);
+                this.ReportProgress(ResourceCurrentProcess.DecompressionResource, 0);
                 _resourceUnzip = new DefaultResourceUnzip(_resourceInfo);
                 _resourceUnzip.UnzipCompleted += _resourceUnzip_UnzipCompleted;
                 _resourceUnzip.UnzipProgress += _resourceUnzip_UnzipProgress;
@@ -495,7 +495,7 @@ namespace RalmeNix.ResourceFlow.Component
         }
         private void _resourceUnzip_UnzipProgress(object sender, AddinService.EventArgs.Resource.ProgressEventArgs e)
         {
-            this.ReportProgress(ResourceCurrentProcess.UnZip, e.ProgressPercentage);
+            this.ReportProgress(ResourceCurrentProcess.DecompressionResource, e.ProgressPercentage);
         }
 
         private void _resourceUnzip_UnzipCompleted(object sender, AddinService.EventArgs.Resource.CompletedEventArgs e)
@@ -525,14 +525,14 @@ namespace RalmeNix.ResourceFlow.Component
             }
 
 
-            if (!isNeedDownload || ((_controlMask.GetNumberByEnum() & ResourceFlowEnum.Download.GetNumberByEnum()) != ResourceFlowEnum.Download.GetNumberByEnum()))
+            if (!isNeedDownload || ((_controlMask.GetNumberByEnum() & ResourceFlowEnum.ResourceDownload.GetNumberByEnum()) != ResourceFlowEnum.ResourceDownload.GetNumberByEnum()))
             {
-                this._controlMask &= ~ResourceFlowEnum.Download;
+                this._controlMask &= ~ResourceFlowEnum.ResourceDownload;
             }
 
-            if (!isNeedUnZip || ((_controlMask.GetNumberByEnum() & ResourceFlowEnum.UnZip.GetNumberByEnum()) != ResourceFlowEnum.UnZip.GetNumberByEnum()))
+            if (!isNeedUnZip || ((_controlMask.GetNumberByEnum() & ResourceFlowEnum.Unzip.GetNumberByEnum()) != ResourceFlowEnum.Unzip.GetNumberByEnum()))
             {
-                this._controlMask &= ~ResourceFlowEnum.UnZip;
+                this._controlMask &= ~ResourceFlowEnum.Unzip;
             }
 
             if (!isNeedDecryption || ((_controlMask.GetNumberByEnum() & ResourceFlowEnum.Decryption.GetNumberByEnum()) != ResourceFlowEnum.Decryption.GetNumberByEnum()))

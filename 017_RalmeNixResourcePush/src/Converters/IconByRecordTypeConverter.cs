@@ -92,7 +92,7 @@ namespace RalmeNix.ResourcePush.Converters
                                     image = IconTypes.BagIcon;
                                     break;
                                 // ppt
-                                case FormatType.PPT:
+                                case FormatType.Ppt:
                                     image = IconTypes.PptNoneColor;
                                     break;
                                 case FormatType.PPTX:
@@ -102,7 +102,7 @@ namespace RalmeNix.ResourcePush.Converters
                                 case FormatType.MP4:
                                 case FormatType.AVI:
                                 case FormatType.WMV:
-                                case FormatType.FLV:
+                                case FormatType.Flv:
                                 case FormatType.MOV:
                                     image = IconTypes.VideoNoneColor;
                                     break;
@@ -120,15 +120,15 @@ namespace RalmeNix.ResourcePush.Converters
                                 case FormatType.HTML:
                                     image = IconTypes.HtmlNoneColor;
                                     break;
-                                case FormatType.PDF:
+                                case FormatType.Pdf:
                                     image = IconTypes.PdfNoneColor;
                                     break;
                                 // zip
-                                case FormatType.ZIP:
+                                case FormatType.Zip:
                                     image = IconTypes.ZipIconNoneColor;
                                     break;
                                 // text
-                                case FormatType.TXT:
+                                case FormatType.Text:
                                     image = IconTypes.TextNoneColor;
                                     break;
                                 case FormatType.RTF:

@@ -1011,7 +1011,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                                    new AddinService.Model.ResourcePlayer.ResourceMetaType
                                    {
                                        TypeHot = HotType.StudentRatio,
-                                       ShowType = ResourceShowType.Component,
+                                       ShowType = ResourceShowType.COMPONENT,
                                        UageEnvironment = ResourceEnvironment.Home
                                    };
                                var service = CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>();
@@ -1470,7 +1470,7 @@ namespace RalmeNix.ResourcePush.ViewModel
         {
             var pictureList = GetStudentAnswerList();
             CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
-                .LoadMedia(content, ResourceShowType.Component, pictureList, AddinService.Enum.ResourcePlayer.ResourceJoint.LoadInRight, AddinService.Enum.ResourcePlayer.ResourceLevel.First);
+                .LoadMedia(content, ResourceShowType.COMPONENT, pictureList, AddinService.Enum.ResourcePlayer.ResourceJoint.LoadInRight, AddinService.Enum.ResourcePlayer.ResourceLevel.First);
         }
 
         /// <summary>

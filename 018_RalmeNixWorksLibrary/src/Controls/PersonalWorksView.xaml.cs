@@ -281,7 +281,7 @@ namespace RalmeNix.WorksLibrary.Controls
             // editor is caught; it unregisters itself on first call.
             messganer.Register<object>(MindMapMsg.MSG_MINDMAP_ADDTOWORKSLIBRARY, OnAddMindMapToWorksLibrary, this);
             
-            PlayerFactory.GetResourceLoader(type, "WorksLibraryMindMapEdit").ShowAsDialog(parent, ResourceJoint.normal, ResourceLevel.edit, true);
+            PlayerFactory.GetResourceLoader(type, "WorksLibraryMindMapEdit").ShowAsDialog(parent, ResourceJoint.Normal, ResourceLevel.edit, true);
         }
 
         private void OnAddMindMapToWorksLibrary(object obj)

@@ -67,7 +67,7 @@ namespace RalmeNix.WorksLibrary.View
             {
                 _vm = this.DataContext as WorkTaskAnswerListViewModel;
                 // Teacher mode is on only inside the teacher center environment.
-                _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeacherCenter;
+                _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter;
                 _vm.AutoRefreshEnable = true;
                 _vm.OwnWindowService = new GetOwnWindowService(this);
                 _vm.LoadData();

@@ -453,10 +453,10 @@ namespace RalmeNix.WorksLibrary.ViewModel
             if (IsSourceFromLocal)
                 return IsUnLoadingPress &&
                        InsertLocalFiles.Any(
-                           o => o.IsSelected && o.Status != FileStatusEnum.Complete && o.Status != FileStatusEnum.Converting);
+                           o => o.IsSelected && o.Status != FileStatusEnum.Complete && o.Status != FileStatusEnum.MediaConvertering);
             return IsUnLoadingPress &&
                    InsertInternetFiles.Any(
-                       o => o.IsSelected && o.Status != FileStatusEnum.Complete && o.Status != FileStatusEnum.Converting);
+                       o => o.IsSelected && o.Status != FileStatusEnum.Complete && o.Status != FileStatusEnum.MediaConvertering);
         }
 
         /// <summary>
@@ -538,7 +538,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // The select-all box is checked when every Readied file is selected. Files in any
             // other status are ignored, so a list with no Readied files also counts as all
             // selected.
-            bool result = InsertLocalFiles.All(file => file.Status != FileStatusEnum.Readied || file.IsSelected);
+            bool result = InsertLocalFiles.All(file => file.Status != FileStatusEnum.FileOk || file.IsSelected);
             // Clearing the flag stops the IsSelecteAllChecked setter from pushing the value back
             // onto every item. SelectedAll or UnSelectedAll then set the flag back to true.
             _isCheckAllRun = false;
@@ -571,7 +571,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         {
             if (_isCheckAllRun)
             {
-                foreach (var file in InsertLocalFiles.Where(file => file.Status == FileStatusEnum.Readied))
+                foreach (var file in InsertLocalFiles.Where(file => file.Status == FileStatusEnum.FileOk))
                 {
                     file.IsSelected = true;
                 }
@@ -586,7 +586,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         {
             if (_isCheckAllRun)
             {
-                foreach (var file in InsertLocalFiles.Where(file => file.Status == FileStatusEnum.Readied))
+                foreach (var file in InsertLocalFiles.Where(file => file.Status == FileStatusEnum.FileOk))
                 {
                     file.IsSelected = false;
                 }
@@ -703,12 +703,12 @@ namespace RalmeNix.WorksLibrary.ViewModel
                         // Only Readied files are preselected. Oversize, empty and protected files
                         // are listed with a reason, and any other status, such as an unsupported
                         // type, is not listed at all.
-                        if (file.Status == FileStatusEnum.Readied)
+                        if (file.Status == FileStatusEnum.FileOk)
                         {
                             file.IsSelected = true;
                             DispatcherUtils.Invoke(() => { InsertLocalFiles.Add(file); });
                         }
-                        else if (file.Status == FileStatusEnum.FileSizeOverLimit)
+                        else if (file.Status == FileStatusEnum.SizeError)
                         {
                             file.Result = LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_SizeError");
                             DispatcherUtils.Invoke(() => { InsertLocalFiles.Add(file); });
@@ -718,7 +718,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                             file.Result = LanguageFactory.GetStringByKey("GlobalLanguage_NullFile");
                             DispatcherUtils.Invoke(() => { InsertLocalFiles.Add(file); });
                         }
-                        else if (file.Status == FileStatusEnum.FileProtected)
+                        else if (file.Status == FileStatusEnum.FileProtection)
                         {
                             file.Result = LanguageFactory.GetStringByKey("GlobalLanguage_FileProtection");
                             DispatcherUtils.Invoke(() => { InsertLocalFiles.Add(file); });
@@ -731,7 +731,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                         //判断文件是否被占用
                         if (!FileUtils.IsCanRead(fi.FullName))
                         {
-                            file.Status = FileStatusEnum.FileStatusOccupyErr;
+                            file.Status = FileStatusEnum.OccupyError;
                             file.Result = LanguageFactory.GetStringByKey("GlobalLanguage_FileStatusOccupyErr");
                             DispatcherUtils.Invoke(() => { InsertLocalFiles.Add(file); });
                         }
@@ -754,11 +754,11 @@ namespace RalmeNix.WorksLibrary.ViewModel
         {
             newPath = string.Empty;
             if (string.IsNullOrEmpty(filepath))
-                return FileStatusEnum.Readied;
+                return FileStatusEnum.FileOk;
             var result = CheckFileTypeAndLength(filepath, out newPath);
-            if (result == FileStatusEnum.Readied)
+            if (result == FileStatusEnum.FileOk)
             {
-                result = FileUtils.IsCanRead(filepath) ? FileStatusEnum.Readied : FileStatusEnum.FileStatusOccupyErr;
+                result = FileUtils.IsCanRead(filepath) ? FileStatusEnum.FileOk : FileStatusEnum.OccupyError;
                 return result;
             }
             return result;
@@ -869,8 +869,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // then size limit, and finally image compression. The first check that fails decides
             // the status.
             string fileExt = FileUtils.GetFileExtNonePoint(filepath).ToLower();
-            FileStatusEnum result = SuppotFileTypes.Contains(fileExt) ? FileStatusEnum.Readied : FileStatusEnum.FileNotSupport;//支持文件
-            if (result != FileStatusEnum.Readied)
+            FileStatusEnum result = SuppotFileTypes.Contains(fileExt) ? FileStatusEnum.FileOk : FileStatusEnum.TypeError;//支持文件
+            if (result != FileStatusEnum.FileOk)
             {
                 return result;
             }
@@ -894,7 +894,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     // file. Any other Excel error falls through and the file is treated as empty.
                     if (cex.ErrorCode == -2146827284)
                     {
-                        return FileStatusEnum.FileProtected;
+                        return FileStatusEnum.FileProtection;
                     }
                     Log.Write(Log.LogType.Exception, "验证EXCEL文件是否空时异常,异常信息:" + cex.Message, "验证EXCEL文件是否空时异常", "ReadExcel");
                 }
@@ -915,13 +915,13 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // smaller than the limit: with a limit of 10, a 10 MB file is over it.
             if (FileUtils.GetFileSizeByMb(filepath) < sizeLimit)
             {
-                return FileStatusEnum.Readied;
+                return FileStatusEnum.FileOk;
             }
             ImageCompressUtils.ImageType imageType = ImageCompressUtils.GetImageType(fileExt);
             // Only image types can be brought under the limit by compression. Any other oversized
             // file fails here.
             if (imageType == ImageCompressUtils.ImageType.none || imageType == ImageCompressUtils.ImageType.zip)
-                return FileStatusEnum.FileSizeOverLimit;
+                return FileStatusEnum.SizeError;
             // Each compression goes into a time-stamped subfolder of CompressFileDir, which is
             // deleted before the next scan and on close.
             string dir = CompressFileDir + DateTime.Now.ToString(@"\yyyyMMddmmss");
@@ -933,11 +933,11 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 if (FileUtils.GetFileSizeByMb(compressedFilePath) < sizeLimit)
                 {
                     newPath = compressedFilePath;
-                    return FileStatusEnum.Readied;
+                    return FileStatusEnum.FileOk;
                 }
-                return FileStatusEnum.FileSizeOverLimit;
+                return FileStatusEnum.SizeError;
             }
-            return FileStatusEnum.FileSizeOverLimit;
+            return FileStatusEnum.SizeError;
         }
 
 
@@ -1036,7 +1036,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             var batchResourceData = InsertLocalFiles[_currentConvertIndex];
             // Only items in UnConvetered status are converted. Everything else is skipped without
             // waiting.
-            if (batchResourceData.Status != FileStatusEnum.UnConvetered)
+            if (batchResourceData.Status != FileStatusEnum.MediaNeedCoverttering)
             {
                 CodeConvert(); 
                 return;
@@ -1906,7 +1906,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 // Readied or still being converted. This lets conversion callbacks start another
                 // batch for it later.
                 if (!InsertLocalFiles.Any(b => b.IsWaitForUpload &&
-                    (b.Status == FileStatusEnum.Readied || b.Status == FileStatusEnum.UnConvetered || b.Status == FileStatusEnum.Converting)))
+                    (b.Status == FileStatusEnum.FileOk || b.Status == FileStatusEnum.MediaNeedCoverttering || b.Status == FileStatusEnum.MediaConvertering)))
                 {
                     _isUserDoUpload = false;
                 }
@@ -2052,7 +2052,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 Close();
                 return true;
             }
-            if (InsertLocalFiles.Any(f => f.Status == FileStatusEnum.Readied) || InsertInternetFiles.Any(f => f.Status == FileStatusEnum.Readied))
+            if (InsertLocalFiles.Any(f => f.Status == FileStatusEnum.FileOk) || InsertInternetFiles.Any(f => f.Status == FileStatusEnum.FileOk))
             {
                 var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("ResourceCenter_InsertWaiting"), MsgButton.YesNo, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OnlyOK);
                 if (result != MsgResult.Yes) return false;

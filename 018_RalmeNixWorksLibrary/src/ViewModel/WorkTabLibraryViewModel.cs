@@ -18,7 +18,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
     /// <summary>
     /// 作品库标页视图
     /// </summary>
-    [ResourceContract(TypeHot = HotType.作品库, UsageEnvironment = ResourceEnvironment.控制台, ShowType = ResourceShowType.独立窗口)]
+    [ResourceContract(TypeHot = HotType.WorksLibrary, UsageEnvironment = ResourceEnvironment.控制台, ShowType = ResourceShowType.独立窗口)]
     public class WorkTabLibraryViewModel : ViewModelBase, IResourceViewModel
     {
         private bool _isClass = true;

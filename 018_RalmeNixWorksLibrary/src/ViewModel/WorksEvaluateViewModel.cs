@@ -1458,7 +1458,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // the direct server URI of picUrl.
             string uri = pictureInfo.isStreamFile !=
                           EnumUtils.EnumToString(BooleanEnum.True)? ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.picUrl) :
-                          ServerConfig.ServerUriService.GetStreamUri(pictureInfo.picId,pictureInfo.picUrl,FormatType.VideoFile);
+                          ServerConfig.ServerUriService.GetStreamUri(pictureInfo.picId,pictureInfo.picUrl,FormatType.Video);
 
             string remoteUri = ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.picUrl);
             ResourceInfo resource = new ResourceInfo
@@ -1508,7 +1508,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // streamUrl.
             string uri = pictureInfo.isStreamFile !=
                           EnumUtils.EnumToString(BooleanEnum.True) ? ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.snapshotUrl) :
-                          ServerConfig.ServerUriService.GetStreamUri(null, pictureInfo.streamUrl, FormatType.VideoFile);
+                          ServerConfig.ServerUriService.GetStreamUri(null, pictureInfo.streamUrl, FormatType.Video);
             
             string remoteUri = pictureInfo.ResourceType == WorksFileTypes.VIDEO ? ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.picUrl) 
                 : ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.snapshotUrl);
@@ -1563,7 +1563,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 {
 
                     FileExtension = GetFileExtensionByUrl(pictureInfo.picUrl),
-                    TypeHot = HotType.MIndMap,
+                    TypeHot = HotType.MindMap,
                     TypeFile = resourceTypeService.GetFormatTypeByPath(pictureInfo.picUrl)
                 },
                 Title = pictureInfo.Name,
@@ -1742,7 +1742,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
                 TypeInfo = new ResourceTypeInfo
                 {
-                    TypeHot = HotType.MIndMap
+                    TypeHot = HotType.MindMap
                 },
                 Title = pictureInfo.Name,
                 UriInfo = new ResourceUriInfo

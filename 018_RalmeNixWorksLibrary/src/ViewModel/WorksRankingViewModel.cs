@@ -334,7 +334,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 ShowModes mode = ShowModes.NormalMode;
                 // The message box uses teach mode only in the Teach environment and normal mode
                 // everywhere else.
-                if (BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.Environment == ResourceEnvironment.Teach)
+                if (BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.Environment == ResourceEnvironment.TeachCenter)
                     mode = ShowModes.TeachMode;
                 MsgBoxService.ShowMsg(msg, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                    mode);
@@ -401,7 +401,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 // In the Teach environment, the detail opens in a popup owned by the current
                 // window, if one is available. Elsewhere, it is loaded into the teaching center.
                 WorkEvaluateDetail evaluate = new WorkEvaluateDetail(resourceInfo);
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     AiPopupWin.Show(owner, evaluate, new Thickness(), rankModel.creatorName + GlobalLanguage.LanguageFactory.GetStringByKey("WorksLibrary_Works"),
                   ModelStatus.Return, true, false, true, false);

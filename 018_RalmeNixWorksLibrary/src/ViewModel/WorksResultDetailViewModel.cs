@@ -424,7 +424,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         void DeleteCommentExec(string id)
         {
             // Teaching uses the Developer message mode. All other environments use Express.
-            ShowModes showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? ShowModes.Developer : ShowModes.Express;
+            ShowModes showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.Developer : ShowModes.Express;
             MsgResult result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmDeleteReply), MsgButton.OKCancel, Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), showModes);
 
             if (result == MsgResult.Cancel)
@@ -465,14 +465,14 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // Null and whitespace-only replies are rejected before the length check.
             if (ReplyContent == null || string.IsNullOrEmpty(ReplyContent.Trim()))
             {
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                     MsgBoxService.ShowMsg(Language.LanguageFactory.GetStringByKey("TaskRecord_EmptyComment"), Language.LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Developer);
                 else
                     MsgBoxService.ShowMsg(Language.LanguageFactory.GetStringByKey("TaskRecord_EmptyComment"), Language.LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Express);
             }
             else if (ReplyContent.Length > 800)
             {
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                     MsgBoxService.ShowMsg(Language.LanguageFactory.GetStringByKey("TaskRecord_ReplyLenCannotOver200"), Language.LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Developer);
                 else
                     MsgBoxService.ShowMsg(Language.LanguageFactory.GetStringByKey("TaskRecord_ReplyLenCannotOver200"), Language.LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Express);
@@ -550,7 +550,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             {
                 TypeHot = HotType.PrepareLessonResourceChoice,
                 ShowType = ResourceShowType.Alone,
-                UageEnvironment = ResourceEnvironment.Teaching,
+                UageEnvironment = ResourceEnvironment.TeachCenter,
             };
 
             // 获取自定义加载服务以显示
@@ -1221,7 +1221,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
         private Visibility nextBtnVisible = Visibility.Collapsed;
 
-        private Visibility _answerRatioVisibility = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? Visibility.Visible : Visibility.Collapsed;
+        private Visibility _answerRatioVisibility = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? Visibility.Visible : Visibility.Collapsed;
 
         private ICommand _nextStudentCommand;
 
@@ -1280,7 +1280,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         public WorksResultDetailViewModel(GetPictureResultResp workTaskResult, TeachChildTaskInfo teachChildTaskInfo, List<PictureInfo> AllPictureList, List<PictureInfo> pictureList, List<string> AnswerRationList, string creatorId, string _classId)
         {
             // Teacher mode means the Teaching environment and not answer mode.
-            IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching && !ContextService.AddInDataCtx.IsAnweModel;
+            IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter && !ContextService.AddInDataCtx.IsAnweModel;
 
             string showComment = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(JsonModel.Enum.ConfigKeyEnum.PictureComment, false);
             if (!string.IsNullOrEmpty(showComment))
@@ -1709,7 +1709,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 }
                 else if (attachment.fileType.Equals("zip_mm") || attachment.fileType.Contains("mm"))
                 {
-                    AttachmentView = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.Teaching, ResourceShowType.ChangeView, CurStuResult.creatorId)
+                    AttachmentView = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.TeachCenter, ResourceShowType.ChangeView, CurStuResult.creatorId)
                         .ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.Screen, ResourceLevel.Middle);
                 }
                 else
@@ -1717,7 +1717,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     IResourcePanelView userControl;
                     if (formatType == FormatType.Video)
                     {
-                        userControl = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.Teaching, ResourceShowType.Alone, CurStuResult)
+                        userControl = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.TeachCenter, ResourceShowType.Alone, CurStuResult)
                         .ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.Screen, ResourceLevel.Middle);
                         //视频特殊处理：底部对齐并拉伸
                         FrameworkElement element = userControl as FrameworkElement;
@@ -1729,7 +1729,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     }
                     else
                     {
-                        userControl = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.Teaching, ResourceShowType.Alone, CurStuResult.creatorId)
+                        userControl = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.TeachCenter, ResourceShowType.Alone, CurStuResult.creatorId)
                         .ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.Screen, ResourceLevel.Middle);
                     }
 

@@ -285,7 +285,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
         /// The command started last. StopAction only stops a matching command, and key answers are
         /// tagged with it.
         /// </summary>
-        private CommandType _at = CommandType.NONE;//保存上次操作类型
+        private CommandType _at = CommandType.Default;//保存上次操作类型
 
         #region 扩展方法
         /// <summary>
@@ -316,7 +316,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
         public bool StartAction(CommandType at, bool answerIsNum)
         {
             // Only QUESTION_MUTIL_CHOICE is multi-select by default. Everything else is single.
-            if (CommandType.QUESTION_MUTIL_CHOICE == at)
+            if (CommandType.Question_M_Choice == at)
             {
                 return StartAction(at, answerIsNum, false);
             }
@@ -336,7 +336,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
         public bool StartAction(CommandType at, bool answerIsNum, bool bIsSingleVote)
         {
             // Choice questions default to 4 options and every other command to 2.
-            int itemCount = ((CommandType.QUESTION_SINGLE_CHOICE == at || CommandType.QUESTION_MUTIL_CHOICE == at) ? 4 : 2);
+            int itemCount = ((CommandType.Question_S_Choice == at || CommandType.Question_M_Choice == at) ? 4 : 2);
             return StartAction(at, answerIsNum, bIsSingleVote, itemCount);
         }
 
@@ -344,13 +344,13 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
         {
             // Votes and hand-raising lock in the first press. Other commands let a keypad resubmit
             // and overwrite its answer.
-            bool resubmit = (CommandType.QUESTION_SINGLE == at || CommandType.RAISE_HAND == at) ? false : true;
+            bool resubmit = (CommandType.QUESTION_SINGLE == at || CommandType.RaiseHand == at) ? false : true;
             return StartAction(at, answerIsNum, bIsSingleVote, itemCount, resubmit);
         }
         public bool StartAction(CommandType at, bool answerIsNum, bool bIsSingleVote, int itemCount, bool reSubmit)
         {
             // Single-answer kinds pick exactly one item. Other kinds may pick up to itemCount.
-            if (CommandType.QUESTION_SINGLE == at || CommandType.QUESTION_JUDGE == at || CommandType.QUESTION_SINGLE_CHOICE == at)
+            if (CommandType.QUESTION_SINGLE == at || CommandType.Question_TrueFalse == at || CommandType.Question_S_Choice == at)
             {
                 return StartAction(at, answerIsNum, bIsSingleVote, itemCount, 1, reSubmit);
             }
@@ -367,7 +367,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
         /// </summary>
         public bool StartAction(CommandType at, bool answerIsNum, bool bIsSingleVote, int itemCount, int pickItems, bool reSubmit)
         {
-            if (at == CommandType.NONE)
+            if (at == CommandType.Default)
             {
                 return false;
             }
@@ -377,20 +377,20 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
             _sunVoteImport.SetVoteEventCallBack_imp(_voteCallback);
             switch (at)
             {
-                case CommandType.SIGN_IN:           //签到
+                case CommandType.Signin:           //签到
                     return StartSignin();
                 case CommandType.QUESTION_SINGLE:           //投票
                     return StartVote(bIsSingleVote, itemCount, pickItems);
-                case CommandType.QUESTION_JUDGE:                 //判断
+                case CommandType.Question_TrueFalse:                 //判断
                     return StartQuestion(QuestionType.QuestionType_TrueFalse, answerIsNum, itemCount, 1, reSubmit);
-                case CommandType.QUESTION_SINGLE_CHOICE:            //单选
+                case CommandType.Question_S_Choice:            //单选
                     return StartQuestion(QuestionType.QuestionType_S_Choice, answerIsNum, itemCount, 1, reSubmit);
-                case CommandType.QUESTION_MUTIL_CHOICE:           //多选
+                case CommandType.Question_M_Choice:           //多选
                     return StartQuestion(QuestionType.QuestionType_M_Choice, answerIsNum, itemCount, pickItems, reSubmit);
-                case CommandType.RAISE_HAND:                    //举手
+                case CommandType.RaiseHand:                    //举手
                     return StartRaiseHand();
                 default : 
-                    _at = CommandType.NONE;
+                    _at = CommandType.Default;
                     return false;
             }
         }

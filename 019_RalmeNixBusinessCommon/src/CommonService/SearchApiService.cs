@@ -42,8 +42,8 @@ namespace RalmeNix.BusinessCommon.CommonService
         {
             _imgBingSearch = BusinessFactory.GetInstance().GetWebSearchService(SearchEngineEnum.Bing);
             _imgGoogleSearch = BusinessFactory.GetInstance().GetWebSearchService(SearchEngineEnum.Google);
-            _musicBaiduSearch = BusinessFactory.GetInstance().GetWebSearchService(SearchEngineEnum.BAIDU);
-            _xiaMiSearch = BusinessFactory.GetInstance().GetWebSearchService(SearchEngineEnum.XIAMI);
+            _musicBaiduSearch = BusinessFactory.GetInstance().GetWebSearchService(SearchEngineEnum.Baidu);
+            _xiaMiSearch = BusinessFactory.GetInstance().GetWebSearchService(SearchEngineEnum.XiaMi);
             // Bing is the default engine; GetMultiSearchList uses Google for any other SearchType
             // value.
             SearchType = SearchApiDictionary.SearchApi.Bing;

@@ -54,23 +54,23 @@ namespace RalmeNix.BusinessCommon.PushResourceServices
         {
             if (string.IsNullOrEmpty(fileNameOrExt))
             {
-                return PushSupport.Unsurport;//无文件名
+                return PushSupport.FormatNotSupport;//无文件名
             }
             if (size < 1)
             {
-                return PushSupport.Unsurport;//file size不正确
+                return PushSupport.FormatNotSupport;//file size不正确
             }
             var extLower = FileUtils.GetFileExtNonePoint(fileNameOrExt).ToLower();
             // For example, a 25 MB mp4 with no configured limit is checked against the default of
             // 20 and is reported as OverSize.
             if (FileUtils.FileSizeMBbyB(size) > PushResourceLimitedSize(extLower))
             {
-                return PushSupport.OverSize;//上传文件大小
+                return PushSupport.SizeExceed;//上传文件大小
             }
 
             // Exact match against the lower-cased extension, so "jpeg" and "jpg" must each be
             // listed.
-            return !PadSupportFormats.Any(extLower.Equals) ? PushSupport.Unsurport : PushSupport.Yes;
+            return !PadSupportFormats.Any(extLower.Equals) ? PushSupport.FormatNotSupport : PushSupport.Ok;
         }
 
 

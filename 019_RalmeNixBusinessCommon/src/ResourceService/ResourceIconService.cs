@@ -42,7 +42,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
 			case HotType.CustomerCourseware:
 				text += "CustomerCourseware.cur";
 				break;
-			case HotType.Paper:
+			case HotType.TestPaper:
 				text += "Paper.cur";
 				break;
 			case HotType.Discuss:
@@ -68,10 +68,10 @@ namespace RalmeNix.BusinessCommon.ResourceService
 				case FormatType.WMA:
 					text += "Audio.cur";
 					break;
-				case FormatType.TEXT:
+				case FormatType.Text:
 					text += "Text.cur";
 					break;
-				case FormatType.SWF:
+				case FormatType.Swf:
 					text += "Flash.cur";
 					break;
 				case FormatType.HTML5:
@@ -80,13 +80,13 @@ namespace RalmeNix.BusinessCommon.ResourceService
 				case FormatType.DOC:
 					text += "Word.cur";
 					break;
-				case FormatType.IMAGE:
+				case FormatType.Picture:
 					text += "Image.cur";
 					break;
-				case FormatType.PPT:
+				case FormatType.Ppt:
 					text += "PPT.cur";
 					break;
-				case FormatType.VIDEO:
+				case FormatType.Video:
 					text += "Video.cur";
 					break;
 				case FormatType.XLS:
@@ -95,7 +95,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
 				case FormatType.PACKAGE:
 					text += "Zip.cur";
 					break;
-				case FormatType.PDF:
+				case FormatType.Pdf:
 					text += "PDF.cur";
 					break;
 				default:
@@ -122,7 +122,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
 		/// </summary>
 		private string GetCurPathFromType(string formatName)
 		{
-			FormatType formatType = FormatType.NONE;
+			FormatType formatType = FormatType.None;
 			if (!string.IsNullOrEmpty(formatName))
 			{
 				formatType = new ResourceTypeService().GetFormatTypeByExt(formatName.ToLower());
@@ -135,7 +135,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
 			try
 			{
 				HotType hotType = new ResourceTypeService().GetHotTypeBySubContentType(subContentType);
-				FormatType formatType = FormatType.NONE;
+				FormatType formatType = FormatType.None;
 				// The extension is resolved only for Resource, since other hot types ignore
 				// formatType.
 				if (hotType == HotType.Resource && !string.IsNullOrEmpty(formatName))
@@ -199,10 +199,10 @@ namespace RalmeNix.BusinessCommon.ResourceService
 			case FormatType.MP3:
 				text += "Audio.ico";
 				break;
-			case FormatType.TEXT:
+			case FormatType.Text:
 				text += "Text.ico";
 				break;
-			case FormatType.SWF:
+			case FormatType.Swf:
 				text += "Flash.ico";
 				break;
 			case FormatType.HTML5:
@@ -214,16 +214,16 @@ namespace RalmeNix.BusinessCommon.ResourceService
 			case FormatType.DOC:
 				text += "Word.ico";
 				break;
-			case FormatType.IMAGE:
+			case FormatType.Picture:
 				text += "Image.ico";
 				break;
-			case FormatType.PPT:
+			case FormatType.Ppt:
 				text += "PPT.ico";
 				break;
 			case FormatType.PAPER360:
 				text += "Paper.ico";
 				break;
-			case FormatType.VIDEO:
+			case FormatType.Video:
 				text += "Video.ico";
 				break;
 			case FormatType.XLS:
@@ -238,11 +238,11 @@ namespace RalmeNix.BusinessCommon.ResourceService
 			case FormatType.GEOMETRY:
 				text += "Geometry.ico";
 				break;
-			case FormatType.PDF:
+			case FormatType.Pdf:
 				text += "PDF.ico";
 				break;
 			// Several mind-map file formats share one icon.
-			case FormatType.MINDMAP:
+			case FormatType.MindMap:
 			case FormatType.ZT:
 			case FormatType.MMR:
 			case FormatType.MMF:
@@ -272,10 +272,10 @@ namespace RalmeNix.BusinessCommon.ResourceService
 			case HotType.OnlineResx:
 				result = IconTypes.onlineresx32;
 				break;
-			case HotType.Paper:
+			case HotType.TestPaper:
 				result = IconTypes.paper32;
 				break;
-			case HotType.Question:
+			case HotType.Questions:
 				result = IconTypes.AiCloudQuestionDetail;
 				break;
 			case HotType.Vote:
@@ -326,10 +326,10 @@ namespace RalmeNix.BusinessCommon.ResourceService
 				case FormatType.MP3:
 					result = IconTypes.audio32;
 					break;
-				case FormatType.TEXT:
+				case FormatType.Text:
 					result = IconTypes.Text32;
 					break;
-				case FormatType.SWF:
+				case FormatType.Swf:
 					result = IconTypes.flash32;
 					break;
 				case FormatType.HTML5:
@@ -341,16 +341,16 @@ namespace RalmeNix.BusinessCommon.ResourceService
 				case FormatType.DOC:
 					result = IconTypes.doc32;
 					break;
-				case FormatType.IMAGE:
+				case FormatType.Picture:
 					result = IconTypes.image32;
 					break;
-				case FormatType.PPT:
+				case FormatType.Ppt:
 					result = IconTypes.ppt302;
 					break;
 				case FormatType.PAPER360:
 					result = IconTypes.exercise32;
 					break;
-				case FormatType.VIDEO:
+				case FormatType.Video:
 					result = IconTypes.movie32;
 					break;
 				case FormatType.XLS:
@@ -362,7 +362,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
 				case FormatType.XMIND:
 					result = IconTypes.mindmap32;
 					break;
-				case FormatType.PDF:
+				case FormatType.Pdf:
 					result = IconTypes.pdf32;
 					break;
 				case FormatType.ONLINERESX:

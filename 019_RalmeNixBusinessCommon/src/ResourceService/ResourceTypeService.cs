@@ -163,7 +163,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
                 case "20004":
                     return AddinService.Enum.Resource.HotType.Image;
                 case "20005":
-                    return AddinService.Enum.Resource.HotType.Documment;
+                    return AddinService.Enum.Resource.HotType.Document;
                 case "50006":
                     return AddinService.Enum.Resource.HotType.FileNote;
                 case "40013":
@@ -257,7 +257,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
                     return "20003";
                 case AddinService.Enum.Resource.HotType.Image:
                     return "20004";
-                case AddinService.Enum.Resource.HotType.Documment:
+                case AddinService.Enum.Resource.HotType.Document:
                     return "20005";
                 case AddinService.Enum.Resource.HotType.FileNote:
                     return "50006";
@@ -328,7 +328,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
         /// <returns></returns>
         public FormatType GetFormatTypeByExt(string ext)
         {
-            FormatType formatType = FormatType.UnKnow;
+            FormatType formatType = FormatType.Unknown;
             // Null or empty input returns UnKnow before ToLower is called, which would throw on
             // null.
             if (string.IsNullOrEmpty(ext))
@@ -386,7 +386,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
                 case "image":
                 case "jpeg":
                 case "bmp":
-                    formatType = FormatType.Image;
+                    formatType = FormatType.Picture;
                     break;
                 case "doc":
                 case "docx":
@@ -413,10 +413,10 @@ namespace RalmeNix.BusinessCommon.ResourceService
                     formatType = FormatType.Pdf;
                     break;
                 case "zhtml":
-                    formatType = FormatType.ZipPackage;
+                    formatType = FormatType.Zip;
                     break;
                 case "online":
-                    formatType = FormatType.Online;
+                    formatType = FormatType.OnLine;
                     break;
                 case "gsp":
                     formatType = FormatType.Gsp;
@@ -432,7 +432,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
         /// <returns></returns>
         public FormatType GetFormatTypeByPath(string path)
         {
-            FormatType formatType = FormatType.UnKnow;
+            FormatType formatType = FormatType.Unknown;
             if (string.IsNullOrEmpty(path))
             {
                 return formatType;
@@ -454,7 +454,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
         /// <returns></returns>
         public FormatType BuildinHotCovertToFileType(string strHotType)
         {
-            FormatType formatType = FormatType.UnKnow;
+            FormatType formatType = FormatType.Unknown;
             if (string.IsNullOrEmpty(strHotType))
             {
                 return formatType;
@@ -476,7 +476,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
                     formatType = FormatType.Swf;
                     break;
                 case "image/jpeg":
-                    formatType = FormatType.Image;
+                    formatType = FormatType.Picture;
                     break;
                 case "office":
                     formatType = FormatType.Word;
@@ -491,7 +491,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
                     formatType = FormatType.Picbook;
                     break;
                 default:
-                    formatType = FormatType.UnKnow;
+                    formatType = FormatType.Unknown;
                     break;
             }
             return formatType;
@@ -519,20 +519,20 @@ namespace RalmeNix.BusinessCommon.ResourceService
                         resourceCenterJoint = resourceCenterJoint |
                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.Courseware | AddinService.Enum.ResourceCenter.ResourceCenterJoint.ProgramOutput | AddinService.Enum.ResourceCenter.ResourceCenterJoint.BackUpInfo |
                             AddinService.Enum.ResourceCenter.ResourceCenterJoint.TeachingMaterial | AddinService.Enum.ResourceCenter.ResourceCenterJoint.TaskInstParts | AddinService.Enum.ResourceCenter.ResourceCenterJoint.ResourceRepository |
-                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Templet;
+                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Template;
                         break;
                     case TeachTaskType.FormativeAssessment://形成性评价
                         resourceCenterJoint = resourceCenterJoint |
                             AddinService.Enum.ResourceCenter.ResourceCenterJoint.Courseware | AddinService.Enum.ResourceCenter.ResourceCenterJoint.ProgramOutput | AddinService.Enum.ResourceCenter.ResourceCenterJoint.BackUpInfo |
                             AddinService.Enum.ResourceCenter.ResourceCenterJoint.TeachingMaterial | AddinService.Enum.ResourceCenter.ResourceCenterJoint.TaskInstParts | AddinService.Enum.ResourceCenter.ResourceCenterJoint.ResourceRepository |
-                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Templet;
+                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Template;
                         break;
                     // Discussion and timed discussion give the same sections as new-course
                     // lecture.
-                    case TeachTaskType.Discussion:
+                    case TeachTaskType.Discuss:
                     case TeachTaskType.TimeCountDiscuss:
                         resourceCenterJoint = resourceCenterJoint | AddinService.Enum.ResourceCenter.ResourceCenterJoint.ResourceRepository |
-                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.TaskInstParts | AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Templet |
+                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.TaskInstParts | AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Template |
                             AddinService.Enum.ResourceCenter.ResourceCenterJoint.TeachingMaterial;
                         //新需求增加 新课授课==讨论
                         break;
@@ -542,17 +542,17 @@ namespace RalmeNix.BusinessCommon.ResourceService
                         break;
                     case TeachTaskType.NewCoursePresentation://教学演示
                         resourceCenterJoint = resourceCenterJoint | AddinService.Enum.ResourceCenter.ResourceCenterJoint.ResourceRepository |
-                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Templet |
+                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Template |
                             AddinService.Enum.ResourceCenter.ResourceCenterJoint.TeachingMaterial;
                         break;
                     case TeachTaskType.ClassroomExercise:
                         resourceCenterJoint = resourceCenterJoint | AddinService.Enum.ResourceCenter.ResourceCenterJoint.BackUpInfo |
                             AddinService.Enum.ResourceCenter.ResourceCenterJoint.ResourceRepository | AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile |
-                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.Templet | AddinService.Enum.ResourceCenter.ResourceCenterJoint.TeachingMaterial;
+                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.Template | AddinService.Enum.ResourceCenter.ResourceCenterJoint.TeachingMaterial;
                         break;
                     case TeachTaskType.NewCourseLecture://新课讲授
                         resourceCenterJoint = resourceCenterJoint | AddinService.Enum.ResourceCenter.ResourceCenterJoint.ResourceRepository |
-                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.TaskInstParts | AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Templet |
+                            AddinService.Enum.ResourceCenter.ResourceCenterJoint.TaskInstParts | AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Template |
                             AddinService.Enum.ResourceCenter.ResourceCenterJoint.TeachingMaterial;
                         break;
                     case TeachTaskType.TopicDiscussion:
@@ -578,7 +578,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
                                       AddinService.Enum.ResourceCenter.ResourceCenterJoint.TopicDiscussion | AddinService.Enum.ResourceCenter.ResourceCenterJoint.BackUpInfo |
                                       AddinService.Enum.ResourceCenter.ResourceCenterJoint.BackUpSetting | AddinService.Enum.ResourceCenter.ResourceCenterJoint.Task |
                                       AddinService.Enum.ResourceCenter.ResourceCenterJoint.TaskInstParts | AddinService.Enum.ResourceCenter.ResourceCenterJoint.ResourceRepository |
-                                      AddinService.Enum.ResourceCenter.ResourceCenterJoint.Templet | AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile |
+                                      AddinService.Enum.ResourceCenter.ResourceCenterJoint.Template | AddinService.Enum.ResourceCenter.ResourceCenterJoint.LocalFile |
                                       AddinService.Enum.ResourceCenter.ResourceCenterJoint.NonStandardMultiMessage;
             }
             return resourceCenterJoint;

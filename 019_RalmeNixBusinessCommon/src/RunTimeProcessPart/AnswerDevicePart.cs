@@ -17,7 +17,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         #region "StartTeaching"
         public JobsPriority StartTeachingPriority
         {
-            get { return JobsPriority.High; }
+            get { return JobsPriority.Higher; }
             set { }
         }
 
@@ -25,7 +25,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             // The answer devices are started only in Teach mode with answer mode on. In every
             // other case the part still reports success.
-            if (args.Context.TeachModel == TeachModel.Teach && args.IsAnswerModel)
+            if (args.Context.TeachModel == TeachModel.Normal && args.IsAnswerModel)
             {
                 AnswerDeviceBusinessService.GetInstance().StartClass(args.Context);
             }

@@ -28,7 +28,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             error = new AddinService.Model.Runtime.RuntimeErrorInfo();
             // Only multimedia Teach sessions are checked. All other modes pass straight through.
-            if (args.Context.TeachModel == AddinService.Enum.TeachModel.Teach && args.Context.SystemModel == AddinService.Enum.SystemModels.Multimedia)
+            if (args.Context.TeachModel == AddinService.Enum.TeachModel.Normal && args.Context.SystemModel == AddinService.Enum.SystemModels.Multimedia)
             {
                 if (args.Context.VncInfo == null)
                 {

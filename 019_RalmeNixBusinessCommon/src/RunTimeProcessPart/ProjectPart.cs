@@ -23,7 +23,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         public bool PartStartTeaching(StartTeachingEventArgs args, out AddinService.Model.Runtime.RuntimeErrorInfo error)
         {
             error = new AddinService.Model.Runtime.RuntimeErrorInfo();
-            if (args.Context.TeachModel == AddinService.Enum.TeachModel.Teach && args.Context.SystemModel == AddinService.Enum.SystemModels.Multimedia)
+            if (args.Context.TeachModel == AddinService.Enum.TeachModel.Normal && args.Context.SystemModel == AddinService.Enum.SystemModels.Multimedia)
             {
                 //开启投影服务
                 int vncPort = SocketUtils.GetFirstAvailablePort(9101);

@@ -27,7 +27,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         public AddinService.Enum.JobsPriority StartTeachingPriority
         {
             // Low priority, so this runs after the sign-in and presence parts.
-            get { return AddinService.Enum.JobsPriority.Low; }
+            get { return AddinService.Enum.JobsPriority.Lower; }
             set { }
         }
 
@@ -43,7 +43,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
                 _bgKillRemoteDesk = null;
             }
             error = new AddinService.Model.Runtime.RuntimeErrorInfo();
-            if (args.Context.TeachModel == AddinService.Enum.TeachModel.Teach)
+            if (args.Context.TeachModel == AddinService.Enum.TeachModel.Normal)
             {
                 // 打开远程桌面
                 var arg = new AddinService.EventArgs.BusinessCommon.RunTimeProcessPart.StartTeachingTipChangedArgs();
@@ -111,7 +111,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         public bool PartFinishClass(IContext context, out string errorMessage)
         {
             //下课要发射消息结束掉远程桌面
-            if (context.TeachModel == AddinService.Enum.TeachModel.Teach || context.TeachModel == AddinService.Enum.TeachModel.Study)
+            if (context.TeachModel == AddinService.Enum.TeachModel.Normal || context.TeachModel == AddinService.Enum.TeachModel.Study)
             {
                 // Restores the display only for the two modes whose start changed it.
                 DisplaySettingService.GetInstance().RecoverScreenDisplay();

@@ -20,7 +20,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             // High priority, so classId, userAccount and scheduleId are in the context before the
             // lower-priority parts read them.
-            get { return AddinService.Enum.JobsPriority.High; }
+            get { return AddinService.Enum.JobsPriority.Higher; }
             set { }
         }
 
@@ -28,7 +28,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             error = new AddinService.Model.Runtime.RuntimeErrorInfo();
             var errorMessage = string.Empty;
-            if (args.Context.TeachModel == TeachModel.Teach && args.Context.SystemModel == SystemModels.Multimedia)
+            if (args.Context.TeachModel == TeachModel.Normal && args.Context.SystemModel == SystemModels.Multimedia)
             {
                 //上课，走老师登录逻辑
                 var arg = new AddinService.EventArgs.BusinessCommon.RunTimeProcessPart.StartTeachingTipChangedArgs();
@@ -79,7 +79,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         #region "FinishClass"
         public AddinService.Enum.JobsPriority FinishClassPriority
         {
-            get { return AddinService.Enum.JobsPriority.High; }
+            get { return AddinService.Enum.JobsPriority.Higher; }
             set { }
         }
 
@@ -87,7 +87,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             // Logout runs only for Teach mode, and its result is returned. A null context is
             // treated as success.
-            if (context != null && context.TeachModel == TeachModel.Teach)
+            if (context != null && context.TeachModel == TeachModel.Normal)
             {
                 return LoginServices.TeachLoginService.GetInstance().TeachLogout(context, out errorMessage);
             }

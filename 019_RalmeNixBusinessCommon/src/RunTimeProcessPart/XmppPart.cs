@@ -28,7 +28,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         public bool PartStartTeaching(StartTeachingEventArgs args, out AddinService.Model.Runtime.RuntimeErrorInfo error)
         {
             error = new AddinService.Model.Runtime.RuntimeErrorInfo();
-            if (args.Context.TeachModel == TeachModel.Teach)
+            if (args.Context.TeachModel == TeachModel.Normal)
             {
                 var type = ServerUriService.protalLoginType;
                 // Any other portal type skips XMPP and the start still succeeds.

@@ -218,12 +218,12 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 resultMsg = LanguageFactory.LanguageKeys.GlobalLanguage_PushingFailed;
                 return false;
             }
-            if (CurrentContext.Value.TeachModel == AddinService.Enum.TeachModel.OFFLINE)
+            if (CurrentContext.Value.TeachModel == AddinService.Enum.TeachModel.OfflineTeach)
             {
                 resultMsg = LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse;
                 return false;
             }
-            if (CurrentContext.Value.TeachModel == AddinService.Enum.TeachModel.PREPARELESSON)
+            if (CurrentContext.Value.TeachModel == AddinService.Enum.TeachModel.Preview)
             {
                 resultMsg = LanguageFactory.LanguageKeys.GlobalLanguage_CantPushPreview;
                 return false;

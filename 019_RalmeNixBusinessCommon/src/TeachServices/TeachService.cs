@@ -142,12 +142,12 @@ namespace RalmeNix.BusinessCommon.TeachServices
         {
             // Progress is only submitted while preparing a course in the Vnc environment; every
             // other case returns without a request.
-            if (teachModel != TeachModel.PrepareCourse)
+            if (teachModel != TeachModel.Preview)
             {
                 return;
             }
 
-            if (CurrentContext.Value.Environment != ResourceEnvironment.Vnc)
+            if (CurrentContext.Value.Environment != ResourceEnvironment.VNC)
             {
                 return;
             }
@@ -192,7 +192,7 @@ namespace RalmeNix.BusinessCommon.TeachServices
                 //高清直播流程，syslog会提交多次，导致记录不正确
                 return;
             }
-            if (context.TeachModel != TeachModel.PrepareCourse)
+            if (context.TeachModel != TeachModel.Preview)
             {
                 return;
             }

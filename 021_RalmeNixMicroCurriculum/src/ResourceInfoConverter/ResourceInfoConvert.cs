@@ -79,7 +79,7 @@ namespace RalmeNix.MicroCurriculum.ResourceInfoConverter
                 if (info.TypeInfo.TypeFile == FormatType.SLIDE)
                 {
                     //幻灯片处理为ppt
-                    info.TypeInfo.TypeFile = FormatType.PPT;
+                    info.TypeInfo.TypeFile = FormatType.Ppt;
                 }
 
                 // Without a media file Uri stays unset. Streamed files get a stream URI built from

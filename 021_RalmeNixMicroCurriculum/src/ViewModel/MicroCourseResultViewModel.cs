@@ -215,7 +215,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
         {
             return _teachChildTask != null
                 && TeachChildTaskInfo.GetStatus(_teachChildTask, _classId) != "4"
-                && ContextService.AddInDataCtx.TeachModel != AddinService.Enum.TeachModel.Prepare;//非 备课
+                && ContextService.AddInDataCtx.TeachModel != AddinService.Enum.TeachModel.Preview;//非 备课
         }
 
         /// <summary>

@@ -318,7 +318,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     {
                         IContext context = referenceContex.Target as IContext;
                         // Only the Teach context is changed; others keep their content id.
-                        if (context != null && context.ContextType == ContextType.Teach )
+                        if (context != null && context.ContextType == ContextType.TeacherCenter )
                         {
                             context.CurrentCourseware.contentId = contentId;
                         }

@@ -17,7 +17,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             if (FileUtils.IsEmploy(willExtractFile))
             {
                 Log.Write(Log.LogType.Error, ""+ willExtractFile + " is IsEmploy");
-                return ZipFileType.FileUnusable;
+                return ZipFileType.Error;
             }
             // Reached only after IsEmploy, so the null check comes after a call that already
             // received null.
@@ -32,14 +32,14 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     if (!extractorTest.Check())
                     {
                         Log.Write(Log.LogType.Error, "" + willExtractFile + "解压测试失败");
-                        return ZipFileType.FileUnusable;
+                        return ZipFileType.Error;
                     }
-                    return ZipFileType.FileNormal;
+                    return ZipFileType.Normal;
                 }
                 catch(Exception)
                 {
                     Log.Write(Log.LogType.Error, "" + willExtractFile + "解压测试失败");
-                    return ZipFileType.FileUnusable;
+                    return ZipFileType.Error;
                 }
             }
         }
@@ -59,7 +59,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 extractDirectory += "\\";
             }
             var checkTypeResult=CheckFile(willExtractFile);
-            if(ZipFileType.FileUnusable==checkTypeResult) return;
+            if(ZipFileType.Error==checkTypeResult) return;
             using (var extractor = string.IsNullOrEmpty(ZipFilePassWord) ? new SevenZipExtractor(File.OpenRead(willExtractFile)) : new SevenZipExtractor(File.OpenRead(willExtractFile), ZipFilePassWord))
             {
                 var fileCount = extractor.ArchiveFileData.Count;

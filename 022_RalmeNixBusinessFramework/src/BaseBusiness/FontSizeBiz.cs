@@ -118,9 +118,9 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             // Restores the saved TeachingCenter size only when it equals a list entry exactly.
             // Otherwise the current _index is kept.
             if (sizeList.Count > 0
-                && FontSizeDic.ContainsKey(ResourceEnvironment.TeachingCenter))
+                && FontSizeDic.ContainsKey(ResourceEnvironment.TeachCenter))
             {
-                int index = sizeList.IndexOf(FontSizeDic[ResourceEnvironment.TeachingCenter]);
+                int index = sizeList.IndexOf(FontSizeDic[ResourceEnvironment.TeachCenter]);
                 if (index >= 0)
                 {
                     _index = index;

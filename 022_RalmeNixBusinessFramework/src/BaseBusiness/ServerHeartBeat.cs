@@ -131,11 +131,11 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
         private static void HeartBeat()
         {
             RunType old = CurrentContext.Value.RunType;
-            RunType newRunType = RunType.网络不可用;
+            RunType newRunType = RunType.Offline;
             int i = 0;
             // At most two connection attempts are made: the loop breaks when i reaches 3 before a
             // third try.
-            while (newRunType == RunType.网络不可用)
+            while (newRunType == RunType.Offline)
             {
                 i++;
                 if (i >= 3)
@@ -161,9 +161,9 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             // The run type is always stored. The change message is sent only when moving into or
             // out of 网络不可用; a switch between two available types is not announced.
             ContextManager.Instance.UpdateRunType(newRunType);
-            if (old == RunType.网络不可用)
+            if (old == RunType.Offline)
             {
-                if (newRunType != RunType.网络不可用)
+                if (newRunType != RunType.Offline)
                 {
                     Log.Write(Log.LogType.Normal, newRunType.ToString(), "网络状态切换");
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(SystemMsg.MSG_RUNTYPE_CHANGING, newRunType);
@@ -171,7 +171,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             }
             else
             {
-                if (newRunType == RunType.网络不可用)
+                if (newRunType == RunType.Offline)
                 {
                     Log.Write(Log.LogType.Normal, newRunType.ToString(), "网络状态切换");
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(SystemMsg.MSG_RUNTYPE_CHANGING, newRunType);

@@ -49,7 +49,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
 
                     //获取重定向地址
 
-                    if (CurrentContext.Value.RunType == RunType.Wan) //公网屏需要判断
+                    if (CurrentContext.Value.RunType == RunType.ExtranetOnline) //公网屏需要判断
                     {
                         // The WAN config value wins over every later branch, including the
                         // Server-mode school address.
@@ -104,7 +104,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                : CurrentContext.Value.CurrentLoginUser.UserInfo.schoolRtmp + "/";
                 }
 
-                if (CurrentContext.Value.RunType == RunType.Wan) //公网屏需要判断
+                if (CurrentContext.Value.RunType == RunType.ExtranetOnline) //公网屏需要判断
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.RTMP_URL_WAN, true);
                 }
@@ -141,7 +141,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                ? CurrentContext.Value.CurrentLoginUser.UserInfo.schoolHttp
                                : CurrentContext.Value.CurrentLoginUser.UserInfo.schoolHttp + "/";
                 }
-                if (CurrentContext.Value.RunType == RunType.Wan) //公网屏需要判断
+                if (CurrentContext.Value.RunType == RunType.ExtranetOnline) //公网屏需要判断
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HTTP_AUDIO_URL_WAN, true);
                 }
@@ -175,7 +175,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 }
                 // This version never falls back to the user's schoolHttp outside the Client
                 // override. Apart from that case, it returns only config values.
-                if (CurrentContext.Value.RunType == RunType.Wan) //公网屏需要判断
+                if (CurrentContext.Value.RunType == RunType.ExtranetOnline) //公网屏需要判断
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HTTP_AUDIO_URL_WAN, true);
                 }
@@ -235,7 +235,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             // relativePath would break the query.
             sb.AppendFormat("{0}servlet/{1}?contentId={2}&filePath={3}", PortalUriHelper.Dls,
                             EpubFileDownload,contentNo,relativePath);
-            if (CurrentContext.Value.RunType == RunType.Wan)
+            if (CurrentContext.Value.RunType == RunType.ExtranetOnline)
             {
                 // The WAN flag is appended after the existing query, so it must stay last, after
                 // the '?' has already been written.

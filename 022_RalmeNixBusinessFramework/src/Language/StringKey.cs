@@ -18,7 +18,7 @@ namespace RalmeNix.BusinessFramework.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                 {
                     return "Failed to save the picture. Please try again";
                 }
@@ -34,7 +34,7 @@ namespace RalmeNix.BusinessFramework.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                 {
                     return "Failed to get the serverresult property of the message object returned while calling the remote method. Please check whether the return type you sent is correct or not. The type is ";
                 }
@@ -50,7 +50,7 @@ namespace RalmeNix.BusinessFramework.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                 {
                     return "The server is inaccessible, please check your network";
                 }
@@ -66,7 +66,7 @@ namespace RalmeNix.BusinessFramework.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                 {
                     return "No data on config item is obtained, please check the config file.";
                 }
@@ -84,7 +84,7 @@ namespace RalmeNix.BusinessFramework.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                 {
                     return "Unable to get the configuration information of the current system module";
                 }
@@ -100,7 +100,7 @@ namespace RalmeNix.BusinessFramework.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                 {
                     return "No mapping list of stage and subject has been obtained, please check the returned data of server";
                 }
@@ -116,7 +116,7 @@ namespace RalmeNix.BusinessFramework.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                 {
                     return "Aa Small";
                 }
@@ -132,7 +132,7 @@ namespace RalmeNix.BusinessFramework.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                 {
                     return "Aa Medium";
                 }
@@ -148,7 +148,7 @@ namespace RalmeNix.BusinessFramework.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                 {
                     return "Aa Large";
                 }

@@ -36,12 +36,12 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             // A null proxyConfig throws here; DontSetProxy and any unlisted type return null.
             switch (proxyConfig.Type)
             {
-                case ProxyType.DontSetProxy:
+                case ProxyType.None:
                     break;
-                case ProxyType.AutoSetProxy:
+                case ProxyType.Default:
                     webProxy = WebRequest.GetSystemWebProxy();
                     break;
-                case ProxyType.SetProxy:
+                case ProxyType.Http:
                     string addressStr = proxyConfig.Address.Trim();
                     if (addressStr.StartsWith(@"http://"))
                     {

@@ -40,7 +40,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             GetXmppInfoRsp xmppInfo = XmppBiz.GetXmppInfoReq(false);
             if (xmppInfo != null)
             {
-                if (CurrentContext.Value.RunType == RunType.Extranet)
+                if (CurrentContext.Value.RunType == RunType.ExtranetOnline)
                 {
                     return xmppInfo.xmppUrlWan;
                 }
@@ -72,7 +72,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                 }
 
                 // Extranet always goes to the PTT access address.
-                if (CurrentContext.Value.RunType == RunType.Extranet)
+                if (CurrentContext.Value.RunType == RunType.ExtranetOnline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PttAccess, true);
                 }

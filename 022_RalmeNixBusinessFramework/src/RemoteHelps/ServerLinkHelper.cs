@@ -53,14 +53,14 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             }
             if (canIntranet && TryLinkIntranet(out systemTime))
             {
-                runType = RunType.Intranet;
+                runType = RunType.IntranetOnline;
                 canIntranet = true;
                 return systemTime;
             }
             Log.Write(Log.LogType.Info, "内网不通");
             if (TryLinkExtranet(out systemTime))
             {
-                runType = RunType.Extranet;
+                runType = RunType.ExtranetOnline;
                 canIntranet = false;
                 return systemTime;
             }

@@ -178,13 +178,13 @@ namespace RalmeNix.BusinessFramework.Services
                 case ActiveOpr.Max:
                     instance.ActiveDoc(filepath);
                     break;
-                case ActiveOpr.Mini:
+                case ActiveOpr.ActOprMini:
                     instance.MinimizeDoc(filepath,bAnotherPpt);
                     break;
-                case ActiveOpr.Next:
+                case ActiveOpr.ActOprNext:
                     instance.TurnPage(filepath);
                     break;
-                case ActiveOpr.Previous:
+                case ActiveOpr.ActOprPre:
                     instance.TurnPage(filepath, false);
                     break;
             }

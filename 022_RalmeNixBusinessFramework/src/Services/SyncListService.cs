@@ -277,7 +277,7 @@ namespace RalmeNix.BusinessFramework.Services
                 // An operate type other than CREATE, DELETE or SAVE leaves Tips empty.
                 if (protalInfo.OperateType == ResourceOperateType.CREATE)
                 {
-                    if (LanguageBiz.LanguageType == LanguageType.CN)
+                    if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                     {
                         tips = "新建";
                     }
@@ -288,7 +288,7 @@ namespace RalmeNix.BusinessFramework.Services
                 }
                 else if (protalInfo.OperateType == ResourceOperateType.DELETE)
                 {
-                    if (LanguageBiz.LanguageType == LanguageType.CN)
+                    if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                     {
                         tips = "删除";
                     }
@@ -299,7 +299,7 @@ namespace RalmeNix.BusinessFramework.Services
                 }
                 else if (protalInfo.OperateType == ResourceOperateType.SAVE)
                 {
-                    if (LanguageBiz.LanguageType == LanguageType.CN)
+                    if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                     {
                         tips = "修改";
                     }
@@ -313,7 +313,7 @@ namespace RalmeNix.BusinessFramework.Services
             WorkTasks  work= new WorkTasks()
             {
                 ModifyTime =syncItem.SyncTask.ReqTimeStamp.ToString("yyyy-MM-dd-HH:mm"),
-                SyncStatus = LanguageBiz.LanguageType==LanguageType.CN?   EnumUtils.EnumToString(syncItem.State):EnumUtils.EnumToEnglishString(syncItem.State),
+                SyncStatus = LanguageBiz.LanguageType==LanguageType.zh_CN?   EnumUtils.EnumToString(syncItem.State):EnumUtils.EnumToEnglishString(syncItem.State),
                 SubContentType =subContentType,
                 Format = syncItem.SyncTask.Extension,
                 TaskName = syncItem.SyncTask.ResourceName,
@@ -334,7 +334,7 @@ namespace RalmeNix.BusinessFramework.Services
             string extension = syncItem.SyncTask.Extension;
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.PRE_FLIGHT))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "课件";
                 }
@@ -345,7 +345,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.POST_FLIGHT))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "课件";
                 }
@@ -357,7 +357,7 @@ namespace RalmeNix.BusinessFramework.Services
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.LESSON) || subContentType == EnumUtils.EnumToString(SubContentTypeEnum.LIVE)
                 || subContentType == EnumUtils.EnumToString(SubContentTypeEnum.VIGOR) || subContentType == EnumUtils.EnumToString(SubContentTypeEnum.VIDEOREVIEW) )
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "课件";
                 }
@@ -368,7 +368,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.FILE))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "公式";
                 }
@@ -379,7 +379,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.GAME))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "游戏练习";
                 }
@@ -390,7 +390,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.GEOPANEL))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "几何画板";
                 }
@@ -401,7 +401,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.MINDMAP))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "思维导图";
                 }
@@ -412,7 +412,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.NETWORKRESOURCE))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "网络资源";
                 }
@@ -423,7 +423,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.NATIVERESOURCE))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "预习";
                 }
@@ -434,7 +434,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.QUESTION))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "试题";
                 }
@@ -445,7 +445,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.LESSONPLAN))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "教案";
                 }
@@ -456,7 +456,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.EXERCISE))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "试卷";
                 }
@@ -467,7 +467,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.DISCUSSION))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "分组研讨";
                 }
@@ -478,7 +478,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.VOTE))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "投票";
                 }
@@ -489,7 +489,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.TEACHMATERIAL))
             {
-                if (LanguageBiz.LanguageType == LanguageType.CN)
+                if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
                     return "教材";
                 }
@@ -639,8 +639,8 @@ namespace RalmeNix.BusinessFramework.Services
                                     continue;
                                 }
 
-                                if ((resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.FAID) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.RETRY)) && LanguageBiz.LanguageType == LanguageType.CN
-                                    ||(resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.FAID) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.RETRY)) && LanguageBiz.LanguageType == LanguageType.EN )
+                                if ((resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.FAID) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.RETRY)) && LanguageBiz.LanguageType == LanguageType.zh_CN
+                                    ||(resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.FAID) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.RETRY)) && LanguageBiz.LanguageType == LanguageType.en_US )
                                 {
                                     resp.SyncList[i].Work.SyncStatus = resp.SyncList[j].Work.SyncStatus;
                                 }

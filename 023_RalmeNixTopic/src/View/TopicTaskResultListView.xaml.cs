@@ -67,7 +67,7 @@ namespace RalmeNix.Topic.View
             InitializeComponent();
             // Attachments can be saved only while preparing a lesson, so the button is hidden in
             // every other environment.
-            if (ContextService.AddInDataCtx.Environment != ResourceEnvironment.Preparation)
+            if (ContextService.AddInDataCtx.Environment != ResourceEnvironment.PrepareCenter)
             {
                 btnAttach.Visibility = Visibility.Collapsed;
             }
@@ -162,7 +162,7 @@ namespace RalmeNix.Topic.View
 
             // Preparation shows the list in a modal popup; other environments hand it to the
             // teaching center as a media resource.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Preparation)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
             {
                 AiPopupWin.Show(Window.GetWindow(this), list, new Thickness(), LanguageFactory.GetStringByKey("GlobalLanguage_OutAnswerStudents"), ModelStatus.None, true, false, false, false);
             }
@@ -339,7 +339,7 @@ namespace RalmeNix.Topic.View
 
             // The attach dialog always runs as a preparation resource, regardless of the current
             // environment.
-            PlayerFactory.GetResourceLoader(control, ResourceEnvironment.Preparation, "", null, false, (ResourceCenterJoint)(ResourceJoint.Automatic | ResourceJoint.SaveToLocal | ResourceJoint.FullScreen)).ShowAsDialog(Window.GetWindow(this), ResourceJoint.PushLeft | ResourceJoint.FullScreen, ResourceLevel.Normal, true);
+            PlayerFactory.GetResourceLoader(control, ResourceEnvironment.PrepareCenter, "", null, false, (ResourceCenterJoint)(ResourceJoint.Automatic | ResourceJoint.SaveToLocal | ResourceJoint.FullScreen)).ShowAsDialog(Window.GetWindow(this), ResourceJoint.PushLeft | ResourceJoint.FullScreen, ResourceLevel.Normal, true);
         }
 
         /// <summary>

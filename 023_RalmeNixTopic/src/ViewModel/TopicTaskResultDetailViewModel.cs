@@ -418,7 +418,7 @@ namespace RalmeNix.Topic.ViewModel
                 }
                 else if (attachment.fileType.Equals("zip_mm") || attachment.fileType.Contains("mm"))
                 {
-                    var result = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.Teach, ResourceShowType.Inherit, CurUser, ResourceFlowEnum.Teach_TopicTask_Result).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.Null, ResourceLevel.Default);
+                    var result = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.TeachCenter, ResourceShowType.Inherit, CurUser, ResourceFlowEnum.Teach_TopicTask_Result).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.None, ResourceLevel.Default);
                     AttachmentView = result;
                 }
                 else
@@ -429,14 +429,14 @@ namespace RalmeNix.Topic.ViewModel
                     // userId.
                     if (formatType == FormatType.Audio)
                     {
-                        resourcePanel = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.Teach, ResourceShowType.Medium, CurUser, ResourceFlowEnum.Teach_TopicTask_Result).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.Null, ResourceLevel.Default);
+                        resourcePanel = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.TeachCenter, ResourceShowType.Medium, CurUser, ResourceFlowEnum.Teach_TopicTask_Result).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.None, ResourceLevel.Default);
                         (resourcePanel as FrameworkElement).VerticalAlignment = VerticalAlignment.Bottom;
                         (resourcePanel as FrameworkElement).Width = double.NaN;
                         (resourcePanel as FrameworkElement).HorizontalAlignment = HorizontalAlignment.Stretch;
                     }
                     else
                     {
-                        resourcePanel = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.Teach, ResourceShowType.Medium, CurUser.userId, ResourceFlowEnum.Teach_TopicTask_Result).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.Null, ResourceLevel.Default);
+                        resourcePanel = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.TeachCenter, ResourceShowType.Medium, CurUser.userId, ResourceFlowEnum.Teach_TopicTask_Result).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.None, ResourceLevel.Default);
                     }
 
                     // The -48 top margin shifts Tactic panels up. It is applied only to those
@@ -454,7 +454,7 @@ namespace RalmeNix.Topic.ViewModel
         private void IconOnMouseDoubleClick(object sender, MouseButtonEventArgs mouseButtonEventArgs)
         {
             var resource = (sender as FrameworkElement).DataContext as FileExt;
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
                 CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>()
                     .LoadMedia(resource, ResourceShowType.Inherit, CurUser.userId, ResourceJoint.Teach,
@@ -462,7 +462,7 @@ namespace RalmeNix.Topic.ViewModel
             }
             else
             {
-                PlayerFactory.GetResourceLoader(resource, ResourceEnvironment.Prep, ResourceShowType.Medium, CurUser.userId, ResourceFlowEnum.Teach_TopicTask_Result)
+                PlayerFactory.GetResourceLoader(resource, ResourceEnvironment.PrepareCenter, ResourceShowType.Medium, CurUser.userId, ResourceFlowEnum.Teach_TopicTask_Result)
                     .ShowAsDialog(OwnWindowService.GetOwnWindow(), ResourceJoint.Teach, ResourceLevel.Default, true);
             }
 
@@ -503,7 +503,7 @@ namespace RalmeNix.Topic.ViewModel
             // In Prep the popup is shown and the result is read right after Show returns. This
             // assumes Show blocks until the selector closes. Teach mode reads the result from
             // CloseEvent instead.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prep)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
             {
                 AiPopupWin.Show(OwnWindowService.GetOwnWindow(), ctrl, new Thickness(0), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents));
 
@@ -513,7 +513,7 @@ namespace RalmeNix.Topic.ViewModel
             {
                 ctrl.CloseEvent += SingleStudentSelectorCloseEvent;
                 CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(ctrl, null,
-                    ResourceJoint.Null, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents), default(ResourceLevel));
+                    ResourceJoint.None, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents), default(ResourceLevel));
             }
         }
 

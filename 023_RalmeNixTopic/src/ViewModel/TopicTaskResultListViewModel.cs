@@ -1353,7 +1353,7 @@ namespace RalmeNix.Topic.ViewModel
                     PlayerFactory
                             .GetResourceLoader(file,
                                 AddinService.Enum.ResourcePlayer.ResourceEnvironment.StudyScene,
-                                ResourceShowType.NORMAL, lstRes)
+                                ResourceShowType.Normal, lstRes)
                             .ShowAsDialog(VisualTreeUtils.GetAncestor<Window>(bd),
                                 AddinService.Enum.ResourcePlayer.ResourceJoint.SpecifyWindow,
                                 AddinService.Enum.ResourcePlayer.ResourceLevel.SpecifyWindowChilds, true);

@@ -3175,7 +3175,7 @@ namespace RalmeNix.MindMap.Controls
             // before any native call.
             if (!string.IsNullOrEmpty(resource.subContentType))
             {
-                if (BusinessFactory.GetInstance().GetResourceTypeService().GetHotTypeBySubContentType(resource.subContentType) == HotType.UnKnown)
+                if (BusinessFactory.GetInstance().GetResourceTypeService().GetHotTypeBySubContentType(resource.subContentType) == HotType.Unknown)
                 {
                     MsgBoxService.ShowMsg(GlobalLanguageFactory.GetStringByKey("GlobalLanguage_ResourceTypeNotSupport"), GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Popup);
                     return;

@@ -124,7 +124,7 @@ namespace RalmeNix.MindMap.ResourceConvert
                             info.UriInfo.Uri = ServerUriService.GetServerUriByRelativePathOrFileId(figureAttachmentInfo.remoteUrl, figureAttachmentInfo.fileId);//取得绝对路径
                             if(figureAttachmentInfo.isStreamFile=="1")
                             {
-                                info.UriInfo.RemoteUri = ServerUriService.GetStreamUri(figureAttachmentInfo.remoteUrl, figureAttachmentInfo.fileId, FormatType.Img);
+                                info.UriInfo.RemoteUri = ServerUriService.GetStreamUri(figureAttachmentInfo.remoteUrl, figureAttachmentInfo.fileId, FormatType.Picture);
                             }
                         }
                     }
@@ -136,7 +136,7 @@ namespace RalmeNix.MindMap.ResourceConvert
                     info.UriInfo.Uri = ServerUriService.GetServerUriByRelativePathOrFileId(figureAttachmentInfo.remoteUrl, figureAttachmentInfo.fileId);//取得绝对路径
                     if (figureAttachmentInfo.isStreamFile == "1")
                     {
-                        info.UriInfo.RemoteUri = ServerUriService.GetStreamUri(figureAttachmentInfo.remoteUrl, figureAttachmentInfo.fileId, FormatType.Img);
+                        info.UriInfo.RemoteUri = ServerUriService.GetStreamUri(figureAttachmentInfo.remoteUrl, figureAttachmentInfo.fileId, FormatType.Picture);
                     }
                 }
             }

@@ -67,7 +67,7 @@ namespace RalmeNix.MindMap.Service
             errorMessage = string.Empty;
             // The schedule id is sent only in the classroom environment; elsewhere it stays an
             // empty string.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.CLASSROOM)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Classroom)
             {
                 scheduleId = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.scheduleId;
             }
@@ -534,7 +534,7 @@ namespace RalmeNix.MindMap.Service
 
             // In the classroom the new task is loaded into the teach center asynchronously. If
             // that service is absent, the publish still counts as successful.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.CLASSROOM) //上课端
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Classroom) //上课端
             {
                 ITeachCenterService teachCenterService = CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>();
                 if (teachCenterService == null)
@@ -589,7 +589,7 @@ namespace RalmeNix.MindMap.Service
             }
             else
             {
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.CLASSROOM) //上课端
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Classroom) //上课端
                 {
                     req.courseTask.timeActivity = "1";//独立备课任务默认开启时间控制
                     req.courseTask.beginTime = ReleaseControlHelp.GetNowTime(false);
@@ -676,7 +676,7 @@ namespace RalmeNix.MindMap.Service
             }
             // The classroom environment loads the created task afterwards. A missing teach center
             // service still returns true.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.CLASSROOM) //上课端
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Classroom) //上课端
             {
                 ITeachCenterService teachCenterService = CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>();
                 if (teachCenterService == null)

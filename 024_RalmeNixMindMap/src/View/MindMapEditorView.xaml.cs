@@ -36,8 +36,8 @@ namespace RalmeNix.MindMap.View
     /// <summary>
     /// MindMapEditorView.xaml 的交互逻辑
     /// </summary>
-    [ResourceContract(TypeHot = HotType.Mindmap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel)]
-    [ResourceContract(TypeHot = HotType.Mindmap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Main)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Main)]
     public partial class MindMapEditorView : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {
         #region private data

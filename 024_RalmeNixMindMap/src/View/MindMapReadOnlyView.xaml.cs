@@ -11,9 +11,9 @@ namespace RalmeNix.MindMap.View
     /// <summary>
     /// MindMapReadOnlyView.xaml 的交互逻辑
     /// </summary>
-    [ResourceContract(TypeHot = HotType.Mind, UsageEnvironment = ResourceEnvironment.Banke, ShowType = ResourceShowType.WPF)]
-    [ResourceContract(TypeHot = HotType.Mind, UsageEnvironment = ResourceEnvironment.WorksLibrary, ShowType = ResourceShowType.WPF)]
-    [ResourceContract(TypeHot = HotType.Mind, UsageEnvironment = ResourceEnvironment.HomeWork, ShowType = ResourceShowType.WPF)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Banke, ShowType = ResourceShowType.WPF)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.WorksLibrary, ShowType = ResourceShowType.WPF)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.HomeWork, ShowType = ResourceShowType.WPF)]
     public partial class MindMapReadOnlyView : UserControl, IResourceView
     {
         /// <summary>

@@ -12,10 +12,10 @@ using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 
 namespace RalmeNix.MindMap.ViewModel
 {
-    [ResourceContract(TypeHot = HotType.Mindmap, ShowType = ResourceShowType.Main)]
-    [ResourceContract(TypeHot = HotType.Mindmap, ShowType = ResourceShowType.SensibleResource)]
-    [ResourceContract(TypeHot = HotType.Mindmap, ShowType = ResourceShowType.Panel)]
-    [ResourceContract(TypeHot = HotType.Mindmap, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.Main)]
+    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.SensibleResource)]
+    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.Panel)]
+    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.Panel3)]
 
     public class MindMapDetials:IResourceDetails
     {

@@ -77,8 +77,8 @@ namespace RalmeNix.MindMap.ViewModel
     /// subject, and keeps merge state on disk so a teaching session can restore it.
     /// </summary>
     [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.LessonPlan, ShowType = ResourceShowType.Normal)]
-    [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.Teaching, ShowType = ResourceShowType.Normal)]
-    [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.Teaching, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Normal)]
+    [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.LessonPlan, ShowType = ResourceShowType.Window)]
     public class MindMapEditorViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable, IEditer, IRename, IResourcePush, IResourceClose
     {
@@ -252,7 +252,7 @@ namespace RalmeNix.MindMap.ViewModel
         {
             get
             {
-                if (_classId == null && ContextService.AddInDataCtx != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                if (_classId == null && ContextService.AddInDataCtx != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     _classId = ContextService.AddInDataCtx.VncInfo.classId;
                 }
@@ -882,9 +882,9 @@ namespace RalmeNix.MindMap.ViewModel
         /// </summary>
         public void Closing(object sender, CancelEventArgs e)
         {
-            if (MapEditor == null || !MapEditor.IsChanged || IsTaskRecordView || ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching) return;
+            if (MapEditor == null || !MapEditor.IsChanged || IsTaskRecordView || ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter) return;
             MsgResult result;
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
                 result = MsgBoxService.ShowMsg(MindMapLanguage.LanguageKeys.MindMap_MakesuerSaveMindmap, MsgButton.YesNo, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Dialog);
             }
@@ -1022,7 +1022,7 @@ namespace RalmeNix.MindMap.ViewModel
         {
             if (!result)
             {
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     MsgBoxService.ShowMsg(errorMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Dialog);
                 }
@@ -1112,9 +1112,9 @@ namespace RalmeNix.MindMap.ViewModel
                 // Clearing the id makes GetSaveMindMapReq choose AddNewMindMap.
                 MindMapId = string.Empty;
             }
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
-                if (ContextService.AddInDataCtx.TeachModel == TeachModel.Offline)
+                if (ContextService.AddInDataCtx.TeachModel == TeachModel.OfflineTeach)
                 {
                     MsgBoxService.ShowMsg(MindMapLanguage.LanguageKeys.MindMap_OfflineTeachingSave, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Dialog);
                     return false;
@@ -1127,7 +1127,7 @@ namespace RalmeNix.MindMap.ViewModel
             }
             if (string.IsNullOrEmpty(MindMapTitle))
             {
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     MsgBoxService.ShowMsg(MindMapLanguage.LanguageKeys.MindMap_MindMapNameCanNotBeEmpty, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Dialog);
                 }
@@ -1162,10 +1162,10 @@ namespace RalmeNix.MindMap.ViewModel
         {
             _resourceInfo = resourceInfo1;
             _detailResp = resourceInfo1.ResourceDetails as GetMindMapDetailResp;
-            TeachStyleVisible = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? Visibility.Visible : Visibility.Collapsed;
+            TeachStyleVisible = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? Visibility.Visible : Visibility.Collapsed;
             if (resourceInfo1.ResourceDetails == null)
             {
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     var biz = BusinessLaunchCommonFactory.GetInstance().GetRecordCommonService();
                     var logReq = biz.GetReq(RecordCommonType.KTXTDTD_NEW_MINDMAP);
@@ -1280,12 +1280,12 @@ namespace RalmeNix.MindMap.ViewModel
             {
                 OwnWindowService = new GetOwnWindowService((DependencyObject)resourceInfo.Owner);
             }
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching && ContextService.AddInDataCtx.TeachModel == TeachModel.Offline)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter && ContextService.AddInDataCtx.TeachModel == TeachModel.OfflineTeach)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Dialog);
                 return false;
             }
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching && ContextService.AddInDataCtx.TeachModel == TeachModel.Preview)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter && ContextService.AddInDataCtx.TeachModel == TeachModel.Preview)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_CantPushPreview, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Dialog);
                 return false;
@@ -1409,7 +1409,7 @@ namespace RalmeNix.MindMap.ViewModel
         {
             if (!result)
             {
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     MsgBoxService.ShowMsg(errorMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Dialog);
                 }
@@ -1423,7 +1423,7 @@ namespace RalmeNix.MindMap.ViewModel
             var mindmapReq = GetSaveMindMapReq();
             if (mindmapReq != null && string.IsNullOrEmpty(mindmapReq.ShareRange))
             {
-                var showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? ShowModes.Dialog : ShowModes.Defualt;
+                var showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.Dialog : ShowModes.Defualt;
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("MindMap_NoneShareRange"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), showMode);
                 _isSaveing = false;
                 return;
@@ -1446,7 +1446,7 @@ namespace RalmeNix.MindMap.ViewModel
         {
             if (!result)
             {
-                var showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? ShowModes.Dialog : ShowModes.Defualt;
+                var showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.Dialog : ShowModes.Defualt;
                 DispatcherUtils.Invoke(() => { MsgBoxService.ShowMsg(errorMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Error, showMode); });
                 _isSaveing = false;
                 return;
@@ -1723,7 +1723,7 @@ namespace RalmeNix.MindMap.ViewModel
             else
             {
                 #region 资源管理里打开脑图
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     SaveState = Visibility.Collapsed;
                     SaveAsState = Visibility.Collapsed;
@@ -1898,7 +1898,7 @@ namespace RalmeNix.MindMap.ViewModel
         private void ShowResultList(string subjectId)
         {
             BeforeImportGetData();
-            bool isTeaching = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching;
+            bool isTeaching = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter;
             var biz = BusinessLaunchCommonFactory.GetInstance().GetRecordCommonService();
             if (isTeaching)
             {
@@ -2311,7 +2311,7 @@ namespace RalmeNix.MindMap.ViewModel
                 return;
             }
             var resInfo = new FigureAttachmentConvert().Convert(figureAttachment);
-            var isTeaching = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching;
+            var isTeaching = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter;
             var type = !string.IsNullOrEmpty(figureAttachment.subContentType) ? BusinessFactory.GetInstance().GetResourceTypeService().GetHotTypeBySubContentType(figureAttachment.subContentType.ToString(CultureInfo.InvariantCulture)) : HotType.DefaultHot;
             if (!isTeaching)
             {
@@ -3318,7 +3318,7 @@ namespace RalmeNix.MindMap.ViewModel
                 OnMergeAllCompleted();
                 return;
             }
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
                 var biz = BusinessLaunchCommonFactory.GetInstance().GetRecordCommonService();
                 var logReq = biz.GetReq(RecordCommonType.KTXTDTD_PREPARE_IMPORT_RESULT);

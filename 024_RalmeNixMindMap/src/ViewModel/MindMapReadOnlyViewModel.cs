@@ -32,8 +32,8 @@ using AddinService.Interface.ResourceFlow.Component.ResourceShow;
 namespace RalmeNix.MindMap.ViewModel
 {
     //以不同的环境读取思维导图资源
-    [ResourceContract(TypeHot = HotType.Mindmap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel3)]
-    [ResourceContract(TypeHot = HotType.Mindmap, UsageEnvironment = ResourceEnvironment.Launch, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Launch, ShowType = ResourceShowType.Panel3)]
 
     public class MindMapReadOnlyViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable, IResourceClose
     {
@@ -139,7 +139,7 @@ namespace RalmeNix.MindMap.ViewModel
                     PlayerFactory.GetResourceLoader(resourceInfo, ResourceEnvironment.Launch, ResourceShowType.Main, null, AddinService.Enum.ResourceFlow.ResourceFlowEnum.ViewMindMapWindow).ShowAsDialog(owner, ResourceJoint.LaunchMain, ResourceLevel.Level2, true);
                     return;
                 }
-                if (hotType == HotType.Mindmap || hotType == HotType.ExamQuestion)
+                if (hotType == HotType.MindMap || hotType == HotType.ExamQuestion)
                 {
                     // 加载其他资源 同时云盘资源HotType后台传错了，所以多了这种情况
                     PlayerFactory.GetResourceLoader(resourceInfo, ResourceEnvironment.Launch, ResourceShowType.Panel3, null, AddinService.Enum.ResourceFlow.ResourceFlowEnum.ViewMindMapWindow).ShowAsDialog(owner, ResourceJoint.Other, ResourceLevel.Level2, true);
@@ -168,7 +168,7 @@ namespace RalmeNix.MindMap.ViewModel
             }
 
             // Nested mind maps open in Panel3, the read-only view. Everything else opens in Main.
-            CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>().LoadMedia(resourceInfo, hotType == HotType.Mindmap ? ResourceShowType.Panel3 : ResourceShowType.Main, null, ResourceJoint.Other, ResourceLevel.Level2);
+            CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>().LoadMedia(resourceInfo, hotType == HotType.MindMap ? ResourceShowType.Panel3 : ResourceShowType.Main, null, ResourceJoint.Other, ResourceLevel.Level2);
         }
 
         public bool IsNeedDownload()

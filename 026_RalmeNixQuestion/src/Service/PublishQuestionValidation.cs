@@ -180,7 +180,7 @@ namespace RalmeNix.Question.Service
 
             // Children normally skip the title check, since the parent holds the stem. Fill and
             // listening-skills children still need their own title.
-            if (!isChild || qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.Fill) ||
+            if (!isChild || qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion) ||
                 qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.Listenskills))
             {
                 if (StringUtils.IsEmpty(qs.title) || qs.title == HtmlService.QuestionFlag.INPUT)
@@ -331,8 +331,8 @@ namespace RalmeNix.Question.Service
                         #endregion
                     }
                 }
-                if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoice) ||
-                    qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiChoice))
+                if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
+                    qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion))
                 {
                     if (qs.itemlist == null || qs.itemlist.Count < 1)
                     {
@@ -377,7 +377,7 @@ namespace RalmeNix.Question.Service
                         // Auto-marked fill answers must avoid font, italic and underline tags, and
                         // images other than type "lt". They must also contain no "<br>" line
                         // break.
-                        if (qs.isautomark == "1" && qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.Fill))
+                        if (qs.isautomark == "1" && qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
                         {
                             if (!ValidateFontOrUnderline(ans.content, childPrefix, true, false))
                             { return false; }
@@ -390,7 +390,7 @@ namespace RalmeNix.Question.Service
                             }
                         }
                         #region 判断同有可能是简答题的时候
-                        if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.Fill))
+                        if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
                         {
                             // Fill answers are limited to 500 characters. All other answer types
                             // are limited to 5000.

@@ -121,14 +121,14 @@ namespace RalmeNix.Question.Service
             var level = MelroRex.LaunchUtils.EnumUtils.StringToEnum<AddinService.Enum.Question.QuestionTypeLevelEnum>(childquestionlist.typelevel);
             switch (level)
             {
-                case AddinService.Enum.Question.QuestionTypeLevelEnum.单选题:
-                case AddinService.Enum.Question.QuestionTypeLevelEnum.多选题:
-                case AddinService.Enum.Question.QuestionTypeLevelEnum.判断题:
+                case AddinService.Enum.Question.QuestionTypeLevelEnum.SingQuestion:
+                case AddinService.Enum.Question.QuestionTypeLevelEnum.MultipleQuestion:
+                case AddinService.Enum.Question.QuestionTypeLevelEnum.JudgeQuestion:
                 case AddinService.Enum.Question.QuestionTypeLevelEnum.选词填空题:
                     {
                         return true;
                     }
-                case AddinService.Enum.Question.QuestionTypeLevelEnum.简答题:
+                case AddinService.Enum.Question.QuestionTypeLevelEnum.ShortAnswerQuestion:
                     {
                         if (!string.IsNullOrEmpty(childquestionlist.isautomark)
                             &&
@@ -163,14 +163,14 @@ namespace RalmeNix.Question.Service
             var currLevel = MelroRex.LaunchUtils.EnumUtils.StringToEnum<AddinService.Enum.Question.QuestionTypeLevelEnum>(question.typelevel);
             switch (currLevel)
             {
-                case AddinService.Enum.Question.QuestionTypeLevelEnum.单选题:
-                case AddinService.Enum.Question.QuestionTypeLevelEnum.多选题:
-                case AddinService.Enum.Question.QuestionTypeLevelEnum.判断题:
+                case AddinService.Enum.Question.QuestionTypeLevelEnum.SingQuestion:
+                case AddinService.Enum.Question.QuestionTypeLevelEnum.MultipleQuestion:
+                case AddinService.Enum.Question.QuestionTypeLevelEnum.JudgeQuestion:
                 case AddinService.Enum.Question.QuestionTypeLevelEnum.选词填空题:
                     {
                         return true;
                     }
-                case AddinService.Enum.Question.QuestionTypeLevelEnum.简答题:
+                case AddinService.Enum.Question.QuestionTypeLevelEnum.ShortAnswerQuestion:
                     {
                         if (!string.IsNullOrEmpty(question.isautomark)
                             &&

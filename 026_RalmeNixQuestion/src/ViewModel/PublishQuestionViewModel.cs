@@ -634,8 +634,8 @@ namespace RalmeNix.Question.ViewModel
             {
                 return;
             }
-            if (ThisQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoiceQuestion)
-                || ThisQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleChoiceQuestions))
+            if (ThisQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion)
+                || ThisQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion))
             {
                 // Row label codes map "1" to letters, "2" to numerals and "3" to Roman numerals.
                 // Any other value, including null, falls back to letters.
@@ -674,8 +674,8 @@ namespace RalmeNix.Question.ViewModel
                 }
                 foreach (Childquestionlist childquestion in ThisQuestion.childquestionlist)
                 {
-                    if (childquestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoiceQuestion)
-                        || childquestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleChoiceQuestions))
+                    if (childquestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion)
+                        || childquestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion))
                     {
                         switch (childquestion.rowlable)
                         {

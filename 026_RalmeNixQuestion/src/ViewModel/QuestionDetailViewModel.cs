@@ -16,7 +16,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 namespace RalmeNix.Question.ViewModel
 {
     //详情菜单
-    [ResourceContract(ShowType = ResourceShowType.ContentPart, TypeHot = HotType.Question, UsageEnvironment = ResourceEnvironment.All)]
+    [ResourceContract(ShowType = ResourceShowType.ContentPart, TypeHot = HotType.Questions, UsageEnvironment = ResourceEnvironment.All)]
     public class QuestionDetailViewModel : ViewModelBase, IResourceViewModel
     {
         //详情数据
@@ -54,8 +54,8 @@ namespace RalmeNix.Question.ViewModel
     }
 
     //获取试题详情
-    [ResourceContract(ShowType = ResourceShowType.ContentPart, TypeHot = HotType.Question)]
-    [ResourceContract(ShowType = ResourceShowType.ContentMain, TypeHot = HotType.Question)]
+    [ResourceContract(ShowType = ResourceShowType.ContentPart, TypeHot = HotType.Questions)]
+    [ResourceContract(ShowType = ResourceShowType.ContentMain, TypeHot = HotType.Questions)]
     public class PaperDetials : IResourceDetails
     {
 

@@ -17,7 +17,7 @@ namespace RalmeNix.HttpCommom.Language
                 // The value is read once into a local so the English or Chinese choice below is
                 // made on a single reading.
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "Local network is unavailable, please check the network";
                 else
                     return "本地网络不可用，请检查网络连接";
@@ -28,7 +28,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "The server address is empty";
                 else
                     return "服务器地址为空";
@@ -39,7 +39,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "The save address is empty";
                 else
                     return "保存地址为空";
@@ -50,7 +50,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "The file is occupied";
                 else
                     return "文件被占用";
@@ -61,7 +61,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "File already exists";
                 else
                     return "文件已存在";
@@ -72,7 +72,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "Stop Http interlinking";
                 else
                     return "停止http链接";
@@ -83,7 +83,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "Anomalies in downloading the file";
                 else
                     return "文件下载出现异常";
@@ -97,7 +97,7 @@ namespace RalmeNix.HttpCommom.Language
                 // unable to reach the network and checking the firewall, while the English speaks
                 // of a request anomaly.
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "Anomalies in requesting the file";
                 else
                     return "无法连接网络，请检查网络和防火墙是否正确配置";
@@ -108,7 +108,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "The response of file uploading appears abnormal";
                 else
                     return "文件上传响应出现异常";
@@ -119,7 +119,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "The request of file uploading appears abnormal";
                 else
                     return "文件上传请求出现异常";
@@ -134,7 +134,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "The request of file uploading appears abnormal";
                 else
                     return "文件上传请求出现异常";
@@ -149,7 +149,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "The local file path is empty";
                 else
                     return "本地文件路径为空";
@@ -160,7 +160,7 @@ namespace RalmeNix.HttpCommom.Language
             get
             {
                 LanguageType languagetype = LanguageTypeStroage.LanguageType;
-                if (languagetype == LanguageType.Eng)
+                if (languagetype == LanguageType.en_US)
                     return "Failed to connect to server. Please check the network";
                 else
                     return "服务器连接失败，请检查网络是否正常！";

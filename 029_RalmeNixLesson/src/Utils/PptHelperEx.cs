@@ -99,7 +99,7 @@ namespace RalmeNix.Lesson.Utils
             Action<object, StateEnum, int> onStateChange = null)
         {
             // 离线不能使用此功能
-            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.OffLine)
+            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"),
                     LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"));
@@ -494,7 +494,7 @@ namespace RalmeNix.Lesson.Utils
             OutdatedCourseRecord currentCourseTaskRecordInfo)
         {
             // 离线不能使用此功能
-            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.OffLine)
+            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"),
                     MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
@@ -569,7 +569,7 @@ namespace RalmeNix.Lesson.Utils
         public static void DownloadPPT(LessonResourceInfo pptResource)
         {
             // 离线不能使用此功能
-            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.OffLine)
+            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"),
                     LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"));

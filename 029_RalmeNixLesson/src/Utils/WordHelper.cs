@@ -73,7 +73,7 @@ namespace RalmeNix.Lesson.Utils
         private static readonly List<string> curOpenFile = new List<string>();
         public void OpenWord(TeachingPlanInfo tp, LessonPackageInfo curLessonPackage, object sender = null, Action<object, PptHelperEx.StateEnum, int> onStateChange = null, bool needSave = false)
         {
-            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.OFFLINE_RUN)
+            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Information);
                 return;

@@ -239,7 +239,7 @@ namespace RalmeNix.Lesson.ViewModel
             psVm.InitData(_currentLessonPackage, isHis);
             //task list
             BarVm.AllTaskList.Insert(0, new TaskWithHeader() {Header = LanguageFactory.GetStringByKey("GlobalLanguage_Courseware"), IsChecked = true, IsShow = true,TaskType = TaskNavigationEnum.Resource});
-            BarVm.AllTaskList.Add(new TaskWithHeader() { Header = LanguageFactory.GetStringByKey("GlobalLanguage_CloudDiskResource"), IsChecked = false, IsShow = true, TaskType = TaskNavigationEnum.CloudDiskResource });
+            BarVm.AllTaskList.Add(new TaskWithHeader() { Header = LanguageFactory.GetStringByKey("GlobalLanguage_CloudDiskResource"), IsChecked = false, IsShow = true, TaskType = TaskNavigationEnum.CloudDisk });
             // Paging restarts at page 1 before the first resource request, because the request
             // reads CurPageIndex as pageNo.
             CurPageIndex = 1;

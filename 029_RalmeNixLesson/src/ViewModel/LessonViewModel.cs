@@ -528,7 +528,7 @@ namespace RalmeNix.Lesson.ViewModel
             IWorksServiceFactory worksFactory = CoreFactory.GetInstance().GetServiceFactory<IWorksServiceFactory>();
             System.Windows.Controls.UserControl worksLibrary = worksFactory.GetWorksService().ShowWorksLibrary();
             IResourcePlayerService resourcePlayer = PlayerFactory.GetResourceLoader(worksLibrary, ResourceEnvironment.Partial, LanguageFactory.GetStringByKey("GlobalLanguage_WorksLibrary"));
-            resourcePlayer.ShowAsDialog(Window.GetWindow(sender), ResourceJoint.ScanResource, ResourceLevel.SecondaryLevel);
+            resourcePlayer.ShowAsDialog(Window.GetWindow(sender), ResourceJoint.ScanResource, ResourceLevel.Second);
         }
 
         /// <summary>
@@ -551,7 +551,7 @@ namespace RalmeNix.Lesson.ViewModel
             // marker matches this view.
             lessonDetailViewModel.ReleasePointVisible = ReleasePointVisible;
             IResourcePlayerService resourcePlayer = PlayerFactory.GetResourceLoader(lessonDetailView, ResourceEnvironment.Partial, lessonPackageInfo.lessonPackageName);
-            resourcePlayer.ShowAsDialog(Window.GetWindow(sender), ResourceJoint.ScanResource, ResourceLevel.SecondaryLevel);
+            resourcePlayer.ShowAsDialog(Window.GetWindow(sender), ResourceJoint.ScanResource, ResourceLevel.Second);
         }
 
         /// <summary>

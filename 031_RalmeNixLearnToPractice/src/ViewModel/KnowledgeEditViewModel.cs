@@ -366,7 +366,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                 // 加载资源
                 var resLoader = PlayerFactory.GetResourceLoader(res, ContextService.AddInDataCtx.Environment, resourceShowtype, null, AddinService.Enum.ResourceFlow.ResourceFlowEnum.非流程化);
                 var parent = OwnWindowService.GetOwnWindow();
-                resLoader.ShowAsDialog(parent, AddinService.Enum.ResourcePlayer.ResourceJoint.资源中心, AddinService.Enum.ResourcePlayer.ResourceLevel.初级);
+                resLoader.ShowAsDialog(parent, AddinService.Enum.ResourcePlayer.ResourceJoint.ResourceCenter, AddinService.Enum.ResourcePlayer.ResourceLevel.PrimaryLevel);
             }
         }
 
@@ -397,7 +397,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             // The dialog edits a deep copy. Cancelling it leaves the bound list as it was.
             addAttachControl.SelectedResources = MelroRex.LaunchUtils.JsonConvertUtils.CopyObject<ObservableCollection<LearnTestResource>>(LearnTestResources);
             var parent = OwnWindowService.GetOwnWindow();
-            PlayerFactory.GetResourceLoader(addAttachControl, AddinService.Enum.ResourcePlayer.ResourceEnvironment.教师端).ShowAsDialog(parent, AddinService.Enum.ResourcePlayer.ResourceJoint.班级群, AddinService.Enum.ResourcePlayer.ResourceLevel.初级);
+            PlayerFactory.GetResourceLoader(addAttachControl, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teacher).ShowAsDialog(parent, AddinService.Enum.ResourcePlayer.ResourceJoint.班级群, AddinService.Enum.ResourcePlayer.ResourceLevel.PrimaryLevel);
         }
 
         /// <summary>

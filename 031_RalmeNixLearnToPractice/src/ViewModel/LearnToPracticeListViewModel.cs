@@ -299,7 +299,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             }
             Window win = this.OwnWindowService.GetOwnWindow();
 
-            PlayerFactory.GetResourceLoader(view, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Panel, LanguageFactory.GetStringByKey("LearnToPractice_IntelligenceLearnTestBookManager")).ShowAsDialog(win, AddinService.Enum.ResourcePlayer.ResourceJoint.LessonPoint, AddinService.Enum.ResourcePlayer.ResourceLevel.Noraml, maximized: maximized);
+            PlayerFactory.GetResourceLoader(view, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Panel, LanguageFactory.GetStringByKey("LearnToPractice_IntelligenceLearnTestBookManager")).ShowAsDialog(win, AddinService.Enum.ResourcePlayer.ResourceJoint.LessonPoint, AddinService.Enum.ResourcePlayer.ResourceLevel.Normal, maximized: maximized);
         }
 
         /// <summary>
@@ -400,7 +400,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             }
             Window win = this.OwnWindowService.GetOwnWindow();
 
-            PlayerFactory.GetResourceLoader(view, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Panel, LanguageFactory.GetStringByKey("LearnToPractice_IntelligenceLearnTestBookManager")).ShowAsDialog(win, AddinService.Enum.ResourcePlayer.ResourceJoint.LessonPoint, AddinService.Enum.ResourcePlayer.ResourceLevel.Noraml, maximized: maximized);
+            PlayerFactory.GetResourceLoader(view, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Panel, LanguageFactory.GetStringByKey("LearnToPractice_IntelligenceLearnTestBookManager")).ShowAsDialog(win, AddinService.Enum.ResourcePlayer.ResourceJoint.LessonPoint, AddinService.Enum.ResourcePlayer.ResourceLevel.Normal, maximized: maximized);
         }
 
         /// <summary>

@@ -560,7 +560,7 @@ namespace RalmeNix.Resource.ViewModel
             AddinService.Model.ResourcePlayer.ResourceMetaType metaType = new AddinService.Model.ResourcePlayer.ResourceMetaType()
             {
                 TypeHot = AddinService.Enum.Resource.HotType.WORKRATIO,//作业比较
-                ShowType = AddinService.Enum.Resource.ResourceShowType.OTHER,
+                ShowType = AddinService.Enum.Resource.ResourceShowType.Other,
                 UageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.AIBB//需求字段
             };
             AddinService.Interface.TeachCenter.ITeachCenterService teachCenter = CoreFactory.GetInstance().
@@ -605,7 +605,7 @@ namespace RalmeNix.Resource.ViewModel
             var dataCtx = new UnsubmitStudentList { DataContext = groups };
             // The prepare environment uses a modal popup; other environments load the list through
             // the teach center.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PREPARE)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
             {
                 AiPopupWin.Show(OwnWindowService.GetOwnWindow(), dataCtx, new Thickness(), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OutAnswerStudents),
                                 ModelStatus.WindowModel, true, false, false);
@@ -613,7 +613,7 @@ namespace RalmeNix.Resource.ViewModel
             else
             {
                 CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>().
-                    LoadMedia(dataCtx, null, ResourceJoint.REF_NULL, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OutAnswerStudents));
+                    LoadMedia(dataCtx, null, ResourceJoint.None, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OutAnswerStudents));
             }
         }
         #endregion
@@ -923,7 +923,7 @@ namespace RalmeNix.Resource.ViewModel
             // Removing before adding avoids a duplicate handler.
             dataCtx.CloseEvent -= RefleshStudent;
             dataCtx.CloseEvent += RefleshStudent;
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PREPARE)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
             {
                 AiPopupWin.Show(OwnWindowService.GetOwnWindow(), dataCtx, new Thickness(),
                                 LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ViewAnswerInfo),
@@ -940,7 +940,7 @@ namespace RalmeNix.Resource.ViewModel
                     Key = string.Format("{0}_{1}", pubClass.PublishId, _teachChildTask.ContentId)
                 };
                 CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>()
-                    .LoadMedia(dataCtx, layerKey, ResourceJoint.REF_NULL,
+                    .LoadMedia(dataCtx, layerKey, ResourceJoint.None,
                                LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ViewAnswerInfo));
             }
         }
@@ -1019,16 +1019,16 @@ namespace RalmeNix.Resource.ViewModel
             if (teachChildTaskInfo.TeachTaskType == TeachTaskType.SCG)
             {
                 var status =
-                    settings[ModuleKey.SCG].FunctionSettings[FunctionKey.Resubmit].IsLoad;
+                    settings[ModuleKey.SCG].FunctionSettings[FunctionKey.ReSubmit].IsLoad;
                 if (!status)
                 {
                     ResubmitBtnVisible = Visibility.Collapsed;
                 }
             }
-            else if (teachChildTaskInfo.TeachTaskType == TeachTaskType.TEST)
+            else if (teachChildTaskInfo.TeachTaskType == TeachTaskType.Test)
             {
                 var status =
-                    settings[ModuleKey.Test].FunctionSettings[FunctionKey.Resubmit].IsLoad;
+                    settings[ModuleKey.Test].FunctionSettings[FunctionKey.ReSubmit].IsLoad;
                 if (!status)
                 {
                     ResubmitBtnVisible = Visibility.Collapsed;
@@ -1054,8 +1054,8 @@ namespace RalmeNix.Resource.ViewModel
             }
             // Loaded requires SetTeachTaskInfo to have been called with a non-null task;
             // _teachTaskInfo is read without a check.
-            IsOperatorVisiable = _teachTaskInfo.TeachTaskShowType != TeachTaskShowType.BROWSE && ContextService.AddInDataCtx.TeachModel != TeachModel.Blackboard;
-            if (_teachTaskInfo.TeachTaskShowType == TeachTaskShowType.BROWSE)
+            IsOperatorVisiable = _teachTaskInfo.TeachTaskShowType != TeachTaskShowType.Browse && ContextService.AddInDataCtx.TeachModel != TeachModel.Blackboard;
+            if (_teachTaskInfo.TeachTaskShowType == TeachTaskShowType.Browse)
             {
                 NotVisible = Visibility.Collapsed;
             }

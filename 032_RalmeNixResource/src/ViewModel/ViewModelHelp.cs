@@ -56,7 +56,7 @@ namespace RalmeNix.Resource.ViewModel
                             var stuResult = p.contentAnswerList[0];
                             string ext = FileUtils.GetFileExtNonePoint(stuResult.userAnswer);
                             //根据扩展名返回ppt，doc，txt，img类型
-                            if (!string.IsNullOrEmpty(ext) && BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(ext) == FormatType.Img)
+                            if (!string.IsNullOrEmpty(ext) && BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(ext) == FormatType.Picture)
                             {
                                 var resourceInfo = ResourceInfoConvert(stuResult);
                                 resourceInfo.Title = title;//这里将资源标题改为了问题的标题。
@@ -89,7 +89,7 @@ namespace RalmeNix.Resource.ViewModel
             {
                 TypeInfo = new ResourceTypeInfo()
                 {
-                    TypeHot = typeFile == FormatType.Img ? HotType.TypeImage : HotType.TypeTimu,
+                    TypeHot = typeFile == FormatType.Picture ? HotType.TypeImage : HotType.TypeTimu,
                     FileExtension = ext,
                     TypeFile = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(ext)
                 },
@@ -164,7 +164,7 @@ namespace RalmeNix.Resource.ViewModel
                         ThumbWidth = imgWidth,
                         ThumbHeight = imgHeight,
                         IconType = IconTypes.Img,
-                        ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? ShowModes.HeightPreferred : ShowModes.InContainer
+                        ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.HeightPreferred : ShowModes.InContainer
                     };
                     icon.SetValue(AiIcon.ImageUriProperty, relativePath);
                     sp.Children.Add(icon);
@@ -173,7 +173,7 @@ namespace RalmeNix.Resource.ViewModel
                 {
                     AiIcon icon = new AiIcon()
                     {
-                        ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? ShowModes.HeightPreferred : ShowModes.InContainer,
+                        ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.HeightPreferred : ShowModes.InContainer,
                         HorizontalAlignment = System.Windows.HorizontalAlignment.Center,
                         VerticalAlignment = System.Windows.VerticalAlignment.Center,
                         IconCornerRadius = new CornerRadius(0),
@@ -496,7 +496,7 @@ namespace RalmeNix.Resource.ViewModel
                     Text = LanguageFactory.LanguageKeys.GlobalLanguage_NoAnswer,
                     Margin = new Thickness(0, 6, 0, 0)
                 };
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     // A missing or non-double font resource gives font size 0, which hides the
                     // text.
@@ -580,7 +580,7 @@ namespace RalmeNix.Resource.ViewModel
                                 FontWeight = FontWeights.Bold,
                                 FontSize = 16,//授课端采用18号字体
                             };
-                            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+                            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                             {
                                  // Falls back to 18 when the resource is missing or not a double.
                                  att2.FontSize= fe.TryFindResource("FontSizeSubTitle") is double ? (double)fe.TryFindResource("FontSizeSubTitle") : 18;
@@ -612,7 +612,7 @@ namespace RalmeNix.Resource.ViewModel
                     {
                         HorizontalAlignment = System.Windows.HorizontalAlignment.Center,
                         VerticalAlignment = System.Windows.VerticalAlignment.Center,
-                        ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? ShowModes.HeightPreferred : ShowModes.InContainer,
+                        ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.HeightPreferred : ShowModes.InContainer,
                         IconType = IconTypes.Img
                     };
                     icon.SetValue(AiIcon.ImageUriProperty, relativePath);
@@ -637,7 +637,7 @@ namespace RalmeNix.Resource.ViewModel
                 {
                     AiIcon icon = new AiIcon()
                     {
-                        ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? ShowModes.HeightPreferred : ShowModes.InContainer,
+                        ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.HeightPreferred : ShowModes.InContainer,
                         HorizontalAlignment = System.Windows.HorizontalAlignment.Center,
                         VerticalAlignment = System.Windows.VerticalAlignment.Center,
                         IconCornerRadius = new CornerRadius(0)
@@ -758,7 +758,7 @@ namespace RalmeNix.Resource.ViewModel
                             ThumbHeight = imgHeight,
                             Margin = GetThickness(index),
                             IconType = IconTypes.Img,
-                            ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? ShowModes.HeightPreferred : ShowModes.InContainer
+                            ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.HeightPreferred : ShowModes.InContainer
                         };
                         icon.SetValue(AiIcon.ImageUriProperty, relativePath);
                         sp.Children.Add(icon);
@@ -768,7 +768,7 @@ namespace RalmeNix.Resource.ViewModel
                     {
                         AiIcon icon = new AiIcon()
                         {
-                            ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching ? ShowModes.HeightPreferred : ShowModes.InContainer,
+                            ShowMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.HeightPreferred : ShowModes.InContainer,
                             HorizontalAlignment = System.Windows.HorizontalAlignment.Center,
                             VerticalAlignment = System.Windows.VerticalAlignment.Center,
                             IconCornerRadius = new CornerRadius(0),

@@ -122,9 +122,9 @@ namespace RalmeNix.ClassTest.BizHelper
             {
                 _commandType = CommandType.Answer;
             }
-            else if (_resultInfo.TypeLevel == QuestionTypeLevelEnum.Checkbox.EnumToString())
+            else if (_resultInfo.TypeLevel == QuestionTypeLevelEnum.MultipleQuestion.EnumToString())
             {
-                _commandType = CommandType.MultiAnswer;
+                _commandType = CommandType.Question_M_Choice;
             }
             else
             {
@@ -144,7 +144,7 @@ namespace RalmeNix.ClassTest.BizHelper
                 case CommandType.Answer:
                     _answerDeviceService.StartAction(_commandType, isSubjectalItem, true, itemCount, true);
                     break;
-                case CommandType.MultiAnswer:
+                case CommandType.Question_M_Choice:
                     _answerDeviceService.StartAction(_commandType, isSubjectalItem, false, itemCount);
                     break;
             }
@@ -619,7 +619,7 @@ namespace RalmeNix.ClassTest.BizHelper
             // request.
             if ((typeLevel != QuestionTypeLevelEnum.Subjective.EnumToString()
                 && typeLevel != QuestionTypeLevelEnum.Option.EnumToString()
-                && typeLevel != QuestionTypeLevelEnum.Checkbox.EnumToString())||
+                && typeLevel != QuestionTypeLevelEnum.MultipleQuestion.EnumToString())||
                 itemCount>10)
             {
                 return false;

@@ -72,7 +72,7 @@ namespace RalmeNix.ClassTest.BizHelper
                 // Radio questions get at most two options, sequence numbers 0 and 1, whatever
                 // optionCount asks for; other types get one empty option per count, and a count of
                 // zero or less gives an empty item list.
-                if (i > 1 && qsType == QuestionTypeLevelEnum.Radio)
+                if (i > 1 && qsType == QuestionTypeLevelEnum.SingQuestion)
                 {
                     break;
                 }

@@ -35,7 +35,7 @@ namespace RalmeNix.ClassTest.Converters
                 case TeachTaskPublishStatus.IsPublishing:
                     colorString = "#4497DF";
                     break;
-                case TeachTaskPublishStatus.IsPublished:
+                case TeachTaskPublishStatus.Published:
                     colorString = "#32AD4E";
                     break;
                 case TeachTaskPublishStatus.IsExpired:
@@ -84,7 +84,7 @@ namespace RalmeNix.ClassTest.Converters
                 case TeachTaskPublishStatus.IsPublishing:
                     colorString = "#7FBDE9";
                     break;
-                case TeachTaskPublishStatus.IsPublished:
+                case TeachTaskPublishStatus.Published:
                     colorString = "#77C46D";
                     break;
                 case TeachTaskPublishStatus.IsExpired:
@@ -134,7 +134,7 @@ namespace RalmeNix.ClassTest.Converters
                 case TeachTaskPublishStatus.IsPublishing:
                     colorString = "#3F7FBDE9";
                     break;
-                case TeachTaskPublishStatus.IsPublished:
+                case TeachTaskPublishStatus.Published:
                     colorString = "#3F77C46D";
                     break;
                 case TeachTaskPublishStatus.IsExpired:
@@ -171,7 +171,7 @@ namespace RalmeNix.ClassTest.Converters
                 s = (TeachTaskPublishStatus)value;
             }
 
-            return s == TeachTaskPublishStatus.IsPublished ? Visibility.Visible : Visibility.Collapsed;
+            return s == TeachTaskPublishStatus.Published ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -196,7 +196,7 @@ namespace RalmeNix.ClassTest.Converters
                 s = (TeachTaskPublishStatus)value;
             }
 
-            return s == TeachTaskPublishStatus.IsPublished ? Visibility.Collapsed : Visibility.Visible;
+            return s == TeachTaskPublishStatus.Published ? Visibility.Collapsed : Visibility.Visible;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -104,7 +104,7 @@ namespace RalmeNix.ClassTest.View
                     CurIndex = itemStatics.SequenceNo,
                     BarWidth = barWidth
                 };
-                if (staticsInfo.TypeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.RightOrWrong))
+                if (staticsInfo.TypeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion))
                 {
                     axisXData.LabelWidth = 50;
                     Label iconLabel = new Label()
@@ -179,11 +179,11 @@ namespace RalmeNix.ClassTest.View
 
                     switch (typeLevel)
                     {
-                        case QuestionTypeLevelEnum.RightOrWrong:
+                        case QuestionTypeLevelEnum.JudgeQuestion:
                             checkBox.Style = i == 0 ? FindResource("RigthBtnStyle") as Style : FindResource("WrongBtnStyle") as Style;
                             break;
 
-                        case QuestionTypeLevelEnum.MultipleChoice:
+                        case QuestionTypeLevelEnum.MultipleQuestion:
                             checkBox.Style = FindResource("MultipleChoiceStyle") as Style;
                             break;
 
@@ -218,7 +218,7 @@ namespace RalmeNix.ClassTest.View
                     // so at most one stays selected. Tag holds the boxed int index, and each box's
                     // own Tag object is compared by reference, so the test matches the clicked box
                     // itself.
-                    if (checkbox.Tag == item.Tag || _staticsInfo.TypeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleChoice))
+                    if (checkbox.Tag == item.Tag || _staticsInfo.TypeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion))
                     {
                         options.Add(checkbox.Tag.ToString());
                     }

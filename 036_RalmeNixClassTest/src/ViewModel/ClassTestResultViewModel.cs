@@ -487,10 +487,10 @@ namespace RalmeNix.ClassTest.ViewModel
             // The keypad check comes after the confirmation, so declining the prompt never shows
             // device messages.
             if(!CanStartAction()) { return; } //修复36622
-            TaskPublishStatus = TeachTaskPublishStatus.InProgress;
+            TaskPublishStatus = TeachTaskPublishStatus.Published;
             
              //重复抢答增加截取状态
-            if(BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.ZHCN)
+            if(BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN)
             {
                 TaskStatusText = EnumUtils.EnumToString(TaskPublishStatus);
             }
@@ -620,7 +620,7 @@ namespace RalmeNix.ClassTest.ViewModel
                         if (rslt == -1)
                         {
                             _currentIndex = 0;
-                            TaskPublishStatus = TeachTaskPublishStatus.Completed;
+                            TaskPublishStatus = TeachTaskPublishStatus.Finished;
                             // With no resume point the view opens on the first question as
                             // Completed, so it does not start collecting answers on its own.
                             UpdateQuestionCtrl(AllQuestions[_currentIndex]);
@@ -633,7 +633,7 @@ namespace RalmeNix.ClassTest.ViewModel
                             ContextService.AddInDataCtx.CacheQuestionId = null;
 
                             bool b2 = CanStartAction();
-                            TaskPublishStatus = b2 ? TeachTaskPublishStatus.InProgress : TeachTaskPublishStatus.Completed;
+                            TaskPublishStatus = b2 ? TeachTaskPublishStatus.Published : TeachTaskPublishStatus.Finished;
                             // Passing true stops UpdateQuestionCtrl from calling CanStartAction a
                             // second time, because the status was already set just above.
                             UpdateQuestionCtrl(AllQuestions[_currentIndex], true);
@@ -660,7 +660,7 @@ namespace RalmeNix.ClassTest.ViewModel
             // This only does real work while answering is in progress. Otherwise, when called
             // without a UI update (navigation or close), it still pushes any unsent cached
             // answers.
-            if (TaskPublishStatus != TeachTaskPublishStatus.InProgress)
+            if (TaskPublishStatus != TeachTaskPublishStatus.Published)
             {
                 if (!needUpdateUi)
                 {
@@ -684,10 +684,10 @@ namespace RalmeNix.ClassTest.ViewModel
             AnswersCacheBiz.Instance.EndReciveAnswers(_timeCount, !needUpdateUi);
 
             //更新UI
-            TaskPublishStatus = TeachTaskPublishStatus.Completed;
+            TaskPublishStatus = TeachTaskPublishStatus.Finished;
             if (needUpdateUi)
             {
-                if(BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.ZHCN)
+                if(BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN)
                 {
                     TaskStatusText = EnumUtils.EnumToString(TaskPublishStatus);
                 }
@@ -766,7 +766,7 @@ namespace RalmeNix.ClassTest.ViewModel
             BindingOperations.SetBinding(QuestionDetailCtrl, FrameworkElement.WidthProperty, binding);
             QuestionDetailCtrl.MouseDoubleClick += QuestionDetailCtrlOnMouseDoubleClick;
             //未在截取中时，先从服务器加载学生答案
-            if(TaskPublishStatus != TeachTaskPublishStatus.InProgress)
+            if(TaskPublishStatus != TeachTaskPublishStatus.Published)
             {
                 bool ishaveLoadedFromServer = AnswersCacheBiz.Instance.LoadStudentAnswersFromServer(item.QuestionDetail, PublishId, _classId);
                 if (!ishaveLoadedFromServer && QuestionTypeIsAllowToAnswer(item.QuestionDetail))
@@ -775,13 +775,13 @@ namespace RalmeNix.ClassTest.ViewModel
                     // when the caller has already checked.
                     if (!isConnectionChecked && CanStartAction())
                     {
-                        TaskPublishStatus = TeachTaskPublishStatus.InProgress;
+                        TaskPublishStatus = TeachTaskPublishStatus.Published;
                     }
                 }
             }  
 
             string exStr = "";
-            if(BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.ZHCN)
+            if(BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN)
             {
                 exStr = EnumUtils.EnumToString(TaskPublishStatus);
             }
@@ -820,7 +820,7 @@ namespace RalmeNix.ClassTest.ViewModel
 		    {
 			    FunctionCtrlsVisible = Visibility.Visible;
                 NotSupportedTipVisible = Visibility.Collapsed;
-			    if (TaskPublishStatus == TeachTaskPublishStatus.InProgress)
+			    if (TaskPublishStatus == TeachTaskPublishStatus.Published)
 			    {
 				    // Every student in every group is flattened into one id list. It covers the
 				    // same students that were counted into _studentsCount.
@@ -871,9 +871,9 @@ namespace RalmeNix.ClassTest.ViewModel
 
 		    // A null type level or a missing option list (counted as 0 options) passes the length
 		    // check, so the type level alone decides the result.
-		    return (typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoice) ||
-		            typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleChoice) ||
-		            typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.TrueFalse))
+		    return (typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
+		            typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion) ||
+		            typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion))
                && itemLenth <= 10;
 	    }
 
@@ -1154,7 +1154,7 @@ namespace RalmeNix.ClassTest.ViewModel
                 {
                     FileExtension = FileUtils.GetFileExtNonePoint2(imgStr),
                     TypeHot = HotType.Image,
-                    TypeFile = FormatType.Image
+                    TypeFile = FormatType.Picture
                 },
                 UriInfo = new ResourceUriInfo
                 {
@@ -1201,7 +1201,7 @@ namespace RalmeNix.ClassTest.ViewModel
 
             // A round still in progress is closed with the elapsed time before the control is
             // released, so its answers are saved.
-            if (TaskPublishStatus == TeachTaskPublishStatus.InProgress)
+            if (TaskPublishStatus == TeachTaskPublishStatus.Published)
             {
                 if (_timer != null)
                 {

@@ -48,7 +48,7 @@ namespace RalmeNix.TaskRecord.Converters
                 {
                     // Chinese uses the enumeration comma; other languages use a spaced slash.
                     result += BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                              LanguageType.Chinese ? "、" : " / ";
+                              LanguageType.zh_CN ? "、" : " / ";
                 }
                 result += LanguageFactory.LanguageKeys.GlobalLanguage_Correction;
                 isNeedSplit = true;
@@ -58,7 +58,7 @@ namespace RalmeNix.TaskRecord.Converters
                 if (isNeedSplit)
                 {
                     result += BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                              LanguageType.Chinese ? "、" : " / ";
+                              LanguageType.zh_CN ? "、" : " / ";
                 }
                 result += LanguageFactory.LanguageKeys.GlobalLanguage_QusetionAnalysis;
             }

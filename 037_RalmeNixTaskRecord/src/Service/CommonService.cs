@@ -22,7 +22,7 @@ namespace RalmeNix.TaskRecord.Service
             // decimal form.
             string targetSequence = AutoNumFieldUtils.GetAutoNum(AutoNumType.Chinese_Number_2, sequence);
 
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.EnUs)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 targetSequence = AutoNumFieldUtils.GetAutoNum(AutoNumType.Decimal, sequence);
             }
@@ -34,7 +34,7 @@ namespace RalmeNix.TaskRecord.Service
             {
                 targetSequence = targetSequence.Replace(replaceOldStr, replaceNewStr);
             }
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.EnUs)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 // English puts a space between the label and the number; Chinese joins them
                 // directly.

@@ -58,8 +58,8 @@ namespace RalmeNix.TaskRecord.ViewModel
     /// <summary>
     /// 话题主题ViewModel
     /// </summary>
-    [ResourceContract(TypeHot = HotType.课程记录简报, UsageEnvironment = ResourceEnvironment.教师授课, ShowType = ResourceShowType.唯一)]
-    [ResourceContract(TypeHot = HotType.课程记录简报, UsageEnvironment = ResourceEnvironment.教师备课, ShowType = ResourceShowType.唯一)]
+    [ResourceContract(TypeHot = HotType.课程记录简报, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.唯一)]
+    [ResourceContract(TypeHot = HotType.课程记录简报, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.唯一)]
     public class TopicViewModel : ViewModelBase, IResourceViewModel
     {
         private List<groupInfo> _groupInfo = new List<groupInfo>();
@@ -458,7 +458,7 @@ namespace RalmeNix.TaskRecord.ViewModel
         {
             get
             {
-                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.话题].FunctionSettings[FunctionKey.话题重发].IsLoad)
+                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Topic].FunctionSettings[FunctionKey.话题重发].IsLoad)
                 {
                     return Visibility.Visible;
                 }
@@ -474,7 +474,7 @@ namespace RalmeNix.TaskRecord.ViewModel
         {
             get
             {
-                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.话题].FunctionSettings[FunctionKey.话题评价].IsLoad)
+                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Topic].FunctionSettings[FunctionKey.话题评价].IsLoad)
                 {
                     return Visibility.Visible;
                 }
@@ -571,7 +571,7 @@ namespace RalmeNix.TaskRecord.ViewModel
             }
             // Teaching runs in its own window, while preparation uses the global popup for
             // messages.
-            ShowModel = ContextService.AddInDataCtx.Environment.Equals(ResourceEnvironment.教师授课) ? ShowModes.OwnWindow : ShowModes.GlobalPopup;
+            ShowModel = ContextService.AddInDataCtx.Environment.Equals(ResourceEnvironment.TeachCenter) ? ShowModes.OwnWindow : ShowModes.GlobalPopup;
             // Topic scores use evaluation type "3".
             evaluateService.TopicEvaluateMode = evaluateService.GetEvaluateType("3");
         }
@@ -1419,7 +1419,7 @@ namespace RalmeNix.TaskRecord.ViewModel
             if (FileList.Count < 1 && string.IsNullOrEmpty(SuggestContent))
             {
                 string message = string.Empty;
-                if (ContextService.AddInDataCtx.Environment.Equals(ResourceEnvironment.教师授课))
+                if (ContextService.AddInDataCtx.Environment.Equals(ResourceEnvironment.TeachCenter))
                 {
                     message = LanguageKeys.TaskRecord_AttachmentContentNotEmpty;
                 }
@@ -1618,7 +1618,7 @@ namespace RalmeNix.TaskRecord.ViewModel
             FilterStudentList = filterStudentList;
             // In the teaching environment the filter opens as a popup over the own window.
             // Otherwise it is loaded as a left-side pane of the teach center.
-            if (RalmeNix.TaskRecord.Service.ContextService.AddInDataCtx.Environment == ResourceEnvironment.教师授课)
+            if (RalmeNix.TaskRecord.Service.ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
                 FliterPersonControl fliterPersonControl = new Controls.View.FliterPersonControl();
                 fliterPersonControl.DataContext = this;

@@ -30,7 +30,7 @@ namespace RalmeNix.Vote.Convert
             string backgroundColorString = "#3FFFFFFF";
             switch (publishStatus)
             {
-                case TeachTaskPublishStatus.NotStart:
+                case TeachTaskPublishStatus.PublishedNoStart:
                     backgroundColorString = "#3FEFB25B";
                     break;
                 case TeachTaskPublishStatus.Publishing:

@@ -34,7 +34,7 @@ namespace RalmeNix.Vote.Convert
                 case TeachTaskPublishStatus.Saved:
                     color = "#99DDAA";
                     break;
-                case TeachTaskPublishStatus.NotPublish:
+                case TeachTaskPublishStatus.NoPublish:
                     color = "#C0C7CF";
                     break;
             }

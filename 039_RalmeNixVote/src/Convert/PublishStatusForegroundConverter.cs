@@ -32,7 +32,7 @@ namespace RalmeNix.Vote.Convert
                 case TeachTaskPublishStatus.Saved:
                     color = "#5AAE72";
                     break;
-                case TeachTaskPublishStatus.NotPublish:
+                case TeachTaskPublishStatus.NoPublish:
                     color = "#898D8E";
                     break;
             }

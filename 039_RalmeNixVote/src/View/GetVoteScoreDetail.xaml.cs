@@ -397,7 +397,7 @@ namespace RalmeNix.Vote.View
             DataContext = null;
             // In class the host closes the view through CloseEvent. Anywhere else the containing
             // window is closed, and nothing happens if there is none.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.classroom)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Classroom)
             {
                 if (CloseEvent != null)
                 {

@@ -49,7 +49,7 @@ namespace RalmeNix.Vote.View
 
             // Teacher mode is decided once here from the environment; a view made in the designer
             // has no view model, and its handlers are not meant to run.
-            _voteTaskResultViewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teach;
+            _voteTaskResultViewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter;
             _voteTaskResultViewModel.IsAnweModel = ContextService.AddInDataCtx.IsAnweModel;
             _voteTaskResultViewModel.IsBegin = true;
 

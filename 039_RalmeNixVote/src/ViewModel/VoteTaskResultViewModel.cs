@@ -676,7 +676,7 @@ namespace RalmeNix.Vote.ViewModel
                 return;
             }
             ResourceShowType type = ResourceShowType.AddinMode;
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PreView)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Preview)
             {
                 Window window = null;
                 if (OwnWindowService != null)
@@ -684,7 +684,7 @@ namespace RalmeNix.Vote.ViewModel
                     window = OwnWindowService.GetOwnWindow();
                 }
                 AddinService.Interface.CoreService.PlayerFactory.GetResourceLoader(item,
-                    ResourceEnvironment.PreView, type, null, AddinService.Enum.ResourceFlow.ResourceFlowEnum.PreViewResource)
+                    ResourceEnvironment.Preview, type, null, AddinService.Enum.ResourceFlow.ResourceFlowEnum.PreViewResource)
                     .ShowAsDialog(window, ResourceJoint.ContentBrowser, ResourceLevel.Normal, true);
                 return;
             }
@@ -914,7 +914,7 @@ namespace RalmeNix.Vote.ViewModel
             foreach (TaskFileInfo info in TeachChildTask.Resources)
             {
                 var type = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(FileUtils.GetFileExtNonePoint(info.Format));
-                if (type == FormatType.Image)
+                if (type == FormatType.Picture)
                 {
                     var rInfo = new ResourceInfo();
 
@@ -1414,7 +1414,7 @@ namespace RalmeNix.Vote.ViewModel
             switch (status)
             {
                 case "1":
-                    TeachTaskPublishStatus = TeachTaskPublishStatus.WaitPublish;
+                    TeachTaskPublishStatus = TeachTaskPublishStatus.NoPublish;
                     break;
                 case "2"://分发
                     TeachTaskPublishStatus = TeachTaskPublishStatus.FaSong;
@@ -1426,7 +1426,7 @@ namespace RalmeNix.Vote.ViewModel
                     TeachTaskPublishStatus = TeachTaskPublishStatus.Stop;
                     break;
                 default://未分发
-                    TeachTaskPublishStatus = TeachTaskPublishStatus.WeiFaSong;
+                    TeachTaskPublishStatus = TeachTaskPublishStatus.NoPublish;
                     break;
 
             }
@@ -1536,7 +1536,7 @@ namespace RalmeNix.Vote.ViewModel
 
             string fg = "  /  ";//分割
 
-            bool bChinese = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.ChineseSimplified;
+            bool bChinese = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN;
             string taskType = LanguageFactory.GetStringByKey("GlobalLanguage_TaskType");
             string typeValue = bChinese ? TeachTaskInfo.TeachTaskType.EnumToString() : TeachTaskInfo.TeachTaskType.EnumToEnglishString();
             taskType += typeValue;
@@ -1680,7 +1680,7 @@ namespace RalmeNix.Vote.ViewModel
         public void SetChildTaskInfo(TeachChildTaskInfo teachChildTaskInfo)
         {
             _teachChildTask = teachChildTaskInfo;
-            IsPersonalTask = TeachTaskInfo.TeachTaskCategory == TeachTaskCategory.PersonalTask;
+            IsPersonalTask = TeachTaskInfo.TeachTaskCategory == TeachTaskCategory.Personal;
             IsOperatorVisiable = !(_teachTaskInfo.TeachTaskShowType == TeachTaskShowType.VoteFeedback);//自由投票反馈不要菜单 
             GetVoteRecordData();
             InitPublishStatus("");

@@ -212,9 +212,9 @@ namespace RalmeNix.Formula.Controls
         {
             // LaTeX data is stored with a fixed type prefix; it is stripped before display and
             // added back in GetFormulaDataContentFix.
-            if (data.StartsWith(FormulaData.FormulaFix[(int)FormulaType.LaTeX]))
+            if (data.StartsWith(FormulaData.FormulaFix[(int)FormulaType.LaText]))
             {
-                this.FormulaInfo = data.Substring(FormulaData.FormulaFix[(int)FormulaType.LaTeX].Length);
+                this.FormulaInfo = data.Substring(FormulaData.FormulaFix[(int)FormulaType.LaText].Length);
                 this.richTxtFormula.Text = this.FormulaInfo;
             }
             else
@@ -260,7 +260,7 @@ namespace RalmeNix.Formula.Controls
         /// <returns>带前缀头名的公式数据</returns>
         public string GetFormulaDataContentFix()
         {
-            return FormulaData.FormulaFix[(int)FormulaType.LaTeX] + this.formulaInfo;
+            return FormulaData.FormulaFix[(int)FormulaType.LaText] + this.formulaInfo;
         }
 
         #endregion

@@ -36,10 +36,10 @@ namespace RalmeNix.BusinessCommon.CommonService
                         // server settings are appended.
                         switch (LanguageService.GetInstance().LanguageType)
                         {
-                            case LanguageType.ch:
+                            case LanguageType.zh_CN:
                                 startInfo.Arguments = "-language ch";
                                 break;
-                            case LanguageType.en:
+                            case LanguageType.en_US:
                                 startInfo.Arguments = "-language en";
                                 break;
                         }

@@ -85,48 +85,48 @@ namespace RalmeNix.BusinessCommon.CommonService
             // the id's last two characters.
             if (string.IsNullOrEmpty(subjectId))
             {
-                return SubjectType.unknow;
+                return SubjectType.Onther;
             }
             if (subjectId.Length < 2)
             {
-                return SubjectType.unknow;
+                return SubjectType.Onther;
             }
             // Only the last two characters matter, e.g. "S0302" gives "02" and maps to shuxue;
             // codes not listed, such as "06", give unknow.
             switch (subjectId.Substring(subjectId.Length - 2, 2))
             {
                 case "01":
-                    return SubjectType.yuwen;
+                    return SubjectType.Chinese;
                    
                 case "02":
-                    return SubjectType.shuxue;
+                    return SubjectType.Mathematics;
                    
                 case "03":
-                    return SubjectType.yingyu;
+                    return SubjectType.English;
                    
                 case "04":
-                    return SubjectType.wuli;
+                    return SubjectType.Physical;
                    
                 case "05":
-                    return SubjectType.huaxue;
+                    return SubjectType.Chemical;
                    
                 case "08":
-                    return SubjectType.dili;
+                    return SubjectType.Geographic;
                    
                 case "09":
-                    return SubjectType.lishi;
+                    return SubjectType.History;
                    
                 case "10":
-                    return SubjectType.shengwu;
+                    return SubjectType.Biological;
                    
                 case "12":
                     return SubjectType.xinxi;
                    
                 case "13":
-                    return SubjectType.zhengzhi;
+                    return SubjectType.IdeologyAndPolitics;
                    
                 default:
-                    return SubjectType.unknow;
+                    return SubjectType.Onther;
                   
             }
         }

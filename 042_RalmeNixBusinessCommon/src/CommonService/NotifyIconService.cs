@@ -210,20 +210,20 @@ namespace RalmeNix.BusinessCommon.CommonService
             Log.Write(Log.LogType.Debug, "初始话程序任务栏托盘图标;", "", "");
 
             var sysOpen = new System.Windows.Forms.MenuItem();
-            sysOpen.Text = lang == AddinService.Enum.LanguageType.CHN ? "打开" : "Open";
+            sysOpen.Text = lang == AddinService.Enum.LanguageType.zh_CN ? "打开" : "Open";
             sysOpen.Click += SysOpen_Click;
 
             var sysLogout = new System.Windows.Forms.MenuItem();
-            sysLogout.Text = lang == AddinService.Enum.LanguageType.CHN ? "登出" : "LogOut";
+            sysLogout.Text = lang == AddinService.Enum.LanguageType.zh_CN ? "登出" : "LogOut";
             sysLogout.Click += SysLogout_Click;
 
             var sysExit = new System.Windows.Forms.MenuItem();
-            sysExit.Text = lang == AddinService.Enum.LanguageType.CHN ? "退出" : "Exit";
+            sysExit.Text = lang == AddinService.Enum.LanguageType.zh_CN ? "退出" : "Exit";
             sysExit.Click += SysExit_Click;
 
             _notifyIcon = new System.Windows.Forms.NotifyIcon();
             _notifyIcon.DoubleClick += _notifyIcon_DoubleClick;
-            _notifyIcon.Text = lang == AddinService.Enum.LanguageType.CHN ? "教学中心" : "Teaching Center";
+            _notifyIcon.Text = lang == AddinService.Enum.LanguageType.zh_CN ? "教学中心" : "Teaching Center";
             _notifyIcon.Icon = _offlineIcon;
             _notifyIcon.Visible = true;
             _notifyIcon.ContextMenu = new System.Windows.Forms.ContextMenu(new[] { sysOpen, sysLogout, sysExit });

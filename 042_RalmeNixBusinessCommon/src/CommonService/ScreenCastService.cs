@@ -365,9 +365,9 @@ namespace RalmeNix.BusinessCommon.CommonService
                     // Caps the resolution to the screen. For example, a profile asking for 1080 on
                     // a 768-pixel-high screen is reset to the Normal value, which stands for the
                     // screen's own size.
-                    if (deafultSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.Normal) && deskHeight < deafultSettingInfo.Resolustion)
+                    if (deafultSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < deafultSettingInfo.Resolustion)
                     {
-                        deafultSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.Normal);
+                        deafultSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
                         WriteConfig(deafultSettingInfo, defaultFilePath);
                     }
                     FileUtils.Copy(defaultFilePath,SCreenCastConfigFilePath,true);
@@ -384,9 +384,9 @@ namespace RalmeNix.BusinessCommon.CommonService
                     var hightSettingInfo = GetHighDefinitionSettingInfo();
                     if (hightSettingInfo != null)
                     {
-                        if (hightSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.Normal) && deskHeight < hightSettingInfo.Resolustion)
+                        if (hightSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < hightSettingInfo.Resolustion)
                         {
-                            hightSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.Normal);
+                            hightSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
                         }
                         WriteConfig(hightSettingInfo, hightFilePath);
                     }
@@ -434,9 +434,9 @@ namespace RalmeNix.BusinessCommon.CommonService
                     // any edits to that file are discarded.
                     FileUtils.Copy(DeafultConfigPath, defaultFilePath, true);
                      var deafultSettingInfo = ReadConfig(defaultFilePath);
-                    if (deafultSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.Normal) && deskHeight < deafultSettingInfo.Resolustion)
+                    if (deafultSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < deafultSettingInfo.Resolustion)
                     {
-                        deafultSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.Normal);
+                        deafultSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
                         WriteConfig(deafultSettingInfo, defaultFilePath);
                     }
                     FileUtils.Copy(defaultFilePath, SCreenCastConfigFilePath,true);
@@ -450,10 +450,10 @@ namespace RalmeNix.BusinessCommon.CommonService
                     var hightSettingInfo = GetHighDefinitionSettingInfo();
                     if (hightSettingInfo != null)
                     {
-                        if (hightSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.Normal) &&
+                        if (hightSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) &&
                             deskHeight < hightSettingInfo.Resolustion)
                         {
-                            hightSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.Normal);
+                            hightSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
                         }
                         WriteConfig(hightSettingInfo, hightFilePath);
                     }
@@ -466,9 +466,9 @@ namespace RalmeNix.BusinessCommon.CommonService
                         FileUtils.Copy(DeafultConfigPath, customFilePath,true);
                     }
                     var customSettingInfo = ReadConfig(customFilePath);
-                    if (customSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.Normal) && deskHeight < customSettingInfo.Resolustion)
+                    if (customSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < customSettingInfo.Resolustion)
                     {
-                        customSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.Normal);
+                        customSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
                         WriteConfig(customSettingInfo, customFilePath);
                     }
                     FileUtils.Copy(customFilePath, SCreenCastConfigFilePath, true);
@@ -539,7 +539,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             // Compares against Convert.ToInt16 while other places use ToInt32. The comparison is
             // the same as long as the enum value fits in 16 bits.
-            if (screenCastSettingInfo.Resolustion == Convert.ToInt16(ScreenCastResolutionType.Normal))
+            if (screenCastSettingInfo.Resolustion == Convert.ToInt16(ScreenCastResolutionType.P1))
             {
                 height = currentScreenHeight.ToString();
                 width = currentscreenWidth.ToString();

@@ -22,7 +22,7 @@ namespace RalmeNix.BusinessCommon.ConstValue
             get
             {
                 if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() !=
-                    AddinService.Enum.LanguageType.Chinese)
+                    AddinService.Enum.LanguageType.zh_CN)
                 {
                     return "pack://application:,,,/RalmeNix.UIResources;component/Resources/Book/NoBookBackground_en.png";
                 }

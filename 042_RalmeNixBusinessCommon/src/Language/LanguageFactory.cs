@@ -31,7 +31,7 @@ namespace RalmeNix.BusinessCommon.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                     return "Initializing the data...";
                 return "正在初始化数据...";
             }
@@ -48,7 +48,7 @@ namespace RalmeNix.BusinessCommon.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                     return "Failed to create the user data folder. Please check whether you have the relevant permission";
                 return "用户数据文件夹创建错误!请确定您是否有文件夹权限!";
             }
@@ -65,7 +65,7 @@ namespace RalmeNix.BusinessCommon.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                     return "Failed to clear the temporary file, probably because the file is occupied";
                 return "临时文件清理错误!可能是文件被占用无法删除!";
             }
@@ -82,7 +82,7 @@ namespace RalmeNix.BusinessCommon.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                     return "Checking system environment...";
                 return "检测系统环境...";
             }
@@ -99,7 +99,7 @@ namespace RalmeNix.BusinessCommon.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                     return "Compatibility check failed";
                 return "兼容性检查失败";
             }
@@ -116,7 +116,7 @@ namespace RalmeNix.BusinessCommon.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                     return "Insufficient disk space";
                 return "磁盘空间不足";
             }
@@ -133,7 +133,7 @@ namespace RalmeNix.BusinessCommon.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                     return "Initializing network config...";
                 return "正在初始化网络设置...";
             }
@@ -150,7 +150,7 @@ namespace RalmeNix.BusinessCommon.Language
             get
             {
                 LanguageType type = LanguageBiz.LanguageType;
-                if (type == LanguageType.English)
+                if (type == LanguageType.en_US)
                     return "Loading plug-in...";
                 return "正在加载插件...";
             }

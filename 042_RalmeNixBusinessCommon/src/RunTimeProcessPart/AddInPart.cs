@@ -26,7 +26,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.High;
+                return JobsPriority.Higher;
             }
             set
             {

@@ -18,7 +18,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.Higest;
+                return JobsPriority.Highest;
             }
             set
             {

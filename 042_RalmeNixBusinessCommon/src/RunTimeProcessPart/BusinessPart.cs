@@ -19,7 +19,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.Higest;
+                return JobsPriority.Highest;
             }
             set
             {

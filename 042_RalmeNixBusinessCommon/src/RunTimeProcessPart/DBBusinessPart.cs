@@ -15,7 +15,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.High;
+                return JobsPriority.Higher;
             }
             set
             {

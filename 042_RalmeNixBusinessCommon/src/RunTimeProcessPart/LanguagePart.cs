@@ -20,7 +20,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.More;
+                return JobsPriority.Higher;
             }
             set
             {
@@ -46,7 +46,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.More;
+                return JobsPriority.Higher;
             }
             set
             {

@@ -20,7 +20,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.More;
+                return JobsPriority.Higher;
             }
             set
             {
@@ -49,7 +49,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.More;
+                return JobsPriority.Higher;
             }
             set
             {

@@ -23,7 +23,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.Higest;
+                return JobsPriority.Highest;
             }
             set
             {
@@ -64,7 +64,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.More;
+                return JobsPriority.Higher;
             }
             set
             {
@@ -97,7 +97,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.Less;
+                return JobsPriority.Lower;
             }
             set
             {
@@ -114,7 +114,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             LauchProcessControl.OnLoadingTipChanged(new LoadingTipChangedArgs() { Tip = LanguageFactory.LanguageKeys.BusinessLaunchCommon_InitServiceConfig });
             LoadingTip = LanguageFactory.LanguageKeys.BusinessLaunchCommon_InitServiceConfig;
             //首先采用本地服务器配置
-            context.RunType = ServerLinkHelper.TryLinkLoaclPortal() ? AddinService.Enum.RunType.LocalNet : RunType.OnLine;
+            context.RunType = ServerLinkHelper.TryLinkLoaclPortal() ? AddinService.Enum.RunType.IntranetOnline : RunType.Online;
             //更新当前类型
             ContextManager.Instance.UpdateRunType(context.RunType);
             AppConfigBiz.InitServerConfig();
@@ -131,12 +131,12 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             {
                 // When the remote address resolves to the same IP as the local portal, no probe
                 // runs and the mode stays LocalNet.
-                runType = AddinService.Enum.RunType.LocalNet;
+                runType = AddinService.Enum.RunType.IntranetOnline;
             }
 
             // The config is reloaded only when the mode moved away from OnLine after the first
             // load, so addresses match the new mode.
-            if (runType != RunType.OnLine && context.RunType == RunType.OnLine)
+            if (runType != RunType.Online && context.RunType == RunType.Online)
             {
                 AppConfigBiz.InitServerConfig();
             }
@@ -164,7 +164,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             // Online mode always probes. A missing or unreadable RemotePortal also probes, because
             // read errors are swallowed and leave the value empty.
-            if (runType == RunType.OnLine)
+            if (runType == RunType.Online)
                 return true;
 
             string originalIp;

@@ -25,7 +25,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.More;
+                return JobsPriority.Higher;
             }
             set
             {
@@ -75,7 +75,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.More;
+                return JobsPriority.Higher;
             }
             set
             {

@@ -22,7 +22,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.More;
+                return JobsPriority.Higher;
             }
             set
             {
@@ -34,7 +34,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             // The log upload starts only when the run type is not OnLine. Each job runs on its own
             // new thread, and start failures are swallowed.
-            if (context.RunType != RunType.OnLine)
+            if (context.RunType != RunType.Online)
             {
                 var _logUpdateService = new LogUpdateService();
                 Jobs = new List<IJob> { _logUpdateService };

@@ -32,7 +32,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             {
                 // Low priority: the phase sorts higher priorities first, so this runs after parts
                 // with a higher value. The setter ignores assignments.
-                return JobsPriority.Low;
+                return JobsPriority.Lower;
             }
             set
             {
@@ -52,7 +52,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.Low;
+                return JobsPriority.Lower;
             }
             set
             {

@@ -35,7 +35,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.Middle;
+                return JobsPriority.Normal;
             }
             set
             {

@@ -26,7 +26,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
         {
             get
             {
-                return JobsPriority.Middle;
+                return JobsPriority.Normal;
             }
             set
             {

@@ -49,11 +49,11 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             switch (result)
             {
                 case "0"://无代理
-                    proxy.Type = ProxyType.NoProxy;
+                    proxy.Type = ProxyType.None;
                     break;
                 // Address, port and credentials are read only for a manual proxy.
                 case "1":
-                    proxy.Type = ProxyType.SetProxy;
+                    proxy.Type = ProxyType.Http;
                     proxy.Address = IniUtils.Read(ProxyConfigFilePath, Title, AddressKey);
                     proxy.Port = IniUtils.Read(ProxyConfigFilePath, Title, PortKey);
                     proxy.UserName = IniUtils.Read(ProxyConfigFilePath, Title, UserNameKey);
@@ -61,7 +61,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                     proxy.Domain = IniUtils.Read(ProxyConfigFilePath, Title, DomainKey);
                     break;
                 case "2"://自动
-                    proxy.Type = ProxyType.SystemProxy;
+                    proxy.Type = ProxyType.Default;
                     break;
             }
             return proxy;
@@ -120,10 +120,10 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             // NoProxy, and any other type, returns null.
             switch (PROXY_CONFIG.Type)
             {
-                case ProxyType.SystemProxy:
+                case ProxyType.Default:
                     webproxy = WebRequest.GetSystemWebProxy();
                     break;
-                case ProxyType.SetProxy:
+                case ProxyType.Http:
                     //ip需要去除http:// ,否则会拼接http://http://
                     var ip = PROXY_CONFIG.Address.Trim();
                     if (ip.StartsWith("http://"))
@@ -144,7 +144,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                         webproxy.Credentials = new NetworkCredential(PROXY_CONFIG.UserName, PROXY_CONFIG.Password, PROXY_CONFIG.Domain);
                     }
                     break;
-                case ProxyType.NoProxy:
+                case ProxyType.None:
                     break;
             }
             return webproxy;

@@ -141,14 +141,14 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             }
             else
             {
-                runType = RunType.OffLine;
+                runType = RunType.Offline;
             }
             // Run type is updated before the callback, so the callback sees the new state.
             ContextManager.Instance.UpdateRunType(runType);
             //通知完成
             if(callBack!=null)
             {
-                callBack(runType != RunType.OffLine);
+                callBack(runType != RunType.Offline);
             }
         }
     }

@@ -142,7 +142,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.FormulaOfflineUrl,false);
                 }
@@ -168,7 +168,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.localExamcenterUrl, false);
                 }
@@ -187,7 +187,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.LocalEvaluaterUrl, false);
                 }
@@ -205,7 +205,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LocalCloudZoneUri, false);
                 }
@@ -223,7 +223,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LocalAnalizeUri,false);
                 }
@@ -244,7 +244,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LocalManagerUri, false);
                 }

@@ -127,7 +127,7 @@ namespace RalmeNix.BusinessCommon.UserServices
             user.UserInfo.lastLogTime = System.DateTime.Now;
 
             // Offline, the user is not saved and no picture is downloaded.
-            if (CurrentContext.Value.RunType == RunType.OffLine)
+            if (CurrentContext.Value.RunType == RunType.Offline)
             {
                 return;
             }

@@ -29,7 +29,7 @@ namespace RalmeNix.TeachTaskPlayer.Converts
                 status = (TeachTaskPublishStatus)value;
             }
             // Every language other than ZH_CN gets the English label, not only English itself.
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != LanguageType.ZH_CN)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != LanguageType.zh_CN)
             {
                 return EnumUtils.EnumToEnglishString(status);
             }
@@ -73,7 +73,7 @@ namespace RalmeNix.TeachTaskPlayer.Converts
                 case TeachTaskPublishStatus.EVALUATE:
                     colorstr = "#4497DF";
                     break;
-                case TeachTaskPublishStatus.FINISH:
+                case TeachTaskPublishStatus.Finished:
                     colorstr = "#32AD4E";
                     break;
                 case TeachTaskPublishStatus.PREPARE:
@@ -129,7 +129,7 @@ namespace RalmeNix.TeachTaskPlayer.Converts
                 case TeachTaskPublishStatus.EVALUATE:
                     colorstr = "#7FBDE9";
                     break;
-                case TeachTaskPublishStatus.FINISH:
+                case TeachTaskPublishStatus.Finished:
                     colorstr = "#77C46D";
                     break;
                 case TeachTaskPublishStatus.PREPARE:
@@ -184,7 +184,7 @@ namespace RalmeNix.TeachTaskPlayer.Converts
                 case TeachTaskPublishStatus.EVALUATE:
                     colorstr = "#3F7FBDE9";
                     break;
-                case TeachTaskPublishStatus.FINISH:
+                case TeachTaskPublishStatus.Finished:
                     colorstr = "#3F77C46D";
                     break;
                 case TeachTaskPublishStatus.PREPARE:

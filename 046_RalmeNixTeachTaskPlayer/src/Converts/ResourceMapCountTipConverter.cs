@@ -57,7 +57,7 @@ namespace RalmeNix.TeachTaskPlayer.Converts
                         {
                             // Every file that is not a mind map counts as multimedia, so the two
                             // counts always add up to the collection size.
-                            if (resourceTypeService.GetHotTypeBySubContentType(fileinfo.SubContentType) == HotType.MINDMAP)
+                            if (resourceTypeService.GetHotTypeBySubContentType(fileinfo.SubContentType) == HotType.MindMap)
                             {
                                 mindmapCount++;
                             }

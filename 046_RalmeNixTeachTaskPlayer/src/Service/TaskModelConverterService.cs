@@ -399,7 +399,7 @@ namespace RalmeNix.TeachTaskPlayer.Service
                 taskFileInfo.ResourcePart = "1";
             }
             else if (hotType == HotType.StudyCard
-                || hotType == HotType.Paper)
+                || hotType == HotType.TestPaper)
             {
                 // 作业
                 taskFileInfo.ResourcePart = "2";

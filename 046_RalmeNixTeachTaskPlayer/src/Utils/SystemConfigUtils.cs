@@ -32,7 +32,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
                 case TeachTaskType.Discuss:
                     return AddinService.Model.SystemConfig.ModuleKey.Discuss;
                 case TeachTaskType.Topic:
-                    return AddinService.Model.SystemConfig.ModuleKey.Topic;
+                    return AddinService.Model.SystemConfig.ModuleKey.A_Topic;
                 case TeachTaskType.Task:
                     return AddinService.Model.SystemConfig.ModuleKey.Task;
                 case TeachTaskType.StudioTask:
@@ -63,7 +63,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
                     return TeachTaskType.Answer;
                 case AddinService.Model.SystemConfig.ModuleKey.Discuss:
                     return TeachTaskType.Discuss;
-                case AddinService.Model.SystemConfig.ModuleKey.Topic:
+                case AddinService.Model.SystemConfig.ModuleKey.A_Topic:
                     return TeachTaskType.Topic;
                 case AddinService.Model.SystemConfig.ModuleKey.Task:
                     return TeachTaskType.Task;
@@ -91,7 +91,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
             allModuleKeys.Add(AddinService.Model.SystemConfig.ModuleKey.Do);
             allModuleKeys.Add(AddinService.Model.SystemConfig.ModuleKey.Answer);
             allModuleKeys.Add(AddinService.Model.SystemConfig.ModuleKey.Discuss);
-            allModuleKeys.Add(AddinService.Model.SystemConfig.ModuleKey.Topic);
+            allModuleKeys.Add(AddinService.Model.SystemConfig.ModuleKey.A_Topic);
             allModuleKeys.Add(AddinService.Model.SystemConfig.ModuleKey.Task);
             allModuleKeys.Add(AddinService.Model.SystemConfig.ModuleKey.StudioTask);
             allModuleKeys.Add(AddinService.Model.SystemConfig.ModuleKey.Report);

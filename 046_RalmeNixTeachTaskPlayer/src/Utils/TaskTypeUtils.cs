@@ -127,7 +127,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
         {
             // Any language other than CN gets the English name, so a newly added language shows
             // English.
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != LanguageType.CN)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != LanguageType.zh_CN)
             {
                 return EnumUtils.EnumToEnglishString(teachTaskType);
             }

@@ -25,11 +25,11 @@ namespace RalmeNix.PrepareCenter.Converter
             if (
                 ((strValue == GetSyncList.SyncState.SYNCING.EnumToString() || strValue == GetSyncList.SyncState.SYNCED.EnumToString())
                  && BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                AddinService.Enum.LanguageType.Chinese)
+                AddinService.Enum.LanguageType.zh_CN)
                 ||
                 ((strValue == GetSyncList.SyncState.SYNCING.EnumToEnglishString() || strValue == GetSyncList.SyncState.SYNCED.EnumToEnglishString())
                  && BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                AddinService.Enum.LanguageType.Eglish)
+                AddinService.Enum.LanguageType.en_US)
                 )
             {
                 return new SolidColorBrush(System.Windows.Media.Color.FromRgb(215, 136, 104));

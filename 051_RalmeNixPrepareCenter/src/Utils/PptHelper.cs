@@ -80,7 +80,7 @@ namespace RalmeNix.PrepareCenter.Utils
             if (resourceInfo == null)
                 return;
 
-            if (ContextService.AddInDataCtx.RunType == RunType.RunType_OffLine)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), UIResources.Enums.ShowModes.ShowPopup);
                 return;
@@ -186,7 +186,7 @@ namespace RalmeNix.PrepareCenter.Utils
         /// <param name="currentCourseTaskRecordInfo">教学活动准备资源列表中的ppt课件元素</param>
         public void OpenPPT(ActivitieResourceInfo currentResourceInfo, OutdatedCourseRecord currentCourseTaskRecordInfo)
         {
-            if (ContextService.AddInDataCtx.RunType == RunType.RunType_OffLine)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), UIResources.Enums.ShowModes.ShowPopup);
                 return;
@@ -605,7 +605,7 @@ namespace RalmeNix.PrepareCenter.Utils
         /// <param name="currentCourseTaskRecordInfo"></param>
         public static void DeletePPT(ActivitieResourceInfo currentResourceInfo, OutdatedCourseRecord currentCourseTaskRecordInfo)
         {
-            if (ContextService.AddInDataCtx.RunType == RunType.RunType_OffLine)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), UIResources.Enums.MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup);
             }
@@ -641,7 +641,7 @@ namespace RalmeNix.PrepareCenter.Utils
         /// </summary>
         public static void DeletePPT(LocalLessonPackageModel lessonPackage, LocalLessonPackageAttachment attachment, Action callBack)
         {
-            if (ContextService.AddInDataCtx.RunType == RunType.RunType_OffLine)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), UIResources.Enums.MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup);
             }
@@ -733,7 +733,7 @@ namespace RalmeNix.PrepareCenter.Utils
         /// <param name="pptResource"></param>
         public static void DownloadPPT(LessonResourceInfo pptResource)
         {
-            if (ContextService.AddInDataCtx.RunType == RunType.RunType_OffLine)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), UIResources.Enums.ShowModes.ShowPopup);
                 return;
@@ -757,10 +757,10 @@ namespace RalmeNix.PrepareCenter.Utils
             var ext = string.IsNullOrEmpty(pptResource.file.format) ?
                                                    FileUtils.GetFileExtNonePoint(pptResource.file.filePath) :
                                                    pptResource.file.format;
-            model.SubContentType = BusinessFactory.GetInstance().GetResourceTypeService().GetSubContentTypeByHotType(HotType.HT_Courseware);
+            model.SubContentType = BusinessFactory.GetInstance().GetResourceTypeService().GetSubContentTypeByHotType(HotType.Courseware);
             model.TypeInfo = new ResourceTypeInfo();
             model.TypeInfo.FileExtension = ext;
-            model.TypeInfo.TypeHot = HotType.HT_Courseware;
+            model.TypeInfo.TypeHot = HotType.Courseware;
             model.TypeInfo.TypeFile = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(ext);
             model.UriInfo = new ResourceUriInfo();
             model.UriInfo.IsStream = false;

@@ -754,7 +754,7 @@ namespace RalmeNix.PrepareCenter.ViewModel
             // The tab is only ever made visible here; a false result does not hide it again.
             if (GetHasMessage())
             {
-                TabData tabs = RibbonManager.GetTab(Tabs.PrepareCenterNotifyTab);
+                TabData tabs = RibbonManager.GetTab(Tabs.S_Notice);
                 DispatcherUtils.Invoke(() =>
                 {
                     tabs.SetVisible(Visibility.Visible);
@@ -823,7 +823,7 @@ namespace RalmeNix.PrepareCenter.ViewModel
         public JobsPriority LoginOutPriority
         {
             // The setter ignores the value, so the priority is always Regular.
-            get { return JobsPriority.Regular; }
+            get { return JobsPriority.Normal; }
             set { }
         }
 

@@ -192,9 +192,9 @@ namespace RalmeNix.QuestionImport.ViewModel
 
             // Judge, objective, multiple-choice and completion types are marked automatically. All
             // other types are marked by hand.
-            if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.QuestionType_Judge) ||
+            if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion) ||
                 qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.QuestionType_ObjectiveQuestion) ||
-                qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.QuestionType_MultipleChoose) ||
+                qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion) ||
                 qs.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.QuestionCompletion))//如果是单选或者多选或者判断，判定自动批改
             {
                 qs.isautomark = "1";

@@ -40,7 +40,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Sorry, but the system will restart as something has gone wrong";
                 }
@@ -55,7 +55,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "User or password mistake!";
                 }
@@ -70,7 +70,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Local account has expired, you cannot login offline";
                 }
@@ -85,7 +85,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Type your user name";
                 }
@@ -102,7 +102,7 @@ namespace RalmeNix.Bootstrap.Language
             get
             {
 
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Type your password";
                 }
@@ -117,7 +117,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "User name cannot include Chinese characters";
                 }
@@ -132,7 +132,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Please type the captcha correctly";
                 }
@@ -148,7 +148,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Failed to get the user information";
                 }
@@ -168,7 +168,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "New version: {0},";
                 }
@@ -189,7 +189,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Client version does not match with server version , Please install the version number as a RalmeNix for {0}";
                 }
@@ -205,7 +205,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Cannot connect to the server you filled in. Please check";
                 }
@@ -220,7 +220,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Modified successfully";
                 }
@@ -239,7 +239,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "System is using the configuration, delete will not be able to use.Click ok to delete";
                 }
@@ -254,7 +254,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Warning";
                 }
@@ -269,7 +269,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Unable to connect to the server";
                 }
@@ -284,7 +284,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Modifying password";
                 }
@@ -299,7 +299,7 @@ namespace RalmeNix.Bootstrap.Language
         {
             get
             {
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     return "Modifying user information";
                 }

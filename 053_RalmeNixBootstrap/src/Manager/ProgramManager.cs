@@ -69,7 +69,7 @@ namespace RalmeNix.Bootstrap.Manager
             Log.WritePerformance("StartDaemon End");
 
             Bootstrapper.DeafultContext.SystemModel = SystemModels.Client;
-            Bootstrapper.DeafultContext.TeachModel = TeachModel.Teaching;
+            Bootstrapper.DeafultContext.TeachModel = TeachModel.Normal;
 
             try
             {

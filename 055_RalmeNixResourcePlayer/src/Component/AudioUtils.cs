@@ -64,7 +64,7 @@ namespace RalmeNix.ResourcePlayer.Component
             if (resourceInfo.TypeInfo == null)
                 return false;
 
-            if (resourceInfo.TypeInfo.TypeFile != FormatType.ZIP)
+            if (resourceInfo.TypeInfo.TypeFile != FormatType.Zip)
                 return false;
 
             if (resourceInfo.TypeInfo.TypeHot == HotType.AudioRecord ||

@@ -450,11 +450,11 @@ namespace RalmeNix.ResourcePlayer.Component
             FindResourceDeriveClassType(manifestMeta, ComposePartType.DefaultShowSet);
             FindResourceDeriveClassType(manifestMeta, ComposePartType.ShowSet);
             FindResourceDeriveClassType(manifestMeta, ComposePartType.NewResourceCreate);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.ComposeEditer);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.Editer);
             FindResourceDeriveClassType(manifestMeta, ComposePartType.Composer);
             FindResourceDeriveClassType(manifestMeta, ComposePartType.EAnalysis);
             FindResourceDeriveClassType(manifestMeta, ComposePartType.UseTip);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.ThirdParty);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.ThirdPart);
         }
 
         public static void Read(Hashtable manifestMetaList)

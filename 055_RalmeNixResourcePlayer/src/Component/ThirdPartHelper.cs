@@ -25,7 +25,7 @@ namespace RalmeNix.ResourcePlayer.Component
             string err;
             // A resource with no type info is never treated as third party. Otherwise this looks
             // up the class registered for the ThirdParty part type.
-            return resourceInfo.TypeInfo == null ? null : _deriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, ComposePartType.ThirdParty, resourceInfo.ShowType, resourceInfo.UsageEnvironment, out err);
+            return resourceInfo.TypeInfo == null ? null : _deriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, ComposePartType.ThirdPart, resourceInfo.ShowType, resourceInfo.UsageEnvironment, out err);
         }
 
         public IThirdPart GetThirdPartView(Type viewType)

@@ -206,27 +206,27 @@ namespace RalmeNix.ResourcePlayer.Services
                 ResourceLoadingViewModel.TotalProcess = e.TotalProcessNum * 100u;
                 switch (e.CurrentProcess)
                 {
-                    case ResourceCurrentProcess.Cancle:
+                    case ResourceCurrentProcess.Cancel:
                         ResourceLoadingViewModel.Normaltips = 
                             LanguageFactory.GetStringByKey("GlobalLanguage_Cancel");
                         break;
-                    case ResourceCurrentProcess.Query:
+                    case ResourceCurrentProcess.GetResourceDetails:
                         ResourceLoadingViewModel.Normaltips = 
                             LanguageFactory.GetStringByKey("ResourcePlayer_ResourceQuerying");
                         break;
-                    case ResourceCurrentProcess.Download:
+                    case ResourceCurrentProcess.DownloadResource:
                         ResourceLoadingViewModel.Normaltips =
                             LanguageFactory.GetStringByKey("ResourcePlayer_ResourceDowning");
                         break;
-                    case ResourceCurrentProcess.Decrypt:
+                    case ResourceCurrentProcess.DecryptionResource:
                         ResourceLoadingViewModel.Normaltips =
                             LanguageFactory.GetStringByKey("GlobalLanguage_ResourceDecrypting");
                         break;
-                    case ResourceCurrentProcess.Unpack:
+                    case ResourceCurrentProcess.DecompressionResource:
                         ResourceLoadingViewModel.Normaltips =
                             LanguageFactory.GetStringByKey("ResourcePlayer_ResourceUnzipping");
                         break;
-                    case ResourceCurrentProcess.Connect:
+                    case ResourceCurrentProcess.RtmpConnection:
                         ResourceLoadingViewModel.Normaltips =
                             LanguageFactory.GetStringByKey("ResourcePlayer_Connecting");
                         break;

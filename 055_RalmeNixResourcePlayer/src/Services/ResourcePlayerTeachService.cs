@@ -164,7 +164,7 @@ namespace RalmeNix.ResourcePlayer.Services
                 }
                 // Both Mp3 and Music files get the audio panel. All other types get the general
                 // teaching panel.
-                if (resourceInfo.TypeInfo.TypeFile == FormatType.Mp3)
+                if (resourceInfo.TypeInfo.TypeFile == FormatType.MP3)
                 {
                     return new AudioPanelForTeachView(resourceInfo, _isMetaType, _isJustFile);
                 }

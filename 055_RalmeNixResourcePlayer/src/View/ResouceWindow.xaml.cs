@@ -97,7 +97,7 @@ namespace RalmeNix.ResourcePlayer.View
             // A floating audio window with the "AudioFloatWin" reserve is centred on its owner and
             // is not hooked to drag the owner along.
             if (prepareView.ResourceInfo!=null && prepareView.ResourceInfo.AddInfo!=null && prepareView.ResourceInfo.TypeInfo!=null 
-                && prepareView.ResourceInfo.TypeInfo.TypeFile==FormatType.audio && prepareView.ResourceInfo.AddInfo.Reserve!=null 
+                && prepareView.ResourceInfo.TypeInfo.TypeFile==FormatType.Audio && prepareView.ResourceInfo.AddInfo.Reserve!=null 
                 && prepareView.ResourceInfo.AddInfo.Reserve.ToString() == "AudioFloatWin")
             {
                 var owner = ParentWindow;

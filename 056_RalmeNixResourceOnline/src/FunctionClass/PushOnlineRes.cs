@@ -32,7 +32,7 @@ namespace RalmeNix.ResourceOnline.FunctionClass
         {
             // Offline and preview modes both stop the push with a prompt; each check reads the
             // context again, which re-syncs it.
-            if (ContextService.AddInDataCtx.TeachModel == TeachModel.OffLine)
+            if (ContextService.AddInDataCtx.TeachModel == TeachModel.OfflineTeach)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OnlyConfirm);
                 return;

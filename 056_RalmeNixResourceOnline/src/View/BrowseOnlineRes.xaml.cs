@@ -17,9 +17,9 @@ namespace RalmeNix.ResourceOnline.View
     /// </summary>
     [
         ResourceContract(TypeHot = HotType.LOCALINTERNETHOT,
-            UsageEnvironment = ResourceEnvironment.CLASSROOM, ShowType = ResourceShowType.LARGE_PREVIEW),
+            UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.LARGE_PREVIEW),
         ResourceContract(TypeHot = HotType.LOCALINTERNETHOT,
-            UsageEnvironment = ResourceEnvironment.CLASSROOM, ShowType = ResourceShowType.COMPONENT_PREVIEW)
+            UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.COMPONENT_PREVIEW)
     ]
     public partial class BrowseOnlineRes : UserControl, IResourceView
     {

@@ -25,9 +25,9 @@ namespace RalmeNix.ResourceOnline.View
     /// </summary>
     [
         ResourceContract(TypeHot = HotType.LOCALINTERNETHOT,
-            UsageEnvironment = ResourceEnvironment.EDITOR, ShowType = ResourceShowType.THUMBNAIL),
+            UsageEnvironment = ResourceEnvironment.Editor, ShowType = ResourceShowType.THUMBNAIL),
         ResourceContract(TypeHot = HotType.LOCALINTERNETHOT,
-            UsageEnvironment = ResourceEnvironment.EDITOR, ShowType = ResourceShowType.COMPONENT_PREVIEW)
+            UsageEnvironment = ResourceEnvironment.Editor, ShowType = ResourceShowType.COMPONENT_PREVIEW)
     ]
     public partial class ResOnlineEditCtrl : UserControl, IResourceView
     {

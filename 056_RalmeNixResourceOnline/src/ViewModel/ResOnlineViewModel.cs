@@ -350,7 +350,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
         {
             // In the classroom the rename field and both save buttons are hidden, since editing is
             // not offered there.
-            if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.CLASSROOM)
+            if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Classroom)
             {
                 RenameVisiable = Visibility.Collapsed;
                 SaveAsState = Visibility.Collapsed;
@@ -905,9 +905,9 @@ namespace RalmeNix.ResourceOnline.ViewModel
     /// <summary>
     /// 课件制作态编辑、在线资源类型:activity。素材中心在线资源
     /// </summary>
-    [ResourceContract(TypeHot = HotType.JavaScript, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.CLASSROOM, ShowType = ResourceShowType.Download)]
+    [ResourceContract(TypeHot = HotType.JavaScript, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Classroom, ShowType = ResourceShowType.Download)]
     [ResourceContract(TypeHot = HotType.JavaScript, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.COURSEWARE_CREATION, ShowType = ResourceShowType.Download)]
-    [ResourceContract(TypeHot = HotType.JavaScript, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.CLASSROOM, ShowType = ResourceShowType.HTMLPage)]
+    [ResourceContract(TypeHot = HotType.JavaScript, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Classroom, ShowType = ResourceShowType.HTMLPage)]
     public class ResOnlineOtherVm : ResOnlineViewModel
     {
         

@@ -113,7 +113,7 @@ namespace RalmeNix.Paper.Function
                     {
                         // Non-English text wraps the paper title and level name in quotation
                         // marks. English puts the level name after the message.
-                        if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != AddinService.Enum.LanguageType.English)
+                        if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != AddinService.Enum.LanguageType.en_US)
                         {//其它语言
                             string exercise = LanguageKeys.GlobalLanguage_Exercise;
                             MsgBoxService.ShowMsg(exercise + "“" + paper.title + "”" + PaperLanguageKeys.msg_In + "“" + level.levelName + "”" + LanguageFactory.GetStringByKey("Paper_NoQuestionSelected"), MsgButton.OK,

@@ -103,7 +103,7 @@ namespace RalmeNix.Paper.Function
                                 bool isCanNotUsedFillInTheBlanksType = paperQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.NotUsedFillInTheBlanksType);
                                 // Single-pick answers that are not auto-marked get the same answer
                                 // unpacking as the not-used fill-in-the-blanks type.
-                                bool isSinglePickType = paperQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SinglePickType) && paperQuestion.isAutoMark != "1";
+                                bool isSinglePickType = paperQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) && paperQuestion.isAutoMark != "1";
                                 bool isNeedAnalysis = isCanNotUsedFillInTheBlanksType || isSinglePickType;
 
                                 if (isNeedAnalysis)
@@ -111,7 +111,7 @@ namespace RalmeNix.Paper.Function
                                     paperQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStuswntResultContent(paperQuestion.myAnswerList, paperQuestion.typeLevel, paperQuestion.isAutoMark);
                                 }
                                 //2015-8-24修改填空题特殊符号转化逻辑并且修改代码
-                                else if (paperQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SinglePickType) && paperQuestion.isAutoMark == "1")
+                                else if (paperQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) && paperQuestion.isAutoMark == "1")
                                 {
                                     // Auto-marked single-pick answers are unpacked too, and then
                                     // each non-empty content has its special characters restored.
@@ -144,7 +144,7 @@ namespace RalmeNix.Paper.Function
                                             //  为什么要前面的条件判断呢？因为子题目不是记录上传的，仅仅只传保存的结构化的结果，拼图的时候
                                             //  需要自己拆开，当子题是单沟通非填空题批改，带图的时候，才需要拆开类型
                                             bool isSubQuestionNeedAnalysis = (childQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.NotUsedFillInTheBlanksType)
-                                                || childQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SinglePickType) && childQuestion.isAutoMark != "1")
+                                                || childQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) && childQuestion.isAutoMark != "1")
                                                 && childQuestion.resultPicList != null && childQuestion.resultPicList.Count > 0;
 
                                             // A sub-question only needs this when it has at least
@@ -157,7 +157,7 @@ namespace RalmeNix.Paper.Function
                                             }
 
                                             //2015-8-24修改填空题特殊符号转化逻辑并且修改代码
-                                            else if (childQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SinglePickType) && childQuestion.isAutoMark == "1")
+                                            else if (childQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) && childQuestion.isAutoMark == "1")
                                             {
                                                 childQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStuswntResultContent(childQuestion.myAnswerList, childQuestion.typeLevel, childQuestion.isAutoMark);
                                                 if (childQuestion.myAnswerList != null)

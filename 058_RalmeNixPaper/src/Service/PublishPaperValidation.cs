@@ -163,7 +163,7 @@ namespace RalmeNix.Paper.Service
             #region title 试题题干
             // A child's title is only required when it is a fill-in-the-blank or text question.
             // The parent's title is always required.
-            if (!isChild || qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.填空题) || qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.文本题))
+            if (!isChild || qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.BlankQuestion) || qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.文本题))
             {
                 if (StringUtils.IsEmpty(qs.title) || qs.title == HtmlService.QuestionFlag.INPUT)
                 {
@@ -193,7 +193,7 @@ namespace RalmeNix.Paper.Service
             #endregion
 
             #region 校验主观题
-            if (qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.主观题))
+            if (qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.Subjective))
             {
                 // qs.title is trimmed with no null guard, so a subjective question with a null
                 // title throws here. The general title check above only adds a message; it does
@@ -280,7 +280,7 @@ namespace RalmeNix.Paper.Service
                 }
                 // Unlike sequence questions, single and multiple choice options are not checked
                 // for empty content, only for length and cell size.
-                if (qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.单选题) || qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.多选题)) // "单选题 || 多选题"
+                if (qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.SingQuestion) || qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.MultipleQuestion)) // "单选题 || 多选题"
                 {
                     if (qs.itemlist == null || qs.itemlist.Length < 1)
                     {
@@ -307,7 +307,7 @@ namespace RalmeNix.Paper.Service
                 // Every type except text and subjective must have at least one answer. Text
                 // answers are optional but still length-checked, and subjective answers are not
                 // checked.
-                if ((qs.typelevel != EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.文本题)&& qs.typelevel != EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.主观题)  ))
+                if ((qs.typelevel != EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.文本题)&& qs.typelevel != EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.Subjective)  ))
                 {
                     if (qs.answerlist == null || qs.answerlist.Length < 1)
                     {
@@ -321,14 +321,14 @@ namespace RalmeNix.Paper.Service
                                 alertMessage.Add(strPre + GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AnswerNull);// "答案没有输入");
                             }
                             // Breaks are only rejected in auto-marked fill-in-the-blank answers.
-                            if (qs.isautomark == "1" && qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.填空题)) // "自动批阅且填空题"
+                            if (qs.isautomark == "1" && qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.BlankQuestion)) // "自动批阅且填空题"
                             {
                                 if (list.content != null && list.content.IndexOf("<br>", StringComparison.Ordinal) != -1)
                                 {
                                     alertMessage.Add(strPre + GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Note5);// "答案不能有换行，请重新输入");
                                 }
                             }
-                            if (qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.填空题)) // "填空题"
+                            if (qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.BlankQuestion)) // "填空题"
                             {
                                 // The cap is 500 for fill-in-the-blank answers and 5000 for the
                                 // other types that reach this branch.

@@ -382,7 +382,7 @@ namespace RalmeNix.Paper.View
                     // Word order differs by language. For non-American languages the prompt is
                     // built as title + "in" + level + layer + "no question selected". For American
                     // English it is the message followed by the level name.
-                    if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != AddinService.Enum.LanguageType.American)
+                    if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != AddinService.Enum.LanguageType.en_US)
                     {
                         MsgBoxService.ShowMsg(title + PaperLanguageFactory.LanguageKeys.msg_In + "“" + paperLevel.levelName + "”" + PaperLanguageFactory.LanguageKeys.Paper_Layer1 + LanguageFactory.GetStringByKey("Paper_NoQuestionSelected"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AboveDialog);
                     }
@@ -404,7 +404,7 @@ namespace RalmeNix.Paper.View
                     }
                     if (!flag)
                     {
-                        if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != AddinService.Enum.LanguageType.American)
+                        if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != AddinService.Enum.LanguageType.en_US)
                         {
                             MsgBoxService.ShowMsg(title + PaperLanguageFactory.LanguageKeys.msg_In + "“" + paperLevel.levelName + "”" + PaperLanguageFactory.LanguageKeys.Paper_Layer1 + LanguageFactory.GetStringByKey("Paper_NoQuestionSelected"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AboveDialog);
                         }

@@ -18,7 +18,7 @@ namespace RalmeNix.Courseware.Convert
                 // English shows only the count in parentheses, other languages append the
                 // localized unit word; "0" compares as a string, so a boxed integer 0 still shows
                 // "(0)".
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType()==LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType()==LanguageType.en_US)
                     return value.Equals("0") ? "" : "(" + value + ")";
                 else      //增加国际化
                     return value.Equals("0") ? "" : "(" + value + LanguageFactory.LanguageKeys.GlobalLanguage_Individual + ")";

@@ -205,13 +205,13 @@ namespace RalmeNix.Courseware.Service
 
             switch (formatType)
             {
-                case AddinService.Enum.Resource.FormatType.AUDIO:
+                case AddinService.Enum.Resource.FormatType.Audio:
                     _iconType = IconTypes.FILE_TYPE_AUDIO;
                     break;
                 case AddinService.Enum.Resource.FormatType.HTML:
                     _iconType = IconTypes.FILE_TYPE_HTML;
                     break;
-                case AddinService.Enum.Resource.FormatType.SWF:
+                case AddinService.Enum.Resource.FormatType.Swf:
                     _iconType = IconTypes.FILE_TYPE_SWF;
                     break;
                 case AddinService.Enum.Resource.FormatType.VCASTSWF:
@@ -220,19 +220,19 @@ namespace RalmeNix.Courseware.Service
                 case AddinService.Enum.Resource.FormatType.DOC:
                     _iconType = IconTypes.FILE_TYPE_DOC;
                     break;
-                case AddinService.Enum.Resource.FormatType.EXCEL:
+                case AddinService.Enum.Resource.FormatType.Excel:
                     _iconType = IconTypes.FILE_TYPE_EXCEL;
                     break;
-                case AddinService.Enum.Resource.FormatType.PPT:
+                case AddinService.Enum.Resource.FormatType.Ppt:
                     _iconType = IconTypes.FILE_TYPE_PPT;
                     break;
-                case AddinService.Enum.Resource.FormatType.PDF:
+                case AddinService.Enum.Resource.FormatType.Pdf:
                     _iconType = IconTypes.FILE_TYPE_PDF;
                     break;
-                case AddinService.Enum.Resource.FormatType.VIDEO:
+                case AddinService.Enum.Resource.FormatType.Video:
                     _iconType = IconTypes.FILE_TYPE_VIDIO;
                     break;
-                case AddinService.Enum.Resource.FormatType.IMAGE:
+                case AddinService.Enum.Resource.FormatType.Picture:
                     _iconType = IconTypes.FILE_TYPE_IMAGE;
                     break;
                 case AddinService.Enum.Resource.FormatType.WRITING_SOFTWARE:
@@ -391,14 +391,14 @@ namespace RalmeNix.Courseware.Service
                                     string fileExt = FileUtils.GetFileExtNonePoint(hotFile.LocalPath);
                                     if (fileExt != null && (string.Compare(fileExt, "ppt", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(fileExt, "pptx", StringComparison.OrdinalIgnoreCase) == 0))
                                     {
-                                        hotFile.FileFormat = AddinService.Enum.Resource.FormatType.PPT;
+                                        hotFile.FileFormat = AddinService.Enum.Resource.FormatType.Ppt;
                                     }
                                     if (fileExt != null && (string.Compare(fileExt, "xls", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(fileExt, "xlsx", StringComparison.OrdinalIgnoreCase) == 0))
                                     {
-                                        hotFile.FileFormat = AddinService.Enum.Resource.FormatType.EXCEL;
+                                        hotFile.FileFormat = AddinService.Enum.Resource.FormatType.Excel;
                                     }
                                 }
-                                else if (hotFile.FileFormat == AddinService.Enum.Resource.FormatType.VIDEO)
+                                else if (hotFile.FileFormat == AddinService.Enum.Resource.FormatType.Video)
                                 {
                                     string fileExt = FileUtils.GetFileExtNonePoint(hotFile.LocalPath);
                                     if (fileExt != null && string.Compare(fileExt, "flv", StringComparison.OrdinalIgnoreCase) == 0)
@@ -424,7 +424,7 @@ namespace RalmeNix.Courseware.Service
                             hot.PageNum = pageNum;
                             hot.FileList.Add(hotFile);
                         }
-                        if (hot.FileList.Count > 0 && hot.FileList[0].FileFormat != AddinService.Enum.Resource.FormatType.OTHER)
+                        if (hot.FileList.Count > 0 && hot.FileList[0].FileFormat != AddinService.Enum.Resource.FormatType.Other)
                         {
                             hotList.Add(hot);
                         }
@@ -517,7 +517,7 @@ namespace RalmeNix.Courseware.Service
             resourceInfo.TypeInfo = new ResourceTypeInfo()
             {
                 FileExtension = fileExt,
-                TypeFile = AddinService.Enum.Resource.FormatType.PDF,
+                TypeFile = AddinService.Enum.Resource.FormatType.Pdf,
                 TypeHot = AddinService.Enum.Resource.HotType.REVISE,
             };
             resourceInfo.Id = bookId;

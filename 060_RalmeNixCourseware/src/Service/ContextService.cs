@@ -43,7 +43,7 @@ namespace RalmeNix.Courseware.Service
                 IContext context = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext;
                 SyncContextData(context);
                 //根据当前环境，返回相应环境的上下文信息
-                if (context != null && context.Environment == ResourceEnvironment.TEACH)
+                if (context != null && context.Environment == ResourceEnvironment.TeachCenter)
                 {
                     // Only the TEACH environment is served by the teaching context; any other
                     // environment, or a null context, falls through to the add-in context.
@@ -61,7 +61,7 @@ namespace RalmeNix.Courseware.Service
         {
             if (context == null) return;
 
-            if (context.Environment == ResourceEnvironment.TEACH)
+            if (context.Environment == ResourceEnvironment.TeachCenter)
             {
                 _teachDataCtx.ContextType = context.ContextType;
                 _teachDataCtx.RunType = context.RunType;

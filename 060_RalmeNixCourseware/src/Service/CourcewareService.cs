@@ -73,7 +73,7 @@ namespace RalmeNix.Courseware.Service
                     {
                         var data = resp.prepareLogInfo;
                         data.IsPreview = !bIsEdit;
-                        var playerService = CoreService.PlayerFactory.GetResourceLoader(data, AddinService.Enum.ResourcePlayer.ResourceEnvironment.COURSEWARE, AddinService.Enum.Resource.ResourceShowType.DEFAULT, data);
+                        var playerService = CoreService.PlayerFactory.GetResourceLoader(data, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Courseware, AddinService.Enum.Resource.ResourceShowType.Default, data);
                         playerService.ShowAsDialog(parentWindow, AddinService.Enum.ResourcePlayer.ResourceJoint.BOTTOM_RIGHT);
                     });
                 }

@@ -324,9 +324,9 @@ namespace RalmeNix.Courseware.View
             ModuleConfigModel config = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.BookCatalog];
             if (config != null && config.FunctionSettings != null)
             {
-                if (config.FunctionSettings.ContainsKey(FunctionKey.LevelTeachingSet))
+                if (config.FunctionSettings.ContainsKey(FunctionKey.LevelTeachSet))
                 {
-                    var loadLevelTeachingSet = config.FunctionSettings[FunctionKey.LevelTeachingSet];
+                    var loadLevelTeachingSet = config.FunctionSettings[FunctionKey.LevelTeachSet];
                     bLoad = (loadLevelTeachingSet != null && loadLevelTeachingSet.IsLoad);
                 }
             }

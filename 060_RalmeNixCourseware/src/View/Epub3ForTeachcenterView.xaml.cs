@@ -14,7 +14,7 @@ using AddinService.Message;
 
 namespace RalmeNix.Courseware.View
 {
-    [ResourceContract(TypeHot = HotType.EPub3, UsageEnvironment = ResourceEnvironment.Teach, ShowType = ResourceShowType.Normal)]
+    [ResourceContract(TypeHot = HotType.EPub3, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Normal)]
     public partial class Epub3ForTeachcenterView : UserControl, IResourceView, IWinFormHostable,IMedia
     {
         public Epub3ForTeachcenterView()

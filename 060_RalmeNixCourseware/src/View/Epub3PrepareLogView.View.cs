@@ -1202,7 +1202,7 @@ namespace RalmeNix.Courseware.View
       /// </summary>
       private bool CheckResType(HotType resType, string resId, string subContentType)
       {
-         if (resType == HotType.Unknow)
+         if (resType == HotType.Unknown)
          {
             MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.CourseWare_UnknowResource, true);
             return false;

@@ -369,7 +369,7 @@ namespace RalmeNix.Courseware.View
 
             // Preview, edit and delete all refuse to run in offline mode and show the same
             // message.
-            if (ContextService.AddInDataCtx.RunType == RunType.OfflineRun)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 //离线模式不支持
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), RalmeNix.UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.POP);
@@ -390,7 +390,7 @@ namespace RalmeNix.Courseware.View
         /// </summary>
         private void EditBookCommand_Execute(object obj)
         {
-            if (ContextService.AddInDataCtx.RunType == RunType.OfflineRun)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 //离线模式不支持
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), RalmeNix.UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.POP);
@@ -412,7 +412,7 @@ namespace RalmeNix.Courseware.View
         /// <param name="obj"></param>
         private void DeleteBookCommand_Execute(object obj)
         {
-            if (ContextService.AddInDataCtx.RunType == RunType.OfflineRun)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 //离线模式不支持
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), RalmeNix.UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.POP);
@@ -648,7 +648,7 @@ namespace RalmeNix.Courseware.View
 
         private void BookPreview(object obj)
         {
-            if (ContextService.AddInDataCtx.RunType == RunType.OfflineRun)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 //离线模式不支持
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), RalmeNix.UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.POP);

@@ -476,7 +476,7 @@ namespace RalmeNix.Courseware.ViewModel
                     ? resourceTypeService.GetHotTypeBySubContentType(hotModel.subContentType)
                     : resourceTypeService.FromPrepareLessonHotConverHotType(hotModel.resourceType);
                 // The icon format comes from the first attached file only.
-                FormatType format = FormatType.NONE;
+                FormatType format = FormatType.None;
                 if (hotPointInfo.FileList != null)
                 {
                     if (hotPointInfo.FileList.Count > 0)
@@ -735,7 +735,7 @@ namespace RalmeNix.Courseware.ViewModel
         /// </summary>
         public JobsPriority FinishClassPriority
         {
-            get { return JobsPriority.LOW; }
+            get { return JobsPriority.Lower; }
             set { }
         }
 

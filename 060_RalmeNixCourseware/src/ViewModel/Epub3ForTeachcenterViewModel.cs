@@ -441,7 +441,7 @@ namespace RalmeNix.Courseware.ViewModel
                 // A non-empty subContentType takes precedence over resourceType when deciding the
                 // hotspot type.
                 hotInfo.Type = string.IsNullOrEmpty(hotModel.subContentType) ? resType.FromPrepareLessonHotConverHotType(hotModel.resourceType) : resType.GetHotTypeBySubContentType(hotModel.subContentType);
-                var formatType = FormatType.Unkown;
+                var formatType = FormatType.Unknown;
                 if (hotInfo.FileList != null)
                 {
                     if (hotInfo.FileList.Count > 0)

@@ -108,7 +108,7 @@ namespace RalmeNix.Courseware.ViewModel
             {
                 // Missing courseware is an error only in prepare mode; other modes just leave the
                 // list empty.
-                if(ContextService.AddInDataCtx.TeachModel == TeachModel.Prepare)
+                if(ContextService.AddInDataCtx.TeachModel == TeachModel.Preview)
                 {
                     throw new Exception("curCourseWareInfo is null");
                 }
@@ -272,7 +272,7 @@ namespace RalmeNix.Courseware.ViewModel
             {
                 int FileSize = 0;
                 if (int.TryParse(resItem.size, out FileSize) && FileSize > 0)
-                    retItem.PushEnabled = BusinessFactory.GetInstance().GetPushResourceService().IsPadSupportFormat(resItem.format, FileSize) == PushSupport.Support ? Visibility.Visible : Visibility.Collapsed;
+                    retItem.PushEnabled = BusinessFactory.GetInstance().GetPushResourceService().IsPadSupportFormat(resItem.format, FileSize) == PushSupport.Ok ? Visibility.Visible : Visibility.Collapsed;
             }
             return retItem;
         }
@@ -304,7 +304,7 @@ namespace RalmeNix.Courseware.ViewModel
             PrepareLogInfo curCourseWareInfo = ContextService.AddInDataCtx.CurrentCourseware;
             if (curCourseWareInfo == null)
             {
-                if (ContextService.AddInDataCtx.TeachModel == TeachModel.Prepare)
+                if (ContextService.AddInDataCtx.TeachModel == TeachModel.Preview)
                 {
                     throw new Exception("curCourseWareInfo is null");
                 }
@@ -315,7 +315,7 @@ namespace RalmeNix.Courseware.ViewModel
             // list empty.
             if (string.IsNullOrEmpty(curCourseWareInfo.catalogId))
             {
-                if (ContextService.AddInDataCtx.TeachModel == TeachModel.Prepare)
+                if (ContextService.AddInDataCtx.TeachModel == TeachModel.Preview)
                 {
                     throw new Exception("curCourseWareInfo.catalogId is null");
                 }
@@ -406,7 +406,7 @@ namespace RalmeNix.Courseware.ViewModel
             {
                 int FileSize = 0;
                 if (int.TryParse(resItem.fileSize, out FileSize) && FileSize > 0)
-                    retItem.PushEnabled = BusinessFactory.GetInstance().GetPushResourceService().IsPadSupportFormat(resItem.format, FileSize) == PushSupport.Support ? Visibility.Visible : Visibility.Collapsed;
+                    retItem.PushEnabled = BusinessFactory.GetInstance().GetPushResourceService().IsPadSupportFormat(resItem.format, FileSize) == PushSupport.Ok ? Visibility.Visible : Visibility.Collapsed;
             }
 
             return retItem;
@@ -532,7 +532,7 @@ namespace RalmeNix.Courseware.ViewModel
                 if (ri1.TypeInfo.FileExtension != null && FileUtils.IsImage(ri1.TypeInfo.FileExtension))
                 {
                     //离线状态
-                    string pictureUri = ContextService.AddInDataCtx.RunType == RunType.OffLine
+                    string pictureUri = ContextService.AddInDataCtx.RunType == RunType.Offline
                         ? FlowFactory.GetOfflinePictureProvider().RunSync(ri1)
                         : path + ri1.Id;
 

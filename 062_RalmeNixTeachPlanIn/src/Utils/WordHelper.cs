@@ -74,7 +74,7 @@ namespace RalmeNix.TeachPlanIn.Utils
         public void OpenWord(TeachingPlanInfo tp, LessonPackageInfo curLessonPackage, object sender = null, Action<object, StateEnum, int> onStateChange = null, bool needSave=false
             )
         {
-            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.LocalOffLine)
+            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), UIResources.Enums.ShowModes.OkShow);
                 return;

@@ -25,9 +25,9 @@ namespace RalmeNix.TeachPlanIn.View
     /// <summary>
     /// TeachPlanControlView.xaml 的交互逻辑
     /// </summary>
-    [ResourceContract(TypeHot = HotType.TeachPlanIn,
+    [ResourceContract(TypeHot = HotType.TeachPlan,
         ShowType = ResourceShowType.Resource,
-        UsageEnvironment = ResourceEnvironment.InTeaching)]
+        UsageEnvironment = ResourceEnvironment.TeachCenter)]
     public partial class TeachPlanControlView : UserControl, IResourceView
     {
         private bool _isEdit;

@@ -629,7 +629,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             string templateFile;
             // The English template is used only when the current language is EN_US; every other
             // language uses the cn folder.
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.EN_US)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 templateFile = SystemConstValue.CURRENT_PATH + "\\File\\en\\";
             }
@@ -815,7 +815,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                     header = LanguageFactory.LanguageKeys.GlobalLanguage_TestPaper;
                     txt = "【" + header + ":】" + content;
                     break;
-                case HotType.Question:
+                case HotType.Questions:
                     header = LanguageFactory.LanguageKeys.GlobalLanguage_Question;
                     txt = "【" + header + ":】" + content;
                     break;

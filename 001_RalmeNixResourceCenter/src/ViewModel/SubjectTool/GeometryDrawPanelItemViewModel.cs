@@ -10,7 +10,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.SubjectTool
         /// </summary>
         protected override void CreateNewResourceCommandExecute()
         {
-            CreateResource(HotType.几何画板);
+            CreateResource(HotType.GeoPanel);
         }
 
         /// <summary>

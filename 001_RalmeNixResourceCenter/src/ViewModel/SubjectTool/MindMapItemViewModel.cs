@@ -10,7 +10,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.SubjectTool
         /// </summary>
         protected override void CreateNewResourceCommandExecute()
         {
-            CreateResource(HotType.思维导图);
+            CreateResource(HotType.MindMap);
         }
 
         /// <summary>

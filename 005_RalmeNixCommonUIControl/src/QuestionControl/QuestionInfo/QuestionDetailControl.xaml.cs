@@ -333,7 +333,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
            // mode, CanCreateTopic, and no child questions.
            btn.Visibility = ContextService.AddInDataCtx.Environment ==
             ResourceEnvironment.BationalAccount &&
-            ContextService.AddInDataCtx.TeachModel == TeachModel.preparelesson &&
+            ContextService.AddInDataCtx.TeachModel == TeachModel.Preview &&
             CanCreateTopic&&
             hasChildQuestion
             ? Visibility.Visible : Visibility.Collapsed;
@@ -453,7 +453,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
            // Blank questions get their inputs drawn into the title. Teacher scenes use editable
            // mode, and student scenes use answering mode. Other scenes keep the plain converted
            // title.
-           if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.blank))
+           if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
            {             
                switch (QuestionScene)
                {
@@ -657,7 +657,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 
                 // The recommend button is offered only in the two teacher marking scenes and never
                 // for blank questions.
-                if (question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.blank) && (QuestionScene == QuestionDetailStyleEnum.PaperTeacherMarkQuestion || QuestionScene == QuestionDetailStyleEnum.PaperTeacherBackSide))
+                if (question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion) && (QuestionScene == QuestionDetailStyleEnum.PaperTeacherMarkQuestion || QuestionScene == QuestionDetailStyleEnum.PaperTeacherBackSide))
                {
                    var btnRecommend = new AiButton
                    {
@@ -960,11 +960,11 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             {
                 // Subjective questions bind a single item. ConvertAnswer yields exactly one entry
                 // for them, which is taken here.
-                if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.subjective))
+                if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.Subjective))
                 {
                     item.DataContext = ConvertItemModel(question)[0];
                 }
-                else if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.connect))
+                else if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ConnectionQuestion))
                 {
                     (item as QuestionItemConnection).IsStudentAnswer = true;
                     (item as QuestionItemConnection).IsLineShow = true;
@@ -1180,7 +1180,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 	    private bool HasEvaluateDetail(Question question)
 	    {
 		    //主观题
-		    if (Equals(question.typelevel, EnumUtils.EnumToString(QuestionTypeLevelEnum.subjective)))
+		    if (Equals(question.typelevel, EnumUtils.EnumToString(QuestionTypeLevelEnum.Subjective)))
 		    {
 			    return true;
 		    }
@@ -1191,7 +1191,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 		    }
 
 		    //非自动批改的填空题
-		    if (Equals(question.typelevel, EnumUtils.EnumToString(QuestionTypeLevelEnum.blank)) &&
+		    if (Equals(question.typelevel, EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion)) &&
 		        Equals(question.isautomark, "0"))
 		    {
 			    return true;
@@ -2185,7 +2185,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             var row = new RowDefinition();
             row.Height = GridLength.Auto;
             GdQuestionCtl.RowDefinitions.Add(row);
-            if (question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.blank))
+            if (question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
             {
                 return;
             }
@@ -2227,7 +2227,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
         public void CreateMarkResultControl(Question question, Grid gdItem)
         {
             // Nothing is shown when there is no mark result. Blank questions never get this panel.
-            if (string.IsNullOrEmpty(question.markResult) || question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.blank))
+            if (string.IsNullOrEmpty(question.markResult) || question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
             {
                 return;
             }
@@ -2336,7 +2336,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             // The model's button visibility is overwritten only for manually marked blank,
             // subjective and group questions. Other types keep their own value, which the
             // recommend button also reads.
-            if ((question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.blank) && question.isautomark == "0")||question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.subjective)|| question.typelevel==EnumUtils.EnumToString(QuestionTypeLevelEnum.group))
+            if ((question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion) && question.isautomark == "0")||question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.Subjective)|| question.typelevel==EnumUtils.EnumToString(QuestionTypeLevelEnum.group))
             {
                     question.CorrectButtonVisibility = CorrectButtonVisibility;
 
@@ -2539,7 +2539,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             // the click is ignored even if the button was shown some other way.
             if (parentQuestion == null ||
                 ContextService.AddInDataCtx.Environment != ResourceEnvironment.BationalAccount
-                || ContextService.AddInDataCtx.TeachModel != TeachModel.preparelesson)
+                || ContextService.AddInDataCtx.TeachModel != TeachModel.Preview)
             {
                 return;
             }

@@ -111,7 +111,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                                                         TypeInfo =
                                                             new ResourceTypeInfo()
                                                                 {
-                                                                    TypeHot = HotType.QUESTIONS,
+                                                                    TypeHot = HotType.Questions,
                                                                     TypeFile =
                                                                         BusinessFactory.GetInstance()
                                                                                        .GetResourceTypeService()

@@ -344,7 +344,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     if (!string.IsNullOrEmpty(image.Uid))
                     {
                         type = GetFormulaType(image.Uid);
-                        if (type == FormulaType.Latex)
+                        if (type == FormulaType.LaText)
                         {
                             string strMath = image.Tag.ToString();
                             string strMathImgPath = "";
@@ -355,7 +355,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                                 // Reinserts at the current selection with the edited LaTeX as the
                                 // Tag and Uid "lt". It relies on the clicked image being selected
                                 // so that it is replaced rather than duplicated.
-                                InsertImage(strMathImgPath, strMath, null, FormulaType.Latex);
+                                InsertImage(strMathImgPath, strMath, null, FormulaType.LaText);
                             }
                         }
                     }
@@ -367,13 +367,13 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                         {
                             return;
                         }
-                        type = FormulaType.Latex;
+                        type = FormulaType.LaText;
                         string strMath = image.Tag.ToString();
                         string strMathImgPath = "";
                         bool bFlag = AxMathUtils.GetAxMath(ref strMath, ref strMathImgPath, AxMathUtils.ImgType.BMP, AxMathUtils.MathOption.Tip);
                         if (bFlag && !string.IsNullOrEmpty(strMath) && File.Exists(strMathImgPath))
                         {
-                            InsertImage(strMathImgPath, strMath, null, FormulaType.Latex);
+                            InsertImage(strMathImgPath, strMath, null, FormulaType.LaText);
                         }
                     }
                 }
@@ -873,7 +873,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     {
                         return "mt";
                     }
-                case FormulaType.Latex:
+                case FormulaType.LaText:
                     {
                         return "lt";
                     }
@@ -892,7 +892,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     }
                 case "lt":
                     {
-                        return FormulaType.Latex;
+                        return FormulaType.LaText;
                     }
             }
 

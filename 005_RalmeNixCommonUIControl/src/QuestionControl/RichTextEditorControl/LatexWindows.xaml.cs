@@ -86,7 +86,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             if (string.IsNullOrEmpty(this.LoadLatex))
             {
                 wbGameFlash.Url = url;
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     wbGameFlash.Url += "?locale=en_US";
                 }
@@ -95,7 +95,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             {
                 // The formula is appended to the URL as it is, without URL encoding.
                 wbGameFlash.Url = url + "?latex=" + this.LoadLatex;
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     wbGameFlash.Url += "&locale=en_US";
                 }

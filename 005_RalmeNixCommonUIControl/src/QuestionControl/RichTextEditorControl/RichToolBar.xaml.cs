@@ -151,7 +151,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         {
             // Offline runs cannot use the formula editor, so the user is told and nothing is
             // opened.
-            if (ContextService.AddInDataCtx != null && ContextService.AddInDataCtx.RunType == RunType.OffLine)
+            if (ContextService.AddInDataCtx != null && ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageKeys.GlobalLanguage_OffLineCanotUse, MsgButton.OK,
                             LanguageKeys.GlobalLanguage_Prompt,

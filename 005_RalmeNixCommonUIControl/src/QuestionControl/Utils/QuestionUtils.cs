@@ -18,10 +18,10 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Utils
             var enumType = EnumUtils.StringToEnum<QuestionTypeLevelEnum>(question.typelevel);
             switch (enumType)
             {
-                case QuestionTypeLevelEnum.单选题:
-                case QuestionTypeLevelEnum.多选题:
-                case QuestionTypeLevelEnum.判断题:
-                case QuestionTypeLevelEnum.填空题:
+                case QuestionTypeLevelEnum.SingQuestion:
+                case QuestionTypeLevelEnum.MultipleQuestion:
+                case QuestionTypeLevelEnum.JudgeQuestion:
+                case QuestionTypeLevelEnum.BlankQuestion:
                     return true;
                 case QuestionTypeLevelEnum.单个客观题:
                     if (!string.IsNullOrEmpty(question.isautomark) && question.isautomark == "1")return true;
@@ -53,10 +53,10 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Utils
             var enumType = EnumUtils.StringToEnum<QuestionTypeLevelEnum>(childquestionlist.typelevel);
             switch (enumType)
             {
-                case QuestionTypeLevelEnum.单选题:
-                case QuestionTypeLevelEnum.多选题:
-                case QuestionTypeLevelEnum.判断题:
-                case QuestionTypeLevelEnum.填空题:
+                case QuestionTypeLevelEnum.SingQuestion:
+                case QuestionTypeLevelEnum.MultipleQuestion:
+                case QuestionTypeLevelEnum.JudgeQuestion:
+                case QuestionTypeLevelEnum.BlankQuestion:
                     return true;
                 case QuestionTypeLevelEnum.单个客观题:
                     if (!string.IsNullOrEmpty(childquestionlist.isAutoMark) && childquestionlist.isAutoMark == "1") return true; 

@@ -301,7 +301,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
             bool haveTask = CurrentClass.Tasks != null && CurrentClass.Tasks.Count > 0;
             // The message box style follows the running environment: AiPlayer uses its own mode,
             // every other environment uses Centent.
-            ShowModes showMode = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.Environment == ResourceEnvironment.AiPlayer
+            ShowModes showMode = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.Environment == ResourceEnvironment.AIPLAYER
                                      ? ShowModes.AiPlayer
                                      : ShowModes.Centent;
             bool hasClassSelected = GroupViewSubmitCheck(CurrentClass, haveTask, showMode);
@@ -354,13 +354,13 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
                     key = ModuleKey.ListeningOnlineTask;
                     break;
                 case HotType.Note:
-                    key = ModuleKey.Other;
+                    key = ModuleKey.P_Other;
                     break;
                 case HotType.HomeworkTask:
                     key = ModuleKey.HomeworkList;
                     break;
                 default:
-                    key = ModuleKey.Other;
+                    key = ModuleKey.P_Other;
                     break;
             }
 

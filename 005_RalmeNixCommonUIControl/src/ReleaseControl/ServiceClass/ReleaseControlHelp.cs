@@ -34,7 +34,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ServiceClass
         {
             // Message boxes use the student layout when running as a resource and the presentation
             // layout otherwise.
-            var mode = context.Environment == ResourceEnvironment.resource ? ShowModes.Student : ShowModes.Presentation;
+            var mode = context.Environment == ResourceEnvironment.Resource ? ShowModes.Student : ShowModes.Presentation;
             // The deadline is checked first, so only one message is shown even when both checks
             // would fail.
             if (cReleaseClass.FinishedTimeEnable && !IsTimeSatisfy(cReleaseClass.FinishedTime))

@@ -149,14 +149,14 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
                 return false;
             }
 
-            return tool == ToolBarButtons.ButtonLock ||
-                   tool == ToolBarButtons.ButtonPadSync ||
-                   tool == ToolBarButtons.ButtonProjection ||
-                   tool == ToolBarButtons.ButtonScreenCast ||
-                   tool == ToolBarButtons.ButtonQuestion ||
-                   tool == ToolBarButtons.ButtonLearningMaterials||
-                   tool == ToolBarButtons.ButtonRollCall||
-                   tool == ToolBarButtons.ButtonRaiseHands;
+            return tool == ToolBarButtons.Lock ||
+                   tool == ToolBarButtons.PadSync ||
+                   tool == ToolBarButtons.Projection ||
+                   tool == ToolBarButtons.ScreenCast ||
+                   tool == ToolBarButtons.Question ||
+                   tool == ToolBarButtons.Material||
+                   tool == ToolBarButtons.RollCall||
+                   tool == ToolBarButtons.RaiseHand;
         }
 
         private TeachToolBarButton GetToolButton(ToolBarButtons tool)
@@ -260,85 +260,85 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         /// </summary>
         private void AppendTool(ToolBarButtons tool, bool bInMore = false)
         {
-            if (tool == ToolBarButtons.ButtonNone)
+            if (tool == ToolBarButtons.None)
             {
                 return;
             }
-            bool isClassModel = TeacherCenterBootstrapper.TeacherContext.TeachModel == TeachModel.CLASS;
+            bool isClassModel = TeacherCenterBootstrapper.TeacherContext.TeachModel == TeachModel.Normal;
             TeachToolBarButton btn = null;
             switch (tool)
             {
-                case ToolBarButtons.ButtonBrush:
+                case ToolBarButtons.Brush:
                     var brushContentView = new BrushConfigView(_desktopWindow);
                     btn = GenerateToolButton("BtnBrush", "GlobalLanguage_Brush", "paint_brush.png", brushContentView);
                     var brushWorkingBinding = new Binding("IsBrushWorking") { Mode = BindingMode.TwoWay };
                     btn.SetBinding(TeachToolBarButton.IsWorkingProperty, brushWorkingBinding);
                     btn.Click += _eventHandler.BtnBrush_OnClick;
                     break;
-                case ToolBarButtons.ButtonEraser:
+                case ToolBarButtons.Eraser:
                     var eraserContentView = new EraserConfigView(_desktopWindow);
                     btn = GenerateToolButton("BtnEraser", "GlobalLanguage_Eraser", "eraser.png", eraserContentView);
                     var eraserWorkingBinding = new Binding("IsEraserWorking") { Mode = BindingMode.TwoWay };
                     btn.SetBinding(TeachToolBarButton.IsWorkingProperty, eraserWorkingBinding);
                     btn.Click += _eventHandler.BtnEraser_OnClick;
                     break;
-                case ToolBarButtons.ButtonCurtain:
+                case ToolBarButtons.Curtain:
                     btn = GenerateToolButton("BtnCurtain", "GlobalLanguage_Curtain", "curtain.png");
                     btn.Click += _eventHandler.BtnCurtain_OnClick;
                     break;
-                case ToolBarButtons.ButtonSpotLight:
+                case ToolBarButtons.Spotlight:
                     var spotlightContentView = new SpotLightConfigView(_desktopWindow);
                     btn = GenerateToolButton("BtnSpotlight", "GlobalLanguage_Spotlight", "spotlight.png", spotlightContentView);
                     btn.MouseEnter += BtnSpotlight_OnMouseEnter;
                     btn.Click += _eventHandler.BtnSpotlight_OnClick;
                     break;
-                case ToolBarButtons.ButtonMagnify:
+                case ToolBarButtons.Magnify:
                     var magnifyContentView = new MagnifyConfigView(_desktopWindow);
                     btn = GenerateToolButton("BtnMagnify", "GlobalLanguage_Magnifier", "magnifier.png", magnifyContentView);
                     var magnifyWorkingBinding = new Binding("IsMagnifyWorking") { Mode = BindingMode.TwoWay };
                     btn.SetBinding(TeachToolBarButton.IsWorkingProperty, magnifyWorkingBinding);
                     btn.Click += _eventHandler.BtnMagnify_OnClick;
                     break;
-                case ToolBarButtons.ButtonHandWrite:
+                case ToolBarButtons.Handwrite:
                     btn = GenerateToolButton("BtnWhiteboard", "GlobalLanguage_Handwrite", "handwriting_board.png");
                     // ClickDelayTime is set for each tool, in milliseconds by the look of the
                     // values. Screen cast uses 2000 and pad sync uses 3000.
                     btn.ClickDelayTime = 1000;
                     btn.Click += _eventHandler.BtnHandwriting_OnClick;
                     break;
-                case ToolBarButtons.ButtonRaiseHands:
+                case ToolBarButtons.RaiseHand:
                     btn = GenerateToolButton("BtnRaiseHand", "GlobalLanguage_RaiseHand", "hands_up.png");
                     btn.IsEnabled = isClassModel;
                     btn.Click += _eventHandler.BtnRaiseHand_OnClick;
                     break;
-                case ToolBarButtons.ButtonVote:
+                case ToolBarButtons.Vote:
                     btn = GenerateToolButton("BtnVote", "GlobalLanguage_Vote", "vote.png");
                     btn.IsEnabled = isClassModel;
                     btn.Click += _eventHandler.BtnVote_OnClick;
                     break;
-                case ToolBarButtons.ButtonLock:
+                case ToolBarButtons.Lock:
                     btn = GenerateToolButton("BtnLock", "GlobalLanguage_ClassLock", "lock.png");
                     btn.IsEnabled = isClassModel;
                     btn.ClickDelayTime = 300;
                     btn.IsWorking = isClassModel && TeacherCenterBootstrapper.TeacherContext.IsClassLockOpen;
                     btn.Click += _eventHandler.BtnLock_OnClick;
                     break;
-                case ToolBarButtons.ButtonRollCall:
+                case ToolBarButtons.RollCall:
                     btn = GenerateToolButton("BtnRollCall", "GlobalLanguage_RollCall", "random_call.png");
                     btn.IsEnabled = isClassModel;
                     btn.Click += _eventHandler.BtnRollCall_OnClick;
                     break;
-                case ToolBarButtons.ButtonStuComment:
+                case ToolBarButtons.StudentComment:
                     btn = GenerateToolButton("BtnStudentComment", "GlobalLanguage_StudentComment", "student_comment.png");
                     btn.IsEnabled = isClassModel;
                     btn.Click += _eventHandler.BtnStudentComment_OnClick;
                     break;
-                case ToolBarButtons.ButtonGroupComment:
+                case ToolBarButtons.GroupComment:
                     btn = GenerateToolButton("BtnGroupComment", "GlobalLanguage_GroupComment", "group_comment.png");
                     btn.IsEnabled = isClassModel;
                     btn.Click += _eventHandler.BtnGroupComment_OnClick;
                     break;
-                case ToolBarButtons.ButtonPadSync:                    
+                case ToolBarButtons.PadSync:                    
                     btn = GenerateToolButton("BtnPadSync", "GlobalLanguage_PadSync", "synchronous_book.png");
                     btn.ClickDelayTime = 3000;
                     // Pad sync and screen broadcast exclude each other: each starts disabled while
@@ -347,67 +347,67 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
                     btn.IsWorking = isClassModel && TeacherCenterBootstrapper.TeacherContext.IsSyncPadOpen;
                     btn.Click += _eventHandler.BtnSyncBook_OnClick;
                     break;
-                case ToolBarButtons.ButtonProjection:
+                case ToolBarButtons.Projection:
                     btn = GenerateToolButton("BtnProjection", "GlobalLanguage_ClassProjection", "projection.png");
                     btn.IsEnabled = isClassModel;
                     btn.Click += _eventHandler.BtnProjection_OnClick;
                     break;
-                case ToolBarButtons.ButtonScreenCast:
+                case ToolBarButtons.ScreenCast:
                     btn = GenerateToolButton("BtnScreenCast", "GlobalLanguage_ScreenRoute", "screen_broadcast.png");
                     btn.ClickDelayTime = 2000;
                     btn.IsEnabled = isClassModel && !TeacherCenterBootstrapper.TeacherContext.IsSyncPadOpen;
                     btn.IsWorking = isClassModel && TeacherCenterBootstrapper.TeacherContext.IsScreenOpen;
                     btn.Click += _eventHandler.BtnBroadCast_OnClick;
                     break;
-                case ToolBarButtons.ButtonQuestion:
+                case ToolBarButtons.Question:
                     btn = GenerateToolButton("BtnQuestion", "GlobalLanguage_ClassQuestion", "question.png");
                     btn.IsEnabled = isClassModel;
                     btn.Click += _eventHandler.BtnQuestion_OnClick;
                     break;
-                case ToolBarButtons.ButtonScanCapture:
+                case ToolBarButtons.ScanCapture:
                     btn = GenerateToolButton("BtnScanCapture", "GlobalLanguage_ScanCapture", "normal_scaner.png");
                     btn.Click += _eventHandler.BtnScanCapture_OnClick;
                     break;
-                case ToolBarButtons.ButtonMindMap:
+                case ToolBarButtons.MindMap:
                     btn = GenerateToolButton("BtnMindMap", "GlobalLanguage_MindMap", "thinking_chart.png");
                     btn.ClickDelayTime = 1000;
                     btn.Click += _eventHandler.BtnMindMap_OnClick;
                     break;
-                case ToolBarButtons.ButtonCalculator:
+                case ToolBarButtons.Calc:
                     btn = GenerateToolButton("BtnCalc", "GlobalLanguage_Calc", "calc.png");
                     btn.Click += _eventHandler.BtnCalc_OnClick;
                     break;
-                case ToolBarButtons.ButtonClock:
+                case ToolBarButtons.Clock:
                     btn = GenerateToolButton("BtnClock", "GlobalLanguage_Clock", "clock.png");
                     btn.Click += _eventHandler.BtnClock_OnClick;
                     break;
-                case ToolBarButtons.ButtonGeometerSketchPad:
+                case ToolBarButtons.GeoPanel:
                     btn = GenerateToolButton("BtnGeoPanel", "GlobalLanguage_Geometry", "geometer_sketchpad.png");
                     btn.ClickDelayTime = 1000;
                     btn.Click += _eventHandler.BtnGeoPanel_OnClick;
                     break;
-                case ToolBarButtons.ButtonSubjectTool:
+                case ToolBarButtons.SubjectTool:
                     btn = GenerateToolButton("BtnSubjectTool", "GlobalLanguage_SubjectTools", "subject_tool.png");
                     var subjectToolSubContent = new SubjectToolSubView();
                     btn.HasTitle = true;
                     btn.MenuContent = subjectToolSubContent;
                     break;
-                case ToolBarButtons.ButtonLearningMaterials:
+                case ToolBarButtons.Material:
                     btn = GenerateToolButton("BtnLearn", "GlobalLanguage_Learn", "learning_materials.png");
                     btn.IsEnabled = isClassModel;
                     btn.Click += _eventHandler.BtnLearning_OnClick;
                     break;
-                case ToolBarButtons.ButtonWorksLibrary:
+                case ToolBarButtons.WorksLibrary:
                     btn = GenerateToolButton("BtnWorksLibrary", "GlobalLanguage_WorksLibrary", "WorksLibrary.png");
                     btn.ManualEnable(isClassModel);
                     btn.Click += _eventHandler.BtnWorkLibrary_OnClick;
                     break;
-                case ToolBarButtons.ButtonChangeBook:
+                case ToolBarButtons.SwitchBook:
                     btn = GenerateToolButton("BtnSwitchBook", "GlobalLanguage_Bookshelf", "switch_textbooks.png");
                     btn.ManualEnable(isClassModel);
                     btn.Click += _eventHandler.BtnSwitchBook_OnClick;
                     break;
-                case ToolBarButtons.ButtonReset:
+                case ToolBarButtons.Reset:
                     // Reset has no hover menu. With no lesson package or an empty resource list it
                     // is disabled. With several resources it opens a courseware submenu; with one
                     // resource a click calls BtnCourseware_OnClick directly.
@@ -434,36 +434,36 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
                         }
                     }
                     break;
-                case ToolBarButtons.ButtonTextbook:
+                case ToolBarButtons.Textbook:
                     btn = GenerateToolButton("BtnReturnBook", "GlobalLanguage_ReturnBook", "return_book.png");
                     btn.Click += _eventHandler.BtnBook_OnClick;
                     break;
-                case ToolBarButtons.ButtonReturn:                    
+                case ToolBarButtons.Return:                    
                     btn = GenerateToolButton("BtnReturn", "GlobalLanguage_ComputerDesc", "computer.png");
                     btn.ClickDelayTime = 1000;
                     btn.Click += _eventHandler.BtnDesk_OnClick;
                     break;
-                case ToolBarButtons.ButtonEnd:
+                case ToolBarButtons.EndClass:
                     {
-                        var args = TeacherCenterBootstrapper.TeacherContext.TeachModel == TeachModel.CLASS ? "GlobalLanguage_Break" : "TeacherCenter_EndPreview";
+                        var args = TeacherCenterBootstrapper.TeacherContext.TeachModel == TeachModel.Normal ? "GlobalLanguage_Break" : "TeacherCenter_EndPreview";
                         btn = GenerateToolButton("BtnEndClass", args, "finish_class.png");
                         btn.Click += _eventHandler.BtnEndClass_OnClick;
                         break;
                     }
-                case ToolBarButtons.ButtonSmartExam:
+                case ToolBarButtons.SmartExam:
                     btn = GenerateToolButton("BtnSmartExam", "GlobalLanguage_SmartExam", "smartexam.png");
                     btn.IsEnabled = isClassModel;
                     btn.Click += _eventHandler.BtnSmartExam_OnClick;
                     break;
-                case ToolBarButtons.ButtonConfig:
+                case ToolBarButtons.Config:
                     btn = GenerateToolButton("BtnConfig", "GlobalLanguage_Config", "setting.png");
                     btn.Click += _eventHandler.BtnConfig_OnClick;
                     break;
-                case ToolBarButtons.ButtonSeatTable:
+                case ToolBarButtons.SeatTable:
                     btn = GenerateToolButton("BtnSeatTable", "GlobalLanguage_SeatTable", "seat_table.png");
                     btn.Click += _eventHandler.BtnSeatTable_OnClick;
                     break;
-                case ToolBarButtons.ButtonClassTest:
+                case ToolBarButtons.ClassTest:
                     btn = GenerateToolButton("BtnClassTest", "GlobalLanguage_ClassTest", "class_test.png");
                     btn.Click += _eventHandler.BtnClassTest_OnClick;
                     break;
@@ -507,7 +507,7 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
 
         private bool IsConfigButton(TeachToolBarButton btn)
         {
-            return Equals(btn.Tag, ToolBarButtons.ButtonConfig);
+            return Equals(btn.Tag, ToolBarButtons.Config);
         }
         #endregion
 
@@ -515,16 +515,16 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         {
             DispatcherUtils.Invoke(() =>
             {
-                if (Buttons.ContainsKey(ToolBarButtons.ButtonReturn))
+                if (Buttons.ContainsKey(ToolBarButtons.Return))
                 {
                     // Outside the Normal teach state, the return button is relabelled and shows a
                     // different icon. In small mode the label is emptied again.
-                    Buttons[ToolBarButtons.ButtonReturn].Text = LanguageFactory.GetStringByKey(state == TeachState.Normal ? "GlobalLanguage_ComputerDesc" : "GlobalLanguage_AiSchoolCenter");
+                    Buttons[ToolBarButtons.Return].Text = LanguageFactory.GetStringByKey(state == TeachState.Normal ? "GlobalLanguage_ComputerDesc" : "GlobalLanguage_AiSchoolCenter");
                     if (_desktopWindow.ToolbarViewModel.IsSmallModel)
                     {
-                        Buttons[ToolBarButtons.ButtonReturn].Text = "";
+                        Buttons[ToolBarButtons.Return].Text = "";
                     }
-                    Buttons[ToolBarButtons.ButtonReturn].NormalImage = new Uri("pack://application:,,,/RalmeNix.UIResources;component/Resources/Images/Toolbar/" + (state == TeachState.Normal ? "computer.png" : "ralmenix.png"), UriKind.RelativeOrAbsolute);
+                    Buttons[ToolBarButtons.Return].NormalImage = new Uri("pack://application:,,,/RalmeNix.UIResources;component/Resources/Images/Toolbar/" + (state == TeachState.Normal ? "computer.png" : "ralmenix.png"), UriKind.RelativeOrAbsolute);
                 }
             });
         }
@@ -535,8 +535,8 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
             DispatcherUtils.Invoke(() =>
             {
                 // State "0" means off. Whenever broadcast is on, pad sync is disabled.
-                RefreshToolsState(ToolBarButtons.ButtonScreenCast, state == "0" ? ToolStateEnum.Normal : ToolStateEnum.Working);
-                RefreshToolsState(ToolBarButtons.ButtonPadSync, state == "0" && !TeacherCenterBootstrapper.TeacherContext.IsUseDefineBook ? ToolStateEnum.Normal : ToolStateEnum.Disable);
+                RefreshToolsState(ToolBarButtons.ScreenCast, state == "0" ? ToolStateEnum.Normal : ToolStateEnum.Working);
+                RefreshToolsState(ToolBarButtons.PadSync, state == "0" && !TeacherCenterBootstrapper.TeacherContext.IsUseDefineBook ? ToolStateEnum.Normal : ToolStateEnum.Disable);
             });
         }
 
@@ -547,8 +547,8 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
             {
                 // Mirrors the broadcast rule: while pad sync is on, broadcast is disabled. When it
                 // turns off, pad sync stays disabled under IsUseDefineBook.
-                RefreshToolsState(ToolBarButtons.ButtonPadSync, state == "0" ? TeacherCenterBootstrapper.TeacherContext.IsUseDefineBook ? ToolStateEnum.Disable : ToolStateEnum.Normal : ToolStateEnum.Working);
-                RefreshToolsState(ToolBarButtons.ButtonScreenCast, state == "0" ? ToolStateEnum.Normal : ToolStateEnum.Disable);
+                RefreshToolsState(ToolBarButtons.PadSync, state == "0" ? TeacherCenterBootstrapper.TeacherContext.IsUseDefineBook ? ToolStateEnum.Disable : ToolStateEnum.Normal : ToolStateEnum.Working);
+                RefreshToolsState(ToolBarButtons.ScreenCast, state == "0" ? ToolStateEnum.Normal : ToolStateEnum.Disable);
             });
         }
 
@@ -556,7 +556,7 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         {
             DispatcherUtils.Invoke(() =>
             {
-                RefreshToolsState(ToolBarButtons.ButtonLock, state == "0" ? ToolStateEnum.Normal : ToolStateEnum.Working);
+                RefreshToolsState(ToolBarButtons.Lock, state == "0" ? ToolStateEnum.Normal : ToolStateEnum.Working);
             });
         }
 
@@ -725,38 +725,38 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         /// </summary>
         public void RefreshButtonState()
         {
-            if (!_desktopWindow.ToolbarViewModel.IsHandWriteEnable && Buttons.ContainsKey(ToolBarButtons.ButtonHandWrite))
+            if (!_desktopWindow.ToolbarViewModel.IsHandWriteEnable && Buttons.ContainsKey(ToolBarButtons.Handwrite))
             {
-                Buttons[ToolBarButtons.ButtonHandWrite].IsEnabled = false;
+                Buttons[ToolBarButtons.Handwrite].IsEnabled = false;
             }
             //扫描拍照按钮图标现在时显色的，无需置灰
-            if (Buttons.ContainsKey(ToolBarButtons.ButtonScanCapture))
+            if (Buttons.ContainsKey(ToolBarButtons.ScanCapture))
             {
                 string imgUrl = _desktopWindow.ToolbarViewModel.IsScanCaptureEnable ? "pack://application:,,,/RalmeNix.UIResources;component/Resources/Images/Toolbar/normal_scaner.png" : "pack://application:,,,/RalmeNix.UIResources;component/Resources/Images/Toolbar/warning_scaner.png";
-                Buttons[ToolBarButtons.ButtonScanCapture].NormalImage = new Uri(imgUrl, UriKind.RelativeOrAbsolute);
+                Buttons[ToolBarButtons.ScanCapture].NormalImage = new Uri(imgUrl, UriKind.RelativeOrAbsolute);
             }
-            if (TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.CLASS)
+            if (TeacherCenterBootstrapper.TeacherContext.TeachModel != TeachModel.Normal)
             {
                 return;
             }
 
-            if (Buttons.ContainsKey(ToolBarButtons.ButtonPadSync))
+            if (Buttons.ContainsKey(ToolBarButtons.PadSync))
             {
                 // While broadcast is open, pad sync stays disabled. Outside the Normal teach state
                 // its current enabled value is left unchanged.
                 if (TeacherCenterBootstrapper.TeacherContext.IsScreenOpen)
                 {
-                    Buttons[ToolBarButtons.ButtonPadSync].IsEnabled = false;
+                    Buttons[ToolBarButtons.PadSync].IsEnabled = false;
                 }
                 else if (TeacherCenterBootstrapper.TeacherContext.TeachState == TeachState.Normal)
                 {
-                    Buttons[ToolBarButtons.ButtonPadSync].IsEnabled = !TeacherCenterBootstrapper.TeacherContext.IsUseDefineBook;
+                    Buttons[ToolBarButtons.PadSync].IsEnabled = !TeacherCenterBootstrapper.TeacherContext.IsUseDefineBook;
                 }
             }
 
-            if (Buttons.ContainsKey(ToolBarButtons.ButtonScreenCast))
+            if (Buttons.ContainsKey(ToolBarButtons.ScreenCast))
             {
-                Buttons[ToolBarButtons.ButtonScreenCast].IsEnabled = !TeacherCenterBootstrapper.TeacherContext.IsSyncPadOpen;
+                Buttons[ToolBarButtons.ScreenCast].IsEnabled = !TeacherCenterBootstrapper.TeacherContext.IsSyncPadOpen;
             }
         }
 
@@ -793,7 +793,7 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         /// </summary>
         private void ToolButtonWarningSetValue(WarningSetParam param)
         {
-            if (param == null || param.ToolBarButton == ToolBarButtons.ButtonNone)
+            if (param == null || param.ToolBarButton == ToolBarButtons.None)
             {
                 return;
             }

@@ -92,7 +92,7 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         {
             // Only the cloud-disk header acts on a header click. Task headers return true and do
             // nothing.
-            if (e.TaskType == TaskNavigationEnum.CloudData)
+            if (e.TaskType == TaskNavigationEnum.CloudDisk)
             {
                 var data = new ResourceMetaType { TypeHot = HotType.Record ,ShowType = ResourceShowType.Invalid };
                 var teachCenter = CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>();
@@ -264,7 +264,7 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
                     dataContext.AllTaskList.Add(new TaskWithHeader()
                     {
                         Header = GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_CloudDisk"),
-                        TaskType = TaskNavigationEnum.CloudData
+                        TaskType = TaskNavigationEnum.CloudDisk
                     });
                 });
             }

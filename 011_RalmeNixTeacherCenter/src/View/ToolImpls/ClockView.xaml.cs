@@ -863,7 +863,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
 
         public JobsPriority FinishClassPriority
         {
-            get { return JobsPriority.PriorityMedium; }
+            get { return JobsPriority.Normal; }
             set { }
         }
 

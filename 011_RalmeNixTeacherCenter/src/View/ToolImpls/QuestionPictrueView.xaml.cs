@@ -211,12 +211,12 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
 
         private void BtMultipleChoiseOnClick(object sender, RoutedEventArgs e)
         {
-            CreatQuestion(QuestionTypeLevelEnum.MutiChoice);
+            CreatQuestion(QuestionTypeLevelEnum.MultipleQuestion);
         }
 
         private void BtTureOrFalseOnClick(object sender, RoutedEventArgs e)
         {
-            CreatQuestion(QuestionTypeLevelEnum.JudgmentChoice);
+            CreatQuestion(QuestionTypeLevelEnum.JudgeQuestion);
         }
 
         private void CreatQuestion(QuestionTypeLevelEnum typeLevel)

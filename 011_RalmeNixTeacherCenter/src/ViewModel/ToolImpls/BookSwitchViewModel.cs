@@ -40,7 +40,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
     /// Registers this view model as the full-screen wizard-book resource for the teacher center, so
     /// the host creates it through this contract.
     /// </summary>
-    [ResourceContract(TypeHot = HotType.WizardBook, UsageEnvironment = ResourceEnvironment.TeacherCenter, ShowType = ResourceShowType.Full)]
+    [ResourceContract(TypeHot = HotType.WizardBook, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Full)]
     public class BookSwitchViewModel : ViewModelBase, IResourceViewModel
     {
         #region Fields
@@ -1077,7 +1077,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                         resType,
                         resData,
                         ResourceJoint.幕布覆盖,
-                        ResourceLevel.次级);
+                        ResourceLevel.Second);
 
                 invoker.SyncEnd("SCCUESS");
             }
@@ -1151,7 +1151,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
         {
             // Sets the title before the null check below, so a null resourceInfo is not accepted
             // here.
-            resourceInfo.Title = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.中文 ? "切换教材" : "Textbook";
+            resourceInfo.Title = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN ? "切换教材" : "Textbook";
             _currResourceInfo = resourceInfo;
             if (_currResourceInfo == null ||
                 _currResourceInfo.AddInfo == null ||

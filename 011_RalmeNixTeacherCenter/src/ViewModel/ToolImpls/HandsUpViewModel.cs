@@ -449,7 +449,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
 
         private void HandsUpActionCallback(AnswerDeviceMessager parm)
         {
-            if (parm.At != CommandType.HandsUp)
+            if (parm.At != CommandType.RaiseHand)
             {
                 return;
             }
@@ -509,8 +509,8 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                 // before a new one starts.
                 SeqNum = SeqNum + 1;
                 var svc = BusinessFactory.GetInstance().GetAnswerDeviceService();
-                svc.StopAction(CommandType.HandsUp, false);
-                svc.StartAction(CommandType.HandsUp);
+                svc.StopAction(CommandType.RaiseHand, false);
+                svc.StartAction(CommandType.RaiseHand);
             }
         }
 
@@ -520,7 +520,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             {
                 // Mirrors the constructor. Only device mode registered for messages and started an
                 // action.
-                BusinessFactory.GetInstance().GetAnswerDeviceService().StopAction(CommandType.HandsUp, false);
+                BusinessFactory.GetInstance().GetAnswerDeviceService().StopAction(CommandType.RaiseHand, false);
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().UnRegister("AnswerDeviceMsg", this);
             }
 

@@ -288,7 +288,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             foreach (var type in Enum.GetValues(typeof (T)))
             {
                 var info = new ScreenCastSettingDisplayInfo();
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.Chinese)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN)
                 {
                     info.Displaykey = EnumUtils.EnumToString((Enum)type);
                 }
@@ -322,7 +322,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             var screenHeight = Screen.PrimaryScreen.Bounds.Height;
             for (var i = 0; i < ResolutionInfos.Count; i++)
             {
-                if (ResolutionInfos[i].DisplayValue != Convert.ToInt32(ScreenCastResolutionType.AdaptiveResolution) && ResolutionInfos[i].DisplayValue > screenHeight)
+                if (ResolutionInfos[i].DisplayValue != Convert.ToInt32(ScreenCastResolutionType.P1) && ResolutionInfos[i].DisplayValue > screenHeight)
                 {
                     ResolutionInfos.Remove(ResolutionInfos[i]);
                     // Step back after Remove, because the next item has shifted into index i.

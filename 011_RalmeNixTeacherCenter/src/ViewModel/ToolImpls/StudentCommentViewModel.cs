@@ -106,7 +106,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                 // The honor image depends on the current language. English (US) uses the _en
                 // image, and every other language uses the _cn image.
                 if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                    LanguageType.English_US)
+                    LanguageType.en_US)
                 {
                     return
                         "pack://application:,,,/RalmeNix.TeacherCenter;component/Themes/Images/honor_en.png";

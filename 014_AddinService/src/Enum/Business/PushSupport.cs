@@ -18,6 +18,7 @@ namespace AddinService.Enum.Business
         /// <summary>
         /// 格式不支持
         /// </summary>
-        FormatNotSupport
+        FormatNotSupport,
+        None = 3,
     }
 }

@@ -60,6 +60,7 @@ namespace AddinService.Enum.Business
 		/// <summary>
 		/// 品德与生活
 		/// </summary>
-        [EnumDescription("品德与生活")]CharacterAndLife = 10
+        [EnumDescription("品德与生活")]CharacterAndLife = 10,
+        [EnumDescription("信息技术")] xinxi = 11,
     }
 }

@@ -29,6 +29,18 @@ namespace AddinService.Enum.BusinessFramework
         /// 云课堂
         /// </summary>
         [EnumDescription("4")]
-        Cloud = 3
+        Cloud = 3,
+        [EnumDescription("5")]
+        Client = 4,
+        [EnumDescription("6")]
+        LEC = 5,
+        [EnumDescription("7")]
+        OffLine = 6,
+        [EnumDescription("8")]
+        SchoolPlatform = 7,
+        [EnumDescription("9")]
+        Server = 8,
+        [EnumDescription("10")]
+        YearPlatform = 9,
     }
 }

@@ -125,6 +125,36 @@ namespace AddinService.Enum.Resource
         /// 继承IResourceClose
         /// </summary>
         [EnumDescription("ILocalDownload")]
-        LocalDownload 
+        LocalDownload,
+        BoardResource = 20,
+        BoardResourcePackage = 21,
+        BottomTitleBarView = 22,
+        BottomTitleBarViewModel = 23,
+        CM_PUBLISH = 24,
+        Composer = 25,
+        CourseWare = 26,
+        CourseWarePackage = 27,
+        DefaultShowSet = 28,
+        Document = 29,
+        DocumentPackage = 30,
+        EAnalysis = 31,
+        ExercisePackage = 32,
+        ExerciseResource = 33,
+        FileType = 34,
+        MediaResource = 35,
+        NewResourceCreate = 36,
+        PlayComponent = 37,
+        ResourceDialog = 38,
+        ResourceEditor = 39,
+        ResourcePanel = 40,
+        ResourcePlayer = 41,
+        ResourceViewer = 42,
+        ShowSet = 43,
+        StudyApp = 44,
+        TeachApp = 45,
+        TeachTaskPackage = 46,
+        TeachTaskResource = 47,
+        TestPaper = 48,
+        UseTip = 49,
     }
 }

@@ -15,6 +15,11 @@ namespace AddinService.Enum.ResourceCenter
         Top,
         Bottom,
         Left,
-        Right
+        Right,
+        CloudFilePosition,
+        LocalFilePosition,
+        NetFilePosition,
+        Resource,
+        WorksPosition,
     }
 }

@@ -18,6 +18,10 @@ namespace AddinService.Enum.ResourceUpload
         FileProtection=7,   //受保护的文件
         MediaNeedCoverttering = 8,	//音频视频文件等待转换
         MediaConvertering = 9,		//音频视频文件正在转换
-        MediaConverterFailed = 10 //音频视频文件转换失败
+        MediaConverterFailed = 10, //音频视频文件转换失败
+        Complete = 11,
+        FILE_STATUS_ERROR = 12,
+        FILE_STATUS_INVALID = 13,
+        UploadFailed = 14,
     }
 }

@@ -23,6 +23,28 @@ namespace AddinService.Enum.ResourceUpload
         MediaNeedCoverttering = 12,	//音频视频文件等待转换
         MediaConvertering = 13,		//音频频视文件正在转换
         MediaConverterFailed = 14,	//音频频视文件转换失败
-        MediaConverterCanceled = 15 //音频频视文件转换已取消
+        MediaConverterCanceled = 15, //音频频视文件转换已取消
+        CanPush = 16,
+        Encryption = 17,
+        FileCanNotRead = 18,
+        FileError = 19,
+        FileNameError = 20,
+        FromFsFlag = 21,
+        HadUpLoaded = 22,
+        Init = 23,
+        IsNullExcelFile = 24,
+        MediaConvertOK = 25,
+        NotDone = 26,
+        NotEnabled = 27,
+        NotStart = 28,
+        NoUpLoad = 29,
+        OptionError = 30,
+        RepeatUpload = 31,
+        Restricted = 32,
+        StopFromUpload = 33,
+        Three_Converting = 34,
+        Three_Waiting = 35,
+        UpLoadFailedResourceOccupied = 36,
+        Voice = 37,
     }
 }

@@ -24,6 +24,12 @@ namespace AddinService.Enum.TeachTask
         /// <summary>
         /// 从更多任务界面点击预览按钮查看题目
         /// </summary>
-        FromMoreTask = 4
+        FromMoreTask = 4,
+        History = 5,
+        Parent = 6,
+        PrepareTeach = 7,
+        Student = 8,
+        TaskFolder = 9,
+        WrongTrain = 10,
     }
 }

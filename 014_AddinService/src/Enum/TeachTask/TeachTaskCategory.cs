@@ -18,6 +18,14 @@ namespace AddinService.Enum.TeachTask
         /// 协作任务
         /// </summary>
         [EnumDescription("2")]
-        Cooperation = 2
+        Cooperation = 2,
+        [EnumDescription("3")]
+        Activity = 3,
+        [EnumDescription("4")]
+        LearnRsource = 4,
+        [EnumDescription("5")]
+        LessonPackage = 5,
+        [EnumDescription("6")]
+        Nomarl = 6,
     }
 }

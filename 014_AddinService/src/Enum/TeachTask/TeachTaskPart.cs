@@ -28,6 +28,20 @@ namespace AddinService.Enum.TeachTask
         /// 未定义
         /// </summary>
         [EnumDescription("4")]
-        Other= 3
+        Other= 3,
+        [EnumDescription("5")]
+        ClassFixedPreview = 4,
+        [EnumDescription("6")]
+        Course = 5,
+        [EnumDescription("7")]
+        Evaluate = 6,
+        [EnumDescription("8")]
+        Expand = 7,
+        [EnumDescription("9")]
+        PaperTest = 8,
+        [EnumDescription("10")]
+        PlanEditing = 9,
+        [EnumDescription("11")]
+        Preview = 10,
     }
 }

@@ -16,6 +16,7 @@ namespace AddinService.Enum.TeachTask
         /// 答题模式
         /// </summary>
         AnswerModel=1,
-
+        OnlyShowResource = 2,
+        Single = 3,
     }
 }

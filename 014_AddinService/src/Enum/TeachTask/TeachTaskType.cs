@@ -80,5 +80,230 @@ namespace AddinService.Enum.TeachTask
         [EnumDescription("其他")]
         [EnglishEnumDescription("Other")]
         Other=12,
+        [EnumDescription("ActionModule")]
+        [EnglishEnumDescription("ActionModule")]
+        ActionModule = 13,
+        [EnumDescription("ALLIANCE_LEARNING")]
+        [EnglishEnumDescription("ALLIANCE_LEARNING")]
+        ALLIANCE_LEARNING = 14,
+        [EnumDescription("AnnexTask")]
+        [EnglishEnumDescription("AnnexTask")]
+        AnnexTask = 15,
+        [EnumDescription("Answer")]
+        [EnglishEnumDescription("Answer")]
+        Answer = 16,
+        [EnumDescription("ARGUMENT")]
+        [EnglishEnumDescription("ARGUMENT")]
+        ARGUMENT = 17,
+        [EnumDescription("BlackboardModule")]
+        [EnglishEnumDescription("BlackboardModule")]
+        BlackboardModule = 18,
+        [EnumDescription("BrowserModule")]
+        [EnglishEnumDescription("BrowserModule")]
+        BrowserModule = 19,
+        [EnumDescription("CaptureModule")]
+        [EnglishEnumDescription("CaptureModule")]
+        CaptureModule = 20,
+        [EnumDescription("CardTask")]
+        [EnglishEnumDescription("CardTask")]
+        CardTask = 21,
+        [EnumDescription("ClassroomExercise")]
+        [EnglishEnumDescription("ClassroomExercise")]
+        ClassroomExercise = 22,
+        [EnumDescription("ClassTemplate")]
+        [EnglishEnumDescription("ClassTemplate")]
+        ClassTemplate = 23,
+        [EnumDescription("ClassWorkModule")]
+        [EnglishEnumDescription("ClassWorkModule")]
+        ClassWorkModule = 24,
+        [EnumDescription("Course")]
+        [EnglishEnumDescription("Course")]
+        Course = 25,
+        [EnumDescription("Discuss")]
+        [EnglishEnumDescription("Discuss")]
+        Discuss = 26,
+        [EnumDescription("Do")]
+        [EnglishEnumDescription("Do")]
+        Do = 27,
+        [EnumDescription("Exercise")]
+        [EnglishEnumDescription("Exercise")]
+        Exercise = 28,
+        [EnumDescription("Favorites")]
+        [EnglishEnumDescription("Favorites")]
+        Favorites = 29,
+        [EnumDescription("FileModule")]
+        [EnglishEnumDescription("FileModule")]
+        FileModule = 30,
+        [EnumDescription("FOLLOW_READ")]
+        [EnglishEnumDescription("FOLLOW_READ")]
+        FOLLOW_READ = 31,
+        [EnumDescription("FormativeAssessment")]
+        [EnglishEnumDescription("FormativeAssessment")]
+        FormativeAssessment = 32,
+        [EnumDescription("GROUP_DISCUSS")]
+        [EnglishEnumDescription("GROUP_DISCUSS")]
+        GROUP_DISCUSS = 33,
+        [EnumDescription("GROUP_HELP")]
+        [EnglishEnumDescription("GROUP_HELP")]
+        GROUP_HELP = 34,
+        [EnumDescription("GROUP_WORK")]
+        [EnglishEnumDescription("GROUP_WORK")]
+        GROUP_WORK = 35,
+        [EnumDescription("Homework")]
+        [EnglishEnumDescription("Homework")]
+        Homework = 36,
+        [EnumDescription("INQUIRY_BASED_LEARNING")]
+        [EnglishEnumDescription("INQUIRY_BASED_LEARNING")]
+        INQUIRY_BASED_LEARNING = 37,
+        [EnumDescription("Introduction")]
+        [EnglishEnumDescription("Introduction")]
+        Introduction = 38,
+        [EnumDescription("LearningProgram")]
+        [EnglishEnumDescription("LearningProgram")]
+        LearningProgram = 39,
+        [EnumDescription("LEARNNING_CELL")]
+        [EnglishEnumDescription("LEARNNING_CELL")]
+        LEARNNING_CELL = 40,
+        [EnumDescription("LessonPlan")]
+        [EnglishEnumDescription("LessonPlan")]
+        LessonPlan = 41,
+        [EnumDescription("MicroLesson")]
+        [EnglishEnumDescription("MicroLesson")]
+        MicroLesson = 42,
+        [EnumDescription("NewCourseLecture")]
+        [EnglishEnumDescription("NewCourseLecture")]
+        NewCourseLecture = 43,
+        [EnumDescription("NewCoursePresentation")]
+        [EnglishEnumDescription("NewCoursePresentation")]
+        NewCoursePresentation = 44,
+        [EnumDescription("OMR")]
+        [EnglishEnumDescription("OMR")]
+        OMR = 45,
+        [EnumDescription("PEER_LEARNING")]
+        [EnglishEnumDescription("PEER_LEARNING")]
+        PEER_LEARNING = 46,
+        [EnumDescription("PictureAnswer")]
+        [EnglishEnumDescription("PictureAnswer")]
+        PictureAnswer = 47,
+        [EnumDescription("Practice")]
+        [EnglishEnumDescription("Practice")]
+        Practice = 48,
+        [EnumDescription("Preview")]
+        [EnglishEnumDescription("Preview")]
+        Preview = 49,
+        [EnumDescription("ProgramPractice")]
+        [EnglishEnumDescription("ProgramPractice")]
+        ProgramPractice = 50,
+        [EnumDescription("QA")]
+        [EnglishEnumDescription("QA")]
+        QA = 51,
+        [EnumDescription("QAService_DQA")]
+        [EnglishEnumDescription("QAService_DQA")]
+        QAService_DQA = 52,
+        [EnumDescription("QAService_QA")]
+        [EnglishEnumDescription("QAService_QA")]
+        QAService_QA = 53,
+        [EnumDescription("RemoteTeachingModule")]
+        [EnglishEnumDescription("RemoteTeachingModule")]
+        RemoteTeachingModule = 54,
+        [EnumDescription("Report")]
+        [EnglishEnumDescription("Report")]
+        Report = 55,
+        [EnumDescription("RESOURCE_CONSTRUCTION")]
+        [EnglishEnumDescription("RESOURCE_CONSTRUCTION")]
+        RESOURCE_CONSTRUCTION = 56,
+        [EnumDescription("ResourceTask")]
+        [EnglishEnumDescription("ResourceTask")]
+        ResourceTask = 57,
+        [EnumDescription("SCG")]
+        [EnglishEnumDescription("SCG")]
+        SCG = 58,
+        [EnumDescription("SELF_LEARNING")]
+        [EnglishEnumDescription("SELF_LEARNING")]
+        SELF_LEARNING = 59,
+        [EnumDescription("Shake")]
+        [EnglishEnumDescription("Shake")]
+        Shake = 60,
+        [EnumDescription("SPEECH")]
+        [EnglishEnumDescription("SPEECH")]
+        SPEECH = 61,
+        [EnumDescription("Statistics")]
+        [EnglishEnumDescription("Statistics")]
+        Statistics = 62,
+        [EnumDescription("StudioCardTask")]
+        [EnglishEnumDescription("StudioCardTask")]
+        StudioCardTask = 63,
+        [EnumDescription("StudioReport")]
+        [EnglishEnumDescription("StudioReport")]
+        StudioReport = 64,
+        [EnumDescription("StudioTask")]
+        [EnglishEnumDescription("StudioTask")]
+        StudioTask = 65,
+        [EnumDescription("Subject")]
+        [EnglishEnumDescription("Subject")]
+        Subject = 66,
+        [EnumDescription("SubjectWork")]
+        [EnglishEnumDescription("SubjectWork")]
+        SubjectWork = 67,
+        [EnumDescription("Task")]
+        [EnglishEnumDescription("Task")]
+        Task = 68,
+        [EnumDescription("TEACHCEN_IM")]
+        [EnglishEnumDescription("TEACHCEN_IM")]
+        TEACHCEN_IM = 69,
+        [EnumDescription("TEACHCEN_MATERIAL")]
+        [EnglishEnumDescription("TEACHCEN_MATERIAL")]
+        TEACHCEN_MATERIAL = 70,
+        [EnumDescription("TEACHCEN_MICROCLASS")]
+        [EnglishEnumDescription("TEACHCEN_MICROCLASS")]
+        TEACHCEN_MICROCLASS = 71,
+        [EnumDescription("TEACHCEN_TEST")]
+        [EnglishEnumDescription("TEACHCEN_TEST")]
+        TEACHCEN_TEST = 72,
+        [EnumDescription("TEACHCEN_VOTE")]
+        [EnglishEnumDescription("TEACHCEN_VOTE")]
+        TEACHCEN_VOTE = 73,
+        [EnumDescription("TEACHCEN_WEBLINK")]
+        [EnglishEnumDescription("TEACHCEN_WEBLINK")]
+        TEACHCEN_WEBLINK = 74,
+        [EnumDescription("TEACHCEN_WRITE")]
+        [EnglishEnumDescription("TEACHCEN_WRITE")]
+        TEACHCEN_WRITE = 75,
+        [EnumDescription("TeachingActivity")]
+        [EnglishEnumDescription("TeachingActivity")]
+        TeachingActivity = 76,
+        [EnumDescription("TeachingCorrection")]
+        [EnglishEnumDescription("TeachingCorrection")]
+        TeachingCorrection = 77,
+        [EnumDescription("TeachTask")]
+        [EnglishEnumDescription("TeachTask")]
+        TeachTask = 78,
+        [EnumDescription("Test")]
+        [EnglishEnumDescription("Test")]
+        Test = 79,
+        [EnumDescription("TimeCountDiscuss")]
+        [EnglishEnumDescription("TimeCountDiscuss")]
+        TimeCountDiscuss = 80,
+        [EnumDescription("ToolType_GeoNote")]
+        [EnglishEnumDescription("ToolType_GeoNote")]
+        ToolType_GeoNote = 81,
+        [EnumDescription("ToolType_Mindmap")]
+        [EnglishEnumDescription("ToolType_Mindmap")]
+        ToolType_Mindmap = 82,
+        [EnumDescription("TopicDiscussion")]
+        [EnglishEnumDescription("TopicDiscussion")]
+        TopicDiscussion = 83,
+        [EnumDescription("videoCourse")]
+        [EnglishEnumDescription("videoCourse")]
+        videoCourse = 84,
+        [EnumDescription("VideoModule")]
+        [EnglishEnumDescription("VideoModule")]
+        VideoModule = 85,
+        [EnumDescription("WeburlModule")]
+        [EnglishEnumDescription("WeburlModule")]
+        WeburlModule = 86,
+        [EnumDescription("未知")]
+        [EnglishEnumDescription("未知")]
+        未知 = 87,
     }
 }

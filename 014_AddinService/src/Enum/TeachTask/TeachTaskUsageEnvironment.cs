@@ -22,6 +22,13 @@ namespace AddinService.Enum.TeachTask
         /// <summary>
         /// 备课端
         /// </summary>
-        PrepareCenter=4
+        PrepareCenter=4,
+        Browse = 5,
+        CreateResource = 6,
+        ElectronicBook = 7,
+        LessonPrepareTeachProcess = 8,
+        MicroCourse = 9,
+        PrepareLessonDetail = 10,
+        Student = 11,
     }
 }

@@ -14,7 +14,11 @@ namespace AddinService.Interface.BusinessFramework
         RaiseHand = 3,
         Question_TrueFalse = 4,
         Question_S_Choice = 5,
-        Question_M_Choice = 6
+        Question_M_Choice = 6,
+        Answer = 7,
+        ContinuousMeasurement = 8,
+        QUESTION_SINGLE = 9,
+        ShortAnswer = 10,
     }
 
     /// <summary>

@@ -26,7 +26,11 @@ namespace AddinService.Interface.BusinessFramework
         Success,
         ExecLoadFail,
         LoadHwndFail,
-        ActiveWndFail
+        ActiveWndFail,
+        Closed,
+        Fail,
+        FileDamaged,
+        GetTaskFail,
     }
 
     /// <summary>
@@ -37,6 +41,10 @@ namespace AddinService.Interface.BusinessFramework
         ActOprNone,
         ActOprNext,
         ActOprPre,
-        ActOprMini
+        ActOprMini,
+        Active,
+        ActiveWindow,
+        Edit,
+        Max,
     }
 }

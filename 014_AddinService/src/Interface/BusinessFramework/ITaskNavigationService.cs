@@ -25,6 +25,13 @@ namespace AddinService.Interface.BusinessFramework
         AfterClass = 3,
         Extended = 4,
         CloudDisk = 5,
-        MoreTask = 6
+        MoreTask = 6,
+        IndividualTask = 7,
+        QuestionnaireTask = 8,
+        Resource = 9,
+        singleTask = 10,
+        StreamTask = 11,
+        WholeTask = 12,
+        WrongQuizTask = 13,
     }
 }

@@ -20,7 +20,13 @@ namespace AddinService.Interface.Formula
         /// <summary>
         /// 空
         /// </summary>
-        None
+        None,
+        Formula2007,
+        GIF,
+        Normal,
+        Sing,
+        SingleImg,
+        SingleTxt,
     }
     /// <summary>
     /// 公式编辑接口

@@ -39,6 +39,17 @@ namespace AddinService.Model.TeachLayer
         Book,
         Courseware,
         Hot,                  // 白板工具栏
-        None
+        None,
+        Blank,
+        HeaderLayer,
+        Layer,
+        LayerMainLayerList,
+        MainLayer,
+        Point,
+        Ppt,
+        PrepareBuffer,
+        ScreenShot,
+        Stroke,
+        Water,
     };
 }

@@ -257,7 +257,7 @@ namespace RalmeNix.ResourcePush.View.ResultRatio
             // unchanged.
             if (newFontSize > 0)
             {
-                BindableRichTextBox.SetGlobalFontSize(newFontSize, ResourceEnvironment.TeacherCenter);
+                BindableRichTextBox.SetGlobalFontSize(newFontSize, ResourceEnvironment.TeachCenter);
                 this.RaStu.SetGlobalFontSize(newFontSize);
                 this.RaAnsInfo.SetGlobalFontSize(newFontSize);
 
@@ -276,7 +276,7 @@ namespace RalmeNix.ResourcePush.View.ResultRatio
             double currentFontSize = BusinessFactory.GetInstance().GetFontSizeService().GetCurrentTeacherCenterFontSize();
             if (currentFontSize > 0)
             {
-                BindableRichTextBox.SetGlobalFontSize(currentFontSize, ResourceEnvironment.TeacherCenter);
+                BindableRichTextBox.SetGlobalFontSize(currentFontSize, ResourceEnvironment.TeachCenter);
                 this.RaStu.SetGlobalFontSize(currentFontSize);
                 this.RaAnsInfo.SetGlobalFontSize(currentFontSize);
                 this.BtnFontSizeChange.Content = BusinessFactory.GetInstance().GetFontSizeService().GetBtnContent();

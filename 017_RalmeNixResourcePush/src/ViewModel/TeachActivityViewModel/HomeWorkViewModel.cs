@@ -16,9 +16,9 @@ namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
     /// <summary>
     /// 作业
     /// </summary>
-    [ResourceContract(TypeHot = HotType.作业,
+    [ResourceContract(TypeHot = HotType.HomeWork,
        ShowType = ResourceShowType.侧边栏内容页面,
-       UsageEnvironment = ResourceEnvironment.教师端)]
+       UsageEnvironment = ResourceEnvironment.Teacher)]
     public class HomeWorkViewModel : TeachActivityViewModel,IResourceViewModel,IResourcePart
     {
         /// <summary>

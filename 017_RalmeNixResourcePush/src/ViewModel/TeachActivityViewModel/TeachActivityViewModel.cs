@@ -146,7 +146,7 @@ namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
                     {
                         TypeHot = HotType.CurrentAnswer,
                         ShowType = ResourceShowType.Preview,
-                        UageEnvironment = ResourceEnvironment.NotSpecified
+                        UageEnvironment = ResourceEnvironment.None
                     };
                     //设置随堂问答单独参数,方便其他地方获取随堂问答内容
                     teachService.LoadMedia(resourceMeta, outdatedCourseRecord);

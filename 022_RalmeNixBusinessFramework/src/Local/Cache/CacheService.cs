@@ -85,12 +85,12 @@ namespace RalmeNix.BusinessFramework.Local.Cache
             var portalInfo = BusinessCore.ReqTypes[req.GetType()];
             if (!portalInfo.IsNeedCache)
             {
-                returnMsg = BaseBusiness.LanguageBiz.LanguageType == AddinService.Enum.LanguageType.Chinese ? "该资源没有缓存，无法在离线状态下打开" : "The resource is not cached, and cannot be opened in the offline state."; 
+                returnMsg = BaseBusiness.LanguageBiz.LanguageType == AddinService.Enum.LanguageType.zh_CN ? "该资源没有缓存，无法在离线状态下打开" : "The resource is not cached, and cannot be opened in the offline state."; 
                 // When the run type is not Normal, this message replaces the not-cached message,
                 // so the user is told that sync is still running.
                 if (RemoteHelps.CurrentContext.Value.RunType != AddinService.Enum.RunType.Normal)
                 {
-                    returnMsg = BaseBusiness.LanguageBiz.LanguageType == AddinService.Enum.LanguageType.Chinese ? "资源同步尚未完成，无法进行此操作" : "Resource synchronization is not complete, can not do this";
+                    returnMsg = BaseBusiness.LanguageBiz.LanguageType == AddinService.Enum.LanguageType.zh_CN ? "资源同步尚未完成，无法进行此操作" : "Resource synchronization is not complete, can not do this";
                 }
                 // The message is concatenated into the JSON without escaping, so a quote inside
                 // returnMsg would break the parse.

@@ -281,7 +281,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 			{
 				// While offline, the thread blocks until RunTypeChanged signals that the app is
 				// online, and then checks the mode again.
-				if (CurrentContext.Value.RunType == RunType.OffLine)
+				if (CurrentContext.Value.RunType == RunType.Offline)
 				{
 					_onLineEvent.WaitOne();
 					continue;
@@ -990,7 +990,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 		{
 			// Only a switch to online wakes the worker thread. Going offline is noticed at the top
 			// of the thread's loop.
-			if (runType != RunType.OffLine)
+			if (runType != RunType.Offline)
 			{
 				// 消息触发上行同步服务
 				_onLineEvent.Set();

@@ -419,8 +419,8 @@ namespace RalmeNix.Question.View.QuestionEditControl
             // The option label style is kept only when the old question was single or multi
             // choice. Any other type, or a first build, resets it to ABCD with rowlable "1".
             if (IsPublishQuestionFirst
-                || (oldQuestion.typelevel != QuestionTypeLevelEnum.SingleChoice.EnumToString()
-                    && oldQuestion.typelevel != QuestionTypeLevelEnum.MultiChoice.EnumToString()))
+                || (oldQuestion.typelevel != QuestionTypeLevelEnum.SingQuestion.EnumToString()
+                    && oldQuestion.typelevel != QuestionTypeLevelEnum.MultipleQuestion.EnumToString()))
             {
                 PublishQuestionVm.ThisQuestion.rowlableAbcd = true;
                 PublishQuestionVm.ThisQuestion.rowlableNumeral = false;
@@ -744,8 +744,8 @@ namespace RalmeNix.Question.View.QuestionEditControl
         {
             // rowlable maps "1" to ABCD, "2" to numerals and "3" to Roman numerals; anything else
             // falls back to ABCD. For composites the mapping is applied to each choice child.
-            if (PublishQuestionVm.ThisQuestion.typelevel == QuestionTypeLevelEnum.SingleChoice.EnumToString()
-                || PublishQuestionVm.ThisQuestion.typelevel == QuestionTypeLevelEnum.MultiChoice.EnumToString())
+            if (PublishQuestionVm.ThisQuestion.typelevel == QuestionTypeLevelEnum.SingQuestion.EnumToString()
+                || PublishQuestionVm.ThisQuestion.typelevel == QuestionTypeLevelEnum.MultipleQuestion.EnumToString())
             {
                 switch (PublishQuestionVm.ThisQuestion.rowlable)
                 {
@@ -782,9 +782,9 @@ namespace RalmeNix.Question.View.QuestionEditControl
                 foreach (var item in this.PublishQuestionVm.ThisQuestion.childquestionlist)
                 {
                     if (item.typelevel ==
-                        QuestionTypeLevelEnum.SingleChoice.EnumToString() ||
+                        QuestionTypeLevelEnum.SingQuestion.EnumToString() ||
                         item.typelevel ==
-                        QuestionTypeLevelEnum.MultiChoice.EnumToString())
+                        QuestionTypeLevelEnum.MultipleQuestion.EnumToString())
                     {
                         switch (item.rowlable)
                         {

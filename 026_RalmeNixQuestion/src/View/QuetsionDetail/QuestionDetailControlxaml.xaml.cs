@@ -9,7 +9,7 @@ using AddinService.Enum.ResourcePlayer;
 namespace RalmeNix.Question.View.QuetsionDetail
 {
     [ResourceContract(
-      UsageEnvironment = ResourceEnvironment.ALL,
+      UsageEnvironment = ResourceEnvironment.All,
       TypeHot = HotType.Parse,
       ShowType = ResourceShowType.Normal
       )]

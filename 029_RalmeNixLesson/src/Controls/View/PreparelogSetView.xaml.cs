@@ -237,7 +237,7 @@ namespace RalmeNix.Lesson.Controls.View
         private void PreviewTeachTemplate_OnMouseLeftButtonUp(object sender, MouseEventArgs e)
         {
             string path;
-            if (BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.EN)
+            if (BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.en_US)
                 path = BusinessCommon.ConstValue.SystemConstValue.CURRENT_PATH + "\\File\\en\\";
             else
                 path = BusinessCommon.ConstValue.SystemConstValue.CURRENT_PATH + "\\File\\cn\\";

@@ -589,10 +589,10 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 // ActionModule.
                 var task = new AddinService.Model.TeachTask.TeachTaskInfo()
                 {
-                    TeachTaskPart = NavigationInfo.key == AddinService.Interface.BusinessFramework.TaskNavigationEnum.BeforeLessonTask ? AddinService.Enum.TeachTask.TeachTaskPart.LessonBefor :
-                        (NavigationInfo.key == AddinService.Interface.BusinessFramework.TaskNavigationEnum.AfterLessonTask ? AddinService.Enum.TeachTask.TeachTaskPart.LessonAfter : AddinService.Enum.TeachTask.TeachTaskPart.LessonCenter),
+                    TeachTaskPart = NavigationInfo.key == AddinService.Interface.BusinessFramework.TaskNavigationEnum.BeforeClass ? AddinService.Enum.TeachTask.TeachTaskPart.BeforeClass :
+                        (NavigationInfo.key == AddinService.Interface.BusinessFramework.TaskNavigationEnum.AfterClass ? AddinService.Enum.TeachTask.TeachTaskPart.AfterClass : AddinService.Enum.TeachTask.TeachTaskPart.Class),
                     TeachTaskShowType = AddinService.Enum.TeachTask.TeachTaskShowType.Edit,
-                    TeachTaskUsageEnvironment = AddinService.Enum.TeachTask.TeachTaskUsageEnvironment.PreparationClient,
+                    TeachTaskUsageEnvironment = AddinService.Enum.TeachTask.TeachTaskUsageEnvironment.PrepareCenter,
                     TeachTaskType = AddinService.Enum.TeachTask.TeachTaskType.ActionModule
                 };
                 var editTaskService = playerService.GetTeachTaskPlayerService(task,
@@ -731,7 +731,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                         var playerService = CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachTaskPlayer.ITeachTaskPlayerServiceFactory>(null);
                         var task = playerService.GetTaskModelConverterService().TaskInfoRespConverterToTeachTaskInfo(resp.courseTask);
                         task.TeachTaskShowType = showType;
-                        task.TeachTaskUsageEnvironment = AddinService.Enum.TeachTask.TeachTaskUsageEnvironment.PreparationClient;
+                        task.TeachTaskUsageEnvironment = AddinService.Enum.TeachTask.TeachTaskUsageEnvironment.PrepareCenter;
                         //standardBrowse需要区分是预习还是错题训练
                         if (showType == AddinService.Enum.TeachTask.TeachTaskShowType.Review)
                         {

@@ -383,7 +383,7 @@ namespace RalmeNix.TaskRecord.Controls.View
             // PDFs open in original mode through the resource loader; every other type uses the
             // plain file loader.
             String extNonePoint = FileUtils.GetFileExtNonePoint(fileExt.fileType);
-            if (BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(extNonePoint) == FormatType.Pdfs)
+            if (BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(extNonePoint) == FormatType.Pdf)
             {
                 type = ResourceShowType.Original;
                 //文件资源加载器

@@ -22,7 +22,7 @@ namespace RalmeNix.TaskRecord.Controls.View
         public static readonly DependencyProperty SceneTypeProperty =
             DependencyProperty.Register("SceneType", typeof(string), typeof(EvaluateTimesCtrl),
                 new PropertyMetadata(BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode ??
-                                     ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Topic]
+                                     ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Topic]
                                      .FunctionSettings[FunctionKey.EvaluateFunction].KeyValue));
 
         /// <summary>

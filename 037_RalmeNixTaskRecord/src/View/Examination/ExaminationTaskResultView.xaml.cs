@@ -73,7 +73,7 @@ namespace RalmeNix.TaskRecord.View.Examination
             _vm = new ExaminationTaskResultViewModel { OwnWindowService = new GetOwnWindowService(this) };
             DataContext = _vm;
             // Teacher mode holds only in the Preparation environment.
-            _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Preparation;
+            _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter;
             var moduleConfig = ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings;
             //初始化操作按钮
             var b = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.TeachingOperation].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.MutualEvaluation].IsLoad;

@@ -344,7 +344,7 @@ namespace RalmeNix.TaskRecord.View.PrepareLesson
         {
 
             //班班通 模式下不允许点评。
-            if (ContextService.AddInDataCtx.TeachModel == TeachModel.Classiii) return ;
+            if (ContextService.AddInDataCtx.TeachModel == TeachModel.Normal) return ;
             PrepareLessonAnswerListViewModel viewModel = this.DataContext as PrepareLessonAnswerListViewModel;
             if (viewModel == null) return;
             // IsRefreshing stays true while the rating popup is open and is cleared once a score

@@ -62,7 +62,7 @@ namespace RalmeNix.TaskRecord.View.PrepareLesson
                 ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings;
             // The system configuration can turn off resubmission and evaluation, and then their
             // checkboxes stay hidden.
-            if (!teachModuleConfig[AddinService.Model.SystemConfig.ModuleKey.TeachUI].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.AnswerResubmit].IsLoad)
+            if (!teachModuleConfig[AddinService.Model.SystemConfig.ModuleKey.TeachUI].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.ReSubmit].IsLoad)
             {
                 CbCanResubmit.Visibility = Visibility.Collapsed;
             }

@@ -266,7 +266,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
 
             // Toolbar actions are enabled only in class mode. In preparation mode they stay
             // visible but disabled.
-            ToolBtnEnable = ContextService.AddInDataCtx.TeachModel == TeachModel.Class;
+            ToolBtnEnable = ContextService.AddInDataCtx.TeachModel == TeachModel.Normal;
 
             if (_teachTaskInfo == null)
             {

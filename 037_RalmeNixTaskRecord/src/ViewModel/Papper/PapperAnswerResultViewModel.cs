@@ -57,19 +57,19 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
     /// <summary>
     ///     试卷详情
     /// </summary>
-    [ResourceContract(TypeHot = HotType.HtPaper, UsageEnvironment = ResourceEnvironment.Teach,
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HtPaper, UsageEnvironment = ResourceEnvironment.Prepare,
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HtHomeWork, UsageEnvironment = ResourceEnvironment.Teach,
+    [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HtHomeWork, UsageEnvironment = ResourceEnvironment.Prepare,
+    [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.PrepareCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.Teach,
+    [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.Prepare,
+    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.PrepareCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.Teach,
+    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
     public class PapperAnswerResultViewModel : ViewModelBase, IResourceViewModel, IResourcePart
     {
@@ -333,7 +333,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         {
             get
             {
-                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Exerciese]
+                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Exercise]
                     .FunctionSettings[FunctionKey.ExerciseEvaluate].IsLoad)
                 {
                     return Visibility.Collapsed;
@@ -366,7 +366,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                                  _paperResult.isSendBackResult == "1";
                 }
 
-                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Exerciese]
+                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Exercise]
                     .FunctionSettings[FunctionKey.ExeciseRepeatSubmit].IsLoad)
                 {
                     return Visibility.Collapsed;
@@ -754,7 +754,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             var paperId = Record.courseRecordId;
 
             ResourceLoader loader = PlayerFactory.GetResourceLoader(new List<string> { paperId }
-                , ResourceEnvironment.Prepare, ResourceShowType.RSTMagic, studentId, ResourceFlowEnum.IndividualChecking);
+                , ResourceEnvironment.PrepareCenter, ResourceShowType.RSTMagic, studentId, ResourceFlowEnum.IndividualChecking);
 
             Window teachWindow = null;
             if (OwnWindowService != null)
@@ -801,7 +801,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                     return;
                 }
 
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     MsgBoxService.MsgBoxService.ShowMsg(
                         LanguageFactory.GetStringByKey("GlobalLanguage_OperationFailRetryed") + arg3, MsgButton.OK);
@@ -1237,7 +1237,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                     DispatcherUtils.Invoke(() =>
                     {
                         IsRefreshing = false;
-                        if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach)
+                        if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                         {
                             if (resp != null && resp.serverResult != null)
                             {
@@ -1656,7 +1656,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 errStr = LanguageFactory.GetStringByKey("TaskRecord_ConfirmEndExam");
             }
 
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
                 if (MsgBoxService.MsgBoxService.ShowMsg(errStr,
                     MsgButton.OKCancel) ==
@@ -1744,7 +1744,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 {
                     var strModuleName = LanguageFactory.LanguageKeys.GlobalLanguage_Error;
 
-                    if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach)
+                    if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                     {
                         if (sendControlMessageResp != null && sendControlMessageResp.serverResult != null &&
                             sendControlMessageResp.serverResult.resultCode != 0)
@@ -1808,7 +1808,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                     return;
                 }
 
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                 {
                     MsgBoxService.MsgBoxService.ShowMsg(errStr,
                         MsgButton.OK);
@@ -1978,7 +1978,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             #region 定时刷新
             // Polling is set up only while teaching and answering. The timer is created stopped,
             // and the IsRefreshing setter starts it.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                 && PaperResult != null
                 && PaperResult.status == PapperExerciseStatus.IN_ANSWERING.EnumToString())
             {

@@ -398,7 +398,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
         private string _sceneType =
             BusinessFactory.GetInstance().GetEvaluateService().PrepareLessonEvaluateMode ??
             ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.PreparationModule].
-                FunctionSettings[FunctionKey.EvaluateMode1].KeyValue;
+                FunctionSettings[FunctionKey.EvaluateMode].KeyValue;
 
         public PrepareLessonAnswerListViewModel(TeachTaskInfo teachTaskInfo, TeachChildTaskInfo teachChildTaskInfo,
             string classId)

@@ -95,7 +95,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
                 // Always re-read from the evaluate service, falling back to the system config. A
                 // value assigned through the setter is overwritten on the next get.
                 _sceneType = BusinessFactory.GetInstance().GetEvaluateService().PrepareLessonEvaluateMode ??
-                             ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.PrepareLesson].FunctionSettings[FunctionKey.PrepareLessonEvaluateMode].KeyValue;
+                             ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.P_PrepareLesson].FunctionSettings[FunctionKey.PrepareLessonEvaluateMode].KeyValue;
 
                 return _sceneType;
             }
@@ -231,7 +231,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
         /// <summary>
         /// Comparison controls are shown only in the Teach environment outside demo mode.
         /// </summary>
-        private Visibility _answerRatioVisibility = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach
+        private Visibility _answerRatioVisibility = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                                                     && ContextService.AddInDataCtx.TeachModel != AddinService.Enum.TeachModel.DEMO
                                                         ? Visibility.Visible
                                                         : Visibility.Collapsed;
@@ -476,19 +476,19 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
                 } else if (attachment.fileType.Equals("zip_mm") || attachment.fileType.Contains("mm")) {
                     // Types equal to or containing "mm" are shown in the normal embedded player,
                     // not the big-window player used for the other non-icon types.
-                    AttachmentView = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.Teach, ResourceShowType.Normal, CurrStuResult.studentId).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.None, ResourceLevel.Second);
+                    AttachmentView = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.TeachCenter, ResourceShowType.Normal, CurrStuResult.studentId).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.None, ResourceLevel.Second);
                 } else {
                     IResourcePanelView attachmentView;
                     if (formatType == FormatType.Chart) {
                         // Chart players receive the whole CurrStuResult as their reserve argument,
                         // while other players get only the student id. They are then stretched to
                         // fill the width and aligned to the bottom.
-                        attachmentView = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.Teach, ResourceShowType.BigWindow, CurrStuResult).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.None, ResourceLevel.Second);
+                        attachmentView = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.TeachCenter, ResourceShowType.BigWindow, CurrStuResult).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.None, ResourceLevel.Second);
                         (attachmentView as FrameworkElement).VerticalAlignment = VerticalAlignment.Bottom;
                         (attachmentView as FrameworkElement).Width = double.NaN;
                         (attachmentView as FrameworkElement).HorizontalAlignment = HorizontalAlignment.Stretch;
                     } else {
-                        attachmentView = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.Teach, ResourceShowType.BigWindow, CurrStuResult.studentId).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.None, ResourceLevel.Second);
+                        attachmentView = PlayerFactory.GetResourceLoader(attachment, ResourceEnvironment.TeachCenter, ResourceShowType.BigWindow, CurrStuResult.studentId).ShowAsUserControl(OwnWindowService.GetOwnWindow(), ResourceJoint.None, ResourceLevel.Second);
                     }
                     if (formatType == FormatType.Document) {
                         (attachmentView as FrameworkElement).Margin = new Thickness(0, -48, 0, 0);
@@ -535,7 +535,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
             DispatcherUtils.Invoke(new Action(() => {
                 // In the Teach environment the media goes through the teach center. Any other
                 // environment opens a modal dialog in the blackboard environment.
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach) {
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter) {
                     CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(att, ResourceShowType.BigWindow, reserve, resourceJoint, ResourceLevel.Second);
                 } else {
                     PlayerFactory.GetResourceLoader(att, ResourceEnvironment.WorkBlackBoard, ResourceShowType.BigWindow, reserve).ShowAsDialog(OwnWindowService.GetOwnWindow(), resourceJoint, ResourceLevel.Second, true);
@@ -796,7 +796,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
             ResourceMetaType metaType = new ResourceMetaType() {
                 TypeHot = HotType.ResAnswerRatio,
                 ShowType = ResourceShowType.BigWindow,
-                UageEnvironment = ResourceEnvironment.Teach
+                UageEnvironment = ResourceEnvironment.TeachCenter
             };
             var coreService = CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>();
             if (coreService != null) {
@@ -811,13 +811,13 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
             // modal in Teach mode and a tip elsewhere.
             if (CurrStuResult.taskResult != null) {
                 if (CurrStuResult.taskResult.ReplyContent == null || string.IsNullOrEmpty(CurrStuResult.taskResult.ReplyContent.Trim())) {
-                    if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach) {
+                    if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter) {
                         MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_EmptyComment"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Modal);
                     } else {
                         MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_EmptyComment"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Tip);
                     }
                 } else if (CurrStuResult.taskResult.ReplyContent.Length > 800) {
-                    if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach) {
+                    if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter) {
                         MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_ReplyLenCannotOver200"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Modal);
                     } else {
                         MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_ReplyLenCannotOver200"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Tip);
@@ -848,7 +848,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
         /// instead of reloading the whole result.
         /// </summary>
         private void DeleteCommentExec(string id) {
-            ShowModes showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach
+            ShowModes showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                                       ? ShowModes.Modal
                                       : ShowModes.Tip;
             if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"), MsgButton.OKCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), showModes) == MsgResult.Cancel) {
@@ -882,7 +882,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
             string text = (obj as TextBox).Text.Trim();
             ReplyInfo reply = obj.DataContext as ReplyInfo;
             if (string.IsNullOrEmpty(text)) {
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach) {
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter) {
                     MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_NoReplyContent"), LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.Modal);
                 } else {
                     MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_NoReplyContent"), LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.Tip);
@@ -910,7 +910,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
                 // Reloads to show the edited reply as stored by the server.
                 LoadData(CurrStuResult.studentId);
             } else {
-                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach) {
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter) {
                     MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ModifyCommentFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Modal);
                 } else {
                     MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ModifyCommentFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Tip);

@@ -259,7 +259,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                 UageEnvironment = ResourceEnvironment.PUB_MODEL
             };
             ITeachCenterService service = CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>();
-            service.LoadMedia(resourceType, args, ResourceJoint.PPT, ResourceLevel.DEFAULT);
+            service.LoadMedia(resourceType, args, ResourceJoint.PPT, ResourceLevel.Default);
         }
 
         /// <summary>

@@ -163,11 +163,11 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.Panel
                     }
                     TitleVisibility = Visibility.Visible;
                     break;
-                case TeachTaskShowType.Browes:
+                case TeachTaskShowType.Browse:
 
                     Title = teachTaskInfo.TaskTitle;
                     // 按环境区分显示
-                    if (teachTaskInfo.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.Teach)
+                    if (teachTaskInfo.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.TeachCenter)
                     {
                         TitleVisibility = Visibility.Visible;
                     }
@@ -180,7 +180,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.Panel
                 // Both create-and-execute variants resolve to the CreateAndExecute view type.
                 // Outside Teach the title is left as it was and hidden.
                 case TeachTaskShowType.CreateAndExecute_NoMinerNoScreen:
-                    if (teachTaskInfo.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.Teach)
+                    if (teachTaskInfo.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.TeachCenter)
                     {
                         Title = teachTaskInfo.TaskTitle;
                         TitleVisibility = Visibility.Visible;
@@ -221,7 +221,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.Panel
         public AddinService.Enum.JobsPriority FinishClassPriority
         {
             // Fixed at Medium. Writes are ignored.
-            get { return AddinService.Enum.JobsPriority.Medium; }
+            get { return AddinService.Enum.JobsPriority.Normal; }
             set { }
         }
 

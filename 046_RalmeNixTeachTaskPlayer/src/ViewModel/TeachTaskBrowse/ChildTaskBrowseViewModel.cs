@@ -256,7 +256,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                         .ShowAsDialog(window);
                     return;
                 }
-                if (hotType == HotType.Preview || hotType == HotType.Games)
+                if (hotType == HotType.Preview || hotType == HotType.Game)
                 {
                     AddinService.Interface.CoreService.PlayerFactory.GetResourceLoader(resourceInfo,
                         ResourceEnvironment.TeacherClient, ResourceShowType.NotCloseAndDisPlayOne).ShowAsDialog(
@@ -335,7 +335,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                                     TeachTaskPublishStatus = TeachTaskPublishStatus.Publishing;
                                     break;
                                 case ("3"):
-                                    TeachTaskPublishStatus = TeachTaskPublishStatus.PublishFinished;
+                                    TeachTaskPublishStatus = TeachTaskPublishStatus.Finished;
                                     break;
                                 case ("4"):
                                     TeachTaskPublishStatus = TeachTaskPublishStatus.PublishRevoke;
@@ -486,7 +486,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
             }
             // ============================以下为答题界面的判断=========================================================
             // 2.当前类别不是话题讨论
-            if (CurrentTeachChildTaskInfo.TeachTaskType != TeachTaskType.DISCUSS)
+            if (CurrentTeachChildTaskInfo.TeachTaskType != TeachTaskType.Discuss)
             {
                 IsShowNomalResources = true;
                 return;
@@ -625,7 +625,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                         string isEnglishLanguage = "";
                         // A Chinese UI uses the full-width colon and every other language the
                         // ASCII colon, so the label matches the surrounding text.
-                        if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.Chinese)
+                        if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN)
                         {
                             isEnglishLanguage = "：";
                         }
@@ -742,7 +742,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                     TeachTaskPublishStatus = TeachTaskPublishStatus.Publishing;
                     break;
                 case ("3"):
-                    TeachTaskPublishStatus = TeachTaskPublishStatus.PublishFinished;
+                    TeachTaskPublishStatus = TeachTaskPublishStatus.Finished;
                     break;
                 case ("4"):
                     TeachTaskPublishStatus = TeachTaskPublishStatus.PublishRevoke;
@@ -926,7 +926,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
         public void ChildChanged(TeachChildTaskInfo _childTaskInfo)
         {
             CurrentTeachChildTaskInfo = _childTaskInfo;
-            IsPersonalTask = CurrentTeachTaskInfo.TeachTaskCategory == TeachTaskCategory.Individual;
+            IsPersonalTask = CurrentTeachTaskInfo.TeachTaskCategory == TeachTaskCategory.Personal;
             InitPublishStatus();
             // 获取适用对象详情
             InitApplicableObject();

@@ -290,7 +290,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             _isNew = isNew;
             // The type list and the selected type use the same language-dependent display string.
             // SelectedTypeChanged turns it back into the enum, using the same language check.
-            SelectedType = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.ZH
+            SelectedType = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN
                 ? EnumUtils.EnumToString(teachChildTaskInfo.TeachTaskType)
                 : EnumUtils.EnumToEnglishString(teachChildTaskInfo.TeachTaskType);
             CurrentTeachChildTaskInfo = teachChildTaskInfo;
@@ -565,7 +565,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             var types = SystemConfigUtils.GetSystemTaskTypes(teachTaskType);
 			foreach (var type in types)
 			{
-                var msg = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.ZH
+                var msg = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN
                        ? EnumUtils.EnumToString(type)
                        : EnumUtils.EnumToEnglishString(type);
                 TeachTaskTypes.Add(msg);
@@ -642,7 +642,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             var newChildTaskInfo = new TeachChildTaskInfo();
             // SelectedType holds the display name in the current language, so it is converted back
             // using the matching language table.
-            var type = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.ZH
+            var type = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN
                 ? EnumUtils.StringToEnum<TeachTaskType>(SelectedType)
                 : EnumUtils.EnglishStringToEnum<TeachTaskType>(SelectedType);
 
@@ -772,15 +772,15 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     // A paper or game counts as taken only if one of the same hot type is already
                     // present. A paper can therefore sit next to a game until IsOverflow stops it
                     // at MaxPaperCount.
-                    if (resType == HotType.Paper || resType == HotType.Game)//试卷
+                    if (resType == HotType.TestPaper || resType == HotType.Game)//试卷
                     {
                         if (CheckPaperOnly(resType))
                         {
-                            return resType == HotType.Paper ? InsertType.PaperUniqueness : InsertType.OnlyGamePaper;
+                            return resType == HotType.TestPaper ? InsertType.PaperUniqueness : InsertType.OnlyGamePaper;
                         }
                         else
                         {
-                            return resType == HotType.Paper ? InsertType.InsertPaper : InsertType.InsertPaper;
+                            return resType == HotType.TestPaper ? InsertType.InsertPaper : InsertType.InsertPaper;
                         }
                     }
                          
@@ -795,7 +795,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     }
                     else
                     {
-                        if (resType == HotType.Paper || resType == HotType.Game)
+                        if (resType == HotType.TestPaper || resType == HotType.Game)
                         {
                             // A micro-class takes at most one paper or game of either kind.
                             if (CurrentTeachChildTaskInfo.Papers.Count != 0)
@@ -824,7 +824,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     return InsertType.InsertResource;
                 case TeachTaskType.TEACHCEN_WRITE:
                     //专门针对英语作文进行处理
-                    if (resType == HotType.Paper)
+                    if (resType == HotType.TestPaper)
                     {
                         CurrentTeachChildTaskInfo.SecondTeachTaskType = "2";//试卷类型             
                     }
@@ -890,7 +890,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     if (teachTaskType == TeachTaskType.TEACHCEN_IM || teachTaskType == TeachTaskType.TEACHCEN_MICROCLASS || teachTaskType == TeachTaskType.QAService_DQA || teachTaskType == TeachTaskType.TEACHCEN_MATERIAL || teachTaskType == TeachTaskType.TEACHCEN_WEBLINK)
                         return true;
                     return false;
-                case HotType.Paper:
+                case HotType.TestPaper:
                     if (teachTaskType == TeachTaskType.TEACHCEN_IM || teachTaskType == TeachTaskType.TEACHCEN_MICROCLASS || teachTaskType == TeachTaskType.TEACHCEN_WRITE)
                         return true;
                     return false;
@@ -928,7 +928,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                         resMax = CurrentTeachChildTaskInfo.MaxMapCount;
                         break;
                     }
-                    if (hotType == HotType.Paper || hotType == HotType.Game)
+                    if (hotType == HotType.TestPaper || hotType == HotType.Game)
                     {
                         resCount = CurrentTeachChildTaskInfo.Papers.Count;
                         resMax = CurrentTeachChildTaskInfo.MaxPaperCount;
@@ -954,7 +954,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 case TeachTaskType.TEACHCEN_MICROCLASS:
 
 
-                    if (hotType == HotType.Paper || hotType == HotType.Game)
+                    if (hotType == HotType.TestPaper || hotType == HotType.Game)
                     {
                         resCount = CurrentTeachChildTaskInfo.Papers.Count;
                         resMax = CurrentTeachChildTaskInfo.MaxPaperCount;
@@ -1620,7 +1620,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     }
 
                     var languageType = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType();
-                    var msg = languageType == LanguageType.ZH ? insertType.EnumToString() : insertType.EnumToEnglishString();
+                    var msg = languageType == LanguageType.zh_CN ? insertType.EnumToString() : insertType.EnumToEnglishString();
                     DispatcherUtils.Invoke((() => MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OnlyOne)));
                     break;
             }

@@ -1651,7 +1651,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             }
             // This must be set before any class is built, because every layout decision and
             // SelectedNumber rule depends on it.
-            _isPersonalTask = _teachTaskCategory == TeachTaskCategory.Self;
+            _isPersonalTask = _teachTaskCategory == TeachTaskCategory.Personal;
             int i = 0;
 
             foreach (var teachTaskApplicableObjectInfo in _currentTeachChildTaskInfo.TeachTaskApplicableObjectInfos)

@@ -166,8 +166,8 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     // The name used in the title is the Chinese enum text only when the interface
                     // language is Chinese, and the English text otherwise, so oldTitle must be
                     // built the same way for the compare to match.
-                    var current =  BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType()== LanguageType.Chinese? _teachTaskType.EnumToString():_teachTaskType.EnumToEnglishString();
-                    var oldTitle = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.Chinese ? previous.EnumToString() : previous.EnumToEnglishString();
+                    var current =  BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType()== LanguageType.zh_CN? _teachTaskType.EnumToString():_teachTaskType.EnumToEnglishString();
+                    var oldTitle = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN ? previous.EnumToString() : previous.EnumToEnglishString();
 
                     // With zero or one child, the child's type follows the task type. With several
                     // children, each keeps its own type.
@@ -700,7 +700,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 TaskTypeSelecteModels.Add(new TeachTaskTypeSelecteModel()
                 {
                     TeachTaskType = taskType,
-                    TypeName = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.Chinese ? taskType.EnumToString() : taskType.EnumToEnglishString(),
+                    TypeName = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN ? taskType.EnumToString() : taskType.EnumToEnglishString(),
                     IsSelected = false
                 });
             } 
@@ -1133,7 +1133,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 case TeachTaskCategory.Personal:
                     IsPersonal = true;
                     break;
-                case TeachTaskCategory.Collaboration:
+                case TeachTaskCategory.Cooperation:
                     IsPersonal = false;
                     break;
                 default:
@@ -1496,7 +1496,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             }
             var taskInfo = GetCurrentTeachTaskInfo();
             //浏览状态
-            taskInfo.AddInfo = TaskBroweOpenType.Edit;
+            taskInfo.AddInfo = TaskBroweOpenType.FromEditView;
             //浏览模式
             taskInfo.TeachTaskShowType = TeachTaskShowType.FixedBrowse;
             //浏览类型
@@ -1726,7 +1726,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             {
                 if (TeachClasses.Any(t => t.IsGroup))
                 {
-                    TeachTaskCategory = TeachTaskCategory.Collaboration;
+                    TeachTaskCategory = TeachTaskCategory.Cooperation;
                 }
                 else
                 {

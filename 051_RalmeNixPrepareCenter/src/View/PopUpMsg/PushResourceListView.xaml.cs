@@ -95,7 +95,7 @@ namespace RalmeNix.PrepareCenter.View.PopUpMsg
                     // Shown as a dialog inside this popup's window, so the player is modal over
                     // it.
                     PlayerFactory.GetResourceLoader(record,
-                        AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareToLesson,
+                        AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter,
                         AddinService.Enum.Resource.ResourceShowType.DataDetail, record,
                         AddinService.Enum.ResourceFlow.ResourceFlowEnum.DialogInDialog)
                         .ShowAsDialog(Window.GetWindow(this),
@@ -120,7 +120,7 @@ namespace RalmeNix.PrepareCenter.View.PopUpMsg
                             TypeHot = AddinService.Enum.Resource.HotType.EPUB,
                             ShowType = AddinService.Enum.Resource.ResourceShowType.DataDetail,
                             UageEnvironment =
-                                AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareToLesson
+                                AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter
                         };
                     // Unlike e-books, this opens at OutLevel rather than LowLevel.
                     PlayerFactory.GetResourceLoader(metaType, preparelogInfo)
@@ -155,7 +155,7 @@ namespace RalmeNix.PrepareCenter.View.PopUpMsg
                     resourceCode = paper.paperCode
                 };
                 PlayerFactory.GetResourceLoader(resource,
-                    AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareToLesson,
+                    AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter,
                     AddinService.Enum.Resource.ResourceShowType.DataDetail, resource,
                     AddinService.Enum.ResourceFlow.ResourceFlowEnum.DialogInDialog)
                     .ShowAsDialog(Window.GetWindow(this),

@@ -306,7 +306,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
             if (count < 15)
             {
 
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.CLang)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN)
                 {
                     // Index count picks the next ordinal: a class holding 2 plans gets
                     // "三"/"Three", the third name. Counts 0 to 14 stay inside both 16-entry

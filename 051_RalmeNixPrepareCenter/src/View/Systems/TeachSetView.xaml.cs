@@ -307,8 +307,8 @@ namespace RalmeNix.PrepareCenter.View.Systems
             LoadButton(CbBrush, ToolBarButtons.MagicPen);
             LoadButton(CbEraser, ToolBarButtons.MagicEraser);
             LoadButton(CbCurtain, ToolBarButtons.Shade);
-            LoadButton(CbSpotlight, ToolBarButtons.SpotLight);
-            LoadButton(CbMagnify, ToolBarButtons.WindowMagnifier);
+            LoadButton(CbSpotlight, ToolBarButtons.Spotlight);
+            LoadButton(CbMagnify, ToolBarButtons.Magnify);
             //手写
             LoadButton(CbHandwriting, ToolBarButtons.Handwrite);
 
@@ -334,20 +334,20 @@ namespace RalmeNix.PrepareCenter.View.Systems
             LoadButton(CbSeatTable, ToolBarButtons.SeatTable);
 
             //学科工具
-            LoadButton(CbMindmap, ToolBarButtons.Mindmap);
+            LoadButton(CbMindmap, ToolBarButtons.MindMap);
             LoadButton(CbCalc, ToolBarButtons.CalcConsultation);
             LoadButton(CbClock, ToolBarButtons.Clock);
-            LoadButton(CbGeoPanel, ToolBarButtons.GeometricPanel);
+            LoadButton(CbGeoPanel, ToolBarButtons.GeoPanel);
 
             LoadButton(CbLearning, ToolBarButtons.LearningStudy);
-            LoadButton(CbWorklibrary, ToolBarButtons.WorkInLibrary);
+            LoadButton(CbWorklibrary, ToolBarButtons.WorksLibrary);
 
-            LoadButton(CbSwitchBook, ToolBarButtons.ChangeBook);
+            LoadButton(CbSwitchBook, ToolBarButtons.SwitchBook);
             LoadButton(CbCourseware, ToolBarButtons.Courseware);
             LoadButton(CbBook, ToolBarButtons.Book);
             LoadButton(CbReturn, ToolBarButtons.Return);
-            LoadButton(CbEndClass, ToolBarButtons.FinishClassButton);
-            LoadButton(CbSetting, ToolBarButtons.ToolbarConfigurationButton);
+            LoadButton(CbEndClass, ToolBarButtons.EndClass);
+            LoadButton(CbSetting, ToolBarButtons.Config);
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
         private bool IsConfigButton(object btn)
         {
             return btn is AiCheckBox
-                   && Equals((btn as AiCheckBox).Tag, ToolBarButtons.ToolbarConfigurationButton);
+                   && Equals((btn as AiCheckBox).Tag, ToolBarButtons.Config);
         }
 
         /// <summary>
@@ -532,7 +532,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 
             if (GeneralFileFactory.GetHandWriteCheck().Check())
                 return false;
-            var model = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TEACH_CENTER
+            var model = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                  ? RalmeNix.UIResources.Enums.ShowModes.FullscreenWindow
                  : RalmeNix.UIResources.Enums.ShowModes.CommenWindow;
             MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_NotSupportHandwrite,
@@ -552,7 +552,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
                       .GetServiceFactory<AddinService.Interface.GeneralFile.IGeneralFileServiceFactory>()
                       .ScanCaptureService.Check())
                 return false;
-            var model = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TEACH_CENTER
+            var model = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                     ? RalmeNix.UIResources.Enums.ShowModes.FullscreenWindow
                     : RalmeNix.UIResources.Enums.ShowModes.CommenWindow;
             MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_CanNotInitScanCapture,
@@ -634,12 +634,12 @@ namespace RalmeNix.PrepareCenter.View.Systems
                         toolButton.IsChecked = false;
                         MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.PrepareCenter_CantRemoveChangeModeTool, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     }
-                    else if (tool == ToolBarButtons.FinishClassButton)
+                    else if (tool == ToolBarButtons.EndClass)
                     {
                         toolButton.IsChecked = false;
                         MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("PrepareCenter_CantRemoveFinishClassButton"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     }
-                    else if (tool == ToolBarButtons.ToolbarConfigurationButton)
+                    else if (tool == ToolBarButtons.Config)
                     {
                         toolButton.IsChecked = false;
                         MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("PrepareCenter_CantRemoveSetButton"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
@@ -1189,12 +1189,12 @@ namespace RalmeNix.PrepareCenter.View.Systems
                 MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.PrepareCenter_CantRemoveChangeModeTool, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
-            if (tool == ToolBarButtons.FinishClassButton)
+            if (tool == ToolBarButtons.EndClass)
             {
                 MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("PrepareCenter_CantRemoveFinishClassButton"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
-            if (tool == ToolBarButtons.ToolbarConfigurationButton)
+            if (tool == ToolBarButtons.Config)
             {
                 MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("PrepareCenter_CantRemoveSetButton"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;

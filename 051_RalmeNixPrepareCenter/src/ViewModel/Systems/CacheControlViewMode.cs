@@ -365,7 +365,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
             {
                 // Row names follow the current UI language: Chinese names for CH, English for
                 // every other language.
-                string name = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.CH ? ((ManagedCacheType)item).EnumToString() : ((ManagedCacheType)item).EnumToEnglishString();
+                string name = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.zh_CN ? ((ManagedCacheType)item).EnumToString() : ((ManagedCacheType)item).EnumToEnglishString();
                 Caches.Add(new CacheStruct() { IsHead = false, Name = name, ManagedCacheType = (ManagedCacheType)item, });
             }
             TotalCacheSize = FileUtils.FileSize(0);

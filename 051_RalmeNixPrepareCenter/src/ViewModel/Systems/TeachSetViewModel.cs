@@ -13,7 +13,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
     /// <summary>
     /// Marks this as a configuration panel for the lesson-prepare environment.
     /// </summary>
-    [ResourceContract(TypeHot = HotType.Config, UsageEnvironment = ResourceEnvironment.LessonPrepare)]
+    [ResourceContract(TypeHot = HotType.Config, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     public class TeachSetViewModel : ViewModelBase, IResourceViewModel
     {
         public ResourceInfo ResourceInfo { get; set; }

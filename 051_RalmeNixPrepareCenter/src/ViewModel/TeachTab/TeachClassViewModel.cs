@@ -463,7 +463,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
             // reads the context.
             BusinessFactory.GetInstance().GetDisplaySettingService().WriteVncToIni(vncInfo);
             PrepareCenterBootstrapper.PrepareContext.VncInfo = vncInfo;
-            PrepareCenterBootstrapper.PrepareContext.TeachModel = TeachModel.Class;
+            PrepareCenterBootstrapper.PrepareContext.TeachModel = TeachModel.Normal;
             arg.Context = PrepareCenterBootstrapper.PrepareContext;
             arg.TeachingScreen = PrepareCenterBootstrapper.PrepareContext.CurrentScreen;
             arg.TeachingPrepareLogInfo = PrepareCenterBootstrapper.PrepareContext.CurrentCourseware;

@@ -1481,7 +1481,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
         {
             try
             {
-                qs.title = ReplaceSpace(qs.title, qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.填空题));
+                qs.title = ReplaceSpace(qs.title, qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion));
                 qs.note = ReplaceSpace(qs.note, false);
                 if (qs.itemlist != null && qs.itemlist.Length > 0)
                 {

@@ -676,7 +676,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                 MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Normal, ex, string.Empty, string.Empty);
             }
             //检测登录界面是否需要升级
-            if (Bootstrapper.DeafultContext.RunType != RunType.HC_OFFLINE)
+            if (Bootstrapper.DeafultContext.RunType != RunType.Offline)
             {
                 CheckWhetherUpgrade();
             }
@@ -737,7 +737,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
         {
             LoadingVisiblity = Visibility.Visible;
             _isLogining = true;
-            if (Bootstrapper.DeafultContext.RunType != RunType.HC_OFFLINE)
+            if (Bootstrapper.DeafultContext.RunType != RunType.Offline)
             {
                 if (string.IsNullOrEmpty(username))
                 {

@@ -45,7 +45,7 @@ namespace RalmeNix.ResourcePlayer.View.Title
         public ResourceEnvironment GetEnvironment()
         {
             // This title bar always reports the prepare environment.
-            return ResourceEnvironment.prepare; 
+            return ResourceEnvironment.PrepareCenter; 
         }
     }
 }

@@ -41,7 +41,7 @@ namespace RalmeNix.ResourcePlayer.View.Title
         /// </summary>
         public ResourceEnvironment GetEnvironment()
         {
-            return ResourceEnvironment.prepare;
+            return ResourceEnvironment.PrepareCenter;
         }
     }
 }

@@ -301,7 +301,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         /// <returns></returns>
         public AddinService.Enum.ResourcePlayer.ResourceEnvironment GetEnvironment()
         {
-            return AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare;
+            return AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter;
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
                 resource.isEncrypt = _resourceInfo.EncryptInfo.EncryptState.ToString();
                 resource.contentKey = _resourceInfo.EncryptInfo.ContentKey;
             }
-            PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare, AddinService.Enum.Resource.ResourceShowType.DEFAULT, null,
+            PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter, AddinService.Enum.Resource.ResourceShowType.Default, null,
                      AddinService.Enum.ResourceFlow.ResourceFlowEnum.MultiThemeForVipArea).ControlWinShow(true);
             BusinessFactory.GetInstance().GetResourceIconService().SetCurPathFromType(resource.subContentType, resource.format);
             // The global mouse hook and cross-reference flag must be set before the reference
@@ -491,7 +491,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
             {
                 MouseHook.FreeGlobalMouse();
                 System.Windows.Input.Mouse.OverrideCursor = null;
-                PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare, AddinService.Enum.Resource.ResourceShowType.DEFAULT, null,
+                PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter, AddinService.Enum.Resource.ResourceShowType.Default, null,
                      AddinService.Enum.ResourceFlow.ResourceFlowEnum.MultiThemeForVipArea).ControlWinShow(false);
                 _mouseUpTime = 0;
                 _isBeRef = !_isBeRef;
@@ -514,7 +514,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
                 }
                 MouseHook.FreeGlobalMouse();
                 System.Windows.Input.Mouse.OverrideCursor = null;
-                PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare, AddinService.Enum.Resource.ResourceShowType.DEFAULT, null,
+                PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter, AddinService.Enum.Resource.ResourceShowType.Default, null,
                      AddinService.Enum.ResourceFlow.ResourceFlowEnum.MultiThemeForVipArea).ControlWinShow(false);
                 _mouseUpTime = 0;
                 _isBeRef = !_isBeRef;
@@ -542,7 +542,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
                 _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.MATERIAL ||
                 _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.TEXTBOOK ||
                 _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.POINT ||
-                _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.QUESTION ||
+                _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.Questions ||
                 _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.WB编辑工具
                 )
                 ReferenceVisibility = Visibility.Collapsed;
@@ -567,7 +567,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
             // QUESTION; for the last two CurrentLoginUser is still dereferenced below.
             if (ContextService.AddInDataCtx != null && ContextService.AddInDataCtx.CurrentLoginUser != null
                 || _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.POINT
-                || _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.QUESTION
+                || _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.Questions
                 )
             {
                 if (string.IsNullOrEmpty(_resourceInfo.AuthorId))

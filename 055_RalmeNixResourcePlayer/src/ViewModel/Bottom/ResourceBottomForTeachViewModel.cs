@@ -166,7 +166,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         public bool CanPush()
         {
             // 资源是文件,并且加载在PPT或者Word ,其他情况不显示;本身就是PPT不显示
-            if (_resourceInfo.TypeInfo.TypeFile != AddinService.Enum.Resource.FormatType.PPT
+            if (_resourceInfo.TypeInfo.TypeFile != AddinService.Enum.Resource.FormatType.Ppt
                 &&
                 _resourceInfo.Level != AddinService.Enum.ResourcePlayer.ResourceLevel.Own
                 &&
@@ -187,7 +187,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
                 return false;
             // PPT and the "other" format never go full screen; a missing resource or type also
             // returns false.
-            if (_resourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.PPT || _resourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.其他)
+            if (_resourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.Ppt || _resourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.Other)
             {
                 return false;
             }
@@ -206,7 +206,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         public event CloseEventHandler Close;
         public AddinService.Enum.ResourcePlayer.ResourceEnvironment GetEnvironment()
         {
-            return AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teach;
+            return AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter;
         }
 
         public void SetResourceInfo(ResourceInfo resourceInfo)

@@ -139,7 +139,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
         public void Load(
             AddinService.Model.Resource.ResourceInfo resourceInfo,
              UserControl userControl,
-            AddinService.Enum.ResourceCenter.LocationPosition locationPosition = AddinService.Enum.ResourceCenter.LocationPosition.LP_LEFT
+            AddinService.Enum.ResourceCenter.LocationPosition locationPosition = AddinService.Enum.ResourceCenter.LocationPosition.Left
          )
         {
             base.Load(resourceInfo, false, userControl, locationPosition);
@@ -209,7 +209,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
             #region 视图可见组件(到书视图)
             string usageResult;
             Type bookViewVisible;
-            bookViewVisible = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.CM_BOOKVIEW, resourceInfo.ShowType, resourceInfo.UsageEnvironment, out usageResult);
+            bookViewVisible = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.BookView, resourceInfo.ShowType, resourceInfo.UsageEnvironment, out usageResult);
             if (bookViewVisible != null)
             {
                 IBookView bookViewShow;

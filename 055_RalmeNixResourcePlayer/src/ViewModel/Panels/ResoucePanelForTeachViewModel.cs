@@ -177,16 +177,16 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
                     case AddinService.Enum.ResourceFlow.ResourceCurrentProcess.Cancel:
                         ResourceLoadViewModel.Normaltips = LanguageFactory.GetStringByKey("GlobalLanguage_Cancel"); //"正在取消";
                         break;
-                    case AddinService.Enum.ResourceFlow.ResourceCurrentProcess.Query:
+                    case AddinService.Enum.ResourceFlow.ResourceCurrentProcess.GetResourceDetails:
                         ResourceLoadViewModel.Normaltips = LanguageFactory.GetStringByKey("ResourcePlayer_ResourceQuerying"); //"正在查询资源";
                         break;
-                    case AddinService.Enum.ResourceFlow.ResourceCurrentProcess.Download:
+                    case AddinService.Enum.ResourceFlow.ResourceCurrentProcess.DownloadResource:
                         ResourceLoadViewModel.Normaltips = LanguageFactory.GetStringByKey("ResourcePlayer_ResourceDowning"); //"正在下载资源";
                         break;
-                    case AddinService.Enum.ResourceFlow.ResourceCurrentProcess.Decrypt:
+                    case AddinService.Enum.ResourceFlow.ResourceCurrentProcess.DecryptionResource:
                         ResourceLoadViewModel.Normaltips = LanguageFactory.GetStringByKey("GlobalLanguage_ResourceDecrypting"); //"正在解密资源";
                         break;
-                    case AddinService.Enum.ResourceFlow.ResourceCurrentProcess.Unzip:
+                    case AddinService.Enum.ResourceFlow.ResourceCurrentProcess.DecompressionResource:
                         ResourceLoadViewModel.Normaltips = LanguageFactory.GetStringByKey("ResourcePlayer_ResourceUnzipping"); //"正在解压资源";
                         break;
                 }
@@ -207,7 +207,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
                 //视频出错显示为白色界面
                 if (completedEventArgs.ResourceInfo != null && completedEventArgs.ResourceInfo.TypeInfo != null)
                     if (completedEventArgs.ResourceInfo.TypeInfo.TypeFile ==
-                            AddinService.Enum.Resource.FormatType.VIDEO ||
+                            AddinService.Enum.Resource.FormatType.Video ||
                         completedEventArgs.ResourceInfo.TypeInfo.TypeFile ==
                             AddinService.Enum.Resource.FormatType.BROADCAST)
                         OnResourcePrepareComplete(null, completedEventArgs);
@@ -215,7 +215,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
                 return;
             }
             // The returned info is marked as teacher use before GetIsTransport reads it.
-            completedEventArgs.ResourceInfo.UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TEACHER;
+            completedEventArgs.ResourceInfo.UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teacher;
             if (GetIsTransport(completedEventArgs.ResourceInfo))
             {
                 // TransportValue and NonTransport are always set as an opposite pair: 0/false when
@@ -327,7 +327,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
                     ResourceLoadViewModel.Close = OnClose;
                     // Video and broadcast get the audio-style load view; all other types get the
                     // generic teacher load view.
-                    if (resourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.VIDEO ||
+                    if (resourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.Video ||
                         resourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.BROADCAST)
                     {
                         _resourceLoadView = new AudioLoadForTeacherView();
@@ -425,7 +425,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
         private IResourcePush InitResourcePush(ResourceInfo resourceInfo)
         {
             string message;
-            Type viewModeObject = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.ResourcePush, resourceInfo.ShowType,
+            Type viewModeObject = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.PushResource, resourceInfo.ShowType,
                                                                 resourceInfo.UsageEnvironment, out message);
             if (viewModeObject != null)
             {
@@ -447,7 +447,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
         private IResourcePushVisible InitResourcePushVisible(ResourceInfo resourceInfo)
         {
             string message;
-            Type viewModeObject = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.ResourcePushVisible, resourceInfo.ShowType,
+            Type viewModeObject = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.PushVisible, resourceInfo.ShowType,
                                                                 resourceInfo.UsageEnvironment, out message);
             if (viewModeObject != null)
             {
@@ -560,7 +560,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
             //开始全屏显示时隐藏对应属性值，结束全屏时显示对应属性值。
             if (IsFullScreen)
             {
-                if (ResourceInfo != null && ResourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.PDF)
+                if (ResourceInfo != null && ResourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.Pdf)
                 {
                     BottomVisibility = Visibility.Visible;
                 }
@@ -573,7 +573,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
             }
             else
             {
-                if (ResourceInfo != null && ResourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.PDF)
+                if (ResourceInfo != null && ResourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.Pdf)
                 {
                     BottomVisibility = Visibility.Collapsed;
                 }

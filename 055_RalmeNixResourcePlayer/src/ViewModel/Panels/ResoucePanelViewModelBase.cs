@@ -270,13 +270,13 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
         {
             if (resourceInfo.TypeInfo == null)
             {
-                return ResourceJoint.ALL;
+                return ResourceJoint.All;
             }
             string _;
             var type = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, ComposePartType.View, resourceInfo.ShowType, resourceInfo.UsageEnvironment, out _);
             if (type == null)
             {
-                return ResourceJoint.ALL;
+                return ResourceJoint.All;
             }
             var attrs = Attribute.GetCustomAttributes(type);
             foreach (var attr in attrs)
@@ -287,7 +287,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
                     return resourceTypeAttribute.Joint;
                 }
             }
-            return ResourceJoint.ALL;
+            return ResourceJoint.All;
         }
 
 
@@ -386,12 +386,12 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
                                   && BitUitls.IsContainMask((int) resourceInfo.Joint, (int) ResourceJoint.TitleBar))
                 ? Visibility.Visible
                 : Visibility.Collapsed;
-            BottomVisibility = (BitUitls.IsContainMask((int) joint, (int) ResourceJoint.BottomBar)
-                                && BitUitls.IsContainMask((int) resourceInfo.Joint, (int) ResourceJoint.BottomBar))
+            BottomVisibility = (BitUitls.IsContainMask((int) joint, (int) ResourceJoint.Bottom)
+                                && BitUitls.IsContainMask((int) resourceInfo.Joint, (int) ResourceJoint.Bottom))
                 ? Visibility.Visible
                 : Visibility.Collapsed;
             // The sidebar ignores resourceInfo.Joint and instead needs a non-null Id.
-            SidebarVisibility = (BitUitls.IsContainMask((int) joint, (int) ResourceJoint.SideBar)
+            SidebarVisibility = (BitUitls.IsContainMask((int) joint, (int) ResourceJoint.Sidebar)
                                  && resourceInfo.Id !=null)
                 ? Visibility.Visible
                 : Visibility.Collapsed;
@@ -610,7 +610,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
                 return null;
             }
             string _;
-            var type = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, ComposePartType.ViewClose, resourceInfo.ShowType, resourceInfo.UsageEnvironment, out _);
+            var type = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, ComposePartType.Close, resourceInfo.ShowType, resourceInfo.UsageEnvironment, out _);
             IResourceClose resourceClose = null;
             if (type != null)
             {

@@ -221,7 +221,7 @@ namespace RalmeNix.Paper.View.CustomControl
             {
                 // For short-answer and comprehensive questions, the first mark result is taken as
                 // the whole question's result, and the score is set to full marks.
-                if (qsDetail.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ShortAnswer) ||
+                if (qsDetail.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ShortAnswerQuestion) ||
                     qsDetail.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.Comprehensive))
                 {
                     if (req.homeworkMarkResultList != null && req.homeworkMarkResultList.Any())
@@ -233,7 +233,7 @@ namespace RalmeNix.Paper.View.CustomControl
                     qsDetail.Score = qsDetail.CorrectScores;
                 }
 
-                if (qsDetail.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.GapFilling))
+                if (qsDetail.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
                 {
                     //填空正确数量
                     if (qsDetail.MarkBalnkResultList != null && qsDetail.MarkBalnkResultList.Count > 0)
@@ -303,7 +303,7 @@ namespace RalmeNix.Paper.View.CustomControl
                     {
                         if (childlist.childid == qsDetail.questionid)
                         {
-                            if (childlist.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ShortAnswer) ||
+                            if (childlist.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ShortAnswerQuestion) ||
                                 childlist.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.Comprehensive))
                             {
                                 if (req.homeworkMarkResultList != null &&
@@ -351,7 +351,7 @@ namespace RalmeNix.Paper.View.CustomControl
                         if (question != null
                             && !string.IsNullOrEmpty(question.questionid) && question.questionid.Equals(qsDetail.questionid))
                         {
-                            if (qsDetail.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ShortAnswer) ||
+                            if (qsDetail.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ShortAnswerQuestion) ||
                                 qsDetail.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.Comprehensive))
                             {
                                 RefreshShortAnswerMakeResult(btnMenuCorrect, qsDetail);

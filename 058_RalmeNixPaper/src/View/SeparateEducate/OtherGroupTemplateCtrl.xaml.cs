@@ -384,7 +384,7 @@ namespace RalmeNix.Paper.View.SeparateEducate
                 return;
             }
             //打开资源
-            AddinService.Interface.CoreService.PlayerFactory.GetResourceLoader(resource, ResourceEnvironment.PrepareLesson, ResourceShowType.Default, null, ResourceFlowEnum.TeachTest).ShowAsDialog(Window.GetWindow(this), ResourceJoint.PreviewGroup);
+            AddinService.Interface.CoreService.PlayerFactory.GetResourceLoader(resource, ResourceEnvironment.PrepareCenter, ResourceShowType.Default, null, ResourceFlowEnum.TeachTest).ShowAsDialog(Window.GetWindow(this), ResourceJoint.PreviewGroup);
         }
 
         #endregion

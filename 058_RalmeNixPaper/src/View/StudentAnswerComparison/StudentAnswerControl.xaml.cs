@@ -104,7 +104,7 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
                     CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>(null).LoadMedia(info,
                                        AddinService.Enum.Resource.ResourceShowType.COMPONENT,
                                        null,
-                                       AddinService.Enum.ResourcePlayer.ResourceJoint.NONE,
+                                       AddinService.Enum.ResourcePlayer.ResourceJoint.None,
                                        AddinService.Enum.ResourcePlayer.ResourceLevel.REMOTE);
                 }
             }

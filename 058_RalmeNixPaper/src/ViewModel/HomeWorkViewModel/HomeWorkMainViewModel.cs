@@ -573,7 +573,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             var data = new ResourceInfo();
             data.TypeInfo = new ResourceTypeInfo()
             {
-                TypeHot = HotType.Paper,
+                TypeHot = HotType.TestPaper,
                 FileExtension = "",
                 TypeFile = FormatType.Custom
             };
@@ -664,7 +664,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             {
                 FileExtension = "",
                 TypeFile =  FormatType.Custom,
-                TypeHot = HotType.Paper
+                TypeHot = HotType.TestPaper
             };
             data.ShowType = ResourceShowType.Edit;
             data.EncryptInfo = new ResourceEncryptInfo()
@@ -808,7 +808,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             // The auto-group setting is read once here and is also written into each request in
             // AssaignPaperReqSet, so the dialog and the request agree.
             var isLayeredSet = GetSettingAutoGroup();
-            var service = new PublicService(ContextService.AddInDataCtx, HotType.Paper, LanguageFactory.GetStringByKey("Paper_Publish"))
+            var service = new PublicService(ContextService.AddInDataCtx, HotType.TestPaper, LanguageFactory.GetStringByKey("Paper_Publish"))
             {
                 SetCfgHandle = (send, e) =>
                 {

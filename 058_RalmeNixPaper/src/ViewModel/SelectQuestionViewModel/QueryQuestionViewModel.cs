@@ -876,13 +876,13 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                         {
                             TypeName = LanguageKeys.Paper_TrueOrFalse,
                             DisplayTypeName = LanguageKeys.Paper_TrueOrFalse,
-                            TypeId = EnumUtils.EnumToString(QuestionTypeLevelEnum.Judge)
+                            TypeId = EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion)
                         },
                     new ResourceTypeCustom
                         {
                             TypeName = LanguageKeys.Paper_GapFilling,
                             DisplayTypeName = LanguageKeys.Paper_GapFilling,
-                            TypeId = EnumUtils.EnumToString(QuestionTypeLevelEnum.Gap)
+                            TypeId = EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion)
                         },
                     new ResourceTypeCustom
                         {
@@ -894,7 +894,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                     {
                         TypeName = LanguageKeys.Paper_ListeningComprehension,
                         DisplayTypeName = LanguageKeys.Paper_ListeningComprehension,
-                        TypeId = EnumUtils.EnumToString(QuestionTypeLevelEnum.Listen)
+                        TypeId = EnumUtils.EnumToString(QuestionTypeLevelEnum.ListeningQuestion)
                     },
                     new ResourceTypeCustom
                     {

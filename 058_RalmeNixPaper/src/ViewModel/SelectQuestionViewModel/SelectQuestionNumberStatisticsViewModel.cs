@@ -410,14 +410,14 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 {
                     foreach (var question in paperChapter.DisplayQuestions)
                     {
-                        if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SINGLECHOICE) ||
-                            question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MULTICHOICE) ||
-                            question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.TRUEORFALSE) ||
+                        if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
+                            question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion) ||
+                            question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion) ||
                             question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.HOTSPOT))
                         {
                             objectiveQuestionNum++;
                         }
-                        else if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BLANKFILLING)
+                        else if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion)
                             && question.isautomark == "1")
                         {//填空题部分客观
                             objectiveQuestionNum++;
@@ -429,14 +429,14 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                             {
                                 foreach (var childQuestion in question.childquestionlist)
                                 {
-                                    if (childQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SINGLECHOICE) ||
-                                        childQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MULTICHOICE) ||
-                                        childQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.TRUEORFALSE) ||
+                                    if (childQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
+                                        childQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion) ||
+                                        childQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion) ||
                                         childQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.HOTSPOT))
                                     {
                                         objectiveQuestionNum++;
                                     }
-                                    else if (childQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BLANKFILLING)
+                                    else if (childQuestion.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion)
                                         && childQuestion.isAutoMark == "1")
                                     {//填空题部分客观
                                         objectiveQuestionNum++;
@@ -552,7 +552,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             // The confirmation and the deletion only run when the current language is ZH; for any
             // other language the method returns here and no question is removed.
             if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                LanguageType.ZH
+                LanguageType.zh_CN
                 )
             {
                 MsgResult isOk = MsgBoxService.ShowMsg(

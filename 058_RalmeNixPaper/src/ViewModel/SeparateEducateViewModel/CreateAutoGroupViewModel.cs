@@ -23,7 +23,7 @@ namespace RalmeNix.Paper.ViewModel.SeparateEducateViewModel
     /// View model for the score-band grouping panel. The band with orderNo 99 is the catch-all
     /// band: it is kept last, skipped by validation and shown with template status "2".
     /// </summary>
-    [ResourceContract(TypeHot = HotType.Paper, UsageEnvironment = ResourceEnvironment.MainResourcePanel, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.MainResourcePanel, ShowType = ResourceShowType.Default)]
     public class CreateAutoGroupViewModel : ViewModelBase, IResourceViewModel, IRename
     {
         private const int DefaultMaxLength = 50;

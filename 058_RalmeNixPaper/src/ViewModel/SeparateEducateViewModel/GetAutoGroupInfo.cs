@@ -12,8 +12,8 @@ namespace RalmeNix.Paper.ViewModel.SeparateEducateViewModel
     /// Loads the grouping record for a paper resource in both default and edit views. The result
     /// becomes resourceInfo.ResourceDetails, which CreateAutoGroupViewModel.SetResourceInfo reads.
     /// </summary>
-    [ResourceContract(TypeHot = HotType.Paper, ShowType = ResourceShowType.Default)]
-    [ResourceContract(TypeHot = HotType.Paper, ShowType = ResourceShowType.Edit)]
+    [ResourceContract(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.Edit)]
     public class GetAutoGroupInfo : IResourceDetails
     {
         public bool GetResourceInfo(ResourceInfo resourceInfo, out IRespBase resp, out string errorMessage)

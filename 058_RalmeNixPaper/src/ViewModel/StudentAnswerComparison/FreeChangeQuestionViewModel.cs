@@ -48,7 +48,7 @@ using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQ
 
 namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
 {
-    [ResourceContract(TypeHot = HotType.HOTTYPE_SAMLPETRAINQUESTION, UsageEnvironment = ResourceEnvironment.CLIENT, ShowType = ResourceShowType.EXERCISE)]
+    [ResourceContract(TypeHot = HotType.HOTTYPE_SAMLPETRAINQUESTION, UsageEnvironment = ResourceEnvironment.Client, ShowType = ResourceShowType.EXERCISE)]
     public class FreeChangeQuestionViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable
     {
         /// <summary>
@@ -136,7 +136,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
 
         public ResourceEnvironment GetEnvironment()
         {
-            return ResourceEnvironment.CLIENT;
+            return ResourceEnvironment.Client;
         }
         public ResourceInfo _resourceInfo;
         public event CloseEventHandler Close;
@@ -173,7 +173,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
             FontSizeChangeService = PlayerFactory.GetFontSizeChangeService(resourceInfo);
             // The font-size control is shown only when the resource runs in the client
             // environment; otherwise it is collapsed.
-            FontSizeChangeService.Visibility = resourceInfo.UsageEnvironment == ResourceEnvironment.CLIENT ?Visibility.Visible : Visibility.Collapsed;
+            FontSizeChangeService.Visibility = resourceInfo.UsageEnvironment == ResourceEnvironment.Client ?Visibility.Visible : Visibility.Collapsed;
             GC.Collect();
 
             PaperInfo = new PaperList();

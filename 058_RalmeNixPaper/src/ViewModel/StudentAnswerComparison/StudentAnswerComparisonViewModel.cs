@@ -657,7 +657,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
                 ComparedUserResultRight.StudentNameVisibility = nameVisibility;
                 // The first student's type level decides the conversion for both sides, since both
                 // answers belong to the same question.
-                if (obj.comparedUserResultList[0].typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.连线题))
+                if (obj.comparedUserResultList[0].typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ConnectionQuestion))
                 {
                     ComparedUserResultLeft.questionConnection = StudentAnswerComparedConvert.ConnectionStudentAnswerConvert(obj.question, obj.comparedUserResultList[0]);
                     ComparedUserResultRight.questionConnection = StudentAnswerComparedConvert.ConnectionStudentAnswerConvert(obj.question, obj.comparedUserResultList[1]);

@@ -53,7 +53,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
     /// 学生练习回顾视图模型
     /// </summary>
 
-    [ResourceContract(TypeHot = HotType.Homework, UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.Modal)]
+    [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.Modal)]
     [ResourceContract(TypeHot = HotType.DoHomework, UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.Modal)]
     [ResourceContract(TypeHot = HotType.DoHomework, UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.Embed)]
     [ResourceContract(TypeHot = HotType.ExamPaper, UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.Modal)]
@@ -591,7 +591,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                         CorrectButtonVisibility = Visibility.Visible;
                         break;
 
-                    case HotType.Homework:
+                    case HotType.HomeWork:
                         QuestionStyleEnum = QuestionDetailStyleEnum.TestStudentCorrectMobile;
                         CorrectButtonVisibility = Visibility.Visible;
                         break;
@@ -629,7 +629,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                         CorrectButtonVisibility = Visibility.Visible;
                         break;
 
-                    case HotType.Homework:
+                    case HotType.HomeWork:
                         QuestionStyleEnum = QuestionDetailStyleEnum.TestStudentCorrectTDD;
                         CorrectButtonVisibility = Visibility.Visible;
                         break;
@@ -781,7 +781,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
         public MarkHomeworkByQuesionResp MarkHomeworkByQuesion(Question question)
         {
             //判断是否为填空题
-            if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlanks))
+            if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
             {
                 double tmpCorrectScores = 0;
                 foreach (MarkBalnkResult item in question.MarkBalnkResultList)
@@ -1019,7 +1019,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
             }
 
             item.studentId = this.CurrStuResult.studentId;
-            if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlanks))
+            if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
             {
                 item.childMarkResultList = new List<ChildMarkResult>();
                 // Result "1" marks wrong and "2" right. One wrong blank makes the whole question
@@ -1113,7 +1113,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                                 // Fill-in and composite questions carry no single score of their
                                 // own; their earned points come from the per-blank answers or the
                                 // child questions in the else branch.
-                                if (question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlanks) && question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.Composite_Test) && question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.Composite))
+                                if (question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion) && question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.Composite_Test) && question.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.Composite))
                                 {
                                     double tmpScore;
                                     if (double.TryParse(question.Score, out tmpScore))
@@ -1124,7 +1124,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                                 }
                                 else
                                 {
-                                    if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlanks) && question.MyAnswer != null)
+                                    if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion) && question.MyAnswer != null)
                                     {
                                         foreach (Answerlist item in question.MyAnswer)
                                         {
@@ -1139,7 +1139,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                                             {
                                                 // Only fill-in children are read blank by blank;
                                                 // every other child type uses its own parsed Score.
-                                                if (child.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlanks)) //综合题相关
+                                                if (child.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion)) //综合题相关
                                                 {
                                                     double tmpScore;
                                                     if (double.TryParse(child.Score, out tmpScore))
@@ -1147,7 +1147,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                                                         AcquireScore += tmpScore;
                                                     }
                                                 }
-                                                else if (child.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlanks) && child.MyAnswer != null) //综合题相关
+                                                else if (child.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion) && child.MyAnswer != null) //综合题相关
                                                 {
                                                     foreach (Answerlist item in child.MyAnswer)
                                                     {

@@ -296,7 +296,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                         // Only the teacher environment opens image hotspots as a gallery of every
                         // image hotspot on the page; students get the single resource through the
                         // player dialog.
-                        if (hotPoint.FileList != null && hotPoint.FileList[0].FileFormat == FormatType.Image &&
+                        if (hotPoint.FileList != null && hotPoint.FileList[0].FileFormat == FormatType.Picture &&
                             ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teacher)
                         {
                             OpenImageList(hotPoint);
@@ -605,7 +605,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
               h => h.FileList != null &&
              h.FileList.Count > 0 &&
              h.FileList[0].LocalPath.IsImageName() &&
-             h.FileList[0].FileFormat == FormatType.Image).ToObservableCollection();
+             h.FileList[0].FileFormat == FormatType.Picture).ToObservableCollection();
                 //设置热点的顺序
                 list = SortHotPointByCoordinate(list);
                 foreach (HotPointInfo hotPointInfo in list)

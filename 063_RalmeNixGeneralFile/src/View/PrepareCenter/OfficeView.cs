@@ -24,47 +24,47 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
     // release editing, both inside and outside the application.
     [ResourceContract(
          TypeHot = HotType.EditOffline,
-         TypeFile = FormatType.PPTDocument | FormatType.PPTXDocument,
+         TypeFile = FormatType.Ppt | FormatType.PPTX,
          UsageEnvironment = ResourceEnvironment.Both
          )]
     [ResourceContract(
          TypeHot = HotType.EditOnline,
-         TypeFile = FormatType.PPTDocument | FormatType.PPTXDocument,
+         TypeFile = FormatType.Ppt | FormatType.PPTX,
          UsageEnvironment = ResourceEnvironment.Both
          )]
     [ResourceContract(
          TypeHot = HotType.EditResourceRelease,
-         TypeFile = FormatType.PPTDocument | FormatType.PPTXDocument,
+         TypeFile = FormatType.Ppt | FormatType.PPTX,
          UsageEnvironment = ResourceEnvironment.Both
          )]
     [ResourceContract(
          TypeHot = HotType.EditOffline,
-         TypeFile = FormatType.DOCDocument | FormatType.DOCXDocument,
+         TypeFile = FormatType.DOC | FormatType.DOCX,
          UsageEnvironment = ResourceEnvironment.Both
          )]
     [ResourceContract(
          TypeHot = HotType.EditOnline,
-         TypeFile = FormatType.DOCDocument | FormatType.DOCXDocument,
+         TypeFile = FormatType.DOC | FormatType.DOCX,
          UsageEnvironment = ResourceEnvironment.Both
          )]
     [ResourceContract(
          TypeHot = HotType.EditResourceRelease,
-         TypeFile = FormatType.DOCDocument | FormatType.DOCXDocument,
+         TypeFile = FormatType.DOC | FormatType.DOCX,
          UsageEnvironment = ResourceEnvironment.Both
          )]
     [ResourceContract(
          TypeHot = HotType.EditOffline,
-         TypeFile = FormatType.XLSDocument | FormatType.XLSXDocument,
+         TypeFile = FormatType.XLS | FormatType.XLSXDocument,
          UsageEnvironment = ResourceEnvironment.Both
          )]
     [ResourceContract(
          TypeHot = HotType.EditOnline,
-         TypeFile = FormatType.XLSDocument | FormatType.XLSXDocument,
+         TypeFile = FormatType.XLS | FormatType.XLSXDocument,
          UsageEnvironment = ResourceEnvironment.Both
          )]
     [ResourceContract(
          TypeHot = HotType.EditResourceRelease,
-         TypeFile = FormatType.XLSDocument | FormatType.XLSXDocument,
+         TypeFile = FormatType.XLS | FormatType.XLSXDocument,
          UsageEnvironment = ResourceEnvironment.Both
          )]
     public class OfficeThirdPart : IThirdPart, IActive
@@ -130,7 +130,7 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
             }
             switch (isSuccess)
             {
-                case ReturnVal.OK:
+                case ReturnVal.Success:
                     // A save happens only when the file's current MD5 differs from the recorded
                     // one, so an unchanged file is never uploaded.
                     if (newResourceInfo != null && str == _resourceInfo.UriInfo.Uri && newResourceInfo.Id == _resourceInfo.Id && FileUtils.GetMd5HashFromFile(str) != newResourceInfo.UriInfo.Md5Code)

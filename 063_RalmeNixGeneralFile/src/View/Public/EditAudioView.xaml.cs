@@ -152,7 +152,7 @@ namespace RalmeNix.GeneralFile.View.Public
                 }
 
                 //推送的文件通过本地播放能否播
-                if (_audioViewModel.ResourceInfo.UsageEnvironment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teaching &&
+                if (_audioViewModel.ResourceInfo.UsageEnvironment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter &&
                     _audioViewModel.ResourceInfo.TypeInfo.TypeHot != AddinService.Enum.Resource.HotType.高考热点 &&
                     _audioViewModel.ResourceInfo.Level != AddinService.Enum.ResourcePlayer.ResourceLevel.LocalTeach || _audioViewModel.IsNonePrepareLog)
                 {

@@ -422,7 +422,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                 return;
             }
 
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
                 ITeachCenterService iTeachCenterService =
                     CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>();
@@ -445,7 +445,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                 return;
             }
 
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teaching)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
                 ITeachCenterService iTeachCenterService =
                     CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>();
@@ -550,7 +550,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                 ResourceInfo picResource = GetPicResource(pic);
                 if (picResource != null && picResource.TypeInfo != null)
                 {
-                    if (picResource.TypeInfo.TypeFile == FormatType.Mindmap)
+                    if (picResource.TypeInfo.TypeFile == FormatType.MindMap)
                     {
                         BtnPlayMindmap.Visibility = Visibility.Visible;
                     }
@@ -777,7 +777,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                 FileInfo file = new FileInfo(pictureInfo.PictureUri);
                 long size = file.Length;
                 PushSupport result = BusinessFactory.GetInstance().GetPushResourceService().IsPadSupportFormat(format, size);
-                OnUpdateVisibilityAction(result == PushSupport.Support ? Visibility.Visible : Visibility.Collapsed);
+                OnUpdateVisibilityAction(result == PushSupport.Ok ? Visibility.Visible : Visibility.Collapsed);
             }
         }
 

@@ -152,13 +152,13 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             if (pageNo == "-1")
             {
                 //上一页
-                _officeDocService.ActiveDoc(_pptViewModel.Uri, ActiveOpr.Pervious);
+                _officeDocService.ActiveDoc(_pptViewModel.Uri, ActiveOpr.ActOprPre);
 
             }
             else if (pageNo == "1")
             {
                 //下一页
-                _officeDocService.ActiveDoc(_pptViewModel.Uri, ActiveOpr.Next);
+                _officeDocService.ActiveDoc(_pptViewModel.Uri, ActiveOpr.ActOprNext);
             }
         }
         #region IResourceView
@@ -218,7 +218,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                         _pptViewModel.Resource.Close();
                     }));
                 }
-                else if(isSuccess == ReturnVal.Failed)
+                else if(isSuccess == ReturnVal.Fail)
                 {
                     MsgBoxService.ShowMsg(RalmeNix.GeneralFile.Language.LanguageFactory.LanguageKeys.GeneralFile_OpenFileError,
                         GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
@@ -249,7 +249,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
         /// </summary>
         private void DoMinimize(bool bAnotherPpt = false)
         {
-            _officeDocService.ActiveDoc(_pptViewModel.Uri, ActiveOpr.Minimize, bAnotherPpt);
+            _officeDocService.ActiveDoc(_pptViewModel.Uri, ActiveOpr.ActOprMini, bAnotherPpt);
             _minimized = true;
         }
 
@@ -307,7 +307,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                     return false;
                 var resService = BusinessFactory.GetInstance().GetPushResourceService();
                 var ret = resService.IsPadSupportFormat("ppt", FileUtils.GetFileSize(_pptViewModel.Uri));
-                return ret == PushSupport.CanPushSupport;
+                return ret == PushSupport.Ok;
             }
         }
 

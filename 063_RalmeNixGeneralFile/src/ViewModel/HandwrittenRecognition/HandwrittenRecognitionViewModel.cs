@@ -28,8 +28,8 @@ using RalmeNix.UIResources.Enums;
 
 namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
 {
-    [ResourceContract(ShowType = ResourceShowType.Center, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = ResourcePlayer.ResourceEnvironment.Teach)]
-    [ResourceContract(ShowType = ResourceShowType.Animation, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = ResourcePlayer.ResourceEnvironment.Teach)]
+    [ResourceContract(ShowType = ResourceShowType.Center, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = ResourcePlayer.ResourceEnvironment.TeachCenter)]
+    [ResourceContract(ShowType = ResourceShowType.Animation, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = ResourcePlayer.ResourceEnvironment.TeachCenter)]
     public class HandwrittenRecognitionViewModel : ViewModelBase, AddinService.Interface.Resource.Panel.IResourceViewModel
     {
         #region 字段
@@ -205,7 +205,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             SearchPanelVisiable = Visibility.Collapsed;
             // Chinese UI starts on the Chinese recognizer and any other UI starts on English;
             // ChangeLanguageCommand_Execute relies on this default.
-            Language = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.Chinese
+            Language = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.zh_CN
                 ? Cn
                 : En;
         }
@@ -324,7 +324,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             // value picks Cn or En depending on the UI language.
             Language =
                 BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                AddinService.Enum.LanguageType.Chinese
+                AddinService.Enum.LanguageType.zh_CN
                     ? (IsLanguageCheck ? En : Cn)
                     : (IsLanguageCheck ? Cn : En);
         }

@@ -304,7 +304,7 @@ namespace RalmeNix.GeneralFile.ViewModel.PrepareCenter {
                 flow.ResourcePrepareComplete += Service_ResourcePrepareComplete;
                 flow.RunAysn(obj, ResourceFlowEnum.Normal, ResourceShowType.None, null, ResourceLevel.Browse);
                 return;
-            } else if (FormatType.Html == BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByPath(obj.Path)) {
+            } else if (FormatType.HTML == BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByPath(obj.Path)) {
                 Process.Start(obj.Path);
                 return;
             }

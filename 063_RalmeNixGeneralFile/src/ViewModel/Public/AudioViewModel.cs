@@ -16,7 +16,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
     /// <summary>
     /// 远程播放多媒体
     /// </summary>
-    [ResourceContract(TypeHot = HotType.ResourceGeneral, TypeFile = FormatType.Audio3, UsageEnvironment = ResourceEnvironment.Editor)]
+    [ResourceContract(TypeHot = HotType.ResourceGeneral, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Editor)]
     public class AudioViewModel : PubViewModeBase, ILocalDownload
     {
         private Visibility _closeButtonVisible;

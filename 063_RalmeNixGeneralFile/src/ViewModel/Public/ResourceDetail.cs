@@ -12,9 +12,9 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
 {
     [ResourceContract(TypeHot = HotType.Document, ShowType = ResourceShowType.FullScreen)]
     [ResourceContract(TypeHot = HotType.Document, ShowType = ResourceShowType.Popup)]
-    [ResourceContract(TypeHot = HotType.Excecise, ShowType = ResourceShowType.Popup)]
-    [ResourceContract(TypeHot = HotType.Excecise, ShowType = ResourceShowType.FullScreen)]
-    [ResourceContract(TypeHot = HotType.Excecise, ShowType = ResourceShowType.Integration)]
+    [ResourceContract(TypeHot = HotType.Exercise, ShowType = ResourceShowType.Popup)]
+    [ResourceContract(TypeHot = HotType.Exercise, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.Exercise, ShowType = ResourceShowType.Integration)]
     [ResourceContract(TypeHot = HotType.Document, ShowType = ResourceShowType.Integration)]
     public class ResourceDetail : IResourceDetails
     {

@@ -24,11 +24,11 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
     /// <summary>
     /// 富文本viewmodel
     /// </summary>
-    [ResourceContract(TypeHot = HotType.ResourceImage, TypeFile = FormatType.Txt8, UsageEnvironment = ResourceEnvironment.Editor)]
-    [ResourceContract(TypeHot = HotType.ResourceGeneral, TypeFile = FormatType.Txt8, UsageEnvironment = ResourceEnvironment.Editor)]
-    [ResourceContract(TypeHot = HotType.ResourceGeneral, TypeFile = FormatType.Txt8, UsageEnvironment = ResourceEnvironment.Player)]
-    [ResourceContract(TypeHot = HotType.ResourceTextParagraph, TypeFile = FormatType.Txt8, UsageEnvironment = ResourceEnvironment.Editor)]
-    [ResourceContract(TypeHot = HotType.ResourceTextParagraph, TypeFile = FormatType.Txt8, UsageEnvironment = ResourceEnvironment.Player)]
+    [ResourceContract(TypeHot = HotType.ResourceImage, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Editor)]
+    [ResourceContract(TypeHot = HotType.ResourceGeneral, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Editor)]
+    [ResourceContract(TypeHot = HotType.ResourceGeneral, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Player)]
+    [ResourceContract(TypeHot = HotType.ResourceTextParagraph, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Editor)]
+    [ResourceContract(TypeHot = HotType.ResourceTextParagraph, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Player)]
     public class TextViewModel : PubViewModeBase, ILocalDownload
     {
         string _text;

@@ -17,8 +17,8 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
     /// <summary>
     /// 远程播放多媒体
     /// </summary>
-    [ResourceContract(TypeHot = HotType.ResourceImage, TypeFile = FormatType.Video2,UsageEnvironment=ResourceEnvironment.Editor)]
-    [ResourceContract(TypeHot = HotType.ResourceGeneral, TypeFile = FormatType.Video2, UsageEnvironment = ResourceEnvironment.Editor)]
+    [ResourceContract(TypeHot = HotType.ResourceImage, TypeFile = FormatType.Video,UsageEnvironment=ResourceEnvironment.Editor)]
+    [ResourceContract(TypeHot = HotType.ResourceGeneral, TypeFile = FormatType.Video, UsageEnvironment = ResourceEnvironment.Editor)]
     public class VideoViewModel : PubViewModeBase, ILocalDownload
     {
         /// <summary>

@@ -15,12 +15,12 @@ namespace RalmeNix.GeneralFile.ViewModel.Public {
      * 资源包Html
      */
     [ResourceContract(TypeHot = HotType.ResourceLibrary,
-                      TypeFile = FormatType.ZHtml5,
+                      TypeFile = FormatType.ZHtml,
                       UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreCreate |
                                          AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreLoad |
                                          AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreVerify)]
     [ResourceContract(TypeHot = HotType.MyResource,
-                      TypeFile = FormatType.ZHtml5,
+                      TypeFile = FormatType.ZHtml,
                       UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreCreate |
                                          AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreLoad |
                                          AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreVerify)]

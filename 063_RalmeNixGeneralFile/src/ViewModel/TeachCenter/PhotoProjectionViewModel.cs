@@ -126,7 +126,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
             // With no teach center service registered, the click does nothing.
             if (sev != null)
             {
-                sev.LoadMedia(viewer, null, ResourceJoint.TeachCenter, "查看拍照投屏图片", ResourceLevel.NormalState);
+                sev.LoadMedia(viewer, null, ResourceJoint.TeachCenter, "查看拍照投屏图片", ResourceLevel.Normal);
             }
         }
 

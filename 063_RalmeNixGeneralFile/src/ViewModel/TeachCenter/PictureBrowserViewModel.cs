@@ -51,7 +51,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
     /// </summary>
     [ResourceContract(TypeHot = HotType.PicBig, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Course)]
     [ResourceContract(TypeHot = HotType.PicBig, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter)]
-    [ResourceContract(TypeHot = HotType.LookState, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.ResourceBrowse)]
+    [ResourceContract(TypeHot = HotType.LookState, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Browse)]
     [ResourceContract(TypeHot = HotType.LookState, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.CourceBrowse)]
     public class PictureBrowserViewModel : ViewModelBase, IResourceViewModel
     {
@@ -285,7 +285,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
                         AttachementInfo = info.AddInfo == null ? null : info.AddInfo.Reserve,
                         RemoteUrl = info.UriInfo.IsDownloadUri() ? info.UriInfo.Uri : "",
                         PictureUri = info.UriInfo.IsDownloadUri() ? resourcePath + FileUtils.GetFileName(info.UriInfo.Uri) : info.UriInfo.Uri,
-                        HotType = info.TypeInfo != null ? info.TypeInfo.TypeHot : HotType.Undifined,
+                        HotType = info.TypeInfo != null ? info.TypeInfo.TypeHot : HotType.Undefined,
                         IsSelected = resourceInfo.UriInfo.RemoteUri.Equals(info.UriInfo.Uri),
                         ResouceInfo = info,
                     };
@@ -328,7 +328,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
                             PictureTitle = resourceInfo.Title,
                             RemoteUrl = resourceInfo.UriInfo.IsDownloadUri()? resourceInfo.UriInfo.Uri : "",
                             PictureUri = resourceInfo.UriInfo.IsDownloadUri()? resourcePath + resourceInfo.Id + resourceInfo.TypeInfo.FileExtension : resourceInfo.UriInfo.Uri,
-                            HotType = resourceInfo.TypeInfo != null ? resourceInfo.TypeInfo.TypeHot : HotType.Undifined
+                            HotType = resourceInfo.TypeInfo != null ? resourceInfo.TypeInfo.TypeHot : HotType.Undefined
                         }
                     };
                 PictureInfos = list;

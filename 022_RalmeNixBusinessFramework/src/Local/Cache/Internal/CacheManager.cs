@@ -276,7 +276,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     var list = new CacheAccess().GetResourceSurvey(userAccount, mctItem, enumItem);
                     durationList.Add(enumItem, list);
                     totalCount += list.Count;
-                    if (LanguageBiz.LanguageType == AddinService.Enum.LanguageType.Chinese)
+                    if (LanguageBiz.LanguageType == AddinService.Enum.LanguageType.zh_CN)
                     {
 
                         // The name is rewritten on each age pass, so its final count covers all

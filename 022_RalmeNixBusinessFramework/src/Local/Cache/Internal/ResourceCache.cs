@@ -34,8 +34,8 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
     internal class ResourceCache : IServerToCache, ICacheProvider, IVisualToCache, IUpdateCache
     {
 
-        internal string NotCache = LanguageBiz.LanguageType == LanguageType.CHINESE ? "该资源没有缓存，无法在离线状态下打开" : "The resource is not cached, and cannot be opened in the offline state.";
-        internal string CannotOfflineView = LanguageBiz.LanguageType == LanguageType.CHINESE ? "此类资源不支持离线浏览 " : "Such resources do not support offline browsing";
+        internal string NotCache = LanguageBiz.LanguageType == LanguageType.zh_CN ? "该资源没有缓存，无法在离线状态下打开" : "The resource is not cached, and cannot be opened in the offline state.";
+        internal string CannotOfflineView = LanguageBiz.LanguageType == LanguageType.zh_CN ? "此类资源不支持离线浏览 " : "Such resources do not support offline browsing";
 
         #region 缓存相关
         /// <summary>
@@ -102,8 +102,8 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             // callers stop.
             resp = Activator.CreateInstance<TResp>();
             resp.serverResult = new ServerResult() { resultCode = -1 };
-            resp.serverResult.resultMessage = LanguageBiz.LanguageType == LanguageType.CHINESE ? "该功能暂不支持离线" : "This feature is not supported for offline";
-            returnMsg = LanguageBiz.LanguageType == LanguageType.CHINESE ? "该功能暂不支持离线" : "This feature is not supported for offline";
+            resp.serverResult.resultMessage = LanguageBiz.LanguageType == LanguageType.zh_CN ? "该功能暂不支持离线" : "This feature is not supported for offline";
+            returnMsg = LanguageBiz.LanguageType == LanguageType.zh_CN ? "该功能暂不支持离线" : "This feature is not supported for offline";
             return null;
         }
         /// <summary>

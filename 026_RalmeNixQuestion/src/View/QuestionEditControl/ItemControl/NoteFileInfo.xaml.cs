@@ -236,7 +236,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                     //阅读界面视频
                     if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.ADDIN)
                     {
-                        PlayerFactory.GetResourceLoader(noteFileinfo, ResourceEnvironment.ADDIN, ResourceShowType.INTERNAL_FORM, null, ResourceFlowEnum.haveAddin).ShowAsDialog(Window.GetWindow(this), ResourceJoint.attach, ResourceLevel.resource);
+                        PlayerFactory.GetResourceLoader(noteFileinfo, ResourceEnvironment.ADDIN, ResourceShowType.INTERNAL_FORM, null, ResourceFlowEnum.haveAddin).ShowAsDialog(Window.GetWindow(this), ResourceJoint.attach, ResourceLevel.Resource);
                     }
                     else
                     {

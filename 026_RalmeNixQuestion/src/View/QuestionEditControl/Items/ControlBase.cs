@@ -249,7 +249,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             var col1 = new ColumnDefinition();
             //增加第一行的WIDTH
             if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                LanguageType.English)
+                LanguageType.en_US)
             {
                 col1.Width = new GridLength(90, GridUnitType.Pixel);//第一行
             }
@@ -296,7 +296,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             // voice-title file list instead. ListeningComprehension gets neither here, because its
             // media list is handled by the subclass through CreateFileList.
             if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.ListeningRepeat)
-                && QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.ListeningComprehension)
+                && QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.ListeningQuestion)
                 )
             {
                 CreateTitleFileList();
@@ -352,7 +352,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 lblQuestionType.Margin = new Thickness(3, 0, 0, 0);
             }
 
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 lblQuestionType.Margin = new Thickness(1, 0, 0, 0);
             }
@@ -393,7 +393,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             cbxQeustionType.Margin = new Thickness(9, 0, 0, 0);
 
             if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                LanguageType.English)
+                LanguageType.en_US)
             {
                 cbxQeustionType.Margin = new Thickness(5, 0, 0, 0);
             }
@@ -547,7 +547,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 TextEffects = new TextEffectCollection() { scoreEffect }
 
             };
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != LanguageType.English)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != LanguageType.en_US)
             {
                 lblOne.Text = LanguageFactory.LanguageKeys.GlobalLanguage_Score;
             }
@@ -652,7 +652,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 cbxDifficultType.Margin = new Thickness(9, 0, 0, 0);
 
                 if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                    LanguageType.English)
+                    LanguageType.en_US)
                 {
                     cbxDifficultType.Margin = new Thickness(5, 0, 0, 0);
                 }
@@ -1006,7 +1006,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 Margin = new Thickness(-20, 5, 0, 5)
             };
 
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 rtbTitle.Margin = new Thickness(-43, 5, 0, 5);
             }
@@ -1054,9 +1054,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             lblItem.Name = "LblItem";
             // TruesOrFalses, MultiBlank, FillInTheBlank and EssayQuestion do not show the options
             // label.
-            if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.TruesOrFalses) &&
+            if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion) &&
                 QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiBlank) &&
-                QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlank) &&
+                QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion) &&
                 QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.EssayQuestion))
             {
                 lblItem.VerticalContentAlignment = VerticalAlignment.Top;
@@ -1067,9 +1067,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 lblItem.Background = null;
                 lblItem.VerticalAlignment = VerticalAlignment.Center;
 
-                if (QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoice) ||
-                    QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiChoice) ||
-                    QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlank)
+                if (QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
+                    QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion) ||
+                    QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion)
                     )
                 {
                     lblItem.HorizontalAlignment = HorizontalAlignment.Left;
@@ -1095,19 +1095,19 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             // CreateItemLanguage then fills its row with the ABCD, numeral and Roman numeral
             // choice.
             if (
-                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoice) ||
-                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiChoice)
+                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
+                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion)
                 )
             {
                 lblItem.Content = LanguageFactory.GetStringByKey("GlobalLanguage_OptionTypes");
-                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+                if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
                 {
                     lblItem.Margin = new Thickness(-5, 0, 0, 0);
                 }
                 CreateItemLanguage();
             }
             // TruesOrFalses skips one row, which leaves its label-language row empty.
-            if (QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.TruesOrFalses))
+            if (QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion))
             {
                 RowIndex = RowIndex + 1;
             }
@@ -1124,7 +1124,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             var container = ItemFactory.CreateItem(QuestionInfo.typelevel, ItemList, QuestionRuleList, this);
             // BeforeSave is kept only for FillInTheBlank. It is cleared for every other type, so
             // FormatQeustionDataToSave does not run a hook left over from a previous container.
-            if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlank))
+            if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
             {
                 BeforeSave = null;
             }
@@ -1133,11 +1133,11 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
 
             // These types let the option container span both columns with top spacing. All other
             // types place it in the content column only.
-            if (QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoice) ||
-                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiChoice) ||
-                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.TruesOrFalses) ||
+            if (QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
+                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion) ||
+                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion) ||
                 QuestionInfo.typelevel == "4" ||
-                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlank))
+                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
             {
                 container.Margin = new Thickness(0, 20, 0, 0);
                 Grid.SetColumnSpan(container, 2);
@@ -1166,7 +1166,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             stkItemLanguage.VerticalAlignment = VerticalAlignment.Center;
             stkItemLanguage.Orientation = Orientation.Horizontal;
             stkItemLanguage.Margin = new Thickness(-10, 0, 0, 0);
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 stkItemLanguage.Margin = new Thickness(0, 0, 0, 0);
             }
@@ -1311,9 +1311,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// </summary>
         public void CreateItemRow()
         {
-            if (QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoice) ||
-                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiChoice) ||
-                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.TruesOrFalses))
+            if (QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
+                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion) ||
+                QuestionInfo.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion))
             {
                 // Choice and true/false types get an extra row above the options for the
                 // option-type selector.
@@ -1377,7 +1377,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             var rtbAnalay = new RichTextEditor { Name = "RichEditNode", };
             rtbAnalay.SetBind("note", QuestionInfo);
 
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 lblNote.Margin = new Thickness(-4, -2, 0, 0);
                 rtbAnalay.Margin = new Thickness(-22, 0, 10, 0);
@@ -1402,7 +1402,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             finfo.OnBtnPreviewVideoOrAudio += finfo_OnBtnPreviewVideoOrAudio;
             finfo.VerticalAlignment = VerticalAlignment.Center;
 
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 finfo.Margin = new Thickness(19, 0, 0, 0);
             }
@@ -1480,7 +1480,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 QuestionInfo.filelist = new ObservableCollection<Filelist>();
             fcfinfo.DataContext = QuestionInfo.filelist;
 
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 fcfinfo.Margin = new Thickness(-4, 0, 0, 0);
             }
@@ -1592,7 +1592,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                         }
                         break;
                     case "2":
-                        if (type == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoice))
+                        if (type == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion))
                         {
                             UpdateQuestionItem(questionDetail);
                         }
@@ -1672,13 +1672,13 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 switch (questionDetail.typelevel)
                 {
                     case "1":
-                        if (type == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiChoice))
+                        if (type == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion))
                         {
                             UpdateQuestionItem(questionDetail);
                         }
                         break;
                     case "2":
-                        if (type == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoice))
+                        if (type == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion))
                         {
                             UpdateQuestionItem(questionDetail);
                         }
@@ -1899,7 +1899,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         {
             QuestionInfo.title = HtmlToXamlConverter.ConvertHtmlToXaml(QuestionInfo.title, true, false, false, false);
             QuestionInfo.note = HtmlToXamlConverter.ConvertHtmlToXaml(QuestionInfo.note, true, false, false, false);
-            if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.TruesOrFalses)
+            if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion)
                 && ItemList != null && ItemList.Count > 0)
                 foreach (var item in ItemList)
                 {
@@ -1930,8 +1930,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             foreach (var itemlist in modelCategory.itemlist)
             {
                 var item = new ItemModel();
-                if (modelCategory.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingleChoice) ||
-                    modelCategory.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiChoice))
+                if (modelCategory.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
+                    modelCategory.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion))
                 {
                     int abc;
                     if (int.TryParse(modelCategory.rowlable, out abc))
@@ -2002,7 +2002,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             if (!isChild)
             {
                 //听力理解类型的题型保存其他的媒体文件
-                if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ListeningComprehension))
+                if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.ListeningQuestion))
                 {
                     // The uploads use &=, so a failed upload marks the save as failed while the
                     // remaining uploads still run. Child questions upload only their images.
@@ -2185,7 +2185,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             qs.title = XamlToHtmlConverter.ConvertXamlToHtml(qs.title);
             qs.note = XamlToHtmlConverter.ConvertXamlToHtml(qs.note);
             // TruesOrFalses options are not converted, because their content is not rich text.
-            if (qs.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.TruesOrFalses)
+            if (qs.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion)
                 && qs.itemlist != null && qs.itemlist.Count > 0)
                 foreach (var item in qs.itemlist)
                 {
@@ -2193,7 +2193,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                     item.content = item.content == "<br>" ? "" : item.content;
                 }
             //完型填空 答案中包含图片
-            if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiBlank) || qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlank))
+            if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultiBlank) || qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
             {
                 if (qs.answerlist != null && qs.answerlist.Count > 0)
                     foreach (var item in qs.answerlist)
@@ -2225,7 +2225,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         {
             qs.title = HtmlToXamlConverter.ConvertHtmlToXaml(qs.title, true, false, false, false);
             qs.note = HtmlToXamlConverter.ConvertHtmlToXaml(qs.note, true, false, false, false);
-            if (qs.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.TruesOrFalses) &&
+            if (qs.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion) &&
             qs.itemlist != null && qs.itemlist.Count > 0)
                 foreach (var item in qs.itemlist)
                 {
@@ -2238,7 +2238,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 }
             // Only FillInTheBlank answers are converted to XAML here. MultiBlank answers are left
             // as stored.
-            if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.FillInTheBlank) && qs.answerlist != null && qs.answerlist.Count > 0)
+            if (qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion) && qs.answerlist != null && qs.answerlist.Count > 0)
                 foreach (var item in qs.answerlist)
                 {
                     item.content = HtmlToXamlConverter.ConvertHtmlToXaml(item.content, true, false, false, false);

@@ -321,7 +321,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                     AuthorId = "",
                     EncryptInfo = new ResourceEncryptInfo { EncryptState = ResourceEncryptStatus.GetNotDecryption() },
                     ResourceDetails = null,
-                    TypeInfo = new ResourceTypeInfo { FileExtension = "", TypeHot = HotType.PAPER_STUDENT_RESULT },
+                    TypeInfo = new ResourceTypeInfo { FileExtension = "", TypeHot = HotType.PaperStudentResult },
                     UriInfo = new ResourceUriInfo { IsStream = false, Uri = "" },
                     Id = _vm.Record.courseRecordId,
                     ShowType = ResourceShowType.Window

@@ -104,12 +104,12 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
         {
         var vm = new AnswerStaticsViewModel(_vm.Record);
         var staticsUc = new AnswerStatics() {DataContext = vm};
-        if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PREVIEW)
+        if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Preview)
         {
             CoreFactory.GetInstance()
                 .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
                 .LoadMedia(staticsUc, null, AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, LanguageFactory.LanguageKeys.TaskRecord_AnswerStatistics,
-                    ResourceLevel.TOP);
+                    ResourceLevel.Top);
         }
         else
         {
@@ -198,7 +198,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                     AddinService.Interface.CoreService.PlayerFactory.GetResourceLoader(resourceInfo, ResourceEnvironment.LAUNCHER,
                         AddinService.Enum.Resource.ResourceShowType.USERDEFINE, paperDetailParam,
                         AddinService.Enum.ResourceFlow.ResourceFlowEnum.HOMEWORKEXERCISERECORD)
-                        .ShowAsDialog(VisualTreeUtils.GetAncestor<Window>(this), AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.TOP);
+                        .ShowAsDialog(VisualTreeUtils.GetAncestor<Window>(this), AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.Top);
                     return;
                 }
                 else
@@ -206,7 +206,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                     CoreFactory.GetInstance()
                         .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
                         .LoadMedia(resourceInfo, AddinService.Enum.Resource.ResourceShowType.USERDEFINE, paperDetailParam,
-                        AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.TOP);
+                        AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.Top);
                 }
             }
         }
@@ -696,7 +696,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
 
             CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
                 .LoadMedia(resourceInfo, AddinService.Enum.Resource.ResourceShowType.USERDEFINE, param,
-                AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.TOP);
+                AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.Top);
         }
 
         /// <summary>
@@ -869,12 +869,12 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             // does nothing.
             var autoGroupViewmodel = new AutoGroupDetailViewModel(_vm.Record);
             var autoGroupDetail = new TeacherAutoGroupResult() {DataContext = autoGroupViewmodel};
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PREVIEW)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Preview)
             {             
                 CoreFactory.GetInstance()
                     .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
                     .LoadMedia(autoGroupDetail, null, AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, GlobalLanguage.LanguageFactory.GetStringByKey("TaskRecord_HierarchicalResults"),
-                        ResourceLevel.TOP);
+                        ResourceLevel.Top);
             }
         }
     }

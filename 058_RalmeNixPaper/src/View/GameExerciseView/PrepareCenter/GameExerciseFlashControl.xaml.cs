@@ -17,7 +17,7 @@ namespace RalmeNix.Paper.View.GameExerciseView.PrepareCenter
     /// <summary>
     /// 游戏练习播放页面，学生端习题集-试题
     /// </summary>
-    [ResourceContract(TypeHot = HotType.GameExersice, UsageEnvironment = ResourceEnvironment.Client_PaperView, ShowType = ResourceShowType.HtmlList)]
+    [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.Client_PaperView, ShowType = ResourceShowType.HtmlList)]
     public partial class GameExerciseFlashControl : UserControl, IResourceView, IResourceClose
     {
         public string paperID;
@@ -45,7 +45,7 @@ namespace RalmeNix.Paper.View.GameExerciseView.PrepareCenter
 
             // Any language other than English is sent to the game as "cn".
             string currentLanguage = "cn";
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 currentLanguage = "en";
             }

@@ -14,8 +14,8 @@ namespace RalmeNix.Paper.View.GameExerciseView.TeacherCenter
     /// <summary>
     /// 游戏练习播放页面，教师中心-教案查看-预览页面
     /// </summary>
-    [ResourceContract(TypeHot = HotType.GameExersice, UsageEnvironment = ResourceEnvironment.Teacher_PaperView_GameQuestion, ShowType = ResourceShowType.HtmlList)]
-    [ResourceContract(TypeHot = HotType.GameExersice, UsageEnvironment = ResourceEnvironment.Teacher_PaperView_GameQuestion, ShowType = ResourceShowType.ContentControl)]
+    [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.Teacher_PaperView_GameQuestion, ShowType = ResourceShowType.HtmlList)]
+    [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.Teacher_PaperView_GameQuestion, ShowType = ResourceShowType.ContentControl)]
     public partial class GameExerciseTeacherFlash : UserControl, IResourceView
     {
         /// <summary>
@@ -39,7 +39,7 @@ namespace RalmeNix.Paper.View.GameExerciseView.TeacherCenter
 
             // Any language other than English is sent to the game as "cn".
             string currentLanguage = "cn";
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.English)
+            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 currentLanguage = "en";
             }

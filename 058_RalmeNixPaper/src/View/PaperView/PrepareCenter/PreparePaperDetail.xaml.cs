@@ -24,7 +24,7 @@ using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
 
 namespace RalmeNix.Paper.View.PaperView.PrepareCenter
 {
-    [ResourceContract(TypeHot = HotType.Paper,
+    [ResourceContract(TypeHot = HotType.TestPaper,
         UsageEnvironment = ResourceEnvironment.AddinPrePare,
         ShowType = ResourceShowType.BackTableChange)]
     public partial class PreparePaperDetail : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable

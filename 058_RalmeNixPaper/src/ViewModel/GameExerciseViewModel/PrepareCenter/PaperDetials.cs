@@ -12,9 +12,9 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
     /// One class serves paper details for all three display modes; each attribute registers it for
     /// one show type, so dropping one removes that view's details.
     /// </summary>
-    [ResourceContractAttribute(TypeHot = HotType.试卷, ShowType = ResourceShowType.列表)]
-    [ResourceContractAttribute(TypeHot = HotType.试卷, ShowType = ResourceShowType.网格)]
-    [ResourceContractAttribute(TypeHot = HotType.试卷, ShowType = ResourceShowType.放映)]
+    [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.列表)]
+    [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.网格)]
+    [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.放映)]
     public class PaperDetials : IResourceDetails
     {
         /// <summary>

@@ -29,8 +29,8 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
     /// Registered twice so the same view model serves preview resources shown either as Flash or as
     /// code.
     /// </summary>
-    [ResourceContract(UsageEnvironment = ResourceEnvironment.PreView, ShowType = ResourceShowType.Flash, TypeHot = HotType.GameExercise)]
-    [ResourceContract(UsageEnvironment = ResourceEnvironment.PreView, ShowType = ResourceShowType.Code, TypeHot = HotType.GameExercise)]
+    [ResourceContract(UsageEnvironment = ResourceEnvironment.Preview, ShowType = ResourceShowType.Flash, TypeHot = HotType.GameExercise)]
+    [ResourceContract(UsageEnvironment = ResourceEnvironment.Preview, ShowType = ResourceShowType.Code, TypeHot = HotType.GameExercise)]
     public class GameTeacherFlashViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable, IResourcePush
     {
         public string paperID;
@@ -81,7 +81,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
         {
             // Offline and preview modes stop here with a prompt, so no push request is ever built
             // in those modes.
-            if (ContextService.AddInDataCtx.TeachModel == TeachModel.OffLine)
+            if (ContextService.AddInDataCtx.TeachModel == TeachModel.OfflineTeach)
             {
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Layer);
             }
@@ -183,7 +183,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
             }
 
             TeachModel teachModel = context.TeachModel;
-            if (teachModel == TeachModel.OffLine)
+            if (teachModel == TeachModel.OfflineTeach)
             {
                 resultMsg = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse;
                 resultCode = -1;

@@ -17,7 +17,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
     [ResourceContract(TypeHot = HotType.资源包, ShowType = ResourceShowType.缩略图1)] 
     [ResourceContract(TypeHot = HotType.资源包, ShowType = ResourceShowType.列表缩略图)] 
 
-    [ResourceContract(TypeHot = HotType.试卷, ShowType = ResourceShowType.缩略图2)]
+    [ResourceContract(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.缩略图2)]
     public class PaperDetials : IResourceDetails
     {
         public bool GetResourceInfo(ResourceInfo resourceInfo, out IRespBase resp, out string errorMessage)

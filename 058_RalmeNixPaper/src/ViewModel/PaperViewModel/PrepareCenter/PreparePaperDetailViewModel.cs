@@ -32,7 +32,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
     /// <summary>
     /// 试卷教师端ViewModel
     /// </summary>
-    [ResourceContract(TypeHot = HotType.备课,
+    [ResourceContract(TypeHot = HotType.PreLesson,
         UsageEnvironment = ResourceEnvironment.教师互联网,
         ShowType = ResourceShowType.PDF)]
     public class PreparePaperDetailViewModel : ViewModelBase, IResourceViewModel {

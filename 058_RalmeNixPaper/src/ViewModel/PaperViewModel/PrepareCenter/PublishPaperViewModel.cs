@@ -453,7 +453,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
         {
             // Offline mode turns off downloading. CanDownLoadPaperExecute recomputes the same flag
             // on each query.
-            _isAllowDownload = (runType != RunType.OffLine);
+            _isAllowDownload = (runType != RunType.Offline);
         }
 
         #endregion
@@ -1846,7 +1846,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 return;
             }
 
-            if (ContextService.AddInDataCtx.RunType == RunType.OffLine)
+            if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), MsgButton.OK,
                                       LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
@@ -1910,7 +1910,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             //获取是否设置了自动分组
             bool isLayeredSet = GetSettingAutoGroup();
 
-            HotType hotType = HotType.Exercises;
+            HotType hotType = HotType.Exercise;
            
             new PublicService(ContextService.AddInDataCtx, hotType, LanguageFactory.GetStringByKey("Paper_Publish"))
             {
@@ -2197,7 +2197,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
             resource.TypeInfo = new ResourceTypeInfo();
             resource.TypeInfo.FileExtension = FileUtils.GetFileExtNonePoint(resource.UriInfo.RemoteUri);
-            resource.TypeInfo.TypeHot = HotType.Exercises;
+            resource.TypeInfo.TypeHot = HotType.Exercise;
             resource.TypeInfo.TypeFile = FormatType.Normal;
             resource.SubContentType = "60005";
 
@@ -2211,7 +2211,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
         /// </summary>
         public bool CanDownLoadPaperExecute()
         {
-            if (Paper.isAllowEdit == "0" || ContextService.AddInDataCtx.RunType == RunType.OffLine)
+            if (Paper.isAllowEdit == "0" || ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
                 _isAllowDownload = false;
             }

@@ -37,8 +37,8 @@ using System.Globalization;
 
 namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
 {
-    [ResourceContract(TypeHot = HotType.Paper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeacherCenter, ShowType = ResourceShowType.Normal)]//试题管理复核试卷
-    [ResourceContract(TypeHot = HotType.Paper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeacherCenter, ShowType = ResourceShowType.MirrorImage)]//学生端镜像点击试卷详情
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Normal)]//试题管理复核试卷
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.MirrorImage)]//学生端镜像点击试卷详情
     public class PaperDetailViewModel : ViewModelBase, IResourceViewModel, IResourceTitleBarViewModel, IResourcePush
     {
         public HomeWorkOrExciseEnum homeWorkOrExciseEnum;
@@ -51,7 +51,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
         /// <returns></returns>
         public AddinService.Enum.ResourcePlayer.ResourceEnvironment GetEnvironment()
         {
-            return AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeacherCenter;
+            return AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter;
         }
 
         public event CloseEventHandler Close;
@@ -230,12 +230,12 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
             GC.Collect();
             // Offline and preview modes return before homeWorkOrExciseEnum is stored, so the
             // previous value stays in place.
-            if (ContextService.AddInDataCtx.TeachModel == TeachModel.ClientOffline)
+            if (ContextService.AddInDataCtx.TeachModel == TeachModel.OfflineTeach)
             {
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowCommonDialog);
                 return;
             }
-            if (ContextService.AddInDataCtx.TeachModel == TeachModel.ClientPreview)
+            if (ContextService.AddInDataCtx.TeachModel == TeachModel.Preview)
             {
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_CantPushPreview, UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowCommonDialog);
                 return;
@@ -263,7 +263,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                     pushname = Language.LanguageFactory.LanguageKeys.Paper_PushHomework;
                     break;
             }
-            new PublicService(ContextService.AddInDataCtx, HotType.Paper, pushname)
+            new PublicService(ContextService.AddInDataCtx, HotType.TestPaper, pushname)
             {
                 SetCfgHandle = delegate(object send, SetCfgArgs e)
                 {
@@ -377,7 +377,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                 classinfo.isTimeLimit = "1";
                 classinfo.finishTime = releaseClass.FinishedTime;
             }
-            else if (!needGroup && pushSerivce.HasFinishTime(HotType.Paper))
+            else if (!needGroup && pushSerivce.HasFinishTime(HotType.TestPaper))
             {
                 classinfo.isTimeLimit = "1";
                 classinfo.finishTime = pushSerivce.DefaultFinishTime;
@@ -472,7 +472,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
             {
                 classinfo.answerDuration = releaseClass.LimitMin;
             }
-            else if (!needGroup && pushSerivce.HasLimitAnswerTime(HotType.Paper))
+            else if (!needGroup && pushSerivce.HasLimitAnswerTime(HotType.TestPaper))
             {
                 // Without the dialog, a configured answer-time limit always uses 15 minutes. If no
                 // limit applies, answerDuration keeps its default.

@@ -11,7 +11,7 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter.InheritViews
     /// Zip压缩包播放视图--发布
     /// </summary>
     [ResourceContract(TypeHot = HotType.Packet,
-       TypeFile = FormatType.ZIP,
+       TypeFile = FormatType.Zip,
        UsageEnvironment = ResourceEnvironment.All)]
     public class ZipPlayerViewRelease : ZipPlayerView, IRelease
     {

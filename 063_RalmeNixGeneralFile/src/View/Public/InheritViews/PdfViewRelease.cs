@@ -36,7 +36,7 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     /// </summary>
     [ResourceContract(
         TypeHot = HotType.PlayOfflineResource,
-        TypeFile = FormatType.PDFDocument,
+        TypeFile = FormatType.Pdf,
         UsageEnvironment = ResourceEnvironment.Outside
         )]
     public class PdfViewOther : PDFView
