@@ -125,10 +125,10 @@ namespace RalmeNix.JsonModel.MicroCurriculum
         /// </summary>
         public MicroCourse()
         {
-            this.taskList.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(taskList_CollectionChanged);
+            this.taskList.CollectionChanged += new global::System.Collections.Specialized.NotifyCollectionChangedEventHandler(taskList_CollectionChanged);
         }
 
-        void taskList_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        void taskList_CollectionChanged(object sender, global::System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             // Changes made while loading or deserialising do not mark the course as edited.
             if (this.IsLoaded)
@@ -148,7 +148,7 @@ namespace RalmeNix.JsonModel.MicroCurriculum
             {
                 if (String.IsNullOrEmpty(_contentType))
                 {
-                    _contentType = EnumUtils.EnumToString(Enum.ContentTypeEnum.Other);
+                    _contentType = EnumUtils.EnumToString(Public.Enum.ContentTypeEnum.Other);
                 }
                 return _contentType;
             }
@@ -162,7 +162,7 @@ namespace RalmeNix.JsonModel.MicroCurriculum
             {
                 if (String.IsNullOrEmpty(_subContentType))
                 {
-                    _subContentType = EnumUtils.EnumToString(Enum.SubContentTypeEnum.MicroCourse);
+                    _subContentType = EnumUtils.EnumToString(Public.Enum.SubContentTypeEnum.MicroCourse);
                 }
                 return _subContentType;
             }

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using RalmeNix.JsonModel.Attributes;
-using RalmeNix.JsonModel.PrepareLesson.PublishPublishTask;
 using RalmeNix.LaunchMVVM.Model;
 using MelroRex.LaunchUtils.StringUtils;
 using MelroRex.LaunchUtils;
@@ -10,7 +9,6 @@ using RalmeNix.JsonModel.PublicInterface;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using RalmeNix.JsonModel.PublicBaseClass;
-using RalmeNix.JsonModel.Task.PublishMergeTask;
 using RalmeNix.JsonModel.Topic.PublishTopic;
 
 

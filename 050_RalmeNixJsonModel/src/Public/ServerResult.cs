@@ -1,6 +1,6 @@
 namespace RalmeNix.JsonModel.Public
 {
-    using System;
+    using global::System;
 
     /// <summary>
     /// Common result block on responses. resultCode is compared against ResultCodeEnum.

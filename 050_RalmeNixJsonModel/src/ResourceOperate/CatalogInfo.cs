@@ -1,7 +1,7 @@
 namespace RalmeNix.JsonModel.ResourceOperate
 {
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
 
     /// <summary>
     /// One catalog node, linked to its parent by parentCatalogId, with its knowledge points and

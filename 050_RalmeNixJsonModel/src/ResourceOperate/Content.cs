@@ -3,8 +3,8 @@ namespace RalmeNix.JsonModel.ResourceOperate
     using RalmeNix.JsonModel.Interface;
     using RalmeNix.LaunchMVVM.Model;
     using Newtonsoft.Json;
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
 
     /// <summary>
     /// Full description of one resource. Several properties are aliases over other fields so it can

@@ -1,6 +1,6 @@
 namespace RalmeNix.JsonModel.ResourceOperate
 {
-    using System;
+    using global::System;
 
     /// <summary>
     /// One object type with its display name.

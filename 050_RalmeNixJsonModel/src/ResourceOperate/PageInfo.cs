@@ -1,6 +1,6 @@
 namespace RalmeNix.JsonModel.ResourceOperate
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
     /// <summary>
     /// One page of a book catalog, with its image, size and page XML.

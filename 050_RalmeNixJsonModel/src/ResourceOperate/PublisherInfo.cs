@@ -1,6 +1,6 @@
 namespace RalmeNix.JsonModel.ResourceOperate
 {
-    using System;
+    using global::System;
 
     /// <summary>
     /// One publisher in a resource's publisher list.

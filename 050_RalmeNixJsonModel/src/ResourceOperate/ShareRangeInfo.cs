@@ -1,7 +1,7 @@
 namespace RalmeNix.JsonModel.ResourceOperate
 {
     using RalmeNix.LaunchMVVM.Model;
-    using System;
+    using global::System;
 
     /// <summary>
     /// A share-range option for a checkbox list.

@@ -90,17 +90,17 @@ namespace RalmeNix.JsonModel.TaskRecord
         /// <summary>
         /// 学生评价项列表
         /// </summary>
-        public System.Collections.Generic.List<StudentEvaluate> studentEvaluateSwitchRuleList { get; set; }
+        public global::System.Collections.Generic.List<StudentEvaluate> studentEvaluateSwitchRuleList { get; set; }
 
         /// <summary>
         /// 教师评价项列表
         /// </summary>
-        public System.Collections.Generic.List<StudentEvaluate> teacherEvaluateSwitchRuleList { get; set; }
+        public global::System.Collections.Generic.List<StudentEvaluate> teacherEvaluateSwitchRuleList { get; set; }
 
         /// <summary>
         /// 自评评价项列表
         /// </summary>
-        public System.Collections.Generic.List<StudentEvaluate> selfEvaluateSwitchRuleList { get; set; }
+        public global::System.Collections.Generic.List<StudentEvaluate> selfEvaluateSwitchRuleList { get; set; }
 
         public string suggestNum { get; set; }
     }

@@ -5,7 +5,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
     /// <summary>
     /// 作品展示基类
     /// </summary>
-    public class WorksModel : System.ComponentModel.INotifyPropertyChanged
+    public class WorksModel : global::System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// Derived classes hide these with new members, so binding through a base reference reads
@@ -36,7 +36,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
 
         #region INotifyPropertyChanged 成员
 
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
         /// Copies no handler before the call, so it assumes it is raised on a single thread such as
@@ -46,7 +46,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         {
             if (PropertyChanged != null)
             {
-                PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, new global::System.ComponentModel.PropertyChangedEventArgs(propertyName));
             }
         }
 

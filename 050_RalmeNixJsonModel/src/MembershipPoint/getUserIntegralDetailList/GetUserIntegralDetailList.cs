@@ -1,7 +1,7 @@
 namespace RalmeNix.JsonModel.MembershipPoint.getUserIntegralDetailList
 {
     #region 请求
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Interface;
     using RalmeNix.JsonModel.Public;

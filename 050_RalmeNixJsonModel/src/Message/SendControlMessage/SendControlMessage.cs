@@ -1,6 +1,6 @@
 namespace RalmeNix.JsonModel.Message.SendControlMessage {
 
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
     using MelroRex.LaunchUtils;
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Interface;

@@ -1,8 +1,8 @@
 namespace RalmeNix.JsonModel.Message.getSystemPublishMessage
 {
     #region 请求
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Enum;
     using RalmeNix.JsonModel.Interface;

@@ -2,7 +2,7 @@ namespace RalmeNix.JsonModel.MicroCurriculum.AddBatchMicroCourse
 {
     #region	请求
 
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
     using MelroRex.LaunchUtils;
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Enum;

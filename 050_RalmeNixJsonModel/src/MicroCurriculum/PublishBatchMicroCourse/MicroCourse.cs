@@ -2,8 +2,8 @@ namespace RalmeNix.JsonModel.MicroCurriculum.PublishBatchMicroCourse
 {
     #region 请求
     using Enum = RalmeNix.JsonModel.Enum;
-    using System;
-    using System.Collections.Generic;
+    using global::System;
+    using global::System.Collections.Generic;
     using MelroRex.LaunchUtils;
     using RalmeNix.JsonModel.Public;
     using RalmeNix.JsonModel.Attributes;

@@ -7,7 +7,6 @@ using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Interface.Converters.Resource;
 using RalmeNix.JsonModel.MindMap.getMindMapDetail;
 using RalmeNix.JsonModel.MindMap.addMindMap;
-using RalmeNix.JsonModel.MindMap.modifyMindMapDetail;
 using MindMap = RalmeNix.JsonModel.MindMap;
 using Newtonsoft.Json;
 

@@ -6,7 +6,6 @@ using Newtonsoft.Json;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
-using RalmeNix.JsonModel.Paper.GetHomeworkByQuestion;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Question;
 
@@ -81,7 +80,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
         /// <summary>
         /// ObjectArray- 试卷列表对象
         /// </summary>
-        public List<PaperQuestionList> paperList { get; set; }
+        public List<PaperList> paperList { get; set; }
 
         /// <summary>
         /// Server status of the call. The cache properties below do not touch it.
@@ -123,8 +122,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 else
                 {
                     // An existing empty list is replaced here, not filled.
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].paperId = value;
                 }
             }
@@ -153,8 +152,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].version = value;
                 }
             }
@@ -184,8 +183,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].paperCode = value;
                 }
             }
@@ -215,8 +214,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].title = value;
                 }
             }
@@ -266,8 +265,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].section = value;
                 }
             }
@@ -297,8 +296,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].grade = value;
                 }
             }
@@ -328,8 +327,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].subjectId = value;
                 }
             }
@@ -359,8 +358,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].term = value;
                 }
             }
@@ -390,8 +389,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].share = value;
                 }
             }
@@ -421,8 +420,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].creatorId = value;
                 }
             }
@@ -497,8 +496,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
                 }
                 else
                 {
-                    paperList = new List<PaperQuestionList>();
-                    paperList.Add(new PaperQuestionList());
+                    paperList = new List<PaperList>();
+                    paperList.Add(new PaperList());
                     paperList[0].creatorName = value;
                 }
             }

@@ -123,7 +123,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
         public string chapterScore { get; set; }
         public string chapterSequence { get; set; }
 
-        public System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> QuestionList;
+        public global::System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> QuestionList;
         public List<PaperQuestionList> paperQuestionList { get; set; }
     }
     [Serializable]
@@ -139,7 +139,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
     /// is unchanged, so bound views refresh on each assignment.
     /// </summary>
     [Serializable]
-    public class QuestionProperty: System.ComponentModel.INotifyPropertyChanged
+    public class QuestionProperty: global::System.ComponentModel.INotifyPropertyChanged
     {
         private bool _IsAnalysisNullShow = false;
         public bool IsAnalysisNullShow
@@ -148,7 +148,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _IsAnalysisNullShow = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsAnalysisNullShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsAnalysisNullShow"));
             }
         }
         private bool _IsCorrectAnswer = false;
@@ -158,7 +158,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _IsCorrectAnswer = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsCorrectAnswer"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsCorrectAnswer"));
             }
         }
         private bool _IsReferenceAnswerShow = false;
@@ -168,7 +168,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _IsReferenceAnswerShow = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsReferenceAnswerShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsReferenceAnswerShow"));
             }
         }
         private bool _IsAnswerSelect = false;
@@ -178,7 +178,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _IsAnswerSelect = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsAnswerSelect"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsAnswerSelect"));
             }
         }
         private bool _IsBtnAswerShow = false;
@@ -188,7 +188,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _IsBtnAswerShow = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsBtnAswerShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsBtnAswerShow"));
             }
         }
         /// <summary>
@@ -202,7 +202,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _bdPropertyShow = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("bdPropertyShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("bdPropertyShow"));
             }
         }
         /// <summary>
@@ -215,7 +215,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _IsBorderShow = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsBorderShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsBorderShow"));
             }
         }
         private bool _IsBorderLine = false;
@@ -225,7 +225,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _IsBorderLine = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsBorderLine"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsBorderLine"));
             }
         }
         private bool _IsRight { get; set; }
@@ -235,7 +235,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set 
             { 
                 _IsRight = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsRight"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsRight"));
             }
         }
         private bool _txtDetailShow = false;
@@ -245,7 +245,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set 
             { 
                 _txtDetailShow=value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("txtDetailShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("txtDetailShow"));
             }
         }
 
@@ -254,7 +254,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
         {
             get { return _IsAnalysisShow; }
             set { _IsAnalysisShow = value;
-            this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsAnalysisShow"));
+            this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsAnalysisShow"));
             }
         }
         private bool bdRightOrMistakeStyle = false;
@@ -264,7 +264,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set 
             { 
                 bdRightOrMistakeStyle = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("BdRightOrMistakeStyle"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("BdRightOrMistakeStyle"));
             }
         }
         private bool bdAnserOrAnalysisStyle = false;
@@ -274,7 +274,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set 
             { 
                 bdAnserOrAnalysisStyle = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("BdAnserOrAnalysisStyle"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("BdAnserOrAnalysisStyle"));
             }
         }
         private bool _IsStudentAnswerShow = false;
@@ -284,7 +284,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set 
             { 
                 _IsStudentAnswerShow = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsStudentAnswerShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsStudentAnswerShow"));
             }
         }
         private bool _IsBtnAnalysisShow = false;
@@ -294,7 +294,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set 
             { 
                 _IsBtnAnalysisShow = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsBtnAnalysisShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsBtnAnalysisShow"));
             }
         }
         
@@ -305,7 +305,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _IsTeachingSystemName = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsTeachingSystemName"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsTeachingSystemName"));
             }
         }
         private bool _IsAnswerAndAnalysisShow = false;
@@ -315,7 +315,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _IsAnswerAndAnalysisShow = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsAnswerAndAnalysisShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsAnswerAndAnalysisShow"));
             }
         }
         private bool _isQuestionExplainShow = false;
@@ -325,15 +325,15 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             set
             {
                 _isQuestionExplainShow = value;
-                this.OnPropertyChanged(new System.ComponentModel.PropertyChangedEventArgs("IsQuestionExplainShow"));
+                this.OnPropertyChanged(new global::System.ComponentModel.PropertyChangedEventArgs("IsQuestionExplainShow"));
             }
         }
 
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         /// <summary>
         /// Raises nothing when no handler is attached.
         /// </summary>
-        protected void OnPropertyChanged(System.ComponentModel.PropertyChangedEventArgs e)
+        protected void OnPropertyChanged(global::System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (this.PropertyChanged != null)
             {
@@ -466,8 +466,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
         /// <summary>
         /// Starts null, unlike DisplayQuestions and classList, which start as empty collections.
         /// </summary>
-        private System.Collections.ObjectModel.ObservableCollection<PaperLevel> _paperLevelList;
-        public System.Collections.ObjectModel.ObservableCollection<PaperLevel> paperLevelList
+        private global::System.Collections.ObjectModel.ObservableCollection<PaperLevel> _paperLevelList;
+        public global::System.Collections.ObjectModel.ObservableCollection<PaperLevel> paperLevelList
         {
             get
             {
@@ -493,13 +493,13 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
         /// <summary>
         /// 展示界面上的试题
         /// </summary>
-        public System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> AllQuestionList;
+        public global::System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> AllQuestionList;
         /// <summary>
         /// Starts empty so bindings never see null; assigning the same instance raises no
         /// notification.
         /// </summary>
-        private System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> _displayQuestions = new System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question>();
-        public System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> DisplayQuestions
+        private global::System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> _displayQuestions = new global::System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question>();
+        public global::System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> DisplayQuestions
         {
             get { return _displayQuestions; }
             set
@@ -516,12 +516,12 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
         /// <summary>
         /// 试卷的级别的可见性
         /// </summary>
-        private System.Windows.Visibility isLayerControlVisibility = System.Windows.Visibility.Collapsed;
+        private global::System.Windows.Visibility isLayerControlVisibility = global::System.Windows.Visibility.Collapsed;
 
         /// <summary>
         /// 试卷的级别的可见性
         /// </summary>
-        public System.Windows.Visibility IsLayerControlVisibility
+        public global::System.Windows.Visibility IsLayerControlVisibility
         {
             get { return isLayerControlVisibility; }
             set
@@ -568,8 +568,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             }
         }
 
-        private System.Collections.ObjectModel.ObservableCollection<ClassInfo> _classList = new System.Collections.ObjectModel.ObservableCollection<ClassInfo>();
-        public System.Collections.ObjectModel.ObservableCollection<ClassInfo> classList
+        private global::System.Collections.ObjectModel.ObservableCollection<ClassInfo> _classList = new global::System.Collections.ObjectModel.ObservableCollection<ClassInfo>();
+        public global::System.Collections.ObjectModel.ObservableCollection<ClassInfo> classList
         {
             get
             {
@@ -588,8 +588,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
         /// Separate from IsLayerControlVisibility; this setter always notifies, while that one
         /// notifies only on change.
         /// </summary>
-        private System.Windows.Visibility _layerControlVisibility = System.Windows.Visibility.Collapsed;
-        public System.Windows.Visibility LayerControlVisibility
+        private global::System.Windows.Visibility _layerControlVisibility = global::System.Windows.Visibility.Collapsed;
+        public global::System.Windows.Visibility LayerControlVisibility
         {
             get { return _layerControlVisibility; }
             set
@@ -714,7 +714,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
     [Serializable]
     public class PaperLevel : RalmeNix.LaunchMVVM.Model.ModelBase
     {
-        private System.Windows.Visibility _levelQuestionInfoVisibility = System.Windows.Visibility.Collapsed;
+        private global::System.Windows.Visibility _levelQuestionInfoVisibility = global::System.Windows.Visibility.Collapsed;
 
         private string _levelName;
         public string levelName
@@ -793,13 +793,13 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
         /// Each level gets its own brush built from a fixed colour, so changing one level's brush
         /// leaves the others unchanged.
         /// </summary>
-        private System.Windows.Media.SolidColorBrush layerBackground = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#DADEE9"));
+        private global::System.Windows.Media.SolidColorBrush layerBackground = new global::System.Windows.Media.SolidColorBrush((global::System.Windows.Media.Color)global::System.Windows.Media.ColorConverter.ConvertFromString("#DADEE9"));
         /// <summary>
         /// Excluded from rich-text handling, since a brush is not text.
         /// </summary>
         [RalmeNix.JsonModel.Attributes.IgnoreRichText]
 
-        public System.Windows.Media.SolidColorBrush LayerBackground
+        public global::System.Windows.Media.SolidColorBrush LayerBackground
         {
             get { return layerBackground; }
             set
@@ -829,8 +829,8 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
         /// <summary>
         /// Starts null until assigned; the setter always notifies.
         /// </summary>
-        private System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Paper.GetPaperInfo.SelectQuestionInfo> _selectQuestionInfoList;
-        public System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Paper.GetPaperInfo.SelectQuestionInfo> SelectQuestionInfoList
+        private global::System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Paper.SelectQuestionInfo> _selectQuestionInfoList;
+        public global::System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Paper.SelectQuestionInfo> SelectQuestionInfoList
         {
             get { return _selectQuestionInfoList; }
             set { _selectQuestionInfoList = value;
@@ -838,7 +838,7 @@ namespace RalmeNix.JsonModel.Paper.GetPaperInfo
             }
         }
 
-        public System.Windows.Visibility LevelQuestionInfoVisibility
+        public global::System.Windows.Visibility LevelQuestionInfoVisibility
         {
             get { return _levelQuestionInfoVisibility; }
             set

@@ -164,7 +164,7 @@ namespace RalmeNix.JsonModel.Paper.MantainAutoGroup
         /// <summary>
         /// Keeps the dragged resource object next to the fields that are serialized.
         /// </summary>
-        public getResourceList.resource dropResource { get; set; }
+        public ResourceOperate.getResourceList.resource dropResource { get; set; }
         #endregion
     }
     #endregion

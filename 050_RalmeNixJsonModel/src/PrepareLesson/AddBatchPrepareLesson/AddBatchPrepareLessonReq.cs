@@ -4,7 +4,6 @@ using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using MelroRex.LaunchUtils;
-using RalmeNix.JsonModel.Topic.EditTopic;
 using RalmeNix.JsonModel.Enum;
 
 namespace RalmeNix.JsonModel.PrepareLesson.AddBatchPrepareLesson

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using RalmeNix.JsonModel.Interface;
-using RalmeNix.JsonModel.PrepareLesson.PublishPublishTask;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.PublicBaseClass;
@@ -9,7 +8,6 @@ using RalmeNix.JsonModel.Topic.PublishTopic;
 using RalmeNix.LaunchMVVM.Model;
 using MelroRex.LaunchUtils;
 using Newtonsoft.Json;
-using RalmeNix.JsonModel.Task.PublishMergeTask;
 using RalmeNix.JsonModel.Attributes;
 
 namespace RalmeNix.JsonModel.PrepareLesson.PublishBatchPrepareLesson

@@ -1,4 +1,3 @@
-using RalmeNix.JsonModel.PrepareLesson.PublishPublishTask;
 using System.Collections.Generic;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;

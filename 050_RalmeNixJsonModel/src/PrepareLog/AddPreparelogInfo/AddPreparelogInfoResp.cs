@@ -2,8 +2,6 @@ using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.PrepareLog.Converters;
-using RalmeNix.JsonModel.PrepareLog.GetPreparelogInfo;
-using RalmeNix.JsonModel.PrepareLog.Resps.Sync;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Teach.GetBookHotList;

@@ -1,6 +1,6 @@
 namespace RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Enum;

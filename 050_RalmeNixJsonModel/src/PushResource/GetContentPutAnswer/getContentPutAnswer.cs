@@ -1,6 +1,6 @@
 namespace RalmeNix.JsonModel.PushResource.GetContentPutAnswer
 {
-    using System.Collections.ObjectModel;
+    using global::System.Collections.ObjectModel;
 
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Interface;
@@ -9,7 +9,7 @@ namespace RalmeNix.JsonModel.PushResource.GetContentPutAnswer
 
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
-    using System.ComponentModel;
+    using global::System.ComponentModel;
 
     /// <summary>
     /// lastRequestTime is meant to be filled from a previous response's currentTime, so each poll

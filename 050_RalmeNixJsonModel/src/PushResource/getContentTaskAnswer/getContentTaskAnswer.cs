@@ -1,7 +1,7 @@
 namespace RalmeNix.JsonModel.PushResource.getContentTaskAnswer
 {
-    using System.Collections.Generic;
-    using System.Collections.ObjectModel;
+    using global::System.Collections.Generic;
+    using global::System.Collections.ObjectModel;
 
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Interface;

@@ -47,7 +47,7 @@ namespace RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList
     /// A file attached to question text, notes or answers; type distinguishes a real stored file
     /// from a soft link, and size stays a string.
     /// </summary>
-    public class file
+    public class @file
     {
         /// <summary>
         /// 连接类型(0-真实文件；1-软链接)

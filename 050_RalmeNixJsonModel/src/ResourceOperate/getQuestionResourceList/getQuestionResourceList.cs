@@ -8,8 +8,8 @@ namespace RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList
     using RalmeNix.JsonModel.ResourceOperate.getResourceList;
     using RalmeNix.LaunchMVVM.Model;
     using Newtonsoft.Json;
-    using System.Collections.Generic;
-    using System.Collections.ObjectModel;
+    using global::System.Collections.Generic;
+    using global::System.Collections.ObjectModel;
 
     /// <summary>
     /// Paged question search; cached as a search list for the resource center.

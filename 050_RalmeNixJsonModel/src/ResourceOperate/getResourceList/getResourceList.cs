@@ -7,9 +7,9 @@ namespace RalmeNix.JsonModel.ResourceOperate.getResourceList
     using RalmeNix.JsonModel.ResourceOperate.getResourcesNumber;
     using RalmeNix.LaunchMVVM.Model;
     using Newtonsoft.Json;
-    using System;
-    using System.Collections.Generic;
-    using System.Collections.ObjectModel;
+    using global::System;
+    using global::System.Collections.Generic;
+    using global::System.Collections.ObjectModel;
 
     /// <summary>
     /// Paged resource search; results are cached as a search list for the resource center module.

@@ -207,7 +207,7 @@ namespace RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity
         /// <summary>
         /// 选中学生列表
         /// </summary>
-        public System.Collections.Generic.List<string> SelectStudetIdList { get; set; }
+        public global::System.Collections.Generic.List<string> SelectStudetIdList { get; set; }
 
         /// <summary>
         /// Typed as object, so its JSON shape is whatever the deserializer produces for an untyped

@@ -324,7 +324,7 @@ namespace RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult
         /// <summary>
         /// 所有层级结果
         /// </summary>
-        public System.Collections.Generic.List<LevelResultInfo> paperLevelList { get; set; }
+        public global::System.Collections.Generic.List<LevelResultInfo> paperLevelList { get; set; }
 
         /// <summary>
         /// 当前时间，格式Yyyy-MM-dd HH:mm:ss

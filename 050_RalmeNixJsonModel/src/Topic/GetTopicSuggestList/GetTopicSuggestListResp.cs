@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace RalmeNix.JsonModel.Topic.GetTopicSuggestList
 {
-    using System.Collections.ObjectModel;
+    using global::System.Collections.ObjectModel;
     using RalmeNix.JsonModel.Attributes;
     using RalmeNix.JsonModel.Interface;
     using RalmeNix.JsonModel.Public;

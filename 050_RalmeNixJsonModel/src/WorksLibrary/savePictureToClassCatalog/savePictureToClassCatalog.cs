@@ -67,7 +67,7 @@ namespace RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog
 
         #region INotifyPropertyChanged 成员
 
-        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+        public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
         public void RasizePropertyChanged(string propertyName)
         {

@@ -1,6 +1,4 @@
 using RalmeNix.JsonModel.Attributes;
-using RalmeNix.JsonModel.Base;
-using RalmeNix.JsonModel.Buiness;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Interface.Converters.Resource;

@@ -1596,7 +1596,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail
                     // filled in again on the next read.
                     if (string.IsNullOrEmpty(_contentType))
                     {
-                        _contentType = EnumUtils.EnumToString(Public.Enum.ContentTypeEnum.Questions);
+                        _contentType = EnumUtils.EnumToString(JsonModel.Public.Enum.ContentTypeEnum.Questions);
                     }
                     return _contentType;
                 }
@@ -1612,7 +1612,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail
                     // sub type.
                     if (string.IsNullOrEmpty(_subContentType))
                     {
-                        _subContentType = EnumUtils.EnumToString(Public.Enum.SubContentTypeEnum.Question);
+                        _subContentType = EnumUtils.EnumToString(JsonModel.Public.Enum.SubContentTypeEnum.Question);
                     }
                     return _subContentType;
                 }
