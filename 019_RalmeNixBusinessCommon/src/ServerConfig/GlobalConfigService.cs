@@ -34,7 +34,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                     int value;
                     // Reads the configured limit on every access; nothing is cached, so a config
                     // change shows on the next read.
-                    string valueStr = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.ATTACHLIMITNORMALRES, false);
+                    string valueStr = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.AttachLimitNormalRes, false);
                     // A missing, empty or non-numeric value falls back to the default of 5.
                     if (int.TryParse(valueStr, out value))
                     {

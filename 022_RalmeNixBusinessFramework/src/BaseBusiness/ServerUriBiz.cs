@@ -53,14 +53,14 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     {
                         // The WAN config value wins over every later branch, including the
                         // Server-mode school address.
-                        return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.Dls_UserCenter_WAN, true);
+                        return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.DlsRedirectURL_WAN, true);
                     }
 
                     // A null, empty or non-Server mode falls back to the LAN config value. From
                     // here on, only Server mode can reach the school address.
                     if (string.IsNullOrEmpty(PortalUriHelper.CurrentSystemMode) || PortalUriHelper.CurrentSystemMode != EnumUtils.EnumToString(CCESystemModeEnum.Server))
                     {
-                        return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.Dls_UserCenter, true);
+                        return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.DlsRedirectURL, true);
                     }
                     if (CurrentContext.Value.CurrentLoginUser != null && CurrentContext.Value.CurrentLoginUser.UserInfo != null &&
                         !string.IsNullOrEmpty(CurrentContext.Value.CurrentLoginUser.UserInfo.schoolDls))
@@ -69,7 +69,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                    ? CurrentContext.Value.CurrentLoginUser.UserInfo.schoolDls + "download/"
                                    : CurrentContext.Value.CurrentLoginUser.UserInfo.schoolDls + "/download/";
                     }
-                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.Dls_UserCenter, true);
+                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.DlsRedirectURL, true);
                 }
                 catch (Exception ex)
                 {
@@ -106,12 +106,12 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
 
                 if (CurrentContext.Value.RunType == RunType.Wan) //公网屏需要判断
                 {
-                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.RTMP_URL_WAN, true);
+                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.RtmpUrl_WAN, true);
                 }
 
                 if (string.IsNullOrEmpty(PortalUriHelper.CurrentSystemMode) || PortalUriHelper.CurrentSystemMode != EnumUtils.EnumToString(CCESystemModeEnum.Server))
                 {
-                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.RTMP_URL, true);
+                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.RtmpUrl, true);
                 }
                 if (CurrentContext.Value.CurrentLoginUser != null && CurrentContext.Value.CurrentLoginUser.UserInfo != null &&
                     !string.IsNullOrEmpty(CurrentContext.Value.CurrentLoginUser.UserInfo.schoolRtmp))
@@ -122,7 +122,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                ? CurrentContext.Value.CurrentLoginUser.UserInfo.schoolRtmp
                                : CurrentContext.Value.CurrentLoginUser.UserInfo.schoolRtmp + "/";
                 }
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.RTMP_URL, true);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.RtmpUrl, true);
             }
         }
 
@@ -143,7 +143,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 }
                 if (CurrentContext.Value.RunType == RunType.Wan) //公网屏需要判断
                 {
-                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HTTP_AUDIO_URL_WAN, true);
+                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HttpAudioUrlWan, true);
                 }
                 // There is no Server-mode check here, unlike RTMP_URL. After the WAN check, any
                 // mode with a non-empty schoolHttp uses it.
@@ -154,7 +154,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                ? CurrentContext.Value.CurrentLoginUser.UserInfo.schoolHttp
                                : CurrentContext.Value.CurrentLoginUser.UserInfo.schoolHttp + "/";
                 }
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HTTP_AUDIO_URL, true);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HttpAudioUrl, true);
             }
         }
 
@@ -177,9 +177,9 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 // override. Apart from that case, it returns only config values.
                 if (CurrentContext.Value.RunType == RunType.Wan) //公网屏需要判断
                 {
-                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HTTP_AUDIO_URL_WAN, true);
+                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HttpAudioUrlWan, true);
                 }
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HTTP_AUDIO_URL, true);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.HttpAudioUrl, true);
             }
         }
 

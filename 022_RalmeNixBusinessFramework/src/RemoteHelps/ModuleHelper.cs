@@ -39,7 +39,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.Name = "QuestionCenter";
             moduleInfo.Title = "题库中心";
             // Extranet picks the WAN key; Intranet and Offline both fall through to the LAN key.
-            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.WanPortalUrl_QuestionCenter : ConfigKeyEnum.LanPortalUrl_QuestionCenter;
+            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.QuestionBankPortal_WAN : ConfigKeyEnum.QuestionBankPortal;
             moduleInfo.PortalUrlPrefix = "";
             moduleInfo.AppIp = "QuestionAppIp";
             moduleInfo.AppPort = "QuestionAppPort";
@@ -50,7 +50,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.ResourceCenter);
             moduleInfo.Name = "ResourceCenter";
             moduleInfo.Title = "统一门户";
-            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.WanPortalUrl_ResPub : ConfigKeyEnum.LanPortalUrl_ResPub;
+            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.UnifiedPortal_WAN : ConfigKeyEnum.UnifiedPortal;
             moduleInfo.PortalUrlPrefix = "";
             moduleInfo.AppIp = "AiSchoolAppIp";
             moduleInfo.AppPort = "AiSchoolAppPort";
@@ -73,7 +73,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.DrmCenter);
             moduleInfo.Name = "drm";
             moduleInfo.Title = "DRM加解密";
-            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.WanPortalUrl_DrmPortal : ConfigKeyEnum.LanPortalUrl_DrmPortal;
+            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.DrmPortal_WAN : ConfigKeyEnum.DrmPortal;
             moduleInfo.PortalUrlPrefix = "";
             moudles.Add(moduleInfo);
 

@@ -74,11 +74,11 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                 // Extranet always goes to the PTT access address.
                 if (CurrentContext.Value.RunType == RunType.Extranet)
                 {
-                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PttAccess, true);
+                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.Dls_WAN, true);
                 }
                 else if (string.IsNullOrEmpty(CurrentSystemMode) || CurrentSystemMode != EnumUtils.EnumToString(CCESystemModeEnum.YearPlatform))
                 {
-                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.TacheerAccess, true);
+                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.Dls, true);
                 }
                 else if (CurrentContext.Value.CurrentLoginUser != null && CurrentContext.Value.CurrentLoginUser.UserInfo != null)
                 {
@@ -95,7 +95,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                     }
 
                 }
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.TacheerAccess, true);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.Dls, true);
             }
         }
 
@@ -137,7 +137,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
         {
             get
             {
-                return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.AiDiskPortal, false);
+                return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.AiDiskUrl, false);
             }
         }
         /// <summary>
@@ -183,7 +183,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             string url = String.Empty;
             switch (moduleEnum)
             {
-                case ModuleEnum.PttPortal://当前系统本身的Portal地址 如 备课平台/教学平台 /当前系统本地服务地址
+                case ModuleEnum.Default://当前系统本身的Portal地址 如 备课平台/教学平台 /当前系统本地服务地址
                     // Both branches begin from ConfigPortalUrl; outside Offline, a null or empty
                     // url triggers the module-based fallback.
                     if (CurrentContext.Value.RunType == RunType.Offline)
@@ -214,7 +214,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                 case ModuleEnum.ResPortal://当前系统本身的Portal地址 如 备课平台/教学平台 /当前系统本地服务地址
                     url = CurrentPortalUrl + ModuleHelper.CurrentModule.PortalUrlPrefix + portalInfo.PortalName;
                     break;
-                case ModuleEnum.XMPPPortal://与xmpp服务器通信(答题卡)
+                case ModuleEnum.Xmpp://与xmpp服务器通信(答题卡)
                     string xmppURL = GetXmppURL();
                     // An empty XMPP address still yields "/" + PortalName, so the result is a
                     // relative path instead of null.
@@ -225,11 +225,11 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                     }
                     url = xmppURL.EndsWith("/") ? xmppURL + portalInfo.PortalName : xmppURL + "/" + portalInfo.PortalName;
                     break;
-                case ModuleEnum.DLS://DLS自动识别
+                case ModuleEnum.Dls://DLS自动识别
                     url = Dls + portalInfo.PortalName;
 
                     break;
-                case ModuleEnum.AIDISKPortal://访问爱盘的地址
+                case ModuleEnum.AIDisk://访问爱盘的地址
                     //爱盘Portal
                     if (AiDiskPortal.EndsWith("/"))
                     {
@@ -240,7 +240,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                         url = AiDiskPortal + "/" + ModuleHelper.CurrentModule.PortalUrlPrefix + portalInfo.PortalName;
                     }
                     break;
-                case ModuleEnum.CloudPluginPortal:
+                case ModuleEnum.Plugin:
                     url = CurrentPortalUrl + PluginPortalUrlPreFix + ModuleHelper.CurrentModule.PortalUrlPrefix + portalInfo.PortalName;
                     break;
                 default:

@@ -82,7 +82,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             string portalUrl = string.Empty;
             try
             {
-                portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LanPortalUrl_PttPortal, true);
+                portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PortalUri, true);
                 Log.Write(Log.LogType.Info, portalUrl,"内网Portal地址");
             }
             catch (Exception ex)
@@ -104,7 +104,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             string portalUrl = string.Empty;
             try
             {
-                portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.WanPortalUrl_PttPortal, true);
+                portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PortalUri_WAN, true);
                 Log.Write(Log.LogType.Info, portalUrl,"外网Portal地址");
             }
             catch (Exception ex)

@@ -161,7 +161,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             string hightDefinitionStr = null;
             try
             {
-                hightDefinitionStr = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.ScreenCastHight, false);
+                hightDefinitionStr = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PcScreencastHighConfig, false);
             }
             catch (Exception ex)
             {

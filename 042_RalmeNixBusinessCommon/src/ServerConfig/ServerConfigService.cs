@@ -96,7 +96,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
 
         public string GetCustomLogoPath()
         {
-            return AppConfigBiz.GetEmptyOrConfig(JsonModel.Enum.ConfigKeyEnum.LoginBg, false);
+            return AppConfigBiz.GetEmptyOrConfig(JsonModel.Enum.ConfigKeyEnum.CustomLogoPic, false);
         }
 
         public void DownAndCacheLogo(string remotePath, string localPath)

@@ -65,7 +65,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.latexWebUrl);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LaTextUri);
             }
         }
 
@@ -73,7 +73,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.scienceWorkUrl);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.ScienceWordUri);
             }
         }
 
@@ -81,7 +81,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.geometryUrl);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.GeometryUrl);
             }
         }
 
@@ -95,7 +95,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
 
         public static string AnalizeScheduleUrl
         {
-            get { return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.analyzescheduleUrl, false); }
+            get { return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.AnalizeScheduleUrl, false); }
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                 }
                 else
                 {
-                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.examcenterUrl, false);
+                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.ExamCenterUrl, false);
                 }
             }
         }
@@ -193,7 +193,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                 }
                 else
                 {
-                    return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.evaluaterUrl, false);
+                    return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.EvaluateUrl, false);
                 }
             }
         }
@@ -284,7 +284,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.UploadLogInterface, false);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.UploadLogUri, false);
             }
         }
 

@@ -175,7 +175,15 @@ namespace RalmeNix.JsonModel.Enum
         Dls = 100000,
         ResourceCenter = 120000,
         Max = 140000,
-        Plugin = 10000
+        Plugin = 10000,
+        /// <summary>
+        /// Portal of the current module (CurrentPortalUrl + the module prefix).
+        /// </summary>
+        ResPortal = 160000,
+        /// <summary>
+        /// Question-module replies get their square brackets replaced (AfterRespFilter).
+        /// </summary>
+        QuestionModule = 180000
     }
 
 
@@ -688,7 +696,109 @@ namespace RalmeNix.JsonModel.Enum
         Qrcode_Url_Android,
 
         [EnumDescription("aiteaching_qrcode_url_IOS")]
-        Qrcode_Url_IOS
+        Qrcode_Url_IOS,
+
+        /// <summary>
+        /// 离线公式编辑器地址
+        /// </summary>
+        [EnumDescription("formula_url_local")]
+        FormulaOfflineUrl,
+
+        /// <summary>
+        /// 离线本地题库地址
+        /// </summary>
+        [EnumDescription("examcenter_ssi_local")]
+        localExamcenterUrl,
+
+        /// <summary>
+        /// 离线评测地址
+        /// </summary>
+        [EnumDescription("evaluate_ssi_local")]
+        LocalEvaluaterUrl,
+
+        /// <summary>
+        /// 离线智仓地址
+        /// </summary>
+        [EnumDescription("cloudzone_ssi_local")]
+        LocalCloudZoneUri,
+
+        /// <summary>
+        /// 离线批量上报记录地址
+        /// </summary>
+        [EnumDescription("analize_ssi_local")]
+        LocalAnalizeUri,
+
+        /// <summary>
+        /// 离线运作管理手册地址
+        /// </summary>
+        [EnumDescription("manager_url_local")]
+        LocalManagerUri,
+
+        /// <summary>
+        /// 资源中心服务Portal（内网）
+        /// </summary>
+        [EnumDescription("resservice_portal")]
+        LanPortalUrl_ResService,
+
+        /// <summary>
+        /// 资源中心服务Portal（外网）
+        /// </summary>
+        [EnumDescription("resservice_portal_wan")]
+        WanPortalUrl_ResService,
+
+        /// <summary>
+        /// 教学平台Portal（内网）
+        /// </summary>
+        [EnumDescription("teaching_portal")]
+        LanPortalUrl_Teaching,
+
+        /// <summary>
+        /// 教学平台Portal（外网）
+        /// </summary>
+        [EnumDescription("teaching_portal_wan")]
+        WanPortalUrl_Teaching,
+
+        /// <summary>
+        /// 本地用户所属服务地址（内网）
+        /// </summary>
+        [EnumDescription("local_domain")]
+        Local_Domain,
+
+        /// <summary>
+        /// 本地用户所属服务地址（外网）
+        /// </summary>
+        [EnumDescription("xmpp_domain_wan")]
+        XMPP_Domain_WAN,
+
+        /// <summary>
+        /// 外网是否支持XMPP，"1" 支持
+        /// </summary>
+        [EnumDescription("xmpp_support_wan")]
+        XMPP_SUPPORT_WAN,
+
+        /// <summary>
+        /// 作品上传大小限制，格式 ext:size,ext:size
+        /// </summary>
+        [EnumDescription("push_teaching_media_upload")]
+        PushTeachingMediaUpload,
+
+        /// <summary>
+        /// 授课资源上传大小限制，格式 ext:size,ext:size
+        /// </summary>
+        [EnumDescription("push_teaching_resource_upload")]
+        PushTeachingResourceUpload,
+
+        /// <summary>
+        /// 远程服务Portal地址
+        /// </summary>
+        [EnumDescription("remote_portal")]
+        RemotePortal,
+
+        /// <summary>
+        /// 爱盘对象存储地址
+        /// </summary>
+        [EnumDescription("oss_web_url")]
+        ossWebUrl
     }
 
     /// <summary>

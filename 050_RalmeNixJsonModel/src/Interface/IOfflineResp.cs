@@ -5,7 +5,7 @@ namespace RalmeNix.JsonModel.Interface
     /// <summary>
     /// 离线响应
     /// </summary>
-    interface IOfflineResp
+    public interface IOfflineResp
     {
         /// <summary>
         /// 离线响应处理
@@ -24,7 +24,7 @@ namespace RalmeNix.JsonModel.Interface
     /// File reference used when syncing; Md5Code and FtpPath identify one stored file,
     /// SubContentType its sub type code.
     /// </summary>
-    internal interface IFileRefrenceInfo
+    public interface IFileRefrenceInfo
     {
         string Md5Code { get; }
         string FtpPath { get; }
@@ -35,7 +35,7 @@ namespace RalmeNix.JsonModel.Interface
     /// <summary>
     /// List form of the file reference, giving several FtpPaths that share one SubContentType.
     /// </summary>
-    internal interface IFileRefrenceInfoList
+    public interface IFileRefrenceInfoList
     {
         List<string> FtpPaths { get; }
 

@@ -6,7 +6,7 @@ namespace RalmeNix.JsonModel.Interface
     /// <summary>
     /// 资源缓存类型
     /// </summary>
-    internal interface IResourceCache : IResourceKey
+    public interface IResourceCache : IResourceKey
     {
         /// <summary>
         /// 资源版本

@@ -4,7 +4,7 @@ namespace RalmeNix.JsonModel.Interface
     /// Minimal identity of a cached resource; IResourceCache extends it, so changes here reach
     /// every cache record.
     /// </summary>
-    internal interface IResourceKey
+    public interface IResourceKey
     {
         /// <summary>
         /// 资源编号

@@ -5,7 +5,7 @@ namespace RalmeNix.JsonModel.Interface
     /// <summary>
     /// Sync result giving resource codes, sub content and the ids known after sync.
     /// </summary>
-    interface ISyncResp
+    public interface ISyncResp
     {
         List<string> ResourceCodeList { get; }
 

@@ -1,5 +1,10 @@
-namespace RalmeNix.JsonModel.WebSearch.SearchApiDictionary
+namespace RalmeNix.JsonModel.WebSearch
 {
+    /// <summary>
+    /// Callers reach these as SearchApiDictionary.X with a using of RalmeNix.JsonModel.WebSearch.
+    /// </summary>
+    public static partial class SearchApiDictionary
+    {
     /// <summary>
     /// The MIME-style labels, the type codes and the display names below line up by position; keep
     /// the five entries of every struct in the same order.
@@ -68,4 +73,5 @@ namespace RalmeNix.JsonModel.WebSearch.SearchApiDictionary
         public static string PPTIcoPath = @"pack://application:,,,/RalmeNix.UIResources;component/Resources/Icons/44X44/PPT.png";
         public static string PDFIcoPath = @"pack://application:,,,/RalmeNix.UIResources;component/Resources/Icons/44X44/PDF.png";
     }
+}
 }

@@ -50,12 +50,12 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 {
                     // Keys are compared in lower case, so the enum string must also be lower case
                     // for a match.
-                    GetAppConfigInfoResp.Config config = configs.FirstOrDefault(c => c.keyId.ToLower() == (EnumUtils.EnumToString(ConfigKeyEnum.PORTAL)));
+                    GetAppConfigInfoResp.Config config = configs.FirstOrDefault(c => c.keyId.ToLower() == (EnumUtils.EnumToString(ConfigKeyEnum.PortalUri)));
                     if (config != null)
                     {
                         portal = config.keyValue;
                     }
-                    GetAppConfigInfoResp.Config configWan = configs.FirstOrDefault(c => c.keyId.ToLower() == (EnumUtils.EnumToString(ConfigKeyEnum.PORTAL_WAN)));
+                    GetAppConfigInfoResp.Config configWan = configs.FirstOrDefault(c => c.keyId.ToLower() == (EnumUtils.EnumToString(ConfigKeyEnum.PortalUri_WAN)));
                     if (configWan != null)
                     {
                         portalWAN = configWan.keyValue;
@@ -69,7 +69,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 // WAN portal be read, and the reverse.
                 try
                 {
-                    portal = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PORTAL, true);
+                    portal = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PortalUri, true);
                 }
                 catch (Exception ex)
                 {
@@ -78,7 +78,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
 
                 try
                 {
-                    portalWAN = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PORTAL_WAN, true);
+                    portalWAN = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PortalUri_WAN, true);
                 }
                 catch (Exception ex)
                 {

@@ -9,7 +9,7 @@ namespace RalmeNix.JsonModel.Interface.Converters.Resource
     /// 资源增，删，改，详情转换
     /// </summary>
     [Portal(ResoureType = InterfaceResoureType.Preview)]
-    interface IAddDeleteModifyQueryConverter
+    public interface IAddDeleteModifyQueryConverter
     {
        /// <summary>
        /// Builds a details response from a locally held record after an add or modify request,
