@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.LaunchMVVM.Model;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public.Enum;

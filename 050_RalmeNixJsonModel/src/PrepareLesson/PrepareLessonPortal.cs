@@ -6,7 +6,7 @@ using RalmeNix.JsonModel.TaskRecord;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.LaunchMVVM.Model;
 using System.Collections.ObjectModel;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using System.Windows;
 using Newtonsoft.Json;
 

@@ -1,5 +1,4 @@
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.CollectionUtil;
 
 namespace RalmeNix.JsonModel.Topic
 {

@@ -1,6 +1,4 @@
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.CollectionUtil;
-using MelroRex.LaunchUtils.StringUtil;
 
 namespace RalmeNix.JsonModel.TeachPlan.getMyTeachingPlanList
 {

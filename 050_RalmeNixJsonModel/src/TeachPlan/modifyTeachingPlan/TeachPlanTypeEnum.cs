@@ -1,4 +1,3 @@
-using MelroRex.LaunchUtils.StringUtil;
 using Newtonsoft.Json;
 
 using RalmeNix.JsonModel.TeachPlan.getMyTeachingPlanList;

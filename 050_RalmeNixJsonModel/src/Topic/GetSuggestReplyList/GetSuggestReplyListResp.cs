@@ -3,7 +3,7 @@ using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.LaunchMVVM.Model;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 
 namespace RalmeNix.JsonModel.Topic.GetSuggestReplyList
 {

@@ -1,7 +1,7 @@
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 
 namespace RalmeNix.JsonModel.Topic.GetTopicPrePublishInfo
 {
