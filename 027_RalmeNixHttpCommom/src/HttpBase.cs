@@ -103,7 +103,7 @@ namespace RalmeNix.HttpCommom
             return NetType.HttpBase;
         }
 
-        public virtual void SetParam(string serverUrl, string localUrl, string jsonBody)
+        public virtual void SetParam(string serverUrl, string localUrl = null, string jsonBody = null)
         {
             ServerUrl = serverUrl;
             LocalUrl = localUrl;

@@ -27,6 +27,7 @@ namespace RalmeNix.HttpCommom
         HttpDownload,//下载
         HttpWeb,//浏览器普通网页刷新
         HttpWebDownload,//浏览器进行下载
+        WebResource,//网络资源搜索请求(按普通网页请求处理)
     }
     /// <summary>
     /// 优先级

@@ -47,6 +47,7 @@ namespace RalmeNix.HttpCommom
                 case NetType.HttpWebDownload:
                     http = new HttpWebDownload(headers, webProxy, canLinkServer);
                     break;
+                case NetType.WebResource:
                 case NetType.HttpWeb:
                     http = new HttpWeb(headers, webProxy, canLinkServer);
                     break;
