@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using RalmeNix.JsonModel.Book;
+using GetAllBookList = RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.LaunchMVVM.Model;
 
 namespace AddinService.Model

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using AddinService.EventArgs.BusinessCommon.ResourceList;
 using AddinService.Interface.Context;
 using AddinService.Interface.Courseware;
 using AddinService.Model.Resource;

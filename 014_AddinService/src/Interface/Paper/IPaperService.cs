@@ -1,6 +1,7 @@
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Paper.AddMyPaper;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
+using PaperLevel = RalmeNix.JsonModel.Paper.GetPaperInfo.PaperLevel;
 using RalmeNix.JsonModel.Paper.ModifyPaper;  
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using System.Collections.Generic;

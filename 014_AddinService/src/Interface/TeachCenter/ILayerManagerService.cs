@@ -1,4 +1,3 @@
-using AddinService.EventHandler.TeachLayer;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Model.TeachLayer;
 using System.Collections.Generic;

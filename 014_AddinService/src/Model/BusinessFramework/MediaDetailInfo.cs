@@ -9,6 +9,25 @@ namespace AddinService.Model.BusinessFramework
         public Stream[] streams { get; set; }
         public Format format { get; set; }
     }
+
+    /// <summary>
+    /// One stream of the media; duration is in seconds as text and may be empty.
+    /// </summary>
+    public class Stream
+    {
+        public string duration { get; set; }
+        public Disposition disposition { get; set; }
+        public Tags1 tags { get; set; }
+    }
+
+    /// <summary>
+    /// The container: format_name lists the format names, separated by commas.
+    /// </summary>
+    public class Format
+    {
+        public string format_name { get; set; }
+        public string duration { get; set; }
+    }
     public class Disposition
     {
         /// <summary>

@@ -1,15 +1,9 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
-using AddinService.Constant;
-using AddinService.Hoster;
-using AddinService.ViewModel.Dialog.Resource.PublishResourceWindow;
-using RalmeNix.Core.Constant;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.LaunchMVVM.Model;
 using AddinService.Enum.TeachTask;
-using RalmeNix.JsonModel.DataModel;
-using RalmeNix.JsonModel.BasicModel;
 
 namespace AddinService.Model.TeachTask
 {

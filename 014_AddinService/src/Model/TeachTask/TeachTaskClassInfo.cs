@@ -1,7 +1,5 @@
 using System.Collections.ObjectModel;
-using AddinService.Model.TeachResource.ContentOperate;
 using RalmeNix.LaunchMVVM.Model;
-using RalmeNix.UIResources.Function.TreeView;
 
 namespace AddinService.Model.TeachTask
 {

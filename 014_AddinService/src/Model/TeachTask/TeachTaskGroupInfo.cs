@@ -1,7 +1,5 @@
 using RalmeNix.LaunchMVVM.Model;
 using System.Collections.ObjectModel;
-using RalmeNix.UIResources.Function.TreeView;
-using AddinService.Model.TeachResource.ContentOperate;
 
 namespace AddinService.Model.TeachTask
 {

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.ObjectModel;
-using RalmeNix.JsonModel.BasicModel;
 using System.Collections.Generic;
 using RalmeNix.LaunchMVVM.Model;
 using AddinService.EventHandler.Resource;
 using RalmeNix.JsonModel.Interface;
 using AddinService.Enum.TeachTask;
-using RalmeNix.Core.Constant;
-using RalmeNix.JsonModel.DataModel;
 using System.Windows;
-using AddinService.Hoster;
-using AddinService.ViewModel.Dialog.Resource.PublishResourceWindow;
 
 namespace AddinService.Model.TeachTask
 {

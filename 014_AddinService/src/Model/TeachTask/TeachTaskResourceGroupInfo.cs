@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using RalmeNix.LaunchMVVM.Model;
-using XPClient.Entitys;
 
 namespace AddinService.Model.TeachTask
 {

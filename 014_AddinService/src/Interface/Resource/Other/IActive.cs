@@ -1,4 +1,3 @@
-using AddinService.EventHandler.ResourceCenter;
 using AddinService.EventHandler.Resource;
 using AddinService.Model.Resource;
 using System.Windows;

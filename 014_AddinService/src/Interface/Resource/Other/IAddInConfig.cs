@@ -1,4 +1,3 @@
-using AddinService.Enum.Addins;
 
 namespace AddinService.Interface.Resource.Other
 {
