@@ -610,7 +610,7 @@ namespace RalmeNix.TeacherCenter.View
         public JobsPriority FinishClassPriority
         {
             // The setter ignores its value; the priority is fixed.
-            get { return JobsPriority.EarlyPhase; }//优先关闭资源面板
+            get { return JobsPriority.Highest; }//优先关闭资源面板
             set { }
         }
 

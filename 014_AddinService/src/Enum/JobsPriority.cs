@@ -30,7 +30,6 @@ namespace AddinService.Enum
         /// </summary>
         Highest,
         DisName,
-        EarlyPhase,
         knockoffFinish,
     }
 }
