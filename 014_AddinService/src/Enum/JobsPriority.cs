@@ -28,6 +28,8 @@ namespace AddinService.Enum
         /// <summary>
         /// 最高
         /// </summary>
-        Highest  
+        Highest,
+        DisName,
+        knockoffFinish,
     }
 }
