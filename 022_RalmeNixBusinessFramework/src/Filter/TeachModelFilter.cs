@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using AddinService.Enum;
+using RalmeNix.BusinessFramework.RemoteHelps;
 
 namespace RalmeNix.BusinessFramework.Filter
 {
@@ -42,6 +44,21 @@ namespace RalmeNix.BusinessFramework.Filter
             //发送课堂讨论
             "publishTopic"
         };
+
+        /// <summary>
+        /// While a lesson is previewed, a call of a blocked function is not sent: its reply is the
+        /// 10086 one.
+        /// </summary>
+        internal static bool IsFilter(string portalName, out string returnJson)
+        {
+            returnJson = null;
+            if (CurrentContext.Value == null || CurrentContext.Value.TeachModel != TeachModel.Preview || !FiltFuncName.Contains(portalName))
+            {
+                return false;
+            }
+            returnJson = GetReturnJson();
+            return true;
+        }
 
         /// <summary>
         /// 构造操作

@@ -13,7 +13,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 {
 	internal class BusinessUtils
 	{
-		private static void GetHttpHead(ref SyncTask businessQueue,IContext context)
+		internal static void GetHttpHead(ref SyncTask businessQueue,IContext context)
 		{
 			// Falls back to the global context when none is given.
 			if(context==null)
