@@ -5,12 +5,6 @@ using System.Windows.Media.Animation;
 
 namespace RibbonControl
 {
-    public enum ImageMode
-    {
-        Large,
-        Small
-    }
-
     /// <summary>
     /// List box with two fixed heights: DropHeight while IsDropDown is true and NormalHeight
     /// otherwise. Both default to 0, so both should be set.

@@ -35,6 +35,7 @@ namespace RibbonControl
         {
             _timer.Elapsed += new ElapsedEventHandler(_timer_Elapsed);
             SelectionChanged += new SelectionChangedEventHandler(RibbonTab_SelectionChanged);
+            PresentationSource.AddSourceChangedHandler(this, OnSourceChangedHandler);
         }
 
         public static readonly DependencyProperty TitleProperty = DependencyProperty.Register("Title", typeof(string), typeof(RibbonTab) , new PropertyMetadata(""));

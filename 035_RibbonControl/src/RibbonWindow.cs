@@ -396,10 +396,10 @@ namespace RibbonControl
                         //任务栏位置
                         Left = 0;
                         Top = 0;
-                        User32ImportUtils.RECT rc;
+                        User32ImportUtils.RECT rc = new User32ImportUtils.RECT();
                         // rc is the tray window rectangle in device pixels, while WorkArea is in
                         // device-independent units, so the subtraction below assumes they match.
-                        User32ImportUtils.GetWindowRect(User32ImportUtils.FindWindow("Shell_TrayWnd", null), out rc);
+                        User32ImportUtils.GetWindowRect(User32ImportUtils.FindWindow("Shell_TrayWnd", null), ref rc);
                         // For a horizontal bar this is its thickness; for a vertical bar
                         // taskHeight (its horizontal extent) is the thickness instead.
                         int taskWidth = rc.bottom - rc.top;
