@@ -19,7 +19,7 @@ namespace MelroRex.LaunchUtils
             }
             else
             {
-                dispatcher.Invoke(action);
+                InvokeOn(dispatcher, action);
             }
         }
 
@@ -32,8 +32,22 @@ namespace MelroRex.LaunchUtils
             }
             else
             {
-                dispatcher.BeginInvoke(action);
+                BeginInvokeOn(dispatcher, action);
             }
+        }
+
+        // Kept apart so that a runtime whose Dispatcher lacks these overloads (Mono's WindowsBase)
+        // compiles them only when a UI dispatcher exists.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void InvokeOn(Dispatcher dispatcher, Action action)
+        {
+            dispatcher.Invoke(action);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void BeginInvokeOn(Dispatcher dispatcher, Action action)
+        {
+            dispatcher.BeginInvoke(action);
         }
 
         private static Dispatcher UiDispatcher()

@@ -57,6 +57,48 @@ namespace MelroRex.LaunchUtils
                 return string.IsNullOrEmpty(text) ? text : WebUtility.HtmlEncode(text);
             }
 
+            /// <summary>Undoes <see cref="CharsToSign"/>: the characters &amp; &lt; &gt; " ' as references.</summary>
+            public static string SignToChars(string text)
+            {
+                if (string.IsNullOrEmpty(text))
+                {
+                    return text;
+                }
+                for (var i = Signs.GetLength(0) - 1; i >= 0; i--)
+                {
+                    if (Signs[i, 1] != " ")
+                    {
+                        text = text.Replace(Signs[i, 1], Signs[i, 0]);
+                    }
+                }
+                return text;
+            }
+
+            /// <summary>
+            /// HTML character references as characters, for text going into XAML markup; the
+            /// references XML knows itself (&amp;lt; &amp;gt; &amp;amp; &amp;quot; &amp;apos;) stay.
+            /// </summary>
+            public static string CharsToSignForHtmlToXaml(string text)
+            {
+                if (string.IsNullOrEmpty(text))
+                {
+                    return text;
+                }
+                return Regex.Replace(text, "&(#[0-9]+|#[xX][0-9a-fA-F]+|[A-Za-z][A-Za-z0-9]*);", match =>
+                {
+                    var name = match.Groups[1].Value;
+                    return name == "lt" || name == "gt" || name == "amp" || name == "quot" || name == "apos"
+                        ? match.Value
+                        : WebUtility.HtmlDecode(match.Value);
+                });
+            }
+
+            /// <summary>Undoes <see cref="CharsToSignForHtmlToXaml"/> where HTML needs it: a no-break space as &amp;nbsp;.</summary>
+            public static string SignToCharsForXamlToHtml(string text)
+            {
+                return string.IsNullOrEmpty(text) ? text : text.Replace("\u00A0", "&nbsp;");
+            }
+
             /// <summary>Every &amp; as &amp;amp;, so that references typed in the text (&amp;nbsp;) stay text.</summary>
             public static string SignReplace(string text)
             {
@@ -145,7 +187,7 @@ namespace MelroRex.LaunchUtils
         }
 
         /// <summary>Whether the text is a number, signed or not, with or without a decimal point.</summary>
-        public static bool IsNumeric(string text)
+        public static bool IsNumeric(this string text)
         {
             return !string.IsNullOrEmpty(text) && Regex.IsMatch(text, @"^[+-]?\d+(\.\d+)?$");
         }
