@@ -9,6 +9,7 @@ using System.Windows.Threading;
 using System.Text;
 using MelroRex.LaunchUtils.DllImportUtils;
 using MelroRex.LaunchUtils;
+using DllImportUtils = MelroRex.LaunchUtils.DllImportUtils;
 using RalmeNix.BusinessCommon.MsgBoxService;
 
 namespace WinFormOffice

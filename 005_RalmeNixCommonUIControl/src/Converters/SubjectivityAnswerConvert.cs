@@ -4,7 +4,7 @@ using AddinService.Model.Paper;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
 using System.Windows.Data;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using System.Text.RegularExpressions;
 
 namespace RalmeNix.CommonUIControl.Converters

@@ -9,7 +9,7 @@ using RalmeNix.JsonModel.Paper.UserSubmitPaper;
 using RalmeNix.JsonModel.Task.QueryTaskList;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using System.Globalization;
 using System.Collections.ObjectModel;
 

@@ -10,7 +10,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Task.QueryTaskList;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using System.Globalization;
 
 namespace RalmeNix.CommonUIControl.Converters

@@ -7,6 +7,8 @@ using System.Runtime.InteropServices;
 
 using MelroRex.LaunchUtils;
 
+using DllImportUtils = MelroRex.LaunchUtils.DllImportUtils;
+
 namespace RalmeNix.CommonUIControl.Screenshot
 {
     /// <summary>

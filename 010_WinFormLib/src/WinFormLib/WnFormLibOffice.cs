@@ -1,4 +1,5 @@
 using MelroRex.LaunchUtils;
+using DllImportUtils = MelroRex.LaunchUtils.DllImportUtils;
 using Microsoft.Office.Interop.Word;
 using System;
 using System.Collections.Generic;

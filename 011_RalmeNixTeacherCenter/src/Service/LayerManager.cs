@@ -2,7 +2,7 @@ using AddinService.Interface.ResourcePlayer.Component.Panel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelroRex.LaunchUtils.Log;
+using static MelroRex.LaunchUtils.Log;
 using AddinService.Message;
 using System.Windows;
 using AddinService.Interface.Resource.Other;

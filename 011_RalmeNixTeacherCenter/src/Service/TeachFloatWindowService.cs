@@ -7,6 +7,7 @@ using AddinService.Enum;
 using AddinService.Interface.TeachCenter;
 using RalmeNix.BusinessCommon;
 using MelroRex.LaunchUtils;
+using DllImportUtils = MelroRex.LaunchUtils.DllImportUtils;
 
 namespace RalmeNix.TeacherCenter.Service
 {

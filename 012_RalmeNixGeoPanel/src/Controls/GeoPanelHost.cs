@@ -1,4 +1,5 @@
 using MelroRex.LaunchUtils;
+using DllImportUtils = MelroRex.LaunchUtils.DllImportUtils;
 using System;
 using System.ComponentModel;
 using System.Drawing;

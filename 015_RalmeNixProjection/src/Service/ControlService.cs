@@ -15,7 +15,7 @@ using Amib.Threading;
 using MelroRex.LaunchUtils;
 using AddinService.Message;
 using RalmeNix.Projection.View;
-using MelroRex.LaunchUtils.Log;
+using static MelroRex.LaunchUtils.Log;
 using RalmeNix.Projection.Enum;
 using RalmeNix.JsonModel.Login;
 

@@ -53,7 +53,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
     using static AddinService.Interface.CoreService;
     using AddinService.Interface.BusinessCommon;
     using System.Collections.ObjectModel;
-    using MelroRex.LaunchUtils.StringUtils;
+    using static MelroRex.LaunchUtils.StringUtils;
 
     /// <summary>
     /// 资源管理器组件签约

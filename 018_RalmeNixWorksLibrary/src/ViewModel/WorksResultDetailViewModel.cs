@@ -44,7 +44,7 @@ using RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog;
 using RalmeNix.JsonModel.WorksLibrary.deleteClassPicture;
 using AddinService.Enum.Resource;
 using System.Windows.Controls;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using MelroRex.LaunchUtils.Resource;
 using RalmeNix.BusinessCommon;
 using AddinService.Interface.BusinessCommon;

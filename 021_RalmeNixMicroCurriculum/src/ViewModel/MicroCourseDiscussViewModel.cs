@@ -16,7 +16,7 @@ using RalmeNix.MicroCurriculum.Service;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using System.Timers;
 using System.Globalization;
 

@@ -23,7 +23,7 @@ using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.Lesson.Service;
 using RalmeNix.Lesson.View;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.Log;
+using static MelroRex.LaunchUtils.Log;
 
 namespace RalmeNix.Lesson.ViewModel
 {

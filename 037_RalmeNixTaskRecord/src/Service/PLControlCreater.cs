@@ -4,7 +4,7 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using System;
 using System.Windows;
 using System.Windows.Controls;

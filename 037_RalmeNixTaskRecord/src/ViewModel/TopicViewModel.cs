@@ -42,7 +42,7 @@ using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using RalmeNix.TaskRecord.Controls.View;
 using RalmeNix.TaskRecord.Language;
 using RalmeNix.TaskRecord.Service;

@@ -10,7 +10,7 @@ using RalmeNix.JsonModel.Question;
 using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using RalmeNix.BusinessCommon;
 using IxbeRa.CliperService;
 

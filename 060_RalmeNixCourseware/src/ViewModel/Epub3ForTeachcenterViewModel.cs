@@ -36,7 +36,7 @@ using RalmeNix.JsonModel.PrepareLog.Enums;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using RalmeNix.JsonModel.Teach.ApplyRefreshPageTurning;
 using MelroRex.LaunchUtils.DBOperateService;
-using RalmeNix.Utils.ScreenUtils;
+using static RalmeNix.Utils.ScreenUtils;
 using RalmeNix.Courseware.Interface;
 using System.Threading;
 using Log = MelroRex.LaunchUtils.Log;

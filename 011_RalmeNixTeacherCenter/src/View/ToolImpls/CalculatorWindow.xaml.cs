@@ -10,6 +10,7 @@ using AddinService.Interface.TeachCenter;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
 using MelroRex.LaunchUtils;
+using DllImportUtils = MelroRex.LaunchUtils.DllImportUtils;
 
 namespace RalmeNix.TeacherCenter.View.ToolImpls
 {

@@ -17,7 +17,7 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TeacherCenter.ViewModels;
 using RalmeNix.Utils;
-using RalmeNix.Utils.ScreenUtils;
+using static RalmeNix.Utils.ScreenUtils;
 using MelroRex.LaunchUtils;
 using RalmeNix.TeacherCenter.Helper;
 using RalmeNix.TeacherCenter.ViewModel;

@@ -28,7 +28,7 @@ using RalmeNix.ResourcePush.Service;
 using RalmeNix.ResourcePush.View.ResultRatio;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Model.Association;
 using RalmeNix.JsonModel.MindMap.getMindMapDetail;

@@ -16,6 +16,7 @@ using RalmeNix.Lesson.Controls.ViewModel;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using MelroRex.LaunchUtils.DllImportUtils;
 using MelroRex.LaunchUtils;
+using DllImportUtils = MelroRex.LaunchUtils.DllImportUtils;
 using System.Windows.Media.Effects;
 
 namespace RalmeNix.Lesson.Controls.View

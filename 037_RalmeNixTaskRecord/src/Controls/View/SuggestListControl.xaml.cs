@@ -23,7 +23,7 @@ using RalmeNix.UIResources;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 
 namespace RalmeNix.TaskRecord.Controls.View
 {

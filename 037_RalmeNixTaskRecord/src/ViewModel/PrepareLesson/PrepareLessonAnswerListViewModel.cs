@@ -44,7 +44,7 @@ using RalmeNix.TaskRecord.ResourceInfoConverter;
 using RalmeNix.UIResources;
 using RalmeNix.Utils.RuntimeContext;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using Timer = System.Timers.Timer;
 
 namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson

@@ -20,7 +20,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TaskRecord.Service;
 using RalmeNix.UIResources.Controls;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using AddinService.Message;
 using AddinService.Model.Ratio;
 using AddinService.Model.TeachTask;

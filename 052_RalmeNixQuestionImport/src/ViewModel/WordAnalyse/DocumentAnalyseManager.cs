@@ -22,7 +22,7 @@ using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.XML;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using RalmeNix.QuestionImport.Language;
 using RalmeNix.QuestionImport.Service;
 using RalmeNix.QuestionImport.ViewModel.TextAnalyse;
