@@ -85,6 +85,42 @@ namespace RalmeNix.UIResources.Controls
         }
         #endregion
 
+        #region TextWrapping
+
+        /// <summary>
+        /// Wrapping of the items' text, for item templates to bind to.
+        /// </summary>
+        public static readonly DependencyProperty TextWrappingProperty = DependencyProperty.Register(
+            "TextWrapping", typeof(TextWrapping), typeof(AiListBox), new PropertyMetadata(TextWrapping.NoWrap));
+
+        public TextWrapping TextWrapping
+        {
+            get { return (TextWrapping)GetValue(TextWrappingProperty); }
+            set { SetValue(TextWrappingProperty, value); }
+        }
+        #endregion
+
+        #region AutoWordWrap
+
+        /// <summary>
+        /// True gives the items the list's width instead of a horizontal scroll bar, so their text
+        /// wraps at the list's edge.
+        /// </summary>
+        public static readonly DependencyProperty AutoWordWrapProperty = DependencyProperty.Register(
+            "AutoWordWrap", typeof(bool), typeof(AiListBox), new PropertyMetadata(false, OnAutoWordWrapChanged));
+
+        public bool AutoWordWrap
+        {
+            get { return (bool)GetValue(AutoWordWrapProperty); }
+            set { SetValue(AutoWordWrapProperty, value); }
+        }
+
+        private static void OnAutoWordWrapChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ScrollViewer.SetHorizontalScrollBarVisibility(d, (bool)e.NewValue ? ScrollBarVisibility.Disabled : ScrollBarVisibility.Auto);
+        }
+        #endregion
+
         #region ItemMargin
         /// <summary>
         /// 元素间 的间距值

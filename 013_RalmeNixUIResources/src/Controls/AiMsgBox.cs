@@ -151,7 +151,7 @@ namespace RalmeNix.UIResources.Controls
             else if (_msgButton == MsgButton.CoverCancel)
             {
                 if (_btnYes != null) _btnYes.Content = LanguageFactory.LanguageKeys.UIResources_Cover;
-                if (_btnNo != null) _btnNo.Content = TryFindResource("GlobalLanguage_Cance");
+                if (_btnNo != null) _btnNo.Content = TryFindResource("GlobalLanguage_Cancel");
             }
             else if (_msgButton == MsgButton.SureQuitOrCancel)
             {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using RalmeNix.Core.Extensions;
 
 namespace RalmeNix.UIResources.Controls
 {
