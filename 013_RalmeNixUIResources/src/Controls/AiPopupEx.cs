@@ -44,8 +44,8 @@ namespace RalmeNix.UIResources.Controls
             var source = PresentationSource.FromVisual(this.Child) as HwndSource;
             if (source == null) return;
             IntPtr handle = source.Handle;
-            User32ImportUtils.RECT rect;
-            if (User32ImportUtils.GetWindowRect(handle, out rect))
+            User32ImportUtils.RECT rect = new User32ImportUtils.RECT();
+            if (User32ImportUtils.GetWindowRect(handle, ref rect))
             {
                 ResumRect(ref rect);
                 // Window width and height come from Width and Height; if these are unset (NaN),

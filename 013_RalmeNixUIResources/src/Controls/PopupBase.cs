@@ -69,7 +69,7 @@ namespace RalmeNix.UIResources.Controls
             // a presentation source, which holds once the popup is opened.
             IntPtr hWnd = ((HwndSource)PresentationSource.FromVisual(this.Child)).Handle;
             User32ImportUtils.RECT _PopupRect = new User32ImportUtils.RECT();
-            if (User32ImportUtils.GetWindowRect(hWnd, out _PopupRect))
+            if (User32ImportUtils.GetWindowRect(hWnd, ref _PopupRect))
                 User32ImportUtils.SetWindowPos(hWnd, -2, _PopupRect.left, _PopupRect.top,
                         (int)this.Width, (int)this.Height, 0);
             //注册事件以重新获得焦点
