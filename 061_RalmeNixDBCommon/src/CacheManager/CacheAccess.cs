@@ -53,7 +53,7 @@ namespace RalmeNix.DBCommon.CacheManager
                             string bookId = ObjectConvertHelper.GetString(ds.Tables[0].Rows[r]["BookId"]);
                             ResourcePrimaryKey primaryKey = new ResourcePrimaryKey()
                             {
-                                SubContentType = EnumUtils.EnumToString(SubContentTypeEnum.BOOK),
+                                SubContentType = EnumUtils.EnumToString(SubContentTypeEnum.Book),
                                 ResourceId = bookId
                             };
                             // Several prepare logs can share one book, so the dictionary keeps
@@ -183,7 +183,7 @@ namespace RalmeNix.DBCommon.CacheManager
                 parm[1] = new SQLiteParameter("@in_LastMonthAccessTime", lastmonth);
                 parm[2] = new SQLiteParameter("@in_LastThreeMonthAccessTime", lastthreemonth);
             }
-            else if (durationEnum == DurationEnum.MoreThanOneMonth)
+            else if (durationEnum == DurationEnum.Lately)
             {
                 parm[1] = new SQLiteParameter("@in_LastMonthAccessTime", lastmonth);
             }
@@ -221,12 +221,12 @@ namespace RalmeNix.DBCommon.CacheManager
             StringBuilder result = new StringBuilder();
             switch (durationTimeEnum)
             {
-                case DurationEnum.MoreThanOneMonth:
+                case DurationEnum.Lately:
                     // Matches access after the one-month cutoff, that is, used within the last
                     // month.
                     result.Append(" AND LastAccessTime > @in_LastMonthAccessTime"); 
                     break;
-                case DurationEnum.MoreThanThreeMonth:
+                case DurationEnum.LastThreeMonth:
                     result.Append(" AND LastAccessTime < @in_LastThreeMonthAccessTime"); 
                     break;
                 // Strict comparisons on both sides leave out rows whose time equals either cutoff
@@ -317,12 +317,12 @@ namespace RalmeNix.DBCommon.CacheManager
                 StringBuilder sqlDelBook = new StringBuilder();
                 sqlDelBook.Append("DELETE  FROM T_BOOKREF ");
                 sqlDelBook.Append(" WHERE    PrepareLogId = @in_ResourceId ");
-                SQLiteParameter[] param = {	
+                SQLiteParameter[] paramBook = {	
 			                               new SQLiteParameter("@in_ResourceId",resourceId)	
 						              };
                 // The link must be gone before the usage check below, or the book would always
                 // count as still in use.
-                SQLiteHelper.ExecuteSql(sqlDelBook.ToString(), param);
+                SQLiteHelper.ExecuteSql(sqlDelBook.ToString(), paramBook);
 
                 if (!string.IsNullOrEmpty(bookId))
                 {
@@ -353,7 +353,7 @@ namespace RalmeNix.DBCommon.CacheManager
                         sqlSelFile.Append(" WHERE    ResourceId = @in_ResourceId AND SubContentType=@in_SubContentType ");
                         SQLiteParameter[] paramFile = {	
 			                               new SQLiteParameter("@in_ResourceId",bookId),	
-                                           new SQLiteParameter("@in_SubContentType",EnumUtils.EnumToString(SubContentTypeEnum.BOOK))
+                                           new SQLiteParameter("@in_SubContentType",EnumUtils.EnumToString(SubContentTypeEnum.Book))
 						              };
                         using (DataSet ds = SQLiteHelper.Query(sqlSelFile.ToString(), paramFile))
                         {
@@ -377,11 +377,11 @@ namespace RalmeNix.DBCommon.CacheManager
                         sqlDelFileB.Append(" WHERE  ResourceId = @in_ResourceId AND SubContentType=@in_SubContentType");
                         SQLiteParameter[] paramDelFileB = {	
 			                               new SQLiteParameter("@in_ResourceId",bookId),	
-                                           new SQLiteParameter("@in_SubContentType",EnumUtils.EnumToString(SubContentTypeEnum.BOOK))
+                                           new SQLiteParameter("@in_SubContentType",EnumUtils.EnumToString(SubContentTypeEnum.Book))
 						              };
                          SQLiteHelper.ExecuteSql(sqlDelFileB.ToString(), paramDelFileB);
                         //删除绘本资源
-                         this.DeleteSelf(userAccount, bookId, EnumUtils.EnumToString(SubContentTypeEnum.BOOK));
+                         this.DeleteSelf(userAccount, bookId, EnumUtils.EnumToString(SubContentTypeEnum.Book));
                     }
                 }
             }

@@ -13,7 +13,6 @@ using RalmeNix.JsonModel.PrepareLog.GetPreparelogDetailInfo;
 using RalmeNix.JsonModel.PrepareLog.GetRecentPreparelogInfo;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using RalmeNix.JsonModel.Question.QuestionManager.SubmitUserAnswer;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using MelroRex.LaunchUtils;
@@ -38,17 +37,17 @@ namespace RalmeNix.DBCommon.Resource
                 }
             }
 
-            if (req.searchType == searchTypeEnum.MyPrepareLog.EnumToString())
+            if (req.searchType == searchTypeEnum.MY.EnumToString())
             {
                 strSql.Append(" AND ShareRange='2'");
             }
 
-            if (req.searchType == searchTypeEnum.MyReceivePrepareLog.EnumToString())
+            if (req.searchType == searchTypeEnum.RELATE.EnumToString())
             {
                 strSql.Append(" AND CreatorId=@in_UserAccoount");
             }
 
-            if (req.searchType == searchTypeEnum.SharePrepareLog.EnumToString())
+            if (req.searchType == searchTypeEnum.REGION.EnumToString())
             {
                 strSql.Append(" AND ShareRange='9'");
             }
@@ -159,7 +158,7 @@ namespace RalmeNix.DBCommon.Resource
                     while (dr != null && dr.Read())
                     {
                         var jsonPath = ObjectConvertHelper.GetString(dr["JsonPath"]);
-                        if (File.Exists(jsonPath))
+                        if (System.IO.File.Exists(jsonPath))
                         {
                             var preparelogDetailResp = JsonHelper.ReadObject<GetPreparelogDetailInfoResp>(jsonPath);
                             if (preparelogDetailResp != null)

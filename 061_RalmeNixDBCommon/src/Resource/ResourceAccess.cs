@@ -16,6 +16,7 @@ using RalmeNix.JsonModel.ResourceOperate.getResourcesNumber;
 using MelroRex.LaunchUtils;
 using GetResourceListReq = RalmeNix.JsonModel.ResourceOperate.getResourceList.GetResourceListReq;
 using GetResourceListResp = RalmeNix.JsonModel.ResourceOperate.getResourceList.GetResourceListResp;
+using resourceNum = RalmeNix.JsonModel.ResourceOperate.getResourcesNumber.resourceNum;
 
 namespace RalmeNix.DBCommon.Resource
 {
@@ -449,7 +450,7 @@ namespace RalmeNix.DBCommon.Resource
                     }
                     if (resourceCache != null)
                     {
-                        if (File.Exists(resourceCache.jsonPath))
+                        if (System.IO.File.Exists(resourceCache.jsonPath))
                         {
                             jsonPath = resourceCache.jsonPath;
                             msg = "";
@@ -888,7 +889,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 builder.Append(" AND ShareRange='9'");
             }
-            if (req.shareRange == EnumUtils.EnumToString(ShareingEnum.RoomCollaboration))
+            if (req.shareRange == EnumUtils.EnumToString(ShareingEnum.ValviRa))
             {
                 builder.Append(" AND ShareRange='tw'");
             }
@@ -923,11 +924,11 @@ namespace RalmeNix.DBCommon.Resource
                 var orderBy = ConditionKeyUtils.GetConditionKey(orderMethod.field, SearchResourceType.Resource);
                 if (!string.IsNullOrEmpty(orderBy))
                 {
-                    if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.asc))
+                    if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.Asc))
                     {
                         builder.Append(string.Format(" ORDER BY {0} ASC", orderBy));
                     }
-                    if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.desc))
+                    if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc))
                     {
                         builder.Append(string.Format(" ORDER BY {0} DESC", orderBy));
                     }
@@ -1001,7 +1002,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 strSql.Append(" AND ShareRange='9'");
             }
-            if (shareRange == EnumUtils.EnumToString(ShareingEnum.RoomCollaboration))
+            if (shareRange == EnumUtils.EnumToString(ShareingEnum.ValviRa))
             {
                 strSql.Append(" AND ShareRange='tw'");
             }
@@ -1074,7 +1075,7 @@ namespace RalmeNix.DBCommon.Resource
             sql.Append(" WHERE UserAccoount=@in_UserAccoount");
             // Books are limited to rows saved through the 'getBookAllPage' portal, even when no id
             // is given.
-            if(subContentType== EnumUtils.EnumToString(SubContentTypeEnum.EnumBook))	
+            if(subContentType== EnumUtils.EnumToString(SubContentTypeEnum.Book))	
             {	
             	sql.Append(" AND PortalName='getBookAllPage'");	
             }
