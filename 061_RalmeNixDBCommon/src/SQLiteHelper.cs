@@ -55,7 +55,7 @@ namespace RalmeNix.DBCommon
         }
 
         /// <summary>
-        /// Runs one or more statements; returns the rows changed.
+        /// Runs one or more statements; returns the rows changed. Errors reach the caller.
         /// </summary>
         internal static int ExecuteSql(string sql, params SQLiteParameter[] cmdParms)
         {
@@ -68,54 +68,73 @@ namespace RalmeNix.DBCommon
 
         /// <summary>
         /// Returns a reader over the first statement that yields rows; closing the reader closes
-        /// its connection.
+        /// its connection. A statement that fails is logged and gives null, which every caller
+        /// reads as no rows.
         /// </summary>
         internal static DbDataReader ExecuteReader(string sql, params SQLiteParameter[] cmdParms)
         {
-            SQLiteConnection connection = Open();
+            SQLiteConnection connection = null;
             try
             {
+                connection = Open();
                 SQLiteCommand cmd = PrepareCommand(connection, null, sql, cmdParms);
                 return cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
-            catch
+            catch (Exception ex)
             {
-                connection.Dispose();
-                throw;
+                connection?.Dispose();
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, ex, sql);
+                return null;
             }
         }
 
         /// <summary>
-        /// Runs the statements and returns every result they yield, one table each.
+        /// Runs the statements and returns every result they yield, one table each. A statement
+        /// that fails is logged and leaves the DataSet without its table.
         /// </summary>
         internal static DataSet Query(string sql, params SQLiteParameter[] cmdParms)
         {
             DataSet dataSet = new DataSet();
-            using (SQLiteConnection connection = Open())
+            try
             {
-                Fill(connection, sql, cmdParms, dataSet);
+                using (SQLiteConnection connection = Open())
+                {
+                    Fill(connection, sql, cmdParms, dataSet);
+                }
+            }
+            catch (Exception ex)
+            {
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, ex, sql);
             }
             return dataSet;
         }
 
         /// <summary>
         /// Runs each entry's statements with its parameters on one connection and returns one
-        /// DataSet per entry, in the order the entries were added.
+        /// DataSet per entry, in the order the entries were added; null (logged) when one fails.
         /// </summary>
         internal static List<DataSet> Query(Dictionary<HashSet<string>, SQLiteParameter[]> sqlList)
         {
             List<DataSet> result = new List<DataSet>();
-            using (SQLiteConnection connection = Open())
+            try
             {
-                foreach (KeyValuePair<HashSet<string>, SQLiteParameter[]> entry in sqlList)
+                using (SQLiteConnection connection = Open())
                 {
-                    DataSet dataSet = new DataSet();
-                    foreach (string sql in entry.Key)
+                    foreach (KeyValuePair<HashSet<string>, SQLiteParameter[]> entry in sqlList)
                     {
-                        Fill(connection, sql, entry.Value, dataSet);
+                        DataSet dataSet = new DataSet();
+                        foreach (string sql in entry.Key)
+                        {
+                            Fill(connection, sql, entry.Value, dataSet);
+                        }
+                        result.Add(dataSet);
                     }
-                    result.Add(dataSet);
                 }
+            }
+            catch (Exception ex)
+            {
+                MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, ex);
+                return null;
             }
             return result;
         }
