@@ -314,7 +314,7 @@ namespace RalmeNix.ExamCenter.ViewModel
             var res = new ResourceMetaType
             {
                 TypeHot = HotType.Hot_AiExam,
-                UageEnvironment = ResourceEnvironment.teacher,
+                UageEnvironment = ResourceEnvironment.Teacher,
                 ShowType = ResourceShowType.Default
             };
 
@@ -332,8 +332,8 @@ namespace RalmeNix.ExamCenter.ViewModel
                 owner = Application.Current.MainWindow;
             }
 
-            var play = PlayerFactory.GetResourceLoader(res, ResourceEnvironment.teacher);
-            play.ShowAsDialog(owner, ResourceJoint.neighbor, ResourceLevel.primary, true);
+            var play = PlayerFactory.GetResourceLoader(res, ResourceEnvironment.Teacher);
+            play.ShowAsDialog(owner, ResourceJoint.neighbor, ResourceLevel.PrimaryLevel, true);
 
             #endregion
         }
@@ -351,9 +351,9 @@ namespace RalmeNix.ExamCenter.ViewModel
         /// <param name="classInfo"></param>
         internal void DeleteClassExam(ExamInfo examInfo, ClassInfo classInfo = null)
         {
-            var result = MsgBoxService.ShowMsg("删除操作将删除智能测验发布记录以及学生作答，是否继续？", MsgButton.yesOrno,
+            var result = MsgBoxService.ShowMsg("删除操作将删除智能测验发布记录以及学生作答，是否继续？", MsgButton.YesNo,
                                                LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.order);
-            if (result == MsgResult.no)
+            if (result == MsgResult.No)
             {
                 return;
             }

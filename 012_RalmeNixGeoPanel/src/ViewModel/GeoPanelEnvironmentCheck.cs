@@ -23,7 +23,7 @@ namespace RalmeNix.GeoPanel.ViewModel
 {
     //检查几何画板环境（是否安装，版本，下载）
     [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourcePlayer.ResourceEnvironment._ONLINE_CLASS)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourcePlayer.ResourceEnvironment._ONLINE_CLASS, ShowType= ResourceShowType._ONLY_BROWSE)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourcePlayer.ResourceEnvironment._ONLINE_CLASS, ShowType= ResourceShowType.Browse)]
     public class GeoPanelEnvironmentCheck: IEnvironmentCheck
     {
         // 下载路径
@@ -87,7 +87,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                     result = MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.GeoPanel_DownloadInstallation, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Normal);
                 }
 
-                if (result == MsgResult.Ok)
+                if (result == MsgResult.OK)
                 {
                     // OpenFlower and CloseFlower are empty, so this try/finally only pairs them
                     // around the download popup.

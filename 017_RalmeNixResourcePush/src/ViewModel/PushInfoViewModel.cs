@@ -608,7 +608,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                 ItemID = "0",
                 ItemName = LanguageFactory.LanguageKeys.GlobalLanguage_NotParticipating,
                 ItemValue = double.Parse(noParticipate),
-                ItemBrush = AiCharBrushes.Gray,
+                ItemBrush = AiCharBrushes.Gary,
                 ChartItemIsChecked = ChartSelectedItemId == "0" ? true : false,
                 ChartItemIsEnabled = double.Parse(noParticipate) > 0
             };
@@ -1011,7 +1011,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                                    new AddinService.Model.ResourcePlayer.ResourceMetaType
                                    {
                                        TypeHot = HotType.StudentRatio,
-                                       ShowType = ResourceShowType.Component,
+                                       ShowType = ResourceShowType.COMPONENT,
                                        UageEnvironment = ResourceEnvironment.Home
                                    };
                                var service = CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>();
@@ -1202,7 +1202,7 @@ namespace RalmeNix.ResourcePush.ViewModel
         private void EndActionCommandExcute()
         {
             ShowModes showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Home ? ShowModes.Window : ShowModes.Popup;
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmEnd"), MsgButton.OKCancle, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showMode) == MsgResult.Cancle)
+            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmEnd"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showMode) == MsgResult.Cancel)
                 return;
             EndContentPutReq req = new EndContentPutReq();
             req.putId = SelectTaskRecord.courseRecordId;
@@ -1470,7 +1470,7 @@ namespace RalmeNix.ResourcePush.ViewModel
         {
             var pictureList = GetStudentAnswerList();
             CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
-                .LoadMedia(content, ResourceShowType.Component, pictureList, AddinService.Enum.ResourcePlayer.ResourceJoint.LoadInRight, AddinService.Enum.ResourcePlayer.ResourceLevel.First);
+                .LoadMedia(content, ResourceShowType.COMPONENT, pictureList, AddinService.Enum.ResourcePlayer.ResourceJoint.LoadInRight, AddinService.Enum.ResourcePlayer.ResourceLevel.First);
         }
 
         /// <summary>

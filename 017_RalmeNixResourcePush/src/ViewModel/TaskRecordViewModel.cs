@@ -45,7 +45,7 @@ namespace RalmeNix.ResourcePush.ViewModel
     /// </summary>
     [ResourceContract(TypeHot = HotType.任务记录,
        ShowType = ResourceShowType.侧边栏内容页面,
-       UsageEnvironment = ResourceEnvironment.教师端)]
+       UsageEnvironment = ResourceEnvironment.Teacher)]
     public class TaskRecordViewModel : ViewModelBase,IResourceViewModel,IResourcePart
     {
         #region 属性
@@ -442,9 +442,9 @@ namespace RalmeNix.ResourcePush.ViewModel
             // Cancel returns without doing anything; any other result goes ahead with the delete.
             var result = MsgBoxService.ShowMsg(
                 Language.LanguageFactory.LanguageKeys.ResourcePush_IsDeleteTaskRecord,
-                MsgButton.Msg_Ok_Cancel,
+                MsgButton.OkCancel,
                 GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Normal);
-            if (result == MsgResult.Msg_Cancel)
+            if (result == MsgResult.Cancel)
             {
                 return;
             }
@@ -560,7 +560,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                      {
                          TypeHot = HotType.公共课教师预习包,
                          ShowType = ResourceShowType.弹出窗口,
-                         UageEnvironment = ResourceEnvironment.教师端
+                         UageEnvironment = ResourceEnvironment.Teacher
                      };
                      service.LoadMedia(meta, obj);
                  }

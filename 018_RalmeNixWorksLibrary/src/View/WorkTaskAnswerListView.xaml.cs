@@ -67,7 +67,7 @@ namespace RalmeNix.WorksLibrary.View
             {
                 _vm = this.DataContext as WorkTaskAnswerListViewModel;
                 // Teacher mode is on only inside the teacher center environment.
-                _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeacherCenter;
+                _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter;
                 _vm.AutoRefreshEnable = true;
                 _vm.OwnWindowService = new GetOwnWindowService(this);
                 _vm.LoadData();
@@ -191,7 +191,7 @@ namespace RalmeNix.WorksLibrary.View
             {
                 AiPopupWin.Show(Window.GetWindow(this),
                     _multipleStudentsSelector, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"),
-                    ModelStatus.Modal, isShowBottomBar: true);
+                    ModelStatus.Model, isShowBottomBar: true);
                 //资源窗口直接更新学生数据
                 MultipleStudentsSelectorCloseEvent(_multipleStudentsSelector);
             }
@@ -278,7 +278,7 @@ namespace RalmeNix.WorksLibrary.View
             {
                 AiPopupWin.Show(Window.GetWindow(this),
                     list, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_OutAnswerStudents"),
-                    ModelStatus.Modal, isShowBottomBar: true);
+                    ModelStatus.Model, isShowBottomBar: true);
             }
             else
             {

@@ -53,14 +53,14 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             }
             if (canIntranet && TryLinkIntranet(out systemTime))
             {
-                runType = RunType.Intranet;
+                runType = RunType.IntranetOnline;
                 canIntranet = true;
                 return systemTime;
             }
             Log.Write(Log.LogType.Info, "内网不通");
             if (TryLinkExtranet(out systemTime))
             {
-                runType = RunType.Extranet;
+                runType = RunType.ExtranetOnline;
                 canIntranet = false;
                 return systemTime;
             }
@@ -82,7 +82,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             string portalUrl = string.Empty;
             try
             {
-                portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LanPortalUrl_PttPortal, true);
+                portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PortalUri, true);
                 Log.Write(Log.LogType.Info, portalUrl,"内网Portal地址");
             }
             catch (Exception ex)
@@ -104,7 +104,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             string portalUrl = string.Empty;
             try
             {
-                portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.WanPortalUrl_PttPortal, true);
+                portalUrl = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PortalUri_WAN, true);
                 Log.Write(Log.LogType.Info, portalUrl,"外网Portal地址");
             }
             catch (Exception ex)

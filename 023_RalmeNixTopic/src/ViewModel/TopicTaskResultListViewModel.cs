@@ -1213,7 +1213,7 @@ namespace RalmeNix.Topic.ViewModel
 
             string title = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
             if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Topic_ConfirmDeleteSuggest"),
-                MsgButton.OKCancel, title) == MsgResult.Cancel)
+                MsgButton.OkCancel, title) == MsgResult.Cancel)
             {
                 return;
             }
@@ -1353,7 +1353,7 @@ namespace RalmeNix.Topic.ViewModel
                     PlayerFactory
                             .GetResourceLoader(file,
                                 AddinService.Enum.ResourcePlayer.ResourceEnvironment.StudyScene,
-                                ResourceShowType.NORMAL, lstRes)
+                                ResourceShowType.Normal, lstRes)
                             .ShowAsDialog(VisualTreeUtils.GetAncestor<Window>(bd),
                                 AddinService.Enum.ResourcePlayer.ResourceJoint.SpecifyWindow,
                                 AddinService.Enum.ResourcePlayer.ResourceLevel.SpecifyWindowChilds, true);
@@ -1454,7 +1454,7 @@ namespace RalmeNix.Topic.ViewModel
 
             string title = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
             if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Topic_ConfirmDeleteReply"),
-                MsgButton.OKCancel, title) == MsgResult.Cancel)
+                MsgButton.OkCancel, title) == MsgResult.Cancel)
             {
                 return;
             }

@@ -42,7 +42,7 @@ using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using RalmeNix.TaskRecord.Controls.View;
 using RalmeNix.TaskRecord.Language;
 using RalmeNix.TaskRecord.Service;
@@ -58,8 +58,8 @@ namespace RalmeNix.TaskRecord.ViewModel
     /// <summary>
     /// 话题主题ViewModel
     /// </summary>
-    [ResourceContract(TypeHot = HotType.课程记录简报, UsageEnvironment = ResourceEnvironment.教师授课, ShowType = ResourceShowType.唯一)]
-    [ResourceContract(TypeHot = HotType.课程记录简报, UsageEnvironment = ResourceEnvironment.教师备课, ShowType = ResourceShowType.唯一)]
+    [ResourceContract(TypeHot = HotType.课程记录简报, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.唯一)]
+    [ResourceContract(TypeHot = HotType.课程记录简报, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.唯一)]
     public class TopicViewModel : ViewModelBase, IResourceViewModel
     {
         private List<groupInfo> _groupInfo = new List<groupInfo>();
@@ -458,7 +458,7 @@ namespace RalmeNix.TaskRecord.ViewModel
         {
             get
             {
-                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.话题].FunctionSettings[FunctionKey.话题重发].IsLoad)
+                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Topic].FunctionSettings[FunctionKey.话题重发].IsLoad)
                 {
                     return Visibility.Visible;
                 }
@@ -474,7 +474,7 @@ namespace RalmeNix.TaskRecord.ViewModel
         {
             get
             {
-                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.话题].FunctionSettings[FunctionKey.话题评价].IsLoad)
+                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Topic].FunctionSettings[FunctionKey.话题评价].IsLoad)
                 {
                     return Visibility.Visible;
                 }
@@ -571,7 +571,7 @@ namespace RalmeNix.TaskRecord.ViewModel
             }
             // Teaching runs in its own window, while preparation uses the global popup for
             // messages.
-            ShowModel = ContextService.AddInDataCtx.Environment.Equals(ResourceEnvironment.教师授课) ? ShowModes.OwnWindow : ShowModes.GlobalPopup;
+            ShowModel = ContextService.AddInDataCtx.Environment.Equals(ResourceEnvironment.TeachCenter) ? ShowModes.OwnWindow : ShowModes.GlobalPopup;
             // Topic scores use evaluation type "3".
             evaluateService.TopicEvaluateMode = evaluateService.GetEvaluateType("3");
         }
@@ -1324,7 +1324,7 @@ namespace RalmeNix.TaskRecord.ViewModel
         private void DelSuggestCommandExecute(object obj)
         {
             // The confirmation comes before the type check, so any parameter shows the dialog.
-            if (MsgBoxService.ShowMsg(LanguageKeys.TaskRecord_DeterminedDelete, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showMode) == MsgResult.Cancel)
+            if (MsgBoxService.ShowMsg(LanguageKeys.TaskRecord_DeterminedDelete, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showMode) == MsgResult.Cancel)
             {
                 //取消
                 return;
@@ -1419,7 +1419,7 @@ namespace RalmeNix.TaskRecord.ViewModel
             if (FileList.Count < 1 && string.IsNullOrEmpty(SuggestContent))
             {
                 string message = string.Empty;
-                if (ContextService.AddInDataCtx.Environment.Equals(ResourceEnvironment.教师授课))
+                if (ContextService.AddInDataCtx.Environment.Equals(ResourceEnvironment.TeachCenter))
                 {
                     message = LanguageKeys.TaskRecord_AttachmentContentNotEmpty;
                 }
@@ -1512,7 +1512,7 @@ namespace RalmeNix.TaskRecord.ViewModel
             // Any non-null value must be a bool.
             if (isShow == null || (bool)isShow)
             {
-                if (MsgBoxService.ShowMsg(LanguageKeys.TaskRecord_DetermineEnd, MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModel) == MsgResult.Cancel)
+                if (MsgBoxService.ShowMsg(LanguageKeys.TaskRecord_DetermineEnd, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModel) == MsgResult.Cancel)
                 {
                     return;
                 }
@@ -1618,7 +1618,7 @@ namespace RalmeNix.TaskRecord.ViewModel
             FilterStudentList = filterStudentList;
             // In the teaching environment the filter opens as a popup over the own window.
             // Otherwise it is loaded as a left-side pane of the teach center.
-            if (RalmeNix.TaskRecord.Service.ContextService.AddInDataCtx.Environment == ResourceEnvironment.教师授课)
+            if (RalmeNix.TaskRecord.Service.ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
                 FliterPersonControl fliterPersonControl = new Controls.View.FliterPersonControl();
                 fliterPersonControl.DataContext = this;

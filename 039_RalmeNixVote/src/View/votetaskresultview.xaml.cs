@@ -49,7 +49,7 @@ namespace RalmeNix.Vote.View
 
             // Teacher mode is decided once here from the environment; a view made in the designer
             // has no view model, and its handlers are not meant to run.
-            _voteTaskResultViewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teach;
+            _voteTaskResultViewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter;
             _voteTaskResultViewModel.IsAnweModel = ContextService.AddInDataCtx.IsAnweModel;
             _voteTaskResultViewModel.IsBegin = true;
 
@@ -559,7 +559,7 @@ namespace RalmeNix.Vote.View
         {
             // Restart clears the votes already sent, so it asks first; Cancel leaves everything
             // unchanged.
-            if (MsgBoxService.ShowMsg("将清空已提交信息，是否继续?", MsgButton.OKCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
+            if (MsgBoxService.ShowMsg("将清空已提交信息，是否继续?", MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
                 return;
 
             //先判断基站是否连接

@@ -65,7 +65,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.latexWebUrl);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LaTextUri);
             }
         }
 
@@ -73,7 +73,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.scienceWorkUrl);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.ScienceWordUri);
             }
         }
 
@@ -81,7 +81,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.geometryUrl);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.GeometryUrl);
             }
         }
 
@@ -95,7 +95,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
 
         public static string AnalizeScheduleUrl
         {
-            get { return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.analyzescheduleUrl, false); }
+            get { return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.AnalizeScheduleUrl, false); }
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.FormulaOfflineUrl,false);
                 }
@@ -168,13 +168,13 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.localExamcenterUrl, false);
                 }
                 else
                 {
-                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.examcenterUrl, false);
+                    return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.ExamCenterUrl, false);
                 }
             }
         }
@@ -187,13 +187,13 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.LocalEvaluaterUrl, false);
                 }
                 else
                 {
-                    return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.evaluaterUrl, false);
+                    return AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.EvaluateUrl, false);
                 }
             }
         }
@@ -205,7 +205,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LocalCloudZoneUri, false);
                 }
@@ -223,7 +223,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LocalAnalizeUri,false);
                 }
@@ -244,7 +244,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                if (CurrentContext.Value.RunType == RunType.OffLine)
+                if (CurrentContext.Value.RunType == RunType.Offline)
                 {
                     return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.LocalManagerUri, false);
                 }
@@ -284,7 +284,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             get
             {
-                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.UploadLogInterface, false);
+                return AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.UploadLogUri, false);
             }
         }
 

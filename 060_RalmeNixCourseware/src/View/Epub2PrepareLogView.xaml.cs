@@ -324,9 +324,9 @@ namespace RalmeNix.Courseware.View
             ModuleConfigModel config = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.BookCatalog];
             if (config != null && config.FunctionSettings != null)
             {
-                if (config.FunctionSettings.ContainsKey(FunctionKey.LevelTeachingSet))
+                if (config.FunctionSettings.ContainsKey(FunctionKey.LevelTeachSet))
                 {
-                    var loadLevelTeachingSet = config.FunctionSettings[FunctionKey.LevelTeachingSet];
+                    var loadLevelTeachingSet = config.FunctionSettings[FunctionKey.LevelTeachSet];
                     bLoad = (loadLevelTeachingSet != null && loadLevelTeachingSet.IsLoad);
                 }
             }
@@ -1322,7 +1322,7 @@ namespace RalmeNix.Courseware.View
                         this.ViewModel.OnSaveCourseWareCommand.Execute(null);
                     return false;
                 }
-                var ret1 = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_OpenCourseWare, MsgButton.OKCancel,
+                var ret1 = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_OpenCourseWare, MsgButton.OkCancel,
                     Application.Current.MainWindow, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (ret1 == MsgResult.OK)
                     return false;

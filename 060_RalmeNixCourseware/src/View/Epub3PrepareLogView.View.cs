@@ -1202,7 +1202,7 @@ namespace RalmeNix.Courseware.View
       /// </summary>
       private bool CheckResType(HotType resType, string resId, string subContentType)
       {
-         if (resType == HotType.Unknow)
+         if (resType == HotType.Unknown)
          {
             MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.CourseWare_UnknowResource, true);
             return false;
@@ -1217,7 +1217,7 @@ namespace RalmeNix.Courseware.View
          {
             if (ViewModel.NeedSaveRes(true))
             {
-               MsgResult ret = MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_SaveCourseWareFirst, MsgButton.OKCancel, Application.Current.MainWindow, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Stay);
+               MsgResult ret = MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_SaveCourseWareFirst, MsgButton.OkCancel, Application.Current.MainWindow, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Stay);
                if (ret == MsgResult.Cancel) return false;
                if (ret == MsgResult.OK) ViewModel.OnSaveCourseWareCommand.Execute(null);
                return false;

@@ -344,7 +344,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     if (!string.IsNullOrEmpty(image.Uid))
                     {
                         type = GetFormulaType(image.Uid);
-                        if (type == FormulaType.Latex)
+                        if (type == FormulaType.LaText)
                         {
                             string strMath = image.Tag.ToString();
                             string strMathImgPath = "";
@@ -355,7 +355,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                                 // Reinserts at the current selection with the edited LaTeX as the
                                 // Tag and Uid "lt". It relies on the clicked image being selected
                                 // so that it is replaced rather than duplicated.
-                                InsertImage(strMathImgPath, strMath, null, FormulaType.Latex);
+                                InsertImage(strMathImgPath, strMath, null, FormulaType.LaText);
                             }
                         }
                     }
@@ -367,13 +367,13 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                         {
                             return;
                         }
-                        type = FormulaType.Latex;
+                        type = FormulaType.LaText;
                         string strMath = image.Tag.ToString();
                         string strMathImgPath = "";
                         bool bFlag = AxMathUtils.GetAxMath(ref strMath, ref strMathImgPath, AxMathUtils.ImgType.BMP, AxMathUtils.MathOption.Tip);
                         if (bFlag && !string.IsNullOrEmpty(strMath) && File.Exists(strMathImgPath))
                         {
-                            InsertImage(strMathImgPath, strMath, null, FormulaType.Latex);
+                            InsertImage(strMathImgPath, strMath, null, FormulaType.LaText);
                         }
                     }
                 }
@@ -592,12 +592,12 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 // IndexOf > 0 treats a "<Table" at position 0 as absent.
                 if (bCheck && pasteValue.IndexOf("<Table") > 0)
                 {
-                    MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteNotTable, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteLimit, MessageImage.Warning);
+                    MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteNotTable, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteLimit, MessageImage.Warn);
                     return;
                 }
                 if (!this._isCanInsertTable && pasteValue.IndexOf("<Table") > 0)
                 {
-                    MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteNotTable, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteLimit, MessageImage.Warning);
+                    MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteNotTable, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PasteLimit, MessageImage.Warn);
                     return;
                 }
 
@@ -623,7 +623,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             catch (Exception ex)
             {
                 Clipboard.Clear();
-                MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PaseError, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_SaveFailed, MessageImage.Warning);
+                MsgBoxService.ShowPopupMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_PaseError, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_SaveFailed, MessageImage.Warn);
                 Log.Write(Log.LogType.Error, RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_SaveClipboardData + "\n" + ex.Message, "", "");
             }
         }
@@ -873,7 +873,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     {
                         return "mt";
                     }
-                case FormulaType.Latex:
+                case FormulaType.LaText:
                     {
                         return "lt";
                     }
@@ -892,7 +892,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     }
                 case "lt":
                     {
-                        return FormulaType.Latex;
+                        return FormulaType.LaText;
                     }
             }
 

@@ -79,7 +79,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             // opened to add a class test.
             if (e.KeyStates == (Keyboard.GetKeyStates(Key.Escape)))
             {
-                if (MsgBoxService.ShowMsg(_addNewClassTest? LanguageFactory.GetStringByKey("TeacherCenter_ExitClassTest"): LanguageFactory.GetStringByKey("TeacherCenter_ExitClassQuestion"), MsgButton.YesOrNo, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.FullScreen) == MsgResult.OK)
+                if (MsgBoxService.ShowMsg(_addNewClassTest? LanguageFactory.GetStringByKey("TeacherCenter_ExitClassTest"): LanguageFactory.GetStringByKey("TeacherCenter_ExitClassQuestion"), MsgButton.YesNo, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.FullScreen) == MsgResult.OK)
                 {
                     Close();
                 }
@@ -211,12 +211,12 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
 
         private void BtMultipleChoiseOnClick(object sender, RoutedEventArgs e)
         {
-            CreatQuestion(QuestionTypeLevelEnum.MutiChoice);
+            CreatQuestion(QuestionTypeLevelEnum.MultipleQuestion);
         }
 
         private void BtTureOrFalseOnClick(object sender, RoutedEventArgs e)
         {
-            CreatQuestion(QuestionTypeLevelEnum.JudgmentChoice);
+            CreatQuestion(QuestionTypeLevelEnum.JudgeQuestion);
         }
 
         private void CreatQuestion(QuestionTypeLevelEnum typeLevel)

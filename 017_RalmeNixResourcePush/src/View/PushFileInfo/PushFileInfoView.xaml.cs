@@ -30,7 +30,7 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
     /// PushFileInfoView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(TypeHot = HotType.PushStatus, ShowType = ResourceShowType.TeachCenterPlayerPreview,
-             UsageEnvironment = ResourceEnvironment.PreparingCenter)]
+             UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     public partial class PushFileInfoView : UserControl, IResourceView, IWinFormHostable
     {
         private PushInfoViewModel _viewModel;
@@ -113,7 +113,7 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
                             else
                             {
                                 ////获取资源失败
-                                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(info, RalmeNix.UIResources.Enums.MsgButton.OK_CANCEL,
+                                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(info, RalmeNix.UIResources.Enums.MsgButton.OkCancel,
                                                                   LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"));
                             }
                         }

@@ -28,7 +28,7 @@ using RalmeNix.ResourcePush.Service;
 using RalmeNix.ResourcePush.View.ResultRatio;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Model.Association;
 using RalmeNix.JsonModel.MindMap.getMindMapDetail;
@@ -342,7 +342,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().
                     NotifyColleagues(PushMsg.MSG_DownComplate);
                 MsgBoxService.MsgBoxService.ShowMsg(ResourcePushLanguageFactory.LanguageKeys.ResourcePush_NoRandom,
-                    MsgButton.Ok,
+                    MsgButton.OK,
                     GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AddInType);
                 return;
             }

@@ -16,6 +16,7 @@ using RalmeNix.Lesson.Controls.ViewModel;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using MelroRex.LaunchUtils.DllImportUtils;
 using MelroRex.LaunchUtils;
+using DllImportUtils = MelroRex.LaunchUtils.DllImportUtils;
 using System.Windows.Media.Effects;
 
 namespace RalmeNix.Lesson.Controls.View
@@ -237,7 +238,7 @@ namespace RalmeNix.Lesson.Controls.View
         private void PreviewTeachTemplate_OnMouseLeftButtonUp(object sender, MouseEventArgs e)
         {
             string path;
-            if (BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.EN)
+            if (BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == AddinService.Enum.LanguageType.en_US)
                 path = BusinessCommon.ConstValue.SystemConstValue.CURRENT_PATH + "\\File\\en\\";
             else
                 path = BusinessCommon.ConstValue.SystemConstValue.CURRENT_PATH + "\\File\\cn\\";

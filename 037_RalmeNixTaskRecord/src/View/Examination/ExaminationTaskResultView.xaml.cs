@@ -73,7 +73,7 @@ namespace RalmeNix.TaskRecord.View.Examination
             _vm = new ExaminationTaskResultViewModel { OwnWindowService = new GetOwnWindowService(this) };
             DataContext = _vm;
             // Teacher mode holds only in the Preparation environment.
-            _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Preparation;
+            _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter;
             var moduleConfig = ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings;
             //初始化操作按钮
             var b = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.TeachingOperation].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.MutualEvaluation].IsLoad;
@@ -407,7 +407,7 @@ namespace RalmeNix.TaskRecord.View.Examination
             // At least one of standard answer, marks or analysis has to be sent back.
             if (!PapperBackControl.StandardSelected && !PapperBackControl.MarkSelected && !PapperBackControl.AnalyseSelected)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SelectSendBackContent"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Model);
+                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SelectSendBackContent"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
                 return;
             }
 
@@ -419,7 +419,7 @@ namespace RalmeNix.TaskRecord.View.Examination
             else
             {
                 // tmpDt is inserted into the localized failure text.
-                MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_SendBackFail"), tmpDt), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Model);
+                MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_SendBackFail"), tmpDt), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
             }
         }
 

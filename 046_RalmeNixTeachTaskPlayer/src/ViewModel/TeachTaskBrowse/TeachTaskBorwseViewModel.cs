@@ -137,7 +137,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                 if (CurrentTeachTaskInfo.Status == "2" || CurrentTeachTaskInfo.Status == "3" || CurrentTeachTaskInfo.Status == "4")
                 {
                     string title = LanguageFactory.LanguageKeys.GlobalLanguage_Prompt;
-                    if (BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_TaskPublishedContinueEdit"), MsgButton.OKCancel, title, ShowModes.Topmost) == MsgResult.Cancel)
+                    if (BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_TaskPublishedContinueEdit"), MsgButton.OkCancel, title, ShowModes.TopMost) == MsgResult.Cancel)
                     {
                         return;
                     }
@@ -157,7 +157,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                 //处理传递复制TeachTaskModel对象"
                 TeachTaskInfo t1 = JsonConvertUtils.CopyObject<TeachTaskInfo>(CurrentTeachTaskInfo);
                 t1.TeachTaskShowType = TeachTaskShowType.Create;
-                t1.TeachTaskUsageEnvironment = TeachTaskUsageEnvironment.Teach;
+                t1.TeachTaskUsageEnvironment = TeachTaskUsageEnvironment.TeachCenter;
                 // The editor opens as a dialog owned by the window from OwnWindowService. When
                 // there is no service the owner is null.
                 CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachTaskPlayer.ITeachTaskPlayerServiceFactory>(null).GetTeachTaskPlayerService(t1,

@@ -22,7 +22,7 @@ using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.XML;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.StringUtils;
+using static MelroRex.LaunchUtils.StringUtils;
 using RalmeNix.QuestionImport.Language;
 using RalmeNix.QuestionImport.Service;
 using RalmeNix.QuestionImport.ViewModel.TextAnalyse;
@@ -1481,7 +1481,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
         {
             try
             {
-                qs.title = ReplaceSpace(qs.title, qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.填空题));
+                qs.title = ReplaceSpace(qs.title, qs.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion));
                 qs.note = ReplaceSpace(qs.note, false);
                 if (qs.itemlist != null && qs.itemlist.Length > 0)
                 {

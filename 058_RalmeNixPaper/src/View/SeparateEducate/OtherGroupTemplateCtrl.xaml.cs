@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
-using AddinService.Interface.CoreService.ResourcesCenterFactory;
 using System.Collections.ObjectModel;
 using static AddinService.Interface.CoreService;
 using NorteTra.Aiplayer.Avcore35.View.controls;
@@ -385,7 +384,7 @@ namespace RalmeNix.Paper.View.SeparateEducate
                 return;
             }
             //打开资源
-            AddinService.Interface.CoreService.PlayerFactory.GetResourceLoader(resource, ResourceEnvironment.PrepareLesson, ResourceShowType.Default, null, ResourceFlowEnum.TeachTest).ShowAsDialog(Window.GetWindow(this), ResourceJoint.PreviewGroup);
+            AddinService.Interface.CoreService.PlayerFactory.GetResourceLoader(resource, ResourceEnvironment.PrepareCenter, ResourceShowType.Default, null, ResourceFlowEnum.TeachTest).ShowAsDialog(Window.GetWindow(this), ResourceJoint.PreviewGroup);
         }
 
         #endregion

@@ -104,12 +104,12 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
         {
         var vm = new AnswerStaticsViewModel(_vm.Record);
         var staticsUc = new AnswerStatics() {DataContext = vm};
-        if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PREVIEW)
+        if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Preview)
         {
             CoreFactory.GetInstance()
                 .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
                 .LoadMedia(staticsUc, null, AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, LanguageFactory.LanguageKeys.TaskRecord_AnswerStatistics,
-                    ResourceLevel.TOP);
+                    ResourceLevel.Top);
         }
         else
         {
@@ -160,7 +160,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                 // Only students whose status is FINISH have answers to show.
                 if (groupStudent.status != EnumUtils.EnumToString(JsonModel.TaskRecord.ParticipateStatus.FINISH))
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TaskRecord_StudentNotAnswerx, MsgButton.OKCancel);
+                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TaskRecord_StudentNotAnswerx, MsgButton.OkCancel);
                     return;
                 }
 
@@ -198,7 +198,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                     AddinService.Interface.CoreService.PlayerFactory.GetResourceLoader(resourceInfo, ResourceEnvironment.LAUNCHER,
                         AddinService.Enum.Resource.ResourceShowType.USERDEFINE, paperDetailParam,
                         AddinService.Enum.ResourceFlow.ResourceFlowEnum.HOMEWORKEXERCISERECORD)
-                        .ShowAsDialog(VisualTreeUtils.GetAncestor<Window>(this), AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.TOP);
+                        .ShowAsDialog(VisualTreeUtils.GetAncestor<Window>(this), AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.Top);
                     return;
                 }
                 else
@@ -206,7 +206,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                     CoreFactory.GetInstance()
                         .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
                         .LoadMedia(resourceInfo, AddinService.Enum.Resource.ResourceShowType.USERDEFINE, paperDetailParam,
-                        AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.TOP);
+                        AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.Top);
                 }
             }
         }
@@ -218,7 +218,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             // before a send-back is attempted.
             if (!PapperBackControl.StandardSelected && !PapperBackControl.MarkSelected && !PapperBackControl.AnalyseSelected)
             {
-                MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SelectSendBackContent"), MsgButton.OKCancel);
+                MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SelectSendBackContent"), MsgButton.OkCancel);
                 return;
             }
             string failMsg;
@@ -233,7 +233,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             {
                 MsgBoxService.ShowMsg(
                     string.Format( GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SendBackFail"), failMsg),
-                    MsgButton.OKCancel);
+                    MsgButton.OkCancel);
             }
             
         }
@@ -696,7 +696,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
 
             CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
                 .LoadMedia(resourceInfo, AddinService.Enum.Resource.ResourceShowType.USERDEFINE, param,
-                AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.TOP);
+                AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, ResourceLevel.Top);
         }
 
         /// <summary>
@@ -869,12 +869,12 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             // does nothing.
             var autoGroupViewmodel = new AutoGroupDetailViewModel(_vm.Record);
             var autoGroupDetail = new TeacherAutoGroupResult() {DataContext = autoGroupViewmodel};
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PREVIEW)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Preview)
             {             
                 CoreFactory.GetInstance()
                     .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
                     .LoadMedia(autoGroupDetail, null, AddinService.Enum.ResourcePlayer.ResourceJoint.TEACHCENTER_SCHOOLBAG, GlobalLanguage.LanguageFactory.GetStringByKey("TaskRecord_HierarchicalResults"),
-                        ResourceLevel.TOP);
+                        ResourceLevel.Top);
             }
         }
     }
