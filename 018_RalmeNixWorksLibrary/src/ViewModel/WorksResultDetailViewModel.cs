@@ -425,7 +425,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         {
             // Teaching uses the Developer message mode. All other environments use Express.
             ShowModes showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.Developer : ShowModes.Express;
-            MsgResult result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmDeleteReply), MsgButton.OKCancel, Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), showModes);
+            MsgResult result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmDeleteReply), MsgButton.OkCancel, Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), showModes);
 
             if (result == MsgResult.Cancel)
             {

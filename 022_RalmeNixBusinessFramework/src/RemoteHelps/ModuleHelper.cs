@@ -39,7 +39,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.Name = "QuestionCenter";
             moduleInfo.Title = "题库中心";
             // Extranet picks the WAN key; Intranet and Offline both fall through to the LAN key.
-            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.QuestionBankPortal_WAN : ConfigKeyEnum.QuestionBankPortal;
+            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.ExtranetOnline ? ConfigKeyEnum.QuestionBankPortal_WAN : ConfigKeyEnum.QuestionBankPortal;
             moduleInfo.PortalUrlPrefix = "";
             moduleInfo.AppIp = "QuestionAppIp";
             moduleInfo.AppPort = "QuestionAppPort";
@@ -50,7 +50,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.ResourceCenter);
             moduleInfo.Name = "ResourceCenter";
             moduleInfo.Title = "统一门户";
-            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.UnifiedPortal_WAN : ConfigKeyEnum.UnifiedPortal;
+            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.ExtranetOnline ? ConfigKeyEnum.UnifiedPortal_WAN : ConfigKeyEnum.UnifiedPortal;
             moduleInfo.PortalUrlPrefix = "";
             moduleInfo.AppIp = "AiSchoolAppIp";
             moduleInfo.AppPort = "AiSchoolAppPort";
@@ -60,7 +60,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.TeachingCenter);
             moduleInfo.Name = "TeachingCenter";
             moduleInfo.Title = "TeachingCenter";
-            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.WanPortalUrl_Teaching: ConfigKeyEnum.LanPortalUrl_Teaching;
+            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.ExtranetOnline ? ConfigKeyEnum.WanPortalUrl_Teaching: ConfigKeyEnum.LanPortalUrl_Teaching;
             moduleInfo.PortalUrlPrefix = "ClientApi/";
             moduleInfo.AppIp = "TeachingAppIp";
             moduleInfo.AppPort = "TeachingAppPort";
@@ -73,7 +73,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.DrmCenter);
             moduleInfo.Name = "drm";
             moduleInfo.Title = "DRM加解密";
-            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.DrmPortal_WAN : ConfigKeyEnum.DrmPortal;
+            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.ExtranetOnline ? ConfigKeyEnum.DrmPortal_WAN : ConfigKeyEnum.DrmPortal;
             moduleInfo.PortalUrlPrefix = "";
             moudles.Add(moduleInfo);
 
@@ -83,7 +83,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.Title = "备课中心";
             // Shares the Teaching portal keys and the "ClientApi/" prefix with TeachingCenter;
             // only the App* names differ.
-            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.WanPortalUrl_Teaching: ConfigKeyEnum.LanPortalUrl_Teaching;
+            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.ExtranetOnline ? ConfigKeyEnum.WanPortalUrl_Teaching: ConfigKeyEnum.LanPortalUrl_Teaching;
             moduleInfo.PortalUrlPrefix = "ClientApi/";
             moduleInfo.AppIp = "PrepareAppIp";
             moduleInfo.AppPort = "PrepareAppPort";
@@ -96,7 +96,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.ResourceCenter);
             moduleInfo.Name = "ResourceCenter";
             moduleInfo.Title = "资源中心";
-            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.Extranet ? ConfigKeyEnum.WanPortalUrl_ResService : ConfigKeyEnum.LanPortalUrl_ResService;
+            moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.ExtranetOnline ? ConfigKeyEnum.WanPortalUrl_ResService : ConfigKeyEnum.LanPortalUrl_ResService;
             moduleInfo.PortalUrlPrefix = "rescloud/interface/";
             moduleInfo.AppIp = "PrepareAppIp";
             moduleInfo.AppPort = "PrepareAppPort";

@@ -19,10 +19,10 @@ namespace RalmeNix.BusinessFramework.Services
         /// </summary>
         public List<TaskNavigation> GetAllTaskNavigation()
         {
-            list.Add(new TaskNavigation() { key = TaskNavigationEnum.AFTERCLASS, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_AfterClassName, false), isEnable = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_AfterClassEnable, false) });
+            list.Add(new TaskNavigation() { key = TaskNavigationEnum.AfterClass, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_AfterClassName, false), isEnable = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_AfterClassEnable, false) });
             // The in-class tab is always enabled and cannot be configured.
-            list.Add(new TaskNavigation() { key = TaskNavigationEnum.INCLASS, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_InClassName, false), isEnable = "1" });//课中不可配置
-            list.Add(new TaskNavigation() { key = TaskNavigationEnum.BEFORECLASS, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_BeforeClassName, false), isEnable = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_BeforeClassEnable, false) });
+            list.Add(new TaskNavigation() { key = TaskNavigationEnum.InClass, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_InClassName, false), isEnable = "1" });//课中不可配置
+            list.Add(new TaskNavigation() { key = TaskNavigationEnum.BeforeClass, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_BeforeClassName, false), isEnable = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_BeforeClassEnable, false) });
            return list;
         }
 
@@ -34,7 +34,7 @@ namespace RalmeNix.BusinessFramework.Services
             {
                 list = GetAllTaskNavigation();
             }
-            return list.Find(navigation => navigation.key == TaskNavigationEnum.INCLASS);
+            return list.Find(navigation => navigation.key == TaskNavigationEnum.InClass);
 
         }
 

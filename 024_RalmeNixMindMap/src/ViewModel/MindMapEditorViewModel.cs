@@ -744,7 +744,7 @@ namespace RalmeNix.MindMap.ViewModel
                             {
                                 msg = LanguageFactory.GetStringByKey("GlobalLanguage_MediaConverterFailed");
                                 MapEditor.BdLoadingCtrl.Visibility = Visibility.Collapsed;
-                                MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                                MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                             }
                         });
                         return;
@@ -758,7 +758,7 @@ namespace RalmeNix.MindMap.ViewModel
                         {
                             msg = LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_TypeError");
                             MapEditor.BdLoadingCtrl.Visibility = Visibility.Collapsed;
-                            MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                            MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                         }
                     });
                     return;
@@ -789,7 +789,7 @@ namespace RalmeNix.MindMap.ViewModel
                                 break;
                         }
                         MapEditor.BdLoadingCtrl.Visibility = Visibility.Collapsed;
-                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                     }
                 });
             }
@@ -890,7 +890,7 @@ namespace RalmeNix.MindMap.ViewModel
             }
             else
             {
-                result = MsgBoxService.ShowMsg(MindMapLanguage.LanguageKeys.MindMap_MakesuerSaveMindmap, MsgButton.YesNo, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Defualt);
+                result = MsgBoxService.ShowMsg(MindMapLanguage.LanguageKeys.MindMap_MakesuerSaveMindmap, MsgButton.YesNo, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Default);
             }
             switch (result)
             {
@@ -1028,7 +1028,7 @@ namespace RalmeNix.MindMap.ViewModel
                 }
                 else
                 {
-                    MsgBoxService.ShowMsg(errorMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Defualt);
+                    MsgBoxService.ShowMsg(errorMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Default);
                 }
                 return;
             }
@@ -1104,7 +1104,7 @@ namespace RalmeNix.MindMap.ViewModel
             if (MapEditor == null || _isSaveing) return false;
             if (!MapEditor.IsChanged)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("MindMap_MindmapNotModify"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Defualt);
+                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("MindMap_MindmapNotModify"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Default);
                 return false;
             }
             if (isSaveAs)
@@ -1133,7 +1133,7 @@ namespace RalmeNix.MindMap.ViewModel
                 }
                 else
                 {
-                    MsgBoxService.ShowMsg(MindMapLanguage.LanguageKeys.MindMap_MindMapNameCanNotBeEmpty, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Defualt);
+                    MsgBoxService.ShowMsg(MindMapLanguage.LanguageKeys.MindMap_MindMapNameCanNotBeEmpty, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Default);
                 }
                 return false;
             }
@@ -1415,7 +1415,7 @@ namespace RalmeNix.MindMap.ViewModel
                 }
                 else
                 {
-                    MsgBoxService.ShowMsg(errorMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Defualt);
+                    MsgBoxService.ShowMsg(errorMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Default);
                 }
                 _isSaveing = false;
                 return;
@@ -1423,7 +1423,7 @@ namespace RalmeNix.MindMap.ViewModel
             var mindmapReq = GetSaveMindMapReq();
             if (mindmapReq != null && string.IsNullOrEmpty(mindmapReq.ShareRange))
             {
-                var showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.Dialog : ShowModes.Defualt;
+                var showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.Dialog : ShowModes.Default;
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("MindMap_NoneShareRange"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), showMode);
                 _isSaveing = false;
                 return;
@@ -1446,7 +1446,7 @@ namespace RalmeNix.MindMap.ViewModel
         {
             if (!result)
             {
-                var showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.Dialog : ShowModes.Defualt;
+                var showMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.Dialog : ShowModes.Default;
                 DispatcherUtils.Invoke(() => { MsgBoxService.ShowMsg(errorMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Error, showMode); });
                 _isSaveing = false;
                 return;
@@ -2880,7 +2880,7 @@ namespace RalmeNix.MindMap.ViewModel
                     if (MapEditor != null)
                     {
                         MapEditor.BdLoadingCtrl.Visibility = Visibility.Collapsed;
-                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                     }
                 });
                 return;
@@ -2893,7 +2893,7 @@ namespace RalmeNix.MindMap.ViewModel
                     if (MapEditor != null)
                     {
                         MapEditor.BdLoadingCtrl.Visibility = Visibility.Collapsed;
-                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                     }
                 });
                 return;
@@ -2934,7 +2934,7 @@ namespace RalmeNix.MindMap.ViewModel
                     DispatcherUtils.Invoke(() =>
                     {
                         msg = LanguageFactory.LanguageKeys.GlobalLanguage_ImportFailed;
-                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                     });
                 }
                 else if (rsp != null && rsp.succFiles != null && rsp.succFiles.Count <= 0)
@@ -2942,7 +2942,7 @@ namespace RalmeNix.MindMap.ViewModel
                     DispatcherUtils.Invoke(() =>
                     {
                         msg = LanguageFactory.LanguageKeys.GlobalLanguage_ImportFailed;
-                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                     });
                 }
                 else if (exception != null)
@@ -2950,7 +2950,7 @@ namespace RalmeNix.MindMap.ViewModel
                     DispatcherUtils.Invoke(() =>
                     {
                         msg = exception.Message;
-                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                     });
                     Log.Write(Log.LogType.Error, "exception", exception.ToString(), "UpFile error");
                 }
@@ -2965,7 +2965,7 @@ namespace RalmeNix.MindMap.ViewModel
                     {
                         MapEditor.BdLoadingCtrl.Visibility = Visibility.Collapsed;
                     }
-                    MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                    MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                 });
                 return;
             }
@@ -3065,7 +3065,7 @@ namespace RalmeNix.MindMap.ViewModel
             catch (Exception e)
             {
                 Log.Write(Log.LogType.Error, "AddContentError", e.ToString(), "AddMyContent");
-                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ImportFailed, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ImportFailed, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
             }
             finally
             {
@@ -3213,7 +3213,7 @@ namespace RalmeNix.MindMap.ViewModel
                             {
                                 MapEditor.BdLoadingCtrl.Visibility = Visibility.Collapsed;
                             }
-                            MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                            MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                         });
                     }
                 }
@@ -3226,7 +3226,7 @@ namespace RalmeNix.MindMap.ViewModel
                         {
                             MapEditor.BdLoadingCtrl.Visibility = Visibility.Collapsed;
                         }
-                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                        MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                     });
                 }
             }
@@ -3239,7 +3239,7 @@ namespace RalmeNix.MindMap.ViewModel
                     {
                         MapEditor.BdLoadingCtrl.Visibility = Visibility.Collapsed;
                     }
-                    MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Defualt);
+                    MsgBoxService.ShowMsg(msg, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Default);
                 });
             }
         }
