@@ -82,7 +82,7 @@ namespace RalmeNix.PrepareCenter
                     BusinessFactory.GetInstance().GetTeachLoginService().IS_InClass = false;
                 }
 
-                if (!LauchProcessControl.LoginoutSystem(PrepareContext, ref msg))
+                if (!LauchProcessControl.LoginoutSystem(PrepareContext, out msg))
                     Log.Write(Log.LogType.Warn, msg, "登出有错");
                 ApplicationManager.ReStart();
             }));
@@ -103,7 +103,7 @@ namespace RalmeNix.PrepareCenter
                     BusinessFactory.GetInstance().GetTeachLoginService().IS_InClass = false;
                 }
 
-                if (!LauchProcessControl.LoginoutSystem(PrepareContext, ref msg))
+                if (!LauchProcessControl.LoginoutSystem(PrepareContext, out msg))
                     Log.Write(Log.LogType.Warn, msg, "登出有错");
                 Application.Current.Shutdown();
             }));
