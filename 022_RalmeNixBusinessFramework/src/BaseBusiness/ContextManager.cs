@@ -5,7 +5,6 @@ using System.Linq;
 using AddinService.Enum;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Context;
-using AddinService.Interface.ScreenControl.IBottomToolStrip;
 using AddinService.Model.SystemConfig;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;

@@ -147,7 +147,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 // bHigh only raises the priority. It has no effect on caching or callbacks.
                 if (bHigh)
                 {
-                    _downLoad.NetPriority = NetPriority.High;
+                    _downLoad.NetPriority = NetPriority.PriorityHigh;
                 }
                
                 _downLoad.SetParam(strServerUrl, strLocUrl);
@@ -193,7 +193,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                 };
                 if (bHigh)
                 {
-                    _downLoad.NetPriority = NetPriority.High;
+                    _downLoad.NetPriority = NetPriority.PriorityHigh;
                 }
                 _downLoad.SetParam(strServerUrl, strLocUrl);
                 // When FileUtils.IsEmploy is true, no request is queued. OnReturnComplete is
@@ -547,7 +547,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                 };
                 if (bHigh)
                 {
-                    _downLoad.NetPriority = NetPriority.High;
+                    _downLoad.NetPriority = NetPriority.PriorityHigh;
                 }
                 _downLoad.SetParam(strServerurl, localPath);
                 // BCheck is set only for cloud-drive downloads.
@@ -590,7 +590,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 };
                 if(bHigh)
                 {
-                    _downLoad.NetPriority = NetPriority.High;
+                    _downLoad.NetPriority = NetPriority.PriorityHigh;
                 }
                 _downLoad.SetParam(strServerurl, localPath);
                 _downLoad.OnDataComplete = OnReturnComplete;

@@ -6,8 +6,6 @@ using System.Security.Cryptography;
 using System.Xml;
 using MelroRex.LaunchUtils;
 using MelroRex.LaunchUtils.DllImportUtils;
-using RalmeNix.BusinessFramework.Common;
-using RalmeNix.BusinessFramework.LocalReourceInfoManage;
 using RalmeNix.BusinessFramework.Services;
 using RalmeNix.BusinessFramework.Tools;
 using RalmeNix.JsonModel.Drm.GetDrmRegCode;

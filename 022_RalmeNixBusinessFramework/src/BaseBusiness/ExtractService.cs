@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using SevenZip;
+using SharpSevenZip;
 using AddinService.Enum.BusinessFramework;
 using AddinService.Interface.BusinessFramework;
 using MelroRex.LaunchUtils;
@@ -28,7 +28,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 {
                     // A password is passed only when one is set; an empty string counts as no
                     // password.
-                    SevenZipExtractor extractorTest = string.IsNullOrEmpty(ZipFilePassWord) ? new SevenZipExtractor(fs) : new SevenZipExtractor(fs, ZipFilePassWord);
+                    SharpSevenZipExtractor extractorTest = string.IsNullOrEmpty(ZipFilePassWord) ? new SharpSevenZipExtractor(fs) : new SharpSevenZipExtractor(fs, ZipFilePassWord);
                     if (!extractorTest.Check())
                     {
                         Log.Write(Log.LogType.Error, "" + willExtractFile + "解压测试失败");
@@ -60,7 +60,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             }
             var checkTypeResult=CheckFile(willExtractFile);
             if(ZipFileType.Error==checkTypeResult) return;
-            using (var extractor = string.IsNullOrEmpty(ZipFilePassWord) ? new SevenZipExtractor(File.OpenRead(willExtractFile)) : new SevenZipExtractor(File.OpenRead(willExtractFile), ZipFilePassWord))
+            using (var extractor = string.IsNullOrEmpty(ZipFilePassWord) ? new SharpSevenZipExtractor(File.OpenRead(willExtractFile)) : new SharpSevenZipExtractor(File.OpenRead(willExtractFile), ZipFilePassWord))
             {
                 var fileCount = extractor.ArchiveFileData.Count;
                 for (var i = 0; i < fileCount; i++)
@@ -107,7 +107,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
         private void BgWorkOnDoWork(object sender, DoWorkEventArgs doWorkEventArgs)
         {
             using (
-                SevenZipExtractor extractor = string.IsNullOrEmpty(ZipFilePassWord) ? new SevenZipExtractor(File.OpenRead(_willExtractFile)) : new SevenZipExtractor(File.OpenRead(_willExtractFile), ZipFilePassWord))
+                SharpSevenZipExtractor extractor = string.IsNullOrEmpty(ZipFilePassWord) ? new SharpSevenZipExtractor(File.OpenRead(_willExtractFile)) : new SharpSevenZipExtractor(File.OpenRead(_willExtractFile), ZipFilePassWord))
             {
                 var count = 0;
                 var fileCount = extractor.ArchiveFileData.Count;

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.IO;
 using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
+using File = System.IO.File;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
 using MelroRex.LaunchUtils;
 using RalmeNix.BusinessFramework.Services;
-using RalmeNix.JsonModel.DataAcquisition.SubmitClassHistory;
 
 namespace RalmeNix.BusinessFramework.BaseBusiness
 {

@@ -14,7 +14,6 @@ using RalmeNix.JsonModel.Other.getChunkFileByMD5;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.DBCommon.Resource;
 using MelroRex.LaunchUtils;
-using RalmeNix.JsonModel.Other.getChunkFile;
 using getFileInfoByMd5List = RalmeNix.JsonModel.ResourceOperate.getFileInfoByMd5List;
 using Log = MelroRex.LaunchUtils.Log;
 
@@ -243,7 +242,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 chunkSize = "0";
             }
 
-            return resp.chunkFile != null && resp.chunkFile.isComplete == BooleanEnum.TRUE.EnumToString();
+            return resp.chunkFile != null && resp.chunkFile.isComplete == BooleanEnum.True.EnumToString();
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace RalmeNix.BusinessFramework.Model
 {
     public class MouleIdEnumUtils
     {
-        public static string GetIds(MouleIdEnum[] mouleIdEnums)
+        public static string GetIds(params MouleIdEnum[] mouleIdEnums)
         {
             // Empty arrays are rejected as well as null.
             if (mouleIdEnums == null || mouleIdEnums.Length == 0)

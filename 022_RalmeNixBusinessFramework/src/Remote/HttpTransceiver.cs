@@ -54,7 +54,7 @@ namespace RalmeNix.BusinessFramework.Remote
             where TReq : IReqBase
             where TResp : class, IRespBase
         {
-            Send(req, uri, factor, (result, resp, ex) =>
+            Send<TReq, TResp>(req, uri, factor, (result, resp, ex) =>
             {
                 if (callback != null) callback(result, resp, ex);
             });
@@ -67,7 +67,7 @@ namespace RalmeNix.BusinessFramework.Remote
             where TReq : IReqBase
             where TResp : class, IRespBase
         {
-            Send(req, uri, factor, (result, resp, ex) =>
+            Send<TReq, TResp>(req, uri, factor, (result, resp, ex) =>
             {
                 if (callback != null) callback(result, resp, ex, reqSequence);
             });

@@ -4,14 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 using AddinService.Enum;
 using AddinService.Model.BusinessFramework;
-using AddinService.Model.LocalService;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessFramework.Model;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Interface;
 using AddinService.Model;
 using RalmeNix.BusinessFramework.Language;
-using RalmeNix.Core.Views.Login;
 using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessFramework.RemoteHelps

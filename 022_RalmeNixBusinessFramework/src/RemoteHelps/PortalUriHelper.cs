@@ -3,7 +3,6 @@ using AddinService.Enum;
 using AddinService.Enum.BusinessFramework;
 using AddinService.Model;
 using AddinService.Model.BusinessFramework;
-using AddinService.Model.LocalService;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessFramework.Core;
 using RalmeNix.JsonModel.Enum;

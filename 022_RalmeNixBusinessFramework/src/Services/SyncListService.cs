@@ -45,7 +45,7 @@ namespace RalmeNix.BusinessFramework.Services
                     {
                         // The comparison is an exact string match, so an item whose BeforeSyncId
                         // holds several comma-separated ids only matches the whole string.
-                        if (syncItem.SyncTask.BeforeSyncId == beforeId && (syncItem.State == SyncState.FAID || syncItem.State == SyncState.RETRY))
+                        if (syncItem.SyncTask.BeforeSyncId == beforeId && (syncItem.State == SyncState.Failed || syncItem.State == SyncState.Retry))
                         {
                             return true;
                         }
@@ -79,17 +79,17 @@ namespace RalmeNix.BusinessFramework.Services
                 // more means FAID. Both RETRY and FAID raise the sync-failed message.
                 if (syncTask.RetryTimes > 5)
                 {
-                    si.State = SyncState.FAID;
+                    si.State = SyncState.Failed;
                     RalmeNix.Core.CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(SystemMsg.MSG_SYNC_FAILD);
                 }
                 else if (syncTask.RetryTimes > 0)
                 {
-                    si.State = SyncState.RETRY;
+                    si.State = SyncState.Retry;
                     RalmeNix.Core.CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(SystemMsg.MSG_SYNC_FAILD);
                 }
                 else
                 {
-                    si.State = SyncState.WAITTING;  
+                    si.State = SyncState.Waiting;  
                 }
                 if (!SyncList.ContainsKey(key))
                 {
@@ -150,7 +150,7 @@ namespace RalmeNix.BusinessFramework.Services
                 }
             }
             string key = SyncTask.GetKey(syncTask);
-            SyncItem si = new SyncItem() { SyncTask = syncTask, State = SyncState.SYNCED };
+            SyncItem si = new SyncItem() { SyncTask = syncTask, State = SyncState.Completed };
             // This path takes no lock on SyncRoot, unlike the other writers.
             if (!SyncList.ContainsKey(key))
             {
@@ -286,7 +286,7 @@ namespace RalmeNix.BusinessFramework.Services
                         tips = "New";
                     }
                 }
-                else if (protalInfo.OperateType == ResourceOperateType.DELETE)
+                else if (protalInfo.OperateType == ResourceOperateType.Delete)
                 {
                     if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                     {
@@ -639,8 +639,8 @@ namespace RalmeNix.BusinessFramework.Services
                                     continue;
                                 }
 
-                                if ((resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.FAID) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.RETRY)) && LanguageBiz.LanguageType == LanguageType.zh_CN
-                                    ||(resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.FAID) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.RETRY)) && LanguageBiz.LanguageType == LanguageType.en_US )
+                                if ((resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.Failed) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.Retry)) && LanguageBiz.LanguageType == LanguageType.zh_CN
+                                    ||(resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.Failed) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.Retry)) && LanguageBiz.LanguageType == LanguageType.en_US )
                                 {
                                     resp.SyncList[i].Work.SyncStatus = resp.SyncList[j].Work.SyncStatus;
                                 }

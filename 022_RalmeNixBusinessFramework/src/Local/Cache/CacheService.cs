@@ -100,7 +100,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache
             }
             // Data-sync portals read the stored reply as it is. Every other sync type goes through
             // the visual cache, which also records files and queues an upload.
-            if (portalInfo.SyncType == SyncType.Data)
+            if (portalInfo.SyncType == SyncType.Update)
             {
                 ICacheProvider cacheProvider = CacheFactory.GetInstance().GetCacheProvider(portalInfo);
                 if (cacheProvider != null)
@@ -116,11 +116,11 @@ namespace RalmeNix.BusinessFramework.Local.Cache
                     var flag = visualToCache.VisualToCache(req, out resp, out returnMsg);
                     // The filter runs after resp is filled by VisualToCache, because it works on
                     // the produced reply.
-                    RichTextFilter.FilterReq(JsonConvertUtils.ObjToJson(req), resp);
+                    RichTextFilter.FilterReq<TReq, TResp>(JsonConvertUtils.ObjToJson(req), resp);
                     new Md5FileCacheUtils().CacheFile(req, resp);
                     new NoneMd5FileCacheUtils().CacheFiles(req, resp);
                     // StorageCatlog operations stay local and are never queued for upload.
-                    if (portalInfo.ResoureType != InterfaceResoureType.StorageCatlog)
+                    if (portalInfo.ResoureType != InterfaceResoureType.StorageCatlogList)
                     {
                         SyncTask syncTask = BusinessUtils.GetBusinessQueue(req, resp, context);
                         SubmitService.Instance.Enqueue(syncTask);

@@ -100,7 +100,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         if (item.LastMonthUserChecked)
                         {
                             CacheAccess access = new CacheAccess();
-                            var list = access.GetResourceSurvey(req.UserAccount, item.ManagedCacheType, DurationEnum.LastMonth);
+                            var list = access.GetResourceSurvey(req.UserAccount, item.ManagedCacheType, DurationEnum.Lately);
                             access.DeleteResource(req.UserAccount, list);
                             // The display size is reset to "0B" so that ParseSize counts the row
                             // as zero in the next progress total.
@@ -110,7 +110,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         if (item.OneMonthUserChecked)
                         {
                             CacheAccess access = new CacheAccess();
-                            var list = access.GetResourceSurvey(req.UserAccount, item.ManagedCacheType, DurationEnum.OneMonth);
+                            var list = access.GetResourceSurvey(req.UserAccount, item.ManagedCacheType, DurationEnum.LastMonth);
                             access.DeleteResource(req.UserAccount, list);
                             item.OneMonthUse = "0B";
                         }
@@ -118,7 +118,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         if (item.ThreeMonthUserChecked)
                         {
                             CacheAccess access = new CacheAccess();
-                            var list = access.GetResourceSurvey(req.UserAccount, item.ManagedCacheType, DurationEnum.ThreeMonth);
+                            var list = access.GetResourceSurvey(req.UserAccount, item.ManagedCacheType, DurationEnum.LastThreeMonth);
                             access.DeleteResource(req.UserAccount, list);
                             item.ThreeMonthUse = "0B";
                         }
@@ -290,10 +290,10 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     _totalSize += list.Count * RecordSize;
                     switch (enumItem)
                     {
-                        case DurationEnum.LastMonth:
+                        case DurationEnum.Lately:
                             cacheStruct.LastMonthUse = FileUtils.FileSize(list.Count * RecordSize);
                             break;
-                        case DurationEnum.OneMonth:
+                        case DurationEnum.LastMonth:
                             cacheStruct.OneMonthUse = FileUtils.FileSize(list.Count * RecordSize);
                             break;
                         // Any age other than LastMonth and OneMonth is shown as ThreeMonth.
@@ -368,10 +368,10 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 _percent += (list.Count / _totalCount) * (100 - Enum.GetValues(typeof(ManagedCacheType)).Length);
                 switch (durationEnum)
                 {
-                    case DurationEnum.LastMonth:
+                    case DurationEnum.Lately:
                         existCacheStruct.LastMonthUse = FileUtils.FileSize(GetAccessResourceSizeByByte(userAccount, list, managedCacheType));
                         break;
-                    case DurationEnum.OneMonth:
+                    case DurationEnum.LastMonth:
                         existCacheStruct.OneMonthUse = FileUtils.FileSize(GetAccessResourceSizeByByte(userAccount, list, managedCacheType));
                         break;
                     default:

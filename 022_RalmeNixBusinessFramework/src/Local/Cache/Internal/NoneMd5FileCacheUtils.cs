@@ -3,7 +3,6 @@ using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.DBCommon;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Interface;
-using RalmeNix.JsonModel.Resource.ResourceCut;
 using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;

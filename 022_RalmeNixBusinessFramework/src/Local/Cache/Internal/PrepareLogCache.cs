@@ -7,7 +7,6 @@ using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessFramework.Core;
 using AddinService.Model.BusinessFramework;
 using RalmeNix.DBCommon;
-using MelroRex.LaunchUtils.Enums;
 
 namespace RalmeNix.BusinessFramework.Local.Cache.Internal
 {

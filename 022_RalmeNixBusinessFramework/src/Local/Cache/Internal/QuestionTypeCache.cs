@@ -3,12 +3,10 @@ using RalmeNix.BusinessFramework.Core;
 using RalmeNix.BusinessFramework.Interface.Cache;
 using RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.NetUtils.ParameterEntitys;
 using System.Collections.Generic;
 using System.Linq;
 using RalmeNix.JsonModel.Question.Public.GetAllTypeLevelLabelInfo;
 using RalmeNix.JsonModel.Question.QuestionManager;
-using MelroRex.LaunchUtils.Enums;
 
 namespace RalmeNix.BusinessFramework.Local.Cache.Internal
 {

@@ -20,7 +20,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
     /// Caches replies whose file name comes from the configured portal addresses; the reply is
     /// written once per known address, internal and WAN.
     /// </summary>
-    internal class ServerCache:IServerToCache
+    internal class ServerCache:IServerToCache, ICacheProvider
     {
         /// <summary>
         /// A null reply is ignored, so a failed call never overwrites an existing cache file.

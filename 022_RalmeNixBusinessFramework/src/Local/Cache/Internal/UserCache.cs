@@ -19,7 +19,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
     /// <summary>
     /// Per-user cache: the file name is the login account, so each user keeps a separate copy.
     /// </summary>
-    internal class UserCache:IServerToCache, IVisualToCache
+    internal class UserCache:IServerToCache, IVisualToCache, ICacheProvider
     {
         public void ServerToCache(string portalName, System.Object resp, System.Object req = null, bool isBookCache = false)
         {
@@ -107,7 +107,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     {
                         serverResult = new ServerResult
                         {
-                            resultCode = (int)ServerResultCode.本地成功
+                            resultCode = ResultCodeEnum.SuccessCode
                         }
                     };
                     returnMsg = string.Empty;
@@ -182,7 +182,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 portalName = "queryFunctionConfig";
                 jsoninDetail=FunctionConfigConverter.AddToDetail(req as InsertFunctionConfigReq);
               
-                InsertFunctionConfigResp respObject = new InsertFunctionConfigResp { serverResult = new ServerResult { resultCode = (int)ServerResultCode.本地成功 } };
+                InsertFunctionConfigResp respObject = new InsertFunctionConfigResp { serverResult = new ServerResult { resultCode = ResultCodeEnum.SuccessCode } };
                 resp = respObject as TResp;
             }
 
@@ -198,7 +198,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 { 
                     serverResult = new ServerResult 
                     { 
-                        resultCode = (int)ServerResultCode.本地成功 
+                        resultCode = ResultCodeEnum.SuccessCode 
                     } 
                 };
                 resp = respObject as TResp;

@@ -17,7 +17,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
     /// <summary>
     /// Cache keyed by the request property marked UserLogId; the file is named after its value.
     /// </summary>
-    internal class UserLogidCache:IServerToCache
+    internal class UserLogidCache:IServerToCache, ICacheProvider
     {
         public void ServerToCache(string portalName, object resp, object req = null, bool isBookCache = false)
         {
@@ -37,7 +37,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 foreach (Attribute attr in attrs)
                 {
                     DBResourceReqAttribute da = attr as DBResourceReqAttribute;
-                    if (da != null && da.DbResourceReqType == DBResourceReqType.UserLogId)
+                    if (da != null && da.DbResourceReqType == DBResourceReqType.LogName)
                     {
                         jsonFileName = Convert.ToString(pi.GetValue(req,null));
                     }
@@ -73,7 +73,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 foreach (Attribute attr in attrs)
                 {
                     DBResourceReqAttribute da = attr as DBResourceReqAttribute;
-                    if (da != null && da.DbResourceReqType == DBResourceReqType.UserLogId)
+                    if (da != null && da.DbResourceReqType == DBResourceReqType.LogName)
                     {
                         jsonFileName = Convert.ToString(pi.GetValue(req, null));
                     }
