@@ -4,7 +4,7 @@ using System.Xml.Linq;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.Language;
 using MelroRex.LaunchUtils;
-using LanguageKeys = RalmeNix.BusinessCommon.Language.LanguageFactory.LanguageKeys;
+using static RalmeNix.BusinessCommon.Language.LanguageFactory;
 
 namespace RalmeNix.BusinessCommon.CommonService
 {

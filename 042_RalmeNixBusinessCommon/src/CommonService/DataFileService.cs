@@ -5,7 +5,6 @@ using System.Linq;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.Extensions;
 
 namespace RalmeNix.BusinessCommon.CommonService
 {

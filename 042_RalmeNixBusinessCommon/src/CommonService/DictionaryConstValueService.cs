@@ -6,7 +6,6 @@ using AddinService.Interface.Context;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.JsonModel.Dimension.GetCourseTypeList;
 using RalmeNix.JsonModel.Dimension.GetSubjectList;
-using RalmeNix.JsonModel.Dimension.GetTypeLevelLabelList;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 
 namespace RalmeNix.BusinessCommon.CommonService

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Model.Server;
-using AddinService.Model.ServerManager;
 using AddinService.Model.SystemConfig;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessFramework.RemoteHelps;

@@ -7,22 +7,15 @@ using RalmeNix.BusinessCommon.UserServices;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.BusinessFramework.Services;
-using RalmeNix.BusinessFramework.SyncLogin;
-using RalmeNix.JsonModel.Common;
 using RalmeNix.JsonModel.Question.Public.GetUserInitInfo;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Other.GetCurrentTime;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.Other.PrepareLogout;
-using RalmeNix.JsonModel.Other.UpdateClientStatus;
-using RalmeNix.JsonModel.Other.UpdateDownloadCount;
-using RalmeNix.JsonModel.Other.UserOnlinTime;
 using MelroRex.LaunchUtils;
-using AddinService.Context;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.Context;
 using AddinService.Message;
-using RalmeNix.BusinessFramework.Services.Interface;
 using RalmeNix.Core;
 
 namespace RalmeNix.BusinessCommon.LoginServices

@@ -4,7 +4,6 @@ using AddinService.Interface.BusinessCommon;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.Remote;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using AddinService;
 using RemoteHelps = RalmeNix.BusinessFramework.RemoteHelps;

@@ -1,7 +1,6 @@
 using AddinService.Enum;
 using AddinService.Interface.Runtime;
 using RalmeNix.BusinessCommon.CommonService;
-using RalmeNix.BusinessCommon.Language.JSON;
 using RalmeNix.BusinessCommon.Language;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using MelroRex.LaunchUtils;

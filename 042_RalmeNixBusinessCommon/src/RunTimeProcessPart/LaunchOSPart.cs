@@ -2,7 +2,6 @@ using AddinService.Enum;
 using AddinService.Interface.Runtime;
 using RalmeNix.BusinessCommon.CommonService;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
-using RalmeNix.BusinessCommon.Language.JSON;
 using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.Language;
 

@@ -41,7 +41,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             if (!ServerLinkHelper.IsTryingLink)
             {
                 //检录服务器类型
-                ServerLinkHelper.TryLinkServer(ref runType);
+                ServerLinkHelper.TryLinkServer(out runType);
                 //更新当前类型
                 ContextManager.Instance.UpdateRunType(runType);
 
@@ -124,7 +124,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             RunType runType = new RunType();
             if (CheckNeedTryLink(context.RunType))
             {
-                ServerLinkHelper.TryLinkServer(ref runType);
+                ServerLinkHelper.TryLinkServer(out runType);
               
             }
             else

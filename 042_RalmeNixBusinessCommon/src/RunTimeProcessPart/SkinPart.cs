@@ -5,8 +5,6 @@ using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
 using AddinService.Interface;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.Context;
-using AddinService.Interface.Context.Config;
-using AddinService.Interface.Context.Config.Skin;
 using AddinService.Interface.Runtime;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using MelroRex.LaunchUtils;

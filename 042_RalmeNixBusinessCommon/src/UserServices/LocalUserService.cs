@@ -9,9 +9,7 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.JsonModel.Other.PrepareLogin;
-using RalmeNix.JsonModel.Other.PrepareLogin.CCE;
 using MelroRex.LaunchUtils;
-using AddinService.Model.BusinessModel.MessageDataModel;
 
 namespace RalmeNix.BusinessCommon.UserServices
 {
