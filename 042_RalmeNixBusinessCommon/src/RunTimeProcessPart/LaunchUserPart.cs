@@ -95,7 +95,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             //上传包含上课时间的日志
             try
             {
-                new RecordCommonService().SubmitRecordCommon(RecordCommonType.上课结束, null);
+                new RecordCommonService().SubmitRecordCommon(RecordCommonType.上课_下课, null);
                 BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().PrepareLogOut(context, out errorMessage);
 
                 //清除临时文件.
