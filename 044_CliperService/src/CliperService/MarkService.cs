@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
-using CliperService.Utils;
+using MelroRex.LaunchUtils;
 using NetOffice.WordApi;
 
 namespace CliperService.CliperService

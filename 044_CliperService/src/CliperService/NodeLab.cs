@@ -1,4 +1,4 @@
-using CliperService.Utils;
+using MelroRex.LaunchUtils;
 
 namespace CliperService.CliperService
 {
@@ -30,6 +30,18 @@ namespace CliperService.CliperService
         Q_15后接解析 = 15,
         Q_16后接分数 = 16,
         Q_17后接难度 = 17,
+        /// <summary>
+        /// Checks of the add-in's manual style buttons (MarkService.CheckMarkType): option, answer,
+        /// analysis, score, difficulty and question-stem forms.
+        /// </summary>
+        LOC_X = 18,
+        ANS_P1 = 19,
+        ANS_WhiteFond = 20,
+        NOT_P1 = 21,
+        SOC_Score = 22,
+        DIF_Dif = 23,
+        QUE_Tittle_num = 24,
+        QUE_Tittle_NUM = 25,
     }
 
     /// <summary>
@@ -38,6 +50,10 @@ namespace CliperService.CliperService
     public enum NodeType
     {
         N_00DocRoot = 0,
+        /// <summary>
+        /// The document root under the name DocNode checks, so the root spans every node.
+        /// </summary>
+        N_00素材macthNew = N_00DocRoot,
         N_01QuesRoot = 1,
         N_02AnsRoot = 2,
         N_03TitleRagne = 3,

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using CliperService.CliperService;
-using CliperService.Utils;
+using MelroRex.LaunchUtils;
 using NetOffice.WordApi;
 using NetOffice.WordApi.Enums;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
+using MelroRex.LaunchUtils.DllImportUtils;
 
 namespace CliperService.Utils
 {
@@ -35,7 +36,7 @@ namespace CliperService.Utils
                 // With no callback given, the default handler resets the cursor to an arrow on
                 // button release.
                 _proc = callback ?? HookCallback;
-                var moduleHandle = User32ImportUtils.GetModuleHandle(curModule.ModuleName);
+                var moduleHandle = Kernel32ImportUtils.GetModuleHandle(curModule.ModuleName);
                 // Thread id 0 installs the low-level hook for the whole desktop.
                 return User32ImportUtils.SetWindowsHookEx(User32ImportUtils.WH_MOUSE_LL, _proc, moduleHandle, 0u);
             }
