@@ -25,7 +25,7 @@ using RalmeNix.JsonModel.ExamCenter.GetThemePaperHierarchy;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using MelroRex.LaunchUtils;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Controls;

@@ -8,7 +8,7 @@ using RalmeNix.CommonUIControl.QuestionControl.Core;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.LaunchMVVM.Model;
 using PaperLevel = RalmeNix.JsonModel.Paper.PaperLevel;

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 using RalmeNix.LaunchMVVM;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.Paper.SavePaper;
 using RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo;
 using System.Windows.Controls.Primitives;

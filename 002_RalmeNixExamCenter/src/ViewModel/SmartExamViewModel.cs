@@ -15,7 +15,7 @@ using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Paper.AddMyPaper;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Paper.ModifyPaper;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Enums;

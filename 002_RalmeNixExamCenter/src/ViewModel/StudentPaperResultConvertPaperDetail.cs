@@ -10,7 +10,7 @@ using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using MelroRex.LaunchUtils;
 using NoteFileList = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.NoteFileList;
 

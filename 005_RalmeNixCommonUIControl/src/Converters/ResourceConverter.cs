@@ -7,6 +7,7 @@ using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.ResourceOperate;
+using getResourceList = RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using MelroRex.LaunchUtils;
 using IResourceInfoConverter = AddinService.Interface.ResourceFlow.Component.IResourceInfoConverter;
 using RalmeNix.BusinessCommon.ServerConfig;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using AddinService.Model.Paper;
-using RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
+using static RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
 using QstModel.Paper;
 
 namespace RalmeNix.CommonUIControl.Converters

@@ -1,5 +1,5 @@
 using System;
-using RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
+using static RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
 using QstModel.Paper;
 using System.Windows.Data;
 using MelroRex.LaunchUtils;

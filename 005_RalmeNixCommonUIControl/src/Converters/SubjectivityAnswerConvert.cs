@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using AddinService.Model.Paper;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
+using static RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
 using System.Windows.Data;
 using MelroRex.LaunchUtils.StringUtils;
 using System.Text.RegularExpressions;

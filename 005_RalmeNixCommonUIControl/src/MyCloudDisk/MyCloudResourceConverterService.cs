@@ -1,5 +1,6 @@
 using RalmeNix.JsonModel.MyCloudDisk.QueryCloudResource;
 using RalmeNix.JsonModel.ResourceOperate;
+using getResourceList = RalmeNix.JsonModel.ResourceOperate.getResourceList;
 
 namespace RalmeNix.CommonUIControl.MyCloudDisk
 {

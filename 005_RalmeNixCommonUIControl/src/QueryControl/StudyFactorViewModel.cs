@@ -14,6 +14,7 @@ using RalmeNix.LaunchMVVM.Model;
 using MelroRex.LaunchUtils;
 using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
 using Log = MelroRex.LaunchUtils.Log;
+using Section = RalmeNix.JsonModel.Dimension.GetSubjectList.Section;
 
 namespace RalmeNix.CommonUIControl.QueryControl
 {

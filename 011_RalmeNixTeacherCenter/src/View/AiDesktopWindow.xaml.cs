@@ -32,6 +32,7 @@ using RalmeNix.CustomControls.FakeLoading;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
 using RalmeNix.JsonModel.Evaluate;
+using GetEvaluateRankList = RalmeNix.JsonModel.Evaluate.GetEvaluateRankList;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TeacherCenter.Controls;

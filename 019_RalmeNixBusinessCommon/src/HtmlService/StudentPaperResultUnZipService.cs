@@ -7,7 +7,7 @@ using AddinService.Interface.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.Core.Log;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.Utils;
 using MelroRex.LaunchUtils;
 using AddinService.Interface.BusinessFramework;

@@ -3,7 +3,7 @@ using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.HttpCommom;
 using RalmeNix.JsonModel.WebSearch;
 using RalmeNix.JsonModel.WebSearch.Baidu;
-using RalmeNix.JsonModel.WebSearch.Baidu.SearchApiBaiduModel;
+using static RalmeNix.JsonModel.WebSearch.Baidu.SearchApiBaiduModel;
 using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ namespace RalmeNix.Question.Function
     using RalmeNix.BusinessCommon;
     using RalmeNix.JsonModel.Book.GetBookAllPage;
     using RalmeNix.JsonModel.Question;
-    using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
+    using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

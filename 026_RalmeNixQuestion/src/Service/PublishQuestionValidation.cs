@@ -12,7 +12,7 @@ using RalmeNix.CommonUIControl.QuestionControl.QuestionInfo;
 using RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Question;
-using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
+using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
 using RalmeNix.Question.Language;
 using RalmeNix.Question.View.QuestionEditControl.Items;
 using RalmeNix.UIResources.Enums;

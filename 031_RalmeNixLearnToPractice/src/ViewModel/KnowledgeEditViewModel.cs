@@ -13,7 +13,7 @@ using RalmeNix.JsonModel.IntelligenceLearnTest.GetIntelligenceLearnTestResource;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Public;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;

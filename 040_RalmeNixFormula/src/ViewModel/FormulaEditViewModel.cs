@@ -36,6 +36,7 @@ using System.Collections.ObjectModel;
 using RalmeNix.CommonUIControl.Addin;
 using AddinService.Interface.Formula;
 using RalmeNix.JsonModel.Formula;
+using getResourceList = RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.CustomControls.DictComboBox;
 

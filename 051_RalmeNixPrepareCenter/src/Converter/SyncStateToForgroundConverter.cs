@@ -1,5 +1,6 @@
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Cache;
+using GetSyncList = RalmeNix.JsonModel.Cache.GetSyncList;
 using MelroRex.LaunchUtils;
 using System;
 using System.Windows.Data;

@@ -4,7 +4,7 @@ using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.Model.Paper;
 using RalmeNix.Core;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.QuestionImport.Language;
 using RalmeNix.QuestionImport.Converts;
 using RalmeNix.QuestionImport.ViewModel;

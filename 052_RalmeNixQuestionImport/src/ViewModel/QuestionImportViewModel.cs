@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.QuestionImport.Service;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 
 using RalmeNix.CommonUIControl.QuestionControl.Core;
-using RalmeNix.JsonModel.Paper.GetComparedQuestionResult.GetComparedQuestionResultResp;
+using static RalmeNix.JsonModel.Paper.GetComparedQuestionResult.GetComparedQuestionResultResp;
 using MelroRex.LaunchUtils;
 using AddinService.Enum.Question;
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using AddinService.Enum.Resource;
 using RalmeNix.JsonModel.Question;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
@@ -10,7 +10,7 @@ using MelroRex.LaunchUtils;
 using question = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.question;
 using item = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.item;
 using answer = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.answer;
-using file = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.file;
+using @file = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.file;
 using childQuestion = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.childQuestion;
 using teachingMaterialInfo = RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList.teachingMaterialInfo;
 

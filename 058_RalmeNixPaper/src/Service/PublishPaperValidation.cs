@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 using System.Globalization;
 using RalmeNix.BusinessCommon;
 using MelroRex.LaunchUtils;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
 
 namespace RalmeNix.Paper.Service

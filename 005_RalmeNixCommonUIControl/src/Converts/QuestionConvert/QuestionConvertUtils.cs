@@ -2,7 +2,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.HtmlService;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
 using System;
-using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
+using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
 using System.Linq;
 using System.Text.RegularExpressions;
 

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
+using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.Core
 {

@@ -18,7 +18,7 @@ using RalmeNix.CommonUIControl.Language;
 using RalmeNix.BusinessCommon.MarkQuestion;
 using RalmeNix.CommonUIControl.QuestionControl.AnswerControl;
 using RalmeNix.GlobalLanguage.LanguageFactory;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.UIResources.Controls;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo

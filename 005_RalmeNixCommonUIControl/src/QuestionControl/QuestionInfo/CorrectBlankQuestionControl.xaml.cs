@@ -5,7 +5,7 @@ using RalmeNix.BusinessCommon.MarkQuestion;
 using RalmeNix.CommonUIControl.Language;
 using RalmeNix.CommonUIControl.QuestionControl.AnswerControl;
 using RalmeNix.GlobalLanguage.LanguageFactory;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using Image = System.Windows.Controls.Image;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;

@@ -5,7 +5,7 @@ using RalmeNix.CommonUIControl.QuestionControl.Core;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

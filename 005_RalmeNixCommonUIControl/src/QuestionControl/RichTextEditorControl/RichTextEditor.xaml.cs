@@ -1,6 +1,6 @@
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
-using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
+using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
 using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;

@@ -5,7 +5,7 @@ using RalmeNix.BusinessCommon.MarkQuestion;
 using LanguageKeys = RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys;
 using RalmeNix.CommonUIControl.QuestionControl.AnswerControl;
 using RalmeNix.GlobalLanguage.LanguageFactory;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 {

@@ -1,4 +1,4 @@
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using MelroRex.LaunchUtils;
 using AddinService.Enum.Question;
 

@@ -15,6 +15,7 @@ using RalmeNix.TeacherCenter.Common;
 using RalmeNix.UIResources;
 using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Evaluate;
+using GetEvaluateRankList = RalmeNix.JsonModel.Evaluate.GetEvaluateRankList;
 using System.Windows.Controls;
 using RalmeNix.GlobalLanguage;
 

@@ -12,6 +12,7 @@ using System.Windows.Controls;
 
 namespace RalmeNix.TaskRecord.Controls.View
 {
+    using Topic = RalmeNix.JsonModel.Topic;
     /// <summary>
     /// FliterPersonControl.xaml 的交互逻辑
     /// </summary>

@@ -12,6 +12,7 @@ using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.JsonModel.TaskRecord;
+using GetRecordOfTeachingActivity = RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TaskRecord.Service;
 using RalmeNix.TaskRecord.ViewModel.PrepareLesson;

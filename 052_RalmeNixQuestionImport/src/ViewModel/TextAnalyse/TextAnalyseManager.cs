@@ -6,7 +6,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
     using RalmeNix.GlobalLanguage.LanguageFactory;
     using RalmeNix.JsonModel.Other.GetDictItemList;
     using RalmeNix.JsonModel.Question.QuestionManager;
-    using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+    using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
     using MelroRex.LaunchUtils;
     using System;
     using System.Collections.Generic;

@@ -19,7 +19,7 @@ using AddinService.Enum.Question;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.CommonUIControl.UIEax.UIService.Import;
 using RalmeNix.JsonModel.Question.QuestionManager;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.XML;
 using MelroRex.LaunchUtils;
 using MelroRex.LaunchUtils.StringUtils;

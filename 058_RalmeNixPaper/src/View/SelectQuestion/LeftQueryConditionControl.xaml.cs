@@ -16,7 +16,7 @@ using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.ExamCenter.GetThemePaperHierarchy;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.GetAllKnowledgeInformationList;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.Paper.Function;
 using RalmeNix.Paper.Model;
 using RalmeNix.Paper.ResourceConvert;

@@ -12,7 +12,7 @@ using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Paper;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.Paper.ViewModel.SelectQuestionViewModel;
 using RalmeNix.UIResources.Controls;

@@ -24,6 +24,7 @@ using RalmeNix.Core.Interface.DataSafe;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.JsonModel;
 using RalmeNix.JsonModel.CloudFile.getFileList;
+using getResourceList = RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.Paper.ViewModel.AutomaticGroup;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;

@@ -24,6 +24,7 @@ using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
 using RalmeNix.Paper.Model;
 using RalmeNix.JsonModel.Book.GetAllBookList;
+using GetAllKnowledgeInformationList = RalmeNix.JsonModel.Question.QuestionManager.GetAllKnowledgeInformationList;
 
 using AddinService.Model;
 using AddinService.Message;

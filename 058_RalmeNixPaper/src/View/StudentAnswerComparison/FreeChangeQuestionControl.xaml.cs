@@ -9,7 +9,7 @@ using System.Windows.Input;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CustomControls.Paper;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.Paper.ViewModel.StudentAnswerComparison;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;

@@ -12,7 +12,7 @@ using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.GetAnotherQuestion;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Paper.ResourceConvert;
 using RalmeNix.Paper.Service;

@@ -9,6 +9,7 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.ResourceOperate;
+using getResourceList = RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
 

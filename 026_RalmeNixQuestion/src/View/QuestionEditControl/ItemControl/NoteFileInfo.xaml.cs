@@ -27,7 +27,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
     using RalmeNix.CommonUIControl;
     using RalmeNix.Core;
     using RalmeNix.JsonModel.FileUpload;
-    using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
+    using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
     using RalmeNix.Question.Language;
     using RalmeNix.Question.Service;
     using RalmeNix.UIResources.Controls;

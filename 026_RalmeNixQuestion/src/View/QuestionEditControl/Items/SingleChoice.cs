@@ -3,7 +3,7 @@ using System.Windows;
 using System.Collections.Generic;
 using RalmeNix.Core;
 using RalmeNix.CommonUIControl.QuestionControl.Core;
-using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
+using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
 
 namespace RalmeNix.Question.View.QuestionEditControl.Items
 {

@@ -22,6 +22,8 @@ using RalmeNix.Core;
 using RalmeNix.CustomControls.CountDown;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.TaskRecord;
+using GetRecordOfTeachingActivity = RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
+using getPaperAnswerResult = RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TaskRecord.Controls.View.PaperAnswerStatics;

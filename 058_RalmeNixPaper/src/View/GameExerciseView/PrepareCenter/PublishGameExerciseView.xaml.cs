@@ -8,7 +8,7 @@ using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CustomControls.Paper;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Paper;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter;
 using RalmeNix.UIResources.Enums;

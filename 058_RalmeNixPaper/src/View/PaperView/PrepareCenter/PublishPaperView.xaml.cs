@@ -8,7 +8,7 @@ using System.Windows.Input;
 using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.CustomControls.Paper;
 using RalmeNix.JsonModel.Paper;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Paper.Function;
 using RalmeNix.Paper.Model;

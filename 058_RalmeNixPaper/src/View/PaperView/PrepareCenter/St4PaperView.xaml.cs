@@ -13,7 +13,7 @@ using RalmeNix.GlobalLanguage;
 using System.Windows.Media;
 using RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using System.Globalization;
 
 namespace RalmeNix.Paper.View.PaperView.PrepareCenter

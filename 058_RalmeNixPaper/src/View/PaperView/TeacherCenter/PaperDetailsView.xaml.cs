@@ -12,7 +12,7 @@ using RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl;
 using RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter;
 using RalmeNix.UIResources.Controls;
 using System.Collections.ObjectModel;

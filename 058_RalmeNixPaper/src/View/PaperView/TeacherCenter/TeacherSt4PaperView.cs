@@ -17,7 +17,7 @@ using RalmeNix.UIResources.Controls;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.CommonUIControl.QuestionControl.QuestionInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using MelroRex.LaunchUtils;
 using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
 

@@ -29,7 +29,7 @@ using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Paper.ModifyPaper;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.PublicBaseClass;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Paper.Function;

@@ -15,7 +15,7 @@ using RalmeNix.CoreBusiness.Notify.ChildControls.Prompt;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.LaunchMVVM.Model;
