@@ -68,6 +68,13 @@ namespace RalmeNix.JsonModel.Enum
         /// 试卷
         /// </summary>
         Paper,
+        ATTACHMENT,
+        BLACK_BOAD,
+        COURSEWARESYNCDELETE,
+        COURSEWARESYNCUSERDELETE,
+        PLAN,
+        PPTTEMPLATE,
+        PREPARLE_LESSON,
 
         /// <summary>
         /// 所有的资源
@@ -127,7 +134,13 @@ namespace RalmeNix.JsonModel.Enum
         /// </summary>
         [EnglishEnumDescription("Others")]
         [EnumDescription("其他")]
-        Other = 7
+        Other = 7,
+        [EnglishEnumDescription("Storage resources")]
+        [EnumDescription("存储空间资源")]
+        StorageCatlogResource,
+        [EnglishEnumDescription("Teaching material DIY")]
+        [EnumDescription("教材DIY数据")]
+        TeachingMaterialDIYData
     }
 
     /// <summary>
@@ -154,7 +167,9 @@ namespace RalmeNix.JsonModel.Enum
         /// <summary>
         /// 应用于请求搜索时缓存请求参数
         /// </summary>
-        SearchList = 5
+        SearchList = 5,
+        BUSINESS,
+        LOCAL
     }
 
     /// <summary>
@@ -224,7 +239,11 @@ namespace RalmeNix.JsonModel.Enum
         /// 大封面
         /// </summary>
         [EnumDescription("4")]
-        ConverBig = 3
+        ConverBig = 3,
+        [EnumDescription("5")]
+        Digest,
+        [EnumDescription("6")]
+        img
     }
 
     /// <summary>
@@ -798,7 +817,81 @@ namespace RalmeNix.JsonModel.Enum
         /// 爱盘对象存储地址
         /// </summary>
         [EnumDescription("oss_web_url")]
-        ossWebUrl
+        ossWebUrl,
+        [EnumDescription("allowmanageschoolsection")]
+        allowManageSchoolSection,
+        [EnumDescription("appconfig_rootorgexistence")]
+        AppConfig_RootOrgExistence,
+        [EnumDescription("branchcode")]
+        BranchCode,
+        [EnumDescription("cce_url_lan")]
+        cce_url_lan,
+        [EnumDescription("cce_url_wan")]
+        cce_url_wan,
+        [EnumDescription("cloudeducationallow_uploadscharetype")]
+        CloudEducationallow_UploadSchareType,
+        [EnumDescription("cloudrespoolcodekey")]
+        CloudResPoolCodeKey,
+        [EnumDescription("config_key_branch_bloc_code")]
+        CONFIG_KEY_BRANCH_BLOC_CODE,
+        [EnumDescription("disabledlikecomment")]
+        DisabledLikeComment,
+        [EnumDescription("ecp_url")]
+        ecp_url,
+        [EnumDescription("interactiveclasshelponlineurl")]
+        InteractiveClassHelpOnlineUrl,
+        [EnumDescription("interactivehelponlineurl")]
+        InteractiveHelpOnlineUrl,
+        [EnumDescription("isdistrictcity")]
+        IsDistrictCity,
+        [EnumDescription("iseditatdistrictlevel")]
+        IsEditAtDistrictLevel,
+        [EnumDescription("isopendistrictshare")]
+        IsOpenDistrictShare,
+        [EnumDescription("knowledgeismustsettings")]
+        KnowledgeIsMustSettings,
+        [EnumDescription("new_teach_plan")]
+        NEW_TEACH_PLAN,
+        [EnumDescription("paperknowledgesetting")]
+        PaperKnowledgeSetting,
+        [EnumDescription("picturecomment")]
+        PictureComment,
+        [EnumDescription("questionresourcebranchname")]
+        QuestionResourceBranchName,
+        [EnumDescription("resourcecenterallnetworkenabled")]
+        ResourceCenterAllNetworkEnabled,
+        [EnumDescription("resourcerealpath")]
+        resourceRealPath,
+        [EnumDescription("robotwebsiteurl")]
+        RobotWebSiteUrl,
+        [EnumDescription("schoolbranchcode")]
+        SchoolBranchCode,
+        [EnumDescription("scraperevaluatename")]
+        ScraperEvaluateName,
+        [EnumDescription("selectdistrictflag")]
+        selectDistrictFlag,
+        [EnumDescription("starttest_analysis")]
+        StartTest_ANALYSIS,
+        [EnumDescription("teacherassitantresourceplayer_tempalteselectamount")]
+        teacherAssitantResourcePlayer_TempalteSelectAmount,
+        [EnumDescription("teacherplanword_isdefaultrich")]
+        TeacherPlanWord_IsDefaultRich,
+        [EnumDescription("teachplaneditmode")]
+        teachPlanEditMode,
+        [EnumDescription("userorgtypeoption")]
+        UserOrgTypeOption,
+        [EnumDescription("xmhzwlljy")]
+        XMHZWLLJY,
+        [EnumDescription("xtjxzx_robot_isenabled")]
+        XTJXZX_Robot_IsEnabled,
+        [EnumDescription("yjx_starttest_analysis")]
+        YJX_StartTest_ANALYSIS,
+        [EnumDescription("zztandroid")]
+        ZZTandroid,
+        [EnumDescription("zztios")]
+        ZZTios,
+        [EnumDescription("only_district_resource_center_share_to_platform")]
+        只有区本级资源中心可以将本区资源分享到平台
     }
 
     /// <summary>
@@ -819,6 +912,7 @@ namespace RalmeNix.JsonModel.Enum
         /// <summary>
         /// 资源名称
         /// </summary>
-        LogName = 3
+        LogName = 3,
+        UserLogId
     }
 }

@@ -86,5 +86,18 @@ namespace RalmeNix.JsonModel.Enum
         教材目录,
         个人目录,
 
+        ChoosdBrush,
+        ChooseEraser,
+        ClickAddPictures,
+        ClickAddVedio,
+        EnterCameraInteraction,
+        EnterSandtableInteraction,
+        MagnifierRatio,
+        OpSubmitGame,
+        PreviewInPrepareTask,
+        PUSHRESOURCE,
+        TabInAddPage,
+        TabInEditor,
+        TabInSandtableCourse
     }
 }

@@ -20,5 +20,10 @@ namespace RalmeNix.JsonModel.Enum
         // 定时检测状态
         StateQuery = 5,
 
+        CREATE,
+        HANDOUT,
+        SAVE,
+        Upload,
+        VOID
     }
 }

@@ -46,6 +46,16 @@ namespace RalmeNix.JsonModel.Enum
         GameExercise,
         //思维导图
         [EnumDescription("20")]
-        Mindmap
+        Mindmap,
+        [EnumDescription("21")]
+        ContentType_Note,
+        [EnumDescription("22")]
+        ContentType_PhotographPaper,
+        [EnumDescription("23")]
+        CorrectedAnswerHomework,
+        [EnumDescription("24")]
+        FindFormlObject,
+        [EnumDescription("25")]
+        QUESTIONLIST
     }
 }

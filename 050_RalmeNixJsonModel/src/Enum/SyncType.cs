@@ -11,5 +11,6 @@ namespace RalmeNix.JsonModel.Enum
     {
         Update,
         Submit,
+        Data
     }
 }

@@ -18,6 +18,12 @@ namespace RalmeNix.JsonModel.PrepareLesson
         [EnumDescription("6")]
         Resource,
         [EnumDescription("3")]
-        WorksText
+        WorksText,
+        [EnumDescription("10")]
+        Classroom,
+        [EnumDescription("11")]
+        MacroClass,
+        [EnumDescription("12")]
+        MicroCourse
     }
 }

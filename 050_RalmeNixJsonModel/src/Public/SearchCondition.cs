@@ -39,6 +39,10 @@ namespace RalmeNix.JsonModel.Public
 
             [EnumDescription("NOT_IN")]
             NOT_IN,
+            [EnumDescription("ADD")]
+            Add,
+            [EnumDescription("INLIKE")]
+            INLIKE
         }
 
         #region 属性

@@ -15,6 +15,8 @@ namespace RalmeNix.JsonModel.ResourceOperate
         ReferenceBook,
         //课外读物
         [EnumDescription("3")]
-        OutsideReading
+        OutsideReading,
+        [EnumDescription("4")]
+        作业本
     }
 }

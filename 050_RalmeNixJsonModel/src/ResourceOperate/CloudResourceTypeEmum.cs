@@ -11,6 +11,7 @@ namespace RalmeNix.JsonModel.ResourceOperate
         TeachingMaterial,
         TeachingPlan,
         PreparationPackage,
-        MicroCourseware
+        MicroCourseware,
+        PPTPricate
     }
 }

@@ -19,6 +19,8 @@ namespace RalmeNix.JsonModel.TaskRecord
         [EnumDescription("3")]
         Created,
         [EnumDescription("4")]
-        Forbiden
+        Forbiden,
+        [EnumDescription("5")]
+        PUBLISHED
     }
 }

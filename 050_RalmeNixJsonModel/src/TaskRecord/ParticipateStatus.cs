@@ -30,6 +30,30 @@ namespace RalmeNix.JsonModel.TaskRecord
         /// 已答未交
         /// </summary>
         [EnumDescription("4")]
-        ReplyedAndUnSubmit
+        ReplyedAndUnSubmit,
+        [EnumDescription("5")]
+        BACKING,
+        [EnumDescription("6")]
+        commited,
+        [EnumDescription("7")]
+        End,
+        [EnumDescription("8")]
+        FINISH,
+        [EnumDescription("9")]
+        HadCommitted,
+        [EnumDescription("10")]
+        InView,
+        [EnumDescription("11")]
+        Members,
+        [EnumDescription("12")]
+        Quit,
+        [EnumDescription("13")]
+        Submit,
+        [EnumDescription("14")]
+        Submitted,
+        [EnumDescription("15")]
+        Wait,
+        [EnumDescription("16")]
+        worked
     }
 }

@@ -17,6 +17,10 @@ namespace RalmeNix.JsonModel.Vote
         /// 量化打分
         /// </summary>
         [EnumDescription("2")]
-        ScoreType
+        ScoreType,
+        [EnumDescription("3")]
+        unvoted,
+        [EnumDescription("4")]
+        Voting
     }
 }

@@ -21,6 +21,10 @@ namespace RalmeNix.JsonModel.Book.GetAllBookList
 
         [EnumDescription("3")]
         Epub3,
+        [EnumDescription("4")]
+        AssessmentPlansEpub,
+        [EnumDescription("5")]
+        epubTeach
     }
 
     public enum DownloadTypeEnum

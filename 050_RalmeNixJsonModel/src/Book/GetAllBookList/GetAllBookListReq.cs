@@ -128,7 +128,21 @@ namespace RalmeNix.JsonModel.Book.GetAllBookList
             /// 关键字
             /// </summary>
             [EnumDescription("keyword")]
-            Keyword
+            Keyword,
+            [EnumDescription("createUser")]
+            CreateUser,
+            [EnumDescription("dataScope")]
+            dataScope,
+            [EnumDescription("isRecent")]
+            IsRecent,
+            [EnumDescription("schoolNumber")]
+            schoolNumber,
+            [EnumDescription("shareType")]
+            ShareType,
+            [EnumDescription("status")]
+            Status,
+            [EnumDescription("userAccount")]
+            userAccount
         }
     }
 }

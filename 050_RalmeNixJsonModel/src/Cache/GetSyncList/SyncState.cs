@@ -30,6 +30,9 @@ namespace RalmeNix.JsonModel.Cache.GetSyncList
         /// </summary>
         [EnumDescription("失败,等待重试")]
         [EnglishEnumDescription("Failed,Retrying")]
-        Retry = 3
+        Retry = 3,
+        [EnumDescription("同步中")]
+        [EnglishEnumDescription("Syncing")]
+        SYNCING
     }
 }

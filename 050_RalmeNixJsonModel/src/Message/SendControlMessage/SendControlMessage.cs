@@ -250,7 +250,67 @@ namespace RalmeNix.JsonModel.Message.SendControlMessage {
             [EnumDescription("88")]
             CommentHandled,
             [EnumDescription("91")]
-            RandomNameOperator
+            RandomNameOperator,
+            [EnumDescription("92")]
+            CANCELSINGLESTUDENTPROJECTION,
+            [EnumDescription("93")]
+            closeClockWindow,
+            [EnumDescription("94")]
+            closePhotoWin,
+            [EnumDescription("95")]
+            closeRaiseHandsWin,
+            [EnumDescription("96")]
+            commentRuslt,
+            [EnumDescription("97")]
+            endTime,
+            [EnumDescription("98")]
+            finishClass,
+            [EnumDescription("99")]
+            forceLoginOut,
+            [EnumDescription("100")]
+            lockScreenClose,
+            [EnumDescription("101")]
+            lockScreenStart,
+            [EnumDescription("102")]
+            MT_STOPEXERCISE,
+            [EnumDescription("103")]
+            NAMEPICK_CICK_STUDENT,
+            [EnumDescription("104")]
+            openClockWindow,
+            [EnumDescription("105")]
+            openCourseware,
+            [EnumDescription("106")]
+            openPhotoWin,
+            [EnumDescription("107")]
+            openRaiseHandsWin,
+            [EnumDescription("108")]
+            openResourceInfo,
+            [EnumDescription("109")]
+            openTeachCenter,
+            [EnumDescription("110")]
+            PAGETURNING,
+            [EnumDescription("111")]
+            pushPrepare,
+            [EnumDescription("112")]
+            pushPromo,
+            [EnumDescription("113")]
+            pushTask,
+            [EnumDescription("114")]
+            setTime,
+            [EnumDescription("115")]
+            SINGLESTUDENTPROJECTION,
+            [EnumDescription("116")]
+            startTime,
+            [EnumDescription("117")]
+            STOPPAGETURNING,
+            [EnumDescription("118")]
+            syncBook,
+            [EnumDescription("119")]
+            syncFileClose,
+            [EnumDescription("120")]
+            turnPage,
+            [EnumDescription("121")]
+            waitTime
         }
 
 
@@ -264,8 +324,16 @@ namespace RalmeNix.JsonModel.Message.SendControlMessage {
             [EnumDescription("2")]
             WhiteBoardController,
             [EnumDescription("3")]
-            Teacher
+            Teacher,
 
+            [EnumDescription("4")]
+            ALL,
+            [EnumDescription("5")]
+            GROUP,
+            [EnumDescription("6")]
+            INDIVIDUAL,
+            [EnumDescription("7")]
+            RT_CLASSGROUP
         }
 
         /// <summary>
@@ -609,7 +677,11 @@ namespace RalmeNix.JsonModel.Message.SendControlMessage {
             [EnumDescription("0")]
             Close,
             [EnumDescription("1")]
-            ClsoeAll
+            ClsoeAll,
+            [EnumDescription("2")]
+            ADD,
+            [EnumDescription("3")]
+            DELETEALL
         }
     }
 

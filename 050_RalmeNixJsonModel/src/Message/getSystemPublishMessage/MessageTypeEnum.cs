@@ -10,6 +10,10 @@ namespace RalmeNix.JsonModel.Message.getSystemPublishMessage
         [EnumDescription("12")]
         PushMessage,
         [EnumDescription("13")]
-        DeliverMessage
+        DeliverMessage,
+        [EnumDescription("14")]
+        announcement,
+        [EnumDescription("15")]
+        pushResource
     }
 }

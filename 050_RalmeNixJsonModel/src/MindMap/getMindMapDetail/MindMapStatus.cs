@@ -15,5 +15,10 @@ namespace RalmeNix.JsonModel.MindMap.getMindMapDetail
         Published,
         // 已结束
         End = 3,
+        EndText,
+        Pushed,
+        Recive,
+        Submitted,
+        UnCreate
     }
 }

@@ -14,6 +14,20 @@ namespace RalmeNix.JsonModel.Other.PrepareLogin
         [EnumDescription("2")]
         School,
         [EnumDescription("3")]
-        Other
+        Other,
+        [EnumDescription("4")]
+        City,
+        [EnumDescription("5")]
+        Community,
+        [EnumDescription("6")]
+        District,
+        [EnumDescription("7")]
+        OrgTypeDistrict,
+        [EnumDescription("8")]
+        Personal,
+        [EnumDescription("9")]
+        region,
+        [EnumDescription("10")]
+        TeachingResearchDepartmentVirtualSchool
     }
 }

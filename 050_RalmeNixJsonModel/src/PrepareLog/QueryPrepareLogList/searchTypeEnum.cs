@@ -30,5 +30,13 @@ namespace RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList
         /// </summary>
         [EnumDescription("9")]
         REGION,
+        [EnumDescription("10")]
+        COMPLEX_QUERY,
+        [EnumDescription("11")]
+        MyReceivePrepareLog,
+        [EnumDescription("12")]
+        PersonalShare,
+        [EnumDescription("13")]
+        SharePrepareLog
     }
 }

@@ -9,6 +9,10 @@ namespace RalmeNix.JsonModel.Public.Enum
         [EnumDescription("1")]
         True,
         [EnumDescription("0")]
-        False
+        False,
+        [EnumDescription("2")]
+        NotBoolean,
+        [EnumDescription("3")]
+        正常
     }
 }

@@ -23,6 +23,32 @@ namespace RalmeNix.JsonModel.Public.Enum
         // 解密失败
         [EnumDescription("5")]
         FailDecryption,
+        [EnumDescription("6")]
+        Always,
+        [EnumDescription("7")]
+        DesSuccessEnum,
+        [EnumDescription("8")]
+        Encrypted,
+        [EnumDescription("9")]
+        Encrypting,
+        [EnumDescription("10")]
+        EncryptSucceed,
+        [EnumDescription("11")]
+        failure,
+        [EnumDescription("12")]
+        HasEncryption,
+        [EnumDescription("13")]
+        NoEncrypt,
+        [EnumDescription("14")]
+        NonEncrypt,
+        [EnumDescription("15")]
+        NotEncrypt,
+        [EnumDescription("16")]
+        Official,
+        [EnumDescription("17")]
+        Success,
+        [EnumDescription("18")]
+        TypeEncrypted
     }
 
 

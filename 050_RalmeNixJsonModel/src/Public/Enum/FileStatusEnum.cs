@@ -23,5 +23,18 @@ namespace RalmeNix.JsonModel.Public.Enum
         ImportFailed,
         // 选择空文件
         NullFile,
+        CanNotRead,
+        Default,
+        Duration,
+        FilePassWord,
+        IsProtection,
+        MediaConvert,
+        MediaIntegrityCheckFailed,
+        NotRight,
+        Unchecked,
+        UploadFail,
+        UploadFailed,
+        UploadSuccess,
+        waiting
     }
 }

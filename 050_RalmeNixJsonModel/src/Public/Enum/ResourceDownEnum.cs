@@ -18,5 +18,7 @@ namespace RalmeNix.JsonModel.Public.Enum
         /// </summary>
         [EnumDescription("1")]
         Downed,
+        [EnumDescription("2")]
+        OnSelfDisk
     }
 }

@@ -23,6 +23,10 @@ namespace RalmeNix.JsonModel.Public.Enum
         /// Uses the text code "tw" beside number codes.
         /// </summary>
         [EnumDescription("tw")]
-        ValviRa
+        ValviRa,
+        [EnumDescription("10")]
+        fullShare,
+        [EnumDescription("11")]
+        RoomCollaboration
     }
 }

@@ -15,6 +15,10 @@ namespace RalmeNix.JsonModel.PushResource.SendMessageAgain
         [EnumDescription("5")]
         Exercise,
         [EnumDescription("6")]
-        PrepareLesson
+        PrepareLesson,
+        [EnumDescription("7")]
+        EXERCISEPAPER,
+        [EnumDescription("8")]
+        活动
     }
 }

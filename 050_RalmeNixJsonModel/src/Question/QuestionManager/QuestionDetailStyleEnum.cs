@@ -16,6 +16,21 @@ namespace RalmeNix.JsonModel.Question.QuestionManager
         /// <summary>
         /// Has no explicit value, so it follows IntelligenceLearnTestEdit as 9.
         /// </summary>
-        JustStemsAndOptions
+        JustStemsAndOptions,
+        ConnectionChecking,
+        HomeworkStudentCompletedMobile,
+        PaperMarkQuestion,
+        PaperPrepareDetailStyle,
+        PaperPreviewVideo,
+        PaperStudentAnswer,
+        PaperTeacherBackSide,
+        PaperTeacherMarkQuestion,
+        QuestionQueryTeacherBackside,
+        StudntGrapConvertTDD,
+        TestPaperAnwerSheetStudent,
+        TestStudentCorrectMobile,
+        TestStudentCorrectTDD,
+        ThemeManage,
+        WrongQuestionAnwerSheet
     }
 }

@@ -27,6 +27,14 @@ namespace RalmeNix.JsonModel.Question.QuestionManager
         Listening,
         //阅读理解
         [EnumDescription("7")]
-        ReadingComprehension
+        ReadingComprehension,
+        [EnumDescription("8")]
+        Compound,
+        [EnumDescription("9")]
+        QuestionCompletion,
+        [EnumDescription("10")]
+        Response,
+        [EnumDescription("11")]
+        客观题
     }
 }

@@ -10,6 +10,14 @@ namespace RalmeNix.JsonModel.Question.QuestionManager
         firstconfirm,
         lastconfirm,
         import,
-        paperEdit
+        paperEdit,
+        Courseware,
+        GroupQuestion,
+        LibaryManagerKnowledge,
+        None,
+        Normal,
+        QuestionPaperAdd,
+        TestPaper,
+        Wrong
     }
 }

@@ -56,6 +56,8 @@ namespace RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList
         /// 复述题
         /// </summary>
         [EnumDescription("8")]
-        Repeat
+        Repeat,
+        [EnumDescription("9")]
+        SelectEqual
     }
 }

@@ -32,7 +32,15 @@ namespace RalmeNix.JsonModel.ResourceOperate.getRedirectStreamMedia
             [EnumDescription("FILEID")]
             FILEID,
             [EnumDescription("FILEPATH")]
-            FILEPATH
+            FILEPATH,
+            [EnumDescription("FILE")]
+            File,
+            [EnumDescription("OTHER")]
+            other,
+            [EnumDescription("STREAM")]
+            stream,
+            [EnumDescription("WAV")]
+            wav
         }
     }
 }

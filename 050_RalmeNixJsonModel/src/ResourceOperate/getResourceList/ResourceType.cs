@@ -39,6 +39,14 @@ namespace RalmeNix.JsonModel.ResourceOperate.getResourceList
         Courseware,
         //其他
         [EnumDescription("CNBJTW0100000009999")]
-        Other
+        Other,
+        [EnumDescription("CNBJTW0100000000011")]
+        Recent,
+        [EnumDescription("CNBJTW0100000000012")]
+        Resource,
+        [EnumDescription("CNBJTW0100000000013")]
+        Storage,
+        [EnumDescription("CNBJTW0100000000014")]
+        TEST
     }
 }

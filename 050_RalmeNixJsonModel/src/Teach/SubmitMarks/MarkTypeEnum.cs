@@ -24,6 +24,8 @@ namespace RalmeNix.JsonModel.Teach.SubmitMarks
         /// 笔记
         /// </summary>
         [EnumDescription("3")]
-        TeachNotes
+        TeachNotes,
+        [EnumDescription("4")]
+        Moasic
     }
 }

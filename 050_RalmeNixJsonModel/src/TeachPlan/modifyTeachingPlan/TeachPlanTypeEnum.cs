@@ -32,6 +32,14 @@ namespace RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan
         /// 默认模板
         /// </summary>
         [EnumDescription("9")]
-        DefaultTemplate
+        DefaultTemplate,
+        [EnumDescription("10")]
+        LessonPackageTeachPlan,
+        [EnumDescription("11")]
+        TEACH_PLAN_COMPUTER_TYPE,
+        [EnumDescription("12")]
+        TeachPrepareType,
+        [EnumDescription("13")]
+        word
     }
 }

@@ -47,6 +47,10 @@ namespace RalmeNix.JsonModel.Topic.ModifyTaskAuthority
         /// 思维导图 覆盖已有答案
         /// </summary>
         [EnumDescription("8")]
-        MindMapRepeatAnswer
+        MindMapRepeatAnswer,
+        [EnumDescription("9")]
+        Check,
+        [EnumDescription("10")]
+        GroupCompare
     }
 }
