@@ -41,7 +41,7 @@ namespace RalmeNix.PrepareCenter
             var req = new GetRedirectStreamMediaReq { fileUrl = mediaUrl };
             if (mediaUrl.Contains("."))
             {
-                req.fileType = EnumUtils.EnumToString(GetRedirectStreamMediaReq.RedirectFileTypeEnum.file);
+                req.fileType = EnumUtils.EnumToString(GetRedirectStreamMediaReq.RedirectFileTypeEnum.File);
             }
             else
             {

@@ -58,11 +58,11 @@ namespace RalmeNix.ResourceCenter.Controls
         {
             base.OnClick();
 
-            if (OrderState == EnumUtils.EnumToString(OrderMethod.MethodEnum.DESC))
+            if (OrderState == EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc))
             {
-                OrderState = EnumUtils.EnumToString(OrderMethod.MethodEnum.ASC);
+                OrderState = EnumUtils.EnumToString(OrderMethod.MethodEnum.Asc);
             }
-            else if (OrderState == EnumUtils.EnumToString(OrderMethod.MethodEnum.ASC))
+            else if (OrderState == EnumUtils.EnumToString(OrderMethod.MethodEnum.Asc))
             {
                 OrderState = "";
             }
@@ -70,7 +70,7 @@ namespace RalmeNix.ResourceCenter.Controls
             {
                 // Any value other than the DESC or ASC strings, including the initial empty string
                 // or null, restarts the cycle at DESC.
-                OrderState = EnumUtils.EnumToString(OrderMethod.MethodEnum.DESC);
+                OrderState = EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc);
             }
         }
     }

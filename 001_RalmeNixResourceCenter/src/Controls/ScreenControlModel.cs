@@ -179,7 +179,7 @@ namespace RalmeNix.ResourceCenter.Controls
                 ShareRangeList.Add(new DictInfoViewModel() { DictName = LanguageFactory.LanguageKeys.GlobalLanguage_District, DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.District) });
             }
             //全网必须添加
-            ShareRangeList.Add(new DictInfoViewModel() { DictName = LanguageFactory.LanguageKeys.GlobalLanguage_Lorlatia, DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.Whole) });
+            ShareRangeList.Add(new DictInfoViewModel() { DictName = LanguageFactory.LanguageKeys.GlobalLanguage_Lorlatia, DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.All) });
 
             #endregion
 

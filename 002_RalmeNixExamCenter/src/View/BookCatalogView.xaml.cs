@@ -377,8 +377,8 @@ namespace RalmeNix.ExamCenter.View
                 // a paper.
                 var theme = new Theme();
                 theme.grade = req.gradeId;
-                theme.isLeaf = EnumUtils.EnumToString(BooleanEnum.Yes);
-                theme.isPaper = EnumUtils.EnumToString(BooleanEnum.No);
+                theme.isLeaf = EnumUtils.EnumToString(BooleanEnum.True);
+                theme.isPaper = EnumUtils.EnumToString(BooleanEnum.False);
                 theme.themeName = req.themeName;
                 theme.parentThemeId = req.parentThemeId;
                 theme.creator = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount;
@@ -918,7 +918,7 @@ namespace RalmeNix.ExamCenter.View
             int.TryParse(theme.paperCount, out count);
             // A chapter is deleted as a theme. A paper is deleted as the user's own SmartPaper
             // content with share range Self.
-            if (theme.isPaper != EnumUtils.EnumToString(BooleanEnum.Yes))
+            if (theme.isPaper != EnumUtils.EnumToString(BooleanEnum.True))
             {
                 if (MsgBoxService.ShowMsg(string.Format(ExamCenter.Language.LanguageFactory.LanguageKeys.ExamCenter_DeletePaper, count)
                     , MsgButton.OKCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.ShowCenter) != MsgResult.OK)
@@ -940,7 +940,7 @@ namespace RalmeNix.ExamCenter.View
                 DeleteMyContentReq deleteReq = new DeleteMyContentReq() { content = new JsonModel.ResourceOperate.deleteMyContent.content() };
                 deleteReq.content.contentNo = theme.themeId;
                 deleteReq.content.subContentType = EnumUtils.EnumToString(JsonModel.Public.Enum.SubContentTypeEnum.SmartPaper);
-                deleteReq.content.shareRange = EnumUtils.EnumToString(JsonModel.Public.Enum.ShareRangeEnum.Self);
+                deleteReq.content.shareRange = EnumUtils.EnumToString(JsonModel.Public.Enum.ShareRangeEnum.Private);
                 DeleteMyContentResp repDelte;
                 bReturn = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteMyContentReq, DeleteMyContentResp>().GetJsonData(deleteReq, out repDelte);
             }

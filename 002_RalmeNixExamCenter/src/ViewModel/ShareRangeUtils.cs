@@ -23,8 +23,8 @@ namespace RalmeNix.ExamCenter.ViewModel
             rangeList.Add(new ShareInfo
             {
                 DictName = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Personal,
-                DictValue = AddResourceShareingEnum.Person.EnumToString(),
-                DictId = AddResourceShareingEnum.Person.EnumToString(),
+                DictValue = AddResourceShareingEnum.Private.EnumToString(),
+                DictId = AddResourceShareingEnum.Private.EnumToString(),
                 IsChecked = false
             });
             rangeList.Add(new ShareInfo

@@ -493,7 +493,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                                     // A book the server marks as used is always selected. Any
                                     // other book keeps its selection when CurSelectBookList
                                     // already holds the same themeId. Empty themeIds never match.
-                                    if (book.isUsed == EnumUtils.EnumToString(BooleanEnum.Yes))
+                                    if (book.isUsed == EnumUtils.EnumToString(BooleanEnum.True))
                                     {
                                         book.IsSelected = true;
                                     }
@@ -506,7 +506,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                                     // rule above are listed.
                                     if (IsUsed)
                                     {
-                                        if (book.isUsed == EnumUtils.EnumToString(BooleanEnum.Yes) || CurSelectBookList.Any(t => !string.IsNullOrEmpty(t.themeId) && t.themeId == book.themeId))
+                                        if (book.isUsed == EnumUtils.EnumToString(BooleanEnum.True) || CurSelectBookList.Any(t => !string.IsNullOrEmpty(t.themeId) && t.themeId == book.themeId))
                                         {
                                             tempBookList.Add(book);
                                         }

@@ -38,7 +38,7 @@ namespace RalmeNix.CommonUIControl.Converts
                     var index = 0;
                     for (var i = 0; i < fileList.Count; i++)
                     {
-                        if (fileList[i].type == EnumUtils.EnumToString(FileTypeEnum.SourceFile))
+                        if (fileList[i].type == EnumUtils.EnumToString(FileTypeEnum.RealFile))
                         {
                             index = i;
                         }

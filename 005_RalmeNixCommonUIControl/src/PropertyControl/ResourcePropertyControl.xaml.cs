@@ -649,8 +649,8 @@ namespace RalmeNix.CommonUIControl.PropertyControl
             RangeList.Add(new PropertyInfoModel()
             {
                 DictName = GlobalLanguageKeys.GlobalLanguage_Personal,
-                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.PRIVATE),
-                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.PRIVATE),
+                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
+                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
                 PropertyFactor = PropertyFactorEnum.RangeFactor,
                 IsChecked=false
             });
@@ -663,7 +663,7 @@ namespace RalmeNix.CommonUIControl.PropertyControl
                 var strOrgExistence = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigNecessaryValue(ConfigKeyEnum.AppConfig_RootOrgExistence, false);
                 // The school option is added only for users whose org type is not ORG_SCHOOL; it
                 // is also the one preselected.
-                if (!currentUser.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.ORG_SCHOOL)))
+                if (!currentUser.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.School)))
                 {
                     RangeList.Add(new PropertyInfoModel()
                     {
@@ -745,7 +745,7 @@ namespace RalmeNix.CommonUIControl.PropertyControl
                 var rangeTemp = RangeList.FirstOrDefault(o => o.DictValue == rangeProperty.DictValue);
                 // Stored values PUBLIC and DISTRICT have no option of their own in RangeList. They
                 // select the PRIVATE_DISTRICT option when the current user has one.
-                var defaultShareRange = rangeProperty.DictValue ==EnumUtils.EnumToString(AddResourceShareingEnum.PUBLIC) || rangeProperty.DictValue == EnumUtils.EnumToString(AddResourceShareingEnum.DISTRICT);
+                var defaultShareRange = rangeProperty.DictValue ==EnumUtils.EnumToString(AddResourceShareingEnum.PUBLIC) || rangeProperty.DictValue == EnumUtils.EnumToString(AddResourceShareingEnum.District);
                 if (rangeTemp == null && (defaultShareRange))
                 {
                     rangeTemp =RangeList.FirstOrDefault(o => o.DictValue == EnumUtils.EnumToString(AddResourceShareingEnum.PRIVATE_DISTRICT));
@@ -1449,7 +1449,7 @@ namespace RalmeNix.CommonUIControl.PropertyControl
                         value = EnumUtils.EnumToString(AddResourceShareingEnum.PRIVATE_SCHOOL);
                     }
                     propertyInfoModel.DictValue = value;
-                    if (value == EnumUtils.EnumToString(AddResourceShareingEnum.PRIVATE))
+                    if (value == EnumUtils.EnumToString(AddResourceShareingEnum.Private))
                     {
                         propertyInfoModel.DictName = GlobalLanguageKeys.GlobalLanguage_Personal;
                         propertyInfoModel.DictId = value;
@@ -1471,7 +1471,7 @@ namespace RalmeNix.CommonUIControl.PropertyControl
                         propertyInfoModel.DictName = GlobalLanguageKeys.GlobalLanguage_District;
                         propertyInfoModel.DictId = value;
                     }
-                    else if (value == EnumUtils.EnumToString(AddResourceShareingEnum.DISTRICT))
+                    else if (value == EnumUtils.EnumToString(AddResourceShareingEnum.District))
                     {
                         propertyInfoModel.DictName = GlobalLanguageKeys.GlobalLanguage_District;
                         propertyInfoModel.DictId = value;

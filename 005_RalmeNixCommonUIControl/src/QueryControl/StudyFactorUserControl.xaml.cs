@@ -512,13 +512,13 @@ namespace RalmeNix.CommonUIControl.QueryControl
             //没有学生“自已”选项时，删除自已选项
             if (!HasShowOneSelf)
             {
-                _studyFactorVm.DelShareRange(AddResourceShareingEnum.个人自已空间可见);
+                _studyFactorVm.DelShareRange(AddResourceShareingEnum.Private);
             }
 
             //有学生“自已”选项时，删除全部选项
             if (HasShowOneSelf)
             {
-                _studyFactorVm.DelShareRange(AddResourceShareingEnum.全部可见);
+                _studyFactorVm.DelShareRange(AddResourceShareingEnum.All);
             }
 
         }

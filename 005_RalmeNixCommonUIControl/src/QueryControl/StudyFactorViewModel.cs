@@ -480,7 +480,7 @@ namespace RalmeNix.CommonUIControl.QueryControl
             ShareRangeList.Clear();
             ShareRangeList.Add(new DictInfoViewModel(new DictInfo() { dictName = LanguageKeys.GlobalLanguage_All }, FactorModel.ShareRangeFactor) { IsChecked = true });
 
-            ShareRangeList.Add(new DictInfoViewModel(new DictInfo() { dictName = LanguageKeys.GlobalLanguage_Personal, dictValue = AddResourceShareingEnum.Person.EnumToString() }, FactorModel.ShareRangeFactor) { IsChecked = true });
+            ShareRangeList.Add(new DictInfoViewModel(new DictInfo() { dictName = LanguageKeys.GlobalLanguage_Personal, dictValue = AddResourceShareingEnum.Private.EnumToString() }, FactorModel.ShareRangeFactor) { IsChecked = true });
             UserInfo userInfo = BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().GetCurrentLoginUser();
             if (userInfo != null && !string.IsNullOrEmpty(userInfo.orgType))
             {

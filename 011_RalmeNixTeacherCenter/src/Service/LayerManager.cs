@@ -582,7 +582,7 @@ namespace RalmeNix.TeacherCenter.Service
             }
             string preparelogType = TeacherCenterBootstrapper.TeacherContext.CurrentCourseware.preparelogType;
             if ((preparelogType == MelroRex.LaunchUtils.EnumUtils.EnumToString((RalmeNix.JsonModel.PrepareLog.Enums.PreparelogTypeEnum.notice)))
-                || (preparelogType == MelroRex.LaunchUtils.EnumUtils.EnumToString((RalmeNix.JsonModel.PrepareLog.Enums.PreparelogTypeEnum.courseware))))
+                || (preparelogType == MelroRex.LaunchUtils.EnumUtils.EnumToString((RalmeNix.JsonModel.PrepareLog.Enums.PreparelogTypeEnum.COURSEWARE))))
             {
                 // A reserve given as an object array excludes the layer from being treated as the
                 // courseware book.

@@ -289,7 +289,7 @@ namespace RalmeNix.TeacherCenter.Service
                         }
                     });
                     break;
-                case SendControlMessageReq.MessageTypeEnum.pushResource:
+                case SendControlMessageReq.MessageTypeEnum.PushResource:
                     Log.Write(Log.LogType.Info, msg, "推送课堂资源收到xmmp回执消息");
 
                     DispatcherUtils.Invoke(() =>
@@ -392,10 +392,10 @@ namespace RalmeNix.TeacherCenter.Service
                 case SendControlMessageReq.MessageTypeEnum.closeClockWindow:
                     iMsgr.NotifyColleagues(ResourcePlayerMsg.MSG_REMOTECLOCKWINDOW_CLOSE);
                     break;
-                case SendControlMessageReq.MessageTypeEnum.openLinkResource:
+                case SendControlMessageReq.MessageTypeEnum.OpenLinkResource:
                     OpenLinkResource(messageType.content);
                     break;
-                case SendControlMessageReq.MessageTypeEnum.pushLinkResource:
+                case SendControlMessageReq.MessageTypeEnum.PushLinkResource:
                     PushLinkResource(messageType.content);
                     break;
                 case SendControlMessageReq.MessageTypeEnum.turnPage:

@@ -502,7 +502,7 @@ namespace RalmeNix.TeacherCenter.View
                 HotType hotType = (HotType)0;
                 switch (preparelogType)
                 {
-                    case RalmeNix.JsonModel.PrepareLog.Enums.PreparelogTypeEnum.PPT:
+                    case RalmeNix.JsonModel.PrepareLog.Enums.PreparelogTypeEnum.ppt:
                         hotType = HotType.Ppt;
                         break;
                     case RalmeNix.JsonModel.PrepareLog.Enums.PreparelogTypeEnum.Word:

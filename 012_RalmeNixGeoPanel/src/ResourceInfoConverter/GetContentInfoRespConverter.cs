@@ -51,7 +51,7 @@ namespace RalmeNix.GeoPanel.ResourceInfoConverter
                     {
                         continue;
                     }
-                    if (tmpFile.type == EnumUtils.EnumToString(FileTypeEnum.MATERIAL_FILE_TYPE))
+                    if (tmpFile.type == EnumUtils.EnumToString(FileTypeEnum.RealFile))
                     {
                         coverFile = tmpFile;
                         break;
@@ -106,14 +106,14 @@ namespace RalmeNix.GeoPanel.ResourceInfoConverter
             {
                 IsStream =
                     coverFile != null &&
-                    coverFile.isStreamFile == EnumUtils.EnumToString(StreamFileEnum.IS_STEAM_FILE_YES)
+                    coverFile.isStreamFile == EnumUtils.EnumToString(StreamFileEnum.Stream)
             };
 
             if (coverFile != null)
             {
                 // Stream files get Uri from streamUrl plus RemoteUri from localPath; other files
                 // get only Uri, built from localPath.
-                if (coverFile.isStreamFile == EnumUtils.EnumToString(StreamFileEnum.IS_STEAM_FILE_YES))
+                if (coverFile.isStreamFile == EnumUtils.EnumToString(StreamFileEnum.Stream))
                 {
                     FormatType fileType =
                         BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(coverFile.format);

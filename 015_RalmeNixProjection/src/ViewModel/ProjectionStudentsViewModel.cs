@@ -288,7 +288,7 @@ namespace RalmeNix.Projection.ViewModel
         {
             // The result is capped at the number of slots. For example, 40 online students with 4
             // slots gives 4.
-            int count = _studentStatusList.Count(student => student != null && student.online == EnumUtils.EnumToString(BooleanEnum.TRUE));
+            int count = _studentStatusList.Count(student => student != null && student.online == EnumUtils.EnumToString(BooleanEnum.True));
             return count > ProjectionPanel.DefaultMaxProjection ? (int)ProjectionPanel.DefaultMaxProjection : count;
         }
 
@@ -307,7 +307,7 @@ namespace RalmeNix.Projection.ViewModel
             int i = 0;
             foreach (StudentStatus x in _studentStatusList)
             {
-                if (x.online == EnumUtils.EnumToString(BooleanEnum.TRUE))
+                if (x.online == EnumUtils.EnumToString(BooleanEnum.True))
                 {
                     studentIndexList.Add(i);
                 }

@@ -99,7 +99,7 @@ namespace RalmeNix.ResourceFlow.Component
                 return "";
             }
             //图书的特殊识别
-            if (_resourceInfo.SubContentType == EnumUtils.EnumToString(SubContentTypeEnum.BOOK)
+            if (_resourceInfo.SubContentType == EnumUtils.EnumToString(SubContentTypeEnum.Book)
                 && _resourceInfo.AddInfo.Reserve != null && _resourceInfo.TypeInfo.TypeHot != AddinService.Enum.Resource.HotType.JuShouKe)
             {
                 string fileNamePath;
@@ -195,7 +195,7 @@ namespace RalmeNix.ResourceFlow.Component
                 // page number, so each page is cached apart.
                 string fileId = "0";
                 //图书的特殊识别
-                if (_resourceInfo.SubContentType == EnumUtils.EnumToString(SubContentTypeEnum.BOOK)
+                if (_resourceInfo.SubContentType == EnumUtils.EnumToString(SubContentTypeEnum.Book)
                     && _resourceInfo.AddInfo.Reserve != null && _resourceInfo.TypeInfo.TypeHot != AddinService.Enum.Resource.HotType.JuShouKe)
                 {
                     var pageInfo = _resourceInfo.AddInfo.Reserve as RalmeNix.JsonModel.Book.GetAllBookList.PageInfo;
@@ -203,7 +203,7 @@ namespace RalmeNix.ResourceFlow.Component
                     int.TryParse(pageInfo.pageNum, out pageNum);
                     fileId = BusinessFactory.GetInstance().GetCacheBookService().BookPagePartion + pageInfo.pageNum;
                 }
-                else if (_resourceInfo.SubContentType == EnumUtils.EnumToString(SubContentTypeEnum.BOOK)
+                else if (_resourceInfo.SubContentType == EnumUtils.EnumToString(SubContentTypeEnum.Book)
                     && _resourceInfo.TypeInfo != null && _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.JuShouKe)
                 {
                     // JuShouKe items get a fresh GUID each time, so they never share a cached file

@@ -21,15 +21,15 @@ namespace RalmeNix.WorksLibrary.Convert
             FrameworkElement res = new FrameworkElement();
             switch ((WorksFileTypes)value)
             {
-                case WorksFileTypes.Picture:
+                case WorksFileTypes.PicturesFile:
                     return res.TryFindResource("WorksPicturesFileIcon");
-                case WorksFileTypes.PHOTOGRAPH:
+                case WorksFileTypes.PhotographFile:
                     return res.TryFindResource("WorksPhotographFileIcon");
                 case WorksFileTypes.ThinkGraph:
                     return res.TryFindResource("WorksMindMapFileIcon");
                 case WorksFileTypes.Video:
                     return res.TryFindResource("WorksMicroVideoFileIcon");
-                case WorksFileTypes.FOLDER:
+                case WorksFileTypes.WorksCatalog:
                     return res.TryFindResource("WorksCatalogIcon");
             }
             // Enum members not listed above get the default icon.

@@ -152,7 +152,7 @@ namespace RalmeNix.WorksLibrary.Helper
                 {
                     Id = catalog.catalogId,
                     IsCatalog = true,
-                    ResourceType = WorksFileTypes.Folder,
+                    ResourceType = WorksFileTypes.WorksCatalog,
                     CatalogCover = catalog.catalogCover,
                     CatalogName = catalog.catalogName,
                                         CatalogId = catalog.catalogId,

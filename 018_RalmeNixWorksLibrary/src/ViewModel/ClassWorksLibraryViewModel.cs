@@ -238,7 +238,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     PicId = w.Id,
                     FileSortOrder = ((int)SortOrder).ToString(),
                     ViewTypeDetail = "list",
-                    WorksCount = ClassWorksTList.Count(e => e.ResourceType != WorksFileTypes.Folder).ToString(),//文件（图片，视频，AIMAP）数量
+                    WorksCount = ClassWorksTList.Count(e => e.ResourceType != WorksFileTypes.WorksCatalog).ToString(),//文件（图片，视频，AIMAP）数量
                     StartTime = "",
                     EndTime = "",
                     ClassId = GetClassId(),
@@ -751,7 +751,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 // Only these resource types can be pushed. Any other type does nothing.
                 switch (obj.ResourceType)
                 {
-                    case WorksFileTypes.Picture:
+                    case WorksFileTypes.PicturesFile:
                     case WorksFileTypes.Aiwb:
                     case WorksFileTypes.Document:
                         CommonHelper.PushWorks(item, window);
@@ -760,7 +760,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                         CommonHelper.PushMiadMap(item, window);
                         break;
                     case WorksFileTypes.Video:
-                    case WorksFileTypes.MicroVideo:
+                    case WorksFileTypes.MicroVideoFile:
                         CommonHelper.PushMicroVideo(item, window);
                         break;
                 }

@@ -1161,10 +1161,10 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     case WorksFileTypes.电子教案:
                         CommonHelper.PushWorks(work, owner);
                         break;
-                    case WorksFileTypes.思维导图:
+                    case WorksFileTypes.MindMapFile:
                         CommonHelper.PushMiadMap(work, owner);
                         break;
-                    case WorksFileTypes.微课:
+                    case WorksFileTypes.MicroVideoFile:
                         CommonHelper.PushMicroVideo(work, owner);
                         break;
                     default:

@@ -343,7 +343,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     PicId = wModel.Id,
                     FileSortOrder = "4",//作品集--按照最新排序 
                     ViewTypeDetail = "list",//传入列表页或者详情，是否加载详情界面局部刷新（除删除命令）
-                    WorksCount = MyWorksTList.Count(e => e.ResourceType != RalmeNix.JsonModel.WorksLibrary.WorksFileTypes.Folder).ToString(),
+                    WorksCount = MyWorksTList.Count(e => e.ResourceType != RalmeNix.JsonModel.WorksLibrary.WorksFileTypes.WorksCatalog).ToString(),
                     StartTime = "",
                     EndTime = "",
                     IsNotMySelf = "1",

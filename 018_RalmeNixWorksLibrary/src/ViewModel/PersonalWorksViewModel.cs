@@ -431,7 +431,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     PicId = workItem.Id,
                     FileSortOrder = "4",
                     ViewTypeDetail = "list",
-                    WorksCount = MyWorksList.Count(e => e.ResourceType != WorksFileTypes.Catalog).ToString(),
+                    WorksCount = MyWorksList.Count(e => e.ResourceType != WorksFileTypes.WorksCatalog).ToString(),
                     StartTime = _loadMsg.StartTime,
                     EndTime = _loadMsg.EndTime,
                     IsNotMySelf = "1",
@@ -465,10 +465,10 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     case WorksFileTypes.CourseWare:
                         CommonHelper.PushWorks(workItem, ownWindow);
                         break;
-                    case WorksFileTypes.MindMap:
+                    case WorksFileTypes.MindMapFile:
                         CommonHelper.PushMiadMap(workItem, ownWindow);
                         break;
-                    case WorksFileTypes.MicroVideo:
+                    case WorksFileTypes.MicroVideoFile:
                         CommonHelper.PushMicroVideo(workItem, ownWindow);
                         break;
 
@@ -884,7 +884,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                             CatalogName = "我的共享",
                             isDefault = "2",
                             IsCatalog = true,
-                            ResourceType = WorksFileTypes.Catalog
+                            ResourceType = WorksFileTypes.WorksCatalog
                         };
                         _myWorksList.Add(shareFolderData);
                     }

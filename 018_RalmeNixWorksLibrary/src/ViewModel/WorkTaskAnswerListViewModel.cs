@@ -1160,7 +1160,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     case WorksFileTypes.ArithmeticPic://算法作品（名称后缀是jpg　右侧工具栏不显示题卡工具）
                         CommonHelper.PushWorks(currentPicInfo, window);
                         break;
-                    case WorksFileTypes.MindMap:
+                    case WorksFileTypes.MindMapFile:
                         CommonHelper.PushMiadMap(currentPicInfo, window);
                         break;
                     case WorksFileTypes.Video://视频： .mp4

@@ -1442,7 +1442,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 case WorksFileTypes.MED:
                     OpenMadMap(CurrentSelectPicture);
                     break;
-                case WorksFileTypes.VIDEO:
+                case WorksFileTypes.Video:
                     OpenVideoFile(CurrentSelectPicture);
                     break;
                 default:
@@ -1510,7 +1510,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                           EnumUtils.EnumToString(BooleanEnum.True) ? ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.snapshotUrl) :
                           ServerConfig.ServerUriService.GetStreamUri(null, pictureInfo.streamUrl, FormatType.VideoFile);
             
-            string remoteUri = pictureInfo.ResourceType == WorksFileTypes.VIDEO ? ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.picUrl) 
+            string remoteUri = pictureInfo.ResourceType == WorksFileTypes.Video ? ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.picUrl) 
                 : ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.snapshotUrl);
             ResourceInfo resource = new ResourceInfo
             {
@@ -1643,7 +1643,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     PushMiadMap(CurrentSelectPicture, isGroup);
                     break;
                 //视频
-                case WorksFileTypes.VIDEO:
+                case WorksFileTypes.Video:
                 //手持课件+
                 case WorksFileTypes.INTERACTION_WHITECARDVEDIO:
                     PushMicroVideo(CurrentSelectPicture, isGroup);

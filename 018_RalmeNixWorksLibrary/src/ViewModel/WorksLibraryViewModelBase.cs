@@ -156,7 +156,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                             CommonHelper.PushWorks(sourceInfo, ownWindow);
                             break;
                         }
-                    case WorksFileTypes.Pic:
+                    case WorksFileTypes.PicturesFile:
                         {
                             var sourceInfo = obj;
                             CommonHelper.PushPicturesFile(sourceInfo, ownWindow);
@@ -168,7 +168,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                             CommonHelper.PushMiadMap(sourceInfo, ownWindow);
                             break;
                         }
-                    case WorksFileTypes.MicroVideo:
+                    case WorksFileTypes.MicroVideoFile:
                     case WorksFileTypes.ClassMicroVideo:
                         {
                             var sourceInfo = obj;
@@ -324,7 +324,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // when opened. A work whose runtime type does not match its case is also ignored.
             switch (works.ResourceType)
             {
-                case WorksFileTypes.Pic:
+                case WorksFileTypes.PicturesFile:
                 case WorksFileTypes.Stream:
                     if (works is PictureInfo pictureInfo)
                     {
@@ -339,14 +339,14 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     }
 
                     break;
-                case WorksFileTypes.Dir:
+                case WorksFileTypes.WorksCatalog:
                     if (works is ClassPictureCatalog catalog)
                     {
                         OpenCatalog(catalog);
                     }
 
                     break;
-                case WorksFileTypes.MicroVideo:
+                case WorksFileTypes.MicroVideoFile:
                     if (works is PictureInfo video)
                     {
                         OpenVideoFile(video);
@@ -362,7 +362,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             string localUri;
             FormatType itemTypeFile;
             string itemFileExtension;
-            if (pictureInfo.ResourceType == WorksFileTypes.Pic)
+            if (pictureInfo.ResourceType == WorksFileTypes.PicturesFile)
             {
                 localUri = ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.SnapshotUrl);
                 itemTypeFile = resourceTypeService.GetFormatTypeByPath(pictureInfo.SnapshotUrl);
@@ -380,7 +380,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
             // Micro videos use the video file itself as the remote URI. Every other type uses the
             // snapshot.
-            var remoteUri = pictureInfo.ResourceType == WorksFileTypes.MicroVideo ? ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.picUrl) : ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.snapshotUrl);
+            var remoteUri = pictureInfo.ResourceType == WorksFileTypes.MicroVideoFile ? ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.picUrl) : ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.snapshotUrl);
 
             var hotType = HotType.WPS;
             if (pictureInfo.ResourceType == WorksFileTypes.MadMap)

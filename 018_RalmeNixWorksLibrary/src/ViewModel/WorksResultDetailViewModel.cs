@@ -978,7 +978,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     case WorksFileTypes.Picture3:
                         CommonHelper.PushWorks(CurStuResult, owner);
                         break;
-                    case WorksFileTypes.Mind:
+                    case WorksFileTypes.MindMapFile:
                         CommonHelper.PushMiadMap(CurStuResult, owner);
                         break;
                     case WorksFileTypes.Video2:

@@ -8,6 +8,7 @@ using RalmeNix.Core;
 using RalmeNix.Core.Log;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using QuestionProperty = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.QuestionProperty;
 using RalmeNix.Utils;
 using MelroRex.LaunchUtils;
 using AddinService.Interface.BusinessFramework;

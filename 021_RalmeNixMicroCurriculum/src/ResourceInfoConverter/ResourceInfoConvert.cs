@@ -37,7 +37,7 @@ namespace RalmeNix.MicroCurriculum.ResourceInfoConverter
                 if (resource.fileList != null)
                 {
                     //媒体文件
-                    var fileId = MelroRex.LaunchUtils.EnumUtils.EnumToString(FileTypeEnum.MediaFile);
+                    var fileId = MelroRex.LaunchUtils.EnumUtils.EnumToString(FileTypeEnum.RealFile);
                     // Only the first file of the media type is used; later media files are
                     // ignored.
                     foreach (var fileItem in resource.fileList)
@@ -70,7 +70,7 @@ namespace RalmeNix.MicroCurriculum.ResourceInfoConverter
                     },
                     UriInfo = new ResourceUriInfo()
                     {
-                        IsStream = mediaFileInfo != null ? (mediaFileInfo.isStreamFile == MelroRex.LaunchUtils.EnumUtils.EnumToString(BooleanEnum.Yes)) : false
+                        IsStream = mediaFileInfo != null ? (mediaFileInfo.isStreamFile == MelroRex.LaunchUtils.EnumUtils.EnumToString(BooleanEnum.True)) : false
                     },
                     SubContentType = resource.subContentType,
                 };

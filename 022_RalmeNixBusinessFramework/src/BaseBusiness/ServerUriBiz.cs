@@ -83,7 +83,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
         {
             // Plain concatenation, so PortalUriHelper.Dls must already end with a separator for
             // the upload folder name to join correctly.
-            get { return PortalUriHelper.Dls + EnumUtils.EnumToString(CommonFolderNameEnum.Upload); }
+            get { return PortalUriHelper.Dls + EnumUtils.EnumToString(CommonFolderNameEnum.HttpUpload); }
         }
 
         /// <summary>

@@ -243,7 +243,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 chunkSize = "0";
             }
 
-            return resp.chunkFile != null && resp.chunkFile.isComplete == BooleanEnum.TRUE.EnumToString();
+            return resp.chunkFile != null && resp.chunkFile.isComplete == BooleanEnum.True.EnumToString();
         }
 
         /// <summary>

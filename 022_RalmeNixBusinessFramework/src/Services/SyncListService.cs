@@ -45,7 +45,7 @@ namespace RalmeNix.BusinessFramework.Services
                     {
                         // The comparison is an exact string match, so an item whose BeforeSyncId
                         // holds several comma-separated ids only matches the whole string.
-                        if (syncItem.SyncTask.BeforeSyncId == beforeId && (syncItem.State == SyncState.FAID || syncItem.State == SyncState.RETRY))
+                        if (syncItem.SyncTask.BeforeSyncId == beforeId && (syncItem.State == SyncState.Failed || syncItem.State == SyncState.Retry))
                         {
                             return true;
                         }
@@ -79,17 +79,17 @@ namespace RalmeNix.BusinessFramework.Services
                 // more means FAID. Both RETRY and FAID raise the sync-failed message.
                 if (syncTask.RetryTimes > 5)
                 {
-                    si.State = SyncState.FAID;
+                    si.State = SyncState.Failed;
                     RalmeNix.Core.CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(SystemMsg.MSG_SYNC_FAILD);
                 }
                 else if (syncTask.RetryTimes > 0)
                 {
-                    si.State = SyncState.RETRY;
+                    si.State = SyncState.Retry;
                     RalmeNix.Core.CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(SystemMsg.MSG_SYNC_FAILD);
                 }
                 else
                 {
-                    si.State = SyncState.WAITTING;  
+                    si.State = SyncState.Waiting;  
                 }
                 if (!SyncList.ContainsKey(key))
                 {
@@ -150,7 +150,7 @@ namespace RalmeNix.BusinessFramework.Services
                 }
             }
             string key = SyncTask.GetKey(syncTask);
-            SyncItem si = new SyncItem() { SyncTask = syncTask, State = SyncState.SYNCED };
+            SyncItem si = new SyncItem() { SyncTask = syncTask, State = SyncState.Completed };
             // This path takes no lock on SyncRoot, unlike the other writers.
             if (!SyncList.ContainsKey(key))
             {
@@ -286,7 +286,7 @@ namespace RalmeNix.BusinessFramework.Services
                         tips = "New";
                     }
                 }
-                else if (protalInfo.OperateType == ResourceOperateType.DELETE)
+                else if (protalInfo.OperateType == ResourceOperateType.Delete)
                 {
                     if (LanguageBiz.LanguageType == LanguageType.CN)
                     {
@@ -377,7 +377,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "Formula";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.GAME))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.Game))
             {
                 if (LanguageBiz.LanguageType == LanguageType.CN)
                 {
@@ -388,7 +388,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "Game Exercise";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.GEOPANEL))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.GeoPanel))
             {
                 if (LanguageBiz.LanguageType == LanguageType.CN)
                 {
@@ -399,7 +399,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "GeoPanel";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.MINDMAP))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.MindMap))
             {
                 if (LanguageBiz.LanguageType == LanguageType.CN)
                 {
@@ -432,7 +432,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "Preview";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.QUESTION))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.Question))
             {
                 if (LanguageBiz.LanguageType == LanguageType.CN)
                 {
@@ -476,7 +476,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "Discussion";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.VOTE))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.Vote))
             {
                 if (LanguageBiz.LanguageType == LanguageType.CN)
                 {
@@ -639,8 +639,8 @@ namespace RalmeNix.BusinessFramework.Services
                                     continue;
                                 }
 
-                                if ((resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.FAID) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.RETRY)) && LanguageBiz.LanguageType == LanguageType.CN
-                                    ||(resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.FAID) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.RETRY)) && LanguageBiz.LanguageType == LanguageType.EN )
+                                if ((resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.Failed) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToString(SyncState.Retry)) && LanguageBiz.LanguageType == LanguageType.CN
+                                    ||(resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.Failed) || resp.SyncList[j].Work.SyncStatus == EnumUtils.EnumToEnglishString(SyncState.Retry)) && LanguageBiz.LanguageType == LanguageType.EN )
                                 {
                                     resp.SyncList[i].Work.SyncStatus = resp.SyncList[j].Work.SyncStatus;
                                 }

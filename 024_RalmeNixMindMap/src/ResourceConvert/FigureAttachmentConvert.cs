@@ -89,7 +89,7 @@ namespace RalmeNix.MindMap.ResourceConvert
                             {
                                 // Only the first file typed as source is used; later source
                                 // entries are ignored.
-                                if (item != null && item.type == EnumUtils.EnumToString(FileTypeEnum.Type_Source))
+                                if (item != null && item.type == EnumUtils.EnumToString(FileTypeEnum.RealFile))
                                 {
                                     playFile = item; break;
                                 }
@@ -99,7 +99,7 @@ namespace RalmeNix.MindMap.ResourceConvert
                         {
                             // Stream files play from the stream URI while the plain file path is
                             // kept as RemoteUri.
-                            if (playFile.isStreamFile == EnumUtils.EnumToString(StreamFileEnum.Type_Stream))//流媒体文件
+                            if (playFile.isStreamFile == EnumUtils.EnumToString(StreamFileEnum.Stream))//流媒体文件
                             {
                                 FormatType fileType = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(playFile.format);//算格式类型
 

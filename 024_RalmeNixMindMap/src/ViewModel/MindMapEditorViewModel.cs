@@ -727,7 +727,7 @@ namespace RalmeNix.MindMap.ViewModel
                     _uploadFinalPath = filePath;
                     UpLoadRes(_uploadFinalPath);
                 }
-                else if (statueMedia == FileStatusEnum.Media_Convert)
+                else if (statueMedia == FileStatusEnum.MediaConvert)
                 {
                     string convertFilePath;
                     var result = MediaConverter(filePath, out convertFilePath);
@@ -772,13 +772,13 @@ namespace RalmeNix.MindMap.ViewModel
                     {
                         switch (statue)
                         {
-                            case FileStatusEnum.OverFileSize:
+                            case FileStatusEnum.SizeError:
                                 msg = LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_SizeError");
                                 break;
-                            case FileStatusEnum.NotSupport:
+                            case FileStatusEnum.TypeError:
                                 msg = LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_TypeError");
                                 break;
-                            case FileStatusEnum.FileEmpty:
+                            case FileStatusEnum.NullFile:
                                 msg = LanguageFactory.GetStringByKey("GlobalLanguage_NullFile");
                                 break;
                             case FileStatusEnum.FilePassWord:
@@ -1735,7 +1735,7 @@ namespace RalmeNix.MindMap.ViewModel
                     PropertyCtrlVisible = Visibility.Visible;
                     RenameVisiable = Visibility.Visible;
                 }
-                _mapEditor.Isreferenced = _detailResp.referenceFlag == EnumUtils.EnumToString(BooleanEnum.Yes);
+                _mapEditor.Isreferenced = _detailResp.referenceFlag == EnumUtils.EnumToString(BooleanEnum.True);
                 MindMapId = _detailResp.mindMapId;
                 MindMapTitle = _detailResp.mindMapName;
                 _mindMapCode = _detailResp.mindMapCode;
@@ -2489,7 +2489,7 @@ namespace RalmeNix.MindMap.ViewModel
             if (mediaDetail == null || mediaDetail.streams == null || !mediaDetail.streams.Any())
             {
                 Log.Write(Log.LogType.Error, "获取不到媒体格式信息", filePath);
-                return FileStatusEnum.NotSupport;
+                return FileStatusEnum.TypeError;
             }
             // Stream duration is preferred; the container duration is used only when the first
             // stream has none.
@@ -2497,10 +2497,10 @@ namespace RalmeNix.MindMap.ViewModel
             if (string.IsNullOrEmpty(_mediaDuration)) return FileStatusEnum.Duration;
             if (_mediaType == -1 || _mediaType == 0)
             {
-                return FileStatusEnum.Media_Convert;
+                return FileStatusEnum.MediaConvert;
             }
-            if (FileUtils.IsAudio(filePath) && FileUtils.GetFileExtNonePoint(filePath).ToLower() != "mp3") return FileStatusEnum.Media_Convert;
-            if (FileUtils.IsVedio(filePath) && FileUtils.GetFileExtNonePoint(filePath).ToLower() != "mp4") return FileStatusEnum.Media_Convert;
+            if (FileUtils.IsAudio(filePath) && FileUtils.GetFileExtNonePoint(filePath).ToLower() != "mp3") return FileStatusEnum.MediaConvert;
+            if (FileUtils.IsVedio(filePath) && FileUtils.GetFileExtNonePoint(filePath).ToLower() != "mp4") return FileStatusEnum.MediaConvert;
             try
             {
                 if (FileUtils.IsVedio(filePath) && mediaDetail.format != null)
@@ -2714,14 +2714,14 @@ namespace RalmeNix.MindMap.ViewModel
         {
             newPath = filepath;
             var type = FileUtils.GetFileExtNonePoint(filepath).ToLower();
-            var statueFileType = SuppotFileTypes.Contains(type) ? FileStatusEnum.Default : FileStatusEnum.NotSupport;
+            var statueFileType = SuppotFileTypes.Contains(type) ? FileStatusEnum.Default : FileStatusEnum.TypeError;
             if (statueFileType != FileStatusEnum.Default)
             {
                 return statueFileType;
             }
             if (FileUtils.GetFileSizeByKb(filepath) <= 0d)
             {
-                return FileStatusEnum.FileEmpty;
+                return FileStatusEnum.NullFile;
             }
             var extention = FileUtils.GetFileExtNonePoint(filepath);
             // The spreadsheet check compares the raw extension, so an upper-case ".XLS" skips the
@@ -2749,7 +2749,7 @@ namespace RalmeNix.MindMap.ViewModel
                 // Any other failure while reading counts as an empty file.
                 if (!result)
                 {
-                    return FileStatusEnum.FileEmpty;
+                    return FileStatusEnum.NullFile;
                 }
             }
             var limitSize = BusinessFactory.GetInstance().GetUploadFileSizeConfigService().GetLimitedSize(FileUtils.GetFileExtNonePoint(filepath).ToLower());
@@ -2760,7 +2760,7 @@ namespace RalmeNix.MindMap.ViewModel
             var imageType = ImageCompressUtils.GetImageType(type);
             if (imageType == ImageCompressUtils.ImageType.ICON || imageType == ImageCompressUtils.ImageType.Web)
             {
-                return FileStatusEnum.OverFileSize;
+                return FileStatusEnum.SizeError;
             }
             //图片类型需压缩
             var saveSubPath = string.Concat(CompressFileDir, DateTime.Now.ToString("\\yyyyMMddmmss"));
@@ -2772,10 +2772,10 @@ namespace RalmeNix.MindMap.ViewModel
                     newPath = compressedPath;
                     return FileStatusEnum.Default;
                 }
-                return FileStatusEnum.OverFileSize;
+                return FileStatusEnum.SizeError;
             }
             //图片压缩失败
-            return FileStatusEnum.OverFileSize;
+            return FileStatusEnum.SizeError;
         }
 
         #endregion
@@ -3277,8 +3277,8 @@ namespace RalmeNix.MindMap.ViewModel
             var req = new MonitorPushMindMapSubjectReq();
             var conditionLst = new List<SearchCondition>
             {
-                new SearchCondition { key = "pushId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.EQ), value = pushId },
-                new SearchCondition { key = "classId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.EQ), value = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.classId }
+                new SearchCondition { key = "pushId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal), value = pushId },
+                new SearchCondition { key = "classId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal), value = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.classId }
             };
             req.searchConditionList = conditionLst;
             MonitorPushMindMapSubjectResp resultListRsp;

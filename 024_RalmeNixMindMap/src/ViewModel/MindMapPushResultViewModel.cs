@@ -788,13 +788,13 @@ namespace RalmeNix.MindMap.ViewModel
                 new SearchCondition()
                 {
                     key = "pushId",
-                    @operator = SearchCondition.OperatorEnum.EQ.EnumToString(),
+                    @operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
                     value = pushId
                 },
                 new SearchCondition()
                 {
                     key = "classId",
-                    @operator = SearchCondition.OperatorEnum.EQ.EnumToString(),
+                    @operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
                     value = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.classId
                 }
             };
@@ -805,7 +805,7 @@ namespace RalmeNix.MindMap.ViewModel
                 condtions.Add(new SearchCondition()
                 {
                     key = "subjectId",
-                    @operator = SearchCondition.OperatorEnum.EQ.EnumToString(),
+                    @operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
                     value = subjectId
                 });
             }

@@ -72,7 +72,7 @@ namespace RalmeNix.MindMap.ViewModel
         /// <summary>
         /// 作品状态
         /// </summary>
-        private MindMapStatus _status = MindMapStatus.Submited;
+        private MindMapStatus _status = MindMapStatus.Submitted;
 
         #region 刷新
         //结果定时器
@@ -352,7 +352,7 @@ namespace RalmeNix.MindMap.ViewModel
             // edited, and never in Present mode.
             return _editorViewModel != null && _editorViewModel.MapEditor != null &&
                    !_editorViewModel.MapEditor.IsModifySubject &&
-                   Status == MindMapStatus.Submited;
+                   Status == MindMapStatus.Submitted;
         }
         /// <summary>
         /// 允许重复提交执行事件
@@ -1101,7 +1101,7 @@ namespace RalmeNix.MindMap.ViewModel
                     status2 = MindMapStatus.Recive;
                     break;
                 case "3":
-                    status2 = MindMapStatus.Submited;
+                    status2 = MindMapStatus.Submitted;
                     break;
                 case "4":
                     status2 = MindMapStatus.EndText;

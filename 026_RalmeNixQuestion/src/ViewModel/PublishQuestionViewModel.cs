@@ -268,7 +268,7 @@ namespace RalmeNix.Question.ViewModel
                 // question is edited.
                 InitQuestionTypelevel();
             }
-            if (type == QuestionType.ModifyQuestion)
+            if (type == QuestionType.edit)
             {
                 PropertyControlVisibility = Visibility.Collapsed;
                 ModifyQuestionInit(questionDetail);
@@ -517,7 +517,7 @@ namespace RalmeNix.Question.ViewModel
             // rebuilt from it, so ThisQuestion must already be set.
             if (questionDetail != null)
             {
-                if (QsType == QuestionType.ModifyQuestion)
+                if (QsType == QuestionType.edit)
                 {
                     QuestionId = questionDetail.questionid;
                 }
@@ -1065,7 +1065,7 @@ namespace RalmeNix.Question.ViewModel
             ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.TermId, ref itemTerm);
             // In ModifyQuestion mode the question's own stage, subject, grade and term are kept,
             // and the panel values are used only for loading labels.
-            if (QsType != QuestionType.ModifyQuestion)
+            if (QsType != QuestionType.edit)
             {
                 ThisQuestion.paragraphid = itemParagraphId;
                 ThisQuestion.subjectid = itemSubjectId;

@@ -322,7 +322,7 @@ namespace RalmeNix.Lesson.ViewModel
                 LessonPackageRangeList.Add(new DictInfoViewModel(null)
                 {
                     DictName = LanguageFactory.LanguageKeys.GlobalLanguage_School,
-                    DictValue = AddResourceShareingEnum.SchoolShareing.EnumToString()
+                    DictValue = AddResourceShareingEnum.School.EnumToString()
                 });
             }
             IAppConfigService appConfigService = BusinessFactory.GetInstance().GetAppConfigService();

@@ -38,6 +38,7 @@ using System.Windows.Media;
 using Brush = System.Windows.Media.Brush;
 using FontFamily = System.Windows.Media.FontFamily;
 using GetPaperInfo = RalmeNix.JsonModel.Paper.GetPaperInfo;
+using ChapterInfo = AddinService.Model.ResourceCenter.ChapterInfo;
 using PlayerFactory = AddinService.Interface.CoreService.PlayerFactory;
 
 namespace RalmeNix.LearnToPractice.ViewModel
@@ -568,7 +569,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             req.chapterId = _currentKnowledge.ParentCatalogId;
             req.searchConditionList = new List<SearchCondition>();
             req.searchConditionList.Add(new SearchCondition()
-            { key = "knowledgeid", value = _currentKnowledge.CatalogId, @operator = SearchCondition.OperatorEnum.等于.EnumToString() });
+            { key = "knowledgeid", value = _currentKnowledge.CatalogId, @operator = SearchCondition.OperatorEnum.Equal.EnumToString() });
             req.orderMethodList = new List<OrderMethod>();
             // Questions come back oldest update first, which sets their initial order and sequence
             // numbers.

@@ -475,9 +475,9 @@ namespace RalmeNix.LearnToPractice.ViewModel
                     //添加到查询条件中
                     req.searchConditionList.Add(new SearchCondition()
                     {
-                        key = GetAllBookListReq.SearchKeyEnum.ShareRange.EnumToString(),
+                        key = GetAllBookListReq.SearchKeyEnum.Sharerange.EnumToString(),
                         value = shareRangeListValue,
-                        @operator = SearchCondition.OperatorEnum.eq.EnumToString()
+                        @operator = SearchCondition.OperatorEnum.Equal.EnumToString()
                     });
                 }
 
@@ -488,9 +488,9 @@ namespace RalmeNix.LearnToPractice.ViewModel
                     //添加到查询条件中
                     req.searchConditionList.Add(new SearchCondition()
                     {
-                        key = GetAllBookListReq.SearchKeyEnum.Subject.EnumToString(),
+                        key = GetAllBookListReq.SearchKeyEnum.SubjectId.EnumToString(),
                         value = subjectListValue,
-                        @operator = SearchCondition.OperatorEnum.eq.EnumToString()
+                        @operator = SearchCondition.OperatorEnum.Equal.EnumToString()
                     });
                 }
 
@@ -501,9 +501,9 @@ namespace RalmeNix.LearnToPractice.ViewModel
                     //添加到查询条件中
                     req.searchConditionList.Add(new SearchCondition()
                     {
-                        key = GetAllBookListReq.SearchKeyEnum.Grade.EnumToString(),
+                        key = GetAllBookListReq.SearchKeyEnum.GradeId.EnumToString(),
                         value = gradeListValue,
-                        @operator = SearchCondition.OperatorEnum.eq.EnumToString()
+                        @operator = SearchCondition.OperatorEnum.Equal.EnumToString()
                     });
                 }
                 //学期
@@ -513,9 +513,9 @@ namespace RalmeNix.LearnToPractice.ViewModel
                     //添加到查询条件中
                     req.searchConditionList.Add(new SearchCondition()
                     {
-                        key = GetAllBookListReq.SearchKeyEnum.Term.EnumToString(),
+                        key = GetAllBookListReq.SearchKeyEnum.TermId.EnumToString(),
                         value = termListValue,
-                        @operator = SearchCondition.OperatorEnum.eq.EnumToString()
+                        @operator = SearchCondition.OperatorEnum.Equal.EnumToString()
                     });
                 }
 

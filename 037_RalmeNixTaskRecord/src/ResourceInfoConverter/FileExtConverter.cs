@@ -47,7 +47,7 @@ namespace RalmeNix.TaskRecord.ResourceInfoConverter
                 }
 
                 //是否流化
-                bool isStream = !string.IsNullOrEmpty(resourceStreamInfo.isStreamFile) && resourceStreamInfo.isStreamFile == EnumUtils.EnumToString(BooleanEnum.Yes);
+                bool isStream = !string.IsNullOrEmpty(resourceStreamInfo.isStreamFile) && resourceStreamInfo.isStreamFile == EnumUtils.EnumToString(BooleanEnum.True);
                 string filePath;
                 FormatType fileType = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(format);
                 // When a local path is set it takes the place of the server file url in the URI;

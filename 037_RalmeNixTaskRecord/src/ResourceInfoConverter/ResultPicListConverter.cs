@@ -103,7 +103,7 @@ namespace RalmeNix.TaskRecord.ResourceInfoConverter
                     return HotType.FileAddthingsNolinkUrl;
                 case ResultPicTypeEnum.Classroom:
                     return HotType.ChineseRecordColorNote;
-                case ResultPicTypeEnum.CeshiJuan:
+                case ResultPicTypeEnum.Paper:
                     return HotType.ResourcesResultPaper;
                 default:
                     // Unlisted picture types, and values that do not parse, fall back to a plain

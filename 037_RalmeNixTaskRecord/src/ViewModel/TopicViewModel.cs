@@ -123,7 +123,7 @@ namespace RalmeNix.TaskRecord.ViewModel
                 status = value;
                 // Any status other than in progress disables editing, and Enabled also stops the
                 // receive-list polling.
-                if (status != EnumUtils.EnumToString(StatusEnum.进行中))
+                if (status != EnumUtils.EnumToString(StatusEnum.Unfinished))
                 {
                     Enabled = false;
                     this.RaisePropertyChanged("Enabled");
@@ -1523,10 +1523,10 @@ namespace RalmeNix.TaskRecord.ViewModel
             EndTopicResp EndTopicResp;
             if (BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<EndTopicReq, EndTopicResp>().GetJsonData(endTopicReq, out EndTopicResp, true))
             {
-                Status = EnumUtils.EnumToString(StatusEnum.活动结束);
+                Status = EnumUtils.EnumToString(StatusEnum.Finished);
                 // Record comes from the resource's Reserve data, so this assumes SetResourceInfo
                 // received an OutdatedCourseRecord.
-                Record.status = EnumUtils.EnumToString(StatusEnum.活动结束);
+                Record.status = EnumUtils.EnumToString(StatusEnum.Finished);
 
                 // A caller that passes a flag gets no success popup. Only the command without a
                 // parameter shows one.
@@ -1612,7 +1612,7 @@ namespace RalmeNix.TaskRecord.ViewModel
                 }
                 groupInfo.student4GroupList = tmp.ToList();
                 // Only students whose status equals the 未发布 enum string are offered in the filter.
-                FilterStudentList.AddRange(from o in groupInfo.student4GroupList where o.status == EnumUtils.EnumToString(studentInfo.StuPubEnum.未发布) select o);
+                FilterStudentList.AddRange(from o in groupInfo.student4GroupList where o.status == EnumUtils.EnumToString(studentInfo.StuPubEnum.UnPublish) select o);
 
             }
             FilterStudentList = filterStudentList;
@@ -1745,7 +1745,7 @@ namespace RalmeNix.TaskRecord.ViewModel
             {
                 // Only groups whose isPublish equals the 未发布 enum string are kept, and they start
                 // fully checked.
-                if (groupInfo.isPublish == EnumUtils.EnumToString(studentInfo.StuPubEnum.未发布)) //新添加需求：userList 为小组中所有已发布的学生，allList为所有学生，比较这两个 如果userList &gt; 0 小组左边checkbox 无勾选操作 studentlist 代表已发布的学生
+                if (groupInfo.isPublish == EnumUtils.EnumToString(studentInfo.StuPubEnum.UnPublish)) //新添加需求：userList 为小组中所有已发布的学生，allList为所有学生，比较这两个 如果userList &gt; 0 小组左边checkbox 无勾选操作 studentlist 代表已发布的学生
                 {
                     groupInfo.IsChecked = true;
                     foreach (studentInfo info in groupInfo.student4GroupList)

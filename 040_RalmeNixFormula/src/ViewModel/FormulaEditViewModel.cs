@@ -878,8 +878,8 @@ namespace RalmeNix.Formula.ViewModel
             rangeList.Add(new ShareInfo()
             { 
                 DictName = LanguageKeys.GlobalLanguage_Personal,
-                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.Personal),
-                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.Personal),
+                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
+                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
                 IsChecked = false
             });
             // Personal organisations get no school option; for school organisations the school

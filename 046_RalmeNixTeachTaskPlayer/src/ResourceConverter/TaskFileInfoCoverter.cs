@@ -114,7 +114,7 @@ namespace RalmeNix.TeachTaskPlayer.ResourceConverter
                             {
                                 // The first non-null file whose type is Main is used; later Main
                                 // entries are ignored.
-                                if (file!=null && file.type==EnumUtils.EnumToString(FileTypeEnum.Main))
+                                if (file!=null && file.type==EnumUtils.EnumToString(FileTypeEnum.RealFile))
                                 {
                                     mainFile = file;
                                     break;

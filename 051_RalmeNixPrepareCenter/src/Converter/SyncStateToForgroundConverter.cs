@@ -24,11 +24,11 @@ namespace RalmeNix.PrepareCenter.Converter
             // label and falls through to the default colour.
             var strValue = value is string ? value as string : "";
             if (
-                ((strValue == GetSyncList.SyncState.SYNCING.EnumToString() || strValue == GetSyncList.SyncState.SYNCED.EnumToString())
+                ((strValue == GetSyncList.SyncState.SYNCING.EnumToString() || strValue == GetSyncList.SyncState.Completed.EnumToString())
                  && BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
                 AddinService.Enum.LanguageType.Chinese)
                 ||
-                ((strValue == GetSyncList.SyncState.SYNCING.EnumToEnglishString() || strValue == GetSyncList.SyncState.SYNCED.EnumToEnglishString())
+                ((strValue == GetSyncList.SyncState.SYNCING.EnumToEnglishString() || strValue == GetSyncList.SyncState.Completed.EnumToEnglishString())
                  && BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
                 AddinService.Enum.LanguageType.Eglish)
                 )

@@ -796,7 +796,7 @@ namespace RalmeNix.PrepareCenter.ViewModel
             req.orgId = u.orgId;
             OrderMethod o = new OrderMethod();
             o.field = "createtime";
-            o.Method = EnumUtils.EnumToString(OrderMethod.MethodEnum.desc);
+            o.Method = EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc);
 
             req.orderMethodList = new List<OrderMethod>();
             req.orderMethodList.Add(o);

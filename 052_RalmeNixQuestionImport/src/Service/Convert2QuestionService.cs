@@ -70,7 +70,7 @@ namespace RalmeNix.QuestionImport.Service
                     var qstion = new GetQuestionDetailResp.Question
                     {
                         title = paraText,
-                        typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Essay),
+                        typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Brief),
                         typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_AnalyseQuestion
                     };
                     if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(qstion);
@@ -84,7 +84,7 @@ namespace RalmeNix.QuestionImport.Service
                     var qstion = new GetQuestionDetailResp.Question
                     {
                         title = paraText,
-                        typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Judge),
+                        typelevel = EnumUtils.EnumToString(QuestionLevelEnum.TrueFalse),
                         typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_JudgeQuestion
                     };
                     if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(qstion);
@@ -98,7 +98,7 @@ namespace RalmeNix.QuestionImport.Service
                     var qstion = new GetQuestionDetailResp.Question
                     {
                         title = paraText,
-                        typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Single),
+                        typelevel = EnumUtils.EnumToString(QuestionLevelEnum.SingleChoice),
                         typelevelname =
                             LanguageFactory.LanguageKeys.GlobalLanguage_Option
                     };
@@ -114,7 +114,7 @@ namespace RalmeNix.QuestionImport.Service
                 if (MatchType("F3选项", styleName))
                 {
                     if (curQuestion != null && curQuestion.typelevel ==
-                        EnumUtils.EnumToString(QuestionLevelEnum.Single))
+                        EnumUtils.EnumToString(QuestionLevelEnum.SingleChoice))
                     {
                         var itemArray = Regex
                             .Split(paraText, "@#@", RegexOptions.IgnoreCase)
@@ -217,8 +217,8 @@ namespace RalmeNix.QuestionImport.Service
         /// </summary>
         private static void BulidAnswer(GetQuestionDetailResp.Question cureQuestion, string answerStr)
         {
-            if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.Single)
-                || cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.Multiple))
+            if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.SingleChoice)
+                || cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice))
             {
                 IEnumerable<int> answerArray = GetAnswers(answerStr);
 
@@ -242,7 +242,7 @@ namespace RalmeNix.QuestionImport.Service
 
                     if (newAnserStr.Split(',').Length > 1)
                     {
-                        cureQuestion.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Multiple);
+                        cureQuestion.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice);
                         cureQuestion.typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_Option;
                         
                     }
@@ -262,7 +262,7 @@ namespace RalmeNix.QuestionImport.Service
                 }
             };
 
-            if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.Judge))
+            if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.TrueFalse))
             {
                 cureQuestion.itemlist = new GetQuestionDetailResp.Itemlist[]
                 {
@@ -289,7 +289,7 @@ namespace RalmeNix.QuestionImport.Service
             // Makes one answer per #BLANK# in the title. The single answer is split on comma,
             // semicolon or enumeration-comma marks; pieces beyond the blank count are joined onto
             // the last blank with no separator. With 2 blanks, "a,b,c" gives "a" and "bc".
-            if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.Blank))
+            if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.FillBlank))
             {
                 var regex = new Regex("#BLANK#", RegexOptions.IgnoreCase);
                 var matchCount = regex.Matches(cureQuestion.title).Count;
@@ -470,7 +470,7 @@ namespace RalmeNix.QuestionImport.Service
             var qstion = new GetQuestionDetailResp.Question
             {
                 title = AnalyseSpace(content),
-                typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Blank),
+                typelevel = EnumUtils.EnumToString(QuestionLevelEnum.FillBlank),
                 typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_GapFilling
             };
             return qstion;

@@ -1025,7 +1025,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             {
                 // Items that were already imported successfully are left out, so running the
                 // import again only retries the rest.
-                if (InsertFiles[i].IsSelected && InsertFiles[i].Status != FileStatusEnum.ImportSuccess)  //排除已经上传成功的文件
+                if (InsertFiles[i].IsSelected && InsertFiles[i].Status != FileStatusEnum.FileImported)  //排除已经上传成功的文件
                 {
                     _listSelectIndex.Add(i);
                 }
@@ -1057,7 +1057,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
         {
             if (IsUnLoadingPress)
             {
-                return InsertFiles.Any(o => o.IsSelected && o.Status != FileStatusEnum.ImportSuccess);
+                return InsertFiles.Any(o => o.IsSelected && o.Status != FileStatusEnum.FileImported);
             }
             return false;
         }
@@ -1272,7 +1272,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                                             { 
                                                 InsertFiles[_importingIndex].Result = LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_SizeError");
                                             }
-                                            else if(InsertFiles[_importingIndex].Status == FileStatusEnum.TypeNotMatch)
+                                            else if(InsertFiles[_importingIndex].Status == FileStatusEnum.TypeError)
                                             {
                                                 InsertFiles[_importingIndex].Result = LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_TypeError");
                                             }
@@ -1603,7 +1603,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                     DispatcherUtils.Invoke((() =>
                     {
                         InsertFiles[_importingIndex].Result = obj;
-                        InsertFiles[_importingIndex].Status = FileStatusEnum.ImportSuccess;
+                        InsertFiles[_importingIndex].Status = FileStatusEnum.FileImported;
                     }));
                     StartNextFileUpLoad();
 
@@ -1618,7 +1618,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                                 DispatcherUtils.Invoke(() =>
                                 {
                                     InsertFiles[_importingIndex].Result = obj;
-                                    InsertFiles[_importingIndex].Status = FileStatusEnum.ImportSuccess;
+                                    InsertFiles[_importingIndex].Status = FileStatusEnum.FileImported;
                                 });
                             }
                             else
@@ -1842,7 +1842,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             var ext = FileUtils.GetFileExtNonePoint(filepath).ToLower();
             var compareType = Common.SuppotFileTypes.Contains(ext)
                 ? FileStatusEnum.Unchecked
-                : FileStatusEnum.TypeNotMatch;
+                : FileStatusEnum.TypeError;
 
             if (compareType != FileStatusEnum.Unchecked)
                 return compareType;

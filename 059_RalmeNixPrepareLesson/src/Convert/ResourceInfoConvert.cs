@@ -45,7 +45,7 @@ namespace RalmeNix.PrepareLesson.Convert
                     // stream flag and the Uri stay unset.
                     foreach (var file in resource.fileList)
                     {
-                        if (file.fileType == EnumUtils.EnumToString(JsonModel.Enum.FileTypeEnum.Original))
+                        if (file.fileType == EnumUtils.EnumToString(JsonModel.Enum.FileTypeEnum.RealFile))
                         {
                             fileInfo = file;
 

@@ -575,7 +575,7 @@ namespace RalmeNix.Courseware.Interface
                                   bookId = ctx.CurrentCourseware.bookId,
                                   prepareLogId = ctx.CurrentCourseware.preparelogId,
                                   bookHotList = new List<RalmeNix.JsonModel.PrepareLog.BatchInsertBookHot.BookHot>(),
-                                  isSyn = EnumUtils.EnumToString(BooleanEnum.F),
+                                  isSyn = EnumUtils.EnumToString(BooleanEnum.False),
                                   resourcesName = ctx.CurrentCourseware.preparelogName
                               };
 

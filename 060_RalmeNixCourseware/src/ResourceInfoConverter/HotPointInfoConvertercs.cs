@@ -79,7 +79,7 @@ namespace RalmeNix.Courseware.ResourceInfoConverter
                     {
                         // Streaming files need a stream address built from the format type; other
                         // files resolve by relative path or file id.
-                        if (obj.isStreamFile == EnumUtils.EnumToString((BooleanEnum)BooleanEnum.Yes))
+                        if (obj.isStreamFile == EnumUtils.EnumToString((BooleanEnum)BooleanEnum.True))
                         {
                             var type = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(info.format);
                             uriPath = ServerUriService.GetStreamUri(obj.FileId, obj.RemotePath, type);
@@ -93,7 +93,7 @@ namespace RalmeNix.Courseware.ResourceInfoConverter
                
                 resourceInfo.UriInfo = new ResourceUriInfo()
                 {
-                    IsStream = obj.isStreamFile == EnumUtils.EnumToString((BooleanEnum)BooleanEnum.Yes),
+                    IsStream = obj.isStreamFile == EnumUtils.EnumToString((BooleanEnum)BooleanEnum.True),
                     Uri = uriPath
                 };
                 // The extension falls back from the hot point format, to the local path, to the

@@ -33,7 +33,7 @@ namespace RalmeNix.Courseware.ResourceInfoConverter
                 EncryptInfo = new ResourceEncryptInfo()
                 {
                     ContentKey = resource.contentKey,
-                    EncryptState = resource.isEncrypt == EnumUtils.EnumToString((BooleanEnum)BooleanEnum.Yes) ? ResourceEncryptStatus.GetSuccessDecryption() : ResourceEncryptStatus.GetNotDecryption()
+                    EncryptState = resource.isEncrypt == EnumUtils.EnumToString((BooleanEnum)BooleanEnum.True) ? ResourceEncryptStatus.GetSuccessDecryption() : ResourceEncryptStatus.GetNotDecryption()
                 },
                 ResourceDetails = null,
                 Title = resource.storageResourceName,
@@ -45,7 +45,7 @@ namespace RalmeNix.Courseware.ResourceInfoConverter
                 },
                 UriInfo = new ResourceUriInfo()
                 {
-                    IsStream = resource.isStreamFile == EnumUtils.EnumToString((BooleanEnum)BooleanEnum.Yes),                     
+                    IsStream = resource.isStreamFile == EnumUtils.EnumToString((BooleanEnum)BooleanEnum.True),                     
                 }
             };
 

@@ -133,7 +133,7 @@ namespace RalmeNix.Courseware.View
             {
                 //设置默认共享
                 UserInfo user = BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().GetCurrentLoginUser();
-                if (!user.isParentOrgTypeDistrict && !user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.SCHOOL)))//本年级本学科
+                if (!user.isParentOrgTypeDistrict && !user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.School)))//本年级本学科
                     arg.ShareRangeList.Add(EnumUtils.EnumToString(JsonModel.Public.Enum.AddResourceShareingEnum.Grade_Subject));
                 else//共享到学区
                     arg.ShareRangeList.Add(EnumUtils.EnumToString(JsonModel.Public.Enum.AddResourceShareingEnum.CountrySide));

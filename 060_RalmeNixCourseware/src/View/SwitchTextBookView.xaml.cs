@@ -662,7 +662,7 @@ namespace RalmeNix.Courseware.View
 
                 // A book not yet downloaded is imported from the platform before it is previewed.
                 // The import is started here, and the preview call follows right after it.
-                if (_viewModel.CurSelectBook != null && _viewModel.CurSelectBook.isDownload == EnumUtils.EnumToString(DownloadTypeEnum.NO))
+                if (_viewModel.CurSelectBook != null && _viewModel.CurSelectBook.isDownload == EnumUtils.EnumToString(DownloadTypeEnum.No))
                 {
                     _viewModel.ImportCceBook(new InvokeContext(this.ImportCceBookBegin, this.ImportCceBookEnd)); //预览前从平台下载
                 } 

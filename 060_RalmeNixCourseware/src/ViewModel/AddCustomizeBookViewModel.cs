@@ -650,11 +650,11 @@ namespace RalmeNix.Courseware.ViewModel
             req.IsUserDefined = "1";
 
             //状态正常
-            req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.Status.EnumToString(), value = "1", @operator = SearchCondition.OperatorEnum.等于.EnumToString() });
+            req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.Status.EnumToString(), value = "1", @operator = SearchCondition.OperatorEnum.Equal.EnumToString() });
 
-            if (!string.IsNullOrEmpty(subjectid)) req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.Subject.EnumToString(), value = subjectid, @operator = SearchCondition.OperatorEnum.Like.EnumToString() });
-            if (!string.IsNullOrEmpty(gradeid)) req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.Grade.EnumToString(), value = gradeid, @operator = SearchCondition.OperatorEnum.Like.EnumToString() });
-            if (!string.IsNullOrEmpty(termid)) req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.Term.EnumToString(), value = termid, @operator = SearchCondition.OperatorEnum.Like.EnumToString() });
+            if (!string.IsNullOrEmpty(subjectid)) req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.SubjectId.EnumToString(), value = subjectid, @operator = SearchCondition.OperatorEnum.FuzzyMatch.EnumToString() });
+            if (!string.IsNullOrEmpty(gradeid)) req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.GradeId.EnumToString(), value = gradeid, @operator = SearchCondition.OperatorEnum.FuzzyMatch.EnumToString() });
+            if (!string.IsNullOrEmpty(termid)) req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.TermId.EnumToString(), value = termid, @operator = SearchCondition.OperatorEnum.FuzzyMatch.EnumToString() });
             //我自编的：myUserId,模糊查询。  最近使用：isRecnet==1
             if (isMy) req.myUserId = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount;
 
@@ -662,9 +662,9 @@ namespace RalmeNix.Courseware.ViewModel
             else if (!isAll)
             {
                 if (isUsed)
-                    req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.IsRecent.EnumToString(), value = "1", @operator = SearchCondition.OperatorEnum.等于.EnumToString() });
+                    req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.IsRecent.EnumToString(), value = "1", @operator = SearchCondition.OperatorEnum.Equal.EnumToString() });
                 else
-                    req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.IsRecent.EnumToString(), value = "0", @operator = SearchCondition.OperatorEnum.等于.EnumToString() });
+                    req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.IsRecent.EnumToString(), value = "0", @operator = SearchCondition.OperatorEnum.Equal.EnumToString() });
             }
 
             #region 查询范围
@@ -674,11 +674,11 @@ namespace RalmeNix.Courseware.ViewModel
                 //查我共享的自编教材
                 if (sharerange == "1")
                 {
-                    req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.CreateUser.EnumToString(), @operator = SearchCondition.OperatorEnum.等于.EnumToString(), value = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount });
+                    req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.CreateUser.EnumToString(), @operator = SearchCondition.OperatorEnum.Equal.EnumToString(), value = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount });
                 }
                 else if (sharerange != "all")
                 {
-                    req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.Sharerange.EnumToString(), @operator = SearchCondition.OperatorEnum.等于.EnumToString(), value = "9" });
+                    req.searchConditionList.Add(new SearchCondition { key = GetAllBookListReq.SearchKeyEnum.Sharerange.EnumToString(), @operator = SearchCondition.OperatorEnum.Equal.EnumToString(), value = "9" });
 
                     if (sharerange == "2")
                     {//2：学校共享，9未公共资源，4是协同共享

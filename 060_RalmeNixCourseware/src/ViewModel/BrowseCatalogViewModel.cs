@@ -600,7 +600,7 @@ namespace RalmeNix.Courseware.ViewModel
             var viewList = new List<BookPageViewModel>();
             if (isEpub2)
             {
-                string preparelogTypeStr = EnumUtils.EnumToString(PreparelogTypeEnum.Epub2);
+                string preparelogTypeStr = EnumUtils.EnumToString(PreparelogTypeEnum.epub2);
                 for (int i = 1; i <= pageInfoList.Count; i++)
                 {
                     var pageViewModel = new BookPageViewModel(i, bookId, preparelogTypeStr) { CurPageInfo = pageInfoList[i - 1] };
@@ -618,7 +618,7 @@ namespace RalmeNix.Courseware.ViewModel
             }
             else
             {
-                var preparelogTypeStr = EnumUtils.EnumToString(PreparelogTypeEnum.Epub3);
+                var preparelogTypeStr = EnumUtils.EnumToString(PreparelogTypeEnum.epub3);
                 for (int i = 1; i <= pageInfoList.Count; i++)
                 {
                     var pageViewModel = new BookPageViewModel(i, bookId, preparelogTypeStr) { CurPageInfo = pageInfoList[i - 1] };
@@ -857,7 +857,7 @@ namespace RalmeNix.Courseware.ViewModel
             req.prepareLogInfo.preparelogName = GetPreparelogName();
             // An epubType of "2" on the current courseware maps to Epub3. Every other value maps
             // to Epub2.
-            req.prepareLogInfo.preparelogType = curCourseware.epubType=="2"?EnumUtils.EnumToString(PreparelogTypeEnum.Epub3) : EnumUtils.EnumToString(PreparelogTypeEnum.Epub2) ;
+            req.prepareLogInfo.preparelogType = curCourseware.epubType=="2"?EnumUtils.EnumToString(PreparelogTypeEnum.epub3) : EnumUtils.EnumToString(PreparelogTypeEnum.epub2) ;
             req.prepareLogInfo.shareRange = curCourseware.shareRange;
             
             return req;

@@ -168,27 +168,27 @@ namespace RalmeNix.Courseware.ViewModel
             // condition, so that field is not filtered.
             if (GradeList != null && GradeList.Count > 0)
             {
-                searchList.Add(new SearchCondition() { key = "gradeId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.@in), value = StringUtils.ListConvertString(GradeList) });
+                searchList.Add(new SearchCondition() { key = "gradeId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In), value = StringUtils.ListConvertString(GradeList) });
             }
 
             if (TermList != null && TermList.Count > 0)
             {
-                searchList.Add(new SearchCondition() { key = "termId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.@in), value = StringUtils.ListConvertString(TermList) });
+                searchList.Add(new SearchCondition() { key = "termId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In), value = StringUtils.ListConvertString(TermList) });
             }
 
             if (SubjectList != null && SubjectList.Count > 0)
             {
-                searchList.Add(new SearchCondition() { key = "subjectId", value = StringUtils.ListConvertString(SubjectList), @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.@in) });
+                searchList.Add(new SearchCondition() { key = "subjectId", value = StringUtils.ListConvertString(SubjectList), @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In) });
             }
             if (SectionsList != null && SectionsList.Count > 0)
             {
-                searchList.Add(new SearchCondition() { key = "sectionId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.@in), value = StringUtils.ListConvertString(SectionsList) });
+                searchList.Add(new SearchCondition() { key = "sectionId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In), value = StringUtils.ListConvertString(SectionsList) });
             }
 
             if (!string.IsNullOrEmpty(Title))
             {
                 // The title uses a like match; an empty or null title adds no condition.
-                searchList.Add(new SearchCondition() { key = "title", value = Title, @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum._like) });
+                searchList.Add(new SearchCondition() { key = "title", value = Title, @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.FuzzyMatch) });
             }
 
             // PageIndex starts at 1 and is sent as an invariant-culture string, so the page number
@@ -208,23 +208,23 @@ namespace RalmeNix.Courseware.ViewModel
         /// </summary>
         private string GetSearchType(string shareType)
         {
-            string result = EnumUtils.EnumToString(searchTypeEnum.MyPrepareLog);
+            string result = EnumUtils.EnumToString(searchTypeEnum.MY);
             switch (shareType)
             {
                 case "0"://我的备课本
-                    result = EnumUtils.EnumToString(searchTypeEnum.MyPrepareLog);
+                    result = EnumUtils.EnumToString(searchTypeEnum.MY);
                     break;
                 case "1":  //我的备课本
-                    result = EnumUtils.EnumToString(searchTypeEnum.MyPrepareLog);
+                    result = EnumUtils.EnumToString(searchTypeEnum.MY);
                     break;
                 case "2"://个人分享
                     result = EnumUtils.EnumToString(searchTypeEnum.PersonalShare);
                     break;
                 case "3"://系统分享
-                    result = EnumUtils.EnumToString(searchTypeEnum.All);
+                    result = EnumUtils.EnumToString(searchTypeEnum.ALL);
                     break;
                 case "9": //系统备课本
-                    result = EnumUtils.EnumToString(searchTypeEnum.All);
+                    result = EnumUtils.EnumToString(searchTypeEnum.ALL);
                     break;
             }
             return result;
@@ -310,7 +310,7 @@ namespace RalmeNix.Courseware.ViewModel
             searchCondition.searchType = "4";
             searchCondition.searchConditionList = new List<SearchCondition>()
             {
-                new SearchCondition(){ key="preparelogId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.same), value = prepareId}
+                new SearchCondition(){ key="preparelogId", @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal), value = prepareId}
             };
 
             var Service = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<QueryPrepareLogListReq, QueryPrepareLogListResp>();

@@ -740,28 +740,28 @@ namespace RalmeNix.Courseware.ViewModel
             {
                 key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.IsUsed),
                 value = TeachIsUsed,
-                @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal)
+                @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal)
             });
             if (!string.IsNullOrEmpty(subject))
                 req.searchConditionList.Add(new SearchCondition
                 {
-                    key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Subject),
+                    key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.SubjectId),
                     value = subject,
-                    @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.like)
+                    @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.FuzzyMatch)
                 });
             if (!string.IsNullOrEmpty(grade))
                 req.searchConditionList.Add(new SearchCondition
                 {
-                    key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Grade),
+                    key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.GradeId),
                     value = grade,
-                    @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.like)
+                    @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.FuzzyMatch)
                 });
             if (!string.IsNullOrEmpty(term))
                 req.searchConditionList.Add(new SearchCondition
                 {
-                    key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Term),
+                    key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.TermId),
                     value = term,
-                    @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.like)
+                    @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.FuzzyMatch)
                 });
             // For the sharing scope: "1" limits results to the current user's own books. "all"
             // adds no condition. Any other value filters on share type "9", and "2" or "9" also
@@ -773,8 +773,8 @@ namespace RalmeNix.Courseware.ViewModel
                 {
                     req.searchConditionList.Add(new SearchCondition()
                     {
-                        key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.CreateorId),
-                        @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal),
+                        key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.CreateId),
+                        @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal),
                         value = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount
                     });
                 }
@@ -783,7 +783,7 @@ namespace RalmeNix.Courseware.ViewModel
                     req.searchConditionList.Add(new SearchCondition
                     {
                         key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.ShareType),
-                        @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal),
+                        @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal),
                         value = "9"
                     });
                     if (shareArea == "2")
@@ -795,7 +795,7 @@ namespace RalmeNix.Courseware.ViewModel
             req.searchConditionList.Add(new SearchCondition
             {
                 key = MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.Status),
-                @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.equal),
+                @operator = MelroRex.LaunchUtils.EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal),
                 value = "0"
             });           //状态为发布状态
             var service = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq, RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListRsp>();
@@ -1017,7 +1017,7 @@ namespace RalmeNix.Courseware.ViewModel
             var book = CurSelectBook;
             try
             {
-                if (book.isDownload == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.DownloadTypeEnum.UnDownload))
+                if (book.isDownload == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Book.GetAllBookList.DownloadTypeEnum.No))
                 {
                     RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_WaitForTime, "", RalmeNix.UIResources.Enums.ShowModes.CloseModel);
                     IsProgressVisable = Visibility.Visible;
@@ -1151,12 +1151,12 @@ namespace RalmeNix.Courseware.ViewModel
                 for (int i = resp.resourceList.Count - 1; i > -1; i--)
                 {
                     var resource = resp.resourceList[i];
-                    if (resource.isDownloaded == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.ResourceDownEnum.Ture))
+                    if (resource.isDownloaded == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.ResourceDownEnum.Downed))
                     {
                         var book = BookList.FirstOrDefault(o => o.resourcesId == resource.resourcesId);
                         if (book != null)
                             book.isDownload = MelroRex.LaunchUtils.EnumUtils.EnumToString(
-                                RalmeNix.JsonModel.Public.Enum.ResourceDownEnum.Ture);
+                                RalmeNix.JsonModel.Public.Enum.ResourceDownEnum.Downed);
                         _downLoadBookList.Remove(book);
                     }
                 }

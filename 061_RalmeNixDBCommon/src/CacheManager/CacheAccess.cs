@@ -53,7 +53,7 @@ namespace RalmeNix.DBCommon.CacheManager
                             string bookId = ObjectConvertHelper.GetString(ds.Tables[0].Rows[r]["BookId"]);
                             ResourcePrimaryKey primaryKey = new ResourcePrimaryKey()
                             {
-                                SubContentType = EnumUtils.EnumToString(SubContentTypeEnum.BOOK),
+                                SubContentType = EnumUtils.EnumToString(SubContentTypeEnum.Book),
                                 ResourceId = bookId
                             };
                             // Several prepare logs can share one book, so the dictionary keeps
@@ -353,7 +353,7 @@ namespace RalmeNix.DBCommon.CacheManager
                         sqlSelFile.Append(" WHERE    ResourceId = @in_ResourceId AND SubContentType=@in_SubContentType ");
                         SQLiteParameter[] paramFile = {	
 			                               new SQLiteParameter("@in_ResourceId",bookId),	
-                                           new SQLiteParameter("@in_SubContentType",EnumUtils.EnumToString(SubContentTypeEnum.BOOK))
+                                           new SQLiteParameter("@in_SubContentType",EnumUtils.EnumToString(SubContentTypeEnum.Book))
 						              };
                         using (DataSet ds = SQLiteHelper.Query(sqlSelFile.ToString(), paramFile))
                         {
@@ -377,11 +377,11 @@ namespace RalmeNix.DBCommon.CacheManager
                         sqlDelFileB.Append(" WHERE  ResourceId = @in_ResourceId AND SubContentType=@in_SubContentType");
                         SQLiteParameter[] paramDelFileB = {	
 			                               new SQLiteParameter("@in_ResourceId",bookId),	
-                                           new SQLiteParameter("@in_SubContentType",EnumUtils.EnumToString(SubContentTypeEnum.BOOK))
+                                           new SQLiteParameter("@in_SubContentType",EnumUtils.EnumToString(SubContentTypeEnum.Book))
 						              };
                          SQLiteHelper.ExecuteSql(sqlDelFileB.ToString(), paramDelFileB);
                         //删除绘本资源
-                         this.DeleteSelf(userAccount, bookId, EnumUtils.EnumToString(SubContentTypeEnum.BOOK));
+                         this.DeleteSelf(userAccount, bookId, EnumUtils.EnumToString(SubContentTypeEnum.Book));
                     }
                 }
             }

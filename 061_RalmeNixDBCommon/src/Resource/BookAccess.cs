@@ -118,7 +118,7 @@ namespace RalmeNix.DBCommon.Resource
 
       if (!string.IsNullOrEmpty(req.sectionIds))
       {
-        var sectionIds = ConditionUtils.GetQueryCondition(new SearchCondition { value = req.sectionIds, @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.@in), key = "sectionId" }, SearchResourceType.Book);
+        var sectionIds = ConditionUtils.GetQueryCondition(new SearchCondition { value = req.sectionIds, @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In), key = "sectionId" }, SearchResourceType.Book);
         sb.Append(sectionIds);
       }
 
@@ -145,12 +145,12 @@ namespace RalmeNix.DBCommon.Resource
 
         if (!string.IsNullOrEmpty(fieldName))
         {
-          if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.asc))
+          if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.Asc))
           {
             sb.Append(string.Format(" ORDER BY '{0}' ASC", fieldName));
           }
 
-          if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.desc))
+          if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc))
           {
             sb.Append(string.Format(" ORDER BY '{0}' DESC", fieldName));
           }

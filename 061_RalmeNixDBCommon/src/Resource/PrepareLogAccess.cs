@@ -38,7 +38,7 @@ namespace RalmeNix.DBCommon.Resource
                 }
             }
 
-            if (req.searchType == searchTypeEnum.MyPrepareLog.EnumToString())
+            if (req.searchType == searchTypeEnum.MY.EnumToString())
             {
                 strSql.Append(" AND ShareRange='2'");
             }

@@ -123,21 +123,21 @@ namespace RalmeNix.DBCommon.Resource
                     return "全部数量";
                 case QuestionLevelType.SelectEqual:
                     return "单选题数量";
-                case QuestionLevelType.MultiSelect:
+                case QuestionLevelType.MultiChoose:
                     return "多选题数量";
-                case QuestionLevelType.TrueOrFalse:
+                case QuestionLevelType.Judge:
                     return "判断题数量";
-                case QuestionLevelType.Fillinblank:
+                case QuestionLevelType.Blank:
                     return "填空题数量";
-                case QuestionLevelType.AnswerQuestions:
+                case QuestionLevelType.ShortAnswer:
                     return "简答题数量";
-                case QuestionLevelType.Listening:
+                case QuestionLevelType.Hearing:
                     return "听力题数量";
                 case QuestionLevelType.Comprehensive:
                     return "综合题数量";
-                case QuestionLevelType.Connetion:
+                case QuestionLevelType.Connection:
                     return "连线题数量";
-                case QuestionLevelType.TextRecite:
+                case QuestionLevelType.Repeat:
                     return "跟读题数量";
                 default:
                     return string.Empty;

@@ -923,11 +923,11 @@ namespace RalmeNix.DBCommon.Resource
                 var orderBy = ConditionKeyUtils.GetConditionKey(orderMethod.field, SearchResourceType.Resource);
                 if (!string.IsNullOrEmpty(orderBy))
                 {
-                    if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.asc))
+                    if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.Asc))
                     {
                         builder.Append(string.Format(" ORDER BY {0} ASC", orderBy));
                     }
-                    if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.desc))
+                    if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc))
                     {
                         builder.Append(string.Format(" ORDER BY {0} DESC", orderBy));
                     }
@@ -1074,7 +1074,7 @@ namespace RalmeNix.DBCommon.Resource
             sql.Append(" WHERE UserAccoount=@in_UserAccoount");
             // Books are limited to rows saved through the 'getBookAllPage' portal, even when no id
             // is given.
-            if(subContentType== EnumUtils.EnumToString(SubContentTypeEnum.EnumBook))	
+            if(subContentType== EnumUtils.EnumToString(SubContentTypeEnum.Book))	
             {	
             	sql.Append(" AND PortalName='getBookAllPage'");	
             }

@@ -163,15 +163,15 @@ namespace RalmeNix.DBCommon.Resource
         {
             switch (resourceType)
             {
-                case ResourceType.animation:
+                case ResourceType.Animation:
                     return GetAnimationFormat();
-                case ResourceType.audioVideo:
+                case ResourceType.AudioVideo:
                     return GetAudioVideoFormat();
-                case ResourceType.image:
+                case ResourceType.Image:
                     return GetImageFormat();
-                case ResourceType.text:
+                case ResourceType.Text:
                     return GetTextFormat();
-                case ResourceType.other:
+                case ResourceType.Other:
                     List<string> tempFormatList = new List<string>();
 
                     tempFormatList.AddRange(GetAnimationFormat());
@@ -198,32 +198,32 @@ namespace RalmeNix.DBCommon.Resource
             // enum value not claimed by another category.
             switch (resourceType)
             {
-                case ResourceType.paper:
+                case ResourceType.Paper:
                     return GetPaperSubContentType();
-                case ResourceType.prepareLog:
+                case ResourceType.PrepareLog:
                     return GetPrepareLogSubContentType();
-                case ResourceType.gameExercises:
+                case ResourceType.GameExercises:
                     return GetGameExercisesSubContentType();
-                case ResourceType.other:
+                case ResourceType.Other:
                     List<string> stringList = new List<string>();
                     // Enum.GetValues always yields SubContentTypeEnum values, so the testPaper
                     // fallback in the next line never applies.
                     foreach (var sctValue in System.Enum.GetValues(typeof(SubContentTypeEnum)))
                     {
-                        var sct = sctValue is SubContentTypeEnum ? (SubContentTypeEnum)sctValue : SubContentTypeEnum.testPaper;
+                        var sct = sctValue is SubContentTypeEnum ? (SubContentTypeEnum)sctValue : SubContentTypeEnum.TestPaper;
                         switch (sct)
                         {
                             case SubContentTypeEnum.homeExercise:
                             case SubContentTypeEnum.personalPaper:
                             case SubContentTypeEnum.plan:
                             case SubContentTypeEnum.tellingNote:
-                            case SubContentTypeEnum.testPaper:
+                            case SubContentTypeEnum.TestPaper:
                             case SubContentTypeEnum.interactive:
                             case SubContentTypeEnum.elearing:
                             case SubContentTypeEnum.videoInDesk:
                             case SubContentTypeEnum.voiceInDesk:
                             case SubContentTypeEnum.roleAndEffect:
-                            case SubContentTypeEnum.exercise:
+                            case SubContentTypeEnum.EXERCISE:
                                 // Each sub-type skipped here belongs to another category, so it is
                                 // kept out of the "other" filter.
                                 continue;
@@ -270,7 +270,7 @@ namespace RalmeNix.DBCommon.Resource
             // Prepare logs also match plain office, pdf and zip files that have no listed
             // sub-type. The OR is wrapped in parentheses so it stays grouped when the caller
             // appends " AND ..." conditions.
-            if (ResourceType.prepareLog == resourceType)
+            if (ResourceType.PrepareLog == resourceType)
             {
                 StringBuilder tempStrsql = new StringBuilder("( ");
                 tempStrsql.Append(strSql);
@@ -294,15 +294,15 @@ namespace RalmeNix.DBCommon.Resource
             ResourceType tempResourceType = EnumUtils.StringToEnum<ResourceType>(resourceType);
             switch (tempResourceType)
             {
-                case ResourceType.animation:
-                case ResourceType.audioVideo:
-                case ResourceType.image:
-                case ResourceType.text:
+                case ResourceType.Animation:
+                case ResourceType.AudioVideo:
+                case ResourceType.Image:
+                case ResourceType.Text:
                     return GetFormatInSql(tempResourceType);
-                case ResourceType.paper:
-                case ResourceType.prepareLog:
-                case ResourceType.gameExercises:
-                case ResourceType.other:
+                case ResourceType.Paper:
+                case ResourceType.PrepareLog:
+                case ResourceType.GameExercises:
+                case ResourceType.Other:
                     return GetSubContentInSql(tempResourceType);
             }
 
@@ -320,15 +320,15 @@ namespace RalmeNix.DBCommon.Resource
         {
             switch (resourceTypeEnum)
             {
-                case ResourceType.animation:
-                case ResourceType.audioVideo:
-                case ResourceType.image:
-                case ResourceType.text:
+                case ResourceType.Animation:
+                case ResourceType.AudioVideo:
+                case ResourceType.Image:
+                case ResourceType.Text:
                     return GetFormatInSql(resourceTypeEnum);
-                case ResourceType.paper:
-                case ResourceType.prepareLog:
-                case ResourceType.gameExercises:
-                case ResourceType.other:
+                case ResourceType.Paper:
+                case ResourceType.PrepareLog:
+                case ResourceType.GameExercises:
+                case ResourceType.Other:
                     return GetSubContentInSql(resourceTypeEnum);
             }
             return string.Empty;
@@ -389,25 +389,25 @@ namespace RalmeNix.DBCommon.Resource
             // string.
             switch (resourceType)
             {
-                case ResourceType.all:
+                case ResourceType.All:
                     return "全部";
-                case ResourceType.prepareLog:
+                case ResourceType.PrepareLog:
                     return "课件";
-                case ResourceType.animation:
+                case ResourceType.Animation:
                     return "动画";
-                case ResourceType.audioVideo:
+                case ResourceType.AudioVideo:
                     return "音频";
-                case ResourceType.paper:
+                case ResourceType.Paper:
                     return "试卷";
-                case ResourceType.ebook:
+                case ResourceType.EBook:
                     return "电子书";
-                case ResourceType.image:
+                case ResourceType.Image:
                     return "图片";
-                case ResourceType.text:
+                case ResourceType.Text:
                     return "文本";
-                case ResourceType.gameExercises:
+                case ResourceType.GameExercises:
                     return "游戏练习";
-                case ResourceType.other:
+                case ResourceType.Other:
                     return "其他";
                 default:
                     break;

@@ -662,7 +662,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             // A plan flagged as having no teaching record opens a class's teaching record. Any
             // other flag value opens the lesson package for the plan's book, catalog and course
             // hour.
-            if (teachingPlan.isHaveTeachingRecord == EnumUtils.EnumToString(BooleanEnum.NO))
+            if (teachingPlan.isHaveTeachingRecord == EnumUtils.EnumToString(BooleanEnum.False))
             {
                 var teachPlanRecords = GetLastTeachRecordOfEachClass(teachingPlan.teachingRecordList);
 

@@ -669,7 +669,7 @@ private FileStatusEnum CheckMediaInfo(string filePath, out string realExt)
             //非音视频直接返回
     if (!FileUtils.IsAudio(filePath) && !FileUtils.IsVedio(filePath))
     {
-        return FileStatusEnum.OK;
+        return FileStatusEnum.FileOk;
     }
     _mediaType = ms.GetMediaDetail(filePath, out MediaDetailInfo detailInfo);
     if (detailInfo == null || detailInfo.streams == null || !detailInfo.streams.Any())
@@ -732,7 +732,7 @@ private FileStatusEnum CheckMediaInfo(string filePath, out string realExt)
     // This flag is only set to true on the OK path. AddContentLog reads it to decide whether an
     // audio or video file is marked as a stream file.
     _isMediaConverterSucceed = true;
-    return FileStatusEnum.OK;
+    return FileStatusEnum.FileOk;
 }
 
 public bool MediaConverter(string filePath, out string detPath)
@@ -909,22 +909,22 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
             newPath = filepath;
             if (string.IsNullOrEmpty(filepath))
             {
-                return FileStatusEnum.OK;
+                return FileStatusEnum.FileOk;
             }
             //检查文件大小和类型
             var status = CheckFileTypeAndLength(filepath, out newPath);
             //若不合格则直接返回文件类型和大小校验结果
-            if (status != FileStatusEnum.OK)
+            if (status != FileStatusEnum.FileOk)
             {
                 return status;
             }
             //判断文件是否被占用
-            status = !FileUtils.IsCanRead(filepath) ? FileStatusEnum.BeOccupied : FileStatusEnum.OK;
-            if (status != FileStatusEnum.OK)
+            status = !FileUtils.IsCanRead(filepath) ? FileStatusEnum.OccupyError : FileStatusEnum.FileOk;
+            if (status != FileStatusEnum.FileOk)
             {
                 return status;
             }
-            return FileStatusEnum.OK;
+            return FileStatusEnum.FileOk;
         }
         /// <summary>
         /// 上传文件类型检查：包括文件格式和大小校验等
@@ -938,14 +938,14 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
             //取文件扩展
             var ext = FileUtils.GetFileExtNonePoint(filepath).ToLower();
             //检查文件格式是否在支持上传的文件格式范围内
-            var typeStatu = SuppotFileTypes.Contains(ext) ? FileStatusEnum.OK : FileStatusEnum.TypeError;
-            if (typeStatu != FileStatusEnum.OK)
+            var typeStatu = SuppotFileTypes.Contains(ext) ? FileStatusEnum.FileOk : FileStatusEnum.TypeError;
+            if (typeStatu != FileStatusEnum.FileOk)
             {
                 return typeStatu;
             }
             if (FileUtils.GetFileSizeByKb(filepath) <= 0)
             {
-                return FileStatusEnum.FileIsNull;
+                return FileStatusEnum.NullFile;
             }
             var exFileExt = FileUtils.GetFileExtNonePoint(filepath);
             // This extension check is case-sensitive, unlike the lowercase check in
@@ -981,7 +981,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
                 // has no visible content.
                 if (!isEmptyFile)
                 {
-                    return FileStatusEnum.FileIsNull;
+                    return FileStatusEnum.NullFile;
                 }
             }
             int limitSize = BusinessFactory.GetInstance().GetUploadFileSizeConfigService()
@@ -991,7 +991,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
             // than GIF.
             if (FileUtils.GetFileSizeByMb(filepath) < limitSize)
             {
-                return FileStatusEnum.OK;
+                return FileStatusEnum.FileOk;
             }
             //文件大小大于配置的大小，图片需要压缩
             var type = ImageCompressUtils.GetImageType(ext);
@@ -1010,7 +1010,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
                 if (FileUtils.GetFileSizeByMb(compressedPath) < limitSize)
                 {
                     newPath = compressedPath;
-                    return FileStatusEnum.OK;
+                    return FileStatusEnum.FileOk;
                 }
                 return FileStatusEnum.SizeError;
             }
@@ -1411,7 +1411,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
         // The Excel instance that CheckFile may have opened through ReadExcel is closed here,
         // before the long conversion and upload steps run.
         CloseExcel();
-            if (statue == FileStatusEnum.OK)
+            if (statue == FileStatusEnum.FileOk)
             {
                 // The flag is reset for each file so a success from an earlier file cannot mark
                 // this one as a stream file.
@@ -1425,7 +1425,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
                     FileUtils.Copy(newpath, tmpMidPath);
                     newpath = tmpMidPath;
                 }
-                if (status == FileStatusEnum.OK)
+                if (status == FileStatusEnum.FileOk)
                 {
                     // _isCanel is set by StopHttp on another thread. It is checked before each
                     // long step so that a closed scene starts no new conversion or upload.
@@ -1493,7 +1493,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
                             case FileStatusEnum.TypeError:
                                 msg = LanguageFactory.GetStringByKey("GlobalLanguage_FileUp_TypeError");
                                 break;
-                            case FileStatusEnum.FileIsNull:
+                            case FileStatusEnum.NullFile:
                                 msg = LanguageFactory.GetStringByKey("GlobalLanguage_NullFile");
                                 break;
                             case FileStatusEnum.IsProtection:

@@ -350,11 +350,11 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 OrderMethod ordermethod;
                 if (SynResSubTabIndex == 0)
                 {
-                    ordermethod = new OrderMethod() { field = "heat", Method = MelroRex.LaunchUtils.EnumUtils.EnumToString(OrderMethod.MethodEnum.DESC) };
+                    ordermethod = new OrderMethod() { field = "heat", Method = MelroRex.LaunchUtils.EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc) };
                 }
                 else
                 {
-                    ordermethod = new OrderMethod() { field = "lastUpdatetime", Method = MelroRex.LaunchUtils.EnumUtils.EnumToString(OrderMethod.MethodEnum.DESC) };
+                    ordermethod = new OrderMethod() { field = "lastUpdatetime", Method = MelroRex.LaunchUtils.EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc) };
                 }
                 orders = new List<OrderMethod>() { ordermethod };
             }
@@ -488,7 +488,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 lessonId = ContextService.AddInDataCtx.CurrentLessonPackage.lessonPackageId,
                 operationType = "4",
                 pagination = new Pagination() { numPerPage = pageSize, pageNo = pageIndex.ToString() },
-                resourceType = MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceType.COURSEWARE),
+                resourceType = MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceType.Courseware),
                 requestType = "1",
                 userid =
                     ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount
@@ -845,7 +845,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 for (var i = resp.resourceList.Count - 1; i > -1; i--)
                 {
                     var resource = resp.resourceList[i];
-                    if (resource.isDownloaded == MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.DOWNLOADED))//已经下载
+                    if (resource.isDownloaded == MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.Downed))//已经下载
                     {
                         // The displayed status is updated only for items found in
                         // ResourceForTeachList. The item is removed from the pending list either
@@ -853,7 +853,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                         var findResult = ResourceForTeachList.FirstOrDefault(o => o.resourceId == resource.resourcesId);
                         if (findResult != null)
                         {
-                            findResult.isDownloaded = MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.DOWNLOADED);
+                            findResult.isDownloaded = MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.Downed);
                         }
                         _downLoadResourceList.Remove(findResult);//找出当前请求的资源并删除
                     }

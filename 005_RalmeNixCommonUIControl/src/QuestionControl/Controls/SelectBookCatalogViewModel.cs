@@ -273,8 +273,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 
 				_req.searchConditionList.Add(new SearchCondition
 				{
-					key = GetAllBookListReq.SearchKeyEnum.SUBJECT.EnumToString(),
-					@operator = SearchCondition.OperatorEnum.EQ.EnumToString(),
+					key = GetAllBookListReq.SearchKeyEnum.SubjectId.EnumToString(),
+					@operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
 					value = (string)CurSelSubject.Value
 				});
 			}
@@ -283,8 +283,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 
 				_req.searchConditionList.Add(new SearchCondition
 				{
-					key = GetAllBookListReq.SearchKeyEnum.GRADE.EnumToString(),
-					@operator = SearchCondition.OperatorEnum.EQ.EnumToString(),
+					key = GetAllBookListReq.SearchKeyEnum.GradeId.EnumToString(),
+					@operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
 					value = (string)CurSelGrade.Value
 				});
 			}
@@ -293,8 +293,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 
 				_req.searchConditionList.Add(new SearchCondition
 				{
-					key = GetAllBookListReq.SearchKeyEnum.TERM.EnumToString(),
-					@operator = SearchCondition.OperatorEnum.EQ.EnumToString(),
+					key = GetAllBookListReq.SearchKeyEnum.TermId.EnumToString(),
+					@operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
 					value = (string)CurSelTerm.Value
 				});
 			}
@@ -304,8 +304,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 				// Edition is the only filter sent with the IN operator. The others use EQ.
 				_req.searchConditionList.Add(new SearchCondition
 				{
-					key = GetAllBookListReq.SearchKeyEnum.EDITOR.EnumToString(),
-					@operator = SearchCondition.OperatorEnum.IN.EnumToString(),
+					key = GetAllBookListReq.SearchKeyEnum.EditionId.EnumToString(),
+					@operator = SearchCondition.OperatorEnum.In.EnumToString(),
 					value = CurSelEdition
 				});
 			}
@@ -371,8 +371,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 
 				_req.searchConditionList.Add(new SearchCondition
 				{
-					key = GetAllBookListReq.SearchKeyEnum.SUBJECT.EnumToString(),
-					@operator = SearchCondition.OperatorEnum.EQ.EnumToString(),
+					key = GetAllBookListReq.SearchKeyEnum.SubjectId.EnumToString(),
+					@operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
 					value = (string)CurSelSubject.Value
 				});
 			}
@@ -381,8 +381,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 
 				_req.searchConditionList.Add(new SearchCondition
 				{
-					key = GetAllBookListReq.SearchKeyEnum.GRADE.EnumToString(),
-					@operator = SearchCondition.OperatorEnum.EQ.EnumToString(),
+					key = GetAllBookListReq.SearchKeyEnum.GradeId.EnumToString(),
+					@operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
 					value = (string)CurSelGrade.Value
 				});
 			}
@@ -391,8 +391,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 
 				_req.searchConditionList.Add(new SearchCondition
 				{
-					key = GetAllBookListReq.SearchKeyEnum.TERM.EnumToString(),
-					@operator = SearchCondition.OperatorEnum.EQ.EnumToString(),
+					key = GetAllBookListReq.SearchKeyEnum.TermId.EnumToString(),
+					@operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
 					value = (string)CurSelTerm.Value
 				});
 			}
@@ -401,8 +401,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 
 				_req.searchConditionList.Add(new SearchCondition
 				{
-					key = GetAllBookListReq.SearchKeyEnum.EDITOR.EnumToString(),
-					@operator = SearchCondition.OperatorEnum.IN.EnumToString(),
+					key = GetAllBookListReq.SearchKeyEnum.EditionId.EnumToString(),
+					@operator = SearchCondition.OperatorEnum.In.EnumToString(),
 					value = CurSelEdition
 				});
 			}

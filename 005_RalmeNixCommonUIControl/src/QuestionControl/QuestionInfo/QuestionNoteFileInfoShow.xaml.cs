@@ -14,6 +14,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.ResourceOperate.downloadCloud;
+using NoteFileList = RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;

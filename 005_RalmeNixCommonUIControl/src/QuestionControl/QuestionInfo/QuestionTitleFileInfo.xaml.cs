@@ -16,6 +16,7 @@ using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.ResourceOperate.downloadCloud;
+using Filelist = RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using AddinService.Interface.BusinessFramework;

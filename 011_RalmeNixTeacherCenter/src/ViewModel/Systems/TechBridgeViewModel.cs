@@ -457,7 +457,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.Systems
                 {
                     new JsonModel.Public.SearchCondition()
                     {
-                        @operator = EnumUtils.EnumToString(JsonModel.Public.SearchCondition.OperatorEnum.EQUAL),
+                        @operator = EnumUtils.EnumToString(JsonModel.Public.SearchCondition.OperatorEnum.Equal),
                         key = "scheduleId",
                         value = scheduleId,
                     },
@@ -469,7 +469,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.Systems
                         // Sorted newest first by createdate, so index 0 is the most recently
                         // created record for this schedule.
                         field = "createdate",
-                        Method = EnumUtils.EnumToString(JsonModel.Public.OrderMethod.MethodEnum.DESC)
+                        Method = EnumUtils.EnumToString(JsonModel.Public.OrderMethod.MethodEnum.Desc)
                     }
                 }
             };

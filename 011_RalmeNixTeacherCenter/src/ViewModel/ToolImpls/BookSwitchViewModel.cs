@@ -434,9 +434,9 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             {
                 requestParam.searchConditionList.Add(new SearchCondition()
                 {
-                    key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.subjectId),
+                    key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.SubjectId),
                     value = subject,
-                    @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.IN)
+                    @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In)
                 });
             }
 
@@ -444,9 +444,9 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             {
                 requestParam.searchConditionList.Add(new SearchCondition()
                 {
-                    key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.gradeId),
+                    key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.GradeId),
                     value = gradeId,
-                    @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.IN)
+                    @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In)
                 });
             }
 
@@ -454,9 +454,9 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             {
                 requestParam.searchConditionList.Add(new SearchCondition()
                 {
-                    key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.termId),
+                    key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.TermId),
                     value = terms,
-                    @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.IN)
+                    @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In)
                 });
             }
 
@@ -469,7 +469,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                     requestParam.searchConditionList.Add(new SearchCondition()
                     {
                         key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.schoolNumber),
-                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.EQUAL_TO),
+                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal),
                         value = TeacherCenterBootstrapper.TeacherContext.CurrentLoginUser.UserInfo.userAccount,
                     });
                 }
@@ -478,7 +478,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                     requestParam.searchConditionList.Add(new SearchCondition()
                     {
                         key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.dataScope),
-                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.EQUAL_TO),
+                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal),
                         value = "9",
                     });
 
@@ -498,8 +498,8 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             {
                 requestParam.searchConditionList.Add(new SearchCondition()
                 {
-                    key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.bookName),
-                    @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.LIKE),
+                    key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.BookName),
+                    @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.FuzzyMatch),
                     value = string.IsNullOrEmpty(searchBookName) ? null : searchBookName.Trim(),
                 });
             }
@@ -727,7 +727,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             requestParam.searchConditionList.Add(new SearchCondition()
             {
                 key = EnumUtils.EnumToString(GetAllBookListReq.SearchKeyEnum.userAccount),
-                @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.LIKE),
+                @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.FuzzyMatch),
                 value = string.IsNullOrEmpty(bindBookId) ? null : bindBookId.Trim(),
             });
 

@@ -846,7 +846,7 @@ namespace AddinService.Model.Paper
                             // Despite the property name, this list keeps students whose hasSubmit
                             // equals BooleanEnum.Yes.
                             if (user.userId == student.userId && user.hasSubmit ==
-                                EnumUtils.EnumToString(BooleanEnum.Yes))
+                                EnumUtils.EnumToString(BooleanEnum.True))
                             {
                                 user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStduentAnswerTemplateStatus(typeLevel);
                                 model.StudentList.Add(user);
@@ -892,7 +892,7 @@ namespace AddinService.Model.Paper
                             // Unmarked means hasSubmit equals BooleanEnum.No and there is no
                             // result yet. No template status is set for these students.
                             if (user.userId == student.userId && user.hasSubmit ==
-                                EnumUtils.EnumToString(BooleanEnum.No) && string.IsNullOrEmpty(user.result))
+                                EnumUtils.EnumToString(BooleanEnum.False) && string.IsNullOrEmpty(user.result))
                             {
                                 model.StudentList.Add(user);
                             }
@@ -941,8 +941,8 @@ namespace AddinService.Model.Paper
                             {
                                 // Both Error and FalseAnswer results count as wrong, the same test
                                 // as IsWrongAnswer.
-                                if (user.result == EnumUtils.EnumToString(ResultEnum.Error) ||
-                                    user.result == EnumUtils.EnumToString(ResultEnum.FalseAnswer))
+                                if (user.result == EnumUtils.EnumToString(ResultEnum.Wrong) ||
+                                    user.result == EnumUtils.EnumToString(ResultEnum.Wrong))
                                 {
                                     user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStduentAnswerTemplateStatus(typeLevel);
                                     model.StudentList.Add(user);
@@ -969,7 +969,7 @@ namespace AddinService.Model.Paper
         /// </summary>
         private bool IsWrongAnswer(UserAnswerInfo userAnswerInfo)
         {
-            return userAnswerInfo.result == EnumUtils.EnumToString(ResultEnum.Error) || userAnswerInfo.result == EnumUtils.EnumToString(ResultEnum.FalseAnswer);
+            return userAnswerInfo.result == EnumUtils.EnumToString(ResultEnum.Wrong) || userAnswerInfo.result == EnumUtils.EnumToString(ResultEnum.Wrong);
         }
 
         /// <summary>
@@ -1103,7 +1103,7 @@ namespace AddinService.Model.Paper
             int iTotal = rsp.errorNum + rsp.rightNum + rsp.unApproved + rsp.unsubmitNum;
 
             //其他的作为最后一项
-            var otherError = rsp.errorAnswerList.FirstOrDefault(o => o.isMultiple == EnumUtils.EnumToString(BooleanEnum.No));
+            var otherError = rsp.errorAnswerList.FirstOrDefault(o => o.isMultiple == EnumUtils.EnumToString(BooleanEnum.False));
             if (otherError != null)
             {
                 // Remove and then Add change rsp.errorAnswerList in place. Later readers of the
@@ -1120,7 +1120,7 @@ namespace AddinService.Model.Paper
                 {
                     // Only users whose hasSubmit equals BooleanEnum.No are grouped here. Everyone
                     // else is skipped before the wrong-answer test.
-                    if (user.hasSubmit != EnumUtils.EnumToString(BooleanEnum.No))
+                    if (user.hasSubmit != EnumUtils.EnumToString(BooleanEnum.False))
                     {
                         continue;
                     }
@@ -1142,7 +1142,7 @@ namespace AddinService.Model.Paper
                 // shorter than errorAnswerList.
                 if (CollectionUtils.IsNotEmpty(students))
                 {
-                    bool isOther = Equals(item.isMultiple, EnumUtils.EnumToString(BooleanEnum.No));
+                    bool isOther = Equals(item.isMultiple, EnumUtils.EnumToString(BooleanEnum.False));
                     groupInfoList.Add(new GroupInfoModel
                     {
                         GroupName = GetWrongGroupName(item, typeLevel, isOther, rsp.question.rowlable.ToInt() - 1),

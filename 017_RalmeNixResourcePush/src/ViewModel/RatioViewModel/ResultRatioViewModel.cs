@@ -967,7 +967,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                     new SearchCondition
                     {
                         key = "pushId",
-                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.EQUAL),
+                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal),
                         value = taskInfo.pushId
                     }
                 },

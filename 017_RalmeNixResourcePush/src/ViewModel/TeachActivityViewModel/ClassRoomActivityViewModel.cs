@@ -84,7 +84,7 @@ namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
         public new void GetLearningBeforeList()
         {
             // The false flag is passed the same way in every subclass here.
-            GetTeachActivityList(EnumUtils.EnumToString(JsonModel.ResourceOperate.getTeachingActivityList.ActivityEnum.课堂活动), false);
+            GetTeachActivityList(EnumUtils.EnumToString(JsonModel.ResourceOperate.getTeachingActivityList.ActivityEnum.ClassRoom), false);
         }
     }
 }

@@ -83,7 +83,7 @@ namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
         public new void GetLearningBeforeList()
         {
             // Loads the homework activity type, despite the method name.
-            GetTeachActivityList(EnumUtils.EnumToString(JsonModel.ResourceOperate.getTeachingActivityList.ActivityEnum.作业), false);
+            GetTeachActivityList(EnumUtils.EnumToString(JsonModel.ResourceOperate.getTeachingActivityList.ActivityEnum.HomeWork), false);
         }
     }
 }

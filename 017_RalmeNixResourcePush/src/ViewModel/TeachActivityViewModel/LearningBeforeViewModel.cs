@@ -94,7 +94,7 @@ namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
         /// </summary>
         public new void GetLearningBeforeList()
         {
-            GetTeachActivityList(EnumUtils.EnumToString(ActivityEnum.课前学习),false);
+            GetTeachActivityList(EnumUtils.EnumToString(ActivityEnum.BeforeLeaning),false);
         }
     }
 }

@@ -120,7 +120,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache
                     new Md5FileCacheUtils().CacheFile(req, resp);
                     new NoneMd5FileCacheUtils().CacheFiles(req, resp);
                     // StorageCatlog operations stay local and are never queued for upload.
-                    if (portalInfo.ResoureType != InterfaceResoureType.StorageCatlog)
+                    if (portalInfo.ResoureType != InterfaceResoureType.StorageCatlogList)
                     {
                         SyncTask syncTask = BusinessUtils.GetBusinessQueue(req, resp, context);
                         SubmitService.Instance.Enqueue(syncTask);

@@ -50,7 +50,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 			string subContentType = null;
 			string resourceFormat = null;
 			string resourceName = null;
-			if (portalAttribute.CacheType == CacheType.Resource)
+			if (portalAttribute.CacheType == CacheType.ResourceCache)
 			{
 				ResourceCache resourceCache = new ResourceCache();
 				IResourceKey resourceKey = resourceCache.GetResourceCaches<TReq, TResp>(req);

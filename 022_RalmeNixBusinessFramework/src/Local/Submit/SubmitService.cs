@@ -340,7 +340,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 
 			var portalInfo = BusinessCore.ReqTypes[reqType];
 			var checkSyncFile = true;
-			if (portalInfo.CacheType == CacheType.Resource)
+			if (portalInfo.CacheType == CacheType.ResourceCache)
 			{
 				UpdateReferenceResource(business);
 				// If a resource this request depends on has already failed permanently, the
@@ -504,7 +504,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 			// 同步成功后更新资源id
 			var reqType = Type.GetType(business.ReqModeType);
 			if (reqType != null &&
-				BusinessCore.ReqTypes[reqType].CacheType == CacheType.Resource)
+				BusinessCore.ReqTypes[reqType].CacheType == CacheType.ResourceCache)
 			{
 				SyncListService.MarkSynced(business);
 				UpdateResource(business, resp);
@@ -550,7 +550,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 					}
 					continue;
 				}
-				if (portalInfo.OperateType != ResourceOperateType.DELETE)
+				if (portalInfo.OperateType != ResourceOperateType.Delete)
 				{
 					// The new id and code are read at the same index as the local id. This assumes
 					// the server returns one entry per BeforeSyncId in the same order.

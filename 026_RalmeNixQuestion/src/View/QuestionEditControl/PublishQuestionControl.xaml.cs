@@ -231,7 +231,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
                 {
                     // A new question also rebuilds the sort order and the property panel; an
                     // edited question keeps its stored order and only refreshes the type level.
-                    if (PublishQuestionVm.QsType == QuestionType.AddQuestion)
+                    if (PublishQuestionVm.QsType == QuestionType.add)
                     {
                         PublishQuestionVm.ChangeQuestionTypeLevel(isJuestChangeInfo: true, isUpdateSort: true);
                         PublishQuestionVm.SetPropertyInfo();
@@ -256,14 +256,14 @@ namespace RalmeNix.Question.View.QuestionEditControl
             // editor area empty until a type is picked.
             switch (PublishQuestionVm.QsType)
             {
-                case QuestionType.AddQuestion:
+                case QuestionType.add:
                     stkPanQuestionState.HorizontalAlignment = HorizontalAlignment.Right;
                     btnSubmitOrContinue.Visibility = Visibility.Visible;
                     txtQuestionType.Visibility = Visibility.Visible; //新增试题，需要显示题型的状态
                     SetDefaultQuestion();
                     break;
 
-                case QuestionType.EditQuestion:
+                case QuestionType.edit:
                     btnSubmitOrContinue.Visibility = Visibility.Collapsed; // 编辑试题，不显示“存并继续”的按钮
 
                     if (!IsPaperQuestionModify)
@@ -368,17 +368,17 @@ namespace RalmeNix.Question.View.QuestionEditControl
             TypeInfo typeInfo = null;
             switch (PublishQuestionVm.QsType)
             {
-                case QuestionType.AddQuestion:
+                case QuestionType.add:
                     typeInfo = this.AddTypeInfo;
                     lblQuestionId.Content = "";
                     lblQuestionVersion.Content = "";
                     break;
 
-                case QuestionType.EditQuestion:
+                case QuestionType.edit:
                     typeInfo = this.AddTypeInfo;
                     break;
 
-                case QuestionType.ImportQuestion:
+                case QuestionType.import:
                     typeInfo = AddTypeInfo;
                     break;
             }
@@ -480,12 +480,12 @@ namespace RalmeNix.Question.View.QuestionEditControl
             BdBtnCtrl.Visibility = Visibility.Visible;
             switch (PublishQuestionVm.QsType)
             {
-                case QuestionType.AddQuestion:
+                case QuestionType.add:
                     SetButtonEnabled(true);
                     SetStatus("-1", LanguageFactory.LanguageKeys.msg_AddQuestion);
                     break;
 
-                case QuestionType.EditQuestion:
+                case QuestionType.edit:
                     lblQuestionId.Visibility = Visibility.Visible;
                     lblQuestionVersion.Visibility = Visibility.Visible;
                     SetButtonEnabled(true);
@@ -979,7 +979,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
                 {
                     // A normal save closes through the parent only when adding. Saving an edited
                     // question leaves the screen as it is.
-                    if (PublishQuestionVm.QsType == QuestionType.AddQuestion)
+                    if (PublishQuestionVm.QsType == QuestionType.add)
                     {
                         var editQuestion = VisualTreeUtils.GetParentObject<QuestionEdit>(this);
                         if (editQuestion != null)

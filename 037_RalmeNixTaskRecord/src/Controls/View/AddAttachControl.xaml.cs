@@ -296,7 +296,7 @@ namespace RalmeNix.TaskRecord.Controls.View
                                     return;
                                 }
                                 resourceInfo.format = contentInfo.format;
-                                if (StreamFileEnum.IsStreamFile.EnumToString().Equals(contentInfo.isStreamFile))
+                                if (StreamFileEnum.Stream.EnumToString().Equals(contentInfo.isStreamFile))
                                 {
                                     resourceInfo.relativePath = contentInfo.localPath;
                                 }

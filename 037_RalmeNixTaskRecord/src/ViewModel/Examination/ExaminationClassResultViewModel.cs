@@ -247,8 +247,8 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
         /// </summary>
         private void StuResultClickCommand_Execute(GroupStudent student)
         {
-            if (student.status != EnumUtils.EnumToString(ParticipateStatus.未交卷)
-                &&student.status != EnumUtils.EnumToString(ParticipateStatus.已交卷)
+            if (student.status != EnumUtils.EnumToString(ParticipateStatus.NotReply)
+                &&student.status != EnumUtils.EnumToString(ParticipateStatus.Replyed)
                 )
             {
                 MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TaskRecord_StudentNotAnswer,
@@ -546,8 +546,8 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                             {
                                 // Students whose status is neither of these two are skipped,
                                 // matching the counting rule in InitAnsweredNum.
-                                if (pStudent.status != EnumUtils.EnumToString(ParticipateStatus.未交卷)
-                                    && pStudent.status != EnumUtils.EnumToString(ParticipateStatus.已交卷))
+                                if (pStudent.status != EnumUtils.EnumToString(ParticipateStatus.NotReply)
+                                    && pStudent.status != EnumUtils.EnumToString(ParticipateStatus.Replyed))
                                 {
                                     continue;
                                 }
@@ -736,7 +736,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             {
                 return false;
             }
-            return (Equals(PaperResult.status, EnumUtils.EnumToString(PapperExerciseStatus.未结束)));
+            return (Equals(PaperResult.status, EnumUtils.EnumToString(PapperExerciseStatus.Exercising)));
         }
         /// <summary>
         /// When auto refresh is off or the exam is no longer running, no request is made but the
@@ -776,8 +776,8 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                 {
                     if (selectedStudentsId.Any(o => Equals(o, student.studentId)) )
                     {
-                        if (student.status == EnumUtils.EnumToString(ParticipateStatus.已交卷)
-                            || student.status == EnumUtils.EnumToString(ParticipateStatus.未交卷)
+                        if (student.status == EnumUtils.EnumToString(ParticipateStatus.Replyed)
+                            || student.status == EnumUtils.EnumToString(ParticipateStatus.NotReply)
                             )
                         {
                             student.IsVisibility = Visibility.Visible;
@@ -807,7 +807,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                     {
                         if (bOnlyReplyed)
                         {
-                            if (student.status == EnumUtils.EnumToString(ParticipateStatus.已交卷))
+                            if (student.status == EnumUtils.EnumToString(ParticipateStatus.Replyed))
                             {
                                 students.Add(student);
                             }
@@ -847,8 +847,8 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                     {
                         // Both of these statuses count as answered; every other status counts as
                         // not answered and goes to the unsubmitted list.
-                        if (student.status == EnumUtils.EnumToString(ParticipateStatus.已交卷)
-                            || student.status == EnumUtils.EnumToString(ParticipateStatus.未交卷)
+                        if (student.status == EnumUtils.EnumToString(ParticipateStatus.Replyed)
+                            || student.status == EnumUtils.EnumToString(ParticipateStatus.NotReply)
                             )
                         {
                             answeredNum++;

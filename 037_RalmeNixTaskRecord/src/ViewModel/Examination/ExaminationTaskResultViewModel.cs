@@ -353,7 +353,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
         {
             // The current TaskAuthority value is read when the command runs, not when the command
             // is built.
-            get { return _taskAuthorityCommand ?? (_taskAuthorityCommand = new RelayCommand(() => ModifyTaskAuthority(SetSubTaskPropertyType.Evaluate.EnumToString(), TaskAuthority), CanTaskAuthorityCommand_Execute)); }
+            get { return _taskAuthorityCommand ?? (_taskAuthorityCommand = new RelayCommand(() => ModifyTaskAuthority(SetSubTaskPropertyType.Mutural.EnumToString(), TaskAuthority), CanTaskAuthorityCommand_Execute)); }
         }
 
         private bool CanTaskAuthorityCommand_Execute()
@@ -365,7 +365,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
 
         public ICommand TaskRepeatCommand
         {
-            get { return _taskRepeatCommand ?? (_taskRepeatCommand = new RelayCommand(() => ModifyTaskAuthority(SetSubTaskPropertyType.Resubmit.EnumToString(), TaskRepeat), CanTaskRepeatCommand_Execute)); }
+            get { return _taskRepeatCommand ?? (_taskRepeatCommand = new RelayCommand(() => ModifyTaskAuthority(SetSubTaskPropertyType.RepeatAnswer.EnumToString(), TaskRepeat), CanTaskRepeatCommand_Execute)); }
         }
 
         private bool CanTaskRepeatCommand_Execute()
@@ -470,7 +470,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             SetSubTaskPropertyReq setSubTaskPropertyReq = new SetSubTaskPropertyReq
             {
                 classId = _classId,
-                type = SetSubTaskPropertyType.Closed.EnumToString(),
+                type = SetSubTaskPropertyType.End.EnumToString(),
                 isAllow = BooleanEnum.True.EnumToString(),
                 subCourseTaskId = _teachChildTask.TaskId,
             };

@@ -325,7 +325,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
                     //旧版
                     sourceType = "1";
                 }
-                else if (Equals(type, RecordTypeEnum.Homewrok.EnumToString()))
+                else if (Equals(type, RecordTypeEnum.HOMEWROK.EnumToString()))
                 {
                     //作业
                     sourceType = "3";
@@ -461,7 +461,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
             {
                 req.type = "1";//旧版
             }
-            else if (Equals(RecordTypeEnum.Homewrok.EnumToString(), staticParam.SourceType))
+            else if (Equals(RecordTypeEnum.HOMEWROK.EnumToString(), staticParam.SourceType))
             {
                 req.type = "3"; //作业
             }

@@ -77,7 +77,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 {
                     if (
                         !Equals(groupStudent.status,
-                            EnumUtils.EnumToString(ParticipateStatus.NOT_ANSWER)))
+                            EnumUtils.EnumToString(ParticipateStatus.NotReply)))
                     {
                         groupStudent.SelectStudentVisibility = isComparisonAnswer ? Visibility.Visible : Visibility.Collapsed;
                         var levels = resp.paperLevelList.Count;

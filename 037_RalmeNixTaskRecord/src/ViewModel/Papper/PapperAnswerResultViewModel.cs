@@ -79,7 +79,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
 
         #region 成员变量
         public ResourceInfo _currResourceInfo;
-        private readonly string _constExercising = PapperExerciseStatus.IN_ANSWERING.EnumToString();
+        private readonly string _constExercising = PapperExerciseStatus.Exercising.EnumToString();
         private Visibility _examCenterHide = Visibility.Collapsed;
         private Visibility _autoGroupResultHide = Visibility.Collapsed;
         private Visibility _loadingVisiable = Visibility.Collapsed;
@@ -1645,7 +1645,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         private void EndCurrentExercise()
         {
             // Only a paper still in answering can be ended.
-            if ((_record == null) || PaperResult.status != PapperExerciseStatus.IN_ANSWERING.EnumToString())
+            if ((_record == null) || PaperResult.status != PapperExerciseStatus.Exercising.EnumToString())
             {
                 return;
             }
@@ -1698,8 +1698,8 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 {
                     // The view status and the shared record are both marked finished, so lists
                     // built from the record see the change.
-                    Status = PapperExerciseStatus.FINISHED.EnumToString();
-                    _record.status = PapperExerciseStatus.FINISHED.EnumToString();
+                    Status = PapperExerciseStatus.Ended.EnumToString();
+                    _record.status = PapperExerciseStatus.Ended.EnumToString();
                     RepublishVisibility = Visibility.Collapsed;
 
                     // 取消倒计时显示
@@ -1980,7 +1980,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             // and the IsRefreshing setter starts it.
             if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach
                 && PaperResult != null
-                && PaperResult.status == PapperExerciseStatus.IN_ANSWERING.EnumToString())
+                && PaperResult.status == PapperExerciseStatus.Exercising.EnumToString())
             {
                 _refreshResultsTimer = new Timer()
                 {

@@ -57,7 +57,7 @@ namespace RalmeNix.PrepareCenter.View.PreLessonView
             // Sets the default share range, which FactorStudyChanged later replaces with the
             // user's choice. It is "2" for users outside a school whose parent org is not a
             // district, and "9" otherwise.
-            if (!userInfo.isParentOrgTypeDistrict && !userInfo.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.SCHOOL)))
+            if (!userInfo.isParentOrgTypeDistrict && !userInfo.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.School)))
             {
                 studyFactorChangedArgs.ShareRangeList.Add("2");
                 this._createPackageViewMode.shareRange = "2";

@@ -144,7 +144,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PopUpMsg
             getMessageReq.orgId = loginInfo.orgId;
             OrderMethod orderMethd = new OrderMethod();
             orderMethd.field = "createtime";
-            orderMethd.Method = EnumUtils.EnumToString(OrderMethod.MethodEnum.DESC);
+            orderMethd.Method = EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc);
             getMessageReq.orderMethodList = new List<OrderMethod>();
             getMessageReq.orderMethodList.Add(orderMethd);
             getMessageReq.pagination = new Pagination {

@@ -389,7 +389,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         {
             var question = new Question();
             question.title = node.Content;
-            question.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Choice);
+            question.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.SingleChoice);
             question.typelevelname = LanguageKeys.GlobalLanguage_Option;
             var contents =
                 node.Children.Where(node1 => !Node.CheckAnswerOrAnalysis(node1.IndexType));
@@ -444,7 +444,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                 // More than one kept index turns the question into a multiple-choice question.
                 if (strAnswerNumbers.Split(',').Length > 1)
                 {
-                    question.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.ChoiceMore);
+                    question.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice);
                     question.typelevelname = LanguageKeys.GlobalLanguage_Option;
                 }
             }
@@ -536,7 +536,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
             // node, which is read through node.Parent.
             if (blankCount == 1 && UnHeaderLineJudge._trueFalseDict.IsContainKeyWord(node.Parent.Content))
             {
-                question.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Judge);
+                question.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.TrueFalse);
                 question.typelevelname = LanguageKeys.GlobalLanguage_JudgeQuestion;
                 var item1 =new Itemlist
                                {
@@ -584,7 +584,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                 var answer = node.Content;
                 // Only single-choice questions get letter-to-index conversion, using the same
                 // range rule as BuildChoice. Other types keep the raw text.
-                if (question.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.Choice))
+                if (question.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.SingleChoice))
                 {
                     var answerNumbers = GetAnswers(node.Content);
                     answer = "";

@@ -1563,7 +1563,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             try
             {
                 //填空题
-                if (qs.typelevel != EnumUtils.EnumToString(QuestionLevelEnum.客观题) && qs.typelevel != EnumUtils.EnumToString(QuestionLevelEnum.填空题))
+                if (qs.typelevel != EnumUtils.EnumToString(QuestionLevelEnum.客观题) && qs.typelevel != EnumUtils.EnumToString(QuestionLevelEnum.FillBlank))
                 {
                     return;
                 }

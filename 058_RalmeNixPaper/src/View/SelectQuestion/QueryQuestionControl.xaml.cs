@@ -128,7 +128,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             else
             {
                 getRedirectStreamMediaReq.fileType =
-                    EnumUtils.EnumToString(GetRedirectStreamMediaReq.RedirectFileTypeEnum.Path);
+                    EnumUtils.EnumToString(GetRedirectStreamMediaReq.RedirectFileTypeEnum.FILEPATH);
             }
 
             GetRedirectStreamMediaResp getRedirectStreamMediaResp;

@@ -1355,12 +1355,12 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
                 for (int i = resp.resourceList.Count - 1; i > -1; i--)
                 {
                     var resource = resp.resourceList[i];
-                    if (resource.isDownloaded == EnumUtils.EnumToString(ResourceDownEnum.DownloadSucceed))
+                    if (resource.isDownloaded == EnumUtils.EnumToString(ResourceDownEnum.Downed))
                     {
                         var addResource = HomeWorkList.FirstOrDefault(o => o.resourcesId == resource.resourcesId);
                         if (addResource != null)
                         {
-                            addResource.isDownloaded = EnumUtils.EnumToString(ResourceDownEnum.DownloadSucceed);
+                            addResource.isDownloaded = EnumUtils.EnumToString(ResourceDownEnum.Downed);
                         }
                         // This runs even when the resource is no longer in HomeWorkList; Remove
                         // with a null or absent item changes nothing in the collection.

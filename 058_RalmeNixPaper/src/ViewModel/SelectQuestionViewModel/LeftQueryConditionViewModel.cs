@@ -487,8 +487,8 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 req.searchConditionList.Add(
                     new JsonModel.Public.SearchCondition()
                     {
-                        key = JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.subjectId.EnumToString(),
-                        @operator = JsonModel.Public.SearchCondition.OperatorEnum.eq.EnumToString(),
+                        key = JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.SubjectId.EnumToString(),
+                        @operator = JsonModel.Public.SearchCondition.OperatorEnum.Equal.EnumToString(),
                         value = subjectId
                     }
                     );
@@ -498,8 +498,8 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 req.searchConditionList.Add(
                     new JsonModel.Public.SearchCondition()
                     {
-                        key = JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.gradeId.EnumToString(),
-                        @operator = JsonModel.Public.SearchCondition.OperatorEnum.eq.EnumToString(),
+                        key = JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.GradeId.EnumToString(),
+                        @operator = JsonModel.Public.SearchCondition.OperatorEnum.Equal.EnumToString(),
                         value = gradeId
                     });
             }
@@ -508,8 +508,8 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 req.searchConditionList.Add(
                     new JsonModel.Public.SearchCondition()
                     {
-                        key = JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.bookVersion.EnumToString(),
-                        @operator = JsonModel.Public.SearchCondition.OperatorEnum.like.EnumToString(),
+                        key = JsonModel.Book.GetAllBookList.GetAllBookListReq.SearchKeyEnum.EditionId.EnumToString(),
+                        @operator = JsonModel.Public.SearchCondition.OperatorEnum.FuzzyMatch.EnumToString(),
                         value = bookName
                     });
             }

@@ -1386,7 +1386,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                 key = JsonModel.Public.Enum.QuestionSearchKey.KnowledgeId.ToString().ToLower(),
                                 value = LeftQuesryConditionVm.KnowledgeId,
                                 @operator =
-                                    EnumUtils.EnumToString(JsonModel.Public.SearchCondition.OperatorEnum.EQ)
+                                    EnumUtils.EnumToString(JsonModel.Public.SearchCondition.OperatorEnum.Equal)
                             };
                         }
                         else
@@ -1395,7 +1395,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                             {
                                 key = JsonModel.Public.Enum.QuestionSearchKey.KnowledgeId.ToString().ToLower(),
                                 value = "0",
-                                @operator = EnumUtils.EnumToString(JsonModel.Public.SearchCondition.OperatorEnum.EQ)
+                                @operator = EnumUtils.EnumToString(JsonModel.Public.SearchCondition.OperatorEnum.Equal)
                             };
                         }
                         _questionBizObj.searchConditionList.Add(item);
@@ -1522,11 +1522,11 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             // overrides it by blanking recommend and setting errorQuestion to "1".
             if (IsSearchBoutique)
             {
-                Req.recommend = EnumUtils.EnumToString(JsonModel.Public.Enum.BooleanEnum.Yes);
+                Req.recommend = EnumUtils.EnumToString(JsonModel.Public.Enum.BooleanEnum.True);
             }
             else
             {
-                Req.recommend = EnumUtils.EnumToString(JsonModel.Public.Enum.BooleanEnum.No);
+                Req.recommend = EnumUtils.EnumToString(JsonModel.Public.Enum.BooleanEnum.False);
             }
             Req.errorQuestion = "";
             if (IsErrorQuestion)
@@ -1565,7 +1565,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                     {
                         key = JsonModel.Public.Enum.QuestionSearchKey.Degree.ToString().ToLower(),
                         value = degree,
-                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.INLIST)
+                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In)
                     });
                 }
             }
@@ -1588,7 +1588,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                     {
                         key = "shareRange",
                         value = shareRangeValue,
-                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.EQ)
+                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal)
                     });
                 }
                 else
@@ -1597,7 +1597,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                     {
                         key = "shareRange",
                         value = shareRangeValue,
-                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.INLIST)
+                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In)
                     });
                 }
             }
@@ -1615,7 +1615,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                         {
                             key = "paragraphId",
                             value = Section[0],
-                            @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.EQ)
+                            @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal)
                         });
                     }
 
@@ -1625,7 +1625,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                         {
                             key = "subjectId",
                             value = Subject[0],
-                            @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.EQ)
+                            @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal)
                         });
                     }
                     if (Grade != null && Grade.Count > 0 && Grade[0] != null)//加载试题集年级               
@@ -1634,7 +1634,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                         {
                             key = JsonModel.Public.Enum.QuestionSearchKey.Grade.ToString().ToLower(),//"grade",
                             value = Grade[0],
-                            @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.EQ)
+                            @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal)
                         });
                     }
                 }
@@ -1674,7 +1674,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                     {
                         key = "questionType",
                         value = questionType,
-                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.INLIST)
+                        @operator = EnumUtils.EnumToString(SearchCondition.OperatorEnum.In)
                     });
                 }
             }

@@ -1160,7 +1160,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                 {
                     key =
                         GetAllBookListReq.SearchKeyEnum.SubjectId.EnumToString(),
-                    @operator = SearchCondition.OperatorEnum.TheSameAs.EnumToString(),
+                    @operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
                     value = subjectId
                 });
             }
@@ -1170,7 +1170,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                 {
                     key =
                         GetAllBookListReq.SearchKeyEnum.GradeId.EnumToString(),
-                    @operator = SearchCondition.OperatorEnum.TheSameAs.EnumToString(),
+                    @operator = SearchCondition.OperatorEnum.Equal.EnumToString(),
                     value = gradeId
                 });
             }
@@ -1180,7 +1180,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                 {
                     key =
                         GetAllBookListReq.SearchKeyEnum.BookName.EnumToString(),
-                    @operator = SearchCondition.OperatorEnum.Contain.EnumToString(),
+                    @operator = SearchCondition.OperatorEnum.FuzzyMatch.EnumToString(),
                     value = bookName
                 });
             }

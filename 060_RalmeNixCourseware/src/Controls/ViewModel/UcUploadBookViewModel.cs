@@ -40,9 +40,9 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 // the default in SelectBookTypeList.
                 return _bookTypeList ?? (_bookTypeList = new ObservableCollection<getResourceList.resourceNum>()
                 {
-                 new RalmeNix.JsonModel.ResourceOperate.getResourceList.resourceNum(){resourceTypeName=LanguageFactory.GetStringByKey("GlobalLanguage_TextBook"),resourcetype=EnumUtils.EnumToString(BookTypeEnum.教材),IsChecked=true},
+                 new RalmeNix.JsonModel.ResourceOperate.getResourceList.resourceNum(){resourceTypeName=LanguageFactory.GetStringByKey("GlobalLanguage_TextBook"),resourcetype=EnumUtils.EnumToString(BookTypeEnum.TextBook),IsChecked=true},
                  new RalmeNix.JsonModel.ResourceOperate.getResourceList.resourceNum(){resourceTypeName=LanguageFactory.GetStringByKey("GlobalLanguage_ReferenceBook"),resourcetype=EnumUtils.EnumToString(BookTypeEnum.作业本)},
-                  new RalmeNix.JsonModel.ResourceOperate.getResourceList.resourceNum(){resourceTypeName=Language.LanguageFactory.LanguageKeys.CourseWare_OutsideReading,resourcetype=EnumUtils.EnumToString(BookTypeEnum.课外读物)},
+                  new RalmeNix.JsonModel.ResourceOperate.getResourceList.resourceNum(){resourceTypeName=Language.LanguageFactory.LanguageKeys.CourseWare_OutsideReading,resourcetype=EnumUtils.EnumToString(BookTypeEnum.OutsideReading)},
                 });
             }
             set
@@ -54,7 +54,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
 
         public ObservableCollection<string> SelectBookTypeList
         {
-            get { return _selectBookTypeList ?? (_selectBookTypeList = new ObservableCollection<string>() { EnumUtils.EnumToString(BookTypeEnum.教材) }); }
+            get { return _selectBookTypeList ?? (_selectBookTypeList = new ObservableCollection<string>() { EnumUtils.EnumToString(BookTypeEnum.TextBook) }); }
             set { _selectBookTypeList = value;
             RaisePropertyChanged("SelectBookTypeList");
             }

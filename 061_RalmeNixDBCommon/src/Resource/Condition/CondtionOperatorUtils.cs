@@ -21,27 +21,27 @@ namespace RalmeNix.DBCommon.Resource.Condition
                 return string.Empty;
             }
 
-            if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.Gt))
+            if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.Greater))
             {
                 return ">";
             }
-            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.Lt))
+            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.Less))
             {
                 return "<";
             }
-            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.Eq))
+            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.Equal))
             {
                 return "=";
             }
-            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.NotEq))
+            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.NotEqual))
             {
                 return "<>";
             }
-            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.GtOrEq))
+            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.GreaterEqual))
             {
                 return ">=";
             }
-            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.LtOrEq))
+            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.LessEqual))
             {
                 return "<=";
             }
@@ -49,7 +49,7 @@ namespace RalmeNix.DBCommon.Resource.Condition
             {
                 return "=";
             }
-            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.Like))
+            else if (@operator == EnumUtils.EnumToString(SearchCondition.OperatorEnum.FuzzyMatch))
             {
                 return "LIKE";
             }

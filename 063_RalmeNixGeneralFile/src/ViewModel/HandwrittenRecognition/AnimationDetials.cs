@@ -89,7 +89,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
                 foreach (var contentFile in getNewWordZHTMLUrlResp.content.fileList)
                 {
                     if (contentFile != null && //null代表没有访问本地文件的权限
-                        contentFile.type == JsonModel.Enum.FileTypeEnum.Resource.EnumToString())
+                        contentFile.type == JsonModel.Enum.FileTypeEnum.RealFile.EnumToString())
                     {
                         localContentFile = contentFile;
                         break;

@@ -1103,22 +1103,22 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             rangeList.Add(new ShareInfo()
             {
                 DictName = LanguageFactory.LanguageKeys.GlobalLanguage_Personal,
-                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.owner),
-                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.owner),
+                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
+                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
                 IsChecked = false
             });
             // School scope is offered unless the organisation is personal, and it is pre-checked
             // for school organisations.
             if (
-                !user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.personal)))
+                !user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.Personal)))
             {
                 rangeList.Add(new ShareInfo()
                 {
                     DictName = LanguageFactory.LanguageKeys.GlobalLanguage_School,
-                    DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.school),
-                    DictId = EnumUtils.EnumToString(AddResourceShareingEnum.school),
+                    DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.School),
+                    DictId = EnumUtils.EnumToString(AddResourceShareingEnum.School),
                     IsChecked =
-                        user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.school))
+                        user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.School))
                 });
             }
 
@@ -1132,9 +1132,9 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                     rangeList.Add(new ShareInfo()
                     {
                         DictName = LanguageFactory.LanguageKeys.GlobalLanguage_District,
-                        DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.district),
-                        DictId = EnumUtils.EnumToString(AddResourceShareingEnum.district),
-                        IsChecked = user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.personal))
+                        DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.District),
+                        DictId = EnumUtils.EnumToString(AddResourceShareingEnum.District),
+                        IsChecked = user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.Personal))
                     });
                 }
             }

@@ -28,20 +28,20 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
         {
             switch (portalInfo.CacheType)
             {
-                case CacheType.User:
+                case CacheType.UserCache:
                     return new UserCache();
 
-                case CacheType.Server:
+                case CacheType.ServerCache:
                     return new ServerCache();
 
-                case CacheType.Resource:
+                case CacheType.ResourceCache:
                     // The more specific resource types are checked before the generic
                     // ResourceCache fallback. A new subtype must be added above the last return.
-                    if (portalInfo.ResoureType == InterfaceResoureType.BookHot)
+                    if (portalInfo.ResoureType == InterfaceResoureType.BookHotList)
                     {
                         return new BookHotCache();
                     }
-                    if (portalInfo.ResoureType == InterfaceResoureType.StorageCatlog)
+                    if (portalInfo.ResoureType == InterfaceResoureType.StorageCatlogList)
                     {
                         return new StorageCatlogCache();
                     }
@@ -57,7 +57,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
 
                 // SearchList has no case here, so its replies are never written, although
                 // GetCacheProvider can read them.
-                case CacheType.UserLogid:
+                case CacheType.UserLogidCache:
                     return new UserLogidCache();
 
                 default:
@@ -88,15 +88,15 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             }
             switch (portalInfo.CacheType)
             {
-                case CacheType.User:
+                case CacheType.UserCache:
                     return new UserCache();
 
-                case CacheType.Server:
+                case CacheType.ServerCache:
                     return new ServerCache();
 
-                case CacheType.Resource:
+                case CacheType.ResourceCache:
                     return new ResourceCache();
-                case CacheType.UserLogid:
+                case CacheType.UserLogidCache:
                     return new UserLogidCache();
                 case CacheType.SearchList:
                     return new SearchList();
@@ -120,8 +120,8 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             // and GetCache then reports a miss.
             switch (portalInfo.CacheType)
             {
-                case CacheType.Resource:
-                    if (portalInfo.ResoureType == InterfaceResoureType.StorageCatlog)
+                case CacheType.ResourceCache:
+                    if (portalInfo.ResoureType == InterfaceResoureType.StorageCatlogList)
                     {
                         return new StorageCatlogCache();
                     }
@@ -130,7 +130,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         return new PaperCache();
                     }
                     return new ResourceCache();
-                case CacheType.User:
+                case CacheType.UserCache:
                     return new UserCache();
             }
             return null;

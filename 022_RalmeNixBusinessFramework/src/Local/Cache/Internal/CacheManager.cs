@@ -334,11 +334,11 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
         /// <returns></returns>
         private bool IsContainRealFile(ManagedCacheType managedCacheType)
         {
-            if (managedCacheType == ManagedCacheType.PrepareNote ||
-                managedCacheType == ManagedCacheType.Picture ||
-                managedCacheType == ManagedCacheType.Audio ||
-                managedCacheType == ManagedCacheType.Video ||
-                managedCacheType == ManagedCacheType.Document ||
+            if (managedCacheType == ManagedCacheType.PrepareLog ||
+                managedCacheType == ManagedCacheType.Image ||
+                managedCacheType == ManagedCacheType.AudioVideo ||
+                managedCacheType == ManagedCacheType.AudioVideo ||
+                managedCacheType == ManagedCacheType.Text ||
                 managedCacheType == ManagedCacheType.TeachingMaterialDIYData ||
                 managedCacheType == ManagedCacheType.StorageCatlogResource)
             {
@@ -391,7 +391,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
         /// <returns></returns>
         private long GetAccessResourceSizeByByte(string userAccount, List<ResourcePrimaryKey> resourcePrimaryKeys, ManagedCacheType managedCacheType)
         {
-            if (managedCacheType == ManagedCacheType.PrepareNote)
+            if (managedCacheType == ManagedCacheType.PrepareLog)
             {
                 return GetPrepareLogResourceSizeByByte(userAccount, resourcePrimaryKeys);
             }

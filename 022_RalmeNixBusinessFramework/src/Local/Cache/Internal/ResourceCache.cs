@@ -87,7 +87,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 if (attr != null)
                 {
                     //含有对应的操作转换器
-                    if (BusinessCore.OperateConverters.ContainsKey(attr.ResoureType) || attr.OperateType == ResourceOperateType.DELETE || attr.ResoureType == InterfaceResoureType.VOTE)
+                    if (BusinessCore.OperateConverters.ContainsKey(attr.ResoureType) || attr.OperateType == ResourceOperateType.Delete || attr.ResoureType == InterfaceResoureType.Vote)
                     {
                         // Returns null for resp on success so the caller knows to build the
                         // response itself. The non-null attribute is the signal that caching is
@@ -153,7 +153,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             }
             if (string.IsNullOrEmpty(resourceCache.shareRange))
             {
-                resourceCache.shareRange = EnumUtils.EnumToString(ShareingEnum.PERSON);
+                resourceCache.shareRange = EnumUtils.EnumToString(ShareingEnum.Private);
             }
             if (string.IsNullOrEmpty(resourceCache.lastUpdateTime))
             {
@@ -181,7 +181,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             var converter = (Activator.CreateInstance(BusinessCore.OperateConverters[resoureType])) as IAddDeleteModifyQueryConverter;
             var result = new ServerResult() { resultCode = 0, resultMessage = string.Empty };
             IRespBase detailResp;
-            if (operateType == ResourceOperateType.ADD)
+            if (operateType == ResourceOperateType.Add)
             {
                 detailResp = converter.AddReqToDetailsResp(resourceCache, result);
             }
@@ -228,7 +228,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     }
                     else if (LocalResourceUtils.IsLocalResource(resourceCache.resourcesId) && string.IsNullOrEmpty(resourceCache.clientCode))
                     {
-                        if(portalAttribute.OperateType== ResourceOperateType.ADD&& portalAttribute.ResoureType != InterfaceResoureType.VOTE && portalAttribute.ResoureType != InterfaceResoureType.ATTACHMENT && portalAttribute.ResoureType != InterfaceResoureType.BLACK_BOAD)
+                        if(portalAttribute.OperateType== ResourceOperateType.Add&& portalAttribute.ResoureType != InterfaceResoureType.Vote && portalAttribute.ResoureType != InterfaceResoureType.ATTACHMENT && portalAttribute.ResoureType != InterfaceResoureType.BLACK_BOAD)
                         {
                             changeloacalId = true;
                         }
@@ -242,10 +242,10 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     }
                     // An ADD of a PPTTEMPLATE whose subContentType is _20004 is not written to the
                     // cache. Every other combination is cached.
-                    if (portalAttribute.ResoureType != InterfaceResoureType.PPTTEMPLATE || portalAttribute.OperateType != ResourceOperateType.ADD || resourceCache.subContentType != EnumUtils.EnumToString(SubContentTypeEnum._20004))
+                    if (portalAttribute.ResoureType != InterfaceResoureType.PPTTEMPLATE || portalAttribute.OperateType != ResourceOperateType.Add || resourceCache.subContentType != EnumUtils.EnumToString(SubContentTypeEnum.Epub3PreLog))
                     {
                         //修改时间作为缓存条件
-                        if (portalAttribute.OperateType == ResourceOperateType.MODIFY)
+                        if (portalAttribute.OperateType == ResourceOperateType.Modify)
                         {
                             resourceCache.lastUpdateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                         }
@@ -390,7 +390,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 return null;
             }
             var type = attr.OperateType;
-            if (type == ResourceOperateType.ADD || type == ResourceOperateType.MODIFY)
+            if (type == ResourceOperateType.Add || type == ResourceOperateType.Modify)
             {
                 return GetAddOrModifyCache(req, resp, out oldIdList);
             }
@@ -528,11 +528,11 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 {
                     if (attribute is DBResourceReqAttribute attr_Id)
                     {
-                        if (attr_Id.DbResourceReqType == DBResourceReqType.ID)
+                        if (attr_Id.DbResourceReqType == DBResourceReqType.ResourceID)
                         {
                             id = Convert.ToString(propertyInfo.GetValue(req, null));
                         }
-                        if (attr_Id.DbResourceReqType == DBResourceReqType.SUBCONTENTTYPE)
+                        if (attr_Id.DbResourceReqType == DBResourceReqType.SubContentType)
                         {
                             subContentTypes = Convert.ToString(propertyInfo.GetValue(req, null));
                         }
@@ -581,7 +581,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             {
                 return;
             }
-            if (attr.OperateType == ResourceOperateType.DELETE)
+            if (attr.OperateType == ResourceOperateType.Delete)
             {
                 ServerDeleteResource(req);
                 return;
@@ -604,14 +604,14 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         return;
                     }
                     object respdata;
-                    if (attr.OperateType == ResourceOperateType.MODIFY || attr.OperateType == ResourceOperateType.ADD)
+                    if (attr.OperateType == ResourceOperateType.Modify || attr.OperateType == ResourceOperateType.Add)
                     {
                         SetDefaultValue(resourceCache);
                         // Modify: the previous version is first cached under its pre-sync id and
                         // then soft-deleted. The item is then restored to the server id and cached
                         // again. Both copies are soft-deleted or refreshed by key, so the order
                         // matters.
-                        if(attr.OperateType == ResourceOperateType.MODIFY)
+                        if(attr.OperateType == ResourceOperateType.Modify)
                         {
                             var oldId = resourceCache.resourcesId;
                             resourceCache.resourcesId = oldIdList[i]??resourceCache.resourcesId;
@@ -627,14 +627,14 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     else
                     {
                         //缓存Quey条件
-                        if (attr.OperateType == ResourceOperateType.QUERY)
+                        if (attr.OperateType == ResourceOperateType.Query)
                         {
                             SetDefaultValue(resourceCache, true, portalName);
                         }
                         respdata = resp;
                     }
                     //把备课解析到单独的表中（缓存备课报告中有备课ID，需要在离线状态中打开）PrepareLog的离线Converter没有对应的添加修改删除，只有查询
-                    if (attr.ResoureType == InterfaceResoureType.PREPARELOG)
+                    if (attr.ResoureType == InterfaceResoureType.PrepareLog)
                     {
                         // A preparation-log detail also records a book-to-log link, so the log can
                         // be reached from its book while offline.
@@ -700,7 +700,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 bool QueryCache = true;
                 // A mind-map detail requested with isPushQuery FALSE is looked up with QueryCache
                 // turned off.
-                if (req is GetMindMapDetailReq && (req as GetMindMapDetailReq).isPushQuery == EnumUtils.EnumToString(BooleanEnum.FALSE))
+                if (req is GetMindMapDetailReq && (req as GetMindMapDetailReq).isPushQuery == EnumUtils.EnumToString(BooleanEnum.False))
                 {
                     QueryCache = false;
                 }
@@ -744,7 +744,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 return false;
             }
 
-            if (attr.OperateType != ResourceOperateType.DELETE)
+            if (attr.OperateType != ResourceOperateType.Delete)
             {
                 return VisualCacheResource(req, out resp, attr, out returnMsg, null);
             }
@@ -781,7 +781,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             if (type != null)
             {
                 var attribute = PortalAttribute.GetCachePropertyName(type);
-                if (attribute == null || attribute.CacheType != CacheType.BUSINESS || (attribute.ResoureType != InterfaceResoureType.PLAN && attribute.ResoureType != InterfaceResoureType.BOOK && attribute.ResoureType != InterfaceResoureType.PREPARLE_LESSON))
+                if (attribute == null || attribute.CacheType != CacheType.BUSINESS || (attribute.ResoureType != InterfaceResoureType.PLAN && attribute.ResoureType != InterfaceResoureType.Book && attribute.ResoureType != InterfaceResoureType.PREPARLE_LESSON))
                 {
                     return;
                 }
@@ -829,7 +829,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 }
                 var req = MelroRex.LaunchUtils.JsonConvertUtils.JsonToObject(syncTask.ReqJson, type);
                 var respList = new List<IRespBase>();
-                if (attribute.OperateType != ResourceOperateType.DELETE)
+                if (attribute.OperateType != ResourceOperateType.Delete)
                 {
                     var resourceCaches = this.GetResourceCaches<IResourceCache>(req, attribute);
                     if (resourceCaches != null)
@@ -919,9 +919,9 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 case InterfaceResoureType.PREPARLE_LESSON:
                 case InterfaceResoureType.BLACK_BOAD:
                 case InterfaceResoureType.ATTACHMENT:
-                case InterfaceResoureType.MINDMAP:
-                case InterfaceResoureType.VOTE:
-                case InterfaceResoureType.BOOK:
+                case InterfaceResoureType.MindMap:
+                case InterfaceResoureType.Vote:
+                case InterfaceResoureType.Book:
                     return true;
                 default:
                     return false;

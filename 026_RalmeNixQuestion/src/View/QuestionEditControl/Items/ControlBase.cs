@@ -200,7 +200,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// <summary>
         /// 类型
         /// </summary>
-        public QuestionType QsType = QuestionType.EditQuestion;
+        public QuestionType QsType = QuestionType.edit;
 
         /// <summary>
         /// 选项集合，每种小题型使用ItemList动态生成内容
@@ -759,7 +759,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
 
                 // In edit mode the knowledge picker sits on the header line. In other modes it
                 // moves to the second inner row with its own spacing.
-                if (QsType == QuestionType.EditQuestion)
+                if (QsType == QuestionType.edit)
                 {
                     spQuestionType.Children.Add(spKnowledge);
                 }

@@ -130,7 +130,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
 
             // Status is compared with the string form of Answered, so any other status, including
             // null, shows the not-answered notice and stops.
-            if (rankInfo.status != EnumUtils.EnumToString(ParticipateStatus.Answered))
+            if (rankInfo.status != EnumUtils.EnumToString(ParticipateStatus.Replyed))
             {
                 //未完成
                 RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TaskRecord_StudentNotAnswerx, MsgButton.OK, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Default);

@@ -180,7 +180,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                         ShowCountDownControl(false);
                     }
                 }
-                else if (_vm.PaperResult.status == EnumUtils.EnumToString(PapperExerciseStatus.ENDED))
+                else if (_vm.PaperResult.status == EnumUtils.EnumToString(PapperExerciseStatus.Ended))
                 {
                     //第3步 状态:倒计时显示"publishDate 发布时间"，在publishDate前使用
                     if (!string.IsNullOrEmpty(_vm.PaperResult.publishDate))
@@ -314,8 +314,8 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                 param.PublishId = _vm.PublishId;
                 // Exam papers are sent as EXAM records and everything else as EXERCISE.
                 param.SourceType = _vm.PaperType == PaperType.ExamPaper
-                                    ? EnumUtils.EnumToString(GetRecordOfTeachingActivity.RecordTypeEnum.EXAM)
-                                    : EnumUtils.EnumToString(GetRecordOfTeachingActivity.RecordTypeEnum.EXERCISE);
+                                    ? EnumUtils.EnumToString(GetRecordOfTeachingActivity.RecordTypeEnum.Exam)
+                                    : EnumUtils.EnumToString(GetRecordOfTeachingActivity.RecordTypeEnum.Exercise);
 
                 ResourceInfo resInfo = new ResourceInfo
                 {

@@ -64,7 +64,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
 
             _vm = DataContext as PapperAnswerResultViewModel;
             if (_vm != null && _vm.PaperResult.status ==
-                EnumUtils.EnumToString(JsonModel.TaskRecord.PapperExerciseStatus.DURING))
+                EnumUtils.EnumToString(JsonModel.TaskRecord.PapperExerciseStatus.Exercising))
             {
                 // The field initializer already creates a timer, so this only applies after
                 // Unloaded or Dispose set it to null and the control is loaded again.
@@ -322,7 +322,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                 // A running task counts down to finishTime. A completed task counts down to
                 // publishDate. Any other status hides the countdown.
                 if (_vm.PaperResult.status ==
-                    EnumUtils.EnumToString(JsonModel.TaskRecord.PapperExerciseStatus.DURING))
+                    EnumUtils.EnumToString(JsonModel.TaskRecord.PapperExerciseStatus.Exercising))
                 {
                     if (!string.IsNullOrEmpty(_vm.PaperResult.finishTime))
                     {
@@ -354,7 +354,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                     }
                 }
                 else if (_vm.PaperResult.status ==
-                         EnumUtils.EnumToString(JsonModel.TaskRecord.PapperExerciseStatus.COMPLETED))
+                         EnumUtils.EnumToString(JsonModel.TaskRecord.PapperExerciseStatus.Ended))
                 {
                     if (!string.IsNullOrEmpty(_vm.PaperResult.publishDate))
                     {

@@ -761,8 +761,8 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             rangeList.Add(new ShareInfo()
             {
                 DictName = LanguageFactory.LanguageKeys.GlobalLanguage_Personal,
-                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.MySelf),
-                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.MySelf),
+                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
+                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
                 IsChecked = false
             });
 

@@ -1720,7 +1720,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                     DictName = LanguageFactory.LanguageKeys.GlobalLanguage_School,
                     DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.School),
                     DictId = EnumUtils.EnumToString(AddResourceShareingEnum.School),
-                    IsChecked = _user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.OrgTypeSchool))
+                    IsChecked = _user.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.School))
                 }); //校内
             }
             if (_user != null && !string.IsNullOrEmpty(_user.orgType))
