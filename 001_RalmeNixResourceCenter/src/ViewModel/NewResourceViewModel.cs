@@ -575,7 +575,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 }
 
                 string branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(
-                    ConfigKeyEnum.BranchCode, false);
+                    ConfigKeyEnum.BranchNumber, false);
 
                 DownloadCloudResReq req = new DownloadCloudResReq()
                 {

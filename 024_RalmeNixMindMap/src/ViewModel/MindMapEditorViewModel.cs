@@ -54,6 +54,7 @@ using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.JsonModel.WorksLibrary;
+using FileStatusEnum = RalmeNix.JsonModel.Public.Enum.FileStatusEnum;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.MindMap.Enums;

@@ -822,8 +822,6 @@ namespace RalmeNix.JsonModel.Enum
         allowManageSchoolSection,
         [EnumDescription("appconfig_rootorgexistence")]
         AppConfig_RootOrgExistence,
-        [EnumDescription("branchcode")]
-        BranchCode,
         [EnumDescription("cce_url_lan")]
         cce_url_lan,
         [EnumDescription("cce_url_wan")]
@@ -864,8 +862,6 @@ namespace RalmeNix.JsonModel.Enum
         resourceRealPath,
         [EnumDescription("robotwebsiteurl")]
         RobotWebSiteUrl,
-        [EnumDescription("schoolbranchcode")]
-        SchoolBranchCode,
         [EnumDescription("scraperevaluatename")]
         ScraperEvaluateName,
         [EnumDescription("selectdistrictflag")]

@@ -1021,7 +1021,7 @@ namespace RalmeNix.Courseware.ViewModel
                 {
                     RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_WaitForTime, "", RalmeNix.UIResources.Enums.ShowModes.CloseModel);
                     IsProgressVisable = Visibility.Visible;
-                    var code = RalmeNix.BusinessCommon.BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(RalmeNix.JsonModel.Enum.ConfigKeyEnum.BranchCode);
+                    var code = RalmeNix.BusinessCommon.BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(RalmeNix.JsonModel.Enum.ConfigKeyEnum.BranchNumber);
                     var reqCce = new RalmeNix.JsonModel.ResourceOperate.downloadCloud.DownloadCloudResReq()
                     {
                         fileUrl = book.url,

@@ -55,6 +55,7 @@ using AddinService.Message;
 using AddinService.Model.BusinessFramework;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.Public.Enum;
+using FileStatusEnum = RalmeNix.JsonModel.Public.Enum.FileStatusEnum;
 using RalmeNix.ResourceCenter.View.CloudFile;
 using DataFormats = System.Windows.DataFormats;
 using DragDropEffects = System.Windows.DragDropEffects;

@@ -582,7 +582,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary
         private void DownResourceCommandExecute(SpecialTreeModel specialTreeModel)
         {
 
-            string branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(ConfigKeyEnum.BranchCode, false);
+            string branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(ConfigKeyEnum.BranchNumber, false);
 
             // The album id is sent both as resourcesId and as contentNo, with resource type "50".
             DownloadCloudResReq reqdmodule = new DownloadCloudResReq()

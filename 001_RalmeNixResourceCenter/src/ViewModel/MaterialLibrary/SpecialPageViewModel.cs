@@ -231,7 +231,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary
                 return;
             }
             // An empty branch code is sent as null rather than as an empty string.
-            var branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(RalmeNix.JsonModel.Enum.ConfigKeyEnum.BranchCode, false);
+            var branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(RalmeNix.JsonModel.Enum.ConfigKeyEnum.BranchNumber, false);
             DownloadCloudResReq task = new DownloadCloudResReq
             {
                 fileUrl = string.Empty,

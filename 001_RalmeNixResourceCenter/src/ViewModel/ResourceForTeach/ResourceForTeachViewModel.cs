@@ -700,7 +700,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                     fileUrl = Path.Combine(ServerUriService.EcpDlsUrl, selResource.respackagepath);
                 }
 
-                var branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(ConfigKeyEnum.SchoolBranchCode);
+                var branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(ConfigKeyEnum.BranchNumber);
                 var objReq = new DownloadCloudResReq
                 {
                     fileUrl = fileUrl,

@@ -2132,7 +2132,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             }
             try
             {
-                var branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(ConfigKeyEnum.BranchCode, false);
+                var branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(ConfigKeyEnum.BranchNumber, false);
 
                 var dcr = new DownloadCloudResReq
                 {

@@ -55,7 +55,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 question = questionModel,
                 serverResult = new ServerResult()
                 {
-                    resultCode = RalmeNix.JsonModel.Enum.ServiceResultCode.Succeed
+                    resultCode = RalmeNix.JsonModel.Public.ResultCodeEnum.SuccessCode
                 }
             };
             base.ServerToCache("getQuestionInfo", resp, req, false);
@@ -86,7 +86,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         question = questionModel,
                         serverResult = new ServerResult()
                         {
-                            resultCode = JsonModel.Enum.ServiceResultCode.Succeed
+                            resultCode = JsonModel.Public.ResultCodeEnum.SuccessCode
                         }
                     };
                     IResourceCache entity = questionModel;
@@ -115,7 +115,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         question = replaceEntitys[i] as GetQuestionDetailResp.Question,
                         serverResult = new ServerResult()
                         {
-                            resultCode = JsonModel.Enum.ServiceResultCode.Succeed
+                            resultCode = JsonModel.Public.ResultCodeEnum.SuccessCode
                         }
                     };
                     JsonHelper.SaveObject(replaceEntitys[i].jsonPath, respSave); 
