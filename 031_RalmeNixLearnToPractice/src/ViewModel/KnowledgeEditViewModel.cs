@@ -13,7 +13,7 @@ using RalmeNix.JsonModel.IntelligenceLearnTest.GetIntelligenceLearnTestResource;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Public;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
@@ -38,6 +38,7 @@ using System.Windows.Media;
 using Brush = System.Windows.Media.Brush;
 using FontFamily = System.Windows.Media.FontFamily;
 using GetPaperInfo = RalmeNix.JsonModel.Paper.GetPaperInfo;
+using ChapterInfo = AddinService.Model.ResourceCenter.ChapterInfo;
 
 namespace RalmeNix.LearnToPractice.ViewModel
 {
@@ -567,7 +568,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             req.chapterId = _currentKnowledge.ParentCatalogId;
             req.searchConditionList = new List<SearchCondition>();
             req.searchConditionList.Add(new SearchCondition()
-            { key = "knowledgeid", value = _currentKnowledge.CatalogId, @operator = SearchCondition.OperatorEnum.等于.EnumToString() });
+            { key = "knowledgeid", value = _currentKnowledge.CatalogId, @operator = SearchCondition.OperatorEnum.Equal.EnumToString() });
             req.orderMethodList = new List<OrderMethod>();
             // Questions come back oldest update first, which sets their initial order and sequence
             // numbers.
