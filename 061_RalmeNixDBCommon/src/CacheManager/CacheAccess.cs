@@ -183,7 +183,7 @@ namespace RalmeNix.DBCommon.CacheManager
                 parm[1] = new SQLiteParameter("@in_LastMonthAccessTime", lastmonth);
                 parm[2] = new SQLiteParameter("@in_LastThreeMonthAccessTime", lastthreemonth);
             }
-            else if (durationEnum == DurationEnum.MoreThanOneMonth)
+            else if (durationEnum == DurationEnum.Lately)
             {
                 parm[1] = new SQLiteParameter("@in_LastMonthAccessTime", lastmonth);
             }
@@ -221,12 +221,12 @@ namespace RalmeNix.DBCommon.CacheManager
             StringBuilder result = new StringBuilder();
             switch (durationTimeEnum)
             {
-                case DurationEnum.MoreThanOneMonth:
+                case DurationEnum.Lately:
                     // Matches access after the one-month cutoff, that is, used within the last
                     // month.
                     result.Append(" AND LastAccessTime > @in_LastMonthAccessTime"); 
                     break;
-                case DurationEnum.MoreThanThreeMonth:
+                case DurationEnum.LastThreeMonth:
                     result.Append(" AND LastAccessTime < @in_LastThreeMonthAccessTime"); 
                     break;
                 // Strict comparisons on both sides leave out rows whose time equals either cutoff
@@ -317,12 +317,12 @@ namespace RalmeNix.DBCommon.CacheManager
                 StringBuilder sqlDelBook = new StringBuilder();
                 sqlDelBook.Append("DELETE  FROM T_BOOKREF ");
                 sqlDelBook.Append(" WHERE    PrepareLogId = @in_ResourceId ");
-                SQLiteParameter[] param = {	
+                SQLiteParameter[] paramBook = {	
 			                               new SQLiteParameter("@in_ResourceId",resourceId)	
 						              };
                 // The link must be gone before the usage check below, or the book would always
                 // count as still in use.
-                SQLiteHelper.ExecuteSql(sqlDelBook.ToString(), param);
+                SQLiteHelper.ExecuteSql(sqlDelBook.ToString(), paramBook);
 
                 if (!string.IsNullOrEmpty(bookId))
                 {

@@ -36,7 +36,7 @@ namespace RalmeNix.DBCommon.Resource
           while (reader != null && reader.Read())
           {
             var pathToJson = ObjectConvertHelper.GetString(reader["JsonPath"]);
-            if (File.Exists(pathToJson))
+            if (System.IO.File.Exists(pathToJson))
             {
               var book = JsonHelper.ReadObject<JsonModel.Book.GetBookAllPage.GetBookAllPageResp>(pathToJson);
               if (book != null)
@@ -74,7 +74,7 @@ namespace RalmeNix.DBCommon.Resource
       string pathToJson;
       if (catalogListReq != null && new ResourceAccess().GetJsonByResourceIdAndSubContentTypes(catalogListReq.bookId, "10001", userAccount, out pathToJson, out returnMsg, true))
       {
-        if (File.Exists(pathToJson))
+        if (System.IO.File.Exists(pathToJson))
         {
           var book = JsonHelper.ReadObject<JsonModel.Book.GetBookAllPage.GetBookAllPageResp>(pathToJson);
           if (book != null)

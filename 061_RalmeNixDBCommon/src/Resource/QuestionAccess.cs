@@ -13,7 +13,6 @@ using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using RalmeNix.JsonModel.Question.QuestionManager.SubmitUserAnswer;
 using RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.Public;
@@ -121,7 +120,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 case QuestionLevelType.All:
                     return "全部数量";
-                case QuestionLevelType.SelectEqual:
+                case QuestionLevelType.SingleChoose:
                     return "单选题数量";
                 case QuestionLevelType.MultiChoose:
                     return "多选题数量";

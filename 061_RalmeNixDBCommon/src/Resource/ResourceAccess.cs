@@ -16,6 +16,7 @@ using RalmeNix.JsonModel.ResourceOperate.getResourcesNumber;
 using MelroRex.LaunchUtils;
 using GetResourceListReq = RalmeNix.JsonModel.ResourceOperate.getResourceList.GetResourceListReq;
 using GetResourceListResp = RalmeNix.JsonModel.ResourceOperate.getResourceList.GetResourceListResp;
+using resourceNum = RalmeNix.JsonModel.ResourceOperate.getResourcesNumber.resourceNum;
 
 namespace RalmeNix.DBCommon.Resource
 {
@@ -449,7 +450,7 @@ namespace RalmeNix.DBCommon.Resource
                     }
                     if (resourceCache != null)
                     {
-                        if (File.Exists(resourceCache.jsonPath))
+                        if (System.IO.File.Exists(resourceCache.jsonPath))
                         {
                             jsonPath = resourceCache.jsonPath;
                             msg = "";
@@ -888,7 +889,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 builder.Append(" AND ShareRange='9'");
             }
-            if (req.shareRange == EnumUtils.EnumToString(ShareingEnum.RoomCollaboration))
+            if (req.shareRange == EnumUtils.EnumToString(ShareingEnum.ValviRa))
             {
                 builder.Append(" AND ShareRange='tw'");
             }
@@ -1001,7 +1002,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 strSql.Append(" AND ShareRange='9'");
             }
-            if (shareRange == EnumUtils.EnumToString(ShareingEnum.RoomCollaboration))
+            if (shareRange == EnumUtils.EnumToString(ShareingEnum.ValviRa))
             {
                 strSql.Append(" AND ShareRange='tw'");
             }

@@ -113,7 +113,7 @@ namespace RalmeNix.DBCommon.Resource
         {
             return new List<string>
                 {
-                    EnumUtils.EnumToString(SubContentTypeEnum.gameJson)
+                    EnumUtils.EnumToString(SubContentTypeEnum.GameExercise)
                 };
         }
 
