@@ -210,6 +210,11 @@ namespace RalmeNix.CustomControls.CountDown
 
 
     /// <summary>
+    /// One tick of the count-down; false when the time is up.
+    /// </summary>
+    public delegate bool CountDownHandler();
+
+    /// <summary>
     /// Holds the remaining seconds and splits them into two-digit day, hour, minute and second
     /// strings.
     /// </summary>

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AddinService.Message;
 using RalmeNix.Core;
-using RalmeNix.CustomControls.Language.LanguageFactory;
+using static RalmeNix.CustomControls.Language.LanguageFactory;
 using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
 
@@ -424,4 +424,9 @@ namespace RalmeNix.CustomControls.Paper
             PageSize = pageSize;
         }
     }
+
+    /// <summary>
+    /// 分页事件
+    /// </summary>
+    public delegate void EventPagingHandler(EventPagingArg e);
 }

@@ -224,7 +224,7 @@ namespace RalmeNix.CustomControls.SaveAs
                 }
                 else
                 {
-                    TextBlockTips.Text = $"{Language.LanguageFactory.LanguageKeys.CustomControls_TitleExceed} {TextBoxName.MaxLength} {Language.LanguageFactory.LanguageKeys.CustomControls_Characters}";
+                    TextBlockTips.Text = $"{CustomControls.Language.LanguageFactory.LanguageKeys.CustomControls_TitleExceed} {TextBoxName.MaxLength} {CustomControls.Language.LanguageFactory.LanguageKeys.CustomControls_Characters}";
                 }
 
                 return;
@@ -249,7 +249,7 @@ namespace RalmeNix.CustomControls.SaveAs
                 }
                 else
                 {
-                    TextBlockTips.Text = $"{Language.LanguageFactory.LanguageKeys.CustomControls_TitleExceed} {TextBoxName.MaxLength} {Language.LanguageFactory.LanguageKeys.CustomControls_Characters}";
+                    TextBlockTips.Text = $"{CustomControls.Language.LanguageFactory.LanguageKeys.CustomControls_TitleExceed} {TextBoxName.MaxLength} {CustomControls.Language.LanguageFactory.LanguageKeys.CustomControls_Characters}";
                 }
 
                 return;
