@@ -17,7 +17,7 @@ namespace MelroRex.LaunchUtils
         {
             var query = url ?? string.Empty;
             var at = query.IndexOf('?');
-            query = at < 0 ? string.Empty : query.Substring(at + 1);
+            query = at < 0 ? query : query.Substring(at + 1);
             return HttpUtility.ParseQueryString(query, encoding);
         }
 
