@@ -14,6 +14,8 @@ namespace NorteTra.Aiplayer.Avcore
         ErrorAllocAudioRender=-6,
         ErrorAllocVideoRender=-7,
         ErrorAudioDevice=-8,
-        ErrorOffline = -9
+        ErrorOffline = -9,
+        err_other_media_source_is_null_or_empty = -10,
+        err_http_media_load_failed = -11
     }
 }

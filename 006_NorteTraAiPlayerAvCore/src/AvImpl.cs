@@ -6,7 +6,7 @@ using System.Timers;
 using RalmeNix.Utils;
 using NorteTra.Aiplayer.Avcore;
 using CSharpLibAv;
-using CSharpLibAv.Define;
+using static CSharpLibAv.Define;
 using CSharpPlayerWrap;
 
 using ErrorCallback = CSharpLibAv.Libav.ErrorCallback;
@@ -581,7 +581,7 @@ namespace NorteTra.AiPlayer.AvCore
             }
 
             _avplay = (Libav.Avplay)Marshal.PtrToStructure(_pAvplay, typeof(Libav.Avplay));
-            if (_avplay.m_play_status == Libav.PlayStatus.AV_STATUS_PLAYING || _avplay.m_play_status == Libav.PlayStatus.AV_STATUS_PREPLAY)
+            if (_avplay.m_play_status == Libav.PlayStatus.Playing || _avplay.m_play_status == Libav.PlayStatus.Inited)
             {
                 Libav.av_pause(_pAvplay);
                 ResetoperatStatue();
@@ -619,7 +619,7 @@ namespace NorteTra.AiPlayer.AvCore
             }
 
             _avplay = (Libav.Avplay)Marshal.PtrToStructure(_pAvplay, typeof(Libav.Avplay));
-            if (_avplay.m_play_status == Libav.PlayStatus.AV_STATUS_PAUSING || _avplay.m_play_status == Libav.PlayStatus.AV_STATUS_PREPLAY)
+            if (_avplay.m_play_status == Libav.PlayStatus.Paused || _avplay.m_play_status == Libav.PlayStatus.Inited)
             {
                 Libav.av_resume(_pAvplay);
                 if (delay)

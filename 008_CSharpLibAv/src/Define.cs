@@ -24,6 +24,7 @@ using MediaInfoPtr = System.IntPtr;
 using DemuxInfoPtr = System.IntPtr;
 using MediaBaseInfoPtr = System.IntPtr;
 using FilenameInfoPtr = System.IntPtr;
+using AVCodecID = FFmpeg.AutoGen.AVCodecID;
 
 namespace CSharpLibAv {
 
