@@ -1,7 +1,7 @@
 using System;
 using NorteTra.AiPlayer.AvCore;
 using MelroRex.LaunchUtils;
-using CSharpLibAv.Libav;
+using static CSharpLibAv.Libav;
 
 namespace WpfWebControl.control
 {
@@ -98,7 +98,7 @@ namespace WpfWebControl.control
             {
                 _audioPlayer.Stop();
 
-                content.state = ConvertAudioStateToString(PlayStatus.Stopped);
+                content.state = ConvertAudioStateToString(PlayStatus.Stoped);
             }
         }
         private void Audio_Resume(audioOper content)
@@ -106,7 +106,7 @@ namespace WpfWebControl.control
             if (_audioPlayer != null)
             {
                 _audioPlayer.Resume();
-                content.state = ConvertAudioStateToString(PlayStatus.Running);
+                content.state = ConvertAudioStateToString(PlayStatus.Playing);
             }
         }
 
@@ -153,7 +153,7 @@ namespace WpfWebControl.control
                         if (_audioPlayer.CurrentStatus == AudioPlayer.MediaStatus.Stopped)
                         {
                             _audioPlayer.Play();
-                            content.state = ConvertAudioStateToString(PlayStatus.Running);
+                            content.state = ConvertAudioStateToString(PlayStatus.Playing);
                         }
                     }
                 }
@@ -197,7 +197,7 @@ namespace WpfWebControl.control
                     };
 
                     _audioPlayer.Play();
-                    content.state = ConvertAudioStateToString(PlayStatus.Running);
+                    content.state = ConvertAudioStateToString(PlayStatus.Playing);
                     
                 }
             }
