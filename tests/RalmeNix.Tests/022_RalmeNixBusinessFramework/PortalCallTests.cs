@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using AddinService.Enum;
+using RalmeNix.BusinessFramework.BaseBusiness;
+using RalmeNix.BusinessFramework.RemoteHelps;
+using RalmeNix.BusinessFramework.Services;
+using RalmeNix.JsonModel.Enum;
+using RalmeNix.JsonModel.FileUpload;
+using RalmeNix.JsonModel.Other.GetCurrentTime;
+using RalmeNix.JsonModel.Other.PrepareLogin;
+using RalmeNix.JsonModel.Other.PrepareLogout;
+using RalmeNix.JsonModel.System.getAppConfigInfo;
+using Xunit;
+
+namespace RalmeNix.Tests.BusinessFramework
+{
+    /// <summary>
+    /// Portal calls as the program makes them: IService from ServiceManager → BusinessService →
+    /// HttpTransceiver → 027, against the stand-in. The user database is one per process, so these
+    /// run with the other database tests, one at a time.
+    /// </summary>
+    [Collection("UserDB")]
+    public class PortalCallTests : IClassFixture<PortalFixture>
+    {
+        private readonly PortalFixture portal;
+
+        public PortalCallTests(PortalFixture portal)
+        {
+            this.portal = portal;
+            portal.Context.RunType = RunType.IntranetOnline;
+            ServerLinkHelper.CanLinkToService = true;
+            ServerLinkHelper.ResetServerLink();
+            UserDataBaseBiz.InitUserDB(Path.Combine(portal.Folder.Path, "db", "UserDB_" + Guid.NewGuid().ToString("N") + ".db"), "1");
+        }
+
+        [Fact]
+        public void PortalCallPostsTheRequestAsJsonAndReadsTheReply()
+        {
+            var service = ServiceManager.Instance.GetWebApiService<LoginReq, LoginResp>();
+
+            Assert.True(service.GetJsonData(new LoginReq { userId = "t-one", orgId = "org01" }, out LoginResp resp, out string msg));
+
+            Assert.Equal("teacher01", resp.loginId);
+            var sent = portal.Host.Requests.Last(r => r.Path.EndsWith("/prepareLogin"));
+            Assert.Equal("POST", sent.Method);
+            Assert.Equal("/portal/ClientApi/prepareLogin", sent.Path);
+            Assert.Contains("\"userId\":\"t-one\"", sent.Body);
+        }
+
+        [Fact]
+        public void CurrentTimeIsAskedWithABareGet()
+        {
+            Assert.True(ServiceManager.Instance.GetWebApiService<GetCurrentTimeReq, GetCurrentTimeResp>()
+                .GetJsonData(new GetCurrentTimeReq(), out GetCurrentTimeResp resp));
+
+            Assert.True(DateTime.TryParse(resp.currentTime, out _));
+            var sent = portal.Host.Requests.Last(r => r.Path.EndsWith("/getCurrentTime"));
+            Assert.Equal("GET", sent.Method);
+            Assert.Equal("", sent.Body);
+        }
+
+        [Fact]
+        public void RefusalsAndNetworkFailuresReachTheCallerAsFailures()
+        {
+            var logout = ServiceManager.Instance.GetWebApiService<LogoutReq, LogoutResp>();
+            Assert.False(logout.GetJsonData(new LogoutReq(), out LogoutResp refused, out string msg));
+            Assert.Equal(30001, refused.serverResult.resultCode);
+            Assert.Equal("refused", msg);
+
+            var login = ServiceManager.Instance.GetWebApiService<LoginReq, LoginResp>();
+            try
+            {
+                PortalFixture.PointAt(PortalFixture.ClosedPort());
+                Assert.False(login.GetJsonData(new LoginReq(), out LoginResp down, out msg));
+                Assert.Equal(10010, down.serverResult.resultCode);
+
+                bool? ok = null;
+                Exception error = null;
+                using (var done = new ManualResetEventSlim())
+                {
+                    login.GetJsonData(new LoginReq(), (result, r, ex) => { ok = result; error = ex; down = r; done.Set(); });
+                    Assert.True(done.Wait(30000));
+                }
+                Assert.False(ok);
+                Assert.NotNull(error);
+                Assert.Equal(10010, down.serverResult.resultCode);
+            }
+            finally
+            {
+                PortalFixture.PointAt(portal.Host.Port);
+            }
+
+            // Offline, nothing is sent at all.
+            var before = portal.Host.Requests.Count;
+            portal.Context.RunType = RunType.Offline;
+            Assert.False(login.GetJsonData(new LoginReq(), out LoginResp offline, out msg));
+            Assert.Equal(10010, offline.serverResult.resultCode);
+            Assert.Equal(before, portal.Host.Requests.Count);
+        }
+
+        [Fact]
+        public void ServerConfigurationFillsTheBaseUrlsAndTheLinkCheckFindsTheNetwork()
+        {
+            AppConfigBiz.InitServerConfig();
+            Assert.Equal(portal.Host.BaseUrl + "portal/", AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PortalUri));
+            Assert.Equal(portal.Host.BaseUrl + "dls/", PortalUriHelper.Dls);
+
+            Assert.False(string.IsNullOrEmpty(ServerLinkHelper.TryLinkServer(out RunType runType)));
+            Assert.Equal(RunType.IntranetOnline, runType);
+
+            var lan = AppConfigBiz.ServerConfig["portal"];
+            try
+            {
+                AppConfigBiz.ServerConfig["portal"] = "http://127.0.0.1:" + PortalFixture.ClosedPort() + "/portal/";
+                ServerLinkHelper.TryLinkServer(out runType);
+                Assert.Equal(RunType.ExtranetOnline, runType);
+
+                AppConfigBiz.ServerConfig["portal_wan"] = AppConfigBiz.ServerConfig["portal"];
+                ServerLinkHelper.TryLinkServer(out runType);
+                Assert.Equal(RunType.Offline, runType);
+                Assert.False(ServerLinkHelper.CanLinkToService);
+            }
+            finally
+            {
+                AppConfigBiz.InitServerConfig();
+            }
+        }
+
+        [Fact]
+        public void CachedReplyIsReadBackOffline()
+        {
+            AppConfigBiz.InitServerConfig();
+            var served = AppConfigBiz.ServerConfig;
+
+            portal.Context.RunType = RunType.Offline;
+            var service = ServiceManager.Instance.GetWebApiService<GetAppConfigInfoReq, GetAppConfigInfoResp>();
+            Assert.True(service.GetJsonDataSyncFromTransceiver(new GetAppConfigInfoReq(), null, out GetAppConfigInfoResp cached, out string msg), msg);
+
+            Assert.Equal(served.Count, cached.configList.Length);
+            Assert.Equal(portal.Host.BaseUrl + "portal/", cached.configList.Single(c => c.keyId == "portal").keyValue);
+        }
+
+        [Fact]
+        public void UploadedFileLandsOnTheServerAndComesBackByAResumedDownload()
+        {
+            AppConfigBiz.InitServerConfig();
+            var content = Enumerable.Range(0, 20000).Select(i => (byte)(i * 7)).ToArray();
+            var local = Path.Combine(portal.Folder.Path, "lesson-" + Guid.NewGuid().ToString("N") + ".bin");
+            File.WriteAllBytes(local, content);
+
+            Assert.True(new UpFileBiz().UpFileSync(ServerUriBiz.HttpUplaodPath, local, out FileUpRsp uploaded));
+
+            var stored = uploaded.succFiles[Path.GetFileName(local)];
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(portal.Host.FilesFolder, stored)));
+
+            // A download that broke off after 5000 bytes is resumed from there.
+            var target = Path.Combine(portal.Folder.Path, "down", Path.GetFileName(local));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.WriteAllBytes(target + ".tmp", content.Take(5000).ToArray());
+            bool? ok = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                Assert.True(new DownFileBiz().DownFileAttachTag(PortalUriHelper.Dls + stored, target, null, (tag, result, text, ex) => { ok = result; done.Set(); }));
+                Assert.True(done.Wait(30000));
+            }
+            Assert.True(ok);
+            Assert.Equal(content, File.ReadAllBytes(target));
+            Assert.Equal("bytes=5000-", portal.Host.Requests.Last(r => r.Method == "GET" && r.Path.EndsWith(Path.GetFileName(local))).Headers["Range"]);
+        }
+    }
+}
