@@ -2,24 +2,32 @@ using RalmeNix.BusinessFramework.Interface.Cache;
 using RalmeNix.DBCommon.Resource;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
+using RalmeNix.JsonModel.Paper.PaperDetail;
+using RalmeNix.JsonModel.Paper.PublishPaper;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Question;
+using RalmeNix.JsonModel.Question.Converters;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
+using RalmeNix.JsonModel.Question.QuestionManager.GetPreQuestionList;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
+using RalmeNix.JsonModel.Question.Shared;
 using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using RalmeNix.BusinessFramework.BaseBusiness;
-using RalmeNix.BusinessFramework.RemoteHelps;
-using File = System.IO.File;
 using RalmeNix.DBCommon;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Question.QuestionManager;
+using RalmeNix.JsonModel.Resource.ResourceCut;
+using RalmeNix.JsonModel.Resources.GetResourceDetail;
+using RalmeNix.JsonModel.Resources.GetBookHotList;
+using RalmeNix.JsonModel.Resources.GetStorageResourcesList;
+using MelroRex.LaunchUtils.Enums;
 
 namespace RalmeNix.BusinessFramework.Local.Cache.Internal
 {
@@ -47,7 +55,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 question = questionModel,
                 serverResult = new ServerResult()
                 {
-                    resultCode = ResultCodeEnum.SuccessCode
+                    resultCode = RalmeNix.JsonModel.Public.ResultCodeEnum.SuccessCode
                 }
             };
             base.ServerToCache("getQuestionInfo", resp, req, false);
@@ -78,7 +86,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         question = questionModel,
                         serverResult = new ServerResult()
                         {
-                            resultCode = ResultCodeEnum.SuccessCode
+                            resultCode = JsonModel.Public.ResultCodeEnum.SuccessCode
                         }
                     };
                     IResourceCache entity = questionModel;
@@ -107,7 +115,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         question = replaceEntitys[i] as GetQuestionDetailResp.Question,
                         serverResult = new ServerResult()
                         {
-                            resultCode = ResultCodeEnum.SuccessCode
+                            resultCode = JsonModel.Public.ResultCodeEnum.SuccessCode
                         }
                     };
                     JsonHelper.SaveObject(replaceEntitys[i].jsonPath, respSave); 
