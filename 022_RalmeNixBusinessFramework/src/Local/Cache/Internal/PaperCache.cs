@@ -2,32 +2,24 @@ using RalmeNix.BusinessFramework.Interface.Cache;
 using RalmeNix.DBCommon.Resource;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
-using RalmeNix.JsonModel.Paper.PaperDetail;
-using RalmeNix.JsonModel.Paper.PublishPaper;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Question;
-using RalmeNix.JsonModel.Question.Converters;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
-using RalmeNix.JsonModel.Question.QuestionManager.GetPreQuestionList;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using RalmeNix.JsonModel.Question.Shared;
 using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using RalmeNix.BusinessFramework.BaseBusiness;
+using RalmeNix.BusinessFramework.RemoteHelps;
+using File = System.IO.File;
 using RalmeNix.DBCommon;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Question.QuestionManager;
-using RalmeNix.JsonModel.Resource.ResourceCut;
-using RalmeNix.JsonModel.Resources.GetResourceDetail;
-using RalmeNix.JsonModel.Resources.GetBookHotList;
-using RalmeNix.JsonModel.Resources.GetStorageResourcesList;
-using MelroRex.LaunchUtils.Enums;
 
 namespace RalmeNix.BusinessFramework.Local.Cache.Internal
 {
@@ -55,7 +47,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 question = questionModel,
                 serverResult = new ServerResult()
                 {
-                    resultCode = RalmeNix.JsonModel.Public.ResultCodeEnum.SuccessCode
+                    resultCode = ResultCodeEnum.SuccessCode
                 }
             };
             base.ServerToCache("getQuestionInfo", resp, req, false);
@@ -86,7 +78,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         question = questionModel,
                         serverResult = new ServerResult()
                         {
-                            resultCode = JsonModel.Public.ResultCodeEnum.SuccessCode
+                            resultCode = ResultCodeEnum.SuccessCode
                         }
                     };
                     IResourceCache entity = questionModel;
@@ -115,7 +107,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         question = replaceEntitys[i] as GetQuestionDetailResp.Question,
                         serverResult = new ServerResult()
                         {
-                            resultCode = JsonModel.Public.ResultCodeEnum.SuccessCode
+                            resultCode = ResultCodeEnum.SuccessCode
                         }
                     };
                     JsonHelper.SaveObject(replaceEntitys[i].jsonPath, respSave); 
