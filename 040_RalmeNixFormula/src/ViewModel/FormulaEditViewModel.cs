@@ -36,6 +36,7 @@ using System.Collections.ObjectModel;
 using RalmeNix.CommonUIControl.Addin;
 using AddinService.Interface.Formula;
 using RalmeNix.JsonModel.Formula;
+using getResourceList = RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.CustomControls.DictComboBox;
 
@@ -877,8 +878,8 @@ namespace RalmeNix.Formula.ViewModel
             rangeList.Add(new ShareInfo()
             { 
                 DictName = LanguageKeys.GlobalLanguage_Personal,
-                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.Personal),
-                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.Personal),
+                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
+                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
                 IsChecked = false
             });
             // Personal organisations get no school option; for school organisations the school

@@ -13,7 +13,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 {
 	internal class BusinessUtils
 	{
-		private static void GetHttpHead(ref SyncTask businessQueue,IContext context)
+		internal static void GetHttpHead(ref SyncTask businessQueue,IContext context)
 		{
 			// Falls back to the global context when none is given.
 			if(context==null)
@@ -50,7 +50,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 			string subContentType = null;
 			string resourceFormat = null;
 			string resourceName = null;
-			if (portalAttribute.CacheType == CacheType.Resource)
+			if (portalAttribute.CacheType == CacheType.ResourceCache)
 			{
 				ResourceCache resourceCache = new ResourceCache();
 				IResourceKey resourceKey = resourceCache.GetResourceCaches<TReq, TResp>(req);

@@ -19,7 +19,7 @@ using AddinService.Enum.Question;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.CommonUIControl.UIEax.UIService.Import;
 using RalmeNix.JsonModel.Question.QuestionManager;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.XML;
 using MelroRex.LaunchUtils;
 using static MelroRex.LaunchUtils.StringUtils;
@@ -1563,7 +1563,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             try
             {
                 //填空题
-                if (qs.typelevel != EnumUtils.EnumToString(QuestionLevelEnum.客观题) && qs.typelevel != EnumUtils.EnumToString(QuestionLevelEnum.填空题))
+                if (qs.typelevel != EnumUtils.EnumToString(QuestionLevelEnum.客观题) && qs.typelevel != EnumUtils.EnumToString(QuestionLevelEnum.FillBlank))
                 {
                     return;
                 }
