@@ -30,7 +30,7 @@ namespace NetOffice.WordApi
             Shapes = new Shapes();
             InlineShapes = new InlineShapes();
             OMaths = new OMaths();
-            Replace(0, 0, "\r");
+            Replace(0, 0, "");
         }
 
         public Application Application { get; private set; }
