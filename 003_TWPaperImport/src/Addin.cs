@@ -18,7 +18,6 @@ namespace TWPaperImport {
     using System.Globalization;
     using TWPaperImport.Utils;
     using TWPaperImport.Model;
-    using TWPaperImport.Service;
     using Cliper = CliperService.CliperService;
     using Style = NetOffice.WordApi.Style;
     using IRibbonControl = NetOffice.OfficeApi.IRibbonControl;

@@ -29,12 +29,17 @@ namespace NetOffice
 
 namespace stdole
 {
-    /// <summary>The OLE picture a ribbon's loadImage callback hands back to Office.</summary>
+    /// <summary>The OLE picture a ribbon's loadImage callback hands back to Office (the COM
+    /// interface, so that an OLE picture object casts to it as to stdole's).</summary>
+    [System.Runtime.InteropServices.ComImport]
+    [System.Runtime.InteropServices.Guid("7BF80981-BF32-101A-8BBB-00AA00300CAB")]
+    [System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     public interface IPictureDisp
     {
-        int Handle { get; }
-        int Type { get; }
-        int Width { get; }
-        int Height { get; }
+        [System.Runtime.InteropServices.DispId(0)] int Handle { get; }
+        [System.Runtime.InteropServices.DispId(2)] int hPal { get; }
+        [System.Runtime.InteropServices.DispId(5)] short Type { get; }
+        [System.Runtime.InteropServices.DispId(3)] int Width { get; }
+        [System.Runtime.InteropServices.DispId(4)] int Height { get; }
     }
 }
