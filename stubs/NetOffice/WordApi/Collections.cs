@@ -274,6 +274,7 @@ namespace NetOffice.WordApi
         public float Height { get; set; }
         public Range Range { get; set; }
         public LinkFormat LinkFormat { get; } = new LinkFormat();
+        public PictureFormat PictureFormat { get; } = new PictureFormat();
 
         public void Select()
         {
@@ -283,6 +284,14 @@ namespace NetOffice.WordApi
         public void Delete()
         {
         }
+    }
+
+    public class PictureFormat : COMObject
+    {
+        public float CropLeft { get; set; }
+        public float CropRight { get; set; }
+        public float CropTop { get; set; }
+        public float CropBottom { get; set; }
     }
 
     public class LinkFormat : COMObject
@@ -302,6 +311,16 @@ namespace NetOffice.WordApi
         public WdFieldType Type { get; set; }
         public Range Code { get; set; }
         public Range Result { get; set; }
+
+        public void Select()
+        {
+            Result.Select();
+        }
+
+        public void Copy()
+        {
+            Result.Copy();
+        }
 
         public void Delete()
         {
@@ -329,6 +348,45 @@ namespace NetOffice.WordApi
 
     public class Table : COMObject
     {
+        public Application Application { get; set; }
+        public Range Range { get; set; }
+        public Rows Rows { get; } = new Rows();
+        public Columns Columns { get; } = new Columns();
+
+        public void Select()
+        {
+            Range.Select();
+        }
+
+        public void Delete()
+        {
+        }
+    }
+
+    public class Rows : WordCollection<Row>
+    {
+    }
+
+    public class Columns : WordCollection<Column>
+    {
+    }
+
+    public class Row : COMObject
+    {
+        public Cells Cells { get; } = new Cells();
+    }
+
+    public class Column : COMObject
+    {
+        public Cells Cells { get; } = new Cells();
+    }
+
+    public class Cells : WordCollection<Cell>
+    {
+    }
+
+    public class Cell : COMObject
+    {
         public Range Range { get; set; }
     }
 
@@ -351,5 +409,10 @@ namespace NetOffice.WordApi
     public class OMath : COMObject
     {
         public Range Range { get; set; }
+
+        /// <summary>Turns the equation back into plain text; the stand-in's equations are text already.</summary>
+        public void ConvertToNormalText()
+        {
+        }
     }
 }

@@ -122,6 +122,13 @@ namespace NetOffice.WordApi
             throw new NotSupportedException("The Word stand-in lays out no pages, so it exports no " + exportFormat + ".");
         }
 
+        /// <summary>Word takes back the last actions; the stand-in keeps no undo history, so there is
+        /// nothing to take back.</summary>
+        public bool Undo(object times = null)
+        {
+            return false;
+        }
+
         public void Close(object saveChanges = null, object originalFormat = null, object routeDocument = null)
         {
             if (saveChanges is bool && (bool)saveChanges && !string.IsNullOrEmpty(Path))

@@ -36,6 +36,7 @@ namespace NetOffice.WordApi
         public bool MatchWildcards { get; set; }
         public bool MatchSoundsLike { get; set; }
         public bool MatchAllWordForms { get; set; }
+        public bool MatchByte { get; set; }
         public bool Found { get; private set; }
 
         public void ClearFormatting()

@@ -209,6 +209,18 @@ namespace NetOffice.WordApi
             Delete();
         }
 
+        /// <summary>Word copies the span as a picture; the stand-in draws no pictures.</summary>
+        public void CopyAsPicture()
+        {
+            throw new NotSupportedException("The Word stand-in draws no pictures.");
+        }
+
+        /// <summary>Word's picture of the span as an enhanced metafile; the stand-in draws no pictures.</summary>
+        public object EnhMetaFileBits
+        {
+            get { throw new NotSupportedException("The Word stand-in draws no pictures."); }
+        }
+
         public void Copy()
         {
             Application.Clipboard = Text;
