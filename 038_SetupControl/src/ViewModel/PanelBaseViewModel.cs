@@ -1,6 +1,6 @@
 using Core;
 using Core.Model;
-using Core.MyEventHandler;
+using static Core.MyEventHandler;
 
 namespace Setup.Control.ViewModel
 {

@@ -1,0 +1,18 @@
+using System;
+
+namespace Core
+{
+    /// <summary>
+    /// The panel-switch event of the installer's panels: a view model raises PanelChangedHandler
+    /// with the panel to show next.
+    /// </summary>
+    public static class MyEventHandler
+    {
+        public delegate void PanelChangedHandler(PanelChagedArgs e);
+
+        public class PanelChagedArgs : EventArgs
+        {
+            public ControlPanel Panel { get; set; }
+        }
+    }
+}
