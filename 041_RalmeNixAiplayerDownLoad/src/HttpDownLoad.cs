@@ -65,8 +65,14 @@ namespace RalmeNix.Aiplayer.DownLoad
                     if (OnDataComplete != null) OnDataComplete(true, "下载完成", null);
                     return;
                 }
-                // The cast to int limits the resume offset to files under 2 GB.
-                if (lStartPos > 0) request.AddRange((int)lStartPos);
+                // The request above has been sent, so the rest is asked for with a new request; the
+                // cast to int limits the resume offset to files under 2 GB.
+                if (lStartPos > 0)
+                {
+                    request.GetResponse().Close();
+                    request = (HttpWebRequest)WebRequest.Create(_httpUrl);
+                    request.AddRange((int)lStartPos);
+                }
                 var responseStream = request.GetResponse().GetResponseStream();
                 var buffer = new byte[FileBufferSize];
                 if (responseStream != null)
