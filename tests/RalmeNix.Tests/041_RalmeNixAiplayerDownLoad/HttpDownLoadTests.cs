@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using PortalServer;
+using RalmeNix.Aiplayer.DownLoad;
+using Xunit;
+
+namespace RalmeNix.Tests.AiplayerDownLoad
+{
+    /// <summary>041's download, resuming a partial file against the portal stand-in.</summary>
+    public class HttpDownLoadTests : IDisposable
+    {
+        private readonly TempFolder _temp = new TempFolder();
+
+        public void Dispose() => _temp.Dispose();
+
+        [Fact]
+        public void DownloadResumesAPartialFileWithRange()
+        {
+            var content = Enumerable.Range(0, 20000).Select(i => (byte)(i * 13)).ToArray();
+            Directory.CreateDirectory(Path.Combine(_temp.Path, "files", "res"));
+            File.WriteAllBytes(Path.Combine(_temp.Path, "files", "res", "video.mp4"), content);
+            var local = Path.Combine(_temp.Path, "video.mp4");
+            File.WriteAllBytes(local, content.Take(7000).ToArray());
+            using (var portal = new PortalHost(Path.Combine(_temp.Path, "data"), Path.Combine(_temp.Path, "files")))
+            {
+                portal.Start();
+                var done = new ManualResetEvent(false);
+                bool? ok = null;
+                var download = new HttpDownLoad(null) { OnDataComplete = (b, s, e) => { ok = b; done.Set(); } };
+
+                download.StartDownload(local, portal.BaseUrl + "dls/download/res/video.mp4");
+
+                Assert.True(done.WaitOne(20000));
+                Assert.True(ok);
+                Assert.Equal(content, File.ReadAllBytes(local));
+                Assert.Equal("bytes=7000-", portal.Requests.Last().Headers["Range"]);
+            }
+        }
+    }
+}
