@@ -1,5 +1,6 @@
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Cache;
+using GetSyncList = RalmeNix.JsonModel.Cache.GetSyncList;
 using MelroRex.LaunchUtils;
 using System;
 using System.Windows.Data;
@@ -23,11 +24,11 @@ namespace RalmeNix.PrepareCenter.Converter
             // label and falls through to the default colour.
             var strValue = value is string ? value as string : "";
             if (
-                ((strValue == GetSyncList.SyncState.SYNCING.EnumToString() || strValue == GetSyncList.SyncState.SYNCED.EnumToString())
+                ((strValue == GetSyncList.SyncState.SYNCING.EnumToString() || strValue == GetSyncList.SyncState.Completed.EnumToString())
                  && BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
                 AddinService.Enum.LanguageType.zh_CN)
                 ||
-                ((strValue == GetSyncList.SyncState.SYNCING.EnumToEnglishString() || strValue == GetSyncList.SyncState.SYNCED.EnumToEnglishString())
+                ((strValue == GetSyncList.SyncState.SYNCING.EnumToEnglishString() || strValue == GetSyncList.SyncState.Completed.EnumToEnglishString())
                  && BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
                 AddinService.Enum.LanguageType.en_US)
                 )
