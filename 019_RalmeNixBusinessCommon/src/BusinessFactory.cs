@@ -2,7 +2,6 @@ namespace RalmeNix.BusinessCommon
 {
     #region
 
-    using AddinService.Enum.BusinessCommon;
     using AddinService.Enum.BusinessFramework;
     using AddinService.Interface.BusinessCommon;
     using AddinService.Interface.BusinessFramework;

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using AddinService.Interface.BusinessFramework;
-using BusinessLaunchCommon;
 using RalmeNix.JsonModel.Teach.GetAnsweringDeviceEquipment;
-using RalmeNix.JsonModel.Teach.StartClassSuccess;
 using MelroRex.LaunchUtils;
 
 namespace RalmeNix.BusinessCommon.AnswerDeviceService

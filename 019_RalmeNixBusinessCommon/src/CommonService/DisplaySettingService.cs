@@ -9,7 +9,6 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.System.getVncInfo;
 using MelroRex.LaunchUtils;
 using MelroRex.LaunchUtils.DllImportUtils;
-using AddinService.Message.BusinessFramework;
 using RalmeNix.Core;
 
 namespace RalmeNix.BusinessCommon.CommonService

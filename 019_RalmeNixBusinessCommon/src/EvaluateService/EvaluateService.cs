@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Interface.BusinessLaunchCommon;
-using AddinService.Message.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core;

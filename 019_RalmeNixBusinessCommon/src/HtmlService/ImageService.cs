@@ -9,7 +9,6 @@ using AddinService.Model.BusinessFramework;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.BusinessFramework.BaseBusiness;
-using RalmeNix.Core.GlobalEntity;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.FileUpload;
 using RalmeNix.Utils;

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using AddinService.Enum.Question;
 using AddinService.Interface.BusinessCommon;
 using RalmeNix.Core;
-using RalmeNix.Core.Log;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.Utils;

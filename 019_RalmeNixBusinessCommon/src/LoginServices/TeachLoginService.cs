@@ -5,34 +5,20 @@ using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.Context;
 using RalmeNix.BusinessCommon.CommonService;
-using RalmeNix.BusinessCommon.ConnectServices;
 using RalmeNix.BusinessCommon.ConstValue;
-using RalmeNix.BusinessCommon.Context;
-using RalmeNix.BusinessCommon.EyeHealthServices;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.BusinessCommon.RemoteControlServices;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.JsonModel.Common;
 using RalmeNix.JsonModel.User.pcTeachingLogin;
 using RalmeNix.JsonModel.User.pcTeachingLogout;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.Utils;
 using MelroRex.LaunchUtils;
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
-using AddinService.Interface.RemoteService.SendInfoByAsync;
 using RalmeNix.Core;
-using RalmeNix.BusinessCommon.Utils;
-using AddinService.Interface.File.Service;
-using AddinService.Interface.Progress;
-using AddinService.Interface.RemoteService.Packet;
-using AddinService.Interface.Computer.Service;
 using AddinService.Interface.PrepareCenter;
 using AddinService.Interface.PrepareCenter.Service;
-using RalmeNix.BusinessCommon.RemoteServices.SendInfoByAsyncServices;
 using RalmeNix.BusinessCommon.TeachControlMessageServices;
-using MelroRex.LaunchUtils.Air;
 using System.Windows;
-using RalmeNix.BusinessCommon.NetService;
 
 namespace RalmeNix.BusinessCommon.LoginServices
 {

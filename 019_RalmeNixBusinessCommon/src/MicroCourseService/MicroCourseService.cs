@@ -15,7 +15,6 @@ using RalmeNix.UIResources.Enums;
 using RalmeNix.JsonModel.WorksLibrary;
 using MelroRex.LaunchUtils;
 using System.Windows.Threading;
-using RalmeNix.Core.DataEntity;
 
 namespace RalmeNix.BusinessCommon.MicroCourseService
 {

@@ -4,9 +4,6 @@ using System;
 using MelroRex.LaunchUtils;
 using AddinService.Enum.Business;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Enum.StudyState;
-using RalmeNix.BusinessFramework.BaseBusiness.StudyState;
-using AddinService.Interface.SysOut;
 using System.Windows.Controls;
 
 namespace RalmeNix.BusinessCommon.RechTextServices

@@ -1,5 +1,4 @@
 using AddinService.Model.Runtime;
-using AddinService.KeyValueStore;
 using RalmeNix.BusinessCommon.AnswerDeviceService;
 using AddinService.Enum;
 using static AddinService.Interface.CoreService;

@@ -4,7 +4,6 @@ using AddinService.Model.SystemConfig;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessCommon.Xmpp;
-using RalmeNix.JsonModel.Other.GetDevicelogin;
 using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.ServerConfig;
 using AddinService.Enum;

@@ -18,7 +18,6 @@ using RalmeNix.JsonModel.Message.SendControlMessage;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Task.AddTask;
 using RalmeNix.JsonModel.System.receipt;
-using RalmeNix.JsonModel.System.sysTeachLogRecord;
 using RalmeNix.Utils;
 using MelroRex.LaunchUtils;
 
@@ -47,7 +46,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 return;
             }
             ReceiptReq req = new ReceiptReq();
-            var service = BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<ReceiptReq, ReceiptResp>();
+            var service = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<ReceiptReq, ReceiptResp>();
             req.messageId = msgId;
             req.messageReceiptDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             ReceiptResp resp;
@@ -119,7 +118,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 req.classId = CurrentContext.Value.VncInfo.classId;
             }
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         public void SendPageTurning(string content)
@@ -147,7 +146,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 flag = ProjectionMessageReq.FlagEnum.ADD.EnumToString() 
             };
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         public void CancelSingleStudentProjection(string studentId, uint studentPos)
@@ -167,7 +166,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 flag = ProjectionMessageReq.FlagEnum.ADD.EnumToString()
             };
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         public void CancelAllStudentProjection()
@@ -181,7 +180,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                     flag = ProjectionMessageReq.FlagEnum.DELETEALL.EnumToString()
                 };
                 SendControlMessageResp resp;
-                BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+                BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
             });
         }
 
@@ -190,7 +189,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.NAMEPICK_CICK_STUDENT, studentName, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
             req.studentIdList = new List<string>();
             req.studentIdList.Add(studentId);
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, delegate
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, delegate
             {
                 return;
             }, true);
@@ -204,7 +203,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             {
                 req.studentIdList.Add(kvp.Key + ":" + kvp.Value);
             }
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, delegate
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, delegate
             {
                 return;
             }, true);
@@ -294,7 +293,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
         public bool PushNewResource(ResourceInfo resourceInfo, out string resultMsg, AddOrUpdateTaskReq req, out AddOrUpdateTaskResp resp)
         {
             string message;
-            bool result = BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddOrUpdateTaskReq, AddOrUpdateTaskResp>().GetJsonData(req, out resp, out message, true);
+            bool result = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddOrUpdateTaskReq, AddOrUpdateTaskResp>().GetJsonData(req, out resp, out message, true);
             if (!result)
             {
                 Log.Write(Log.LogType.Error, "授课推送资源失败", message, "");
@@ -324,7 +323,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 req.classId = CurrentContext.Value.VncInfo.classId;
             }
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         public void StartHandsUp()
@@ -342,7 +341,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 req.classId = CurrentContext.Value.VncInfo.classId;
             }
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         private void SendControlMessage(SendControlMessageReq.MessageTypeEnum mtype, string content, SendControlMessageReq.RecipientTypeEnum recipientType, BooleanEnum needReceipt)
@@ -361,7 +360,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 req.classId = CurrentContext.Value.VncInfo.classId;
             }
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         private SendControlMessageReq GetCommonReq(SendControlMessageReq.MessageTypeEnum mtype, string content, SendControlMessageReq.RecipientTypeEnum recipientType, BooleanEnum needReceipt)
@@ -384,12 +383,12 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
         private bool SendControlMessage(SendControlMessageReq sendControlMsgReq, out string resultMsg)
         {
             SendControlMessageResp resp;
-            return BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(sendControlMsgReq, out resp, out resultMsg, true);
+            return BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(sendControlMsgReq, out resp, out resultMsg, true);
         }
 
         private void InternalStartScreenBroadcast()
         {
-            BusinessLaunchCommon.BusinessLaunchCommonFactory factory = BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance();
+            BusinessLaunchCommonFactory factory = BusinessLaunchCommonFactory.GetInstance();
             string heightStr, widthStr;
             factory.GetScreenCastService().GetCurrentScreenHeightAndWidth(
                 CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, out heightStr, out widthStr);

@@ -17,7 +17,6 @@ using AddinService.Enum.ResourcePlayer;
 using RalmeNix.BusinessCommon.ServerConfig;
 using MelroRex.LaunchUtils;
 using RalmeNix.BusinessLaunchCommon;
-using RalmeNix.LaunchMVVM.Service;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Enum.Resource;

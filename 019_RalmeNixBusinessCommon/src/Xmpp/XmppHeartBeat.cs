@@ -18,7 +18,6 @@ namespace RalmeNix.BusinessCommon.Xmpp
 
     using UIResources.Enums;
 
-    using AddinService.Enum.BusinessLaunchCommon;
 
     using Timer = System.Timers.Timer;
 
