@@ -121,7 +121,7 @@ namespace RalmeNix.BusinessCommon.DetectService
             CurDeviceInfo.deviceId = ManagementUtils.GetManageInfo("Win32_Processor", "ProcessorId", false);
             CurDeviceInfo.deviceModel = ManagementUtils.GetManageInfo("Win32_computersystem", "Model", false);
             CurDeviceInfo.mac = ManagementUtils.GetManageInfo("Win32_NetworkAdapterConfiguration", "MacAddress", true);
-            CurDeviceInfo.systemtype = EnumUtils.EnumToString(SystemType.windows);
+            CurDeviceInfo.systemtype = EnumUtils.EnumToString(SystemType.Windows);
             CurDeviceInfo.systemversion = ManagementUtils.GetManageInfo("Win32_OperatingSystem", "Name", true);
         }
 

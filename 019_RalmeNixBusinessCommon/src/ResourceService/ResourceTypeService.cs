@@ -83,9 +83,9 @@ namespace RalmeNix.BusinessCommon.ResourceService
             switch (resourcesType)
             {
                 case "1":
-                    return EnumUtils.EnumToString(SubContentTypeEnum.paper);//教案
+                    return EnumUtils.EnumToString(SubContentTypeEnum.Paper);//教案
                 case "2":
-                    return EnumUtils.EnumToString(SubContentTypeEnum.practice);//习题
+                    return EnumUtils.EnumToString(SubContentTypeEnum.PRACTICE);//习题
                 case "3":
                     return GetGeneralResourceSubContentType(resourcesType,subContentType);//通用型
                 case "5":
@@ -108,11 +108,11 @@ namespace RalmeNix.BusinessCommon.ResourceService
                 case "19":
                     return EnumUtils.EnumToString(SubContentTypeEnum.knowledge);//知识树
                 case "20":
-                    return EnumUtils.EnumToString(SubContentTypeEnum.courseware);//云课件
+                    return EnumUtils.EnumToString(SubContentTypeEnum.COURSEWARE);//云课件
                 case "21":
                     return EnumUtils.EnumToString(SubContentTypeEnum.courseware_studio);//课堂直播
                 case "22":
-                    return EnumUtils.EnumToString(SubContentTypeEnum.file);//文件
+                    return EnumUtils.EnumToString(SubContentTypeEnum.FILE);//文件
                 default:
                     return GetGeneralResourceSubContentType(resourcesType,subContentType); ;//通用型
             }

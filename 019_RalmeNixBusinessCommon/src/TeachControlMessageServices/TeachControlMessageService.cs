@@ -85,7 +85,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             }
             AsyncInvokeUtils.Invoke(() => 
             {
-                this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.ENDSCREENBROADCAST, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+                this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.EndScreenbroadcast, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
                 if (callBack != null)
                 {
                     callBack();
@@ -95,12 +95,12 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
 
         public void StartLockScreen()
         {
-            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.STARTLOCKSCREEN, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.Lockscreen, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
         }
 
         public void EndLockScreen()
         {
-            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.ENDLOCKSCREEN, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.UnLockscreen, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
         }
 
         public void StopTimer()
@@ -108,8 +108,8 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             SendControlMessageReq req = new SendControlMessageReq()
             {
                 recipientType = SendControlMessageReq.RecipientTypeEnum.GROUP.EnumToString(),
-                messageType = SendControlMessageReq.MessageTypeEnum.STOPTIMER.EnumToString(),
-                needReceipt = BooleanEnum._1.EnumToString(),
+                messageType = SendControlMessageReq.MessageTypeEnum.StopTimer.EnumToString(),
+                needReceipt = BooleanEnum.True.EnumToString(),
                 teacherId = CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount,
                 scheduleId = CurrentContext.Value.CurrentLoginUser.UserInfo.scheduleId
             };
@@ -123,21 +123,21 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
 
         public void SendPageTurning(string content)
         {
-            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.PAGETURNING, content, SendControlMessageReq.RecipientTypeEnum.INDIVIDUAL, BooleanEnum._1);
+            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.PAGETURNING, content, SendControlMessageReq.RecipientTypeEnum.INDIVIDUAL, BooleanEnum.True);
         }
 
         public void StopPageTurning(string content)
         {
             AsyncInvokeUtils.Invoke(() =>
             {
-                this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.STOPPAGETURNING, content, SendControlMessageReq.RecipientTypeEnum.INDIVIDUAL, BooleanEnum._1);
+                this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.STOPPAGETURNING, content, SendControlMessageReq.RecipientTypeEnum.INDIVIDUAL, BooleanEnum.True);
             });
         }
 
         public void AddSingleStudentProjection(string studentId, uint studentPos)
         {
             string content = studentId + "_" + studentPos;
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.SINGLESTUDENTPROJECTION, content, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.SINGLESTUDENTPROJECTION, content, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
             req.projectionMessageReq = new ProjectionMessageReq 
             { 
                 userId = studentId, 
@@ -157,7 +157,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
         public void CancelSingleStudentProjection(string studentId, string studentPos)
         {
             string content = studentId + "_" + studentPos;
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.CANCELSINGLESTUDENTPROJECTION, content, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._1);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.CANCELSINGLESTUDENTPROJECTION, content, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.True);
             req.projectionMessageReq = new ProjectionMessageReq
             {
                 userId = studentId,
@@ -173,7 +173,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
         {
             AsyncInvokeUtils.Invoke(() => 
             {
-                SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.CANCELSINGLESTUDENTPROJECTION, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._1);
+                SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.CANCELSINGLESTUDENTPROJECTION, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.True);
                 req.projectionMessageReq = new ProjectionMessageReq
                 {
                     deviceId = NetWorkUtils.GetFirstNetWorkCardMac(),
@@ -186,7 +186,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
 
         public void RandomName(string studentId, string studentName)
         {
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.NAMEPICK_CICK_STUDENT, studentName, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.NAMEPICK_CICK_STUDENT, studentName, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
             req.studentIdList = new List<string>();
             req.studentIdList.Add(studentId);
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, delegate
@@ -197,7 +197,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
 
         public void RandomName(Dictionary<string, string> studentInfo)
         {
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.NAMEPICK_CICK_STUDENT, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.NAMEPICK_CICK_STUDENT, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
             req.studentIdList = new List<string>();
             foreach (KeyValuePair<string, string> kvp in studentInfo)
             {
@@ -313,8 +313,8 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             SendControlMessageReq req = new SendControlMessageReq
             {
                 recipientType = SendControlMessageReq.RecipientTypeEnum.ALL.EnumToString(),
-                messageType = SendControlMessageReq.MessageTypeEnum.ENDHANDSUP.EnumToString(),
-                needReceipt = BooleanEnum._1.EnumToString(),
+                messageType = SendControlMessageReq.MessageTypeEnum.StopHandsUp.EnumToString(),
+                needReceipt = BooleanEnum.True.EnumToString(),
                 teacherId = CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount,
                 scheduleId = CurrentContext.Value.CurrentLoginUser.UserInfo.scheduleId
             };
@@ -331,8 +331,8 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             SendControlMessageReq req = new SendControlMessageReq
             {
                 recipientType = SendControlMessageReq.RecipientTypeEnum.ALL.EnumToString(),
-                messageType = SendControlMessageReq.MessageTypeEnum.STARTHANDSUP.EnumToString(),
-                needReceipt = BooleanEnum._1.EnumToString(),
+                messageType = SendControlMessageReq.MessageTypeEnum.StartHandsUp.EnumToString(),
+                needReceipt = BooleanEnum.True.EnumToString(),
                 teacherId = CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount,
                 scheduleId = CurrentContext.Value.CurrentLoginUser.UserInfo.scheduleId
             };
@@ -392,8 +392,8 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             string heightStr, widthStr;
             factory.GetScreenCastService().GetCurrentScreenHeightAndWidth(
                 CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, out heightStr, out widthStr);
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.STARTSCREENBROADCAST, "",
-                SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.StartScreenbroadcast, "",
+                SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
             req.screenBroadcast = new ScreenBroadcast
             {
                 height = heightStr,

@@ -66,7 +66,7 @@ namespace RalmeNix.BusinessCommon.UploadResource
                 {
                     foreach (ContentFile file in resp.content.fileList)
                     {
-                        if (file != null && file.type == EnumUtils.EnumToString(FileTypeEnum.MainFile))
+                        if (file != null && file.type == EnumUtils.EnumToString(FileTypeEnum.RealFile))
                         {
                             mainFile = file;
                             break;
