@@ -258,6 +258,14 @@ namespace RalmeNix.BusinessCommon.ResourceService
 		}
 
 		/// <summary>
+		/// The image of a format is its icon file, whatever the environment (no caller asks for another).
+		/// </summary>
+		public string GetImageByFormateType(FormatType fileType, AddinService.Enum.ResourcePlayer.ResourceEnvironment environment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter)
+		{
+			return GetImageIconByFormateType(fileType);
+		}
+
+		/// <summary>
 		/// Interaction and Discuss map to the same icon. Unknown hot types and unmapped Resource
 		/// formats both get CoursewareResx.
 		/// </summary>
