@@ -10,7 +10,7 @@ namespace RalmeNix.BusinessCommon.CacheBusinessSevice
         /// </summary>
         public void ServerToCacheResource(string portalName, object resp,object req)
         {
-            Cache.CacheService.ServerToCacheResource(portalName,resp,req);
+            RalmeNix.BusinessFramework.Local.Cache.CacheService.ServerToCacheResource(portalName,resp,req);
         }
     }
 }

@@ -324,7 +324,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             {
                 if(callback != null)
                 {
-                    DispatcherUtils<bool, string,Exception>.Invoke(callback, b, s, arg3);
+                    DispatcherUtils<bool, string,Exception>.Invoke(callback, b, s, arg3 as Exception);
                 }
             };
             _downFileBiz.DownInternetFile(webUrl, localurl,true);

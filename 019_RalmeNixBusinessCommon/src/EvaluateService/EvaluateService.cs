@@ -114,7 +114,7 @@ namespace RalmeNix.BusinessCommon.EvaluateService
                         // 42 with "a/b.png" becomes "42.png".
                         string fileName = evaluateSectionItemModule.itemId + "." + extFileName;
                         string path = SystemConstValue.PREPAREHOTLIST_PATH + "\\" + fileName;
-                        if (File.Exists(path))
+                        if (System.IO.File.Exists(path))
                         {
                             // displayUI is rewritten to the local path only when the file already
                             // exists; otherwise it keeps the server reference.

@@ -142,7 +142,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
                         {
                             downpath = downpath.Substring(0, downpath.IndexOf('?'));
                         }
-                        service.DownFileSync(surl, downpath);
+                        service.DownFileSync(surl, downpath, null);
                         // A resize happens only when a side is smaller than its displayed size.
                         // For example, a 100x80 file shown at 200x80 is stretched, while one shown
                         // at 50x40 is left alone.
@@ -381,7 +381,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
                         {
                             downpath = downpath.Substring(0, downpath.IndexOf('?'));
                         }
-                        service.DownFileSync(surl, downpath);
+                        service.DownFileSync(surl, downpath, null);
                         if (JudgeImageEnlargement(downpath, limg.Width, limg.Height))
                         {
                             dragImagePath = JudgeImageDrag(downpath, limg.Width, limg.Height);

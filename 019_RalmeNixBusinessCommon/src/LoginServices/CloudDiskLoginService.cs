@@ -49,7 +49,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
             else url = PortalUriHelper.AiDiskPortal + "/" + ModuleHelper.CurrentModule.PortalUrlPrefix + "downloadFile";
 
             string dateJson = JsonConvertUtils.ObjToJson(req);
-            DownLoadService.DownLoadCloudDiskFile(url, dateJson, localPath, md5Code);
+            DownLoadService.DownLoadCloudDiskFile(url, dateJson, localPath, md5Code, false);
         }
 
         /// <summary>

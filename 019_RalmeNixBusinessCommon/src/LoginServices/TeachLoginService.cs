@@ -370,7 +370,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                         {
                             // subjectId is filled by ref only when a selection is made. The resent
                             // reply comes back through this same callback.
-                            if (prepareCenterService.SelectedSubjectId(_schoolSection, ref subjectId)) // 用来检查是否需要选择
+                            if (prepareCenterService.SelectedSubjectId(_schoolSection, out subjectId)) // 用来检查是否需要选择
                             {
                                 PcTeachingLoginReq req2 = new PcTeachingLoginReq();
                                 req2.isAnsweringMachine = _startTeachingArgs.IsAnswerModel ? "1" : "0";

@@ -352,7 +352,7 @@ namespace RalmeNix.BusinessCommon.Ribbon
 		public static void MatchModuleSetting()
 		{
 			// Reads RemoteHelps.CurrentContext.Value and discards the result.
-			_ = RemoteHelps.CurrentContext.Value;
+			_ = BusinessFramework.RemoteHelps.CurrentContext.Value;
 			if (TabDataCollection != null && TabDataCollection.Count >= 1)
 			{
 				IEnumerable<TabData> source = TabDataCollection.Where((TabData o) => o.IsVisible.Equals(Visibility.Visible));

@@ -356,7 +356,7 @@ namespace RalmeNix.BusinessCommon.Ribbon
 			{
 				// Created lazily on first read. Execute does nothing and CanExecute is always
 				// true.
-				return this._mouseLeftDownCommand ?? (this._mouseLeftDownCommand = new RelayCommand<object>(new Action<object>(this.MouseLeftDownCommandExecute), new Predicate<object>(this.MouseLeftDownCommandCanExecute)));
+				return this._mouseLeftDownCommand ?? (this._mouseLeftDownCommand = new RelayCommand<object>(new Action<object>(this.MouseLeftDownCommandExecute), new Func<object, bool>(this.MouseLeftDownCommandCanExecute)));
 			}
 			set
 			{

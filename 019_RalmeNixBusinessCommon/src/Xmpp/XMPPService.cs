@@ -71,12 +71,12 @@ namespace RalmeNix.BusinessCommon.Xmpp
         /// </summary>
         public void Login()
         {
-            xmppinfo = BaseBusiness.XmppBiz.GetXmppInfoReq(false);
+            xmppinfo = BusinessFramework.BaseBusiness.XmppBiz.GetXmppInfoReq(false);
             // Result code 152201 triggers exactly one retry of the settings request. Any other
             // non-null result proceeds to login.
             if (xmppinfo != null && xmppinfo.serverResult.resultCode == 152201)
             {
-                xmppinfo = BaseBusiness.XmppBiz.GetXmppInfoReq(false);
+                xmppinfo = BusinessFramework.BaseBusiness.XmppBiz.GetXmppInfoReq(false);
             }
             // This reads serverResult without a null check, while the branch below checks it.
             if (xmppinfo != null && xmppinfo.serverResult.resultCode != 152201)
@@ -122,10 +122,10 @@ namespace RalmeNix.BusinessCommon.Xmpp
         /// <returns></returns>
         public bool CheckIsOnline()
         {
-            xmppinfo = BaseBusiness.XmppBiz.GetXmppInfoReq(false);
+            xmppinfo = BusinessFramework.BaseBusiness.XmppBiz.GetXmppInfoReq(false);
             if (xmppinfo != null && xmppinfo.serverResult.resultCode == 152201)
             {
-                xmppinfo = BaseBusiness.XmppBiz.GetXmppInfoReq(false);
+                xmppinfo = BusinessFramework.BaseBusiness.XmppBiz.GetXmppInfoReq(false);
             }
             if (xmppinfo != null && xmppinfo.xmppUser != null)
             {
@@ -372,7 +372,7 @@ namespace RalmeNix.BusinessCommon.Xmpp
         {
             try
             {
-                xmppinfo = BaseBusiness.XmppBiz.GetXmppInfoReq(false);
+                xmppinfo = BusinessFramework.BaseBusiness.XmppBiz.GetXmppInfoReq(false);
             }
             catch (Exception)
             {

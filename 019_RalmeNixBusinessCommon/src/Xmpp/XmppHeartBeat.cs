@@ -395,6 +395,16 @@ namespace RalmeNix.BusinessCommon.Xmpp
             CanTryConnecting = false;
             TryTimes = 0;
         }
+
+        /// <summary>
+        /// The set off line: the login is lost or never came, so the network poll may try to
+        /// reconnect again, from the first of its tries.
+        /// </summary>
+        public static void SetOffline()
+        {
+            CanTryConnecting = true;
+            TryTimes = 0;
+        }
         #endregion
     }
 }
