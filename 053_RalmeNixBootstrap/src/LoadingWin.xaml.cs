@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using RalmeNix.Bootstrap.ViewModel;
-using RalmeNix.LaunchMVVM.MvvmBase;
 
 namespace RalmeNix.Bootstrap
 {

@@ -6,15 +6,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Xml.Linq;
-using AddinService.Conifg;
 using AddinService.Enum;
 using RalmeNix.Bootstrap.ViewModel.Systems;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Other.ThirdPartyLogin;
-using RalmeNix.JsonModel.System.checkUpdate;
 using RalmeNix.JsonModel.System.getBindUser;
 using RalmeNix.JsonModel.System.login;
-using RalmeNix.JsonModel.System.setType;
 using RalmeNix.LaunchMVVM.AttachedBehavior;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
@@ -147,13 +144,13 @@ namespace RalmeNix.Bootstrap
                 XElement nameElement = mainProgramConfig.Element("Name");
                 if (nameElement != null)
                 {
-                    nameElement.Value = "RalmeNix.Bootstrap.exe";
+                    nameElement.Value = "RalmeNix.exe";
                 }
 
                 XElement processElement = mainProgramConfig.Element("Process");
                 if (processElement != null)
                 {
-                    processElement.Value = "RalmeNix.Bootstrap";
+                    processElement.Value = "RalmeNix";
                 }
 
                 xml.Save(configFile);
@@ -256,6 +253,14 @@ namespace RalmeNix.Bootstrap
                 var vm = new LoginViewModel();
                 DataContext = vm;
                 vm.OwnWindowService = new GetOwnWindowService(this);
+                // A password box has no bindable password: the box and CurrentPassWord are kept equal
+                // here (a saved password shows, a refused one is cleared).
+                PbPassWord.PasswordChanged += (s, a) => vm.CurrentPassWord = PbPassWord.Password;
+                vm.PropertyChanged += (s, a) =>
+                {
+                    if (a.PropertyName == "CurrentPassWord" && PbPassWord.Password != (vm.CurrentPassWord ?? ""))
+                        PbPassWord.Password = vm.CurrentPassWord ?? "";
+                };
                 vm.LoadCommand.Execute(null);
                 isLoadedUI = true;
             }

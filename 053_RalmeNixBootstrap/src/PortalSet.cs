@@ -25,7 +25,6 @@ using MelroRex.LaunchUtils;
 using RalmeNix.LaunchMVVM;
 using AddinService.Interface.Context;
 using RalmeNix.LaunchMVVM.Command;
-using AddinService.Enum.GlobalEnum;
 
 
 namespace RalmeNix.Bootstrap
@@ -372,9 +371,9 @@ namespace RalmeNix.Bootstrap
                 string proxyUrl = ServerUriService.ConfigPortalUrl + "getCurrentTime"; ;
                 switch (info.Type)
                 {
-                    // Default leaves proxy null, so the request keeps whatever proxy the framework
+                    // None leaves proxy null, so the request keeps whatever proxy the framework
                     // assigns by default.
-                    case ProxyType.Default:
+                    case ProxyType.None:
                         break;
                     case ProxyType.Http:
                         string address = info.Address;
@@ -394,7 +393,7 @@ namespace RalmeNix.Bootstrap
                             proxy.Credentials = new NetworkCredential(info.UserName, info.Password, info.Domain);
                         }
                         break;
-                    case ProxyType.Dns:
+                    case ProxyType.Default:
                         proxy = WebRequest.GetSystemWebProxy();
                         break;
                     default:
@@ -464,7 +463,7 @@ namespace RalmeNix.Bootstrap
             switch (this.CmbProxyType.SelectedIndex)
             {
                 case 0:
-                    proxy.Type = ProxyType.Default;
+                    proxy.Type = ProxyType.None;
                     break;
                 case 1:
                     proxy.Type = ProxyType.Http;
@@ -475,7 +474,7 @@ namespace RalmeNix.Bootstrap
                     proxy.Domain = this.TbxProxyDomain.Text.Trim();
                     break;
                 case 2:
-                    proxy.Type = ProxyType.Dns;
+                    proxy.Type = ProxyType.Default;
                     break;
                 default:
                     break;

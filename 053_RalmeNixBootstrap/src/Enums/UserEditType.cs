@@ -8,10 +8,10 @@ namespace RalmeNix.Bootstrap.Enums
         /// <summary>
         /// 修改密码
         /// </summary>
-        PassWord,
+        ModityPassword,
         /// <summary>
         /// 修改基本信息
         /// </summary>
-        Informattion
+        Complete
     }
 }

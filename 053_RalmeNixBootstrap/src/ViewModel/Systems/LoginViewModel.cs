@@ -1302,7 +1302,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
         /// <param name="userPass"></param>
         /// <param name="orgId"></param>
         /// <param name="logId"></param>
-        public void SetPrepareAutoLoginInfo(bool autoLogin, string usreId, string userCode, string userPass,
+        public static void SetPrepareAutoLoginInfo(bool autoLogin, string usreId, string userCode, string userPass,
             string orgId, string logId)
         {
             _autoLogin = autoLogin;

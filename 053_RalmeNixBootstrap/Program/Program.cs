@@ -1,0 +1,11 @@
+using System;
+using RalmeNix.Bootstrap.Manager;
+
+namespace RalmeNix
+{
+    static class Program
+    {
+        [STAThread]
+        static int Main(string[] args) => ProgramManager.Startup(args);
+    }
+}
