@@ -18,7 +18,6 @@ namespace RalmeNix.BusinessCommon.Xmpp
 
     using UIResources.Enums;
 
-    using AddinService.Enum.BusinessLaunchCommon;
 
     using Timer = System.Timers.Timer;
 
@@ -394,6 +393,16 @@ namespace RalmeNix.BusinessCommon.Xmpp
             // Once login succeeds, this clears the reconnect state so a later drop starts again
             // with the full five tries.
             CanTryConnecting = false;
+            TryTimes = 0;
+        }
+
+        /// <summary>
+        /// The set off line: the login is lost or never came, so the network poll may try to
+        /// reconnect again, from the first of its tries.
+        /// </summary>
+        public static void SetOffline()
+        {
+            CanTryConnecting = true;
             TryTimes = 0;
         }
         #endregion
