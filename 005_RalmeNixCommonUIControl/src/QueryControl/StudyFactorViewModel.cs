@@ -14,6 +14,7 @@ using RalmeNix.LaunchMVVM.Model;
 using MelroRex.LaunchUtils;
 using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
 using Log = MelroRex.LaunchUtils.Log;
+using Section = RalmeNix.JsonModel.Dimension.GetSubjectList.Section;
 
 namespace RalmeNix.CommonUIControl.QueryControl
 {
@@ -479,7 +480,7 @@ namespace RalmeNix.CommonUIControl.QueryControl
             ShareRangeList.Clear();
             ShareRangeList.Add(new DictInfoViewModel(new DictInfo() { dictName = LanguageKeys.GlobalLanguage_All }, FactorModel.ShareRangeFactor) { IsChecked = true });
 
-            ShareRangeList.Add(new DictInfoViewModel(new DictInfo() { dictName = LanguageKeys.GlobalLanguage_Personal, dictValue = AddResourceShareingEnum.Person.EnumToString() }, FactorModel.ShareRangeFactor) { IsChecked = true });
+            ShareRangeList.Add(new DictInfoViewModel(new DictInfo() { dictName = LanguageKeys.GlobalLanguage_Personal, dictValue = AddResourceShareingEnum.Private.EnumToString() }, FactorModel.ShareRangeFactor) { IsChecked = true });
             UserInfo userInfo = BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().GetCurrentLoginUser();
             if (userInfo != null && !string.IsNullOrEmpty(userInfo.orgType))
             {

@@ -18,7 +18,6 @@ using RalmeNix.JsonModel.Message.SendControlMessage;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Task.AddTask;
 using RalmeNix.JsonModel.System.receipt;
-using RalmeNix.JsonModel.System.sysTeachLogRecord;
 using RalmeNix.Utils;
 using MelroRex.LaunchUtils;
 
@@ -47,7 +46,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 return;
             }
             ReceiptReq req = new ReceiptReq();
-            var service = BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<ReceiptReq, ReceiptResp>();
+            var service = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<ReceiptReq, ReceiptResp>();
             req.messageId = msgId;
             req.messageReceiptDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             ReceiptResp resp;
@@ -86,7 +85,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             }
             AsyncInvokeUtils.Invoke(() => 
             {
-                this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.ENDSCREENBROADCAST, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+                this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.EndScreenbroadcast, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
                 if (callBack != null)
                 {
                     callBack();
@@ -96,12 +95,12 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
 
         public void StartLockScreen()
         {
-            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.STARTLOCKSCREEN, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.Lockscreen, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
         }
 
         public void EndLockScreen()
         {
-            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.ENDLOCKSCREEN, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.UnLockscreen, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
         }
 
         public void StopTimer()
@@ -109,8 +108,8 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             SendControlMessageReq req = new SendControlMessageReq()
             {
                 recipientType = SendControlMessageReq.RecipientTypeEnum.GROUP.EnumToString(),
-                messageType = SendControlMessageReq.MessageTypeEnum.STOPTIMER.EnumToString(),
-                needReceipt = BooleanEnum._1.EnumToString(),
+                messageType = SendControlMessageReq.MessageTypeEnum.StopTimer.EnumToString(),
+                needReceipt = BooleanEnum.True.EnumToString(),
                 teacherId = CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount,
                 scheduleId = CurrentContext.Value.CurrentLoginUser.UserInfo.scheduleId
             };
@@ -119,26 +118,26 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 req.classId = CurrentContext.Value.VncInfo.classId;
             }
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         public void SendPageTurning(string content)
         {
-            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.PAGETURNING, content, SendControlMessageReq.RecipientTypeEnum.INDIVIDUAL, BooleanEnum._1);
+            this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.PAGETURNING, content, SendControlMessageReq.RecipientTypeEnum.INDIVIDUAL, BooleanEnum.True);
         }
 
         public void StopPageTurning(string content)
         {
             AsyncInvokeUtils.Invoke(() =>
             {
-                this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.STOPPAGETURNING, content, SendControlMessageReq.RecipientTypeEnum.INDIVIDUAL, BooleanEnum._1);
+                this.SendControlMessage(SendControlMessageReq.MessageTypeEnum.STOPPAGETURNING, content, SendControlMessageReq.RecipientTypeEnum.INDIVIDUAL, BooleanEnum.True);
             });
         }
 
         public void AddSingleStudentProjection(string studentId, uint studentPos)
         {
             string content = studentId + "_" + studentPos;
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.SINGLESTUDENTPROJECTION, content, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.SINGLESTUDENTPROJECTION, content, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
             req.projectionMessageReq = new ProjectionMessageReq 
             { 
                 userId = studentId, 
@@ -147,7 +146,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 flag = ProjectionMessageReq.FlagEnum.ADD.EnumToString() 
             };
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         public void CancelSingleStudentProjection(string studentId, uint studentPos)
@@ -158,7 +157,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
         public void CancelSingleStudentProjection(string studentId, string studentPos)
         {
             string content = studentId + "_" + studentPos;
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.CANCELSINGLESTUDENTPROJECTION, content, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._1);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.CANCELSINGLESTUDENTPROJECTION, content, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.True);
             req.projectionMessageReq = new ProjectionMessageReq
             {
                 userId = studentId,
@@ -167,30 +166,30 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 flag = ProjectionMessageReq.FlagEnum.ADD.EnumToString()
             };
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         public void CancelAllStudentProjection()
         {
             AsyncInvokeUtils.Invoke(() => 
             {
-                SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.CANCELSINGLESTUDENTPROJECTION, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._1);
+                SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.CANCELSINGLESTUDENTPROJECTION, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.True);
                 req.projectionMessageReq = new ProjectionMessageReq
                 {
                     deviceId = NetWorkUtils.GetFirstNetWorkCardMac(),
                     flag = ProjectionMessageReq.FlagEnum.DELETEALL.EnumToString()
                 };
                 SendControlMessageResp resp;
-                BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+                BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
             });
         }
 
         public void RandomName(string studentId, string studentName)
         {
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.NAMEPICK_CICK_STUDENT, studentName, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.NAMEPICK_CICK_STUDENT, studentName, SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
             req.studentIdList = new List<string>();
             req.studentIdList.Add(studentId);
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, delegate
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, delegate
             {
                 return;
             }, true);
@@ -198,13 +197,13 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
 
         public void RandomName(Dictionary<string, string> studentInfo)
         {
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.NAMEPICK_CICK_STUDENT, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.NAMEPICK_CICK_STUDENT, "", SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
             req.studentIdList = new List<string>();
             foreach (KeyValuePair<string, string> kvp in studentInfo)
             {
                 req.studentIdList.Add(kvp.Key + ":" + kvp.Value);
             }
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, delegate
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, delegate
             {
                 return;
             }, true);
@@ -294,7 +293,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
         public bool PushNewResource(ResourceInfo resourceInfo, out string resultMsg, AddOrUpdateTaskReq req, out AddOrUpdateTaskResp resp)
         {
             string message;
-            bool result = BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddOrUpdateTaskReq, AddOrUpdateTaskResp>().GetJsonData(req, out resp, out message, true);
+            bool result = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddOrUpdateTaskReq, AddOrUpdateTaskResp>().GetJsonData(req, out resp, out message, true);
             if (!result)
             {
                 Log.Write(Log.LogType.Error, "授课推送资源失败", message, "");
@@ -314,8 +313,8 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             SendControlMessageReq req = new SendControlMessageReq
             {
                 recipientType = SendControlMessageReq.RecipientTypeEnum.ALL.EnumToString(),
-                messageType = SendControlMessageReq.MessageTypeEnum.ENDHANDSUP.EnumToString(),
-                needReceipt = BooleanEnum._1.EnumToString(),
+                messageType = SendControlMessageReq.MessageTypeEnum.StopHandsUp.EnumToString(),
+                needReceipt = BooleanEnum.True.EnumToString(),
                 teacherId = CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount,
                 scheduleId = CurrentContext.Value.CurrentLoginUser.UserInfo.scheduleId
             };
@@ -324,7 +323,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 req.classId = CurrentContext.Value.VncInfo.classId;
             }
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         public void StartHandsUp()
@@ -332,8 +331,8 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             SendControlMessageReq req = new SendControlMessageReq
             {
                 recipientType = SendControlMessageReq.RecipientTypeEnum.ALL.EnumToString(),
-                messageType = SendControlMessageReq.MessageTypeEnum.STARTHANDSUP.EnumToString(),
-                needReceipt = BooleanEnum._1.EnumToString(),
+                messageType = SendControlMessageReq.MessageTypeEnum.StartHandsUp.EnumToString(),
+                needReceipt = BooleanEnum.True.EnumToString(),
                 teacherId = CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount,
                 scheduleId = CurrentContext.Value.CurrentLoginUser.UserInfo.scheduleId
             };
@@ -342,7 +341,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 req.classId = CurrentContext.Value.VncInfo.classId;
             }
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         private void SendControlMessage(SendControlMessageReq.MessageTypeEnum mtype, string content, SendControlMessageReq.RecipientTypeEnum recipientType, BooleanEnum needReceipt)
@@ -361,7 +360,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 req.classId = CurrentContext.Value.VncInfo.classId;
             }
             SendControlMessageResp resp;
-            BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(req, out resp, true);
         }
 
         private SendControlMessageReq GetCommonReq(SendControlMessageReq.MessageTypeEnum mtype, string content, SendControlMessageReq.RecipientTypeEnum recipientType, BooleanEnum needReceipt)
@@ -384,17 +383,17 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
         private bool SendControlMessage(SendControlMessageReq sendControlMsgReq, out string resultMsg)
         {
             SendControlMessageResp resp;
-            return BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(sendControlMsgReq, out resp, out resultMsg, true);
+            return BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendControlMessageReq, SendControlMessageResp>().GetJsonData(sendControlMsgReq, out resp, out resultMsg, true);
         }
 
         private void InternalStartScreenBroadcast()
         {
-            BusinessLaunchCommon.BusinessLaunchCommonFactory factory = BusinessLaunchCommon.BusinessLaunchCommonFactory.GetInstance();
+            BusinessLaunchCommonFactory factory = BusinessLaunchCommonFactory.GetInstance();
             string heightStr, widthStr;
             factory.GetScreenCastService().GetCurrentScreenHeightAndWidth(
                 CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, out heightStr, out widthStr);
-            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.STARTSCREENBROADCAST, "",
-                SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum._0);
+            SendControlMessageReq req = GetCommonReq(SendControlMessageReq.MessageTypeEnum.StartScreenbroadcast, "",
+                SendControlMessageReq.RecipientTypeEnum.ALL, BooleanEnum.False);
             req.screenBroadcast = new ScreenBroadcast
             {
                 height = heightStr,

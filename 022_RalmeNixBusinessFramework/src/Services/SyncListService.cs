@@ -377,7 +377,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "Formula";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.GAME))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.Game))
             {
                 if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
@@ -388,7 +388,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "Game Exercise";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.GEOPANEL))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.GeoPanel))
             {
                 if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
@@ -399,7 +399,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "GeoPanel";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.MINDMAP))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.MindMap))
             {
                 if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
@@ -432,7 +432,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "Preview";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.QUESTION))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.Question))
             {
                 if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {
@@ -476,7 +476,7 @@ namespace RalmeNix.BusinessFramework.Services
                     return "Discussion";
                 }
             }
-            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.VOTE))
+            if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.Vote))
             {
                 if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                 {

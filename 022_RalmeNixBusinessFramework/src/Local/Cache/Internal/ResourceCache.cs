@@ -242,7 +242,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     }
                     // An ADD of a PPTTEMPLATE whose subContentType is _20004 is not written to the
                     // cache. Every other combination is cached.
-                    if (portalAttribute.ResoureType != InterfaceResoureType.PPTTEMPLATE || portalAttribute.OperateType != ResourceOperateType.Add || resourceCache.subContentType != EnumUtils.EnumToString(SubContentTypeEnum._20004))
+                    if (portalAttribute.ResoureType != InterfaceResoureType.PPTTEMPLATE || portalAttribute.OperateType != ResourceOperateType.Add || resourceCache.subContentType != EnumUtils.EnumToString(SubContentTypeEnum.Epub3PreLog))
                     {
                         //修改时间作为缓存条件
                         if (portalAttribute.OperateType == ResourceOperateType.Modify)

@@ -29,7 +29,7 @@ using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Paper.ModifyPaper;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.PublicBaseClass;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
+using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Paper.Function;
@@ -761,8 +761,8 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             rangeList.Add(new ShareInfo()
             {
                 DictName = LanguageFactory.LanguageKeys.GlobalLanguage_Personal,
-                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.MySelf),
-                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.MySelf),
+                DictValue = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
+                DictId = EnumUtils.EnumToString(AddResourceShareingEnum.Private),
                 IsChecked = false
             });
 
