@@ -223,7 +223,7 @@ namespace RalmeNix.DBCommon.Resource
                             case SubContentTypeEnum.videoInDesk:
                             case SubContentTypeEnum.voiceInDesk:
                             case SubContentTypeEnum.roleAndEffect:
-                            case SubContentTypeEnum.exercise:
+                            case SubContentTypeEnum.EXERCISE:
                                 // Each sub-type skipped here belongs to another category, so it is
                                 // kept out of the "other" filter.
                                 continue;
