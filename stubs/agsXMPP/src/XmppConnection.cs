@@ -16,15 +16,6 @@ namespace agsXMPP
         Connected,
         Authenticating,
         Authenticated,
-        Binding,
-        Binded,
-        StartSession,
-        StartCompression,
-        Compressed,
-        SessionStarted,
-        Securing,
-        Registering,
-        Registered,
     }
 
     public class XmppConnection

@@ -3,17 +3,14 @@ namespace agsXMPP.protocol.sasl
 {
     public enum MechanismType
     {
-        NONE,
         PLAIN,
-        DIGEST_MD5,
-        X_GOOGLE_TOKEN,
     }
 
     public class Mechanism
     {
         public static string GetMechanismName(MechanismType mechanism)
         {
-            return mechanism == MechanismType.NONE ? null : mechanism.ToString().Replace('_', '-');
+            return mechanism.ToString();
         }
     }
 }
