@@ -47,9 +47,9 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
         /// </summary>
         private int _baseId = -1;
 
-        readonly SunVoteImportUtilsDef.ParamType parWhites = SunVoteImportUtilsDef.ParamType.Param_ControlHD_Whitelist;      //终端白名单
-        readonly SunVoteImportUtilsDef.ParamType parMonitor = SunVoteImportUtilsDef.ParamType.Param_ControlHD_MonitorMode;         //基站监控模式
-        readonly SunVoteImportUtilsDef.ParamType parWork = SunVoteImportUtilsDef.ParamType.Param_ControlHD_WorkingMode;            //基站工作模式
+        readonly SunVoteImportUtilsDef.ParamType parWhites = SunVoteImportUtilsDef.ParamType.BaseStation_WhiteList;      //终端白名单
+        readonly SunVoteImportUtilsDef.ParamType parMonitor = SunVoteImportUtilsDef.ParamType.Keypad_MonitorEnable;         //基站监控模式
+        readonly SunVoteImportUtilsDef.ParamType parWork = SunVoteImportUtilsDef.ParamType.Keypad_WorkingMode;            //基站工作模式
 
         /// <summary>
         /// The delegates below are kept in fields so they stay referenced for as long as the SDK
@@ -115,7 +115,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
 
             _sunVoteImport.SetConnectEventCallBack_imp(_connCallback);
             _sunVoteImport.SetHDParamEventCallBack_imp(_hdParamCallback);
-            SunVoteImportUtilsDef.ConnectType type = SunVoteImportUtilsDef.ConnectType.COM;
+            SunVoteImportUtilsDef.ConnectType type = SunVoteImportUtilsDef.ConnectType.conn_type_usb;
             _sunVoteImport.Connect_imp(type, "");
 
             
@@ -423,7 +423,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
             Log.Write(Log.LogType.THINKING, s);
             var messanger=CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             // Only valid results are forwarded. Other result types are logged only.
-            if (keyRetType == SunVoteImportUtilsDef.KeypadResultType.VRT_Valid)
+            if (keyRetType == SunVoteImportUtilsDef.KeypadResultType.KeyResult_info)
             {
                 //回调函数
                 var ackMsgInfo = new AnswerDeviceMessager
@@ -439,7 +439,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
         #region StartActionDefine
         private bool StartSignin()
         {
-            return 1 == _sunVoteImport.VoteStart_imp(SunVoteImportUtilsDef.VoteType.VT_Redbag, "1");
+            return 1 == _sunVoteImport.VoteStart_imp(SunVoteImportUtilsDef.VoteType.VoteType_Signin, "1");
         }
         private bool StartRaiseHand()
         {
@@ -479,7 +479,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
             switch (qt)
             {
                 case QuestionType.QuestionType_TrueFalse:
-                    vt = SunVoteImportUtilsDef.VoteType.VT_TrueFalse;
+                    vt = SunVoteImportUtilsDef.VoteType.VoteType_TrueFalse;
                     //1为数字方式答题,0为字母方式
                     strPara = (true ? "1" : "0");
                     //1可重复提交覆盖结果,0则屏蔽后续答案
@@ -487,7 +487,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
                     strPara += ",0";
                     break;
                 case QuestionType.QuestionType_S_Choice:
-                    vt = SunVoteImportUtilsDef.VoteType.VT_Question;
+                    vt = SunVoteImportUtilsDef.VoteType.VoteType_Choice;
                     //1字母2数字方式答题
                     strPara = (answerIsNum ? "2" : "1");
                     strPara += (reSubmit ? ",1" : ",0");
@@ -495,7 +495,7 @@ namespace RalmeNix.BusinessCommon.AnswerDeviceService
                     strPara += "," + itemCount + ",1"; //选项数,默认为1
                     break;
                 case QuestionType.QuestionType_M_Choice:
-                    vt = SunVoteImportUtilsDef.VoteType.VT_Question;
+                    vt = SunVoteImportUtilsDef.VoteType.VoteType_Choice;
                     //1字母2数字方式答题
                     strPara = (answerIsNum ? "2" : "1");
                     strPara += (reSubmit ? ",1" : ",0");

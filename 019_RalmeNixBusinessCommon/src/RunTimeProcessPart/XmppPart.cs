@@ -31,8 +31,8 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             {
                 var type = ServerUriService.protalLoginType;
                 // Any other portal type skips XMPP and the start still succeeds.
-                if (!(type.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.True))
-                    || type.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.Other))))
+                if (!(type.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.AuthorizationLogin))
+                    || type.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.AuthenticationLogin))))
                 {
                     return true;
                 }
@@ -68,8 +68,8 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             if (context.SystemModel != SystemModels.OperatingSystem)
             {
                 var type = ServerUriService.protalLoginType;
-                if (!(type.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.True)) ||
-                                        type.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.Other))))
+                if (!(type.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.AuthorizationLogin)) ||
+                                        type.Equals(EnumUtils.EnumToString(ServerUriService.PortalType.AuthenticationLogin))))
                 {
                     errorMessage = string.Empty;
                     return true;

@@ -124,6 +124,18 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             /// </summary>
             [EnumDescription("4")]
             ECP_NO_INTERACTION = 3,
+
+            /// <summary>
+            /// 授权登录
+            /// </summary>
+            [EnumDescription("5")]
+            AuthorizationLogin = 4,
+
+            /// <summary>
+            /// 认证登录
+            /// </summary>
+            [EnumDescription("6")]
+            AuthenticationLogin = 5,
         }
 
         public static string ApacheUrl

@@ -508,7 +508,11 @@ namespace RalmeNix.BusinessFramework.Utils.SunVoteImport
             VoteType_KeyPadMatch = 40,
             VoteType_Continue = 100,
             VoteType_SubmitAndContinue = 101,
-            VoteType_End = 102
+            VoteType_End = 102,
+            /// <summary>
+            /// Hands-up (019 SunVoteService.StartRaiseHand).
+            /// </summary>
+            VT_RaiseHand = 103
         }
 
         /// <summary>
