@@ -98,7 +98,7 @@ namespace RalmeNix.ExamCenter.View
             var rankNum = Convert.ToInt32(questionDetail.questionsequence);
             if (rankNum - 1 <= 0)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_TheFirstQuestionCannotMoveUp), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_TheFirstQuestionCannotMoveUp, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             ChangeSequence(paper, questionDetail, rankNum, rankNum - 1);
@@ -122,7 +122,7 @@ namespace RalmeNix.ExamCenter.View
             var questionCount = paper.AllQuestionList.Where(o => o.LevelId == questionDetail.LevelId).ToList().Count;
             if (order + 1 > questionCount)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_TheLastQuestionCannotMoveDown), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_TheLastQuestionCannotMoveDown, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             ChangeSequence(paper, questionDetail, order, order + 1);
@@ -175,7 +175,7 @@ namespace RalmeNix.ExamCenter.View
         /// <param name="e"></param>
         private void BtnMoveDel_OnClick(object sender, RoutedEventArgs e)
         {
-            if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmDeleteQuestion),
+            if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmDeleteQuestion,
                                       MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Cancel)
             {
                 return;
@@ -291,7 +291,7 @@ namespace RalmeNix.ExamCenter.View
                 {
                     if (control.GetType().Name == "PublishQuestionControl")
                     {
-                        MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_EditQuestionNeedSave), MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                        MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_EditQuestionNeedSave, MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                         return;
                     }
                 }
@@ -466,7 +466,7 @@ namespace RalmeNix.ExamCenter.View
                     bool isKnow = iquestionService.IsQuestionLackOfKnowledge(publishqs);
                     if (isKnow)
                     {
-                        MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SetQuestionKnowledge), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                        MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_SetQuestionKnowledge, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                         return;
                     }
                     // The callback is set before saving so PaperQuestionEditSave gets the saved
@@ -768,24 +768,24 @@ namespace RalmeNix.ExamCenter.View
                 textBox.SetBinding(TextBox.TextProperty, ds);
                 if (string.IsNullOrEmpty(str))
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_QuestionOrderContNull), MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_QuestionOrderContNull, MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
                 int num;
                 if (!int.TryParse(str, out num))
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_QuestionOrderMustPositiveIntegers), MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_QuestionOrderMustPositiveIntegers, MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
                 if (num <= 0)
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_QuestionOrderCant0), MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_QuestionOrderCant0, MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
                 // The new number must lie between 1 and the count of questions in the level.
                 if (num > questionCount)
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_QuestionOrderError), MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_QuestionOrderError, MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
                 int orderNum = Convert.ToInt32(questionDetail.questionsequence);

@@ -453,51 +453,51 @@ namespace RalmeNix.ExamCenter.ViewModel
                     switch (item)
                     {
                         case "1":
-                            qi.QuestionName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_SingleOption);
+                            qi.QuestionName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_SingleOption;
                             qi.QuestionId = "1";
-                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1);
+                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1;
                             qi.QuestionDefaultScore = "2";
                             QuestionList.Add(qi);
                             break;
                         case "2":
-                            qi.QuestionName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_MultiOption);
+                            qi.QuestionName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_MultiOption;
                             qi.QuestionId = "2";
-                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1);
+                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1;
                             qi.QuestionDefaultScore = "2";
                             QuestionList.Add(qi);
                             break;
                         case "3":
-                            qi.QuestionName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_JudgeQuestion);
+                            qi.QuestionName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_JudgeQuestion;
                             qi.QuestionId = "3";
-                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1);
+                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1;
                             qi.QuestionDefaultScore = "2";
                             QuestionList.Add(qi);
                             break;
                         case "4":
-                            qi.QuestionName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_GapFilling);
+                            qi.QuestionName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_GapFilling;
                             qi.QuestionId = "4";
-                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Null);
+                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Null;
                             qi.QuestionDefaultScore = "1";
                             QuestionList.Add(qi);
                             break;
                         case "5":
-                            qi.QuestionName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AnalyseQuestion);
+                            qi.QuestionName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AnalyseQuestion;
                             qi.QuestionId = "5";
-                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1);
+                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1;
                             qi.QuestionDefaultScore = "5";
                             QuestionList.Add(qi);
                             break;
                         case "8":
-                            qi.QuestionName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_ConnectionProblem);
+                            qi.QuestionName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_ConnectionProblem;
                             qi.QuestionId = "8";
-                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1);
+                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1;
                             qi.QuestionDefaultScore = "5";
                             QuestionList.Add(qi);
                             break;
                         case "9":
-                            qi.QuestionName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_ListenAndRepeat);
+                            qi.QuestionName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_ListenAndRepeat;
                             qi.QuestionId = "9";
-                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1);
+                            qi.QuestionOtherName = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Question1;
                             qi.QuestionDefaultScore = "2";
                             QuestionList.Add(qi);
                             break;

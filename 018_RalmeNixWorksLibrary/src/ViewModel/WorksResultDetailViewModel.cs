@@ -425,7 +425,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         {
             // Teaching uses the Developer message mode. All other environments use Express.
             ShowModes showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter ? ShowModes.Developer : ShowModes.Express;
-            MsgResult result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmDeleteReply), MsgButton.OkCancel, Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), showModes);
+            MsgResult result = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmDeleteReply, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showModes);
 
             if (result == MsgResult.Cancel)
             {
@@ -442,12 +442,12 @@ namespace RalmeNix.WorksLibrary.ViewModel
             bool isSuccess = service.GetJsonData(req, out resp, out resultMsg);
             if (isSuccess)
             {
-                MsgBoxService.ShowPopupMsg(Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_DeleteCommentSuccess));
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DeleteCommentSuccess);
                 GetPictureEvaluate();
             }
             else
             {
-                MsgBoxService.ShowPopupMsg(Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_DeleteCommentFail));
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DeleteCommentFail);
             }
 
         }
@@ -495,7 +495,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 bool isSuccess = service.GetJsonData(req, out resp, out resultMsg);
                 if (isSuccess)
                 {
-                    MsgBoxService.ShowPopupMsg(Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_CommentSuccess));
+                    MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_CommentSuccess);
                     GetPictureEvaluate();
                     // The text box is cleared only after a successful post, so a failed comment
                     // can be retried without retyping.
@@ -503,7 +503,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 }
                 else
                 {
-                    MsgBoxService.ShowPopupMsg(Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_CommentFailRetry));
+                    MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_CommentFailRetry);
                 }
             }
         }
@@ -522,7 +522,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // when nothing is selected, and int.Parse would throw on other non-numeric text.
             if (String.IsNullOrEmpty(RationNum) || int.Parse(RationNum) < 2)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Least2Students), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Express);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_Least2Students, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Express);
                 return;
             }
             IMessangerService msgService = CoreFactory.GetInstance().GetMessangerService();
@@ -543,7 +543,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 TaskInfo = ObjectCoverterResultTask(workTaskResult, _teachChildTaskInfo),
                 GroupList = ObjectConverter(workTaskResult),
                 ResourceId = _teachChildTaskInfo.ContentId,
-                ControlTitle = Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_StudentsAnswerContrast) + _teachChildTaskInfo.Title
+                ControlTitle = LanguageFactory.LanguageKeys.GlobalLanguage_StudentsAnswerContrast + _teachChildTaskInfo.Title
             };
 
             var resourceType = new ResourceMetaType()
@@ -882,7 +882,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             {
                 // In Authoring the popup is opened and the close handler runs straight after Show
                 // returns. In other environments the handler is attached to CloseEvent.
-                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), ssSelector, new Thickness(0), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents), ModelStatus.Modeless, isMouseDownSource: true);
+                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), ssSelector, new Thickness(0), LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents, ModelStatus.Modeless, isMouseDownSource: true);
 
                 SingleStudentSelectorCloseEvent(ssSelector);
             }
@@ -890,7 +890,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             {
                 ssSelector.CloseEvent += SingleStudentSelectorCloseEvent;
 
-                CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(ssSelector, null, ResourceJoint.Screen, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents));
+                CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(ssSelector, null, ResourceJoint.Screen, LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents);
             }
         }
 
@@ -1020,11 +1020,11 @@ namespace RalmeNix.WorksLibrary.ViewModel
             if (isSuccess)
             {
                 CurStuResult.isRecommend = status;
-                MsgBoxService.ShowPopupMsg(Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OperationSuccessful));
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OperationSuccessful);
             }
             else
             {
-                MsgBoxService.ShowPopupMsg(Language.LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OperationFail));
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OperationFail);
             }
         }
 
@@ -1497,7 +1497,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 {
                     isReload = true;        //刷新页面
                 }
-                ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_DeleteSuccess));
+                ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DeleteSuccess);
             }
             else if (!string.IsNullOrEmpty(resultMsg))
             {

@@ -195,7 +195,7 @@ namespace RalmeNix.Topic.ViewModel
                     // the view never shows a blank.
                     if (string.IsNullOrEmpty(_curSuggestInfo.peerEvalCount))
                     {
-                        _curSuggestInfo.peerEvalCount = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.Topic_Empty7);
+                        _curSuggestInfo.peerEvalCount = LanguageFactory.LanguageKeys.Topic_Empty7;
                     }
                 }
                 RaisePropertyChanged("CurSuggestInfo");
@@ -336,7 +336,7 @@ namespace RalmeNix.Topic.ViewModel
                         // name.
                         if (suggestReply.replyCreateUserId ==ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount)
                         {
-                            suggestReply.replyCreateUserName = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Me);
+                            suggestReply.replyCreateUserName = LanguageFactory.LanguageKeys.GlobalLanguage_Me;
                         }
                         suggestReply.replyContent = SpecialSignConvert.CharsToSignEx(suggestReply.replyContent);
 
@@ -505,7 +505,7 @@ namespace RalmeNix.Topic.ViewModel
             // CloseEvent instead.
             if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
             {
-                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), ctrl, new Thickness(0), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents));
+                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), ctrl, new Thickness(0), LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents);
 
                 SingleStudentSelectorCloseEvent(ctrl);
             }
@@ -513,7 +513,7 @@ namespace RalmeNix.Topic.ViewModel
             {
                 ctrl.CloseEvent += SingleStudentSelectorCloseEvent;
                 CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(ctrl, null,
-                    ResourceJoint.None, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents), default(ResourceLevel));
+                    ResourceJoint.None, LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents, default(ResourceLevel));
             }
         }
 
@@ -552,7 +552,7 @@ namespace RalmeNix.Topic.ViewModel
                         return;
                     }
                     ParentUpdateData = true;
-                    MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OperationSuccess), true);
+                    MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OperationSuccess, true);
                     CurSuggestInfo.isTop = (CurSuggestInfo.isTop == "1" ? "0" : "1");
                     // isTop is changed in place on the same object, so the property is raised
                     // again by hand to refresh bindings.
@@ -584,7 +584,7 @@ namespace RalmeNix.Topic.ViewModel
                         {
                             return;
                         }
-                        MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_EvaluationSuccess), true);
+                        MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_EvaluationSuccess, true);
                         CurSuggestInfo.tearcherEvaluateItemId = itemId;
                         // A suggestion created by the teacher themself also gets its
                         // self-evaluation item set to the same grade.
@@ -608,7 +608,7 @@ namespace RalmeNix.Topic.ViewModel
 
             if (string.IsNullOrEmpty(ctrl.Text))
             {
-                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.Topic_InputReplyContent), true);
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.Topic_InputReplyContent, true);
                 return;
             }
             var req = new SubmitTopicSuggestReplyReq()
@@ -635,7 +635,7 @@ namespace RalmeNix.Topic.ViewModel
                             // what the teacher typed.
                             ctrl.Text = "";
                         });
-                        MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.Topic_AddSuggestSuccess), true);
+                        MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.Topic_AddSuggestSuccess, true);
                         GetReplyList();
                     }, true);
         }
@@ -655,7 +655,7 @@ namespace RalmeNix.Topic.ViewModel
             {
                 return;
             }
-            var ret = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.Topic_ConfirmDeleteReply), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
+            var ret = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.Topic_ConfirmDeleteReply, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
             // Only an explicit Cancel stops the deletion. Any other result goes ahead.
             if (ret == MsgResult.Cancel)
             {
@@ -675,7 +675,7 @@ namespace RalmeNix.Topic.ViewModel
                         return;
                     }
                     ParentUpdateData = true;
-                    MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_DeleteSuccess), true);
+                    MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DeleteSuccess, true);
                     // The list is fetched again instead of removing the item locally, so it shows
                     // what the server now holds.
                     GetReplyList();

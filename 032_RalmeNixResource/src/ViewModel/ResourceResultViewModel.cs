@@ -306,7 +306,7 @@ namespace RalmeNix.Resource.ViewModel
             // null.
             if (selInfo.GroupInfos.Count == 0)
             {
-                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_NoAnsweredStudents), true);
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_NoAnsweredStudents, true);
                 return null;
             }
             // With a single group, the selector shows a flat student list taken from that group.
@@ -397,13 +397,13 @@ namespace RalmeNix.Resource.ViewModel
             var rlt = SetSubTaskProperty(true, isAllow);
             if (rlt)
             {
-                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OperationSuccess), true);
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OperationSuccess, true);
                 // Refreshes so canResubmit from the server overwrites the checkbox state.
                 SearchStudentAnswer();
             }
             else
             {
-                string operFail = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OperationFail);
+                string operFail = LanguageFactory.LanguageKeys.GlobalLanguage_OperationFail;
                 if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.AIBB)
                 {
                     MsgBoxService.ShowMsg(operFail, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.PopupWindow);
@@ -432,7 +432,7 @@ namespace RalmeNix.Resource.ViewModel
             const string finishState = "4";
             var showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.AIBB ? ShowModes.PopupWindow : ShowModes.MsgBox;
             var result =
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmEnd),
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ConfirmEnd,
                                       MsgButton.YesNo, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showModes);
             if (result == MsgResult.No)
             {
@@ -453,11 +453,11 @@ namespace RalmeNix.Resource.ViewModel
                 // ended state.
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().
                     NotifyColleagues(TeachTaskMsg.MSG_TASKENDED, _teachChildTask);
-                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ResourceIsEnd), true);
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ResourceIsEnd, true);
             }
             else
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.Resource_SetTaskException),
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.Resource_SetTaskException,
                     LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showModes);
             }
         }
@@ -537,7 +537,7 @@ namespace RalmeNix.Resource.ViewModel
             if (_teachChildTask.TeachTaskPublishClasses == null) return;
             if (SelCount < 2)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Least2Students), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.MsgBox);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_Least2Students, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.MsgBox);
                 return;
             }
             IMessangerService msg = CoreFactory.GetInstance().GetMessangerService();
@@ -555,7 +555,7 @@ namespace RalmeNix.Resource.ViewModel
                 TaskInfo = _teachChildTask,
                 GroupList = ContentPutAnswerResp.groupList.ObjectConverter(),
                 ResourceId = _teachChildTask.ContentId,
-                ControlTitle = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_StudentsAnswerContrast) + _teachChildTask.Title 
+                ControlTitle = LanguageFactory.LanguageKeys.GlobalLanguage_StudentsAnswerContrast + _teachChildTask.Title 
             };
             AddinService.Model.ResourcePlayer.ResourceMetaType metaType = new AddinService.Model.ResourcePlayer.ResourceMetaType()
             {
@@ -607,13 +607,13 @@ namespace RalmeNix.Resource.ViewModel
             // the teach center.
             if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
             {
-                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), dataCtx, new Thickness(), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OutAnswerStudents),
+                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), dataCtx, new Thickness(), LanguageFactory.LanguageKeys.GlobalLanguage_OutAnswerStudents,
                                 ModelStatus.WindowModel, true, false, false);
             }
             else
             {
                 CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>().
-                    LoadMedia(dataCtx, null, ResourceJoint.None, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OutAnswerStudents));
+                    LoadMedia(dataCtx, null, ResourceJoint.None, LanguageFactory.LanguageKeys.GlobalLanguage_OutAnswerStudents);
             }
         }
         #endregion
@@ -915,7 +915,7 @@ namespace RalmeNix.Resource.ViewModel
             // Only students in the displayed (submitted, filtered) list can open details.
             if (answers.Count < 1 || answers.FirstOrDefault(o => o.studentId.Equals(stuInfo.studentId)) == null)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.Resource_StudentNotAnswered), "", ShowModes.MsgBox);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.Resource_StudentNotAnswered, "", ShowModes.MsgBox);
                 return;
             }
             var viewModel = new StudentAnswerDetailViewModel(ContentPutAnswerResp, _teachChildTask, answers, stuInfo.studentId, ClassId);
@@ -926,7 +926,7 @@ namespace RalmeNix.Resource.ViewModel
             if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
             {
                 AiPopupWin.Show(OwnWindowService.GetOwnWindow(), dataCtx, new Thickness(),
-                                LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ViewAnswerInfo),
+                                LanguageFactory.LanguageKeys.GlobalLanguage_ViewAnswerInfo,
                                 ModelStatus.WindowModel, true, false, true);
             }
             else
@@ -941,7 +941,7 @@ namespace RalmeNix.Resource.ViewModel
                 };
                 CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>()
                     .LoadMedia(dataCtx, layerKey, ResourceJoint.None,
-                               LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_ViewAnswerInfo));
+                               LanguageFactory.LanguageKeys.GlobalLanguage_ViewAnswerInfo);
             }
         }
         private void UpdateSelectedStudents(object obj)
@@ -991,7 +991,7 @@ namespace RalmeNix.Resource.ViewModel
             {
                 //限制
                 EndTimeVisibility = Visibility.Visible;
-                EndTimeTip = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_EndTime) +
+                EndTimeTip = LanguageFactory.LanguageKeys.GlobalLanguage_EndTime +
                     _teachTaskInfo.ActiveEndTime.ToString("yyyy-MM-dd HH:mm");
             }
         }

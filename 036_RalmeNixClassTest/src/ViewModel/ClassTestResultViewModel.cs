@@ -887,7 +887,7 @@ namespace RalmeNix.ClassTest.ViewModel
             if (!isConnection)
             {
                 BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.
-                GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_DeviceDisconnect), GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_DeviceDisconnect, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return false;
             }
             int studentsCount = BusinessFactory.GetInstance().

@@ -82,13 +82,13 @@ namespace RalmeNix.PrepareCenter.Utils
 
             if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), UIResources.Enums.ShowModes.ShowPopup);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup);
                 return;
             }
 
             if (IsProgressing)
             {
-                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OfficeIsProgressingWait), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OfficeIsProgressingWait, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
 
@@ -124,7 +124,7 @@ namespace RalmeNix.PrepareCenter.Utils
             // starting a parallel download of the same deck.
             if (curOpenFile.Contains(packagePptInfo.PptLocalFilePath))
             {
-                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_CloseOfficeDocFirst), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_CloseOfficeDocFirst, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             else
@@ -188,13 +188,13 @@ namespace RalmeNix.PrepareCenter.Utils
         {
             if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), UIResources.Enums.ShowModes.ShowPopup);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup);
                 return;
             }
 
             if (IsProgressing)
             {
-                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OfficeIsProgressingWait), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OfficeIsProgressingWait, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
 
@@ -224,7 +224,7 @@ namespace RalmeNix.PrepareCenter.Utils
 
             if (curOpenFile.Contains(packagePptInfo.PptLocalFilePath))
             {
-                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_CloseOfficeDocFirst), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_CloseOfficeDocFirst, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             else
@@ -607,11 +607,11 @@ namespace RalmeNix.PrepareCenter.Utils
         {
             if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), UIResources.Enums.MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, UIResources.Enums.MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup);
             }
             else
             {
-                if (MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.PrepareCenter_DeletePPT), currentCourseTaskRecordInfo.courseRecordName), UIResources.Enums.MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup) != UIResources.Enums.MsgResult.Cancel)
+                if (MsgBoxService.ShowMsg(string.Format(LanguageFactory.LanguageKeys.PrepareCenter_DeletePPT, currentCourseTaskRecordInfo.courseRecordName), UIResources.Enums.MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup) != UIResources.Enums.MsgResult.Cancel)
                 {
                     var lessonPackageInfo = currentResourceInfo.primaryObject as LessonPackageInfo;
                     var lessonResourceInfo = currentCourseTaskRecordInfo.primaryObject as LessonResourceInfo;
@@ -643,11 +643,11 @@ namespace RalmeNix.PrepareCenter.Utils
         {
             if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), UIResources.Enums.MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, UIResources.Enums.MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup);
             }
             else
             {
-                if (MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.PrepareCenter_DeletePPT), attachment.courseRecordName), UIResources.Enums.MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup) != UIResources.Enums.MsgResult.Cancel)
+                if (MsgBoxService.ShowMsg(string.Format(LanguageFactory.LanguageKeys.PrepareCenter_DeletePPT, attachment.courseRecordName), UIResources.Enums.MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup) != UIResources.Enums.MsgResult.Cancel)
                 {
                     var lessonPackageInfo = lessonPackage.PrimaryObject as LessonPackageInfo;
                     var lessonResourceInfo = attachment.PrimaryObject as LessonResourceInfo;
@@ -676,7 +676,7 @@ namespace RalmeNix.PrepareCenter.Utils
                         }
                         else
                         {
-                            MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_DeletePPTSuccess), true);
+                            MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DeletePPTSuccess, true);
                             if (callBack != null)
                             {
                                 callBack();
@@ -711,11 +711,11 @@ namespace RalmeNix.PrepareCenter.Utils
             {
                 if (_isMyPPT)
                 {
-                    MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_DeletePPTSuccess), true);
+                    MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DeletePPTSuccess, true);
                 }
                 else
                 {
-                    MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SuccessSaveAs), true);
+                    MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_SuccessSaveAs, true);
                 }
                 DispatcherUtils.BeginInvoke(() =>
                 {
@@ -735,7 +735,7 @@ namespace RalmeNix.PrepareCenter.Utils
         {
             if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt), UIResources.Enums.ShowModes.ShowPopup);
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OffLineCanotUse, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowPopup);
                 return;
             }
 

@@ -343,7 +343,7 @@ namespace RalmeNix.Courseware.ViewModel
                 if (string.IsNullOrEmpty(nodes[i].CatalogNode.parentCatalogId))
                 {
                     rootCatalog.Add(nodes[i]);
-                    rootCatalog[rootCatalog.Count - 1].BookName = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_SelfMadeBook);
+                    rootCatalog[rootCatalog.Count - 1].BookName = GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_SelfMadeBook;
                 }
                 else
                 {
@@ -966,7 +966,7 @@ namespace RalmeNix.Courseware.ViewModel
             }
             catch (Exception e)
             {
-                invoker.SyncEnd(GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.Courseware_ModifyBook), e);
+                invoker.SyncEnd(GlobalLanguage.LanguageFactory.LanguageKeys.Courseware_ModifyBook, e);
             }
         }
 
@@ -982,7 +982,7 @@ namespace RalmeNix.Courseware.ViewModel
                 return;
             }
             
-            MsgResult result = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_ConfirmDeleteBook), MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+            MsgResult result = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_ConfirmDeleteBook, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             if (result == MsgResult.Cancel) return;
             var req = new DeleteUserDefinedBookReq();
             req.bookId = book.bookId;
@@ -993,7 +993,7 @@ namespace RalmeNix.Courseware.ViewModel
             if (obj.serverResult.resultCode == 0)
             {
                 //加载新菜单
-                MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_DeleteSuccess), true);
+                MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_DeleteSuccess, true);
                 // Local removal and the refresh message happen only after the server confirms the
                 // delete with resultCode 0.
                 CustomizeBookList.Remove(book);
@@ -1003,7 +1003,7 @@ namespace RalmeNix.Courseware.ViewModel
             {
                 string describe = string.Format("平台返回信息：code={0} message={1}", obj.serverResult.resultCode, obj.serverResult.resultMessage);
                 MelroRex.LaunchUtils.Log.Write(Log.LogType.Error, "新建失败", describe, obj.serverResult.resultMessage);
-                MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_DeleteFailRetry), true);
+                MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_DeleteFailRetry, true);
             }
         }
 
@@ -1073,14 +1073,14 @@ namespace RalmeNix.Courseware.ViewModel
             }
             if ("1".Equals(obj.isHaveReferences))
             {
-                MsgResult r = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_IsHaveReferences), MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgResult r = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_IsHaveReferences, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             // When the chapter has course hours, answering Yes cancels the delete and any other
             // answer continues.
             if ("1".Equals(obj.isHaveCourseHour))
             {
-                var r = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_IsHaveCourseHour), MsgButton.YesNo, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                var r = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_IsHaveCourseHour, MsgButton.YesNo, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (r == MsgResult.Yes)
                     return;
             }

@@ -38,8 +38,8 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
     //教学任务面板视图模型
     public class TeachTaskEditViewModel : ViewModelBase
     {
-        private readonly string TaskExt = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Task);//任务结尾串
-        private readonly string DefaultChildTitle = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_SubTask);//子任务的默认标题前缀
+        private readonly string TaskExt = LanguageFactory.LanguageKeys.GlobalLanguage_Task;//任务结尾串
+        private readonly string DefaultChildTitle = LanguageFactory.LanguageKeys.TeachTaskPlayer_SubTask;//子任务的默认标题前缀
         private bool _isNewTask;//是否新建任务    
         private TeachTaskInfo _currentTaskInfo;//当前教学任务信息（与当前数据模型对应）
         private  bool _isClassChanged;//是否班级修改（例如新增了班级）
@@ -1102,8 +1102,8 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// </summary>
         private void CheckClass()
         {
-            var classTip = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_YourTeachClass);
-            var tail = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_No1GruopNoCollaborationTask);
+            var classTip = LanguageFactory.LanguageKeys.TeachTaskPlayer_YourTeachClass;
+            var tail = LanguageFactory.LanguageKeys.GlobalLanguage_No1GruopNoCollaborationTask;
             string tip = "";
             // Every class that is not a group is listed, each in quotes followed by "、". With
             // none, no tip is shown.
@@ -1171,7 +1171,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             {
                 var activeStartTimeStr = ActiveStartTime.ToString("yyyy-MM-dd HH:mm");
                 var activeEndTimeStr = ActiveEndTime.ToString("yyyy-MM-dd HH:mm");
-                ActiveTimeSetting = string.Format(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_ToFormat),activeStartTimeStr ,activeEndTimeStr);
+                ActiveTimeSetting = string.Format(LanguageFactory.LanguageKeys.TeachTaskPlayer_ToFormat,activeStartTimeStr ,activeEndTimeStr);
             }
         }
 
@@ -1183,20 +1183,20 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             //活动时间
             if (IsActiveTimeNoLimit)
             {
-                ActiveTimeBeenSet = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_NoLimit);
+                ActiveTimeBeenSet = LanguageFactory.LanguageKeys.GlobalLanguage_NoLimit;
             }
             else
             {
                 var activeStartTimeStr = ActiveStartTime.ToString("yyyy-MM-dd HH:mm");
                 var activeEndTimeStr = ActiveEndTime.ToString("yyyy-MM-dd HH:mm");
-                string To = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_To);
+                string To = LanguageFactory.LanguageKeys.GlobalLanguage_To;
                 ActiveTimeBeenSet = "(" + activeStartTimeStr + To + activeEndTimeStr + ")";       
             }
             //适用班级 
             SuitClassesBeenSet = string.Empty;
             for (var index = 0; index < SuitClasses.Count; index++)
             {
-                var visible = SuitClasses[index].IsVisiable ? LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_Display) : LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_UnDisplay);
+                var visible = SuitClasses[index].IsVisiable ? LanguageFactory.LanguageKeys.TeachTaskPlayer_Display : LanguageFactory.LanguageKeys.TeachTaskPlayer_UnDisplay;
                 if (index == SuitClasses.Count - 1)
                 {
                     SuitClassesBeenSet +=SuitClasses[index].ClassName + visible ;
@@ -1244,20 +1244,20 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         {
             if (string.IsNullOrEmpty(childTaskInfo.Title))
             {
-                valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_SubTaskTitleCantEmpty);
+                valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_SubTaskTitleCantEmpty;
                 return false;
             }
             // Titles are limited to 20 characters. Descriptions are limited to 1000 by
             // ComputeContentLength, and vote items to 200.
             if (childTaskInfo.Title.Length > 20)
             {
-                valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_SubTaskTitleMax20);
+                valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_SubTaskTitleMax20;
                 return false;
             }
             //任务描述
             if ((!string.IsNullOrEmpty(childTaskInfo.Description))&&(childTaskInfo.Description.ComputeContentLength() > 1000))
             {
-                valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskDescriptionMax1000);
+                valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskDescriptionMax1000;
                 return false;
             }
             //按任务类型验证
@@ -1269,7 +1269,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
 
                     if (childTaskInfo.Videos.Count == 0)
                     {
-                        valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_MicroCurriculumTaskRefReq);
+                        valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_MicroCurriculumTaskRefReq;
                         return false;
                     }
                     break;
@@ -1284,20 +1284,20 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     if (string.IsNullOrEmpty(childTaskInfo.Description))
                     {
                         //投票题
-                        valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteSubjectCantEmpty);
+                        valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteSubjectCantEmpty;
                         return false;
                     }
                     //投选项
                     if (childTaskInfo.VoteItems.Any(i => string.IsNullOrEmpty(i.ItemContent)))
                     {
-                        valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteOptionContentCantEmpty);
+                        valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteOptionContentCantEmpty;
                         return false;
                     }
                     foreach (var item in childTaskInfo.VoteItems)
                     {
                         if (HtmlUtils.ComputeContentLength(item.ItemContent) > 200)
                         {
-                            string itemLength = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteItemLengthTips);
+                            string itemLength = LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteItemLengthTips;
                             valiResult = string.Format(itemLength, childTaskInfo.Title, item.ItemNumber);
                             return false;
                         }
@@ -1310,18 +1310,18 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                         {
                             if (maxChoice > childTaskInfo.VoteItems.Count)
                             {
-                                valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteMultChoiceCantGreate);
+                                valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteMultChoiceCantGreate;
                                 return false;
                             }
                             if (maxChoice < 0)
                             {
-                                valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteChoiceShouldInt);
+                                valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteChoiceShouldInt;
                                 return false;
                             }
                         }
                         else
                         {
-                            valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteNumbChoiceErr);
+                            valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_VoteNumbChoiceErr;
                             return false;
                         }
                     }
@@ -1332,28 +1332,28 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 case TeachTaskType.Test://测试
                     if (childTaskInfo.Resources.Count == 0)
                     {
-                        valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_TestTaskRequire);
+                        valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_TestTaskRequire;
                         return false;
                     }
                     break;
                 case TeachTaskType.ResourceTask://资源类型
                     if (childTaskInfo.Resources.Count == 0)
                     {
-                        valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_ResTaskLeast1Res);
+                        valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_ResTaskLeast1Res;
                         return false;
                     }
                     break;
                 case TeachTaskType.MindMap://思维导图
                     if (childTaskInfo.Resources.Count == 0)
                     {
-                        valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_MindMapTaskRequires);
+                        valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_MindMapTaskRequires;
                         return false;
                     }
                     break;
                 case TeachTaskType.GeoPanel://画板
                     if (childTaskInfo.Resources.Count == 0)
                     {
-                        valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_GeoPanelNeedOne);
+                        valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_GeoPanelNeedOne;
                         return false;
                     }
                     break;
@@ -1373,14 +1373,14 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             //标题
             if (string.IsNullOrEmpty(teachTaskInfo.TaskTitle.Trim()))
             {
-                valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskTitleCantEmpty);
+                valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskTitleCantEmpty;
                 return false;
             }
             // The empty check trims the title, but the length check uses the title as given. Both
             // check the trimmed title set in GetCurrentTeachTaskInfo.
             if (teachTaskInfo.TaskTitle.Length > 20)
             {
-                valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_SubTaskTitleMax20);
+                valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_SubTaskTitleMax20;
                 return false;
             }
             if (!teachTaskInfo.IsActiveTimeNoLimit)
@@ -1391,13 +1391,13 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 // after now. For example, if the window is 10:00 to 10:00:30, 0.5 minutes fails.
                 if (timeSpan.TotalMinutes < 1)
                 {
-                    valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_EndTimeCantLessStartTime);
+                    valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_EndTimeCantLessStartTime;
                     return false;
                 }
                 timeSpan = teachTaskInfo.ActiveEndTime - BusinessLaunchCommonFactory.GetInstance().GetSystemTimeService().GetNow();
                 if (timeSpan.TotalMinutes < 1)
                 {
-                    valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_EndTimeCantLessCurTime);
+                    valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_EndTimeCantLessCurTime;
                     return false;
                 }
                 if (!teachTaskInfo.IsActiveTimeNoLimit)
@@ -1413,7 +1413,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                             // and the child's title is named.
                             if (timeSpan.TotalMinutes < childTask.AnswerTime)
                             {
-                                valiResult = childTask.Title +":"+ LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_TimeLessAnswerTime);                                
+                                valiResult = childTask.Title +":"+ LanguageFactory.LanguageKeys.TeachTaskPlayer_TimeLessAnswerTime;                                
                                 return false;
                             }
                         }
@@ -1424,7 +1424,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             //适用班级
             if (!teachTaskInfo.SuitClasses.Any())
             {
-                valiResult = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_SelectLeastOneClass);
+                valiResult = LanguageFactory.LanguageKeys.TeachTaskPlayer_SelectLeastOneClass;
                 return false;
             }
             foreach (var childTask in teachTaskInfo.TeachChildTaskInfos)
@@ -1523,7 +1523,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             // An existing unchanged task is not sent to the server. A new task is always sent.
             if (!IsModified && (!_isNewTask))
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_CurTaskWithoutModify), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TeachTaskPlayer_CurTaskWithoutModify, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
             else
             {
@@ -1544,7 +1544,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         {
             if (!IsModified && (!_isNewTask))
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_CurTaskWithoutModify), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TeachTaskPlayer_CurTaskWithoutModify, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
             else
             {
@@ -1575,7 +1575,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
 
         private void SaveAsCommand_Execute()
         {
-            SaveAsTitle = TaskTitle +LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_CopyName);
+            SaveAsTitle = TaskTitle +LanguageFactory.LanguageKeys.TeachTaskPlayer_CopyName;
             SaveAsVisibility = Visibility.Visible;
         }
 
@@ -1588,7 +1588,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         {
             if (string.IsNullOrEmpty(SaveAsTitle.Trim()))
             {
-                MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskNameIsEmpty), LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskNameIsEmpty, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             var taskInfo = GetCurrentTeachTaskInfo();
@@ -1606,9 +1606,9 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             //主任务和子任务的类型不一致时
             if ((taskInfo.TeachChildTaskInfos.Count == 1) && (taskInfo.TeachTaskType != taskInfo.TeachChildTaskInfos[0].TeachTaskType))
             {
-                var taskTypeNotSameTips = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskTypeNotSameTips);
+                var taskTypeNotSameTips = LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskTypeNotSameTips;
                 var taskName = taskInfo.TeachChildTaskInfos[0].TeachTaskType.GetTeachTaskNameByTeachTaskType();
-                var rst = MsgBoxService.ShowMsg(string.Format(taskTypeNotSameTips, taskName), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                var rst = MsgBoxService.ShowMsg(string.Format(taskTypeNotSameTips, taskName), MsgButton.YesNoCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (rst == MsgResult.Yes)
                 {
                     taskInfo.TeachTaskType = taskInfo.TeachChildTaskInfos[0].TeachTaskType;
@@ -1621,7 +1621,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             }
             if (!Validate(taskInfo, out valiResult))
             {
-                MsgBoxService.ShowMsg(valiResult, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                MsgBoxService.ShowMsg(valiResult, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
             else
             {
@@ -1639,7 +1639,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     var courseTask = UpdateTeachTask(resp.courseTaskId);
                     if (courseTask == null)
                     {
-                        MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_SaveAsFail4) + "获取任务详情失败", LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                        MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TeachTaskPlayer_SaveAsFail4 + "获取任务详情失败", LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                         SaveAsVisibility = Visibility.Collapsed;
                         return;
                     }
@@ -1662,11 +1662,11 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     courseTask.IsNewTask = true;
                     //发送任务保存成功的消息
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(TeachTaskMsg.MSG_TASKSAVED, (object)courseTask);
-                    MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SuccessSaveAs));
+                    MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_SuccessSaveAs);
                 }
                 else
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_SaveAsFail4) + errorMsg, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TeachTaskPlayer_SaveAsFail4 + errorMsg, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     SaveAsVisibility = Visibility.Collapsed;
                 }
             }
@@ -1696,7 +1696,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         {
             var activeStartTimeStr = ActiveStartTime.ToString("yyyy-MM-dd HH:mm");
             var activeEndTimeStr = ActiveEndTime.ToString("yyyy-MM-dd HH:mm");
-            ActiveTimeSetting = string.Format(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_ToFormat), activeStartTimeStr, activeEndTimeStr);   
+            ActiveTimeSetting = string.Format(LanguageFactory.LanguageKeys.TeachTaskPlayer_ToFormat, activeStartTimeStr, activeEndTimeStr);   
             _isSetActiveTimeOk = true;
             IsSetActiveTimeShow = false;
             ActiveTimeChanged();
@@ -1903,9 +1903,9 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             //主任务和子任务的类型不一致时
             if ((taskInfo.TeachChildTaskInfos.Count == 1) && (taskInfo.TeachTaskType != taskInfo.TeachChildTaskInfos[0].TeachTaskType))
             {
-                var taskTypeSameTips = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskTypeNotSameTips);
+                var taskTypeSameTips = LanguageFactory.LanguageKeys.TeachTaskPlayer_TaskTypeNotSameTips;
                 var taskName = taskInfo.TeachChildTaskInfos[0].TeachTaskType.GetTeachTaskNameByTeachTaskType();
-                var rst = MsgBoxService.ShowMsg(string.Format(taskTypeSameTips, taskName), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                var rst = MsgBoxService.ShowMsg(string.Format(taskTypeSameTips, taskName), MsgButton.YesNoCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (rst == MsgResult.Yes)
                 {
                     taskInfo.TeachTaskType = taskInfo.TeachChildTaskInfos[0].TeachTaskType;
@@ -1920,7 +1920,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             string valiResult;            
             if (!Validate(taskInfo, out valiResult))
             {
-                MsgBoxService.ShowMsg(valiResult, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                MsgBoxService.ShowMsg(valiResult, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return false;
             }
             else
@@ -1941,7 +1941,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     var courseTask = UpdateTeachTask(resp.courseTaskId);
                     if (courseTask==null)
                     {
-                        MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_SaveFail)+"获取任务详情失败", LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                        MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TeachTaskPlayer_SaveFail+"获取任务详情失败", LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                         return false;
                     }
                     //发送任务保存成功的消息
@@ -1956,12 +1956,12 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(TeachTaskMsg.MSG_TASKSAVED, (object)courseTask);
                     IsModified = false;
                     CanSaveAs = true;
-                    MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SaveSuccess));
+                    MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_SaveSuccess);
                     return true;
                 }
                 else
                 {
-                    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_SaveFail) + errorMsg, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                    MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TeachTaskPlayer_SaveFail + errorMsg, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return false;
                 }
             }
@@ -1982,7 +1982,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             }
             else if (ChildTaskViewModels[0].CurrentTeachChildTaskInfo.Resources.Count > 0 || ChildTaskViewModels[0].CurrentTeachChildTaskInfo.Papers.Count > 0 || ChildTaskViewModels[0].CurrentTeachChildTaskInfo.Videos.Count > 0)
             {                
-                if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.TeachTaskPlayer_ConfirmSwitchType), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Prompt)) == MsgResult.Yes)//存在子任务数据的提示
+                if (MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TeachTaskPlayer_ConfirmSwitchType, MsgButton.YesNoCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Yes)//存在子任务数据的提示
                 {
                     TeachTaskType = typemodel.TeachTaskType;
                     foreach (var taskTypeSelecteModel in TaskTypeSelecteModels.Where(taskTypeSelecteModel => taskTypeSelecteModel.TeachTaskType != typemodel.TeachTaskType))

@@ -141,10 +141,10 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
                     return;
                 }
                 CurSelStep = 1;
-                SkipContent = LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Skip);
+                SkipContent = LanguageFactory.LanguageKeys.GlobalLanguage_Skip;
                 // The subtitle format string receives the number of listed classes.
-                var subTitle = string.Format(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.PrepareCenter_SelectTaskTeachClass), ClassInfos.Count);
-                SetTitles(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.PrepareCenter_SelectTeachTask), subTitle);
+                var subTitle = string.Format(LanguageFactory.LanguageKeys.PrepareCenter_SelectTaskTeachClass, ClassInfos.Count);
+                SetTitles(LanguageFactory.LanguageKeys.PrepareCenter_SelectTeachTask, subTitle);
             }
         }
 
@@ -184,7 +184,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
                     DispatcherInvoke(() =>
                     {
                         MsgBoxService.ShowMsg(
-                            LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.PrepareCenter_AutoPublishTaskFail) + resultMessage,
+                            LanguageFactory.LanguageKeys.PrepareCenter_AutoPublishTaskFail + resultMessage,
                             LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                             ShowModes.Yes);
 

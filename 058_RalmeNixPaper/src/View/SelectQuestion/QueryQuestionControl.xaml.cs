@@ -798,7 +798,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 if (isHaveExists)
                 {
                     MsgBoxService.ShowMsg(RalmeNix.Paper.Language.LanguageFactory.LanguageKeys.Paper_SelectedSameQuestion, MsgButton.OK,
-                        RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey(RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt));
+                        RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
 

@@ -184,7 +184,7 @@ namespace RalmeNix.Paper.View.SeparateEducate
                     Log.Write(Log.LogType.Exception, ex.ToString(), "分层教学添加附件", "GroupTemplateCtrl_Drop");
                     DispatcherUtils.Invoke(() =>
                     {
-                        MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_SystemBusy), "", ShowModes.Dialog);
+                        MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_SystemBusy, "", ShowModes.Dialog);
                     });
                 }
             });

@@ -173,16 +173,16 @@ namespace RalmeNix.GeneralFile.View.Public
                     if (avEror == AvErrorEnum.PLAY_VLINE_AUDIO_ERROR)
                     {
                         //声卡设备错误
-                        ErrMsg = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AudioDeviceErr);
+                        ErrMsg = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AudioDeviceErr;
                     }
                     else
                     {
                         // Non-device failures are reported as a file error for local files and a
                         // network error for streams.
                         if(!_audioViewModel.IsStreamFile)
-                            ErrMsg = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_FileErr);
+                            ErrMsg = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_FileErr;
                         else
-                            ErrMsg = GlobalLanguage.LanguageFactory.GetStringByKey(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_NetError);
+                            ErrMsg = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_NetError;
                     }
                 }
             }

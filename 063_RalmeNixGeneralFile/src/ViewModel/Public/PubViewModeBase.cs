@@ -238,14 +238,14 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             // For a title "Unit 1" the name is "Unit 1-" followed by the localized counterpart
             // text.
             return string.Format("{0}-{1}", ResourceInfo.Title,
-                LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Counterpart));
+                LanguageFactory.LanguageKeys.GlobalLanguage_Counterpart);
 
         }
 
         public virtual string GetSaveAsDiagTitle()
         {
             return string.Format("{0}-{1}", ResourceInfo.Title,
-                LanguageFactory.GetStringByKey(LanguageFactory.LanguageKeys.GlobalLanguage_Counterpart));
+                LanguageFactory.LanguageKeys.GlobalLanguage_Counterpart);
         }
 
         #region 按钮状态
