@@ -50,6 +50,9 @@ namespace RalmeNix.UIResources.Controls
         public static readonly DependencyProperty ShowAnimationProperty =
             DependencyProperty.Register("ShowAnimation", typeof(bool), typeof(AiButton), new PropertyMetadata(false));
 
+        public static readonly DependencyProperty ImageSourceProperty =
+            DependencyProperty.Register("ImageSource", typeof(ImageSource), typeof(AiButton), new PropertyMetadata(null));
+
         static AiButton()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(AiButton), new FrameworkPropertyMetadata(typeof(AiButton)));
@@ -119,6 +122,13 @@ namespace RalmeNix.UIResources.Controls
         {
             get { return (bool)GetValue(ShowAnimationProperty); }
             set { SetValue(ShowAnimationProperty, value); }
+        }
+
+        /// <summary>A picture shown before the content (028's play button switches it).</summary>
+        public ImageSource ImageSource
+        {
+            get { return (ImageSource)GetValue(ImageSourceProperty); }
+            set { SetValue(ImageSourceProperty, value); }
         }
 
         /// <summary>
