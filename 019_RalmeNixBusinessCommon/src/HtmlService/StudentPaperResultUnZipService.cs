@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using AddinService.Enum.Question;
 using AddinService.Interface.BusinessCommon;
 using RalmeNix.Core;
-using RalmeNix.Core.Log;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using QuestionProperty = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.QuestionProperty;
