@@ -307,7 +307,7 @@ namespace WinFormLib
     [ClassInterface(ClassInterfaceType.None)]
     [ComVisible(true)]
     [TypeLibType(TypeLibTypeFlags.FHidden)]
-    public class EApplicationSink : Microsoft.Office.Interop.PowerPoint.EApplication
+    public class EApplicationSink : EApplication
     {
         public void WindowSelectionChange(Microsoft.Office.Interop.PowerPoint.Selection Sel)
         {

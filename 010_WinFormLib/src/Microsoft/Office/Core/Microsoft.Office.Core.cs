@@ -40,3 +40,20 @@ namespace Microsoft.Office.Core
         msoTrue = -1,
     }
 }
+
+namespace Microsoft.Office.Core
+{
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// The ribbon commands DsoPPT reads and runs by their idMso; a dispatch interface, so each call
+    /// goes to Office by its member name.
+    /// </summary>
+    [ComImport, Guid("000C0302-0000-0000-C000-000000000046"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface CommandBars
+    {
+        bool GetVisibleMso(string idMso);
+
+        void ExecuteMso(string idMso);
+    }
+}

@@ -170,3 +170,64 @@ namespace Microsoft.Office.Interop.PowerPoint
         Slide this[[In, MarshalAs(UnmanagedType.Struct)] object Index] { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0)][return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 }
+
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    using System.Runtime.InteropServices;
+    using Microsoft.Office.Core;
+
+    /// <summary>
+    /// The presentation, slide and application members DsoPPT calls, and the types the
+    /// application's events pass. These are dispatch interfaces, so each call goes to PowerPoint by
+    /// its member name.
+    /// </summary>
+    [ComImport, Guid("91493450-5A91-11CF-8700-00AA0060263B"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Collection
+    {
+    }
+
+    [ComImport, Guid("9149349D-5A91-11CF-8700-00AA0060263B"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Presentation
+    {
+        Application Application { get; }
+
+        Slides Slides { get; }
+
+        MsoTriState Saved { get; set; }
+
+        void SaveAs(string FileName, PpSaveAsFileType FileFormat = PpSaveAsFileType.ppSaveAsDefault, MsoTriState EmbedTrueTypeFonts = MsoTriState.msoTriStateMixed);
+    }
+
+    [ComImport, Guid("9149346A-5A91-11CF-8700-00AA0060263B"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Slide
+    {
+        Hyperlinks Hyperlinks { get; }
+
+        void Select();
+    }
+
+    [ComImport, Guid("91493442-5A91-11CF-8700-00AA0060263B"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Application
+    {
+        Presentations Presentations { get; }
+
+        CommandBars CommandBars { get; }
+
+        void Quit();
+    }
+
+    [ComImport, Guid("91493454-5A91-11CF-8700-00AA0060263B"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Selection
+    {
+    }
+
+    [ComImport, Guid("9149346B-5A91-11CF-8700-00AA0060263B"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface SlideRange
+    {
+    }
+
+    [ComImport, Guid("914934DF-5A91-11CF-8700-00AA0060263B"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface Effect
+    {
+    }
+}
