@@ -11,7 +11,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using NorteTra.AiPlayer.AvCore;
 using NorteTra.Aiplayer.Avcore;
-using RalmeNix.Aiplayer.Utils;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.GlobalLanguage;
@@ -380,7 +379,7 @@ namespace RalmeNix.Aiplayer.View
 			// stays uninitialised. Callers must check avErrorEnum before using it.
 			if (Win32MMDeviceAPI.waveOutGetNumDevs() == 0)
 			{
-				avErrorEnum = AvErrorEnum.err_wav_not_find;
+				avErrorEnum = AvErrorEnum.ErrorAudioDevice;
 				return;
 			}
 			if (string.IsNullOrEmpty(mediaUri))
@@ -406,7 +405,7 @@ namespace RalmeNix.Aiplayer.View
 			// The control stays disabled until the background initialisation has opened the
 			// source.
 			base.IsEnabled = false;
-			avErrorEnum = AvErrorEnum.err_success;
+			avErrorEnum = AvErrorEnum.Success;
 			// The source is opened off the UI thread. Only the enable step and TimeStart are
 			// marshalled back to the dispatcher.
 			AsyncInvokeUtils.Invoke(new AsyncInvokeUtils.InvokeMethodHandler(() => {
@@ -435,7 +434,7 @@ namespace RalmeNix.Aiplayer.View
 			this._hotId = hotId;
 			if (Win32MMDeviceAPI.waveOutGetNumDevs() == 0)
 			{
-				avErrorEnum = AvErrorEnum.err_wav_not_find;
+				avErrorEnum = AvErrorEnum.ErrorAudioDevice;
 				return;
 			}
 			if (string.IsNullOrEmpty(mediaUri))
@@ -464,7 +463,7 @@ namespace RalmeNix.Aiplayer.View
 			this.CurrentPosition = 0;
 			base.IsEnabled = false;
 			this.MediaUri = mediaUri;
-			avErrorEnum = AvErrorEnum.err_success;
+			avErrorEnum = AvErrorEnum.Success;
 			AsyncInvokeUtils.Invoke(new AsyncInvokeUtils.InvokeMethodHandler(() => {
 				this.Initialization();
 				DispatcherUtils.Invoke(new Action(() =>
@@ -639,7 +638,7 @@ namespace RalmeNix.Aiplayer.View
 				{
 					// An uncached plain http source is not opened here. AudioPlayControlLoaded
 					// downloads it and opens the local file afterwards.
-					avErrorEnum1 = AvErrorEnum.err_success;
+					avErrorEnum1 = AvErrorEnum.Success;
 				}
 				else
 				{

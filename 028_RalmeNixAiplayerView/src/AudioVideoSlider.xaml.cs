@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using RalmeNix.Aiplayer.Utils;
+using MelroRex.LaunchUtils;
 using RalmeNix.Utils;
 using MelroRex.LaunchUtils.DllImportUtils;
 

@@ -1,5 +1,4 @@
 using System.Windows.Interop;
-using CSharpLibAv35;
 using RalmeNix.Aiplayer;
 
 namespace RalmeNix.Aiplayer.View
