@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using RalmeNix.Core;
+using RalmeNix.Core.Interface.Addin;
+
+namespace RalmeNix.Tests
+{
+    /// <summary>The program's built add-in folder bin/Addin, read by 009's loader as the launcher reads it.</summary>
+    public static class BuiltAddins
+    {
+        public static string Folder
+        {
+            get
+            {
+                var dir = AppDomain.CurrentDomain.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "RalmeNix.slnx")))
+                    dir = Path.GetDirectoryName(dir.TrimEnd(Path.DirectorySeparatorChar));
+                return Path.Combine(dir, "bin", "Addin");
+            }
+        }
+
+        /// <summary>The manifest the loader keeps for a factory interface after scanning bin/Addin.</summary>
+        public static IManifestMeta Scan(Type factoryInterface)
+        {
+            CoreFactory.GetInstance().GetAddinLoader().LoadAddIn(Folder, true);
+            return CoreFactory.GetInstance().ManifestMetaProvide().GetManifestMetaList()[factoryInterface.FullName] as IManifestMeta;
+        }
+
+        /// <summary>An add-in's types that load under Mono (its WPF views do not).</summary>
+        public static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(type => type != null);
+            }
+        }
+    }
+}
