@@ -62,6 +62,14 @@ namespace Amib.Threading
             Enqueue(() => action(arg), priority);
         }
 
+        /// <summary>Drops every item still waiting; the items already running finish.</summary>
+        public void Cancel()
+        {
+            lock (_sync)
+                foreach (var queue in _waiting)
+                    queue.Clear();
+        }
+
         private void Enqueue(Action work, WorkItemPriority priority)
         {
             lock (_sync) _waiting[(int)priority].Enqueue(work);

@@ -29,17 +29,29 @@ namespace RalmeNix.Tests
             return CoreFactory.GetInstance().ManifestMetaProvide().GetManifestMetaList()[factoryInterface.FullName] as IManifestMeta;
         }
 
-        /// <summary>An add-in's types that load under Mono (its WPF views do not).</summary>
-        public static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        /// <summary>The add-in's classes that implement the factory interface (its WPF views do not load under Mono).</summary>
+        public static IEnumerable<Type> FactoryClasses(Assembly addin, Type factoryInterface)
         {
+            IEnumerable<Type> types;
             try
             {
-                return assembly.GetTypes();
+                types = addin.GetTypes();
             }
             catch (ReflectionTypeLoadException e)
             {
-                return e.Types.Where(type => type != null);
+                types = e.Types.Where(type => type != null);
             }
+            return types.Where(type =>
+            {
+                try
+                {
+                    return type.IsClass && factoryInterface.IsAssignableFrom(type);
+                }
+                catch (TypeLoadException)
+                {
+                    return false;
+                }
+            }).ToList();
         }
     }
 }

@@ -17,7 +17,6 @@ using AddinService.Message;
 using RalmeNix.Projection.View;
 using static MelroRex.LaunchUtils.Log;
 using RalmeNix.Projection.Enum;
-using RalmeNix.JsonModel.Login;
 
 namespace RalmeNix.Projection.Service
 {

@@ -18,6 +18,7 @@ using RalmeNix.Projection.Model;
 using RalmeNix.Projection.View;
 using MelroRex.LaunchUtils;
 using RalmeNix.Utils;
+using UserInfo = RalmeNix.Projection.Model.UserInfo;
 
 namespace RalmeNix.Projection.Service
 {

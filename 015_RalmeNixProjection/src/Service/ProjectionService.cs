@@ -5,7 +5,6 @@ using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.Projection.Service;
 using AddinService.Interface.TeachCenter;
 using AddinService.Model.ResourcePlayer;
-using AddinService.Module.TeachCenter;
 using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.Topic.GetClassStudents;

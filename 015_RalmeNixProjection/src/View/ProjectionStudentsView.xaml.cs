@@ -20,15 +20,7 @@ namespace RalmeNix.Projection.View {
     /// <summary>
     /// ProjectionStudentsView
     /// </summary>
-    public partial class ProjectionStudentsView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
-        
-        #pragma warning disable 649
-        internal RalmeNix.Projection.View.ProjectionStudentsView ProjecttionStudents;
-        
-        #pragma warning restore 649
-        internal System.Windows.Controls.Grid GridMain;
-        
-        private bool _contentLoaded;
+    public partial class ProjectionStudentsView : System.Windows.Controls.UserControl {
         
         /// <summary>
         /// ProjectionStudentsView
@@ -36,40 +28,24 @@ namespace RalmeNix.Projection.View {
         public ProjectionStudentsView() {
             this.InitializeComponent();
         }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/RalmeNix.Projection;component/view/projectionstudentsview.xaml", System.UriKind.Relative);
 
-            #line 1 "..\..\view\ProjectionStudentsView.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
+        // The view model's commands run as the view's events happen: the seat list loads with the view,
+        // and a seat's check box, ticked by the teacher or by the view model (random pick, server list),
+        // adds or cancels that student's projection.
+        private RalmeNix.Projection.ViewModel.ProjectionStudentsViewModel ViewModel {
+            get { return DataContext as RalmeNix.Projection.ViewModel.ProjectionStudentsViewModel; }
         }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.ProjecttionStudents = ((RalmeNix.Projection.View.ProjectionStudentsView)(target));
-            return;
-            case 2:
-            this.GridMain = ((System.Windows.Controls.Grid)(target));
-            return;
-            }
-            this._contentLoaded = true;
+
+        private void ProjecttionStudents_OnLoaded(object sender, RoutedEventArgs e) {
+            if (ViewModel != null) ViewModel.LoadCommand.Execute(null);
+        }
+
+        private void Student_OnChecked(object sender, RoutedEventArgs e) {
+            if (ViewModel != null) ViewModel.StuCheckedCommand.Execute(((FrameworkElement)sender).DataContext);
+        }
+
+        private void Student_OnUnchecked(object sender, RoutedEventArgs e) {
+            if (ViewModel != null) ViewModel.StuUnCheckedCommand.Execute(((FrameworkElement)sender).DataContext);
         }
     }
 }

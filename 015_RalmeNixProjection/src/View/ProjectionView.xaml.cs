@@ -21,27 +21,7 @@ namespace RalmeNix.Projection.View {
     /// ProjectionView
     /// </summary>
     [global::AddinService.Attributes.Resource.ResourceContractAttribute(TypeHot=AddinService.Enum.Resource.HotType.ProjectionView, UsageEnvironment=AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter, ShowType=AddinService.Enum.Resource.ResourceShowType.AlwaysShow)]
-    public partial class ProjectionView : System.Windows.Controls.UserControl, AddinService.Interface.Resource.Panel.IResourceView, AddinService.Interface.Resource.Other.IWinFormHostable, AddinService.Interface.Resource.Other.IResourcePart, System.IDisposable, AddinService.Interface.Projection.Service.IFinishClass, AddinService.Interface.Resource.Other.IActive, System.Windows.Markup.IComponentConnector {
-        
-        #pragma warning disable 649
-        internal RalmeNix.Projection.View.ProjectionStudentsView StudentsView;
-        #pragma warning restore 649
-        #pragma warning disable 649
-        internal RalmeNix.Projection.View.ProjectionPanel ContentPanel;
-        #pragma warning restore 649
-        #pragma warning disable 649
-        internal RalmeNix.UIResources.Controls.AiButton ButtonProjection;
-        #pragma warning restore 649
-        #pragma warning disable 649
-        internal RalmeNix.UIResources.Controls.AiButton ButtonViewDesk;
-        #pragma warning restore 649
-        #pragma warning disable 649
-        internal RalmeNix.UIResources.Controls.AiButton RandomProjection;
-        #pragma warning restore 649
-        #pragma warning disable 649
-        internal RalmeNix.UIResources.Controls.AiButton ButtonClose;
-        #pragma warning restore 649
-        private bool _contentLoaded;
+    public partial class ProjectionView : System.Windows.Controls.UserControl, AddinService.Interface.Resource.Panel.IResourceView, AddinService.Interface.Resource.Other.IWinFormHostable, AddinService.Interface.Resource.Other.IResourcePart, System.IDisposable, AddinService.Interface.Projection.Service.IFinishClass, AddinService.Interface.Resource.Other.IActive {
         
         /// <summary>
         /// ProjectionView
@@ -82,61 +62,8 @@ namespace RalmeNix.Projection.View {
             }
             else
             {
-                _projectionViewModel.ProjectionViewEnum = RalmeNix.Projection.Service.ContextService.AddInDataCtx.Status.UserInfoList.Count > 0 ? RalmeNix.Projection.Enum.ProjectionViewEnum.ProjectionView : RalmeNix.Projection.Enum.ProjectionViewEnum.StudentsView;
+                _projectionViewModel.ProjectionViewEnum = RalmeNix.Projection.Service.ContextService.AddInDataCtx.Status.UserInfoList.Count > 0 ? RalmeNix.Projection.Enum.ProjectionViewEnum.ProjectionPanel : RalmeNix.Projection.Enum.ProjectionViewEnum.StudentsView;
             }
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/RalmeNix.Projection;component/view/projectionview.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\view\ProjectionView.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        internal System.Delegate _CreateDelegate(System.Type delegateType, string handler) {
-            return System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.StudentsView = ((RalmeNix.Projection.View.ProjectionStudentsView)(target));
-            return;
-            case 2:
-            this.ContentPanel = ((RalmeNix.Projection.View.ProjectionPanel)(target));
-            return;
-            case 3:
-            this.ButtonProjection = ((RalmeNix.UIResources.Controls.AiButton)(target));
-            return;
-            case 4:
-            this.ButtonViewDesk = ((RalmeNix.UIResources.Controls.AiButton)(target));
-            return;
-            case 5:
-            this.RandomProjection = ((RalmeNix.UIResources.Controls.AiButton)(target));
-            return;
-            case 6:
-            this.ButtonClose = ((RalmeNix.UIResources.Controls.AiButton)(target));
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

@@ -21,12 +21,7 @@ namespace RalmeNix.Projection.View {
     /// SingleProjectionView
     /// </summary>
     [global::AddinService.Attributes.Resource.ResourceContractAttribute(TypeHot=AddinService.Enum.Resource.HotType.SingleProjection, UsageEnvironment=AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter, ShowType=AddinService.Enum.Resource.ResourceShowType.AlwaysShow)]
-    public partial class SingleProjectionView : System.Windows.Controls.UserControl, AddinService.Interface.Resource.Panel.IResourceView, AddinService.Interface.Resource.Other.IWinFormHostable, AddinService.Interface.Resource.Other.IResourcePart, System.IDisposable, System.Windows.Markup.IComponentConnector {
-        
-        #pragma warning disable 649
-        internal RalmeNix.Projection.View.VideoShowView VideoShow;
-        #pragma warning restore 649
-        private bool _contentLoaded;
+    public partial class SingleProjectionView : System.Windows.Controls.UserControl, AddinService.Interface.Resource.Panel.IResourceView, AddinService.Interface.Resource.Other.IWinFormHostable, AddinService.Interface.Resource.Other.IResourcePart, System.IDisposable {
         
         /// <summary>
         /// SingleProjectionView
@@ -109,52 +104,6 @@ namespace RalmeNix.Projection.View {
                     });
                 }
             }
-        }
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/RalmeNix.Projection;component/view/singleprojectionview.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\view\SingleProjectionView.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            
-            #line 8 "..\..\view\SingleProjectionView.xaml"
-            ((RalmeNix.Projection.View.SingleProjectionView)(target)).Loaded += new System.Windows.RoutedEventHandler(this.SingleProjectionView_OnLoaded);
-            
-            #line default
-            #line hidden
-            
-            #line 8 "..\..\view\SingleProjectionView.xaml"
-            ((RalmeNix.Projection.View.SingleProjectionView)(target)).Unloaded += new System.Windows.RoutedEventHandler(this.SingleProjectionView_OnUnloaded);
-            
-            #line default
-            #line hidden
-            return;
-            case 2:
-            this.VideoShow = ((RalmeNix.Projection.View.VideoShowView)(target));
-            return;
-            }
-            this._contentLoaded = true;
         }
     }
 }

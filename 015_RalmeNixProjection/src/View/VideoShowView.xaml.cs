@@ -5,7 +5,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using RalmeNix.Projection.Enum;
 using RalmeNix.Projection.Model;
-using RalmeNix.Projection.Utils.DecodeOut;
+using static RalmeNix.Projection.Utils.DecodeOut;
 using RalmeNix.Projection.View;
 using RalmeNix.UIResources.Controls;
 using System.Windows.Threading;
@@ -147,7 +147,7 @@ lock(videoShow.SyncRoot){
                         // Loading, which restarts the timeout, so repeated errors end in Failed.
                         WriteableBitmapSource = null;
                         StateEnum = ProjectionStateEnum.Loading;
-                        Log.Write(Log.LogType.Error, null, "Render Projection error", e.Message);
+                        Log.Write(Log.LogType.Error, (string)null, "Render Projection error", e.Message);
                     }
                 }
             });

@@ -9,7 +9,6 @@ using AddinService.Interface.Projection;
 using AddinService.Message;
 using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
-using RalmeNix.JsonModel.Project;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Schoolbag.GetStudentStatus;
 using RalmeNix.JsonModel.Topic.GetClassStudents;

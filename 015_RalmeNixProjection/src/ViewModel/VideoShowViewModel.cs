@@ -1,7 +1,7 @@
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Projection.Enum;
 using RalmeNix.Projection.Model;
-using RalmeNix.Projection.Utils.DecodeOut;
+using static RalmeNix.Projection.Utils.DecodeOut;
 using RalmeNix.Projection.View;
 using RalmeNix.Projection.Service;
 using System.Windows;

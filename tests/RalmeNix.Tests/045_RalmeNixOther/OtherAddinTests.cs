@@ -18,7 +18,7 @@ namespace RalmeNix.Tests.Other
             Assert.Equal("Other", meta.Name);
             var assembly = Assembly.LoadFile(meta.FullPath);
             Assert.IsAssignableFrom<IAddIn>(assembly.CreateInstance(meta.AddinClass));
-            Assert.Contains(BuiltAddins.LoadableTypes(assembly), type => type.IsClass && typeof(IOtherServiceFactory).IsAssignableFrom(type));
+            Assert.Single(BuiltAddins.FactoryClasses(assembly, typeof(IOtherServiceFactory)));
         }
     }
 }
