@@ -1,6 +1,6 @@
 using System;
 using NorteTra.Aiplayer.Avcore;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.CommonUIControl.Language;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.UIResources.Enums;

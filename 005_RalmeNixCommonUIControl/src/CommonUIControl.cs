@@ -18,7 +18,7 @@ namespace RalmeNix.CommonUIControl
     /// A plain property bag that implements IContext. It is the type of the shared snapshot that
     /// ContextService fills.
     /// </summary>
-    class CommonUIControl : IContext
+    class CommonUIControlContext : IContext
     {
         /// <summary>
         /// SyncContextData does not copy this property, so it stays at its default unless it is set

@@ -12,7 +12,7 @@ namespace RalmeNix.CommonUIControl
     /// </summary>
     class ContextService
     {
-        private static readonly IContext _addInDataCtx = new CommonUIControl();
+        private static readonly IContext _addInDataCtx = new CommonUIControlContext();
 
         /// <summary>
         /// Each get copies the current context into the same instance. A reference kept by a caller

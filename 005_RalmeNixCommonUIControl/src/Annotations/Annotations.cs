@@ -18,6 +18,12 @@ namespace RalmeNix.CommonUIControl.Annotations
     public sealed class NotNullAttribute : Attribute { }
 
     /// <summary>
+    /// Marks the method that raises INotifyPropertyChanged.PropertyChanged for a property name.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute { }
+
+    /// <summary>
     /// Indicates that the marked method builds string by format pattern and (optional) arguments. 
     ///    Parameter, which contains format string, should be given in constructor.
     ///   The format string should be in <see cref="string.Format(IFormatProvider,string,object[])" />-like form

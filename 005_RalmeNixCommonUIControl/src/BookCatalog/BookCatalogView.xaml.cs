@@ -1,7 +1,6 @@
 using static AddinService.Interface.CoreService;
 using AddinService.Model.ResourcePlayer;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.CommonUIControl.Common;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;

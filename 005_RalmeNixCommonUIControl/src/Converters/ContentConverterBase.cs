@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.BusinessCommon.WaterMark;
 using RalmeNix.JsonModel.PrepareLesson;
 
 namespace RalmeNix.CommonUIControl.Converters

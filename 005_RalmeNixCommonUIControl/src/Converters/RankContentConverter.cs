@@ -5,7 +5,6 @@ using System.Windows.Data;
 using AddinService.Model;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.BusinessCommon.WaterMark;
 using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.Converters

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.Resource.Info;
 using AddinService.Interface.Resource.Other;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;

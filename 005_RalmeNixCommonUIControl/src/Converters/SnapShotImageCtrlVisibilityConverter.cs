@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Data;
 using AddinService.Model.Paper;
 using static RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
-using QstModel.Paper;
 
 namespace RalmeNix.CommonUIControl.Converters
 {

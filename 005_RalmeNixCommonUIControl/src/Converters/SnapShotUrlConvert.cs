@@ -1,6 +1,5 @@
 using System;
 using static RalmeNix.JsonModel.Paper.QuestionAnswerStats.GetQuestionAnswerStatsResp;
-using QstModel.Paper;
 using System.Windows.Data;
 using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.ConstValue;

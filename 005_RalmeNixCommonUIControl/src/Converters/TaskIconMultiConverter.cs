@@ -5,7 +5,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using AddinService.Enum.Resource;
 using RalmeNix.BusinessCommon;
-using RalmeNix.JsonModel.Paper.UserSubmitPaper;
 using RalmeNix.JsonModel.Task.QueryTaskList;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;

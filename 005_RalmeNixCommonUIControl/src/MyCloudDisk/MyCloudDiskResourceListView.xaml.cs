@@ -12,7 +12,6 @@ using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessFramework;
 using static AddinService.Interface.CoreService;
-using AddinService.Interface.LaunchMVVM;
 using AddinService.Message;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;

@@ -8,7 +8,6 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.CommonUIControl.BookCatalog;
 using RalmeNix.Core;
-using RalmeNix.Core.Interface.Context;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.Book.GetLastTeachmaterial;
 using RalmeNix.JsonModel.MyCloudDisk.QueryCloudResource;

@@ -10,23 +10,18 @@ using System.Windows.Input;
 using AddinService.EventArgs.Resource;
 using AddinService.Interface.Context;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.DllInterface;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.CommonUIControl.Language.LanguageFactory;
-using RalmeNix.CommonUIControl.Model.RsinfoCount;
+using static RalmeNix.CommonUIControl.Language.LanguageFactory;
 using RalmeNix.CommonUIControl.QuestionControl.Controls;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Public.Enum;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.Json;
 using AddinService.Model;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using System.Collections.ObjectModel;
-using CommonUIControlLanguageKeys = RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys;
-using GlobalLanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
 #endregion
 
 
@@ -38,6 +33,8 @@ namespace RalmeNix.CommonUIControl.PropertyControl
     /// </summary>
     public partial class ResourcePropertyControl : System.ComponentModel.INotifyPropertyChanged
     {
+        private static Language.StringKey CommonUIControlLanguageKeys => Language.LanguageFactory.LanguageKeys;
+        private static GlobalLanguage.StringKey GlobalLanguageKeys => GlobalLanguage.LanguageFactory.LanguageKeys;
         #region  依赖属性
 
         private static readonly DependencyProperty _itemSourceProprty =

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using RalmeNix.GlobalLanguage;
 using MelroRex.LaunchUtils;
-using ContextService;
+using static RalmeNix.CommonUIControl.ContextService;
 
 namespace RalmeNix.CommonUIControl.QueryControl
 {

@@ -8,10 +8,8 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 using AddinService.EventArgs.CommonUIControl;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessInterface.IServices.DictionaryConst;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Public.Enum;
-using RalmeNix.UIResources.Style;
 using System.Windows.Media.Animation;
 using RalmeNix.JsonModel.Dimension.GetSubjectList;
 

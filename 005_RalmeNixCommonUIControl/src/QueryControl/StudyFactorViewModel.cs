@@ -12,7 +12,7 @@ using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM.Model;
 using MelroRex.LaunchUtils;
-using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using Log = MelroRex.LaunchUtils.Log;
 using Section = RalmeNix.JsonModel.Dimension.GetSubjectList.Section;
 

@@ -6,7 +6,7 @@ using AddinService.Interface.BusinessCommon;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.UIResources.Controls;
-using ContextService;
+using static RalmeNix.CommonUIControl.ContextService;
 
 namespace RalmeNix.CommonUIControl.RankControls
 {

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using AddinService.Enum;
 using RalmeNix.UIResources.Controls;
-using ContextService;
+using static RalmeNix.CommonUIControl.ContextService;
 
 namespace RalmeNix.CommonUIControl.RankControls
 {

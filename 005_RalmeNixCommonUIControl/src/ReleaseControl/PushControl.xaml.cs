@@ -5,7 +5,6 @@ using System.Windows.Input;
 using AddinService.Enum.Resource;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.ResourcePlayer.Base;
-using RalmeNix.BusinessCommon.ResourceTitle;
 using RalmeNix.CommonUIControl.ReleaseControl.ControlBase;
 using RalmeNix.CommonUIControl.ReleaseControl.ServiceClass;
 using RalmeNix.GlobalLanguage;

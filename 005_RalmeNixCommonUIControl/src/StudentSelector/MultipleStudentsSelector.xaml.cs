@@ -9,7 +9,7 @@ using AddinService.Interface.ResourcePlayer.Base;
 using AddinService.Model.TeachTask;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 

@@ -4,7 +4,6 @@ using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.ResourcePlayer.Base;
 using AddinService.Enum.ResourcePlayer;
 using RalmeNix.BusinessCommon;
-using RalmeNix.JsonModel.Topic.GetClassTasksStatus;
 using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.StudentSelector

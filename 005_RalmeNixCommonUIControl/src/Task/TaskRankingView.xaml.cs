@@ -3,9 +3,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using AddinService.Model.TeachTask;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.TaskRecord;
-using RalmeNix.UIResources.Constants;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 

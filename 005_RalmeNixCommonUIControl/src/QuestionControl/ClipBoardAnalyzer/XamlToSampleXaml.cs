@@ -10,14 +10,9 @@ using System.Xml;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
 using RalmeNix.CommonUIControl.QuestionControl.EditHelper;
-using RalmeNix.Core.Track;
-using RalmeNix.Core.Track.Business;
-using RalmeNix.Core.XAML.XamlConverter;
-using RalmeNix.Core.XAML.XamlConverter.Convert;
 using RalmeNix.Utils;
 using MelroRex.LaunchUtils;
 using BitmapEncoder = System.Windows.Media.Imaging.BitmapEncoder;
-using RalmeNix.CommonUIControl.StatusCode;
 using RalmeNix.CommonUIControl.Language;
 
 

@@ -7,20 +7,11 @@ using System.Windows.Media;
 using static AddinService.Interface.CoreService;
 using AddinService.Model.Paper;
 using AddinService.Model.Resource;
-using RalmeNix.Aiplayer.PlayerModel.MediaPlayer.V2.ResourceLoader.PaperClasses;
-using RalmeNix.Aiplayer.PlayerModel.MediaPlayer.V2.ResourceLoader.PaperClasses.AnswerClasses;
 using RalmeNix.Core;
-using RalmeNix.Core.Configuration;
-using RalmeNix.Domain.Account;
 using RalmeNix.JsonModel.Paper.QuestionAnswerStats;
-using RalmeNix.JsonModel.Question.Question;
-using RalmeNix.JsonModel.Question.QuestionAnswer.GatherQuestionAnswerStats;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using MelroRex.LaunchUtils;
-using RalmeNix.PageCenter.Common.Service;
 using MelroRex.LaunchUtils;
-using NorteTra.Aiplayer.Avcore35.Core;
-using RalmenixV3Client;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using AddinService.Model.Paper;
 using AddinService.Model.Resource;
-using RalmeNix.BusinessCommon.BusinessService.Question.QuestionManager.QuestionDetail;
 using RalmeNix.Core;
 using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Paper.QuestionAnswerStats;

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using RalmeNix.BusinessCommon.MarkQuestion;
 using RalmeNix.CommonUIControl.Language;
-using RalmeNix.CommonUIControl.QuestionControl.AnswerControl;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using Image = System.Windows.Controls.Image;
 using Application = System.Windows.Application;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using RalmeNix.CommonUIControl.Language.LanguageFactory;
+using static RalmeNix.CommonUIControl.Language.LanguageFactory;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using MelroRex.LaunchUtils;
 

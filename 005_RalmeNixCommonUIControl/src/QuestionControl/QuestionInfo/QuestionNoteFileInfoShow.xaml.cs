@@ -15,6 +15,7 @@ using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestion
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.ResourceOperate.downloadCloud;
 using NoteFileList = RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList;
+using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;

@@ -17,6 +17,7 @@ using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestion
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.ResourceOperate.downloadCloud;
 using Filelist = RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist;
+using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using AddinService.Interface.BusinessFramework;

@@ -17,7 +17,6 @@ using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
-using AddinService.Model.Decode;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;

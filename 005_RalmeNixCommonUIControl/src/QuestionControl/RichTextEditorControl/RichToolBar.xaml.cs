@@ -21,7 +21,7 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.QuestionControl.EditHelper;
 using RalmeNix.CommonUIControl.Screenshot;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.Utils;
@@ -31,12 +31,12 @@ using DataFormats = System.Windows.DataFormats;
 using TextBox = System.Windows.Controls.TextBox;
 using FontFamily = System.Windows.Media.FontFamily;
 using Image = System.Drawing.Image;
-using CommonLanguageKeys = RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 {
     public partial class RichToolBar
     {
+        private static Language.StringKey CommonLanguageKeys => Language.LanguageFactory.LanguageKeys;
         /// <summary>
         /// 可编辑富文本控件
         /// </summary>

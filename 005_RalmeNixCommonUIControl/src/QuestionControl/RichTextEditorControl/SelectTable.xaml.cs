@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using RalmeNix.BusinessCommon.MarkQuestion;
-using LanguageKeys = RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys;
-using RalmeNix.CommonUIControl.QuestionControl.AnswerControl;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.CommonUIControl.Language.LanguageFactory;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
@@ -72,7 +69,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             int.TryParse(txtTableRows.Text, out rowInt);
             if (rowInt <= 0)
             {
-                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GetStringByKey.GetStringByKey_("GlobalLanguage_InputErrRowNumber1To10"), 
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_InputErrRowNumber1To10"), 
                     UIResources.Enums.MsgButton.OK, 
                     GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
@@ -80,7 +77,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 
             if (rowInt > 10)
             {
-                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GetStringByKey.GetStringByKey_("GlobalLanguage_RowMax10"), 
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_RowMax10"), 
                     UIResources.Enums.MsgButton.OK,
                     GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
@@ -149,13 +146,13 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             int rowInt = -1; int.TryParse(tb.Text, out rowInt);
             if (rowInt <= 0)
             {
-                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GetStringByKey.GetStringByKey_("GlobalLanguage_InputErrRowNumber1To10"), UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_InputErrRowNumber1To10"), UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
 
             if (rowInt > 10)
             {
-                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GetStringByKey.GetStringByKey_("GlobalLanguage_RowMax10"), UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_RowMax10"), UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
         }
 

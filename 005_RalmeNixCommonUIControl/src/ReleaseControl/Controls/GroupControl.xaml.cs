@@ -1,9 +1,7 @@
 using System.Windows.Controls;
 using RalmeNix.CommonUIControl.ReleaseControl.ControlBase;
-using RalmeNix.Song.ModeEditorModel.Bean;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.Utils;
-using RalmeNix.Utils.Utils;
 
 namespace RalmeNix.CommonUIControl.ReleaseControl.Controls
 {

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using RalmeNix.CommonUIControl.ReleaseControl.ControlBase;
-using RalmeNix.Song.ModeEditorModel.Bean;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.Utils;
 
