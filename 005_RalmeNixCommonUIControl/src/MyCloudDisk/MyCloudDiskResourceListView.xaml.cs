@@ -17,6 +17,7 @@ using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
+using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.MyCloudDisk.DeleteMyCloudResource;
