@@ -18,14 +18,14 @@ namespace RalmeNix.CommonUIControl
         {
             switch (avErrorEnum)
             {
-                case AvErrorEnum.AV_ERROR_NONE:
+                case AvErrorEnum.Success:
                     return true;
                 // Uses the same offline-no-stream message as CheckOffline, so both paths tell the
                 // user the same thing.
-                case AvErrorEnum.AV_ERROR_CONNECTED_NO_STREAM:
+                case AvErrorEnum.ErrorOffline:
                     MsgBoxService.ShowMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_OfflineNoStream, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.TopMost);
                     break;
-                case AvErrorEnum.AV_ERROR_AUDIO_DEVICE:
+                case AvErrorEnum.ErrorAudioDevice:
                {
                      MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AudioDeviceErr, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.TopMost);
                      break;
@@ -44,7 +44,7 @@ namespace RalmeNix.CommonUIControl
         /// </summary>
         public static bool IsFaild(AvErrorEnum avErrorEnum)
         {
-            return avErrorEnum !=AvErrorEnum.AV_ERROR_NONE;
+            return avErrorEnum !=AvErrorEnum.Success;
         }
 
        /// <summary>

@@ -189,7 +189,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
                 catch (Exception)
                 {
 
-                    MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ThumbnailsFailed, LanguageFactory.LanguageKeys.GlobalLanguage_Error, MessageImage.Error);
+                    BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ThumbnailsFailed, LanguageFactory.LanguageKeys.GlobalLanguage_Error, MessageImage.Error);
                 }
             }
             else if (img.Width < imgMaxWidth && img.Height > imgMaxWidth)
@@ -203,7 +203,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
 
                     // Unlike the other branches, a failure here is rethrown and no image is
                     // inserted.
-                    throw new Exception(Language.LanguageFactory.LanguageKeys.CommonUIControl_thumbnails + ex.ToString());
+                    throw new Exception(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_thumbnails + ex.ToString());
 
                 }
             }
@@ -362,7 +362,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
                 {
                     // After a failed thumbnail, the target path may not exist, yet insertion is
                     // still attempted.
-                    MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ThumbnailsFailed, LanguageFactory.LanguageKeys.GlobalLanguage_Error, MessageImage.Error);
+                    BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_ThumbnailsFailed, LanguageFactory.LanguageKeys.GlobalLanguage_Error, MessageImage.Error);
                 }
             }
             else
@@ -394,7 +394,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
             string fileGUID = "";
             // Opens the math-symbol tool; on success, texturl holds the source text and fileGUID
             // the image path.
-            bool isImage = QuestionControl.Core.AxMathUtils.GetAxMath(ref texturl, ref fileGUID, QuestionControl.Core.AxMathUtils.ImgType.BMP, QuestionControl.Core.AxMathUtils.MathOption.Tip);
+            bool isImage = AxMathUtils.GetAxMath(ref texturl, ref fileGUID, AxMathUtils.ImgType.BMP, AxMathUtils.MathOption.Tip);
             // Inserts only when a source text came back and the image file exists on disk.
             if (isImage && !string.IsNullOrEmpty(texturl) && System.IO.File.Exists(fileGUID))
             {

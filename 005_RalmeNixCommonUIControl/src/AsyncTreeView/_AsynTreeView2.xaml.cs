@@ -629,7 +629,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
         //自定义数据类型。
         public class MyObject
         {
-            public MyObject(string _strName, object _strTag, string _isLeaf,string _strImage,bool isBookId=false)
+            public MyObject(string _strName, object _strTag, string _isLeaf,string _strImage = null,bool isBookId=false)
             {
                 strName = _strName;
                 strTag = _strTag;

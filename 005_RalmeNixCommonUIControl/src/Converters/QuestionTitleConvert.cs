@@ -28,7 +28,7 @@ namespace RalmeNix.CommonUIControl.Converters
                 string imgP = string.Format(@"<img src=""{0}"" Code="""" />", imgSrc);
                 if (!string.IsNullOrEmpty(htmlCode))
                 {
-                    htmlCode = QuestionConvert.QuestionConvertToEdit.GetImageHttpSrc(htmlCode);
+                    htmlCode = Converts.QuestionConvert.QuestionConvertToEdit.GetImageHttpSrc(htmlCode);
                     // Capitalised "<Table>" blocks are matched first. Because the match ignores
                     // case, this also removes lowercase tables, so the second replacement below
                     // only catches tables that carry attributes.

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows.Controls;
 using System.Windows.Data;
 using AddinService.Model;
+using SystemConfig = AddinService.Model.SystemConfig;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using MelroRex.LaunchUtils;

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using AddinService.Enum.Resource;
+using AddinService.Interface.BusinessCommon;
 using RalmeNix.BusinessCommon;
 using RalmeNix.UIResources.Enums;
 

@@ -33,7 +33,7 @@ namespace RalmeNix.CommonUIControl.PropertyControl
     /// </summary>
     public partial class ResourcePropertyControl : System.ComponentModel.INotifyPropertyChanged
     {
-        private static Language.StringKey CommonUIControlLanguageKeys => Language.LanguageFactory.LanguageKeys;
+        private static global::RalmeNix.CommonUIControl.Language.StringKey CommonUIControlLanguageKeys => global::RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys;
         private static GlobalLanguage.StringKey GlobalLanguageKeys => GlobalLanguage.LanguageFactory.LanguageKeys;
         #region  依赖属性
 

@@ -237,37 +237,37 @@ namespace RalmeNix.CommonUIControl.QueryControl
                 new CommboDataModel()
                 {
                     Label = "图片",
-                    Value = ((int) JsonModel.CourseWare.EResourceType.PICTURE).ToString(),
+                    Value = ((int) WorkResxType.Pictrue).ToString(),
                     GroupName="WorkResxType"
                 },
                 new CommboDataModel()
                 {
                     Label = "画作",
-                    Value = ((int) JsonModel.CourseWare.EResourceType.PAINTING).ToString(),
+                    Value = ((int) WorkResxType.Painting).ToString(),
                     GroupName="WorkResxType"
                 },
                 new CommboDataModel()
                 {
                     Label = "微视频",
-                    Value = ((int) JsonModel.CourseWare.EResourceType.MICROVIDEO).ToString(),
+                    Value = ((int) WorkResxType.MicroVideo).ToString(),
                     GroupName="WorkResxType"
                 },
                 new CommboDataModel()
                 {
                     Label = "音频",
-                    Value = ((int) JsonModel.CourseWare.EResourceType.AUDIO).ToString(),
+                    Value = ((int) WorkResxType.MP3).ToString(),
                     GroupName="WorkResxType"
                 },
                 new CommboDataModel()
                 {
                     Label = "思维导图",
-                    Value = ((int) JsonModel.CourseWare.EResourceType.MindMap).ToString(),
+                    Value = ((int) WorkResxType.MindMap).ToString(),
                     GroupName="WorkResxType"
                 },
                 new CommboDataModel()
                 {
                     Label = "文档",
-                    Value = ((int) JsonModel.CourseWare.EResourceType.DOCUMENT).ToString(),
+                    Value = ((int) WorkResxType.Word).ToString(),
                     GroupName="WorkResxType"
                 },
                

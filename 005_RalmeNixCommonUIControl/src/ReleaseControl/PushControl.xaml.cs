@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Input;
+using AddinService.Enum;
 using AddinService.Enum.Resource;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.ResourcePlayer.Base;

@@ -30,6 +30,15 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Core
     }
 
 
+    /// <summary>
+    /// Letters numbering the options of a question (A, B, C …): Enum.Parse of a sequence number
+    /// gives its letter, ToString("d") the number back.
+    /// </summary>
+    public enum Abcd
+    {
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+    }
+
     public enum RomanNumeral
     {
         /// <summary>

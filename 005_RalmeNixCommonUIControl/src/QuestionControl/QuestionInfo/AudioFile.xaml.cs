@@ -58,7 +58,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 
             // The audio part is made visible only when the player reports OK; on error it is still
             // attached, so its close button keeps working.
-            if (avErrorEnum == AvErrorEnum.OK)
+            if (avErrorEnum == AvErrorEnum.Success)
             {
                 videoControl.AudioVisible();
             }
@@ -92,7 +92,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 
             var videoControl = new AudioPlayControl(mediaUri, out avErrorEnum, webProxy, true);
 
-            if (avErrorEnum == AvErrorEnum.OK)
+            if (avErrorEnum == AvErrorEnum.Success)
             {
                 videoControl.AudioVisible();
             }

@@ -20,6 +20,7 @@ using AddinService.Model.ResourcePlayer;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ServerConfig;
+using RalmeNix.CommonUIControl.Converters;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
 using RalmeNix.CommonUIControl.MarkControl;
 using RalmeNix.CommonUIControl.QuestionControl.Controls;

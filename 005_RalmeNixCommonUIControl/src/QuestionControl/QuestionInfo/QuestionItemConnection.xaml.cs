@@ -63,8 +63,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             {
                 // A DataContext that is not a Question, or has no itemlist, shows an error box; a
                 // null DataContext returns silently.
-                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CommonUIControl_DataException, MsgButton.OK,
-                LanguageFactory.LanguageKeys.GlobalLanguage_Error);
+                MsgBoxService.ShowMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_DataException, MsgButton.OK,
+                GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Error);
 
                 return;
             }
@@ -247,7 +247,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                         // drawing any further lines.
                         if (!o.content.Contains("-"))
                         {
-                            MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CommonUIControl_Note10 + o.content, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Warning);
+                            MsgBoxService.ShowMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_Note10 + o.content, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Warning);
                             return;
                         }
                         var newData = new List<string>();
@@ -327,7 +327,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                         }
                         if (!o.content.Contains("-"))
                         {
-                            MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CommonUIControl_Note10 + o.content, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Warning);
+                            MsgBoxService.ShowMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_Note10 + o.content, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Warning);
                             return;
                         }
                         var newData = new List<string>();
@@ -401,7 +401,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             //解析出正确答案
             if (!content.Contains("-"))
             {
-                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CommonUIControl_Note10 + content, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Warning);
+                MsgBoxService.ShowMsg(RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys.CommonUIControl_Note10 + content, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Warning);
                 return null;
             }
             var newData = new List<string>();

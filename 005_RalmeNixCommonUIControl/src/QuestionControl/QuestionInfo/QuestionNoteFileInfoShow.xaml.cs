@@ -249,7 +249,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                 bool res = service.GetJsonData(req, out rsp, true);
                 if (res)
                 {
-                    MsgBoxService.MsgBoxService.ShowMsg("试题正在同步中，请稍候再试", MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
+                    BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg("试题正在同步中，请稍候再试", MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                          ShowModes.PromptWindow);
                 }
                 else
@@ -259,14 +259,14 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                     // localized failure text with no separator.
                     if (rsp.serverResult != null && rsp.serverResult.resultMessage != null)
                         prompt =prompt+ rsp.serverResult.resultMessage;
-                    MsgBoxService.MsgBoxService.ShowMsg(prompt, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
+                    BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(prompt, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                             ShowModes.PromptWindow);
                 }
             }
             catch (Exception ex)
             {
                 Log.Write(Log.LogType.Debug, ex.StackTrace, "试题下载异常", "");
-                MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DownLoadFaile, true);
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DownLoadFaile, true);
             }
             return false;
         }

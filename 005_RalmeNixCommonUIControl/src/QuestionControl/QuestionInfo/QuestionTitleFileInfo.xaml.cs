@@ -26,6 +26,7 @@ using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachCenter;
 using AddinService.Model.Resource;
 using AddinService.Enum.ResourcePlayer;
+using AddinService.Interface.ResourcePlayer.Service;
 using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
@@ -127,7 +128,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                     // environments load it into the teaching center as an introduction.
                     if (context.Environment == ResourceEnvironment.PLAYER_WEBAPP)
                     {
-                        IResourceLoader loader = PlayerFactory.GetResourceLoader(resourceInfo, ResourceEnvironment.PLAYER_WEBAPP);
+                        IResourcePlayerService loader = PlayerFactory.GetResourceLoader(resourceInfo, ResourceEnvironment.PLAYER_WEBAPP);
                         // 播放
                         loader.ShowAsDialog(Window.GetWindow(this), ResourceJoint.QUESTION, ResourceLevel.QUESTION);//Window.GetWindow(parent):父窗体为了确保关闭子窗体关闭可以做到父窗体设置对话框
 
@@ -208,7 +209,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                 bool res = service.GetJsonData(req, out rsp, true);
                 if (res)
                 {
-                    MsgBoxService.MsgBoxService.ShowMsg("试题正在同步中，请稍候再试", MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
+                    BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg("试题正在同步中，请稍候再试", MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                          ShowModes.PromptWindow);
                 }
                 else
@@ -218,14 +219,14 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                         prompt += rsp.serverResult.resultMessage;
                     // The failure box here uses the Warning title, where the note file control
                     // uses Prompt.
-                    MsgBoxService.MsgBoxService.ShowMsg(prompt, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Warning,
+                    BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(prompt, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Warning,
                             ShowModes.PromptWindow);
                 }
             }
             catch (Exception ex)
             {
                 Log.Write(Log.LogType.Debug, ex.StackTrace, "试题下载异常", "");
-                MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DownLoadFaile, true);
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_DownLoadFaile, true);
             }
             return false;
         }

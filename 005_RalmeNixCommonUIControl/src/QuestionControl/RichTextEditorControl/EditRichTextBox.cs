@@ -720,7 +720,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             }
         }
 
-        public void InsertImage(string strImagePath, string tag, FlowDocument textBox, FormulaType type = FormulaType.GIF, bool bReload = true)
+        public void InsertImage(string strImagePath, string tag = "", FlowDocument textBox = null, FormulaType type = FormulaType.GIF, bool bReload = true)
         {
             if (string.IsNullOrEmpty(strImagePath))
                 return;

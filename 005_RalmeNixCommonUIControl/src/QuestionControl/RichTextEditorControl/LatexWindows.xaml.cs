@@ -3,6 +3,7 @@ using System.Windows;
 using AddinService.Enum;
 using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon;
+using ServerConfig = RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.UIResources.Controls;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl

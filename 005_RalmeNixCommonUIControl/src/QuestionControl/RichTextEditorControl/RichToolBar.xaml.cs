@@ -36,7 +36,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 {
     public partial class RichToolBar
     {
-        private static Language.StringKey CommonLanguageKeys => Language.LanguageFactory.LanguageKeys;
+        private static global::RalmeNix.CommonUIControl.Language.StringKey CommonLanguageKeys => global::RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys;
         /// <summary>
         /// 可编辑富文本控件
         /// </summary>
@@ -251,7 +251,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 #region 获取画板，并将其图片画到可修改界面上
                 if (!string.IsNullOrEmpty(dataSrc) && File.Exists(newPath))
                 {
-                    Editor.mainRTB.InsertImage(newPath, dataSrc, type: FormulaType.Sing,onlyInsertImage:true);
+                    Editor.mainRTB.InsertImage(newPath, dataSrc, type: FormulaType.Sing, bReload: false);
                 }
                 #endregion
             }
