@@ -16,6 +16,7 @@ namespace NorteTra.Aiplayer.Avcore
         ErrorAudioDevice=-8,
         ErrorOffline = -9,
         err_other_media_source_is_null_or_empty = -10,
-        err_http_media_load_failed = -11
+        err_http_media_load_failed = -11,
+        E_TEACHER_URI_CAN_NOT_USER = -12
     }
 }
