@@ -8,5 +8,16 @@ namespace RalmeNix.Utils
         {
             return (value & mask) == mask;
         }
+
+        /// <summary>How many bits of the value are set.</summary>
+        public static uint GetBinaryOneCount(this uint value)
+        {
+            uint count = 0;
+            for (; value != 0; value &= value - 1)
+            {
+                count++;
+            }
+            return count;
+        }
     }
 }
