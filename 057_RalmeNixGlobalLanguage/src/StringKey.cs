@@ -4228,6 +4228,294 @@ namespace RalmeNix.GlobalLanguage
             // a name supplied by the caller.
             get { return TryFindResource("GlobalLanguage_DeviceDisconnect").ToString(); }
         }
+        /// <summary>
+        /// 尚未分组，不能发布小组协作任务
+        /// </summary>
+        public string GlobalLanguage_No1GruopNoCollaborationTask
+        {
+            get { return TryFindResource("GlobalLanguage_No1GruopNoCollaborationTask").ToString(); }
+        }
+
+        /// <summary>
+        /// 不限
+        /// </summary>
+        public string GlobalLanguage_NoLimit
+        {
+            get { return TryFindResource("GlobalLanguage_NoLimit").ToString(); }
+        }
+
+        /// <summary>
+        /// 另存成功
+        /// </summary>
+        public string GlobalLanguage_SuccessSaveAs
+        {
+            get { return TryFindResource("GlobalLanguage_SuccessSaveAs").ToString(); }
+        }
+
+        /// <summary>
+        /// 任务
+        /// </summary>
+        public string GlobalLanguage_Task
+        {
+            get { return TryFindResource("GlobalLanguage_Task").ToString(); }
+        }
+
+        /// <summary>
+        /// 至
+        /// </summary>
+        public string GlobalLanguage_To
+        {
+            get { return TryFindResource("GlobalLanguage_To").ToString(); }
+        }
+
+        /// <summary>
+        /// 切换任务类型后，已添加的内容将不再适用，是否切换？
+        /// </summary>
+        public string TeachTaskPlayer_ConfirmSwitchType
+        {
+            get { return TryFindResource("TeachTaskPlayer_ConfirmSwitchType").ToString(); }
+        }
+
+        /// <summary>
+        /// -副本
+        /// </summary>
+        public string TeachTaskPlayer_CopyName
+        {
+            get { return TryFindResource("TeachTaskPlayer_CopyName").ToString(); }
+        }
+
+        /// <summary>
+        /// 当前任务没有修改
+        /// </summary>
+        public string TeachTaskPlayer_CurTaskWithoutModify
+        {
+            get { return TryFindResource("TeachTaskPlayer_CurTaskWithoutModify").ToString(); }
+        }
+
+        /// <summary>
+        /// （显示）
+        /// </summary>
+        public string TeachTaskPlayer_Display
+        {
+            get { return TryFindResource("TeachTaskPlayer_Display").ToString(); }
+        }
+
+        /// <summary>
+        /// 结束时间不能早于当前时间
+        /// </summary>
+        public string TeachTaskPlayer_EndTimeCantLessCurTime
+        {
+            get { return TryFindResource("TeachTaskPlayer_EndTimeCantLessCurTime").ToString(); }
+        }
+
+        /// <summary>
+        /// 结束时间不能早于开始时间
+        /// </summary>
+        public string TeachTaskPlayer_EndTimeCantLessStartTime
+        {
+            get { return TryFindResource("TeachTaskPlayer_EndTimeCantLessStartTime").ToString(); }
+        }
+
+        /// <summary>
+        /// 几何画板任务至少需要一个几何画板
+        /// </summary>
+        public string TeachTaskPlayer_GeoPanelNeedOne
+        {
+            get { return TryFindResource("TeachTaskPlayer_GeoPanelNeedOne").ToString(); }
+        }
+
+        /// <summary>
+        /// 微课任务至少需要引用一个微课
+        /// </summary>
+        public string TeachTaskPlayer_MicroCurriculumTaskRefReq
+        {
+            get { return TryFindResource("TeachTaskPlayer_MicroCurriculumTaskRefReq").ToString(); }
+        }
+
+        /// <summary>
+        /// 思维导图任务至少需要一个思维导图
+        /// </summary>
+        public string TeachTaskPlayer_MindMapTaskRequires
+        {
+            get { return TryFindResource("TeachTaskPlayer_MindMapTaskRequires").ToString(); }
+        }
+
+        /// <summary>
+        /// 资源任务至少需要一个资源
+        /// </summary>
+        public string TeachTaskPlayer_ResTaskLeast1Res
+        {
+            get { return TryFindResource("TeachTaskPlayer_ResTaskLeast1Res").ToString(); }
+        }
+
+        /// <summary>
+        /// 另存失败：
+        /// </summary>
+        public string TeachTaskPlayer_SaveAsFail4
+        {
+            get { return TryFindResource("TeachTaskPlayer_SaveAsFail4").ToString(); }
+        }
+
+        /// <summary>
+        /// 保存失败：
+        /// </summary>
+        public string TeachTaskPlayer_SaveFail
+        {
+            get { return TryFindResource("TeachTaskPlayer_SaveFail").ToString(); }
+        }
+
+        /// <summary>
+        /// 请至少选择一个班级
+        /// </summary>
+        public string TeachTaskPlayer_SelectLeastOneClass
+        {
+            get { return TryFindResource("TeachTaskPlayer_SelectLeastOneClass").ToString(); }
+        }
+
+        /// <summary>
+        /// 子任务
+        /// </summary>
+        public string TeachTaskPlayer_SubTask
+        {
+            get { return TryFindResource("TeachTaskPlayer_SubTask").ToString(); }
+        }
+
+        /// <summary>
+        /// 子任务标题不能为空
+        /// </summary>
+        public string TeachTaskPlayer_SubTaskTitleCantEmpty
+        {
+            get { return TryFindResource("TeachTaskPlayer_SubTaskTitleCantEmpty").ToString(); }
+        }
+
+        /// <summary>
+        /// 标题不能超过20个字
+        /// </summary>
+        public string TeachTaskPlayer_SubTaskTitleMax20
+        {
+            get { return TryFindResource("TeachTaskPlayer_SubTaskTitleMax20").ToString(); }
+        }
+
+        /// <summary>
+        /// 任务描述不能超过1000个字
+        /// </summary>
+        public string TeachTaskPlayer_TaskDescriptionMax1000
+        {
+            get { return TryFindResource("TeachTaskPlayer_TaskDescriptionMax1000").ToString(); }
+        }
+
+        /// <summary>
+        /// 任务名称不能为空
+        /// </summary>
+        public string TeachTaskPlayer_TaskNameIsEmpty
+        {
+            get { return TryFindResource("TeachTaskPlayer_TaskNameIsEmpty").ToString(); }
+        }
+
+        /// <summary>
+        /// 任务标题不能为空
+        /// </summary>
+        public string TeachTaskPlayer_TaskTitleCantEmpty
+        {
+            get { return TryFindResource("TeachTaskPlayer_TaskTitleCantEmpty").ToString(); }
+        }
+
+        /// <summary>
+        /// 子任务的类型为“{0}”，与任务类型不一致，是否将任务类型改为“{0}”？
+        /// </summary>
+        public string TeachTaskPlayer_TaskTypeNotSameTips
+        {
+            get { return TryFindResource("TeachTaskPlayer_TaskTypeNotSameTips").ToString(); }
+        }
+
+        /// <summary>
+        /// 测验任务至少需要一份试卷
+        /// </summary>
+        public string TeachTaskPlayer_TestTaskRequire
+        {
+            get { return TryFindResource("TeachTaskPlayer_TestTaskRequire").ToString(); }
+        }
+
+        /// <summary>
+        /// 活动时间短于作答时间
+        /// </summary>
+        public string TeachTaskPlayer_TimeLessAnswerTime
+        {
+            get { return TryFindResource("TeachTaskPlayer_TimeLessAnswerTime").ToString(); }
+        }
+
+        /// <summary>
+        /// {0} 至 {1}
+        /// </summary>
+        public string TeachTaskPlayer_ToFormat
+        {
+            get { return TryFindResource("TeachTaskPlayer_ToFormat").ToString(); }
+        }
+
+        /// <summary>
+        /// （隐藏）
+        /// </summary>
+        public string TeachTaskPlayer_UnDisplay
+        {
+            get { return TryFindResource("TeachTaskPlayer_UnDisplay").ToString(); }
+        }
+
+        /// <summary>
+        /// 最多可选项数应为正整数
+        /// </summary>
+        public string TeachTaskPlayer_VoteChoiceShouldInt
+        {
+            get { return TryFindResource("TeachTaskPlayer_VoteChoiceShouldInt").ToString(); }
+        }
+
+        /// <summary>
+        /// {0}的第{1}个选项不能超过200个字
+        /// </summary>
+        public string TeachTaskPlayer_VoteItemLengthTips
+        {
+            get { return TryFindResource("TeachTaskPlayer_VoteItemLengthTips").ToString(); }
+        }
+
+        /// <summary>
+        /// 最多可选项数不能大于选项个数
+        /// </summary>
+        public string TeachTaskPlayer_VoteMultChoiceCantGreate
+        {
+            get { return TryFindResource("TeachTaskPlayer_VoteMultChoiceCantGreate").ToString(); }
+        }
+
+        /// <summary>
+        /// 最多可选项数填写有误
+        /// </summary>
+        public string TeachTaskPlayer_VoteNumbChoiceErr
+        {
+            get { return TryFindResource("TeachTaskPlayer_VoteNumbChoiceErr").ToString(); }
+        }
+
+        /// <summary>
+        /// 投票选项内容不能为空
+        /// </summary>
+        public string TeachTaskPlayer_VoteOptionContentCantEmpty
+        {
+            get { return TryFindResource("TeachTaskPlayer_VoteOptionContentCantEmpty").ToString(); }
+        }
+
+        /// <summary>
+        /// 投票主题不能为空
+        /// </summary>
+        public string TeachTaskPlayer_VoteSubjectCantEmpty
+        {
+            get { return TryFindResource("TeachTaskPlayer_VoteSubjectCantEmpty").ToString(); }
+        }
+
+        /// <summary>
+        /// 您的授课班级
+        /// </summary>
+        public string TeachTaskPlayer_YourTeachClass
+        {
+            get { return TryFindResource("TeachTaskPlayer_YourTeachClass").ToString(); }
+        }
+
         #endregion
     }
 }
