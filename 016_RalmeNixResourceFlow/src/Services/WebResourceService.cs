@@ -12,7 +12,6 @@ using RalmeNix.JsonModel.ResourceOperate.addMyContent;
 using RalmeNix.JsonModel.ResourceOperate.getFileInfoByMd5List;
 using RalmeNix.JsonModel.WebSearch;
 using RalmeNix.Core;
-using RalmeNix.Core.Messanger;
 using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;
