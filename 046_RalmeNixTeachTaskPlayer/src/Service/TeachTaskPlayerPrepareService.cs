@@ -8,6 +8,7 @@ using AddinService.Interface.TeachTaskPlayer.Service;
 using AddinService.Enum.ResourcePlayer;
 using static AddinService.Interface.CoreService;
 using AddinService.Enum.ResourceCenter;
+using AddinService.Interface.ResourcePlayer.Service;
 
 namespace RalmeNix.TeachTaskPlayer.Service
 {
@@ -90,7 +91,7 @@ namespace RalmeNix.TeachTaskPlayer.Service
             // Hooked before the loader shows the panel, so a close from the first frame is already
             // handled.
             teachTaskPanelView.CloseEvent += Panel_CloseEvent;//挂载关闭按钮
-            IResourceLoader resourceLoader = PlayerFactory.GetResourceLoader(
+            IResourcePlayerService resourceLoader = PlayerFactory.GetResourceLoader(
                 teachTaskPanelView, 
                  ResourceEnvironment.Standard, 
                  "", 
@@ -117,7 +118,7 @@ namespace RalmeNix.TeachTaskPlayer.Service
                 mode = "EditTask";//如果是展示编辑模式，移除除浏览之外界面的事件
             }
             teachTaskPanelView.CloseEvent += Panel_CloseEvent;//挂载关闭按钮
-            IResourceLoader resourceLoader = PlayerFactory.GetResourceLoader(
+            IResourcePlayerService resourceLoader = PlayerFactory.GetResourceLoader(
                 teachTaskPanelView, 
                 ResourceEnvironment.Standard, 
                 "", 

@@ -9,9 +9,9 @@ using System.Windows.Documents;
 
 namespace RalmeNix.TeachTaskPlayer.Utils
 {
-    public class RichTextBoxUtils
+    public static class RichTextBoxUtils
     {
-        public static string XTextToText(string content)
+        public static string XTextToText(this string content)
         {
             // Null or empty input returns an empty string, not null.
             if (string.IsNullOrEmpty(content))
@@ -44,7 +44,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
             return returnContent;
         }
 
-        public static string TextToXText(string content)
+        public static string TextToXText(this string content)
         {
             if (string.IsNullOrEmpty(content))
             {

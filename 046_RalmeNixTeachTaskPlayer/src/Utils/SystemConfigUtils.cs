@@ -10,7 +10,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
     /// Maps task types to system configuration module keys and reads which modules and functions
     /// the configuration turns on for preparation.
     /// </summary>
-    public class SystemConfigUtils
+    public static class SystemConfigUtils
     {
         /// <summary>
         /// 根据教学任务类型返回对应对象ModuleKey
@@ -83,7 +83,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
         /// </summary>
         /// <param name="currentTaskType"></param>
         /// <returns></returns>
-        public static System.Collections.Generic.List<TeachTaskType> GetSystemTaskTypes(TeachTaskType currentTaskType)
+        public static System.Collections.Generic.List<TeachTaskType> GetSystemTaskTypes(this TeachTaskType currentTaskType)
         {
             System.Collections.Generic.List<AddinService.Model.SystemConfig.ModuleKey> allModuleKeys = new List<AddinService.Model.SystemConfig.ModuleKey>();
             allModuleKeys.Add(AddinService.Model.SystemConfig.ModuleKey.CardTask);

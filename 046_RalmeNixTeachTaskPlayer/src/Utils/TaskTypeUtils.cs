@@ -9,10 +9,10 @@ namespace RalmeNix.TeachTaskPlayer.Utils
     /// Static helpers that translate between task types, activity codes, section codes, categories
     /// and display names.
     /// </summary>
-    public class TaskTypeUtils
+    public static class TaskTypeUtils
     {
         //根据移动端转换任务类型为教学助手任务类型
-        public static string GetActivityTypeByTeachTaskType(TeachTaskType teachTaskType)
+        public static string GetActivityTypeByTeachTaskType(this TeachTaskType teachTaskType)
         {
             // These codes must stay in step with GetTeachTaskTypeByActivityType, so that a type
             // turned into a code and back comes out as the same type.
@@ -45,7 +45,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
         }
 
         //根据移动端转换任务类型获取课件类型
-        public static TeachTaskCategory GetTeachTaskCategoryByTaskType(string taskType)
+        public static TeachTaskCategory GetTeachTaskCategoryByTaskType(this string taskType)
         {
             // Null or empty input is treated like any unlisted code and gives Nomarl.
             if (string.IsNullOrEmpty(taskType))
@@ -64,7 +64,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
         }
 
         //远程桌面获取培课通活动获取任务类型
-        public static TeachTaskType GetTeachTaskTypeByActivityType(string activityType)
+        public static TeachTaskType GetTeachTaskTypeByActivityType(this string activityType)
         {
             // Null, empty and unknown codes all fall back to Course, so a bad code cannot be told
             // apart from a real Course task.
@@ -99,7 +99,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
         }
 
         //获取任务类型所属的教学环节
-        public static TeachTaskPart GetTeachTaskPartBySectionType(string sectionType)
+        public static TeachTaskPart GetTeachTaskPartBySectionType(this string sectionType)
         {
             // Null, empty, "4" and unknown section codes all give the Course part.
             if (string.IsNullOrEmpty(sectionType))
@@ -123,7 +123,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
             return TeachTaskPart.Course;
         }
 
-        public static string GetTeachTaskNameByTeachTaskType(TeachTaskType teachTaskType)
+        public static string GetTeachTaskNameByTeachTaskType(this TeachTaskType teachTaskType)
         {
             // Any language other than CN gets the English name, so a newly added language shows
             // English.

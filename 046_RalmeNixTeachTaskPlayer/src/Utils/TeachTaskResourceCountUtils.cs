@@ -10,9 +10,9 @@ namespace RalmeNix.TeachTaskPlayer.Utils
     /// Per task type limits on how many items of each kind a task may import; 0 means that kind is
     /// not allowed.
     /// </summary>
-    public class TeachTaskResourceCountUtils
+    public static class TeachTaskResourceCountUtils
     {
-        public static int GetMaxResourceCountByTeachTaskType(TeachTaskType teachTaskType)
+        public static int GetMaxResourceCountByTeachTaskType(this TeachTaskType teachTaskType)
         {
             switch (teachTaskType)
             {
@@ -54,7 +54,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
             return 0;
         }
 
-        public static int GetMaxVideoCountByTeachTaskType(TeachTaskType teachTaskType)
+        public static int GetMaxVideoCountByTeachTaskType(this TeachTaskType teachTaskType)
         {
             if (teachTaskType == TeachTaskType.Vote)
             {
@@ -64,7 +64,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
             return 0;
         }
 
-        public static int GetMaxPaperCountByTeachTaskType(TeachTaskType teachTaskType)
+        public static int GetMaxPaperCountByTeachTaskType(this TeachTaskType teachTaskType)
         {
             if (teachTaskType == TeachTaskType.Course)
             {
@@ -84,7 +84,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
         /// </summary>
         /// <param name="teachTaskType"></param>
         /// <returns></returns>
-        public static int GetMaxMindMapCountByTeachTaskType(TeachTaskType teachTaskType)
+        public static int GetMaxMindMapCountByTeachTaskType(this TeachTaskType teachTaskType)
         {
             // Only Course and Test tasks accept a mind map, and only one.
             if (teachTaskType == TeachTaskType.Course || teachTaskType == TeachTaskType.Test)

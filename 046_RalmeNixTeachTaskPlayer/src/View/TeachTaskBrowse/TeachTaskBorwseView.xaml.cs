@@ -13,12 +13,17 @@ using AddinService.Interface.TeachTask;
 using AddinService.Message;
 using AddinService.Model.TeachTask;
 using RalmeNix.UIResources.Controls;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 
 namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
 {
     /// <summary>
     /// TeachTaskBorwseView.xaml 的交互逻辑
     /// </summary>
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.FixedBrowse, TeachTaskUsageEnvironment.Browse)] // 046 TeachTaskEditViewModel: Browse from the editor
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.Review, TeachTaskUsageEnvironment.PrepareCenter)] // 029 TaskListViewModel: preview and wrong-answer training
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.Scratch, TeachTaskUsageEnvironment.PrepareLessonDetail)] // 051 PrepareHomePageViewModel: a task of the task folder
     public partial class TeachTaskBorwseView : UserControl, ITeachTaskView
     {
         #region Members

@@ -9,10 +9,8 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.CloudFile.getFileList;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.TeachTaskPlayer.AddinService;
 using RalmeNix.TeachTaskPlayer.Args;
 using RalmeNix.TeachTaskPlayer.Enum;
-using RalmeNix.TeachTaskPlayer.Model.TeachTaskEdit;
 using RalmeNix.TeachTaskPlayer.Utils;
 using RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit;
 using MelroRex.LaunchUtils;
@@ -32,12 +30,10 @@ using System.Windows.Controls;
 using AddinService;
 using AddinService.EventHandler.Resource;
 using AddinService.Model.Resource;
-using AddinService.Model.Resource.UnitResource;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TeachTaskPlayer.Args;
-using RalmeNix.TeachTaskPlayer.AddinService;
 using RalmeNix.TeachTaskPlayer.Enum;
 using RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit;
 using MelroRex.LaunchUtils;
@@ -59,7 +55,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
         public static readonly RoutedEvent TaskEditRoutedEvent = EventManager.RegisterRoutedEvent(
            "TaskEditClick", RoutingStrategy.Bubble, typeof(EventHandler<TaskEditArgs>), typeof(ChildTaskView));
 
-        public event RoutedEventHandler TaskEditClick
+        public event EventHandler<TaskEditArgs> TaskEditClick
         {
             add { this.AddHandler(TaskEditRoutedEvent, value); }
             remove { this.RemoveHandler(TaskEditRoutedEvent, value); }

@@ -18,12 +18,16 @@ using RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit;
 using RalmeNix.UIResources;
 using RalmeNix.UIResources.Converters;
 using RalmeNix.UIResources.UIHelper;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 
 namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
 {
     /// <summary>
     /// TeachTaskEditView.xaml 的交互逻辑
     /// </summary>
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.Edit, TeachTaskUsageEnvironment.PrepareCenter)] // 029 TaskListViewModel: new and edited tasks of the lesson package
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.Create, TeachTaskUsageEnvironment.TeachCenter)] // 046 TeachTaskBorwseViewModel: Edit from the browser
     public partial class TeachTaskEditView : UserControl, ITeachTaskView, IResourceFloatPanelService
     {
         #region Members

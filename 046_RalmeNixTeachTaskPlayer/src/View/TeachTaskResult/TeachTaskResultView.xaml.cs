@@ -1,10 +1,8 @@
 using System.Windows.Controls;
 using AddinService.Interface.TeachTask;
 using AddinService.Model.TeachTask;
-using RalmeNix.LaunchMVVM.TemplateSelect;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.TeachTaskPlayer.Message;
 using RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskResult;
 using System.ComponentModel;
 using System;
@@ -12,12 +10,19 @@ using System.Linq;
 using System.Windows.Input;
 using System.Windows;
 using RalmeNix.UIResources.Controls;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 
 namespace RalmeNix.TeachTaskPlayer.View.TeachTaskResult
 {
     /// <summary>
     /// 授课内容区
     /// </summary>
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.AnswerAssignment, TeachTaskUsageEnvironment.PrepareCenter)] // 029 TaskListViewModel: the answers of a class
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.TaskListLook, TeachTaskUsageEnvironment.PrepareLessonDetail)] // 051 PrepareHomePageViewModel: the task list of a class
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.SignelPreview, TeachTaskUsageEnvironment.Student)] // 051 TeachHistoryDetailView: a task of a taught lesson
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.OnlyChildTask, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)] // 011 MainWindow: a task in class
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.OnlyChildTask, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)] // 011 MainWindow: a task in class, answer mode
     public partial class TeachTaskResultView : UserControl, ITeachTaskView
     {
         private readonly TeachTaskResultViewModel _teachTaskResultViewModel;
