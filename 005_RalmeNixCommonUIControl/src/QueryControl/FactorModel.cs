@@ -41,6 +41,11 @@ namespace RalmeNix.CommonUIControl.QueryControl
         /// 共享范围
         /// </summary>
         [EnumDescription("共享范围：")]
-        ShareRangeFactor
+        ShareRangeFactor,
+        /// <summary>
+        /// 教材版本
+        /// </summary>
+        [EnumDescription("教材版本：")]
+        BookVersion
     }
 }

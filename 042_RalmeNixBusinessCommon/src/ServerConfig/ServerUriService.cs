@@ -136,6 +136,15 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             /// </summary>
             [EnumDescription("6")]
             AuthenticationLogin = 5,
+
+            [EnumDescription("7")]
+            GZZX = 6,
+
+            [EnumDescription("8")]
+            ZYQQ = 7,
+
+            [EnumDescription("9")]
+            YXY = 8,
         }
 
         public static string ApacheUrl
