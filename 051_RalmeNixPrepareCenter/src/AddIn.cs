@@ -1,5 +1,6 @@
 using AddinService.Interface.PrepareCenter;
 using RalmeNix.BusinessCommon;
+using ServerConfig = RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Addin;
 using RalmeNix.JsonModel.ResourceOperate.getRedirectStreamMedia;

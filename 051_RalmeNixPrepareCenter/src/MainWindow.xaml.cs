@@ -12,6 +12,7 @@ using System.Windows.Interop;
 using AddinService.Enum;
 using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon;
+using ConstValue = RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.QRCodeControl;
 using RalmeNix.GlobalLanguage;

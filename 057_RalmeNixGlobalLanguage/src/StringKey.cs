@@ -4228,6 +4228,95 @@ namespace RalmeNix.GlobalLanguage
             // a name supplied by the caller.
             get { return TryFindResource("GlobalLanguage_DeviceDisconnect").ToString(); }
         }
+        #region Read by RalmeNix.PrepareCenter
+        /// <summary>
+        /// 请先关闭已打开的Office文档
+        /// </summary>
+        public string GlobalLanguage_CloseOfficeDocFirst
+        {
+            get { return TryFindResource("GlobalLanguage_CloseOfficeDocFirst").ToString(); }
+        }
+
+        /// <summary>
+        /// Office正在处理，请稍候
+        /// </summary>
+        public string GlobalLanguage_OfficeIsProgressingWait
+        {
+            get { return TryFindResource("GlobalLanguage_OfficeIsProgressingWait").ToString(); }
+        }
+
+        /// <summary>
+        /// 确定删除“{0}”吗？
+        /// </summary>
+        public string PrepareCenter_DeletePPT
+        {
+            get { return TryFindResource("PrepareCenter_DeletePPT").ToString(); }
+        }
+
+        /// <summary>
+        /// 删除成功
+        /// </summary>
+        public string GlobalLanguage_DeletePPTSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_DeletePPTSuccess").ToString(); }
+        }
+
+        /// <summary>
+        /// 另存为成功
+        /// </summary>
+        public string GlobalLanguage_SuccessSaveAs
+        {
+            get { return TryFindResource("GlobalLanguage_SuccessSaveAs").ToString(); }
+        }
+
+        /// <summary>
+        /// 跳过
+        /// </summary>
+        public string GlobalLanguage_Skip
+        {
+            get { return TryFindResource("GlobalLanguage_Skip").ToString(); }
+        }
+
+        /// <summary>
+        /// 共{0}个班级可选择授课任务
+        /// </summary>
+        public string PrepareCenter_SelectTaskTeachClass
+        {
+            get { return TryFindResource("PrepareCenter_SelectTaskTeachClass").ToString(); }
+        }
+
+        /// <summary>
+        /// 选择授课任务
+        /// </summary>
+        public string PrepareCenter_SelectTeachTask
+        {
+            get { return TryFindResource("PrepareCenter_SelectTeachTask").ToString(); }
+        }
+
+        /// <summary>
+        /// 自动发布任务失败：
+        /// </summary>
+        public string PrepareCenter_AutoPublishTaskFail
+        {
+            get { return TryFindResource("PrepareCenter_AutoPublishTaskFail").ToString(); }
+        }
+
+        /// <summary>
+        /// 已按其他方式分组，是否更改？
+        /// </summary>
+        public string PrepareCenter_GroupExist
+        {
+            get { return TryFindResource("PrepareCenter_GroupExist").ToString(); }
+        }
+
+        /// <summary>
+        /// 是否保存对设置的修改？
+        /// </summary>
+        public string PrepareCenter_SaveConfigModify
+        {
+            get { return TryFindResource("PrepareCenter_SaveConfigModify").ToString(); }
+        }
+        #endregion
         #endregion
     }
 }

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.PrepareCenter.Controls.SelTeachCourseWare;
 using RalmeNix.PrepareCenter.ViewModel.TeachTab;
 using RalmeNix.GlobalLanguage;
 using MelroRex.LaunchUtils;

@@ -53,7 +53,7 @@ namespace RalmeNix.PrepareCenter.Controls
         private void TeachClassControl_OnLoaded(object sender, RoutedEventArgs e)
         {
             //获取父容器
-            _parentWrapPanel = this.GetParentObject<WrapPanel>("");
+            _parentWrapPanel = VisualTreeUtils.GetParentObject<WrapPanel>(this, "");
             // Outside a WrapPanel the control keeps its own width and does not pick up the class
             // info.
             if (_parentWrapPanel == null)

@@ -8,7 +8,6 @@ using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.PrepareCenter.ViewModel;
 using RalmeNix.PrepareCenter.ViewModel.TeachTab;
-using RalmeNix.RibbonControl.MainUI;
 using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;

@@ -28,7 +28,7 @@ namespace RalmeNix.PrepareCenter.Converter
 			{
 				case "0":
 					// List "0" is shown only when it is itself the first non-empty list.
-					return FirstUnEmptyListEnum.NotSyncList==firstUnEmptyListEnum?Visibility.Visible:Visibility.Collapsed;
+					return FirstUnEmptyListEnum.RecentList==firstUnEmptyListEnum?Visibility.Visible:Visibility.Collapsed;
 				case "1":
 					if(FirstUnEmptyListEnum.TeachList==firstUnEmptyListEnum)
 					{
@@ -36,7 +36,7 @@ namespace RalmeNix.PrepareCenter.Converter
 					}
 					else
 					{
-						if(FirstUnEmptyListEnum.NotSyncList==firstUnEmptyListEnum)
+						if(FirstUnEmptyListEnum.RecentList==firstUnEmptyListEnum)
 						{
 							// A list after the first non-empty one is shown only when
 							// showPageIndex is set.
@@ -51,7 +51,7 @@ namespace RalmeNix.PrepareCenter.Converter
 					}
 					else
 					{
-						if(FirstUnEmptyListEnum.NotSyncList==firstUnEmptyListEnum||FirstUnEmptyListEnum.TeachList==firstUnEmptyListEnum)
+						if(FirstUnEmptyListEnum.RecentList==firstUnEmptyListEnum||FirstUnEmptyListEnum.TeachList==firstUnEmptyListEnum)
 						{
 							return showPageIndex?Visibility.Visible:Visibility.Collapsed;
 						}

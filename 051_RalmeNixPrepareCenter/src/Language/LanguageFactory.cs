@@ -1,6 +1,5 @@
 using RalmeNix.PrepareCenter.Language;
 using System.Windows;
-using AddinService.Attribute;
 using AddinService.Enum;
 
 namespace RalmeNix.PrepareCenter.Language

@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using AddinService.Attribute;
-using AddinService.Interface.AddinFramework;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.BusinessCommon;
 using RalmeNix.LaunchMVVM.Model;

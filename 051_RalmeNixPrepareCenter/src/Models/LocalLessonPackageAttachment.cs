@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using AddinService.Attribute;
-using AddinService.Interface.AddinFramework;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;

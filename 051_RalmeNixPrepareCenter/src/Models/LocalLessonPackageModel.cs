@@ -2,8 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
-using AddinService.Attribute;
-using AddinService.Interface.AddinFramework;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.CommonUIControl.MainItemsControl;
 using RalmeNix.LaunchMVVM.Command;

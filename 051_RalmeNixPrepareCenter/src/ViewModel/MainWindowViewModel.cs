@@ -32,7 +32,6 @@ using System.Windows;
 using System.Windows.Input;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.JsonModel.Public;
-using MelroRex.LaunchUtils.Attributes;
 
 namespace RalmeNix.PrepareCenter.ViewModel
 {

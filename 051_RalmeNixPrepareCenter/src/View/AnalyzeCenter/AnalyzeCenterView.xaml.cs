@@ -1,6 +1,5 @@
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.LaunchMVVM.Main;
 using MelroRex.LaunchUtils;
 using System;
 using System.Windows;

@@ -9,9 +9,7 @@ using RalmeNix.Core;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Other;
 using RalmeNix.JsonModel.System;
-using RalmeNix.LaunchMVVM.Main;
 using MelroRex.LaunchUtils;
-using RalmeNix.PrepareCenter.Interface;
 using RalmeNix.UIResources.Controls;
 
 namespace RalmeNix.PrepareCenter.View.AppBox

@@ -1,6 +1,5 @@
 using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
-using RalmeNix.UIResources.Controls.Notifications;
 using System.Windows;
 using System.Windows.Controls;
 

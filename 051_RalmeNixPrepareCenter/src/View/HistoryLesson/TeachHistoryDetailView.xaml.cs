@@ -7,19 +7,17 @@ using System.Windows.Controls;
 using AddinService;
 using AddinService.Enum.TeachTask;
 using AddinService.EventArgs.CommonUIControl;
-using AddinService.EventArgs.MyCloudDisk;
 using AddinService.EventHandler.Resource;
 using AddinService.EventHandler.TeachTask;
-using AddinService.Interface.CommonUIControl.Task;
 using AddinService.Interface.Lesson;
 using AddinService.Interface.Lesson.Service;
-using AddinService.Interface.MyCloudDisk;
 using AddinService.Interface.ResourcePlayer.Base;
 using AddinService.Interface.TeachTask;
 using AddinService.Interface.TeachTaskPlayer;
 using AddinService.Interface.TeachTaskPlayer.Service;
 using AddinService.Model.TeachTask;
 using RalmeNix.BusinessCommon;
+using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.MyCloudDisk;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
@@ -131,7 +129,7 @@ namespace RalmeNix.PrepareCenter.View.HistoryLesson
                     teachTaskInfo.TeachTaskShowType = TeachTaskShowType.SignelPreview;
                     teachTaskInfo.TeachTaskUsageEnvironment = TeachTaskUsageEnvironment.Student;
                     ITeachTaskPlayerService seriveTaskInfoPlayer = factory.GetTeachTaskPlayerService(teachTaskInfo, lessonpackage, classid, index);
-                    taskObject= seriveTaskInfoPlayer.ShowAsUserControl();
+                    taskObject= seriveTaskInfoPlayer.ShowAsUserControl(Window.GetWindow(this), "");
                     if (taskObject != null)
                     {
                         // Players are appended after the two fixed panels, which is why item

@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using AddinService;
-using AddinService.EventArgs.MyCloudDisk;
 using AddinService.EventHandler;
-using AddinService.EventHandler.MyCloudDisk;
-using AddinService.Interface.MyCloudDisk;
 using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
 using RalmeNix.PrepareCenter.ViewModel.HistoryLesson;
 using MelroRex.LaunchUtils;

@@ -1,7 +1,6 @@
 using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
-using RalmeNix.Core.FileFormat;
 using RalmeNix.UIResources.Controls;
 
 namespace RalmeNix.PrepareCenter.View.LiencseWarn

@@ -8,6 +8,7 @@ using RalmeNix.JsonModel.MembershipPoint.getUserIntegralDetailList;
 using RalmeNix.LaunchMVVM;
 using RalmeNix.PrepareCenter.ViewModel.HistoryLesson;
 using RalmeNix.PrepareCenter.ViewModel.MembershipPoint;
+using TeachDurationEnum = RalmeNix.PrepareCenter.ViewModel.MembershipPoint.TeachDurationEnum;
 using RalmeNix.UIResources.Controls;
 using MelroRex.LaunchUtils;
 namespace RalmeNix.PrepareCenter.View.MembershipPoint

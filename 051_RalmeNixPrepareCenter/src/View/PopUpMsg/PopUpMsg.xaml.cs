@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using RalmeNix.CustomControls;
-using RalmeNix.CustomControls.CustomClass;
-using RalmeNix.CustomControls.CustomEvents;
-using RalmeNix.CustomControls.CustomFunctions;
 using RalmeNix.JsonModel.Message.getSystemPublishMessage;
 using RalmeNix.PrepareCenter.ViewModel.PopUpMsg;
 using RalmeNix.UIResources.Controls;

@@ -13,7 +13,6 @@ using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
 using RalmeNix.JsonModel.ResourceOperate.getSystemPublishResources;
 using RalmeNix.PrepareCenter.ViewModel.PopUpMsg;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.ServiceInterface;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;

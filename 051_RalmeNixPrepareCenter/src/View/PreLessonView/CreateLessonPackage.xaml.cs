@@ -70,9 +70,9 @@ namespace RalmeNix.PrepareCenter.View.PreLessonView
             FactorControl.SetData(studyFactorChangedArgs);
             // Only the share-range factor stays visible; stage, grade, subject and textbook
             // version are hidden.
-            FactorControl.SetFactorVisibility(FactorModel.LessonStage, Visibility.Collapsed);//课程阶段
-            FactorControl.SetFactorVisibility(FactorModel.Grade, Visibility.Collapsed);//年级
-            FactorControl.SetFactorVisibility(FactorModel.CourseType, Visibility.Collapsed);//学科
+            FactorControl.SetFactorVisibility(FactorModel.SectionFactor, Visibility.Collapsed);//课程阶段
+            FactorControl.SetFactorVisibility(FactorModel.GradeFactor, Visibility.Collapsed);//年级
+            FactorControl.SetFactorVisibility(FactorModel.SubjectFactor, Visibility.Collapsed);//学科
             FactorControl.SetFactorVisibility(FactorModel.BookVersion, Visibility.Collapsed);//教材版本
         }
 
@@ -80,7 +80,7 @@ namespace RalmeNix.PrepareCenter.View.PreLessonView
         {
             // Assumes a LessonShareType factor is always chosen. If none is chosen, FirstOrDefault
             // returns null and the next line throws.
-            DictInfoViewModel dictInfoViewModel = FactorControl.GetChosedFactors().FirstOrDefault(c => c.FactorModelType == FactorModel.LessonShareType);
+            DictInfoViewModel dictInfoViewModel = FactorControl.GetChosedFactors().FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor);
             //设置选择的分享范围值
             this._createPackageViewMode.shareRange = dictInfoViewModel.DictValue;
         }

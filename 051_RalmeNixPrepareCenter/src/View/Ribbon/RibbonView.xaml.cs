@@ -71,7 +71,7 @@ namespace RalmeNix.PrepareCenter.View.Ribbon
             if (seltd != null)
             {
                 bool result = true;
-                seltd.OnSelectChanging(ref result);
+                seltd.OnSelectChanging(ref result, false);
 
                 if (!result)
                 {

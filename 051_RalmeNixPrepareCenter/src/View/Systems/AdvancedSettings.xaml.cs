@@ -11,7 +11,6 @@ using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
 using RalmeNix.LaunchMVVM;
-using RalmeNix.UIResources.SmartPageFactory;
 
 namespace RalmeNix.PrepareCenter.View.Systems
 {

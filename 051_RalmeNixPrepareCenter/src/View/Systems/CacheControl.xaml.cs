@@ -5,8 +5,6 @@ using RalmeNix.JsonModel.Cache.GetCacheDetails;
 using RalmeNix.PrepareCenter.ViewModel.Systems;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.PrepareCenter.ViewModel;
-using RalmeNix.UIResources.SmartPageFactory;
-using RalmeNix.UIResources.Window.TeacherNoteWindow;
 
 namespace RalmeNix.PrepareCenter.View.Systems
 {

@@ -13,7 +13,6 @@ using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Topic.GetClassStudents;
-using RalmeNix.PrepareCenter.LocalData;
 using RalmeNix.PrepareCenter.ViewModel.Systems;
 using RalmeNix.UIResources.Controls;
 using MelroRex.LaunchUtils;

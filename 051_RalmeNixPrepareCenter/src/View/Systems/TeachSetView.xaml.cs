@@ -9,7 +9,6 @@ using System.Windows.Media;
 using AddinService.Enum.Business;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Enum.SyStemConfig;
 using AddinService.Interface.BusinessCommon;
 using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
@@ -632,7 +631,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
                     if (tool == ToolBarButtons.Return)
                     {
                         toolButton.IsChecked = false;
-                        MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.PrepareCenter_CantRemoveChangeModeTool, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                        MsgBoxService.ShowPopupMsg(RalmeNix.PrepareCenter.Language.LanguageFactory.LanguageKeys.PrepareCenter_CantRemoveChangeModeTool, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     }
                     else if (tool == ToolBarButtons.EndClass)
                     {
@@ -1091,7 +1090,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
                     && SpMoreTools2.Children.Count >= MaxMoreToolNum
                     && SpMoreTools1.Children.Count >= MaxMoreToolNum)
                 {
-                    MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.PrepareCenter_ToolsExceed, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowPopupMsg(RalmeNix.PrepareCenter.Language.LanguageFactory.LanguageKeys.PrepareCenter_ToolsExceed, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
                 if (CheckScanCapture(_dragTool)) { return; }
@@ -1160,7 +1159,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
             }
             if (bExceed)
             {
-                MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.PrepareCenter_ToolsExceed, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.ShowPopupMsg(RalmeNix.PrepareCenter.Language.LanguageFactory.LanguageKeys.PrepareCenter_ToolsExceed, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
         }
 
@@ -1170,7 +1169,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
             TryAddButton(sender as AiCheckBox, ref bExceed);
             if (bExceed)
             {
-                MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.PrepareCenter_ToolsExceed, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.ShowPopupMsg(RalmeNix.PrepareCenter.Language.LanguageFactory.LanguageKeys.PrepareCenter_ToolsExceed, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
             e.Handled = true;
         }
@@ -1186,7 +1185,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
             var tool = (ToolBarButtons)akb.Tag;
             if (tool == ToolBarButtons.Return)
             {
-                MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.PrepareCenter_CantRemoveChangeModeTool, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.ShowPopupMsg(RalmeNix.PrepareCenter.Language.LanguageFactory.LanguageKeys.PrepareCenter_CantRemoveChangeModeTool, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             if (tool == ToolBarButtons.EndClass)

@@ -1,4 +1,3 @@
-using RalmeNix.CommonUIControl.QueryControl.Enum;
 using RalmeNix.LaunchMVVM;
 using RalmeNix.LaunchMVVM.ViewModel;
 

@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.PrepareCenter.Language.LanguageFactory;
+using static RalmeNix.PrepareCenter.Language.LanguageFactory;
 
 namespace RalmeNix.PrepareCenter.ViewModel.EnviromentDetect
 {

@@ -25,15 +25,9 @@ using System.Windows.Input;
 using static AddinService.Interface.CoreService;
 using AddinService.Enum.ResourceCenter;
 using AddinService.Enum.ResourcePlayer;
-using RalmeNix.JsonModel.LessonPackage.UpdateTask;
 using RalmeNix.LaunchMVVM.ViewModel;
-using AddinService.Enum.Lesson;
 using AddinService.Interface.Lesson;
-using NorteTra.Aiplayer.Avcore35.AvCore.LayoutNew.Controls.TaskSelectUnit;
 using RalmeNix.JsonModel.Dimension.GetSubjectList;
-using RalmeNix.JsonModel.Notification;
-using RalmeNix.Tool;
-using AddinService.Interface.Mock;
 using RalmeNix.Utils;
 
 namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson

@@ -9,7 +9,6 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.PrepareCenter.ViewModel.HistoryLesson;
 using RalmeNix.Utils;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.ContextService;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

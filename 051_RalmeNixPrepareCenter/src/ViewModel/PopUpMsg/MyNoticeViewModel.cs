@@ -1,6 +1,4 @@
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.PrepareLogin.Entity;
-using RalmeNix.BusinessCommon.PrepareLogin.Impl;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using RalmeNix.CustomControls;
 using RalmeNix.JsonModel.Message.getSystemPublishMessage;

@@ -13,41 +13,29 @@ using RalmeNix.BusinessCommon.ServerConfig;
 
 using login = RalmeNix.JsonModel.Other.PrepareLogin;
 using request = RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
-using PreResp = RalmeNix.JsonModel.PrePareIndex.GetUserResourceList;
 using resp = RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
-using RalmeNix.JsonModel.PrePareIndex.GetUserResourceList;
 using RalmeNix.BusinessCommon;
 
 using RalmeNix.PrepareCenter.ViewModel;
-using RalmeNix.UIResources.Icon;
-using RalmeNix.UIResources.Win.PopupJsonTip;
-using RalmeNix.UIResources.Win.PopupMsgWin;
-using RalmeNix.UIResources.Win;
-using RalmeNix.UIResources.Win.WaitingPopupWin;
 using AddinService.Interface.BusinessFramework;
 using AddinService;
 using AddinService.Enum;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.BusinessCommon.WinPop;
 using RalmeNix.JsonModel.FileUpload;
 using RalmeNix.PrepareCenter.Models;
-using RalmeNix.UIResources.Win.CustomMessageBox;using RalmeNix.PrepareCenter.ViewModel.Message;
-using RalmeNix.LaunchMVVM.Messengers;
+using RalmeNix.CommonUIControl.UpLoadResourceModel;
 using AddinService.Message;
-using RalmeNix.BusinessCommon.Msg;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 using RalmeNix.JsonModel.LessonPackage.AddLessonPackage;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.addMyContent;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.LessonPackage.ReferPPTToLessonPackage;
-using RalmeNix.JsonModel.Resource.QueryResourceByIds;
 using RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan;
 using AddinService.Model.Pagination;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.PrepareCenter.View.GroupView;
 using RalmeNix.JsonModel.LessonPackage.AddCourseHourInfo;
 
 
@@ -1006,7 +994,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
             if (_lessonPackage != null && !_lessonPackage.createUserId.Equals(ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount))
             {
                 AddCourseHourInfoReq req = new AddCourseHourInfoReq();
-                CourseHour hour = new CourseHour();
+                var hour = new RalmeNix.JsonModel.LessonPackage.AddCourseHourInfo.CourseHour();
                 hour.bookId = PrepareCenterBootstrapper.PrepareContext.CurrentLessonPackage.bookId;
                 hour.catalogId = PrepareCenterBootstrapper.PrepareContext.CurrentLessonPackage.catalogId;
                 hour.courseHourName = _lessonPackage.lessonPackageName;

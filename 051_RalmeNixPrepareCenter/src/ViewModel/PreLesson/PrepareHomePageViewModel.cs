@@ -21,7 +21,6 @@ using RalmeNix.PrepareCenter.Utils;
 using RalmeNix.PrepareCenter.View.PreLessonView;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using RalmeNix.UIResources.Resources.ColorPacket;
 using MelroRex.LaunchUtils;
 using System;
 using System.Collections.Generic;

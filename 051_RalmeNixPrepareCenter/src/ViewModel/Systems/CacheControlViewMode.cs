@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.PrepareCenter.Language.LanguageFactory;
+using static RalmeNix.PrepareCenter.Language.LanguageFactory;
 using MelroRex.LaunchUtils;
 using System;
 using System.Collections.ObjectModel;

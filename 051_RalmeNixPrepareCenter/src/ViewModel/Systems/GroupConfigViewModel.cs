@@ -9,9 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.JsonModel.LaunchMasterServer.GetSchoolDepartment;
-using RalmeNix.JsonModel.LaunchMasterServer.GetSchoolGrade;
-using RalmeNix.JsonModel.LaunchMasterServer.GetSchoolYear;
 using RalmeNix.JsonModel.Topic.GetClassStudents;
 using RalmeNix.JsonModel.Topic.GetTeachClassList;
 using RalmeNix.LaunchMVVM.Model;
@@ -20,10 +17,7 @@ using RalmeNix.PrepareCenter.Language;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 
-using SelectClassTeam = RalmeNix.JsonModel.Topic.SelectClassTeam;
 using RalmeNix.LaunchMVVM.Command;
-using RalmeNix.JsonModel.Topic;
-using RalmeNix.JsonModel.Topic.SelectClassTeam;
 using RalmeNix.JsonModel.PublicBaseClass;
 using RalmeNix.JsonModel.Topic.SubmitClassTeam;
 using RalmeNix.Core;
@@ -263,6 +257,14 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
             OnSectionChangedCommand = new RelayCommand(OnSectionChangedCommandExecute);
             ReGroupCommand = new RelayCommand<string>(ReGroupCommandExecute);
             ClearGroupCommand = new RelayCommand(ClearGroupCommandExecute,  ClearGroupCommand_CanExcute);
+        }
+
+        /// <summary>
+        /// The class changed: its students and groups are loaded again.
+        /// </summary>
+        private void OnSectionChangedCommandExecute()
+        {
+            LoadCommandExecute(null);
         }
 
         private bool ClearGroupCommand_CanExcute()

@@ -7,7 +7,7 @@ using RalmeNix.JsonModel.Cache.GetSyncList;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.PrepareCenter.Language.LanguageFactory;
+using static RalmeNix.PrepareCenter.Language.LanguageFactory;
 using MelroRex.LaunchUtils;
 using System.Collections.ObjectModel;
 using System.Linq;

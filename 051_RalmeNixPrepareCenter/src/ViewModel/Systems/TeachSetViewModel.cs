@@ -6,7 +6,6 @@ using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.PrepareCenter.View.TeachingPrepare;
 
 namespace RalmeNix.PrepareCenter.ViewModel.Systems
 {

@@ -12,8 +12,6 @@ using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Enums;
-using RalmeNix.PrepareCenter.View.TeachTab;
-using RalmeNix.UIResources.Utils;
 
 namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
 {

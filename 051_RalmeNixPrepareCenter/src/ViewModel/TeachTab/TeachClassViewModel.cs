@@ -27,13 +27,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using AddinService.Interface.Context.CurrentCourseware;
 using RalmeNix.JsonModel.Public;
-using RalmeNix.JsonModel.Courseware;
-using AddinService.Interface.Resource.Credential;
 using AddinService.Interface.Resource;
 using RalmeNix.Utils;
-using RalmeNix.JsonModel.CorePosService.UserInfo;
 
 namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
 {
