@@ -70,6 +70,8 @@ namespace RalmeNix.PrepareCenter
 
         public const int WmCopydata = 0x004A;
 
+        public const int MessageShowMainWindow = 10000;
+
         private static WindowState _odlState;
 
         private GuideReminderWindow _reminderWin;
@@ -163,12 +165,19 @@ namespace RalmeNix.PrepareCenter
         }
 
         /// <summary>
-        /// Only WM_COPYDATA carrying MessageImportPaper in wParam is acted on: its payload string
-        /// is forwarded as an import-question message. handled is never set, so every message still
-        /// reaches the default processing.
+        /// WM_COPYDATA carrying MessageImportPaper in wParam: its payload string is forwarded as an
+        /// import-question message. MessageShowMainWindow (posted by a second start of the program)
+        /// brings this window to the front. handled is never set, so every message still reaches
+        /// the default processing.
         /// </summary>
         IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
+            if (msg == MessageShowMainWindow)
+            {
+                Show();
+                if (WindowState == WindowState.Minimized) WindowState = WindowState.Normal;
+                Activate();
+            }
             if (msg == WmCopydata)
             {
                 var msgType = wParam.ToInt32();

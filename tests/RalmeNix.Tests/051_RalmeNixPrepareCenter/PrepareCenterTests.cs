@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using AddinService.Enum.ResourcePlayer;
+using AddinService.Model;
+using AddinService.Model.BusinessModel;
+using RalmeNix.BusinessCommon;
+using RalmeNix.Core;
+using RalmeNix.Core.Interface.Addin;
+using RalmeNix.JsonModel.Other.PrepareLogin;
+using RalmeNix.PrepareCenter;
+using RalmeNix.PrepareCenter.ViewModel.TeachTab;
+using RalmeNix.Tests.BusinessLaunchCommon;
+using Xunit;
+
+namespace RalmeNix.Tests.PrepareCenter
+{
+    /// <summary>
+    /// The prepare centre (051) where it runs without WPF: its add-in manifest read by 009's loader,
+    /// the login's context taken over when the centre starts, and a class card's last teaching
+    /// record fetched from the portal stand-in. Starting the add-in (it loads its language
+    /// dictionary), the service (its interface names a WPF window) and the home page's, package and
+    /// settings view models (WPF fields) need WPF.
+    /// </summary>
+    [Collection("UserDB")]
+    public class PrepareCenterTests
+    {
+        [Fact]
+        public void TheLoaderFindsTheAddinThroughItsManifest()
+        {
+            using (var folder = new TempFolder())
+            {
+                var appBase = AppDomain.CurrentDomain.BaseDirectory;
+                var dir = Path.Combine(folder.Path, "PrepareCenter");
+                Directory.CreateDirectory(dir);
+                File.Copy(Path.Combine(appBase, "Addin", "PrepareCenter", "Manifest.ATConfig"), Path.Combine(dir, "Manifest.ATConfig"));
+                File.Copy(Path.Combine(appBase, "RalmeNix.PrepareCenter.dll"), Path.Combine(dir, "RalmeNix.PrepareCenter.dll"));
+
+                CoreFactory.GetInstance().GetAddinLoader().LoadAddIn(folder.Path, true);
+
+                var meta = (IManifestMeta)CoreFactory.GetInstance().ManifestMetaProvide().GetManifestMetaList()["AddinService.Interface.PrepareCenter.IPrepareCenterServiceFcatory"];
+                Assert.Equal(AssemblyLoadMode.Lazy, meta.LoadMode);
+                Assert.Equal(folder.Path + "\\PrepareCenter\\RalmeNix.PrepareCenter.dll", meta.FullPath);
+                var addin = Assembly.LoadFile(meta.FullPath.Replace('\\', '/')).CreateInstance(meta.AddinClass);
+                Assert.IsAssignableFrom<IAddIn>(addin);
+            }
+        }
+
+        [Fact]
+        public void RunTakesTheLoginsContextOverForThePrepareCentre() => LaunchDomain.Run(() =>
+        {
+            using (var portal = new LaunchPortal())
+            {
+                var login = new LaunchContext { LoginID = "L7", CurrentLoginUser = new LoginResp { UserInfo = new UserInfo { userAccount = "t1" } }, Proxy = new ProxyInfo() };
+
+                PrepareCenterBootstrapper.Run("2.0.1", login);
+
+                var current = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext;
+                Assert.Same(PrepareCenterBootstrapper.PrepareContext, current);
+                Assert.Equal("L7", current.LoginID);
+                Assert.Equal("t1", current.CurrentLoginUser.UserInfo.userAccount);
+                Assert.Equal(ResourceEnvironment.PrepareCenter, current.Environment);
+                Assert.Equal("2.0.1", PrepareCenterBootstrapper.StrVersion);
+            }
+        });
+
+        [Fact]
+        public void AClassCardFetchesItsLastTeachingRecord() => LaunchDomain.Run(() =>
+        {
+            using (var portal = new LaunchPortal())
+            {
+                portal.Reply("getTeachRecordList", "{\"teachingRecordList\":[{\"classId\":\"c5\",\"lessonPackageName\":\"Fractions\"}]}");
+                var card = new TeachClassViewModel { ClassInfo = new RalmeNix.JsonModel.Teach.getAllClassList.ClassInfo { classId = "c5" } };
+
+                card.SearchForTeachRecord();
+
+                for (var i = 0; i < 100 && card.TeachRecord == null; i++)
+                    Thread.Sleep(50);
+                Assert.Equal("Fractions", card.TeachRecord.lessonPackageName);
+                var call = Assert.Single(portal.Calls("getTeachRecordList"));
+                Assert.Contains("\"classId\":\"c5\"", call.Body);
+                Assert.Contains("\"numPerPage\":\"1\"", call.Body);
+            }
+        });
+    }
+}
