@@ -34,7 +34,7 @@ namespace RalmeNix.Tests.PrepareCenter
                 var appBase = AppDomain.CurrentDomain.BaseDirectory;
                 var dir = Path.Combine(folder.Path, "PrepareCenter");
                 Directory.CreateDirectory(dir);
-                File.Copy(Path.Combine(appBase, "Addin", "PrepareCenter", "Manifest.ATConfig"), Path.Combine(dir, "Manifest.ATConfig"));
+                File.Copy(Path.Combine(appBase, "PrepareCenter", "Manifest.ATConfig"), Path.Combine(dir, "Manifest.ATConfig"));
                 File.Copy(Path.Combine(appBase, "RalmeNix.PrepareCenter.dll"), Path.Combine(dir, "RalmeNix.PrepareCenter.dll"));
 
                 CoreFactory.GetInstance().GetAddinLoader().LoadAddIn(folder.Path, true);
