@@ -1,8 +1,8 @@
 using System;
-using System.IO;
 using System.Reflection;
 using System.Threading;
 using AddinService.Enum.ResourcePlayer;
+using AddinService.Interface.PrepareCenter;
 using AddinService.Model;
 using AddinService.Model.BusinessModel;
 using RalmeNix.BusinessCommon;
@@ -17,7 +17,7 @@ using Xunit;
 namespace RalmeNix.Tests.PrepareCenter
 {
     /// <summary>
-    /// The prepare centre (051) where it runs without WPF: its add-in manifest read by 009's loader,
+    /// The prepare centre (051) where it runs without WPF: its add-in found in bin/Addin by 009's loader,
     /// the login's context taken over when the centre starts, and a class card's last teaching
     /// record fetched from the portal stand-in. Starting the add-in (it loads its language
     /// dictionary), the service (its interface names a WPF window) and the home page's, package and
@@ -27,24 +27,15 @@ namespace RalmeNix.Tests.PrepareCenter
     public class PrepareCenterTests
     {
         [Fact]
-        public void TheLoaderFindsTheAddinThroughItsManifest()
+        public void TheLoaderFindsTheAddinAndItsFactoryInBinAddin()
         {
-            using (var folder = new TempFolder())
-            {
-                var appBase = AppDomain.CurrentDomain.BaseDirectory;
-                var dir = Path.Combine(folder.Path, "PrepareCenter");
-                Directory.CreateDirectory(dir);
-                File.Copy(Path.Combine(appBase, "PrepareCenter", "Manifest.ATConfig"), Path.Combine(dir, "Manifest.ATConfig"));
-                File.Copy(Path.Combine(appBase, "RalmeNix.PrepareCenter.dll"), Path.Combine(dir, "RalmeNix.PrepareCenter.dll"));
+            var meta = BuiltAddins.Scan(typeof(IPrepareCenterServiceFcatory));
 
-                CoreFactory.GetInstance().GetAddinLoader().LoadAddIn(folder.Path, true);
-
-                var meta = (IManifestMeta)CoreFactory.GetInstance().ManifestMetaProvide().GetManifestMetaList()["AddinService.Interface.PrepareCenter.IPrepareCenterServiceFcatory"];
-                Assert.Equal(AssemblyLoadMode.Lazy, meta.LoadMode);
-                Assert.Equal(folder.Path + "\\PrepareCenter\\RalmeNix.PrepareCenter.dll", meta.FullPath);
-                var addin = Assembly.LoadFile(meta.FullPath.Replace('\\', '/')).CreateInstance(meta.AddinClass);
-                Assert.IsAssignableFrom<IAddIn>(addin);
-            }
+            Assert.Equal("PrepareCenter", meta.Name);
+            Assert.Equal(AssemblyLoadMode.Lazy, meta.LoadMode);
+            var assembly = Assembly.LoadFile(meta.FullPath);
+            Assert.IsAssignableFrom<IAddIn>(assembly.CreateInstance(meta.AddinClass));
+            Assert.Single(BuiltAddins.FactoryClasses(assembly, typeof(IPrepareCenterServiceFcatory)));
         }
 
         [Fact]
