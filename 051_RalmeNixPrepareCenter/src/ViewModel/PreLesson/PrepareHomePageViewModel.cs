@@ -465,7 +465,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                     {
                         // Only the first converted package is used; the request asks for one per
                         // page.
-                        MyLessonPackage = LessonPackageHelper.ToResourceList(resp.lessonPackageList, UsageEnvironmentEnum.PrepareHomeMyLessonPackage, this)[0];
+                        MyLessonPackage = LessonPackageHelper.ToResourceList(resp.lessonPackageList, UsageEnvironmentEnum.MyLessonPackage, this)[0];
                         TasklistVisible = Visibility.Visible;
                     }
                     else
@@ -484,7 +484,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                         // Caps the shared list at two even if the server returns more. For
                         // example, 5 returned gives 2 shown.
                         var tempList = resp.lessonPackageList.Count > 2 ? resp.lessonPackageList.Take(2).ToList() : resp.lessonPackageList;
-                        SharedLessonPackages = LessonPackageHelper.ToResourceList(tempList, UsageEnvironmentEnum.PrepareHomeSharedLessonPackage, this).ToObservableCollection();
+                        SharedLessonPackages = LessonPackageHelper.ToResourceList(tempList, UsageEnvironmentEnum.ShareLessonPackage, this).ToObservableCollection();
                     }
                     else
                     {
