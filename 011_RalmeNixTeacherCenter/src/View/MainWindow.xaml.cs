@@ -720,13 +720,13 @@ namespace RalmeNix.TeacherCenter.View
             if (!justFile)
             {
                 resourcePanelView = PlayerFactory
-                                     .GetResourceLoader(resource, ResourceEnvironment.PrepareCenter, showType, reserve, ResourceFlowEnum.Default)
+                                     .GetResourceLoader(resource, ResourceEnvironment.Prepare, showType, reserve, ResourceFlowEnum.Default)
                                      .ShowAsUserControl(this, joint, level);
             }
             else
             {
                 resourcePanelView = PlayerFactory
-                                     .GetJustFileLoader(resource, ResourceEnvironment.PrepareCenter, showType, reserve)
+                                     .GetJustFileLoader(resource, ResourceEnvironment.Prepare, showType, reserve)
                                      .ShowAsUserControl(this, joint, level);
             }
             #endregion 显示播放器
@@ -883,7 +883,7 @@ namespace RalmeNix.TeacherCenter.View
             }
 
             // Every panel opened from this window is in the Prepare environment.
-            resourceMetaType.UageEnvironment = ResourceEnvironment.PrepareCenter;
+            resourceMetaType.UageEnvironment = ResourceEnvironment.Prepare;
             IResourcePanelView resourcePanelView = PlayerFactory
                 .GetResourceLoader(resourceMetaType, reserve)
                 .ShowAsUserControl(this, joint, level);
@@ -919,7 +919,7 @@ namespace RalmeNix.TeacherCenter.View
             }
 
             IResourcePanelView resourcePanelView = PlayerFactory
-              .GetResourceLoader(userControl, ResourceEnvironment.PrepareCenter, title, reserve, false, ResourceCenterJoint.Normal)
+              .GetResourceLoader(userControl, ResourceEnvironment.Prepare, title, reserve, false, ResourceCenterJoint.Normal)
               .ShowAsUserControl(this, joint, level);// 此处设置播放器层级.
             if (resourcePanelView != null)
             {

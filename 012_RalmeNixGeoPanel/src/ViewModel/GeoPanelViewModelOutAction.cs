@@ -384,7 +384,7 @@ namespace RalmeNix.GeoPanel.ViewModel
         public void RefreshResourceList()
         {
             // The list is refreshed only in the Prepare environment.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prepare)
             {
                 IMessangerService iMsgr = CoreFactory.GetInstance().GetMessangerService();
                 try
@@ -574,7 +574,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                     Model.ResourceInfo.No = response.contentNo;
                 }
 
-                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
+                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prepare)
                 {
                     AddResourceToCourseware(resourceData, response.contentNo);
                 }
@@ -610,7 +610,7 @@ namespace RalmeNix.GeoPanel.ViewModel
             {
                 Model.ResourceInfo.Id = response.contentId;
 
-                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
+                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prepare)
                 {
                     RefreshResourceToCourseware(_resourceData, response.contentId, request.content.contentNo);
                 }

@@ -184,5 +184,9 @@ namespace AddinService.Enum.ResourcePlayer
         控制台 = 159,
         教师互联网 = 160,
         预习 = 161,
+        /// <summary>
+        /// Distinct from prepare (spelt in lower case), which 055 routes to the prepare service.
+        /// </summary>
+        Prepare = 162,
     }
 }

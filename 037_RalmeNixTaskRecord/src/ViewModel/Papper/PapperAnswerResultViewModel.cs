@@ -59,15 +59,15 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
     /// </summary>
     [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter,
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.Prepare,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.PrepareCenter,
+    [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.Prepare,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.PrepareCenter,
+    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.Prepare,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
@@ -754,7 +754,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             var paperId = Record.courseRecordId;
 
             ResourceLoader loader = PlayerFactory.GetResourceLoader(new List<string> { paperId }
-                , ResourceEnvironment.PrepareCenter, ResourceShowType.RSTMagic, studentId, ResourceFlowEnum.IndividualChecking);
+                , ResourceEnvironment.Prepare, ResourceShowType.RSTMagic, studentId, ResourceFlowEnum.IndividualChecking);
 
             Window teachWindow = null;
             if (OwnWindowService != null)

@@ -17,7 +17,7 @@ namespace RalmeNix.GeneralFile.View.HandwrittenRecognition
     /// <summary>
     /// HandwrittenRecognitionView.xaml 的交互逻辑
     /// </summary>
-    [ResourceContract(TypeHot = HotType.Handwriting,UsageEnvironment = ResourceEnvironment.PrepareCenter,ShowType = ResourceShowType.Show)]
+    [ResourceContract(TypeHot = HotType.Handwriting,UsageEnvironment = ResourceEnvironment.Prepare,ShowType = ResourceShowType.Show)]
     public partial class HandwrittenRecognitionView : IResourceView
     {
         //是否是中文识别
