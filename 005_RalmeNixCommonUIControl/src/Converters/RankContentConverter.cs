@@ -3,9 +3,9 @@ using System.Globalization;
 using System.Windows.Controls;
 using System.Windows.Data;
 using AddinService.Model;
+using SystemConfig = AddinService.Model.SystemConfig;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.BusinessCommon.WaterMark;
 using MelroRex.LaunchUtils;
 
 namespace RalmeNix.CommonUIControl.Converters

@@ -7,17 +7,12 @@ using System.Windows.Media.Animation;
 using NorteTra.Aiplayer.Avcore;
 using RalmeNix.Aiplayer.View;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.AttachmentService;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.JsonModel;
-using RalmeNix.BusinessCommon.AttachmentService.Model.Request;
 using Color = System.Windows.Media.Color;
-using RalmeNix.Core.CommonDict;
 using RalmeNix.CommonUIControl.Language;
-using RalmeNix.BusinessCommon.MarkQuestion;
-using RalmeNix.CommonUIControl.QuestionControl.AnswerControl;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.UIResources.Controls;
 
@@ -64,7 +59,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 
             // The audio part is made visible only when the player reports OK; on error it is still
             // attached, so its close button keeps working.
-            if (avErrorEnum == AvErrorEnum.OK)
+            if (avErrorEnum == AvErrorEnum.Success)
             {
                 videoControl.AudioVisible();
             }
@@ -98,7 +93,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 
             var videoControl = new AudioPlayControl(mediaUri, out avErrorEnum, webProxy, true);
 
-            if (avErrorEnum == AvErrorEnum.OK)
+            if (avErrorEnum == AvErrorEnum.Success)
             {
                 videoControl.AudioVisible();
             }

@@ -21,7 +21,7 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.QuestionControl.EditHelper;
 using RalmeNix.CommonUIControl.Screenshot;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.Utils;
@@ -31,12 +31,12 @@ using DataFormats = System.Windows.DataFormats;
 using TextBox = System.Windows.Controls.TextBox;
 using FontFamily = System.Windows.Media.FontFamily;
 using Image = System.Drawing.Image;
-using CommonLanguageKeys = RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys;
 
 namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 {
     public partial class RichToolBar
     {
+        private static global::RalmeNix.CommonUIControl.Language.StringKey CommonLanguageKeys => global::RalmeNix.CommonUIControl.Language.LanguageFactory.LanguageKeys;
         /// <summary>
         /// 可编辑富文本控件
         /// </summary>
@@ -251,7 +251,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 #region 获取画板，并将其图片画到可修改界面上
                 if (!string.IsNullOrEmpty(dataSrc) && File.Exists(newPath))
                 {
-                    Editor.mainRTB.InsertImage(newPath, dataSrc, type: FormulaType.Sing,onlyInsertImage:true);
+                    Editor.mainRTB.InsertImage(newPath, dataSrc, type: FormulaType.Sing, bReload: false);
                 }
                 #endregion
             }
