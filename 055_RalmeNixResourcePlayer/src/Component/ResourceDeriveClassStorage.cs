@@ -163,9 +163,9 @@ namespace RalmeNix.ResourcePlayer.Component
             {
                 return false;
             }
-            // An Unknown format acts as a wildcard, so the class is registered under every format
-            // value. The caller's attribute is left set to the last enum value.
-            if (resourceTypeInfo.TypeFile == FormatType.Unknown)
+            // The All format (the contract's default) acts as a wildcard, so the class is registered
+            // under every format value. The caller's attribute is left set to the last enum value.
+            if (resourceTypeInfo.TypeFile == FormatType.All)
             {
                 RegisterAllFormat(resourceTypeInfo, deriveClass, out errorMessage);
             }
@@ -299,16 +299,16 @@ namespace RalmeNix.ResourcePlayer.Component
             //首先查找内部存储是否有这些信息
             var key = EnumUnionKey.GetKey(resourceContract);
             // Runs before the lookup so that classes known only from the cache file are loaded and
-            // registered for both the exact key and the Unknown format key.
+            // registered for both the exact key and the All format key.
             TryToCache(resourceContract);
 
             if (ResourceTable.ContainsKey(key))
             {
                 return ResourceTable[key];
             }
-            // Fallback lookup: a class registered for every format through the Unknown wildcard
+            // Fallback lookup: a class registered for every format through the All wildcard
             // covers formats that have no class of their own.
-            resourceContract.TypeFile = FormatType.Unknown;
+            resourceContract.TypeFile = FormatType.All;
             //再查询自定义格式的类型
             var specialKey = EnumUnionKey.GetKey(resourceContract);
             if (ResourceTable.ContainsKey(specialKey))
@@ -327,9 +327,9 @@ namespace RalmeNix.ResourcePlayer.Component
         {
             var key = EnumUnionKey.GetKey(resourceContract);
             TryToCache(key);
-            if (resourceContract.TypeFile != FormatType.Unknown)
+            if (resourceContract.TypeFile != FormatType.All)
             {
-                resourceContract.TypeFile = FormatType.Unknown;
+                resourceContract.TypeFile = FormatType.All;
                 key = EnumUnionKey.GetKey(resourceContract);
                 TryToCache(key);
             }
@@ -435,25 +435,25 @@ namespace RalmeNix.ResourcePlayer.Component
         }
 
         /// <summary>
-        /// Each part type is scanned in turn; the part type name must match the interface name
-        /// exactly for GetInterface to find it.
+        /// Each part type the player looks up is scanned in turn; the interface GetInterface looks
+        /// for is the part type's description (e.g. View: IResourceView).
         /// </summary>
         private static void FindResourceDeriveClassType(IManifestMeta manifestMeta)
         {
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.PlayComponent);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.ResourcePlayer);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.ResourceEditor);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.ResourceViewer);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.ResourceDialog);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.FileType);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.ResourcePanel);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.DefaultShowSet);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.ShowSet);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.NewResourceCreate);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.View);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.ViewModel);
             FindResourceDeriveClassType(manifestMeta, ComposePartType.Editer);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.Composer);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.EAnalysis);
-            FindResourceDeriveClassType(manifestMeta, ComposePartType.UseTip);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.LocalDownload);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.Rename);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.Preview);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.Close);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.TitleAction);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.TitleView);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.TitleViewModel);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.PushResource);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.PushVisible);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.BookView);
+            FindResourceDeriveClassType(manifestMeta, ComposePartType.Release);
             FindResourceDeriveClassType(manifestMeta, ComposePartType.ThirdPart);
         }
 

@@ -29,7 +29,7 @@ namespace RalmeNix.ResourcePlayer.Component
                 var deriveClassStorage = new ResourceDeriveClassStorage();
                 // The storage's tables are static, so a new instance here still sees every
                 // registration.
-                viewType = deriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, ComposePartType.PlayComponent, resourceInfo.ShowType,resourceInfo.UsageEnvironment, out errorMessage);
+                viewType = deriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, ComposePartType.View, resourceInfo.ShowType,resourceInfo.UsageEnvironment, out errorMessage);
             }
             if (viewType == null)
             {

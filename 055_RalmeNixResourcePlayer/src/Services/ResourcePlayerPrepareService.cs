@@ -275,7 +275,7 @@ namespace RalmeNix.ResourcePlayer.Services
                 return;
             }
             Type formType = null;
-            bool isWinformHostable = new WinFormHelper().IsWinFormHostable(completedEventArgs.ResourceInfo, out formType);
+            bool isWinformHostable = new WinFormHelper().IsWinFormHostable(completedEventArgs.ResourceInfo, ref formType);
             // GetResourceWindow registers the new window in WindowStorage and makes it the
             // resource's owner before it is shown.
             _resouceWindow = GetResourceWindow(completedEventArgs.ResourceInfo, isWinformHostable, _isFullScreen);
@@ -368,7 +368,7 @@ namespace RalmeNix.ResourcePlayer.Services
                 case PlayerType.UserControl:
                 case PlayerType.MetaType:
                     Type formType = null;
-                    bool isWinformHostable = new WinFormHelper().IsWinFormHostable(_resourceInfo, out formType);
+                    bool isWinformHostable = new WinFormHelper().IsWinFormHostable(_resourceInfo, ref formType);
                     _resourceInfo.Joint = joint;
                     // Assigns the previous window (null on first use). GetResourceWindow then
                     // overwrites Owner with the new window.
@@ -414,7 +414,7 @@ namespace RalmeNix.ResourcePlayer.Services
                 case PlayerType.UserControl:
                 case PlayerType.MetaType:
                     Type formType = null; 
-                    bool isWinformHostable = new WinFormHelper().IsWinFormHostable(_resourceInfo, out formType);
+                    bool isWinformHostable = new WinFormHelper().IsWinFormHostable(_resourceInfo, ref formType);
                     _resourceInfo.Joint = joint;
                     _resourceInfo.Owner = _resouceWindow;
                     _resourceInfo.Level = level;

@@ -1,4 +1,3 @@
-using AddinService.Model.RemoteResource;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.ResourcePlayer.ViewModel.SideBar;
 using System.Windows;

@@ -411,7 +411,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
                     }
                     // The message is chosen before the flag flips, so IsFavorite still holds the
                     // state before the request.
-                    string msg = IsFavorite ? LanguageFactory.GetStringByKey("GlobalLanguage_UndoFavoritesSuccess") : LanguageFactory.GetStringByKey("GlobalLanguage_FavoritesSuccess");
+                    string msg = IsFavorite ? LanguageFactory.GetStringByKey("GlobalLanguage_UndoFavoritesSuccess") : LanguageFactory.GetStringByKey("GlobalLanguage_FavoriteSuccess");
                     MsgBoxService.ShowPopupMsg(msg, msg, UIResources.Enums.MessageImage.Information);
                     IsFavorite = !IsFavorite;
                     // The side bar and other listeners reload so their favorite state matches the

@@ -4,31 +4,19 @@ using System.Windows;
 using RalmeNix.ResourcePlayer.ViewModel.Bottom;
 using RalmeNix.ResourcePlayer.ViewModel.Title;
 using RalmeNix.ResourcePlayer.ViewModel.SideBar;
-using RalmeNix.ResourcePlayer.Models;
 using System.Windows.Controls;
-using RalmeNix.ResourcePlayer.ViewModel.Conpouent.Administer;
-using RalmeNix.UIResources.ImageList;
-using RalmeNix.LaunchMVVM.Messager.Interface;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
-using RalmeNix.LaunchMVVM.Messager;
 using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.ResourcePlayer.Services;
-using RalmeNix.SPlayer;
 using RalmeNix.ResourcePlayer.Services.Internal;
-using RalmeNix.ResourcePlayer.Services.MainFlow.Internal;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.WindowService;
-using AddinService.Interface.ResourcePlayer.Component.DetailsQuery;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.ResourcePlayer.Component.Editor;
 using static AddinService.Interface.CoreService;
 using AddinService.Model.Resource;
-using RalmeNix.ResourcePlayer.UCs;
 using RalmeNix.Core;
-using RalmeNix.CommonUIControl.LoadingControl;
-using RalmeNix.ResourcePlayer.UCs.Conpoents;
 using AddinService.EventHandler.Resource;
 
 namespace RalmeNix.ResourcePlayer.ViewModel.Panels
@@ -84,9 +72,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
             set
             {
                 _bottomForPrepareViewModel = value;
-                // The raised name differs from the property name BottomForPrepareViewModel, so
-                // bindings to this property do not update on change.
-                RaisePropertyChanged("ResourceBottomForPrepareViewModel");
+                RaisePropertyChanged("BottomForPrepareViewModel");
             }
         }
 
@@ -243,7 +229,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
             #region 发布组件
             string usageResult;
             Type releaseType;
-            releaseType = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.CM_PUBLISH, resourceInfo.ShowType, resourceInfo.UsageEnvironment, out usageResult);
+            releaseType = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.Release, resourceInfo.ShowType, resourceInfo.UsageEnvironment, out usageResult);
             IRelease releaseInterface = null;
             if (releaseType != null)
             {

@@ -375,7 +375,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
         private IResourceTitleBarViewModel InitResourceTitleBarViewModel(ResourceInfo resourceInfo)
         {
             string message;
-            Type viewModeObject = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.BottomTitleBarViewModel, resourceInfo.ShowType,
+            Type viewModeObject = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.TitleViewModel, resourceInfo.ShowType,
                                                                 resourceInfo.UsageEnvironment, out message);
             // No registered type for this part means the component is absent, and null is
             // returned.
@@ -403,7 +403,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
         private IResourceTitleBarView InitResourceTitleBarView(ResourceInfo resourceInfo)
         {
             string message;
-            Type viewModeObject = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.BottomTitleBarView, resourceInfo.ShowType,
+            Type viewModeObject = ResourceDeriveClassStorage.GetDeriveClass(resourceInfo.TypeInfo, AddinService.Enum.Resource.ComposePartType.TitleView, resourceInfo.ShowType,
                                                                 resourceInfo.UsageEnvironment, out message);
             if (viewModeObject != null)
             {

@@ -23,9 +23,6 @@ using System.Windows.Media.Animation;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceCenter;
 using AddinService.Enum.ResourcePlayer;
-using RalmeNix.CustomControls.SkipNavigation;
-using RalmeNix.CustomControls.Tree;
-using RalmeNix.CustomMsgBox;
 
 namespace RalmeNix.ResourcePlayer.ViewModel.Panels
 {
@@ -655,7 +652,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
 
         /// <summary>
         /// A contract matches when TypeHot, ShowType and UsageEnvironment are equal and TypeFile is
-        /// equal or AllFormat; resourceInfo.TypeInfo must be non-null.
+        /// equal or All; resourceInfo.TypeInfo must be non-null.
         /// </summary>
         private bool ResourceContractAttributeMatch(ResourceInfo resourceInfo,
             ResourceContractAttribute resourceTypeAttribute)
@@ -669,7 +666,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
                 return false;
             }
 
-            if (resourceTypeAttribute.TypeFile != FormatType.AllFormat &&
+            if (resourceTypeAttribute.TypeFile != FormatType.All &&
                 resourceTypeAttribute.TypeFile != resourceInfo.TypeInfo.TypeFile)
             {
                 return false;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
-using RalmeNix.CommonUIControl.LoadingControl;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.ResourceOperate;
@@ -13,8 +12,6 @@ using RalmeNix.JsonModel.ResourceOperate.resouceComment;
 using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.Utils.LanguageUtils;
-using RalmeNix.BusinessCommon.WindowService;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.UIResources.Enums;
@@ -250,10 +247,10 @@ namespace RalmeNix.ResourcePlayer.ViewModel.SideBar
             {
                 if (!b)
                 {
-                    MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(GlobalLanguage_Key.GlobalLanguage_EvaluateFail),true);
+                    MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_EvaluateFail"),true);
                     return;
                 }
-                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey(GlobalLanguage_Key.GlobalLanguage_EvaluationSuccess),true);
+                MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_EvaluationSuccess"),true);
                 // Details are fetched again after a successful rating, so the figures shown
                 // include it.
                 GetContentInfo();
