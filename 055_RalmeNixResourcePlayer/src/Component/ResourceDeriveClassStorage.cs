@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
@@ -457,9 +459,33 @@ namespace RalmeNix.ResourcePlayer.Component
             FindResourceDeriveClassType(manifestMeta, ComposePartType.ThirdPart);
         }
 
+        /// <summary>
+        /// The helper program beside the main program that scans the add-ins and writes the caches
+        /// (025).
+        /// </summary>
+        public const string ResourcePlayHelperFileName = "ResourcePlayHelper.exe";
+
+        /// <summary>
+        /// Without a cache (first start after installing), the helper is run once, hidden, and
+        /// waited for, so the cache is read from what it writes.
+        /// </summary>
+        private static void RunResourcePlayHelper()
+        {
+            var helper = AppDomain.CurrentDomain.BaseDirectory + ResourcePlayHelperFileName;
+            if (File.Exists(CachePath) || !File.Exists(helper))
+            {
+                return;
+            }
+            using (var process = Process.Start(new ProcessStartInfo(helper) { UseShellExecute = false, CreateNoWindow = true }))
+            {
+                process.WaitForExit();
+            }
+        }
+
         public static void Read(Hashtable manifestMetaList)
         {
             _manifestMetaList = manifestMetaList;
+            RunResourcePlayHelper();
 
             // A missing or unreadable file leaves _resourceDeriveClass null and no lookups come
             // from the cache.
