@@ -101,7 +101,7 @@ namespace RalmeNix.GeoPanel.Language
         {
             get
             {
-                return this.TryFindResource("GeoPanel_TemplateDoesNotExist").ToString();
+                return this.TryFindResource("GeoPanel_OpenFailure").ToString();
             }
         }
 

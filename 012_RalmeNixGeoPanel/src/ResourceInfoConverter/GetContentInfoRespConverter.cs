@@ -3,18 +3,13 @@ using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Interface.Resource.Other;
 using AddinService.Model.Resource;
 
-using RalmeNix.Core.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.JsonModel;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
-using RalmeNix.JsonModel.ResourceOperate.getDiscResourceList;
-using RalmeNix.JsonModel.ResourceOperate.getPrepareResourceList;
-using RalmeNix.JsonModel.ResourceOperate.getPublicResourceList;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
-using RalmeNix.JsonModel.ResourceOperate.getSchoolResourceList;
 using MelroRex.LaunchUtils;
 
 using System;

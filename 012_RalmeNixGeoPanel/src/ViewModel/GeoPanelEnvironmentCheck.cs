@@ -1,6 +1,7 @@
 using AddinService.Attributes.Resource;
 using AddinService.Enum;
 using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Other;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
@@ -22,8 +23,8 @@ using System.Windows;
 namespace RalmeNix.GeoPanel.ViewModel
 {
     //检查几何画板环境（是否安装，版本，下载）
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourcePlayer.ResourceEnvironment._ONLINE_CLASS)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourcePlayer.ResourceEnvironment._ONLINE_CLASS, ShowType= ResourceShowType.Browse)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourceEnvironment._ONLINE_CLASS)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourceEnvironment._ONLINE_CLASS, ShowType= ResourceShowType.Browse)]
     public class GeoPanelEnvironmentCheck: IEnvironmentCheck
     {
         // 下载路径
@@ -76,7 +77,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                 MsgResult result;
                 // Standalone courseware uses the default prompt mode, while every other
                 // environment passes ShowModes.Normal.
-                if (ContextService.AddInDataCtx.Environment == ResourcePlayer.ResourceEnvironment._COURSE_WARE_STAND_ALONE)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment._COURSE_WARE_STAND_ALONE)
                 {
                     result = MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.GeoPanel_DownloadInstallation, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 }

@@ -1,6 +1,7 @@
 using AddinService.Attributes.Resource;
 using AddinService.Enum;
 using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Model.Resource;
 using System;
@@ -29,13 +30,13 @@ namespace RalmeNix.GeoPanel.ViewModel
     #region 资源契约
 
     // 授课
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._PREPARE_LESSON, UsageEnvironment = ResourcePlayer.ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourcePlayer.ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourcePlayer.ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._PREPARE_LESSON, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
 
     // 备课
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourcePlayer.ResourceEnvironment.Courseware)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourcePlayer.ResourceEnvironment.Courseware)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourceEnvironment.Courseware)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourceEnvironment.Courseware)]
     #endregion
     public class GeoPanelViewModel : ViewModelBase, IResourceViewModel
     {
@@ -89,13 +90,13 @@ namespace RalmeNix.GeoPanel.ViewModel
                     Model.CanSaveAs = true;
                 }
 
-                if (ContextService.AddInDataCtx.Environment == ResourcePlayer.ResourceEnvironment.Courseware)
+                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Courseware)
                 {
                     Model.SaveState = Visibility.Hidden;
                     Model.SaveAsState = Visibility.Hidden;
                     Model.PropertyVisible = Visibility.Collapsed;
                 }
-                else if (ContextService.AddInDataCtx.Environment == ResourcePlayer.ResourceEnvironment._COURSE_WARE_STAND_ALONE)
+                else if (ContextService.AddInDataCtx.Environment == ResourceEnvironment._COURSE_WARE_STAND_ALONE)
                 {
                     Model.PropertyVisible = Visibility.Visible;
                 }
@@ -151,7 +152,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                 // names only the first case.
                 if (!check.CheckEnvironment(Model.ResourceInfo))
                 {
-                    invoker.SyncEnd(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_GeoPanelAlreadyExist"));
+                    invoker.SyncEnd(GlobalLanguage.LanguageFactory.GetStringByKey("GeoPanel_GeoPanelAlreadyExist"));
                     return false;
                 }
 

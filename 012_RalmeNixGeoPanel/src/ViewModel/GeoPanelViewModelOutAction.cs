@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows;
-using AddinService.Enum.Preparation;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.MsgBoxService;
