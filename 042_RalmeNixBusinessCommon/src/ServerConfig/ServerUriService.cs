@@ -136,6 +136,10 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             /// </summary>
             [EnumDescription("6")]
             AuthenticationLogin = 5,
+            VocationalCloud,
+            SmartCloud,
+            WEB_COMPETITION_STUDENT,
+            WEB_COMPETITION_TEACHER,
         }
 
         public static string ApacheUrl
