@@ -3,12 +3,12 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.HtmlService;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
-using RalmeNix.CommonUIControl.Language.LanguageFactory;
+using static RalmeNix.CommonUIControl.Language.LanguageFactory;
 using RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer;
 using RalmeNix.CommonUIControl.QuestionControl.EditHelper;
 using RalmeNix.CommonUIControl.QuestionControl.ImageResizing;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;
 using System;
@@ -720,7 +720,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             }
         }
 
-        public void InsertImage(string strImagePath, string tag, FlowDocument textBox, FormulaType type = FormulaType.GIF, bool bReload = true)
+        public void InsertImage(string strImagePath, string tag = "", FlowDocument textBox = null, FormulaType type = FormulaType.GIF, bool bReload = true)
         {
             if (string.IsNullOrEmpty(strImagePath))
                 return;
