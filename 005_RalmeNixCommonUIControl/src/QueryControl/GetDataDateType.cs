@@ -34,6 +34,10 @@ namespace RalmeNix.CommonUIControl.QueryControl
         /// <summary>
         /// 本学期
         /// </summary>
-        本学期
+        本学期,
+        /// <summary>
+        /// 自定义
+        /// </summary>
+        自定义
     }
 }
