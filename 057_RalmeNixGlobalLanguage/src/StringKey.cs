@@ -4516,6 +4516,86 @@ namespace RalmeNix.GlobalLanguage
             get { return TryFindResource("TeachTaskPlayer_YourTeachClass").ToString(); }
         }
 
+        /// <summary>
+        /// 评论失败，请重试
+        /// </summary>
+        public string GlobalLanguage_CommentFailRetry
+        {
+            get { return TryFindResource("GlobalLanguage_CommentFailRetry").ToString(); }
+        }
+
+        /// <summary>
+        /// 评论成功
+        /// </summary>
+        public string GlobalLanguage_CommentSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_CommentSuccess").ToString(); }
+        }
+
+        /// <summary>
+        /// 确定要删除这条回复吗？
+        /// </summary>
+        public string GlobalLanguage_ConfirmDeleteReply
+        {
+            get { return TryFindResource("GlobalLanguage_ConfirmDeleteReply").ToString(); }
+        }
+
+        /// <summary>
+        /// 删除评论失败
+        /// </summary>
+        public string GlobalLanguage_DeleteCommentFail
+        {
+            get { return TryFindResource("GlobalLanguage_DeleteCommentFail").ToString(); }
+        }
+
+        /// <summary>
+        /// 删除评论成功
+        /// </summary>
+        public string GlobalLanguage_DeleteCommentSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_DeleteCommentSuccess").ToString(); }
+        }
+
+        /// <summary>
+        /// 删除成功
+        /// </summary>
+        public string GlobalLanguage_DeleteSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_DeleteSuccess").ToString(); }
+        }
+
+        /// <summary>
+        /// 请至少选择两名学生
+        /// </summary>
+        public string GlobalLanguage_Least2Students
+        {
+            get { return TryFindResource("GlobalLanguage_Least2Students").ToString(); }
+        }
+
+        /// <summary>
+        /// 操作失败
+        /// </summary>
+        public string GlobalLanguage_OperationFail
+        {
+            get { return TryFindResource("GlobalLanguage_OperationFail").ToString(); }
+        }
+
+        /// <summary>
+        /// 操作成功
+        /// </summary>
+        public string GlobalLanguage_OperationSuccessful
+        {
+            get { return TryFindResource("GlobalLanguage_OperationSuccessful").ToString(); }
+        }
+
+        /// <summary>
+        /// 选择学生
+        /// </summary>
+        public string GlobalLanguage_SelectStudents
+        {
+            get { return TryFindResource("GlobalLanguage_SelectStudents").ToString(); }
+        }
+
         #endregion
     }
 }

@@ -23,27 +23,14 @@ using RalmeNix.Core.Interface.Message;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.Resource;
 using System.Windows.Threading;
-using RalmeNix.Core.Interface.UniTask;
-using AddinService.Interface.General;
 using System.Windows.Markup;
-using RalmeNix.Core.Interface.Plugin.Livedata;
 using Newtonsoft.Json;
-using RalmeNix.UIResources.Theme;
 using RalmeNix.UIResources.Language;
-using AddinService.Enum.PubPlatform;
-using RalmeNix.Core.Util.LoggingMonitor.General;
-using EBag.JsonEntity;
-using RalmeNix.Core.Enums;
-using RalmeNix.Core.Interface.DataAccess;
-using AddinService.Model.PubPlatform;
-using RalmeNix.Core.Util.LoggingMonitor.LoggingEntities;
-using RalmeNix.Core.Util.LoggingMonitor;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.WorksLibrary.Language;
 using RalmeNix.WorksLibrary.ViewModel;
 using RalmeNix.JsonModel.WorksLibrary.reNameClassPictureCatalog;
 using RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog;
-using EBag.Core.Tool.Json;
 
 namespace RalmeNix.WorksLibrary.Controls
 {

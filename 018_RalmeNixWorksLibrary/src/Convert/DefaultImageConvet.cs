@@ -3,9 +3,6 @@ using System;
 
 using System.Windows.Data;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.BusinessCommon.CommonModel;
-using RalmeNix.BusinessCommon.CommunicationCore.Model;
-using RalmeNix.BusinessCommon.CommunicationCore;
 
 namespace RalmeNix.WorksLibrary.Convert
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Data;
-using RalmeNix.JsonModel.SlipShow;
 using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.WorksLibrary.Language;
 using RalmeNix.GlobalLanguage;

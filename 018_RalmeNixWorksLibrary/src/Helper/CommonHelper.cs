@@ -1,13 +1,12 @@
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
+using File = System.IO.File;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Model.BusinessCommon;
-using AddinService.Model.ClassRoom;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
@@ -403,7 +402,7 @@ namespace RalmeNix.WorksLibrary.Helper
             if (ownWind != null)
             {
                 var pushService = new PushService();
-                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind);
+                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind, false);
             }
         }
 
@@ -430,7 +429,7 @@ namespace RalmeNix.WorksLibrary.Helper
             if (ownWind != null)
             {
                 var pushService = new PushService();
-                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind);
+                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind, false);
             }
         }
         public static void PushWorks(ClassWorkItem pictureInfo, Window ownWind)
@@ -455,7 +454,7 @@ namespace RalmeNix.WorksLibrary.Helper
             if (ownWind != null)
             {
                 var pushService = new PushService();
-                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind);
+                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind, false);
             }
         }
 
@@ -486,7 +485,7 @@ namespace RalmeNix.WorksLibrary.Helper
             if (ownWind != null)
             {
                 var pushService = new PushService();
-                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind);
+                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind, false);
             }
         }
         public static void PushWorks(PictureInfo pictureInfo, Window ownWind)
@@ -511,7 +510,7 @@ namespace RalmeNix.WorksLibrary.Helper
             if (ownWind != null)
             {
                 var pushService = new PushService();
-                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind);
+                pushService.PushResource(resourceInfo, ContextService.AddInDataCtx, ownWind, false);
             }
         }
 
@@ -538,7 +537,7 @@ namespace RalmeNix.WorksLibrary.Helper
                     RemoteUri = pictureInfo.SnapshotUrl
                 }
             };
-            PlayerFactory.GetResourcePushService().PushResource(resourceInfo, ownWind);
+            PlayerFactory.GetResourcePushService().PushResource(resourceInfo, ownWind, false);
         }
 
         public static void PushMiadMap(PictureInfo pictureInfo, Window ownWind)
@@ -560,7 +559,7 @@ namespace RalmeNix.WorksLibrary.Helper
                     RemoteUri = pictureInfo.SnapshotUrl
                 }
             };
-            PlayerFactory.GetResourcePushService().PushResource(resourceInfo, ownWind);
+            PlayerFactory.GetResourcePushService().PushResource(resourceInfo, ownWind, false);
         }
 
         public static bool ModifyPictureRecommend(string picId,string type,out string msg ,string resourceTpye="1")
@@ -684,37 +683,37 @@ namespace RalmeNix.WorksLibrary.Helper
                 DateTime date = sysService.GetNow().Date;
                 switch (dateType)
                 {
-                    case GetDataDateType.WEEK:
+                    case GetDataDateType.最近7天:
                         // The seven-day window includes today. Example: if today is the 10th, the
                         // range starts on the 4th at 00:00:00.
                         startDateTime = date.AddDays(-6).ToString("yyyy-MM-dd") + " 00:00:00";
                         break;
-                    case GetDataDateType.YESTDAY:
+                    case GetDataDateType.今天:
                         // This is the last second of yesterday, not its midnight start like the
                         // other cases.
                         startDateTime = date.AddDays(-1).ToString("yyyy-MM-dd") + " 23:59:59"; 
                         break;
-                    case GetDataDateType.MONTH:
+                    case GetDataDateType.一月内:
                         // AddMonths clamps to the last valid day. Example: going back one month
                         // from the 31st of a month whose previous month has 30 days lands on the
                         // 30th.
                         startDateTime = date.AddMonths(-1).ToString("yyyy-MM-dd") + " 00:00:00"; 
                         break;
-                    case GetDataDateType.CURWEEK:
+                    case GetDataDateType.本周内:
                         // DayOfWeek counts Sunday as 0, so it is mapped to 6 to make Monday the
                         // week start. Example: on a Sunday this goes back 6 days to the Monday; on
                         // a Wednesday (3) it goes back 2.
                         var temp = (int)date.DayOfWeek == 0 ? 6 : (int)date.DayOfWeek - 1;
                         startDateTime = date.AddDays(-temp).ToString("yyyy-MM-dd") + " 00:00:00"; 
                         break;
-                    case GetDataDateType.CUR_MONTH:
+                    case GetDataDateType.本月内:
                         // Goes back to day 1 of the current month. Example: on the 17th this
                         // subtracts 16 days.
                         startDateTime = date.AddDays(-(date.Day-1)).ToString("yyyy-MM-dd") + " 00:00:00";
                         break;
                     // An empty start value also comes back for unhandled enum values and on any
                     // exception.
-                    case GetDataDateType.All:
+                    case GetDataDateType.全部:
                         startDateTime = "";
                         break;
                    

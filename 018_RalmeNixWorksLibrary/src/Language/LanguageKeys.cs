@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows;
 using AddinService.Attributes.Language;
 using RalmeNix.LaunchMVVM.Command;
-using RalmeNix.BusinessCommon.Model.CloudAlbum;
 
 namespace RalmeNix.WorksLibrary.Language
 {

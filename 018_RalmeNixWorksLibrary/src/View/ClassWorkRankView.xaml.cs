@@ -3,12 +3,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using RalmeNix.Core;
-using RalmeNix.Core.Interface.WorksLibrary;
-using RalmeNix.CommonUIControl.OrderRadio.Model;
-using RalmeNix.BusinessCommon.Model.CloudAlbum;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.WorksLibrary.ViewModel;
-using RalmeNix.BusinessCommon.TeacherClass.Model;
 
 namespace RalmeNix.WorksLibrary.View
 {

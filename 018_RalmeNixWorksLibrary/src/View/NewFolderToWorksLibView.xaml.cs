@@ -6,7 +6,6 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.WorksLibrary.Language;
 using RalmeNix.CommonUIControl;
-using RalmeNix.JsonModel.Model;
 using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.BusinessCommon;

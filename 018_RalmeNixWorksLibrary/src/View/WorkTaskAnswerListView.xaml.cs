@@ -19,10 +19,8 @@ using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.WorksLibrary.ViewModel;
 using AddinService.Interface.TeachCenter;
-using AddinService.Model.TeachCenter;
 using System.Collections.Generic;
 using System.ComponentModel;
-using AddinService.Model.UIResuce;
 
 namespace RalmeNix.WorksLibrary.View
 {
@@ -191,7 +189,7 @@ namespace RalmeNix.WorksLibrary.View
             {
                 AiPopupWin.Show(Window.GetWindow(this),
                     _multipleStudentsSelector, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"),
-                    ModelStatus.Model, isShowBottomBar: true);
+                    ModelStatus.Model, showBottomBar: true);
                 //资源窗口直接更新学生数据
                 MultipleStudentsSelectorCloseEvent(_multipleStudentsSelector);
             }
@@ -278,7 +276,7 @@ namespace RalmeNix.WorksLibrary.View
             {
                 AiPopupWin.Show(Window.GetWindow(this),
                     list, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_OutAnswerStudents"),
-                    ModelStatus.Model, isShowBottomBar: true);
+                    ModelStatus.Model, showBottomBar: true);
             }
             else
             {

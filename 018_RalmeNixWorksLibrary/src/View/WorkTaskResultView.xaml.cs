@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Windows;
-using AddinService.Eventhandler;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.TeachTask;
 using AddinService.Model.TeachTask;

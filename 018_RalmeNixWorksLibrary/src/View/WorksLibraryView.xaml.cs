@@ -3,11 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using RalmeNix.Core;
 using RalmeNix.LaunchMVVM.Utils;
-using RalmeNix.UiResource.View;
-using RalmeNix.UiResources;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.WorksLibrary.ViewModel;
-using RalmeNix.Common.Classes.WorksLibrary;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
@@ -16,13 +13,8 @@ using AddinService.Interface.Resource.Panel;
 using AddinService.Message;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.UiResource.Controls;
 using RalmeNix.CommonUIControl;
 using RalmeNix.WorksLibrary.View;
-using RalmeNix.UiResource.Language.Tip;
-using AddinService.Interface.UiResource;
-using RalmeNix.UiResource.Language;
-using RalmeNix.WorksLibrary.Interface;
 
 namespace RalmeNix.WorksLibrary.View
 {

@@ -3,12 +3,8 @@ using System.Windows;
 using System.Windows.Controls;
 using RalmeNix.Core;
 using RalmeNix.LaunchMVVM.Utils;
-using RalmeNix.UiResource.Implement.PrepareCenter;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.WorksLibrary.ViewModel;
-using RalmeNix.Common.Classes;
-using RalmeNix.Common.Classes.WorksLibrary.ReturnResult;
-using AddinService.Model.Param.TeachCenter;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
@@ -19,7 +15,6 @@ using System.Windows.Input;
 using AddinService.Message;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.WorksLibrary.Interface;
 
 namespace RalmeNix.WorksLibrary.View
 {

@@ -9,7 +9,6 @@ using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.BusinessCommon;
 using static AddinService.Interface.CoreService;
 using AddinService.Interface.ResourcePlayer.Service;
-using AddinService.Interface.ResourcePlayer.ViewModel;
 using AddinService.Message;
 using AddinService.Model.Pagination;
 using AddinService.Model.Resource;
@@ -17,7 +16,6 @@ using AddinService.Model.WorksLibrary;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
-using RalmeNix.CommonUIControl.PaginationControl.ViewModel;
 using RalmeNix.CommonUIControl.QueryControl;
 using RalmeNix.JsonModel.Topic.GetTeachClassList;
 using RalmeNix.JsonModel.WorksLibrary;
@@ -29,6 +27,7 @@ using RalmeNix.JsonModel.WorksLibrary.getPicAndCatalog;
 using RalmeNix.JsonModel.WorksLibrary.removePictureFromClassCatalog;
 using RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog;
 using RalmeNix.LaunchMVVM.Utils;
+using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.WorksLibrary.Controls;
 using RalmeNix.WorksLibrary.Helper;
@@ -36,9 +35,7 @@ using RalmeNix.WorksLibrary.Language;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.WorksLibrary.View;
 using MelroRex.LaunchUtils;
-using NorteTra.Aiplayer.Avcore35;
 using RalmeNix.LaunchMVVM.Command;
-using AddinService.Enum.WorksLibrary;
 using RalmeNix.WorksLibrary.Enums;
 
 namespace RalmeNix.WorksLibrary.ViewModel
@@ -79,7 +76,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             InitClass();
             IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.StudyDesk;
             // Marks "recent week" as the default date filter.
-            MyMenuSearchViewModel.DateTypeList.FirstOrDefault(p => p.Label == GetDataDateType.RecentWeek.ToString()).IsChecked = true;
+            MyMenuSearchViewModel.DateTypeList.FirstOrDefault(p => p.Label == GetDataDateType.最近7天.ToString()).IsChecked = true;
             MyMenuSearchViewModel.SearchConditonChanged += MyMenuSearchViewModel_SearchConditonChanged;
             this.selectedDate = data;
         }
@@ -639,33 +636,33 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 DateTime systemTime = timeService.GetNow().Date;
                 switch (dateType)
                 {
-                    case GetDataDateType.RecentWeek:
+                    case GetDataDateType.最近7天:
                         // Going back 6 days covers 7 calendar days including today.
                         sT = systemTime.AddDays(-6).ToString("yyyy-MM-dd") + " 00:00:00";
                         break;
-                    case GetDataDateType.Yesterday:
+                    case GetDataDateType.今天:
                         // Starts at the last second of yesterday, so only times after yesterday's
                         // end match.
                         sT = systemTime.AddDays(-1).ToString("yyyy-MM-dd") + " 23:59:59";
                         break;
-                    case GetDataDateType.WithInTheMonth:
+                    case GetDataDateType.一月内:
                         // Goes back to the same day of the previous month, and AddMonths clamps to
                         // the month's last day. For example, Mar 31 becomes Feb 28 or 29.
                         sT = systemTime.AddMonths(-1).ToString("yyyy-MM-dd") + " 00:00:00";
                         break;
-                    case GetDataDateType.RecentMonth:
+                    case GetDataDateType.本周内:
                         DayOfWeek week = systemTime.DayOfWeek;
                         // Days since Monday, with Sunday counted as 6. For example, Wednesday
                         // gives 3 - 1 = 2, so the start is Monday of the current week.
                         int result = week == DayOfWeek.Sunday ? 6 : (int)week - (int)DayOfWeek.Monday;
                         sT = systemTime.AddDays(-result).ToString("yyyy-MM-dd") + " 00:00:00";
                         break;
-                    case GetDataDateType.NatureMonth:
+                    case GetDataDateType.本月内:
                         // Subtracting Day - 1 lands on the 1st. For example, the 15th minus 14
                         // days gives the 1st.
                         sT = systemTime.AddDays(-(systemTime.Day - 1)).ToString("yyyy-MM-dd") + " 00:00:00";
                         break;
-                    case GetDataDateType.All:
+                    case GetDataDateType.全部:
                         sT = "";
                         break;
                     default:

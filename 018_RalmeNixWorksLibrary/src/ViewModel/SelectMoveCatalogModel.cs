@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using RalmeNix.BusinessLaunchCommon.ViewModel;
 using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.LaunchMVVM.ViewModel;
 using AddinService.Interface.BusinessFramework;
@@ -9,7 +8,6 @@ using RalmeNix.BusinessCommon;
 using MelroRex.LaunchUtils;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.JsonModel.Topic.ChoklUpload;
 using RalmeNix.JsonModel.WorksLibrary.getPicAndCatalog;
 using RalmeNix.JsonModel.WorksLibrary.moveClassPicture;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.BusinessLaunchCommon.ViewModel;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.LaunchMVVM.ViewModel;

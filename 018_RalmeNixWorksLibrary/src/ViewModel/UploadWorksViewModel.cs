@@ -54,6 +54,9 @@ using NetOffice.ExcelApi.Enums;
 
 namespace RalmeNix.WorksLibrary.ViewModel
 {
+    // The folder namespace RalmeNix.WorksLibrary.Convert hides System.Convert here.
+    using Convert = System.Convert;
+
     public class UploadWorksViewModel : PartBase, ILoginOutPart, IPart, IDisposable
     {
         #region 变量声明
@@ -925,8 +928,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // Each compression goes into a time-stamped subfolder of CompressFileDir, which is
             // deleted before the next scan and on close.
             string dir = CompressFileDir + DateTime.Now.ToString(@"\yyyyMMddmmss");
-            string compressedFilePath;
-            if (ImageCompressUtils.CompressImage(filepath, imageType, sizeLimit, dir, out compressedFilePath))
+            string compressedFilePath = null;
+            if (ImageCompressUtils.CompressImage(filepath, imageType, sizeLimit, dir, ref compressedFilePath))
             {
                 // The compressed result must itself be under the limit, or the file is still
                 // reported as oversize.

@@ -134,14 +134,14 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 {
                     new CommboDataModel
                     {
-                        Label = GetDataDateType.本周.ToString(),
-                        Value = ((int)GetDataDateType.本周).ToString(),
+                        Label = GetDataDateType.本周内.ToString(),
+                        Value = ((int)GetDataDateType.本周内).ToString(),
                         GroupName = "GetDataDateType"
                     },
                     new CommboDataModel
                     {
-                        Label = GetDataDateType.本月.ToString(),
-                        Value = ((int)GetDataDateType.本月).ToString(),
+                        Label = GetDataDateType.本月内.ToString(),
+                        Value = ((int)GetDataDateType.本月内).ToString(),
                         GroupName = "GetDataDateType"
                     },
                         new CommboDataModel
@@ -152,8 +152,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     },
                       new CommboDataModel 
                     {
-                        Label = GetDataDateType.全部时间.ToString(),
-                        Value = ((int)GetDataDateType.全部时间).ToString(),
+                        Label = GetDataDateType.全部.ToString(),
+                        Value = ((int)GetDataDateType.全部).ToString(),
                         GroupName = "GetDataDateType"
                     },
                      new CommboDataModel

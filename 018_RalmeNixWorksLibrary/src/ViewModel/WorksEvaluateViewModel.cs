@@ -54,6 +54,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
     using AddinService.Interface.BusinessCommon;
     using System.Collections.ObjectModel;
     using static MelroRex.LaunchUtils.StringUtils;
+    using ServerConfig = RalmeNix.BusinessCommon.ServerConfig;
 
     /// <summary>
     /// 资源管理器组件签约
@@ -819,7 +820,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             if (pic == null)
                 return;
 
-            ResultPicList attachment = pic.CoverterPicToResult();
+            ResultPicList attachment = CommonHelper.CoverterPicToResult(pic);
 
             // The click handler is detached from the previous icon, and a previous panel is shut
             // down, before the view is replaced, so old views do not keep firing or playing.

@@ -6,7 +6,6 @@ using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Model.Resource;
-using AddinService.Model.TeachCenter;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.WorksLibrary.Enums;

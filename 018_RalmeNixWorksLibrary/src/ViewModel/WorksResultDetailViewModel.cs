@@ -6,9 +6,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.LaunchMVVM.Command;
 using AddinService.Interface.BusinessFramework;
 using System.Collections.ObjectModel;
-using RalmeNix.JsonModel.LearningDynamic;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.BusinessCommon.DeleteWorksService;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.ResourcePlayer.Component.Panel;
 using AddinService.Interface.Resource.Panel;
@@ -19,9 +17,9 @@ using AddinService.Interface.TeachCenter;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.WorksLibrary;
 using RalmeNix.JsonModel.WorksLibrary.GetPictureResult;
+using TaskResultGroupInfo = RalmeNix.JsonModel.WorksLibrary.GetPictureResult.TaskResultGroupInfo;
 using RalmeNix.JsonModel.WorksLibrary.Evaluate;
 using AddinService.EventHandler.Resource;
-using RalmeNix.UIResources.Helper;
 using AddinService.Model.Ratio;
 using AddinService.Message;
 using RalmeNix.Core.Interface.Message;
@@ -37,18 +35,14 @@ using AddinService.Model.ResourcePlayer;
 using static AddinService.Interface.CoreService;
 using RalmeNix.WorksLibrary.Service;
 using RalmeNix.WorksLibrary.Helper;
-using RalmeNix.Utils.TrainingWork;
 using RalmeNix.UIResources.Controls;
-using RalmeNix.Utils.MainCurrentContext;
 using RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog;
 using RalmeNix.JsonModel.WorksLibrary.deleteClassPicture;
 using AddinService.Enum.Resource;
 using System.Windows.Controls;
 using static MelroRex.LaunchUtils.StringUtils;
-using MelroRex.LaunchUtils.Resource;
 using RalmeNix.BusinessCommon;
 using AddinService.Interface.BusinessCommon;
-using RalmeNix.Utils.Controls.Button;
 
 namespace RalmeNix.WorksLibrary.ViewModel
 {
@@ -882,7 +876,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             {
                 // In Authoring the popup is opened and the close handler runs straight after Show
                 // returns. In other environments the handler is attached to CloseEvent.
-                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), ssSelector, new Thickness(0), LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents, ModelStatus.Modeless, isMouseDownSource: true);
+                AiPopupWin.Show(OwnWindowService.GetOwnWindow(), ssSelector, new Thickness(0), LanguageFactory.LanguageKeys.GlobalLanguage_SelectStudents, ModelStatus.Modeless);
 
                 SingleStudentSelectorCloseEvent(ssSelector);
             }
