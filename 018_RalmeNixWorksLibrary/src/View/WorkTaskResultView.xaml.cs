@@ -1,5 +1,7 @@
 using System.ComponentModel;
 using System.Windows;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.TeachTask;
 using AddinService.Model.TeachTask;
@@ -13,6 +15,11 @@ namespace RalmeNix.WorksLibrary.View
     /// <summary>
     /// WorkTaskResultView.xaml 的交互逻辑
     /// </summary>
+    [TeachTaskContract(TeachTaskType.Production, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)] // 029 TaskListViewModel: the answers of a class
+    [TeachTaskContract(TeachTaskType.Production, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)] // 051 PrepareHomePageViewModel: the task list of a class
+    [TeachTaskContract(TeachTaskType.Production, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)] // 051 TeachHistoryDetailView: a task of a taught lesson
+    [TeachTaskContract(TeachTaskType.Production, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)] // 011 MainWindow: a task in class
+    [TeachTaskContract(TeachTaskType.Production, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)] // 011 MainWindow: a task in class, answer mode
     public partial class WorkTaskResultView : UserControl, ITeachChildTaskView
     {
 
