@@ -2,29 +2,32 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using AddinService.Attributes.TeachTask;
 using AddinService.Enum.Resource;
+using AddinService.Enum.TeachTask;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.EventHandler.Resource;
-using AddinService.Help;
 using AddinService.Interface.BusinessCommon;
 using static AddinService.Interface.CoreService;
 using AddinService.Interface.TeachTask;
 using AddinService.Model.TeachTask;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
-using RalmeNix.JsonModel.TaskRecord.ReturnModel;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.MicroCurriculum.Service;
 using RalmeNix.MicroCurriculum.ViewModel;
-using RalmeNix.ViewModel.LaunchCmpService;
-using RalmeNix.BusinessLaunchCommon.Other;
 
 namespace RalmeNix.MicroCurriculum.View
 {
     /// <summary>
     /// MicroCourseResultView.xaml 的交互逻辑
     /// </summary>
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)] // 029 TaskListViewModel: the answers of a class
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)] // 051 PrepareHomePageViewModel: the task list of a class
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)] // 051 TeachHistoryDetailView: a task of a taught lesson
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)] // 011 MainWindow: a task in class
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)] // 011 MainWindow: a task in class, answer mode
     public partial class MicroCourseResultView : UserControl, ITeachChildTaskView
     {
         #region 变量

@@ -9,6 +9,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.PrepareLesson;
+using RalmeNix.JsonModel.PrepareLesson.TopPrepareLessonTalk;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;

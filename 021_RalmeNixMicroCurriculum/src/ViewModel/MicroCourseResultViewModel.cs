@@ -300,7 +300,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
 
             // The indexers assume both keys exist in the system config. A missing key throws
             // instead of hiding the button.
-            if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[PreparationModuleKeys.CollaborationTask].FunctionSettings[PreparationFunctionKey.LoadAsyncTask].IsLoad)
+            if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.CollaborationTask].FunctionSettings[FunctionKey.LoadAsyncTask].IsLoad)
             {
                 BtnVisibility = Visibility.Visible;
             }

@@ -84,5 +84,6 @@ namespace AddinService.Model.SystemConfig
         [EnumDescriptionAttribute("技能")] 技能 = 46,
         [EnumDescriptionAttribute("话题评价")] 话题评价 = 47,
         [EnumDescriptionAttribute("话题重发")] 话题重发 = 48,
+        [EnumDescriptionAttribute("LoadAsyncTask")] LoadAsyncTask = 49,
     }
 }

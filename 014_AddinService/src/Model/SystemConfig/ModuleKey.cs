@@ -75,5 +75,6 @@ namespace AddinService.Model.SystemConfig
         [EnumDescriptionAttribute("WeburlModule")] WeburlModule = 61,
         [EnumDescriptionAttribute("发卷设置")] 发卷设置 = 62,
         [EnumDescriptionAttribute("技能")] 技能 = 63,
+        [EnumDescriptionAttribute("CollaborationTask")] CollaborationTask = 64,
     }
 }
