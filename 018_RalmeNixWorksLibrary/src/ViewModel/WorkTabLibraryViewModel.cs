@@ -65,8 +65,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 // item of the new list.
                 if (_dateTypeList != null && _dateTypeList.Count > 0)
                 {
-                    // Index 3 is the fourth entry of the list built in GetDateTypeComboList (本周,
-                    // 本月, 本学期, 全部时间, 自定义), so the default is 全部时间; a list of four or fewer items
+                    // Index 3 is the fourth entry of the list built in GetDateTypeComboList (本周内,
+                    // 本月内, 本学期, 全部, 自定义), so the default is 全部; a list of four or fewer items
                     // with a non-zero count would throw here. The backing field is set directly,
                     // so no refresh message is sent and no SelectedDate change is raised for the
                     // default.
