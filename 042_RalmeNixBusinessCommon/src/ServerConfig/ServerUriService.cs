@@ -157,6 +157,12 @@ namespace RalmeNix.BusinessCommon.ServerConfig
 
             [EnumDescription("13")]
             WEB_COMPETITION_TEACHER = 12,
+
+            [EnumDescription("14")]
+            Resource = 13,
+
+            [EnumDescription("15")]
+            CLASSFROM_ECP = 14,
         }
 
         public static string ApacheUrl
