@@ -419,7 +419,7 @@ namespace RalmeNix.TeacherCenter.Controls
         /// Runs through the dispatcher so callers on any thread can use it. ManualDisabled records
         /// the state the click timer respects.
         /// </summary>
-        public void ManualEnable(bool bEnable)
+        public void ManualEnable(bool bEnable = true)
         {
             DispatcherUtils.Invoke(() =>
                                        {

@@ -8,7 +8,7 @@ namespace RalmeNix.TeacherCenter.Enum
     public enum LineModeEnum
     {
         [EnumDescription("0")]
-        Defualt,
+        None,
         [EnumDescription("1")]
         Dotted,
         [EnumDescription("2")]

@@ -5,6 +5,7 @@ namespace RalmeNix.TeacherCenter.Enum
     /// </summary>
     public enum TeachState
     {
+        NotSpecified = 0,
         /// <summary>
         /// 正常
         /// </summary>

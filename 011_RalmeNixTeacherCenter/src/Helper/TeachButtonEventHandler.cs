@@ -13,7 +13,6 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.TeachCenter;
 using AddinService.Interface;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Interface.CourseWare;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message;
 using AddinService.Model.ResourcePlayer;
@@ -26,7 +25,6 @@ using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
-using RalmeNix.JsonModel.DataAcquisition.SubmitLessonPackageMark;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.TeacherCenter.Controls;
 using RalmeNix.TeacherCenter.Enum;
@@ -277,7 +275,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 }
                 else
                 {
-                    DesktopWindow.RandomNameCtrol.ShowAndActive();
+                    DesktopWindow.RandomNameCtrol.ShowAndActive(null);
                 }
             });
         }

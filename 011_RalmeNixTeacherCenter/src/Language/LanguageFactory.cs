@@ -2,7 +2,6 @@ using RalmeNix.BusinessLaunchCommon;
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
-using AddinService.Logs;
 
 namespace RalmeNix.TeacherCenter.Language
 {

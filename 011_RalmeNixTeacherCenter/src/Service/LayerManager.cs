@@ -6,7 +6,6 @@ using static MelroRex.LaunchUtils.Log;
 using AddinService.Message;
 using System.Windows;
 using AddinService.Interface.Resource.Other;
-using MelroRex.LaunchUtils.Imaging;
 using MelroRex.LaunchUtils;
 using AddinService.Interface.Resource.Panel;
 using System.IO;
@@ -15,17 +14,10 @@ using RalmeNix.TeacherCenter.View;
 using RalmeNix.Core;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.Utils;
-using RalmeNix.UIResources.JsonConvert;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
 using AddinService.Interface.Context;
 using RalmeNix.BusinessCommon;
-using RalmeNix.Interface.Addin;
-using RalmeNix.BusinessCommon.ConvertMy;
 using System.Windows.Threading;
-using AddinService.Interface.Kernel;
-using RalmeNix.BusinessCommon.DB;
-using RalmeNix.AddinManagement;
-using AddinService.Interface.PalySupport;
 using System.Windows.Input;
 using AddinService.Model.TeachLayer;
 using AddinService.Interface.Runtime;
@@ -603,7 +595,7 @@ namespace RalmeNix.TeacherCenter.Service
             //非备课模式  没有课件，老师本地登陆不保存批注
             if (TeacherCenterBootstrapper.TeacherContext.RunType == RunType.Normal ||
                 TeacherCenterBootstrapper.TeacherContext.CurrentCourseware == null ||
-                TeacherCenterBootstrapper.TeacherContext.CurrentLoginUser.UserInfo.scheduleId == ConstValue.SystemConstValue.DefaultScheduleId)
+                TeacherCenterBootstrapper.TeacherContext.CurrentLoginUser.UserInfo.scheduleId == BusinessCommon.ConstValue.SystemConstValue.DefaultScheduleId)
             {
                 return;
             }

@@ -4,20 +4,16 @@ using System.Windows;
 
 using AddinService.Enum;
 using AddinService.Enum.Business;
-using AddinService.Enum.BusinessLaunchCommon;
-using AddinService.Enum.Context;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.Context;
-using AddinService.Interface.Player;
 using AddinService.Interface.TeachCenter;
 using AddinService.Model.Resource;
 using AddinService.Model.ResourcePlayer;
 using AddinService.Model.Xmpp;
 using AddinService.Model.BusinessModel;
-using AddinService.Modules;
 using AddinService.Message;
 
 using RalmeNix.LaunchMVVM.ViewModel;
@@ -33,7 +29,6 @@ using RalmeNix.JsonModel.Message.SendControlMessage;
 using RalmeNix.JsonModel.PrepareLog.GetStorageResourcesList;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.LaunchMVVM.Utils;
-using RalmeNix.TeacherCenter.UserControls;
 
 using agsXMPP;
 using MelroRex.LaunchUtils;
@@ -44,7 +39,6 @@ using RalmeNix.CommonUIControl.PushManger;
 using RalmeNix.GlobalLanguage;
 using System;
 using System.Threading;
-using RalmeNix.BusinessLaunchCommon.Util;
 
 namespace RalmeNix.TeacherCenter.Service
 {

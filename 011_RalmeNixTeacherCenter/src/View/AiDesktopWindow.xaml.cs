@@ -38,7 +38,6 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TeacherCenter.Controls;
 using RalmeNix.TeacherCenter.Enum;
 using RalmeNix.TeacherCenter.Helper;
-using RalmeNix.TeacherCenter.Properties;
 using RalmeNix.TeacherCenter.View.TaskFake;
 using RalmeNix.TeacherCenter.View.ToolBar;
 using RalmeNix.TeacherCenter.View.ToolImpls;

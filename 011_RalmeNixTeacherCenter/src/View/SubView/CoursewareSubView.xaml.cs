@@ -14,8 +14,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
-using MediaState = AddinService.Enum.Business.MediaState;
-using VolumeType = AddinService.Enum.Business.VolumeType;
 
 namespace RalmeNix.TeacherCenter.View.SubView
 {

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 
 namespace RalmeNix.TeacherCenter.View.SubView
 {

@@ -1,4 +1,3 @@
-using RalmeNix.JsonModel.Toolbar;
 using RalmeNix.UIResources;
 using System.Windows;
 using System.Windows.Controls;

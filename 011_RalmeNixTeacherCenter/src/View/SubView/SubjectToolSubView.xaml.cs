@@ -1,5 +1,4 @@
-using AddinService.Messenger;
-
+using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.Core;
 using RalmeNix.TeacherCenter.Controls;
 using RalmeNix.UIResources.Controls;

@@ -7,7 +7,6 @@ using AddinService.Enum;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.EventArgs.CommonUIControl;
-using AddinService.EventArgs.Teacher;
 using AddinService.EventHandler.TeachTask;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.TeachCenter;
@@ -22,10 +21,9 @@ using RalmeNix.JsonModel;
 using RalmeNix.JsonModel.MyCloudDisk.QueryCloudResource;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
+using ResourceType = RalmeNix.JsonModel.ResourceOperate.getResourceList.ResourceType;
 using RalmeNix.JsonModel.Task.QueryTaskList;
-using RalmeNix.JsonModel.Task.UpdateCourseHourTaskStatus;
 
-using RalmeNix.LaunchMVVM.Message;
 using RalmeNix.UIResources;
 using RalmeNix.UIResources.Controls;
 

@@ -6,11 +6,6 @@ using RalmeNix.UIResources.Controls;
 namespace RalmeNix.TeacherCenter.View.ToolImpls
 {
     /// <summary>
-    ///  是否设置改变
-    /// </summary>
-    /// <param name="groupCountDown"></param>
-    public delegate void IsSettingsChangedHandler(ClockSettingsMode groupCountDown);
-    /// <summary>
     /// ClockSettings.xaml 的交互逻辑
     /// </summary>
     public partial class ClockSettings : UserControl

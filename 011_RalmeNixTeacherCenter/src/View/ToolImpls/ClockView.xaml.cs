@@ -5,13 +5,13 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using ClockState = RalmeNix.TeacherCenter.Enum.ClockState;
 using System.Windows.Threading;
 using AddinService.Enum;
 using AddinService.Interface.Context;
 using AddinService.Interface.Runtime;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message;
-using AddinService.Models;
 using NorteTra.AiPlayer.AvCore;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.PropcessControl.ClassBase;
@@ -915,7 +915,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
         public void ShowAndActive(object param)
         {
             if (Visibility == Visibility.Visible) return;
-            var canvas = VisualHelper.GetParentObject<Canvas>(this);
+            var canvas = VisualHelper.GetParentObject<Canvas>(this, "");
             var left = canvas.ActualWidth / 2 - this.Width / 2;
             var top = canvas.ActualHeight / 2 - this.Height / 2;
             Canvas.SetLeft(this, left);

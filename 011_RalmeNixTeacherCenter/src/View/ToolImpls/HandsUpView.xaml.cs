@@ -14,7 +14,6 @@ using Messanger = RalmeNix.LaunchMVVM.Utils.Messanger;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 using AddinService.Interface.TeachCenter;
 using RalmeNix.BusinessLaunchCommon;
-using RalmeNix.UIResources.Controls.Utils;
 using AddinService.Interface.Resource.Other;
 using static AddinService.Interface.CoreService;
 using AddinService.Message;

@@ -281,7 +281,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
                                                    ene.MoveNext();
                                                    // ReSharper disable once AssignNullToNotNullAttribute
 
-                                                   string ftpUrl = ene.Entry.Value.ToString();
+                                                   string ftpUrl = ene.Current.Value.ToString();
                                                    if (afterUploadSucceed != null)
                                                    {
                                                        afterUploadSucceed(filePath, iWidth, iHeight, ftpUrl);
@@ -658,7 +658,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
                                                    {
                                                        var ene = rsp.succFiles.GetEnumerator();
                                                        ene.MoveNext();
-                                                       string ftpUrl = ene.Entry.Value.ToString();  // ReSharper disable once AssignNullToNotNullAttribute
+                                                       string ftpUrl = ene.Current.Value.ToString();  // ReSharper disable once AssignNullToNotNullAttribute
                                                        AddContent(req, ftpUrl, isDetail);
                                                    });
                         return;

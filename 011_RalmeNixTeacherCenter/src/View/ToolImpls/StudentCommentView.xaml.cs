@@ -8,15 +8,11 @@ using AddinService.Message;
 using AddinService.Model.Xmpp;
 using AddinService.Interface.TeachCenter;
 using RalmeNix.Core;
-using RalmeNix.Core.Helper;
 using RalmeNix.JsonModel.Evaluate;
 using RalmeNix.TeacherCenter.Helper;
 using RalmeNix.TeacherCenter.ViewModel.ToolImpls;
-using RalmeNix.UIResources.Authority;
 using RalmeNix.UIResources.Controls;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.Messanger;
-using RalmeNix.BusinessCommon.Evalutae;
 
 namespace RalmeNix.TeacherCenter.View.ToolImpls
 {

@@ -7,7 +7,6 @@ using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using RalmeNix.Utils;
 using AddinService.Message;
 using RalmeNix.TeacherCenter.View;
-using AddinService.Conf;
 using AddinService.Enum;
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
 using AddinService.Interface.TeachCenter;

@@ -12,7 +12,6 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
 using RalmeNix.TeacherCenter.Enum;
 using RalmeNix.TeacherCenter.ViewModel.SubView;
-using NorteTra.Aiplayer.Avcore35.BasicCore.Common;
 
 namespace RalmeNix.TeacherCenter.ViewModel.ToolBar
 {

@@ -3,7 +3,6 @@ using AddinService.EventHandler.Resource;
 using AddinService.Interface.ResourcePlayer.Base;
 using static AddinService.Interface.CoreService;
 using RalmeNix.LaunchMVVM.ViewModel;
-using NorteTra.Aiplayer.Avcore35.BasicCore.Common;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Model.Resource;
 

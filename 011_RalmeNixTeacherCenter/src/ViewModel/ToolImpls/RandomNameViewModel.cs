@@ -13,7 +13,6 @@ using AddinService.Message;
 using NorteTra.AiPlayer.AvCore;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
-using RalmeNix.BusinessCommon.DownloadFile.Service;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core;
@@ -490,7 +489,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
         public override void Dispose()
         {
             WindowClose();
-            _audioImpl.Close();
+            _audioImpl.Close(0);
             base.Dispose();
         }
 
@@ -749,7 +748,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             {
                 try
                 {
-                    DispatcherUtils.Invoke(() => _audioImpl.Stop());
+                    DispatcherUtils.Invoke(() => _audioImpl.Stop(0));
                 }
                 catch (Exception exception)
                 {
@@ -820,7 +819,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
         {
             try
             {
-                DispatcherUtils.Invoke(() => _audioImpl.Stop());
+                DispatcherUtils.Invoke(() => _audioImpl.Stop(0));
             }
             catch (Exception exception)
             {
@@ -873,7 +872,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                     _timerChangeSize.Start();
                     try
                     {
-                        DispatcherUtils.Invoke(() => _audioImpl.Stop());
+                        DispatcherUtils.Invoke(() => _audioImpl.Stop(0));
                     }
                     catch (Exception exception)
                     {
@@ -927,8 +926,8 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
         {
             if (IsVoiceOn)
             {
-                _audioImpl.Open(AudioPath);
-                _audioImpl.Play();
+                _audioImpl.Open(AudioPath, 0, 0);
+                _audioImpl.Play(0, 0);
             }
             SetMute();
         }
@@ -1022,7 +1021,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                 //停止
                 try
                 {
-                     DispatcherUtils.Invoke(() => _audioImpl.Stop());
+                     DispatcherUtils.Invoke(() => _audioImpl.Stop(0));
                     
                 }
                 catch (Exception exception)

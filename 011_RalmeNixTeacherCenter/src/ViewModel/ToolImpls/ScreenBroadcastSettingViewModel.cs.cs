@@ -5,12 +5,9 @@ using AddinService.Enum;
 using AddinService.Enum.ScreenCast;
 using AddinService.Message;
 using AddinService.Model.ScreenCast;
-using AddinService.Service.ScreenCast;
 using RalmeNix.LaunchMVVM.Collection;
-using NorteTra.Aiplayer.Avcore35;
 using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
-using RalmeNix.TeacherCenter.Common;
 using RalmeNix.UIResources;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
@@ -18,12 +15,9 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.LaunchMVVM.Command;
 using System.Collections.ObjectModel;
 using System.Windows;
-using RalmeNix.BusinessLaunchCommon.Login.JsonModel;
-using RalmeNix.MVVM.Message;
 using Screen = System.Windows.Forms.Screen;
 using System.Collections.Generic;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.TeacherCenter.Common;
 
 namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
 {
@@ -251,7 +245,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             // Saves the setting first, then shows the tip, then asks the broadcast to restart, so
             // the restart reads the new setting.
             BusinessLaunchCommonFactory.GetInstance().GetScreenCastService().SaveSetting(settingInfo);
-            MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("TeacherCenter_ScreenSettingTip"),true);
+            BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("TeacherCenter_ScreenSettingTip"),true);
 
             // The restart is requested through the messenger, not called directly. Whoever listens
             // for this message does the restart, and only then is the dialog closed.
@@ -285,16 +279,16 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
         private ObservableCollection<ScreenCastSettingDisplayInfo> GetDisplayInfosByType<T>()
         {
             var collection = new ObservableCollection<ScreenCastSettingDisplayInfo>();
-            foreach (var type in Enum.GetValues(typeof (T)))
+            foreach (var type in System.Enum.GetValues(typeof (T)))
             {
                 var info = new ScreenCastSettingDisplayInfo();
                 if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.zh_CN)
                 {
-                    info.Displaykey = EnumUtils.EnumToString((Enum)type);
+                    info.Displaykey = EnumUtils.EnumToString((System.Enum)type);
                 }
                 else
                 {
-                    info.Displaykey = EnumUtils.EnumToEnglishString((Enum)type);
+                    info.Displaykey = EnumUtils.EnumToEnglishString((System.Enum)type);
                 }
                 // DisplayValue is the enum's integer value. Resolution items compare it directly
                 // with pixel height, and saved settings match on it.

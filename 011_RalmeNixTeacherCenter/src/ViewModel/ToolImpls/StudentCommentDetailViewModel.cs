@@ -11,7 +11,6 @@ using RalmeNix.JsonModel.Schoolbag.GetStudentStatus;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.TeacherCenter.Common;
 using RalmeNix.UIResources;
 using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Evaluate;
@@ -332,7 +331,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                     // counts shown stay as they were until GetDataList runs again.
                     if (!b || rsp == null || (rsp.serverResult.resultCode != 0 && rsp.serverResult.resultCode != 200))
                     {
-                        MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TeacherCenter_EvaluationFailed") + (rsp != null ? rsp.serverResult.resultMessage : arg3.Message), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowInApplication);
+                        BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TeacherCenter_EvaluationFailed") + (rsp != null ? rsp.serverResult.resultMessage : arg3.Message), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowInApplication);
                         return;
                     }
                 });
