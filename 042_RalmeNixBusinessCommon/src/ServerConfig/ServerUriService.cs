@@ -124,6 +124,27 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             /// </summary>
             [EnumDescription("4")]
             ECP_NO_INTERACTION = 3,
+
+            /// <summary>
+            /// 授权登录
+            /// </summary>
+            [EnumDescription("5")]
+            AuthorizationLogin = 4,
+
+            /// <summary>
+            /// 认证登录
+            /// </summary>
+            [EnumDescription("6")]
+            AuthenticationLogin = 5,
+
+            [EnumDescription("7")]
+            GZZX = 6,
+
+            [EnumDescription("8")]
+            ZYQQ = 7,
+
+            [EnumDescription("9")]
+            YXY = 8,
         }
 
         public static string ApacheUrl
