@@ -5,7 +5,6 @@ using System.Windows.Data;
 using RalmeNix.JsonModel.Topic;
 using AddinService.Enum.Resource;
 using RalmeNix.BusinessCommon;
-using RalmeNix.TaskRecord.Utils;
 using RalmeNix.TaskRecord.Service;
 using MelroRex.LaunchUtils;
 

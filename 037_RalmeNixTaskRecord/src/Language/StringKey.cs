@@ -1,4 +1,3 @@
-using RalmeNix.Core.GlobalLanguage;
 using System.ComponentModel;
 
 using System.Windows;

@@ -2,21 +2,19 @@ using System;
 using System.Linq;
 using System.Reflection;
 using AddinService.Enum.Resource;
-using AddinService.Interface.Resource.Component;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model.Resource;
-using AddinService.Reflection.Event;
-using AddinService.Reflection.Event.Args;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.Core.DesktopView;
 using RalmeNix.JsonModel.MicroCurriculum;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM;
 using RalmeNix.TaskRecord.View.Papper.TeachCenter;
 using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.PrepareLesson;
+using TaskResultStuInfo = RalmeNix.JsonModel.MicroCurriculum.TaskResultStuInfo;
+using TaskResultInfo = RalmeNix.JsonModel.MicroCurriculum.TaskResultInfo;
 
 namespace RalmeNix.TaskRecord.ResourceInfoConverter
 {

@@ -1,16 +1,12 @@
 using System;
 using System.Reflection;
 using AddinService.Enum.Resource;
-using AddinService.Interface.Resource.Component;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model.Resource;
-using AddinService.Reflection.Event;
-using AddinService.Reflection.Event.Args;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.Core.DesktopView;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.LaunchMVVM;

@@ -1,19 +1,14 @@
 using System;
 using System.Reflection;
 using AddinService.Enum.Resource;
-using AddinService.Interface.Resource.Component;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model.Resource;
-using AddinService.Reflection.Event;
-using AddinService.Reflection.Event.Args;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.Core.DesktopView;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM;
-using RalmeNix.ResourceView.View;
 using RalmeNix.TaskRecord.View.Papper.TeachCenter;
 using MelroRex.LaunchUtils;
 

@@ -1,16 +1,11 @@
 using System;
 using System.Reflection;
 using AddinService.Enum.Resource;
-using AddinService.Interface.Resource.Component;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model.Resource;
-using AddinService.Reflection.Event;
-using AddinService.Reflection.Event.Args;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.BusinessCommon.Utils;
-using RalmeNix.Core.DesktopView;
 using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM;

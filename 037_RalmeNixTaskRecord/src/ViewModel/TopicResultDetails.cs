@@ -1,7 +1,5 @@
 using AddinService.Attributes.Resource;
-using AddinService.DataModel;
 using AddinService.Enum.Resource;
-using AddinService.Interface.RecordFlow;
 using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model;
 using AddinService.Model.Resource;

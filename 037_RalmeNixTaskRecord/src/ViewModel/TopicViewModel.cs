@@ -51,7 +51,7 @@ using RalmeNix.UIResources.Enums;
 using AddinService.Interface.TeachCenter;
 using System.Windows.Controls;
 using LanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
-using LanguageKeys = RalmeNix.TaskRecord.Language.LanguageFactory.LanguageKeys;
+using static RalmeNix.TaskRecord.Language.LanguageFactory;
 
 namespace RalmeNix.TaskRecord.ViewModel
 {

@@ -8,16 +8,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AddinService.EventArgs.Resource;
-using AddinService.EventHandler.Base;
 using AddinService.EventHandler.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.ResourceFlow;
-using AddinService.Helpers;
 using static AddinService.Interface.CoreService;
-using AddinService.Interface.Media.BaseImp;
 using AddinService.Interface.ResourcePlayer.Base;
-using AddinService.Interface.ResourcePlayer.Loader;
+using AddinService.Interface.ResourcePlayer.Service;
 using AddinService.Message;
 using System.Timers;
 using RalmeNix.BusinessCommon;
@@ -34,7 +31,6 @@ using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.Topic.GetTopicSuggestList;
 using RalmeNix.TaskRecord.Service;
-using RalmeNix.TaskRecord.Views.HierarchyCenter;
 using RalmeNix.UIResources.Controls;
 using Log = MelroRex.LaunchUtils.Log;
 using Thread = System.Threading.Thread;
@@ -387,7 +383,7 @@ namespace RalmeNix.TaskRecord.Controls.View
             {
                 type = ResourceShowType.Original;
                 //文件资源加载器
-                IResourceLoader loader = PlayerFactory.GetResourceLoader(fileExt, Service.ContextService.AddInDataCtx.Environment, type);
+                IResourcePlayerService loader = PlayerFactory.GetResourceLoader(fileExt, Service.ContextService.AddInDataCtx.Environment, type);
                 loader.ShowAsDialog(VisualTreeUtils.GetAncestor<Window>(this),
                     ResourceJoint.OpenWin,
                     ResourceLevel.Max);
@@ -395,7 +391,7 @@ namespace RalmeNix.TaskRecord.Controls.View
             else
             {
                 //文件资源加载器
-                IResourceLoader loader = PlayerFactory.GetJustFileLoader(fileExt, Service.ContextService.AddInDataCtx.Environment, ResourceShowType.Default);
+                IResourcePlayerService loader = PlayerFactory.GetJustFileLoader(fileExt, Service.ContextService.AddInDataCtx.Environment, ResourceShowType.Default);
                 loader.ShowAsDialog(VisualTreeUtils.GetAncestor<Window>(this),
                     ResourceJoint.OpenWin,
                     ResourceLevel.Max);

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using RalmeNix.BusinessCommon;
-using RalmeNix.JsonModel.CurriculumArrange;
-using RalmeNix.JsonModel.ResourceOperate.GetLibraryResource;
 using RalmeNix.TaskRecord.Service;
 using RalmeNix.UIResources.Enums;
 using AddinService.Model.SystemConfig;

@@ -104,7 +104,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
         /// <summary>
         /// Not initialised; stays null until assigned.
         /// </summary>
-        public ObservableCollection<TopicResultVoteFileInfo> FileList { get; set; }
+        public ObservableCollection<TaskResultVoteFileInfo> FileList { get; set; }
 
         public string subjectId { get; set; }
     }

@@ -1,11 +1,6 @@
-using RalmeNix.JsonModel.MediaCenter;
-using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult;
-using RalmeNix.JsonModel.TeachCenter;
 using RalmeNix.TaskRecord.Language;
-using RalmeNix.TaskRecord.View.Control;
 using RalmeNix.UIResources.Controls;
-using RalmeNix.Utils.UIResources.Controls;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

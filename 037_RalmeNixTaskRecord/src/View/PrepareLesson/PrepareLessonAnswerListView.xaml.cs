@@ -24,7 +24,6 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using static AddinService.Interface.CoreService;
 using AddinService.Model.Paper;
-using RalmeNix.TaskRecord.Factory;
 using AddinService.Model.Resource;
 using AddinService.Model.TeachTask;
 using AddinService.Enum;

@@ -298,7 +298,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             };
 
             var bizContext = CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>();
-            bizContext.LoadMedia(rinfo, AddinService.Enum.Resource.ResourceShowType.Integrate, ExtParameter: questionRatioParam);
+            bizContext.LoadMedia(rinfo, AddinService.Enum.Resource.ResourceShowType.Integrate, reserve: questionRatioParam);
         }
 
         #region 试卷讲评通讯消息

@@ -26,7 +26,6 @@ using RalmeNix.CommonUIControl.Converts.QuestionConvert;
 using RalmeNix.JsonModel.Topic;
 using RalmeNix.JsonModel.PublicBaseClass;
 using AddinService.Model.Paper;
-using RalmeNix.BusinessCommon.SelectClassService;
 using MelroRex.LaunchUtils;
 
 namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics

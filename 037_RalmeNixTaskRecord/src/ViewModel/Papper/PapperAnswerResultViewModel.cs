@@ -12,6 +12,7 @@ using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
+using AddinService.Interface.ResourcePlayer.Service;
 using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource;
 using AddinService.Interface.Resource.Other;
@@ -23,7 +24,6 @@ using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.CustomControls;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.GlobalLanguage.Constants;
 using RalmeNix.JsonModel;
 using RalmeNix.JsonModel.ExamCenter.GetTeacherPublishedThemePaper;
 using RalmeNix.JsonModel.Message.SendControlMessage;
@@ -753,7 +753,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
 
             var paperId = Record.courseRecordId;
 
-            ResourceLoader loader = PlayerFactory.GetResourceLoader(new List<string> { paperId }
+            IResourcePlayerService loader = PlayerFactory.GetResourceLoader(new List<string> { paperId }
                 , ResourceEnvironment.PrepareCenter, ResourceShowType.RSTMagic, studentId, ResourceFlowEnum.IndividualChecking);
 
             Window teachWindow = null;
@@ -810,7 +810,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 {
                     MsgBoxService.MsgBoxService.ShowMsg(
                         LanguageFactory.GetStringByKey("GlobalLanguage_OperationFailRetryed") +
-                        arg3, MsgButton.OK, ShowModes.Prepare);
+                        arg3, MsgButton.OK, showMode: ShowModes.Prepare);
                 }
             });
         }
@@ -1266,7 +1266,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                             MsgBoxService.MsgBoxService.ShowMsg(
                                 resp != null && resp.serverResult != null
                                     ? resp.serverResult.resultMessage
-                                    : TaskRecordLanguageFactory.LanguageKeys.TaskRecord_NetworkUnavailable, MsgButton.OK, ShowModes.Prepare);
+                                    : TaskRecordLanguageFactory.LanguageKeys.TaskRecord_NetworkUnavailable, MsgButton.OK, showMode: ShowModes.Prepare);
                         }
                     });
                 }
@@ -1667,7 +1667,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             }
             else
             {
-                if (MsgBoxService.MsgBoxService.ShowMsg(errStr, MsgButton.OkCancel, ShowModes.Prepare) ==
+                if (MsgBoxService.MsgBoxService.ShowMsg(errStr, MsgButton.OkCancel, showMode: ShowModes.Prepare) ==
                     MsgResult.Cancel)
                 {
                     return;
@@ -1816,7 +1816,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 else
                 {
                     MsgBoxService.MsgBoxService.ShowMsg(errStr,
-                        MsgButton.OK, ShowModes.Prepare);
+                        MsgButton.OK, showMode: ShowModes.Prepare);
                 }
                 return;
             }

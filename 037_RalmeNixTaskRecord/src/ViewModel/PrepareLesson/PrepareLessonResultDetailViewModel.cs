@@ -15,6 +15,8 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.PrepareLesson;
+using RalmeNix.JsonModel.PrepareLesson.TopPrepareLessonResult;
+using RalmeNix.JsonModel.PrepareLesson.ReplyPrepareLessonResult;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TaskRecord.Service;

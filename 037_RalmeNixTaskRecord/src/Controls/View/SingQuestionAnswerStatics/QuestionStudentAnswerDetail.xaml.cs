@@ -1,7 +1,6 @@
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.Model.Resource;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourcePlayer.Component.Editor;
 using AddinService.Message;

@@ -15,7 +15,6 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
     using RalmeNix.Core.Interface.Message;
     using RalmeNix.JsonModel.TaskRecord;
     using RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult;
-    using RalmeNix.LaunchMVVM.ResouceBase;
     using RalmeNix.TaskRecord.Language;
     using RalmeNix.TaskRecord.ViewModel.Papper;
     using RalmeNix.UIResources.Controls;

@@ -209,7 +209,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             }
             if (rank.status != ParticipateStatus.HadCommitted.EnumToString())
             {
-                MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.TaskRecord_StudentNotAnswerx, RalmeNix.UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgBoxService.ShowMsg(RalmeNix.TaskRecord.Language.LanguageFactory.LanguageKeys.TaskRecord_StudentNotAnswerx, RalmeNix.UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             AnswerStaticsViewModel viewModel = DataContext as AnswerStaticsViewModel;
@@ -244,7 +244,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             };
             var info = new ResourceInfo
             {
-                Title = string.Format(Language.LanguageFactory.LanguageKeys.TaskRecord_AnswerDetails, rank.answerUserName),
+                Title = string.Format(RalmeNix.TaskRecord.Language.LanguageFactory.LanguageKeys.TaskRecord_AnswerDetails, rank.answerUserName),
                 AuthorId = "",
                 EncryptInfo = new ResourceEncryptInfo
                 {

@@ -10,18 +10,14 @@ using System.Windows.Input;
 using AddinService;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.TeachCenter;
-using AddinService.Interface.DataAcquisition;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Message;
-using AddinService.Model.DataAcquisition;
 using AddinService.Model.Paper;
-using AddinService.Model.Paper.Ratio;
 using AddinService.Model.Ratio;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
-using RalmeNix.Core.Interface.Other;
 using RalmeNix.CustomControls.CountDown;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
 using RalmeNix.JsonModel.Paper.GetComparedQuestionResult;
@@ -29,7 +25,6 @@ using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.JsonModel.TaskRecord;
 using RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult;
 using MelroRex.LaunchUtils;
-using RalmeNix.TaskRecord.Controls.Model.ReportModel.Result;
 using RalmeNix.TaskRecord.Controls.View.PaperAnswerStatics;
 using RalmeNix.TaskRecord.Language;
 using RalmeNix.TaskRecord.Service;
@@ -466,7 +461,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             {
                 // The list is replaced by reference. The timer restarts only if the call succeeds,
                 // so an exception stops polling until the control is loaded again.
-                AddinService.Interface.CoreService.TeacherCenterFactory.PollingService.GetStudentStatus(ref _studentStatusList, false);
+                AddinService.Interface.CoreService.TeacherCenterFactory.PollingService.GetStudentStatus(out _studentStatusList, false);
                 if (_timer != null)
                 {
                     _timer.Start();
