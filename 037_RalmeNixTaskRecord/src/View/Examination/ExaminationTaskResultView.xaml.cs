@@ -5,6 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.TeachTask;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.TaskRecord.Service;
 using RalmeNix.TaskRecord.ViewModel.Examination;
@@ -25,6 +27,12 @@ namespace RalmeNix.TaskRecord.View.Examination
     /// <summary>
     /// ExaminationTaskResultView.xaml 的交互逻辑
     /// </summary>
+    // 046 TeachTaskResultViewModel shows a child task's result as (its type, Single, the task's environment and model).
+    [TeachTaskContract(TeachTaskType.Examination, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)] // 029 TaskListViewModel: the answers of a class
+    [TeachTaskContract(TeachTaskType.Examination, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)] // 051 PrepareHomePageViewModel: the task list of a class
+    [TeachTaskContract(TeachTaskType.Examination, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)] // 051 TeachHistoryDetailView: a task of a taught lesson
+    [TeachTaskContract(TeachTaskType.Examination, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)] // 011 MainWindow: a task in class
+    [TeachTaskContract(TeachTaskType.Examination, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)] // 011 MainWindow: a task in class, answer mode
     public partial class ExaminationTaskResultView : UserControl, ITeachChildTaskView
     {
         private bool _hasGame = false;  //是否存在游戏

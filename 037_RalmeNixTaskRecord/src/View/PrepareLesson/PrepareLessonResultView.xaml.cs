@@ -8,6 +8,8 @@ using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.TaskRecord.ViewModel.PrepareLesson;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.TeachTask;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 using AddinService.Message;
 using AddinService.Model.TeachTask;
 using RalmeNix.LaunchMVVM.Interface;
@@ -23,6 +25,12 @@ namespace RalmeNix.TaskRecord.View.PrepareLesson
     /// <summary>
     /// PrepareLessonResultView.xaml 的交互逻辑
     /// </summary>
+    // 046 TeachTaskResultViewModel shows a child task's result as (its type, Single, the task's environment and model).
+    [TeachTaskContract(TeachTaskType.PrepareLesson, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)] // 029 TaskListViewModel: the answers of a class
+    [TeachTaskContract(TeachTaskType.PrepareLesson, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)] // 051 PrepareHomePageViewModel: the task list of a class
+    [TeachTaskContract(TeachTaskType.PrepareLesson, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)] // 051 TeachHistoryDetailView: a task of a taught lesson
+    [TeachTaskContract(TeachTaskType.PrepareLesson, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)] // 011 MainWindow: a task in class
+    [TeachTaskContract(TeachTaskType.PrepareLesson, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)] // 011 MainWindow: a task in class, answer mode
     public partial class PrepareLessonResultView : ITeachChildTaskView
     {
         private string _classId;
