@@ -4516,6 +4516,46 @@ namespace RalmeNix.GlobalLanguage
             get { return TryFindResource("TeachTaskPlayer_YourTeachClass").ToString(); }
         }
 
+        public string GlobalLanguage_DeleteSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_DeleteSuccess").ToString(); }
+        }
+
+        public string GlobalLanguage_EvaluationSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_EvaluationSuccess").ToString(); }
+        }
+
+        public string GlobalLanguage_Me
+        {
+            get { return TryFindResource("GlobalLanguage_Me").ToString(); }
+        }
+
+        public string GlobalLanguage_SelectStudents
+        {
+            get { return TryFindResource("GlobalLanguage_SelectStudents").ToString(); }
+        }
+
+        public string Topic_AddSuggestSuccess
+        {
+            get { return TryFindResource("Topic_AddSuggestSuccess").ToString(); }
+        }
+
+        public string Topic_ConfirmDeleteReply
+        {
+            get { return TryFindResource("Topic_ConfirmDeleteReply").ToString(); }
+        }
+
+        public string Topic_Empty7
+        {
+            get { return TryFindResource("Topic_Empty7").ToString(); }
+        }
+
+        public string Topic_InputReplyContent
+        {
+            get { return TryFindResource("Topic_InputReplyContent").ToString(); }
+        }
+
         #endregion
     }
 }

@@ -1,5 +1,6 @@
 namespace RalmeNix.Topic.View
 {
+    using AddinService.Attributes.TeachTask;
     using AddinService.Enum.TeachTask;
     using AddinService.EventHandler.Resource;
     using AddinService.Interface.TeachTask;
@@ -15,6 +16,12 @@ namespace RalmeNix.Topic.View
     /// <summary>
     /// TopicTaskBrowerView.xaml 的交互逻辑
     /// </summary>
+    // 046 TeachTaskResultViewModel shows each child task as Single, in the environment and model of the task it hosts:
+    [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)]
     public partial class TopicTaskBrowerView : UserControl, ITeachChildTaskView
     {
         private string _classId;
