@@ -3,6 +3,7 @@ using AddinService.Enum.Resource;
 using AddinService.Interface.Resource.Other;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
+using ServerConfig = RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.JsonModel.IntelligenceLearnTest.GetIntelligenceLearnTestResource;
 using RalmeNix.JsonModel.Public.Enum;
 using MelroRex.LaunchUtils;

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using RalmeNix.BusinessCommon;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Book.GetAllBookList;
-using RalmeNix.JsonModel.IntelligenceLearnTest.GetAllBook;
 using RalmeNix.JsonModel.IntelligenceLearnTest.NewIntelligenceBook;
 using RalmeNix.LearnToPractice.View;
 using RalmeNix.LearnToPractice.ViewModel;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using RalmeNix.BusinessCommon;
+using ServerConfig = RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.JsonModel.Question;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using MelroRex.LaunchUtils;

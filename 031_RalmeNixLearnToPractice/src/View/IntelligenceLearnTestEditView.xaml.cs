@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using AddinService.Interface.ResourcePlayer.Base;
-using RalmeNix.CustomControls.AiBook;
 using RalmeNix.JsonModel.IntelligenceLearnTest.GetIntelligenceLearnTestList;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.LearnToPractice.Models;

@@ -101,7 +101,7 @@ namespace RalmeNix.LearnToPractice.View
                 return;
             }
 
-            Grid gdQusetion = c.GetParentObject<Grid>("gdquestion");
+            Grid gdQusetion = VisualTreeUtils.GetParentObject<Grid>(c, "gdquestion");
             if (gdQusetion == null)
             {
                 return;
@@ -141,7 +141,7 @@ namespace RalmeNix.LearnToPractice.View
             Grid.SetColumn(qsEditCtrl, 2);
             gdQusetion.Children.Add(qsEditCtrl);
 
-            var stkBottom = c.GetParentObject<StackPanel>("StkQuestionEditCtrl");
+            var stkBottom = VisualTreeUtils.GetParentObject<StackPanel>(c, "StkQuestionEditCtrl");
             if (stkBottom != null)
             {
                 gdQusetion.Children.Remove(stkBottom);
@@ -193,7 +193,7 @@ namespace RalmeNix.LearnToPractice.View
                 return;
             }
 
-            Grid gdQusetion = c.GetParentObject<Grid>("gdquestion");
+            Grid gdQusetion = VisualTreeUtils.GetParentObject<Grid>(c, "gdquestion");
             if (gdQusetion == null)
             {
                 return;
@@ -225,7 +225,7 @@ namespace RalmeNix.LearnToPractice.View
             Grid.SetColumn(qsEditCtrl, 2);
             gdQusetion.Children.Add(qsEditCtrl);
 
-            var stkBottom = c.GetParentObject<StackPanel>("StkQuestionEditCtrl");
+            var stkBottom = VisualTreeUtils.GetParentObject<StackPanel>(c, "StkQuestionEditCtrl");
             if (stkBottom != null)
             {
                 gdQusetion.Children.Remove(stkBottom);
@@ -268,7 +268,7 @@ namespace RalmeNix.LearnToPractice.View
             }
             // The delete goes ahead only while this view has a parent Grid, even though that grid
             // is not used afterwards.
-            Grid gdPaper = KnowledgeEdit.GetParentObject<Grid>("");
+            Grid gdPaper = VisualTreeUtils.GetParentObject<Grid>(KnowledgeEdit, "");
             if (gdPaper == null)
             {
                 return;
@@ -294,7 +294,7 @@ namespace RalmeNix.LearnToPractice.View
             {
                 return;
             }
-            Grid gdPaper = KnowledgeEdit.GetParentObject<Grid>("");
+            Grid gdPaper = VisualTreeUtils.GetParentObject<Grid>(KnowledgeEdit, "");
             if (gdPaper == null)
             {
                 return;
@@ -322,7 +322,7 @@ namespace RalmeNix.LearnToPractice.View
             {
                 return;
             }
-            Grid gdPaper = KnowledgeEdit.GetParentObject<Grid>("");
+            Grid gdPaper = VisualTreeUtils.GetParentObject<Grid>(KnowledgeEdit, "");
             if (gdPaper == null)
             {
                 return;

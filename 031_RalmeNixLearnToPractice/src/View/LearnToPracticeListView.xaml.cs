@@ -78,23 +78,23 @@ namespace RalmeNix.LearnToPractice.View
 
             // Only the first factor of each type is shown; a type absent from the list gets an
             // empty label rather than keeping its old text.
-            var area = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.AREA);
+            var area = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor);
             txtArea.Text = area != null ? area.DictName : string.Empty;
             txtArea.ToolTip = area != null ? area.DictName : string.Empty;
 
-            var section = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.SECTIONS);
+            var section = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionFactor);
             txtSection.Text = section != null ? section.DictName : string.Empty;
             txtSection.ToolTip = section != null ? section.DictName : string.Empty;
 
-            var grade = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.GRADE);
+            var grade = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeFactor);
             txtGrade.Text = grade != null ? grade.DictName : string.Empty;
             txtGrade.ToolTip = grade != null ? grade.DictName : string.Empty;
 
-            var term = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.TERM);
+            var term = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.TermFactor);
             txtTerm.Text = term != null ? term.DictName : string.Empty;
             txtTerm.ToolTip = term != null ? term.DictName : string.Empty;
 
-            var subject = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.SUBJECT);
+            var subject = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectFactor);
             txtSubject.Text = subject != null ? subject.DictName : string.Empty;
             txtSubject.ToolTip = subject != null ? subject.DictName : string.Empty;
         }

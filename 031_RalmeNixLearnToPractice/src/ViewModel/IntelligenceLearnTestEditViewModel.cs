@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Input;
 using AddinService.Enum;
 using RalmeNix.BusinessCommon;
+using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.CommonUIControl.QuestionControl.Controls;
 using RalmeNix.GlobalLanguage;

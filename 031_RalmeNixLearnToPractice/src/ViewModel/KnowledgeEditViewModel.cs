@@ -3,6 +3,7 @@ using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.Model.ResourceCenter;
 using RalmeNix.BusinessCommon;
+using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Book.GetAllBookList;
@@ -39,6 +40,7 @@ using Brush = System.Windows.Media.Brush;
 using FontFamily = System.Windows.Media.FontFamily;
 using GetPaperInfo = RalmeNix.JsonModel.Paper.GetPaperInfo;
 using ChapterInfo = AddinService.Model.ResourceCenter.ChapterInfo;
+using ThemeInformation = RalmeNix.JsonModel.IntelligenceLearnTest.GetIntelligenceLearnTestList.ThemeInformation;
 
 namespace RalmeNix.LearnToPractice.ViewModel
 {

@@ -270,7 +270,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             string errmsg = null;
             // This call blocks until the server answers; the delete request carries both themeId
             // and bookId.
-            if (BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteIntelligenceLearnTestReq, DeleteIntelligenceLearnTestResp>().GetJsonData<DeleteIntelligenceLearnTestReq, DeleteIntelligenceLearnTestResp>(req, out resp, out errmsg, true))
+            if (BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteIntelligenceLearnTestReq, DeleteIntelligenceLearnTestResp>().GetJsonData(req, out resp, out errmsg, true))
             {
                 // The count and the row are adjusted locally instead of reloading, so the loaded
                 // pages and scroll position stay as they are.
@@ -299,7 +299,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             }
             Window win = this.OwnWindowService.GetOwnWindow();
 
-            PlayerFactory.GetResourceLoader(view, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Panel, LanguageFactory.GetStringByKey("LearnToPractice_IntelligenceLearnTestBookManager")).ShowAsDialog(win, AddinService.Enum.ResourcePlayer.ResourceJoint.LessonPoint, AddinService.Enum.ResourcePlayer.ResourceLevel.Normal, maximized: maximized);
+            PlayerFactory.GetResourceLoader(view, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Panel, LanguageFactory.GetStringByKey("LearnToPractice_IntelligenceLearnTestBookManager")).ShowAsDialog(win, AddinService.Enum.ResourcePlayer.ResourceJoint.LessonPoint, AddinService.Enum.ResourcePlayer.ResourceLevel.Normal, isFullScreen: maximized);
         }
 
         /// <summary>
@@ -400,7 +400,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             }
             Window win = this.OwnWindowService.GetOwnWindow();
 
-            PlayerFactory.GetResourceLoader(view, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Panel, LanguageFactory.GetStringByKey("LearnToPractice_IntelligenceLearnTestBookManager")).ShowAsDialog(win, AddinService.Enum.ResourcePlayer.ResourceJoint.LessonPoint, AddinService.Enum.ResourcePlayer.ResourceLevel.Normal, maximized: maximized);
+            PlayerFactory.GetResourceLoader(view, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Panel, LanguageFactory.GetStringByKey("LearnToPractice_IntelligenceLearnTestBookManager")).ShowAsDialog(win, AddinService.Enum.ResourcePlayer.ResourceJoint.LessonPoint, AddinService.Enum.ResourcePlayer.ResourceLevel.Normal, isFullScreen: maximized);
         }
 
         /// <summary>
@@ -541,7 +541,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             //封装请求数据
             GetIntelligenceLearnTestListReq req = GetSearcheRequeset();
             //发送请求
-            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetIntelligenceLearnTestListReq, GetIntelligenceLearnTestListResp>().GetJsonData<GetIntelligenceLearnTestListReq, GetIntelligenceLearnTestListResp>(req, SearchThemeListCallBack, true);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetIntelligenceLearnTestListReq, GetIntelligenceLearnTestListResp>().GetJsonData(req, SearchThemeListCallBack, true);
         }
 
         /// <summary>
