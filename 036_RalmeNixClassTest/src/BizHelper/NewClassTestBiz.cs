@@ -28,6 +28,8 @@ using AddinService.Interface.TeachTaskPlayer;
 using AddinService.Model.TeachTask;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using System.Globalization;
+using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
+using PaperLevel = RalmeNix.JsonModel.Paper.PaperLevel;
 
 namespace RalmeNix.ClassTest.BizHelper
 {

@@ -1,6 +1,5 @@
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.JsonModel.Common;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using AddinService.Enum;
-using AddinService.Interface.Student;
 using AddinService.Interface.TeachTaskPlayer;
 using AddinService.Model.TeachTask;
 using RalmeNix.BusinessCommon;

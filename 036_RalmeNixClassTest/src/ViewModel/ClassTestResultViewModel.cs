@@ -8,7 +8,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using AddinService.Enum;
-using AddinService.Enum.Paper;
 using AddinService.Enum.Question;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
@@ -16,7 +15,6 @@ using AddinService.Enum.TeachTask;
 using AddinService.Interface.Context;
 using AddinService.Model.Ratio;
 using AddinService.Model.Resource;
-using AddinService.Model.Settings;
 using AddinService.Model.TeachTask;
 using RalmeNix.BusinessCommon;
 using RalmeNix.ClassTest.BizHelper;
@@ -27,9 +25,7 @@ using RalmeNix.CommonUIControl.QuestionControl.QuestionInfo;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager;
-using RalmeNix.JsonModel.Task.GetPaperDetail;
 using RalmeNix.JsonModel.Task.GetSubTaskGroupInfo;
-using RalmeNix.JsonModel.Task.SaveGroupDetail;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Enums;
@@ -886,7 +882,7 @@ namespace RalmeNix.ClassTest.ViewModel
             var isConnection = BusinessFactory.GetInstance().GetAnswerDeviceService().IsConnection();
             if (!isConnection)
             {
-                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(
                 GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_DeviceDisconnect, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return false;
             }
