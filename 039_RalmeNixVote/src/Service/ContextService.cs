@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.ServerConfig.Context;
 using AddinService.Interface.Context;
 using AddinService.Enum;
 

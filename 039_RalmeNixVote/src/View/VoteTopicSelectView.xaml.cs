@@ -11,14 +11,12 @@ using AddinService.Attributes.Resource;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.Dialog;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Message.SendControlMessage;
 using RalmeNix.JsonModel.Vote;
 using RalmeNix.JsonModel.Vote.AddVote;
 using RalmeNix.UIResources.Enums;
-using RalmeNix.UIResources.Events;
 using RalmeNix.Vote.Service;
 using RalmeNix.Vote.ViewModel;
 using MelroRex.LaunchUtils;
@@ -89,7 +87,7 @@ namespace RalmeNix.Vote.View
                 }
                 else
                 {
-                    viewModel.selectIndex = Convert.ToInt32(item.TopicNum);
+                    viewModel.selectIndex = System.Convert.ToInt32(item.TopicNum);
                 }
             }
         }
@@ -193,7 +191,7 @@ namespace RalmeNix.Vote.View
                 case 2://分组
                     // totalNumTeam is parsed with Convert.ToInt32, so a non-numeric value throws
                     // here, before anything is saved.
-                    for (int i = 0; i < Convert.ToInt32(viewModel.totalNumTeam); i++)
+                    for (int i = 0; i < System.Convert.ToInt32(viewModel.totalNumTeam); i++)
                     {
                         var item = new VoteItem();
                         item.sequenceNo = i + 1;
@@ -337,7 +335,7 @@ namespace RalmeNix.Vote.View
                             sendRequest.vote.itemList.Add(wrongItem);
                             break;
                         case 2://分组
-                            for (int i = 0; i < Convert.ToInt32(viewModel.totalNumTeam); i++)
+                            for (int i = 0; i < System.Convert.ToInt32(viewModel.totalNumTeam); i++)
                             {
                                 var item = new RalmeNix.JsonModel.Message.SendControlMessage.Item
                                 {
@@ -459,7 +457,7 @@ namespace RalmeNix.Vote.View
                 }
                 else
                 {
-                    viewModel.selectIndex = Convert.ToInt32(item.TopicNum);
+                    viewModel.selectIndex = System.Convert.ToInt32(item.TopicNum);
                     checkImg.IsChecked = true;
                 }
             }

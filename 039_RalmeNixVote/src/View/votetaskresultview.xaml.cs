@@ -7,7 +7,6 @@ using System.Windows.Input;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
 using static AddinService.Interface.CoreService;
-using AddinService.Interface.Report;
 using AddinService.Interface.TeachCenter;
 using AddinService.Interface.TeachTask;
 using AddinService.Message;
@@ -29,6 +28,7 @@ using RalmeNix.Vote.ViewModel;
 using MelroRex.LaunchUtils;
 using DelVoteInfoServiceReq = RalmeNix.JsonModel.Vote.DelVoteInfo.DelVoteInfoServiceReq;
 using DelVoteInfoServiceResp = RalmeNix.JsonModel.Vote.DelVoteInfo.DelVoteInfoServiceResp;
+using VoteItem = RalmeNix.JsonModel.Vote.VoteItem;
 
 namespace RalmeNix.Vote.View
 {
@@ -276,8 +276,8 @@ namespace RalmeNix.Vote.View
             {
                 norAsk = true;
             }
-            var sequence = Convert.ToInt32(sequenceNo);
-            var mScore = Convert.ToString(score);
+            var sequence = System.Convert.ToInt32(sequenceNo);
+            var mScore = System.Convert.ToString(score);
             if (norAsk)
                 return AutoNumFieldUtils.GetAutoNum(AutoNumType.Letters, sequence);
             // Convert.ToString of an int never returns an empty string, so the zero score text is
@@ -418,7 +418,7 @@ namespace RalmeNix.Vote.View
             if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Report)
             {
                 PlayerFactory.GetResourceLoader(fileInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Report, AddinService.Enum.Resource.ResourceShowType.Default, null, AddinService.Enum.ResourceFlow.ResourceFlowEnum.ResourceSelfView)
-                           .ShowAsDialog(Window.GetWindow(this), AddinService.Enum.ResourcePlayer.ResourceJoint.Self, AddinService.Enum.ResourcePlayer.ResourceLevel.Default, ShowInTaskbar: true);
+                           .ShowAsDialog(Window.GetWindow(this), AddinService.Enum.ResourcePlayer.ResourceJoint.Self, AddinService.Enum.ResourcePlayer.ResourceLevel.Default, true);
                 return;
             }
 

@@ -32,6 +32,7 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Vote.Service;
 using MelroRex.LaunchUtils;
 using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
+using VoteItem = RalmeNix.JsonModel.Vote.VoteItem;
 
 namespace RalmeNix.Vote.ViewModel
 {

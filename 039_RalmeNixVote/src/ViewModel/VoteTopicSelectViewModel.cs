@@ -4,7 +4,6 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Model.Resource;
 using AddinService.Model.TeachTask;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.ServerConfig.Context;
 using RalmeNix.CommonUIControl.StudentSelector;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Topic.GetTeachClassList;
