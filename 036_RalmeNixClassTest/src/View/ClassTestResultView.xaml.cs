@@ -1,4 +1,5 @@
 using AddinService;
+using AddinService.Attributes.TeachTask;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.TeachTask;
@@ -34,6 +35,11 @@ namespace RalmeNix.ClassTest.View
     /// <summary>
     /// ClassTestResultView.xaml 的交互逻辑
     /// </summary>
+    // 046 TeachTaskResultView looks a child view up as (child type, Single, the task's show model and
+    // environment): the class test that NewClassTestBiz publishes (sub-activity "2", read by 046 as
+    // Favorites) is opened in class by 011 MainWindow.LoadTask, in answer mode as OnlyShowResource.
+    [TeachTaskContract(TeachTaskType.Favorites, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.Favorites, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)]
     public partial class ClassTestResultView : UserControl, ITeachChildTaskView, IAnswerView
     {
         private ClassTestResultViewModel _vm = null;

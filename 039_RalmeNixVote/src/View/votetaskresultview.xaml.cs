@@ -4,6 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
 using static AddinService.Interface.CoreService;
@@ -35,6 +37,14 @@ namespace RalmeNix.Vote.View
     /// <summary>
     /// VoteTaskResultView.xaml 的交互逻辑
     /// </summary>
+    // 046 TeachTaskResultView looks a child view up as (child type, Single, the task's show model and
+    // environment), in each place 046's result view is opened: in class (011, answer mode as
+    // OnlyShowResource), a class's answers (029), a class's task list (051), a taught lesson (051).
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)]
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student)]
     public partial class VoteTaskResultView : ITeachChildTaskView
     {
         public VoteTaskResultViewModel _voteTaskResultViewModel;
