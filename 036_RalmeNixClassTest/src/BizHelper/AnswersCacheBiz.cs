@@ -114,11 +114,11 @@ namespace RalmeNix.ClassTest.BizHelper
             // type throws below with the entry already cached and the device not started.
             _allQuestionResults.Add(_resultInfo);
 
-            if (_resultInfo.TypeLevel == QuestionTypeLevelEnum.Subjective.EnumToString())
+            if (_resultInfo.TypeLevel == QuestionTypeLevelEnum.JudgeQuestion.EnumToString())
             {
                 _commandType = CommandType.ShortAnswer;
             }
-            else if (_resultInfo.TypeLevel == QuestionTypeLevelEnum.Option.EnumToString())
+            else if (_resultInfo.TypeLevel == QuestionTypeLevelEnum.SingQuestion.EnumToString())
             {
                 _commandType = CommandType.Answer;
             }
@@ -128,7 +128,7 @@ namespace RalmeNix.ClassTest.BizHelper
             }
             else
             {
-                // Only subjective, single-choice and multiple-choice questions can be collected.
+                // Only right-or-wrong, single-choice and multiple-choice questions can be collected.
                 throw new Exception("Unacceptable quetion Typelevel!");
             }
 
@@ -211,9 +211,9 @@ namespace RalmeNix.ClassTest.BizHelper
             }
             if (_resultInfo != null)
             {
-                // Subjective signals are parsed as digits ("3"), all others as letters ("1"); the
+                // Right-or-wrong signals are parsed as digits ("3"), all others as letters ("1"); the
                 // question's RowLableType is not used here.
-                var typeLevel = _resultInfo.TypeLevel == QuestionTypeLevelEnum.Subjective.EnumToString()
+                var typeLevel = _resultInfo.TypeLevel == QuestionTypeLevelEnum.JudgeQuestion.EnumToString()
                     ? "3"
                     : "1";
                 if (_resultInfo.StudentAnswers == null)
@@ -617,8 +617,8 @@ namespace RalmeNix.ClassTest.BizHelper
             }
             // Unsupported types and questions with more than 10 options are rejected without any
             // request.
-            if ((typeLevel != QuestionTypeLevelEnum.Subjective.EnumToString()
-                && typeLevel != QuestionTypeLevelEnum.Option.EnumToString()
+            if ((typeLevel != QuestionTypeLevelEnum.JudgeQuestion.EnumToString()
+                && typeLevel != QuestionTypeLevelEnum.SingQuestion.EnumToString()
                 && typeLevel != QuestionTypeLevelEnum.MultipleQuestion.EnumToString())||
                 itemCount>10)
             {

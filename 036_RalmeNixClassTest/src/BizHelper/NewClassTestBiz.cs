@@ -71,10 +71,10 @@ namespace RalmeNix.ClassTest.BizHelper
             };
             for (int i = 0; i < optionCount; i++)
             {
-                // Radio questions get at most two options, sequence numbers 0 and 1, whatever
+                // Right-or-wrong questions get at most two options, sequence numbers 0 and 1, whatever
                 // optionCount asks for; other types get one empty option per count, and a count of
                 // zero or less gives an empty item list.
-                if (i > 1 && qsType == QuestionTypeLevelEnum.SingQuestion)
+                if (i > 1 && qsType == QuestionTypeLevelEnum.JudgeQuestion)
                 {
                     break;
                 }
