@@ -1,0 +1,75 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AddinService.Enum.Question;
+using AddinService.Interface.ClassTest;
+using Newtonsoft.Json.Linq;
+using RalmeNix.Core;
+using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
+using RalmeNix.JsonModel.System.getVncInfo;
+using RalmeNix.Tests.BusinessFramework;
+using Xunit;
+using static AddinService.Interface.CoreService;
+
+namespace RalmeNix.Tests.ClassTest
+{
+    // The class test's add-in as 009's loader finds it in bin/Addin, its factory registered as AddIn.Start
+    // registers it (Start merges its language dictionary through WPF first, which Mono lacks). Only the
+    // first step of publishing runs here: the question it makes and sends; the reply's handler names the
+    // WPF message box (and the paper and task models after it, WPF types in 050), so it does not JIT.
+    // Collecting the clickers' answers and the per-option statistics (AnswersCacheBiz) take 050's
+    // question detail, a model with WPF fields: read, not run here.
+    public class ClassTestServiceTests
+    {
+        [Theory]
+        [InlineData(QuestionTypeLevelEnum.SingQuestion, "1", 4)]
+        [InlineData(QuestionTypeLevelEnum.JudgeQuestion, "3", 2)]
+        public void PublishingSendsTheQuestionOfTheCaptureWithItsTypeAndOptions(QuestionTypeLevelEnum type, string typeLevel, int items) =>
+            OwnDomain.Run(new Publish { Type = type, TypeLevel = typeLevel, Items = items }.Run);
+
+        [Serializable]
+        private sealed class Publish
+        {
+            public QuestionTypeLevelEnum Type;
+            public string TypeLevel;
+            public int Items;
+
+            public void Run()
+            {
+                using (var portal = new PortalFixture())
+                {
+                    var addin = Assembly.LoadFile(BuiltAddins.Scan(typeof(IClassTestServiceFactory)).FullPath);
+                    var factoryClass = BuiltAddins.FactoryClasses(addin, typeof(IClassTestServiceFactory)).Single();
+                    CoreFactory.GetInstance().RegisterServiceFactory(() => (IClassTestServiceFactory)Activator.CreateInstance(factoryClass));
+                    portal.Context.CurrentLessonPackage = new LessonPackageInfo { subjectId = "S1", schoolSection = "P2", gradeId = "G7", termId = "T1", bookId = "B1", catalogId = "C3", lessonPackageId = "L1" };
+                    portal.Context.CurrentLoginUser.loginId = "teacher01";
+                    portal.Context.VncInfo = new ObjVNC { classId = "class7" };
+                    portal.Folder.Write("Data/getDictItemList.json", "{\"dictList\":[{\"dictTypeId\":\"QUESTION_TYPE_LEVEL\",\"dictValue\":\"1\",\"dictName\":\"单选题\"},{\"dictTypeId\":\"QUESTION_TYPE_LEVEL\",\"dictValue\":\"3\",\"dictName\":\"判断题\"}]}");
+                    portal.Folder.Write("Data/getTypeLevelLabelInfo.json", "{\"TypeInfoList\":[{\"TypeLevelId\":\"1\",\"TypeLevelLabelList\":[{\"TypeLevelLabelId\":\"LB1\",\"TypeLevelLabelName\":\"单选\"}]},{\"TypeLevelId\":\"3\",\"TypeLevelLabelList\":[{\"TypeLevelLabelId\":\"LB3\",\"TypeLevelLabelName\":\"判断\"}]}]}");
+                    portal.Folder.Write("Data/batchAddQuestion.json", "{\"questionList\":[{\"questionid\":\"Q1\"}]}");
+
+                    // 011's capture window: the picture's tag as the title, the option count picked.
+                    ClassTestServiceFactory.GetClassTestService().AddNewClassTest(Type, "<img src=\"capture.png\"/>", 4, null);
+
+                    var deadline = DateTime.Now.AddSeconds(20);
+                    while (!portal.Host.Requests.Any(r => r.Path.EndsWith("/batchAddQuestion")) && DateTime.Now < deadline)
+                        Thread.Sleep(100);
+                    var sent = portal.Host.Requests.Single(r => r.Path.EndsWith("/batchAddQuestion"));
+                    var question = (JObject)JObject.Parse(sent.Body)["questionlist"].Single();
+                    Assert.Equal(TypeLevel, (string)question["typelevel"]);
+                    Assert.Equal("LB" + TypeLevel, (string)question["typelevellabelid"]);
+                    Assert.Equal("<img src=\"capture.png\"/>", (string)question["title"]);
+                    Assert.Equal(Enumerable.Range(0, Items).Select(i => i.ToString()), question["itemlist"].Select(i => (string)i["sequenceno"]));
+                    Assert.Equal("teacher01", (string)question["creatorId"]);
+                    Assert.Equal("S1", (string)question["subjectid"]);
+                    Assert.Equal("G7", (string)question["grade"]);
+                    Assert.Equal("P2", (string)question["paragraphid"]);
+                    var material = question["teachingmateriallist"].Single();
+                    Assert.Equal("B1", (string)material["teachingmaterialid"]);
+                    Assert.Equal("C3", (string)material["chapterlist"].Single()["chapterid"]);
+                }
+            }
+        }
+    }
+}
