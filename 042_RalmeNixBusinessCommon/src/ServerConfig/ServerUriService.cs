@@ -136,6 +136,27 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             /// </summary>
             [EnumDescription("6")]
             AuthenticationLogin = 5,
+
+            [EnumDescription("7")]
+            GZZX = 6,
+
+            [EnumDescription("8")]
+            ZYQQ = 7,
+
+            [EnumDescription("9")]
+            YXY = 8,
+
+            [EnumDescription("10")]
+            VocationalCloud = 9,
+
+            [EnumDescription("11")]
+            SmartCloud = 10,
+
+            [EnumDescription("12")]
+            WEB_COMPETITION_STUDENT = 11,
+
+            [EnumDescription("13")]
+            WEB_COMPETITION_TEACHER = 12,
         }
 
         public static string ApacheUrl
