@@ -4,10 +4,11 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
 using static AddinService.Interface.CoreService;
-using AddinService.Interface.Report;
 using AddinService.Interface.TeachCenter;
 using AddinService.Interface.TeachTask;
 using AddinService.Message;
@@ -29,12 +30,21 @@ using RalmeNix.Vote.ViewModel;
 using MelroRex.LaunchUtils;
 using DelVoteInfoServiceReq = RalmeNix.JsonModel.Vote.DelVoteInfo.DelVoteInfoServiceReq;
 using DelVoteInfoServiceResp = RalmeNix.JsonModel.Vote.DelVoteInfo.DelVoteInfoServiceResp;
+using VoteItem = RalmeNix.JsonModel.Vote.VoteItem;
 
 namespace RalmeNix.Vote.View
 {
     /// <summary>
     /// VoteTaskResultView.xaml 的交互逻辑
     /// </summary>
+    // 046 TeachTaskResultView looks a child view up as (child type, Single, the task's show model and
+    // environment), in each place 046's result view is opened: in class (011, answer mode as
+    // OnlyShowResource), a class's answers (029), a class's task list (051), a taught lesson (051).
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)]
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.Vote, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student)]
     public partial class VoteTaskResultView : ITeachChildTaskView
     {
         public VoteTaskResultViewModel _voteTaskResultViewModel;
@@ -276,8 +286,8 @@ namespace RalmeNix.Vote.View
             {
                 norAsk = true;
             }
-            var sequence = Convert.ToInt32(sequenceNo);
-            var mScore = Convert.ToString(score);
+            var sequence = System.Convert.ToInt32(sequenceNo);
+            var mScore = System.Convert.ToString(score);
             if (norAsk)
                 return AutoNumFieldUtils.GetAutoNum(AutoNumType.Letters, sequence);
             // Convert.ToString of an int never returns an empty string, so the zero score text is
@@ -418,7 +428,7 @@ namespace RalmeNix.Vote.View
             if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Report)
             {
                 PlayerFactory.GetResourceLoader(fileInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Report, AddinService.Enum.Resource.ResourceShowType.Default, null, AddinService.Enum.ResourceFlow.ResourceFlowEnum.ResourceSelfView)
-                           .ShowAsDialog(Window.GetWindow(this), AddinService.Enum.ResourcePlayer.ResourceJoint.Self, AddinService.Enum.ResourcePlayer.ResourceLevel.Default, ShowInTaskbar: true);
+                           .ShowAsDialog(Window.GetWindow(this), AddinService.Enum.ResourcePlayer.ResourceJoint.Self, AddinService.Enum.ResourcePlayer.ResourceLevel.Default, true);
                 return;
             }
 
