@@ -4681,14 +4681,6 @@ namespace RalmeNix.GlobalLanguage
         }
 
         /// <summary>
-        /// 删除成功
-        /// </summary>
-        public string GlobalLanguage_DeleteSuccess
-        {
-            get { return TryFindResource("GlobalLanguage_DeleteSuccess").ToString(); }
-        }
-
-        /// <summary>
         /// 请至少选择两名学生
         /// </summary>
         public string GlobalLanguage_Least2Students
@@ -4710,14 +4702,6 @@ namespace RalmeNix.GlobalLanguage
         public string GlobalLanguage_OperationSuccessful
         {
             get { return TryFindResource("GlobalLanguage_OperationSuccessful").ToString(); }
-        }
-
-        /// <summary>
-        /// 选择学生
-        /// </summary>
-        public string GlobalLanguage_SelectStudents
-        {
-            get { return TryFindResource("GlobalLanguage_SelectStudents").ToString(); }
         }
 
         #endregion
