@@ -10,6 +10,7 @@ namespace RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter
     /// </summary>
     [TemplatePart(Name = LoadButtonName, Type = typeof(Button))]
     [TemplatePart(Name = InScrollViewer, Type = typeof(ScrollViewerBase))]
+    [System.Windows.Markup.ContentProperty("Content")]
     public class MoreDataControl : Control
     {
         private const string LoadButtonName = "LoadBtn";

@@ -12,6 +12,7 @@ namespace RalmeNix.CommonUIControl.MoreDataScrollView.TeacherCenter
     /// </summary>
     [TemplatePart(Name = "BtnShowMore", Type = typeof(Button))]
     [TemplatePart(Name = "svb", Type = typeof(AiScrollViewerBase))]
+    [System.Windows.Markup.ContentProperty("Content")]
     public class AiMoreDataControl : Control
     {
         /// <summary>

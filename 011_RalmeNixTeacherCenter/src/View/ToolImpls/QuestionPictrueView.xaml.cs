@@ -206,7 +206,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
 
         private void BtSingleChoiseOnClick(object sender, RoutedEventArgs e)
         {
-            CreatQuestion(QuestionTypeLevelEnum.QuestionChoice);
+            CreatQuestion(QuestionTypeLevelEnum.SingQuestion);
         }
 
         private void BtMultipleChoiseOnClick(object sender, RoutedEventArgs e)

@@ -119,8 +119,6 @@ namespace AddinService.Enum.Question
         NotUsedFillInTheBlanksType = 37,
         [EnumDescription("38")]
         Option = 38,
-        [EnumDescription("39")]
-        QuestionChoice = 39,
         [EnumDescription("40")]
         QuestionType_ObjectiveQuestion = 40,
         [EnumDescription("41")]

@@ -4,6 +4,8 @@ using System.Windows;
 using System.Windows.Controls;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.TeachTask;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 using AddinService.Model.TeachTask;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.TeachTaskPlayer.Service;
@@ -16,6 +18,27 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
     /// <summary>
     /// ChildTaskBrowseView.xaml 的交互逻辑
     /// </summary>
+    // A child task's details, asked for through GetChildView by the result views of the task types below.
+    [TeachTaskContract(TeachTaskType.Production, TeachTaskShowType.AnswerView, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.Production, TeachTaskShowType.AnswerView, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.Production, TeachTaskShowType.AnswerView, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.Production, TeachTaskShowType.AnswerView, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Analyze, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Analyze, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Analyze, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Analyze, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.Examination, TeachTaskShowType.ExamAnalyze, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.Examination, TeachTaskShowType.ExamAnalyze, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.Examination, TeachTaskShowType.ExamAnalyze, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.Examination, TeachTaskShowType.ExamAnalyze, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.PrepareLesson, TeachTaskShowType.TASK_ATTAINMENT, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.PrepareLesson, TeachTaskShowType.TASK_ATTAINMENT, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.PrepareLesson, TeachTaskShowType.TASK_ATTAINMENT, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.PrepareLesson, TeachTaskShowType.TASK_ATTAINMENT, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Student, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Student, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Student, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Student, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
     public partial class ChildTaskBrowseView : UserControl, ITeachChildTaskView
     {
         #region Members
