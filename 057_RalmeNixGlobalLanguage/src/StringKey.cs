@@ -4704,6 +4704,14 @@ namespace RalmeNix.GlobalLanguage
             get { return TryFindResource("GlobalLanguage_OperationSuccessful").ToString(); }
         }
 
+        /// <summary>
+        /// 系统繁忙
+        /// </summary>
+        public string GlobalLanguage_SystemBusy
+        {
+            get { return TryFindResource("GlobalLanguage_SystemBusy").ToString(); }
+        }
+
         #endregion
     }
 }

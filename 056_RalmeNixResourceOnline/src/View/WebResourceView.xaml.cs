@@ -13,19 +13,16 @@ using AddinService.EventHandler.Resource;
 using AddinService.Interface.ResourcePlayer.Base;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
-using RalmeNix.Core.Service;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.ResourceOnline.Control;
 using RalmeNix.ResourceOnline.FunctionClass;
 using RalmeNix.ResourceOnline.Service;
-using RalmeNix.ResourceOnline.Templates;
 using RalmeNix.ResourceOnline.ViewModel;
 using MelroRex.LaunchUtils;
 using Xilium.CefGlue;
 using AddinService.Enum;
 using AddinService.Message;
-using RalmeNix.Core.Messager;
 using RalmeNix.UIResources.Enums;
 
 namespace RalmeNix.ResourceOnline.View

@@ -21,7 +21,6 @@ using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.Core;
-using RalmeNix.CustomControls.WaitingControl;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.FileUpload;
 using RalmeNix.JsonModel.ResourceOperate;

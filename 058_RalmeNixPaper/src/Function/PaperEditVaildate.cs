@@ -30,29 +30,29 @@ namespace RalmeNix.Paper.Function
             if (isGameVaildate && newPaper.gameTemplate != null && oldPaperInfo.gameTemplate != null && !oldPaperInfo.gameTemplate.templateId.Equals(newPaper.gameTemplate.templateId))
                 return true;
             string shareValue = "";
-            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.ShareEnum, ref shareValue);
+            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.RangeFactor, ref shareValue);
             // A null old value equals an empty property value; otherwise the strings must match
             // exactly.
             if ((oldPaperInfo.share == null && !string.IsNullOrEmpty(shareValue)) || (oldPaperInfo.share != null && !oldPaperInfo.share.Equals(shareValue)))
                 return true;
             string edition = "";
-            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.EditionEnum, ref edition);
+            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.SectionFactor, ref edition);
             // The old paragraphId is compared with the edition property value.
             if ((oldPaperInfo.paragraphId == null && !string.IsNullOrEmpty(edition)) || (oldPaperInfo.paragraphId != null && !oldPaperInfo.paragraphId.Equals(edition)))
                 return true;
 
             string subject = "";
-            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.SubjectEnum, ref subject);
+            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.SubjectFactor, ref subject);
             if ((oldPaperInfo.subjectId == null && !string.IsNullOrEmpty(subject)) || (oldPaperInfo.subjectId != null && !oldPaperInfo.subjectId.Equals(subject)))
                 return true;
 
             string grade = "";
-            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.GradeEnum, ref grade);
+            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.GradeFactor, ref grade);
             if ((oldPaperInfo.grade == null && !string.IsNullOrEmpty(grade)) || (oldPaperInfo.grade != null && !oldPaperInfo.grade.Equals(grade)))
                 return true;
 
             string term = "";
-            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.TermEnum, ref term);
+            ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.TermFactor, ref term);
             if ((oldPaperInfo.term == null && !string.IsNullOrEmpty(term)) || (oldPaperInfo.term != null && !oldPaperInfo.term.Equals(term)))
                 return true;
 

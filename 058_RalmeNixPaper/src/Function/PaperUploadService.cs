@@ -12,6 +12,7 @@ using RalmeNix.GlobalLanguage;
 using MelroRex.LaunchUtils;
 using RalmeNix.Paper.Language;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
+using ServerConfig = RalmeNix.BusinessCommon.ServerConfig;
 
 namespace RalmeNix.Paper.Function
 {

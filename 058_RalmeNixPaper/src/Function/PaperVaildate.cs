@@ -1,13 +1,12 @@
 using RalmeNix.BusinessCommon;
-using RalmeNix.JsonModel.Common;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.UIResources.Enums;
 using System;
 using System.Linq;
 using LanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
-using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
-using PaperLanguageKeys = RalmeNix.Paper.Language.LanguageFactory.LanguageKeys;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
+using PaperLanguageFactory = RalmeNix.Paper.Language.LanguageFactory;
 using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService;
 
 namespace RalmeNix.Paper.Function
@@ -47,7 +46,7 @@ namespace RalmeNix.Paper.Function
                 // at each end trims to 50 and passes.
                 if (paper.title.Length > 50)
                 {
-                    MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_GameNameTooLong, MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt, ShowModes.SingleForm);
+                    MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_GameNameTooLong, MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt, ShowModes.SingleForm);
                     return false;
                 }
 
@@ -55,7 +54,7 @@ namespace RalmeNix.Paper.Function
                 // as none.
                 if (paper.gameTemplate == null || string.IsNullOrEmpty(paper.gameTemplate.templateId))
                 {
-                    MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseSelectGameTemplate, MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt, ShowModes.SingleForm);
+                    MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_PleaseSelectGameTemplate, MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt, ShowModes.SingleForm);
                     return false;
                 }
             }
@@ -81,7 +80,7 @@ namespace RalmeNix.Paper.Function
                 {
                     if (paper.title.Length > 50)
                     {
-                        MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PaperNameTooLong, MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt, ShowModes.SingleForm);
+                        MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_PaperNameTooLong, MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt, ShowModes.SingleForm);
                         return false;
                     }
                 }
@@ -116,7 +115,7 @@ namespace RalmeNix.Paper.Function
                         if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != AddinService.Enum.LanguageType.en_US)
                         {//其它语言
                             string exercise = LanguageKeys.GlobalLanguage_Exercise;
-                            MsgBoxService.ShowMsg(exercise + "“" + paper.title + "”" + PaperLanguageKeys.msg_In + "“" + level.levelName + "”" + LanguageFactory.GetStringByKey("Paper_NoQuestionSelected"), MsgButton.OK,
+                            MsgBoxService.ShowMsg(exercise + "“" + paper.title + "”" + PaperLanguageFactory.LanguageKeys.msg_In + "“" + level.levelName + "”" + LanguageFactory.GetStringByKey("Paper_NoQuestionSelected"), MsgButton.OK,
                                                     LanguageKeys.GlobalLanguage_Prompt, ShowModes.SingleForm);
                         }
                         else

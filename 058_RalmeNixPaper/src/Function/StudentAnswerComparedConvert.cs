@@ -8,7 +8,7 @@ using static RalmeNix.JsonModel.Paper.GetComparedQuestionResult.GetComparedQuest
 using MelroRex.LaunchUtils;
 using AddinService.Enum.Question;
 
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;

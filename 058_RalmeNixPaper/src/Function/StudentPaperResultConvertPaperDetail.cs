@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using AddinService.Enum.Question;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using QuestionResp = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
-using AddinService.Enum.Paper;
 using MelroRex.LaunchUtils;
 using AddinService.Interface.BusinessCommon;
 using RalmeNix.BusinessCommon;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Data;
 using RalmeNix.Paper.ViewModel.StudentPaperResult;
 using System.Windows;
-using AddinService.Model.ResourceModel;
 using MelroRex.LaunchUtils;
 using AddinService.Model.Paper;
 using RalmeNix.JsonModel.Enum;

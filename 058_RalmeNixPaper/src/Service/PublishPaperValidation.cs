@@ -9,6 +9,7 @@ using RalmeNix.BusinessCommon;
 using MelroRex.LaunchUtils;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
+using HtmlService = RalmeNix.BusinessCommon.HtmlService;
 
 namespace RalmeNix.Paper.Service
 {

@@ -5,7 +5,7 @@ using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourcePlayer.Component.Editor;
 using AddinService.Model.Resource;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter;

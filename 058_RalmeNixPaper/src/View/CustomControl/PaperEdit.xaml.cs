@@ -243,8 +243,8 @@ namespace RalmeNix.Paper.View.CustomControl
 
             PublishPaperView paperView;
             PublishGameExerciseView publishGameExerciseView;
-            paperView = this.Paper.GetParentObject<PublishPaperView>("PaperControl");
-            publishGameExerciseView = this.Paper.GetParentObject<PublishGameExerciseView>("gameHomework");
+            paperView = VisualTreeUtils.GetParentObject<PublishPaperView>(this.Paper, "PaperControl");
+            publishGameExerciseView = VisualTreeUtils.GetParentObject<PublishGameExerciseView>(this.Paper, "gameHomework");
             if (paperLevel.Any())
             {
                 // The parent view refills the page, which pulls in the next question after a
@@ -325,7 +325,7 @@ namespace RalmeNix.Paper.View.CustomControl
             }
 
             //试题界面
-            Grid gdQuestion = btnEdit.GetParentObject<Grid>("gdquestion");
+            Grid gdQuestion = VisualTreeUtils.GetParentObject<Grid>(btnEdit, "gdquestion");
             if (gdQuestion == null)
                 return;
 
@@ -380,7 +380,7 @@ namespace RalmeNix.Paper.View.CustomControl
 
 
 
-            var btnCtrl = btnEdit.GetParentObject<StackPanel>("StkQuestionEditCtrl");
+            var btnCtrl = VisualTreeUtils.GetParentObject<StackPanel>(btnEdit, "StkQuestionEditCtrl");
             if (btnCtrl != null)
             {
                 // The button strip is moved to span the top row so that it does not overlap the
@@ -797,7 +797,7 @@ namespace RalmeNix.Paper.View.CustomControl
             {
                 if (t.IsOpen)
                 {
-                    var qsBorder = t.GetParentObject<Border>("bdQuestion");
+                    var qsBorder = VisualTreeUtils.GetParentObject<Border>(t, "bdQuestion");
                     if (qsBorder == null)
                         return;
 
@@ -938,8 +938,8 @@ namespace RalmeNix.Paper.View.CustomControl
 
                 PublishPaperView paperView;
                 PublishGameExerciseView publishGameExerciseView;
-                paperView = this.Paper.GetParentObject<PublishPaperView>("PaperControl");
-                publishGameExerciseView = this.Paper.GetParentObject<PublishGameExerciseView>("gameHomework");
+                paperView = VisualTreeUtils.GetParentObject<PublishPaperView>(this.Paper, "PaperControl");
+                publishGameExerciseView = VisualTreeUtils.GetParentObject<PublishGameExerciseView>(this.Paper, "gameHomework");
                 if (paperView != null || publishGameExerciseView != null)
                 {
                     if (paperLevels.Any())

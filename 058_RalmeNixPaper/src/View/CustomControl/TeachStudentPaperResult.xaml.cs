@@ -47,7 +47,7 @@ using MelroRex.LaunchUtils;
 using EventHandler = AddinService.EventHandler.Resource.CloseEventHandler;
 using MessageBox = RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService;
 using GlobalLanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
-using LanguageKeys = RalmeNix.Paper.Language.LanguageFactory.LanguageKeys;
+using static RalmeNix.Paper.Language.LanguageFactory;
 using RalmeNix.CustomControls.Paper;
 
 namespace RalmeNix.Paper.View.CustomControl

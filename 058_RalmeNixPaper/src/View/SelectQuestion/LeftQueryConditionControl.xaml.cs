@@ -227,7 +227,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 if (ThemePaperTree.asynTree.Items.Count <= 0)
                 {
                     ThemePaperTree.ResetTree();
-                    ThemePaperTree.StartItemLoading("0", "", GetChildThemes, "");
+                    ThemePaperTree.StartItemLoading("0", "", GetChildThemes, "", false);
                 }
                 else
                 {
@@ -554,7 +554,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             DispatcherUtils.Invoke(() =>
             {
                 BookCatalogTree.ResetTree();
-                BookCatalogTree.StartItemLoading("0", "", GetChildChapter, "");
+                BookCatalogTree.StartItemLoading("0", "", GetChildChapter, "", false);
             });
         }
         #endregion
@@ -637,7 +637,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 TreeViewLoadDataHelpcs.RecuFindThemePaperChild(ThemePaperTree, LeftQueryConditionVm.TemplateThemeList);
                 return;
             }
-            ThemePaperTree.StartItemLoading("0", "", GetChildThemes, "");
+            ThemePaperTree.StartItemLoading("0", "", GetChildThemes, "", false);
         }
         public IEnumerable<AsynTreeView2.MyObject> GetChildThemes(object fatherTheme)
         {

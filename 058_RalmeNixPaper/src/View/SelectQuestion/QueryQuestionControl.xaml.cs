@@ -277,7 +277,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 QueryQuestionVm.ChangePagerComplete = ChangePageEvent;
             }
             //禁止显示课程
-            SelectControl.SetFactorVisibility(FactorModel.Course, Visibility.Hidden);
+            SelectControl.SetFactorVisibility(FactorModel.BookVersion, Visibility.Hidden);
             SelectControl.SetSubjectVerticalScrollBarVisibility(ScrollBarVisibility.Visible);
             //载入时兼容课件和原始的作业类 初始化
             if (ContextService.AddInDataCtx != null)

@@ -19,7 +19,6 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.ResourceFlow;
 
 using RalmeNix.Paper.ViewModel.SeparateEducateViewModel;
-using RalmeNix.Paper.View.PrepareLesson;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.JsonModel.Paper.MantainAutoGroup;
@@ -30,7 +29,6 @@ using RalmeNix.UIResources.UIHelper;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 
-using RalmeNix.CommonUIControl.WelcomeWnd3;
 
 using RalmeNix.BusinessCommon;
 using Microsoft.Win32;

@@ -12,7 +12,7 @@ using AddinService.EventArgs.CommonUIControl;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.CommonUIControl.QueryControl;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using MelroRex.LaunchUtils;
 using RalmeNix.Paper.Model;
 using RalmeNix.Paper.Service;
@@ -49,7 +49,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             if (DataContext is SmartOrganizeConditionsViewModel)
                 ConditionsVm = DataContext as SmartOrganizeConditionsViewModel;
           
-            SelectControl.SetFactorVisibility(FactorModel.CourseFactorTeacherEdition, Visibility.Collapsed);
+            SelectControl.SetFactorVisibility(FactorModel.BookVersion, Visibility.Collapsed);
             SelectControl.SetSubjectVerticalScrollBarVisibility(ScrollBarVisibility.Visible);
 
 

@@ -19,9 +19,9 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Panel;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
-using PaperLanguageKeys = RalmeNix.Paper.Language.LanguageFactory.LanguageKeys;
+using PaperLanguageFactory = RalmeNix.Paper.Language.LanguageFactory;
 using AddinService.Message;
 using RalmeNix.UIResources.Controls;
 
@@ -392,7 +392,7 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
             if (null == PaperDetailVm.PaperInfo || null == PaperDetailVm.PaperInfo.paperLevelList ||
                 PaperDetailVm.PaperInfo.paperLevelList.Count <= 0)
             {
-                MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OK);
+                MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OK);
                 return;
             }
 
@@ -414,14 +414,14 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
             }
             if (questionDetailList.Count <= 0)
             {
-                MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OK);
+                MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OK);
                 return;
             }
             // This check is still needed because questions in levels or pages not currently shown
             // count as well.
             if (questionDetailList.Count > 1)
             {
-                MsgBoxService.ShowMsg(PaperLanguageKeys.Paper_PleaseSelectOnlyQuestion, MsgButton.OK);
+                MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_PleaseSelectOnlyQuestion, MsgButton.OK);
                 return;
             }
 

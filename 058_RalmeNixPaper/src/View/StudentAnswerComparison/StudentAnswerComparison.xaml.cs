@@ -12,9 +12,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.Paper.Language;
-using RalmeNix.Paper.ViewModel.QuestionDoneInfo;
 using AddinService.Message;
-using RalmeNix.JsonModel.Paper.QuestionDetail;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
 
 namespace RalmeNix.Paper.View.StudentAnswerComparison

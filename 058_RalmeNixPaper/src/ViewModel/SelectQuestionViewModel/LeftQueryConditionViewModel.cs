@@ -13,7 +13,6 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using AddinService.Message;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.BusinessCommon.EduCloud.BaseXmlRequest;
 using AddinService.Model;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.CommonUIControl.AsyncTreeView;

@@ -31,8 +31,6 @@ using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.ResourceOperate.RefreshDownloadStatus;
 using RalmeNix.JsonModel.ResourceOperate.downloadCloud;
 using RalmeNix.BusinessLaunchCommon;
-using RalmeNix.JsonModel.User.GetStageSubjectRelation;
-using RalmeNix.Paper.View.PaperHistoryListView;
 using RalmeNix.Paper.View;
 using static AddinService.Interface.CoreService;
 using AddinService.Model.Paper;
@@ -43,7 +41,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
 {
     using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
     using LanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
-    using LanguageKeys = RalmeNix.Paper.Language.LanguageFactory.LanguageKeys;
+    using static RalmeNix.Paper.Language.LanguageFactory;
     using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 
     public class QueryQuestionViewModel : ViewModelBase

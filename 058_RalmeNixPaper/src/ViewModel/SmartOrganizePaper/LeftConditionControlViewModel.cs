@@ -13,7 +13,7 @@ using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Book.GetAllBookList;
-using RalmeNix.CommonUIControl.AsyncTreeView.AsynTreeView2;
+using static RalmeNix.CommonUIControl.AsyncTreeView.AsynTreeView2;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Question.QuestionManager.CheckCatalogKnowledgeBgQuestion;
@@ -25,7 +25,6 @@ using MelroRex.LaunchUtils;
 using System.Windows.Controls.Primitives;
 using RalmeNix.Paper.Model;
 using RalmeNix.UIResources.Enums;
-using RalmeNix.UIResources.Resx;
 using RalmeNix.Utils;
 
 

@@ -16,7 +16,7 @@ using RalmeNix.Paper.Model;
 using RalmeNix.Paper.Service;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
-using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 
 namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
 {

@@ -1,10 +1,8 @@
 using System;
 using AddinService.Attributes.Resource;
 using AddinService.EventHandler.Resource;
-using AddinService.Enum.PadStructure;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.Component.Display;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Message;
@@ -12,36 +10,24 @@ using AddinService.Model.Resource;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using RalmeNix.JsonModel.StudentAnswerComparisonInfo;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Paper.Function;
-using RalmeNix.Paper.ViewModel.QuestionTrainingGround;
 using RalmeNix.UIResources;
 using MelroRex.LaunchUtils;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
-using RalmeNix.CommonUIControl.Player.PlayerLauncher;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.Core;
 using AddinService.Interface.ResourcePlayer.Service;
 using static AddinService.Interface.CoreService;
 using System.Windows.Controls;
-using AddinService.Enum.IDCard;
-using AddinService.Interface.DataService;
 using System.Linq;
-using RalmeNix.JsonModel.Publish.GetPublishDetail;
-using RalmeNix.JsonModel.Publish.DistributeHomework;
-using AddinService.Enum.ResponseState;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.BusinessCommon;
-using RalmeNix.JsonModel.QuestionBank.GetQuestionBankDetail;
-using RalmeNix.JsonModel.StudentResultDisplay;
-using RalmeNix.Paper.ViewModel.QuestionTrainingGround.Enum;
-using RalmeNix.Paper.ViewModel.StudentAnalysisResult;
 using RalmeNix.Paper.ViewModel.StudentPaperResult;
 using RalmeNix.CustomControls;
 using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
@@ -284,7 +270,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
                                             // sample-training hot type and appended. Running this
                                             // again on the same chapters appends the questions a
                                             // second time.
-                                            chapter.QuestionList.Add(paperQuestion.PublishAchievementConvertQuestion(HotType.HOTTYPE_SAMLPETRAINQUESTION));
+                                            chapter.QuestionList.Add(StudentPaperResultConvertPaperDetail.PublishAchievementConvertQuestion(paperQuestion, HotType.HOTTYPE_SAMLPETRAINQUESTION));
                                         }
                                     }
                                 }

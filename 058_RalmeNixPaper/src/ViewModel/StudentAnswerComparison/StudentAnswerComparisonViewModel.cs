@@ -519,7 +519,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
             }
             else
             {
-                string tit = _questionDetail.title.ReplaceHtml();
+                string tit = StringUtils.LostHTML(_questionDetail.title);
                 // Markup is stripped before counting. For example, a 20-character title shows its
                 // first 15 characters followed by "...".
                 if (tit.Length > 15)

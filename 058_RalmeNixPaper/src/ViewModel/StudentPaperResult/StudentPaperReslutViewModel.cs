@@ -9,7 +9,6 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
 using static AddinService.Interface.CoreService;
-using AddinService.Interface.Paper.Service;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourcePlayer.Service;
 using AddinService.Interface.TeachCenter;
@@ -19,7 +18,6 @@ using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core;
-using RalmeNix.CustomControls.WPFWebBrowser;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Paper.MarkHomeWorkByQuestion;
@@ -33,11 +31,11 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Paper.Function;
 using PaperLanguageFactory = RalmeNix.Paper.Language.LanguageFactory;
+using PaperLevel = RalmeNix.JsonModel.Paper.GetPaperInfo.PaperLevel;
+using PaperChapterList = RalmeNix.JsonModel.Paper.GetPaperInfo.PaperChapterList;
 using RalmeNix.Paper.Service;
-using RalmeNix.Paper.ViewModel.PaperShow;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
-using RalmeNix.UIResources.Utils;
 using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Collections.ObjectModel;
@@ -785,10 +783,10 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
             if (question.typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
             {
                 double tmpCorrectScores = 0;
-                foreach (MarkBalnkResult item in question.MarkBalnkResultList)
+                foreach (MarkBalnkResult blankResult in question.MarkBalnkResultList)
                 {
                     // Every blank must be marked right or wrong before anything is sent.
-                    if (!item.IsWrongChecked && !item.IsRightChecked)
+                    if (!blankResult.IsWrongChecked && !blankResult.IsRightChecked)
                     {
                         if (this._resourceInfo.UsageEnvironment == ResourceEnvironment.Classroom)
                         {
@@ -801,7 +799,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                             return null;
                         }
                     }
-                    if (string.IsNullOrEmpty(item.CorrectScores))
+                    if (string.IsNullOrEmpty(blankResult.CorrectScores))
                     {
                         if (this._resourceInfo.UsageEnvironment == ResourceEnvironment.Classroom)
                         {
@@ -815,7 +813,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                         }
                     }
                     double tmp;
-                    if (!double.TryParse(item.CorrectScores, out tmp))
+                    if (!double.TryParse(blankResult.CorrectScores, out tmp))
                     {
                         if (this._resourceInfo.UsageEnvironment == ResourceEnvironment.Classroom)
                         {
@@ -829,7 +827,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                         return null;
                     }
                     // A blank marked right must score above zero.
-                    if (item.IsRightChecked && tmp <= 0)
+                    if (blankResult.IsRightChecked && tmp <= 0)
                     {
                         string msg = PaperLanguageFactory.LanguageKeys.Paper_CorrectCannotlessAndEqual0;
                         if (this._resourceInfo.UsageEnvironment == ResourceEnvironment.Classroom)
@@ -844,7 +842,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                     }
                     // A blank marked wrong must score below the question's full score, and equal
                     // to it is rejected. A blank marked right may equal it.
-                    if (item.IsWrongChecked && tmp >= question.defaultscore)
+                    if (blankResult.IsWrongChecked && tmp >= question.defaultscore)
                     {
                         string msg = PaperLanguageFactory.LanguageKeys.Paper_WrongScoreCannotGreateTotalScore;
                         if (this._resourceInfo.UsageEnvironment == ResourceEnvironment.Classroom)

@@ -11,6 +11,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Paper.Service;
 using AddinService.Enum.ResourcePlayer;
+using AddinService.Interface.ResourcePlayer.Base;
 
 namespace RalmeNix.Paper.View.GameExerciseView.PrepareCenter
 {

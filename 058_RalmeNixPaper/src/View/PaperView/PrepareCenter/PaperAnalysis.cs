@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Threading;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.Paper.Model;
 using RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter;
 using RalmeNix.Paper.Service;

@@ -2,7 +2,7 @@ using System;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
-using RalmeNix.Paper.Language.LanguageFactory;
+using static RalmeNix.Paper.Language.LanguageFactory;
 using RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter;
 using RalmeNix.UIResources.Controls;
 using MelroRex.LaunchUtils;

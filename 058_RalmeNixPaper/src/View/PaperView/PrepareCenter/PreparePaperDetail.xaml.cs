@@ -18,7 +18,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using RalmeNix.CommonUIControl.QuestionControl.ConnectionLine;
-using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 
 #endregion
 

@@ -392,7 +392,7 @@ namespace RalmeNix.Paper.View.PaperView.PrepareCenter
                         // removed.
                         if (!(from o in PublishPaperVm.PropertyInfoList
                               where o.PropertyFactor ==
-                                    PropertyFactorEnum.Knowledge && o.DictId == item.DictId
+                                    PropertyFactorEnum.KnowledgeFactor && o.DictId == item.DictId
                               select o).Any())
                         {
                             PublishPaperVm.PropertyInfoList.Add(item);
@@ -411,7 +411,7 @@ namespace RalmeNix.Paper.View.PaperView.PrepareCenter
                         // be kept.
                         if (!(from o in PublishPaperVm.PropertyInfoList
                               where o.PropertyFactor ==
-                                    PropertyFactorEnum.Chapter && o.DictId == chapter.DictId select o).Any())
+                                    PropertyFactorEnum.ChapterFactor && o.DictId == chapter.DictId select o).Any())
                         {
                             PublishPaperVm.PropertyInfoList.Add(chapter);
                         }

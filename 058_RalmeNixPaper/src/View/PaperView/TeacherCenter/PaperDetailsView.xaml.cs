@@ -9,7 +9,7 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Panel;
 using RalmeNix.CommonUIControl.QuestionControl.QuestionInfo;
 using RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;

@@ -5,7 +5,7 @@ using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.ResourcePlayer.Component.Bottom;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter;
 
 namespace RalmeNix.Paper.View.PaperView.TeacherCenter

@@ -9,7 +9,7 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.Paper.View.PaperView.PrepareCenter;
 using RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter;
 using RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl;

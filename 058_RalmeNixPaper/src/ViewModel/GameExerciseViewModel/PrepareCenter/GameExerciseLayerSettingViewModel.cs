@@ -8,7 +8,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
     using MelroRex.LaunchUtils;
     using System;
     using System.Windows.Input;
-    using LanguageKeys = RalmeNix.Paper.Language.LanguageFactory.LanguageKeys;
+    using static RalmeNix.Paper.Language.LanguageFactory;
 
     /// <summary>
     /// 游戏概览-层级设置视图模型

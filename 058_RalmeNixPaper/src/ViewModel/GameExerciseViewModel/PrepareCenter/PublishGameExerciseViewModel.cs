@@ -43,7 +43,6 @@ using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Message;
-using AddinService.Message.Msg;
 using AddinService.Model.Resource;
 
 using MelroRex.LaunchUtils;
@@ -55,6 +54,7 @@ using RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter;
 
 using LanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
 using PaperLanguageFactory = RalmeNix.Paper.Language.LanguageFactory;
+using PaperLevel = RalmeNix.JsonModel.Paper.PaperLevel;
 using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 
 namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
@@ -845,7 +845,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             if (PropertyInfoList != null)
             {
                 //找到另存为分享范围
-                List<PropertyInfoModel> shareProList = PropertyInfoList.Where(o => o.PropertyFactor == PropertyFactorEnum.Share).ToList();
+                List<PropertyInfoModel> shareProList = PropertyInfoList.Where(o => o.PropertyFactor == PropertyFactorEnum.RangeFactor).ToList();
                 if (shareProList.Any())
                 {
                     currentPropertyInfoList.Remove(shareProList[0]);
@@ -856,7 +856,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             {
                 PropertyInfoModel selectShareRangeItem = new PropertyInfoModel
                 {
-                    PropertyFactor = PropertyFactorEnum.Share,
+                    PropertyFactor = PropertyFactorEnum.RangeFactor,
                     DictValue = currentSelectRangeList[0].DictValue,
                     DictName = currentSelectRangeList[0].DictName,
                     DictId = currentSelectRangeList[0].DictId
@@ -946,19 +946,19 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             {
                 //设置基本属性
                 string resourceShare = "";
-                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.Share, ref resourceShare);
+                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.RangeFactor, ref resourceShare);
                 this.Paper.share = resourceShare;
                 string subContentType = "";
-                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.Version, ref subContentType);
+                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref subContentType);
                 this.Paper.paragraphId = subContentType;
                 string contentType = "";
-                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.Subject, ref contentType);
+                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref contentType);
                 this.Paper.subjectId = contentType;
                 string format = "";
-                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.Grade, ref format);
+                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.GradeFactor, ref format);
                 this.Paper.grade = format;
                 string version = "";
-                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.Term, ref version);
+                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.TermFactor, ref version);
                 this.Paper.term = version;
                 //另存为，修改分享范围
                 if (saveType == SaveTypeEnum.SaveAs && !string.IsNullOrEmpty(saveAsShareRange))
@@ -966,7 +966,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                     this.Paper.share = saveAsShareRange;
                 }
 
-                if (!PaperVaildate.Validate(Paper))
+                if (!PaperVaildate.Validate(Paper, true))
                 {
                     return false;
                 }
@@ -999,7 +999,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                 // Preview therefore never overwrites the stored exercise, even when it has an id.
                 if (string.IsNullOrEmpty(this.Paper.paperId) || isModifyForTeacherAndStudent || saveType == SaveTypeEnum.Preview)
                 {
-                    AddMyPapeReq addMyPaperReq = PaperConvert.GetSavePaper(this.Paper, PropertyInfoList);
+                    AddMyPapeReq addMyPaperReq = PaperConvert.GetSavePaper(this.Paper, PropertyInfoList, true);
                     addMyPaperReq.gameTemplateId = this.Paper.gameTemplate.templateId;
                     addMyPaperReq.gameName = addMyPaperReq.paper.title;
                     // The ids and version are cleared in the request so the server assigns new
@@ -1075,7 +1075,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                 {
                     // The modify path is for the creator's own saved exercise. It never runs for
                     // preview, since preview is always routed to add.
-                    ModifyMyPaperReq modifyMyPaperReq = PaperConvert.GetSaveModifyPaper(this.Paper, PropertyInfoList);
+                    ModifyMyPaperReq modifyMyPaperReq = PaperConvert.GetSaveModifyPaper(this.Paper, PropertyInfoList, true);
                     modifyMyPaperReq.paper.source = LaunchModeEnum.teacher.ToString("d");
                     if (saveType == SaveTypeEnum.Preview)
                     {
@@ -1195,7 +1195,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             }
             PlayerFactory.GetResourceLoader(_resourceInfo, ResourceEnvironment.RalmeNixCaChe,
                 ResourceShowType.Default,
-                    flowType: ResourceFlowEnum.CrossRef)
+                    resourceFlowEnum: ResourceFlowEnum.CrossRef)
                     .ControlWinShow(true);
             BusinessFactory.GetInstance().GetResourceIconService().SetCurPathFromType(resource.subContentType, resource.format);
             MouseHook.SetGlobalMouse();
@@ -1217,7 +1217,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             {
                 PlayerFactory.GetResourceLoader(_resourceInfo, ResourceEnvironment.RalmeNixCaChe,
                 ResourceShowType.Default,
-                flowType: ResourceFlowEnum.CrossRef)
+                resourceFlowEnum: ResourceFlowEnum.CrossRef)
                 .ControlWinShow(false);
                 MouseHook.FreeGlobalMouse();
                 Mouse.OverrideCursor = null;
@@ -1241,7 +1241,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
 
                 PlayerFactory.GetResourceLoader(_resourceInfo, ResourceEnvironment.RalmeNixCaChe,
                 ResourceShowType.Default,
-                flowType: ResourceFlowEnum.CrossRef)
+                resourceFlowEnum: ResourceFlowEnum.CrossRef)
                 .ControlWinShow(false);
                 MouseHook.FreeGlobalMouse();
                 Mouse.OverrideCursor = null;
@@ -1312,7 +1312,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                 SetLevelInfo();
                 int windowCount = PlayerFactory.GetResourceLoader(resourceInfo,
                     ResourceEnvironment.RalmeNixCaChe,
-                    flowType: ResourceFlowEnum.CrossRef).GetWinCount();
+                    resourceFlowEnum: ResourceFlowEnum.CrossRef).GetWinCount();
                 // The reference button is shown only when a cross-reference window is already
                 // open.
                 if (windowCount >= 1)
@@ -1700,7 +1700,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                     Directory.CreateDirectory(SystemConstValue.USERSELECTGAMETEMPLATE_PATH);
                 }
                 string fileName = SystemConstValue.USERSELECTGAMETEMPLATE_PATH + "\\" + userId + ".txt";
-                if (File.Exists(fileName))
+                if (System.IO.File.Exists(fileName))
                 {
                     FileInfo file = new FileInfo(fileName);
                     file.Delete();

@@ -22,7 +22,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using LanguageKeys = RalmeNix.Paper.Language.LanguageFactory.LanguageKeys;
+    using static RalmeNix.Paper.Language.LanguageFactory;
     using TeachModel = AddinService.Enum.TeachModel;
 
     /// <summary>

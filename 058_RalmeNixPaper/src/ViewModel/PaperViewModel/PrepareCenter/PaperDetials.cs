@@ -1,7 +1,6 @@
 using AddinService.Attributes.Resource;
 using AddinService.Model.Resource;
 using RalmeNix.JsonModel.Interface;
-using RalmeNix.JsonModel.Resource;
 using AddinService.Enum.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;

@@ -6,7 +6,7 @@ using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.Paper.Language.LanguageFactory;
+using static RalmeNix.Paper.Language.LanguageFactory;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
@@ -18,7 +18,7 @@ using AddinService.Interface.Resource.Panel;
 using AddinService.Message;
 using AddinService.Model.Resource;
 using RalmeNix.Core;
-using GlobalLangKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
+using GlobalLanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
 using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
 
 namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
@@ -147,7 +147,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
             // IsMatch throw.
             var reg = new Regex(@"^(?:0|[1-9][0-9]?|100)$", RegexOptions.Compiled);
             if (!(reg.IsMatch(Percent))) {
-                MsgBoxService.ShowMsg(LanguageKeys.msg_PositiveInteger, MsgButton.Sure, GlobalLangKeys.GlobalLanguage_Prompt, ShowModes.ShowDialog);
+                MsgBoxService.ShowMsg(LanguageKeys.msg_PositiveInteger, MsgButton.Sure, GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.ShowDialog);
                 return;
             }
             // The callback and the close run on the UI thread. The callback must be set before

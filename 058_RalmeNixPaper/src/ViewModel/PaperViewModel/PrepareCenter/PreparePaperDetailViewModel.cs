@@ -10,8 +10,6 @@ using AddinService.Interface.Resource.Other;
 using AddinService.Message;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.CoreBusiness.Notify.ChildControls.LoadingControl;
-using RalmeNix.CoreBusiness.Notify.ChildControls.Prompt;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
@@ -20,12 +18,11 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.Paper.Language.LanguageFactory;
+using static RalmeNix.Paper.Language.LanguageFactory;
 using RalmeNix.UIResources.Enums;
-using RalmeNix.BusinessCommon.AiDomain;
 using MelroRex.LaunchUtils;
 using System.Linq;
-using GlobalLangKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
+using GlobalLanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
 using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
 
 namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
@@ -167,7 +164,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
                 if (string.IsNullOrEmpty(PaperInfo.paperLevelList[0].accuracy)) {
                     PaperInfo.Percent = "0";
                 }
-                PaperInfo.BackHierarchyName = GlobalLangKeys.GlobalLanguage_AdvanceTo + "“" + PaperInfo.paperLevelList[1].levelName + "”";
+                PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_AdvanceTo + "“" + PaperInfo.paperLevelList[1].levelName + "”";
                 PaperInfo.paperLevelList[0].IsSelectLeveled = true;
             }
             PaperInfo.DisplayQuestions = GetDisplayQuetionList(PaperInfo.paperLevelList[0]);

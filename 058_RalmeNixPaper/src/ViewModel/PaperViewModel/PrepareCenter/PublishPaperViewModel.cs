@@ -13,6 +13,7 @@ using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.Context;
+using AddinService.Interface.ResourcePlayer.Service;
 using static AddinService.Interface.CoreService;
 using AddinService.Message;
 using AddinService.Model.Resource;
@@ -33,11 +34,9 @@ using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.PublicBaseClass;
 using MelroRex.LaunchUtils;
-using RalmeNix.Paper.Enums;
 using RalmeNix.Paper.Function;
 using RalmeNix.Paper.ResourceConvert;
 using RalmeNix.Paper.Service;
-using RalmeNix.Paper.ViewModel.PaperViewModel.LocalAiQuestion;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.JsonModel.Paper;
 using AddinService.Model.SystemConfig;
@@ -180,7 +179,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
                 // 仅加载科目，版本，年级，学期
                 ResourcePropertyControl.GenerateTeacherActionsItemSource(ContextService.AddInDataCtx,
-                                                                         ref _propertyInfoList, false);
+                                                                         ref _propertyInfoList);
 
                 return _propertyInfoList;
             }
@@ -785,10 +784,10 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             string coursewareSubjectId = ContextService.AddInDataCtx.CurrentCourseware.subjectId;
 
             string seledtSchoolSection = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.PARAGRAPH, ref seledtSchoolSection);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref seledtSchoolSection);
 
             string seledtSubjectId = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SUBJECT, ref seledtSubjectId);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref seledtSubjectId);
 
             //当前课件和当前选择的属性值中的  学段和科目是一致的情况下才添加该课件知识目录和知识点和章节
             if (!string.IsNullOrEmpty(coursewareSchoolSection) && !string.IsNullOrEmpty(coursewareSubjectId)
@@ -803,7 +802,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                     {
                         DictId = knowledge.knowledgeId,
                         DictName = knowledge.knowledgeName,
-                        PropertyFactor = PropertyFactorEnum.KNOWLEDGE
+                        PropertyFactor = PropertyFactorEnum.KnowledgeFactor
                     };
                     _propertyInfoList.Add(teachingTearchProp);
                 }
@@ -821,7 +820,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                         info.ChapterName = chapter.chaptername;
                         info.DictId = chapter.chapterid;
                         info.DictName = material.teachingmaterialname + "/" + chapter.chaptername;
-                        info.PropertyFactor = PropertyFactorEnum.CHAPTER;
+                        info.PropertyFactor = PropertyFactorEnum.ChapterFactor;
                         _propertyInfoList.Add(info);
                     }
                 }
@@ -1080,7 +1079,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                         {
                             _resourceInfo = resourceInfo;
                         }
-                        IResourceLoader control = PlayerFactory.GetResourceLoader(resourceInfo,
+                        IResourcePlayerService control = PlayerFactory.GetResourceLoader(resourceInfo,
                                                                                   ResourceEnvironment.System,
                                                                                   ResourceShowType.Local, null,
                                                                                   ResourceFlowEnum.PAPER_REFERENCE);
@@ -1310,25 +1309,25 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 // The paper's share and base properties are always re-read from the property bar,
                 // so whatever the bar shows is what gets saved.
                 string share = "";
-                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SHAREPROPERTY, ref share);
+                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.RangeFactor, ref share);
                 Paper.share = share;
                 string paragraphId = "";
-                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.PARAGRAPH, ref paragraphId);
+                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref paragraphId);
                 Paper.paragraphId = paragraphId;
                 string subjectId = "";
-                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SUBJECT, ref subjectId);
+                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref subjectId);
                 Paper.subjectId = subjectId;
                 string grade = "";
-                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.GRADE, ref grade);
+                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.GradeFactor, ref grade);
                 Paper.grade = grade;
                 string term = "";
-                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.TERM, ref term);
+                    ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.TermFactor, ref term);
                 Paper.term = term;
                 #endregion
 
                 #region 验证
                 #region 验证试卷信息是否完整
-                if (PaperVaildate.Validate(Paper) == false)
+                if (PaperVaildate.Validate(Paper, false) == false)
                 {
                     return false;
                 }
@@ -1343,11 +1342,11 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                     }
 
                     List<PropertyInfoModel> knowledgeList = new List<PropertyInfoModel>();
-                    ResourcePropertyControl.GetKnowledge(PropertyInfoList, PropertyFactorEnum.KNOWLEDGE,
+                    ResourcePropertyControl.GetKnowledge(PropertyInfoList, PropertyFactorEnum.KnowledgeFactor,
                         ref knowledgeList);
 
                     List<PropertyInfoModel> teachingMaterialList = new List<PropertyInfoModel>();
-                    ResourcePropertyControl.GetChapter(PropertyInfoList, PropertyFactorEnum.CHAPTER,
+                    ResourcePropertyControl.GetChapter(PropertyInfoList, PropertyFactorEnum.ChapterFactor,
                         ref teachingMaterialList);
 
                     // 发布试卷弹出框 导入试题 的时候 先判断选择的 知识点和章节或试题的学段和科目有无变化，
@@ -1493,7 +1492,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 // user's own paper.
                 if (string.IsNullOrEmpty(Paper.paperId) || isSaveAs)
                 {
-                    var addMyPapeReq = PaperConvert.GetSavePaper(Paper, PropertyInfoList);
+                    var addMyPapeReq = PaperConvert.GetSavePaper(Paper, PropertyInfoList, false);
                     addMyPapeReq.paper.paperId = null;
                     addMyPapeReq.paper.paperCode = null;
                     addMyPapeReq.paper.version = "";
@@ -1566,7 +1565,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 else
                 {
                     // 修改 接口
-                    JsonModel.Paper.ModifyPaper.ModifyMyPaperReq modifyMyPaperReq = PaperConvert.GetSaveModifyPaper(Paper, PropertyInfoList);
+                    JsonModel.Paper.ModifyPaper.ModifyMyPaperReq modifyMyPaperReq = PaperConvert.GetSaveModifyPaper(Paper, PropertyInfoList, false);
 
                     JsonModel.Paper.ModifyPaper.ModifyMyPaperResp modifyMyPaperResp;
                     if (
@@ -1795,7 +1794,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             if (PropertyInfoList != null)
             {
                 List<PropertyInfoModel> shareProperties =
-                    PropertyInfoList.ToList().Where(o => o.PropertyFactor == PropertyFactorEnum.SHAREPROPERTY)
+                    PropertyInfoList.ToList().Where(o => o.PropertyFactor == PropertyFactorEnum.RangeFactor)
                                     .ToList();
                 if (shareProperties.Any())
                 {
@@ -1810,7 +1809,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             {
                 PropertyInfoModel teachingSubjectProp = new PropertyInfoModel
                 {
-                    PropertyFactor = PropertyFactorEnum.SHAREPROPERTY,
+                    PropertyFactor = PropertyFactorEnum.RangeFactor,
                     DictValue = shareList[0].DictValue,
                     DictName = shareList[0].DictName,
                     DictId = shareList[0].DictId
@@ -2516,9 +2515,9 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
             // 本地修改选择的学段 和 科目
             string selectParagraphid = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.PARAGRAPH, ref selectParagraphid);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref selectParagraphid);
             string selectSubjectid = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SUBJECT, ref selectSubjectid);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref selectSubjectid);
 
             // Nothing changes if the imported period and subject already match the selection.
             // Listeners are notified of any change, even when a value is empty.
@@ -2561,10 +2560,10 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
                 // 本地修改选择的学段 和 科目
                 string selectParagraphid = "";
-                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.PARAGRAPH,
+                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor,
                                                     ref selectParagraphid);
                 string selectSubjectid = "";
-                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SUBJECT,
+                ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor,
                                                     ref selectSubjectid);
 
                 #endregion
@@ -2739,7 +2738,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             resource.contentNo = Paper.paperCode;
 
             // 获取参考资源播放器
-            IResourceLoader packerControl = PlayerFactory.GetResourceLoader(_resourceInfo, ResourceEnvironment.System, ResourceShowType.Local, null, ResourceFlowEnum.PAPER_REFERENCE);
+            IResourcePlayerService packerControl = PlayerFactory.GetResourceLoader(_resourceInfo, ResourceEnvironment.System, ResourceShowType.Local, null, ResourceFlowEnum.PAPER_REFERENCE);
 
             //已存在窗体，则直接这是窗体显示刷新资源列表
             packerControl.ControlWinShow(true);
@@ -2757,7 +2756,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             if (_isBeRef)
             {
                 // 获取参考资源播放器
-                IResourceLoader packerControl = PlayerFactory.GetResourceLoader(_resourceInfo, ResourceEnvironment.System, ResourceShowType.Local, null, ResourceFlowEnum.PAPER_REFERENCE);
+                IResourcePlayerService packerControl = PlayerFactory.GetResourceLoader(_resourceInfo, ResourceEnvironment.System, ResourceShowType.Local, null, ResourceFlowEnum.PAPER_REFERENCE);
 
                 //已存在窗体，则直接这是窗体显示刷新资源列表
                 packerControl.ControlWinShow(false);
@@ -2783,7 +2782,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 if (_mouseUpTime >= 2)
                 {
                     // 获取参考资源播放器
-                    IResourceLoader packerControl = PlayerFactory.GetResourceLoader(_resourceInfo, ResourceEnvironment.System, ResourceShowType.Local, null, ResourceFlowEnum.PAPER_REFERENCE);
+                    IResourcePlayerService packerControl = PlayerFactory.GetResourceLoader(_resourceInfo, ResourceEnvironment.System, ResourceShowType.Local, null, ResourceFlowEnum.PAPER_REFERENCE);
 
                     //已存在窗体，则直接这是窗体显示刷新资源列表
                     packerControl.ControlWinShow(false);

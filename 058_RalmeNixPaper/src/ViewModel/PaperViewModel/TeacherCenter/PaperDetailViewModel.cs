@@ -26,6 +26,7 @@ using RalmeNix.Core;
 using RalmeNix.JsonModel.Paper.AssignPaper;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.PublicBaseClass;
+using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;

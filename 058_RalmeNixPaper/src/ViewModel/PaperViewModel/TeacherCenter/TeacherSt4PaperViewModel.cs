@@ -10,18 +10,17 @@ using AddinService.Interface.Resource.Other;
 using AddinService.Message;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.CoreBusiness.Notify.ChildControls;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using RalmeNix.JsonModel.Question.QuestionManager.Converters;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.Paper.Language.LanguageFactory;
+using static RalmeNix.Paper.Language.LanguageFactory;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
 using System.Linq;
-using GlobalLangKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
+using GlobalLanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
 using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
 
 namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
@@ -81,7 +80,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                     // Only the first paper in paperList is ever shown.
                     if (paperResp == null || paperResp.paperList == null || paperResp.paperList.Count <= 0) {
                         PaperInfo = null;
-                        MsgBoxService.ShowMsg(LanguageKeys.Paper_ChapterDataError, GlobalLangKeys.GlobalLanguage_Prompt);
+                        MsgBoxService.ShowMsg(LanguageKeys.Paper_ChapterDataError, GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                         return;
                     }
 
@@ -103,7 +102,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                             foreach (var paperChapterList in paperLevel1.paperChapterList) {
                                 if (paperChapterList.paperQuestionList == null) {
                                     Log.Write("试卷数据错误，部分章节中无习题列表！");
-                                    MsgBoxService.ShowMsg(LanguageKeys.Paper_ChapterDataError, GlobalLangKeys.GlobalLanguage_Prompt);
+                                    MsgBoxService.ShowMsg(LanguageKeys.Paper_ChapterDataError, GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                                     // A chapter with no question list is reported but skipped, so
                                     // one bad chapter does not stop the rest from loading.
                                     continue;
@@ -214,7 +213,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                         foreach (var paperChapterList in PaperInfo.paperLevelList[0].paperChapterList) {
                             if (paperChapterList.paperQuestionList == null) {
                                 Log.Write("试卷数据错误，部分章节中无习题列表！");
-                                MsgBoxService.ShowMsg(LanguageKeys.Paper_ChapterDataError, GlobalLangKeys.GlobalLanguage_Prompt);
+                                MsgBoxService.ShowMsg(LanguageKeys.Paper_ChapterDataError, GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                                 continue;
                             }
                             foreach (var paperQuestionList in paperChapterList.paperQuestionList) {
@@ -368,7 +367,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                 if (string.IsNullOrEmpty(PaperInfo.paperLevelList[0].accuracy)) {
                     PaperInfo.Percent = "0";
                 }
-                PaperInfo.BackHierarchyName = GlobalLangKeys.GlobalLanguage_AdvanceTo + "“" + PaperInfo.paperLevelList[1].levelName + "”";
+                PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_AdvanceTo + "“" + PaperInfo.paperLevelList[1].levelName + "”";
                 PaperInfo.paperLevelList[0].IsSelectLeveled = true;
             }
             PaperInfo.DisplayQuestions = GetDisplayQuetionList(PaperInfo.paperLevelList[0]);
