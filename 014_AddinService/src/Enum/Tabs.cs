@@ -19,5 +19,6 @@ namespace AddinService.Enum
         AiHomeTab = 6,
         Lesson = 7,
         集体备课 = 8,
+        HomeWork = 9,
     }
 }

@@ -18,6 +18,7 @@ namespace RalmeNix.Paper.ViewModel
     /// <summary>
     /// 侧边面板
     /// </summary>
+    [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.CreateTestPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Paper, ShowType = AddinService.Enum.Resource.ResourceShowType.Edit)]
     public class PaperPanelControlViewModel : ViewModelBase, IResourceViewModel, IRename, IResourceTitleAction
     {
         private bool _isGoEnglishCommposition;

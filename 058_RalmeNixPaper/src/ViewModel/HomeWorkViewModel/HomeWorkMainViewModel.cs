@@ -501,7 +501,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
                 return;
             }
             var data = new ResourceMetaType();
-            data.TypeHot = HotType.Exercise; //作业编辑
+            data.TypeHot = HotType.CreateTestPaper; //作业编辑
             data.UageEnvironment = ResourceEnvironment.Paper;
             data.ShowType = ResourceShowType.Edit;
 
@@ -533,7 +533,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             }
 
             var data = new ResourceMetaType();
-            data.TypeHot = HotType.Exercise;//游戏练习
+            data.TypeHot = HotType.CreateTestPaper;//游戏练习
             data.UageEnvironment = ResourceEnvironment.Paper;
             data.ShowType = ResourceShowType.Edit;
             var loaderKey = "HomeWorkGameExercise";
@@ -547,7 +547,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             {
                 owner = Application.Current.MainWindow;
             }
-            // The paper and the game exercise share HotType.Exercise; only the loader key
+            // The paper and the game exercise share HotType.CreateTestPaper (the paper panel's new-paper branch); only the loader key
             // "HomeWorkGameExercise" tells the game editor apart.
             PlayerFactory.GetResourceLoader(data, loaderKey).ShowAsDialog(owner, ResourceJoint.Fill, ResourceLevel.Validate, true);
         }
