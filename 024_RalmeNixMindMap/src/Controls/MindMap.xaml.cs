@@ -30,6 +30,7 @@ using RalmeNix.MindMap.Enums;
 using RalmeNix.MindMap.Model;
 using RalmeNix.MindMap.Service;
 using RalmeNix.MindMap.Utils;
+using RalmeNix.MindMap.Logic;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Controls;
@@ -1737,7 +1738,7 @@ namespace RalmeNix.MindMap.Controls
         {
             var cb = sender as CheckBox;
             if (cb == null) return;
-            OperationSubject(cb.IsChecked == true ? OperateStates.ExpanderChildNode : OperateStates.CollopseChildNode, cb.DataContext as Subject);
+            OperationSubject(cb.IsChecked == true ? OperateStates.Expander : OperateStates.Collapsed, cb.DataContext as Subject);
         }
 
         #endregion

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Text;
-using Ai.OP;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.GlobalLanguage;

@@ -41,8 +41,8 @@ using RalmeNix.MindMap.Model;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
 using LanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
-using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
-using MindMapLanguageKeys = RalmeNix.MindMap.Language.LanguageFactory.LanguageKeys;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
+using MindMapLanguage = RalmeNix.MindMap.Language.LanguageFactory;
 
 namespace RalmeNix.MindMap.Service
 {
@@ -765,7 +765,7 @@ namespace RalmeNix.MindMap.Service
                 Log.Write(Log.LogType.Error, "需要推送的思维导图id为空", "", "");
                 DispatcherUtils.Invoke(() =>
                                         MsgBoxService.ShowPopupMsg(
-                                            MindMapLanguageKeys.MindMap_FailedObtainDetailsPush, true));
+                                            MindMapLanguage.LanguageKeys.MindMap_FailedObtainDetailsPush, true));
                 return false;
             }
             var re = service.GetJsonData(req, out resp);
@@ -780,7 +780,7 @@ namespace RalmeNix.MindMap.Service
                 }
                 DispatcherUtils.Invoke(
                     () =>
-                    MsgBoxService.ShowPopupMsg(MindMapLanguageKeys.MindMap_FailedObtainDetailsPush,
+                    MsgBoxService.ShowPopupMsg(MindMapLanguage.LanguageKeys.MindMap_FailedObtainDetailsPush,
                                                true));
                 return false;
             }

@@ -18,7 +18,7 @@ namespace RalmeNix.MindMap.Service
             try
             {
                 // Any exception is caught and passed to the callback rather than thrown.
-                request.GetJsonData(req, out result, IsNeedLoginKey: true);
+                request.GetJsonData(req, out result, true);
             }
             catch (Exception e)
             {

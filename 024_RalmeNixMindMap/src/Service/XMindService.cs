@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using MelroRex.LaunchUtils;
-using Ai.OP;
 using System.Text;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;

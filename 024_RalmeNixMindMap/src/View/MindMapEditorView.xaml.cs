@@ -9,7 +9,6 @@ using AddinService.EventArgs.Resource;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Message;
-using RalmeNix.BusinessCommon.Resource;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.Core;

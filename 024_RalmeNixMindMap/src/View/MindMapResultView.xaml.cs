@@ -10,12 +10,20 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.Core;
 using AddinService.EventHandler.Resource;
 using AddinService.Message;
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 
 namespace RalmeNix.MindMap.View
 {
     /// <summary>
     /// MindMapResultView.xaml 的交互逻辑
     /// </summary>
+    // 046 TeachTaskResultViewModel opens a child task's result as Single, in the environment and show model of its task.
+    [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)]
     public partial class MindMapResultView : UserControl,ITeachChildTaskView
     {
         /// <summary>

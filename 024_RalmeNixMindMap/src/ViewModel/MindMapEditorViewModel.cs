@@ -513,7 +513,7 @@ namespace RalmeNix.MindMap.ViewModel
 
         public ICommand AddSubjectCmd
         {
-            get { return _addSubjectCmd ?? (_addSubjectCmd = new DelegateCommand<object>(AddSubjectCmdExecute, AddSubjectCmdCanExecute)); }
+            get { return _addSubjectCmd ?? (_addSubjectCmd = new RelayCommand<object>(AddSubjectCmdExecute, AddSubjectCmdCanExecute)); }
         }
 
         public ICommand CmdEditSubject

@@ -8,44 +8,25 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using AddinService;
-using AddinService.Enum.ConcatPlay;
-using AddinService.Enum.Hot;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Factory;
 using AddinService.Interface.BusinessCommon;
 using static AddinService.Interface.CoreService;
-using AddinService.Interface.Hot;
 using AddinService.Interface.ResourcePlayer;
 using AddinService.Message;
 using AddinService.Model;
-using AddinService.Model.ConcatPlay;
-using AddinService.Model.Device;
-using AddinService.Model.Hot;
-using AddinService.Model.MeetAppClient.MessageContent;
-using AddinService.Model.MeetAppClient.MsgInfo;
-using AddinService.Model.MindMap;
 using AddinService.Model.Ratio;
 using AddinService.Model.Resource;
 using AddinService.Model.ResourcePlayer;
-using AddinService.Model.Setting;
-using AddinService.Model.TeachMode;
-using AddinService.Model.VideoPlay;
 using RalmeNix.LaunchMVVM;
-using NorteTra.Aiplayer.Avcore35.Model;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.BackFileDownloaderCore;
-using RalmeNix.BusinessCommon.BackFileDownlodTaskUtils;
 using RalmeNix.BusinessCommon.ConstValue;
-using RalmeNix.BusinessCommon.Factory;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
-using RalmeNix.JsonModel.IM.EM;
-using RalmeNix.JsonModel.Learningrading;
 using RalmeNix.JsonModel.MindMap.getMindMapDetail;
 using RalmeNix.JsonModel.MindMap.getPushMindMapResultList;
 using RalmeNix.JsonModel.MindMap.monitorPushMindMap;
@@ -55,11 +36,8 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.LaunchMVVM.ViewModel;
-using RalmeNix.LaunchMVVM.WindowManager;
 using RalmeNix.MindMap.Model;
-using RalmeNix.MindMap.Poco;
 using RalmeNix.MindMap.Service;
-using RalmeNix.MindMap.UIUtils;
 using RalmeNix.MindMap.View;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
@@ -921,7 +899,7 @@ namespace RalmeNix.MindMap.ViewModel
                     if ((fileLists.AnswerResult != null) && !string.IsNullOrEmpty(fileLists.AnswerResult.snapshotPath) && fileLists.IsNeedDownloadSnapShot)
                     {
                         var filePath = ServerUriService.GetServerUriByRelativePathOrFileId(fileLists.AnswerResult.snapshotPath);
-                        string exp = filePath.GetFileExt();
+                        string exp = FileUtils.GetFileExt(filePath);
                         // The local name is pushId plus studentId plus the extension, so every
                         // student of one push gets its own file and a later refresh writes to the
                         // same path.

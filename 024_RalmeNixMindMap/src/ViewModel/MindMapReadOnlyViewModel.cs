@@ -10,13 +10,11 @@ using RalmeNix.Core;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.JsonModel.ResourceOperate;
-using RalmeNix.JsonModel.ResourceOperate.getResourcePath;
 using RalmeNix.MindMap.Controls;
 using RalmeNix.MindMap.Logic;
 using RalmeNix.MindMap.Model;
 using RalmeNix.MindMap.ResourceConvert;
 using RalmeNix.MindMap.Service;
-using RalmeNix.UIHelper;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using System.Windows;
@@ -26,8 +24,6 @@ using AddinService.Enum.ResourcePlayer;
 using RalmeNix.MindMap.Language;
 using static AddinService.Interface.CoreService;
 using System.Globalization;
-using RalmeNix.BusinessCommon.Resource;
-using AddinService.Interface.ResourceFlow.Component.ResourceShow;
 
 namespace RalmeNix.MindMap.ViewModel
 {

@@ -17,7 +17,6 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.MindMap.Library.ConfigModel;
 using RalmeNix.MindMap.Service;
 using MelroRex.LaunchUtils;
 

@@ -9,6 +9,8 @@ namespace RalmeNix.MindMap.Controls.BaseCtrl
         public static readonly DependencyProperty ImageSourceProperty;
         public static readonly DependencyProperty CornerRadiusProperty;
         public static readonly DependencyProperty TextWrappingProperty;
+        public static readonly DependencyProperty TextProperty;
+        public static readonly DependencyProperty PathDataProperty;
 
         /// <summary>
         /// Registrations run before the default style key is set. The key is this type, so a style
@@ -21,6 +23,8 @@ namespace RalmeNix.MindMap.Controls.BaseCtrl
             CornerRadiusProperty = DependencyProperty.Register("CornerRadius", typeof(CornerRadius), typeof(MmRadioButton), new PropertyMetadata(new CornerRadius(0)));
             // Defaults to WrapWithOverflow rather than the TextBlock default NoWrap.
             TextWrappingProperty = DependencyProperty.Register("TextWrapping", typeof(TextWrapping), typeof(MmRadioButton), new PropertyMetadata(TextWrapping.WrapWithOverflow));
+            TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(MmRadioButton), new PropertyMetadata(null));
+            PathDataProperty = DependencyProperty.Register("PathData", typeof(Geometry), typeof(MmRadioButton), new PropertyMetadata(null));
 
             DefaultStyleKeyProperty.OverrideMetadata(typeof(MmRadioButton),
                 new FrameworkPropertyMetadata(typeof(MmRadioButton)));
@@ -40,6 +44,18 @@ namespace RalmeNix.MindMap.Controls.BaseCtrl
         {
             get { return (TextWrapping)GetValue(TextWrappingProperty); }
             set { SetValue(TextWrappingProperty, value); }
+        }
+
+        public string Text
+        {
+            get { return (string)GetValue(TextProperty); }
+            set { SetValue(TextProperty, value); }
+        }
+
+        public Geometry PathData
+        {
+            get { return (Geometry)GetValue(PathDataProperty); }
+            set { SetValue(PathDataProperty, value); }
         }
     }
 }
