@@ -24,5 +24,11 @@ namespace RalmeNix.Question.Language
                 return _languageKeys;
             }
         }
+
+        /// <summary>The text of a language key, as the global language factory reads it.</summary>
+        public static string GetStringByKey(string keyName)
+        {
+            return RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey(keyName);
+        }
     }
 }

@@ -8,7 +8,6 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using AddinService.Enum.Resource;
 using MelroRex.LaunchUtils;
-using AddinService.Model.Resource.Base;
 
 namespace RalmeNix.Question.ResourceConvert
 {

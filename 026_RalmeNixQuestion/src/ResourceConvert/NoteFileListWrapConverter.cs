@@ -6,7 +6,6 @@ using RalmeNix.Question.Service;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.BusinessCommon;
 using AddinService.Model.Resource;
-using AddinService.Model.Resource.Base;
 using RalmeNix.BusinessCommon.ServerConfig;
 using AddinService.Enum.Resource;
 using MelroRex.LaunchUtils;

@@ -9,7 +9,7 @@ using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
 using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.CommonUIControl.QuestionControl.QuestionInfo;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Question;
 using static RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq;
@@ -17,6 +17,7 @@ using RalmeNix.Question.Language;
 using RalmeNix.Question.View.QuestionEditControl.Items;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
+using HtmlService = RalmeNix.BusinessCommon.HtmlService;
 
 namespace RalmeNix.Question.Service
 {
@@ -100,7 +101,7 @@ namespace RalmeNix.Question.Service
                 {
                     if (qs.QuestionTypeLevelList == null || qs.QuestionTypeLevelList.Count <= 0)
                     {
-                        PropertyInfoModel pInfo = ResourcePropertyControl.GetPropertyInfoModel(qs.subjectid, PropertyFactorEnum.PublishVersion, qs.paragraphid);
+                        PropertyInfoModel pInfo = ResourcePropertyControl.GetPropertyInfoModel(qs.subjectid, PropertyFactorEnum.SubjectFactor, qs.paragraphid);
                         MsgBoxService.ShowMsg(string.Format(LanguageFactory.LanguageKeys.Question_ManagerAddQuestionType, pInfo.DictName, qs.typelevelName),
                         MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt);
                         return false;

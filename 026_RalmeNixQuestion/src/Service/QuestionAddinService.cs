@@ -1,34 +1,19 @@
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.Game.getGameTemplate;
-using RalmeNix.JsonModel.Preparation;
 using RalmeNix.JsonModel.Question;
 using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
 using RalmeNix.Question.View.QuestionEditControl;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.Threading;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using AddinService.Service;
 using AddinService.Enum.Resource;
 using RalmeNix.Core;
-using RalmeNix.JsonModel.ProductionMove;
-using RalmeNix.Launch.WPF;
-using RalmeNix.Launch.WPF.BufferPage;
-using RalmeNix.PresentationLib.AddInLogService;
-using RalmeNix.PresentationLib.ExtendComponent.Tabs;
-using RalmeNix.PresentationLib.ExtendsComponent.Tabs;
-using RalmeNix.PresentationLib.WpfMessageBox;
-using RalmeNix.Question.View.BilingualProcessing;
-using RalmeNix.PresentationLib;
 using RalmeNix.Question.ViewModel;
-using RalmeNix.PresentationLib.ScrollTabs;
-using RalmeNix.Question.View.QuestionPreview;
-using RalmeNix.CommonUIResources;
 
 namespace RalmeNix.Question.Service
 {

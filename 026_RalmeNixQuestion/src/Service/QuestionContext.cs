@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using AddinService.Enum;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Interface.AiVnc;
 using AddinService.Interface.Context;
 using AddinService.Model;
 using AddinService.Model.SystemConfig;

@@ -6,12 +6,9 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using AddinService;
-using AddinService.Attributes.OutputDataContract;
-using AddinService.Attributes.Properties;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Model.OutputDataContract;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
@@ -19,9 +16,7 @@ using RalmeNix.Core;
 using RalmeNix.Question.Service;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
 using RalmeNix.CommonUIControl.PropertyControl;
-using RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Game.getGameTemplate;
-using RalmeNix.JsonModel.Net;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Question;
 using RalmeNix.JsonModel.Question.QuestionManager;
@@ -32,8 +27,7 @@ using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
 using RalmeNix.Question.Function;
-using RalmeNix.Question.Language.LanguageFactory;
-using LanguageKeys = RalmeNix.Question.Language.LanguageFactory.LanguageKeys;
+using static RalmeNix.Question.Language.LanguageFactory;
 using QuestionRule = RalmeNix.JsonModel.Game.getGameTemplate.GetGameTemplateRsp.QuestionRule;
 using Questionlist = RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Questionlist;
 using Childquestionlist = RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Childquestionlist;
@@ -374,9 +368,9 @@ namespace RalmeNix.Question.ViewModel
             var paragraphId = ContextService.AddInDataCtx.CurrentCourseware.schoolSection;
             var subjectId = ContextService.AddInDataCtx.CurrentCourseware.subjectId;
             string itemParagraphId_Old = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.ParagraphId, ref itemParagraphId_Old);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref itemParagraphId_Old);
             string itemSubjectId_Old = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectId, ref itemSubjectId_Old);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref itemSubjectId_Old);
             // Knowledge points come from the current chapter only when the panel's stage and
             // subject are set and equal the courseware's stage and subject. Otherwise knowledge
             // points from another subject could be attached.
@@ -393,7 +387,7 @@ namespace RalmeNix.Question.ViewModel
                         {
                             DictId = model.knowledgeId,
                             DictName = model.knowledgeName,
-                            PropertyFactor = PropertyFactorEnum.KnowledgeList
+                            PropertyFactor = PropertyFactorEnum.KnowledgeFactor
                         };
                         _propertyInfoList.Add(itemModel);
                     }
@@ -414,7 +408,7 @@ namespace RalmeNix.Question.ViewModel
                         itemModel.ChapterName = chapter.chapterName;
                         itemModel.DictId = chapter.chapterid;
                         itemModel.DictName = book.teachingmaterialName + "/" + chapter.chapterName;
-                        itemModel.PropertyFactor = PropertyFactorEnum.Category;
+                        itemModel.PropertyFactor = PropertyFactorEnum.ChapterFactor;
                         _propertyInfoList.Add(itemModel);
                     }
                 }
@@ -446,13 +440,13 @@ namespace RalmeNix.Question.ViewModel
             foreach (PropertyInfoModel itemModel in this.PropertyInfoList)
             {
                 //1 学段 2 年级 3 学期 4 学科 5 知识点 6 教材目录
-                if (itemModel.PropertyFactor == PropertyFactorEnum.SubjectId)
+                if (itemModel.PropertyFactor == PropertyFactorEnum.SubjectFactor)
                     itemModel.DictId = BookInfo.subjectId;
-                if (itemModel.PropertyFactor == PropertyFactorEnum.GradeId)
+                if (itemModel.PropertyFactor == PropertyFactorEnum.GradeFactor)
                     itemModel.DictValue = BookInfo.gradeId;//全部就是“”
-                if (itemModel.PropertyFactor == PropertyFactorEnum.TermId)
+                if (itemModel.PropertyFactor == PropertyFactorEnum.TermFactor)
                     itemModel.DictValue = BookInfo.termId;
-                if (itemModel.PropertyFactor == PropertyFactorEnum.SchoolSection)
+                if (itemModel.PropertyFactor == PropertyFactorEnum.SectionFactor)
                     itemModel.DictValue = BookInfo.paragraphId;
             }
             string catalogId = string.Empty;
@@ -479,7 +473,7 @@ namespace RalmeNix.Question.ViewModel
                         itemModel.ChapterName = chapter.chapterName;
                         itemModel.DictId = chapter.chapterid;
                         itemModel.DictName = book.teachingmaterialName + "/" + chapter.chapterName;
-                        itemModel.PropertyFactor = PropertyFactorEnum.Category;
+                        itemModel.PropertyFactor = PropertyFactorEnum.ChapterFactor;
                         _propertyInfoList.Add(itemModel);
                     }
                 }
@@ -556,7 +550,7 @@ namespace RalmeNix.Question.ViewModel
                     {
                         DictId = model.knowledgeId,
                         DictName = model.knowledgeName,
-                        PropertyFactor = PropertyFactorEnum.KnowledgeList
+                        PropertyFactor = PropertyFactorEnum.KnowledgeFactor
                     };
                     _propertyInfoList.Add(itemModel);
                 }
@@ -579,7 +573,7 @@ namespace RalmeNix.Question.ViewModel
                         // Unlike the add paths, the chapter entry's name here is the chapter name
                         // alone, without the "book/" prefix.
                         itemModel.DictName = chapter.chapterName;
-                        itemModel.PropertyFactor = PropertyFactorEnum.Category;
+                        itemModel.PropertyFactor = PropertyFactorEnum.ChapterFactor;
                         _propertyInfoList.Add(itemModel);
                     }
                 }
@@ -755,20 +749,20 @@ namespace RalmeNix.Question.ViewModel
             // Share range, stage, subject, grade and term are read from the property panel and
             // override whatever the copied question held.
             string itemShareRange = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.ShareRange, ref itemShareRange);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.RangeFactor, ref itemShareRange);
             SaveQs.shareRange = itemShareRange;
 
             string itemParagraphId = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.ParagraphId, ref itemParagraphId);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref itemParagraphId);
             SaveQs.paragraphid = itemParagraphId;
             string itemSubjectId = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectId, ref itemSubjectId);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref itemSubjectId);
             SaveQs.subjectid = itemSubjectId;
             string itemGrade = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.GradeId, ref itemGrade);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.GradeFactor, ref itemGrade);
             SaveQs.grade = itemGrade;
             string itemTerm = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.TermId, ref itemTerm);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.TermFactor, ref itemTerm);
             SaveQs.term = itemTerm;
 
             //试题基本信息校验
@@ -1034,10 +1028,10 @@ namespace RalmeNix.Question.ViewModel
         public bool IsChangeQuestionTypeLevel()
         {
             string itemParagraphId_Old = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.ParagraphId, ref itemParagraphId_Old);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref itemParagraphId_Old);
             ThisQuestion.paragraphid = itemParagraphId_Old;
             string itemSubjectId_Old = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectId, ref itemSubjectId_Old);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref itemSubjectId_Old);
             ThisQuestion.subjectid = itemSubjectId_Old;
 
             // Returns false, meaning no reload is needed, only when stage, subject and type level
@@ -1056,13 +1050,13 @@ namespace RalmeNix.Question.ViewModel
         public void ChangeQuestionTypeLevel(bool isSelectQuestionTypeLevel, bool bInitAdd = false)
         {
             string itemParagraphId = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.ParagraphId, ref itemParagraphId);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref itemParagraphId);
             string itemSubjectId = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectId, ref itemSubjectId);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref itemSubjectId);
             string itemGrade = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.GradeId, ref itemGrade);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.GradeFactor, ref itemGrade);
             string itemTerm = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.TermId, ref itemTerm);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.TermFactor, ref itemTerm);
             // In ModifyQuestion mode the question's own stage, subject, grade and term are kept,
             // and the panel values are used only for loading labels.
             if (QsType != QuestionType.edit)
@@ -1146,7 +1140,7 @@ namespace RalmeNix.Question.ViewModel
                 // name. An empty one clears the tooltip.
                 if (ThisQuestion.QuestionTypeLevelList == null || ThisQuestion.QuestionTypeLevelList.Count <= 0)
                 {
-                    PropertyInfoModel paragraphCmb = ResourcePropertyControl.GetPropertyInfoModel(itemParagraphId, PropertyFactorEnum.SchoolSection, itemSubjectId);
+                    PropertyInfoModel paragraphCmb = ResourcePropertyControl.GetPropertyInfoModel(itemParagraphId, PropertyFactorEnum.SectionFactor, itemSubjectId);
                     ThisQuestion.TypeLevelEmptyToolTipContent = string.Format(LanguageKeys.Question_ManagerAddQuestionType, paragraphCmb.DictName, ThisQuestion.typelevelName);
                 }
                 else
@@ -1190,10 +1184,10 @@ namespace RalmeNix.Question.ViewModel
         public void UpdateChildQuestionTypeLevel(List<Questionlist> qsList, bool isSelectQuestionTypeLevel)
         {
             string itemParagraphId = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.ParagraphId, ref itemParagraphId);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref itemParagraphId);
             ThisQuestion.paragraphid = itemParagraphId;
             string itemSubjectId = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectId, ref itemSubjectId);
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref itemSubjectId);
             ThisQuestion.subjectid = itemSubjectId;
             // With no stage or subject, every listed question loses its label id and name, and
             // only the parent gets the hint tooltip.
@@ -1236,7 +1230,7 @@ namespace RalmeNix.Question.ViewModel
                     //设置小题类型
                     if (qs.QuestionTypeLevelList == null || qs.QuestionTypeLevelList.Count <= 0)
                     {
-                        PropertyInfoModel paragraphCmb = ResourcePropertyControl.GetPropertyInfoModel(itemParagraphId, PropertyFactorEnum.SchoolSection, itemSubjectId);
+                        PropertyInfoModel paragraphCmb = ResourcePropertyControl.GetPropertyInfoModel(itemParagraphId, PropertyFactorEnum.SectionFactor, itemSubjectId);
                         qs.TypeLevelEmptyToolTipContent = string.Format(LanguageKeys.Question_ManagerAddQuestionType, paragraphCmb.DictName, qs.typelevelName);
                     }
                     else

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.QuestionControl.Core;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
@@ -135,11 +135,11 @@ namespace RalmeNix.Question.ViewModel
             GistVisibility = _parent.ItemList.IsNotEmpty() && _parent.ItemList.Count > 1 ? Visibility.Visible : Visibility.Collapsed;
 
 
-            GistList = _parent.ItemList.Where(o => o.ItemType == ItemTypeEnum.Hint).ToObservableCollection();
+            GistList = _parent.ItemList.Where(o => o.ItemType == ItemTypeEnum.Gist).ToObservableCollection();
 
             ReCalculateIndex(false);
 
-            var info = _parent.ItemList.FirstOrDefault(o => o.ItemType == ItemTypeEnum.Info);
+            var info = _parent.ItemList.FirstOrDefault(o => o.ItemType == ItemTypeEnum.TextLength);
             if (info != null && !string.IsNullOrEmpty(info.content))
             {
                 // The Info item holds the range as "start~end", e.g. "80~120" gives 80 and 120;
@@ -153,7 +153,7 @@ namespace RalmeNix.Question.ViewModel
             }
 
 
-            AnswerModel = _parent.ItemList.FirstOrDefault(o => o.ItemType == ItemTypeEnum.SampleAnswer);
+            AnswerModel = _parent.ItemList.FirstOrDefault(o => o.ItemType == ItemTypeEnum.Answer);
         }
 
 
@@ -191,7 +191,7 @@ namespace RalmeNix.Question.ViewModel
                         sequenceno = "0",
                         Index = "0",
                         content = LengthStart+"~"+LengthEnd,
-                        ItemType = ItemTypeEnum.Info
+                        ItemType = ItemTypeEnum.TextLength
                     });
 
                     
@@ -203,7 +203,7 @@ namespace RalmeNix.Question.ViewModel
                             sequenceno = (i+1).ToString(),
                             Index = (i+1).ToString(),
                             content = GistList[i].content,
-                            ItemType = ItemTypeEnum.Hint
+                            ItemType = ItemTypeEnum.Gist
                         });
                     }
 
@@ -220,7 +220,7 @@ namespace RalmeNix.Question.ViewModel
                         sequenceno = (i + 1).ToString(),
                         Index = (i + 1).ToString(),
                         content = AnswerModel.content,
-                        ItemType = ItemTypeEnum.SampleAnswer
+                        ItemType = ItemTypeEnum.Answer
                     });
                 }
             }

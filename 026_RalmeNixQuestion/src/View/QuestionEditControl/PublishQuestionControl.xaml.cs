@@ -12,7 +12,6 @@ using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.CommonUIControl;
 using RalmeNix.CommonUIControl.Converts.QuestionConvert;
-using RalmeNix.CommonUIControl.LineView;
 using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.CommonUIControl.QuestionControl;
 using RalmeNix.CommonUIControl.QuestionControl.ConnectionLine;
@@ -233,12 +232,12 @@ namespace RalmeNix.Question.View.QuestionEditControl
                     // edited question keeps its stored order and only refreshes the type level.
                     if (PublishQuestionVm.QsType == QuestionType.add)
                     {
-                        PublishQuestionVm.ChangeQuestionTypeLevel(isJuestChangeInfo: true, isUpdateSort: true);
+                        PublishQuestionVm.ChangeQuestionTypeLevel(true, true);
                         PublishQuestionVm.SetPropertyInfo();
                     }
                     else
                     {
-                        PublishQuestionVm.ChangeQuestionTypeLevel();
+                        PublishQuestionVm.ChangeQuestionTypeLevel(false);
                     }
                 }
             }
@@ -343,7 +342,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
             string subjectId = string.Empty;
             // The subject is read from the property list, and the English flag follows it; it must
             // be refreshed whenever the subject changes.
-            ResourcePropertyControl.GetProperty(PublishQuestionVm.PropertyInfoList, PropertyFactorEnum.Subject, ref subjectId);
+            ResourcePropertyControl.GetProperty(PublishQuestionVm.PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref subjectId);
             return QuestionControlHelp.IsEnglishSubject(subjectId);
         }
 
@@ -598,7 +597,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
                 {
                     // The type list is refreshed only after the new editor exists, without
                     // rebuilding the sort order.
-                    PublishQuestionVm.ChangeQuestionTypeLevel(isJuestChangeInfo: true, isUpdateSort: false);
+                    PublishQuestionVm.ChangeQuestionTypeLevel(true, false);
                 }
             }
         }
@@ -963,7 +962,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
                         }
                         if (PublishQuestionVm != null)
                         {
-                            PublishQuestionVm.ChangeQuestionTypeLevel(isJuestChangeInfo: true, isUpdateSort: false);
+                            PublishQuestionVm.ChangeQuestionTypeLevel(true, false);
                             if (PublishQuestionVm.ThisQuestion.QuestionTypeLevelList != null &&
                                 PublishQuestionVm.ThisQuestion.QuestionTypeLevelList.Count > 0)
                             {
@@ -1130,7 +1129,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
             }
             if (PublishQuestionVm.IsChangeQuestionTypeLevel())
             {
-                PublishQuestionVm.ChangeQuestionTypeLevel(isJuestChangeInfo: true, isUpdateSort: false);
+                PublishQuestionVm.ChangeQuestionTypeLevel(true, false);
                 // Composite questions also refresh the type choices of their existing children.
                 if (_questionBase.HasChild)
                 {

@@ -13,24 +13,19 @@ using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.QuestionControl.Core;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
 using RalmeNix.Core;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.Game.getGameTemplate;
 using RalmeNix.JsonModel.Question;
 using RalmeNix.JsonModel.Question.QuestionManager;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
-using RalmeNix.Question.Language.LanguageFactory;
 using RalmeNix.Question.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.Utils;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.Extensions.AiIoEx;
 using Microsoft.Win32;
 using RalmeNix.Core.Interface.Message;
-using RalmeNix.BusinessCommon.Extension.String;
-using GlobalLanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
-using QuestionLanguageKeys = RalmeNix.Question.Language.LanguageFactory.LanguageKeys;
 namespace RalmeNix.Question.View.QuestionEditControl
 {
     /// <summary>
@@ -94,11 +89,11 @@ namespace RalmeNix.Question.View.QuestionEditControl
             // The flags are read only at this point, so changing them after Loaded has no effect
             // on the control that is already built.
             var pQuestion = new PublishQuestionControl(type, IsGamePaperAddQuestion, QuestionRuleList,
-                IsExamModifyQuestion: IsExamModifyQuestion,
-                IsCreateEnglishCommposition: IsCreateEnglishCommposition,
-                IsIntelligenceLearnTest: IsIntelligenceLearnTest,
-                BookObj: BookInfo,
-                KnowledgeObj: KnowledgeInfo);
+                isExamModifyQuestion: IsExamModifyQuestion,
+                isCreateEnglishCommposition: IsCreateEnglishCommposition,
+                isIntelligenceLearnTest: IsIntelligenceLearnTest,
+                bookInfo: BookInfo,
+                knowledgeInfo: KnowledgeInfo);
 
             pQuestion.OnPublishQuestionComplete = this.OnPublishQuestionComplete;
 
@@ -200,7 +195,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
             {
                 // Children that only hold the "please input" placeholder count as empty. Any other
                 // value, including an empty string, counts as edited.
-                if (!object.Equals(((XElement)node).Value, GlobalLanguageKeys.GlobalLanguage_PleaseInput))
+                if (!object.Equals(((XElement)node).Value, LanguageKeys.GlobalLanguage_PleaseInput))
                 {
                     return false;
                 }
@@ -264,7 +259,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
                     }
                 }
             }
-            var result = MsgBoxService.ShowMsg(QuestionLanguageKeys.Question_SaveQuestion, MsgButton.YesNoCancel, GlobalLanguageKeys.GlobalLanguage_Prompt);
+            var result = MsgBoxService.ShowMsg(RalmeNix.Question.Language.LanguageFactory.LanguageKeys.Question_SaveQuestion, MsgButton.YesNoCancel, LanguageKeys.GlobalLanguage_Prompt);
             switch (result)
             {
                 case MsgResult.OK:

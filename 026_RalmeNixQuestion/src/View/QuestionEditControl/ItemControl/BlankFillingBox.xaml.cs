@@ -1,15 +1,13 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using RalmeNix.BusinessCommon.Extension.String;
 using RalmeNix.BusinessCommon.HtmlService;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.QuestionControl.Core;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
-using RalmeNix.Question.Language.LanguageFactory;
-using RalmeNix.Question.Utils;
+using static RalmeNix.Question.Language.LanguageFactory;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;

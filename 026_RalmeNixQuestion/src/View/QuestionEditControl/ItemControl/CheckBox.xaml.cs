@@ -10,15 +10,12 @@ using RalmeNix.BusinessCommon.HtmlService;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.QuestionControl.Core;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
-using RalmeNix.Question.Language.LanguageFactory;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
 using UserControl = System.Windows.Controls.UserControl;
-using GlobalLanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
-using QuestionLanguageKeys = RalmeNix.Question.Language.LanguageFactory.LanguageKeys;
 
 namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
 {
@@ -138,8 +135,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                 }
                 else
                 {
-                    MsgBoxService.ShowPopupMsg(QuestionLanguageKeys.msg_QuestionItemThan15 + MaxItemCount + GlobalLanguageKeys.GlobalLanguage_Individual,
-                     GlobalLanguageKeys.GlobalLanguage_Warning, MessageImage.Warn);
+                    MsgBoxService.ShowPopupMsg(RalmeNix.Question.Language.LanguageFactory.LanguageKeys.msg_QuestionItemThan15 + MaxItemCount + LanguageKeys.GlobalLanguage_Individual,
+                     LanguageKeys.GlobalLanguage_Warning, MessageImage.Warn);
                 }
             }
         }
@@ -245,7 +242,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         {
             // If the clicked element is not in an item row, Remove receives null and nothing is
             // deleted. The positions are renumbered afterwards either way.
-            if (MsgBoxService.ShowMsg(GlobalLanguageKeys.GlobalLanguage_MakeSureDelete, MsgButton.YesNo, GlobalLanguageKeys.GlobalLanguage_Prompt) == MsgResult.Yes)
+            if (MsgBoxService.ShowMsg(LanguageKeys.GlobalLanguage_MakeSureDelete, MsgButton.YesNo, LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Yes)
             {
                 var contentSource = DataContext as ObservableCollection<ItemModel>;
                 if (contentSource != null)

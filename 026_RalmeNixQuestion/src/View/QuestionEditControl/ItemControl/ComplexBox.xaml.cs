@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
-using RalmeNix.Question.Language.LanguageFactory;
+using static RalmeNix.Question.Language.LanguageFactory;
 using RalmeNix.Question.View.QuestionEditControl.Items;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.JsonModel.Other.GetDictItemList;
@@ -197,7 +197,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                         // tooltip branch is not reached from here.
                         if (qs.QuestionTypeLevelList == null || qs.QuestionTypeLevelList.Count <= 0)
                         {
-                            var resourceInfo = CommonUIControl.PropertyControl.ResourcePropertyControl.GetPropertyInfoModel(lc.QuestionInfo.subjectid, CommonUIControl.PropertyControl.PropertyFactorEnum.PARAGRAPH, lc.QuestionInfo.paragraphid);
+                            var resourceInfo = CommonUIControl.PropertyControl.ResourcePropertyControl.GetPropertyInfoModel(lc.QuestionInfo.subjectid, CommonUIControl.PropertyControl.PropertyFactorEnum.SubjectFactor, lc.QuestionInfo.paragraphid);
                             qs.TypeLevelEmptyToolTipContent = string.Format(LanguageKeys.Question_ManagerAddQuestionType, resourceInfo.DictName, qs.typelevelName);
                         }
                         else

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using RalmeNix.Question.Language.LanguageFactory;
+using static RalmeNix.Question.Language.LanguageFactory;
 using RalmeNix.JsonModel.Question.QuestionManager.AddQuestion;
 using RalmeNix.BusinessCommon.HtmlService;
 using RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert;

@@ -20,7 +20,6 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
     using NorteTra.Aiplayer.Avcore;
     using RalmeNix.Aiplayer.View;
     using RalmeNix.BusinessCommon;
-    using RalmeNix.BusinessCommon.CommonDataContext;
     using RalmeNix.BusinessCommon.ConstValue;
     using RalmeNix.BusinessCommon.MsgBoxService;
     using RalmeNix.BusinessCommon.ServerConfig;
@@ -34,7 +33,6 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
     using RalmeNix.UIResources.Enums;
     using RalmeNix.Utils;
     using MelroRex.LaunchUtils;
-    using MelroRex.LaunchUtils.CommonTools;
     
     
     /// <summary>

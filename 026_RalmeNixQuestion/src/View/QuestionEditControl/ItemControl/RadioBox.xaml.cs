@@ -111,7 +111,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                 else
                 {
                     BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg(
-                        Language.LanguageFactory.LanguageKeys.msg_QuestionItemThan15 + MaxItemCount +
+                        RalmeNix.Question.Language.LanguageFactory.LanguageKeys.msg_QuestionItemThan15 + MaxItemCount +
                         GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Individual,
                         GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Warning,
                         UIResources.Enums.MessageImage.Warn, false);

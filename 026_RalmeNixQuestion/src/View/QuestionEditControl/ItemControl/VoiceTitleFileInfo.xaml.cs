@@ -27,7 +27,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
     using System.Collections.ObjectModel;
     using RalmeNix.BusinessCommon.ConstValue;
     using NorteTra.Aiplayer.Avcore;
-    using NorteTra.Aiplayer.Media;
+    using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
     using Filelist = RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist;
 
 
@@ -126,7 +126,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         /// <param name="e"></param>
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
-            var mes = MsgBoxService.MsgBoxService.ShowMsg(Question.Language.LanguageFactory.LanguageKeys.msg_DeleteFile,
+            var mes = MsgBoxService.MsgBoxService.ShowMsg(RalmeNix.Question.Language.LanguageFactory.LanguageKeys.msg_DeleteFile,
                                                           MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                                                           ShowModes.TopScreen);
             if (mes == MsgResult.OK)

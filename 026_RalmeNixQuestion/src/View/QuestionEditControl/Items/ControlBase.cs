@@ -109,7 +109,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// 删除图标
         /// </summary>
         public Image imgdel;
-        CheckBox cbx;
+        System.Windows.Controls.CheckBox cbx;
 
         /// <summary>
         /// 默认分数
@@ -1903,7 +1903,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 && ItemList != null && ItemList.Count > 0)
                 foreach (var item in ItemList)
                 {
-                    if (item.ItemType == ItemTypeEnum.Normal || item.ItemType == ItemTypeEnum.RichText)
+                    if (item.ItemType == ItemTypeEnum.Item)
                     {
                         item.content = HtmlToXamlConverter.ConvertHtmlToXaml(item.content, true, false, false, false);
                     }
@@ -2052,7 +2052,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                         string backgroundPath = string.Empty;
                         // A failed background upload stops the whole image step before the title,
                         // note, items or answers are processed.
-                        if (!imageServer.UploadFile(qs.background, ref backgroundPath)) { return false; }
+                        if (!imageServer.UploadFile(qs.background, out backgroundPath)) { return false; }
                         qs.background = backgroundPath;
                     }
                     qs.background = qs.background.Replace(ServerUriService.ApacheUrl, "");

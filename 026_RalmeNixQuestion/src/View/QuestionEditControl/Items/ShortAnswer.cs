@@ -83,7 +83,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                         sequenceno = "0",
                         Index = "0",
                         content = HtmlToXamlConverter.ConvertHtmlToXaml(QuestionFlag.INPUT, true),
-                        ItemType = ItemTypeEnum.ANSWER_ITEM
+                        ItemType = ItemTypeEnum.Answer
                     }
                 };
             }
@@ -99,7 +99,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                         sequenceno = "0",
                         Index = "0",
                         content = "80-120",
-                        ItemType = ItemTypeEnum.LENGTH_ITEM
+                        ItemType = ItemTypeEnum.TextLength
                     },
                     new ItemModel
                     {
@@ -107,7 +107,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                         sequenceno = "1",
                         Index = "1",
                         content = "",
-                        ItemType = ItemTypeEnum.TERM_ITEM
+                        ItemType = ItemTypeEnum.Gist
                     },
                     new ItemModel
                     {
@@ -115,7 +115,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                         sequenceno = "2",
                         Index = "2",
                         content = HtmlToXamlConverter.ConvertHtmlToXaml(QuestionFlag.INPUT, true),
-                        ItemType = ItemTypeEnum.ANSWER_ITEM
+                        ItemType = ItemTypeEnum.Answer
                     }
                 };
             }
@@ -128,9 +128,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             {
                 // When both the existing and the new layouts contain a term item, the current
                 // items are kept so edits already made are not lost.
-                if (ItemList.Any(o => o.ItemType == ItemTypeEnum.TERM_ITEM))
+                if (ItemList.Any(o => o.ItemType == ItemTypeEnum.Gist))
                 {
-                    if (items.Any(o => o.ItemType == ItemTypeEnum.TERM_ITEM))
+                    if (items.Any(o => o.ItemType == ItemTypeEnum.Gist))
                     {
                         return;
                     }
@@ -216,9 +216,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             {
                 foreach (ItemModel item in ItemList)
                 {
-                    if (item.ItemType != ItemTypeEnum.ANSWER_ITEM)
+                    if (item.ItemType != ItemTypeEnum.Answer)
                     {
-                        if (item.ItemType == ItemTypeEnum.LENGTH_ITEM)
+                        if (item.ItemType == ItemTypeEnum.TextLength)
                         {
                             // The old tag is replaced only when questionId is empty, so for a new
                             // question.
@@ -236,7 +236,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         {
             qs.answerlist = new System.Collections.Generic.List<Answerlist>();
             // The last answer item is used, and the input placeholder is removed from its content.
-            var last = ItemList.LastOrDefault(o => o.ItemType == ItemTypeEnum.ANSWER_ITEM);
+            var last = ItemList.LastOrDefault(o => o.ItemType == ItemTypeEnum.Answer);
             string content = last != null ? last.content.Replace(QuestionFlag.INPUT, "") : "";
             if (string.IsNullOrEmpty(content))
             {
@@ -271,7 +271,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                             content = qs.itemlist[i].content,
                             sequenceno = qs.itemlist[i].sequenceno,
                             Index = qs.itemlist[i].sequenceno,
-                            ItemType = (i == 0 ? ItemTypeEnum.LENGTH_ITEM : ItemTypeEnum.TERM_ITEM)
+                            ItemType = (i == 0 ? ItemTypeEnum.TextLength : ItemTypeEnum.Gist)
                         });
                 }
             }
@@ -285,7 +285,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                     content = "",
                     sequenceno = ItemList.Count.ToString(),
                     Index = ItemList.Count.ToString(),
-                    ItemType = ItemTypeEnum.ANSWER_ITEM
+                    ItemType = ItemTypeEnum.Answer
                 };
 
                 ItemList.Add(item);
@@ -300,7 +300,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                         content = answer.content.Replace(QuestionFlag.INPUT, ""),
                         sequenceno = answer.sequenceno,
                         Index = answer.sequenceno,
-                        ItemType = ItemTypeEnum.ANSWER_ITEM
+                        ItemType = ItemTypeEnum.Answer
                     };
                     ItemList.Add(item);
                 }

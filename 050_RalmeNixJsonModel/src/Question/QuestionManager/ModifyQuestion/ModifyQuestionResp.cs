@@ -12,7 +12,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion
     /// 修改试题响应
     /// </summary>
     [Portal(ProtalName ="modifyQuestion",Module=ModuleEnum.QuestionCenter,IsFilterWhenPreivewTeach=false)]
-    public class ModifyQuestionResp:IOfflineResp
+    public class ModifyQuestionResp:IRespBase,IOfflineResp
     {
         public List<String> questionIdList { get; set; }
 
