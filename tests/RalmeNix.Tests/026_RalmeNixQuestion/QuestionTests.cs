@@ -1,0 +1,28 @@
+using System.Reflection;
+using AddinService.Interface.Question;
+using RalmeNix.Core.Interface.Addin;
+using Xunit;
+
+namespace RalmeNix.Tests.Question
+{
+    // Only the add-in's loading runs under Mono. The question service (QuestionAddinService) hands
+    // out WPF windows and controls: its interface names Window and UserControl, so Mono cannot load
+    // it. The editor's reads and saves (getQuestionInfo, batchAddQuestion, modifyQuestion,
+    // getTypeLevelLabelInfo) sit in PublishQuestionViewModel, which has a Visibility field; the
+    // question DTOs (GetQuestionDetailResp.Question) and the book pages (CatalogInfo) a new question
+    // takes its chapter from carry Visibility fields too; the validation reads 057's StringKey (a WPF
+    // element). AddIn.Start merges its language dictionary through WPF before registering the factory.
+    public class QuestionTests
+    {
+        [Fact]
+        public void LoaderFindsTheAddinAndItsFactory()
+        {
+            var meta = BuiltAddins.Scan(typeof(IQuestionServiceFactory));
+
+            Assert.Equal("RalmeNix.Question", meta.Name);
+            var assembly = Assembly.LoadFile(meta.FullPath);
+            Assert.IsAssignableFrom<IAddIn>(assembly.CreateInstance(meta.AddinClass));
+            Assert.Single(BuiltAddins.FactoryClasses(assembly, typeof(IQuestionServiceFactory)));
+        }
+    }
+}
