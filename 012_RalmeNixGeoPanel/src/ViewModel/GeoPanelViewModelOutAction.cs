@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Threading;
 using System.Windows;
-using AddinService.Enum.Preparation;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.MsgBoxService;
@@ -384,7 +383,7 @@ namespace RalmeNix.GeoPanel.ViewModel
         public void RefreshResourceList()
         {
             // The list is refreshed only in the Prepare environment.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prepare)
             {
                 IMessangerService iMsgr = CoreFactory.GetInstance().GetMessangerService();
                 try
@@ -574,7 +573,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                     Model.ResourceInfo.No = response.contentNo;
                 }
 
-                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
+                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prepare)
                 {
                     AddResourceToCourseware(resourceData, response.contentNo);
                 }
@@ -610,7 +609,7 @@ namespace RalmeNix.GeoPanel.ViewModel
             {
                 Model.ResourceInfo.Id = response.contentId;
 
-                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
+                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prepare)
                 {
                     RefreshResourceToCourseware(_resourceData, response.contentId, request.content.contentNo);
                 }

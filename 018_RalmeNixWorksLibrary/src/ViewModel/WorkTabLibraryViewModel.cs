@@ -65,8 +65,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 // item of the new list.
                 if (_dateTypeList != null && _dateTypeList.Count > 0)
                 {
-                    // Index 3 is the fourth entry of the list built in GetDateTypeComboList (本周,
-                    // 本月, 本学期, 全部时间, 自定义), so the default is 全部时间; a list of four or fewer items
+                    // Index 3 is the fourth entry of the list built in GetDateTypeComboList (本周内,
+                    // 本月内, 本学期, 全部, 自定义), so the default is 全部; a list of four or fewer items
                     // with a non-zero count would throw here. The backing field is set directly,
                     // so no refresh message is sent and no SelectedDate change is raised for the
                     // default.
@@ -134,14 +134,14 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 {
                     new CommboDataModel
                     {
-                        Label = GetDataDateType.本周.ToString(),
-                        Value = ((int)GetDataDateType.本周).ToString(),
+                        Label = GetDataDateType.本周内.ToString(),
+                        Value = ((int)GetDataDateType.本周内).ToString(),
                         GroupName = "GetDataDateType"
                     },
                     new CommboDataModel
                     {
-                        Label = GetDataDateType.本月.ToString(),
-                        Value = ((int)GetDataDateType.本月).ToString(),
+                        Label = GetDataDateType.本月内.ToString(),
+                        Value = ((int)GetDataDateType.本月内).ToString(),
                         GroupName = "GetDataDateType"
                     },
                         new CommboDataModel
@@ -152,8 +152,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     },
                       new CommboDataModel 
                     {
-                        Label = GetDataDateType.全部时间.ToString(),
-                        Value = ((int)GetDataDateType.全部时间).ToString(),
+                        Label = GetDataDateType.全部.ToString(),
+                        Value = ((int)GetDataDateType.全部).ToString(),
                         GroupName = "GetDataDateType"
                     },
                      new CommboDataModel

@@ -28,6 +28,8 @@ using AddinService.Interface.TeachTaskPlayer;
 using AddinService.Model.TeachTask;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using System.Globalization;
+using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
+using PaperLevel = RalmeNix.JsonModel.Paper.PaperLevel;
 
 namespace RalmeNix.ClassTest.BizHelper
 {
@@ -69,10 +71,10 @@ namespace RalmeNix.ClassTest.BizHelper
             };
             for (int i = 0; i < optionCount; i++)
             {
-                // Radio questions get at most two options, sequence numbers 0 and 1, whatever
+                // Right-or-wrong questions get at most two options, sequence numbers 0 and 1, whatever
                 // optionCount asks for; other types get one empty option per count, and a count of
                 // zero or less gives an empty item list.
-                if (i > 1 && qsType == QuestionTypeLevelEnum.SingQuestion)
+                if (i > 1 && qsType == QuestionTypeLevelEnum.JudgeQuestion)
                 {
                     break;
                 }

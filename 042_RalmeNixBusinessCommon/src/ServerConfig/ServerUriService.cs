@@ -136,6 +136,33 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             /// </summary>
             [EnumDescription("6")]
             AuthenticationLogin = 5,
+
+            [EnumDescription("7")]
+            GZZX = 6,
+
+            [EnumDescription("8")]
+            ZYQQ = 7,
+
+            [EnumDescription("9")]
+            YXY = 8,
+
+            [EnumDescription("10")]
+            VocationalCloud = 9,
+
+            [EnumDescription("11")]
+            SmartCloud = 10,
+
+            [EnumDescription("12")]
+            WEB_COMPETITION_STUDENT = 11,
+
+            [EnumDescription("13")]
+            WEB_COMPETITION_TEACHER = 12,
+
+            [EnumDescription("14")]
+            Resource = 13,
+
+            [EnumDescription("15")]
+            CLASSFROM_ECP = 14,
         }
 
         public static string ApacheUrl

@@ -12,6 +12,7 @@ using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
+using AddinService.Interface.ResourcePlayer.Service;
 using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource;
 using AddinService.Interface.Resource.Other;
@@ -23,7 +24,6 @@ using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.CustomControls;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.GlobalLanguage.Constants;
 using RalmeNix.JsonModel;
 using RalmeNix.JsonModel.ExamCenter.GetTeacherPublishedThemePaper;
 using RalmeNix.JsonModel.Message.SendControlMessage;
@@ -59,15 +59,15 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
     /// </summary>
     [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter,
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.Prepare,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.PrepareCenter,
+    [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.Prepare,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.PrepareCenter,
+    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.Prepare,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
@@ -753,8 +753,8 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
 
             var paperId = Record.courseRecordId;
 
-            ResourceLoader loader = PlayerFactory.GetResourceLoader(new List<string> { paperId }
-                , ResourceEnvironment.PrepareCenter, ResourceShowType.RSTMagic, studentId, ResourceFlowEnum.IndividualChecking);
+            IResourcePlayerService loader = PlayerFactory.GetResourceLoader(new List<string> { paperId }
+                , ResourceEnvironment.Prepare, ResourceShowType.RSTMagic, studentId, ResourceFlowEnum.IndividualChecking);
 
             Window teachWindow = null;
             if (OwnWindowService != null)
@@ -810,7 +810,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 {
                     MsgBoxService.MsgBoxService.ShowMsg(
                         LanguageFactory.GetStringByKey("GlobalLanguage_OperationFailRetryed") +
-                        arg3, MsgButton.OK, ShowModes.Prepare);
+                        arg3, MsgButton.OK, showMode: ShowModes.Prepare);
                 }
             });
         }
@@ -1266,7 +1266,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                             MsgBoxService.MsgBoxService.ShowMsg(
                                 resp != null && resp.serverResult != null
                                     ? resp.serverResult.resultMessage
-                                    : TaskRecordLanguageFactory.LanguageKeys.TaskRecord_NetworkUnavailable, MsgButton.OK, ShowModes.Prepare);
+                                    : TaskRecordLanguageFactory.LanguageKeys.TaskRecord_NetworkUnavailable, MsgButton.OK, showMode: ShowModes.Prepare);
                         }
                     });
                 }
@@ -1667,7 +1667,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             }
             else
             {
-                if (MsgBoxService.MsgBoxService.ShowMsg(errStr, MsgButton.OkCancel, ShowModes.Prepare) ==
+                if (MsgBoxService.MsgBoxService.ShowMsg(errStr, MsgButton.OkCancel, showMode: ShowModes.Prepare) ==
                     MsgResult.Cancel)
                 {
                     return;
@@ -1816,7 +1816,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 else
                 {
                     MsgBoxService.MsgBoxService.ShowMsg(errStr,
-                        MsgButton.OK, ShowModes.Prepare);
+                        MsgButton.OK, showMode: ShowModes.Prepare);
                 }
                 return;
             }
