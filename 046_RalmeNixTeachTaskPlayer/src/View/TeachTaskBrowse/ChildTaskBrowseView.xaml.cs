@@ -39,6 +39,10 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
     [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Student, TeachTaskUsageEnvironment.PrepareLessonDetail)]
     [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Student, TeachTaskUsageEnvironment.Student)]
     [TeachTaskContract(TeachTaskType.Topic, TeachTaskShowType.Student, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.CompleteView, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.CompleteView, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.CompleteView, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.CompleteView, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
     public partial class ChildTaskBrowseView : UserControl, ITeachChildTaskView
     {
         #region Members
