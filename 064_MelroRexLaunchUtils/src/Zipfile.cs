@@ -34,14 +34,27 @@ namespace MelroRex.LaunchUtils
         }
 
         /// <summary>
-        /// Packs the files into the archive, each entry named by its path relative to <paramref name="rootDir"/>
-        /// (its bare name when it lies outside). A failure is logged and gives false.
+        /// Packs the files, and every file below a folder named in the list, into the archive, each
+        /// entry named by its path relative to <paramref name="rootDir"/> (its bare name when it lies
+        /// outside). A failure is logged and gives false.
         /// </summary>
         public bool CompressMultiByIonic(List<string> files, string zipFile, string rootDir, bool overwrite)
         {
             try
             {
-                return Compress(files, zipFile, rootDir, overwrite);
+                var all = new List<string>();
+                foreach (var path in files)
+                {
+                    if (Directory.Exists(path))
+                    {
+                        all.AddRange(Directory.GetFiles(path, "*", SearchOption.AllDirectories));
+                    }
+                    else
+                    {
+                        all.Add(path);
+                    }
+                }
+                return Compress(all, zipFile, rootDir, overwrite);
             }
             catch (Exception ex)
             {
