@@ -4,7 +4,6 @@ using AddinService.Utils;
 using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Addin;
-using RalmeNix.Core.Interface.Service;
 using RalmeNix.Lesson.Service;
 
 namespace RalmeNix.Lesson

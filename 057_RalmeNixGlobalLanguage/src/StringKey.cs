@@ -17,6 +17,183 @@ namespace RalmeNix.GlobalLanguage
         #region 字符串Key
 
         /// <summary>
+        /// 暂无已作答的学生
+        /// </summary>
+        public string GlobalLanguage_NoAnsweredStudents
+        {
+            get { return TryFindResource("GlobalLanguage_NoAnsweredStudents").ToString(); }
+        }
+
+        /// <summary>
+        /// 操作失败
+        /// </summary>
+        public string GlobalLanguage_OperationFail
+        {
+            get { return TryFindResource("GlobalLanguage_OperationFail").ToString(); }
+        }
+
+        /// <summary>
+        /// 确定要结束吗？
+        /// </summary>
+        public string GlobalLanguage_ConfirmEnd
+        {
+            get { return TryFindResource("GlobalLanguage_ConfirmEnd").ToString(); }
+        }
+
+        /// <summary>
+        /// 资源任务已结束
+        /// </summary>
+        public string GlobalLanguage_ResourceIsEnd
+        {
+            get { return TryFindResource("GlobalLanguage_ResourceIsEnd").ToString(); }
+        }
+
+        /// <summary>
+        /// 设置任务失败，请稍后重试
+        /// </summary>
+        public string Resource_SetTaskException
+        {
+            get { return TryFindResource("Resource_SetTaskException").ToString(); }
+        }
+
+        /// <summary>
+        /// 请至少选择两名学生
+        /// </summary>
+        public string GlobalLanguage_Least2Students
+        {
+            get { return TryFindResource("GlobalLanguage_Least2Students").ToString(); }
+        }
+
+        /// <summary>
+        /// 未作答学生
+        /// </summary>
+        public string GlobalLanguage_OutAnswerStudents
+        {
+            get { return TryFindResource("GlobalLanguage_OutAnswerStudents").ToString(); }
+        }
+
+        /// <summary>
+        /// 该学生尚未作答
+        /// </summary>
+        public string Resource_StudentNotAnswered
+        {
+            get { return TryFindResource("Resource_StudentNotAnswered").ToString(); }
+        }
+
+        /// <summary>
+        /// 结束时间：
+        /// </summary>
+        public string GlobalLanguage_EndTime
+        {
+            get { return TryFindResource("GlobalLanguage_EndTime").ToString(); }
+        }
+
+        /// <summary>
+        /// 确定要删除该试题吗？
+        /// </summary>
+        public string GlobalLanguage_ConfirmDeleteQuestion
+        {
+            get { return TryFindResource("GlobalLanguage_ConfirmDeleteQuestion").ToString(); }
+        }
+
+        /// <summary>
+        /// 连线题
+        /// </summary>
+        public string GlobalLanguage_ConnectionProblem
+        {
+            get { return TryFindResource("GlobalLanguage_ConnectionProblem").ToString(); }
+        }
+
+        /// <summary>
+        /// 有试题正在编辑，请先保存
+        /// </summary>
+        public string GlobalLanguage_EditQuestionNeedSave
+        {
+            get { return TryFindResource("GlobalLanguage_EditQuestionNeedSave").ToString(); }
+        }
+
+        /// <summary>
+        /// 多选题
+        /// </summary>
+        public string GlobalLanguage_MultiOption
+        {
+            get { return TryFindResource("GlobalLanguage_MultiOption").ToString(); }
+        }
+
+        /// <summary>
+        /// 空
+        /// </summary>
+        public string GlobalLanguage_Null
+        {
+            get { return TryFindResource("GlobalLanguage_Null").ToString(); }
+        }
+
+        /// <summary>
+        /// 题位置不能为0
+        /// </summary>
+        public string GlobalLanguage_QuestionOrderCant0
+        {
+            get { return TryFindResource("GlobalLanguage_QuestionOrderCant0").ToString(); }
+        }
+
+        /// <summary>
+        /// 题位置不能为空
+        /// </summary>
+        public string GlobalLanguage_QuestionOrderContNull
+        {
+            get { return TryFindResource("GlobalLanguage_QuestionOrderContNull").ToString(); }
+        }
+
+        /// <summary>
+        /// 题位置不能大于题目总数
+        /// </summary>
+        public string GlobalLanguage_QuestionOrderError
+        {
+            get { return TryFindResource("GlobalLanguage_QuestionOrderError").ToString(); }
+        }
+
+        /// <summary>
+        /// 题位置只能是大于等于1的整数
+        /// </summary>
+        public string GlobalLanguage_QuestionOrderMustPositiveIntegers
+        {
+            get { return TryFindResource("GlobalLanguage_QuestionOrderMustPositiveIntegers").ToString(); }
+        }
+
+        /// <summary>
+        /// 请先设置试题的知识点
+        /// </summary>
+        public string GlobalLanguage_SetQuestionKnowledge
+        {
+            get { return TryFindResource("GlobalLanguage_SetQuestionKnowledge").ToString(); }
+        }
+
+        /// <summary>
+        /// 单选题
+        /// </summary>
+        public string GlobalLanguage_SingleOption
+        {
+            get { return TryFindResource("GlobalLanguage_SingleOption").ToString(); }
+        }
+
+        /// <summary>
+        /// 第一题不能上移
+        /// </summary>
+        public string GlobalLanguage_TheFirstQuestionCannotMoveUp
+        {
+            get { return TryFindResource("GlobalLanguage_TheFirstQuestionCannotMoveUp").ToString(); }
+        }
+
+        /// <summary>
+        /// 最后一题不能下移
+        /// </summary>
+        public string GlobalLanguage_TheLastQuestionCannotMoveDown
+        {
+            get { return TryFindResource("GlobalLanguage_TheLastQuestionCannotMoveDown").ToString(); }
+        }
+
+
+        /// <summary>
         /// FindResource throws ResourceReferenceKeyNotFoundException when the key is missing. The
         /// TryFindResource getters instead get null, so their ToString() throws
         /// NullReferenceException. Code that catches one exception type will not catch the other.

@@ -3,18 +3,12 @@ using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.Context;
 using AddinService.Model;
 using AddinService.Model.SystemConfig;
-using AddinService.Service.LoginService;
-using AddinService.Service.LogService;
-using AddinService.Service.RUC;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
-using RalmeNix.JsonModel.Question.AddInQuestion.AddInNavigate;
-using RalmeNix.JsonModel.Question.Public.GetDownLoadPath;
 using RalmeNix.JsonModel.Question.Public.GetUserInitInfo;
 using RalmeNix.JsonModel.System.getVncInfo;
-using RalmeNix.JsonModel.System.UserLogonInfo;
 using MelroRex.LaunchUtils;
 using System.Collections.Generic;
 

@@ -25,7 +25,6 @@ using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
 using System.Linq;
-using MelroRex.LaunchUtils.Disposable_Utils;
 
 namespace RalmeNix.Lesson.Service
 {

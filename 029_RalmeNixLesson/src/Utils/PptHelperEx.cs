@@ -11,7 +11,6 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
-using RalmeNix.JsonModel.PrepareLog.SavePrepareLog;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.Lesson.Service;
 using RalmeNix.BusinessCommon.MsgBoxService;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using AddinService.Interface.LocalVideoPlayer.Model;
 using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
 using RalmeNix.Lesson.ViewModel;
 using MelroRex.LaunchUtils;

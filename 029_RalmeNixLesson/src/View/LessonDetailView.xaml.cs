@@ -6,7 +6,6 @@ using AddinService;
 using AddinService.Enum.TeachTask;
 using AddinService.EventArgs.CommonUIControl;
 using AddinService.EventHandler.Resource;
-using AddinService.Interface.Lesson.View;
 using AddinService.Interface.ResourcePlayer.Base;
 using AddinService.Interface.TeachTask;
 using AddinService.Interface.TeachTaskPlayer;
@@ -104,7 +103,7 @@ namespace RalmeNix.Lesson.View
                 {
                     DispatcherUtils.Invoke(() =>
                     {
-                        MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_QueryTaskDetailFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OK);//查询任务详情失败
+                        BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_QueryTaskDetailFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OK);//查询任务详情失败
                     });
                     return;
                 }
@@ -118,7 +117,7 @@ namespace RalmeNix.Lesson.View
                 {
                     DispatcherUtils.Invoke(() =>
                     {
-                        MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_QueryTaskDetailFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OK);//查询任务详情失败
+                        BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_QueryTaskDetailFail"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OK);//查询任务详情失败
                     });
                     return;
                 }

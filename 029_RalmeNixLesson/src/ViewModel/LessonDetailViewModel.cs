@@ -8,7 +8,6 @@ using AddinService.Interface.Lesson.Service;
 using AddinService.Message;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.CommonUIControl.Common;
 using RalmeNix.CommonUIControl.Task;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;

@@ -8,12 +8,11 @@ using AddinService.Enum.ResourcePlayer;
 using static AddinService.Interface.CoreService;
 using AddinService.Interface.Lesson;
 using AddinService.Interface.Lesson.Service;
-using AddinService.Interface.Lesson.Service.Interface;
 using AddinService.Message;
 using RalmeNix.BusinessCommon;
 using RalmeNix.CommonUIControl.QueryControl;
 using RalmeNix.Core;
-using RalmeNix.GlobalLanguage.LanguageFactory;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using System.ComponentModel;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
@@ -604,7 +603,7 @@ namespace RalmeNix.Lesson.ViewModel
                 return;
 
             // This asks for confirmation. Any answer other than Yes leaves the default unchanged.
-            var res = MsgBoxService.MsgBoxService.ShowMsg("是否选用为默认课例？",
+            var res = BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg("是否选用为默认课例？",
                 UIResources.Enums.MsgButton.YesNo, "", UIResources.Enums.ShowModes.Modal);
             if (res != UIResources.Enums.MsgResult.Yes)
                 return;
@@ -700,7 +699,7 @@ namespace RalmeNix.Lesson.ViewModel
                 return;
 
             // This asks for confirmation first. Only Yes sends the delete request.
-            var res = MsgBoxService.MsgBoxService.ShowMsg("确认删除课例？",
+            var res = BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg("确认删除课例？",
                UIResources.Enums.MsgButton.YesNo, "", UIResources.Enums.ShowModes.Modal);
             if (res != UIResources.Enums.MsgResult.Yes)
                 return;

@@ -90,7 +90,7 @@ namespace RalmeNix.Resource.Controls
             // The message box style follows the current run environment: Student when running as
             // the student side, Teacher otherwise.
             var mode = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Student ? ShowModes.Student : ShowModes.Teacher;
-            MsgBoxService.MsgBoxService.ShowMsg(msg, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, mode);
+            BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(msg, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, mode);
         }
 
         #endregion

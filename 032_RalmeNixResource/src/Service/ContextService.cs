@@ -3,8 +3,6 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Context;
 using AddinService.Model;
 using AddinService.Model.SystemConfig;
-using RalmeNix.CommonUIControl.Converter;
-using RalmeNix.CommonUIControl.ViewModleCommon;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;

@@ -27,17 +27,12 @@ using AddinService.Model.Ratio;
 
 using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.JsonModel.PushResource.getContentTaskAnswer;
-using RalmeNix.BusinessCommon.DataContract;
+using GroupInfo = RalmeNix.JsonModel.PushResource.getContentTaskAnswer.GroupInfo;
 using RalmeNix.CommonUIControl.StudentSelector;
-using RalmeNix.Core.Log;
-using RalmeNix.Core.Service;
-using RalmeNix.Core.Service.Handler;
-using RalmeNix.JsonModel.Response;
 using RalmeNix.UIResources.Enums;
 
 using MelroRex.LaunchUtils;
 
-using CheckState = RalmeNix.JsonModel.PrepareLesson.CheckState;
 using Size = System.Windows.Size;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Core.Interface.Message;

@@ -17,6 +17,7 @@ using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.PrepareLesson;
 using RalmeNix.JsonModel.PushResource.getContentTaskAnswer;
+using GroupInfo = RalmeNix.JsonModel.PushResource.getContentTaskAnswer.GroupInfo;
 using RalmeNix.Resource.Service;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
@@ -25,7 +26,7 @@ using MelroRex.LaunchUtils;
 
 namespace RalmeNix.Resource.ViewModel
 {
-    public class ViewModelHelp
+    public static class ViewModelHelp
     {
         public enum AnswerState
         {
@@ -297,7 +298,7 @@ namespace RalmeNix.Resource.ViewModel
         }
 
         //根据value返回Icon文件路径
-        public static IconTypes GetIconByName(string value)
+        public static IconTypes GetIconByName(this string value)
         {
             // Null or empty names get the generic icon. The extension is lower-cased before
             // lookup, so "A.PNG" and "a.png" map the same way.
@@ -317,7 +318,7 @@ namespace RalmeNix.Resource.ViewModel
         /// "01:02:05", since the hours part is kept only when it is not zero. Null or empty gives
         /// "00:00"; a negative or non-numeric value gives an empty string.
         /// </summary>
-        public static string GetTimeConvert(string value)
+        public static string GetTimeConvert(this string value)
         {
             if (value == null || string.IsNullOrEmpty(value.ToString()))
             {
@@ -350,7 +351,7 @@ namespace RalmeNix.Resource.ViewModel
         /// Only students marked IsChoice are copied; each group is added even when none of its
         /// students is chosen, giving an empty list.
         /// </summary>
-        public static ObservableCollection<RatioGroupInfo> ObjectConverter(ObservableCollection<GroupInfo> contentPutGroupList)
+        public static ObservableCollection<RatioGroupInfo> ObjectConverter(this ObservableCollection<GroupInfo> contentPutGroupList)
         {
             var ratioGroupInfoList = new ObservableCollection<RatioGroupInfo>();
 

@@ -5,13 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using AddinService.Message;
-using AddinService.Message.ViewMsg;
 using RalmeNix.Core;
-using RalmeNix.Core.Common;
-using RalmeNix.Core.Event;
 using RalmeNix.Core.Interface.Message;
-using RalmeNix.Core.ViewManagement.Msg;
-using RalmeNix.Core.ViewManagement.Msg.Arg;
 using RalmeNix.Lesson.Controls.ViewModel;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using MelroRex.LaunchUtils.DllImportUtils;
@@ -196,8 +191,8 @@ namespace RalmeNix.Lesson.Controls.View
         //判断鼠标是否在listContent内
         private bool MouseInArea()
         {
-            DllImportUtils.User32ImportUtils.Win32Point lpPoint;
-            if (!DllImportUtils.User32ImportUtils.GetCursorPos(out lpPoint))
+            var lpPoint = new DllImportUtils.User32ImportUtils.Win32Point();
+            if (!DllImportUtils.User32ImportUtils.GetCursorPos(ref lpPoint))
             {
                 // If the cursor position cannot be read, the drop is treated as outside.
                 return false;

@@ -1,4 +1,3 @@
-using RalmeNix.Core.Common;
 using MelroRex.LaunchUtils;
 using System.Windows;
 using System.Windows.Controls;

@@ -504,7 +504,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                     ShowUpProgress(sender, false);
                     // Only the first entry of succFiles is read; its value is taken as the server
                     // path of the uploaded deck.
-                    var enumerator = oRetVal.succFiles.GetEnumerator();
+                    var enumerator = (System.Collections.IDictionaryEnumerator)oRetVal.succFiles.GetEnumerator();
                     enumerator.MoveNext();
                     var pptpath = enumerator.Entry.Value.ToString();
                     Console.WriteLine(" ###  md5  2:" + oRetVal.fileMd5);

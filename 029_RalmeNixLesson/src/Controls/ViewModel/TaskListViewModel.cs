@@ -14,7 +14,6 @@ namespace RalmeNix.Lesson.Controls.ViewModel
     using RalmeNix.LaunchMVVM.Command;
     using RalmeNix.LaunchMVVM.ViewModel;
     using RalmeNix.Lesson.Controls.View;
-    using RalmeNix.Lesson.ExtensionPoint;
     using RalmeNix.Lesson.Interface;
     using RalmeNix.Lesson.Service;
     using RalmeNix.UIResources.Controls;
@@ -650,7 +649,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 // selector puts the chosen entry in its Tag.
                 var curCls = task.classList.OrderBy(cls => cls.classId);
                 var listSelecter = new ClassListSelecter(curCls.ToList());
-                AiPopupWin.Show(Window.GetWindow(sender), listSelecter, "选择班级", ModelStatus.INFOMSG, isCancelButtonEnabled: true, isCloseButtonEnabled: false);
+                AiPopupWin.Show(Window.GetWindow(sender), listSelecter, "选择班级", ModelStatus.INFOMSG, showBottomBar: true, showCloseButton: false);
                 var selCls = listSelecter.Tag as TaskSuitClass;
                 // No selection, for example after cancelling the popup, means nothing opens.
                 if (selCls == null)
