@@ -25,14 +25,6 @@ namespace RalmeNix.GlobalLanguage
         }
 
         /// <summary>
-        /// 操作失败
-        /// </summary>
-        public string GlobalLanguage_OperationFail
-        {
-            get { return TryFindResource("GlobalLanguage_OperationFail").ToString(); }
-        }
-
-        /// <summary>
         /// 确定要结束吗？
         /// </summary>
         public string GlobalLanguage_ConfirmEnd
@@ -54,14 +46,6 @@ namespace RalmeNix.GlobalLanguage
         public string Resource_SetTaskException
         {
             get { return TryFindResource("Resource_SetTaskException").ToString(); }
-        }
-
-        /// <summary>
-        /// 请至少选择两名学生
-        /// </summary>
-        public string GlobalLanguage_Least2Students
-        {
-            get { return TryFindResource("GlobalLanguage_Least2Students").ToString(); }
         }
 
         /// <summary>
@@ -4693,6 +4677,48 @@ namespace RalmeNix.GlobalLanguage
             get { return TryFindResource("TeachTaskPlayer_YourTeachClass").ToString(); }
         }
 
+        #region Read by RalmeNix.Topic
+        public string GlobalLanguage_DeleteSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_DeleteSuccess").ToString(); }
+        }
+
+        public string GlobalLanguage_EvaluationSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_EvaluationSuccess").ToString(); }
+        }
+
+        public string GlobalLanguage_Me
+        {
+            get { return TryFindResource("GlobalLanguage_Me").ToString(); }
+        }
+
+        public string GlobalLanguage_SelectStudents
+        {
+            get { return TryFindResource("GlobalLanguage_SelectStudents").ToString(); }
+        }
+
+        public string Topic_AddSuggestSuccess
+        {
+            get { return TryFindResource("Topic_AddSuggestSuccess").ToString(); }
+        }
+
+        public string Topic_ConfirmDeleteReply
+        {
+            get { return TryFindResource("Topic_ConfirmDeleteReply").ToString(); }
+        }
+
+        public string Topic_Empty7
+        {
+            get { return TryFindResource("Topic_Empty7").ToString(); }
+        }
+
+        public string Topic_InputReplyContent
+        {
+            get { return TryFindResource("Topic_InputReplyContent").ToString(); }
+        }
+        #endregion
+
         #region Read by RalmeNix.PrepareCenter
         /// <summary>
         /// 请先关闭已打开的Office文档
@@ -4774,6 +4800,70 @@ namespace RalmeNix.GlobalLanguage
             get { return TryFindResource("PrepareCenter_SaveConfigModify").ToString(); }
         }
         #endregion
+
+        /// <summary>
+        /// 评论失败，请重试
+        /// </summary>
+        public string GlobalLanguage_CommentFailRetry
+        {
+            get { return TryFindResource("GlobalLanguage_CommentFailRetry").ToString(); }
+        }
+
+        /// <summary>
+        /// 评论成功
+        /// </summary>
+        public string GlobalLanguage_CommentSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_CommentSuccess").ToString(); }
+        }
+
+        /// <summary>
+        /// 确定要删除这条回复吗？
+        /// </summary>
+        public string GlobalLanguage_ConfirmDeleteReply
+        {
+            get { return TryFindResource("GlobalLanguage_ConfirmDeleteReply").ToString(); }
+        }
+
+        /// <summary>
+        /// 删除评论失败
+        /// </summary>
+        public string GlobalLanguage_DeleteCommentFail
+        {
+            get { return TryFindResource("GlobalLanguage_DeleteCommentFail").ToString(); }
+        }
+
+        /// <summary>
+        /// 删除评论成功
+        /// </summary>
+        public string GlobalLanguage_DeleteCommentSuccess
+        {
+            get { return TryFindResource("GlobalLanguage_DeleteCommentSuccess").ToString(); }
+        }
+
+        /// <summary>
+        /// 请至少选择两名学生
+        /// </summary>
+        public string GlobalLanguage_Least2Students
+        {
+            get { return TryFindResource("GlobalLanguage_Least2Students").ToString(); }
+        }
+
+        /// <summary>
+        /// 操作失败
+        /// </summary>
+        public string GlobalLanguage_OperationFail
+        {
+            get { return TryFindResource("GlobalLanguage_OperationFail").ToString(); }
+        }
+
+        /// <summary>
+        /// 操作成功
+        /// </summary>
+        public string GlobalLanguage_OperationSuccessful
+        {
+            get { return TryFindResource("GlobalLanguage_OperationSuccessful").ToString(); }
+        }
 
         #endregion
     }

@@ -1,4 +1,5 @@
 using AddinService;
+using AddinService.Attributes.TeachTask;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.TeachTask;
@@ -17,10 +18,7 @@ using RalmeNix.ClassTest.Service;
 using RalmeNix.ClassTest.ViewModel;
 using RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl;
 using RalmeNix.Core;
-using RalmeNix.Core.CourseRecord;
 using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionList;
-using RalmeNix.JsonModel.Question.QuestionPaperModel;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.Utils;
@@ -37,6 +35,11 @@ namespace RalmeNix.ClassTest.View
     /// <summary>
     /// ClassTestResultView.xaml 的交互逻辑
     /// </summary>
+    // 046 TeachTaskResultView looks a child view up as (child type, Single, the task's show model and
+    // environment): the class test that NewClassTestBiz publishes (sub-activity "2", read by 046 as
+    // Favorites) is opened in class by 011 MainWindow.LoadTask, in answer mode as OnlyShowResource.
+    [TeachTaskContract(TeachTaskType.Favorites, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.Favorites, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)]
     public partial class ClassTestResultView : UserControl, ITeachChildTaskView, IAnswerView
     {
         private ClassTestResultViewModel _vm = null;
