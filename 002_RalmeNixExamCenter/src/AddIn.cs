@@ -1,5 +1,4 @@
 using AddinService;
-using AddinService.Interface.Dialog;
 using AddinService.Interface.ExamCenter;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Addin;

@@ -55,7 +55,7 @@ namespace RalmeNix.ExamCenter.View
             // Trim only for this check; the name is sent untrimmed.
             if (string.IsNullOrEmpty(neweBook.themeName.Trim()))
             {
-                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.ExamCenter_BookNameCantEmpty,
+                MsgBoxService.ShowMsg(ExamCenter.Language.LanguageFactory.LanguageKeys.ExamCenter_BookNameCantEmpty,
                     LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.Info);
                 return;
             }

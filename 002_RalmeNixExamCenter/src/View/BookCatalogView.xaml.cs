@@ -7,7 +7,7 @@ using RalmeNix.CommonUIControl.QuestionControl.Core;
 using RalmeNix.Core;
 using RalmeNix.CustomControls.SaveAs;
 using RalmeNix.ExamCenter.Language;
-using RalmeNix.ExamCenter.Service.ContextService;
+using RalmeNix.ExamCenter.Service;
 using RalmeNix.ExamCenter.ViewModel;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.ExamCenter.GetThemePaperHierarchy;
@@ -34,8 +34,8 @@ using AddinService.Enum.Resource;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.BusinessFramework;
 using static AddinService.Interface.CoreService;
+using AddinService.Interface.ResourcePlayer.Service;
 using AddinService.Message;
-using AddinService.ViewModelBase;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -445,7 +445,7 @@ namespace RalmeNix.ExamCenter.View
             var result = dialog.ShowDialog(ExamCenter.Language.LanguageFactory.LanguageKeys.ExamCenter_NewPaper, "", GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_MaxFontSize15").ToString(), ExamCenter.Language.LanguageFactory.LanguageKeys.ExamCenter_SelectQuestion);
             if (result.Status == SaveAsStatus.ConfirmOk)
             {
-                var view = PaperFactory.GetPaperService.ShowQuestionSelectCtrl(true);
+                var view = PaperFactory.GetPaperService.ShowQuestionSelectCtrl(true, null, null, false);
                 // The question picker fills the screen less a margin. For example, on a 1920-wide
                 // screen with a 1040 work area the window is 1860 by 1010. Below 1024 by 768 no
                 // margin is taken.
@@ -572,7 +572,7 @@ namespace RalmeNix.ExamCenter.View
                         return true;
                     };
 
-                IResourceLoader myPlay = PlayerFactory.GetResourceLoader(fileControl,ResourceEnvironment.QuestionLibrary,"",null,false,ResourceCenterJoint.UploadLocalResource);
+                IResourcePlayerService myPlay = PlayerFactory.GetResourceLoader(fileControl,ResourceEnvironment.QuestionLibrary,"",null,false,ResourceCenterJoint.UploadLocalResource);
                 myPlay.ShowAsDialog(Window.GetWindow(this), ResourceJoint.自定义1, ResourceLevel.文件导入, true);
             }
         }

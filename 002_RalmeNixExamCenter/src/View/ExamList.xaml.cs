@@ -10,7 +10,6 @@ using RalmeNix.Core.Interface.Message;
 using RalmeNix.ExamCenter.Controls.View;
 using RalmeNix.ExamCenter.Language;
 using RalmeNix.ExamCenter.Service;
-using RalmeNix.ExamCenter.UIControls.View;
 using RalmeNix.ExamCenter.ViewModel;
 using RalmeNix.JsonModel.ExamCenter.GetTeacherPublishedThemePaper;
 using RalmeNix.UIResources.Enums;
@@ -20,7 +19,6 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface;
-using AddinService.Interface.Core;
 using AddinService.Message;
 using RalmeNix.Core;
 

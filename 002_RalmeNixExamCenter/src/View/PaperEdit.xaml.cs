@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Media;
 using RalmeNix.Core;
-using RalmeNix.CommonUIControl.PaperControl;
 using RalmeNix.CommonUIControl.QuestionControl.QuestionInfo;
 using RalmeNix.CustomControls.Paper;
 using RalmeNix.ExamCenter.ViewModel;
@@ -25,7 +24,6 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.LaunchMVVM;
 using System.Collections.ObjectModel;
 using MelroRex.LaunchUtils;
-using RalmeNix.UIResources.View;
 using System.Globalization;
 
 namespace RalmeNix.ExamCenter.View
@@ -95,7 +93,7 @@ namespace RalmeNix.ExamCenter.View
             if (paper == null || paper.paperLevelList == null) return;
             // questionsequence holds the absolute number across pages, so number 1 is the first
             // question of the level, not of the page.
-            var rankNum = Convert.ToInt32(questionDetail.questionsequence);
+            var rankNum = System.Convert.ToInt32(questionDetail.questionsequence);
             if (rankNum - 1 <= 0)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_TheFirstQuestionCannotMoveUp, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
@@ -115,7 +113,7 @@ namespace RalmeNix.ExamCenter.View
             var questionDetail = button.DataContext as GetQuestionDetailResp.Question;
             var paper = GetPaperModel();
             if (paper == null || paper.paperLevelList == null) return;
-            int order = Convert.ToInt32(questionDetail.questionsequence);
+            int order = System.Convert.ToInt32(questionDetail.questionsequence);
 
             // The last allowed number is the count of questions in the same level across all
             // pages, not only the shown page.
@@ -193,7 +191,7 @@ namespace RalmeNix.ExamCenter.View
             {
                 return;
             }
-            var gdPaper = Paper.GetParentObject<Grid>("");
+            var gdPaper = VisualTreeUtils.GetParentObject<Grid>(Paper, "");
             if (gdPaper == null)
             {
                 return;
@@ -301,7 +299,7 @@ namespace RalmeNix.ExamCenter.View
             {
                 return;
             }
-            var gdquestion = btnEdit.GetParentObject<Grid>("gdquestion");
+            var gdquestion = VisualTreeUtils.GetParentObject<Grid>(btnEdit, "gdquestion");
             if (gdquestion == null)
             {
                 return;
@@ -339,7 +337,7 @@ namespace RalmeNix.ExamCenter.View
             gdquestion.Children.Add(questionControl2);
             // The edit button row is moved to row 0 spanning all four columns so it sits above the
             // editor.
-            var stack = btnEdit.GetParentObject<StackPanel>("StkQuestionEditCtrl");
+            var stack = VisualTreeUtils.GetParentObject<StackPanel>(btnEdit, "StkQuestionEditCtrl");
             if (stack != null)
             {
                 gdquestion.Children.Remove(stack);
@@ -728,7 +726,7 @@ namespace RalmeNix.ExamCenter.View
             {
                 if (correctBtn.IsOpen)
                 {
-                    var bd = correctBtn.GetParentObject<Border>("bdQuestion");
+                    var bd = VisualTreeUtils.GetParentObject<Border>(correctBtn, "bdQuestion");
                     if (bd == null)
                     {
                         return;
@@ -788,7 +786,7 @@ namespace RalmeNix.ExamCenter.View
                     MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_QuestionOrderError, MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
-                int orderNum = Convert.ToInt32(questionDetail.questionsequence);
+                int orderNum = System.Convert.ToInt32(questionDetail.questionsequence);
                 ChangeSequence(paper, questionDetail, orderNum, num);
             }
             var correctBtn1 = this.GetChildObjects<AiMenuButton>("CorrectButton");
@@ -834,7 +832,7 @@ namespace RalmeNix.ExamCenter.View
                 UpdateQuetsionNumber(detaiOldQuestion, questionDetail);
                 // Re-paging is done by the hosting PaperDetailsControl, reached through the grid
                 // named GdPaper.
-                var gdPaper = Paper.GetParentObject<Grid>("GdPaper");
+                var gdPaper = VisualTreeUtils.GetParentObject<Grid>(Paper, "GdPaper");
                 var paperDetailsControl = gdPaper.Parent as PaperDetailsControl;
 
                 if (paperDetailsControl != null && paperLevelList.Any())
@@ -851,7 +849,7 @@ namespace RalmeNix.ExamCenter.View
                         }
                         else
                         {
-                            paperLevelList[0].PageIndex = paperLevelList[0].PageIndex - Convert.ToInt32(Math.Truncate(Convert.ToDouble((paperLevelList[0].PageIndex * PageSize - newSequence) / PageSize)));
+                            paperLevelList[0].PageIndex = paperLevelList[0].PageIndex - System.Convert.ToInt32(Math.Truncate(System.Convert.ToDouble((paperLevelList[0].PageIndex * PageSize - newSequence) / PageSize)));
                         }
                     }
                     else
@@ -865,7 +863,7 @@ namespace RalmeNix.ExamCenter.View
                         }
                         else
                         {
-                            paperLevelList[0].PageIndex = paperLevelList[0].PageIndex + Convert.ToInt32(Math.Truncate(Convert.ToDouble((newSequence - paperLevelList[0].PageIndex * PageSize) / PageSize))) + 1;
+                            paperLevelList[0].PageIndex = paperLevelList[0].PageIndex + System.Convert.ToInt32(Math.Truncate(System.Convert.ToDouble((newSequence - paperLevelList[0].PageIndex * PageSize) / PageSize))) + 1;
                         }
                     }
                     // The host rebuilds the shown list for the new page before the numbers below
@@ -944,7 +942,7 @@ namespace RalmeNix.ExamCenter.View
         public PaperList GetPaperModel()
         {
             PaperList paper = null;
-            var gdPaper = Paper.GetParentObject<Grid>("GdPaper");
+            var gdPaper = VisualTreeUtils.GetParentObject<Grid>(Paper, "GdPaper");
             if (gdPaper == null)
             {
                 return null;

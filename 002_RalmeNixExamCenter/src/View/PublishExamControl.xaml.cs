@@ -25,6 +25,7 @@ using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
 using GetAllClassListResp = RalmeNix.JsonModel.Teach.getAllClassList.GetAllClassListResp;
+using ClassInfo = RalmeNix.JsonModel.Teach.getAllClassList.ClassInfo;
 
 namespace RalmeNix.ExamCenter.View
 {
@@ -443,48 +444,48 @@ namespace RalmeNix.ExamCenter.View
             // A total below 5 is rejected before any band checks run.
             if (ExcellentUpper < 5)
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips8"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips8"), "", MessageImage.Information);
                 return false;
             }
             // Checks run in order and stop at the first failure, so only one message is shown per
             // publish attempt.
             if (ExcellentLower >= ExcellentUpper)
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips1"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips1"), "", MessageImage.Information);
                 return false;
             }
             if (GoodLower >= GoodUpper)
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_GoodScoreError"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_GoodScoreError"), "", MessageImage.Information);
                 return false;
             }
             if (PassLower >= PassUpper)
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_PassScoreError"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_PassScoreError"), "", MessageImage.Information);
                 return false;
             }
             // Good must sit at or below excellent, and pass at or below good; combined with the
             // equality checks below, the three bands are contiguous and do not overlap.
             if ((GoodLower > ExcellentLower) || (GoodLower > ExcellentUpper))
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_GoodScoreError2"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_GoodScoreError2"), "", MessageImage.Information);
                 return false;
             }
             if ((PassLower > GoodLower) || (GoodLower > GoodUpper))
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_PassScoreError2"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_PassScoreError2"), "", MessageImage.Information);
                 return false;
             }
             // Exact double comparison, so the shared boundary must be typed identically in both
             // boxes (90 and 90.0 parse equal, 90 and 90.05 do not).
             if (ExcellentLower != GoodUpper)
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_GoodScoreError3"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_GoodScoreError3"), "", MessageImage.Information);
                 return false;
             }
             if (GoodLower != PassUpper)
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_PassScoreError3"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_PassScoreError3"), "", MessageImage.Information);
                 return false;
             }
             return true;
@@ -499,7 +500,7 @@ namespace RalmeNix.ExamCenter.View
             bool isValid = true;
             if (String.IsNullOrEmpty(examTime.Text))
             {
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips5"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips5"), "", MessageImage.Information);
                 isValid = false;
             }
             // An unparsable value clears the box so the teacher starts over; the empty-text
@@ -507,13 +508,13 @@ namespace RalmeNix.ExamCenter.View
             if (!CheckIsString(examTime.Text))
             {
                 examTime.Text = "";
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips6"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips6"), "", MessageImage.Information);
                 isValid = false;
             }
             else if (examTime.Text.Contains("."))
             {
                 examTime.Text = "";
-                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips7"));
+                AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips7"), "", MessageImage.Information);
                 isValid = false;
             }
             else
@@ -523,7 +524,7 @@ namespace RalmeNix.ExamCenter.View
                 var time = Int32.Parse(examTime.Text);
                 if (time < 0 || time > 9999)
                 {
-                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips4"));
+                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips4"), "", MessageImage.Information);
                     isValid = false;
                 }
             }
@@ -546,7 +547,7 @@ namespace RalmeNix.ExamCenter.View
                 if (!CheckIsString(str))
                 {
                     box.Text = "";
-                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_InputNumbertip"));
+                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_InputNumbertip"), "", MessageImage.Information);
                 }
             }
         }
@@ -595,7 +596,7 @@ namespace RalmeNix.ExamCenter.View
                 // least one class is ticked.
                 if (req.classIdList.Count == 0)
                 {
-                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("GlobalLanguage_TheClassSelecttips"));
+                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("GlobalLanguage_TheClassSelecttips"), "", MessageImage.Information);
                     return;
                 }
                 // Parsing cannot fail here because IsExamTimeValid has already required a dot-free
@@ -633,7 +634,7 @@ namespace RalmeNix.ExamCenter.View
                 bool bo = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<PublishThemePaperReq, PublishThemePaperResp>().GetJsonData(req, out resp, out msg);
                 if (bo)
                 {
-                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_ReleaseOk"));
+                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_ReleaseOk"), "", MessageImage.Information);
                     IMessangerService iMsgr = CoreFactory.GetInstance().GetMessangerService();
                     try
                     {
@@ -652,7 +653,7 @@ namespace RalmeNix.ExamCenter.View
                 }
                 else
                 {
-                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_ReleaseFail"));
+                    AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_ReleaseFail"), "", MessageImage.Information);
                 }
             }
             catch (Exception)
@@ -813,7 +814,7 @@ namespace RalmeNix.ExamCenter.View
                     g => g.IsChecked).ToObservableCollection();
             if (gradelist == null || gradelist.Count<1)
             {
-              TeachClassList.AddMerge(_releaseClassList);
+              TeachClassList.AddRange(_releaseClassList);
               foreach (var dictInfoViewModel in GradeList)
               {
                 dictInfoViewModel.IsChecked = true;

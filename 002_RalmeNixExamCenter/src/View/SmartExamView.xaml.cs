@@ -1,5 +1,6 @@
 #region
 
+using AddinService.Attributes.Resource;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -25,11 +26,13 @@ using RalmeNix.JsonModel.ExamCenter.GetThemePaperHierarchy;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
+using RalmeNix.JsonModel.Public.Enum;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using MelroRex.LaunchUtils;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
+using PaperLevel = RalmeNix.JsonModel.Paper.PaperLevel;
 #endregion
 
 
@@ -38,6 +41,9 @@ namespace RalmeNix.ExamCenter.View
     /// <summary>
     /// SmartExamView.xaml 的交互逻辑
     /// </summary>
+    [ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.Hot_AiExam, ShowType = AddinService.Enum.Resource.ResourceShowType.Default, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teacher)] // 002 ExamListViewModel: publishing an exam opens the smart-exam editor
+    [ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.SwitchTryReadBook, ShowType = AddinService.Enum.Resource.ResourceShowType.Preview, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TryTeach)] // 002 SwitchTextBookView: a theme book previewed (its Theme as reserve)
+    [ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.PreviewDialog, ShowType = AddinService.Enum.Resource.ResourceShowType.Exe, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare_Solution_Edit)] // 002 SwitchTextBookViewModel: Browse on a theme book (its Theme as reserve)
     public partial class SmartExamView : IResourceView, IDisposable
     {
         /// <summary>
@@ -104,7 +110,7 @@ namespace RalmeNix.ExamCenter.View
             _viewModel.SelecTheme = theme;
             // The toolbar is shown only for a theme flagged as a paper; for other catalogue nodes
             // it keeps its previous visibility until the fetch result sets it.
-            if (theme.isPaper == EnumUtils.EnumToString(BooleanEnum.Yes))
+            if (theme.isPaper == EnumUtils.EnumToString(BooleanEnum.True))
             {
                 _viewModel.BottomVisble = Visibility.Visible;
             }
@@ -124,7 +130,7 @@ namespace RalmeNix.ExamCenter.View
         /// </summary>
         bool OnSelectedPaper(Theme theme)
         {
-            if (theme.isPaper == EnumUtils.EnumToString(BooleanEnum.Yes))
+            if (theme.isPaper == EnumUtils.EnumToString(BooleanEnum.True))
             {
                 _viewModel.BottomVisble = Visibility.Visible;
             }
@@ -132,7 +138,7 @@ namespace RalmeNix.ExamCenter.View
             // against the paper being left.
             if (_viewModel.IsPaperChanged())
             {
-                MsgResult result = MsgBoxService.MsgBoxService.ShowMsg(Language.LanguageFactory.LanguageKeys.ExamCenter_PassNotSaved, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgResult result = BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(ExamCenter.Language.LanguageFactory.LanguageKeys.ExamCenter_PassNotSaved, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (result != MsgResult.OK)
                 {
                     return false;
@@ -152,7 +158,7 @@ namespace RalmeNix.ExamCenter.View
         private void AiButtonSmartExam_OnClick(object sender, RoutedEventArgs e)
         {
             SwitchTextBookView view = new SwitchTextBookView();
-            AiPopupWin.Show(Window.GetWindow(this), view, Language.LanguageFactory.LanguageKeys.ExamCenter_AddBook, ModelStatus.Model, true,
+            AiPopupWin.Show(Window.GetWindow(this), view, ExamCenter.Language.LanguageFactory.LanguageKeys.ExamCenter_AddBook, ModelStatus.Model, true,
                 false, false, false, false, true, true);
         }
 
@@ -245,10 +251,10 @@ namespace RalmeNix.ExamCenter.View
             // rebuilds the question lists and would discard those edits.
             if (paperSelectedModel != null && AddinService.Interface.CoreService.PaperFactory.GetPaperService.IsQuestionEditStats(paperSelectedModel))
             {
-                MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_EditQuestionNeedSave"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_EditQuestionNeedSave"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
-            UserControl control = AddinService.Interface.CoreService.PaperFactory.GetPaperService.ShowQuestionSelectCtrl(true, _viewModel.DetailModel.PaperInfo.paperLevelList, _viewModel.DetailModel.PaperInfo.AllQuestionList, isSelectedView: false);
+            UserControl control = AddinService.Interface.CoreService.PaperFactory.GetPaperService.ShowQuestionSelectCtrl(true, _viewModel.DetailModel.PaperInfo.paperLevelList, _viewModel.DetailModel.PaperInfo.AllQuestionList, false);
 
             //变小
             double width = SystemParameters.PrimaryScreenWidth;
@@ -317,7 +323,7 @@ namespace RalmeNix.ExamCenter.View
             PaperModel paperSelectedModel = ExamHelp.PaperDetailConvertPaperEdit(_viewModel.DetailModel.PaperInfo);
             if (paperSelectedModel != null && AddinService.Interface.CoreService.PaperFactory.GetPaperService.IsQuestionEditStats(paperSelectedModel))
             {
-                MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_EditQuestionNeedSave"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_EditQuestionNeedSave"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             // Publishing is refused while a question is being edited, for the same reason as
@@ -366,7 +372,7 @@ namespace RalmeNix.ExamCenter.View
             // before publishing is refused.
             if (ContextService.AddInDataCtx.RunType == RunType.Offline)
             {
-                MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
 
@@ -394,7 +400,7 @@ namespace RalmeNix.ExamCenter.View
                 {
                     // Every section is added disabled.
                     if (!string.IsNullOrEmpty(dictInfo.dictId))
-                        modelLeft.Add(new DictInfoViewModel(null, FactorModel.SINGLE)
+                        modelLeft.Add(new DictInfoViewModel(null, FactorModel.SectionFactor)
                         {
                             DictId = dictInfo.dictId,
                             DictName = dictInfo.dictName,

@@ -12,7 +12,6 @@ namespace RalmeNix.ExamCenter.View
     using System.Collections.Generic;
     using RalmeNix.CommonUIControl.QueryControl;
     using RalmeNix.BusinessCommon.MsgBoxService;
-    using RalmeNix.BusinessCommon.PowerControl;
     using RalmeNix.ExamCenter.ViewModel;
     using RalmeNix.GlobalLanguage;
     using RalmeNix.LaunchMVVM.Interface;
@@ -26,10 +25,10 @@ namespace RalmeNix.ExamCenter.View
     using RalmeNix.JsonModel.Public.Enum;
     using MelroRex.LaunchUtils;
     using static AddinService.Interface.CoreService;
+    using AddinService.Interface.ResourcePlayer.Service;
     using AddinService.Model.ResourcePlayer;
     using AddinService.Message;
     using System.Windows.Input;
-    using AddinService.Enum.CommonUIControl;
     using RalmeNix.ExamCenter.Service;
     using RalmeNix.LaunchMVVM.Model;
 
@@ -129,27 +128,27 @@ namespace RalmeNix.ExamCenter.View
             }
 
             //地区
-            var dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.Area);
+            var dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor);
             // A factor that is not chosen shows as empty text, not as a stale value.
             this.txtArea.Text = dictInfo != null ? dictInfo.DictName : string.Empty;
             this.txtArea.ToolTip = dictInfo != null ? dictInfo.DictName : string.Empty;
 
             //学段
-            dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.Section);
+            dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionFactor);
             this.txtSection.Text = dictInfo != null ? dictInfo.DictName : string.Empty;
             this.txtSection.ToolTip = dictInfo != null ? dictInfo.DictName : string.Empty;
 
             //年级
-            dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.Grade);
+            dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeFactor);
             this.txtGrade.Text = dictInfo != null ? dictInfo.DictName : string.Empty;
             this.txtGrade.ToolTip = dictInfo != null ? dictInfo.DictName : string.Empty;
 
             //学期
-            dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.Term);
+            dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.TermFactor);
             this.txtTerm.Text = dictInfo != null ? dictInfo.DictName : string.Empty;
             this.txtTerm.ToolTip = dictInfo != null ? dictInfo.DictName : string.Empty;
 
-            dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.Subject);
+            dictInfo = chosedFactor.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectFactor);
             this.txtSubject.Text = dictInfo != null ? dictInfo.DictName : string.Empty;
             this.txtSubject.ToolTip = dictInfo != null ? dictInfo.DictName : string.Empty;
         }
@@ -375,7 +374,7 @@ namespace RalmeNix.ExamCenter.View
                 Window curWin = null;
                 curWin = Window.GetWindow(this);
 
-                IResourceLoader resLoader = PlayerFactory.GetResourceLoader(resType, textBookData);
+                IResourcePlayerService resLoader = PlayerFactory.GetResourceLoader(resType, textBookData);
                 resLoader.ShowAsDialog(curWin, AddinService.Enum.ResourcePlayer.ResourceJoint.Theme, AddinService.Enum.ResourcePlayer.ResourceLevel.Center, true);
             }
         }

@@ -1,3 +1,4 @@
+using AddinService.Attributes.Resource;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -18,6 +19,7 @@ namespace RalmeNix.ExamCenter.View
     /// <summary>
     ///     TeachResultSamrtExamView.xaml 的交互逻辑
     /// </summary>
+    [ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.Judge, ShowType = AddinService.Enum.Resource.ResourceShowType.Initself, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare)] // 011 smart-exam toolbar button: the class's exam reports, loaded by the teaching window with Prepare
     public partial class TeachResultSamrtExamView : UserControl, IResourceView
     {
         #region 变量

@@ -88,9 +88,9 @@ namespace RalmeNix.ExamCenter.ViewModel
             if (CourseProperties.Count < 4) return;
             // Target order: section at index 1, term at index 2, grade at index 3.
             var listDictionaryFactorIndex = new Dictionary<int, PropertyFactorEnum>();
-            listDictionaryFactorIndex.Add(1, PropertyFactorEnum.Section);
-            listDictionaryFactorIndex.Add(2, PropertyFactorEnum.Term);
-            listDictionaryFactorIndex.Add(3, PropertyFactorEnum.Grade);
+            listDictionaryFactorIndex.Add(1, PropertyFactorEnum.SectionFactor);
+            listDictionaryFactorIndex.Add(2, PropertyFactorEnum.TermFactor);
+            listDictionaryFactorIndex.Add(3, PropertyFactorEnum.GradeFactor);
             foreach (var temp in listDictionaryFactorIndex)
             {
                 for (var i = 0; i < CourseProperties.Count; i++)
@@ -125,8 +125,8 @@ namespace RalmeNix.ExamCenter.ViewModel
         {
             // Defaults are added only for factors the collection does not already have.
             var sectionId = string.Empty;
-            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.Section,
-                                                out sectionId);
+            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.SectionFactor,
+                                                ref sectionId);
             if (string.IsNullOrEmpty(sectionId))
             {
                 // The first top-level school stage, whose parent id is "0", becomes the default.
@@ -135,7 +135,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                     .GetAllDictionary().Where(o => o.dictTypeId == "SCHOOL_SECTION" && o.parentDictId != null && o.parentDictId == "0").ToList();
                 var propertyModel = new PropertyInfoModel
                 {
-                    PropertyFactor = PropertyFactorEnum.Section,
+                    PropertyFactor = PropertyFactorEnum.SectionFactor,
                     DictId = sectionList[0].dictId,
                     DictValue = sectionList[0].dictValue,
                     DictName = sectionList[0].dictName,
@@ -148,11 +148,11 @@ namespace RalmeNix.ExamCenter.ViewModel
             }
             else
             {
-                sectionId = ResourcePropertyControl.GetPropertyInfoModel(sectionId, PropertyFactorEnum.Section, null).DictValue;
+                sectionId = ResourcePropertyControl.GetPropertyInfoModel(sectionId, PropertyFactorEnum.SectionFactor, null).DictValue;
             }
             var subjectId = string.Empty;
-            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.Subject,
-                                                out subjectId);
+            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.SubjectFactor,
+                                                ref subjectId);
             if (string.IsNullOrEmpty(subjectId))
             {
                 var sectionSubjectList = BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService()
@@ -168,7 +168,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                         DictId = sectionSubject.subjectList[0].subjectId,
                         DictValue = sectionSubject.subjectList[0].subjectId,
                         DictName = sectionSubject.subjectList[0].subjectName,
-                        PropertyFactor = PropertyFactorEnum.Subject,
+                        PropertyFactor = PropertyFactorEnum.SubjectFactor,
                         IsChecked = true
                     };
                 }

@@ -9,7 +9,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core;
-using RalmeNix.CommonUIControl.AsyncTreeView.AsynTreeView2;
+using static RalmeNix.CommonUIControl.AsyncTreeView.AsynTreeView2;
 using RalmeNix.ExamCenter.Language;
 using RalmeNix.ExamCenter.Service;
 using RalmeNix.JsonModel.ExamCenter.getSelectedThemes;

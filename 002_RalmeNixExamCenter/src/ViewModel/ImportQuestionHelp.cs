@@ -9,27 +9,16 @@ using System.Collections.ObjectModel;
 using RalmeNix.LaunchMVVM;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
-using RalmeNix.JsonModel.Paper.SavePaper;
 using RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo;
 using System.Windows.Controls.Primitives;
-using AddinService.BusinessFramework;
 using AddinService.Interface.BusinessFramework;
-using RalmeNix.JsonModel.Paper.NewPaper;
-using RalmeNix.JsonModel.Paper.SearchPaperInfo;
-using RalmeNix.LaunchMVVM.LaunchAttribute;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessLaunchCommon;
 using MelroRex.LaunchUtils;
 using RalmeNix.UIResources;
 using RalmeNix.UIResources.Enums;
-using RalmeNix.BusinessCommon.Utility;
-using AddinService.Interface.BusinessFramework.FormAddin;
 using System.Windows.Threading;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.JsonModel.UploadFile.UpdateFileUploadStatus;
-using RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.AddQacapdbToDB;
-using RalmeNix.JsonModel.CourseBuilding.CourseLog.SaveCourseLog;
-using RalmeNix.JsonModel.CourseBuilding.CourseLog.GetCourseLog;
 
 namespace RalmeNix.ExamCenter.ViewModel
 {

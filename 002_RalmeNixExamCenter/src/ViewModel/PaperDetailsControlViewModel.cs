@@ -12,6 +12,7 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.ExamCenter.Language;
 using RalmeNix.JsonModel.Paper;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
+using PaperLevel = RalmeNix.JsonModel.Paper.GetPaperInfo.PaperLevel;
 using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;

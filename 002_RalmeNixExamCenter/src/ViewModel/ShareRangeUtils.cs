@@ -1,5 +1,4 @@
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.Service;
 using RalmeNix.CustomControls.SaveAs;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Enum;

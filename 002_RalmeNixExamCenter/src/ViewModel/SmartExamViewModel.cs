@@ -1,3 +1,4 @@
+using AddinService.Attributes.Resource;
 using AddinService;
 using AddinService.Enum.Resource;
 using AddinService.Interface;
@@ -29,7 +30,6 @@ using System.Windows.Input;
 using Question = RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Enum;
-using RalmeNix.BusinessCommon.Service;
 using AddinService.Message;
 
 namespace RalmeNix.ExamCenter.ViewModel
@@ -37,6 +37,9 @@ namespace RalmeNix.ExamCenter.ViewModel
     /// <summary>
     /// 智能试卷VIEWMODEL
     /// </summary>
+    [ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.Hot_AiExam, ShowType = AddinService.Enum.Resource.ResourceShowType.Default, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teacher)] // 002 ExamListViewModel: publishing an exam opens the smart-exam editor
+    [ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.SwitchTryReadBook, ShowType = AddinService.Enum.Resource.ResourceShowType.Preview, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TryTeach)] // 002 SwitchTextBookView: a theme book previewed (its Theme as reserve)
+    [ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.PreviewDialog, ShowType = AddinService.Enum.Resource.ResourceShowType.Exe, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare_Solution_Edit)] // 002 SwitchTextBookViewModel: Browse on a theme book (its Theme as reserve)
     public class SmartExamViewModel : ViewModelBase, IResourceViewModel
     {
         /// <summary>

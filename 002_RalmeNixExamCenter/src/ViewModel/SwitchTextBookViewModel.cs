@@ -297,9 +297,9 @@ namespace RalmeNix.ExamCenter.ViewModel
                 return;
             }
             Dictionary<int, PropertyFactorEnum> dicPropertyFactor = new Dictionary<int, PropertyFactorEnum>();
-            dicPropertyFactor.Add(1, PropertyFactorEnum.Prepare);
-            dicPropertyFactor.Add(2, PropertyFactorEnum.Subject);
-            dicPropertyFactor.Add(3, PropertyFactorEnum.Section);
+            dicPropertyFactor.Add(1, PropertyFactorEnum.SectionFactor);
+            dicPropertyFactor.Add(2, PropertyFactorEnum.SubjectFactor);
+            dicPropertyFactor.Add(3, PropertyFactorEnum.SectionFactor);
 
             foreach (KeyValuePair<int, PropertyFactorEnum> propertyFactor in dicPropertyFactor)
             {
@@ -341,13 +341,13 @@ namespace RalmeNix.ExamCenter.ViewModel
         public void SetPrepareDefault()
         {
             string optionValues = string.Empty;
-            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.Prepare, ref optionValues);
+            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.SectionFactor, ref optionValues);
             if (string.IsNullOrEmpty(optionValues))
             {
                 // Default section is the first SCHOOL_SECTION entry whose parent id is "0". This
                 // requires at least one such entry.
                 var lower = RalmeNix.BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllDictionary().Where(o => o.dictTypeId == "SCHOOL_SECTION" && o.parentDictId != null && o.parentDictId == "0").ToList();
-                PropertyInfoModel tmp = new PropertyInfoModel() { PropertyFactor = PropertyFactorEnum.Prepare, DictId = lower[0].dictId, DictValue = lower[0].dictValue, DictName = lower[0].dictName, IsChecked = true };
+                PropertyInfoModel tmp = new PropertyInfoModel() { PropertyFactor = PropertyFactorEnum.SectionFactor, DictId = lower[0].dictId, DictValue = lower[0].dictValue, DictName = lower[0].dictName, IsChecked = true };
                 CourseProperties.Add(tmp);
                 optionValues = tmp.DictValue;
             }
@@ -355,13 +355,13 @@ namespace RalmeNix.ExamCenter.ViewModel
             {
                 // The stored option is mapped back to its DictValue so it can be compared with
                 // section ids below.
-                optionValues = ResourcePropertyControl.GetPropertyInfoModel(optionValues, PropertyFactorEnum.Prepare).DictValue;
+                optionValues = ResourcePropertyControl.GetPropertyInfoModel(optionValues, PropertyFactorEnum.SectionFactor).DictValue;
             }
 
             string optionValues1;
             optionValues1 = string.Empty;
             //1获取学科所有数据
-            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.Subject, ref optionValues1);
+            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.SubjectFactor, ref optionValues1);
             if (string.IsNullOrEmpty(optionValues1))
             {
                 var schoolSectionsSub = RalmeNix.BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllSectionSubject();
@@ -379,7 +379,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                             DictId = section.subjectList[0].subjectId,
                             DictValue = section.subjectList[0].subjectId,
                             DictName = section.subjectList[0].subjectName,
-                            PropertyFactor = PropertyFactorEnum.Subject,
+                            PropertyFactor = PropertyFactorEnum.SubjectFactor,
                             IsChecked = true
                         };
                     }
@@ -419,7 +419,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                 pagination = new RalmeNix.JsonModel.Public.Pagination()
                 {
                     numPerPage = pageSize.ToString(),
-                    pageNo = Convert.ToString(curPageIndex)
+                    pageNo = System.Convert.ToString(curPageIndex)
                 },
                 themeId = "0"
             };
@@ -558,7 +558,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                                 }
                                 // totalNum must be numeric. Otherwise Convert throws and the catch
                                 // reports the error.
-                                TotalCount = Convert.ToInt32(response.totalNum);
+                                TotalCount = System.Convert.ToInt32(response.totalNum);
                             }
                             else
                             {

@@ -1,3 +1,4 @@
+using AddinService.Attributes.Resource;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -21,6 +22,7 @@ namespace RalmeNix.ExamCenter.ViewModel
 	/// Lists the smart exams published for the current class, twelve per page, and closes its panel
 	/// through the resource it was handed.
 	/// </summary>
+	[ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.Judge, ShowType = AddinService.Enum.Resource.ResourceShowType.Initself, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare)] // 011 smart-exam toolbar button: the class's exam reports, loaded by the teaching window with Prepare
 	public class TeachResultSamrtExamViewModel : ViewModelBase, IResourceViewModel
 	{
 	    private int _pageSize=12;
