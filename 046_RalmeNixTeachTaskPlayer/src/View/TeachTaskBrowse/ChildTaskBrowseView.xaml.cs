@@ -43,6 +43,16 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
     [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.CompleteView, TeachTaskUsageEnvironment.PrepareLessonDetail)]
     [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.CompleteView, TeachTaskUsageEnvironment.Student)]
     [TeachTaskContract(TeachTaskType.MindMap, TeachTaskShowType.CompleteView, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.PrepareLessonDetail)]
+    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.Student)]
+    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    // The lesson package detail (029) shows the chosen child task of a lesson task (its activity type gives Course).
+    [TeachTaskContract(TeachTaskType.Course, TeachTaskShowType.TeachPrepare, TeachTaskUsageEnvironment.CreateResource)]
     public partial class ChildTaskBrowseView : UserControl, ITeachChildTaskView
     {
         #region Members
