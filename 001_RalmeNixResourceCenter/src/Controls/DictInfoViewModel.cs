@@ -21,7 +21,7 @@ namespace RalmeNix.ResourceCenter.Controls
         /// never reach the caller's object. With no argument it becomes an "All" entry whose id and
         /// value are null.
         /// </summary>
-        public DictInfoViewModel(DictInfo jsonModel = null, FactorModel factorModel = FactorModel.Single)
+        public DictInfoViewModel(DictInfo jsonModel = null, FactorModel factorModel = FactorModel.EmptyFactor)
         {
 
             if (jsonModel == null)

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using AddinService.Message;
-using AddinService.Model.LessonPackage;
 using AddinService.Model.ResourceCenter;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
@@ -227,7 +226,7 @@ namespace RalmeNix.ResourceCenter.Controls
             var dictInfo = ((FrameworkElement) (sender as AiCheckBox)).DataContext as DictInfoViewModel;
             // Rules for the clicked check box are applied to every item in its list. The handler
             // does nothing when no list or item context is found.
-            var listview = VisualHelper.GetParentObject<AiListView>((sender as AiCheckBox));
+            var listview = VisualHelper.GetParentObject<AiListView>((sender as AiCheckBox), "");
             //某些item没有选择赋默认值
             if (listview != null && dictInfo != null)
             {

@@ -10,7 +10,6 @@ using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
-using RalmeNix.ResourceCenter.ForPresentation_Web;
 using RalmeNix.ResourceCenter.Service;
 using RalmeNix.Utils;
 using System;

@@ -1,4 +1,3 @@
-using RalmeNix.ResourceCenter.Model.UploadResourceModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

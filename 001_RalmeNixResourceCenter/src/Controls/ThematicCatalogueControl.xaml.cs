@@ -1,6 +1,5 @@
 using RalmeNix.ResourceCenter.Language;
 using RalmeNix.ResourceCenter.Model;
-using RalmeNix.ResourceCenter.Model.UploadResourceModel;
 using RalmeNix.ResourceCenter.ViewModel;
 using RalmeNix.ResourceCenter.ViewModel.MaterialLibrary;
 using System.Windows;

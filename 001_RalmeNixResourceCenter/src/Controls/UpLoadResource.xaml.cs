@@ -1,7 +1,6 @@
 using RalmeNix.Core;
 using RalmeNix.ResourceCenter.Language;
 using RalmeNix.ResourceCenter.View;
-using RalmeNix.Utils.LogUtil;
 using AddinService.Message;
 using System;
 using System.Windows;

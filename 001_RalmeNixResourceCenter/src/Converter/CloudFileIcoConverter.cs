@@ -3,7 +3,6 @@ using AddinService.Enum.Resource;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media;
-using AddinService.Interface.Sys;
 using RalmeNix.BusinessCommon;
 using MelroRex.LaunchUtils;
 using System.Windows;

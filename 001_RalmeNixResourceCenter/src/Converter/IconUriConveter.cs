@@ -3,15 +3,12 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.ResourceCenter.Constant;
 using RalmeNix.ResourceCenter.Service;
 using AddinService.Enum;
 using static AddinService.Interface.CoreService;
-using AddinService.Interface.Sys;
 using RalmeNix.BusinessCommon;
 using AddinService.Enum.Resource;
 using MelroRex.LaunchUtils;
-using PushResourceService = RalmeNix.BusinessCommon.Service.PushResource.PushResourceService;
 
 namespace RalmeNix.ResourceCenter.Converter
 {

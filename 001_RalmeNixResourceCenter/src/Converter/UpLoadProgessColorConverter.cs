@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 using AddinService.Enum;
+using AddinService.Enum.ResourceUpload;
 
 namespace RalmeNix.ResourceCenter.Converter
 {
@@ -23,11 +24,11 @@ namespace RalmeNix.ResourceCenter.Converter
 
             // A value that is not an UpLoadStatus is treated as NotDone, so it gets the second
             // colour rather than failing.
-            var enValue = value is ResourceUpload.UpLoadStatus
-                              ? (ResourceUpload.UpLoadStatus)value
-                              : ResourceUpload.UpLoadStatus.NotDone;
+            var enValue = value is UpLoadStatus
+                              ? (UpLoadStatus)value
+                              : UpLoadStatus.NotDone;
 
-            if (enValue == ResourceUpload.UpLoadStatus.UploadWating || enValue == ResourceUpload.UpLoadStatus.Uploading)
+            if (enValue == UpLoadStatus.UploadWating || enValue == UpLoadStatus.Uploading)
             {
                 // A new brush is built on every call; the null checks only guard the cast from the
                 // parsed object.

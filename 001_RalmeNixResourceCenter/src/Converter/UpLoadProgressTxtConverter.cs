@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using AddinService.Enum;
+using AddinService.Enum.ResourceUpload;
 using RalmeNix.GlobalLanguage;
 
 namespace RalmeNix.ResourceCenter.Converter
@@ -24,23 +25,23 @@ namespace RalmeNix.ResourceCenter.Converter
             }
 
             // A value of another type falls back to NotDone, which has no text here.
-            var enValue = value is ResourceUpload.UpLoadStatus
-                              ? (ResourceUpload.UpLoadStatus)value
-                              : ResourceUpload.UpLoadStatus.NotDone;
+            var enValue = value is UpLoadStatus
+                              ? (UpLoadStatus)value
+                              : UpLoadStatus.NotDone;
 
-            if (enValue == ResourceUpload.UpLoadStatus.UploadWating)
+            if (enValue == UpLoadStatus.UploadWating)
             {
                 return LanguageFactory.GetStringByKey("ResourceCenter_WatingForUpload");
             }
-            if (enValue == ResourceUpload.UpLoadStatus.Uploading)
+            if (enValue == UpLoadStatus.Uploading)
             {
                 return LanguageFactory.GetStringByKey("ResourceCenter_UpLoading");
             }
-            if (enValue == ResourceUpload.UpLoadStatus.Three_Waiting)
+            if (enValue == UpLoadStatus.Three_Waiting)
             {
                 return LanguageFactory.GetStringByKey("ResourceCenter_WatingForMediaCoverttering");
             }
-            if (enValue == ResourceUpload.UpLoadStatus.Three_Converting)
+            if (enValue == UpLoadStatus.Three_Converting)
             {
                 return LanguageFactory.GetStringByKey("ResourceCenter_MediaConvertering");
             }

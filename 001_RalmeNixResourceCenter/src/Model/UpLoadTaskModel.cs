@@ -47,7 +47,7 @@ namespace RalmeNix.ResourceCenter.Model
         private double _audioOrVideoDuration;
         private const double Epsilon = 0.000001;
         private IntPtr iConveterPtr = IntPtr.Zero;
-        private readonly string MediaConverDir = ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\MediaConver";
+        private readonly string MediaConverDir = BusinessCommon.ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\MediaConver";
         private DateTime _currentTime;
         private double _currentSize1;
         private double _currentSize2;
@@ -555,7 +555,7 @@ namespace RalmeNix.ResourceCenter.Model
                 // The video frame is uploaded synchronously so its server path can go into
                 // snapshotUrl. If this upload returns false, snapshotUrl stays as the local temp
                 // path.
-                if (BusinessFactory.GetInstance().GetUpLoadService().UpFileSync(ServerConfig.ServerUriService.HttpUplaodPath, localUrl, out upRsp))
+                if (BusinessFactory.GetInstance().GetUpLoadService().UpFileSync(BusinessCommon.ServerConfig.ServerUriService.HttpUplaodPath, localUrl, out upRsp))
                 {
                     // Result codes 0 and 1 both count as stored. Any other code falls back to the
                     // generic video icon.
@@ -663,7 +663,7 @@ namespace RalmeNix.ResourceCenter.Model
                 _fileUp = BusinessFactory.GetInstance().GetUpLoadService();
                 _fileUp.OnDataComplete += UpLoadComplete;
                 _fileUp.OnDataProcess += OnUpFileDataProcess;
-                _fileUp.UpFile(ServerConfig.ServerUriService.HttpUplaodPath, FullName);
+                _fileUp.UpFile(BusinessCommon.ServerConfig.ServerUriService.HttpUplaodPath, FullName);
             }
         }
 

@@ -49,7 +49,7 @@ namespace RalmeNix.ResourceCenter.Service
             _addInDataCtx.SystemConfig = context.SystemConfig;
             _addInDataCtx.VncInfo = context.VncInfo;
             _addInDataCtx.Environment = context.Environment;
-            _addInDataCtx.IsQuanoliaModel = context.IsQuanoliaModel;
+            _addInDataCtx.IsAnweModel = context.IsAnweModel;
             _addInDataCtx.IsLicenseExpired = context.IsLicenseExpired;
         }
     }

@@ -95,7 +95,7 @@ namespace RalmeNix.ResourceCenter.Service
         /// <summary>
         /// Anwe版的配置
         /// </summary>
-        public bool IsQuanoliaModel { get; set; }
+        public bool IsAnweModel { get; set; }
         #region 资源中心
 
         /// <summary>

@@ -14,7 +14,6 @@ using RalmeNix.CommonUIControl.EditTxt;
 using RalmeNix.CommonUIControl.QueryControl;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.Other.PrepareLogin;
-using RalmeNix.JsonModel.Public.GetClassGroup;
 using RalmeNix.JsonModel.Question.Public.GetUserInitInfo;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.Utils;
@@ -244,15 +243,15 @@ namespace RalmeNix.ResourceCenter.View
             }
             else
             {
-                var t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.Paragraph);
+                var t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor);
                 this.txtArea.Text = t != null ? t.DictName : string.Empty;
-                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.SchoolSection);
+                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionFactor);
                 this.txtSection.Text = t != null ? t.DictName : string.Empty;
-                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.Grade);
+                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeFactor);
                 this.txtGrade.Text = t != null ? t.DictName : string.Empty;
-                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.Term);
+                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.TermFactor);
                 this.txtTerm.Text = t != null ? t.DictName : string.Empty;
-                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.Subject);
+                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectFactor);
                 this.txtSubject.Text = t != null ? t.DictName : string.Empty;
             }
         }

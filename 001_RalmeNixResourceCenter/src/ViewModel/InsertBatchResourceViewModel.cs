@@ -542,7 +542,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                             if (!string.IsNullOrEmpty(realExt) && uploadTask.FullName.Exists())
                             {
                                 var newPath = SystemConstValue.TEMP_DATA_PATH + "\\" + uploadTask.FullName.GetFileNameNoneExt() + "." + realExt;
-                                uploadTask.FullName.Copy(newPath);
+                                FileUtils.Copy(uploadTask.FullName, newPath);
                                 uploadTask.FullName = newPath;
                             }
                         }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using RalmeNix.BusinessCommon;
-using RalmeNix.ResourceCenter.Service.ContextService;
+using static RalmeNix.ResourceCenter.Service.ContextService;
 using RalmeNix.Utils;
 using AddinService.Enum.ResourceCenter;
 

@@ -9,7 +9,7 @@ using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
 using AddinService.Enum.Resource;
 using AddinService.Model.Pagination;
-using RalmeNix.ResourceCenter.Service.ContextService;
+using static RalmeNix.ResourceCenter.Service.ContextService;
 using MelroRex.LaunchUtils;
 
 namespace RalmeNix.ResourceCenter.ViewModel

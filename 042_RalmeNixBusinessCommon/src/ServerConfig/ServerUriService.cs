@@ -157,6 +157,12 @@ namespace RalmeNix.BusinessCommon.ServerConfig
 
             [EnumDescription("13")]
             WEB_COMPETITION_TEACHER = 12,
+
+            [EnumDescription("14")]
+            TeachPortal = 13,
+
+            [EnumDescription("15")]
+            AudispVeriPortal = 14,
         }
 
         public static string ApacheUrl

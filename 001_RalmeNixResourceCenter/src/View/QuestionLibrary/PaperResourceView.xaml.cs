@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using RalmeNix.Core;
-using RalmeNix.JsonModel.MaterialLibrary.Paper;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.ResourceCenter.Language;

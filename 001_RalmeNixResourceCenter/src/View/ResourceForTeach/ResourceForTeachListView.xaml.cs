@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using AddinService.Service;
 using RalmeNix.BusinessCommon;
 using RalmeNix.CommonUIControl.MoreDataScrollView.TeacherCenter;
 using RalmeNix.JsonModel.MyCloudDisk.QueryCloudResource;

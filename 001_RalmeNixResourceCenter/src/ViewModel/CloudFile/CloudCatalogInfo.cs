@@ -4,14 +4,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using AddinService.Model;
 using RalmeNix.BusinessCommon;
-using RalmeNix.BusinessCommon.CloudClient;
-using RalmeNix.BusinessCommon.JsonDataService;
 using RalmeNix.JsonModel.CloudFile.getCatalogList;
 using RalmeNix.JsonModel.CloudFile.getFileList;
 using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
-using XYEditor.Education;
-using FileInfo = RalmeNix.JsonModel.CloudFile.getFileList.FileInfo;
 using RalmeNix.ResourceCenter.Language;
 
 

@@ -1,8 +1,5 @@
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.ResourceCenter.Controls;
-using RalmeNix.ResourceCenter.Dictionary;
-using RalmeNix.ResourceCenter.Public.ResourceOperation.SearchResource;
-using RalmeNix.UIResources.ThemeColor;
 using System.Collections.Generic;
 using RalmeNix.JsonModel.ResourceOperate.getResourcesNumber;
 

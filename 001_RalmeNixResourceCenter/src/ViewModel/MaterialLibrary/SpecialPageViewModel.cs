@@ -8,21 +8,14 @@ using RalmeNix.JsonModel.ResourceOperate.getThemeList;
 using RalmeNix.LaunchMVVM.Model;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.ResourceCenter.Controls;
-using RalmeNix.ResourceCenter.Dictionary;
-using RalmeNix.ResourceCenter.Language.LanguageMgr;
 
-using RalmeNix.ResourceCenter.Public.ResourceOperation.PaperOption.UploadCurrentPaperCataLog;
-using RalmeNix.ResourceCenter.Public.ResourceOperation.ResourceTransCode;
 using RalmeNix.ResourceCenter.Service;
-using RalmeNix.UIResources.Combine;
 using RalmeNix.UIResources.Enums;
-using RalmeNix.UIResources.ThemeColor;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using AddinService.Model.Pagination;
-using AddinService.Model.Resource.DataStruct.TestPaper;
 
 namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary
 {

@@ -1,7 +1,6 @@
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.ResourceOperate.getResourcesNumber;
 using RalmeNix.ResourceCenter.Controls;
-using RalmeNix.ResourceCenter.Dictionary;
 using System.Collections.Generic;
 
 namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary

@@ -3,23 +3,15 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.ResourceOperate.getResourcesNumber;
 using RalmeNix.JsonModel.User;
 using RalmeNix.ResourceCenter.Controls;
-using RalmeNix.ResourceCenter.Dictionary;
 using RalmeNix.ResourceCenter.Model;
-using RalmeNix.ResourceCenter.Public.ResourceOperation.DownLoading;
-using RalmeNix.ResourceCenter.Public.ResourceOperation.SearchResource;
 using RalmeNix.ResourceCenter.Service;
-using RalmeNix.UIResources.ThemeColor;
 using NetOffice;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Nortetra.Aiplayer.Avcore35;
 using RalmeNix.JsonModel;
 using RalmeNix.Core;
 using AddinService;
-using AddinService.Model.DataStruct;
-using AddinService.Model.Resource.DataStruct.PPTScan;
-using AddinService.Model.Resource.DataStruct.TestPaper;
 
 namespace RalmeNix.ResourceCenter.ViewModel.QuestionLibrary
 {

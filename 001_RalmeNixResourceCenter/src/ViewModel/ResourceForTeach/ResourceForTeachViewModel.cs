@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
 using AddinService.Attributes.Resource;
-using AddinService.Context.ResourcePlayer;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface;
@@ -25,21 +24,19 @@ using RalmeNix.CommonUIControl.PushManger;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.MyCloudDisk.QueryCloudResource;
-using RalmeNix.JsonModel.MyCloudDisk.SyncTeaching.GetTeachingResource;
-using RalmeNix.JsonModel.Page.TeachCenter;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.downloadCloud;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.ResourceOperate.RefreshDownloadStatus;
+using ResourceType = RalmeNix.JsonModel.ResourceOperate.getResourceList.ResourceType;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.ResourceCenter.Language;
 using RalmeNix.ResourceCenter.Service;
-using LanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
+using static RalmeNix.GlobalLanguage.LanguageFactory;
 using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
-using InnerNote = RalmeNix.ResourceCenter.Language.LanguageFactory.LanguageKeys;
 using System.IO;
 using System.Timers;
 
@@ -418,7 +415,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
             // The push carries the current environment, so the receiving side plays it under the
             // same usage mode.
             ri.UsageEnvironment = ContextService.AddInDataCtx.Environment;
-            pushMac.PushResource(ri, ContextService.AddInDataCtx, owner);
+            pushMac.PushResource(ri, ContextService.AddInDataCtx, owner, false);
 
         }
         private void PushResource(JsonModel.MyCloudDisk.QueryCloudResource.Resource objRes, bool needGroup = false)
@@ -638,7 +635,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 // The message box is parented to the owning window when the window service exists,
                 // otherwise to the application's main window.
                 var windowOwer = OwnWindowService != null ? OwnWindowService.GetOwnWindow() : Application.Current.MainWindow;
-                MsgBoxService.ShowMsg(InnerNote.ResourceCenter_ResourcesIsSynchronizingTips, windowOwer, LanguageKeys.GlobalLanguage_Prompt,
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.ResourceCenter_ResourcesIsSynchronizingTips, windowOwer, LanguageKeys.GlobalLanguage_Prompt,
                   RalmeNix.UIResources.Enums.ShowModes.Normal);
                 return false;
             }
