@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
-using ViewModelBase=RalmeNix.UIResources.Core.ViewModelBase;
 using AddinService.Model.Ratio;
 
 namespace RalmeNix.ResourcePush.Control

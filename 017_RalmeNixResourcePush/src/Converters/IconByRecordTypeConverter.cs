@@ -1,5 +1,4 @@
 using AddinService.Enum.Resource;
-using AddinService.Enum.ShowResource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.UIResources.Enums;
 using System;

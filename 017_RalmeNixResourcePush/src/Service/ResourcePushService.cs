@@ -166,11 +166,11 @@ namespace RalmeNix.ResourcePush.Service
             // GIF is left untouched, as is any extension not recognised as an image.
             if (imageType != ImageCompressUtils.ImageType.Gif && imageType != ImageCompressUtils.ImageType.None)
             {
-                string compressPath;
+                string compressPath = null;
                 string saveDir = SystemConstValue.CURRENT_PATH + "temp";
                 // On a failed compression the original path stays in use; on success every later
                 // step, including size and MD5, works on the compressed file.
-                if (ImageCompressUtils.CompressImage(FilePath, imageType, limitedSize, saveDir, out compressPath))
+                if (ImageCompressUtils.CompressImage(FilePath, imageType, limitedSize, saveDir, ref compressPath))
                 {
                     FilePath = compressPath;
                 }

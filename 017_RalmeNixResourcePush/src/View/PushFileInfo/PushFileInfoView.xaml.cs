@@ -340,7 +340,7 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
         private void QueryStudentsStatus()
         {
             // The list is replaced by reference, so it always holds the latest poll result.
-            TeacherCenterFactory.PollingService.GetStudentStatus(ref _studentStatusList, false);
+            TeacherCenterFactory.PollingService.GetStudentStatus(out _studentStatusList, false);
             // The timer is re-armed only after a query finishes. The next poll therefore happens
             // five seconds after the previous one completes.
             if (_timer != null)

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.ResourcePlayer.Base;
 using AddinService.Model.Ratio;
-using AddinService.Model.ResourceManage;
 using RalmeNix.ResourcePush.ViewModel.RatioViewModel;
 
 namespace RalmeNix.ResourcePush.View.ResultRatio

@@ -12,7 +12,6 @@ using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Model.Ratio;
 using AddinService.Model.TeachTask;
-using AddinService.Model.ResourceManage;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.ResourcePush.Control;
@@ -22,7 +21,6 @@ using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
 using System.Timers;
 using AddinService.Interface.ResourcePlayer.Base;
-using RalmeNix.Launch.Common;
 
 namespace RalmeNix.ResourcePush.View.ResultRatio
 {
@@ -46,8 +44,8 @@ namespace RalmeNix.ResourcePush.View.ResultRatio
             // never adds a second SwitchResource callback.
             IMessangerService service = CoreFactory.GetInstance().GetMessangerService();
 
-               service.GetMessanger().UnRegister(Message.PushMsg.MSG_PUT_SwitchResource, this);                
-               service.GetMessanger().Register<AddinService.Model.TeachTask.TaskFileInfo>(Message.PushMsg.MSG_PUT_SwitchResource,SwitchResourceCallback,this);
+               service.GetMessanger().UnRegister(AddinService.Message.PushMsg.MSG_PUT_SwitchResource, this);                
+               service.GetMessanger().Register<AddinService.Model.TeachTask.TaskFileInfo>(AddinService.Message.PushMsg.MSG_PUT_SwitchResource,SwitchResourceCallback,this);
 
         }
 
@@ -178,12 +176,12 @@ namespace RalmeNix.ResourcePush.View.ResultRatio
         private void ResultRatioView_OnLoaded(object sender, RoutedEventArgs e)
         {
             IMessangerService service = CoreFactory.GetInstance().GetMessangerService();
-            service.GetMessanger().UnRegister(Message.PushMsg.MSG_StartDown, this);
+            service.GetMessanger().UnRegister(AddinService.Message.PushMsg.MSG_StartDown, this);
             // UnRegister before Register keeps a second Loaded event from adding duplicate
             // download handlers.
-            service.GetMessanger().Register(Message.PushMsg.MSG_StartDown, SendTimeCount, this);
-            service.GetMessanger().UnRegister(Message.PushMsg.MSG_DownComplate, this);
-            service.GetMessanger().Register(Message.PushMsg.MSG_DownComplate, ReturnTimeCount, this);
+            service.GetMessanger().Register(AddinService.Message.PushMsg.MSG_StartDown, SendTimeCount, this);
+            service.GetMessanger().UnRegister(AddinService.Message.PushMsg.MSG_DownComplate, this);
+            service.GetMessanger().Register(AddinService.Message.PushMsg.MSG_DownComplate, ReturnTimeCount, this);
 
             _msgShowTimer.Interval = 5000;
             // Loaded can fire more than once, and each time it adds another Elapsed handler. This

@@ -30,12 +30,10 @@ using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
 using static MelroRex.LaunchUtils.StringUtils;
 using AddinService.Interface.BusinessCommon;
-using AddinService.Model.Association;
 using RalmeNix.JsonModel.MindMap.getMindMapDetail;
 using RalmeNix.JsonModel.MindMap.getPushMindMapResultList;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.PushResource.GetContentPutAnswer;
-using RalmeNix.JsonModel.PushResource.submitContentTaskAnswer;
 using GlobalLanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
 using ResourcePushLanguageFactory = RalmeNix.ResourcePush.Language.LanguageFactory;
 
@@ -341,7 +339,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             {
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().
                     NotifyColleagues(PushMsg.MSG_DownComplate);
-                MsgBoxService.MsgBoxService.ShowMsg(ResourcePushLanguageFactory.LanguageKeys.ResourcePush_NoRandom,
+                BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(ResourcePushLanguageFactory.LanguageKeys.ResourcePush_NoRandom,
                     MsgButton.OK,
                     GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AddInType);
                 return;
