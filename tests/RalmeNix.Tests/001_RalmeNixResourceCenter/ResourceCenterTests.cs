@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using AddinService.Enum.ResourceUpload;
+using AddinService.Interface.ResourceCenter;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using RalmeNix.BusinessFramework.BaseBusiness;
+using RalmeNix.Core;
+using RalmeNix.Core.Interface.Addin;
+using RalmeNix.Tests.BusinessFramework;
+using Xunit;
+using static AddinService.Interface.CoreService;
+
+namespace RalmeNix.Tests.ResourceCenter
+{
+    // AddIn.Start merges its language dictionary through WPF before it registers the factory, so under
+    // Mono the loader's start stops there: the tests register the factory class the add-in registers,
+    // taken from the add-in the loader finds in bin/Addin, and leave out only that merge.
+    // Not run here (their classes hold or call WPF types, which Mono lacks): the panel and its tabs by
+    // scene, the resource lists (search, load more, collect, download, sync, delete: ResourceViewModelBase
+    // holds a Visibility), the filters and chapter choice (DictInfoViewModel/BookNode read WPF texts and
+    // Visibility), the cloud disk, the teaching resources, the batch upload (UpLoadTaskModel builds
+    // ResourceInfo, which holds a Window) and the web search.
+    public class ResourceCenterTests : IClassFixture<PortalFixture>
+    {
+        private readonly PortalFixture portal;
+
+        public ResourceCenterTests(PortalFixture portal)
+        {
+            this.portal = portal;
+        }
+
+        [Fact]
+        public void LoaderFindsTheLazyAddinAndItsFactoryInBinAddin()
+        {
+            var meta = BuiltAddins.Scan(typeof(IResourceCenterServiceFactory));
+
+            Assert.Equal("RalmeNix.ResourceCenter", meta.Name);
+            Assert.Equal(AssemblyLoadMode.Lazy, meta.LoadMode);
+            var assembly = Assembly.LoadFile(meta.FullPath);
+            Assert.IsAssignableFrom<IAddIn>(assembly.CreateInstance(meta.AddinClass));
+            Assert.Single(BuiltAddins.FactoryClasses(assembly, typeof(IResourceCenterServiceFactory)));
+        }
+
+        [Fact]
+        public void UploadCheckRefusesMissingWrongTypeAndEmptyFilesAndReadsExcelThroughItsVisibleSheets()
+        {
+            var addin = Assembly.LoadFile(BuiltAddins.Scan(typeof(IResourceCenterServiceFactory)).FullPath);
+            var factoryClass = BuiltAddins.FactoryClasses(addin, typeof(IResourceCenterServiceFactory)).Single();
+            CoreFactory.GetInstance().RegisterServiceFactory(() => (IResourceCenterServiceFactory)Activator.CreateInstance(factoryClass));
+            // The server's settings, as the launcher reads them at start, with the upload size limits
+            // ("ext:MB,…"), which the stand-in's settings do not hold.
+            var settings = Path.Combine(portal.Host.DataFolder, "getAppConfigInfo.json");
+            File.WriteAllText(settings, File.ReadAllText(settings).Replace("\"configList\": [",
+                "\"configList\": [ {\"keyId\": \"push_teaching_resource_upload\", \"keyValue\": \"xlsx:20,mp4:200\"},"));
+            AppConfigBiz.InitServerConfig();
+            try
+            {
+                var check = ResourceCenterFactory.GetUpLoadFileService();
+                string newPath;
+                using (var dir = new TempFolder())
+                {
+                    Assert.Equal(UpLoadStatus.FileNameError, check.CheckFileUpLoadStatus(Path.Combine(dir.Path, "gone.docx"), out newPath));
+                    Assert.Equal(UpLoadStatus.TypeError, check.CheckFileUpLoadStatus(dir.Write("setup.exe", "MZ"), out newPath));
+                    Assert.Equal(UpLoadStatus.IsNullExcelFile, check.CheckFileUpLoadStatus(dir.Write("notes.txt", ""), out newPath));
+                    // A workbook whose only value sits on a hidden sheet counts as blank.
+                    Assert.Equal(UpLoadStatus.IsNullExcelFile, check.CheckFileUpLoadStatus(Workbook(dir, "hidden.xlsx", true), out newPath));
+                    Assert.Equal(UpLoadStatus.UploadSucceed, check.CheckFileUpLoadStatus(Workbook(dir, "scores.xlsx", false), out newPath));
+                    Assert.Equal("", newPath);
+                }
+            }
+            finally
+            {
+                CoreFactory.GetInstance().UnRegisterServiceFactory<IResourceCenterServiceFactory>();
+            }
+        }
+
+        /// <summary>An empty visible sheet and a sheet holding one value, hidden or not.</summary>
+        private static string Workbook(TempFolder dir, string name, bool valueSheetHidden)
+        {
+            var path = Path.Combine(dir.Path, name);
+            using (var doc = SpreadsheetDocument.Create(path, SpreadsheetDocumentType.Workbook))
+            {
+                var book = doc.AddWorkbookPart();
+                book.Workbook = new Workbook(new Sheets());
+                var empty = book.AddNewPart<WorksheetPart>();
+                empty.Worksheet = new Worksheet(new SheetData());
+                var values = book.AddNewPart<WorksheetPart>();
+                values.Worksheet = new Worksheet(new SheetData(new Row(new Cell
+                {
+                    CellReference = "B2", DataType = CellValues.InlineString, InlineString = new InlineString(new Text("92"))
+                }) { RowIndex = 2 }));
+                book.Workbook.Sheets.Append(new Sheet { Id = book.GetIdOfPart(empty), SheetId = 1, Name = "Sheet1" });
+                book.Workbook.Sheets.Append(new Sheet
+                {
+                    Id = book.GetIdOfPart(values), SheetId = 2, Name = "Scores",
+                    State = valueSheetHidden ? SheetStateValues.Hidden : (EnumValue<SheetStateValues>)null
+                });
+            }
+            return path;
+        }
+    }
+}
