@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using AddinService.Enum.ResourceUpload;
 using AddinService.Interface.ResourceCenter;
 using DocumentFormat.OpenXml;
@@ -10,6 +11,8 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Addin;
+using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
+using RalmeNix.ResourceCenter.ViewModel.MaterialLibrary;
 using RalmeNix.Tests.BusinessFramework;
 using Xunit;
 using static AddinService.Interface.CoreService;
@@ -76,6 +79,29 @@ namespace RalmeNix.Tests.ResourceCenter
             {
                 CoreFactory.GetInstance().UnRegisterServiceFactory<IResourceCenterServiceFactory>();
             }
+        }
+
+        [Fact]
+        public void ThematicLibraryAsksForTheCoursewaresThemesAndShowsThemAPageAtATime()
+        {
+            portal.Context.CurrentCourseware = new PrepareLogInfo { schoolSection = "2", subjectId = "sub07" };
+            portal.Folder.Write("Data/getThemeList.json", "{\"themeInformationList\":[" +
+                string.Join(",", Enumerable.Range(1, 25).Select(i => "{\"themeId\":\"t" + i + "\",\"themeName\":\"Theme " + i + "\"}")) + "]}");
+            var themes = new SpecialPageViewModel();
+
+            // Selecting the tab loads both lists; the full list's first page (20) is shown.
+            themes.ItemSelected("2");
+            for (var waited = 0; themes.AllThemeList.Count == 0 && waited < 100; waited++)
+                Thread.Sleep(100);
+
+            Assert.Equal(20, themes.AllThemeList.Count);
+            var sent = portal.Host.Requests.Last(r => r.Path.EndsWith("/getThemeList"));
+            Assert.Contains("\"schoolsection\":\"2\"", sent.Body);
+            Assert.Contains("\"subjectid\":\"sub07\"", sent.Body);
+            Assert.Contains("\"parentthemeid\":\"0\"", sent.Body);
+            themes.ResourcePaperInfo.PageIndex = 2;
+            themes.LoadMore();
+            Assert.Equal(new[] { "t21", "t25" }, new[] { themes.AllThemeList[20].themeId, themes.AllThemeList.Last().themeId });
         }
 
         /// <summary>An empty visible sheet and a sheet holding one value, hidden or not.</summary>
