@@ -8,7 +8,6 @@ using RalmeNix.ResourceCenter.Service;
 using RalmeNix.ResourceCenter.View.MaterialLibrary;
 using RalmeNix.ResourceCenter.View.SubjectTool;
 using RalmeNix.ResourceCenter.ViewModel;
-using RalmeNix.ResourceCenter.ViewModel.SubjectTool;
 using RalmeNix.UIResources.Controls;
 
 namespace RalmeNix.ResourceCenter.View
@@ -105,12 +104,12 @@ namespace RalmeNix.ResourceCenter.View
             }
             else if (ReferenceEquals(item, MindMapTabItem))
             {
-                var view = (MindMapItemView)(item.Content ?? (item.Content = new MindMapItemView { DataContext = new MindMapItemViewModel() }));
+                var view = (MindMapItemView)(item.Content ?? (item.Content = new MindMapItemView()));
                 SelectItem(view, view.GetTabItemNo);
             }
             else if (ReferenceEquals(item, GeometryDrawPanelTabItem))
             {
-                var view = (GeometryDrawPanelItemView)(item.Content ?? (item.Content = new GeometryDrawPanelItemView { DataContext = new GeometryDrawPanelItemViewModel() }));
+                var view = (GeometryDrawPanelItemView)(item.Content ?? (item.Content = new GeometryDrawPanelItemView()));
                 SelectItem(view, view.GetTabItemNo);
             }
         }
