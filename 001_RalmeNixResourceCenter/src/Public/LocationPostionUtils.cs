@@ -15,20 +15,20 @@ namespace RalmeNix.ResourceCenter.Public
         public static LocationPosition GetLocationPosition(ResourceCenterJoint resourceCenterJoint)
         {
             var joint = LocationPosition.CloudFilePosition;
-            if (BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.LocationUrl))
+            if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationUrl))
             {
                 //url自定义文件
                 joint = LocationPosition.NetFilePosition;
             }
-            else if (BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.LocationLocal))
+            else if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationLocal))
             {
                 joint = LocationPosition.LocalFilePosition;
             }
-            else if (BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.LocationWorks))
+            else if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationWorks))
             {
                 joint = LocationPosition.WorksPosition;
             }
-            else if (BitUitls.IsContainMask((int)resourceCenterJoint, (int)ResourceCenterJoint.LocationCloudFile))
+            else if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationCloudFile))
             {
                 joint = LocationPosition.CloudFilePosition;
             }

@@ -163,6 +163,12 @@ namespace RalmeNix.BusinessCommon.ServerConfig
 
             [EnumDescription("15")]
             CLASSFROM_ECP = 14,
+
+            [EnumDescription("16")]
+            TeachPortal = 15,
+
+            [EnumDescription("17")]
+            AudispVeriPortal = 16,
         }
 
         public static string ApacheUrl
