@@ -35,7 +35,7 @@ namespace IxbeRa
         public const string UnderLineStart="<u>";
         public const string UnderLineEnd="</u>";
         public const string BoldLineStart="<b>";
-        public const string BoldLineEnd="</b";
+        public const string BoldLineEnd="</b>";
         public const string BrekDown="<br/>";
         public const string SupTagStart="<sup>";
         public const string SupTagEnd="</sup>";

@@ -197,7 +197,7 @@ namespace IxbeRa.CliperService
                     }
                 }
                 //否则利用选项关键词判断
-                if (node.TheText.Contains(MarkType.Q_12选择项目.ToString().Substring(0, 4)))
+                if (node.String_0.Contains(MarkType.Q_12选择项目.ToString().Substring(0, 4)))
                 {
                     return IsMulitChoice(node, doc) ? QueType.MulitChoice : QueType.SingleChoice;
                 }

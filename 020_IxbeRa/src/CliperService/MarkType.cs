@@ -31,5 +31,25 @@ namespace IxbeRa.CliperService
         Q_15后接解析 = 15,
         Q_16后接分数 = 16,
         Q_17后接难度 = 17,
+        /// <summary>
+        /// The earlier names of Q_13–Q_17 that PargraphMark still reads; same values, so a
+        /// paragraph's mark is handled as in 044.
+        /// </summary>
+        Q_13简答要求 = Q_13后接填答,
+        Q_14难度系数 = Q_14后接选答,
+        Q_15分数 = Q_15后接解析,
+        Q_16主题 = Q_16后接分数,
+        Q_17一行一空 = Q_17后接难度,
+        /// <summary>
+        /// Checks of the Word add-in's manual style buttons, named in the shared Rules.xml (as in 044).
+        /// </summary>
+        LOC_X = 18,
+        ANS_P1 = 19,
+        ANS_WhiteFond = 20,
+        NOT_P1 = 21,
+        SOC_Score = 22,
+        DIF_Dif = 23,
+        QUE_Tittle_num = 24,
+        QUE_Tittle_NUM = 25,
     }
 }

@@ -26,6 +26,15 @@ namespace IxbeRa.CliperService
         N_14Score =14,
         N_15Comprehensive= 15,
         N_16Difficulty =16,
-        UnKnown = -1
+        UnKnown = -1,
+        /// <summary>
+        /// The earlier names DocNode and NodeRangeUntils use for the root and a question's parts;
+        /// same values as the names above (as 044 reads them).
+        /// </summary>
+        E_0根结点 = N_00DocRoot,
+        N_10ChoiceItem = N_10QueItem,
+        N_11ComAbstract = N_11CommonAnswer,
+        N_12Analysis = N_12ChoiceAnswer,
+        N_13Answer = N_13Note,
     }
 }

@@ -3,12 +3,12 @@ using System.Linq;
 
 namespace IxbeRa.DocxToQuestion
 {
-    public class DicUntils
+    public static class DicUntils
     {
         /// <summary>
         /// 通过下标获取字典的key
         /// </summary>
-        public static TKey DictionaryKeyByIndex<TKey, TValue>(Dictionary<TKey, TValue> dic, int index)
+        public static TKey DictionaryKeyByIndex<TKey, TValue>(this Dictionary<TKey, TValue> dic, int index)
         {
             TKey key = default(TKey);
             try
@@ -23,7 +23,7 @@ namespace IxbeRa.DocxToQuestion
         /// <summary>
         /// 通过下标获取字典的值
         /// </summary>
-        public static TValue DictionaryValueByIndex<TKey, TValue>(Dictionary<TKey, TValue> dic, int index)
+        public static TValue DictionaryValueByIndex<TKey, TValue>(this Dictionary<TKey, TValue> dic, int index)
         {
             TValue value = default(TValue);
             try
