@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using RalmeNix.UIResources.UserControl;
 using Lucene.Chinese;
 using Lucene.Net.Analysis;
-using IxbeRa.ViewModel.TextAnalyse;
+using Lucene.Net.Analysis.TokenAttributes;
 
 namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
 {
@@ -567,7 +566,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         {
             var symbolAnalyzer = new SymbolAnalyzer();
             var stringReader = new StringReader(text);
-            var tokenStream = symbolAnalyzer.TokenStream(null, stringReader);
+            var tokenStream = symbolAnalyzer.GetTokenStream(null, stringReader);
             return tokenStream;
         }
 
@@ -650,15 +649,17 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
 
             var tokenStream = GetTokenStream(text);
 
-            var token = tokenStream.Next();
+            var term = tokenStream.AddAttribute<ICharTermAttribute>();
+            var offset = tokenStream.AddAttribute<IOffsetAttribute>();
+            tokenStream.Reset();
 
             Node preNode = null;
 
-            while (token != null)
+            while (tokenStream.IncrementToken())
             {
-                var charOrSymbol = token.TermText();
+                var charOrSymbol = term.ToString();
                 //开始匹配字符是否是一个符号
-                var startOffset = token.StartOffset();
+                var startOffset = offset.StartOffset;
                 var judgeResult = MachineSwitch(charOrSymbol, text, startOffset);
                 switch (judgeResult)
                 {
@@ -682,23 +683,21 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                         symbolNode.Adjacent = preNode;
                         preNode = symbolNode;
                         _machineStatus = MachineStatus.QuestionSymbol;
-                        token = tokenStream.Next();
                         break;
 
                     //内容在前一次处理语句块
                     case MachineProcess.ContentProcess:
                         ContentProcess(charOrSymbol, ref preNode);
-                        token = tokenStream.Next();
                         break;
 
                     //初始化过程处理语句块
                     case MachineProcess.NotReadyProcess:
                         _notReadyProcessContent += charOrSymbol;
-                        token = tokenStream.Next();
                         break;
                 }
             }
-            tokenStream.Close();
+            tokenStream.End();
+            tokenStream.Dispose();
         }
 
         /// <summary>

@@ -1,9 +1,8 @@
 namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
 {
     using RalmeNix.BusinessCommon;
-    using RalmeNix.BusinessLaunchCommon.DictionaryConstValueManager.GetDictInfoList;
     using RalmeNix.CommonUIControl.QuestionControl.Core;
-    using RalmeNix.GlobalLanguage.LanguageFactory;
+    using static RalmeNix.GlobalLanguage.LanguageFactory;
     using RalmeNix.JsonModel.Other.GetDictItemList;
     using RalmeNix.JsonModel.Question.QuestionManager;
     using static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp;
@@ -109,7 +108,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         {
             foreach (var child in node.Children)
             {
-                switch (this.GetQuestionType(child))
+                switch (GetQuestionType(child))
                 {
                     case QuestionType.Brief:
                         var briefQuestion = this.BuildBrief(child);
@@ -227,7 +226,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                     child.Children.Clear();
                     child.Children.AddRange(new1);
                 }
-                switch (this.GetQuestionType(child))
+                switch (GetQuestionType(child))
                 {
                     case QuestionType.Brief:
                         var briefQuestion = this.BuildBrief(child);
