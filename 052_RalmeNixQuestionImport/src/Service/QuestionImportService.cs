@@ -67,7 +67,7 @@ namespace RalmeNix.QuestionImport.Service
             // The file name goes through a static property on the view model, which the loading
             // window then reads.
             QuestionImportViewModel.FileName = file;
-            var window = new Loading { Owner = owner, WindowStartupLocation = WindowStartupLocation.CenterOwner, ShowInTaskbar = false };
+            var window = new Loading { Owner = owner, WindowStartupLocation = WindowStartupLocation.CenterOwner, ShowInTaskbar = false, QuestionChapter = param };
             window.ShowDialog();
         }
     }
