@@ -489,4 +489,20 @@ namespace RalmeNix.GeneralFile.Annotations
 
         public bool Required { get; private set; }
     }
+    /// <summary>
+    ///     Indicates that a parameter is a path to a file or a folder; the base of the view-path
+    ///     attributes above.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Parameter)]
+    public class PathReferenceAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    ///     Indicates that the value of the marked element could never be null.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property | AttributeTargets.Delegate | AttributeTargets.Field)]
+    public sealed class NotNullAttribute : Attribute
+    {
+    }
 }

@@ -1,15 +1,16 @@
 using System;
 using System.IO;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using AddinService.Utils;
 using RalmeNix.BusinessCommon;
+using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.GeneralFile.Resources.Resource;
 using RalmeNix.GeneralFile.Types;
 using RalmeNix.UIResources.Enums;
-using RalmeNix.UIResources.Helper;
-using WpfWebControl.control;
+using WpfWebControl;
 
 namespace RalmeNix.GeneralFile.Model
 {
@@ -40,8 +41,8 @@ namespace RalmeNix.GeneralFile.Model
         /// </summary>
         private static void InitIconPath()
         {
-            // Needs the host context and its SystemConfig to be set before the first read.
-            _iconPath = Path.Combine(BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.SystemPath,"BaseModel", "PublicRes", "other", "icon", "11");
+            // The icons lie under the program's folder.
+            _iconPath = Path.Combine(SystemConstValue.CURRENT_PATH,"BaseModel", "PublicRes", "other", "icon", "11");
         }
 
 
@@ -49,7 +50,7 @@ namespace RalmeNix.GeneralFile.Model
         /// Returns -1 when the annotation grid or scroll viewer is under the mouse, 0 over the
         /// given element, 1 over the active web control with the right button up, and -1 otherwise.
         /// </summary>
-        public static int ContextMenuHitTest(UIElement gridAnnotation, ScrollViewer scroll, FrameworkElement element, WebControl webControlMain)
+        public static int ContextMenuHitTest(UIElement gridAnnotation, ScrollViewer scroll, FrameworkElement element, WpfWebkit webControlMain)
         {
             // The annotation and scroll areas are tested first, so they win over both other
             // targets.

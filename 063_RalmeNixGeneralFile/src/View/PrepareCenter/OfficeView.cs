@@ -1,7 +1,6 @@
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Event.Resource;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.ResourcePlayer.Component.Editor;

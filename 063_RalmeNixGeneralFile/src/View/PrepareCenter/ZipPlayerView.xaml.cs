@@ -1,4 +1,3 @@
-using RalmeNix.CommonUIControl.Interface;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -18,7 +18,6 @@ using RalmeNix.GeneralFile.ViewModel.TeachCenter;
 using RalmeNix.Core;
 using RalmeNix.GeneralFile.ViewModel.Public;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.LaunchMVVM.Screen;
 using AddinService.Interface.ResourcePlayer.Component.Editor;
 
 namespace RalmeNix.GeneralFile.View.Public
@@ -135,7 +134,7 @@ namespace RalmeNix.GeneralFile.View.Public
                 return;
             }
             _isLoad = true;
-            AvErrorEnum avEror = AvErrorEnum.PLAY_VLINE_SUCCESS;
+            AvErrorEnum avEror = AvErrorEnum.Success;
             if (_audioViewModel != null && _audioControl == null)
             {
                 var proxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
@@ -162,7 +161,7 @@ namespace RalmeNix.GeneralFile.View.Public
 
                 // The player is attached on failure too; MsgPanel is hidden only on success so the
                 // error text shows over it.
-                if (avEror == AvErrorEnum.PLAY_VLINE_SUCCESS)
+                if (avEror == AvErrorEnum.Success)
                 {
                     BorderAudio.Child = _audioControl;
                     MsgPanel.Visibility = Visibility.Hidden;
@@ -170,7 +169,7 @@ namespace RalmeNix.GeneralFile.View.Public
                 else
                 {
                     BorderAudio.Child = _audioControl;
-                    if (avEror == AvErrorEnum.PLAY_VLINE_AUDIO_ERROR)
+                    if (avEror == AvErrorEnum.ErrorAudioDevice)
                     {
                         //声卡设备错误
                         ErrMsg = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AudioDeviceErr;

@@ -86,7 +86,7 @@ namespace RalmeNix.GeneralFile.View.Public
                 {
                     // When the view model gives no owner, this view becomes the owner of the video
                     // control.
-                    var owner = viewmodel.Owner ?? this;
+                    var owner = viewmodel.Owner ?? (FrameworkElement)this;
                     
                     var proxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
                     // A null ResourceInfo counts as not a cloud item.

@@ -1,4 +1,3 @@
-using RalmeNix.Core.Interface.System;
 using System;
 using System.Windows.Controls;
 using System.Windows;
@@ -6,7 +5,6 @@ using System.Windows.Threading;
 using System.Windows.Media.Effects;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;
-using AddinService.Event;
 using System.IO;
 using System.Windows.Media.Imaging;
 

@@ -8,7 +8,6 @@ using AddinService.Model.Resource;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
 using Application = System.Windows.Application;
-using MessageBox = RalmeNix.UIResources.Controls.MessageBox;
 using Size = System.Windows.Size;
 using System.Windows.Threading;
 

@@ -176,21 +176,21 @@ namespace RalmeNix.GeneralFile.View.Public
             // The player is rebuilt only when none exists or the view model's URI has changed. The
             // null check on _audioViewModel comes after the _audioControl check, so with no player
             // and no view model the URI access is reached first.
-            if ((null == _audioControl || _audioControl.Uri != _audioViewModel.Uri) && _audioViewModel != null)
+            if ((null == _audioControl || _audioControl.MediaUri != _audioViewModel.Uri) && _audioViewModel != null)
             {
-                var result = AvErrorEnum.NoError;
+                var result = AvErrorEnum.Success;
 
                 var proxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
                 // Stimulus audio plays only the clip between StartTime and EndTime, keyed by
                 // HotId.
                 if (_audioViewModel.ResourceInfo.TypeInfo.TypeFile == FormatType.AudioVideoStImulus)
                 {
-                    _audioControl = new Aiplayer.View.AudioPlayControl(_audioViewModel.Uri, ref result, _audioViewModel.ResourceInfo.StartTime, _audioViewModel.ResourceInfo.EndTime,
+                    _audioControl = new Aiplayer.View.AudioPlayControl(_audioViewModel.Uri, out result, _audioViewModel.ResourceInfo.StartTime, _audioViewModel.ResourceInfo.EndTime,
                         proxy, true, _audioViewModel.ResourceInfo.HotId);
                 }
                 else
                 {
-                    _audioControl = new Aiplayer.View.AudioPlayControl(_audioViewModel.Uri, ref result, proxy,true);
+                    _audioControl = new Aiplayer.View.AudioPlayControl(_audioViewModel.Uri, out result, proxy,true);
                 }
                 //云管理的音频打开后为前台可播放状态，所有设置所有云管理可见倍速播放按钮
                 
@@ -206,7 +206,7 @@ namespace RalmeNix.GeneralFile.View.Public
                     _audioControl.OnbtnAudioAdvancedPush += _audioControl_OnbtnAudioAdvancedPush;
                 }
                 _audioControl.SetTitle(_audioViewModel.ResourceInfo.Title);
-                if (result == AvErrorEnum.NoError)
+                if (result == AvErrorEnum.Success)
                 {
                     BorderAudio.Child = _audioControl;
                     this.MsgPanel.Visibility = System.Windows.Visibility.Collapsed;
@@ -223,7 +223,7 @@ namespace RalmeNix.GeneralFile.View.Public
                     {
                         //内部错误是设备打不开，AV_ERR_FORMAT_CONTEXT是不支持的格式，AV_ERR_INVALIDDATA是无效数据可统一认为打开文件错误
                         //声卡打开错误认为是设备问题
-                        if (result == AvErrorEnum.AV_ERR_DEVICENOTFOUND)
+                        if (result == AvErrorEnum.ErrorAudioDevice)
                         {
                             MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_AudioDeviceErr"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.ModalWindowCenterOwner);
                         }

@@ -89,7 +89,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             // The document opens from a copy named "<name>_tmp<ext>" in the temp data folder, e.g.
             // "a.pptx" becomes "a_tmp.pptx". An existing copy is reused, not refreshed.
             var tempPptFile = FileUtils.GetFileNameNoneExt(_officeViewModel.Uri) + "_tmp" + FileUtils.GetFileExt(_officeViewModel.Uri);
-            var newPptFile = ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\" + tempPptFile;
+            var newPptFile = RalmeNix.BusinessCommon.ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\" + tempPptFile;
             if (!FileUtils.Exists(newPptFile))
             {
                 FileUtils.Copy(_officeViewModel.Uri, newPptFile);

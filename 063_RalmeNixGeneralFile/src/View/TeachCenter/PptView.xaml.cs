@@ -8,19 +8,14 @@ using AddinService.Interface.Resource.Panel;
 using RalmeNix.GeneralFile.ViewModel.TeachCenter;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.Core;
-using AddinService.Attributes.Plugin;
 using AddinService.Message;
-using AddinService.Interface.ResourceManage;
 using AddinService.Interface.BusinessFramework;
-using AddinService.Model.Msg;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.LaunchMVVM.Screen;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.UIResources.Enums;
 using AddinService.Enum.Business;
 using AddinService.Interface.TeachCenter;
-using AddinService.Message.EventArgs;
 using System.Windows.Interop;
 using FileUtils = MelroRex.LaunchUtils.FileUtils;
 using DispatcherUtils = MelroRex.LaunchUtils.DispatcherUtils;
@@ -179,7 +174,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             // and two sources with the same file name share one copy.
             var tmpFile = FileUtils.GetFileNameNoneExt(_pptViewModel.Uri) + "_tmp" +
                          FileUtils.GetFileExt(_pptViewModel.Uri);
-            var tmpPath = ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\" + tmpFile;
+            var tmpPath = RalmeNix.BusinessCommon.ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\" + tmpFile;
             if (!FileUtils.Exists(tmpPath))
             {
                 FileUtils.Copy(_pptViewModel.Uri, tmpPath);

@@ -13,12 +13,10 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.LaunchMVVM.Utils;
 using RalmeNix.UIResources.Enums;
 using AddinService.Interface.Projection.Service;
-using AddinService.Interface.ResourceManage;
 using RalmeNix.BusinessCommon;
 using MelroRex.LaunchUtils;
 using Microsoft.Win32;
 using AddinService.Message;
-using RalmeNix.LaunchMVVM.Screen;
 using System.Windows.Threading;
 using RalmeNix.GeneralFile.Language;
 

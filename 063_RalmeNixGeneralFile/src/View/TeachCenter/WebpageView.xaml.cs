@@ -8,7 +8,6 @@ using AddinService.Interface.Resource.Panel;
 using RalmeNix.GeneralFile.ViewModel.TeachCenter;
 using RalmeNix.GeneralFile.Language;
 using RalmeNix.LaunchMVVM.Utils;
-using RalmeNix.LaunchMVVM.Screen;
 using WpfWebControl.handler;
 using DispatcherUtils = MelroRex.LaunchUtils.DispatcherUtils;
 

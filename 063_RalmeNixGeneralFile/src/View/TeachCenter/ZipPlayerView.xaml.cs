@@ -4,7 +4,6 @@ using AddinService.Attributes.Resource;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using RalmeNix.GeneralFile.ViewModel.TeachCenter;
-using RalmeNix.LaunchMVVM.Screen;
 using RalmeNix.LaunchMVVM.ViewModel;
 
 namespace RalmeNix.GeneralFile.View.TeachCenter

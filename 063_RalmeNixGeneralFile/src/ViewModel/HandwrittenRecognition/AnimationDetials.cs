@@ -140,14 +140,14 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
                         BusinessFactory.GetInstance()
                             .GetResourceTypeService()
                             .GetFormatTypeByExt(localContentFile.format);
-                    resourceUriInfo.Uri = ServerConfig.ServerUriService.GetStreamUri(string.Empty,
+                    resourceUriInfo.Uri = RalmeNix.BusinessCommon.ServerConfig.ServerUriService.GetStreamUri(string.Empty,
                         localContentFile.streamUrl, formatType);
-                    resourceUriInfo.RemoteUri = ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(
+                    resourceUriInfo.RemoteUri = RalmeNix.BusinessCommon.ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(
                         localContentFile.localPath, null);
                 }
                 else
                 {
-                    resourceUriInfo.Uri = ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(
+                    resourceUriInfo.Uri = RalmeNix.BusinessCommon.ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(
                         localContentFile.localPath, null);
                 }
                 resourceUriInfo.Md5Code = localContentFile.fileMd5;

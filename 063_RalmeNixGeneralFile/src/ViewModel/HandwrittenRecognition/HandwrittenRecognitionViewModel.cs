@@ -7,7 +7,6 @@ using RalmeNix.BusinessCommon;
 using AddinService.Enum.Resource;
 using RalmeNix.Utils;
 using RalmeNix.PinYinHelper;
-using AddinService.Model.Message.ResourceMessage;
 using RalmeNix.LaunchMVVM.Model;
 using System.Windows;
 using System.Windows.Controls;
@@ -28,8 +27,8 @@ using RalmeNix.UIResources.Enums;
 
 namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
 {
-    [ResourceContract(ShowType = ResourceShowType.Center, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = ResourcePlayer.ResourceEnvironment.TeachCenter)]
-    [ResourceContract(ShowType = ResourceShowType.Animation, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = ResourcePlayer.ResourceEnvironment.TeachCenter)]
+    [ResourceContract(ShowType = ResourceShowType.Center, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)]
+    [ResourceContract(ShowType = ResourceShowType.Animation, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)]
     public class HandwrittenRecognitionViewModel : ViewModelBase, AddinService.Interface.Resource.Panel.IResourceViewModel
     {
         #region 字段
@@ -731,7 +730,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             };
             RalmeNix.Core.CoreFactory.GetInstance()
                 .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
-                .LoadMedia(info, ResourceShowType.Animation, null, ResourcePlayer.ResourceJoint.SmallToCenter);
+                .LoadMedia(info, ResourceShowType.Animation, null, AddinService.Enum.ResourcePlayer.ResourceJoint.SmallToCenter);
         }
         #endregion
         #region Implementation of IResourceViewModel

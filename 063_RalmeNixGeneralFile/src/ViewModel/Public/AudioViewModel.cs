@@ -67,7 +67,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             if (resourceInfo1.UriInfo.IsStream)
             {
                 //有可能为http
-                Uri = ServerUriService.GetStreamUri(url: resourceInfo1.UriInfo.Uri, type: resourceInfo1.TypeInfo.TypeFile);
+                Uri = ServerUriService.GetStreamUri(fileId: string.Empty, relativePath: resourceInfo1.UriInfo.Uri, type: resourceInfo1.TypeInfo.TypeFile);
             }
             else
             {
@@ -146,7 +146,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             SaveAsTitle = saveAsTitle;
             // Unlike the text view, this saves synchronously, so the callback runs on the caller's
             // thread.
-            bool result=SaveSyn(shareRange:shareRange);
+            bool result=SaveSyn(null, true, false, shareRange);
             if (saveAsCompleted != null) saveAsCompleted(result,ResourceInfo, saveAsTitle);
         }
     }

@@ -337,7 +337,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             }
             if (CanSaveAsExecute() || CanSaveExecute())
             {
-                MsgResult result = MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_SaveResourceTip, MsgButton.OkNoCancle, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgResult result = RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_SaveResourceTip, MsgButton.OkNoCancle, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 // Button1 cancels the close and keeps the page open. Cancel lets the close go
                 // ahead without saving. Any other result cancels this close, marks IsClosing and
                 // saves; the page then closes from InterPubSave once the save succeeds.
@@ -667,7 +667,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                 bool success = sever.GetJsonData(req, out jsonResult);
                 if (!success)
                 {
-                    MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SaveFailed"),
+                    RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SaveFailed"),
                         LanguageFactory.GetStringByKey("GlobalLanguage_Error"));
                     string err =
                         string.Format("平台返回信息：code={0} message={1}",
@@ -682,7 +682,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                 UpdateResInfo(strRemotePath, jsonResult.contentId);
                 if (!isLocalDown)
                 {
-                    MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SaveSuccess"));
+                    RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SaveSuccess"));
                 }
             }
             else
@@ -693,7 +693,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                 bool success = sever.GetJsonData(req, out jsonResult);
                 if (!success)
                 {
-                    MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GeneralFile_SaveAsFailed"),
+                    RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GeneralFile_SaveAsFailed"),
                         LanguageFactory.GetStringByKey("GlobalLanguage_Error"));
                     string err =
                         string.Format("平台返回信息：code={0} message={1}",
@@ -724,7 +724,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                         }
                     }
                    
-                    MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SuccessSaveAs"));
+                    RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SuccessSaveAs"));
                 }
             }
             return true;
@@ -737,7 +737,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             if (!b)
             {
                 IsAsySaving = false;
-                MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GeneralFile_UploadFileFailed"),
+                RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GeneralFile_UploadFileFailed"),
                     LanguageFactory.GetStringByKey("GlobalLanguage_Error"));
                 if (rsp != null)
                 {
@@ -1149,7 +1149,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             // In offline mode only a message is shown, and nothing is pushed.
             if (ContextService.AddInDataCtx.RunType == RunType.PersonOffLine)
             {
-                MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OfflineCantPush, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OfflineCantPush, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
             else
             {

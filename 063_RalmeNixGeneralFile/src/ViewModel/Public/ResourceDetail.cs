@@ -6,7 +6,6 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
-using RalmeNix.JsonModel.Interface.Status;
 
 namespace RalmeNix.GeneralFile.ViewModel.Public
 {

@@ -11,7 +11,6 @@ using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core;
-using RalmeNix.CustomControls.ZoomViewBox;
 using RalmeNix.CommonUIControl.PushManger;
 using RalmeNix.GeneralFile.Service;
 using RalmeNix.JsonModel.FileUpload;
@@ -163,7 +162,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             // Blocks a second push from either command until OnDataComplete clears the flag.
             _isUploading = true;
             //上传拍摄照片
-            upload.UpFile(url, savePath, true,userAccount:true);
+            upload.UpFile(url, savePath, true, true);
         }
 
         /// <summary>
@@ -299,7 +298,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                 DispatcherUtils.Invoke(new Action(() =>
                 {
                     //获取远程文件的路径
-                    foreach (DictionaryEntry succFile in fileUpRsp.succFiles)
+                    foreach (System.Collections.Generic.KeyValuePair<string, string> succFile in fileUpRsp.succFiles)
                     {
                         
                         // Only the first successful file is used, since one photo is uploaded per

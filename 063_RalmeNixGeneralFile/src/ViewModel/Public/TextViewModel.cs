@@ -6,6 +6,7 @@ using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.CustomControls.SaveAs;
+using RalmeNix.GeneralFile.Model;
 using RalmeNix.GeneralFile.Service;
 using RalmeNix.LaunchMVVM.Command;
 using MelroRex.LaunchUtils;

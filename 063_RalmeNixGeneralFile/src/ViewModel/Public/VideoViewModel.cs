@@ -47,7 +47,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             if (resourceInfo.UriInfo.IsStream)
             {
                      //有可能为http
-                Uri = ServerUriService.GetStreamUri( url: resourceInfo.UriInfo.Uri, type: resourceInfo.TypeInfo.TypeFile);
+                Uri = ServerUriService.GetStreamUri(fileId: string.Empty, relativePath: resourceInfo.UriInfo.Uri, type: resourceInfo.TypeInfo.TypeFile);
            }
             else
             {
@@ -93,7 +93,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             SaveAsTitle = saveAsTitle;
             // This is a synchronous save, so the callback runs on the caller's thread without a
             // dispatcher hop.
-            bool result = SaveSyn(shareRange: shareRange);
+            bool result = SaveSyn(null, true, false, shareRange);
             if (saveAsCompleted != null)
             {
                 saveAsCompleted(result, ResourceInfo, saveAsTitle);

@@ -1,7 +1,6 @@
 using System;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.ResourcePlayer.Base;
-using AddinService.Interface.ResourcePlayer.Component.Main;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Model;
 using System.Windows;

@@ -14,7 +14,6 @@ using System.Windows;
 using System.Windows.Input;
 using AddinService.Model;
 using AddinService.EventHandler.Resource;
-using AddinService.Interface.ResourcePlayer.Component.Main;
 using AddinService.Interface.Resource.Other;
 using RalmeNix.BusinessCommon;
 using AddinService.Model.BusinessModel;

@@ -2,21 +2,16 @@ using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.Context;
-using AddinService.Interface.ServerModel;
-using AddinService.Interface.Xmpp;
 using AddinService.Model;
 using AddinService.Model.BusinessModel;
 using AddinService.Model.Xmpp;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.BusinessCommon.ParseConfigHandle.HotModule;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.JsonModel.Request;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.getRecommend;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.ResourceOperate.resouceComment;
-using RalmeNix.JsonModel.Response;
 using RalmeNix.Core;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
@@ -34,13 +29,10 @@ using RalmeNix.Utils;
 using RalmeNix.UIResources.Enums;
 using AddinService.Interface.TeachCenter;
 using AddinService.Attributes.Resource;
-using AddinService.Interface.ResourcePlayer.Component.Main;
-using AddinService.Interface.Resource.Resource;
 using System.Reflection;
 using AddinService.Interface.BusinessCommon;
 using AddinService.EventHandler.Resource;
 using RalmeNix.BusinessCommon.ServerConfig;
-using AddinService.Interface.UI.CommonDialogs.WindowView;
 using RalmeNix.JsonModel.TaskRecord;
 using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 
@@ -495,7 +487,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
             if (evn == ResourceEnvironment.Course)
             {
                 PlayerFactory
-                    .GetResourceLoader(resource)
+                    .GetResourceLoader(resource, ResourceEnvironment.Course)
                     .ShowAsDialog(win, ResourceJoint.TeachCenter);
             }
             else if (evn == ResourceEnvironment.TeachCenter)

@@ -5,7 +5,6 @@ using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Model.Resource;
-using RalmeNix.JsonModel.ResourceOperate.favorites_add;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 

@@ -606,7 +606,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
                 else
                 {
                     AddinService.Interface.CoreService.PlayerFactory.GetResourceLoader(
-                      obj, ResourceEnvironment.PublicVersion, ResourceShowType.FullScreen,asyncWorksafe:ResourceFlowEnum.LocalFileOpen).ShowAsDialog(
+                      obj, ResourceEnvironment.PublicVersion, ResourceShowType.FullScreen,resourceFlowEnum:ResourceFlowEnum.LocalFileOpen).ShowAsDialog(
                       OwnWindowService.GetOwnWindow());
                 }
             }
