@@ -49,6 +49,7 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
             if (_textViewModel != null)
             {
                 this.DataContext = _textViewModel;
+                _textViewModel.LoadedCommand.Execute(null);
                 if (_textViewModel!=null && !_textViewModel.PropertiesCanEdit)
                 {
                     ResourcePro.IsEditable = false;

@@ -42,6 +42,7 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
                 // The view model gets a way to find the window that owns this view, for dialogs it
                 // opens.
                 viewModeBase.OwnWindowService = new GetOwnWindowService(this);
+                viewModeBase.LoadedCommand.Execute(null);
                 if (viewModeBase != null && !viewModeBase.PropertiesCanEdit)
                 {
                     ResourcePro.IsEditable = false;

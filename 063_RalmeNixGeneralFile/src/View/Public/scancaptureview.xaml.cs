@@ -30,8 +30,8 @@ namespace RalmeNix.GeneralFile.View.Public
     /// ScanCaptureView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(TypeHot = HotType.ScanCapture,
-                     UsageEnvironment = ResourceEnvironment.LocalManagement,
-                     ShowType = ResourceShowType.EmbeddedWindow)]
+                     UsageEnvironment = ResourceEnvironment.Prepare,
+                     ShowType = ResourceShowType.Middle)]
     public partial class ScanCaptureView : UserControl, IResourceView, IWinFormHostable, IShadowedWinForm
     {
         #region 变量

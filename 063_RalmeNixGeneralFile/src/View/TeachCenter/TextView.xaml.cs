@@ -48,6 +48,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             {
                 // Non-TextViewModel arguments are ignored and the previous DataContext stays.
                 DataContext = vm;
+                vm.LoadedCommand.Execute(null);
             }
         }
 

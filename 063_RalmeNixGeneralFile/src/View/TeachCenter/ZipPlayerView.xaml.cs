@@ -39,6 +39,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                 DataContext = zivm;
                 // Gives the view model access to this control's owning window.
                 zivm.OwnWindowService = new GetOwnWindowService(this);
+                zivm.LoadedCommand.Execute(null);
             }
         }
 
