@@ -55,7 +55,7 @@ namespace RalmeNix.PrepareLesson.Service
             _addInDataCtx.SystemConfig = context.SystemConfig;
             _addInDataCtx.VncInfo = context.VncInfo;
             _addInDataCtx.Environment = context.Environment;
-            _addInDataCtx.IsQuanoliaModel = context.IsQuanoliaModel;
+            _addInDataCtx.IsAnweModel = context.IsAnweModel;
             _addInDataCtx.IsLicenseExpired = context.IsLicenseExpired;
         }
     }

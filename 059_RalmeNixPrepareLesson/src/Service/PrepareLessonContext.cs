@@ -98,7 +98,7 @@ namespace RalmeNix.PrepareLesson.Service
         /// <summary>
         /// 是否为Anwe平台模式
         /// </summary>
-        public bool IsQuanoliaModel { get; set; }
+        public bool IsAnweModel { get; set; }
 
         #endregion
     }
