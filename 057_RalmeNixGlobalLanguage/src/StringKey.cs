@@ -4704,6 +4704,14 @@ namespace RalmeNix.GlobalLanguage
             get { return TryFindResource("GlobalLanguage_OperationSuccessful").ToString(); }
         }
 
+        /// <summary>
+        /// 删除失败，请重试
+        /// </summary>
+        public string GlobalLanguage_DeleteFailRetry
+        {
+            get { return TryFindResource("GlobalLanguage_DeleteFailRetry").ToString(); }
+        }
+
         #endregion
     }
 }

@@ -12,6 +12,8 @@ namespace MelroRex.LaunchUtils
         public class CompleteEventArgs : EventArgs
         {
             public bool isSuccess { get; set; }
+
+            public string returnMsg { get; set; }
         }
 
         /// <summary>

@@ -163,6 +163,10 @@ namespace RalmeNix.BusinessCommon.ServerConfig
 
             [EnumDescription("15")]
             CLASSFROM_ECP = 14,
+            HBPORTALHTTP,
+            HBPORTALHTTPS,
+            Teacher,
+            Basic,
         }
 
         public static string ApacheUrl

@@ -6,11 +6,7 @@ using RalmeNix.Courseware.Service;
 using RalmeNix.BusinessCommon;
 using AddinService.Enum;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
-using AddinService.Model.BusinessModel.CoursewareModel;
 using AddinService.Model.BusinessModel.HotPointFile;
-using AddinService.Model.Hardware;
-using AddinService.Model.Resource.CoursewareModel;
-using RalmeNix.JsonModel.VgaCamera.GetPadStatus;
 
 namespace RalmeNix.Courseware.Controls
 {

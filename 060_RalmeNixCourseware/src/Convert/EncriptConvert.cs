@@ -1,15 +1,12 @@
 using System;
 using System.Windows.Data;
-using AddinService.Enum.CoursewareService;
 using AddinService.Enum.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
 using RalmeNix.JsonModel.PrepareLog.GetStorageResourcesList;
 using MelroRex.LaunchUtils;
-using AddinService.Model.BusinessModel.CoursewareModel;
 using RalmeNix.Courseware.Service;
-using AddinService.Model.Resource.CoursewareModel;
 
 namespace RalmeNix.Courseware.Convert
 {

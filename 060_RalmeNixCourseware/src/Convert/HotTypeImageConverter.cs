@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Data;
-using AddinService.Enum.CoursewareService;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
 using RalmeNix.UIResources.Enums;

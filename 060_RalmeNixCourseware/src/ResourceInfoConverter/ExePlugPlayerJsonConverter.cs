@@ -6,14 +6,12 @@ using AddinService.Model.BusinessModel;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using MelroRex.LaunchUtils;
-using RalmeNix.Courseware.Resources;
 using System;
 using System.Collections.Generic;
 using WpfWebControl.model;
 using System.Windows;
 using AddinService.Model.BusinessModel.HotPointFile;
 using HotFileInfo = AddinService.Model.BusinessModel.HotPointFile.HotFileInfo;
-using HotPointNavigationInfo = AddinService.Model.BusinessModel.HotPointFile.HotPointNavigationInfo;
 using AddinService.Enum.ResourcePlayer;
 
 namespace RalmeNix.Courseware.ResourceInfoConverter

@@ -6,11 +6,9 @@ using AddinService.Model.BusinessModel;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
-using RalmeNix.Courseware.Resources;
 using MelroRex.LaunchUtils;
 using AddinService.Model.BusinessModel.HotPointFile;
 using HotFileInfo = AddinService.Model.BusinessModel.HotPointFile.HotFileInfo;
-using HotPointNavigationInfo = AddinService.Model.BusinessModel.HotPointFile.HotPointNavigationInfo;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.JsonModel.Public.Enum;
 

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Public.Enum;
-using RalmeNix.JsonModel.Public.Enum.ParameterEnum;
-using RalmeNix.JsonModel.Public.Request;
-using RalmeNix.JsonModel.Public.Response;
-using RalmeNix.JsonModel.Public.Response.ResponseContent;
 using MelroRex.LaunchUtils;
 using System.Windows.Threading;
 using AddinService.Interface.BusinessFramework;
@@ -15,7 +11,6 @@ using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Enum.Resource;
 using AddinService.Model.Resource;
 using AddinService.Model.BusinessModel;
-using AddinService.Model.ResourceFlow;
 
 
 namespace RalmeNix.Courseware.ResourceInfoConverter

@@ -5,7 +5,6 @@ using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
-using RalmeNix.CommonUIControl.Extension;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using MelroRex.LaunchUtils;
 using System;

@@ -17,7 +17,6 @@ using static AddinService.Interface.CoreService;
 using AddinService.Interface.BusinessFramework;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using MelroRex.LaunchUtils;
-using AiTheacher.LaunchCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using AddinService.Model;
 using AddinService.EventArgs.Resource;

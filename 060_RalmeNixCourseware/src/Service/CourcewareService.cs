@@ -7,7 +7,6 @@ using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.Context;
 using AddinService.Interface.Courseware.Service;
 using AddinService.Interface.ResourcePlayer;
-using AddinService.Interface.ResourceTransmit.Service;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Courseware.Language;

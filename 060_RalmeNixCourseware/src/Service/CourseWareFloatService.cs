@@ -4,7 +4,6 @@ using RalmeNix.CommonUIControl;
 using RalmeNix.Courseware.View;
 using RalmeNix.Courseware.ViewModel;
 using RalmeNix.Courseware.Controls.View;
-using RalmeNix.Courseware.Resources;
 using RalmeNix.UIResources.Controls;
 
 namespace RalmeNix.Courseware.Service

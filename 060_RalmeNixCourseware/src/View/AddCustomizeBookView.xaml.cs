@@ -11,24 +11,19 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using AddinService.EventArgs.CommonUIControl;
-using RalmeNix.Core.CoreView;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.Core.Model;
 using RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter;
-using RalmeNix.CustomControls.Interface.SelectMaterial;
-using RalmeNix.CustomControls.ViewModels.SelectMaterial;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.LaunchMVVM.Interface;
 using RalmeNix.LaunchMVVM.ViewModel;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.CommonUIControl.QueryControl;
 using RalmeNix.Core;
-using RalmeNix.Core.Model.SelectMaterial;
 using RalmeNix.Courseware.Service;
 using RalmeNix.Courseware.ViewModel;
 using RalmeNix.GlobalLanguage;
 using MelroRex.LaunchUtils;
-using RalmeNix.Core.Service.SelectCourseware;
 using AddinService.Message;
 
 #endregion
@@ -238,19 +233,19 @@ namespace RalmeNix.Courseware.View
 				txtSubject.ToolTip = "";
 				return;
 			}
-			var area = data.FirstOrDefault(c => c.FactorModelType == FactorModel.Area);
+			var area = data.FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor);
 			txtArea.Text = area != null ? area.DictName : string.Empty;
 			txtArea.ToolTip = area != null ? area.DictName : string.Empty;
-			var section = data.FirstOrDefault(c => c.FactorModelType == FactorModel.Section);
+			var section = data.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionFactor);
 			txtSection.Text = section != null ? section.DictName : string.Empty;
 			txtSection.ToolTip = section != null ? section.DictName : string.Empty;
-			var grade = data.FirstOrDefault(c => c.FactorModelType == FactorModel.Grade);
+			var grade = data.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeFactor);
 			txtGrade.Text = grade != null ? grade.DictName : string.Empty;
 			txtGrade.ToolTip = grade != null ? grade.DictName : string.Empty;
-			var term = data.FirstOrDefault(c => c.FactorModelType == FactorModel.Term);
+			var term = data.FirstOrDefault(c => c.FactorModelType == FactorModel.TermFactor);
 			txtTerm.Text = term != null ? term.DictName : string.Empty;
 			txtTerm.ToolTip = term != null ? term.DictName : string.Empty;
-			var subject = data.FirstOrDefault(c => c.FactorModelType == FactorModel.Subject);
+			var subject = data.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectFactor);
 			txtSubject.Text = subject != null ? subject.DictName : string.Empty;
 			txtSubject.ToolTip = subject != null ? subject.DictName : string.Empty;
 		}
@@ -329,7 +324,7 @@ namespace RalmeNix.Courseware.View
 			var img = sender as AiButton;
 			if (img == null)
 				return;
-			var grid = img.GetParentObject<Grid>("BookInfo");
+			var grid = VisualTreeUtils.GetParentObject<Grid>(img, "BookInfo");
 			if (grid == null)
 				return;
 			SetBtnState(grid);
@@ -340,7 +335,7 @@ namespace RalmeNix.Courseware.View
 			var img = sender as AiButton;
 			if (img == null)
 				return;
-			var grid = img.GetParentObject<Grid>("BookInfo");
+			var grid = VisualTreeUtils.GetParentObject<Grid>(img, "BookInfo");
 			if (grid == null)
 				return;
 			SetBtnState(grid);
@@ -354,7 +349,7 @@ namespace RalmeNix.Courseware.View
 			var book = tb.DataContext as BookInfo;
 			// The book's IsExpanded flag is flipped, and SetBtnState then flips the Expander too.
 			book.IsExpanded = !book.IsExpanded;
-			var grid = tb.GetParentObject<Grid>("BookInfo");
+			var grid = VisualTreeUtils.GetParentObject<Grid>(tb, "BookInfo");
 			if (grid == null)
 				return;
 			SetBtnState(grid);
@@ -607,11 +602,11 @@ namespace RalmeNix.Courseware.View
 			var img = sender as AiButton;
 			if (img == null)
 				return;
-			var helpPanel = img.GetParentObject<StackPanel>("operateArea");
+			var helpPanel = VisualTreeUtils.GetParentObject<StackPanel>(img, "operateArea");
 			if (helpPanel == null)
 				return;
-			var content = img.GetParentObject<Grid>("GdContent");
-			var bookNameNode = img.GetParentObject<Grid>("BookNameNode");
+			var content = VisualTreeUtils.GetParentObject<Grid>(img, "GdContent");
+			var bookNameNode = VisualTreeUtils.GetParentObject<Grid>(img, "BookNameNode");
 			var list = bookNameNode.GetChildObject<AiTreeView>("CatalogList");
 			var bookList = bookNameNode.GetChildObject<AiListBox>("CatalogBookList");
 			// Acts only when the clicked row is a direct item of this book's top-level tree, so a
@@ -798,15 +793,15 @@ namespace RalmeNix.Courseware.View
 				ObservableCollection<DictInfoViewModel> chosedFactors = obj.Item2 as ObservableCollection<DictInfoViewModel>;
 				BookInfo book = obj.Item3 as BookInfo;
 				book.shareRange = studyFactor.ShareRangeList[0];
-				book.shareRangeName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.Area).DictName;
+				book.shareRangeName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor).DictName;
 				book.paragraphId = studyFactor.SectionsList[0];
-				book.paragraphName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.Section).DictName;
+				book.paragraphName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionFactor).DictName;
                 book.gradeId = studyFactor.GradeList[0];
-				book.gradeName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.Grade).DictName;
+				book.gradeName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeFactor).DictName;
 				book.termId = studyFactor.TermList[0];
-				book.termName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.Term).DictName;
+				book.termName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.TermFactor).DictName;
 				book.subjectId = studyFactor.SubjectList[0];
-				book.subjectName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.Subject).DictName; 				
+				book.subjectName = chosedFactors.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectFactor).DictName; 				
 				_viewModel.editUserDefinedBook(book);
 			}
 		}

@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using AddinService;
-using AddinService.Converts;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
@@ -38,7 +37,6 @@ using RalmeNix.Courseware.Convert;
 using RalmeNix.Courseware.Language;
 using RalmeNix.Courseware.Service;
 using RalmeNix.Courseware.ViewModel;
-using RalmeNix.JsonModel.Development.CatalogTeach.GetAllClassifyInfo;
 using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
 using RalmeNix.UIResources.Controls;
@@ -733,7 +731,7 @@ namespace RalmeNix.Courseware.View
                 // is stored for the completion callback.
                 _ptCloudRefPos = ConvertPtToGridPos(Mouse.GetPosition(InternalHotContent));
                 var service = CoreFactory.GetInstance().GetServiceFactory<IResourceFlowFactory>().GetWebResourceService();
-                service.OperateWebSource(obj as RalmeNix.JsonModel.WebSearch.SearchApiResp, -1, OperateCompletedCallBack);
+                service.OperateWebSource(obj as RalmeNix.JsonModel.WebSearch.SearchApiResp, -1, OperateCompletedCallBack, null, null);
                 return;
             }
 
@@ -1087,7 +1085,7 @@ namespace RalmeNix.Courseware.View
                     return;
                 _ptCloudRefPos = ConvertPtToGridPos(Mouse.GetPosition(InternalHotContent));
                 var service = CoreFactory.GetInstance().GetServiceFactory<IResourceFlowFactory>().GetWebResourceService();
-                service.OperateWebSource(obj as RalmeNix.JsonModel.WebSearch.SearchApiResp, -1, OperateCompletedCallBack);
+                service.OperateWebSource(obj as RalmeNix.JsonModel.WebSearch.SearchApiResp, -1, OperateCompletedCallBack, null, null);
             }
             //拖动云盘文件
             else if (obj is RalmeNix.JsonModel.CloudFile.getFileList.CloudFileInfo)
@@ -1143,7 +1141,7 @@ namespace RalmeNix.Courseware.View
             var dbWidth = string.IsNullOrEmpty(this.ViewModel.CurPageInfo.width) ? pageWidth : double.Parse(this.ViewModel.CurPageInfo.width);
             var dbHeight = string.IsNullOrEmpty(this.ViewModel.CurPageInfo.height) ? pageHeight : double.Parse(this.ViewModel.CurPageInfo.height);
             // This is the inverse of the page-to-pixel mapping. For example, x = 108 on a 630-wide
-            // canvas of a 210-wide page gives 36.0. Convert.ToInt32 rounds halves to even, so 36.5
+            // canvas of a 210-wide page gives 36.0. System.Convert.ToInt32 rounds halves to even, so 36.5
             // would become 36.
             var dbTruePosx = srcPoint.X / InternalHotContent.Width * dbWidth;
             var dbTruePosy = srcPoint.Y / InternalHotContent.Height * dbHeight;
@@ -1350,7 +1348,7 @@ namespace RalmeNix.Courseware.View
             bookHot.contentType = contentType;
             bookHot.courseWareId = hotResId;
             bookHot.resourceType = resType;
-            // The page number must parse as an integer, otherwise Convert.ToInt32 throws. Loading
+            // The page number must parse as an integer, otherwise System.Convert.ToInt32 throws. Loading
             // filters hots by comparing this number, as invariant text, with CurPageInfo.pageNum.
             bookHot.pageNum = System.Convert.ToInt32(this.ViewModel.CurPageInfo.pageNum);
             bookHot.resourceCode = contentNo;

@@ -685,7 +685,7 @@ namespace RalmeNix.Courseware.View
             _ptCloudRefPos = ConvertPtToGridPos(Mouse.GetPosition(InternalHotContent));
 
             IWebResourceService ins = CoreFactory.GetInstance().GetServiceFactory<IResourceFlowFactory>().GetWebResourceService();
-            ins.OperateWebSource(obj as SearchApiResp, -1, OperateCompletedCallBack);
+            ins.OperateWebSource(obj as SearchApiResp, -1, OperateCompletedCallBack, null, null);
             return;
          }
          resource res = obj as resource;
@@ -933,7 +933,7 @@ namespace RalmeNix.Courseware.View
             _ptCloudRefPos = ConvertPtToGridPos(Mouse.GetPosition(InternalHotContent));
 
             IWebResourceService ins = CoreFactory.GetInstance().GetServiceFactory<IResourceFlowFactory>().GetWebResourceService();
-            ins.OperateWebSource(objRef as SearchApiResp, -1, OperateCompletedCallBack);
+            ins.OperateWebSource(objRef as SearchApiResp, -1, OperateCompletedCallBack, null, null);
             return;
          }
 

@@ -14,7 +14,6 @@ using Microsoft.Win32;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
-using AddinService.Enum.Teach;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Interface.Context;
 using static AddinService.Interface.CoreService;
@@ -298,7 +297,7 @@ namespace RalmeNix.Courseware.View
                 _ptCatalogResourceListCloudRefPos = Mouse.GetPosition(CatalogResourceList);
                 _ptRootResourceListCloudRefPos = Mouse.GetPosition(rootResourceList);
                 IWebResourceService webService = CoreFactory.GetInstance().GetServiceFactory<IResourceFlowFactory>().GetWebResourceService();
-                webService.OperateWebSource(eData as SearchApiResp, -1, OperateCompletedCallBack);
+                webService.OperateWebSource(eData as SearchApiResp, -1, OperateCompletedCallBack, null, null);
             }
         }
 
@@ -386,7 +385,7 @@ namespace RalmeNix.Courseware.View
                 var r = VisualTreeHelper.HitTest(CatalogResourceList, pt);
                 if (r != null)
                 {
-                    Grid grid = r.VisualHit.GetParentObject<Grid>("CatalogUi");
+                    Grid grid = VisualTreeUtils.GetParentObject<Grid>(r.VisualHit, "CatalogUi");
                     if (grid == null) return;
                     int indx = dragIndx;
                     ViewModel.ExecuteAddResource(indx, img, grid.DataContext);
@@ -506,7 +505,7 @@ namespace RalmeNix.Courseware.View
                 _ptCatalogResourceListCloudRefPos = Mouse.GetPosition(CatalogResourceList);
                 _ptRootResourceListCloudRefPos = Mouse.GetPosition(rootResourceList);
                 IWebResourceService webService = CoreFactory.GetInstance().GetServiceFactory<IResourceFlowFactory>().GetWebResourceService();
-                webService.OperateWebSource(obj as SearchApiResp, -1, OperateCompletedCallBack);
+                webService.OperateWebSource(obj as SearchApiResp, -1, OperateCompletedCallBack, null, null);
             }
             else
             {
@@ -518,7 +517,7 @@ namespace RalmeNix.Courseware.View
                 var r = VisualTreeHelper.HitTest(CatalogResourceList, pt);
                 if (r != null)
                 {
-                    Grid grid = r.VisualHit.GetParentObject<Grid>("CatalogUi");
+                    Grid grid = VisualTreeUtils.GetParentObject<Grid>(r.VisualHit, "CatalogUi");
                     if (grid == null) return;
                     int indx = dragIndx;
                     ViewModel.ExecuteAddResource(indx, img, grid.DataContext);
@@ -708,7 +707,7 @@ namespace RalmeNix.Courseware.View
         {
             var obj = sender as AiButton;
             if (obj == null) return;
-            Grid g = obj.GetParentObject<Grid>("catalogInfo");
+            Grid g = VisualTreeUtils.GetParentObject<Grid>(obj, "catalogInfo");
             if (g == null) return;
             SetBtnState(g);
         }
@@ -718,7 +717,7 @@ namespace RalmeNix.Courseware.View
         {
             var obj = sender as AiButton;
             if (obj == null) return;
-            Grid g = obj.GetParentObject<Grid>("catalogInfo");
+            Grid g = VisualTreeUtils.GetParentObject<Grid>(obj, "catalogInfo");
             if (g == null) return;
             SetBtnState(g);
         }
@@ -728,7 +727,7 @@ namespace RalmeNix.Courseware.View
         {
             var obj = sender as AiPlainTextBox;
             if (obj == null) return;
-            Grid g = obj.GetParentObject<Grid>("catalogInfo");
+            Grid g = VisualTreeUtils.GetParentObject<Grid>(obj, "catalogInfo");
             if (g == null) return;
             SetBtnState(g);
         }
@@ -907,10 +906,10 @@ namespace RalmeNix.Courseware.View
             if (operateP == null) return;
 
             operateP.Visibility = Visibility.Visible;
-            AiListBox list = grid.GetParentObject<AiListBox>("rootResourceList");
+            AiListBox list = VisualTreeUtils.GetParentObject<AiListBox>(grid, "rootResourceList");
             if (list == null)
             {
-                list = grid.GetParentObject<AiListBox>("ResListUi");
+                list = VisualTreeUtils.GetParentObject<AiListBox>(grid, "ResListUi");
                 if (list == null) return;
             }
 
@@ -1013,14 +1012,14 @@ namespace RalmeNix.Courseware.View
             var obj = sender as AiButton;
             if (obj == null) return;
 
-            StackPanel operateP = obj.GetParentObject<StackPanel>("operateArea");
+            StackPanel operateP = VisualTreeUtils.GetParentObject<StackPanel>(obj, "operateArea");
             if (operateP == null) return;
             if (operateP.Children[0].Visibility == Visibility.Visible)
                 operateP.Children[0].Visibility = Visibility.Collapsed;
             else
             {
-                Grid item = obj.GetParentObject<Grid>("GdContent");
-                Grid agrid = obj.GetParentObject<Grid>("agrid");
+                Grid item = VisualTreeUtils.GetParentObject<Grid>(obj, "GdContent");
+                Grid agrid = VisualTreeUtils.GetParentObject<Grid>(obj, "agrid");
                 AiListBox rootList = agrid.GetChildObject<AiListBox>("rootResourceList");
                 if (rootList.Items.Contains(item.DataContext))
                 {

@@ -47,7 +47,7 @@ namespace RalmeNix.Courseware.View
             // isSave is set before Close so code reading it after the popup closes sees the
             // choice.
             _viewModel.isSave = false;
-            var win = this.GetParentObject<AiPopWin>("");
+            var win = VisualTreeUtils.GetParentObject<AiPopWin>(this, "");
             win.Close();
         }
         void btnSave_Click(object sender, System.Windows.RoutedEventArgs e)
@@ -56,7 +56,7 @@ namespace RalmeNix.Courseware.View
             _viewModel.data = this.bookQueryCtrl.GetOptions();
             _viewModel.dicData = this.bookQueryCtrl.GetChosedFactors();
             _viewModel.isSave = true;
-            var win = this.GetParentObject<AiPopWin>("");
+            var win = VisualTreeUtils.GetParentObject<AiPopWin>(this, "");
             win.Close();
         }
 

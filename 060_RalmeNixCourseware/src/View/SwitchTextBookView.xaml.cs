@@ -23,7 +23,6 @@ using RalmeNix.CommonUIControl.QueryControl;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.Courseware.ViewModel;
 using RalmeNix.JsonModel.Book.GetBookAllPage;
-using RalmeNix.JsonModel.Utils.Resource;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
 using MelroRex.LaunchUtils;
@@ -32,7 +31,6 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.UIResources.Controls;
-using RalmeNix.Utils.Utils;
 using RalmeNix.Courseware.Service;
 using RalmeNix.Courseware.Language;
 using RalmeNix.JsonModel.ResourceOperate.deleteMyContent;
@@ -163,19 +161,19 @@ namespace RalmeNix.Courseware.View
             {
                 // Each factor type is looked up on its own; a missing type leaves just that label
                 // empty, and for repeated types the first one wins.
-                var area = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.LocalhostLocation);
+                var area = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor);
                 this.txtArea.Text = area != null ? area.DictName : string.Empty;
                 this.txtArea.ToolTip = area != null ? area.DictName : string.Empty;
-                var section = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.Period);
+                var section = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionFactor);
                 this.txtSection.Text = section != null ? section.DictName : string.Empty;
                 this.txtSection.ToolTip = section != null ? section.DictName : string.Empty;
-                var grade = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.Grade);
+                var grade = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeFactor);
                 this.txtGrade.Text = grade != null ? grade.DictName : string.Empty;
                 this.txtGrade.ToolTip = grade != null ? grade.DictName : string.Empty;
-                var term = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.Term);
+                var term = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.TermFactor);
                 this.txtTerm.Text = term != null ? term.DictName : string.Empty;
                 this.txtTerm.ToolTip = term != null ? term.DictName : string.Empty;
-                var subject = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.Disciplines);
+                var subject = dictList.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectFactor);
                 this.txtSubject.Text = subject != null ? subject.DictName : string.Empty;
                 this.txtSubject.ToolTip = subject != null ? subject.DictName : string.Empty;
             }

@@ -25,19 +25,15 @@ using RalmeNix.CommonUIControl.BookCatalog;
 using RalmeNix.CommonUIControl.PropertyControl;
 using RalmeNix.CommonUIControl.QueryControl;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.JsonModel.Book.DeleteBook;
 using RalmeNix.JsonModel.Book.DeleteUserDefinedBook;
 using RalmeNix.JsonModel.Book.EditUserDefinedBook;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon;
 using RalmeNix.JsonModel.Dimension.GetSubjectList;
-using RalmeNix.JsonModel.Intelligence.RequireQueryQuestion;
 using RalmeNix.JsonModel.IntelligenceLearnTest.NewIntelligenceBook;
-using RalmeNix.JsonModel.Knowledge.GetKnowledgeList;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.Book.SelectBookList;
-using RalmeNix.JsonModel.Question.Favor.AddFavorTxtQuestion;
 using RalmeNix.JsonModel.Question.Public.GetUserInitInfo;
 using RalmeNix.LaunchMVVM.Command;
 using RalmeNix.LaunchMVVM.ViewModel;
@@ -343,7 +339,7 @@ namespace RalmeNix.Courseware.ViewModel
                 if (string.IsNullOrEmpty(nodes[i].CatalogNode.parentCatalogId))
                 {
                     rootCatalog.Add(nodes[i]);
-                    rootCatalog[rootCatalog.Count - 1].BookName = GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_SelfMadeBook;
+                    rootCatalog[rootCatalog.Count - 1].BookName = LanguageFactory.LanguageKeys.CourseWare_SelfMadeBook;
                 }
                 else
                 {
@@ -366,25 +362,25 @@ namespace RalmeNix.Courseware.ViewModel
         {
             //学段默认值
             string schoolSection = string.Empty;
-            ResourcePropertyControl.GetProperty(CourseProperties, CommonUIControl.PropertyControl.PropertyFactorEnum.SectionsList, ref schoolSection);
+            ResourcePropertyControl.GetProperty(CourseProperties, CommonUIControl.PropertyControl.PropertyFactorEnum.SectionFactor, ref schoolSection);
             if (string.IsNullOrEmpty(schoolSection))
             {
                 // Falls back to the first top-level school section in the dictionary, which must
                 // not be empty.
                 List<DictInfo> dicts = BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllDictionary().Where(o => (o.dictTypeId == "SCHOOL_SECTION" && o.parentDictId != null && o.parentDictId == "0")).ToList();
-                PropertyInfoModel m = new PropertyInfoModel { PropertyFactor = CommonUIControl.PropertyControl.PropertyFactorEnum.SectionsList, DictId = dicts[0].dictId, DictValue = dicts[0].dictValue, DictName = dicts[0].dictName, IsChecked = true };
+                PropertyInfoModel m = new PropertyInfoModel { PropertyFactor = CommonUIControl.PropertyControl.PropertyFactorEnum.SectionFactor, DictId = dicts[0].dictId, DictValue = dicts[0].dictValue, DictName = dicts[0].dictName, IsChecked = true };
                 CourseProperties.Add(m);
                 schoolSection = m.DictValue;
             }
             else
             {
-                PropertyInfoModel m = ResourcePropertyControl.GetPropertyInfoModel(schoolSection, CommonUIControl.PropertyControl.PropertyFactorEnum.SectionsList);
+                PropertyInfoModel m = ResourcePropertyControl.GetPropertyInfoModel(schoolSection, CommonUIControl.PropertyControl.PropertyFactorEnum.SectionFactor);
                 schoolSection = m.DictValue;
             }
 
             //学科默认值
             string subject = string.Empty;
-            ResourcePropertyControl.GetProperty(CourseProperties, CommonUIControl.PropertyControl.PropertyFactorEnum.SubjectList, ref subject);
+            ResourcePropertyControl.GetProperty(CourseProperties, CommonUIControl.PropertyControl.PropertyFactorEnum.SubjectFactor, ref subject);
             if (string.IsNullOrEmpty(subject))
             {
                 List<Section> sections = BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllSectionSubject().ToList();
@@ -404,7 +400,7 @@ namespace RalmeNix.Courseware.ViewModel
                         DictId = section.subjectList[0].subjectId,
                         DictValue = section.subjectList[0].subjectId,
                         DictName = section.subjectList[0].subjectName,
-                        PropertyFactor = CommonUIControl.PropertyControl.PropertyFactorEnum.SubjectList,
+                        PropertyFactor = CommonUIControl.PropertyControl.PropertyFactorEnum.SubjectFactor,
                         IsChecked = true
                     };
 
@@ -427,9 +423,9 @@ namespace RalmeNix.Courseware.ViewModel
                 return;
             Dictionary<int, CommonUIControl.PropertyControl.PropertyFactorEnum> dicPropertyFactor = new Dictionary<int, CommonUIControl.PropertyControl.PropertyFactorEnum>
                 {
-                    {1, CommonUIControl.PropertyControl.PropertyFactorEnum.SectionsList},
-                    {2, CommonUIControl.PropertyControl.PropertyFactorEnum.GradeList},
-                    {3, CommonUIControl.PropertyControl.PropertyFactorEnum.SubjectList}
+                    {1, CommonUIControl.PropertyControl.PropertyFactorEnum.SectionFactor},
+                    {2, CommonUIControl.PropertyControl.PropertyFactorEnum.GradeFactor},
+                    {3, CommonUIControl.PropertyControl.PropertyFactorEnum.SubjectFactor}
                 };
 
             foreach (var kvPropertyFactor in dicPropertyFactor)
@@ -508,7 +504,7 @@ namespace RalmeNix.Courseware.ViewModel
                 {
                     if (CurSelectBookList.Count <= 0)
                     {
-                        invoker.SyncEnd(LanguageFactory.LanguageKeys.CourseWare_SelectTeachPlanFirst, title: GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                        invoker.SyncEnd(LanguageFactory.LanguageKeys.CourseWare_SelectTeachPlanFirst, item3: GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     }
                     else
                         ModifyLastTeachmaterial(invoker);//更新最近教材
@@ -524,7 +520,7 @@ namespace RalmeNix.Courseware.ViewModel
                 {
                     if (CurSelectBookList.Count <= 0)
                     {
-                        invoker.SyncEnd(LanguageFactory.LanguageKeys.CourseWare_SelectTeachPlanFirst, title: GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                        invoker.SyncEnd(LanguageFactory.LanguageKeys.CourseWare_SelectTeachPlanFirst, item3: GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     }
                     else
                     {
@@ -543,7 +539,7 @@ namespace RalmeNix.Courseware.ViewModel
                         {
                             if (bookCatalog == null || bookCatalog.bookCatalog == null || string.IsNullOrEmpty(bookCatalog.themeId))
                             {
-                                invoker.SyncEnd("创建智能学练测失败:" + result, title: GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                                invoker.SyncEnd("创建智能学练测失败:" + result, item3: GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                                 return;
                             }
 
@@ -555,7 +551,7 @@ namespace RalmeNix.Courseware.ViewModel
                         }
                         else
                         {
-                            invoker.SyncEnd("创建智能学练测失败:" + result, title: GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                            invoker.SyncEnd("创建智能学练测失败:" + result, item3: GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                         }
 
                     }
@@ -607,7 +603,7 @@ namespace RalmeNix.Courseware.ViewModel
                     req1.useRecordList[0].actionType = "3";
                     service.SubmitRecordCommon(RecordCommonType.选择教材, req1);
 
-                    invoker.SyncEnd("SCCUESS", model: o);
+                    invoker.SyncEnd("SCCUESS", item1: o);
                 }
                 catch (Exception e)
                 {
@@ -641,7 +637,7 @@ namespace RalmeNix.Courseware.ViewModel
             req.searchConditionList = new List<SearchCondition>();
             // Paging is 1-based. Per the append parameter, page 1 replaces the list and later
             // pages append.
-            req.pagination = new Pagination { numPerPage = pagesize.ToString(), pageNo = Convert.ToString(pageno) };
+            req.pagination = new Pagination { numPerPage = pagesize.ToString(), pageNo = System.Convert.ToString(pageno) };
 
             req.sectionIds = sectionid;
 
@@ -742,7 +738,7 @@ namespace RalmeNix.Courseware.ViewModel
                                     bookList.Add(book);
                                 }
                             }
-                            TotalCount = Convert.ToInt32(o.totalNum);
+                            TotalCount = System.Convert.ToInt32(o.totalNum);
                             #region 处理教材封面
                             foreach (var book in bookList)
                             {
@@ -923,7 +919,7 @@ namespace RalmeNix.Courseware.ViewModel
                     if (!string.IsNullOrEmpty(viewModel.info.sharerange))
                         studyFactor.ShareRangeList.Add(viewModel.info.sharerange);
                     //加载新菜单
-                    invoker.SyncEnd("SCCUESS", model: studyFactor);
+                    invoker.SyncEnd("SCCUESS", item1: studyFactor);
                 }
             }
             catch (Exception e)
@@ -959,14 +955,14 @@ namespace RalmeNix.Courseware.ViewModel
                     if (viewModel.data.SectionsList != null && viewModel.data.ShareRangeList.Count > 0)
                         studyFactor.ShareRangeList.Add(viewModel.data.ShareRangeList[0]);
 
-                    invoker.SyncEnd("SCCUESS", model: studyFactor, obj: dictInfoModel, obj1: book);
+                    invoker.SyncEnd("SCCUESS", item1: studyFactor, item2: dictInfoModel, item3: book);
                 }
                 else
                     throw new Exception("修改失败!");
             }
             catch (Exception e)
             {
-                invoker.SyncEnd(GlobalLanguage.LanguageFactory.LanguageKeys.Courseware_ModifyBook, e);
+                invoker.SyncEnd(LanguageFactory.LanguageKeys.CourseWare_ModifyBook, e);
             }
         }
 
@@ -982,7 +978,7 @@ namespace RalmeNix.Courseware.ViewModel
                 return;
             }
             
-            MsgResult result = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_ConfirmDeleteBook, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+            MsgResult result = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_ConfirmDeleteBook, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             if (result == MsgResult.Cancel) return;
             var req = new DeleteUserDefinedBookReq();
             req.bookId = book.bookId;
@@ -1015,7 +1011,7 @@ namespace RalmeNix.Courseware.ViewModel
             addItem.IsSon = false;
             // pageNum is the 1-based position at append time. With 3 children the new one gets
             // "4". Values are not renumbered after later moves or deletes.
-            addItem.pageNum = Convert.ToString(obj.childTeachMaterialCatalogList.Count + 1);
+            addItem.pageNum = System.Convert.ToString(obj.childTeachMaterialCatalogList.Count + 1);
             obj.childTeachMaterialCatalogList.Add(addItem);
             addItem.Parent = obj;
             addItem.ParentBook = obj.ParentBook;
@@ -1033,7 +1029,7 @@ namespace RalmeNix.Courseware.ViewModel
                 CatalogInfo addItem = new CatalogInfo();
                 addItem.catalogName = LanguageFactory.LanguageKeys.CourseWare_NewChapter;
                 addItem.IsSon = true;
-                addItem.pageNum = Convert.ToString(book.teachMaterialCatalogList.Count + 1);
+                addItem.pageNum = System.Convert.ToString(book.teachMaterialCatalogList.Count + 1);
                 book.teachMaterialCatalogList.Add(addItem);
                 addItem.ParentBook = book;
                 // A new top-level chapter takes the book id as its parent id. The only-chapter
@@ -1048,7 +1044,7 @@ namespace RalmeNix.Courseware.ViewModel
                 CatalogInfo addItem = new CatalogInfo();
                 addItem.catalogName = LanguageFactory.LanguageKeys.CourseWare_ChildChapter;
                 addItem.IsSon = false;
-                addItem.pageNum = Convert.ToString(parent.childTeachMaterialCatalogList.Count + 1);
+                addItem.pageNum = System.Convert.ToString(parent.childTeachMaterialCatalogList.Count + 1);
                 parent.childTeachMaterialCatalogList.Add(addItem);
                 addItem.Parent = parent;
                 addItem.ParentBook = parent.ParentBook;
@@ -1073,14 +1069,14 @@ namespace RalmeNix.Courseware.ViewModel
             }
             if ("1".Equals(obj.isHaveReferences))
             {
-                MsgResult r = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_IsHaveReferences, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                MsgResult r = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_IsHaveReferences, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             // When the chapter has course hours, answering Yes cancels the delete and any other
             // answer continues.
             if ("1".Equals(obj.isHaveCourseHour))
             {
-                var r = MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.CourseWare_IsHaveCourseHour, MsgButton.YesNo, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+                var r = MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_IsHaveCourseHour, MsgButton.YesNo, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 if (r == MsgResult.Yes)
                     return;
             }
@@ -1229,7 +1225,7 @@ namespace RalmeNix.Courseware.ViewModel
         {
 
             if (!string.IsNullOrEmpty(message))
-                MsgBoxService.ShowMsg(message + "！", mainWindow, alertTitle, modes: ShowModes.OK);
+                MsgBoxService.ShowMsg(message + "！", mainWindow, alertTitle, showMode: ShowModes.OK);
         }
         internal void WriteErrorLog(Exception exception, string describe = "", string interfaceName = "")
         {

@@ -22,7 +22,6 @@ using RalmeNix.Courseware.Controls.ViewModel;
 using RalmeNix.Courseware.Language;
 using RalmeNix.Courseware.Service;
 using RalmeNix.JsonModel.Book.GetBookAllPage;
-using RalmeNix.JsonModel.Book.GetDetailByContentNo;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.UpdateMyContent;
 using RalmeNix.JsonModel.Book.GetAllBookList;
@@ -36,6 +35,8 @@ using RalmeNix.UIResources.Enums;
 using MelroRex.LaunchUtils;
 using System.Windows.Data;
 using PrepareLogInfo = RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList.PrepareLogInfo;
+using CatalogInfo = RalmeNix.JsonModel.Book.GetAllBookList.CatalogInfo;
+using PageInfo = RalmeNix.JsonModel.Book.GetAllBookList.PageInfo;
 
 namespace RalmeNix.Courseware.ViewModel
 {

@@ -202,7 +202,7 @@ namespace RalmeNix.Courseware.ViewModel
                                                // success. pageNum must convert to an integer.
                                                if (b)
                                                {
-                                                   InternalHotList = BookService.GetinlayHotPoint(strbookId, Convert.ToInt32(CurPageInfo.pageNum), strDnLocalPath);
+                                                   InternalHotList = BookService.GetinlayHotPoint(strbookId, System.Convert.ToInt32(CurPageInfo.pageNum), strDnLocalPath);
                                                }
 
                                                // When bShowPage is set, ShowPageInfo is sent twice,

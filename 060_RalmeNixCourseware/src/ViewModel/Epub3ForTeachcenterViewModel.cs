@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Input;
 using AddinService.Attributes.Resource;
 using AddinService.Enum;
-using AddinService.Enum.Courseware;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.BusinessCommon;
@@ -24,23 +23,17 @@ using RalmeNix.Courseware.Enums;
 using RalmeNix.Courseware.Language;
 using RalmeNix.Courseware.Service;
 using MelroRex.LaunchUtils;
-using MelroRex.LaunchUtils.AESHelper;
-using MelroRex.LaunchUtils.RtfToFlowDocument;
 using RalmeNix.JsonModel.Book.GetAllBookList;
 using RalmeNix.JsonModel.Book.GetBookCatalogList;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
 using RalmeNix.Core.Interface.Message;
 using System.Collections.ObjectModel;
-using RalmeNix.Courseware.Service.TeachProcess;
 using RalmeNix.JsonModel.PrepareLog.Enums;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
-using RalmeNix.JsonModel.Teach.ApplyRefreshPageTurning;
-using MelroRex.LaunchUtils.DBOperateService;
 using static RalmeNix.Utils.ScreenUtils;
 using RalmeNix.Courseware.Interface;
 using System.Threading;
 using Log = MelroRex.LaunchUtils.Log;
-using Message = RalmeNix.Core.Interface.Message.Message;
 
 namespace RalmeNix.Courseware.ViewModel
 {

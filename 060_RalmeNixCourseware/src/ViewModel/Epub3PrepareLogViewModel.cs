@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using AddinService.Enum;
-using AddinService.Enum.Courseware;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Model.BusinessModel.HotPointFile;
 using RalmeNix.BusinessCommon;

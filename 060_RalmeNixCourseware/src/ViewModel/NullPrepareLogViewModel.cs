@@ -38,7 +38,7 @@ using BookHot = RalmeNix.JsonModel.Teach.GetBookHotList.BookHot;
 using PrepareLogInfo = RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList.PrepareLogInfo;
 using SaveAsPreparelog = RalmeNix.JsonModel.PrepareLog.SaveAsPreparelog;
 using BatchAddStorageResources = RalmeNix.JsonModel.PrepareLog.BatchAddStorageResources;
-using LanguageKeys = RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys;
+using static RalmeNix.Courseware.Language.LanguageFactory;
 using GlobalLanguageFactory = RalmeNix.GlobalLanguage.LanguageFactory;
 
 namespace RalmeNix.Courseware.ViewModel
@@ -280,7 +280,7 @@ namespace RalmeNix.Courseware.ViewModel
                 // New folders get one more than the largest existing sortNo; the appended 0 keeps
                 // Max valid on an empty list. Example: sortNos 1, 3, 2 give 4. A non-numeric
                 // sortNo throws here.
-                var maxIndx = StorageResourcesList.storageCatalogList.Select(catalog=>Convert.ToInt32(catalog.sortNo)).Concat(new[] { 0 }).Max();
+                var maxIndx = StorageResourcesList.storageCatalogList.Select(catalog=>System.Convert.ToInt32(catalog.sortNo)).Concat(new[] { 0 }).Max();
                 maxIndx ++;
                 StorageResourcesList.storageCatalogList.Add(new StorageCatalog
                 {
@@ -423,7 +423,7 @@ namespace RalmeNix.Courseware.ViewModel
                 // the end; the new orderNo is the largest one plus 1 (0 for an empty list).
                 if (indx == -1 || StorageResourcesList.rootStorageResourceList.Count <= 0 || indx >= StorageResourcesList.rootStorageResourceList.Count)
                 {
-                    var maxIndx = StorageResourcesList.rootStorageResourceList.Select(resource => Convert.ToInt32(resource.orderNo)).Concat(new[] { 0 }).Max();
+                    var maxIndx = StorageResourcesList.rootStorageResourceList.Select(resource => System.Convert.ToInt32(resource.orderNo)).Concat(new[] { 0 }).Max();
                     storageResource.catalogId = StorageResourcesList.rootCatalogId;
                     storageResource.orderNo = "" + (maxIndx + 1);
                     _isResEdit = true;
@@ -480,7 +480,7 @@ namespace RalmeNix.Courseware.ViewModel
                         continue;
                     if (indx == -1 || cat.storageResourceList.Count <= 0 || indx >= cat.storageResourceList.Count)
                     {
-                        var maxIndx = cat.storageResourceList.Select(resource => Convert.ToInt32(resource.orderNo)).Concat(new[] { 0 }).Max();
+                        var maxIndx = cat.storageResourceList.Select(resource => System.Convert.ToInt32(resource.orderNo)).Concat(new[] { 0 }).Max();
                         storageResource.catalogId = cat.catalogId;
                         storageResource.orderNo = "" + (maxIndx + 1);
                         _isResEdit = true;
@@ -985,8 +985,8 @@ namespace RalmeNix.Courseware.ViewModel
             {
                 for (var j = i; j < count; j++)
                 {
-                    var fir = Convert.ToInt32(list[i].orderNo);
-                    var sec = Convert.ToInt32(list[j].orderNo);
+                    var fir = System.Convert.ToInt32(list[i].orderNo);
+                    var sec = System.Convert.ToInt32(list[j].orderNo);
                     if (fir <= sec)
                         continue;
                     var tmp = list[i];
@@ -1010,8 +1010,8 @@ namespace RalmeNix.Courseware.ViewModel
                         var temp = list[i].storageResourceList;
                         SortRes(ref temp);
                     }
-                    var fir = Convert.ToInt32(list[i].sortNo);
-                    var sec = Convert.ToInt32(list[j].sortNo);
+                    var fir = System.Convert.ToInt32(list[i].sortNo);
+                    var sec = System.Convert.ToInt32(list[j].sortNo);
                     if (fir <= sec)
                         continue;
                     var tmp = list[i];

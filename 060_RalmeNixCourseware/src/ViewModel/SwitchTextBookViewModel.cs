@@ -382,9 +382,9 @@ namespace RalmeNix.Courseware.ViewModel
             // each swap only disturbs later positions.
             var needSwapDict = new Dictionary<int, PropertyFactorEnum>()
             {
-                {1,PropertyFactorEnum.LessonsLevel},
-                {2,PropertyFactorEnum.Term},
-                {3,PropertyFactorEnum.Grade}
+                {1,PropertyFactorEnum.SectionFactor},
+                {2,PropertyFactorEnum.TermFactor},
+                {3,PropertyFactorEnum.GradeFactor}
             };
 
             foreach (var ele in needSwapDict)
@@ -424,7 +424,7 @@ namespace RalmeNix.Courseware.ViewModel
         public void SetPrepareDefault()
         {
             string s = string.Empty;
-            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.LessonsLevel, ref s);
+            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.SectionFactor, ref s);
             if (string.IsNullOrEmpty(s))
             {
                 var secitons = new List<RalmeNix.JsonModel.Other.GetDictItemList.DictInfo>();
@@ -433,7 +433,7 @@ namespace RalmeNix.Courseware.ViewModel
                 secitons = BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllDictionary().Where(o => o.dictTypeId == "SCHOOL_SECTION" && o.parentDictId != null && o.parentDictId == "0").ToList();
                 var info = new PropertyInfoModel
                 {
-                    PropertyFactor = PropertyFactorEnum.LessonsLevel,
+                    PropertyFactor = PropertyFactorEnum.SectionFactor,
                     DictId = secitons[0].dictId,
                     DictValue = secitons[0].dictValue,
                     DictName = secitons[0].dictName,
@@ -444,14 +444,14 @@ namespace RalmeNix.Courseware.ViewModel
             }
             else
             {
-                var sectionModel = ResourcePropertyControl.GetPropertyInfoModel(s, PropertyFactorEnum.LessonsLevel, null);
+                var sectionModel = ResourcePropertyControl.GetPropertyInfoModel(s, PropertyFactorEnum.SectionFactor, null);
                 // The GetProperty result is resolved to its DictValue so it can be compared with
                 // sectionId below.
                 s = sectionModel.DictValue;
             }
 
             var cache = string.Empty;
-            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.Subject, ref cache);
+            ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.SubjectFactor, ref cache);
             if (string.IsNullOrEmpty(cache))
             {
                 var sectionSubjects = BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllSectionSubject().ToList();
@@ -467,7 +467,7 @@ namespace RalmeNix.Courseware.ViewModel
                         DictId = ele.subjectList[0].subjectId,
                         DictValue = ele.subjectList[0].subjectId,
                         DictName = ele.subjectList[0].subjectName,
-                        PropertyFactor = PropertyFactorEnum.Subject,
+                        PropertyFactor = PropertyFactorEnum.SubjectFactor,
                         IsChecked = true
                     };
 
@@ -513,9 +513,9 @@ namespace RalmeNix.Courseware.ViewModel
                         arg.ShareRangeList.Add(data.epubFile.ShareType);
                     SearchBookName = data.epubFile.Title;
                     if (IsIntelligenceTestSelecteBook)
-                        invoker.SyncEnd("SCCUESS", objArg: defaultStudyArgs);
+                        invoker.SyncEnd("SCCUESS", item1: defaultStudyArgs);
                     else
-                        invoker.SyncEnd("SCCUESS", objArg: arg);
+                        invoker.SyncEnd("SCCUESS", item1: arg);
                 }
                 else { throw new Exception("上传失败!"); }
             }
@@ -686,7 +686,7 @@ namespace RalmeNix.Courseware.ViewModel
                     // Assumes GetReq returns at least one record entry.
                     rreq.useRecordList[0].actionType = "3";
                     bgi.SubmitRecordCommon(RalmeNix.JsonModel.DataAcquisition.SubmitUseRecordCommon.RecordCommonType.CloseBookInteractive, rreq);
-                    invoker.SyncEnd("SCCUESS", objArg: o);
+                    invoker.SyncEnd("SCCUESS", item1: o);
                 }
                 catch (Exception e)
                 {
@@ -722,7 +722,7 @@ namespace RalmeNix.Courseware.ViewModel
             var req = new RalmeNix.JsonModel.Book.GetAllBookList.GetAllBookListReq()
             {
                 searchConditionList = new List<SearchCondition>(),
-                pagination = new RalmeNix.JsonModel.Public.Pagination() { numPerPage = pageSize.ToString(), pageNo = Convert.ToString(pageNumber) },
+                pagination = new RalmeNix.JsonModel.Public.Pagination() { numPerPage = pageSize.ToString(), pageNo = System.Convert.ToString(pageNumber) },
                 sectionIds = section,
                 searchType = "1",
                 IsUserDefined = "0"
@@ -915,7 +915,7 @@ namespace RalmeNix.Courseware.ViewModel
                                     serviceDownFile.DownFile(url, logoPath,  null, book.bookId, MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum.CoverImage), category,false);
                                 }
                             }
-                            TotalCount = Convert.ToInt32(o.totalNum);
+                            TotalCount = System.Convert.ToInt32(o.totalNum);
                         }
                         else
                             TotalCount = 0;

@@ -10,7 +10,6 @@ using RalmeNix.Courseware.Model;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.Core;
-using RalmeNix.JsonModel.Resource;
 using RalmeNix.JsonModel.PushResource;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.Courseware.Service;
@@ -19,22 +18,17 @@ using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.JsonModel.ResourceOperate.getPreparationResource;
 using RalmeNix.JsonModel.PrepareLog.GetStorageResourcesList;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
-using RalmeNix.JsonModel.BusinessModel;
 using System.Windows;
 using RalmeNix.JsonModel.PrepareLog;
 using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.JsonModel.Public;
 using AddinService.Model.Resource;
 using AddinService.Enum;
-using AddinService.Token;
 using AddinService.Enum.Resource;
 using static AddinService.Interface.CoreService;
-using RalmeNix.JsonModel.GetProtocol;
 using AddinService.Enum.Business;
 using AddinService.Enum.ResourcePlayer;
 using MelroRex.LaunchUtils;
-using RalmeNix.BusinessCommon.AccessPrepareServer;
-using RalmeNix.JsonModel.Protocol;
 using AddinService.Interface.TeachCenter;
 
 namespace RalmeNix.Courseware.ViewModel
@@ -261,9 +255,9 @@ namespace RalmeNix.Courseware.ViewModel
             retItem.FileSize = resItem.size;
             retItem.LocalPath = resItem.localPath;
             retItem.storageResourceName = resItem.storageResourceName;
-            // Convert.ToInt32 throws on a non-numeric orderNo and the whole load fails into the
+            // System.Convert.ToInt32 throws on a non-numeric orderNo and the whole load fails into the
             // catch; null gives 0.
-            retItem.sortNo = Convert.ToInt32(resItem.orderNo);
+            retItem.sortNo = System.Convert.ToInt32(resItem.orderNo);
             retItem.tag = resItem;
             retItem.IsStreamFile = resItem.isStreamFile;
             // Stream files and sizes that are unparsable or not positive skip the tablet format
@@ -281,7 +275,7 @@ namespace RalmeNix.Courseware.ViewModel
         {
             ResourceTreeViewItem retItem = new ResourceTreeViewItem();
             retItem.isResouce = false;
-            retItem.sortNo = Convert.ToInt32(catalog.sortNo);
+            retItem.sortNo = System.Convert.ToInt32(catalog.sortNo);
             retItem.tag = catalog;
             // Label shows the resource count, e.g. "Unit 1 ( 3 )"; storageResourceList must not be
             // null here, though the sorter allows null.
@@ -416,7 +410,7 @@ namespace RalmeNix.Courseware.ViewModel
         {
             ResourceTreeViewItem retItem = new ResourceTreeViewItem();
             retItem.isResouce = false;
-            retItem.sortNo = Convert.ToInt32(catalog.sortNo);
+            retItem.sortNo = System.Convert.ToInt32(catalog.sortNo);
             retItem.tag = catalog;
             // resourceList must not be null here; for the extra category that means
             // themeResourcesList must be non-null.

@@ -7,23 +7,15 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Linq;
 using AddinService.Enum.Resource;
-using AddinService.Interface.ShareFileClient;
-using AddinService.Interface.PageTurn;
-using AddinService.LocalizedInfrastructure;
 using AddinService.Message;
 using AddinService.Model.TeachLayer;
 using RalmeNix.Core;
-using RalmeNix.Core.Environment;
-using RalmeNix.Core.UserAction;
-using RalmeNix.Core.Utils;
 using RalmeNix.Courseware.Controls.ViewModel;
 using RalmeNix.Courseware.Enums;
 using RalmeNix.Courseware.Service;
 using RalmeNix.CustomControls.Controls;
-using RalmeNix.LaunchMVVM.Message;
 using RalmeNix.UIResources;
 using MelroRex.LaunchUtils;
-using GlobalLanguage;
 using RalmeNix.JsonModel;
 using AddinService.Interface.TeachCenter;
 using AddinService.Enum.ResourcePlayer;
@@ -140,7 +132,7 @@ namespace RalmeNix.Courseware.Controls.View
             if (e.NewValue == null) return;
             var messangerService = CoreFactory.GetInstance().GetMessangerService();
             messangerService.GetMessanger().NotifyColleagues(TeachCenterBookMsg.MSG_TURNBOOKPAGE, "");
-            int pageNum = Convert.ToInt32(e.NewValue);
+            int pageNum = System.Convert.ToInt32(e.NewValue);
             if (pageNum < 0) return;
             var book = d as Epub2Book;
             if (book != null && !book.IsturnPage)
@@ -296,6 +288,7 @@ namespace RalmeNix.Courseware.Controls.View
 
         protected static void OnItemsChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs e)
         {
+            (dependencyObject as Epub2Book)?.OnItemsSourceChanged(e.OldValue, e.NewValue);
         }
 
         protected void OnItemsSourceChanged(object oldValue, object newValue)

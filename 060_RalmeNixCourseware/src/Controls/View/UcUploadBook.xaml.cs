@@ -9,11 +9,10 @@ using AddinService.EventArgs.CommonUIControl;
 using static AddinService.Interface.CoreService;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessLaunchCommon;
+using RalmeNix.CommonUIControl;
 using RalmeNix.CommonUIControl.QueryControl;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
-using RalmeNix.Courseware.Controls.BusinessService;
-using RalmeNix.Courseware.Controls.JavaScriptAccess;
 using RalmeNix.Courseware.Controls.ViewModel;
 using RalmeNix.Courseware.Language;
 using RalmeNix.Courseware.Service;
@@ -91,7 +90,7 @@ namespace RalmeNix.Courseware.Controls.View
                     CoverPath = _editBookInfo.bookImage2,
                     FileType = $"{Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_FileType}：epub",
                     LaseModifyTime = $"{GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_ModifyTime")}：{_editBookInfo.createDate}",
-                    FileSize = $"{GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_FileSize}：{Math.Round(_editBookInfo.size.ToFloat() / 1048576, 2)}MB",
+                    FileSize = $"{GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_FileSize}：{Math.Round(_editBookInfo.size.ToDouble() / 1048576, 2)}MB",
                 };
                 // In edit mode, adding a new book is hidden; the file is replaced only through the
                 // change-book button.
@@ -185,15 +184,15 @@ namespace RalmeNix.Courseware.Controls.View
             else
             {
                 //设置学科属性选中文字
-                var area = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.Hierarchy);
+                var area = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor);
                 txtArea.Text = area != null ? area.DictName : string.Empty;
-                var sections = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionId);
+                var sections = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionFactor);
                 txtSection.Text = sections != null ? sections.DictName : string.Empty;
-                var grades = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeId);
+                var grades = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeFactor);
                 txtGrade.Text = grades != null ? grades.DictName : string.Empty;
-                var terms = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.TermId);
+                var terms = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.TermFactor);
                 txtTerm.Text = terms != null ? terms.DictName : string.Empty;
-                var subjects = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectID);
+                var subjects = properties.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectFactor);
                 txtSubject.Text = subjects != null ? subjects.DictName : string.Empty;
             }
 

@@ -13,7 +13,6 @@ using RalmeNix.Aiplayer.View;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.Core;
-using RalmeNix.Core.Logging;
 using RalmeNix.Courseware.Controls.View;
 using RalmeNix.Courseware.Service;
 using RalmeNix.Courseware.ViewModel;

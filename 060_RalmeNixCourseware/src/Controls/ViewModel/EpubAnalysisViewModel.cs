@@ -24,7 +24,8 @@ using RalmeNix.JsonModel.Content.UnzipContentServlete;
 using RalmeNix.Courseware.Language;
 using RalmeNix.Courseware.Service;
 using RalmeNix.GlobalLanguage;
-using LanguageKeys = RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys;
+using static RalmeNix.Courseware.Language.LanguageFactory;
+using PageInfo = RalmeNix.JsonModel.Book.GetAllBookList.PageInfo;
 namespace RalmeNix.Courseware.Controls.ViewModel
 {
     public class EpubAnalysisViewModel : ViewModelBase
