@@ -6,12 +6,21 @@ using RalmeNix.UIResources.Controls;
 using MelroRex.LaunchUtils;
 using AddinService.Interface.Resource.Other;
 using System.Windows.Controls;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
 
 namespace RalmeNix.Courseware.View
 {
     /// <summary>
     /// 查看教材目录
     /// </summary>
+    // The book a courseware or a textbook is built on: the editors' book button (epub2, epub3), the
+    // textbook preview of the switch-textbook dialog and the catalogue browser of the prepare centre.
+    [ResourceContract(TypeHot = HotType.Courseware, ShowType = ResourceShowType.Dialog, UsageEnvironment = ResourceEnvironment.Editor)]
+    [ResourceContract(TypeHot = HotType.StudyBook, ShowType = ResourceShowType.ExShow, UsageEnvironment = ResourceEnvironment.Review)]
+    [ResourceContract(TypeHot = HotType.Prepare, ShowType = ResourceShowType.Zip, UsageEnvironment = ResourceEnvironment.LoadView)]
+    [ResourceContract(TypeHot = HotType.Normal, ShowType = ResourceShowType.CatalogBrowse, UsageEnvironment = ResourceEnvironment.PrepareNow)]
     public partial class BrowseCatalogView : IResourceView
     {
 

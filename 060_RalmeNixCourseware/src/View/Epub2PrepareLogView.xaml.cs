@@ -44,13 +44,17 @@ using RalmeNix.UIResources.Enums;
 using RalmeNix.UIResources.UIHelper;
 using MelroRex.LaunchUtils;
 using MelroRex.LaunchUtils.DllImportUtils;
+using AddinService.Attributes.Resource;
+using AddinService.Interface.Resource.Panel;
 
 namespace RalmeNix.Courseware.View
 {
     /// <summary>
     /// Epub2PrepareLogView.xaml 的交互逻辑
     /// </summary>
-    public partial class Epub2PrepareLogView : UserControl, IBookView
+    // The editor of an epub2 courseware, opened by ICourcewareService.ShowCourseWare.
+    [ResourceContract(TypeHot = HotType.EpubPreLog, ShowType = ResourceShowType.Default, UsageEnvironment = ResourceEnvironment.Courseware)]
+    public partial class Epub2PrepareLogView : UserControl, IResourceView, IBookView
     {
         public const double pageWidth = 210.0;
         public const double pageHeight = 297.0;

@@ -51,10 +51,14 @@ using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 using Point = System.Windows.Point;
 using UserControl = System.Windows.Controls.UserControl;
 using resource = RalmeNix.JsonModel.ResourceOperate.getResourceList.resource;
+using AddinService.Attributes.Resource;
+using AddinService.Interface.Resource.Panel;
 
 namespace RalmeNix.Courseware.View
 {
-   public partial class Epub3PrepareLogView : IBookView
+   // The editor of an epub3 courseware, opened by ICourcewareService.ShowCourseWare.
+   [ResourceContract(TypeHot = HotType.Epub3PreLog, ShowType = ResourceShowType.Default, UsageEnvironment = ResourceEnvironment.Courseware)]
+   public partial class Epub3PrepareLogView : IResourceView, IBookView
    {
       /// <summary>
       /// The page is divided into a fixed 19 by 24 grid of cells; every hot spot snaps to one cell
@@ -295,6 +299,8 @@ namespace RalmeNix.Courseware.View
 
             if (bRemoveAll)
                webBrowser.RemovePlayer();
+            // The page the view model points at (its server address); a resize keeps the page loaded.
+            if (webBrowser.Url != ViewModel.CurPageInfo.bookImg) webBrowser.Url = ViewModel.CurPageInfo.bookImg;
             SetSize();
             LoadingPreparePageHot();
             _isLoading = false;

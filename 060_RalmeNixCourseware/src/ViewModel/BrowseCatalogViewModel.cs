@@ -37,12 +37,21 @@ using System.Windows.Data;
 using PrepareLogInfo = RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList.PrepareLogInfo;
 using CatalogInfo = RalmeNix.JsonModel.Book.GetAllBookList.CatalogInfo;
 using PageInfo = RalmeNix.JsonModel.Book.GetAllBookList.PageInfo;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
 
 namespace RalmeNix.Courseware.ViewModel
 {
     /// <summary>
     /// 课本类型资源显示
     /// </summary>
+    // The book a courseware or a textbook is built on: the editors' book button (epub2, epub3), the
+    // textbook preview of the switch-textbook dialog and the catalogue browser of the prepare centre.
+    [ResourceContract(TypeHot = HotType.Courseware, ShowType = ResourceShowType.Dialog, UsageEnvironment = ResourceEnvironment.Editor)]
+    [ResourceContract(TypeHot = HotType.StudyBook, ShowType = ResourceShowType.ExShow, UsageEnvironment = ResourceEnvironment.Review)]
+    [ResourceContract(TypeHot = HotType.Prepare, ShowType = ResourceShowType.Zip, UsageEnvironment = ResourceEnvironment.LoadView)]
+    [ResourceContract(TypeHot = HotType.Normal, ShowType = ResourceShowType.CatalogBrowse, UsageEnvironment = ResourceEnvironment.PrepareNow)]
     public class BrowseCatalogViewModel : ViewModelBase, IResourceViewModel
     {
         #region 字段

@@ -7,6 +7,9 @@ using RalmeNix.Courseware.Service;
 using PageInfo = RalmeNix.JsonModel.Book.GetAllBookList.PageInfo;
 using MelroRex.LaunchUtils;
 using System;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
 
 #endregion
 
@@ -15,6 +18,8 @@ namespace RalmeNix.Courseware.ViewModel
     /// <summary>
     /// 备课准备Epub2.0日志视图模型
     /// </summary>
+    // The editor of an epub2 courseware, opened by ICourcewareService.ShowCourseWare.
+    [ResourceContract(TypeHot = HotType.EpubPreLog, ShowType = ResourceShowType.Default, UsageEnvironment = ResourceEnvironment.Courseware)]
     public class Epub2PrepareLogViewModel : EpubPrepareLogViewModelBase
     {
         #region 虚方法

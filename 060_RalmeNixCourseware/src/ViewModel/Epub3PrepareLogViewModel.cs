@@ -11,12 +11,17 @@ using RalmeNix.JsonModel.Teach.GetBookHotList;
 using MelroRex.LaunchUtils;
  
 using System.Windows;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
 
 namespace RalmeNix.Courseware.ViewModel
 {
     /// <summary>
     /// 用于备课的视图模型
     /// </summary>
+    // The editor of an epub3 courseware, opened by ICourcewareService.ShowCourseWare.
+    [ResourceContract(TypeHot = HotType.Epub3PreLog, ShowType = ResourceShowType.Default, UsageEnvironment = ResourceEnvironment.Courseware)]
     public class Epub3PrepareLogViewModel : EpubPrepareLogViewModelBase
     {
         protected override void DownLoadImg()
