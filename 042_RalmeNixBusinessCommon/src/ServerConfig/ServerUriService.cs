@@ -169,6 +169,18 @@ namespace RalmeNix.BusinessCommon.ServerConfig
 
             [EnumDescription("17")]
             AudispVeriPortal = 16,
+
+            [EnumDescription("18")]
+            HBPORTALHTTP = 17,
+
+            [EnumDescription("19")]
+            HBPORTALHTTPS = 18,
+
+            [EnumDescription("20")]
+            Teacher = 19,
+
+            [EnumDescription("21")]
+            Basic = 20,
         }
 
         public static string ApacheUrl

@@ -9,6 +9,7 @@ using RalmeNix.Core;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 using RalmeNix.JsonModel.System.getVncInfo;
 using RalmeNix.Tests.BusinessFramework;
+using RalmeNix.Tests.BusinessLaunchCommon;
 using Xunit;
 using static AddinService.Interface.CoreService;
 
@@ -26,7 +27,7 @@ namespace RalmeNix.Tests.ClassTest
         [InlineData(QuestionTypeLevelEnum.SingQuestion, "1", 4)]
         [InlineData(QuestionTypeLevelEnum.JudgeQuestion, "3", 2)]
         public void PublishingSendsTheQuestionOfTheCaptureWithItsTypeAndOptions(QuestionTypeLevelEnum type, string typeLevel, int items) =>
-            OwnDomain.Run(new Publish { Type = type, TypeLevel = typeLevel, Items = items }.Run);
+            LaunchDomain.RunInCopy(new Publish { Type = type, TypeLevel = typeLevel, Items = items }.Run);
 
         [Serializable]
         private sealed class Publish
