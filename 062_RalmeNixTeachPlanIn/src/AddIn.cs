@@ -2,8 +2,6 @@ using RalmeNix.Core.Interface.Addin;
 using AddinService.Interface.TeachPlan;
 using RalmeNix.Core;
 using static AddinService.Interface.CoreService;
-using AddinService.Message.Utils;
-using AddinService.Model.Search;
 using AddinService.Utils;
 
 namespace RalmeNix.TeachPlanIn

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using RalmeNix.JsonModel.LessonPackage.GetTeachRecordList;
-using RalmeNix.LaunchMVVM.PublicViewModel;
-using RalmeNix.UIResources.CommonVisualElement;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using GongSolutions.Wpf.DragDrop;

@@ -3,7 +3,6 @@ using RalmeNix.TeachPlanIn.Models;
 using GongSolutions.Wpf.DragDrop;
 using System;
 using AddinService.Message;
-using AddinService.Message.Utils;
 
 namespace RalmeNix.TeachPlanIn.Handler
 {

@@ -1,10 +1,6 @@
 using AddinService.Interface.Context;
-using AddinService.Message.JsonFormat;
-using AddinService.Model.Log;
-using AddinService.Model.Upload;
 using AddinService.Utils;
 using RalmeNix.BusinessCommon;
-using AddinService.Enum.LessonAnalysis;
 
 namespace RalmeNix.TeachPlanIn.Service
 {

@@ -91,7 +91,7 @@ namespace RalmeNix.TeachPlanIn.View
                 // the view model and the filter arguments so they agree.
                 if (IsCollapsed)
                 {
-                    queryFactor.SetFactorVisibility(RalmeNix.CommonUIControl.QueryControl.FactorModel.ShareRange,
+                    queryFactor.SetFactorVisibility(RalmeNix.CommonUIControl.QueryControl.FactorModel.ShareRangeFactor,
                         Visibility.Collapsed);
                     _viewMode.ShareRange.Add("1");
                     eventArg.ShareRangeList.Add("1");
@@ -107,7 +107,7 @@ namespace RalmeNix.TeachPlanIn.View
                 }
                 else
                 {
-                    queryFactor.SetFactorVisibility(RalmeNix.CommonUIControl.QueryControl.FactorModel.ShareRange,
+                    queryFactor.SetFactorVisibility(RalmeNix.CommonUIControl.QueryControl.FactorModel.ShareRangeFactor,
                         Visibility.Visible);
                     _viewMode.ShareRange.Add("2");
                     eventArg.ShareRangeList.Add("2");

@@ -460,7 +460,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
 
         private void ViewCommand_Execute(TeachingPlan teachingPlan)
         {
-            TeachPlanServiceFactory.GetTeachPlanService().OpenTeachPlanView(OwnWindowService.GetOwnWindow(), teachingPlan, true);
+            AddinService.Interface.CoreService.TeachPlanServiceFactory.GetTeachPlanService().OpenTeachPlanView(OwnWindowService.GetOwnWindow(), teachingPlan, true);
         }
 
         /// <summary>
@@ -677,8 +677,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                 if (teachPlanRecords.Count > 1)
                 {
                     var classListSelecter = new ClassListSelecter(teachPlanRecords);
-                    AiPopupWin.Show(Window.GetWindow(textBlock), classListSelecter, LanguageFactory.GetStringByKey("GlobalLanguage_SelectClass"), ModelStatus.Return, true, true,
-                                    isCanCllapsed: false, isNeedTranslation: false, isNeedSwitchFullScreenBtn: false, isNeedXX: true, isStopScreenshot: true);
+                    AiPopupWin.Show(Window.GetWindow(textBlock), classListSelecter, LanguageFactory.GetStringByKey("GlobalLanguage_SelectClass"), ModelStatus.Return, true, true);
                     tempSelectedTeachingRecord = classListSelecter.Tag as TeachingRecord;
                 }
                 else

@@ -12,6 +12,7 @@ using AddinService.Enum.Resource;
 using AddinService.Interface.BusinessCommon;
 using AddinService.Message;
 using RalmeNix.BusinessCommon;
+using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Message;
@@ -439,7 +440,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                         title = req.teachingPlan.title
                     };
                     msgService.GetMessanger().NotifyColleagues(TeacherPlanMsg.MSG_NEWPLANSUCCESS, teachingPlanInfo);
-                }), showWaitForm: true);
+                }), isSynced: true);
         }
 
         /// <summary>
@@ -469,7 +470,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                         IsModify = false;
                         MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_SaveSuccess
                         ,LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
-                    }, showWaitForm: true);
+                    }, isSynced: true);
         }
 
         /// <summary>

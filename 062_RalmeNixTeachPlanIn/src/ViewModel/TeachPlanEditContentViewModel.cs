@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Input;
 using RalmeNix.Core;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.JsonModel.Custom.serachCateGory;
 using RalmeNix.JsonModel.PrepareLog.GetStorageResourcesList;
 using RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan;
 using RalmeNix.LaunchMVVM.Command;
@@ -19,6 +18,7 @@ using MelroRex.LaunchUtils;
 using System.Collections.ObjectModel;
 using RalmeNix.TeachPlanIn.Controls;
 using RalmeNix.BusinessCommon;
+using MsgBoxService = RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.UIResources.Controls;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
 using RalmeNix.BusinessLaunchCommon;
@@ -263,7 +263,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                     return new TeachPlanRichText()
                     {
                         ItemName = link.linkName,
-                        ItemContent = HtmlToXamlConverter.ConvertHtmlToXaml(link.linkValue),
+                        ItemContent = HtmlToXamlConverter.ConvertHtmlToXaml(link.linkValue, true),
                         IsEditable = link.isEdit == "1" ? true : false,
                         IsEnable = !IsCited,
                         LinkType = String.Empty,
@@ -285,7 +285,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                     return new TeachPlanRichTextProperty()
                     {
                         ItemName = link.linkName,
-                        ItemContent = HtmlToXamlConverter.ConvertHtmlToXaml(link.linkValue),
+                        ItemContent = HtmlToXamlConverter.ConvertHtmlToXaml(link.linkValue, true),
                         IsEditable = link.isEdit == "1" ? true : false,
                         IsEnable = !IsCited,
                         LinkType = String.Empty,
@@ -314,7 +314,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                     return new TeachPlanRichTextProperty()
                     {
                         ItemName = link.linkName,
-                        ItemContent = HtmlToXamlConverter.ConvertHtmlToXaml(link.linkValue),
+                        ItemContent = HtmlToXamlConverter.ConvertHtmlToXaml(link.linkValue, true),
                         IsEditable = link.isEdit == "1" ? true : false,
                         IsEnable = !IsCited,
                         LinkType = link.linkType,
