@@ -12,8 +12,7 @@ using RalmeNix.UIResources.Controls;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.BusinessCommon.ServerConfig;
-using LanguageKeys = RalmeNix.Formula.Language.LanguageFactory.LanguageKeys;
-using GlobalLanguageKeys = RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys;
+using static RalmeNix.Formula.Language.LanguageFactory;
 
 namespace RalmeNix.Formula.Controls
 {
@@ -48,12 +47,12 @@ namespace RalmeNix.Formula.Controls
                     try
                     {
                         DownLoadView loadView = new DownLoadView();
-                        AiPopupWin.Show(Application.Current.MainWindow, loadView, GlobalLanguageKeys.GlobalLanguage_Downloading);
+                        AiPopupWin.Show(Application.Current.MainWindow, loadView, LanguageKeys.GlobalLanguage_Downloading);
                     }
                     catch (Exception ex)
                     {
                         Log.Write(Log.LogType.Error, ex.Message);
-                        MsgBoxService.ShowMsg(GlobalLanguageKeys.GlobalLanguage_DownloadFileException, GlobalLanguageKeys.GlobalLanguage_Prompt, mode);
+                        MsgBoxService.ShowMsg(LanguageKeys.GlobalLanguage_DownloadFileException, LanguageKeys.GlobalLanguage_Prompt, mode);
                     }
                 }
                 return false;

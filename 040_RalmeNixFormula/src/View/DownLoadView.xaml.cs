@@ -9,6 +9,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using RalmeNix.BusinessCommon;
+using ServerConfig = RalmeNix.BusinessCommon.ServerConfig;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using MelroRex.LaunchUtils;
 using RalmeNix.UIResources.Enums;

@@ -8,7 +8,6 @@ using AddinService;
 using AddinService.Interface.Formula;
 using RalmeNix.BusinessCommon;
 using RalmeNix.CommonUIControl.PropertyControl;
-using RalmeNix.Core.UserCenter;
 using System;
 using AddinService.Utils;
 

@@ -13,7 +13,6 @@ using AddinService.Message;
 using RalmeNix.Core.Interface.Message;
 using RalmeNix.Core;
 using MelroRex.LaunchUtils;
-using RalmeNix.CommonUIControl.InkResourceEditor;
 using RalmeNix.UIResources.Enums;
 using RalmeNix.CustomControls.SaveAs;
 using RalmeNix.JsonModel.Other.PrepareLogin;
@@ -22,23 +21,19 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.BusinessLaunchCommon;
 using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.Interface;
+using AddinService.Interface.BusinessFramework;
 using RalmeNix.GlobalLanguage;
-using RalmeNix.GlobalLanguage.LanguageFactory;
-using RalmeNix.CommonUIControl.FileUpload;
 using RalmeNix.JsonModel.Public.Enum;
-using MelroRex.LaunchUtils.AddDomainHelper;
-using RalmeNix.Formula.Language.LanguageFactory;
+using static RalmeNix.Formula.Language.LanguageFactory;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.CommonUIControl.PushManger;
 using RalmeNix.Formula.Service;
 using RalmeNix.LaunchMVVM.ViewModel;
 using System.Collections.ObjectModel;
-using RalmeNix.CommonUIControl.Addin;
 using AddinService.Interface.Formula;
 using RalmeNix.JsonModel.Formula;
 using getResourceList = RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using RalmeNix.CommonUIControl.PropertyControl;
-using RalmeNix.CustomControls.DictComboBox;
 
 namespace RalmeNix.Formula.ViewModel
 {
@@ -480,7 +475,7 @@ namespace RalmeNix.Formula.ViewModel
             {
                 req.shareRange = saveAsShareRange;
             }
-            IJsonDataService<createGeometricDrawingBoardReq, createGeometricDrawingBoardResp> createGeoService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<createGeometricDrawingBoardReq, createGeometricDrawingBoardResp>();
+            IService<createGeometricDrawingBoardReq, createGeometricDrawingBoardResp> createGeoService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<createGeometricDrawingBoardReq, createGeometricDrawingBoardResp>();
 
             createGeometricDrawingBoardResp boardResp;
             if (!createGeoService.GetJsonData(req, out boardResp))
@@ -507,7 +502,7 @@ namespace RalmeNix.Formula.ViewModel
                     sourceFilePath = imgSourcePath
                 }
             };
-            IJsonDataService<addGeometricImageReq, addGeometricImageResp> geometricImageServ = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<addGeometricImageReq, addGeometricImageResp>();
+            IService<addGeometricImageReq, addGeometricImageResp> geometricImageServ = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<addGeometricImageReq, addGeometricImageResp>();
             addGeometricImageResp resp;
             if (!geometricImageServ.GetJsonData(geoImgReq, out resp))
             {
@@ -556,7 +551,7 @@ namespace RalmeNix.Formula.ViewModel
             {
                 req.shareRange = saveAsShareRange;
             }
-            IJsonDataService<modifyGeometricDrawingBoardReq, modifyGeometricDrawingBoardRes> geoService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<modifyGeometricDrawingBoardReq, modifyGeometricDrawingBoardRes>();
+            IService<modifyGeometricDrawingBoardReq, modifyGeometricDrawingBoardRes> geoService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<modifyGeometricDrawingBoardReq, modifyGeometricDrawingBoardRes>();
             modifyGeometricDrawingBoardRes boardResp;
             if (!geoService.GetJsonData(req, out boardResp))
             {
@@ -582,7 +577,7 @@ namespace RalmeNix.Formula.ViewModel
                     sourceFilePath = imgSourcePath
                 }
             };
-            IJsonDataService<modifyGeometricImageReq, modifyGeometricImageRes> geometricImageServ = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<modifyGeometricImageReq, modifyGeometricImageRes>();
+            IService<modifyGeometricImageReq, modifyGeometricImageRes> geometricImageServ = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<modifyGeometricImageReq, modifyGeometricImageRes>();
             modifyGeometricImageRes resp;
             if (!geometricImageServ.GetJsonData(geoImgReq, out resp))
             {
