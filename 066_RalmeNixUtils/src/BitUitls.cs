@@ -9,6 +9,12 @@ namespace RalmeNix.Utils
             return (value & mask) == mask;
         }
 
+        /// <summary>Whether every bit of the mask is set in the value (001 tests the long ResourceCenterJoint so).</summary>
+        public static bool IsContainMask(this long value, long mask)
+        {
+            return (value & mask) == mask;
+        }
+
         /// <summary>How many bits of the value are set.</summary>
         public static uint GetBinaryOneCount(this uint value)
         {

@@ -163,6 +163,24 @@ namespace RalmeNix.BusinessCommon.ServerConfig
 
             [EnumDescription("15")]
             CLASSFROM_ECP = 14,
+
+            [EnumDescription("16")]
+            TeachPortal = 15,
+
+            [EnumDescription("17")]
+            AudispVeriPortal = 16,
+
+            [EnumDescription("18")]
+            HBPORTALHTTP = 17,
+
+            [EnumDescription("19")]
+            HBPORTALHTTPS = 18,
+
+            [EnumDescription("20")]
+            Teacher = 19,
+
+            [EnumDescription("21")]
+            Basic = 20,
         }
 
         public static string ApacheUrl

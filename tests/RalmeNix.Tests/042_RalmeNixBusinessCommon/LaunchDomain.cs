@@ -11,6 +11,10 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
     /// the launcher's static state (context, portal address, server settings, chain) starts afresh, and
     /// the threads the chain starts (heartbeat, log upload job) end with it. The user folder
     /// (%AppData%\aischool) lies beside the tests.
+    /// Mono keeps a type that failed to load failed for every domain mapping the same file (a 050 model
+    /// with a WPF field, met when a reply is cached or a request serialized, breaks listing 050's types
+    /// afterwards): a test that meets one runs with <see cref="RunInCopy"/>, over a copy of the tests'
+    /// folder beside it, so that failure stays there.
     /// </summary>
     internal static class LaunchDomain
     {
@@ -23,10 +27,35 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(AppBase, "AppData"));
         }
 
+        private static readonly Lazy<string> Copy = new Lazy<string>(() =>
+        {
+            var to = AppBase + "own-domain/";
+            foreach (var file in Directory.GetFiles(AppBase, "*", SearchOption.AllDirectories))
+            {
+                if (file.StartsWith(to))
+                    continue;
+                var target = to + file.Substring(AppBase.Length);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
+            }
+            return to;
+        });
+
         /// <summary>Runs the test there; a failure comes back as an exception carrying its message and stack.</summary>
         public static void Run(CrossAppDomainDelegate test)
         {
-            var domain = AppDomain.CreateDomain("launcher", null, new AppDomainSetup { ApplicationBase = AppBase, ConfigurationFile = Config });
+            Run(test, AppBase);
+        }
+
+        /// <summary>Runs the test in such a domain over a copy of the tests' folder.</summary>
+        public static void RunInCopy(CrossAppDomainDelegate test)
+        {
+            Run(test, Copy.Value);
+        }
+
+        private static void Run(CrossAppDomainDelegate test, string appBase)
+        {
+            var domain = AppDomain.CreateDomain("launcher", null, new AppDomainSetup { ApplicationBase = appBase, ConfigurationFile = appBase + Path.GetFileName(Config) });
             try
             {
                 domain.DoCallBack(new Call(test).Run);

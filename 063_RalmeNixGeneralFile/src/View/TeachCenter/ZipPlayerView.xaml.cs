@@ -4,7 +4,6 @@ using AddinService.Attributes.Resource;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using RalmeNix.GeneralFile.ViewModel.TeachCenter;
-using RalmeNix.LaunchMVVM.Screen;
 using RalmeNix.LaunchMVVM.ViewModel;
 
 namespace RalmeNix.GeneralFile.View.TeachCenter
@@ -40,6 +39,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                 DataContext = zivm;
                 // Gives the view model access to this control's owning window.
                 zivm.OwnWindowService = new GetOwnWindowService(this);
+                zivm.LoadedCommand.Execute(null);
             }
         }
 
