@@ -4871,6 +4871,9 @@ namespace RalmeNix.GlobalLanguage
         public string GlobalLanguage_DeleteFailRetry
         {
             get { return TryFindResource("GlobalLanguage_DeleteFailRetry").ToString(); }
+        }
+
+        /// <summary>
         /// 系统繁忙
         /// </summary>
         public string GlobalLanguage_SystemBusy
