@@ -4,7 +4,7 @@ using System.Reflection;
 using AddinService.Interface.ResourceOnline;
 using RalmeNix.Core;
 using RalmeNix.ResourceOnline.FunctionClass;
-using RalmeNix.Tests.BusinessFramework;
+using RalmeNix.Tests.BusinessLaunchCommon;
 using Xunit;
 
 namespace RalmeNix.Tests.ResourceOnline
@@ -38,24 +38,22 @@ namespace RalmeNix.Tests.ResourceOnline
             }
         }
 
-        // In a domain over a copy of the tests' folder (as 036's): run in a launch domain, this call left
-        // 050's models with WPF fields failed for the launch tests' domains that came after it.
+        // Over a copy of the tests' folder: run in the launch tests' folder, this call left 050's models
+        // with WPF fields failed for the launch tests' domains that came after it.
         [Fact]
-        public void LinkIsLookedUpAsAnOnlineResourceAndItsAddressComesBack() => ClassTest.OwnDomain.Run(LookUp);
-
-        private static void LookUp()
+        public void LinkIsLookedUpAsAnOnlineResourceAndItsAddressComesBack() => LaunchDomain.RunInCopy(() =>
         {
-            using (var portal = new PortalFixture())
+            using (var portal = new LaunchPortal())
             {
-                portal.Folder.Write("Data/getContentInfo.json", "{\"content\":{\"contentId\":\"c7\",\"name\":\"Tides\",\"description\":\"https://example.org/tides\"}}");
+                portal.Reply("getContentInfo", "{\"content\":{\"contentId\":\"c7\",\"name\":\"Tides\",\"description\":\"https://example.org/tides\"}}");
 
                 Assert.True(ResourceHelp.GetResInfoById("c7", out var resp, out var err), err);
 
                 Assert.Equal("https://example.org/tides", resp.content.description);
-                var body = portal.Host.Requests.Single(r => r.Path.EndsWith("/getContentInfo")).Body;
+                var body = Assert.Single(portal.Calls("getContentInfo")).Body;
                 Assert.Contains("\"contentId\":\"c7\"", body);
                 Assert.Contains("\"subContentType\":\"18\"", body);
             }
-        }
+        });
     }
 }
