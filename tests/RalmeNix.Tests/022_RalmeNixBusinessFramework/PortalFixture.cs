@@ -54,6 +54,9 @@ namespace RalmeNix.Tests.BusinessFramework
             ContextManager.Instance.UpdateContext(Context);
             BusinessCore.RegisterAll();
             PointAt(Host.Port);
+            // The server's settings (the other modules' addresses) as read from this host, not left
+            // from a fixture that came before.
+            AppConfigBiz.InitServerConfig();
         }
 
         /// <summary>The portal settings as the server settings screen saves them.</summary>
