@@ -13,8 +13,8 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
     internal class RecordCommonBiz
     {
         /// <summary>
-        /// Maps each record type to the item code the server expects. CreateReq reads this with the
-        /// indexer, so every type passed to it must have an entry here.
+        /// Maps record types to the item code the server expects; a type not listed here sends its
+        /// own value, the code RecordCommonType gives it.
         /// </summary>
         readonly Dictionary<RecordCommonType, string> _recordCommonTypeDic = new Dictionary<RecordCommonType, string>
         {
@@ -95,9 +95,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             {
                 useRecordList = new List<UseRecord>{
                     new UseRecord(){
-                        // An unmapped record type throws KeyNotFoundException here, before
-                        // anything is sent.
-                        recordItemId = _recordCommonTypeDic[recordType],
+                        recordItemId = _recordCommonTypeDic.ContainsKey(recordType) ? _recordCommonTypeDic[recordType] : ((int)recordType).ToString(),
                         userId=userId,
                         orgId=orgId,
                         operateTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
