@@ -27,6 +27,9 @@ namespace RalmeNix.Tests.BusinessCommon
             XmppBiz.GetXmppInfoReq(true);
         }
 
+        // 011's student-status polling may still run a few seconds after its tests, on this host.
+        private IEnumerable<PortalServer.PortalRequest> XmppRequests() => portal.Host.Requests.Where(r => r.Path.StartsWith("/xmpp/"));
+
         [Fact]
         public void AnAccountOnlineFromAnotherMachineAsksForAForcedLogin()
         {
@@ -34,8 +37,9 @@ namespace RalmeNix.Tests.BusinessCommon
 
             portal.Folder.Write("Data/online.json", "{\"userMap\":{\"t01\":1},\"macMap\":{\"t01\":\"00-00-5E-00-53-01\"}}");
             Assert.True(xmpp.CheckIsOnline());
-            Assert.Equal("/xmpp/online", portal.Host.Requests.Last().Path);
-            Assert.Contains("\"userIdList\":[\"t01\"]", portal.Host.Requests.Last().Body);
+            var online = XmppRequests().Last();
+            Assert.Equal("/xmpp/online", online.Path);
+            Assert.Contains("\"userIdList\":[\"t01\"]", online.Body);
 
             portal.Folder.Write("Data/online.json", "{\"userMap\":{\"t01\":1},\"macMap\":{\"t01\":\"" + ServerUriService.MAC + "\"}}");
             Assert.False(xmpp.CheckIsOnline());
@@ -55,7 +59,7 @@ namespace RalmeNix.Tests.BusinessCommon
             xmpp.SendMessageSelf();
 
             Assert.True(xmpp.isXmppRunInWell);
-            var beat = portal.Host.Requests.Last();
+            var beat = XmppRequests().Last();
             Assert.Equal("/xmpp/valvira", beat.Path);
             Assert.Contains("\"toUser\":[\"t01\"],\"fromUser\":\"t01\",\"message\":\"@#$%testXmppIsRun\"", beat.Body);
 

@@ -93,11 +93,11 @@ namespace RalmeNix.Tests.BusinessFramework
             }
 
             // Offline, nothing is sent at all.
-            var before = portal.Host.Requests.Count;
+            var before = portal.Host.Requests.Count(r => r.Path.EndsWith("/prepareLogin"));
             portal.Context.RunType = RunType.Offline;
             Assert.False(login.GetJsonData(new LoginReq(), out LoginResp offline, out msg));
             Assert.Equal(10010, offline.serverResult.resultCode);
-            Assert.Equal(before, portal.Host.Requests.Count);
+            Assert.Equal(before, portal.Host.Requests.Count(r => r.Path.EndsWith("/prepareLogin")));
         }
 
         [Fact]
