@@ -413,7 +413,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
                     formatType = FormatType.Pdf;
                     break;
                 case "zhtml":
-                    formatType = FormatType.Zip;
+                    formatType = FormatType.ZHtml;
                     break;
                 case "online":
                     formatType = FormatType.OnLine;
