@@ -24,6 +24,9 @@ namespace RalmeNix.GeoPanel.View
     // 备课
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourceEnvironment.Courseware)]
+    [ResourceContract(TypeHot = HotType.GeometryPainting, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
+    [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
     public partial class GeoPanelView : UserControl, IResourceView, IEditer, IResourcePush
     {
         private GeoPanelViewModel _viewModel;

@@ -38,6 +38,9 @@ namespace RalmeNix.GeoPanel.ViewModel
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourceEnvironment.Courseware)]
     #endregion
+    [ResourceContract(TypeHot = HotType.GeometryPainting, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
+    [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
     public class GeoPanelViewModel : ViewModelBase, IResourceViewModel
     {
         public GeoPanelViewModel()

@@ -1,3 +1,6 @@
+using AddinService.Enum.ResourcePlayer;
+using AddinService.Enum.Resource;
+using AddinService.Attributes.Resource;
 #pragma warning disable 1591
 
 namespace RalmeNix.Projection.View {
@@ -21,6 +24,7 @@ namespace RalmeNix.Projection.View {
     /// ProjectionView
     /// </summary>
     [global::AddinService.Attributes.Resource.ResourceContractAttribute(TypeHot=AddinService.Enum.Resource.HotType.ProjectionView, UsageEnvironment=AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter, ShowType=AddinService.Enum.Resource.ResourceShowType.AlwaysShow)]
+    [ResourceContract(TypeHot = HotType.ProjectionConfig, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     public partial class ProjectionView : System.Windows.Controls.UserControl, AddinService.Interface.Resource.Panel.IResourceView, AddinService.Interface.Resource.Other.IWinFormHostable, AddinService.Interface.Resource.Other.IResourcePart, System.IDisposable, AddinService.Interface.Projection.Service.IFinishClass, AddinService.Interface.Resource.Other.IActive {
         
         /// <summary>

@@ -25,6 +25,7 @@ namespace RalmeNix.Projection.ViewModel
     /// </summary>
     [ResourceContract(TypeHot = HotType.OpenProjectionResource, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Other)]
     [ResourceContract(TypeHot = HotType.OpenProjection, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Other)]
+    [ResourceContract(TypeHot = HotType.ProjectionConfig, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     public class ProjectionViewModel : ViewModelBase, IResourceViewModel
     {
         /// <summary>

@@ -22,6 +22,7 @@ namespace RalmeNix.WorksLibrary.View
     ///     WorksLibraryView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(UsageEnvironment = ResourceEnvironment.TeacherMode, TypeHot = HotType.WorksLibrary_View, ShowType = ResourceShowType.ManagerChildrenLayer)]
+    [ResourceContract(TypeHot = HotType.DistinctResource, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     public partial class WorksLibraryView : UserControl, IResourceView, IWinFormHostable, IResourcePart
     {
         private WorksLibraryViewModel _viewModel;

@@ -22,6 +22,7 @@ namespace RalmeNix.WorksLibrary.View
     /// WorksRankingView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(UsageEnvironment = ResourceEnvironment.TeacherMode, TypeHot = HotType.WorksLibrary_Works_Ranking_View, ShowType = ResourceShowType.ManagerChildrenLayer)]
+    [ResourceContract(TypeHot = HotType.ClassWorkAwardRank, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.ShowWindow)]
     public partial class WorksRankingView : UserControl,IResourceView, IWinFormHostable, IResourcePart
     {
         // NOTE : 用于校准判断是否处于远程答题中

@@ -20,6 +20,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
     /// center area.
     /// </summary>
     [ResourceContract(TypeHot = HotType.WorksLibrary, UsageEnvironment = ResourceEnvironment.Remote, ShowType = ResourceShowType.Center)]
+    [ResourceContract(TypeHot = HotType.DistinctResource, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     public class WorksLibraryViewModel : ViewModelBase, IResourceViewModel
     {
         /// <summary>

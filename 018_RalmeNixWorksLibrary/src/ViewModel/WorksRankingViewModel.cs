@@ -29,6 +29,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
     /// 作品排行
     /// </summary>
     [ResourceContract(TypeHot = HotType.Hot8, UsageEnvironment = ResourceEnvironment.Class, ShowType = ResourceShowType.Canvas)]
+    [ResourceContract(TypeHot = HotType.ClassWorkAwardRank, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.ShowWindow)]
     public class WorksRankingViewModel : ViewModelBase, IResourceViewModel
     {
         /// <summary>

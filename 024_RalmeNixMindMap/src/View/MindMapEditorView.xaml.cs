@@ -37,6 +37,9 @@ namespace RalmeNix.MindMap.View
     /// </summary>
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Main)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Top)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
     public partial class MindMapEditorView : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {
         #region private data

@@ -81,6 +81,9 @@ namespace RalmeNix.MindMap.ViewModel
     [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Normal)]
     [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.LessonPlan, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Top)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
     public class MindMapEditorViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable, IEditer, IRename, IResourcePush, IResourceClose
     {
         private const int DefaultMaxLength = 50;

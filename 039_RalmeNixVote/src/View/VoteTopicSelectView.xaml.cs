@@ -29,6 +29,8 @@ namespace RalmeNix.Vote.View
     /// VoteTopicSelectView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(TypeHot = HotType.Regular, UsageEnvironment = ResourceEnvironment.Regular, ShowType = ResourceShowType.WithSameControl)]
+    [ResourceContract(TypeHot = HotType.Vote, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
+    [ResourceContract(TypeHot = HotType.AL_VOTE_TASK, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CANTANTE)]
     public partial class VoteTopicSelectView : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {
         /// <summary>

@@ -1,3 +1,6 @@
+using AddinService.Enum.ResourcePlayer;
+using AddinService.Enum.Resource;
+using AddinService.Attributes.Resource;
 using System.ComponentModel;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.ResourcePlayer.Base;
@@ -11,6 +14,8 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
     /// <summary>
     /// Resource view with no download and nothing to do on close.
     /// </summary>
+    [ResourceContract(TypeHot = HotType.NormalBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
+    [ResourceContract(TypeHot = HotType.GraffitiBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
     public class DefaultBookViewModel : ViewModelBase, IResourceViewModel, IResourceClose
     {
         public ResourceInfo ResourceInfo { get; set; }

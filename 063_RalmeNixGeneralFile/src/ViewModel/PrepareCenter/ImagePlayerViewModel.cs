@@ -1,3 +1,5 @@
+using AddinService.Enum.Resource;
+using AddinService.Attributes.Resource;
 using System;
 using System.IO;
 using System.Windows;
@@ -19,6 +21,47 @@ using System.Collections.ObjectModel;
 
 namespace RalmeNix.GeneralFile.ViewModel.PrepareCenter
 {
+    // A file of this format as its openers ask for it: resource centre, teaching window, prepare logs, pushes, works and task results.
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Book, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Animation, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Document, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Book, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Animation, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Document, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.RST_NormalSurface)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.PlayControl)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.MIND_MAP_VERSION)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.JustPlayer)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Center)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.UserControl)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.USERDEFINE)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FULL_VERSION)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.MIND_MAP_VERSION)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.AppWindow)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.UserControl)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.ChangeView)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Alone)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Normal)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.BigWindow)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.BigWindow)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.AttachOtherCtrl)]
+    [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.AttachInternalPage)]
+    [ResourceContract(TypeHot = HotType.StudentFile, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CurrentPage)]
+    [ResourceContract(TypeHot = HotType.StudentFile, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.COMPONENT)]
+    [ResourceContract(TypeHot = HotType.StudentFile, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.JustPlayer)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Om)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Wps)]
+    [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     public class ImagePlayerViewModel : PubViewModeBase, ILocalDownload, IResourcePart, IDisposable
     {
         #region 公共属性

@@ -1,3 +1,4 @@
+using AddinService.Attributes.Resource;
 using System;
 using System.Windows;
 using AddinService.Enum;
@@ -25,6 +26,51 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
     /// Describes a slide deck or a document in the teach center. The URI points either to a local
     /// copy of the courseware deck or to the resource URI itself.
     /// </summary>
+    // A file of this format as its openers ask for it: resource centre, teaching window, prepare logs, pushes, works and task results.
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Book, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Animation, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Document, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Book, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Animation, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Document, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.RST_NormalSurface)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.PlayControl)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.MIND_MAP_VERSION)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.JustPlayer)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Center)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.UserControl)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.USERDEFINE)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FULL_VERSION)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.MIND_MAP_VERSION)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.AppWindow)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.UserControl)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.ChangeView)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Alone)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Normal)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.BigWindow)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.BigWindow)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.AttachOtherCtrl)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.AttachInternalPage)]
+    [ResourceContract(TypeHot = HotType.StudentFile, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CurrentPage)]
+    [ResourceContract(TypeHot = HotType.StudentFile, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.COMPONENT)]
+    [ResourceContract(TypeHot = HotType.StudentFile, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.JustPlayer)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Om)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Wps)]
+    [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
+    [ResourceContract(TypeHot = HotType.LessonFormat, TypeFile = FormatType.ResourcePackageFormat, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
+    [ResourceContract(TypeHot = HotType.LessonFormat, TypeFile = FormatType.ResourcePackageFormat, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
+    [ResourceContract(TypeHot = HotType.LessonFormat, TypeFile = FormatType.ResourcePackageFormat, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Control)]
     public class PptViewModel : PartBase, IResourceViewModel, IFinishClassPart, IResourceTitleBarViewModel
     {
         /// <summary>

@@ -1,0 +1,259 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourceCenter;
+using AddinService.Enum.ResourcePlayer;
+using MelroRex.LaunchUtils;
+using Mono.Cecil;
+using RalmeNix.BusinessCommon;
+using RalmeNix.Core;
+using RalmeNix.Core.Interface.Addin;
+using RalmeNix.ResourcePlayer.Component;
+using Xunit;
+
+namespace RalmeNix.Tests.ResourcePlayer
+{
+    // The keys openers build (hot type and format from the converters' rules, the caller's environment
+    // and show type) against the contract table 025 writes for the built add-ins: every non-abstract
+    // add-in class implementing a part interface, under each [ResourceContract] it carries or inherits
+    // (055 ResourceDeriveClassStorage.Cache), looked up by the exact key, else with the format All
+    // (GetDeriveClass). The add-ins are read as metadata: their WPF views do not load under Mono.
+    public class OpenerKeysTests
+    {
+        private static readonly ComposePartType[] Parts =
+        {
+            ComposePartType.View, ComposePartType.ViewModel, ComposePartType.Editer, ComposePartType.LocalDownload,
+            ComposePartType.Rename, ComposePartType.Preview, ComposePartType.Close, ComposePartType.TitleAction,
+            ComposePartType.TitleView, ComposePartType.TitleViewModel, ComposePartType.PushResource,
+            ComposePartType.PushVisible, ComposePartType.BookView, ComposePartType.Release, ComposePartType.ThirdPart
+        };
+
+        private static readonly Lazy<Dictionary<long, List<string>>> Table = new Lazy<Dictionary<long, List<string>>>(Build);
+
+        private static Dictionary<long, List<string>> Build()
+        {
+            CoreFactory.GetInstance().GetAddinLoader().LoadAddIn(BuiltAddins.Folder, true);
+            var paths = CoreFactory.GetInstance().ManifestMetaProvide().GetManifestMetaList().Values.OfType<IManifestMeta>()
+                .Select(m => m.FullPath).Where(p => p != null && p.StartsWith(BuiltAddins.Folder) && File.Exists(p)).Distinct().ToList();
+            var resolver = new DefaultAssemblyResolver();
+            resolver.AddSearchDirectory(Path.GetDirectoryName(BuiltAddins.Folder));
+            foreach (var dir in paths.Select(Path.GetDirectoryName).Distinct())
+                resolver.AddSearchDirectory(dir);
+            var table = new Dictionary<long, List<string>>();
+            foreach (var path in paths)
+            {
+                var module = ModuleDefinition.ReadModule(path, new ReaderParameters { AssemblyResolver = resolver });
+                foreach (var type in module.GetTypes().Where(t => t.IsClass && !t.IsAbstract))
+                {
+                    var chain = Chain(type).ToList();
+                    var interfaces = new HashSet<string>(chain.SelectMany(t => t.Interfaces).SelectMany(i => Interfaces(i.InterfaceType)));
+                    var contracts = chain.SelectMany(t => t.CustomAttributes).Where(a => a.AttributeType.Name == "ResourceContractAttribute").ToList();
+                    foreach (var part in Parts.Where(p => interfaces.Contains(EnumUtils.EnumToString(p))))
+                        foreach (var contract in contracts)
+                        {
+                            var key = Key(contract, part);
+                            if (!table.ContainsKey(key))
+                                table[key] = new List<string>();
+                            table[key].Add(type.Name);
+                        }
+                }
+            }
+            return table;
+        }
+
+        private static IEnumerable<TypeDefinition> Chain(TypeDefinition type)
+        {
+            for (var t = type; t != null; t = Resolve(t.BaseType))
+                yield return t;
+        }
+
+        private static IEnumerable<string> Interfaces(TypeReference reference)
+        {
+            yield return reference.Name;
+            var definition = Resolve(reference);
+            if (definition != null)
+                foreach (var name in definition.Interfaces.SelectMany(i => Interfaces(i.InterfaceType)))
+                    yield return name;
+        }
+
+        private static TypeDefinition Resolve(TypeReference reference)
+        {
+            try
+            {
+                return reference == null ? null : reference.Resolve();
+            }
+            catch (AssemblyResolutionException)
+            {
+                // WPF's and Windows Forms' base classes: none of them implements a part interface.
+                return null;
+            }
+        }
+
+        private static long Key(CustomAttribute contract, ComposePartType part)
+        {
+            Func<int, int, int> arg = (index, fallback) =>
+                contract.ConstructorArguments.Count > index ? Convert.ToInt32(contract.ConstructorArguments[index].Value) : fallback;
+            var values = new Dictionary<string, int>
+            {
+                { "TypeHot", arg(0, 0) }, { "TypeFile", arg(1, (int)FormatType.All) }, { "UsageEnvironment", arg(2, 0) },
+                { "ShowType", arg(4, (int)ResourceShowType.Edit) }
+            };
+            foreach (var property in contract.Properties.Where(p => values.ContainsKey(p.Name)))
+                values[property.Name] = Convert.ToInt32(property.Argument.Value);
+            return EnumUnionKey.GetKey((HotType)values["TypeHot"], (FormatType)values["TypeFile"],
+                (ResourceEnvironment)values["UsageEnvironment"], (ResourceShowType)values["ShowType"], part);
+        }
+
+        /// <summary>055's lookup: the exact key, else the same key with the format All; the classes registered under it.</summary>
+        private static List<string> Find(HotType hot, FormatType format, ResourceEnvironment environment, ResourceShowType show, ComposePartType part)
+        {
+            List<string> found;
+            if (Table.Value.TryGetValue(EnumUnionKey.GetKey(hot, format, environment, show, part), out found)
+                || Table.Value.TryGetValue(EnumUnionKey.GetKey(hot, FormatType.All, environment, show, part), out found))
+                return found;
+            return new List<string>();
+        }
+
+        // The view each format family opens in (063), and its view model.
+        private static readonly Dictionary<string, string[]> Families = new Dictionary<string, string[]>
+        {
+            { "mp4", new[] { "VideoViewOther", "VideoViewModel" } }, { "mp3", new[] { "AudioView", "AudioViewModel" } },
+            { "png", new[] { "ImagerPalerOther", "ImagePlayerViewModel" } }, { "pdf", new[] { "PdfViewOther", "PDFViewModel" } },
+            { "pptx", new[] { "PptView", "PptViewModel" } }, { "docx", new[] { "OfficeView", "OfficeViewModel" } },
+            { "xlsx", new[] { "OfficeView", "OfficeViewModel" } }, { "txt", new[] { "TextView", "TextViewModel" } },
+            { "html", new[] { "WebpageView", "WebpageViewModel" } }, { "online", new[] { "WebpageView", "WebpageViewModel" } },
+            { "swf", new[] { "FlashBrower", "FlashViewModel" } }, { "zhtml", new[] { "ZHtmlViewOther", "ZHtmlViewModel" } },
+            { "zip", new[] { "ZipPlayerView", "ZipPlayerViewModel" } }
+        };
+
+        private static void Expect(List<string> failures, string opener, HotType hot, FormatType format, ResourceEnvironment environment,
+            ResourceShowType show, string view, string viewModel)
+        {
+            var views = Find(hot, format, environment, show, ComposePartType.View);
+            var viewModels = Find(hot, format, environment, show, ComposePartType.ViewModel);
+            if (views.Distinct().Count() != 1 || views[0] != view || viewModels.Distinct().Count() != 1 || viewModels[0] != viewModel)
+                failures.Add(string.Format("{0}: {1}/{2}/{3}/{4} finds [{5}] [{6}], not {7} {8}", opener, hot, format, environment, show,
+                    string.Join(",", views), string.Join(",", viewModels), view, viewModel));
+        }
+
+        [Fact]
+        public void KeysTheOpenersBuildForTheKindsTheyReceiveFindTheViewEachMeans()
+        {
+            var types = BusinessFactory.GetInstance().GetResourceTypeService();
+            var failures = new List<string>();
+            Func<ResourceCenterJoint, IEnumerable<HotType>> hots = joint =>
+                types.GetSubContentTypeListByHotType(joint).Select(types.GetHotTypeBySubContentType).Distinct();
+            // What each opener receives: (hot type of the kind given the format, environment, show type).
+            var openers = new List<Tuple<string, Func<FormatType, IEnumerable<HotType>>, ResourceEnvironment, ResourceShowType>>();
+            Action<string, Func<FormatType, IEnumerable<HotType>>, ResourceEnvironment, ResourceShowType[]> add = (name, kind, env, shows) =>
+            {
+                foreach (var show in shows)
+                    openers.Add(Tuple.Create(name, kind, env, show));
+            };
+            var centre = hots(ResourceCenterJoint.ResourceRepository).Concat(hots(ResourceCenterJoint.BulidinHotServer))
+                .Concat(hots(ResourceCenterJoint.Courseware)).ToList();
+            add("001 resource centre", f => centre, ResourceEnvironment.MasterViceDesk, new[] { ResourceShowType.Default });
+            add("001 resources for teaching", f => centre, ResourceEnvironment.Prepare, new[] { ResourceShowType.Video });
+            // Library resources: the teaching window's side bar and pushed links (011, 055), prepare-log
+            // resources (060), pushes (017), the works library (018), paper results (037).
+            add("portal resource", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.Prepare, new[]
+            {
+                ResourceShowType.RST_NormalSurface, ResourceShowType.PlayControl, ResourceShowType.Preview, ResourceShowType.MIND_MAP_VERSION,
+                ResourceShowType.JustPlayer, ResourceShowType.Average, ResourceShowType.Center, ResourceShowType.UserControl,
+                ResourceShowType.Single, ResourceShowType.USERDEFINE
+            });
+            // 037 ResultPicListConverter: a JPG result is an image result, anything else an attachment.
+            Func<FormatType, IEnumerable<HotType>> work = f => new[] { f == FormatType.JPG ? HotType.ImageResult : HotType.FileAddthingsAttach };
+            add("017 work", work, ResourceEnvironment.Prepare, new[] { ResourceShowType.FULL_VERSION, ResourceShowType.MIND_MAP_VERSION });
+            add("018 work", work, ResourceEnvironment.Teacher, new[] { ResourceShowType.AppWindow, ResourceShowType.UserControl });
+            add("018/037 work", work, ResourceEnvironment.TeachCenter, new[]
+            {
+                ResourceShowType.ChangeView, ResourceShowType.Alone, ResourceShowType.Normal, ResourceShowType.BigWindow
+            });
+            add("037 work", work, ResourceEnvironment.Prepare, new[]
+            {
+                ResourceShowType.BigWindow, ResourceShowType.AttachOtherCtrl, ResourceShowType.AttachInternalPage
+            });
+            // 017 MessageReportConverter: a text answer is student text, any other file a student file.
+            add("017 submission", f => new[] { f == FormatType.Text ? HotType.StudentText : HotType.StudentFile }, ResourceEnvironment.Prepare,
+                new[] { ResourceShowType.CurrentPage, ResourceShowType.COMPONENT, ResourceShowType.JustPlayer });
+            add("037 task attachment", f => new[] { HotType.FileAddthingsAttach }, ResourceEnvironment.Prepare, new[] { ResourceShowType.Om, ResourceShowType.Wps });
+            add("032 answer file", f => new[] { HotType.User }, ResourceEnvironment.PlayerAssist, new[] { ResourceShowType.Preview });
+            add("032 answer file", f => new[] { HotType.User }, ResourceEnvironment.Prepare, new[] { ResourceShowType.Preview });
+            foreach (var opener in openers)
+                foreach (var family in Families)
+                {
+                    var format = types.GetFormatTypeByExt(family.Key);
+                    foreach (var hot in opener.Item2(format))
+                        Expect(failures, opener.Item1, hot, format, opener.Item3, opener.Item4, family.Value[0], family.Value[1]);
+                }
+            // Kinds with a view of their own, from the resource centre: mind maps and geometry boards.
+            foreach (var env in new[] { ResourceEnvironment.MasterViceDesk, ResourceEnvironment.Prepare })
+            {
+                var show = env == ResourceEnvironment.Prepare ? ResourceShowType.Video : ResourceShowType.Default;
+                Expect(failures, "001 mind map", types.GetHotTypeBySubContentType("70003"), types.GetFormatTypeByExt("zip_mm"), env, show,
+                    "MindMapEditorView", "MindMapEditorViewModel");
+                Expect(failures, "001 geometry", types.GetHotTypeBySubContentType("70002"), types.GetFormatTypeByExt("gsp"), env, show,
+                    "GeoPanelView", "GeoPanelViewModel");
+            }
+            // Meta lookups (no format): the teaching window's toolbar and courseware (011 LoadMedia, env
+            // Prepare), the lesson package's courseware, the answer statistics of each task result, and a
+            // courseware's prepare log opened with its editor (060 ShowCourseWare).
+            var meta = new List<Tuple<HotType, FormatType, ResourceEnvironment, ResourceShowType, string, string>>();
+            Action<HotType, ResourceShowType, string, string> tool = (hot, show, view, viewModel) =>
+                meta.Add(Tuple.Create(hot, FormatType.None, ResourceEnvironment.Prepare, show, view, viewModel));
+            tool(HotType.HandwritingTextbook, ResourceShowType.Top, "HandwrittenRecognitionView", "HandwrittenRecognitionViewModel");
+            tool(HotType.Vote, ResourceShowType.Middle, "VoteTopicSelectView", "VoteTopicSelectViewModel");
+            tool(HotType.Judge, ResourceShowType.Initself, "TeachResultSamrtExamView", "TeachResultSamrtExamViewModel");
+            tool(HotType.ProjectionConfig, ResourceShowType.Middle, "ProjectionView", "ProjectionViewModel");
+            tool(HotType.ScanCapture, ResourceShowType.Middle, "ScanCaptureView", "ScanCaptureViewModel");
+            tool(HotType.MindMap, ResourceShowType.Top, "MindMapEditorView", "MindMapEditorViewModel");
+            tool(HotType.GeometryPainting, ResourceShowType.Middle, "GeoPanelView", "GeoPanelViewModel");
+            tool(HotType.DistinctResource, ResourceShowType.Middle, "WorksLibraryView", "WorksLibraryViewModel");
+            tool(HotType.ClassWorkAwardRank, ResourceShowType.ShowWindow, "WorksRankingView", "WorksRankingViewModel");
+            tool(HotType.TextbookChange, ResourceShowType.Middle, "BookSwitchView", "BookSwitchViewModel");
+            tool(HotType.NormalBook, ResourceShowType.Full, "DefaultBookView", "DefaultBookViewModel");
+            tool(HotType.GraffitiBook, ResourceShowType.Average, "DefaultBookView", "DefaultBookViewModel");
+            tool(HotType.Ppt, ResourceShowType.Average, "PptView", "PptViewModel");
+            tool(HotType.AL_VOTE_TASK, ResourceShowType.CANTANTE, "VoteTopicSelectView", "VoteTopicSelectViewModel");
+            foreach (var show in new[] { ResourceShowType.Average, ResourceShowType.Middle, ResourceShowType.Control })
+                meta.Add(Tuple.Create(HotType.LessonFormat, FormatType.ResourcePackageFormat, ResourceEnvironment.Prepare, show, "PptView", "PptViewModel"));
+            foreach (var statistics in new[]
+            {
+                Tuple.Create(HotType.StudentRatio, ResourceShowType.COMPONENT), Tuple.Create(HotType.ResultResourceAnalysis, ResourceShowType.Full),
+                Tuple.Create(HotType.MultiAnswerRatioResult, ResourceShowType.Window), Tuple.Create(HotType.WORKRATIO, ResourceShowType.Other),
+                Tuple.Create(HotType.QuestionReview, ResourceShowType.Preview), Tuple.Create(HotType.StuResultRatioTask, ResourceShowType.TeacherWindowMode),
+                Tuple.Create(HotType.ResAnswerRatio, ResourceShowType.BigWindow)
+            })
+                tool(statistics.Item1, statistics.Item2, "StudentAnswerComparison", "StudentAnswerComparisonViewModel");
+            // A ResourceInfo handed to the teach player is looked up as Teacher (055 ResoucePanelForTeachViewModel).
+            meta.Add(Tuple.Create(HotType.PaperComparison, FormatType.None, ResourceEnvironment.Teacher, ResourceShowType.Integrate,
+                "StudentAnswerComparison", "StudentAnswerComparisonViewModel"));
+            meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20003"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.Courseware, ResourceShowType.Default,
+                "Epub2PrepareLogView", "Epub2PrepareLogViewModel"));
+            meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20004"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.Courseware, ResourceShowType.Default,
+                "Epub3PrepareLogView", "Epub3PrepareLogViewModel"));
+            foreach (var m in meta)
+                Expect(failures, "lookup", m.Item1, m.Item2, m.Item3, m.Item4, m.Item5, m.Item6);
+
+            Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
+            // No two classes share a key of one part: the player would take whichever it read first.
+            Assert.Empty(Table.Value.Where(k => k.Value.Distinct().Count() > 1).Select(k => k.Key + ": " + string.Join(",", k.Value.Distinct())));
+        }
+
+        [Fact]
+        public void AnMp3IsAnAudioFileThatTheAudioPanelAndViewTake()
+        {
+            var format = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt("mp3");
+
+            Assert.Equal(FormatType.Audio, format);
+            // 055 ResourcePlayerTeachService gives the audio panel to FormatType.MP3; 031 plays Sounds.
+            Assert.Equal(FormatType.MP3, format);
+            Assert.Equal(FormatType.Sounds, format);
+            Assert.Equal(new[] { "AudioView" }, Find(HotType.Video, format, ResourceEnvironment.Prepare, ResourceShowType.RST_NormalSurface, ComposePartType.View));
+        }
+    }
+}
