@@ -165,6 +165,8 @@ namespace RalmeNix.Tests.ResourcePlayer
                 ResourceShowType.JustPlayer, ResourceShowType.Average, ResourceShowType.Center, ResourceShowType.UserControl,
                 ResourceShowType.Single, ResourceShowType.USERDEFINE
             });
+            add("051 prepare centre home", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.DataDetail });
+            add("060 epub3 plug-in", f => new[] { HotType.OpenExUrl }, ResourceEnvironment.Courseware, new[] { ResourceShowType.None });
             // 037 ResultPicListConverter: a JPG result is an image result, anything else an attachment.
             Func<FormatType, IEnumerable<HotType>> work = f => new[] { f == FormatType.JPG ? HotType.ImageResult : HotType.FileAddthingsAttach };
             add("017 work", work, ResourceEnvironment.Prepare, new[] { ResourceShowType.FULL_VERSION, ResourceShowType.MIND_MAP_VERSION });
@@ -229,9 +231,18 @@ namespace RalmeNix.Tests.ResourcePlayer
                 Tuple.Create(HotType.ResAnswerRatio, ResourceShowType.BigWindow)
             })
                 tool(statistics.Item1, statistics.Item2, "StudentAnswerComparison", "StudentAnswerComparisonViewModel");
-            // A ResourceInfo handed to the teach player is looked up as Teacher (055 ResoucePanelForTeachViewModel).
-            meta.Add(Tuple.Create(HotType.PaperComparison, FormatType.None, ResourceEnvironment.Teacher, ResourceShowType.Integrate,
-                "StudentAnswerComparison", "StudentAnswerComparisonViewModel"));
+            // A ResourceInfo handed to the teach player is looked up as Teacher (055 ResoucePanelForTeachViewModel),
+            // or as its caller's environment.
+            foreach (var env in new[] { ResourceEnvironment.Teacher, ResourceEnvironment.Prepare })
+            {
+                meta.Add(Tuple.Create(HotType.PaperComparison, FormatType.None, env, ResourceShowType.Integrate,
+                    "StudentAnswerComparison", "StudentAnswerComparisonViewModel"));
+                meta.Add(Tuple.Create(HotType.PROJECT_PHOTOPROJECTION, FormatType.File, env, ResourceShowType.PlayControl,
+                    "PhotoProjectionView", "PhotoProjectionViewModel"));
+            }
+            // A new mind map from the works library (018).
+            meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.classPlayer, ResourceShowType.None, "MindMapEditorView", "MindMapEditorViewModel"));
+            meta.Add(Tuple.Create(HotType.HotControl, FormatType.None, ResourceEnvironment.tool, ResourceShowType.CommonView, "MindMapEditorView", "MindMapEditorViewModel"));
             meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20003"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.Courseware, ResourceShowType.Default,
                 "Epub2PrepareLogView", "Epub2PrepareLogViewModel"));
             meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20004"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.Courseware, ResourceShowType.Default,

@@ -103,6 +103,10 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Word, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Word, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Word, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     public partial class OfficeView : IResourceView, IActive
     {
         private OfficeViewModel _officeViewModel;

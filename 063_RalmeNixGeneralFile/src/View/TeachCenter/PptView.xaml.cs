@@ -73,6 +73,8 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     [ResourceContract(TypeHot = HotType.LessonFormat, TypeFile = FormatType.ResourcePackageFormat, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
     [ResourceContract(TypeHot = HotType.LessonFormat, TypeFile = FormatType.ResourcePackageFormat, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     [ResourceContract(TypeHot = HotType.LessonFormat, TypeFile = FormatType.ResourcePackageFormat, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Control)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     public partial class PptView : UserControl, IResourceView, IWinFormHostable, IActive, IMinimize
     {
         /// <summary>

@@ -67,6 +67,8 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Wps)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     public partial class TextView : UserControl, IResourceView
     {
         public TextView()

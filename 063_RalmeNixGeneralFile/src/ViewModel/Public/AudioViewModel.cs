@@ -58,6 +58,8 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Wps)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     public class AudioViewModel : PubViewModeBase, ILocalDownload
     {
         private Visibility _closeButtonVisible;

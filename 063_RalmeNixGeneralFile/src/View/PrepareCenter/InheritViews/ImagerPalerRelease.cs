@@ -78,6 +78,8 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter.InheritViews
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Wps)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     public class ImagerPalerOther : ImagePlayerView
     {
 

@@ -73,6 +73,8 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Wps)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     public class FlashBrower : FlashView
     {
     }

@@ -80,6 +80,8 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Wps)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     public class PdfViewOther : PDFView
     {
         #region interface
