@@ -166,6 +166,8 @@ namespace RalmeNix.Tests.ResourcePlayer
                 ResourceShowType.Single, ResourceShowType.USERDEFINE
             });
             add("051 prepare centre home", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.DataDetail });
+            // The teaching window's textbook: its hotspots carry no hot type (060 Epub2/3ForTeachcenterViewModel).
+            add("060 textbook hotspot", f => new[] { HotType.None }, ResourceEnvironment.Prepare, new[] { ResourceShowType.DefaultOrMult });
             add("060 epub3 plug-in", f => new[] { HotType.OpenExUrl }, ResourceEnvironment.Courseware, new[] { ResourceShowType.None });
             // 037 ResultPicListConverter: a JPG result is an image result, anything else an attachment.
             Func<FormatType, IEnumerable<HotType>> work = f => new[] { f == FormatType.JPG ? HotType.ImageResult : HotType.FileAddthingsAttach };
@@ -240,6 +242,10 @@ namespace RalmeNix.Tests.ResourcePlayer
                 meta.Add(Tuple.Create(HotType.PROJECT_PHOTOPROJECTION, FormatType.File, env, ResourceShowType.PlayControl,
                     "PhotoProjectionView", "PhotoProjectionViewModel"));
             }
+            // A picture in a question (005) or a class test result (036).
+            foreach (var env in new[] { ResourceEnvironment.Teacher, ResourceEnvironment.Prepare })
+                foreach (var show in new[] { ResourceShowType.Internal, ResourceShowType.SingleFile })
+                    meta.Add(Tuple.Create(HotType.Image, FormatType.Picture, env, show, "ImagerPalerOther", "ImagePlayerViewModel"));
             // A new mind map from the works library (018).
             meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.classPlayer, ResourceShowType.None, "MindMapEditorView", "MindMapEditorViewModel"));
             meta.Add(Tuple.Create(HotType.HotControl, FormatType.None, ResourceEnvironment.tool, ResourceShowType.CommonView, "MindMapEditorView", "MindMapEditorViewModel"));

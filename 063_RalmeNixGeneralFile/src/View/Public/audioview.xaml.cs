@@ -78,6 +78,7 @@ namespace RalmeNix.GeneralFile.View.Public
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
+    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     public partial class AudioView : UserControl, IResourceView, IWinFormHostable, IMedia, IFloatWindow 
     {
         #region 变量

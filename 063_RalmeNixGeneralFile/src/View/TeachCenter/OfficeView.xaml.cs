@@ -107,6 +107,8 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Word, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
+    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.Word, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     public partial class OfficeView : IResourceView, IActive
     {
         private OfficeViewModel _officeViewModel;

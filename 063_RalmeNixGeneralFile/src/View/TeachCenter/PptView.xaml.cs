@@ -75,6 +75,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     [ResourceContract(TypeHot = HotType.LessonFormat, TypeFile = FormatType.ResourcePackageFormat, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Control)]
     [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
+    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.Ppt, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     public partial class PptView : UserControl, IResourceView, IWinFormHostable, IActive, IMinimize
     {
         /// <summary>

@@ -104,6 +104,8 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.OnLine, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Web, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.OnLine, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
+    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.Web, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.OnLine, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     public partial class WebpageView : UserControl, IResourceView
     {
         private WebpageViewModel _webpageViewModel;

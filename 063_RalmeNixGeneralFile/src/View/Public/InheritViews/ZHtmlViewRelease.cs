@@ -76,6 +76,7 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.Resource, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.DataDetail)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
+    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     public class ZHtmlViewOther : ZHtmlView
     {
         #region interface
