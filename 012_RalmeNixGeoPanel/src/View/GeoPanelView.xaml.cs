@@ -25,7 +25,7 @@ namespace RalmeNix.GeoPanel.View
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.GeometryPainting, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
-    [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
     public partial class GeoPanelView : UserControl, IResourceView, IEditer, IResourcePush
     {

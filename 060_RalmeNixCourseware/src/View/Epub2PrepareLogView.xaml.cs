@@ -54,7 +54,7 @@ namespace RalmeNix.Courseware.View
     /// </summary>
     // The editor of an epub2 courseware, opened by ICourcewareService.ShowCourseWare.
     [ResourceContract(TypeHot = HotType.EpubPreLog, ShowType = ResourceShowType.Default, UsageEnvironment = ResourceEnvironment.Courseware)]
-    [ResourceContract(TypeHot = HotType.Animation, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Animation, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     public partial class Epub2PrepareLogView : UserControl, IResourceView, IBookView
     {
         public const double pageWidth = 210.0;

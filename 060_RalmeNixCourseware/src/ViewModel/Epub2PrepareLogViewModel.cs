@@ -20,7 +20,7 @@ namespace RalmeNix.Courseware.ViewModel
     /// </summary>
     // The editor of an epub2 courseware, opened by ICourcewareService.ShowCourseWare.
     [ResourceContract(TypeHot = HotType.EpubPreLog, ShowType = ResourceShowType.Default, UsageEnvironment = ResourceEnvironment.Courseware)]
-    [ResourceContract(TypeHot = HotType.Animation, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Animation, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     public class Epub2PrepareLogViewModel : EpubPrepareLogViewModelBase
     {
         #region 虚方法

@@ -22,7 +22,7 @@ namespace RalmeNix.Courseware.ViewModel
     /// </summary>
     // The editor of an epub3 courseware, opened by ICourcewareService.ShowCourseWare.
     [ResourceContract(TypeHot = HotType.Epub3PreLog, ShowType = ResourceShowType.Default, UsageEnvironment = ResourceEnvironment.Courseware)]
-    [ResourceContract(TypeHot = HotType.Image, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.Image, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     public class Epub3PrepareLogViewModel : EpubPrepareLogViewModelBase
     {
         protected override void DownLoadImg()

@@ -17,7 +17,8 @@ using Xunit;
 namespace RalmeNix.Tests.ResourcePlayer
 {
     // The keys openers build (hot type and format from the converters' rules, the caller's environment
-    // and show type) against the contract table 025 writes for the built add-ins: every non-abstract
+    // and show type; a resource object opened as a dialog is looked up in the prepare centre's player,
+    // PrepareCenter) against the contract table 025 writes for the built add-ins: every non-abstract
     // add-in class implementing a part interface, under each [ResourceContract] it carries or inherits
     // (055 ResourceDeriveClassStorage.Cache), looked up by the exact key, else with the format All
     // (GetDeriveClass). The add-ins are read as metadata: their WPF views do not load under Mono.
@@ -153,9 +154,8 @@ namespace RalmeNix.Tests.ResourcePlayer
                 foreach (var show in shows)
                     openers.Add(Tuple.Create(name, kind, env, show));
             };
-            var centre = hots(ResourceCenterJoint.ResourceRepository).Concat(hots(ResourceCenterJoint.BulidinHotServer))
-                .Concat(hots(ResourceCenterJoint.Courseware)).ToList();
-            add("001 resource centre", f => centre, ResourceEnvironment.MasterViceDesk, new[] { ResourceShowType.Default });
+            var centre = hots(ResourceCenterJoint.ResourceRepository).Concat(hots(ResourceCenterJoint.Courseware)).ToList();
+            add("001 resource centre", f => centre, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Default });
             add("001 resources for teaching", f => centre, ResourceEnvironment.Prepare, new[] { ResourceShowType.Video });
             // Library resources: the teaching window's side bar and pushed links (011, 055), prepare-log
             // resources (060), pushes (017), the works library (018), paper results (037).
@@ -165,7 +165,13 @@ namespace RalmeNix.Tests.ResourcePlayer
                 ResourceShowType.JustPlayer, ResourceShowType.Average, ResourceShowType.Center, ResourceShowType.UserControl,
                 ResourceShowType.Single, ResourceShowType.USERDEFINE
             });
-            add("051 prepare centre home", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.DataDetail });
+            // The same as dialogs: 051's prepare centre home, 001's special library, 060's prepare-log
+            // resources, 017's answers, 018's works, 037's statistics and results, 055's side bar editor.
+            add("portal resource dialog", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, new[]
+            {
+                ResourceShowType.DataDetail, ResourceShowType.Window, ResourceShowType.DOC, ResourceShowType.Dialog, ResourceShowType.UserControl,
+                ResourceShowType.AppWindow, ResourceShowType.Single, ResourceShowType.USERDEFINE, ResourceShowType.RST_EditSurface
+            });
             // The teaching window's textbook: its hotspots carry no hot type (060 Epub2/3ForTeachcenterViewModel).
             add("060 textbook hotspot", f => new[] { HotType.None }, ResourceEnvironment.Prepare, new[] { ResourceShowType.DefaultOrMult });
             add("060 epub3 plug-in", f => new[] { HotType.OpenExUrl }, ResourceEnvironment.Courseware, new[] { ResourceShowType.None });
@@ -181,12 +187,19 @@ namespace RalmeNix.Tests.ResourcePlayer
             {
                 ResourceShowType.BigWindow, ResourceShowType.AttachOtherCtrl, ResourceShowType.AttachInternalPage
             });
+            add("018/037 work dialog", work, ResourceEnvironment.PrepareCenter, new[]
+            {
+                ResourceShowType.UserControl, ResourceShowType.Alone, ResourceShowType.Default, ResourceShowType.BigWindow,
+                ResourceShowType.AttachOtherCtrl, ResourceShowType.AttachSamePanel, ResourceShowType.AttachInternalPage
+            });
             // 017 MessageReportConverter: a text answer is student text, any other file a student file.
-            add("017 submission", f => new[] { f == FormatType.Text ? HotType.StudentText : HotType.StudentFile }, ResourceEnvironment.Prepare,
-                new[] { ResourceShowType.CurrentPage, ResourceShowType.COMPONENT, ResourceShowType.JustPlayer });
+            Func<FormatType, IEnumerable<HotType>> submission = f => new[] { f == FormatType.Text ? HotType.StudentText : HotType.StudentFile };
+            add("017 submission", submission, ResourceEnvironment.Prepare, new[] { ResourceShowType.CurrentPage, ResourceShowType.COMPONENT, ResourceShowType.JustPlayer });
+            add("017 submission dialog", submission, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Customized });
             add("037 task attachment", f => new[] { HotType.FileAddthingsAttach }, ResourceEnvironment.Prepare, new[] { ResourceShowType.Om, ResourceShowType.Wps });
             add("032 answer file", f => new[] { HotType.User }, ResourceEnvironment.PlayerAssist, new[] { ResourceShowType.Preview });
             add("032 answer file", f => new[] { HotType.User }, ResourceEnvironment.Prepare, new[] { ResourceShowType.Preview });
+            add("032 answer file dialog", f => new[] { HotType.User }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Preview });
             foreach (var opener in openers)
                 foreach (var family in Families)
                 {
@@ -195,7 +208,7 @@ namespace RalmeNix.Tests.ResourcePlayer
                         Expect(failures, opener.Item1, hot, format, opener.Item3, opener.Item4, family.Value[0], family.Value[1]);
                 }
             // Kinds with a view of their own, from the resource centre: mind maps and geometry boards.
-            foreach (var env in new[] { ResourceEnvironment.MasterViceDesk, ResourceEnvironment.Prepare })
+            foreach (var env in new[] { ResourceEnvironment.PrepareCenter, ResourceEnvironment.Prepare })
             {
                 var show = env == ResourceEnvironment.Prepare ? ResourceShowType.Video : ResourceShowType.Default;
                 Expect(failures, "001 mind map", types.GetHotTypeBySubContentType("70003"), types.GetFormatTypeByExt("zip_mm"), env, show,
@@ -249,9 +262,9 @@ namespace RalmeNix.Tests.ResourcePlayer
             // A new mind map from the works library (018).
             meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.classPlayer, ResourceShowType.None, "MindMapEditorView", "MindMapEditorViewModel"));
             meta.Add(Tuple.Create(HotType.HotControl, FormatType.None, ResourceEnvironment.tool, ResourceShowType.CommonView, "MindMapEditorView", "MindMapEditorViewModel"));
-            meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20003"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.Courseware, ResourceShowType.Default,
+            meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20003"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.PrepareCenter, ResourceShowType.Default,
                 "Epub2PrepareLogView", "Epub2PrepareLogViewModel"));
-            meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20004"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.Courseware, ResourceShowType.Default,
+            meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20004"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.PrepareCenter, ResourceShowType.Default,
                 "Epub3PrepareLogView", "Epub3PrepareLogViewModel"));
             foreach (var m in meta)
                 Expect(failures, "lookup", m.Item1, m.Item2, m.Item3, m.Item4, m.Item5, m.Item6);
