@@ -266,8 +266,7 @@ namespace RalmeNix.BusinessCommon.ResourceService
 		}
 
 		/// <summary>
-		/// Interaction and Discuss map to the same icon. A general resource (019's Video, the same
-		/// member as Resource) gets its format's icon. Unknown hot types and unmapped Resource
+		/// Interaction and Discuss map to the same icon. Unknown hot types and unmapped Resource
 		/// formats both get CoursewareResx.
 		/// </summary>
 		public IconTypes GetIconPathForCS(HotType hotType, FormatType formatType)
@@ -322,6 +321,9 @@ namespace RalmeNix.BusinessCommon.ResourceService
 				break;
 			case HotType.GameExercise:
 				result = IconTypes.gameExercise32;
+				break;
+			case HotType.Video:
+				result = IconTypes.video32;
 				break;
 			case HotType.MicroCourse:
 				result = IconTypes.microCourse32;
