@@ -702,7 +702,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         /// <returns></returns>
         public bool CanSaveExecute()
         {
-            if (Paper.createUser.ToLower() != ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount.ToLower() && !string.IsNullOrEmpty(Paper.paperId))
+            if (!string.IsNullOrEmpty(Paper.createUser) && Paper.createUser.ToLower() != ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount.ToLower() && !string.IsNullOrEmpty(Paper.paperId))
             {
                 return false;
             }
