@@ -539,7 +539,7 @@ namespace RalmeNix.TeacherCenter.Helper
                     UageEnvironment = ResourceEnvironment.Class,
                     ShowType = ResourceShowType.Middle,
                 };
-            button.TeachCenterService.LoadMedia(resType);
+            button.TeachCenterService.LoadMedia(resType, null);
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 UageEnvironment = ResourceEnvironment.Class,
                 ShowType = ResourceShowType.Initself,
             };
-            button.TeachCenterService.LoadMedia(resType);
+            button.TeachCenterService.LoadMedia(resType, null);
         }
 
         /// <summary>
@@ -821,7 +821,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_CanNotInitScanCapture, MsgButton.ErrorClose, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, mode);
                 return;
             }
-            button.TeachCenterService.LoadMedia(resType);
+            button.TeachCenterService.LoadMedia(resType, null);
         }
 
         /// <summary>
@@ -936,7 +936,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 TypeHot = HotType.DistinctResource,
                 ShowType = ResourceShowType.Middle,
             };
-            button.TeachCenterService.LoadMedia(resType);
+            button.TeachCenterService.LoadMedia(resType, null);
         }
 
         /// <summary>

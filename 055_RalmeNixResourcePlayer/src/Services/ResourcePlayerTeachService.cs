@@ -2,6 +2,7 @@ using AddinService.EventArgs.Resource;
 using AddinService.EventHandler.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceCenter;
+using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
 using static AddinService.Interface.CoreService;
 using AddinService.Interface.Resource.Panel;
@@ -105,6 +106,13 @@ namespace RalmeNix.ResourcePlayer.Services
         /// <param name="level"></param>
         public void Show(Window parentWindow, ResourceCompletedEventHandler completedEventHandler , ResourceJoint joint = ResourceJoint.All, ResourceLevel level = ResourceLevel.Free)
         {
+            // The window of ShowAsDialog, without waiting for it to close.
+            if (IsResourceObject)
+            {
+                GetPlayerWindowService().Show(parentWindow, completedEventHandler, joint, level);
+                return;
+            }
+            GetResourceWindow(joint, level).Show();
         }
 
         /// <summary>
@@ -116,19 +124,48 @@ namespace RalmeNix.ResourcePlayer.Services
         /// <param name="isFullScreen"></param>
         public void ShowAsDialog(Window parentWindow, ResourceJoint joint = ResourceJoint.All, ResourceLevel level = ResourceLevel.Free, bool isFullScreen = false)
         {
-            // The guard always passes, because every constructor assigns _resourceInfo.
-            if (_resourceInfo != null)
+            if (IsResourceObject)
             {
-                _resourceInfo.Level = level;
-                var panel = new ResoucePanelForPrepareView(_resourceInfo, null, ResourceCenterJoint.None);
-                // The window has no parent and never reports a WinForms host.
-                var resouceWindow = new ResouceWindow(null, false,false)
-                {
-                    Content = panel
-                };
-                panel.Owner = resouceWindow;
-                resouceWindow.ShowDialog();
+                GetPlayerWindowService().ShowAsDialog(parentWindow, joint, level, isFullScreen);
+                return;
             }
+            GetResourceWindow(joint, level).ShowDialog();
+        }
+
+        /// <summary>
+        /// A resource object, not a meta type or a user control.
+        /// </summary>
+        private bool IsResourceObject
+        {
+            get { return _resourceInfo.ResourceDetails != null && _userControl == null; }
+        }
+
+        /// <summary>
+        /// A resource object opens in the player's window: the prepare service's flow converts and
+        /// fetches it, and its panel builds the view in the Player environment.
+        /// </summary>
+        private ResourcePlayerPrepareService GetPlayerWindowService()
+        {
+            return new ResourcePlayerPrepareService(_resourceInfo.ResourceDetails, ResourceEnvironment.Player,
+                _resourceInfo.ShowType, _resourceInfo.AddInfo.Reserve,
+                _isJustFile ? ResourceFlowEnum.Cache : ResourceFlowEnum.Default);
+        }
+
+        /// <summary>
+        /// The window for a meta type, whose view the panel builds, or a user control, shown as it is.
+        /// </summary>
+        private ResouceWindow GetResourceWindow(ResourceJoint joint, ResourceLevel level)
+        {
+            _resourceInfo.Joint = joint;
+            _resourceInfo.Level = level;
+            var panel = new ResoucePanelForPrepareView(_resourceInfo, _userControl, ResourceCenterJoint.None, _isMetaType);
+            // The window has no parent and never reports a WinForms host.
+            var resouceWindow = new ResouceWindow(null, false,false)
+            {
+                Content = panel
+            };
+            panel.Owner = resouceWindow;
+            return resouceWindow;
         }
 
         public IResourcePanelView ShowAsUserControl(Window owner, ResourceJoint joint = ResourceJoint.All, ResourceLevel level = ResourceLevel.Free)

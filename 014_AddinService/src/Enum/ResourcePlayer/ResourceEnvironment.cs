@@ -103,7 +103,7 @@ namespace AddinService.Enum.ResourcePlayer
         Partial = 78,
         Phone = 79,
         PlatformClient = 80,
-        Player = 81,
+        Player = PrepareCenter, // the prepare centre's player: 042 warns with the prepare centre's message in it
         PLAYER_WEBAPP = 82,
         PlayerAssist = 83,
         PlayTwo = 84,

@@ -18,7 +18,7 @@ namespace RalmeNix.ResourcePlayer.View.Panels
     {
         private readonly ResoucePanelForPrepareViewModel _viewModel = new ResoucePanelForPrepareViewModel();
 
-        public ResoucePanelForPrepareView(ResourceInfo resourceInfo, UserControl userControl, ResourceCenterJoint resourceCenterJoint)
+        public ResoucePanelForPrepareView(ResourceInfo resourceInfo, UserControl userControl, ResourceCenterJoint resourceCenterJoint, bool isMetaType = false)
         {
             InitializeComponent();
             ResourceInfo = resourceInfo;
@@ -34,7 +34,7 @@ namespace RalmeNix.ResourcePlayer.View.Panels
                 return CloseEvent == null || CloseEvent(this);
             };
             _viewModel.Load(resourceInfo, userControl,
-                ResourceCenterFactory.ResourceCenterService.GetLocationPosition(ResourceCenterJoint));
+                ResourceCenterFactory.ResourceCenterService.GetLocationPosition(ResourceCenterJoint), isMetaType);
             DataContext = _viewModel;
         }
 

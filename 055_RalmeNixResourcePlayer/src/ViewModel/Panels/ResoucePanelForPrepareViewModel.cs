@@ -125,10 +125,11 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
         public void Load(
             AddinService.Model.Resource.ResourceInfo resourceInfo,
              UserControl userControl,
-            AddinService.Enum.ResourceCenter.LocationPosition locationPosition = AddinService.Enum.ResourceCenter.LocationPosition.Left
+            AddinService.Enum.ResourceCenter.LocationPosition locationPosition = AddinService.Enum.ResourceCenter.LocationPosition.Left,
+            bool isMetaType = false
          )
         {
-            base.Load(resourceInfo, false, userControl, locationPosition);
+            base.Load(resourceInfo, isMetaType, userControl, locationPosition);
             IRelease releaseInterface = InitResourceRelease(resourceInfo);
             IRename resourceRename = InitResourceRename(resourceInfo);
             IResourcePreview resourcePrewview = InitResourcePreivew(resourceInfo);

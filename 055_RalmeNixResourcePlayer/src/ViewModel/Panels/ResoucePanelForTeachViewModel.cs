@@ -214,9 +214,14 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
 
                 return;
             }
-            // The returned info is marked as teacher use before GetIsTransport reads it.
+            // The returned info is marked as teacher use before GetIsTransport reads it. A ResourceInfo
+            // handed to the player comes back as this panel's own info: it keeps the caller's
+            // environment for the view lookup below.
+            var usageEnvironment = ResourceInfo.UsageEnvironment;
             completedEventArgs.ResourceInfo.UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Teacher;
-            if (GetIsTransport(completedEventArgs.ResourceInfo))
+            var isTransport = GetIsTransport(completedEventArgs.ResourceInfo);
+            ResourceInfo.UsageEnvironment = usageEnvironment;
+            if (isTransport)
             {
                 // TransportValue and NonTransport are always set as an opposite pair: 0/false when
                 // the resource can be transported, 1/true when it cannot.

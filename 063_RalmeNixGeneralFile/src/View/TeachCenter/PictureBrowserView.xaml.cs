@@ -975,7 +975,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                 TypeHot = HotType.Answer,
                 ShowType = ResourceShowType.Normal,
             };
-            iTeachCenterService.LoadMedia(resource, ResourceShowType.Normal, info, ResourceJoint.NoMark, ResourceLevel.First);
+            iTeachCenterService.LoadMedia(resource, info, ResourceJoint.NoMark, ResourceLevel.First);
         }
 
         private void LoadAnswerCount()

@@ -728,7 +728,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
             if (PushMessage == null) return;
             var info = new ContentPutInfo { putId = PushMessage.putId, format = "zip" };
             var model = new ResourceMetaType { TypeHot = HotType.AnswerDetails, ShowType = ResourceShowType.FullScreen };
-            CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>().LoadMedia(model, ResourceShowType.FullScreen, info, ResourceJoint.Default, ResourceLevel.Public);
+            CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>().LoadMedia(model, info, ResourceJoint.Default, ResourceLevel.Public);
         }
 
         #endregion
