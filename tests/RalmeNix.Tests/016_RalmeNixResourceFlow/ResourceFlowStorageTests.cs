@@ -5,6 +5,7 @@ using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model.Resource;
+using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.JsonModel.Interface;
 using RalmeNix.JsonModel.WebSearch;
@@ -84,6 +85,17 @@ namespace RalmeNix.Tests.ResourceFlow
                     File.Delete(converterCache);
                     File.Delete(detailsCache);
                 }
+            }
+        }
+
+        [Fact]
+        public void FlowDownloadsThePortalFileKinds()
+        {
+            // 019 gives a portal record its hot type by sub-content code; the flow downloads by it.
+            var types = BusinessFactory.GetInstance().GetResourceTypeService();
+            foreach (var code in new[] { "20001", "20002", "20003", "20004", "20005", null })
+            {
+                Assert.True(EnumUtils.IsNeedDownload(types.GetHotTypeBySubContentType(code)), code);
             }
         }
     }

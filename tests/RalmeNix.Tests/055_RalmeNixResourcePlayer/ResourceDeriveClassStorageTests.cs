@@ -50,6 +50,7 @@ namespace RalmeNix.Tests.ResourcePlayer
     }
 
     [ResourceContract(TypeHot = HotType.Vote, TypeFile = FormatType.MP3, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Summary)]
+    [ResourceContract(TypeHot = HotType.Vote, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Summary)]
     public class SampleVoteAudioViewModel : IResourceViewModel
     {
         public void SetResourceInfo(ResourceInfo resourceInfo)
@@ -138,7 +139,8 @@ namespace RalmeNix.Tests.ResourcePlayer
                     {
                         Key(FormatType.All, ResourceEnvironment.TeachCenter, ComposePartType.ViewModel),
                         Key(FormatType.All, ResourceEnvironment.TeachCenter, ComposePartType.Close),
-                        Key(FormatType.MP3, ResourceEnvironment.TeachCenter, ComposePartType.ViewModel)
+                        Key(FormatType.MP3, ResourceEnvironment.TeachCenter, ComposePartType.ViewModel),
+                        Key(FormatType.Pdf, ResourceEnvironment.PrepareCenter, ComposePartType.ViewModel)
                     }.OrderBy(k => k), written.Where(m => m.ServiceFactoryIntefaceName == Iface).Select(m => m.Key).OrderBy(k => k));
 
                     var viewModel = Find(storage, FormatType.WAV, ComposePartType.ViewModel);
@@ -173,6 +175,9 @@ namespace RalmeNix.Tests.ResourcePlayer
                     Assert.Null(Find(storage, FormatType.Video, ComposePartType.ViewModel, ResourceEnvironment.PrepareCenter));
                     string error;
                     Assert.Null(storage.GetDeriveClass(new ResourceTypeInfo(), ComposePartType.ViewModel, ResourceShowType.Summary, ResourceEnvironment.TeachCenter, out error));
+                    // A dialog's panel builds its parts in the Player environment: it finds what the
+                    // prepare centre's contracts declare.
+                    Assert.Equal(typeof(SampleVoteAudioViewModel).FullName, Find(storage, FormatType.Pdf, ComposePartType.ViewModel, ResourceEnvironment.Player).FullName);
                 }
                 finally
                 {
