@@ -1765,6 +1765,8 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
             }
             _isSearching = false;
             HideLoading();
+            // A search hides the list while it runs; its results land in the same list.
+            AllFilesVisiable = Visibility.Visible;
         }
         public List<Catalog> GetChild(Catalog catalog)
         {
