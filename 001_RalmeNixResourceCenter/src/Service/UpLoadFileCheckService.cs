@@ -214,7 +214,7 @@ namespace RalmeNix.ResourceCenter.Service
             var limitSize = BusinessFactory.GetInstance().GetUploadFileSizeConfigService().GetLimitedSize(FileUtils.GetFileExtNonePoint(filepath).ToLower(), isWorks);
             if (FileUtils.GetFileSizeByMb(filepath) < limitSize)
             {
-                return UpLoadStatus.UploadSucceed;
+                return UpLoadStatus.FileOk;
             }
 
             //如果文件扩展名不再压缩之列则报错
@@ -237,7 +237,7 @@ namespace RalmeNix.ResourceCenter.Service
                 if (FileUtils.GetFileSizeByMb(compressfilepath) < limitSize)
                 {
                     newPath = compressfilepath;
-                    return UpLoadStatus.UploadSucceed;
+                    return UpLoadStatus.FileOk;
                 }
                 return UpLoadStatus.SizeError;
             }
@@ -252,11 +252,11 @@ namespace RalmeNix.ResourceCenter.Service
             newPath = String.Empty;
             var status = CheckFileTypeAndLength(filepath, out newPath, isWorks);
             CloseExcel();
-            if (status == UpLoadStatus.UploadSucceed)
+            if (status == UpLoadStatus.FileOk)
             {
                 // Readability is tested on the source path even when newPath points to a
                 // compressed copy.
-                return FileUtils.IsCanRead(filepath) ? UpLoadStatus.UploadSucceed : UpLoadStatus.FileCanNotRead;
+                return FileUtils.IsCanRead(filepath) ? UpLoadStatus.FileOk : UpLoadStatus.FileCanNotRead;
             }
             return status;
         }

@@ -68,10 +68,13 @@ namespace RalmeNix.Tests.ResourceCenter
                 {
                     Assert.Equal(UpLoadStatus.FileNameError, check.CheckFileUpLoadStatus(Path.Combine(dir.Path, "gone.docx"), out newPath));
                     Assert.Equal(UpLoadStatus.TypeError, check.CheckFileUpLoadStatus(dir.Write("setup.exe", "MZ"), out newPath));
-                    Assert.Equal(UpLoadStatus.IsNullExcelFile, check.CheckFileUpLoadStatus(dir.Write("notes.txt", ""), out newPath));
+                    // The batch shows the empty-file tip for NullFile, queues Init and counts UploadSucceed as sent.
+                    Assert.Equal(UpLoadStatus.NullFile, check.CheckFileUpLoadStatus(dir.Write("notes.txt", ""), out newPath));
+                    Assert.Equal(UpLoadStatus.Init, check.CheckFileUpLoadStatus(dir.Write("plan.txt", "week 3"), out newPath));
                     // A workbook whose only value sits on a hidden sheet counts as blank.
                     Assert.Equal(UpLoadStatus.IsNullExcelFile, check.CheckFileUpLoadStatus(Workbook(dir, "hidden.xlsx", true), out newPath));
-                    Assert.Equal(UpLoadStatus.UploadSucceed, check.CheckFileUpLoadStatus(Workbook(dir, "scores.xlsx", false), out newPath));
+                    Assert.Equal(UpLoadStatus.Init, check.CheckFileUpLoadStatus(Workbook(dir, "scores.xlsx", false), out newPath));
+                    Assert.NotEqual(UpLoadStatus.UploadSucceed, UpLoadStatus.Init);
                     Assert.Equal("", newPath);
                 }
             }
