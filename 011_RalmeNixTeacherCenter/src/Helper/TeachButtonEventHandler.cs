@@ -314,9 +314,9 @@ namespace RalmeNix.TeacherCenter.Helper
             // "0" reports that the student lock has ended. Any other value leaves the lock state
             // as it is.
             if (s != "0") return;
-            if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.StudentLock))
+            if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.Lock))
             {
-                DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.StudentLock].IsWorking = false;
+                DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.Lock].IsWorking = false;
             }
             TeacherCenterBootstrapper.TeacherContext.IsClassLockOpen = false;
         }
@@ -399,9 +399,9 @@ namespace RalmeNix.TeacherCenter.Helper
             DispatcherUtils.Invoke(() =>
             {
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(TeachCenterBookMsg.MSG_LOCKSCREEN, string.Empty);
-                if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.StudentLock))
+                if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.Lock))
                 {
-                    DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.StudentLock].IsWorking = true;
+                    DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.Lock].IsWorking = true;
                 }
                 TeacherCenterBootstrapper.TeacherContext.IsClassLockOpen = true;
             });

@@ -65,22 +65,18 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
             var messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             switch (button)
             {
-                case ToolBarButtons.LockScreen:
-                case ToolBarButtons.LockClassTimerBtn:
+                case ToolBarButtons.Lock:
                     controlService.EndLockScreen();
                     messanger.NotifyColleagues(TeachCenterBookMsg.MSG_LOCKSCREEN, "0");
                     break;
                 case ToolBarButtons.StudentLock:
                     messanger.NotifyColleagues(TeachCenterBookMsg.MSG_LOCKSCREEN, "0");
                     break;
-                case ToolBarButtons.ScreenBroadCast:
-                case ToolBarButtons.Broadcast:
+                case ToolBarButtons.ScreenCast:
                     controlService.EndScreenBroadcast(true);
                     messanger.NotifyColleagues(TeachCenterBookMsg.MSG_SCREENBROADCAST, "0");
                     break;
-                case ToolBarButtons.SyncBook:
                 case ToolBarButtons.PadSync:
-                case ToolBarButtons.SynchronizationTextBook:
                     messanger.NotifyColleagues(TeachCenterBookMsg.MSG_SYNCPADTURN, "0");
                     break;
             }
