@@ -281,8 +281,8 @@ namespace RalmeNix.ResourcePush.ViewModel
         public Visibility RepeatSubmitVisibility
         {
             // Once the task is ended, the control stays hidden. Otherwise it is shown only when
-            // the Teaching_Assistant function is loaded and the record's format allows repeat
-            // submission.
+            // the content module's ReSubmit function is loaded and the record's format allows
+            // repeat submission.
             get
             {
                 if (IsEnd)
@@ -290,8 +290,8 @@ namespace RalmeNix.ResourcePush.ViewModel
                     return Visibility.Collapsed;
                 }
                 var reSubmitVisibility =
-                ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.TeachingActivity]
-                   .FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.Teaching_Assistant].IsLoad ? Visibility.Visible : Visibility.Collapsed;
+                ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.P_Content]
+                   .FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.ReSubmit].IsLoad ? Visibility.Visible : Visibility.Collapsed;
                 if (reSubmitVisibility == Visibility.Visible)
                 {
                     if (SelectTaskRecord != null)

@@ -26,7 +26,7 @@ namespace RalmeNix.TaskRecord.Controls.View
                                         new PropertyMetadata(BusinessFactory.GetInstance().GetEvaluateService().PrepareLessonEvaluateMode ??
                                                                          ContextService.AddInDataCtx.SystemConfig
                                                                              .PreparationConfig.ModuleSettings[
-                                                                                 ModuleKey.PrepareLessonCommon].FunctionSettings[
+                                                                                 ModuleKey.P_PrepareLesson].FunctionSettings[
                                                                                      FunctionKey.ModeController].KeyValue));
 
         public static readonly DependencyProperty SelectedItemProperty =

@@ -37,7 +37,7 @@ namespace RalmeNix.TaskRecord.Controls.View
         /// </summary>
         public static readonly DependencyProperty SceneTypeProperty = DependencyProperty.Register("SceneType", typeof(string), typeof(SuggestListControl),
     new PropertyMetadata((BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode
-    ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Preparation]
+    ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.P_PrepareLesson]
     .FunctionSettings[FunctionKey.Preparation_EvaluateScene].KeyValue)));
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace RalmeNix.TaskRecord.Controls.View
             DependencyProperty.Register("SceneType", typeof (string), typeof (TeachSuggestListControl),
                 new PropertyMetadata(BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode ??
                                      ContextService.AddInDataCtx.SystemConfig
-                                         .PreparationConfig.ModuleSettings[ModuleKey.TopicCommon].FunctionSettings[
+                                         .PreparationConfig.ModuleSettings[ModuleKey.A_Topic].FunctionSettings[
                                              FunctionKey.ModeController].KeyValue));
 
         public static readonly DependencyProperty EnableVisibleProperty =

@@ -84,11 +84,11 @@ namespace RalmeNix.TaskRecord.View.Examination
             _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter;
             var moduleConfig = ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings;
             //初始化操作按钮
-            var b = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.TeachingOperation].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.MutualEvaluation].IsLoad;
+            var b = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.A_Paper].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.MutualEvaluation].IsLoad;
             // The mutual evaluation and resubmit boxes start from module configuration;
             // SetChildTaskInfo can hide them again when the task holds a game.
             AiCheckBoxMutualEvaluation.Visibility = b ? Visibility.Visible : Visibility.Collapsed;
-            b = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.TeachingOperation].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.RepPub].IsLoad;
+            b = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.A_Paper].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.RepPub].IsLoad;
             AiCheckBoxReSubmit.Visibility = b ? Visibility.Visible : Visibility.Collapsed;
 
             //消息
@@ -175,7 +175,7 @@ namespace RalmeNix.TaskRecord.View.Examination
             {
                 // Resubmit is shown again only if configuration allows it; mutual evaluation and
                 // score hidden for a game stay hidden.
-                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.TeachingOperation].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.RepPub].IsLoad)
+                if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.A_Paper].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.RepPub].IsLoad)
                 {
                     AiCheckBoxReSubmit.Visibility = Visibility.Visible;
                 }

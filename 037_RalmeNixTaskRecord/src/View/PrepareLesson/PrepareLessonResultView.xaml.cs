@@ -70,11 +70,11 @@ namespace RalmeNix.TaskRecord.View.PrepareLesson
                 ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings;
             // The system configuration can turn off resubmission and evaluation, and then their
             // checkboxes stay hidden.
-            if (!teachModuleConfig[AddinService.Model.SystemConfig.ModuleKey.TeachUI].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.ReSubmit].IsLoad)
+            if (!teachModuleConfig[AddinService.Model.SystemConfig.ModuleKey.P_PrepareLesson].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.ReSubmit].IsLoad)
             {
                 CbCanResubmit.Visibility = Visibility.Collapsed;
             }
-            if (!teachModuleConfig[AddinService.Model.SystemConfig.ModuleKey.TeachUI].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.ResourceMark].IsLoad)
+            if (!teachModuleConfig[AddinService.Model.SystemConfig.ModuleKey.P_PrepareLesson].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.ResourceMark].IsLoad)
             {
                 CbAllowEval.Visibility = Visibility.Collapsed;
             }

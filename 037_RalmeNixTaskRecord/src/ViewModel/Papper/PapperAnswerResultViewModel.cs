@@ -333,7 +333,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         {
             get
             {
-                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Exercise]
+                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Paper]
                     .FunctionSettings[FunctionKey.ExerciseEvaluate].IsLoad)
                 {
                     return Visibility.Collapsed;
@@ -366,7 +366,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                                  _paperResult.isSendBackResult == "1";
                 }
 
-                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Exercise]
+                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Paper]
                     .FunctionSettings[FunctionKey.ExeciseRepeatSubmit].IsLoad)
                 {
                     return Visibility.Collapsed;

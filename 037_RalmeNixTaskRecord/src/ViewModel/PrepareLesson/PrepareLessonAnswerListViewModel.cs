@@ -392,7 +392,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
 
         private string _sceneType =
             BusinessFactory.GetInstance().GetEvaluateService().PrepareLessonEvaluateMode ??
-            ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.PreparationModule].
+            ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.P_PrepareLesson].
                 FunctionSettings[FunctionKey.EvaluateMode].KeyValue;
 
         public PrepareLessonAnswerListViewModel(TeachTaskInfo teachTaskInfo, TeachChildTaskInfo teachChildTaskInfo,
