@@ -29,23 +29,23 @@ namespace RalmeNix.JsonModel.Public.Enum
         District,
         [EnumDescription("13")]
         Grade_Subject,
-        [EnumDescription("14")]
-        None,
-        [EnumDescription("15")]
-        Organization,
-        [EnumDescription("16")]
-        PersonalMust,
-        [EnumDescription("17")]
-        Plat,
-        [EnumDescription("18")]
-        PRIVATE_DISTRICT,
-        [EnumDescription("19")]
-        PRIVATE_SCHOOL,
-        [EnumDescription("20")]
-        PUBLIC,
-        [EnumDescription("21")]
-        RegionShareing,
-        [EnumDescription("22")]
-        REQUEST
+        [EnumDescription("all")]
+        None = All,
+        [EnumDescription("12")]
+        Organization = District,
+        [EnumDescription("1")]
+        PersonalMust = Private,
+        [EnumDescription("12")]
+        Plat = District,
+        [EnumDescription("12")]
+        PRIVATE_DISTRICT = District,
+        [EnumDescription("2")]
+        PRIVATE_SCHOOL = School,
+        [EnumDescription("12")]
+        PUBLIC = District,
+        [EnumDescription("12")]
+        RegionShareing = District,
+        [EnumDescription("1")]
+        REQUEST = Private
     }
 }
