@@ -42,7 +42,7 @@ namespace RalmeNix.WorksLibrary.View
         {
             InitializeComponent();
             this._viewModel = new WorksRankingViewModel(catalogId);
-            this._viewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeacherMode;
+            this._viewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter;
             this._viewModel.isMyWork = isMyWork;
             this._viewModel.StartGetData();
             this.DataContext = this._viewModel;

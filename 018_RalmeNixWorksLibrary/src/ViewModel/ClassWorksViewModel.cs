@@ -74,7 +74,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             //根目录选中
             this.IsRootCatalog = true;
             InitClass();
-            IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.StudyDesk;
+            IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter;
             // Marks "recent week" as the default date filter.
             MyMenuSearchViewModel.DateTypeList.FirstOrDefault(p => p.Label == GetDataDateType.最近7天.ToString()).IsChecked = true;
             MyMenuSearchViewModel.SearchConditonChanged += MyMenuSearchViewModel_SearchConditonChanged;

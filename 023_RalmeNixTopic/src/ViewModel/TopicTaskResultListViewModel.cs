@@ -55,7 +55,7 @@ namespace RalmeNix.Topic.ViewModel
         {
             // Teacher mode here also decides whether voting can be enabled once there are at least
             // two answers.
-            IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeacherArrangement;
+            IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter;
             StudentSelectorBtnClickCommand = new RelayCommand<FrameworkElement>(StudentSelectorBtnClickCommandExecute);
             SuggestItemClickCommand = new RelayCommand<FrameworkElement>(SuggestItemClickCommandExecute);
             SuggestItemTopCommand = new RelayCommand<FrameworkElement>(SuggestItemTopCommandExecute);
@@ -628,8 +628,8 @@ namespace RalmeNix.Topic.ViewModel
                     {
                         int count = 0;
                         // Voting is enabled only when there are at least two answers and the
-                        // screen is in teacher arrangement. An unparsable total also disables it.
-                        if (int.TryParse(TotalRecordListMode, out count) && count >= 2 && ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeacherArrangement)
+                        // screen is in the teach centre. An unparsable total also disables it.
+                        if (int.TryParse(TotalRecordListMode, out count) && count >= 2 && ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
                         {
                             _publishVoteStat.BtnEnable = true;
                         }

@@ -163,7 +163,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
             _teachChildTaskInfo = taskInfo;
             ClassId = classId;
 
-            IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach_Student;
+            IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter;
         }
 
         /// <summary>
@@ -475,9 +475,9 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                             if (string.IsNullOrEmpty(content))
                             {
                                 // The empty-content prompt is shown outside the teaching window
-                                // when running as Teach_Student, and inside the lesson player
+                                // when running in the teach centre, and inside the lesson player
                                 // otherwise.
-                                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach_Student)
+                                if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                                 {
                                     MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(
                                         "TaskRecord_NoDiscussContent") + "!",
@@ -557,7 +557,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
 
                         if (string.IsNullOrEmpty(content))
                         {
-                            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach_Student)
+                            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                             {
                                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(
                                     "GlobalLanguage_CommentsCantEmpty"),
@@ -626,7 +626,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                     _deleteTalkCommand = new RelayCommand<TaskTalk>((talk) =>
                     {
                         if (talk == null) return;
-                        var showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach_Student
+                        var showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                             ? ShowModes.Outside_Teach
                             : ShowModes.Inside_LessonPlay;
                         if (MsgBoxService.ShowMsg(
@@ -807,7 +807,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
 
                         if (string.IsNullOrEmpty(content))
                         {
-                            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach_Student)
+                            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
                             {
                                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey(
                                     "TaskRecord_NoReplyContent"),
@@ -870,7 +870,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                     {
                         // Confirmation uses the same environment rule as the other prompts. Cancel
                         // aborts the delete without sending a request.
-                        var showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teach_Student
+                        var showModes = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                             ? ShowModes.Outside_Teach
                             : ShowModes.Inside_LessonPlay;
                         if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"),

@@ -68,7 +68,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
             InitializeComponent();
             _childTaskBrowseViewModel = new ChildTaskBrowseViewModel();
             // Teacher mode is fixed when the view is built, from the environment at that moment.
-            _childTaskBrowseViewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.EventMaintenance;
+            _childTaskBrowseViewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter;
             _childTaskBrowseViewModel.OwnWindowService = new GetOwnWindowService(this);
             // A DataContext that is already a ChildTaskBrowseViewModel is kept; the own model is
             // assigned only when none is present.
