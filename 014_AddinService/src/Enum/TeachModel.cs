@@ -24,7 +24,7 @@ namespace AddinService.Enum
         Exam = 8,
         Interactive = 9,
         LatticeMode = 10,
-        Main = 11,
+        Main = Normal,
         Master = 12,
         MicroClassTeach = 13,
         OnlineTeach = 14,

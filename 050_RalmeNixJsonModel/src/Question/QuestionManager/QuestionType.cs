@@ -11,13 +11,14 @@ namespace RalmeNix.JsonModel.Question.QuestionManager
         lastconfirm,
         import,
         paperEdit,
-        Courseware,
-        GroupQuestion,
-        LibaryManagerKnowledge,
-        None,
-        Normal,
-        QuestionPaperAdd,
-        TestPaper,
-        Wrong
+        // A question opened with its detail is edited; one opened without a detail is added.
+        Courseware = edit,
+        GroupQuestion = 6,
+        LibaryManagerKnowledge = edit,
+        None = add,
+        Normal = 9,
+        QuestionPaperAdd = edit,
+        TestPaper = edit,
+        Wrong = add
     }
 }
