@@ -1,6 +1,7 @@
 using System.Reflection;
 using AddinService.Interface.Question;
 using RalmeNix.Core.Interface.Addin;
+using RalmeNix.JsonModel.Question.QuestionManager;
 using Xunit;
 
 namespace RalmeNix.Tests.Question
@@ -23,6 +24,16 @@ namespace RalmeNix.Tests.Question
             var assembly = Assembly.LoadFile(meta.FullPath);
             Assert.IsAssignableFrom<IAddIn>(assembly.CreateInstance(meta.AddinClass));
             Assert.Single(BuiltAddins.FactoryClasses(assembly, typeof(IQuestionServiceFactory)));
+        }
+
+        [Fact]
+        public void TheCallersModesAreTheOnesTheEditorSetsUp()
+        {
+            // A new question (058's create) is set up for None and shown for add; a question from a
+            // paper, the courseware or the knowledge library is set up and shown for edit.
+            Assert.Equal(new[] { QuestionType.add, QuestionType.add }, new[] { QuestionType.Wrong, QuestionType.None });
+            Assert.All(new[] { QuestionType.TestPaper, QuestionType.QuestionPaperAdd, QuestionType.Courseware, QuestionType.LibaryManagerKnowledge },
+                mode => Assert.Equal(QuestionType.edit, mode));
         }
     }
 }
