@@ -24,7 +24,7 @@ namespace RalmeNix.CommonUIControl.Converters
                 // mode is used, and the configured preparation-mark setting is the fallback when
                 // that mode is null.
                 var senceType = parameter == null
-                    ? (BusinessFactory.GetInstance().GetEvaluateService().PrepareLessonEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[SystemConfig.ModuleKey.Preparation].FunctionSettings[SystemConfig.FunctionKey.PreparationMark].KeyValue)
+                    ? (BusinessFactory.GetInstance().GetEvaluateService().PrepareLessonEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[SystemConfig.ModuleKey.P_PrepareLesson].FunctionSettings[SystemConfig.FunctionKey.PreparationMark].KeyValue)
                     : parameter.ToString();
 
                 return GetScore(score, senceType, parameter);

@@ -24,7 +24,7 @@ namespace RalmeNix.CommonUIControl.RankControls
         public static readonly DependencyProperty SceneTypeProperty =
          DependencyProperty.Register("SceneType", typeof(string), typeof(RankControl),
              new PropertyMetadata(BusinessFactory.GetInstance().GetEvaluateService().PrepareLessonEvaluateMode??
-                 AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.Cnt]
+                 AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.P_PrepareLesson]
        .FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.Cnt00001].KeyValue)
          );
 

@@ -143,7 +143,7 @@ namespace RalmeNix.CommonUIControl.Task
             switch (RankingMode)
             {
                 case RankingModeEnum.PrepareLesson:
-                    SceneType = evaluateService.PrepareLessonEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Task].FunctionSettings[FunctionKey.TaskRank].KeyValue;
+                    SceneType = evaluateService.PrepareLessonEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.P_PrepareLesson].FunctionSettings[FunctionKey.TaskRank].KeyValue;
                     GetRankList();
                     break;
                 case RankingModeEnum.Topic:
@@ -161,8 +161,8 @@ namespace RalmeNix.CommonUIControl.Task
                     });
 
                     // The evaluate service mode takes priority. When it is null, the value comes
-                    // from the module's TaskRank setting in the system configuration.
-                    SceneType = evaluateService.PaperEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Question].FunctionSettings[FunctionKey.TaskRank].KeyValue;
+                    // from the paper module's evaluation setting in the system configuration.
+                    SceneType = evaluateService.PaperEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Paper].FunctionSettings[FunctionKey.TaskRank].KeyValue;
                     GetQuestionEvaluateList();
                     break;
                 default:

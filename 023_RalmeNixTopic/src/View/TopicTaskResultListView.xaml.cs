@@ -43,7 +43,7 @@ namespace RalmeNix.Topic.View
         /// </summary>
         public static readonly DependencyProperty SceneTypeProperty =
             DependencyProperty.Register("SceneType", typeof(string), typeof(TopicTaskResultListView), new PropertyMetadata(BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode
-                ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Publish].FunctionSettings[FunctionKey.TearcherEvaluate].KeyValue));
+                ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Topic].FunctionSettings[FunctionKey.TearcherEvaluate].KeyValue));
 
         /// <summary>
         /// 点评方式

@@ -388,14 +388,14 @@ namespace RalmeNix.MindMap.Service
         }
 
         /// <summary>
-        /// Reads the repeat_Move switch from the preparation config. It throws if that module or
+        /// Reads the mind map module's ReSubmit switch from the preparation config. It throws if that module or
         /// function key is absent from the settings dictionaries.
         /// </summary>
         public bool CanResubmit()
         {
             return
-                ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.repeat_Move].
-                    FunctionSettings[FunctionKey.repeat_Move].IsLoad;
+                ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_MindMap].
+                    FunctionSettings[FunctionKey.ReSubmit].IsLoad;
         }
 
 

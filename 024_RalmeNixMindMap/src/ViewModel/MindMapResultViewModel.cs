@@ -252,7 +252,7 @@ namespace RalmeNix.MindMap.ViewModel
         {
             get
             {
-                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.mainPage].FunctionSettings[FunctionKey.mind_map].IsLoad)
+                if (!ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_MindMap].FunctionSettings[FunctionKey.ReSubmit].IsLoad)
                 {
                     return Visibility.Collapsed;
                 }

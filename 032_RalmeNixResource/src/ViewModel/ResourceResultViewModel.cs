@@ -1026,7 +1026,7 @@ namespace RalmeNix.Resource.ViewModel
             else if (teachChildTaskInfo.TeachTaskType == TeachTaskType.Test)
             {
                 var status =
-                    settings[ModuleKey.Test].FunctionSettings[FunctionKey.ReSubmit].IsLoad;
+                    settings[ModuleKey.A_Paper].FunctionSettings[FunctionKey.ReSubmit].IsLoad;
                 if (!status)
                 {
                     ResubmitBtnVisible = Visibility.Collapsed;

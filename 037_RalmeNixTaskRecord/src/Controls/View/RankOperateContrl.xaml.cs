@@ -28,8 +28,8 @@ namespace RalmeNix.TaskRecord.Controls.View
         void RankOperateContrl_Loaded(object sender, RoutedEventArgs e)
         {
             // The evaluate service's mode wins when it is non-null. Otherwise the scene type falls
-            // back to the skill module's configured key value.
-            rankCtrl.SceneType = BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode ?? TaskRecord.Service.ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.技能]
+            // back to the topic module's evaluation setting.
+            rankCtrl.SceneType = BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode ?? TaskRecord.Service.ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.A_Topic]
                 .FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.技能].KeyValue;
             // Only the preview environment restyles the confirm button. Other environments keep
             // the XAML default.

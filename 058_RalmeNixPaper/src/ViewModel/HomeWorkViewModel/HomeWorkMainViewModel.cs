@@ -1002,7 +1002,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             var setResult = false;
             // The indexer on ModuleSettings is read directly. The null checks after it only guard
             // the setting and its FunctionSettings.
-            var commonSetting = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.LessonPreview];
+            var commonSetting = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.P_PrepareLesson];
             if (commonSetting != null && commonSetting.FunctionSettings != null && commonSetting.FunctionSettings.ContainsKey(FunctionKey.GroupSet))
             {
                 var model = commonSetting.FunctionSettings[FunctionKey.GroupSet];

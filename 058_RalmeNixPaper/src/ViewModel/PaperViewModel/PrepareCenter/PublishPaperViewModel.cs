@@ -2123,7 +2123,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
             // ModuleSettings is read by indexer, so a missing module key is not handled here the
             // way a missing function key is.
-            ModuleConfigModel model = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.发卷设置];
+            ModuleConfigModel model = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Paper];
 
             if (model != null && model.FunctionSettings != null && model.FunctionSettings.ContainsKey(FunctionKey.小组同学设置))
             {
