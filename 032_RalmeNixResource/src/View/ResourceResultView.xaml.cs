@@ -50,7 +50,7 @@ namespace RalmeNix.Resource.View
 
             ViewModel = new ResourceResultViewModel();
             // The mode is fixed once, at construction, from the add-in environment.
-            ViewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeacherMode;
+            ViewModel.IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter;
 
             Loaded += ResourceResultView_Loaded;
         }

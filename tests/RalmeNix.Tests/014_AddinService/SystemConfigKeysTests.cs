@@ -37,8 +37,9 @@ namespace RalmeNix.Tests.AddinService
             Assert.True(modules[ModuleKey.P_Content].FunctionSettings[FunctionKey.ReSubmit].IsLoad);
             Assert.False(modules[ModuleKey.A_Paper].FunctionSettings[FunctionKey.RepPub].IsLoad);
             Assert.Equal("1", modules[ModuleKey.P_PrepareLesson].FunctionSettings[FunctionKey.EvaluateMode].KeyValue);
-            // 046: a topic allows peer assessment.
+            // 046: a topic allows peer assessment; 023's topic results take its evaluation mode.
             Assert.True(modules[ModuleKey.A_Topic].FunctionSettings[FunctionKey.AllowClientAppraise].IsLoad);
+            Assert.Equal("1", modules[ModuleKey.A_Topic].FunctionSettings[FunctionKey.TearcherEvaluate].KeyValue);
         }
 
         [Fact]
