@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
+using AddinService.Enum.ResourceFlow;
 using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
@@ -97,6 +98,21 @@ namespace RalmeNix.Tests.ResourceFlow
             {
                 Assert.True(EnumUtils.IsNeedDownload(types.GetHotTypeBySubContentType(code)), code);
             }
+        }
+
+        [Fact]
+        public void EveryFlowACallerNamesRunsTheStepsItsResourceNeeds()
+        {
+            // Callers hand the flow a mask of their own (works, cloud disk, the factory's default
+            // canAutoOpen|canEdit|canDrag|canClose...); the flow runs a step only where its bit is set.
+            var steps = new[] { ResourceFlowEnum.None, ResourceFlowEnum.ResourceDetails, ResourceFlowEnum.ResourceDownload,
+                ResourceFlowEnum.Decryption, ResourceFlowEnum.Unzip, ResourceFlowEnum.DownloadStream, ResourceFlowEnum.NonCacheFile };
+            foreach (ResourceFlowEnum mask in Enum.GetValues(typeof(ResourceFlowEnum)))
+            {
+                if (Array.IndexOf(steps, mask) < 0)
+                    Assert.True((mask & ResourceFlowEnum.All) == ResourceFlowEnum.All, mask.ToString());
+            }
+            Assert.NotEqual(ResourceFlowEnum.MicroClass, ResourceFlowEnum.TeachCourse);
         }
     }
 }
