@@ -314,9 +314,9 @@ namespace RalmeNix.TeacherCenter.Helper
             // "0" reports that the student lock has ended. Any other value leaves the lock state
             // as it is.
             if (s != "0") return;
-            if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.StudentLock))
+            if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.Lock))
             {
-                DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.StudentLock].IsWorking = false;
+                DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.Lock].IsWorking = false;
             }
             TeacherCenterBootstrapper.TeacherContext.IsClassLockOpen = false;
         }
@@ -399,9 +399,9 @@ namespace RalmeNix.TeacherCenter.Helper
             DispatcherUtils.Invoke(() =>
             {
                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(TeachCenterBookMsg.MSG_LOCKSCREEN, string.Empty);
-                if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.StudentLock))
+                if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.Lock))
                 {
-                    DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.StudentLock].IsWorking = true;
+                    DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.Lock].IsWorking = true;
                 }
                 TeacherCenterBootstrapper.TeacherContext.IsClassLockOpen = true;
             });
@@ -539,7 +539,7 @@ namespace RalmeNix.TeacherCenter.Helper
                     UageEnvironment = ResourceEnvironment.Class,
                     ShowType = ResourceShowType.Middle,
                 };
-            button.TeachCenterService.LoadMedia(resType);
+            button.TeachCenterService.LoadMedia(resType, null);
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 UageEnvironment = ResourceEnvironment.Class,
                 ShowType = ResourceShowType.Initself,
             };
-            button.TeachCenterService.LoadMedia(resType);
+            button.TeachCenterService.LoadMedia(resType, null);
         }
 
         /// <summary>
@@ -821,7 +821,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.GlobalLanguage_CanNotInitScanCapture, MsgButton.ErrorClose, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, mode);
                 return;
             }
-            button.TeachCenterService.LoadMedia(resType);
+            button.TeachCenterService.LoadMedia(resType, null);
         }
 
         /// <summary>
@@ -936,7 +936,7 @@ namespace RalmeNix.TeacherCenter.Helper
                 TypeHot = HotType.DistinctResource,
                 ShowType = ResourceShowType.Middle,
             };
-            button.TeachCenterService.LoadMedia(resType);
+            button.TeachCenterService.LoadMedia(resType, null);
         }
 
         /// <summary>
