@@ -255,6 +255,8 @@ namespace RalmeNix.Tests.ResourcePlayer
                 meta.Add(Tuple.Create(HotType.PROJECT_PHOTOPROJECTION, FormatType.File, env, ResourceShowType.PlayControl,
                     "PhotoProjectionView", "PhotoProjectionViewModel"));
             }
+            // The textbook's picture hotspots as one list (060 PictureInfoListConverter: PNG, the hotspot's hot type).
+            meta.Add(Tuple.Create(HotType.None, FormatType.PNG, ResourceEnvironment.Prepare, ResourceShowType.DefaultOrMult, "PictureBrowserView", "PictureBrowserViewModel"));
             // A picture in a question (005) or a class test result (036).
             foreach (var env in new[] { ResourceEnvironment.Teacher, ResourceEnvironment.Prepare })
                 foreach (var show in new[] { ResourceShowType.Internal, ResourceShowType.SingleFile })
