@@ -157,14 +157,17 @@ namespace RalmeNix.Tests.ResourcePlayer
             var centre = hots(ResourceCenterJoint.ResourceRepository).Concat(hots(ResourceCenterJoint.Courseware)).ToList();
             add("001 resource centre", f => centre, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Default });
             add("001 resources for teaching", f => centre, ResourceEnvironment.Prepare, new[] { ResourceShowType.Video });
-            // Library resources: the teaching window's side bar and pushed links (011, 055), prepare-log
-            // resources (060), pushes (017), the works library (018), paper results (037).
+            // Library resources: the teaching window's side bar, pushed links and picture browser (011, 055,
+            // 063), prepare-log resources (060), pushes (017), the works library (018), paper results (037).
             add("portal resource", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.Prepare, new[]
             {
                 ResourceShowType.RST_NormalSurface, ResourceShowType.PlayControl, ResourceShowType.Preview, ResourceShowType.MIND_MAP_VERSION,
                 ResourceShowType.JustPlayer, ResourceShowType.Average, ResourceShowType.Center, ResourceShowType.UserControl,
-                ResourceShowType.Single, ResourceShowType.USERDEFINE
+                ResourceShowType.Single, ResourceShowType.USERDEFINE, ResourceShowType.CourceBrowse
             });
+            // An entry of a zip package (063 ZipInfoConverter), in the teaching window and as a dialog.
+            add("063 zip entry", f => new[] { HotType.ZipPackage }, ResourceEnvironment.Prepare, new[] { ResourceShowType.FullScreen });
+            add("063 zip entry dialog", f => new[] { HotType.ZipPackage }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.FullScreen });
             // The same as dialogs: 051's prepare centre home, 001's special library, 060's prepare-log
             // resources, 017's answers, 018's works, 037's statistics and results, 055's side bar editor.
             add("portal resource dialog", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, new[]

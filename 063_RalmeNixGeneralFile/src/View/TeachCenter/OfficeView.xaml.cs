@@ -127,6 +127,12 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Word, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CourceBrowse)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CourceBrowse)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Word, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Word, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Excel, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
     public partial class OfficeView : IResourceView, IActive
     {
         private OfficeViewModel _officeViewModel;

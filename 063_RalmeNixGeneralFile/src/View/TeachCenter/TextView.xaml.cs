@@ -79,6 +79,9 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CourceBrowse)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Text, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
     public partial class TextView : UserControl, IResourceView
     {
         public TextView()

@@ -94,6 +94,9 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter.InheritViews
     [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.SingleFile)]
     [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.Internal)]
     [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Internal)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CourceBrowse)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
     public class ImagerPalerOther : ImagePlayerView
     {
 

@@ -92,6 +92,9 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CourceBrowse)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
     public class PdfViewOther : PDFView
     {
         #region interface

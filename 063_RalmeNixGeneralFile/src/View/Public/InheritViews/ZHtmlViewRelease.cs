@@ -86,6 +86,9 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PlayerAssist, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CourceBrowse)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
     public class ZHtmlViewOther : ZHtmlView
     {
         #region interface
