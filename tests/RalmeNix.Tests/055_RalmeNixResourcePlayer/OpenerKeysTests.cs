@@ -58,7 +58,7 @@ namespace RalmeNix.Tests.ResourcePlayer
                             var key = Key(contract, part);
                             if (!table.ContainsKey(key))
                                 table[key] = new List<string>();
-                            table[key].Add(type.Name);
+                            table[key].Add(type.FullName);
                         }
                 }
             }
@@ -124,10 +124,10 @@ namespace RalmeNix.Tests.ResourcePlayer
             { "mp4", new[] { "VideoViewOther", "VideoViewModel" } }, { "mp3", new[] { "AudioView", "AudioViewModel" } },
             { "png", new[] { "ImagerPalerOther", "ImagePlayerViewModel" } }, { "pdf", new[] { "PdfViewOther", "PDFViewModel" } },
             { "pptx", new[] { "PptView", "PptViewModel" } }, { "docx", new[] { "OfficeView", "OfficeViewModel" } },
-            { "xlsx", new[] { "OfficeView", "OfficeViewModel" } }, { "txt", new[] { "TextView", "TextViewModel" } },
+            { "xlsx", new[] { "OfficeView", "OfficeViewModel" } }, { "txt", new[] { "TeachCenter.TextView", "TextViewModel" } },
             { "html", new[] { "WebpageView", "WebpageViewModel" } }, { "online", new[] { "WebpageView", "WebpageViewModel" } },
             { "swf", new[] { "FlashBrower", "FlashViewModel" } }, { "zhtml", new[] { "ZHtmlViewOther", "ZHtmlViewModel" } },
-            { "zip", new[] { "ZipPlayerView", "ZipPlayerViewModel" } }
+            { "zip", new[] { "TeachCenter.ZipPlayerView", "TeachCenter.ZipPlayerViewModel" } }
         };
 
         private static void Expect(List<string> failures, string opener, HotType hot, FormatType format, ResourceEnvironment environment,
@@ -135,7 +135,7 @@ namespace RalmeNix.Tests.ResourcePlayer
         {
             var views = Find(hot, format, environment, show, ComposePartType.View);
             var viewModels = Find(hot, format, environment, show, ComposePartType.ViewModel);
-            if (views.Distinct().Count() != 1 || views[0] != view || viewModels.Distinct().Count() != 1 || viewModels[0] != viewModel)
+            if (views.Distinct().Count() != 1 || !views[0].EndsWith("." + view) || viewModels.Distinct().Count() != 1 || !viewModels[0].EndsWith("." + viewModel))
                 failures.Add(string.Format("{0}: {1}/{2}/{3}/{4} finds [{5}] [{6}], not {7} {8}", opener, hot, format, environment, show,
                     string.Join(",", views), string.Join(",", viewModels), view, viewModel));
         }
@@ -288,7 +288,7 @@ namespace RalmeNix.Tests.ResourcePlayer
             // 055 ResourcePlayerTeachService gives the audio panel to FormatType.MP3; 031 plays Sounds.
             Assert.Equal(FormatType.MP3, format);
             Assert.Equal(FormatType.Sounds, format);
-            Assert.Equal(new[] { "AudioView" }, Find(HotType.Video, format, ResourceEnvironment.Prepare, ResourceShowType.RST_NormalSurface, ComposePartType.View));
+            Assert.Equal(new[] { "RalmeNix.GeneralFile.View.Public.AudioView" }, Find(HotType.Video, format, ResourceEnvironment.Prepare, ResourceShowType.RST_NormalSurface, ComposePartType.View));
         }
     }
 }
