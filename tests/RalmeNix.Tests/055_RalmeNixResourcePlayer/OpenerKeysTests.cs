@@ -34,6 +34,9 @@ namespace RalmeNix.Tests.ResourcePlayer
 
         private static readonly Lazy<Dictionary<long, List<string>>> Table = new Lazy<Dictionary<long, List<string>>>(Build);
 
+        // The registered classes 055's GetInstance can create: those with a public parameterless constructor.
+        private static readonly HashSet<string> Creatable = new HashSet<string>();
+
         private static Dictionary<long, List<string>> Build()
         {
             CoreFactory.GetInstance().GetAddinLoader().LoadAddIn(BuiltAddins.Folder, true);
@@ -52,6 +55,8 @@ namespace RalmeNix.Tests.ResourcePlayer
                     var chain = Chain(type).ToList();
                     var interfaces = new HashSet<string>(chain.SelectMany(t => t.Interfaces).SelectMany(i => Interfaces(i.InterfaceType)));
                     var contracts = chain.SelectMany(t => t.CustomAttributes).Where(a => a.AttributeType.Name == "ResourceContractAttribute").ToList();
+                    if (type.Methods.Any(m => m.IsConstructor && !m.IsStatic && m.IsPublic && !m.HasParameters))
+                        Creatable.Add(type.FullName);
                     foreach (var part in Parts.Where(p => interfaces.Contains(EnumUtils.EnumToString(p))))
                         foreach (var contract in contracts)
                         {
@@ -135,7 +140,8 @@ namespace RalmeNix.Tests.ResourcePlayer
         {
             var views = Find(hot, format, environment, show, ComposePartType.View);
             var viewModels = Find(hot, format, environment, show, ComposePartType.ViewModel);
-            if (views.Distinct().Count() != 1 || !views[0].EndsWith("." + view) || viewModels.Distinct().Count() != 1 || !viewModels[0].EndsWith("." + viewModel))
+            if (views.Distinct().Count() != 1 || !views[0].EndsWith("." + view) || viewModels.Distinct().Count() != 1
+                || !viewModels[0].EndsWith("." + viewModel) || !Creatable.Contains(views[0]) || !Creatable.Contains(viewModels[0]))
                 failures.Add(string.Format("{0}: {1}/{2}/{3}/{4} finds [{5}] [{6}], not {7} {8}", opener, hot, format, environment, show,
                     string.Join(",", views), string.Join(",", viewModels), view, viewModel));
         }
