@@ -69,8 +69,8 @@ namespace RalmeNix.TeacherCenter
                 TeacherContext.DeviceID = args.DeviceID;
                 TeacherContext.DefaultPpt = args.DefaultPpt;
                 TeacherContext.PreviewClassId = args.PreviewClassId;            
-                // Setting None here calls FloatWindowService.Refresh only when the previous
-                // condition was not None.
+                // Setting Normal here calls FloatWindowService.Refresh only when the previous
+                // condition was not Normal.
                 TeacherContext.CurrentTeachCondition = TeachCondition.Normal;
                 TeacherContext.IsClassLockOpen = false;
                 TeacherContext.IsScreenOpen = false;

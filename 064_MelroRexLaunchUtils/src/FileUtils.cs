@@ -24,7 +24,7 @@ namespace MelroRex.LaunchUtils
         private static readonly string[] SupportedExts =
         {
             "txt", "doc", "docx", "ppt", "pptx", "xls", "xlsx", "swf", "mp3", "mp4", "flv", "mov",
-            "zip", "jpg", "png", "pdf", "gif", "zhtml"
+            "3gp", "zip", "jpg", "png", "pdf", "gif", "zhtml"
         };
 
         /// <summary>The types the program can open itself, besides running an exe.</summary>

@@ -56,7 +56,7 @@ namespace RalmeNix.TeacherCenter.Service
             DispatcherUtils.Invoke((Action)(() =>
             {
                 BusinessLaunchCommonFactory.GetInstance().GetNotifyIconService().IconButtonEnable("111");
-                // TeachModel is set to Prepare before the context goes to the prepare center in
+                // TeachModel is set to Preview before the context goes to the prepare center in
                 // FinishClassEventArgs.
                 TeacherCenterBootstrapper.TeacherContext.TeachModel = TeachModel.Preview;
                 FinishClassEventArgs e = new FinishClassEventArgs()

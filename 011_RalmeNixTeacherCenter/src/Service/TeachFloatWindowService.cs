@@ -198,7 +198,7 @@ namespace RalmeNix.TeacherCenter.Service
                     }
                 }
                 StartTimer();
-                // Back to None applies topmost at once instead of waiting for the next 3 s tick.
+                // Back to Normal applies topmost at once instead of waiting for the next 3 s tick.
                 if (curCondition == TeachCondition.Normal)
                 {
                     TopMostExcute();
