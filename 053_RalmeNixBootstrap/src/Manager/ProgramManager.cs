@@ -11,6 +11,7 @@ using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.Bootstrap;
 using MelroRex.LaunchUtils;
 using Microsoft.Win32;
+using WinformWebControl.Utils;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WPF.Handlers;
 
@@ -103,6 +104,9 @@ namespace RalmeNix.Bootstrap.Manager
             }
 
             CefStart();
+            // GeckoFX, the engine of 004's web windows (the prepare centre's help robot), starts once
+            // before any of them opens.
+            RuntimeUtils.Initialize();
             Log.WritePerformance("DisableEnableHWAcceleration Start");
             if (Environment.OSVersion.Version.Major < 6)
                 DisableEnableHWAcceleration();
