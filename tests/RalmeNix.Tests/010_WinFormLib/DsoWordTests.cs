@@ -1,6 +1,10 @@
 using System;
+using System.IO;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using DocumentFormat.OpenXml.Packaging;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 using WinFormLib;
 using Xunit;
 
@@ -14,9 +18,11 @@ namespace RalmeNix.Tests.WinFormLib
         public void Dispose() => _temp.Dispose();
 
         [Fact]
-        public void DsoWordOpensTheDocumentInItsFrameAndClosesIt()
+        public void APlanEditedInTheFrameIsSavedToANewFileAndClosed()
         {
-            var file = _temp.Write("plan.docx", "lesson plan");
+            var file = Path.Combine(_temp.Path, "plan.docx");
+            using (var package = WordprocessingDocument.Create(file, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+                package.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("lesson plan")))));
             using (var form = new Form())
             {
                 var word = new DsoWord { Dock = DockStyle.Fill };
@@ -32,6 +38,18 @@ namespace RalmeNix.Tests.WinFormLib
 
                 Assert.Same(word, opened);
                 Assert.Equal(file, word.StrCurrentOpenFile);
+                // That handler stops before it takes the frame's document; it is handed over here as
+                // the handler's own fallback (GetDoc) finds it.
+                typeof(DsoWord).GetField("doc", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(word, word.GetDoc());
+                word.GetDocument().Content.Text = "edited plan";
+                Assert.True(word.IsDirty());
+
+                // As 062's save: the plan goes to a new file, which is then uploaded.
+                var copy = Path.Combine(_temp.Path, "upload.docx");
+                Assert.Equal(file, word.SaveAs(copy));
+                Assert.False(word.IsDirty());
+                Assert.Equal("edited plan", Text(copy));
+                Assert.Equal("lesson plan", Text(file));
                 Assert.True(word.CloseFile(true));
                 Assert.Equal("", word.StrCurrentOpenFile);
             }
@@ -50,6 +68,12 @@ namespace RalmeNix.Tests.WinFormLib
                 Assert.False(raised);
                 Assert.Null(word.StrCurrentOpenFile);
             }
+        }
+
+        private static string Text(string docx)
+        {
+            using (var package = WordprocessingDocument.Open(docx, false))
+                return package.MainDocumentPart.Document.Body.InnerText;
         }
 
         private static void Pump(Func<bool> done, int milliseconds)
