@@ -1,17 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using AddinService.Enum;
+using AddinService.Message;
 using RalmeNix.BusinessFramework.BaseBusiness;
+using RalmeNix.BusinessFramework.Local.Submit;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.BusinessFramework.Services;
+using RalmeNix.Core;
+using RalmeNix.DBCommon.BuninessQueue;
+using RalmeNix.JsonModel.DataAcquisition.SubmitDeviceUseRecord;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.FileUpload;
 using RalmeNix.JsonModel.Other.GetCurrentTime;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.Other.PrepareLogout;
+using RalmeNix.JsonModel.System;
 using RalmeNix.JsonModel.System.getAppConfigInfo;
+using RalmeNix.JsonModel.System.insertFunctionConfig;
 using Xunit;
 
 namespace RalmeNix.Tests.BusinessFramework
@@ -140,6 +148,39 @@ namespace RalmeNix.Tests.BusinessFramework
 
             Assert.Equal(served.Count, cached.configList.Length);
             Assert.Equal(portal.Host.BaseUrl + "portal/", cached.configList.Single(c => c.keyId == "portal").keyValue);
+        }
+
+        [Fact]
+        public void RequestsSavedOfflineAreSentWhenTheServerAnswersAgainAndARefusedOneStaysQueued()
+        {
+            portal.Folder.Write("Data/submitDeviceUseRecord.json", "{\"serverResult\":{\"resultCode\":30001,\"resultMessage\":\"refused\"}}");
+            portal.Context.RunType = RunType.Offline;
+            Assert.True(ServiceManager.Instance.GetWebApiService<InsertFunctionConfigReq, InsertFunctionConfigResp>().GetJsonDataSyncFromTransceiver(
+                new InsertFunctionConfigReq { configModuleList = new List<ConfigModule> { new ConfigModule { configKey = "pen", configValue = "1" }, new ConfigModule { configKey = "vote", configValue = "0" } } },
+                null, out InsertFunctionConfigResp saved, out string msg));
+            Assert.True(ServiceManager.Instance.GetWebApiService<SubmitDeviceUseRecordReq, SubmitDeviceUseRecordResp>().GetJsonDataSyncFromTransceiver(
+                new SubmitDeviceUseRecordReq(), null, out SubmitDeviceUseRecordResp recorded, out msg));
+            int Sent(string name) => portal.Host.Requests.Count(r => r.Path.EndsWith("/" + name));
+            try
+            {
+                SubmitService.Instance.Start(); // as 042's database part does at login
+                Thread.Sleep(300);
+                Assert.Equal(0, Sent("insertFunctionConfig"));
+
+                portal.Context.RunType = RunType.IntranetOnline;
+                CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(SystemMsg.MSG_RUNTYPE_CHANGED, RunType.IntranetOnline);
+                Assert.True(SpinWait.SpinUntil(() => Sent("submitDeviceUseRecord") == SubmitService.MaxRetryTime + 1 && SubmitService.Instance.IsSyncCompleted(), 20000));
+            }
+            finally
+            {
+                SubmitService.Instance.Stop();
+            }
+
+            var sent = portal.Host.Requests.Single(r => r.Path.EndsWith("/insertFunctionConfig"));
+            Assert.Contains("\"configKey\":\"pen\"", sent.Body);
+            Assert.Contains("\"configKey\":\"vote\"", sent.Body);
+            // The refused one, tried until its retries ran out, is kept in the database for the next login.
+            Assert.Equal(typeof(SubmitDeviceUseRecordReq).AssemblyQualifiedName, new BusinessAccess().GetQueues("teacher01").Single().ReqModeType);
         }
 
         [Fact]
