@@ -13,8 +13,8 @@ namespace RalmeNix.Tests.ResourcePush
     // Mono the loader's start stops there: the test checks what the loader reads up to that point.
     // A local file's push is run up to its upload (its checks, then the file on the server); after
     // that it ends in ResourceInfo (014, holding a Window) handed to 005's PushService, not run here,
-    // nor is any screen and view model of the part (push info, ratio, task records,
-    // activities) names WPF types.
+    // nor are the part's screens and view models (push info, ratio, task records, activities), which
+    // name WPF types.
     public class ResourcePushTests
     {
         [Fact]
