@@ -365,6 +365,25 @@ namespace RalmeNix.Topic.View
 
         #endregion
 
+        #region "列表/快照样式"
+
+        /// <summary>
+        /// The list style shows the answers with their replies; the snapshot style shows each
+        /// student's answer files, opening the detail view on a click.
+        /// </summary>
+        private void ViewStyle_OnChecked(object sender, RoutedEventArgs e)
+        {
+            // Checked can fire while the XAML is still loading, before the lists exist.
+            if (SuggestionListContent == null || SnapshotList == null)
+                return;
+
+            bool listStyle = RbListStyle.IsChecked == true;
+            SuggestionListContent.Visibility = listStyle ? Visibility.Visible : Visibility.Collapsed;
+            SnapshotList.Visibility = listStyle ? Visibility.Collapsed : Visibility.Visible;
+        }
+
+        #endregion
+
         #region "返回顶部"
 
         private void moreContent_Click(object sender, RoutedEventArgs e)
