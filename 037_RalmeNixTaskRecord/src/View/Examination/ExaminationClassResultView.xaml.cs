@@ -20,6 +20,19 @@ namespace RalmeNix.TaskRecord.View.Examination
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// The class results load when the result tab first shows this view; later showings take
+        /// the background path that merges changes.
+        /// </summary>
+        private void ExaminationClassResultView_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var viewModel = DataContext as ExaminationClassResultViewModel;
+            if (viewModel != null)
+            {
+                viewModel.LoadCommand.Execute(null);
+            }
+        }
         
     }
 }

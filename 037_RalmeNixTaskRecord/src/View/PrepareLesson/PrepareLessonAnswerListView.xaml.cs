@@ -321,6 +321,15 @@ namespace RalmeNix.TaskRecord.View.PrepareLesson
             if (model != null) model.ShowDetailView(stu);
         }
 
+        /// <summary>
+        /// Each student is shown by the snapshot template (answer pictures) or the list template
+        /// (one row), as the header's style buttons choose.
+        /// </summary>
+        private void ViewStyle_OnChecked(object sender, RoutedEventArgs e)
+        {
+            Resources["StudentTemplate"] = Resources[RbSnapshotStyle.IsChecked == true ? "SnapshotStudentTemplate" : "ListStudentTemplate"];
+        }
+
         private void PrepareLessonAnswerListView_OnUnloaded(object sender, RoutedEventArgs e)
         {
             PrepareLessonAnswerListViewModel viewModel = this.DataContext as PrepareLessonAnswerListViewModel;

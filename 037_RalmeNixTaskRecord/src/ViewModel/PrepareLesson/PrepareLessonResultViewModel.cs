@@ -144,10 +144,15 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
             }
         }
 
+        private TaskRankingViewModel _rankViewModel;
         public TaskRankingViewModel RankViewModel
         {
-            get;
-            set;
+            get { return _rankViewModel; }
+            set
+            {
+                _rankViewModel = value;
+                RaisePropertyChanged("RankViewModel");
+            }
         }
 
 
@@ -456,7 +461,16 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
             this.RankViewModel = new TaskRankingViewModel(this._teachChildTask, this._classId, false);
         }
 
-        public List<TaskFileInfo> Papers { get; set; }
+        private List<TaskFileInfo> _papers;
+        public List<TaskFileInfo> Papers
+        {
+            get { return _papers; }
+            set
+            {
+                _papers = value;
+                RaisePropertyChanged("Papers");
+            }
+        }
 
         public TaskFileInfo SelPaper { get; set; }
         /// <summary>
