@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -229,6 +230,10 @@ namespace DateTimePickerControl
         public DateTimePicker()
         {
             InitializeComponent();
+            // The hour and minute boxes offer every value as the same two-digit text their Text
+            // binding shows.
+            cboHour.ItemsSource = Enumerable.Range(0, 24).Select(i => i.ToString("00")).ToList();
+            cboMins.ItemsSource = Enumerable.Range(0, 60).Select(i => i.ToString("00")).ToList();
             // This runs before XAML attribute values are applied, so DefaultTimeType is still
             // CurrentTime here. Self_Loaded repeats this work once the real values are set.
             SetDisplayTime(DefaultTimeType);

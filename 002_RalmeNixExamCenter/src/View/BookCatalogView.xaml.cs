@@ -175,6 +175,21 @@ namespace RalmeNix.ExamCenter.View
         public GiveUpSavePaperInfoHander GiveUpSavePaperInfo { get; set; }
         #endregion
 
+        /// <summary>
+        /// Choosing another of the recent books switches to it and closes the list; a selection
+        /// cleared by a reloaded list switches nothing.
+        /// </summary>
+        private void LbxBooks_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var theme = LbxBooks.SelectedItem as Theme;
+            if (_viewModel == null || theme == null || theme == _viewModel.SelectedInRecentBook)
+            {
+                return;
+            }
+            _viewModel.SelectedInRecentBook = theme;
+            switchTextBook.IsChecked = false;
+        }
+
         private void SwitchTextBookButton_Click(object sender, RoutedEventArgs e)
         {
             if (_viewModel == null)
