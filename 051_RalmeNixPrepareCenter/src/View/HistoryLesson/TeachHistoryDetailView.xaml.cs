@@ -57,6 +57,13 @@ namespace RalmeNix.PrepareCenter.View.HistoryLesson
             TaskToolBar.DataContext = vm.BarVm;
             TaskToolBar.TaskHeaderSelected += TaskToolBarOnTaskHeaderSelected;
             TaskToolBar.TaskItemSelected += TaskToolBarOnTaskItemSelected;
+            // The record's analysis page (WebUrl, set by InitData) opens once the browser exists;
+            // AfterCreated may come off the UI thread.
+            Webkit.AfterCreated += () => DispatcherUtils.Invoke(() =>
+            {
+                if (!string.IsNullOrEmpty(vm.WebUrl))
+                    Webkit.Url = vm.WebUrl;
+            });
         }
 
         #region "接口实现"
