@@ -178,6 +178,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
             set
             {
                 _currentDuration = value;
+                RaisePropertyChanged("CurrentDuration");
                 // Type "3" is the custom range. Choosing it does not search at once; the search
                 // waits until SetActiveTimeOkCommand copies the picked dates into
                 // SelcetedStartTime and SelcetedEndTime.
@@ -518,9 +519,9 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
         }
 
         /// <summary>
-        /// When clearData is true, the list is cleared and the page's results are appended. When it
-        /// is false, results are appended to the existing list, for loading further pages. Every
-        /// caller in this class passes true, and CurPageIndex is never changed here.
+        /// When clearData is true, the list is cleared and the first page's results are appended.
+        /// When it is false, results are appended to the existing list, for loading further pages;
+        /// the list view's paging control advances CurPageIndex before asking.
         /// </summary>
         public void DoSearch(bool clearData = false)
         {
@@ -532,6 +533,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
             if (clearData)
             {
                 TeachingRecordList.Clear();
+                CurPageIndex = 1;
             }
             var req = new GetTeachRecordListReq();
             //班级
