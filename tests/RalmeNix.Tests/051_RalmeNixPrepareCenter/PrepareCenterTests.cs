@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using AddinService.Enum.ResourcePlayer;
@@ -6,10 +8,12 @@ using AddinService.Interface.PrepareCenter;
 using AddinService.Model;
 using AddinService.Model.BusinessModel;
 using RalmeNix.BusinessCommon;
+using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Addin;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.PrepareCenter;
+using RalmeNix.PrepareCenter.ViewModel.Systems;
 using RalmeNix.PrepareCenter.ViewModel.TeachTab;
 using RalmeNix.Tests.BusinessLaunchCommon;
 using Xunit;
@@ -73,6 +77,32 @@ namespace RalmeNix.Tests.PrepareCenter
                 Assert.Contains("\"classId\":\"c5\"", call.Body);
                 Assert.Contains("\"numPerPage\":\"1\"", call.Body);
             }
+        });
+
+        [Fact]
+        public void MyDownloadsListTheSavedTasksAndTheFinishedPageRemovesAndClearsOnlyItsOwn() => LaunchDomain.Run(() =>
+        {
+            // The main window restores the saved lists on start (LocalDownloadManager.InitData).
+            Directory.CreateDirectory(SystemConstValue.DATA_PATH);
+            File.WriteAllText(SystemConstValue.DATA_PATH + "MyDownLoad.json",
+                "[{\"SessionId\":\"a\",\"DownloadState\":2},{\"SessionId\":\"b\",\"DownloadState\":2},{\"SessionId\":\"w\",\"DownloadState\":4}]");
+            var manager = typeof(MyDownloadViewModel).Assembly.GetType("RalmeNix.PrepareCenter.Business.LocalDownloadManager");
+            manager.GetMethod("InitData").Invoke(manager.GetMethod("GetInstance").Invoke(null, null), null);
+            var vm = new MyDownloadViewModel();
+
+            vm.InitData();
+            Assert.True(vm.IsDownloadPage);
+            Assert.Equal(new[] { "w" }, vm.DownloadingTasks.Select(t => t.SessionId));
+            Assert.Equal(new[] { "a", "b" }, vm.DownloadedTasks.Select(t => t.SessionId).OrderBy(i => i));
+
+            // The finished page's check box sets IsDownloadPage off; its rows' delete and the clear
+            // button then act on the finished list only.
+            vm.IsDownloadPage = false;
+            vm.RemoveDownloadCommand.Execute(vm.DownloadedTasks.First(t => t.SessionId == "a"));
+            Assert.Equal(new[] { "b" }, vm.DownloadedTasks.Select(t => t.SessionId));
+            vm.ClearListCommand.Execute(null);
+            Assert.Empty(vm.DownloadedTasks);
+            Assert.Equal(new[] { "w" }, vm.DownloadingTasks.Select(t => t.SessionId));
         });
     }
 }
