@@ -22,6 +22,8 @@ namespace RalmeNix.PrepareCenter.View.MembershipPoint
             InitializeComponent();
             _viewModel = new MembershipPointViewModel();
             DataContext = _viewModel;
+            // The rank, the periods and the first page of the history load once, with the view.
+            _viewModel.LoadCommand.Execute(null);
         }
 
         /// <summary>
