@@ -22,8 +22,8 @@ namespace RalmeNix.Tests.PrepareCenter
 {
     /// <summary>
     /// The prepare centre (051) where it runs without WPF: its add-in found in bin/Addin by 009's loader,
-    /// the login's context taken over when the centre starts, and a class card's last teaching
-    /// record fetched from the portal stand-in. Starting the add-in (it loads its language
+    /// the login's context taken over when the centre starts, a class card's last teaching
+    /// record fetched from the portal stand-in, and my downloads' two lists. Starting the add-in (it loads its language
     /// dictionary), the service (its interface names a WPF window) and the home page's, package and
     /// settings view models (WPF fields) need WPF.
     /// </summary>
