@@ -4,9 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using AddinService.Enum;
+using AddinService.Enum.ScreenCast;
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
 using AddinService.Interface.TeachCenter;
 using AddinService.Message;
+using AddinService.Model.ScreenCast;
 using AddinService.Utils;
 using agsXMPP.protocol.client;
 using MelroRex.LaunchUtils;
@@ -24,6 +26,7 @@ using RalmeNix.JsonModel.System.getVncInfo;
 using RalmeNix.TeacherCenter;
 using RalmeNix.TeacherCenter.Service;
 using RalmeNix.TeacherCenter.Helper;
+using RalmeNix.TeacherCenter.ViewModel.ToolImpls;
 using RalmeNix.Tests.BusinessFramework;
 using Xunit;
 
@@ -33,7 +36,7 @@ namespace RalmeNix.Tests.TeacherCenter
     /// Teaching in class (011) against the portal stand-in: the lesson context as StartTeaching takes
     /// it from the prepare center, and the services ITeacherCenterServiceFactory hands out. The
     /// windows, toolbars and tools (lesson window, roll call, lock and hands-up buttons, clock) are WPF
-    /// and are read, not run, here.
+    /// and are read, not run, here; the screen broadcast settings' view model is not.
     /// </summary>
     [Collection("UserDB")]
     public class TeacherCenterTests : IClassFixture<PortalFixture>
@@ -188,6 +191,29 @@ namespace RalmeNix.Tests.TeacherCenter
                 messanger.UnRegister(ResourcePlayerMsg.MSG_HANDSUP_OPEN, this);
                 xmpp.DisConnect(true);
             }
+        }
+
+        [Fact]
+        public void ScreenBroadcastSettingsShowTheTeachersSavedCustomPreset()
+        {
+            var account = portal.Context.CurrentLoginUser.UserInfo.userAccount;
+            // Shown first, the panel reads the teacher's profile, made from the shipped
+            // Config/ScreenDefaultSetting.xml when there is none.
+            var first = new ScreenBroadcastSettingViewModel();
+            first.Loaded();
+            Assert.True(first.IsDefault || first.IsCustom);
+            Assert.NotNull(first.SelectedBitrate);
+            // Apply saves the chosen preset through 042's service; the panel reads it back when shown.
+            BusinessLaunchCommonFactory.GetInstance().GetScreenCastService().SaveSetting(new ScreenCastSettingInfo
+            {
+                UserId = account, ScreenCastSettingType = ScreenCastSettingType.Custom, FrameRate = 10, Quality = 2, Resolustion = 360, Bitrate = 800
+            });
+            var vm = new ScreenBroadcastSettingViewModel();
+
+            vm.Loaded();
+
+            Assert.Equal(new[] { false, false, true }, new[] { vm.IsDefault, vm.IsHighDefinition, vm.IsCustom });
+            Assert.Equal(new[] { 10, 2, 360, 800 }, new[] { vm.SelectedFrameRate.DisplayValue, vm.SelectedQuality.DisplayValue, vm.SelectedResolution.DisplayValue, vm.SelectedBitrate.DisplayValue });
         }
     }
 }
