@@ -23,12 +23,12 @@ namespace AddinService.Enum.TeachTask
         /// 备课端
         /// </summary>
         PrepareCenter=4,
-        Browse = 5,
-        CreateResource = 6,
+        Browse = PrepareCenter,
+        CreateResource = PrepareCenter,
         ElectronicBook = 7,
-        LessonPrepareTeachProcess = 8,
+        LessonPrepareTeachProcess = TeachCenter,
         MicroCourse = 9,
-        PrepareLessonDetail = 10,
-        Student = 11,
+        PrepareLessonDetail = PrepareCenter,
+        Student = PrepareCenter,
     }
 }
