@@ -188,21 +188,21 @@ namespace AddinService.Enum.TeachTask
         [EnumDescription("Practice")]
         [EnglishEnumDescription("Practice")]
         Practice = 48,
-        [EnumDescription("Preview")]
+        [EnumDescription("预习")]
         [EnglishEnumDescription("Preview")]
-        Preview = 49,
+        Preview = PrepareLesson,
         [EnumDescription("ProgramPractice")]
         [EnglishEnumDescription("ProgramPractice")]
         ProgramPractice = 50,
         [EnumDescription("QA")]
         [EnglishEnumDescription("QA")]
         QA = 51,
-        [EnumDescription("QAService_DQA")]
-        [EnglishEnumDescription("QAService_DQA")]
-        QAService_DQA = 52,
-        [EnumDescription("QAService_QA")]
-        [EnglishEnumDescription("QAService_QA")]
-        QAService_QA = 53,
+        [EnumDescription("作品")]
+        [EnglishEnumDescription("Production")]
+        QAService_DQA = Production,
+        [EnumDescription("讨论")]
+        [EnglishEnumDescription("Topic")]
+        QAService_QA = Topic,
         [EnumDescription("RemoteTeachingModule")]
         [EnglishEnumDescription("RemoteTeachingModule")]
         RemoteTeachingModule = 54,
@@ -239,36 +239,36 @@ namespace AddinService.Enum.TeachTask
         [EnumDescription("StudioTask")]
         [EnglishEnumDescription("StudioTask")]
         StudioTask = 65,
-        [EnumDescription("Subject")]
-        [EnglishEnumDescription("Subject")]
-        Subject = 66,
+        [EnumDescription("讨论")]
+        [EnglishEnumDescription("Topic")]
+        Subject = Topic,
         [EnumDescription("SubjectWork")]
         [EnglishEnumDescription("SubjectWork")]
         SubjectWork = 67,
         [EnumDescription("Task")]
         [EnglishEnumDescription("Task")]
         Task = 68,
-        [EnumDescription("TEACHCEN_IM")]
-        [EnglishEnumDescription("TEACHCEN_IM")]
-        TEACHCEN_IM = 69,
-        [EnumDescription("TEACHCEN_MATERIAL")]
-        [EnglishEnumDescription("TEACHCEN_MATERIAL")]
-        TEACHCEN_MATERIAL = 70,
-        [EnumDescription("TEACHCEN_MICROCLASS")]
-        [EnglishEnumDescription("TEACHCEN_MICROCLASS")]
-        TEACHCEN_MICROCLASS = 71,
+        [EnumDescription("预习")]
+        [EnglishEnumDescription("Preview")]
+        TEACHCEN_IM = PrepareLesson,
+        [EnumDescription("资源")]
+        [EnglishEnumDescription("Resource")]
+        TEACHCEN_MATERIAL = Resource,
+        [EnumDescription("微课")]
+        [EnglishEnumDescription("MicroCurriclum")]
+        TEACHCEN_MICROCLASS = MicroCurriclum,
         [EnumDescription("TEACHCEN_TEST")]
         [EnglishEnumDescription("TEACHCEN_TEST")]
         TEACHCEN_TEST = 72,
-        [EnumDescription("TEACHCEN_VOTE")]
-        [EnglishEnumDescription("TEACHCEN_VOTE")]
-        TEACHCEN_VOTE = 73,
-        [EnumDescription("TEACHCEN_WEBLINK")]
-        [EnglishEnumDescription("TEACHCEN_WEBLINK")]
-        TEACHCEN_WEBLINK = 74,
-        [EnumDescription("TEACHCEN_WRITE")]
-        [EnglishEnumDescription("TEACHCEN_WRITE")]
-        TEACHCEN_WRITE = 75,
+        [EnumDescription("投票")]
+        [EnglishEnumDescription("Vote")]
+        TEACHCEN_VOTE = Vote,
+        [EnumDescription("其他")]
+        [EnglishEnumDescription("Other")]
+        TEACHCEN_WEBLINK = Other,
+        [EnumDescription("测试")]
+        [EnglishEnumDescription("Examination")]
+        TEACHCEN_WRITE = Examination,
         [EnumDescription("TeachingActivity")]
         [EnglishEnumDescription("TeachingActivity")]
         TeachingActivity = 76,
@@ -278,18 +278,18 @@ namespace AddinService.Enum.TeachTask
         [EnumDescription("TeachTask")]
         [EnglishEnumDescription("TeachTask")]
         TeachTask = 78,
-        [EnumDescription("Test")]
-        [EnglishEnumDescription("Test")]
-        Test = 79,
+        [EnumDescription("测试")]
+        [EnglishEnumDescription("Examination")]
+        Test = Examination,
         [EnumDescription("TimeCountDiscuss")]
         [EnglishEnumDescription("TimeCountDiscuss")]
         TimeCountDiscuss = 80,
-        [EnumDescription("ToolType_GeoNote")]
-        [EnglishEnumDescription("ToolType_GeoNote")]
-        ToolType_GeoNote = 81,
-        [EnumDescription("ToolType_Mindmap")]
-        [EnglishEnumDescription("ToolType_Mindmap")]
-        ToolType_Mindmap = 82,
+        [EnumDescription("几何画板")]
+        [EnglishEnumDescription("GeoPanel")]
+        ToolType_GeoNote = GeoPanel,
+        [EnumDescription("思维导图")]
+        [EnglishEnumDescription("MindMap")]
+        ToolType_Mindmap = MindMap,
         [EnumDescription("TopicDiscussion")]
         [EnglishEnumDescription("TopicDiscussion")]
         TopicDiscussion = 83,
