@@ -176,10 +176,9 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.Panel
                         TitleVisibility = Visibility.Collapsed;
                     }
                     break;
-                case TeachTaskShowType.CreateAndExecute:
-                // Both create-and-execute variants resolve to the CreateAndExecute view type.
+                // CreateAndExecute_NoMinerNoScreen is this member under another name.
                 // Outside Teach the title is left as it was and hidden.
-                case TeachTaskShowType.CreateAndExecute_NoMinerNoScreen:
+                case TeachTaskShowType.CreateAndExecute:
                     if (teachTaskInfo.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.TeachCenter)
                     {
                         Title = teachTaskInfo.TaskTitle;
