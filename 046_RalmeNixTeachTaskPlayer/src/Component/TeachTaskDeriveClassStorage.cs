@@ -2,6 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Diagnostics;
+using System.IO;
 using System.Reflection;
 using AddinService.Attributes.TeachTask;
 using AddinService.Enum.TeachTask;
@@ -265,6 +267,23 @@ namespace RalmeNix.TeachTaskPlayer.Component
 		}
 
 		/// <summary>
+		/// Without the cache, 025's helper beside the main program is run once, hidden, and waited
+		/// for: it writes this cache and the resource player's, whichever factory is built first.
+		/// </summary>
+		private static void RunResourcePlayHelper()
+		{
+			var helper = AppDomain.CurrentDomain.BaseDirectory + "ResourcePlayHelper.exe";
+			if (File.Exists(CachePath) || !File.Exists(helper))
+			{
+				return;
+			}
+			using (var process = Process.Start(new ProcessStartInfo(helper) { UseShellExecute = false, CreateNoWindow = true }))
+			{
+				process.WaitForExit();
+			}
+		}
+
+		/// <summary>
 		/// 读资源能力配置
 		/// </summary>		
 		public static void Read( Hashtable manifestMetaList)
@@ -272,6 +291,7 @@ namespace RalmeNix.TeachTaskPlayer.Component
 			// The add-in table is stored even when reading the file fails, so TryToCache can lock
 			// it later.
 			_manifestMetaList = manifestMetaList;
+			RunResourcePlayHelper();
 			// A missing or unreadable cache leaves the config null, and no task type can be
 			// resolved.
 			_teachTaskDeriveClass = JsonConvertUtils.JsonFileToObject<Model.TeachTaskDeriveClassConfig>(CachePath);
