@@ -1,3 +1,5 @@
+using AddinService.Attributes.TeachTask;
+using AddinService.Enum.TeachTask;
 using AddinService.EventHandler.Resource;
 using AddinService.Interface.TeachTask;
 using AddinService.Model.TeachTask;
@@ -11,6 +13,10 @@ namespace RalmeNix.Other.View
   /// <summary>
   /// OtherTaskView.xaml 的交互逻辑
   /// </summary>
+  // 046 TeachTaskResultViewModel opens a child task's result as Single, in the environment and show model of its task.
+  [TeachTaskContract(TeachTaskType.Other, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter)]
+  [TeachTaskContract(TeachTaskType.Other, TeachTaskShowType.Single, TeachTaskUsageEnvironment.TeachCenter)]
+  [TeachTaskContract(TeachTaskType.Other, TeachTaskShowType.Single, TeachTaskUsageEnvironment.TeachCenter, TeachTaskShowModel.OnlyShowResource)]
   public partial class OtherTaskView : UserControl, ITeachChildTaskView
   {
     public OtherTaskView()

@@ -51,6 +51,8 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
     [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.PrepareLessonDetail)]
     [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.Student)]
     [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.PREVIEW, TeachTaskUsageEnvironment.LessonPrepareTeachProcess)]
+    [TeachTaskContract(TeachTaskType.Other, TeachTaskShowType.AnswerStatisticsResult, TeachTaskUsageEnvironment.PrepareCenter)]
+    [TeachTaskContract(TeachTaskType.Other, TeachTaskShowType.AnswerStatisticsResult, TeachTaskUsageEnvironment.TeachCenter)]
     // The lesson package detail (029) shows the chosen child task of a lesson task (its activity type gives Course).
     [TeachTaskContract(TeachTaskType.Course, TeachTaskShowType.TeachPrepare, TeachTaskUsageEnvironment.CreateResource)]
     public partial class ChildTaskBrowseView : UserControl, ITeachChildTaskView
