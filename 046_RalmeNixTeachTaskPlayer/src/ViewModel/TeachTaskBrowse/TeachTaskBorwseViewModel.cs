@@ -157,7 +157,8 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                 //处理传递复制TeachTaskModel对象"
                 TeachTaskInfo t1 = JsonConvertUtils.CopyObject<TeachTaskInfo>(CurrentTeachTaskInfo);
                 t1.TeachTaskShowType = TeachTaskShowType.Create;
-                t1.TeachTaskUsageEnvironment = TeachTaskUsageEnvironment.TeachCenter;
+                // The browser is opened in the prepare centre only, and only the prepare service shows a dialog.
+                t1.TeachTaskUsageEnvironment = TeachTaskUsageEnvironment.PrepareCenter;
                 // The editor opens as a dialog owned by the window from OwnWindowService. When
                 // there is no service the owner is null.
                 CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachTaskPlayer.ITeachTaskPlayerServiceFactory>(null).GetTeachTaskPlayerService(t1,
