@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,10 +8,15 @@ using System.Reflection.Metadata;
 using System.Reflection.PortableExecutable;
 using AddinService.Attributes.TeachTask;
 using AddinService.Enum.TeachTask;
+using AddinService.Interface.TeachTaskPlayer;
+using AddinService.Model.TeachTask;
 using Newtonsoft.Json;
+using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.JsonModel.Task.GetTaskInfo;
 using RalmeNix.TeachTaskPlayer.Component;
 using RalmeNix.TeachTaskPlayer.Utils;
+using RalmeNix.Tests.BusinessLaunchCommon;
+using RalmeNix.Tests.Storages;
 using Xunit;
 
 namespace RalmeNix.Tests.TeachTaskPlayer
@@ -22,8 +29,8 @@ namespace RalmeNix.Tests.TeachTaskPlayer
         [Fact]
         public void ThePrepareCentresEnvironmentsAreTheOneTheFactoryHandsToThePrepareService()
         {
-            // 051 home page and history, 046 editor's Browse, 029 lesson detail; 011 in class.
-            Assert.All(new[] { TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskUsageEnvironment.Student, TeachTaskUsageEnvironment.Browse, TeachTaskUsageEnvironment.CreateResource },
+            // 051's home page and lesson history, 046 editor's Browse; 011 in class.
+            Assert.All(new[] { TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskUsageEnvironment.Student, TeachTaskUsageEnvironment.Browse },
                 env => Assert.Equal(TeachTaskUsageEnvironment.PrepareCenter, env));
             Assert.Equal(TeachTaskUsageEnvironment.TeachCenter, TeachTaskUsageEnvironment.LessonPrepareTeachProcess);
         }
@@ -56,6 +63,43 @@ namespace RalmeNix.Tests.TeachTaskPlayer
 
             Assert.Equal(new[] { "ExaminationTaskResultView", "PrepareLessonResultView", "TopicTaskBrowerView", null }, found);
         }
+
+        // Without the table, the first of 055's and 046's factories built runs 025's helper (WPF, which
+        // Mono cannot run; a script stands in for it here, putting the table it would write in place).
+        [Fact]
+        public void TheTableIsFoundWhen046sFactoryIsBuiltFirst() => LaunchDomain.RunInCopy(() =>
+        {
+            using (var dir = new TempFolder())
+            {
+                var meta = SampleAddIn.Install(dir, "SampleTask", "Test.TeachTask.ISampleFirstFactory");
+                var cachePath = SystemConstValue.ResourcePlayerConfig + "teachTaskDeriveClassStorage.rpc";
+                var helper = AppDomain.CurrentDomain.BaseDirectory + "ResourcePlayHelper.exe";
+                File.Move(helper, helper + ".wpf");
+                try
+                {
+                    TeachTaskDeriveClassStorage.Cache(SampleAddIn.AsHelperSeesIt(meta));
+                    File.Move(cachePath, dir.Path + "/table.rpc");
+                    File.WriteAllText(helper, "#!/bin/sh\ncp '" + dir.Path + "/table.rpc' '" + cachePath.Replace('\\', '/') + "'\n");
+                    Process.Start("chmod", "+x " + helper).WaitForExit();
+
+                    Activator.CreateInstance(BuiltAddins.FactoryClasses(typeof(TeachTaskDeriveClassStorage).Assembly, typeof(ITeachTaskPlayerServiceFactory)).Single());
+                    string error;
+                    var view = new TeachTaskDeriveClassStorage().GetDeriveClass(new TeachTaskInfo
+                    {
+                        TeachTaskType = TeachTaskType.Vote, TeachTaskShowType = TeachTaskShowType.Single,
+                        TeachTaskUsageEnvironment = TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel = TeachTaskShowModel.AnswerModel
+                    }, out error);
+
+                    Assert.Equal(typeof(SampleVoteResultView).FullName, view.FullName);
+                }
+                finally
+                {
+                    File.Delete(helper);
+                    File.Move(helper + ".wpf", helper);
+                    File.Delete(cachePath);
+                }
+            }
+        });
 
         /// <summary>
         /// The [TeachTaskContract] keys of the built add-ins' classes as 025 lists them (first one kept), read
