@@ -29,7 +29,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
                 case TeachTaskType.Course:
                     return "16";
                 case TeachTaskType.ClassTemplate:
-                    return "20";//班级设置
+                    return "20";//思维导图 (024 publishes a mind map under this code)
                 case TeachTaskType.Vote:
                     return "22";//投票
                 case TeachTaskType.Subject:

@@ -110,9 +110,9 @@ namespace AddinService.Enum.TeachTask
         [EnumDescription("ClassroomExercise")]
         [EnglishEnumDescription("ClassroomExercise")]
         ClassroomExercise = 22,
-        [EnumDescription("ClassTemplate")]
-        [EnglishEnumDescription("ClassTemplate")]
-        ClassTemplate = 23,
+        [EnumDescription("思维导图")]
+        [EnglishEnumDescription("MindMap")]
+        ClassTemplate = MindMap,
         [EnumDescription("ClassWorkModule")]
         [EnglishEnumDescription("ClassWorkModule")]
         ClassWorkModule = 24,
@@ -167,9 +167,9 @@ namespace AddinService.Enum.TeachTask
         [EnumDescription("LessonPlan")]
         [EnglishEnumDescription("LessonPlan")]
         LessonPlan = 41,
-        [EnumDescription("MicroLesson")]
-        [EnglishEnumDescription("MicroLesson")]
-        MicroLesson = 42,
+        [EnumDescription("微课")]
+        [EnglishEnumDescription("MicroCurriclum")]
+        MicroLesson = MicroCurriclum,
         [EnumDescription("NewCourseLecture")]
         [EnglishEnumDescription("NewCourseLecture")]
         NewCourseLecture = 43,
@@ -212,9 +212,9 @@ namespace AddinService.Enum.TeachTask
         [EnumDescription("RESOURCE_CONSTRUCTION")]
         [EnglishEnumDescription("RESOURCE_CONSTRUCTION")]
         RESOURCE_CONSTRUCTION = 56,
-        [EnumDescription("ResourceTask")]
-        [EnglishEnumDescription("ResourceTask")]
-        ResourceTask = 57,
+        [EnumDescription("资源")]
+        [EnglishEnumDescription("Resource")]
+        ResourceTask = Resource,
         [EnumDescription("SCG")]
         [EnglishEnumDescription("SCG")]
         SCG = 58,
