@@ -23,11 +23,11 @@ namespace RalmeNix.MicroCurriculum.View
     /// <summary>
     /// MicroCourseResultView.xaml 的交互逻辑
     /// </summary>
-    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)] // 029 TaskListViewModel: the answers of a class
-    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)] // 051 PrepareHomePageViewModel: the task list of a class
-    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)] // 051 TeachHistoryDetailView: a task of a taught lesson
-    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)] // 011 MainWindow: a task in class
-    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)] // 011 MainWindow: a task in class, answer mode
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.MicroCurriclum, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)]
     public partial class MicroCourseResultView : UserControl, ITeachChildTaskView
     {
         #region 变量

@@ -27,11 +27,11 @@ namespace RalmeNix.Resource.View
     /// <summary>
     /// Interaction logic for geopanelresultview.xaml
     /// </summary>
-    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)] // 029 TaskListViewModel: the answers of a class
-    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)] // 051 PrepareHomePageViewModel: the task list of a class
-    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)] // 051 TeachHistoryDetailView: a task of a taught lesson
-    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)] // 011 MainWindow: a task in class
-    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)] // 011 MainWindow: a task in class, answer mode
+    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.GeoPanel, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)]
     public partial class GeoPanelResultvView : UserControl, ITeachChildTaskView
     {
         public ResourceResultViewModel ViewModel

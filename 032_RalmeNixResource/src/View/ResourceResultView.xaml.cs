@@ -27,11 +27,11 @@ namespace RalmeNix.Resource.View
     /// <summary>
     /// Interaction logic for resouceresultview.xaml
     /// </summary>
-    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)] // 029 TaskListViewModel: the answers of a class
-    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)] // 051 PrepareHomePageViewModel: the task list of a class
-    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)] // 051 TeachHistoryDetailView: a task of a taught lesson
-    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)] // 011 MainWindow: a task in class
-    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)] // 011 MainWindow: a task in class, answer mode
+    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareCenter, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.PrepareLessonDetail, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.Student, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.Normal)]
+    [TeachTaskContract(TeachTaskType.Resource, TeachTaskShowType.Single, TeachTaskUsageEnvironment.LessonPrepareTeachProcess, TeachTaskShowModel.OnlyShowResource)]
     public partial class ResourceResultView : UserControl, ITeachChildTaskView
     {
         /// <summary>
