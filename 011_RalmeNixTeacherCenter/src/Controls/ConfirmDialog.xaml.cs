@@ -83,8 +83,8 @@ namespace RalmeNix.TeacherCenter.Controls
         {
             MsgResult = MsgResult.Yes;
             // Yes applies exactly one of the two comment commands: agree all when AgreeComment is
-            // true, otherwise clear all. Clear all also runs when neither comment radio was
-            // touched, because AgreeComment defaults to false.
+            // true, otherwise clear all. AgreeComment defaults to false, so "clear all" is the
+            // choice checked when the dialog opens.
             if (GrdComment.Visibility == Visibility.Visible && _desktopWindow != null)
             {
                 var cvm = _desktopWindow.StudentCommentCtrol.DataContext as StudentCommentViewModel;

@@ -141,6 +141,14 @@ namespace RalmeNix.TeacherCenter.View
             }
         }
 
+        /// <summary>
+        /// The button shown while the licence has expired opens the licence tip again.
+        /// </summary>
+        private void LicenseButton_OnClick(object sender, RoutedEventArgs e)
+        {
+            this.ShowLiencseTip();
+        }
+
         private void ShowLiencseTip()
         {
             DispatcherUtils.Invoke(() =>

@@ -4,6 +4,7 @@ using RalmeNix.JsonModel.Enum;
 using RalmeNix.TeacherCenter.ViewModel.SubView;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using BrushConfigViewModel = RalmeNix.TeacherCenter.ViewModel.SubView.BrushConfigViewModel;
 
 namespace RalmeNix.TeacherCenter.View.SubView
@@ -68,6 +69,12 @@ namespace RalmeNix.TeacherCenter.View.SubView
 				return;
 			}
 
+			// The picked palette entry (an ARGB string) becomes the pen's colour.
+			var color = LvColors.SelectedItem as string;
+			if (color != null)
+			{
+				this._vm.CurrentColor = (Color)ColorConverter.ConvertFromString(color);
+			}
 			this._desktopWindow.RefreshCursor();
 		}
 

@@ -28,6 +28,14 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
             ScreenBroadcastState.OnClose = new RelayCommand(() => CloseSpecialFunc(ToolBarButtons.ScreenBroadCast));
             SyncBookPageState.OnClose = new RelayCommand(() => CloseSpecialFunc(ToolBarButtons.SyncBook));
             MemoryWarning.BtnClose.Click += (s, e) => SetLine(MemoryWarning, Visibility.Collapsed);
+            // Clearing starts the memory clearer, as the prepare centre's memory warning does.
+            MemoryWarning.BtnClear.Click += (s, e) =>
+            {
+                BusinessFactory.GetInstance().GetMemoryDetectService().ClearMemory();
+                SetLine(MemoryWarning, Visibility.Collapsed);
+            };
+            ScreenBroadcastState.OnSetting = new RelayCommand(() => CoreFactory.GetInstance().GetMessangerService()
+                .GetMessanger().NotifyColleagues(TeachCenterBookMsg.MSG_SCREENBROADCASTSETTING));
         }
 
         public Visibility LockVisible
