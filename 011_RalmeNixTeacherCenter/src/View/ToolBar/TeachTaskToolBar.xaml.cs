@@ -28,6 +28,7 @@ using RalmeNix.UIResources;
 using RalmeNix.UIResources.Controls;
 
 using MelroRex.LaunchUtils;
+using RalmeNix.LaunchMVVM.ViewModel;
 
 namespace RalmeNix.TeacherCenter.View.ToolBar
 {
@@ -116,6 +117,8 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
             // The task view is shown only in main teaching mode and not in the IsAnweModel mode.
             TaskToolBar.ShowView = TeacherCenterBootstrapper.TeacherContext.TeachModel == TeachModel.Main && !TeacherCenterBootstrapper.TeacherContext.IsAnweModel;
             TaskToolBar.DataContext = dataContext;
+            // The last/next commands hand their pick to the toolbar they find through this service.
+            dataContext.OwnWindowService = new GetOwnWindowService(TaskToolBar);
             var showTaskList = BusinessFactory.GetInstance().GetTaskNavigationService().GetShowTaskNavigation();
             // One header is added per navigation entry on every load. A control that is loaded
             // again without a new DataContext gets duplicate headers.
