@@ -683,6 +683,11 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 //所有需要转码的资源已经完成转码
                 _isMediaConverting = false;
                 SendRestoreMessage();
+                // A converted file is back in Init, as the scan leaves a good file: it waits for upload too.
+                foreach (var converted in InsertLocalFiles.Where(t => t.Status == UpLoadStatus.Init))
+                {
+                    converted.Status = UpLoadStatus.UploadWating;
+                }
                 StartUpLoad();
                 return;
             }

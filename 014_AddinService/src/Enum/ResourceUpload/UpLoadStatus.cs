@@ -45,6 +45,7 @@ namespace AddinService.Enum.ResourceUpload
         Three_Converting = 34,
         Three_Waiting = 35,
         UpLoadFailedResourceOccupied = 36,
-        Voice = 37,
+        // The batch upload's "to convert" state, which the file model sets as MediaConvertering.
+        Voice = MediaConvertering,
     }
 }
