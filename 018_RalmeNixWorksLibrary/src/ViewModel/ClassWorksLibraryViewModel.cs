@@ -757,7 +757,6 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     case WorksFileTypes.Aimap:
                         CommonHelper.PushMiadMap(item, window);
                         break;
-                    case WorksFileTypes.Video:
                     case WorksFileTypes.MicroVideoFile:
                         CommonHelper.PushMicroVideo(item, window);
                         break;

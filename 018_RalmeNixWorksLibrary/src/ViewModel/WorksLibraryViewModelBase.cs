@@ -169,7 +169,6 @@ namespace RalmeNix.WorksLibrary.ViewModel
                             break;
                         }
                     case WorksFileTypes.MicroVideoFile:
-                    case WorksFileTypes.ClassMicroVideo:
                         {
                             var sourceInfo = obj;
 
@@ -320,7 +319,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
         public void OpenWorks(IWorksModelBase works, object uc)
         {
-            // Types without a case here, such as ShareMicroVideo and ClassMicroVideo, do nothing
+            // Types without a case here, such as ShareMicroVideo, do nothing
             // when opened. A work whose runtime type does not match its case is also ignored.
             switch (works.ResourceType)
             {

@@ -977,7 +977,6 @@ namespace RalmeNix.WorksLibrary.ViewModel
                         break;
                     case WorksFileTypes.Video2:
                     case WorksFileTypes.Audio2:
-                    case WorksFileTypes.Video4:
                         CommonHelper.PushMicroVideo(CurStuResult, owner);
                         break;
                 }

@@ -43,57 +43,57 @@ namespace RalmeNix.JsonModel.WorksLibrary
         /// </summary>
         [EnumDescription("6")]
         Word,
-        [EnumDescription("7")]
-        Aimap,
+        [EnumDescription("2")]
+        Aimap = MindMapFile,
         [EnumDescription("8")]
-        Aiwb,
+        Aiwb = 8,
         [EnumDescription("9")]
-        ArithmeticPic,
-        [EnumDescription("10")]
-        Audio2,
-        [EnumDescription("11")]
-        ClassMicroVideo,
+        ArithmeticPic = 9,
+        [EnumDescription("5")]
+        Audio2 = Mp3,
+        [EnumDescription("3")]
+        ClassMicroVideo = MicroVideoFile,
         [EnumDescription("12")]
-        CourseWare,
-        [EnumDescription("13")]
-        Document,
+        CourseWare = 12,
+        [EnumDescription("6")]
+        Document = Word,
         [EnumDescription("14")]
-        INTERACTION,
+        INTERACTION = 14,
         [EnumDescription("15")]
-        INTERACTION_SSD_GROUP,
+        INTERACTION_SSD_GROUP = 15,
         [EnumDescription("16")]
-        INTERACTION_WHITECARDVEDIO,
-        [EnumDescription("17")]
-        MadMap,
-        [EnumDescription("18")]
-        MED,
-        [EnumDescription("19")]
-        Music,
-        [EnumDescription("20")]
-        OrdinaryPic,
+        INTERACTION_WHITECARDVEDIO = 16,
+        [EnumDescription("2")]
+        MadMap = MindMapFile,
+        [EnumDescription("2")]
+        MED = MindMapFile,
+        [EnumDescription("5")]
+        Music = Mp3,
+        [EnumDescription("1")]
+        OrdinaryPic = PicturesFile,
         [EnumDescription("21")]
-        OTHERS,
-        [EnumDescription("22")]
-        Picture1,
+        OTHERS = 21,
+        [EnumDescription("1")]
+        Picture1 = PicturesFile,
         [EnumDescription("23")]
-        Picture3,
+        Picture3 = 23,
         [EnumDescription("24")]
-        ShareMicroVideo,
+        ShareMicroVideo = 24,
         [EnumDescription("25")]
-        Stream,
-        [EnumDescription("26")]
-        ThinkGraph,
-        [EnumDescription("27")]
-        Video,
-        [EnumDescription("28")]
-        Video2,
-        [EnumDescription("29")]
-        Video4,
+        Stream = 25,
+        [EnumDescription("2")]
+        ThinkGraph = MindMapFile,
+        [EnumDescription("3")]
+        Video = MicroVideoFile,
+        [EnumDescription("3")]
+        Video2 = MicroVideoFile,
+        [EnumDescription("3")]
+        Video4 = MicroVideoFile,
         [EnumDescription("30")]
-        Works,
+        Works = 30,
         [EnumDescription("31")]
-        互动习题,
+        互动习题 = 31,
         [EnumDescription("32")]
-        电子教案
+        电子教案 = 32
     }
 }
