@@ -32,9 +32,9 @@ namespace RalmeNix.JsonModel.Public.Enum
         MediaIntegrityCheckFailed,
         NotRight,
         Unchecked,
-        UploadFail,
-        UploadFailed,
-        UploadSuccess,
-        waiting
+        UploadFail = UploadFailed,
+        UploadFailed = 18,
+        UploadSuccess = FileImported,
+        waiting = 20
     }
 }
