@@ -16,9 +16,9 @@ namespace RalmeNix.JsonModel.MindMap.getMindMapDetail
         // 已结束
         End = 3,
         EndText,
-        Pushed,
-        Recive,
-        Submitted,
-        UnCreate
+        Pushed = Published,
+        Recive = 6,
+        Submitted = 7,
+        UnCreate = 8
     }
 }
