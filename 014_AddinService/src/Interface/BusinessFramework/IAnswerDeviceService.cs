@@ -15,10 +15,10 @@ namespace AddinService.Interface.BusinessFramework
         Question_TrueFalse = 4,
         Question_S_Choice = 5,
         Question_M_Choice = 6,
-        Answer = 7,
+        Answer = Question_S_Choice,
         ContinuousMeasurement = 8,
-        QUESTION_SINGLE = 9,
-        ShortAnswer = 10,
+        QUESTION_SINGLE = Vote,
+        ShortAnswer = Question_TrueFalse,
     }
 
     /// <summary>
