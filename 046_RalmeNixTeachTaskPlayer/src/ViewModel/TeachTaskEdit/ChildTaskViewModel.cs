@@ -314,14 +314,14 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 if (CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos.Any(ao => ao.IsResourceGroup))
                 {
                     var msgResult =    MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TeachTaskPlayer_ConfirmDeleteResTask"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"),ShowModes.OnlyOne);
-                    // When the dialog returns Missing, the whole delete is abandoned. Any other
-                    // answer than Yes still removes the resource from the task lists below, but
+                    // When the dialog returns Cancel, the whole delete is abandoned. Any other
+                    // answer than OK still removes the resource from the task lists below, but
                     // the groups are left untouched.
-                    if (msgResult == MsgResult.Missing)
+                    if (msgResult == MsgResult.Cancel)
                     {
                         return;
                     }
-                    if (msgResult == MsgResult.Yes)
+                    if (msgResult == MsgResult.OK)
                     {
                         foreach (var applicableObjectInfo in CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos)
                         {
