@@ -97,8 +97,8 @@ namespace AddinService.Enum.Question
         HOTSPOT = 26,
         [EnumDescription("27")]
         listening_under = 27,
-        [EnumDescription("28")]
-        ListeningComprehensionComposite = 28,
+        [EnumDescription("6")]
+        ListeningComprehensionComposite = ListeningQuestion,
         [EnumDescription("29")]
         ListeningRepeat = 29,
         [EnumDescription("30")]
@@ -123,8 +123,8 @@ namespace AddinService.Enum.Question
         QuestionType_ObjectiveQuestion = 40,
         [EnumDescription("41")]
         reading_under = 41,
-        [EnumDescription("42")]
-        ReadingComprehensionComposite = 42,
+        [EnumDescription("7")]
+        ReadingComprehensionComposite = ReadingQuestion,
         [EnumDescription("43")]
         RECOMBINATION = 43,
         [EnumDescription("44")]
