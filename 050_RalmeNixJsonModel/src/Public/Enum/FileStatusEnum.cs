@@ -32,8 +32,8 @@ namespace RalmeNix.JsonModel.Public.Enum
         MediaIntegrityCheckFailed,
         NotRight,
         Unchecked,
-        UploadFail = UploadFailed,
         UploadFailed = 18,
+        UploadFail = UploadFailed,
         UploadSuccess = FileImported,
         waiting = 20
     }
