@@ -32,9 +32,9 @@ namespace RalmeNix.JsonModel.Public.Enum
         MediaIntegrityCheckFailed,
         NotRight,
         Unchecked,
-        UploadFail,
-        UploadFailed,
-        UploadSuccess,
-        waiting
+        UploadFailed = 18,
+        UploadFail = UploadFailed,
+        UploadSuccess = FileImported,
+        waiting = 20
     }
 }
