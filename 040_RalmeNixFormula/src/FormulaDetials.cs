@@ -15,7 +15,9 @@ namespace RalmeNix.Formula
     /// A saved formula's details: its drawing board (title, creator, properties, image and source
     /// file), looked up by the board id the resource carries.
     /// </summary>
-    [ResourceContract(TypeHot = HotType.Hot)]
+    [ResourceContract(TypeHot = HotType.FormulaEditor)]
+    [ResourceContract(TypeHot = HotType.FormulaEditor, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.FormulaEditor, ShowType = ResourceShowType.Video)]
     public class FormulaDetials : IResourceDetails
     {
         public bool GetResourceInfo(ResourceInfo resourceInfo, out IRespBase resp, out string errorMessage)

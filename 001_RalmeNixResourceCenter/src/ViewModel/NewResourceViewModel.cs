@@ -975,13 +975,14 @@ namespace RalmeNix.ResourceCenter.ViewModel
                ResourceLevel.Lv1);
         }
 
-        // 创建习题
+        // 创建习题: 058's paper panel, whose new-paper branch tells a game exercise by the reserve
         protected void CreateResource(String exercise)
         {
             var resourceMetaType = new ResourceMetaType()
             {
-                TypeHot = HotType.FlashResEXERCISE
-                , UageEnvironment = ResourceEnvironment.MasterViceDesk
+                TypeHot = HotType.CreateTestPaper
+                , UageEnvironment = ResourceEnvironment.Paper
+                , ShowType = ResourceShowType.Edit
             };
             Window ownWindow = null;
             if (OwnWindowService != null)
@@ -998,11 +999,11 @@ namespace RalmeNix.ResourceCenter.ViewModel
         {
             var resourceMetaType = new ResourceMetaType()
             {
-                TypeHot = HotType.HotSmartOrganizePapers
+                TypeHot = HotType.SmartPaper
                 ,
-                UageEnvironment = ResourceEnvironment.MasterViceDesk
+                UageEnvironment = ResourceEnvironment.Paper
                 ,
-                ShowType = ResourceShowType.Default
+                ShowType = ResourceShowType.Edit
             };
             Window ownWindow = null;
             if (OwnWindowService != null)

@@ -10,10 +10,17 @@ using RalmeNix.BusinessCommon;
 using RalmeNix.CommonUIControl.PropertyControl;
 using System;
 using AddinService.Utils;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
 
 
 namespace RalmeNix.Formula.View
 {
+    [ResourceContract(ShowType = ResourceShowType.Full, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Courseware)]
+    [ResourceContract(ShowType = ResourceShowType.Window, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Courseware)]
+    [ResourceContract(ShowType = ResourceShowType.Default, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
+    [ResourceContract(ShowType = ResourceShowType.Video, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Prepare)]
     public partial class FormulaEditView : UserControl, IResourceView
     {
         public FormulaEditViewModel ViewModel { get; set; }

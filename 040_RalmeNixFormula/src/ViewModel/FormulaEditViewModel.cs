@@ -40,9 +40,11 @@ namespace RalmeNix.Formula.ViewModel
     /// <summary>
     /// 公式编辑插件
     /// </summary>
-    [ResourceContract(ShowType = ResourceShowType.Full, TypeHot = HotType.Hot, UsageEnvironment = ResourceEnvironment.Courseware)]
-    [ResourceContract(ShowType = ResourceShowType.Window, TypeHot = HotType.Hot, UsageEnvironment = ResourceEnvironment.Courseware)]
-    public class FormulaEditViewModel : ViewModelBase, IResourcePush, IResourcePart, IDisposable
+    [ResourceContract(ShowType = ResourceShowType.Full, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Courseware)]
+    [ResourceContract(ShowType = ResourceShowType.Window, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Courseware)]
+    [ResourceContract(ShowType = ResourceShowType.Default, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
+    [ResourceContract(ShowType = ResourceShowType.Video, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Prepare)]
+    public class FormulaEditViewModel : ViewModelBase, AddinService.Interface.Resource.Panel.IResourceViewModel, IResourcePush, IResourcePart, IDisposable
     {
         //图形数据
         public ResourceInfo _resourceInfo;
@@ -193,7 +195,7 @@ namespace RalmeNix.Formula.ViewModel
                 if (_resourceInfo.TypeInfo == null)
                 {
                     _resourceInfo.TypeInfo = new ResourceTypeInfo();
-                    _resourceInfo.TypeInfo.TypeHot = HotType.Hot;
+                    _resourceInfo.TypeInfo.TypeHot = HotType.FormulaEditor;
                 }
                 _resourceInfo.Id = FormulaId;
                 saveAsCompleted(succeed, _resourceInfo, saveAsTitle);
@@ -931,7 +933,7 @@ namespace RalmeNix.Formula.ViewModel
                         if (_resourceInfo.TypeInfo == null)
                         {
                             _resourceInfo.TypeInfo = new ResourceTypeInfo();
-                            _resourceInfo.TypeInfo.TypeHot = HotType.Hot;
+                            _resourceInfo.TypeInfo.TypeHot = HotType.FormulaEditor;
                         }
                         _resourceInfo.Id = FormulaId;
                         prepareCompleted(state, _resourceInfo, result.Name);
@@ -947,7 +949,7 @@ namespace RalmeNix.Formula.ViewModel
                     if (_resourceInfo.TypeInfo == null)
                     {
                         _resourceInfo.TypeInfo = new ResourceTypeInfo();
-                        _resourceInfo.TypeInfo.TypeHot = HotType.Hot;
+                        _resourceInfo.TypeInfo.TypeHot = HotType.FormulaEditor;
                     }
                     _resourceInfo.Id = FormulaId;
                     prepareCompleted(state, _resourceInfo, string.Empty);

@@ -19,7 +19,11 @@ namespace RalmeNix.ResourceOnline.View
         ResourceContract(TypeHot = HotType.LOCALINTERNETHOT,
             UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.LARGE_PREVIEW),
         ResourceContract(TypeHot = HotType.LOCALINTERNETHOT,
-            UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.COMPONENT_PREVIEW)
+            UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.COMPONENT_PREVIEW),
+        ResourceContract(TypeHot = HotType.OnlineResource,
+            UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default),
+        ResourceContract(TypeHot = HotType.OnlineResource,
+            UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)
     ]
     public partial class BrowseOnlineRes : UserControl, IResourceView
     {

@@ -908,6 +908,8 @@ namespace RalmeNix.ResourceOnline.ViewModel
     [ResourceContract(TypeHot = HotType.JavaScript, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Classroom, ShowType = ResourceShowType.Download)]
     [ResourceContract(TypeHot = HotType.JavaScript, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.COURSEWARE_CREATION, ShowType = ResourceShowType.Download)]
     [ResourceContract(TypeHot = HotType.JavaScript, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Classroom, ShowType = ResourceShowType.HTMLPage)]
+    [ResourceContract(TypeHot = HotType.OnlineResource, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.OnlineResource, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
     public class ResOnlineOtherVm : ResOnlineViewModel
     {
         

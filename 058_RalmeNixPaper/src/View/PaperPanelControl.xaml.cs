@@ -35,6 +35,7 @@ namespace RalmeNix.Paper.View
     /// PaperPanelControl.xaml 的交互逻辑
     /// </summary>
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.CreateTestPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Paper, ShowType = AddinService.Enum.Resource.ResourceShowType.Edit)]
+    [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.SmartPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Paper, ShowType = AddinService.Enum.Resource.ResourceShowType.Edit)]
     public partial class PaperPanelControl : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable, AddinService.Interface.ResourcePlayer.Base.IResourceClose
     {
         public event CloseEventHandler CloseEvent;

@@ -19,6 +19,7 @@ namespace RalmeNix.Paper.ViewModel
     /// 侧边面板
     /// </summary>
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.CreateTestPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Paper, ShowType = AddinService.Enum.Resource.ResourceShowType.Edit)]
+    [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.SmartPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Paper, ShowType = AddinService.Enum.Resource.ResourceShowType.Edit)]
     public class PaperPanelControlViewModel : ViewModelBase, IResourceViewModel, IRename, IResourceTitleAction
     {
         private bool _isGoEnglishCommposition;

@@ -224,6 +224,17 @@ namespace RalmeNix.Tests.ResourcePlayer
                     "MindMapEditorView", "MindMapEditorViewModel");
                 Expect(failures, "001 geometry", types.GetHotTypeBySubContentType("70002"), types.GetFormatTypeByExt("gsp"), env, show,
                     "GeoPanelView", "GeoPanelViewModel");
+                // Game exercises (058), online resources (056) and formulas (040), whatever file they carry.
+                foreach (var family in Families.Keys)
+                {
+                    var format = types.GetFormatTypeByExt(family);
+                    Expect(failures, "001 game exercise", types.GetHotTypeBySubContentType("110001"), format, env, show,
+                        "GameExerciseFlashControl", "GameFlashControlViewModel");
+                    Expect(failures, "001 online resource", types.GetHotTypeBySubContentType("40019"), format, env, show,
+                        "BrowseOnlineRes", "ResOnlineOtherVm");
+                    Expect(failures, "001 formula", types.GetHotTypeBySubContentType("70001"), format, env, show,
+                        "FormulaEditView", "FormulaEditViewModel");
+                }
             }
             // Meta lookups (no format): the teaching window's toolbar and courseware (011 LoadMedia, env
             // Prepare), the lesson package's courseware, the answer statistics of each task result, and a
@@ -277,6 +288,9 @@ namespace RalmeNix.Tests.ResourcePlayer
                 "Epub2PrepareLogView", "Epub2PrepareLogViewModel"));
             meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20004"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.PrepareCenter, ResourceShowType.Default,
                 "Epub3PrepareLogView", "Epub3PrepareLogViewModel"));
+            // 001's "create exercise" (a paper, or a game exercise by its reserve) and "smart papers" open 058's paper panel.
+            foreach (var hot in new[] { HotType.CreateTestPaper, HotType.SmartPaper })
+                meta.Add(Tuple.Create(hot, FormatType.None, ResourceEnvironment.Paper, ResourceShowType.Edit, "PaperPanelControl", "PaperPanelControlViewModel"));
             foreach (var m in meta)
                 Expect(failures, "lookup", m.Item1, m.Item2, m.Item3, m.Item4, m.Item5, m.Item6);
 

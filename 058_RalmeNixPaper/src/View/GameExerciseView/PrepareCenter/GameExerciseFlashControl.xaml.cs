@@ -19,6 +19,8 @@ namespace RalmeNix.Paper.View.GameExerciseView.PrepareCenter
     /// 游戏练习播放页面，学生端习题集-试题
     /// </summary>
     [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.Client_PaperView, ShowType = ResourceShowType.HtmlList)]
+    [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
     public partial class GameExerciseFlashControl : UserControl, IResourceView, IResourceClose
     {
         public string paperID;

@@ -15,6 +15,8 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
     /// cannot push.
     /// </summary>
     [ResourceContract(UsageEnvironment = ResourceEnvironment.StudentCenter, ShowType = ResourceShowType.Flash, TypeHot = HotType.GameExercise)]
+    [ResourceContract(UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default, TypeHot = HotType.GameExercise)]
+    [ResourceContract(UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video, TypeHot = HotType.GameExercise)]
     public class GameFlashControlViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable
     {
         public string paperID;
