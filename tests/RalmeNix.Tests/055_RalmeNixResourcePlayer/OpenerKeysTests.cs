@@ -288,6 +288,19 @@ namespace RalmeNix.Tests.ResourcePlayer
                 "Epub2PrepareLogView", "Epub2PrepareLogViewModel"));
             meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20004"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.PrepareCenter, ResourceShowType.Default,
                 "Epub3PrepareLogView", "Epub3PrepareLogViewModel"));
+            // 037's answer statistics: a question's statistics (a PaperStaticParam) and a student's answers (a
+            // StudentResultParam), as a dialog in the prepare centre's player or through 011 in class.
+            foreach (var env in new[] { ResourceEnvironment.PrepareCenter, ResourceEnvironment.Prepare })
+            {
+                meta.Add(Tuple.Create(HotType.Paper_StudentStatistics, FormatType.None, env, ResourceShowType.Window, "PaperAnswerStaticsCtrl", "PaperAnswerStaticsViewModel"));
+                meta.Add(Tuple.Create(HotType.StudentAnswerView, FormatType.None, env, ResourceShowType.Single, "PaperAnswerStaticsCtrl", "PaperAnswerStaticsViewModel"));
+                foreach (var hot in new[] { HotType.Paper_AnswerDetail, HotType.Exercise_AnswerStatistics, HotType.Seam_AnswerStatistics,
+                    HotType.ExerciseGame_AnswerStatistics, HotType.PaperStudentResult })
+                    meta.Add(Tuple.Create(hot, FormatType.None, env, ResourceShowType.Window, "TeachStudentPaperResult", "StudentPaperReslutViewModel"));
+                meta.Add(Tuple.Create(HotType.ExaminationClassResult, FormatType.None, env, ResourceShowType.Dialog, "TeachStudentPaperResult", "StudentPaperReslutViewModel"));
+            }
+            foreach (var hot in new[] { HotType.Answer, HotType.GameStudentAnswerView, HotType.LiveCourseExeciseAnswer, HotType.Subjective })
+                meta.Add(Tuple.Create(hot, FormatType.None, ResourceEnvironment.PrepareCenter, ResourceShowType.Single, "TeachStudentPaperResult", "StudentPaperReslutViewModel"));
             // 001's "create exercise" (a paper, or a game exercise by its reserve) and "smart papers" open 058's paper panel.
             foreach (var hot in new[] { HotType.CreateTestPaper, HotType.SmartPaper })
                 meta.Add(Tuple.Create(hot, FormatType.None, ResourceEnvironment.Paper, ResourceShowType.Edit, "PaperPanelControl", "PaperPanelControlViewModel"));

@@ -38,6 +38,10 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
     /// Per-question answer statistics for one published paper or homework, with stepping to the
     /// previous or next question, refresh, and sending results back to students.
     /// </summary>
+    [ResourceContract(TypeHot = HotType.Paper_StudentStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Paper_StudentStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.StudentAnswerView, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.StudentAnswerView, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Single)]
     public class PaperAnswerStaticsViewModel : PaperStaticViewModelBase, IResourceViewModel
     {
         private IFontSizeChangeService _fontSizeChangeService;

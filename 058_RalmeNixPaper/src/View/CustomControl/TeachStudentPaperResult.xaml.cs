@@ -62,6 +62,23 @@ namespace RalmeNix.Paper.View.CustomControl
     [ResourceContract(TypeHot = HotType.TeachResourceContractPushBackStudentAnswer, UsageEnvironment = ResourceEnvironment.Client, ShowType = ResourceShowType.Widen)] //个案答案
     [ResourceContract(TypeHot = HotType.TeachResourceContractPersonalScoringStudentStuAnswer, UsageEnvironment = ResourceEnvironment.Client, ShowType = ResourceShowType.Widen)] //个性化批改 - 学生作答
     [ResourceContract(TypeHot = HotType.TeachResourceContractPushBackStudentAnswer, UsageEnvironment = ResourceEnvironment.Student, ShowType = ResourceShowType.Widen)]
+    // A student's answers from 037's answer statistics, paper result and class exam result (a StudentResultParam in the reserve).
+    [ResourceContract(TypeHot = HotType.Paper_AnswerDetail, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Paper_AnswerDetail, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Exercise_AnswerStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Exercise_AnswerStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Seam_AnswerStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Seam_AnswerStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.ExerciseGame_AnswerStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.ExerciseGame_AnswerStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.PaperStudentResult, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.PaperStudentResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.ExaminationClassResult, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Dialog)]
+    [ResourceContract(TypeHot = HotType.ExaminationClassResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Dialog)]
+    [ResourceContract(TypeHot = HotType.Answer, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.GameStudentAnswerView, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.LiveCourseExeciseAnswer, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.Subjective, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
     public partial class TeachStudentPaperResult : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable, IResourceClose, IResourceTitleAction
     {
         /// <summary>

@@ -59,6 +59,22 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
     [ResourceContract(TypeHot = HotType.ExamReport, UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.Modal)]
     [ResourceContract(TypeHot = HotType.ExcerciseReview, UsageEnvironment = ResourceEnvironment.Classroom, ShowType = ResourceShowType.Modal)]
     [ResourceContract(TypeHot = HotType.ExamReport, UsageEnvironment = ResourceEnvironment.Mobile, ShowType = ResourceShowType.Modal)]
+    [ResourceContract(TypeHot = HotType.Paper_AnswerDetail, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Paper_AnswerDetail, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Exercise_AnswerStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Exercise_AnswerStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Seam_AnswerStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Seam_AnswerStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.ExerciseGame_AnswerStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.ExerciseGame_AnswerStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.PaperStudentResult, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.PaperStudentResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.ExaminationClassResult, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Dialog)]
+    [ResourceContract(TypeHot = HotType.ExaminationClassResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Dialog)]
+    [ResourceContract(TypeHot = HotType.Answer, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.GameStudentAnswerView, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.LiveCourseExeciseAnswer, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.Subjective, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
     public class StudentPaperReslutViewModel : ViewModelBase, IResourceViewModel
     {
         IFontSizeChangeService _fontSizeChangeService;

@@ -1,7 +1,9 @@
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using AddinService.Attributes.Resource;
 using AddinService.Enum;
+using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
@@ -23,6 +25,11 @@ namespace RalmeNix.TaskRecord.Controls.View.SingQuestionAnswerStatics
     /// <summary>
     /// PaperAnswerStaticsCtrl.xaml 的交互逻辑
     /// </summary>
+    // A question's answer statistics (037 AnswerStatics, teaching and prepare centre), as a dialog or in class.
+    [ResourceContract(TypeHot = HotType.Paper_StudentStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.Paper_StudentStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.StudentAnswerView, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
+    [ResourceContract(TypeHot = HotType.StudentAnswerView, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Single)]
     public partial class PaperAnswerStaticsCtrl : UserControl, IResourceView
     {
 
