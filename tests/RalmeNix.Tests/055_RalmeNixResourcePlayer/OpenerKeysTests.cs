@@ -37,6 +37,21 @@ namespace RalmeNix.Tests.ResourcePlayer
         // The registered classes 055's GetInstance can create: those with a public parameterless constructor.
         private static readonly HashSet<string> Creatable = new HashSet<string>();
 
+        // 016 ResourceDetailsStorage's keys: the (hot type, show type) of each details class's contracts.
+        private static readonly HashSet<string> Details = new HashSet<string>();
+
+        private static string DetailsKey(CustomAttribute contract)
+        {
+            var hot = contract.ConstructorArguments.Count > 0 ? Convert.ToInt32(contract.ConstructorArguments[0].Value) : 0;
+            var show = contract.ConstructorArguments.Count > 4 ? Convert.ToInt32(contract.ConstructorArguments[4].Value) : (int)ResourceShowType.Edit;
+            foreach (var property in contract.Properties)
+                if (property.Name == "TypeHot")
+                    hot = Convert.ToInt32(property.Argument.Value);
+                else if (property.Name == "ShowType")
+                    show = Convert.ToInt32(property.Argument.Value);
+            return hot + "/" + show;
+        }
+
         private static Dictionary<long, List<string>> Build()
         {
             CoreFactory.GetInstance().GetAddinLoader().LoadAddIn(BuiltAddins.Folder, true);
@@ -57,6 +72,9 @@ namespace RalmeNix.Tests.ResourcePlayer
                     var contracts = chain.SelectMany(t => t.CustomAttributes).Where(a => a.AttributeType.Name == "ResourceContractAttribute").ToList();
                     if (type.Methods.Any(m => m.IsConstructor && !m.IsStatic && m.IsPublic && !m.HasParameters))
                         Creatable.Add(type.FullName);
+                    if (interfaces.Contains("IResourceDetails"))
+                        foreach (var contract in contracts)
+                            Details.Add(DetailsKey(contract));
                     foreach (var part in Parts.Where(p => interfaces.Contains(EnumUtils.EnumToString(p))))
                         foreach (var contract in contracts)
                         {
@@ -235,6 +253,10 @@ namespace RalmeNix.Tests.ResourcePlayer
                     Expect(failures, "001 formula", types.GetHotTypeBySubContentType("70001"), format, env, show,
                         "FormulaEditView", "FormulaEditViewModel");
                 }
+                // The flow asks the details of a kind that needs them (016) under the caller's show type.
+                foreach (var hot in centre.Concat(new[] { "110001", "40019", "70001" }.Select(types.GetHotTypeBySubContentType)))
+                    if (EnumUtils.IsNeedQueryDetails(hot) && !Details.Contains((int)hot + "/" + (int)show))
+                        failures.Add(string.Format("{0}/{1}: no details class", hot, show));
             }
             // Meta lookups (no format): the teaching window's toolbar and courseware (011 LoadMedia, env
             // Prepare), the lesson package's courseware, the answer statistics of each task result, and a
