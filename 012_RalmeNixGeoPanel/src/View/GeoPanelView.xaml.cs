@@ -27,6 +27,7 @@ namespace RalmeNix.GeoPanel.View
     [ResourceContract(TypeHot = HotType.GeometryPainting, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
     public partial class GeoPanelView : UserControl, IResourceView, IEditer, IResourcePush
     {
         private GeoPanelViewModel _viewModel;

@@ -326,6 +326,9 @@ namespace RalmeNix.Tests.ResourcePlayer
             // 001's "create exercise" (a paper, or a game exercise by its reserve) and "smart papers" open 058's paper panel.
             foreach (var hot in new[] { HotType.CreateTestPaper, HotType.SmartPaper })
                 meta.Add(Tuple.Create(hot, FormatType.None, ResourceEnvironment.Paper, ResourceShowType.Edit, "PaperPanelControl", "PaperPanelControlViewModel"));
+            // Its subject tools' "new mind map" and "new geometry board" (001 CreateResource).
+            meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "MindMapEditorView", "MindMapEditorViewModel"));
+            meta.Add(Tuple.Create(HotType.GeoPanel, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "GeoPanelView", "GeoPanelViewModel"));
             foreach (var m in meta)
                 Expect(failures, "lookup", m.Item1, m.Item2, m.Item3, m.Item4, m.Item5, m.Item6);
 
