@@ -37,6 +37,21 @@ namespace RalmeNix.Tests.ResourcePlayer
         // The registered classes 055's GetInstance can create: those with a public parameterless constructor.
         private static readonly HashSet<string> Creatable = new HashSet<string>();
 
+        // 016 ResourceDetailsStorage's keys: the (hot type, show type) of each details class's contracts.
+        private static readonly HashSet<string> Details = new HashSet<string>();
+
+        private static string DetailsKey(CustomAttribute contract)
+        {
+            var hot = contract.ConstructorArguments.Count > 0 ? Convert.ToInt32(contract.ConstructorArguments[0].Value) : 0;
+            var show = contract.ConstructorArguments.Count > 4 ? Convert.ToInt32(contract.ConstructorArguments[4].Value) : (int)ResourceShowType.Edit;
+            foreach (var property in contract.Properties)
+                if (property.Name == "TypeHot")
+                    hot = Convert.ToInt32(property.Argument.Value);
+                else if (property.Name == "ShowType")
+                    show = Convert.ToInt32(property.Argument.Value);
+            return hot + "/" + show;
+        }
+
         private static Dictionary<long, List<string>> Build()
         {
             CoreFactory.GetInstance().GetAddinLoader().LoadAddIn(BuiltAddins.Folder, true);
@@ -57,6 +72,9 @@ namespace RalmeNix.Tests.ResourcePlayer
                     var contracts = chain.SelectMany(t => t.CustomAttributes).Where(a => a.AttributeType.Name == "ResourceContractAttribute").ToList();
                     if (type.Methods.Any(m => m.IsConstructor && !m.IsStatic && m.IsPublic && !m.HasParameters))
                         Creatable.Add(type.FullName);
+                    if (interfaces.Contains("IResourceDetails"))
+                        foreach (var contract in contracts)
+                            Details.Add(DetailsKey(contract));
                     foreach (var part in Parts.Where(p => interfaces.Contains(EnumUtils.EnumToString(p))))
                         foreach (var contract in contracts)
                         {
@@ -224,6 +242,21 @@ namespace RalmeNix.Tests.ResourcePlayer
                     "MindMapEditorView", "MindMapEditorViewModel");
                 Expect(failures, "001 geometry", types.GetHotTypeBySubContentType("70002"), types.GetFormatTypeByExt("gsp"), env, show,
                     "GeoPanelView", "GeoPanelViewModel");
+                // Game exercises (058), online resources (056) and formulas (040), whatever file they carry.
+                foreach (var family in Families.Keys)
+                {
+                    var format = types.GetFormatTypeByExt(family);
+                    Expect(failures, "001 game exercise", types.GetHotTypeBySubContentType("110001"), format, env, show,
+                        "GameExerciseFlashControl", "GameFlashControlViewModel");
+                    Expect(failures, "001 online resource", types.GetHotTypeBySubContentType("40019"), format, env, show,
+                        "BrowseOnlineRes", "ResOnlineOtherVm");
+                    Expect(failures, "001 formula", types.GetHotTypeBySubContentType("70001"), format, env, show,
+                        "FormulaEditView", "FormulaEditViewModel");
+                }
+                // The flow asks the details of a kind that needs them (016) under the caller's show type.
+                foreach (var hot in centre.Concat(new[] { "110001", "40019", "70001" }.Select(types.GetHotTypeBySubContentType)))
+                    if (EnumUtils.IsNeedQueryDetails(hot) && !Details.Contains((int)hot + "/" + (int)show))
+                        failures.Add(string.Format("{0}/{1}: no details class", hot, show));
             }
             // Meta lookups (no format): the teaching window's toolbar and courseware (011 LoadMedia, env
             // Prepare), the lesson package's courseware, the answer statistics of each task result, and a
@@ -277,6 +310,25 @@ namespace RalmeNix.Tests.ResourcePlayer
                 "Epub2PrepareLogView", "Epub2PrepareLogViewModel"));
             meta.Add(Tuple.Create(types.GetHotTypeBySubContentType("20004"), types.GetFormatTypeByExt("epub"), ResourceEnvironment.PrepareCenter, ResourceShowType.Default,
                 "Epub3PrepareLogView", "Epub3PrepareLogViewModel"));
+            // 037's answer statistics: a question's statistics (a PaperStaticParam) and a student's answers (a
+            // StudentResultParam), as a dialog in the prepare centre's player or through 011 in class.
+            foreach (var env in new[] { ResourceEnvironment.PrepareCenter, ResourceEnvironment.Prepare })
+            {
+                meta.Add(Tuple.Create(HotType.Paper_StudentStatistics, FormatType.None, env, ResourceShowType.Window, "PaperAnswerStaticsCtrl", "PaperAnswerStaticsViewModel"));
+                meta.Add(Tuple.Create(HotType.StudentAnswerView, FormatType.None, env, ResourceShowType.Single, "PaperAnswerStaticsCtrl", "PaperAnswerStaticsViewModel"));
+                foreach (var hot in new[] { HotType.Paper_AnswerDetail, HotType.Exercise_AnswerStatistics, HotType.Seam_AnswerStatistics,
+                    HotType.ExerciseGame_AnswerStatistics, HotType.PaperStudentResult })
+                    meta.Add(Tuple.Create(hot, FormatType.None, env, ResourceShowType.Window, "TeachStudentPaperResult", "StudentPaperReslutViewModel"));
+                meta.Add(Tuple.Create(HotType.ExaminationClassResult, FormatType.None, env, ResourceShowType.Dialog, "TeachStudentPaperResult", "StudentPaperReslutViewModel"));
+            }
+            foreach (var hot in new[] { HotType.Answer, HotType.GameStudentAnswerView, HotType.LiveCourseExeciseAnswer, HotType.Subjective })
+                meta.Add(Tuple.Create(hot, FormatType.None, ResourceEnvironment.PrepareCenter, ResourceShowType.Single, "TeachStudentPaperResult", "StudentPaperReslutViewModel"));
+            // 001's "create exercise" (a paper, or a game exercise by its reserve) and "smart papers" open 058's paper panel.
+            foreach (var hot in new[] { HotType.CreateTestPaper, HotType.SmartPaper })
+                meta.Add(Tuple.Create(hot, FormatType.None, ResourceEnvironment.Paper, ResourceShowType.Edit, "PaperPanelControl", "PaperPanelControlViewModel"));
+            // Its subject tools' "new mind map" and "new geometry board" (001 CreateResource).
+            meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "MindMapEditorView", "MindMapEditorViewModel"));
+            meta.Add(Tuple.Create(HotType.GeoPanel, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "GeoPanelView", "GeoPanelViewModel"));
             foreach (var m in meta)
                 Expect(failures, "lookup", m.Item1, m.Item2, m.Item3, m.Item4, m.Item5, m.Item6);
 
