@@ -485,7 +485,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                 // Comment visibility applies only to homework. Each missing config step returns
                 // and leaves showNote at "0". Because this runs last, those returns skip nothing
                 // else.
-                AddinService.Model.SystemConfig.ModuleConfigModel model = ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.TeachManager];
+                AddinService.Model.SystemConfig.ModuleConfigModel model = ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.A_Paper];
                 if (model == null)
                     return;
                 if (model.FunctionSettings == null)
@@ -505,7 +505,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
         public bool GetSettingAutoGroup()
         {
             bool result = false;
-            AddinService.Model.SystemConfig.ModuleConfigModel mode2 = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.TeachManager];
+            AddinService.Model.SystemConfig.ModuleConfigModel mode2 = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[AddinService.Model.SystemConfig.ModuleKey.A_Paper];
             if (mode2 != null && mode2.FunctionSettings != null &&
                 mode2.FunctionSettings.ContainsKey(AddinService.Model.SystemConfig.FunctionKey.TeachManager_AllowAI))
             {
