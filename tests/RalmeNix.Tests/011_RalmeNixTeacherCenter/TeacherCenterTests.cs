@@ -175,9 +175,10 @@ namespace RalmeNix.Tests.TeacherCenter
             messanger.Register<string>(ResourcePlayerMsg.MSG_HANDSUP_OPEN, session => heard.Add("hands up " + session), this);
             try
             {
-                xmpp.Send(new Message(xmpp.MyJID, "{\"messageType\":\"101\"}") { Id = "m1" });
-                xmpp.Send(new Message(xmpp.MyJID, "{\"messageType\":\"101\"}") { Id = "m1" });
-                xmpp.Send(new Message(xmpp.MyJID, "{\"messageType\":\"107\"}") { Id = "m2" });
+                // The codes the enum declares for the lock ("3") and the hands-up ("10").
+                xmpp.Send(new Message(xmpp.MyJID, "{\"messageType\":\"3\"}") { Id = "m1" });
+                xmpp.Send(new Message(xmpp.MyJID, "{\"messageType\":\"3\"}") { Id = "m1" });
+                xmpp.Send(new Message(xmpp.MyJID, "{\"messageType\":\"10\"}") { Id = "m2" });
 
                 Assert.Equal(new[] { "lock", "hands up xmpp" }, heard);
                 var receipts = Requests("receipt").Select(r => r.Body).ToList();

@@ -255,38 +255,14 @@ namespace RalmeNix.JsonModel.Message.SendControlMessage {
             CANCELSINGLESTUDENTPROJECTION,
             [EnumDescription("93")]
             closeClockWindow,
-            [EnumDescription("94")]
-            closePhotoWin,
-            [EnumDescription("95")]
-            closeRaiseHandsWin,
-            [EnumDescription("96")]
-            commentRuslt,
-            [EnumDescription("97")]
-            endTime,
             [EnumDescription("98")]
             finishClass,
             [EnumDescription("99")]
             forceLoginOut,
-            [EnumDescription("100")]
-            lockScreenClose,
-            [EnumDescription("101")]
-            lockScreenStart,
             [EnumDescription("102")]
             MT_STOPEXERCISE,
             [EnumDescription("103")]
             NAMEPICK_CICK_STUDENT,
-            [EnumDescription("104")]
-            openClockWindow,
-            [EnumDescription("105")]
-            openCourseware,
-            [EnumDescription("106")]
-            openPhotoWin,
-            [EnumDescription("107")]
-            openRaiseHandsWin,
-            [EnumDescription("108")]
-            openResourceInfo,
-            [EnumDescription("109")]
-            openTeachCenter,
             [EnumDescription("110")]
             PAGETURNING,
             [EnumDescription("111")]
@@ -295,22 +271,48 @@ namespace RalmeNix.JsonModel.Message.SendControlMessage {
             pushPromo,
             [EnumDescription("113")]
             pushTask,
-            [EnumDescription("114")]
-            setTime,
             [EnumDescription("115")]
             SINGLESTUDENTPROJECTION,
-            [EnumDescription("116")]
-            startTime,
             [EnumDescription("117")]
             STOPPAGETURNING,
-            [EnumDescription("118")]
-            syncBook,
-            [EnumDescription("119")]
-            syncFileClose,
-            [EnumDescription("120")]
-            turnPage,
-            [EnumDescription("121")]
-            waitTime
+            // The remote control's commands to this desktop (XmppService) under the declared
+            // members for the same message.
+            [EnumDescription("70")]
+            closePhotoWin = EndPhotoScreen,
+            [EnumDescription("11")]
+            closeRaiseHandsWin = StopHandsUp,
+            [EnumDescription("88")]
+            commentRuslt = CommentHandled,
+            [EnumDescription("74")]
+            endTime = EndTimer,
+            [EnumDescription("6")]
+            lockScreenClose = UnLockscreen,
+            [EnumDescription("3")]
+            lockScreenStart = Lockscreen,
+            [EnumDescription("76")]
+            openClockWindow = OpenTimer,
+            [EnumDescription("72")]
+            openCourseware = ShowCourseware,
+            [EnumDescription("69")]
+            openPhotoWin = StartPhotoScreen,
+            [EnumDescription("10")]
+            openRaiseHandsWin = StartHandsUp,
+            [EnumDescription("73")]
+            openResourceInfo = ShowBook,
+            [EnumDescription("71")]
+            openTeachCenter = ShowDesk,
+            [EnumDescription("75")]
+            setTime = StartTimer,
+            [EnumDescription("81")]
+            startTime = ContinueTimer,
+            [EnumDescription("15")]
+            syncBook = StartSyncBookPage,
+            [EnumDescription("91")]
+            syncFileClose = RandomNameOperator,
+            [EnumDescription("79")]
+            turnPage = LAYERTURNPAGE,
+            [EnumDescription("80")]
+            waitTime = PauseTimer
         }
 
 
