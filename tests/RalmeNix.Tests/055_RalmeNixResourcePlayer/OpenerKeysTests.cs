@@ -253,10 +253,12 @@ namespace RalmeNix.Tests.ResourcePlayer
                     Expect(failures, "001 formula", types.GetHotTypeBySubContentType("70001"), format, env, show,
                         "FormulaEditView", "FormulaEditViewModel");
                 }
-                // The flow asks the details of a kind that needs them (016) under the caller's show type.
-                foreach (var hot in centre.Concat(new[] { "110001", "40019", "70001" }.Select(types.GetHotTypeBySubContentType)))
-                    if (EnumUtils.IsNeedQueryDetails(hot) && !Details.Contains((int)hot + "/" + (int)show))
-                        failures.Add(string.Format("{0}/{1}: no details class", hot, show));
+                // The flow asks the details of a kind that needs them (016) under the caller's show type; the
+                // game, online resource and formula views read nothing else (their paper, link, formula).
+                var own = new[] { "110001", "40019", "70001" }.Select(types.GetHotTypeBySubContentType).ToList();
+                foreach (var hot in centre.Concat(own))
+                    if (EnumUtils.IsNeedQueryDetails(hot) ? !Details.Contains((int)hot + "/" + (int)show) : own.Contains(hot))
+                        failures.Add(string.Format("{0}/{1}: no details class, or details not queried", hot, show));
             }
             // Meta lookups (no format): the teaching window's toolbar and courseware (011 LoadMedia, env
             // Prepare), the lesson package's courseware, the answer statistics of each task result, and a

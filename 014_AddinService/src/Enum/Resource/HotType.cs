@@ -146,7 +146,7 @@ namespace AddinService.Enum.Resource
         /// <summary>
         /// 游戏化练习
         /// </summary>
-        [EnumNeedDownload(false)]GameExercise,
+        [EnumNeedDownload(false), EnumNeedQueryDetails(true)]GameExercise,
 
         /// <summary>
         /// 课堂练习
@@ -303,7 +303,7 @@ namespace AddinService.Enum.Resource
         /// <summary>
         /// 在线资源
         /// </summary>
-        [EnumNeedDownload(false)]
+        [EnumNeedDownload(false), EnumNeedQueryDetails(true)]
         OnlineResource,
 
         /// <summary>
@@ -633,8 +633,8 @@ namespace AddinService.Enum.Resource
         MultiAnswerRatioResult,
         MyResource,
         NativeMarket,
-        NetResRef,
-        NewApp,
+        [EnumNeedDownload(false), EnumNeedQueryDetails(true)]NetResRef = OnlineResource,
+        NewApp = 252,
         NewRollExeWin,
         NewWizardBook,
         Normal,
@@ -691,7 +691,7 @@ namespace AddinService.Enum.Resource
         Preview,
         PreviewDialog,
         PrivatePictureBook,
-        [EnumNeedDownload(false)]ProgramOutput = GameExercise,
+        [EnumNeedDownload(false), EnumNeedQueryDetails(true)]ProgramOutput = GameExercise,
         PROJECT_COLLECT = 310,
         PROJECT_EXERCIESE,
         PROJECT_EXERCISEGROUP,
@@ -773,7 +773,7 @@ namespace AddinService.Enum.Resource
         Subjective,
         Swf,
         SwitchTryReadBook,
-        [EnumNeedDownload(false)]Task = OnlineResource,
+        [EnumNeedDownload(false), EnumNeedQueryDetails(true)]Task = OnlineResource,
         TaskPublishResourceContractStuHomeAnswer = 392,
         TBGTask,
         TeachActivityClassRoomActivity,

@@ -10,11 +10,14 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
 {
     /// <summary>
     /// One class serves paper details for all three display modes; each attribute registers it for
-    /// one show type, so dropping one removes that view's details.
+    /// one show type, so dropping one removes that view's details. A game exercise opened from the
+    /// resource centre (Default, or Video for teaching) gets its game paper here.
     /// </summary>
     [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.列表)]
     [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.网格)]
     [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.放映)]
+    [ResourceContractAttribute(TypeHot = HotType.GameExercise, ShowType = ResourceShowType.Default)]
+    [ResourceContractAttribute(TypeHot = HotType.GameExercise, ShowType = ResourceShowType.Video)]
     public class PaperDetials : IResourceDetails
     {
         /// <summary>
