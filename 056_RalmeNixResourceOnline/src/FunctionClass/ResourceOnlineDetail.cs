@@ -18,6 +18,8 @@ namespace RalmeNix.ResourceOnline.FunctionClass
     [ResourceContract(TypeHot = HotType.NetResRef, ShowType = ResourceShowType.Thumb)]
     [ResourceContract(TypeHot = HotType.NetResRef, ShowType = ResourceShowType.Good)]
     [ResourceContract(TypeHot = HotType.NetResRef, ShowType = ResourceShowType.ThirdDetail)]
+    [ResourceContract(TypeHot = HotType.NetResRef, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.NetResRef, ShowType = ResourceShowType.Video)]
     public class ResourceOnlineDetail : IResourceDetails
     {
         #region 接口实现
@@ -43,7 +45,7 @@ namespace RalmeNix.ResourceOnline.FunctionClass
             var req = new GetContentInfoReq();
             req.contentId = Id;
             //资源在线类型的值是18
-            req.subContentType = EnumUtils.EnumToString(SubContentTypeEnum.NetResRef);
+            req.subContentType = EnumUtils.EnumToString(SubContentTypeEnum.OnlineResource);
             // The final true is handed to the JSON data service unchanged; its meaning lies in
             // that service.
             return getContentInfoService.GetJsonData(req, out resp, out errMsg, true);

@@ -52,7 +52,7 @@ namespace RalmeNix.Tests.ResourceOnline
                 Assert.Equal("https://example.org/tides", resp.content.description);
                 var body = Assert.Single(portal.Calls("getContentInfo")).Body;
                 Assert.Contains("\"contentId\":\"c7\"", body);
-                Assert.Contains("\"subContentType\":\"18\"", body);
+                Assert.Contains("\"subContentType\":\"40019\"", body);
             }
         });
     }

@@ -106,9 +106,6 @@ namespace RalmeNix.JsonModel.Public.Enum
         LIVE,
         Media,
         NATIVERESOURCE,
-        // 资源在线(网页链接) 18
-        [EnumDescription("18")]
-        NetResRef,
         NETWORKRESOURCE,
         NONCHANGLING,
         OthersQuestion,
