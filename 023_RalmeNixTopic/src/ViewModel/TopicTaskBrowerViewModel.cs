@@ -270,7 +270,7 @@ namespace RalmeNix.Topic.ViewModel
             }
 
             //关闭级联评价按钮开关
-            if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.TeachTaskOpen].FunctionSettings[FunctionKey.SubTask].IsLoad == false)
+            if (ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Topic].FunctionSettings[FunctionKey.MutualEvaluation].IsLoad == false)
             {
                 BtnStats.First(state => state.BtnKey == _btnKeys[0]).BtnVisibility = Visibility.Collapsed;
             }

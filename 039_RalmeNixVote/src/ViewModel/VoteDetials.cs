@@ -50,10 +50,9 @@ namespace RalmeNix.Vote.ViewModel
             }
 
             var allSetting = ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings;
-            // The vote type selector is shown only when the LessonMaker module exists and its
-            // CreateVoteDefaultFirst function is loaded. A missing key in either dictionary lookup
-            // would throw.
-            if (voteResp.vote != null && allSetting[ModuleKey.LessonMaker] != null && allSetting[ModuleKey.LessonMaker].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.CreateVoteDefaultFirst].IsLoad)
+            // The vote type selector (choice or score vote) is shown only when the vote module's
+            // score vote function is loaded.
+            if (voteResp.vote != null && allSetting[ModuleKey.A_Vote] != null && allSetting[ModuleKey.A_Vote].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.ScoreVote].IsLoad)
             {
                 voteResp.vote.CanSelectVoteType = System.Windows.Visibility.Visible;
             }

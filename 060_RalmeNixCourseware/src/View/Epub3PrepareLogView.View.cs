@@ -310,7 +310,7 @@ namespace RalmeNix.Courseware.View
 
       /// <summary>
       /// Adds the Open item, and Delete too unless bDel is false. The extra settings item is added
-      /// only when the Preparation_Hot function is loaded and the hot spot resolves to Courseware.
+      /// only when the level-teaching function is loaded and the hot spot resolves to Courseware.
       /// </summary>
       private void SetMenu(FrameworkElement tb, bool bDel = true)
       {
@@ -325,12 +325,12 @@ namespace RalmeNix.Courseware.View
          tb.ContextMenu.Items.Add(del);
 
          bool isLoad = false;
-         ModuleConfigModel moduleConfig = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.Preparation];
+         ModuleConfigModel moduleConfig = BusinessLaunchCommonFactory.GetInstance().GetContextManager().GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.BookCatalog];
          if (moduleConfig != null && moduleConfig.FunctionSettings != null)
          {
-            if (moduleConfig.FunctionSettings.ContainsKey(FunctionKey.Preparation_Hot))
+            if (moduleConfig.FunctionSettings.ContainsKey(FunctionKey.LevelTeachSet))
             {
-               var set = moduleConfig.FunctionSettings[FunctionKey.Preparation_Hot];
+               var set = moduleConfig.FunctionSettings[FunctionKey.LevelTeachSet];
                isLoad = set != null && set.IsLoad;
             }
          }

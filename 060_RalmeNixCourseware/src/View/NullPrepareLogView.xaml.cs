@@ -939,8 +939,8 @@ namespace RalmeNix.Courseware.View
         }
 
         /// <summary>
-        /// True only when the module setting for the resource library is loaded and the resource's
-        /// type is Book. A null resource gives false.
+        /// True only when the level-teaching function is loaded and the resource's type is Book. A
+        /// null resource gives false.
         /// </summary>
         private bool ShowTeachSet(StorageResource data)
         {
@@ -951,13 +951,13 @@ namespace RalmeNix.Courseware.View
                 //获取当前环境的配置
                 ModuleConfigModel useConfig =
                     contextManger.GetCurrentContext.SystemConfig.PreparationConfig.ModuleSettings[
-                        ModuleKey.COURSEWARE_SETTINGS_ID];
+                        ModuleKey.BookCatalog];
 
                 if (useConfig != null && useConfig.FunctionSettings != null)
                 {
-                    if (useConfig.FunctionSettings.ContainsKey(FunctionKey.COURSEWARE_MY_RESOURCE_LIBRARY__ID))
+                    if (useConfig.FunctionSettings.ContainsKey(FunctionKey.LevelTeachSet))
                     {
-                        var model = useConfig.FunctionSettings[FunctionKey.COURSEWARE_MY_RESOURCE_LIBRARY__ID];
+                        var model = useConfig.FunctionSettings[FunctionKey.LevelTeachSet];
                         showBtn = model != null && model.IsLoad;
                     }
                 }

@@ -43,6 +43,23 @@ namespace RalmeNix.Tests.AddinService
         }
 
         [Fact]
+        public void TheSettingsScreenAndTheTaskScreensIndexKeysTheDefaultsPut()
+        {
+            var config = new SystemConfigModel();
+            config.SetDefault();
+            var modules = config.PreparationConfig.ModuleSettings;
+            // 051's advanced settings keep the paper's resubmit and auto send-back apart; 023's
+            // topic browse shows its evaluation button by the topic's peer assessment; 039's vote
+            // offers the vote type by the score vote.
+            Assert.NotNull(modules[ModuleKey.A_Paper].FunctionSettings[FunctionKey.AutoPostback]);
+            Assert.NotNull(modules[ModuleKey.A_Paper].FunctionSettings[FunctionKey.ReSubmit]);
+            Assert.NotNull(modules[ModuleKey.A_Topic].FunctionSettings[FunctionKey.MutualEvaluation]);
+            Assert.NotNull(modules[ModuleKey.A_Vote].FunctionSettings[FunctionKey.ScoreVote]);
+            // 060's courseware views offer level teaching only when it is switched on.
+            Assert.False(modules[ModuleKey.BookCatalog].FunctionSettings[FunctionKey.LevelTeachSet].IsLoad);
+        }
+
+        [Fact]
         public void TheOfflineBranchesTestWhatTheHeartbeatSets()
         {
             // 022's heartbeat sets Offline when the server is lost.

@@ -328,6 +328,28 @@ namespace AddinService.Model.SystemConfig
             // whatever ModuleConfigModel's constructor leaves in it.
             settings.Add(ModuleKey.P_Other, otherModule);
 
+            // Level teaching: the courseware views offer the level-teaching entry of a hot or a
+            // book only when this function is loaded, and off when it is missing.
+            ModuleConfigModel bookCatalogModule = new ModuleConfigModel()
+            {
+                ModuleKey = ModuleKey.BookCatalog.ToString(),
+                DisplayKey = "GlobalLanguage_TextBook",
+                IsLoad = false
+            };
+            settings.Add(ModuleKey.BookCatalog, bookCatalogModule);
+            if (bookCatalogModule.FunctionSettings == null)
+            {
+                bookCatalogModule.FunctionSettings = new Dictionary<FunctionKey, ConfigModelBase>();
+            }
+            bookCatalogModule.FunctionSettings.Clear();
+            ConfigModelBase levelTeachSet = new ConfigModelBase()
+            {
+                ModuleKey = FunctionKey.LevelTeachSet.ToString(),
+                DisplayKey = "GlobalLanguage_LevelTeachSet",
+                IsLoad = false
+            };
+            bookCatalogModule.FunctionSettings.Add(FunctionKey.LevelTeachSet, levelTeachSet);
+
             // The dictionary is assigned only after every module has been added, so readers never
             // see a partly filled set.
             PreparationConfig.ModuleSettings = settings;

@@ -88,17 +88,17 @@ namespace RalmeNix.PrepareCenter.View.Systems
 
         public override bool IsDirty()
         {
-            // Both ReSubPaper and AutoComeBack turned on is a conflict: the user is warned and
-            // false is returned, so SaveConfig treats it as not dirty and saves nothing.
+            // The paper module's resubmit and auto send-back both on is a conflict: the user is
+            // warned and false is returned, so SaveConfig treats it as not dirty and saves nothing.
             if (PrepareCenterBootstrapper
                             .PrepareContext.SystemConfig.PreparationConfig != null)
             {
                 var moudleSetting = PrepareCenterBootstrapper
-                        .PrepareContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.LocalResource];
+                        .PrepareContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Paper];
                 if (moudleSetting != null)
                 {
-                    var resubSetting = moudleSetting.FunctionSettings[FunctionKey.ReSubPaper];
-                    var autobackSetting = moudleSetting.FunctionSettings[FunctionKey.AutoComeBack];
+                    var resubSetting = moudleSetting.FunctionSettings[FunctionKey.ReSubmit];
+                    var autobackSetting = moudleSetting.FunctionSettings[FunctionKey.AutoPostback];
                     if (resubSetting != null && autobackSetting != null && resubSetting.IsLoad && autobackSetting.IsLoad)
                     {
                         MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_AllowAutoPostbackMsg"), "", ShowModes.SureMode);
@@ -162,7 +162,8 @@ namespace RalmeNix.PrepareCenter.View.Systems
         }
 
         /// <summary>
-        /// Keeps ReSubPaper and AutoComeBack from both being on: checking one turns the other off.
+        /// Keeps the paper module's resubmit and auto send-back from both being on: checking one
+        /// turns the other off.
         /// </summary>
         private void functionAiRadioButton_Checked(object sender, RoutedEventArgs e)
         {
@@ -189,10 +190,10 @@ namespace RalmeNix.PrepareCenter.View.Systems
                 if (PrepareCenterBootstrapper.PrepareContext.SystemConfig.PreparationConfig != null)
                 {
                     var moduleModel = PrepareCenterBootstrapper.PrepareContext.SystemConfig.
-                        PreparationConfig.ModuleSettings[ModuleKey.LocalResource];
+                        PreparationConfig.ModuleSettings[ModuleKey.A_Paper];
                     if (moduleModel != null)
                     {
-                        var autoBackmodel = moduleModel.FunctionSettings[FunctionKey.AutoComeBack];
+                        var autoBackmodel = moduleModel.FunctionSettings[FunctionKey.AutoPostback];
                         if (autoBackmodel != null)
                         {
                             if (autoBackmodel.IsLoad)
@@ -209,10 +210,10 @@ namespace RalmeNix.PrepareCenter.View.Systems
                 if (PrepareCenterBootstrapper.PrepareContext.SystemConfig.PreparationConfig != null)
                 {
                     var moduleModel = PrepareCenterBootstrapper.PrepareContext.SystemConfig.
-                        PreparationConfig.ModuleSettings[ModuleKey.LocalResource];
+                        PreparationConfig.ModuleSettings[ModuleKey.A_Paper];
                     if (moduleModel != null)
                     {
-                        var autoBackmodel = moduleModel.FunctionSettings[FunctionKey.ReSubPaper];
+                        var autoBackmodel = moduleModel.FunctionSettings[FunctionKey.ReSubmit];
                         if (autoBackmodel != null)
                         {
                             if (autoBackmodel.IsLoad)
