@@ -32,21 +32,26 @@ namespace RalmeNix.Tests.BusinessCommon
             control.StartLockScreen();
             control.EndLockScreen();
             control.RandomName(new Dictionary<string, string> { { "s1", "Ann" }, { "s2", "Bo" } });
+            control.CancelAllStudentProjection();
 
             var deadline = DateTime.Now.AddSeconds(30);
-            while (portal.Host.Requests.Count(r => r.Path.EndsWith("/sendControlMessage")) < 3 && DateTime.Now < deadline)
+            while (portal.Host.Requests.Count(r => r.Path.EndsWith("/sendControlMessage")) < 4 && DateTime.Now < deadline)
                 Thread.Sleep(100);
             var sent = portal.Host.Requests.Where(r => r.Path.EndsWith("/sendControlMessage")).Select(r => r.Body).ToList();
-            Assert.Equal(3, sent.Count);
+            Assert.Equal(4, sent.Count);
             Assert.Contains("\"messageType\":\"3\"", sent[0]);
-            Assert.Contains("\"recipientType\":\"4\"", sent[0]);
+            Assert.Contains("\"recipientType\":\"1\"", sent[0]);
             Assert.Contains("\"needReceipt\":\"0\"", sent[0]);
             Assert.Contains("\"teacherId\":\"teacher01\"", sent[0]);
             Assert.Contains("\"scheduleId\":\"S9\"", sent[0]);
             Assert.Contains("\"classId\":\"class7\"", sent[0]);
             Assert.Contains("\"messageType\":\"6\"", sent[1]);
-            Assert.Contains("\"messageType\":\"103\"", sent[2]);
-            Assert.Contains("\"studentIdList\":[\"s1:Ann\",\"s2:Bo\"]", sent[2]);
+            var picked = sent.Single(b => b.Contains("s1:Ann"));
+            Assert.Contains("\"messageType\":\"85\"", picked);
+            Assert.Contains("\"studentIdList\":[\"s1:Ann\",\"s2:Bo\"]", picked);
+            var projection = sent.Single(b => b.Contains("\"flag\":"));
+            Assert.Contains("\"messageType\":\"18\"", projection);
+            Assert.Contains("\"flag\":\"1\"", projection);
         }
     }
 }

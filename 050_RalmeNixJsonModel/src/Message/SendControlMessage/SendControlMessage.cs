@@ -251,30 +251,18 @@ namespace RalmeNix.JsonModel.Message.SendControlMessage {
             CommentHandled,
             [EnumDescription("91")]
             RandomNameOperator,
-            [EnumDescription("92")]
-            CANCELSINGLESTUDENTPROJECTION,
             [EnumDescription("93")]
             closeClockWindow,
             [EnumDescription("98")]
             finishClass,
             [EnumDescription("99")]
             forceLoginOut,
-            [EnumDescription("102")]
-            MT_STOPEXERCISE,
-            [EnumDescription("103")]
-            NAMEPICK_CICK_STUDENT,
-            [EnumDescription("110")]
-            PAGETURNING,
             [EnumDescription("111")]
             pushPrepare,
             [EnumDescription("112")]
             pushPromo,
             [EnumDescription("113")]
             pushTask,
-            [EnumDescription("115")]
-            SINGLESTUDENTPROJECTION,
-            [EnumDescription("117")]
-            STOPPAGETURNING,
             // The remote control's commands to this desktop (XmppService) under the declared
             // members for the same message.
             [EnumDescription("70")]
@@ -312,7 +300,22 @@ namespace RalmeNix.JsonModel.Message.SendControlMessage {
             [EnumDescription("79")]
             turnPage = LAYERTURNPAGE,
             [EnumDescription("80")]
-            waitTime = PauseTimer
+            waitTime = PauseTimer,
+            // What this desktop sends to the students under the declared members for the same
+            // message: ending the paper's answering, the tablets' synced page turning, a student's
+            // projection taken or dropped, the students picked by random name.
+            [EnumDescription("5")]
+            MT_STOPEXERCISE = EndExercises,
+            [EnumDescription("15")]
+            PAGETURNING = StartSyncBookPage,
+            [EnumDescription("16")]
+            STOPPAGETURNING = EndSyncBookPage,
+            [EnumDescription("17")]
+            SINGLESTUDENTPROJECTION = StartProjection,
+            [EnumDescription("18")]
+            CANCELSINGLESTUDENTPROJECTION = EndProjection,
+            [EnumDescription("85")]
+            NAMEPICK_CICK_STUDENT = RandomName
         }
 
 
@@ -328,14 +331,16 @@ namespace RalmeNix.JsonModel.Message.SendControlMessage {
             [EnumDescription("3")]
             Teacher,
 
-            [EnumDescription("4")]
-            ALL,
-            [EnumDescription("5")]
-            GROUP,
-            [EnumDescription("6")]
-            INDIVIDUAL,
-            [EnumDescription("7")]
-            RT_CLASSGROUP
+            // The whole class, a group, one student, the class's groups: which students is told
+            // by groupIds/studentIdList, the recipient type is the students.
+            [EnumDescription("1")]
+            ALL = Student,
+            [EnumDescription("1")]
+            GROUP = Student,
+            [EnumDescription("1")]
+            INDIVIDUAL = Student,
+            [EnumDescription("1")]
+            RT_CLASSGROUP = Student
         }
 
         /// <summary>
@@ -680,10 +685,12 @@ namespace RalmeNix.JsonModel.Message.SendControlMessage {
             Close,
             [EnumDescription("1")]
             ClsoeAll,
-            [EnumDescription("2")]
-            ADD,
-            [EnumDescription("3")]
-            DELETEALL
+            // One student's projection (taken or dropped) is a single message, all dropped closes
+            // the projection.
+            [EnumDescription("0")]
+            ADD = Close,
+            [EnumDescription("1")]
+            DELETEALL = ClsoeAll
         }
     }
 
