@@ -18,9 +18,10 @@ namespace RalmeNix.JsonModel.Vote
         /// </summary>
         [EnumDescription("2")]
         ScoreType,
-        [EnumDescription("3")]
-        unvoted,
-        [EnumDescription("4")]
-        Voting
+        // A vote published from topics (039) or from task results (037): both carry options.
+        [EnumDescription("1")]
+        unvoted = OptionType,
+        [EnumDescription("1")]
+        Voting = OptionType
     }
 }

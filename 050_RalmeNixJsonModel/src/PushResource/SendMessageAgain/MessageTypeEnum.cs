@@ -16,9 +16,10 @@ namespace RalmeNix.JsonModel.PushResource.SendMessageAgain
         Exercise,
         [EnumDescription("6")]
         PrepareLesson,
-        [EnumDescription("7")]
-        EXERCISEPAPER,
-        [EnumDescription("8")]
-        活动
+        // Resending a paper exercise (037 paper answers) and a topic's activity (037 topic).
+        [EnumDescription("5")]
+        EXERCISEPAPER = Exercise,
+        [EnumDescription("4")]
+        活动 = Topic
     }
 }
