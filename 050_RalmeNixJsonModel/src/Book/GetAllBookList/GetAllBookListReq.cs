@@ -129,20 +129,22 @@ namespace RalmeNix.JsonModel.Book.GetAllBookList
             /// </summary>
             [EnumDescription("keyword")]
             Keyword,
-            [EnumDescription("createUser")]
-            CreateUser,
             [EnumDescription("dataScope")]
             dataScope,
             [EnumDescription("isRecent")]
             IsRecent,
             [EnumDescription("schoolNumber")]
             schoolNumber,
-            [EnumDescription("shareType")]
-            ShareType,
             [EnumDescription("status")]
             Status,
             [EnumDescription("userAccount")]
-            userAccount
+            userAccount,
+            // The own books' condition (the creator's account) and the share range's, which the
+            // other book list in 060 sends under the declared keys.
+            [EnumDescription("creatorId")]
+            CreateUser = CreateId,
+            [EnumDescription("sharerange")]
+            ShareType = Sharerange
         }
     }
 }
