@@ -28,13 +28,15 @@ namespace RalmeNix.JsonModel.Question.QuestionManager
         //阅读理解
         [EnumDescription("7")]
         ReadingComprehension,
-        [EnumDescription("8")]
-        Compound,
         [EnumDescription("9")]
         QuestionCompletion,
-        [EnumDescription("10")]
-        Response,
         [EnumDescription("11")]
-        客观题
+        客观题,
+        // The question import's (052) comprehensive question ("F7综合题", named reading
+        // comprehension) and its brief-answer question.
+        [EnumDescription("7")]
+        Compound = ReadingComprehension,
+        [EnumDescription("5")]
+        Response = Brief
     }
 }

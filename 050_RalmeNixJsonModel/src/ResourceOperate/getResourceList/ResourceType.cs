@@ -46,7 +46,8 @@ namespace RalmeNix.JsonModel.ResourceOperate.getResourceList
         Resource,
         [EnumDescription("CNBJTW0100000000013")]
         Storage,
-        [EnumDescription("CNBJTW0100000000014")]
-        TEST
+        // The resource centre's synchronised tests tab (001) lists the test papers.
+        [EnumDescription("CNBJTW0100000000006")]
+        TEST = Paper
     }
 }
