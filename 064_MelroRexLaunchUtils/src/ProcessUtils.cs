@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Management;
 using System.Runtime.InteropServices;
 
@@ -30,6 +31,19 @@ namespace MelroRex.LaunchUtils
                 {
                     Log.Write(Log.LogType.Error, ex, "ProcessUtils.KillProcessByName", name);
                 }
+            }
+        }
+
+        /// <summary>Runs the program hidden and waits for it to end; nothing when it is not there.</summary>
+        public static void RunHiddenAndWait(string fileName)
+        {
+            if (!File.Exists(fileName))
+            {
+                return;
+            }
+            using (var process = Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = false, CreateNoWindow = true }))
+            {
+                process.WaitForExit();
             }
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using AddinService.Attributes.TeachTask;
@@ -267,23 +266,6 @@ namespace RalmeNix.TeachTaskPlayer.Component
 		}
 
 		/// <summary>
-		/// Without the cache, 025's helper beside the main program is run once, hidden, and waited
-		/// for: it writes this cache and the resource player's, whichever factory is built first.
-		/// </summary>
-		private static void RunResourcePlayHelper()
-		{
-			var helper = AppDomain.CurrentDomain.BaseDirectory + "ResourcePlayHelper.exe";
-			if (File.Exists(CachePath) || !File.Exists(helper))
-			{
-				return;
-			}
-			using (var process = Process.Start(new ProcessStartInfo(helper) { UseShellExecute = false, CreateNoWindow = true }))
-			{
-				process.WaitForExit();
-			}
-		}
-
-		/// <summary>
 		/// 读资源能力配置
 		/// </summary>		
 		public static void Read( Hashtable manifestMetaList)
@@ -291,7 +273,12 @@ namespace RalmeNix.TeachTaskPlayer.Component
 			// The add-in table is stored even when reading the file fails, so TryToCache can lock
 			// it later.
 			_manifestMetaList = manifestMetaList;
-			RunResourcePlayHelper();
+			// Without the cache, 025's helper beside the main program writes it (and the resource
+			// player's), whichever factory is built first.
+			if (!File.Exists(CachePath))
+			{
+				ProcessUtils.RunHiddenAndWait(AppDomain.CurrentDomain.BaseDirectory + "ResourcePlayHelper.exe");
+			}
 			// A missing or unreadable cache leaves the config null, and no task type can be
 			// resolved.
 			_teachTaskDeriveClass = JsonConvertUtils.JsonFileToObject<Model.TeachTaskDeriveClassConfig>(CachePath);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using AddinService.Attributes.Resource;
@@ -471,14 +470,9 @@ namespace RalmeNix.ResourcePlayer.Component
         /// </summary>
         private static void RunResourcePlayHelper()
         {
-            var helper = AppDomain.CurrentDomain.BaseDirectory + ResourcePlayHelperFileName;
-            if (File.Exists(CachePath) || !File.Exists(helper))
+            if (!File.Exists(CachePath))
             {
-                return;
-            }
-            using (var process = Process.Start(new ProcessStartInfo(helper) { UseShellExecute = false, CreateNoWindow = true }))
-            {
-                process.WaitForExit();
+                ProcessUtils.RunHiddenAndWait(AppDomain.CurrentDomain.BaseDirectory + ResourcePlayHelperFileName);
             }
         }
 
