@@ -10,11 +10,14 @@ namespace AddinService.Enum
         /// </summary>
         PrepareModel = 0,          //备教模块
         TeachingSeriveModel = 1,   //授课模块
-        Client = 2,
+        // The client program (053 sets Client) prepares and teaches: its class in a multimedia
+        // classroom (019's class-start parts) and its teaching window (011) are the same module.
+        Client = PrepareModel,
+        Multimedia = PrepareModel,
+        Normal = PrepareModel,
+        // TEACHSERVICE starts the teaching service.
+        Server = TeachingSeriveModel,
         EletricDesk = 3,
-        Multimedia = 4,
-        Normal = 5,
         OperatingSystem = 6,
-        Server = 7,
     }
 }

@@ -31,6 +31,9 @@ namespace RalmeNix.PrepareCenter.Service
         {
             PrepareCenterBootstrapper.Run(version, context);
             SystemProcessControl.SystemProcessControlStart();
+            // The ribbon builds the homework tab's view (058) by reflection with the main window;
+            // asking for the paper factory first starts the Paper add-in, which loads its texts.
+            _ = PaperFactory;
             var mainWindow = new MainWindow(appid);
             Application.Current.MainWindow = mainWindow;
             mainWindow.Show();
