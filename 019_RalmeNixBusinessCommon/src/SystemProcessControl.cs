@@ -64,6 +64,11 @@ namespace RalmeNix.BusinessCommon
         private static AnswerDevicePart answerDevicePart;
 
         /// <summary>
+        /// The class shell part.
+        /// </summary>
+        private static ClassShellPart classShellPart;
+
+        /// <summary>
         /// The _is started.
         /// </summary>
         private static bool _isStarted = false;
@@ -104,6 +109,7 @@ namespace RalmeNix.BusinessCommon
             xmppPart = new XmppPart();
             screenCastPart = new ScreenCastPart();
             answerDevicePart = new AnswerDevicePart();
+            classShellPart = new ClassShellPart();
             // This flag is set only after every part has been built, so an exception while
             // building leaves it false and the next call tries again.
             _isStarted = true;
