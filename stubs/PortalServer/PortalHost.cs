@@ -20,8 +20,10 @@ namespace PortalServer
     /// HttpListener on 127.0.0.1. POST …/&lt;portalName&gt; (under any prefix) answers
     /// Data/&lt;portalName&gt;.json merged onto {"serverResult":{"resultCode":0,"resultMessage":""}},
     /// with "{self}" in a data file replaced by <see cref="BaseUrl"/>; GET …/getCurrentTime answers the
-    /// time and a new loginId; a multipart POST is an upload into the files folder; any other GET is a
-    /// download from it (honouring Range). A reply never carries the licence value sSI.
+    /// time and a new loginId; getOrgListByUserName and prepareLogin are answered by the accounts in
+    /// Data/Accounts (<see cref="Accounts"/>); a multipart POST is an upload into the files folder; any
+    /// other GET is a download from it (honouring Range). A reply never carries the licence value sSI,
+    /// under any spelling of its name.
     /// </summary>
     public sealed class PortalHost : IDisposable
     {
@@ -30,6 +32,7 @@ namespace PortalServer
 
         private readonly List<PortalRequest> _requests = new List<PortalRequest>();
         private readonly object _logSync = new object();
+        private readonly Accounts _accounts;
         private HttpListener _listener;
         private Thread _loop;
 
@@ -37,6 +40,7 @@ namespace PortalServer
         {
             DataFolder = dataFolder;
             FilesFolder = filesFolder;
+            _accounts = new Accounts(Path.Combine(dataFolder, "Accounts"));
         }
 
         public string DataFolder { get; }
@@ -143,6 +147,8 @@ namespace PortalServer
                     record.Body = Encoding.UTF8.GetString(body);
                     if (name.Equals("getCurrentTime", StringComparison.OrdinalIgnoreCase))
                         reply = CurrentTime();
+                    else if (Accounts.Answers(name))
+                        reply = _accounts.Answer(name, body.Length > 0 ? JObject.Parse(record.Body) : new JObject(), Reply(name));
                     else if (request.HttpMethod == "POST" || (stored == null && File.Exists(DataFile(name))))
                         reply = Reply(name);
                 }
@@ -180,7 +186,8 @@ namespace PortalServer
 
         private static void WriteJson(HttpListenerResponse response, JObject reply)
         {
-            reply.Remove("sSI");
+            foreach (var licence in reply.Descendants().OfType<JProperty>().Where(p => p.Name.Equals("sSI", StringComparison.OrdinalIgnoreCase)).ToList())
+                licence.Remove();
             var bytes = new UTF8Encoding(false).GetBytes(reply.ToString(Formatting.None));
             response.ContentType = "application/json; charset=UTF-8";
             response.ContentLength64 = bytes.Length;
@@ -208,11 +215,13 @@ namespace PortalServer
         }
 
         /// <summary>The client takes its DES key from currentTime (Convert.ToDateTime, then "ddHHmmss").</summary>
-        private static JObject CurrentTime()
+        private JObject CurrentTime()
         {
+            var now = DateTime.Now;
             var reply = JObject.Parse(DefaultReply);
-            reply["currentTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            reply["currentTime"] = now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             reply["loginId"] = Guid.NewGuid().ToString("N");
+            _accounts.HandedOut((string)reply["loginId"], now);
             return reply;
         }
 

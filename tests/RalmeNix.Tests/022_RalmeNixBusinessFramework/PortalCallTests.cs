@@ -48,13 +48,13 @@ namespace RalmeNix.Tests.BusinessFramework
         {
             var service = ServiceManager.Instance.GetWebApiService<LoginReq, LoginResp>();
 
-            Assert.True(service.GetJsonData(new LoginReq { userId = "t-one", orgId = "org01" }, out LoginResp resp, out string msg));
+            Assert.True(service.GetJsonData(new LoginReq { userId = "teacher01", staticPassword = "secret", orgId = "org01" }, out LoginResp resp, out string msg));
 
             Assert.Equal("teacher01", resp.loginId);
             var sent = portal.Host.Requests.Last(r => r.Path.EndsWith("/prepareLogin"));
             Assert.Equal("POST", sent.Method);
             Assert.Equal("/portal/ClientApi/prepareLogin", sent.Path);
-            Assert.Contains("\"userId\":\"t-one\"", sent.Body);
+            Assert.Contains("\"userId\":\"teacher01\"", sent.Body);
         }
 
         [Fact]

@@ -45,8 +45,13 @@ namespace RalmeNix.Tests.BusinessFramework
             }
             var data = Path.Combine(Folder.Path, "Data");
             Directory.CreateDirectory(data);
-            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data"), "*.json"))
-                File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+            var shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+            foreach (var file in Directory.GetFiles(shipped, "*.json", SearchOption.AllDirectories))
+            {
+                var copy = Path.Combine(data, file.Substring(shipped.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
             Folder.Write("Data/" + RefusedPortal + ".json", "{\"serverResult\":{\"resultCode\":30001,\"resultMessage\":\"refused\"}}");
             Host = new PortalHost(data, Path.Combine(Folder.Path, "Files"));
             Host.Start();

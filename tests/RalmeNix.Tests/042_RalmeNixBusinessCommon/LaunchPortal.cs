@@ -42,8 +42,8 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
     }
 
     /// <summary>
-    /// The portal stand-in on a free port, with the shipped data files in a folder of its own (a test
-    /// may rewrite one), and the client pointed at it as the server settings window does it: through
+    /// The portal stand-in on a free port, with the shipped data files (its accounts too) in a folder of
+    /// its own (a test may rewrite one), and the client pointed at it as the server settings window does it: through
     /// 042's server config service, which writes Config/appTWPortalConfig.xml. The requests are
     /// registered as the loading stage's BusinessPart does, the launcher's context is the current one,
     /// and the client has linked to the portal as the launcher does it (server config read, run type set).
@@ -57,8 +57,13 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
         {
             DataFolder = Path.Combine(_temp.Path, "data");
             Directory.CreateDirectory(DataFolder);
-            foreach (var file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data"), "*.json"))
-                File.Copy(file, Path.Combine(DataFolder, Path.GetFileName(file)));
+            var shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+            foreach (var file in Directory.GetFiles(shipped, "*.json", SearchOption.AllDirectories))
+            {
+                var copy = Path.Combine(DataFolder, file.Substring(shipped.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
             // The log upload settings the login stage reads (LogUpdateService), uploads off.
             var config = JObject.Parse(File.ReadAllText(Path.Combine(DataFolder, "getAppConfigInfo.json")));
             ((JArray)config["configList"]).Add(JObject.Parse("{\"keyId\":\"uploadLogTime\",\"keyValue\":\"0-6\"}"));

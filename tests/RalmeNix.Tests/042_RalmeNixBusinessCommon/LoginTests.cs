@@ -1,25 +1,30 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using MelroRex.LaunchUtils;
 using Newtonsoft.Json.Linq;
 using RalmeNix.BusinessCommon;
+using RalmeNix.JsonModel.Other.GetOrgListByUserName;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using Xunit;
 
 namespace RalmeNix.Tests.BusinessLaunchCommon
 {
-    /// <summary>Portal login (CCELoginService.PrepareLogin): getCurrentTime, then prepareLogin with the fields DES-encrypted by its time.</summary>
+    /// <summary>
+    /// Portal login (CCELoginService.PrepareLogin): getCurrentTime, then prepareLogin with the fields
+    /// DES-encrypted by its time, checked by the stand-in against its shipped accounts.
+    /// </summary>
     [Collection("UserDB")]
     public class LoginTests
     {
-        private static LoginResp Login(out Exception error)
+        private static LoginResp Login(out Exception error, string user = "teacher01", string password = "secret", string orgId = "org01")
         {
             LoginResp result = null;
             Exception failure = null;
             using (var done = new ManualResetEventSlim())
             {
-                BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().PrepareLogin("teacher01", "secret", "org01", (resp, ex) =>
+                BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().PrepareLogin(user, password, orgId, (resp, ex) =>
                 {
                     result = resp;
                     failure = ex;
@@ -56,17 +61,55 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
         });
 
         [Fact]
-        public void ARefusedLoginHandsBackTheServersCodeAndMessage() => LaunchDomain.Run(() =>
+        public void AWrongPasswordOrUnknownUserIsRefusedWithTheServersCodeAndMessage() => LaunchDomain.Run(() =>
+        {
+            using (new LaunchPortal())
+            {
+                Exception error;
+                var resp = Login(out error, password: "wrong");
+
+                Assert.Equal(172005, resp.serverResult.resultCode); // the login window shows resultMessage
+                Assert.Equal("wrong user name or password", error.Message);
+                Assert.Null(resp.UserInfo);
+                Assert.Null(BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().GetPrepareLogId());
+                Assert.Equal(172003, Login(out error, "nobody").serverResult.resultCode);
+            }
+        });
+
+        [Fact]
+        public void AnAccountWithTwoSchoolsListsThemAndLogsInWithTheChosenOne() => LaunchDomain.Run(() =>
+        {
+            using (new LaunchPortal())
+            {
+                // As the login window asks: the password encrypted by the user name's first 8 letters.
+                GetOrgListByUserNameResp orgs;
+                Assert.True(BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetOrgListByUserNameReq, GetOrgListByUserNameResp>()
+                    .GetJsonData(new GetOrgListByUserNameReq { userName = "teacher02", password = DesUtils.EncryptDes("secret", "teacher0") }, out orgs, true));
+                Assert.Equal(new[] { "org01", "org02" }, orgs.orgList.Select(o => o.orgId));
+
+                Exception error;
+                var resp = Login(out error, "teacher02", "secret", "org02");
+
+                Assert.Null(error);
+                Assert.Equal("teacher02", resp.loginId);
+                Assert.Equal("Teacher Two", resp.UserInfo.userName);
+                Assert.Equal("org02", resp.UserInfo.orgId);
+                Assert.Equal("Second Stand-in School", resp.UserInfo.schoolName);
+            }
+        });
+
+        [Fact]
+        public void ALicenceValueInTheDataIsNeverHandedOverWhateverItsSpelling() => LaunchDomain.Run(() =>
         {
             using (var portal = new LaunchPortal())
             {
-                portal.Reply("prepareLogin", "{\"serverResult\":{\"resultCode\":172003,\"resultMessage\":\"no such user\"}}");
+                var data = JObject.Parse(File.ReadAllText(Path.Combine(portal.DataFolder, "prepareLogin.json")));
+                data["SSI"] = "a licence";
+                data["ssi"] = "a licence";
+                portal.Reply("prepareLogin", data.ToString());
                 Exception error;
-                var resp = Login(out error);
 
-                Assert.Equal(172003, resp.serverResult.resultCode);
-                Assert.Equal("no such user", error.Message);
-                Assert.Null(BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().GetPrepareLogId());
+                Assert.Null(Login(out error).sSI); // the login window counts the licence as expired
             }
         });
 
