@@ -33,6 +33,18 @@ namespace RalmeNix.Tests.BusinessFramework
         public readonly PortalHost Host;
         public readonly TestContext Context = new TestContext();
 
+        /// <summary>Copies the stand-in's shipped data files (its accounts too) into a folder of a test's own.</summary>
+        public static void CopyShippedData(string folder)
+        {
+            var shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+            foreach (var file in Directory.GetFiles(shipped, "*.json", SearchOption.AllDirectories))
+            {
+                var copy = Path.Combine(folder, file.Substring(shipped.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+        }
+
         public PortalFixture()
         {
             // A program's folder ends in a separator, and the layer joins file names straight onto it;
@@ -44,14 +56,7 @@ namespace RalmeNix.Tests.BusinessFramework
                 setup.ApplicationBase = appBase + Path.DirectorySeparatorChar;
             }
             var data = Path.Combine(Folder.Path, "Data");
-            Directory.CreateDirectory(data);
-            var shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
-            foreach (var file in Directory.GetFiles(shipped, "*.json", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(data, file.Substring(shipped.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            CopyShippedData(data);
             Folder.Write("Data/" + RefusedPortal + ".json", "{\"serverResult\":{\"resultCode\":30001,\"resultMessage\":\"refused\"}}");
             Host = new PortalHost(data, Path.Combine(Folder.Path, "Files"));
             Host.Start();

@@ -56,14 +56,7 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
         public LaunchPortal()
         {
             DataFolder = Path.Combine(_temp.Path, "data");
-            Directory.CreateDirectory(DataFolder);
-            var shipped = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
-            foreach (var file in Directory.GetFiles(shipped, "*.json", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(DataFolder, file.Substring(shipped.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            BusinessFramework.PortalFixture.CopyShippedData(DataFolder);
             // The log upload settings the login stage reads (LogUpdateService), uploads off.
             var config = JObject.Parse(File.ReadAllText(Path.Combine(DataFolder, "getAppConfigInfo.json")));
             ((JArray)config["configList"]).Add(JObject.Parse("{\"keyId\":\"uploadLogTime\",\"keyValue\":\"0-6\"}"));
