@@ -124,10 +124,19 @@ namespace MelroRex.LaunchUtils
             return false;
         }
 
+        /// <summary>The attribute of the member, found on any name the member's number has (a name that
+        /// means a declared member shares its number and its attributes).</summary>
         private static TAttribute Attribute<TAttribute>(Enum value) where TAttribute : Attribute
         {
-            var field = value.GetType().GetField(value.ToString(), BindingFlags.Public | BindingFlags.Static);
-            return field == null ? null : field.GetCustomAttribute<TAttribute>();
+            foreach (var field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                var attribute = field.GetCustomAttribute<TAttribute>();
+                if (attribute != null && field.GetValue(null).Equals(value))
+                {
+                    return attribute;
+                }
+            }
+            return null;
         }
     }
 }
