@@ -8,7 +8,8 @@ namespace RalmeNix.TeacherCenter.Enum
     public enum LineModeEnum
     {
         [EnumDescription("0")]
-        None,
+        Defualt,
+        None = Defualt,
         [EnumDescription("1")]
         Dotted,
         [EnumDescription("2")]

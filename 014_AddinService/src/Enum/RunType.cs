@@ -42,7 +42,7 @@ namespace AddinService.Enum
         Online = 24,
         OnlineResource = 25,
         PersonOffLine = Offline,
-        Portable = 27,
+        Portable = Offline,
         Preview = 28,
         QuestionDirector = 29,
         ResourceLibrary = 30,

@@ -9,7 +9,6 @@ using RalmeNix.BusinessCommon.Language;
 using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.Enum;
 using RalmeNix.JsonModel.System.getXmppInfo;
-using RalmeNix.JsonModel.System.xmppheartbeat;
 using RalmeNix.JsonModel.System.xmpponline;
 using RalmeNix.JsonModel.System.xmppsavemac;
 using RalmeNix.JsonModel.System.xmppvalvira;

@@ -8,10 +8,12 @@ namespace RalmeNix.Bootstrap.Enums
         /// <summary>
         /// 修改密码
         /// </summary>
-        ModityPassword,
+        PassWord,
+        ModityPassword = PassWord,
         /// <summary>
         /// 修改基本信息
         /// </summary>
-        Complete
+        Informattion,
+        Complete = Informattion
     }
 }

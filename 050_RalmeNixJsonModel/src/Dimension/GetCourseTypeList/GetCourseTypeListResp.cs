@@ -24,7 +24,7 @@ namespace RalmeNix.JsonModel.Dimension.GetCourseTypeList
     }
 
     /// <summary>
-    /// 课程类型；no caller reads a field of it yet, it is only handed on as a list.
+    /// 课程类型
     /// </summary>
     public class CourseTypeInfo
     {

@@ -182,7 +182,7 @@ namespace RalmeNix.PrepareCenter.View.PreLessonView {
 		}
 
 		private void AiContentCtrlTeach_OnMoreOperate(object sender, RoutedEventArgs e) {
-			// In portable mode the class view is unavailable; the user gets a notice instead.
+			// Offline (portable) the class view is unavailable; the user gets a notice instead.
 			if (ContextService.AddInDataCtx.RunType == RunType.Portable) {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OffLineCanotUse"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OK);
 				return;
