@@ -79,6 +79,20 @@ namespace RalmeNix.CommonUIControl.Task
         }
 
         /// <summary>
+        /// A column title checked (by a click, or by OnLoaded for a question's ranking) asks the
+        /// ranking again sorted by its field, the title's Tag: 0 teacher score, 1 student score,
+        /// 2 self score, 3 post count.
+        /// </summary>
+        private void RankTitle_OnChecked(object sender, RoutedEventArgs e)
+        {
+            var viewModel = DataContext as TaskRankingViewModel;
+            if (viewModel != null)
+            {
+                viewModel.GetRankListCommand.Execute(((FrameworkElement)sender).Tag);
+            }
+        }
+
+        /// <summary>
         /// 是否用于测评跳转
         /// </summary>
         /// <param name="sender"></param>
