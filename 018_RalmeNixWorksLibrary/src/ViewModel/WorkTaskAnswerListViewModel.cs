@@ -50,7 +50,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         /// <summary>
         /// 不能提交名单
         /// </summary>
-        public ObservableCollection<RatioGroupInfo> UnSubmitStudentList = new ObservableCollection<RatioGroupInfo>();
+        public ObservableCollection<RatioGroupInfo> UnSubmitStudentList { get; } = new ObservableCollection<RatioGroupInfo>();
 
         private IMicroCourseService controlCreater = BusinessFactory.GetInstance().GetMicroCourseService();
 
