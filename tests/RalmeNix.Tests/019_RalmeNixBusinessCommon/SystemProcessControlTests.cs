@@ -6,6 +6,7 @@ using AddinService.Enum;
 using AddinService.EventArgs.BusinessCommon.RunTimeProcessPart;
 using AddinService.Model.Runtime;
 using RalmeNix.BusinessCommon;
+using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.RunTimeProcessPart;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
@@ -20,9 +21,10 @@ namespace RalmeNix.Tests.BusinessCommon
     /// The class-time chain SystemProcessControl in the program's own mode (053: Client, Normal), as
     /// the teacher centre (011) runs it with the context it takes over from the prepare centre, against
     /// the stand-in's shipped data: the class shell check (ClassShellPart), the classroom XMPP check
-    /// (XmppPart, no XMPP server here) and the teacher's class logout (UserPart). The screen,
-    /// projection, device and remote desk parts need Windows, an add-in or a device and are not built
-    /// here; the teacher's class login, the teaching window (011) and the prepare centre's (051) are WPF.
+    /// (XmppPart, no XMPP server here), the answer keypads (AnswerDevicePart, on the keypad kit's
+    /// stand-in: no station) and the teacher's class logout (UserPart). The screen,
+    /// projection and remote desk parts need Windows or an add-in and are not built here; the
+    /// teacher's class login, the teaching window (011) and the prepare centre's (051) are WPF.
     /// </summary>
     [Collection("UserDB")]
     public class SystemProcessControlTests : IClassFixture<PortalFixture>
@@ -54,7 +56,7 @@ namespace RalmeNix.Tests.BusinessCommon
             var teacher = TeacherCenterBootstrapper.TeacherContext;
             // UserPart's login step and its reply's handler read 019's language keys (WPF): it joins
             // for the finish only.
-            var parts = new List<object> { new ClassShellPart(), new XmppPart() };
+            var parts = new List<object> { new ClassShellPart(), new XmppPart(), new AnswerDevicePart() };
             try
             {
                 var args = new StartTeachingEventArgs { Context = teacher, TeachingLessonPackage = teacher.CurrentLessonPackage };
@@ -73,6 +75,19 @@ namespace RalmeNix.Tests.BusinessCommon
                     LauchProcessControl.RemovePart(part);
                 }
             }
+        }
+
+        [Fact]
+        public void AClassStartsOnAMachineWithoutAKeypadStationWithTheRemoteDesksShippedPort()
+        {
+            // The class card's start button (051 TeachClassViewModel, WPF) asks the keypad service
+            // for a station and starts the class in the callback, which the kit answers at once;
+            // the start then reads the remote desk's port for the class login.
+            var keypad = BusinessFactory.GetInstance().GetAnswerDeviceService();
+            var stations = new List<bool>();
+            keypad.TryConnectStation(stations.Add);
+            Assert.Equal(new[] { false }, stations);
+            Assert.Equal(5900, SystemConstValue.Remote_Port);
         }
     }
 }
