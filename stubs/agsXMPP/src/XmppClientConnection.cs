@@ -1,9 +1,11 @@
 // Stand-in for the agsXMPP client. The classroom XMPP server commands other machines and is not
 // rebuilt, so this client connects nowhere: Open reports the login of a user who has an account
-// name, a password and a server domain (an auth error otherwise), and Send hands a message
-// addressed to oneself back to OnMessage, stamped with the time as a server would; anything else
-// sent has no one to go to.
+// name, a password and a server domain (an auth error otherwise), and Send hands a message to the
+// OnMessage of each connection of this process logged in under the JID it is addressed to (oneself
+// included), stamped with the time as a server would; anything else sent has no one to go to.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using agsXMPP.protocol.client;
 using agsXMPP.sasl;
 using agsXMPP.Xml.Dom;
@@ -12,6 +14,8 @@ namespace agsXMPP
 {
     public class XmppClientConnection : XmppConnection
     {
+        private static readonly List<XmppClientConnection> Opened = new List<XmppClientConnection>();
+
         public event ObjectHandler OnLogin;
         public event XmppElementHandler OnAuthError;
         public event SaslEventHandler OnSaslStart;
@@ -54,6 +58,9 @@ namespace agsXMPP
                 return;
             }
             SetState(XmppConnectionState.Authenticated);
+            lock (Opened)
+                if (!Opened.Contains(this))
+                    Opened.Add(this);
             var login = OnLogin;
             if (login != null)
                 login(this);
@@ -62,16 +69,23 @@ namespace agsXMPP
         public void Send(Element e)
         {
             var message = e as Message;
-            if (!Authenticated || message == null || !MyJID.BareEquals(message.To))
+            if (!Authenticated || message == null || message.To == null)
                 return;
             message.From = MyJID;
             string time;
             message.GetCurrentTime(out time);
             if (time == null)
                 message.StampTime(DateTime.UtcNow);
-            var handler = OnMessage;
-            if (handler != null)
-                handler(this, message);
+            List<XmppClientConnection> receivers;
+            lock (Opened)
+                receivers = Opened.Where(c => c.Authenticated && c.MyJID.BareEquals(message.To)
+                    && (string.IsNullOrEmpty(message.To.Resource) || message.To.Resource == c.Resource)).ToList();
+            foreach (var receiver in receivers)
+            {
+                var handler = receiver.OnMessage;
+                if (handler != null)
+                    handler(receiver, message);
+            }
         }
     }
 }

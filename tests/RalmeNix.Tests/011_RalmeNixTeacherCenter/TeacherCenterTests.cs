@@ -173,12 +173,15 @@ namespace RalmeNix.Tests.TeacherCenter
             var heard = new List<string>();
             messanger.Register(TeachCenterBookMsg.MSG_XMPPLOCKSCREEN, () => heard.Add("lock"), this);
             messanger.Register<string>(ResourcePlayerMsg.MSG_HANDSUP_OPEN, session => heard.Add("hands up " + session), this);
+            // The outside controller sends from its own connection.
+            var controller = new agsXMPP.XmppClientConnection { Username = "controller", Password = "pw", Server = xmpp.Server };
+            controller.Open();
             try
             {
                 // The codes the enum declares for the lock ("3") and the hands-up ("10").
-                xmpp.Send(new Message(xmpp.MyJID, "{\"messageType\":\"3\"}") { Id = "m1" });
-                xmpp.Send(new Message(xmpp.MyJID, "{\"messageType\":\"3\"}") { Id = "m1" });
-                xmpp.Send(new Message(xmpp.MyJID, "{\"messageType\":\"10\"}") { Id = "m2" });
+                controller.Send(new Message(xmpp.MyJID, "{\"messageType\":\"3\"}") { Id = "m1" });
+                controller.Send(new Message(xmpp.MyJID, "{\"messageType\":\"3\"}") { Id = "m1" });
+                controller.Send(new Message(xmpp.MyJID, "{\"messageType\":\"10\"}") { Id = "m2" });
 
                 Assert.Equal(new[] { "lock", "hands up xmpp" }, heard);
                 var receipts = Requests("receipt").Select(r => r.Body).ToList();
@@ -190,6 +193,7 @@ namespace RalmeNix.Tests.TeacherCenter
             {
                 messanger.UnRegister(TeachCenterBookMsg.MSG_XMPPLOCKSCREEN, this);
                 messanger.UnRegister(ResourcePlayerMsg.MSG_HANDSUP_OPEN, this);
+                controller.Close();
                 xmpp.DisConnect(true);
             }
         }
