@@ -72,19 +72,11 @@ namespace RalmeNix.ResourcePush.Converters
                             {
                                 // Image formats break without changing the icon, so pictures keep
                                 // the PDF text default.
-                                case FormatType.BMP:
-                                case FormatType.GIF:
                                 case FormatType.JPG:
-                                case FormatType.JPEG:
-                                case FormatType.PNG:
-                                case FormatType.TIF:
                                     break;
                                 // word
                                 case FormatType.DOC:
                                     image = IconTypes.WordNoneColor;
-                                    break;
-                                case FormatType.DOCX:
-                                    image = IconTypes.WordXNoneColor;
                                     break;
                                 // 书包
                                 case FormatType.MY:
@@ -94,15 +86,8 @@ namespace RalmeNix.ResourcePush.Converters
                                 case FormatType.Ppt:
                                     image = IconTypes.PptNoneColor;
                                     break;
-                                case FormatType.PPTX:
-                                    image = IconTypes.PptXNoneColor;
-                                    break;
                                 // 视
                                 case FormatType.MP4:
-                                case FormatType.AVI:
-                                case FormatType.WMV:
-                                case FormatType.Flv:
-                                case FormatType.MOV:
                                     image = IconTypes.VideoNoneColor;
                                     break;
                                 case FormatType.ELRC:

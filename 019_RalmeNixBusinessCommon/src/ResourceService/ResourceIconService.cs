@@ -63,9 +63,8 @@ namespace RalmeNix.BusinessCommon.ResourceService
 			case HotType.Resource:
 				switch (formatType)
 				{
-				// MP3 and WMA share one audio cursor.
+				// MP3 and WMA are both Audio and share one audio cursor.
 				case FormatType.MP3:
-				case FormatType.WMA:
 					text += "Audio.cur";
 					break;
 				case FormatType.Text:
@@ -208,9 +207,6 @@ namespace RalmeNix.BusinessCommon.ResourceService
 			case FormatType.HTML5:
 				text += "HTML5.ico";
 				break;
-			case FormatType.WMA:
-				text += "Audio.ico";
-				break;
 			case FormatType.DOC:
 				text += "Word.ico";
 				break;
@@ -342,9 +338,6 @@ namespace RalmeNix.BusinessCommon.ResourceService
 					break;
 				case FormatType.HTML5:
 					result = IconTypes.iconH32x32;
-					break;
-				case FormatType.WMA:
-					result = IconTypes.audio32;
 					break;
 				case FormatType.DOC:
 					result = IconTypes.doc32;

@@ -106,7 +106,9 @@ namespace RalmeNix.BusinessCommon.TeachServices
             {
                 if (info.FileList != null && info.FileList.Count > 0)
                 {
-                    record.format = info.FileList[0].FileFormat.ToString().ToLower();
+                    // A format with several names is sent under its declared one (declared first).
+                    record.format = typeof(AddinService.Enum.Resource.FormatType).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                        .First(f => f.GetValue(null).Equals(info.FileList[0].FileFormat)).Name.ToLower();
                 }
             }
             else

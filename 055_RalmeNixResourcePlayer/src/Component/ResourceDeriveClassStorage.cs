@@ -164,9 +164,9 @@ namespace RalmeNix.ResourcePlayer.Component
             {
                 return false;
             }
-            // The All format (the contract's default) acts as a wildcard, so the class is registered
-            // under every format value. The caller's attribute is left set to the last enum value.
-            if (resourceTypeInfo.TypeFile == FormatType.All)
+            // An Unknown format acts as a wildcard, so the class is registered under every format
+            // value. The caller's attribute is left set to the last enum value.
+            if (resourceTypeInfo.TypeFile == FormatType.Unknown)
             {
                 RegisterAllFormat(resourceTypeInfo, deriveClass, out errorMessage);
             }
@@ -300,16 +300,16 @@ namespace RalmeNix.ResourcePlayer.Component
             //首先查找内部存储是否有这些信息
             var key = EnumUnionKey.GetKey(resourceContract);
             // Runs before the lookup so that classes known only from the cache file are loaded and
-            // registered for both the exact key and the All format key.
+            // registered for both the exact key and the Unknown format key.
             TryToCache(resourceContract);
 
             if (ResourceTable.ContainsKey(key))
             {
                 return ResourceTable[key];
             }
-            // Fallback lookup: a class registered for every format through the All wildcard
+            // Fallback lookup: a class registered for every format through the Unknown wildcard
             // covers formats that have no class of their own.
-            resourceContract.TypeFile = FormatType.All;
+            resourceContract.TypeFile = FormatType.Unknown;
             //再查询自定义格式的类型
             var specialKey = EnumUnionKey.GetKey(resourceContract);
             if (ResourceTable.ContainsKey(specialKey))
@@ -328,9 +328,9 @@ namespace RalmeNix.ResourcePlayer.Component
         {
             var key = EnumUnionKey.GetKey(resourceContract);
             TryToCache(key);
-            if (resourceContract.TypeFile != FormatType.All)
+            if (resourceContract.TypeFile != FormatType.Unknown)
             {
-                resourceContract.TypeFile = FormatType.All;
+                resourceContract.TypeFile = FormatType.Unknown;
                 key = EnumUnionKey.GetKey(resourceContract);
                 TryToCache(key);
             }

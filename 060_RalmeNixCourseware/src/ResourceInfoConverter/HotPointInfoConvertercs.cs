@@ -116,7 +116,7 @@ namespace RalmeNix.Courseware.ResourceInfoConverter
                 }
 
                 // PDF, Excel and Word MM formats all share the "zip_mm" extension.
-                if (obj.FileFormat == AddinService.Enum.Resource.FormatType.Pdf || obj.FileFormat == AddinService.Enum.Resource.FormatType.Excel ||
+                if (obj.FileFormat == AddinService.Enum.Resource.FormatType.PDF_MM || obj.FileFormat == AddinService.Enum.Resource.FormatType.Excel_MM ||
                     obj.FileFormat == AddinService.Enum.Resource.FormatType.DOC_MM)
                 {
                      resourceInfo.TypeInfo.FileExtension = "zip_mm";

@@ -143,7 +143,7 @@ namespace RalmeNix.Tests.ResourcePlayer
                         Key(FormatType.Pdf, ResourceEnvironment.PrepareCenter, ComposePartType.ViewModel)
                     }.OrderBy(k => k), written.Where(m => m.ServiceFactoryIntefaceName == Iface).Select(m => m.Key).OrderBy(k => k));
 
-                    var viewModel = Find(storage, FormatType.WAV, ComposePartType.ViewModel);
+                    var viewModel = Find(storage, FormatType.Word, ComposePartType.ViewModel);
 
                     Assert.Equal(typeof(SampleVoteViewModel).FullName, viewModel.FullName);
                     Assert.True((bool)AppDomain.CurrentDomain.GetData(SampleAddIn.StartedKey));
