@@ -35,7 +35,8 @@ namespace RalmeNix.Tests.BusinessCommon
         {
             var icons = BusinessFactory.GetInstance().GetResourceIconService();
 
-            Assert.Equal(IconTypes.pdf32, icons.GetIconPathForCS(HotType.Resource, FormatType.Pdf));
+            // A file's format is the one its extension names: a .docx is Word and gets the Word icon.
+            Assert.Equal(IconTypes.doc32, icons.GetIconPathForCS(HotType.Resource, BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt("docx")));
             Assert.Equal(IconTypes.CoursewareResx, icons.GetIconPathForCS(HotType.Resource, FormatType.Unknown));
             Assert.Equal(IconTypes.vote32, icons.GetIconPathForCS(HotType.Vote, FormatType.Pdf));
             Assert.EndsWith("/Resources/Icons/ico/MindMap.ico", icons.GetImageIconByFormateType(FormatType.GSZ));

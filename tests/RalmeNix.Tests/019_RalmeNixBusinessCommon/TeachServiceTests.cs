@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using AddinService.Enum;
+using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
+using AddinService.Model.BusinessModel.HotPointFile;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessFramework.BaseBusiness;
 using RalmeNix.BusinessFramework.RemoteHelps;
@@ -48,6 +51,15 @@ namespace RalmeNix.Tests.BusinessCommon
             Assert.Contains("\"classId\":\"class7\"", sent[0].Body);
             Assert.Contains("\"scheduleId\":\"S9\"", sent[0].Body);
             Assert.Contains("\"prepareLogId\":\"-1\"", sent[0].Body);
+        }
+
+        [Fact]
+        public void AHotPointFileIsRecordedUnderTheDeclaredNameOfItsFormat()
+        {
+            var swf = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt("swf");
+            var hot = new HotPointInfo { PrepareLogID = "PL1", Type = HotType.OpenFile, FileList = new List<HotFileInfo> { new HotFileInfo { FileFormat = swf } } };
+
+            Assert.Equal("flash", BusinessFactory.GetInstance().GeTeachService().GainResourceRecord(hot).format);
         }
 
         [Fact]
