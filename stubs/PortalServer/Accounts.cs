@@ -1,5 +1,5 @@
-// Stand-in for the business server ("portal"): its accounts and their login (getOrgListByUserName,
-// prepareLogin), kept in Data/Accounts/<account>.json.
+// Stand-in for the business server ("portal"): its accounts, their login (getOrgListByUserName,
+// prepareLogin) and classes, kept in Data/Accounts/<account>.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,7 +15,8 @@ namespace PortalServer
     /// "UserInfo" fields of its own, which a good prepareLogin merges onto Data/prepareLogin.json with
     /// the chosen school. getOrgListByUserName lists a known account's schools (the password is checked
     /// by prepareLogin, whose refusal the login window shows); prepareLogin takes its fields DES-encrypted
-    /// by a time getCurrentTime handed out, or as they are when its loginId was sent plain.
+    /// by a time getCurrentTime handed out, or as they are when its loginId was sent plain. "classList"
+    /// holds the classes the account teaches, each with its "studentInfoList".
     /// </summary>
     internal sealed class Accounts
     {
@@ -29,6 +30,9 @@ namespace PortalServer
         {
             _folder = folder;
         }
+
+        /// <summary>The account of the last good prepareLogin: the one whose calls carry no user.</summary>
+        public string SignedIn { get; private set; }
 
         public static bool Answers(string portalName) =>
             portalName.Equals("getOrgListByUserName", StringComparison.OrdinalIgnoreCase)
@@ -67,10 +71,31 @@ namespace PortalServer
             var orgs = account["orgList"].Children<JObject>().ToList();
             var orgId = Plain((string)req["orgId"], key);
             var org = orgs.FirstOrDefault(o => (string)o["orgId"] == orgId) ?? orgs.First();
-            reply["loginId"] = Path.GetFileNameWithoutExtension(file);
+            reply["loginId"] = SignedIn = Path.GetFileNameWithoutExtension(file);
             reply.Merge(new JObject { ["UserInfo"] = account["UserInfo"] });
             reply.Merge(new JObject { ["UserInfo"] = new JObject { ["orgId"] = org["orgId"], ["schoolId"] = org["orgId"], ["schoolName"] = org["orgName"] } });
             return reply;
+        }
+
+        /// <summary>The account's own UserInfo field; null for an unknown account.</summary>
+        public string UserInfo(string account, string field)
+        {
+            var file = Find(account);
+            return file == null ? null : (string)Read(file)["UserInfo"]?[field];
+        }
+
+        /// <summary>The classes the account teaches (none for an unknown account).</summary>
+        public IEnumerable<JObject> Classes(string account)
+        {
+            var file = Find(account);
+            return file == null ? Enumerable.Empty<JObject>() : Read(file)["classList"]?.Children<JObject>() ?? Enumerable.Empty<JObject>();
+        }
+
+        /// <summary>A class by its id: the account's own, else any account's; null when none teaches it.</summary>
+        public JObject Class(string account, string classId)
+        {
+            var accounts = new[] { account }.Concat(Directory.Exists(_folder) ? Directory.GetFiles(_folder, "*.json").Select(Path.GetFileNameWithoutExtension) : new string[0]);
+            return accounts.SelectMany(Classes).FirstOrDefault(c => (string)c["classId"] == classId);
         }
 
         private static JObject Refusal(int code, string message) =>

@@ -21,8 +21,8 @@ namespace PortalServer
     /// Data/&lt;portalName&gt;.json merged onto {"serverResult":{"resultCode":0,"resultMessage":""}},
     /// with "{self}" in a data file replaced by <see cref="BaseUrl"/>; GET …/getCurrentTime answers the
     /// time and a new loginId; getOrgListByUserName and prepareLogin are answered by the accounts in
-    /// Data/Accounts (<see cref="Accounts"/>); lesson packages are kept as they are created
-    /// (<see cref="LessonPackages"/>); a multipart POST is an upload into the files folder; any
+    /// Data/Accounts (<see cref="Accounts"/>); what a teacher saves is kept in Data/Kept and answered
+    /// back (<see cref="Business"/>); a multipart POST is an upload into the files folder; any
     /// other GET is a download from it (honouring Range). A reply never carries the licence value sSI,
     /// under any spelling of its name.
     /// </summary>
@@ -34,7 +34,7 @@ namespace PortalServer
         private readonly List<PortalRequest> _requests = new List<PortalRequest>();
         private readonly object _logSync = new object();
         private readonly Accounts _accounts;
-        private readonly LessonPackages _lessonPackages = new LessonPackages();
+        private readonly Business _business;
         private HttpListener _listener;
         private Thread _loop;
 
@@ -43,6 +43,7 @@ namespace PortalServer
             DataFolder = dataFolder;
             FilesFolder = filesFolder;
             _accounts = new Accounts(Path.Combine(dataFolder, "Accounts"));
+            _business = new Business(_accounts, Path.Combine(dataFolder, "Kept"));
         }
 
         public string DataFolder { get; }
@@ -151,8 +152,8 @@ namespace PortalServer
                         reply = CurrentTime();
                     else if (Accounts.Answers(name))
                         reply = _accounts.Answer(name, body.Length > 0 ? JObject.Parse(record.Body) : new JObject(), Reply(name));
-                    else if (LessonPackages.Answers(name))
-                        reply = _lessonPackages.Answer(name, body.Length > 0 ? JObject.Parse(record.Body) : new JObject(), Reply(name));
+                    else if (_business.Answers(name))
+                        reply = _business.Answer(name, body.Length > 0 ? JObject.Parse(record.Body) : new JObject(), Reply(name));
                     else if (request.HttpMethod == "POST" || (stored == null && File.Exists(DataFile(name))))
                         reply = Reply(name);
                 }
