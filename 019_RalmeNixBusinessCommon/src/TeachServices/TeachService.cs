@@ -111,7 +111,8 @@ namespace RalmeNix.BusinessCommon.TeachServices
             }
             else
             {
-                record.format = info.Type.ToString().ToLower();
+                // The type's first (declared) name: several names share a number, and ToString may give any of them.
+                record.format = (typeof(HotType).GetFields().FirstOrDefault(f => f.IsLiteral && f.GetValue(null).Equals(info.Type))?.Name ?? info.Type.ToString()).ToLower();
             }
             record.contentName = info.Title;
             return record;
