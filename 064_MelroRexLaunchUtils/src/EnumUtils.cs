@@ -74,6 +74,19 @@ namespace MelroRex.LaunchUtils
             return (T)Enum.Parse(typeof(T), text, true);
         }
 
+        /// <summary>The member's first (declared) name: where several names share a number, ToString may give any of them.</summary>
+        public static string DeclaredName(this Enum value)
+        {
+            foreach (var field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                if (field.GetValue(null).Equals(value))
+                {
+                    return field.Name;
+                }
+            }
+            return value.ToString();
+        }
+
         /// <summary>The member's <see cref="EnumNeedDownloadAttribute"/>; false without one.</summary>
         public static bool IsNeedDownload(this Enum value)
         {

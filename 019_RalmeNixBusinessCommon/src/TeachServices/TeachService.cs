@@ -106,15 +106,12 @@ namespace RalmeNix.BusinessCommon.TeachServices
             {
                 if (info.FileList != null && info.FileList.Count > 0)
                 {
-                    // A format with several names is sent under its declared one (declared first).
-                    record.format = typeof(AddinService.Enum.Resource.FormatType).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
-                        .First(f => f.GetValue(null).Equals(info.FileList[0].FileFormat)).Name.ToLower();
+                    record.format = info.FileList[0].FileFormat.DeclaredName().ToLower();
                 }
             }
             else
             {
-                // The type's first (declared) name: several names share a number, and ToString may give any of them.
-                record.format = (typeof(HotType).GetFields().FirstOrDefault(f => f.IsLiteral && f.GetValue(null).Equals(info.Type))?.Name ?? info.Type.ToString()).ToLower();
+                record.format = info.Type.DeclaredName().ToLower();
             }
             record.contentName = info.Title;
             return record;
