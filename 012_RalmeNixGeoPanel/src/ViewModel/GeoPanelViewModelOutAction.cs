@@ -382,8 +382,8 @@ namespace RalmeNix.GeoPanel.ViewModel
         /// </summary>
         public void RefreshResourceList()
         {
-            // The list is refreshed only in the Prepare environment.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prepare)
+            // The list is refreshed only in the prepare centre.
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
             {
                 IMessangerService iMsgr = CoreFactory.GetInstance().GetMessangerService();
                 try
@@ -573,7 +573,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                     Model.ResourceInfo.No = response.contentNo;
                 }
 
-                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prepare)
+                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
                 {
                     AddResourceToCourseware(resourceData, response.contentNo);
                 }
@@ -609,7 +609,7 @@ namespace RalmeNix.GeoPanel.ViewModel
             {
                 Model.ResourceInfo.Id = response.contentId;
 
-                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.Prepare)
+                if (ContextService.AddInDataCtx.CurrentCourseware != null && ContextService.AddInDataCtx.Environment == ResourceEnvironment.PrepareCenter)
                 {
                     RefreshResourceToCourseware(_resourceData, response.contentId, request.content.contentNo);
                 }

@@ -139,14 +139,14 @@ namespace RalmeNix.BusinessCommon.TeachServices
         /// </summary>
         public void SubmitTeachingProcess(int pageNum, string bookId, string bookName, TeachModel teachModel, PrepareLogInfo prepareLog)
         {
-            // Progress is only submitted while preparing a course in the Vnc environment; every
-            // other case returns without a request.
+            // Progress is only submitted while previewing in the teaching centre; every other
+            // case returns without a request.
             if (teachModel != TeachModel.Preview)
             {
                 return;
             }
 
-            if (CurrentContext.Value.Environment != ResourceEnvironment.VNC)
+            if (CurrentContext.Value.Environment != ResourceEnvironment.TeachCenter)
             {
                 return;
             }

@@ -188,7 +188,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                             return;
                         }
 
-                        ShowModes mode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile ? ShowModes.Default : ShowModes.Win10;
+                        ShowModes mode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter ? ShowModes.Default : ShowModes.Win10;
                         if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteDiscuss"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), mode) == MsgResult.Cancel)
                         {
                             return;
@@ -281,7 +281,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
 
                         if (string.IsNullOrEmpty(tmp))
                         {
-                            if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile)
+                            if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
                             {
                                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_NoReplyContent"), LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.Default);
                             }
@@ -343,7 +343,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                 {
                     _deleteReplyCommand = new RelayCommand<Reply>((Reply reply) =>
                     {
-                        ShowModes mode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile ? ShowModes.Default : ShowModes.Win10;
+                        ShowModes mode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter ? ShowModes.Default : ShowModes.Win10;
                         if (MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ConfirmDeleteReply"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), mode) == MsgResult.Cancel)
                         {
                             return;
@@ -390,7 +390,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         string tmp = (obj as TextBox).Text.Trim();
                         if (string.IsNullOrEmpty(tmp))
                         {
-                            if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile)
+                            if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
                             {
                                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_NoReplyContent"), LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.Default);
                             }
@@ -445,7 +445,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         string tmp = (obj as AiTextBox).Text.Trim();
                         if (string.IsNullOrEmpty(tmp))
                         {
-                            if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile)
+                            if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
                             {
                                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_NoReplyContent"), LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.Default);
                             }
@@ -509,7 +509,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                             // next.
                             if (CurrentPublishCotent == null)
                             {
-                                if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile)
+                                if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
                                 {
                                     MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_NoReplyContent"), LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.Default);
                                 }
@@ -523,7 +523,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
 
                             if (string.IsNullOrEmpty(CurrentPublishCotent.Trim()))
                             {
-                                if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile)
+                                if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
                                 {
                                     MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_NoReplyContent"), LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.Default);
                                 }
@@ -610,12 +610,12 @@ namespace RalmeNix.MicroCurriculum.ViewModel
         #region 构造方法
 
         /// <summary>
-        /// IsTeacherMode is true only in the Mobile environment. The first page loads at once in
+        /// IsTeacherMode is true only in the teaching centre. The first page loads at once in
         /// the constructor on the calling thread, before any student filter is set.
         /// </summary>
         public MicroCourseDiscussViewModel(TeachChildTaskInfo TaskInfo, string classId)
         {
-            IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.Mobile;
+            IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter;
             _teachChildTask = TaskInfo;
             _classId = classId;
 

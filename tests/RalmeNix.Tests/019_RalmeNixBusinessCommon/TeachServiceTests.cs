@@ -35,7 +35,7 @@ namespace RalmeNix.Tests.BusinessCommon
         public void ProgressIsSubmittedOnlyWhenPreviewingInTheClassroom()
         {
             var teach = BusinessFactory.GetInstance().GeTeachService();
-            portal.Context.Environment = ResourceEnvironment.VNC;
+            portal.Context.Environment = ResourceEnvironment.TeachCenter;
 
             teach.SubmitTeachingProcess(5, "book1", "Algebra", TeachModel.Normal, null);
             teach.SubmitTeachingProcess(6, "book1", "Algebra", TeachModel.Preview, null);

@@ -163,8 +163,8 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             _answerResultMode = taskRecord;
             _examRatioLibraryViewModel = new ExamRatioLibraryViewModel(taskRecord);
 
-            // The comparison entry is shown only in the course environment in Self teach mode.
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Course)
+            // The comparison entry is shown only in the teaching centre in Self teach mode.
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
                 AnswerRatioVisibility = ContextService.AddInDataCtx.TeachModel == TeachModel.Self ? Visibility.Visible : Visibility.Collapsed;
             }
@@ -252,7 +252,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                 )
             {
                 MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.TaskRecord_StudentNotAnswer,
-                                      MsgButton.YesNo, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,ContextService.AddInDataCtx.Environment == ResourceEnvironment.Course?ShowModes.CenterInCase:ShowModes.CenterInCanvas);
+                                      MsgButton.YesNo, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter?ShowModes.CenterInCase:ShowModes.CenterInCanvas);
                 return;
             }
 
@@ -290,7 +290,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             if (string.IsNullOrEmpty(RationNum) || int.Parse(RationNum) < 2)
             {
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_Least2Students"),
-                    GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,ContextService.AddInDataCtx.Environment == ResourceEnvironment.Course?ShowModes.CenterInCase:ShowModes.CenterInCanvas);
+                    GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter?ShowModes.CenterInCase:ShowModes.CenterInCanvas);
                 return;
             }
             // The comparison view model is created once and reused, so current results and task
@@ -463,7 +463,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
         private void GetPapperResult_Callback(bool b, GetPaperAnswerResultResp resp, Exception arg3)
         {
 
-            var isPad = (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Course
+            var isPad = (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                 && ContextService.AddInDataCtx.TeachModel == TeachModel.Self);
 
             // ConvertResult takes the response by ref and may replace it, so resp is read only
@@ -522,7 +522,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
         /// </summary>
         private void RefreshGetResult_Callback(bool b, GetPaperAnswerResultResp resp, Exception arg3)
         {
-            var isPad = (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Course
+            var isPad = (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                 && ContextService.AddInDataCtx.TeachModel == TeachModel.Self);
 
             GetPaperResultDetails.ConvertResult(ref resp, isPad);

@@ -754,7 +754,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             var paperId = Record.courseRecordId;
 
             IResourcePlayerService loader = PlayerFactory.GetResourceLoader(new List<string> { paperId }
-                , ResourceEnvironment.Prepare, ResourceShowType.RSTMagic, studentId, ResourceFlowEnum.IndividualChecking);
+                , ResourceEnvironment.PrepareCenter, ResourceShowType.RSTMagic, studentId, ResourceFlowEnum.IndividualChecking);
 
             Window teachWindow = null;
             if (OwnWindowService != null)

@@ -301,7 +301,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         /// <returns></returns>
         public AddinService.Enum.ResourcePlayer.ResourceEnvironment GetEnvironment()
         {
-            return AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare;
+            return AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter;
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
                 resource.isEncrypt = _resourceInfo.EncryptInfo.EncryptState.ToString();
                 resource.contentKey = _resourceInfo.EncryptInfo.ContentKey;
             }
-            PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare, AddinService.Enum.Resource.ResourceShowType.Default, null,
+            PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter, AddinService.Enum.Resource.ResourceShowType.Default, null,
                      AddinService.Enum.ResourceFlow.ResourceFlowEnum.MultiThemeForVipArea).ControlWinShow(true);
             BusinessFactory.GetInstance().GetResourceIconService().SetCurPathFromType(resource.subContentType, resource.format);
             // The global mouse hook and cross-reference flag must be set before the reference
@@ -491,7 +491,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
             {
                 MouseHook.FreeGlobalMouse();
                 System.Windows.Input.Mouse.OverrideCursor = null;
-                PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare, AddinService.Enum.Resource.ResourceShowType.Default, null,
+                PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter, AddinService.Enum.Resource.ResourceShowType.Default, null,
                      AddinService.Enum.ResourceFlow.ResourceFlowEnum.MultiThemeForVipArea).ControlWinShow(false);
                 _mouseUpTime = 0;
                 _isBeRef = !_isBeRef;
@@ -514,7 +514,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
                 }
                 MouseHook.FreeGlobalMouse();
                 System.Windows.Input.Mouse.OverrideCursor = null;
-                PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare, AddinService.Enum.Resource.ResourceShowType.Default, null,
+                PlayerFactory.GetResourceLoader(_resourceInfo, AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter, AddinService.Enum.Resource.ResourceShowType.Default, null,
                      AddinService.Enum.ResourceFlow.ResourceFlowEnum.MultiThemeForVipArea).ControlWinShow(false);
                 _mouseUpTime = 0;
                 _isBeRef = !_isBeRef;

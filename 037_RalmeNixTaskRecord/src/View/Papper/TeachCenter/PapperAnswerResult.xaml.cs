@@ -99,7 +99,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
         {
         var vm = new AnswerStaticsViewModel(_vm.Record);
         var staticsUc = new AnswerStatics() {DataContext = vm};
-        if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Preview)
+        if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
         {
             CoreFactory.GetInstance()
                 .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
@@ -860,11 +860,11 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
 
         private void BtnSettingAutogroup_OnClick(object sender, RoutedEventArgs e)
         {
-            // The auto-group result is opened only in preview. In any other environment this click
-            // does nothing.
+            // The auto-group result is opened only in the teaching centre. In any other
+            // environment this click does nothing.
             var autoGroupViewmodel = new AutoGroupDetailViewModel(_vm.Record);
             var autoGroupDetail = new TeacherAutoGroupResult() {DataContext = autoGroupViewmodel};
-            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Preview)
+            if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {             
                 CoreFactory.GetInstance()
                     .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>()
