@@ -23,7 +23,6 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
     /// BookSwitchView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(TypeHot = (HotType)44, UsageEnvironment = (ResourceEnvironment)2, ShowType = (ResourceShowType)1)]
-    [ResourceContract(TypeHot = HotType.TextbookChange, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     public partial class BookSwitchView : IResourceView, IWinFormHostable
     {
         #region 字段

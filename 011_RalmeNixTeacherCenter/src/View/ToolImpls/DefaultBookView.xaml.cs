@@ -17,7 +17,6 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
     /// </summary>
     [ResourceContract(TypeHot = (HotType)77, UsageEnvironment = (ResourceEnvironment)2, ShowType = (ResourceShowType)1)]
     [ResourceContract(TypeHot = HotType.NormalBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
-    [ResourceContract(TypeHot = HotType.GraffitiBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
     public partial class DefaultBookView : UserControl, IResourceView, IWinFormHostable
     {
         #region 构造方法

@@ -41,7 +41,6 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
     /// the host creates it through this contract.
     /// </summary>
     [ResourceContract(TypeHot = HotType.WizardBook, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Full)]
-    [ResourceContract(TypeHot = HotType.TextbookChange, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     public class BookSwitchViewModel : ViewModelBase, IResourceViewModel
     {
         #region Fields

@@ -71,8 +71,6 @@ namespace RalmeNix.Paper.View.CustomControl
     [ResourceContract(TypeHot = HotType.Seam_AnswerStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.ExerciseGame_AnswerStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.ExerciseGame_AnswerStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
-    [ResourceContract(TypeHot = HotType.PaperStudentResult, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
-    [ResourceContract(TypeHot = HotType.PaperStudentResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.ExaminationClassResult, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Dialog)]
     [ResourceContract(TypeHot = HotType.ExaminationClassResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Dialog)]
     [ResourceContract(TypeHot = HotType.Answer, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]

@@ -29,7 +29,6 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
     [ResourceContract(TypeHot = HotType.StuResultRatioTask, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.TeacherWindowMode)]
     [ResourceContract(TypeHot = HotType.ResAnswerRatio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.BigWindow)]
     [ResourceContract(TypeHot = HotType.PaperComparison, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.Integrate)]
-    [ResourceContract(TypeHot = HotType.PaperComparison, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Integrate)]
     public partial class StudentAnswerComparison : UserControl, IResourceView
     {
         /// <summary>

@@ -41,7 +41,6 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
     [ResourceContract(TypeHot = HotType.StuResultRatioTask, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.TeacherWindowMode)]
     [ResourceContract(TypeHot = HotType.ResAnswerRatio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.BigWindow)]
     [ResourceContract(TypeHot = HotType.PaperComparison, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.Integrate)]
-    [ResourceContract(TypeHot = HotType.PaperComparison, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Integrate)]
     public class StudentAnswerComparisonViewModel : ViewModelBase, IResourceViewModel, IResourceClose
     {
         private ResourceInfo _resourceInfo;

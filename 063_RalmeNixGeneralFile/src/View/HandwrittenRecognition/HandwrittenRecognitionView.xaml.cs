@@ -18,7 +18,6 @@ namespace RalmeNix.GeneralFile.View.HandwrittenRecognition
     /// HandwrittenRecognitionView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(TypeHot = HotType.Handwriting,UsageEnvironment = ResourceEnvironment.Prepare,ShowType = ResourceShowType.Show)]
-    [ResourceContract(TypeHot = HotType.HandwritingTextbook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Top)]
     public partial class HandwrittenRecognitionView : IResourceView
     {
         //是否是中文识别

@@ -18,7 +18,6 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     /// PhotoProjectionView.xaml 的交互逻辑
     /// </summary>
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.PROJECT_PHOTOPROJECTION, TypeFile = AddinService.Enum.Resource.FormatType.File, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Prepare, ShowType = AddinService.Enum.Resource.ResourceShowType.PlayControl)]
-    [ResourceContract(TypeHot = HotType.PROJECT_PHOTOPROJECTION, TypeFile = FormatType.File, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.PlayControl)]
     public partial class PhotoProjectionView : UserControl, IResourceView
     {
         private PhotoProjectionViewModel _vm;

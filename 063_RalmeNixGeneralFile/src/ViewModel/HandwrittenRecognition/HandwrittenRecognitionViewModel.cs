@@ -30,7 +30,6 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
 {
     [ResourceContract(ShowType = ResourceShowType.Center, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)]
     [ResourceContract(ShowType = ResourceShowType.Animation, TypeHot = HotType.HandwrittenRecognition, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)]
-    [ResourceContract(TypeHot = HotType.HandwritingTextbook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Top)]
     public class HandwrittenRecognitionViewModel : ViewModelBase, AddinService.Interface.Resource.Panel.IResourceViewModel
     {
         #region 字段

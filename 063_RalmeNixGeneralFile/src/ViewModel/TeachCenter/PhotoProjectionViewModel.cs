@@ -30,7 +30,6 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
     /// 拍照投屏Viewmodel
     /// </summary>
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.PROJECT_PHOTOPROJECTION, TypeFile = AddinService.Enum.Resource.FormatType.File, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = AddinService.Enum.Resource.ResourceShowType.PlayControl)]
-    [ResourceContract(TypeHot = HotType.PROJECT_PHOTOPROJECTION, TypeFile = FormatType.File, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.PlayControl)]
     public class PhotoProjectionViewModel : ViewModelBase, IResourceViewModel, IResourceClose
     {
         #region 成员变量
