@@ -301,6 +301,9 @@ namespace RalmeNix.Tests.ResourcePlayer
             }
             // The textbook's picture hotspots as one list (060 PictureInfoListConverter: PNG, the hotspot's hot type).
             meta.Add(Tuple.Create(HotType.None, FormatType.PNG, ResourceEnvironment.Prepare, ResourceShowType.DefaultOrMult, "PictureBrowserView", "PictureBrowserViewModel"));
+            // 063's first-commit pairs: the picture browser and the prepare centre's zip player meet their view models.
+            meta.Add(Tuple.Create(HotType.TeacherMultimedia, FormatType.Album, ResourceEnvironment.AutomaticTeaching, ResourceShowType.Edit, "PictureBrowserView", "PictureBrowserViewModel"));
+            meta.Add(Tuple.Create(HotType.Packet, FormatType.Zip, ResourceEnvironment.All, ResourceShowType.Edit, "ZipPlayerViewRelease", "PrepareCenter.ZipPlayerViewModel"));
             // A picture in a question (005) or a class test result (036).
             foreach (var env in new[] { ResourceEnvironment.Teacher, ResourceEnvironment.Prepare })
                 foreach (var show in new[] { ResourceShowType.Internal, ResourceShowType.SingleFile })
