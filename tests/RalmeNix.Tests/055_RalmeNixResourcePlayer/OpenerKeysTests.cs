@@ -199,8 +199,9 @@ namespace RalmeNix.Tests.ResourcePlayer
                 ResourceShowType.DataDetail, ResourceShowType.Window, ResourceShowType.DOC, ResourceShowType.Dialog, ResourceShowType.UserControl,
                 ResourceShowType.AppWindow, ResourceShowType.Single, ResourceShowType.USERDEFINE, ResourceShowType.RST_EditSurface
             });
-            // The teaching window's textbook: its hotspots carry no hot type (060 Epub2/3ForTeachcenterViewModel).
-            add("060 textbook hotspot", f => new[] { HotType.None }, ResourceEnvironment.Prepare, new[] { ResourceShowType.DefaultOrMult });
+            // The teaching window's textbook: a hotspot carries 019's hot type of its resource (060
+            // Epub2/3ForTeachcenterViewModel); its pictures go to the picture browser as one list (below).
+            add("060 textbook hotspot", f => f == FormatType.Picture ? new HotType[0] : new[] { HotType.Video }, ResourceEnvironment.Prepare, new[] { ResourceShowType.DefaultOrMult });
             add("060 epub3 plug-in", f => new[] { HotType.OpenExUrl }, ResourceEnvironment.Courseware, new[] { ResourceShowType.None });
             // 037 ResultPicListConverter: a JPG result is an image result, anything else an attachment.
             Func<FormatType, IEnumerable<HotType>> work = f => new[] { f == FormatType.JPG ? HotType.ImageResult : HotType.FileAddthingsAttach };
@@ -300,7 +301,7 @@ namespace RalmeNix.Tests.ResourcePlayer
                     "PhotoProjectionView", "PhotoProjectionViewModel"));
             }
             // The textbook's picture hotspots as one list (060 PictureInfoListConverter: PNG, the hotspot's hot type).
-            meta.Add(Tuple.Create(HotType.None, FormatType.PNG, ResourceEnvironment.Prepare, ResourceShowType.DefaultOrMult, "PictureBrowserView", "PictureBrowserViewModel"));
+            meta.Add(Tuple.Create(HotType.Video, FormatType.PNG, ResourceEnvironment.Prepare, ResourceShowType.DefaultOrMult, "PictureBrowserView", "PictureBrowserViewModel"));
             // 063's first-commit pairs: the picture browser and the prepare centre's zip player meet their view models.
             meta.Add(Tuple.Create(HotType.TeacherMultimedia, FormatType.Album, ResourceEnvironment.AutomaticTeaching, ResourceShowType.Edit, "PictureBrowserView", "PictureBrowserViewModel"));
             meta.Add(Tuple.Create(HotType.Packet, FormatType.Zip, ResourceEnvironment.All, ResourceShowType.Edit, "ZipPlayerViewRelease", "PrepareCenter.ZipPlayerViewModel"));

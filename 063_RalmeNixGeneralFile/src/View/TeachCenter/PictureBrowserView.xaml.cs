@@ -47,7 +47,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     /// Interaction logic for PictureBrowserView.xaml
     /// </summary>
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = HotType.TeacherMultimedia, TypeFile = FormatType.Album,UsageEnvironment = ResourceEnvironment.AutomaticTeaching)]
-    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.PNG, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.PNG, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     public partial class PictureBrowserView : IResourceView, IWinFormHostable, IResourcePart, IResourcePush, IResourceTitleAction, IResourcePushVisible, IActive
     {
         #region Param

@@ -45,7 +45,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
     [ResourceContract(TypeHot = HotType.PicBig, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter)]
     [ResourceContract(TypeHot = HotType.LookState, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Browse)]
     [ResourceContract(TypeHot = HotType.LookState, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.CourceBrowse)]
-    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.PNG, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.PNG, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     public class PictureBrowserViewModel : ViewModelBase, IResourceViewModel
     {
         #region 构造/析构

@@ -58,7 +58,6 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter.InheritViews
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.AppWindow)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.USERDEFINE)]
-    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FULL_VERSION)]
     [ResourceContract(TypeHot = HotType.ImageResult, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.MIND_MAP_VERSION)]

@@ -54,7 +54,7 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.AppWindow)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.USERDEFINE)]
-    [ResourceContract(TypeHot = HotType.None, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Courseware, ShowType = ResourceShowType.None)]
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FULL_VERSION)]
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.MIND_MAP_VERSION)]
