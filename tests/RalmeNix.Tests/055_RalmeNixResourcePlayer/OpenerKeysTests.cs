@@ -228,6 +228,30 @@ namespace RalmeNix.Tests.ResourcePlayer
             add("032 answer file", f => new[] { HotType.User }, ResourceEnvironment.PlayerAssist, new[] { ResourceShowType.Preview });
             add("032 answer file", f => new[] { HotType.User }, ResourceEnvironment.Prepare, new[] { ResourceShowType.Preview });
             add("032 answer file dialog", f => new[] { HotType.User }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Preview });
+            // Added files (002/023/037 FileExt, 024 a mind map's local file, 026/005 a question's note file, 039 a
+            // vote's file), as dialogs and in the teaching window; the show types each opener passes.
+            Func<FormatType, IEnumerable<HotType>> attached = f => new[] { HotType.Packages, HotType.Common_File, HotType.音视频, HotType.ReadTextbook };
+            add("attachment dialog", attached, ResourceEnvironment.PrepareCenter, new[]
+            {
+                ResourceShowType.Medium, ResourceShowType.INTRO, ResourceShowType.Normal, ResourceShowType.ResourcesLibrary, ResourceShowType.Default,
+                ResourceShowType.Preview, ResourceShowType.Main, ResourceShowType.INTERNAL_FORM
+            });
+            add("attachment", attached, ResourceEnvironment.Prepare, new[]
+            {
+                ResourceShowType.Inherit, ResourceShowType.Medium, ResourceShowType.INTRO, ResourceShowType.Integrated, ResourceShowType.Main,
+                ResourceShowType.EXTERNAL_FORM, ResourceShowType.INTRODUCTION, ResourceShowType.OnlineExplore
+            });
+            // Library resources as dialogs: the cloud disks (005), the epub3 prepare log (060), 058's group
+            // templates and 031's knowledge points (which play a sound as video under the hot type Audio).
+            add("library resource dialog", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, new[]
+            {
+                ResourceShowType.ResourceListOpen, ResourceShowType.Normal, ResourceShowType.Preview, ResourceShowType.Run, ResourceShowType.PreviewAndDownLoad
+            });
+            add("031 knowledge point resource", f => f == FormatType.Audio ? new HotType[0] : hots(ResourceCenterJoint.ResourceRepository),
+                ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.InternalWin });
+            add("001 cloud file", f => new[] { HotType.MyResource }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.ShowUrl });
+            add("060 epub3 plug-in dialog", f => new[] { HotType.OpenExUrl }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.None });
+            add("058 answer file", f => new[] { HotType.Auxiliary_question }, ResourceEnvironment.Prepare, new[] { ResourceShowType.COMPONENT });
             foreach (var opener in openers)
                 foreach (var family in Families)
                 {
@@ -302,6 +326,11 @@ namespace RalmeNix.Tests.ResourcePlayer
             }
             // The textbook's picture hotspots as one list (060 PictureInfoListConverter: PNG, the hotspot's hot type).
             meta.Add(Tuple.Create(HotType.Video, FormatType.PNG, ResourceEnvironment.Prepare, ResourceShowType.DefaultOrMult, "PictureBrowserView", "PictureBrowserViewModel"));
+            // One format only: 037 suggestions' pictures, 002's swf and 037's pdf attachments, 031's sounds.
+            meta.Add(Tuple.Create(HotType.Packages, FormatType.Picture, ResourceEnvironment.Prepare, ResourceShowType.PicBoard, "ImagerPalerOther", "ImagePlayerViewModel"));
+            meta.Add(Tuple.Create(HotType.Packages, FormatType.Swf, ResourceEnvironment.PrepareCenter, ResourceShowType.Studying, "FlashBrower", "FlashViewModel"));
+            meta.Add(Tuple.Create(HotType.Packages, FormatType.Pdf, ResourceEnvironment.PrepareCenter, ResourceShowType.Original, "PdfViewOther", "PDFViewModel"));
+            meta.Add(Tuple.Create(HotType.Audio, FormatType.Video, ResourceEnvironment.PrepareCenter, ResourceShowType.InternalWin, "VideoViewOther", "VideoViewModel"));
             // 063's first-commit pairs: the picture browser and the prepare centre's zip player meet their view models.
             meta.Add(Tuple.Create(HotType.TeacherMultimedia, FormatType.Album, ResourceEnvironment.AutomaticTeaching, ResourceShowType.Edit, "PictureBrowserView", "PictureBrowserViewModel"));
             meta.Add(Tuple.Create(HotType.Packet, FormatType.Zip, ResourceEnvironment.All, ResourceShowType.Edit, "ZipPlayerViewRelease", "PrepareCenter.ZipPlayerViewModel"));

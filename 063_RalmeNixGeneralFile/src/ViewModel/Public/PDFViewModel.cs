@@ -16,7 +16,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
     [ResourceContract(TypeHot = HotType.Document, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Teacher)]
     [ResourceContract(TypeHot = HotType.Common, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PublicVersion)]
     [ResourceContract(TypeHot = HotType.Common, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Teacher)]
-    // A file of this format as its openers ask for it: resource centre, teaching window, prepare logs, pushes, works and task results (019 names a library resource Video, whatever its format).
+    // A file of this format as its openers ask for it: resource centre, cloud disks, teaching window, prepare logs, epub plug-ins, pushes, works, task results and the attachments of tasks, topics, mind maps, question notes and votes (019 names a library resource Video, whatever its format).
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
@@ -62,6 +62,16 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
     [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.INTRODUCTION)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.OnlineExplore)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.None)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Run)]
+    [ResourceContract(TypeHot = HotType.MyResource, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.ShowUrl)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.InternalWin)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.PreviewAndDownLoad)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Pdf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Original)]
     public class PDFViewModel : PubViewModeBase, ILocalDownload, IResourcePart
     {
         #region Override Methods

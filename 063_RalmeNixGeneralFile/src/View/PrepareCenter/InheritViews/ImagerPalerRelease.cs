@@ -37,7 +37,7 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter.InheritViews
     [ResourceContract(TypeHot = HotType.Picture,//图片
         UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.All,//全部
         ShowType = ResourceShowType.Show)]
-    // A file of this format as its openers ask for it: resource centre, teaching window, prepare logs, pushes, works and task results (019 names a library resource Video, whatever its format).
+    // A file of this format as its openers ask for it: resource centre, cloud disks, teaching window, prepare logs, epub plug-ins, pushes, works, task results and the attachments of tasks, topics, mind maps, question notes and votes (019 names a library resource Video, whatever its format).
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
@@ -84,6 +84,21 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter.InheritViews
     [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.Internal)]
     [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
     [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.INTRODUCTION)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.OnlineExplore)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.None)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Run)]
+    [ResourceContract(TypeHot = HotType.MyResource, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.ShowUrl)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.InternalWin)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.PreviewAndDownLoad)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.UserControl)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.UserControl)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.AttachInternalPage)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.AttachInternalPage)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.PicBoard)]
     public class ImagerPalerOther : ImagePlayerView
     {
 

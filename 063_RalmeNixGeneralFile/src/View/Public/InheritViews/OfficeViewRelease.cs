@@ -32,7 +32,7 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     /// 动画Brower
     /// </summary>
     [Winform(false)]
-    // A file of this format as its openers ask for it: resource centre, teaching window, prepare logs, pushes, works and task results (019 names a library resource Video, whatever its format).
+    // A file of this format as its openers ask for it: resource centre, cloud disks, teaching window, prepare logs, epub plug-ins, pushes, works, task results and the attachments of tasks, topics, mind maps, question notes and votes (019 names a library resource Video, whatever its format).
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
@@ -78,6 +78,16 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
     [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.INTRODUCTION)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.OnlineExplore)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.None)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Run)]
+    [ResourceContract(TypeHot = HotType.MyResource, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.ShowUrl)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.InternalWin)]
+    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.PreviewAndDownLoad)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Studying)]
     public class FlashBrower : FlashView
     {
     }
