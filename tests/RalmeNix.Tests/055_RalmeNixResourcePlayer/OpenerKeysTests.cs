@@ -334,10 +334,11 @@ namespace RalmeNix.Tests.ResourcePlayer
             // 063's first-commit pairs: the picture browser and the prepare centre's zip player meet their view models.
             meta.Add(Tuple.Create(HotType.TeacherMultimedia, FormatType.Album, ResourceEnvironment.AutomaticTeaching, ResourceShowType.Edit, "PictureBrowserView", "PictureBrowserViewModel"));
             meta.Add(Tuple.Create(HotType.Packet, FormatType.Zip, ResourceEnvironment.All, ResourceShowType.Edit, "ZipPlayerViewRelease", "PrepareCenter.ZipPlayerViewModel"));
-            // A picture in a question (005) or a class test result (036).
+            // A picture in a question (005, also as a dialog) or a class test result (036).
             foreach (var env in new[] { ResourceEnvironment.Teacher, ResourceEnvironment.Prepare })
                 foreach (var show in new[] { ResourceShowType.Internal, ResourceShowType.SingleFile })
                     meta.Add(Tuple.Create(HotType.Image, FormatType.Picture, env, show, "ImagerPalerOther", "ImagePlayerViewModel"));
+            meta.Add(Tuple.Create(HotType.Image, FormatType.Picture, ResourceEnvironment.PrepareCenter, ResourceShowType.Exterior, "ImagerPalerOther", "ImagePlayerViewModel"));
             // A new mind map from the works library (018).
             meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.classPlayer, ResourceShowType.None, "MindMapEditorView", "MindMapEditorViewModel"));
             meta.Add(Tuple.Create(HotType.HotControl, FormatType.None, ResourceEnvironment.tool, ResourceShowType.CommonView, "MindMapEditorView", "MindMapEditorViewModel"));

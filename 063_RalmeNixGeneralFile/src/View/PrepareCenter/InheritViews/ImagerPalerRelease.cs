@@ -82,6 +82,7 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter.InheritViews
     [ResourceContract(TypeHot = HotType.User, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.SingleFile)]
     [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.Internal)]
+    [ResourceContract(TypeHot = HotType.Image, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Exterior)]
     [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.FullScreen)]
     [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.FullScreen)]
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.INTRODUCTION)]
