@@ -19,10 +19,10 @@ namespace RalmeNix.GeoPanel.View
     /// </summary>
     // 授课
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._PREPARE_LESSON, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._ONLY_BROWSE, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
     // 备课
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourceEnvironment.Courseware)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._ONLY_BROWSE, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.GeometryPainting, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     [ResourceContract(TypeHot = HotType.GeoPanel, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]

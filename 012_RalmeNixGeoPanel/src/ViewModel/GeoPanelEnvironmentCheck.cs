@@ -24,7 +24,7 @@ namespace RalmeNix.GeoPanel.ViewModel
 {
     //检查几何画板环境（是否安装，版本，下载）
     [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourceEnvironment._ONLINE_CLASS)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourceEnvironment._ONLINE_CLASS, ShowType= ResourceShowType.Browse)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, UsageEnvironment = ResourceEnvironment._ONLINE_CLASS, ShowType= ResourceShowType._ONLY_BROWSE)]
     public class GeoPanelEnvironmentCheck: IEnvironmentCheck
     {
         // 下载路径

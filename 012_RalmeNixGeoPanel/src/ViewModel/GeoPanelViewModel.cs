@@ -31,11 +31,11 @@ namespace RalmeNix.GeoPanel.ViewModel
 
     // 授课
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._PREPARE_LESSON, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._ONLY_BROWSE, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourceEnvironment._COURSE_WARE_STAND_ALONE)]
 
     // 备课
-    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType.Browse, UsageEnvironment = ResourceEnvironment.Courseware)]
+    [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._ONLY_BROWSE, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.TeacherSoftware, ShowType = ResourceShowType._COURSE_BROWSER, UsageEnvironment = ResourceEnvironment.Courseware)]
     #endregion
     [ResourceContract(TypeHot = HotType.GeometryPainting, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
@@ -111,7 +111,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                 {
                     Model.PropertyVisible = Visibility.Collapsed;
                 }
-                if (resourceInfo.ShowType == ResourceShowType.Browse)
+                if (resourceInfo.ShowType == ResourceShowType._ONLY_BROWSE)
                 {
                     Model.SaveState = Visibility.Hidden;
                     Model.SaveAsState = Visibility.Hidden;

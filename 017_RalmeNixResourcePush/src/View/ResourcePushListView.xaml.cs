@@ -16,7 +16,7 @@ namespace RalmeNix.ResourcePush.View
     /// <summary>
     /// ResourcePushListView.xaml 的交互逻辑
     /// </summary>
-    [ResourceContract(TypeHot = HotType.Push, ShowType = ResourceShowType.JustPlayer, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
+    [ResourceContract(TypeHot = HotType.Push, ShowType = ResourceShowType.JustPlayer, UsageEnvironment = ResourceEnvironment.TeachCenter)]
     public partial class ResourcePushListView : UserControl, IResourceView, IWinFormHostable
     {
         public ResourcePushListView()

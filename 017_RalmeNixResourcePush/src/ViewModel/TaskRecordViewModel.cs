@@ -45,7 +45,7 @@ namespace RalmeNix.ResourcePush.ViewModel
     /// </summary>
     [ResourceContract(TypeHot = HotType.任务记录,
        ShowType = ResourceShowType.侧边栏内容页面,
-       UsageEnvironment = ResourceEnvironment.Teacher)]
+       UsageEnvironment = ResourceEnvironment.教师端)]
     public class TaskRecordViewModel : ViewModelBase,IResourceViewModel,IResourcePart
     {
         #region 属性
@@ -560,7 +560,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                      {
                          TypeHot = HotType.公共课教师预习包,
                          ShowType = ResourceShowType.弹出窗口,
-                         UageEnvironment = ResourceEnvironment.Teacher
+                         UageEnvironment = ResourceEnvironment.教师端
                      };
                      service.LoadMedia(meta, obj);
                  }

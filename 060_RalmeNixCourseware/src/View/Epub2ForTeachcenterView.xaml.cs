@@ -22,7 +22,7 @@ namespace RalmeNix.Courseware.View
     /// <summary>
     /// Epub2教师端视图
     /// </summary>
-    [ResourceContract(TypeHot = HotType.epubAnimation, UsageEnvironment = ResourceEnvironment.LessonPlan, ShowType = ResourceShowType.Interact)]
+    [ResourceContract(TypeHot = HotType.epubAnimation, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Interact)]
     public partial class Epub2ForTeachcenterView : UserControlPartBase, IResourceView, IFinishClassPart
     {
         private bool _isThisTopMost = true;

@@ -25,6 +25,7 @@ namespace AddinService.Enum.Resource
         /// </summary>
         ReadOnly = 3,
         _COURSE_BROWSER = 4,
+        _ONLY_BROWSE = ReadOnly,
         _PREPARE_LESSON = Edit,
         AddinMode = 6,
         Alone = 7,

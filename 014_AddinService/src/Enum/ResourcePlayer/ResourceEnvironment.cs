@@ -183,6 +183,7 @@ namespace AddinService.Enum.ResourcePlayer
         在线资源 = 158,
         控制台 = All,
         教师互联网 = PrepareCenter,
+        教师端 = TeachCenter,
         预习 = PrepareCenter,
         /// <summary>
         /// The teaching window's own panel (011 MainWindow), which the teach service shows.

@@ -30,7 +30,7 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
     /// PushFileInfoView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(TypeHot = HotType.PushStatus, ShowType = ResourceShowType.TeachCenterPlayerPreview,
-             UsageEnvironment = ResourceEnvironment.PrepareCenter)]
+             UsageEnvironment = ResourceEnvironment.TeachCenter)]
     public partial class PushFileInfoView : UserControl, IResourceView, IWinFormHostable
     {
         private PushInfoViewModel _viewModel;

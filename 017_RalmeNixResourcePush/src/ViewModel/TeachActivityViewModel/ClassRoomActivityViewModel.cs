@@ -16,9 +16,9 @@ namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
     /// <summary>
     /// 课堂活动
     /// </summary>
-    [ResourceContract(TypeHot = HotType.ClassRoomActivity,
+    [ResourceContract(TypeHot = HotType.课堂活动,
        ShowType = ResourceShowType.侧边栏内容页面,
-       UsageEnvironment = ResourceEnvironment.Teacher)]
+       UsageEnvironment = ResourceEnvironment.教师端)]
     public class ClassRoomActivityViewModel : TeachActivityViewModel,IResourceViewModel,IResourcePart
     {
         /// <summary>

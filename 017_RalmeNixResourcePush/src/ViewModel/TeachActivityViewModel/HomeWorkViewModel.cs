@@ -16,9 +16,9 @@ namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
     /// <summary>
     /// 作业
     /// </summary>
-    [ResourceContract(TypeHot = HotType.HomeWork,
+    [ResourceContract(TypeHot = HotType.作业,
        ShowType = ResourceShowType.侧边栏内容页面,
-       UsageEnvironment = ResourceEnvironment.Teacher)]
+       UsageEnvironment = ResourceEnvironment.教师端)]
     public class HomeWorkViewModel : TeachActivityViewModel,IResourceViewModel,IResourcePart
     {
         /// <summary>

@@ -23,7 +23,7 @@ namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
     /// </summary>
     [ResourceContract(TypeHot = HotType.课前学习,
        ShowType = ResourceShowType.侧边栏内容页面,
-       UsageEnvironment = ResourceEnvironment.Teacher)]
+       UsageEnvironment = ResourceEnvironment.教师端)]
     public class LearningBeforeViewModel : TeachActivityViewModel,IResourceViewModel,IResourcePart
     {
         /// <summary>

@@ -59,15 +59,15 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
     /// </summary>
     [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.Prepare,
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.Prepare,
+    [ResourceContract(TypeHot = HotType.HomeWork, UsageEnvironment = ResourceEnvironment.PrepareCenter,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
-    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.Prepare,
+    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.PrepareCenter,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]

@@ -30,8 +30,9 @@ namespace RalmeNix.GeneralFile.View.Public
     /// ScanCaptureView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(TypeHot = HotType.ScanCapture,
-                     UsageEnvironment = ResourceEnvironment.Prepare,
-                     ShowType = ResourceShowType.Middle)]
+                     UsageEnvironment = ResourceEnvironment.LocalManagement,
+                     ShowType = ResourceShowType.EmbeddedWindow)]
+    [ResourceContract(TypeHot = HotType.ScanCapture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     public partial class ScanCaptureView : UserControl, IResourceView, IWinFormHostable, IShadowedWinForm
     {
         #region 变量

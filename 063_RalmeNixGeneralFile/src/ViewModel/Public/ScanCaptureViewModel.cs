@@ -37,6 +37,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
     /// <summary>
     /// ScanCaptureViewModel
     /// </summary>
+    [ResourceContract(TypeHot = HotType.ResourceScanCapture, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel)]
     [ResourceContract(TypeHot = HotType.ScanCapture, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
     public class ScanCaptureViewModel : ViewModelBase, IResourceViewModel
     {

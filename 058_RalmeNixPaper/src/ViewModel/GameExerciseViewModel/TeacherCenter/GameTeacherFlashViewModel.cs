@@ -29,8 +29,8 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
     /// Registered twice so the same view model serves preview resources shown either as Flash or as
     /// code.
     /// </summary>
-    [ResourceContract(UsageEnvironment = ResourceEnvironment.Preview, ShowType = ResourceShowType.Flash, TypeHot = HotType.GameExercise)]
-    [ResourceContract(UsageEnvironment = ResourceEnvironment.Preview, ShowType = ResourceShowType.Code, TypeHot = HotType.GameExercise)]
+    [ResourceContract(UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Flash, TypeHot = HotType.GameExercise)]
+    [ResourceContract(UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Code, TypeHot = HotType.GameExercise)]
     public class GameTeacherFlashViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable, IResourcePush
     {
         public string paperID;
