@@ -30,7 +30,6 @@ namespace RalmeNix.Vote.View
     /// </summary>
     [ResourceContract(TypeHot = HotType.Regular, UsageEnvironment = ResourceEnvironment.Regular, ShowType = ResourceShowType.WithSameControl)]
     [ResourceContract(TypeHot = HotType.Vote, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
-    [ResourceContract(TypeHot = HotType.AL_VOTE_TASK, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CANTANTE)]
     public partial class VoteTopicSelectView : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {
         /// <summary>

@@ -26,7 +26,6 @@ namespace RalmeNix.Vote.ViewModel
     /// </summary>
     [ResourceContract(TypeHot = HotType.SendVote, UsageEnvironment = ResourceEnvironment.PlatformClient, ShowType = ResourceShowType.Complete)]
     [ResourceContract(TypeHot = HotType.Vote, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Middle)]
-    [ResourceContract(TypeHot = HotType.AL_VOTE_TASK, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CANTANTE)]
     public class VoteTopicSelectViewModel : ViewModelBase, AddinService.Interface.Resource.Panel.IResourceViewModel
     {
 

@@ -304,7 +304,7 @@ namespace RalmeNix.Tests.ResourcePlayer
             tool(HotType.NormalBook, ResourceShowType.Full, "DefaultBookView", "DefaultBookViewModel");
             tool(HotType.GraffitiBook, ResourceShowType.Average, "DefaultBookView", "DefaultBookViewModel");
             tool(HotType.Ppt, ResourceShowType.Average, "PptView", "PptViewModel");
-            tool(HotType.AL_VOTE_TASK, ResourceShowType.CANTANTE, "VoteTopicSelectView", "VoteTopicSelectViewModel");
+            tool(HotType.AL_VOTE_TASK, ResourceShowType.CANTANTE, "TeachTaskResultToVote", "TeachTaskResultToVoteViewModel");
             foreach (var show in new[] { ResourceShowType.Average, ResourceShowType.Middle, ResourceShowType.Control })
                 meta.Add(Tuple.Create(HotType.LessonFormat, FormatType.ResourcePackageFormat, ResourceEnvironment.Prepare, show, "PptView", "PptViewModel"));
             foreach (var statistics in new[]

@@ -748,7 +748,7 @@ namespace AddinService.Enum.Resource
         ResourceTypePaper = 363,
         ResultResourceAnalysis = StudentAnswerCompareLibrary,
         REVISE = 365,
-        RollCall = 366,
+        RollCall = TeachResultVote,
         SamrtExamReport = 367,
         SchoolTeachingResource = 368,
         Seam_AnswerStatistics = 369,

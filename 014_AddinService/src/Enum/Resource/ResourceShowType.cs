@@ -143,7 +143,7 @@ namespace AddinService.Enum.Resource
         ResourcesLibrary = Edit,
         Review = 120,
         RIGHT_WINDOW = 121,
-        RollCall_Card = 122,
+        RollCall_Card = CANTANTE,
         RST_EditSurface = Edit,
         RST_NormalSurface = 124,
         RSTMagic = 125,

@@ -1,5 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using RalmeNix.TaskRecord.Controls.ViewModel;
@@ -9,6 +12,7 @@ namespace RalmeNix.TaskRecord.Controls.View
     /// <summary>
     /// TeachTaskResultToVote.xaml 的交互逻辑
     /// </summary>
+    [ResourceContract(TypeHot = HotType.AL_VOTE_TASK, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CANTANTE)]
     public partial class TeachTaskResultToVote : UserControl, IResourceView
     {
         private TeachTaskResultToVoteViewModel _vm;

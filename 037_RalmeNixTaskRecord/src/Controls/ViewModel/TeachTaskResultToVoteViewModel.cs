@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Other;
@@ -36,6 +37,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
     /// VoteItemList holds every candidate and VoteItemShowList is the displayed order. Only checked
     /// items are numbered, can be moved, and are published.
     /// </summary>
+    [ResourceContract(TypeHot = HotType.AL_VOTE_TASK, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.CANTANTE)]
     public class TeachTaskResultToVoteViewModel : ViewModelBase, IResourceViewModel
     {
         /// <summary>
