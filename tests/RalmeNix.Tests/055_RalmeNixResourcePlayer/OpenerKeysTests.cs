@@ -339,6 +339,11 @@ namespace RalmeNix.Tests.ResourcePlayer
                 foreach (var show in new[] { ResourceShowType.Internal, ResourceShowType.SingleFile })
                     meta.Add(Tuple.Create(HotType.Image, FormatType.Picture, env, show, "ImagerPalerOther", "ImagePlayerViewModel"));
             meta.Add(Tuple.Create(HotType.Image, FormatType.Picture, ResourceEnvironment.PrepareCenter, ResourceShowType.Exterior, "ImagerPalerOther", "ImagePlayerViewModel"));
+            // A student's answer to one question of 005's answer statistics (a StudentAnswerParam), as a dialog and in class.
+            meta.Add(Tuple.Create(HotType.ObjectivityResult, FormatType.None, ResourceEnvironment.PrepareCenter, ResourceShowType.InnerOpen,
+                "QuestionStudentAnswerDetail", "QuestionStudentAnswerDetailViewModel"));
+            meta.Add(Tuple.Create(HotType.Class, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.Dialog,
+                "TeacherQuestionStudentAnswerDetail", "QuestionStudentAnswerDetailViewModel"));
             // A new mind map from the works library (018).
             meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.classPlayer, ResourceShowType.None, "MindMapEditorView", "MindMapEditorViewModel"));
             meta.Add(Tuple.Create(HotType.HotControl, FormatType.None, ResourceEnvironment.tool, ResourceShowType.CommonView, "MindMapEditorView", "MindMapEditorViewModel"));

@@ -4,6 +4,8 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface;
 using static AddinService.Interface.CoreService;
@@ -37,6 +39,10 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
     /// <summary>
     /// 学生作答
     /// </summary>
+    [ResourceContract(TypeHot = HotType.FormativeTest, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.InnerOpen)]
+    [ResourceContract(TypeHot = HotType.FormativeTest, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Dialog)]
+    [ResourceContract(TypeHot = HotType.FormativeTest, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.InnerOpen)]
+    [ResourceContract(TypeHot = HotType.FormativeTest, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Dialog)]
     public class QuestionStudentAnswerDetailViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable
     {
         /// <summary>

@@ -19,6 +19,8 @@ namespace RalmeNix.TaskRecord.Controls.View.SingQuestionAnswerStatics
     /// 单题答题结果统计-学生答题信息详情(PadClient和Web端共享控件)
     /// </summary>
     [ResourceContractAttribute(TypeHot = HotType.FormativeTest, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.Independence)]
+    [ResourceContract(TypeHot = HotType.FormativeTest, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.InnerOpen)]
+    [ResourceContract(TypeHot = HotType.FormativeTest, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Dialog)]
     public partial class TeacherQuestionStudentAnswerDetail: UserControl, IResourceView,IResourceTitleAction
     {
         /// <summary>
