@@ -367,6 +367,10 @@ namespace RalmeNix.Tests.ResourcePlayer
             // 001's "create exercise" (a paper, or a game exercise by its reserve) and "smart papers" open 058's paper panel.
             foreach (var hot in new[] { HotType.CreateTestPaper, HotType.SmartPaper })
                 meta.Add(Tuple.Create(hot, FormatType.None, ResourceEnvironment.Paper, ResourceShowType.Edit, "PaperPanelControl", "PaperPanelControlViewModel"));
+            // 058's homework list, as dialogs: a paper or game exercise browsed, and a homework record's answer results.
+            meta.Add(Tuple.Create(HotType.TestPaper, FormatType.Custom, ResourceEnvironment.PrepareCenter, ResourceShowType.Edit, "PreparePaperDetail", "PreparePaperDetailViewModel"));
+            meta.Add(Tuple.Create(HotType.Game, FormatType.Custom, ResourceEnvironment.PrepareCenter, ResourceShowType.Edit, "GameExerciseFlashControl", "GameFlashControlViewModel"));
+            meta.Add(Tuple.Create(HotType.TestPaper, FormatType.Custom, ResourceEnvironment.PrepareCenter, ResourceShowType.Browse, "PapperAnswerResult", "PapperAnswerResultViewModel"));
             // Its subject tools' "new mind map" and "new geometry board" (001 CreateResource).
             meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "MindMapEditorView", "MindMapEditorViewModel"));
             meta.Add(Tuple.Create(HotType.GeoPanel, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "GeoPanelView", "GeoPanelViewModel"));

@@ -832,6 +832,7 @@ namespace AddinService.Enum.Resource
         在线浏览 = 446,
         在线网站 = 447,
         在线考试 = Courseware,
+        备课 = TestPaper,
         微课推送 = 449,
         微课资源 = WebResource,
         教学实训 = Courseware,

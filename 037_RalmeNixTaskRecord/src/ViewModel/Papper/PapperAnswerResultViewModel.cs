@@ -71,6 +71,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Browse)]
     public class PapperAnswerResultViewModel : ViewModelBase, IResourceViewModel, IResourcePart
     {
         #region 定义

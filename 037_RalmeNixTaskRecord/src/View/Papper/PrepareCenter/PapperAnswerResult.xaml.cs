@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Media;
 using AddinService;
+using AddinService.Attributes.Resource;
 using AddinService.Enum;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
@@ -48,6 +49,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
     /// <summary>
     /// 试卷答卷统计
     /// </summary>
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Browse)]
     public partial class PapperAnswerResult : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {
         private PapperAnswerResultViewModel _vm;

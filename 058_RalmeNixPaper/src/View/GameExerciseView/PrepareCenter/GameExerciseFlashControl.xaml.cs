@@ -21,6 +21,7 @@ namespace RalmeNix.Paper.View.GameExerciseView.PrepareCenter
     [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.Client_PaperView, ShowType = ResourceShowType.HtmlList)]
     [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
+    [ResourceContract(TypeHot = HotType.GameExercise, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Edit)]
     public partial class GameExerciseFlashControl : UserControl, IResourceView, IResourceClose
     {
         public string paperID;

@@ -27,6 +27,7 @@ namespace RalmeNix.Paper.View.PaperView.PrepareCenter
     [ResourceContract(TypeHot = HotType.TestPaper,
         UsageEnvironment = ResourceEnvironment.AddinPrePare,
         ShowType = ResourceShowType.BackTableChange)]
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Edit)]
     public partial class PreparePaperDetail : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {
         #region 成员

@@ -17,6 +17,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
     [ResourceContract(UsageEnvironment = ResourceEnvironment.StudentCenter, ShowType = ResourceShowType.Flash, TypeHot = HotType.GameExercise)]
     [ResourceContract(UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default, TypeHot = HotType.GameExercise)]
     [ResourceContract(UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video, TypeHot = HotType.GameExercise)]
+    [ResourceContract(UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Edit, TypeHot = HotType.GameExercise)]
     public class GameFlashControlViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable
     {
         public string paperID;

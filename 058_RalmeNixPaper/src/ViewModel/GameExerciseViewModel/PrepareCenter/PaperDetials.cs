@@ -11,13 +11,15 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
     /// <summary>
     /// One class serves paper details for all three display modes; each attribute registers it for
     /// one show type, so dropping one removes that view's details. A game exercise opened from the
-    /// resource centre (Default, or Video for teaching) gets its game paper here.
+    /// resource centre (Default, or Video for teaching) or browsed from the homework list (Edit) gets its
+    /// game paper here.
     /// </summary>
     [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.列表)]
     [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.网格)]
     [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.放映)]
     [ResourceContractAttribute(TypeHot = HotType.GameExercise, ShowType = ResourceShowType.Default)]
     [ResourceContractAttribute(TypeHot = HotType.GameExercise, ShowType = ResourceShowType.Video)]
+    [ResourceContractAttribute(TypeHot = HotType.GameExercise, ShowType = ResourceShowType.Edit)]
     public class PaperDetials : IResourceDetails
     {
         /// <summary>

@@ -29,9 +29,10 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
     /// <summary>
     /// 试卷教师端ViewModel
     /// </summary>
-    [ResourceContract(TypeHot = HotType.PreLesson,
+    [ResourceContract(TypeHot = HotType.备课,
         UsageEnvironment = ResourceEnvironment.教师互联网,
         ShowType = ResourceShowType.PDF)]
+    [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Edit)]
     public class PreparePaperDetailViewModel : ViewModelBase, IResourceViewModel {
         /// <summary>
         /// 试卷信息
