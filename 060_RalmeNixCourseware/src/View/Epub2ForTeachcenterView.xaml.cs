@@ -23,6 +23,7 @@ namespace RalmeNix.Courseware.View
     /// Epub2教师端视图
     /// </summary>
     [ResourceContract(TypeHot = HotType.epubAnimation, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Interact)]
+    [ResourceContract(TypeHot = HotType.NormalBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
     public partial class Epub2ForTeachcenterView : UserControlPartBase, IResourceView, IFinishClassPart
     {
         private bool _isThisTopMost = true;

@@ -15,6 +15,7 @@ using AddinService.Message;
 namespace RalmeNix.Courseware.View
 {
     [ResourceContract(TypeHot = HotType.EPub3, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Normal)]
+    [ResourceContract(TypeHot = HotType.NewWizardBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
     public partial class Epub3ForTeachcenterView : UserControl, IResourceView, IWinFormHostable,IMedia
     {
         public Epub3ForTeachcenterView()

@@ -49,6 +49,7 @@ namespace RalmeNix.Courseware.ViewModel
     /// 教师端显示epub2格式的viewmodel
     /// </summary>
     [ResourceContract(TypeHot= HotType.ePubPrepareLog,UsageEnvironment=ResourceEnvironment.TeachCenter,ShowType=ResourceShowType.ByPrepareLogBook)]
+    [ResourceContract(TypeHot = HotType.NormalBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
     public class Epub2ForTeachcenterViewModel : PartBase, IResourceViewModel, IBook
     {
         //热点信息

@@ -41,6 +41,7 @@ namespace RalmeNix.Courseware.ViewModel
     /// 用于大屏授课的视图模型
     /// </summary>
     [ResourceContract(ShowType = ResourceShowType.Display, TypeHot = HotType.Epub3Book, UsageEnvironment = ResourceEnvironment.TeachCenter)]
+    [ResourceContract(TypeHot = HotType.NewWizardBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
     public class Epub3ForTeachcenterViewModel : PartBase, IResourceViewModel, IBook
     {
         internal string CurrentBookId;

@@ -301,7 +301,8 @@ namespace RalmeNix.Tests.ResourcePlayer
             tool(HotType.DistinctResource, ResourceShowType.Middle, "WorksLibraryView", "WorksLibraryViewModel");
             tool(HotType.ClassWorkAwardRank, ResourceShowType.ShowWindow, "WorksRankingView", "WorksRankingViewModel");
             tool(HotType.TextbookChange, ResourceShowType.Middle, "BookSwitchView", "BookSwitchViewModel");
-            tool(HotType.NormalBook, ResourceShowType.Full, "DefaultBookView", "DefaultBookViewModel");
+            tool(HotType.NormalBook, ResourceShowType.Full, "Epub2ForTeachcenterView", "Epub2ForTeachcenterViewModel");
+            tool(HotType.NewWizardBook, ResourceShowType.Full, "Epub3ForTeachcenterView", "Epub3ForTeachcenterViewModel");
             tool(HotType.GraffitiBook, ResourceShowType.Average, "DefaultBookView", "DefaultBookViewModel");
             tool(HotType.Ppt, ResourceShowType.Average, "PptView", "PptViewModel");
             tool(HotType.AL_VOTE_TASK, ResourceShowType.CANTANTE, "TeachTaskResultToVote", "TeachTaskResultToVoteViewModel");

@@ -16,7 +16,6 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
     /// DefaultBookView.xaml 的交互逻辑
     /// </summary>
     [ResourceContract(TypeHot = (HotType)77, UsageEnvironment = (ResourceEnvironment)2, ShowType = (ResourceShowType)1)]
-    [ResourceContract(TypeHot = HotType.NormalBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
     public partial class DefaultBookView : UserControl, IResourceView, IWinFormHostable
     {
         #region 构造方法

@@ -14,7 +14,6 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
     /// <summary>
     /// Resource view with no download and nothing to do on close.
     /// </summary>
-    [ResourceContract(TypeHot = HotType.NormalBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
     [ResourceContract(TypeHot = HotType.GraffitiBook, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
     public class DefaultBookViewModel : ViewModelBase, IResourceViewModel, IResourceClose
     {
