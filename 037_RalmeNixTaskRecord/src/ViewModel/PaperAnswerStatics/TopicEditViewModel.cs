@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Input;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
+using AddinService.Enum.ResourcePlayer;
 using AddinService.Interface.Resource.Other;
 using AddinService.Interface.Resource.Panel;
 using AddinService.Interface.ResourceFlow.Component;
@@ -33,6 +34,9 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
     /// <summary>
     /// 教辅发布话题ViewModel
     /// </summary>
+    [ResourceContract(TypeHot = HotType.QuestionConvertTopic, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Edit)]
+    [ResourceContract(TypeHot = HotType.QuestionConvertTopic, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Edit)]
+    [ResourceContract(TypeHot = HotType.PaperCreateTopic, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.PaperCreateTopic)]
     public class TopicEditViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable
     {
         #region 私有字段

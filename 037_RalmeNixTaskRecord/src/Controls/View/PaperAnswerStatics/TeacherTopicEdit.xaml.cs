@@ -1,3 +1,4 @@
+using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
 using AddinService.Enum.ResourceFlow;
 using AddinService.Enum.ResourcePlayer;
@@ -20,6 +21,8 @@ namespace RalmeNix.TaskRecord.Controls.View.PaperAnswerStatics
     /// <summary>
     /// 教师端-课题详情主体控件
     /// </summary>
+    [ResourceContract(TypeHot = HotType.QuestionConvertTopic, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Edit)]
+    [ResourceContract(TypeHot = HotType.PaperCreateTopic, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.PaperCreateTopic)]
     public partial class TeacherTopicEdit : UserControl,IResourceView
     {
         public TopicEditViewModel TopicEditVm { get; set; }

@@ -3,6 +3,7 @@ namespace RalmeNix.TaskRecord.Controls.View.PaperAnswerStatics
     #region
 
     using System;
+    using AddinService.Attributes.Resource;
     using AddinService.Enum.Resource;
     using AddinService.Enum.ResourceFlow;
     using AddinService.Enum.ResourcePlayer;
@@ -15,6 +16,7 @@ namespace RalmeNix.TaskRecord.Controls.View.PaperAnswerStatics
 
     #endregion
 
+    [ResourceContract(TypeHot = HotType.QuestionConvertTopic, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Edit)]
     public partial class TopicEdit :  IResourceView
     {
         public TopicEditViewModel TopicEditVm
