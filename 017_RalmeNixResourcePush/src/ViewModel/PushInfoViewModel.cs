@@ -46,6 +46,7 @@ namespace RalmeNix.ResourcePush.ViewModel
     /// </summary>
     [ResourceContract(UsageEnvironment = ResourceEnvironment.Class, TypeHot = HotType.PushInfo, ShowType = ResourceShowType.Window)]
     [ResourceContract(UsageEnvironment = ResourceEnvironment.Home, TypeHot = HotType.PushInfo, ShowType = ResourceShowType.Window)]
+    [ResourceContract(TypeHot = HotType.PROJECT_XMPPRESOURCE, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Task)]
     public class PushInfoViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable
     {
         #region 定时刷新

@@ -36,6 +36,7 @@ namespace RalmeNix.Paper.View
     /// </summary>
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.CreateTestPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Paper, ShowType = AddinService.Enum.Resource.ResourceShowType.Edit)]
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.SmartPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Paper, ShowType = AddinService.Enum.Resource.ResourceShowType.Edit)]
+    [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.Essay, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Free, ShowType = AddinService.Enum.Resource.ResourceShowType.None)]
     public partial class PaperPanelControl : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable, AddinService.Interface.ResourcePlayer.Base.IResourceClose
     {
         public event CloseEventHandler CloseEvent;

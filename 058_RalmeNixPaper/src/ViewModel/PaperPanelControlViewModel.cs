@@ -20,6 +20,7 @@ namespace RalmeNix.Paper.ViewModel
     /// </summary>
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.CreateTestPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Paper, ShowType = AddinService.Enum.Resource.ResourceShowType.Edit)]
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.SmartPaper, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Paper, ShowType = AddinService.Enum.Resource.ResourceShowType.Edit)]
+    [AddinService.Attributes.Resource.ResourceContract(TypeHot = AddinService.Enum.Resource.HotType.Essay, UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.Free, ShowType = AddinService.Enum.Resource.ResourceShowType.None)]
     public class PaperPanelControlViewModel : ViewModelBase, IResourceViewModel, IRename, IResourceTitleAction
     {
         private bool _isGoEnglishCommposition;

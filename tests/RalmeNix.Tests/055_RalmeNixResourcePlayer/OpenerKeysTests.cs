@@ -372,6 +372,13 @@ namespace RalmeNix.Tests.ResourcePlayer
             meta.Add(Tuple.Create(HotType.TestPaper, FormatType.Custom, ResourceEnvironment.PrepareCenter, ResourceShowType.Edit, "PreparePaperDetail", "PreparePaperDetailViewModel"));
             meta.Add(Tuple.Create(HotType.Game, FormatType.Custom, ResourceEnvironment.PrepareCenter, ResourceShowType.Edit, "GameExerciseFlashControl", "GameFlashControlViewModel"));
             meta.Add(Tuple.Create(HotType.TestPaper, FormatType.Custom, ResourceEnvironment.PrepareCenter, ResourceShowType.Browse, "PapperAnswerResult", "PapperAnswerResultViewModel"));
+            // 046's "new English composition" opens the paper panel too.
+            meta.Add(Tuple.Create(HotType.Essay, FormatType.None, ResourceEnvironment.Free, ResourceShowType.None, "PaperPanelControl", "PaperPanelControlViewModel"));
+            // A question's "create topic" from its answer statistics (014, 005 with a CreateTopicParam): a dialog, or the teaching window's panel.
+            meta.Add(Tuple.Create(HotType.QuestionConvertTopic, FormatType.None, ResourceEnvironment.PrepareCenter, ResourceShowType.Edit, "TopicEdit", "TopicEditViewModel"));
+            meta.Add(Tuple.Create(HotType.PaperCreateTopic, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.PaperCreateTopic, "TeacherTopicEdit", "TopicEditViewModel"));
+            // 011's classroom resource message (a PushResourceMessage) opens the push info.
+            meta.Add(Tuple.Create(HotType.PROJECT_XMPPRESOURCE, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.Task, "PushFileInfoView", "PushInfoViewModel"));
             // Its subject tools' "new mind map" and "new geometry board" (001 CreateResource).
             meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "MindMapEditorView", "MindMapEditorViewModel"));
             meta.Add(Tuple.Create(HotType.GeoPanel, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "GeoPanelView", "GeoPanelViewModel"));

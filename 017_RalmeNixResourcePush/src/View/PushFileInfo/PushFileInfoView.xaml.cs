@@ -31,6 +31,7 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
     /// </summary>
     [ResourceContract(TypeHot = HotType.PushStatus, ShowType = ResourceShowType.TeachCenterPlayerPreview,
              UsageEnvironment = ResourceEnvironment.TeachCenter)]
+    [ResourceContract(TypeHot = HotType.PROJECT_XMPPRESOURCE, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Task)]
     public partial class PushFileInfoView : UserControl, IResourceView, IWinFormHostable
     {
         private PushInfoViewModel _viewModel;
