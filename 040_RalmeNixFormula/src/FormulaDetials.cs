@@ -17,7 +17,6 @@ namespace RalmeNix.Formula
     /// </summary>
     [ResourceContract(TypeHot = HotType.FormulaEditor)]
     [ResourceContract(TypeHot = HotType.FormulaEditor, ShowType = ResourceShowType.Default)]
-    [ResourceContract(TypeHot = HotType.FormulaEditor, ShowType = ResourceShowType.Video)]
     public class FormulaDetials : IResourceDetails
     {
         public bool GetResourceInfo(ResourceInfo resourceInfo, out IRespBase resp, out string errorMessage)

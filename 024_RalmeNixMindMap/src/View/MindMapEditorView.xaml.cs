@@ -39,7 +39,6 @@ namespace RalmeNix.MindMap.View
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Main)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Top)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
-    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.classPlayer, ShowType = ResourceShowType.None)]
     [ResourceContract(TypeHot = HotType.HotControl, UsageEnvironment = ResourceEnvironment.tool, ShowType = ResourceShowType.CommonView)]

@@ -82,7 +82,6 @@ namespace RalmeNix.MindMap.ViewModel
     [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.ResourceMindMap, UsageEnvironment = ResourceEnvironment.LessonPlan, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
-    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Video)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.classPlayer, ShowType = ResourceShowType.None)]
     [ResourceContract(TypeHot = HotType.HotControl, UsageEnvironment = ResourceEnvironment.tool, ShowType = ResourceShowType.CommonView)]

@@ -40,8 +40,6 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
     /// </summary>
     [ResourceContract(TypeHot = HotType.Paper_StudentStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.Paper_StudentStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
-    [ResourceContract(TypeHot = HotType.StudentAnswerView, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
-    [ResourceContract(TypeHot = HotType.StudentAnswerView, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Single)]
     public class PaperAnswerStaticsViewModel : PaperStaticViewModelBase, IResourceViewModel
     {
         private IFontSizeChangeService _fontSizeChangeService;

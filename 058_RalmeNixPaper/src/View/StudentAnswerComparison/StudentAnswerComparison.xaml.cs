@@ -23,11 +23,8 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
     [ResourceContract(TypeHot = HotType.Outdatedcoursetask, UsageEnvironment = ResourceEnvironment.AIPLAYER, ShowType = ResourceShowType.COMPONENT)]
     [ResourceContract(TypeHot = HotType.StudentRatio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.COMPONENT)]
     [ResourceContract(TypeHot = HotType.ResultResourceAnalysis, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
-    [ResourceContract(TypeHot = HotType.MultiAnswerRatioResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.WORKRATIO, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Other)]
-    [ResourceContract(TypeHot = HotType.QuestionReview, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.StuResultRatioTask, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.TeacherWindowMode)]
-    [ResourceContract(TypeHot = HotType.ResAnswerRatio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.BigWindow)]
     [ResourceContract(TypeHot = HotType.PaperComparison, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.Integrate)]
     public partial class StudentAnswerComparison : UserControl, IResourceView
     {

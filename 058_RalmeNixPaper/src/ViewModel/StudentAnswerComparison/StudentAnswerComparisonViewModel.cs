@@ -35,11 +35,8 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
     [ResourceContract(TypeHot = HotType.更多自定义资源拖出, UsageEnvironment = ResourceEnvironment.SmallProp, ShowType = ResourceShowType.FreePanel)]
     [ResourceContract(TypeHot = HotType.StudentRatio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.COMPONENT)]
     [ResourceContract(TypeHot = HotType.ResultResourceAnalysis, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Full)]
-    [ResourceContract(TypeHot = HotType.MultiAnswerRatioResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.WORKRATIO, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Other)]
-    [ResourceContract(TypeHot = HotType.QuestionReview, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.StuResultRatioTask, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.TeacherWindowMode)]
-    [ResourceContract(TypeHot = HotType.ResAnswerRatio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.BigWindow)]
     [ResourceContract(TypeHot = HotType.PaperComparison, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.Integrate)]
     public class StudentAnswerComparisonViewModel : ViewModelBase, IResourceViewModel, IResourceClose
     {

@@ -28,8 +28,6 @@ namespace RalmeNix.TaskRecord.Controls.View.SingQuestionAnswerStatics
     // A question's answer statistics (037 AnswerStatics, teaching and prepare centre), as a dialog or in class.
     [ResourceContract(TypeHot = HotType.Paper_StudentStatistics, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.Paper_StudentStatistics, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Window)]
-    [ResourceContract(TypeHot = HotType.StudentAnswerView, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Single)]
-    [ResourceContract(TypeHot = HotType.StudentAnswerView, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Single)]
     public partial class PaperAnswerStaticsCtrl : UserControl, IResourceView
     {
 

@@ -18,7 +18,6 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
     [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.网格)]
     [ResourceContractAttribute(TypeHot = HotType.TestPaper, ShowType = ResourceShowType.放映)]
     [ResourceContractAttribute(TypeHot = HotType.GameExercise, ShowType = ResourceShowType.Default)]
-    [ResourceContractAttribute(TypeHot = HotType.GameExercise, ShowType = ResourceShowType.Video)]
     [ResourceContractAttribute(TypeHot = HotType.GameExercise, ShowType = ResourceShowType.Edit)]
     public class PaperDetials : IResourceDetails
     {
