@@ -145,7 +145,7 @@ namespace AddinService.Enum.Resource
         RIGHT_WINDOW = 121,
         RollCall_Card = CANTANTE,
         RST_EditSurface = Edit,
-        RST_NormalSurface = 124,
+        RST_NormalSurface = Edit,
         RSTMagic = 125,
         RSTResource = 126,
         Run = Edit,

@@ -18,7 +18,6 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Zip, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Zip, UsageEnvironment = ResourceEnvironment.Prepare)]
     [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Zip, UsageEnvironment = ResourceEnvironment.Prepare)]
-    [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Zip, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.RST_NormalSurface)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Zip, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.MIND_MAP_VERSION)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Zip, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Zip, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
