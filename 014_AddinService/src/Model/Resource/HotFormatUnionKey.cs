@@ -1,4 +1,5 @@
 using AddinService.Enum.Resource;
+using MelroRex.LaunchUtils;
 
 namespace AddinService.Model.Resource
 {
@@ -10,8 +11,9 @@ namespace AddinService.Model.Resource
         /// </summary>
         public static string GetKey(HotType hotType, FormatType formatType, string contentId, string contentUri, ResourceShowType showType)
         {
-            // Enum values are written by their names; a null contentId or contentUri adds nothing.
-            return string.Concat(new object[] { hotType, contentId, formatType, contentUri, showType });
+            // Enum values are written by their declared names (several names share a number); a null
+            // contentId or contentUri adds nothing.
+            return string.Concat(new object[] { hotType.DeclaredName(), contentId, formatType.DeclaredName(), contentUri, showType.DeclaredName() });
         }
     }
 }
