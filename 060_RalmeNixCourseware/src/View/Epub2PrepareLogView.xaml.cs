@@ -1265,9 +1265,9 @@ namespace RalmeNix.Courseware.View
             var dbTruePosy = curMousePt.Y / InternalHotContent.Height * dbHeight;
             var strType = BusinessFactory.GetInstance().GetResourceTypeService().SubContentTypeToResourceType(res.subContentType);
             BookHot bk = MakeNewHot(System.Convert.ToInt32(dbTruePosx), System.Convert.ToInt32(dbTruePosy), hotResId, res.resourcesName, res.contentType, strType, res.subContentType, res.contentNo,res.fileUrl);
-            // Only Prepare-type hots carry a format and an encryption state, which loading uses to
-            // choose the icon and snapshot.
-            if (resType == HotType.Prepare) //习题则添加format属性和加密属性
+            // Prepare-type hots and files (019's Video) carry a format and an encryption state: loading
+            // uses them to choose the icon and snapshot, 016 BookHotConverter to find the file's view.
+            if (resType == HotType.Prepare || resType == HotType.Video) //习题则添加format属性和加密属性
             {
                 bk.format = res.format;
                 bk.encryptStates = res.isEncrypt;

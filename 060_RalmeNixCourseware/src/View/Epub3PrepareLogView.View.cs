@@ -1170,7 +1170,7 @@ namespace RalmeNix.Courseware.View
 
          string typeHot = BusinessFactory.GetInstance().GetResourceTypeService().SubContentTypeToResourceType(res.subContentType);
          var book = MakeNewHot(System.Convert.ToInt32(RelativeX), System.Convert.ToInt32(RelativeY), res.resourcesId, res.resourcesName, res.resourcesType, typeHot, res.subContentType, res.contentNo, res.fileUrl);
-         if (resType == HotType.Flash)
+         if (resType == HotType.Flash || resType == HotType.Video)
          {
             book.format = res.format;
             book.encryptStates = res.isEncrypt;
