@@ -1470,7 +1470,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 {
 
                     FileExtension = GetFileExtensionByUrl(pictureInfo.picUrl),
-                    TypeHot = HotType.VideoFile,
+                    TypeHot = HotType.Video,
                     TypeFile = resourceTypeService.GetFormatTypeByPath(pictureInfo.picUrl)
                 },
                 Title = pictureInfo.Name,
@@ -1521,7 +1521,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 {
 
                     FileExtension = GetFileExtensionByUrl(pictureInfo.SnapshotUrl),
-                    TypeHot = HotType.VideoFile,
+                    TypeHot = HotType.Video,
                     TypeFile = resourceTypeService.GetFormatTypeByPath(pictureInfo.SnapshotUrl)
                 },
                 Title = pictureInfo.Name,

@@ -381,7 +381,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // snapshot.
             var remoteUri = pictureInfo.ResourceType == WorksFileTypes.MicroVideoFile ? ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.picUrl) : ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.snapshotUrl);
 
-            var hotType = HotType.WPS;
+            var hotType = HotType.Video;
             if (pictureInfo.ResourceType == WorksFileTypes.MadMap)
             {
                 hotType = HotType.MindMap;

@@ -542,14 +542,14 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
 
 
                 // Both play buttons are reset first, so at most one is visible, chosen by the
-                // attached resource's file type.
+                // attached resource: a mind map by its hot type (018 sets it), a video by its file type.
                 BtnPlayMindmap.Visibility = Visibility.Collapsed;
                 BtnPlayVideo.Visibility = Visibility.Collapsed;
 
                 ResourceInfo picResource = GetPicResource(pic);
                 if (picResource != null && picResource.TypeInfo != null)
                 {
-                    if (picResource.TypeInfo.TypeFile == FormatType.MindMap)
+                    if (picResource.TypeInfo.TypeHot == HotType.MindMap)
                     {
                         BtnPlayMindmap.Visibility = Visibility.Visible;
                     }
