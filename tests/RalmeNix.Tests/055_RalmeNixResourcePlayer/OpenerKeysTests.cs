@@ -200,8 +200,11 @@ namespace RalmeNix.Tests.ResourcePlayer
                 ResourceShowType.AppWindow, ResourceShowType.Single, ResourceShowType.USERDEFINE, ResourceShowType.RST_EditSurface
             });
             // The teaching window's textbook: a hotspot carries 019's hot type of its resource (060
-            // Epub2/3ForTeachcenterViewModel); its pictures go to the picture browser as one list (below).
-            add("060 textbook hotspot", f => f == FormatType.Picture ? new HotType[0] : new[] { HotType.Video }, ResourceEnvironment.Prepare, new[] { ResourceShowType.DefaultOrMult });
+            // Epub2/3ForTeachcenterViewModel), the book's own hot points BookService's REVISE with a plain file
+            // of their action type (BookPageViewModel, MultiHotPointView); their pictures go to the picture
+            // browser as one list (below). As dialogs: a student's, and the epub2 prepare log's (Default).
+            add("060 textbook hotspot", f => f == FormatType.Picture ? new HotType[0] : new[] { HotType.Video, HotType.REVISE }, ResourceEnvironment.Prepare, new[] { ResourceShowType.DefaultOrMult });
+            add("060 book hot point dialog", f => new[] { HotType.REVISE }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Window, ResourceShowType.Default });
             add("060 epub3 plug-in", f => new[] { HotType.OpenExUrl }, ResourceEnvironment.Courseware, new[] { ResourceShowType.None });
             // 037 ResultPicListConverter: a JPG result is an image result, anything else an attachment.
             Func<FormatType, IEnumerable<HotType>> work = f => new[] { f == FormatType.JPG ? HotType.ImageResult : HotType.FileAddthingsAttach };
@@ -252,6 +255,10 @@ namespace RalmeNix.Tests.ResourcePlayer
             add("001 cloud file", f => new[] { HotType.MyResource }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.ShowUrl });
             add("060 epub3 plug-in dialog", f => new[] { HotType.OpenExUrl }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.None });
             add("058 answer file", f => new[] { HotType.Auxiliary_question }, ResourceEnvironment.Prepare, new[] { ResourceShowType.COMPONENT });
+            // A work opened as a file (018 WorksLibraryViewModelBase.ConvertToResourceInfo: OpenVideoFile, OpenResource,
+            // 063 PictureBrowserView's play button; WorksEvaluateViewModel's video and other works), in class and as a dialog.
+            add("018 work file", f => new[] { HotType.Video }, ResourceEnvironment.Prepare, new[] { ResourceShowType.Normal, ResourceShowType.Browse, ResourceShowType.UserControl });
+            add("018 work file dialog", f => new[] { HotType.Video }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.UserControl });
             foreach (var opener in openers)
                 foreach (var family in Families)
                 {
@@ -382,6 +389,13 @@ namespace RalmeNix.Tests.ResourcePlayer
             // Its subject tools' "new mind map" and "new geometry board" (001 CreateResource).
             meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "MindMapEditorView", "MindMapEditorViewModel"));
             meta.Add(Tuple.Create(HotType.GeoPanel, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "GeoPanelView", "GeoPanelViewModel"));
+            // A work's mind map from the picture browser (063 PictureBrowserView's mind-map button, as 018's OpenMadMap).
+            meta.Add(Tuple.Create(HotType.MindMap, types.GetFormatTypeByExt("zip_mm"), ResourceEnvironment.Prepare, ResourceShowType.Normal, "MindMapEditorView", "MindMapEditorViewModel"));
+            // A word's animation from the handwriting panel (063 HandwrittenRecognitionViewModel.OpenWordsAnimation): its
+            // details (AnimationDetials) are asked and give the zhtml, which the zhtml view shows.
+            if (!EnumUtils.IsNeedQueryDetails(HotType.HandwrittenRecognition) || !Details.Contains((int)HotType.HandwrittenRecognition + "/" + (int)ResourceShowType.Animation))
+                failures.Add("HandwrittenRecognition/Animation: no details class, or details not queried");
+            meta.Add(Tuple.Create(HotType.HandwrittenRecognition, types.GetFormatTypeByExt("zhtml"), ResourceEnvironment.Prepare, ResourceShowType.Animation, "ZHtmlViewOther", "ZHtmlViewModel"));
             foreach (var m in meta)
                 Expect(failures, "lookup", m.Item1, m.Item2, m.Item3, m.Item4, m.Item5, m.Item6);
 

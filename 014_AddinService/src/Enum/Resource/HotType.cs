@@ -244,7 +244,7 @@ namespace AddinService.Enum.Resource
         /// <summary>
         /// 板书接头
         /// </summary>
-        [EnumNeedDownload(true)]
+        [EnumNeedDownload(true), EnumNeedQueryDetails(true)]
         HandwrittenRecognition,
 
         /// <summary>

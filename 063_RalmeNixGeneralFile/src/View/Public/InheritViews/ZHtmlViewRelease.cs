@@ -53,6 +53,8 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.ZipPackage, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     [ResourceContract(TypeHot = HotType.MyResource, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
+    // A word's animation from the handwriting panel (HandwrittenRecognitionViewModel.OpenWordsAnimation): its details (AnimationDetials) yield the zhtml.
+    [ResourceContract(TypeHot = HotType.HandwrittenRecognition, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Animation)]
     public class ZHtmlViewOther : ZHtmlView
     {
         #region interface
