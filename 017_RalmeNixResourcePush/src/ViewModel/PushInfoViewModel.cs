@@ -47,6 +47,9 @@ namespace RalmeNix.ResourcePush.ViewModel
     [ResourceContract(UsageEnvironment = ResourceEnvironment.Class, TypeHot = HotType.PushInfo, ShowType = ResourceShowType.Window)]
     [ResourceContract(UsageEnvironment = ResourceEnvironment.Home, TypeHot = HotType.PushInfo, ShowType = ResourceShowType.Window)]
     [ResourceContract(TypeHot = HotType.PROJECT_XMPPRESOURCE, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Task)]
+    [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Task)]
+    [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsNolinkUrl, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
     public class PushInfoViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable
     {
         #region 定时刷新

@@ -146,7 +146,7 @@ namespace AddinService.Enum.Resource
         RollCall_Card = CANTANTE,
         RST_EditSurface = Edit,
         RST_NormalSurface = Edit,
-        RSTMagic = 125,
+        RSTMagic = Edit,
         RSTResource = 126,
         Run = Edit,
         SensibleResource = 128,

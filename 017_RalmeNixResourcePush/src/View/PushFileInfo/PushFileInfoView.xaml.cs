@@ -32,6 +32,9 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
     [ResourceContract(TypeHot = HotType.PushStatus, ShowType = ResourceShowType.TeachCenterPlayerPreview,
              UsageEnvironment = ResourceEnvironment.TeachCenter)]
     [ResourceContract(TypeHot = HotType.PROJECT_XMPPRESOURCE, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Task)]
+    [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Task)]
+    [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsNolinkUrl, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
     public partial class PushFileInfoView : UserControl, IResourceView, IWinFormHostable
     {
         private PushInfoViewModel _viewModel;

@@ -69,14 +69,8 @@ namespace RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity
         CardTest,
         [EnumDescription("12")]
         CLASS_WORK,
-        [EnumDescription("13")]
-        Exercise,
         [EnumDescription("14")]
         HOMEWROK,
-        [EnumDescription("15")]
-        ImageText,
-        [EnumDescription("16")]
-        Micro,
         [EnumDescription("17")]
         MontageRecord,
         [EnumDescription("18")]
@@ -89,8 +83,6 @@ namespace RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity
         PAPERTEST,
         [EnumDescription("22")]
         questionAnswer,
-        [EnumDescription("23")]
-        Resource,
         [EnumDescription("24")]
         ResourceResult,
         [EnumDescription("25")]
@@ -111,8 +103,6 @@ namespace RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity
         TeachPlanDraftTask,
         [EnumDescription("33")]
         TeachPlanRecordTask,
-        [EnumDescription("34")]
-        Test,
         [EnumDescription("35")]
         TrackByTask,
         [EnumDescription("36")]
@@ -121,13 +111,18 @@ namespace RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity
         WorkPaperType,
         [EnumDescription("38")]
         实施,
-        [EnumDescription("39")]
-        投票,
-        [EnumDescription("40")]
-        试卷,
         [EnumDescription("41")]
         课堂,
         [EnumDescription("42")]
-        课时任务
+        课时任务,
+        // The names 017 TaskRecordViewModel and 037 OutdatedCourseRecordConverter switch on, as the record
+        // codes above mean them (017 asks the codes 0-6 and 8, TaskRecordViewModel.cs:260).
+        试卷 = Paper,
+        投票 = Vote,
+        ImageText = PrepareLesson,
+        Resource = Other,
+        Micro = MicroCourse,
+        Test = Paper,
+        Exercise = GameExcise
     }
 }

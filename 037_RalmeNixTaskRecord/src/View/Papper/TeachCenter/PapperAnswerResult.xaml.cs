@@ -8,6 +8,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using AddinService;
+using AddinService.Attributes.Resource;
+using AddinService.Enum.Resource;
 using AddinService.Enum.ResourcePlayer;
 using AddinService.Enum.TeachCenter;
 using AddinService.Interface.Resource.Other;
@@ -36,6 +38,8 @@ using RalmeNix.UIResources.Models;
 
 namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
 {
+    [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
+    [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.OtherType)]
     public partial class PapperAnswerResult : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {
         /// <summary>
