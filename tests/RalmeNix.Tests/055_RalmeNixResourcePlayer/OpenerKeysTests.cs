@@ -8,6 +8,7 @@ using AddinService.Enum.ResourceCenter;
 using AddinService.Enum.ResourcePlayer;
 using MelroRex.LaunchUtils;
 using Mono.Cecil;
+using Record = RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity.RecordTypeEnum;
 using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Addin;
@@ -388,6 +389,39 @@ namespace RalmeNix.Tests.ResourcePlayer
             Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
             // No two classes share a key of one part: the player would take whichever it read first.
             Assert.Empty(Table.Value.Where(k => k.Value.Distinct().Count() > 1).Select(k => k.Key + ": " + string.Join(",", k.Value.Distinct())));
+        }
+
+        [Fact]
+        public void CourseRecordsExamsAndAStudentsGameAnswerFindTheViewsThatReadThem()
+        {
+            // The server's record codes (017 asks 0-6 and 8) reach the names 017 TaskRecordViewModel and 037
+            // OutdatedCourseRecordConverter switch on.
+            Assert.Equal(Record.试卷, "2".StringToEnum<Record>());
+            Assert.Equal(Record.Test, "2".StringToEnum<Record>());
+            Assert.Equal(Record.Exercise, "3".StringToEnum<Record>());
+            Assert.Equal(Record.ImageText, "0".StringToEnum<Record>());
+            Assert.Equal(Record.Resource, "6".StringToEnum<Record>());
+            var failures = new List<string>();
+            var video = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt("mp4");
+            // The converter's kinds, in the teaching window: a "0" record from 011 XmppService (Task) and 017's
+            // record list (弹出窗口) open the push info, a "6" record too, a paper or homework its answer results.
+            Expect(failures, "011 prepare lesson", HotType.CourseRecordPage, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.Task, "PushFileInfoView", "PushInfoViewModel");
+            Expect(failures, "017 record", HotType.CourseRecordPage, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.弹出窗口, "PushFileInfoView", "PushInfoViewModel");
+            Expect(failures, "017 record", HotType.FileAddthingsNolinkUrl, video, ResourceEnvironment.Prepare, ResourceShowType.弹出窗口, "PushFileInfoView", "PushInfoViewModel");
+            foreach (var hot in new[] { HotType.CourseRecordQuestion, HotType.CourseRecordExercises })
+                Expect(failures, "017 record", hot, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.弹出窗口, "TeachCenter.PapperAnswerResult", "PapperAnswerResultViewModel");
+            // 002's exams (ExamInfoConverter: ExamPaper): the exam list's dialog and the smart exam report in class.
+            Expect(failures, "002 exam list", HotType.ExamPaper, FormatType.None, ResourceEnvironment.PrepareCenter, ResourceShowType.ExamCenter, "PrepareCenter.PapperAnswerResult", "PapperAnswerResultViewModel");
+            Expect(failures, "002 smart exam", HotType.ExamPaper, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.OtherType, "TeachCenter.PapperAnswerResult", "PapperAnswerResultViewModel");
+            // 037 PapperAnswerResultViewModel's student game answer (GameExerciseAnswerResultConvert), as a dialog.
+            Expect(failures, "037 game answer", HotType.AnswerGameResult, FormatType.None, ResourceEnvironment.PrepareCenter, ResourceShowType.RSTMagic, "TeachStudentPaperResult", "StudentPaperReslutViewModel");
+            Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
+            // The answer results read the paper results their details ask (GetPaperResultDetails).
+            Assert.Empty(new[]
+            {
+                Tuple.Create(HotType.CourseRecordQuestion, ResourceShowType.弹出窗口), Tuple.Create(HotType.ExamPaper, ResourceShowType.ExamCenter),
+                Tuple.Create(HotType.ExamPaper, ResourceShowType.OtherType)
+            }.Where(k => !EnumUtils.IsNeedQueryDetails(k.Item1) || !Details.Contains((int)k.Item1 + "/" + (int)k.Item2)));
         }
 
         [Fact]
