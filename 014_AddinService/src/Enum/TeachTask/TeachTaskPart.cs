@@ -31,17 +31,15 @@ namespace AddinService.Enum.TeachTask
         Other= 3,
         [EnumDescription("5")]
         ClassFixedPreview = 4,
-        [EnumDescription("6")]
-        Course = 5,
-        [EnumDescription("7")]
-        Evaluate = 6,
-        [EnumDescription("8")]
-        Expand = 7,
         [EnumDescription("9")]
         PaperTest = 8,
         [EnumDescription("10")]
         PlanEditing = 9,
-        [EnumDescription("11")]
-        Preview = 10,
+        // 046 TaskTypeUtils.GetTeachTaskPartBySectionType reads the section codes above under these
+        // names ("1" Preview, "2" Evaluate, "3" Expand, "4" Course): each is the part with that code.
+        Preview = Class,
+        Evaluate = BeforeClass,
+        Expand = AfterClass,
+        Course = Other,
     }
 }
