@@ -1,6 +1,6 @@
 // Stand-in for the business server ("portal"): the calls that save a teacher's work (lesson packages,
 // resources, tasks, papers, coursewares, the lessons taught) and the calls that answer it back, with the
-// account's classes and students.
+// account's classes and students, and the dictionaries asked for.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,7 +37,8 @@ namespace PortalServer
                 ["addOrUpdateTask"] = AddOrUpdateTask,
                 ["getTaskInfo"] = (req, reply, account) => Set(reply, "courseTask", _kept.Find(account, "tasks", "courseTaskId", (string)req["courseTaskId"])),
                 ["queryTaskList"] = (req, reply, account) => Listed(reply, "taskList", "taskNum", req,
-                    Items(account, "tasks").Where(t => Asked(req, t, "courseHourId") && Asked(req, t, "catalogId") && Asked(req, t, "status"))),
+                    Items(account, "tasks").Where(t => Asked(req, t, "courseHourId") && Asked(req, t, "catalogId") && Asked(req, t, "status")
+                        && Asked(req, t, "sectionType") && ForClass(req, t))),
                 ["publishTask"] = PublishTask,
                 ["deleteTask"] = DeleteTask,
                 ["getTeachClassList"] = (req, reply, account) => Set(reply, "classList", new JArray(_accounts.Classes(account).Select(c => Class(account, c)))),
@@ -46,16 +47,19 @@ namespace PortalServer
                 ["addMyPaper"] = AddMyPaper,
                 ["getActivitieResourceList"] = (req, reply, account) => Listed(reply, "resourceList", "totalCount", req,
                     new[] { null, "", "1" }.Contains((string)req["shareRange"]) // "1": the teacher's own
-                        ? Items(account, "papers").Where(p => Asked(req, p, "chapterId") && Asked(req, p, "bookId") && Meets(req, p))
+                        ? Items(account, "papers").Where(p => Asked(req, p, "chapterId") && Asked(req, p, "bookId") && Meets(req, p, "resourcesName"))
                         : Enumerable.Empty<JObject>()),
                 ["addPreparelogInfo"] = AddPreparelogInfo,
                 ["queryPrepareLogList"] = (req, reply, account) => Listed(reply, "prepareLogList", "totalNum", req,
-                    Items(account, "prepareLogs").Where(l => Asked(req, l, "catalogId") && Holds(l["preparelogName"], req["keyword"]) && Meets(req, l))),
+                    Items(account, "prepareLogs").Where(l => Asked(req, l, "catalogId") && Holds(l["preparelogName"], req["keyword"]) && Meets(req, l, "preparelogName"))),
                 ["getPreparelogDetailInfo"] = (req, reply, account) => Set(reply, "prepareLogInfo", _kept.Find(account, "prepareLogs", "preparelogId", (string)req["prepareId"])),
                 ["pcTeachingLogin"] = PcTeachingLogin,
                 ["getTeachRecordList"] = (req, reply, account) => Listed(reply, "teachingRecordList", "totalNum", req,
                     Items(account, "teachRecords").Where(r => Asked(req, r, "classId") && Asked(req, r, "subjectId") && Asked(req, r, "catalogId")
                         && Holds(r["lessonPackageName"], req["searchContent"]) && Within(r, (string)req["startTime"], (string)req["endTime"]))),
+                // The data file's dictionary items of the types asked.
+                ["getDictItemList"] = (req, reply, account) => Set(reply, "dictList", new JArray((reply["dictList"] ?? new JArray()).Children<JObject>()
+                    .Where(d => req["dictTypeList"]?.Any(t => (string)t["dictTypeId"] == (string)d["dictTypeId"]) == true))),
             };
         }
 
@@ -374,15 +378,27 @@ namespace PortalServer
             return string.IsNullOrEmpty(asked) || value == null || asked.Split(',').Contains(value);
         }
 
-        /// <summary>The request's searchConditionList: EQUAL and IN list the values, MATCH and FUZZY_MATCH a part of the text.</summary>
-        private static bool Meets(JObject req, JObject item)
+        /// <summary>True when the request leaves classId out or the task or one of its sub-tasks is for the class.</summary>
+        private static bool ForClass(JObject req, JObject task)
+        {
+            var asked = (string)req["classId"];
+            return string.IsNullOrEmpty(asked) || task.SelectTokens("$..classList[*].classId").Any(c => asked.Split(',').Contains((string)c));
+        }
+
+        /// <summary>
+        /// The request's searchConditionList: EQUAL and IN list the values, MATCH and FUZZY_MATCH a part of
+        /// the text; the key "title" is the item's name (its nameField). An item without the key's field
+        /// meets none of these.
+        /// </summary>
+        private static bool Meets(JObject req, JObject item, string nameField)
         {
             foreach (var condition in req["searchConditionList"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
             {
-                var value = (string)item[(string)condition["key"] ?? ""];
+                var key = (string)condition["key"] ?? "";
+                var value = (string)item[key == "title" ? nameField : key] ?? "";
                 var asked = (string)condition["value"];
                 var op = (string)condition["operator"];
-                if (value == null || string.IsNullOrEmpty(asked))
+                if (string.IsNullOrEmpty(asked))
                     continue;
                 if ((op == "EQUAL" || op == "IN") && !asked.Split(',').Contains(value))
                     return false;

@@ -5,6 +5,8 @@ using System.Linq;
 using System.Net;
 using System.Threading;
 using AddinService.Enum;
+using AddinService.Enum.TeachTask;
+using AddinService.Interface.BusinessFramework;
 using AddinService.Model;
 using Newtonsoft.Json.Linq;
 using RalmeNix.BusinessCommon;
@@ -19,6 +21,7 @@ using MelroRex.LaunchUtils;
 using RalmeNix.BusinessFramework.Remote;
 using RalmeNix.HttpCommom;
 using RalmeNix.JsonModel.MyCloudDisk.QueryCloudResource;
+using RalmeNix.JsonModel.Other.GetDictItemList;
 using RalmeNix.JsonModel.PrepareLog.AddPreparelogInfo;
 using RalmeNix.JsonModel.PrepareLog.GetPreparelogDetailInfo;
 using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
@@ -166,6 +169,51 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
         });
 
         [Fact]
+        public void EachPhaseTabAndEachClassListsOnlyItsOwnTasks() => LaunchDomain.Run(() =>
+        {
+            using (new LaunchPortal())
+            {
+                Login("teacher01");
+                var package = NewPackage("Adding");
+                // 046 TaskModelConverterService: the task's part as its code, its sub-task's class
+                Func<TeachTaskPart, string, string> save = (part, classId) => Call<AddOrUpdateTaskReq, AddOrUpdateTaskResp>(new AddOrUpdateTaskReq
+                {
+                    courseTask = new CourseTaskInfoSave
+                    {
+                        courseHourId = package, taskTitle = "Adding up", taskType = "2", activityType = "9", sectionType = part.EnumToString(),
+                        subTaskList = new List<subTask> { new subTask { subTaskTitle = "Vote", subActivityType = "9", classList = new List<TaskSaveClass> { new TaskSaveClass { classId = classId } } } }
+                    }
+                }).courseTaskId;
+                var before = save(TeachTaskPart.BeforeClass, "class01");
+                var inClass = save(TeachTaskPart.Class, "class09");
+
+                // 029 TaskListViewModel: a phase tab asks its TaskNavigationEnum number
+                Func<TaskNavigationEnum, string> tab = key => Call<QueryTaskListReq, QueryTaskListResp>(new QueryTaskListReq
+                {
+                    catalogId = "cat0101", courseHourId = package, status = "1,2,3,4", orderType = "0", sectionType = ((int)key).ToString()
+                }).taskList.Single().courseTaskId;
+                Assert.Equal(new[] { before, inClass }, new[] { tab(TaskNavigationEnum.BeforeClass), tab(TaskNavigationEnum.InClass) });
+                // 051 TeachHistoryDetailViewModel: the tasks of the class taught
+                Assert.Equal(before, Call<QueryTaskListReq, QueryTaskListResp>(new QueryTaskListReq
+                {
+                    catalogId = "cat0101", courseHourId = package, status = "1,2,3,4", orderType = "0", classId = "class01"
+                }).taskList.Single().courseTaskId);
+            }
+        });
+
+        [Fact]
+        public void TheDictionaryReplyHoldsTheTypesAskedOnly() => LaunchDomain.RunInCopy(() =>
+        {
+            using (new LaunchPortal())
+            {
+                // 022 DictItemListBiz: the types asked in one call; the stand-in holds no SUBJECT dictionary
+                var asked = new[] { "TERM", "SUBJECT" }.Select(t => new DictTypeReqInfo { dictTypeId = t }).ToList();
+                var dicts = Call<GetDictItemListReq, GetDictItemListResp>(new GetDictItemListReq { dictTypeList = asked }).dictList;
+                Assert.Equal(new[] { "First term", "Second term" }, dicts.Select(d => d.dictName));
+            }
+        });
+
+        [Fact]
         public void ASavedPaperIsListedInTheHomeworkOfItsChapter() => LaunchDomain.RunInCopy(() =>
         {
             using (var portal = new LaunchPortal())
@@ -206,6 +254,11 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
                     searchConditionList = new List<SearchCondition> { new SearchCondition { key = "gradeId", @operator = "EQUAL", value = "g01" }, new SearchCondition { key = "subjectId", @operator = "EQUAL", value = "S0102" } }
                 });
                 Assert.Equal(id, found.prepareLogList.Single().preparelogId);
+                // 060 CourseOpenViewModel.GetSearchCondition: the title typed
+                Assert.Equal(id, Call<QueryPrepareLogListReq, QueryPrepareLogListResp>(new QueryPrepareLogListReq
+                {
+                    searchType = "5", searchConditionList = new List<SearchCondition> { new SearchCondition { key = "title", @operator = "FUZZY_MATCH", value = "ten" } }
+                }).prepareLogList.Single().preparelogId);
                 // 060 CourcewareService.ShowCourseWare
                 Assert.Equal("Counting to ten", Call<GetPreparelogDetailInfoReq, GetPreparelogDetailInfoResp>(new GetPreparelogDetailInfoReq { prepareId = id }).prepareLogInfo.preparelogName);
             }
