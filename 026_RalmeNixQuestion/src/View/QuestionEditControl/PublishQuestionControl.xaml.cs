@@ -821,6 +821,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
         private void btnReadyConfirm_Click(object sender, RoutedEventArgs e)
         {
             this.Save();
+            PublishQuestionVm.SubmitQuestion();
         }
         /// <summary>
         /// 保存
@@ -859,6 +860,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
                 // editor, and it is reset if preparation throws.
                 PublishQuestionVm.IsSubmitOrContinue = true;
                 PrepareSave();
+                PublishQuestionVm.SubmitQuestion();
             }
             catch
             {
