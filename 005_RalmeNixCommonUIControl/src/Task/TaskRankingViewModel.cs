@@ -128,6 +128,10 @@ namespace RalmeNix.CommonUIControl.Task
                             GetTopicRankList(s);
                             break;
                         case RankingModeEnum.Question:
+                            // A question's ranking is first asked from here (the view checks a
+                            // column title instead of calling Load), so it takes its scene type
+                            // as Load does.
+                            SceneType = GetPaperSceneType(BusinessFactory.GetInstance().GetEvaluateService());
                             GetQuestionEvaluateList(s);
                             break;
                         default:
@@ -162,12 +166,17 @@ namespace RalmeNix.CommonUIControl.Task
 
                     // The evaluate service mode takes priority. When it is null, the value comes
                     // from the paper module's evaluation setting in the system configuration.
-                    SceneType = evaluateService.PaperEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Paper].FunctionSettings[FunctionKey.TaskRank].KeyValue;
+                    SceneType = GetPaperSceneType(evaluateService);
                     GetQuestionEvaluateList();
                     break;
                 default:
                     break;
             }
+        }
+
+        private static string GetPaperSceneType(IEvaluateService evaluateService)
+        {
+            return evaluateService.PaperEvaluateMode ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Paper].FunctionSettings[FunctionKey.TaskRank].KeyValue;
         }
 
         private void GetRankList(string orderField = "0")
