@@ -241,6 +241,13 @@ namespace RalmeNix.Tests.ResourcePlayer
                 ResourceShowType.Inherit, ResourceShowType.Medium, ResourceShowType.INTRO, ResourceShowType.Integrated, ResourceShowType.Main,
                 ResourceShowType.EXTERNAL_FORM, ResourceShowType.INTRODUCTION, ResourceShowType.OnlineExplore
             });
+            // A topic's files (037 TopicEdit, TeacherTopicEdit) and a question's title video (026 TitleFileInfo), as
+            // dialogs; a question's title file (005 QuestionTitleFileInfo) in the web player and the teaching window.
+            add("037 topic file dialog", f => new[] { HotType.AtTaskPreviewTopic }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Default });
+            add("037 teacher topic file dialog", f => new[] { HotType.Topic }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Normal });
+            add("026 title file dialog", f => new[] { HotType.EduResource }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.None });
+            add("005 question title file dialog", f => new[] { HotType.Questions }, ResourceEnvironment.PLAYER_WEBAPP, new[] { ResourceShowType.Window });
+            add("005 question title file", f => new[] { HotType.Questions }, ResourceEnvironment.Prepare, new[] { ResourceShowType.INTRODUCTION });
             // Library resources as dialogs: the cloud disks (005), the epub3 prepare log (060), 058's group
             // templates and 031's knowledge points (which play a sound as video under the hot type Audio).
             add("library resource dialog", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, new[]
