@@ -248,6 +248,10 @@ namespace RalmeNix.Tests.ResourcePlayer
             add("026 title file dialog", f => new[] { HotType.EduResource }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.None });
             add("005 question title file dialog", f => new[] { HotType.Questions }, ResourceEnvironment.PLAYER_WEBAPP, new[] { ResourceShowType.Window });
             add("005 question title file", f => new[] { HotType.Questions }, ResourceEnvironment.Prepare, new[] { ResourceShowType.INTRODUCTION });
+            // A child task's file browsed (046 ChildTaskBrowseViewModel): a dialog, or the teaching window in a micro course.
+            var childTask = new[] { ResourceShowType.CloseAllOtherAndDisPlayOne, ResourceShowType.NotCloseAndDisPlayOne };
+            add("046 child task file dialog", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, childTask);
+            add("046 child task file", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.Prepare, childTask);
             // Library resources as dialogs: the cloud disks (005), the epub3 prepare log (060), 058's group
             // templates and 031's knowledge points (which play a sound as video under the hot type Audio).
             add("library resource dialog", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, new[]
