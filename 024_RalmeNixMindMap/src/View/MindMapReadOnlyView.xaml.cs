@@ -14,11 +14,19 @@ namespace RalmeNix.MindMap.View
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Banke, ShowType = ResourceShowType.WPF)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.WorksLibrary, ShowType = ResourceShowType.WPF)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.HomeWork, ShowType = ResourceShowType.WPF)]
+    // The keys of its view model: a nested mind map (and one the server sends under ExamQuestion) opened by
+    // MindMapReadOnlyViewModel as a dialog (Player) or in the teaching panel (Launch), and a student's result
+    // opened by MindMapPushResultViewModel (Tab).
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Launch, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.ExamQuestion, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.MindMapResult, UsageEnvironment = ResourceEnvironment.StreamPlayPrepare, ShowType = ResourceShowType.Tab)]
+    [ResourceContract(TypeHot = HotType.MindMapResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Tab)]
     public partial class MindMapReadOnlyView : UserControl, IResourceView
     {
         /// <summary>
-        /// Read-only view for mind-map resources, registered by the attributes for the Banke,
-        /// WorksLibrary and HomeWork environments; it holds no state of its own.
+        /// Read-only view for mind-map resources, registered by the attributes above; it holds no
+        /// state of its own.
         /// </summary>
         public MindMapReadOnlyView()
         {

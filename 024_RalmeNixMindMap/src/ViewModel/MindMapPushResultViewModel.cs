@@ -748,6 +748,8 @@ namespace RalmeNix.MindMap.ViewModel
             {
                 IsAllowLocalDownload = true,
                 IsStream = false,
+                // The flow downloads from Uri (016 DefaultResourceDownload); the result file lies on the file server.
+                Uri = ServerUriService.GetServerUriByRelativePathOrFileId(pushResultRsp.resultFilePath),
                 RemoteUri = pushResultRsp.resultFilePath,
                 NeedReDownLoad = true
             };

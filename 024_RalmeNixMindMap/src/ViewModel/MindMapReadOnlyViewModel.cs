@@ -30,6 +30,9 @@ namespace RalmeNix.MindMap.ViewModel
     //以不同的环境读取思维导图资源
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel3)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.Launch, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.ExamQuestion, UsageEnvironment = ResourceEnvironment.Player, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.MindMapResult, UsageEnvironment = ResourceEnvironment.StreamPlayPrepare, ShowType = ResourceShowType.Tab)]
+    [ResourceContract(TypeHot = HotType.MindMapResult, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Tab)]
 
     public class MindMapReadOnlyViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable, IResourceClose
     {

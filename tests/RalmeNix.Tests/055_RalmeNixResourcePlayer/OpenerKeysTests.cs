@@ -393,12 +393,28 @@ namespace RalmeNix.Tests.ResourcePlayer
             // Its subject tools' "new mind map" and "new geometry board" (001 CreateResource).
             meta.Add(Tuple.Create(HotType.MindMap, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "MindMapEditorView", "MindMapEditorViewModel"));
             meta.Add(Tuple.Create(HotType.GeoPanel, FormatType.None, ResourceEnvironment.MasterViceDesk, ResourceShowType.Default, "GeoPanelView", "GeoPanelViewModel"));
+            // 024: a mind map opened from a mind map's attachment (also under ExamQuestion, as the server sends it), as a
+            // dialog or in the teaching window, and a student's result from the push result list.
+            foreach (var hot in new[] { HotType.MindMap, HotType.ExamQuestion })
+                meta.Add(Tuple.Create(hot, types.GetFormatTypeByExt("zip_mm"), ResourceEnvironment.PrepareCenter, ResourceShowType.Panel3, "MindMapReadOnlyView", "MindMapReadOnlyViewModel"));
+            meta.Add(Tuple.Create(HotType.MindMap, types.GetFormatTypeByExt("zip_mm"), ResourceEnvironment.Prepare, ResourceShowType.Panel3, "MindMapReadOnlyView", "MindMapReadOnlyViewModel"));
+            foreach (var env in new[] { ResourceEnvironment.StreamPlayPrepare, ResourceEnvironment.Prepare })
+                meta.Add(Tuple.Create(HotType.MindMapResult, FormatType.MindMap, env, ResourceShowType.Tab, "MindMapReadOnlyView", "MindMapReadOnlyViewModel"));
             foreach (var m in meta)
                 Expect(failures, "lookup", m.Item1, m.Item2, m.Item3, m.Item4, m.Item5, m.Item6);
 
             Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
             // No two classes share a key of one part: the player would take whichever it read first.
             Assert.Empty(Table.Value.Where(k => k.Value.Distinct().Count() > 1).Select(k => k.Key + ": " + string.Join(",", k.Value.Distinct())));
+        }
+
+        [Fact]
+        public void AMindMapOpenedAsAStudentsResultOrUnderExamQuestionIsDownloadedForTheReadOnlyView()
+        {
+            // 016 ResourceFlowBiz downloads (and unzips) only a kind that needs it; 024 MindMapReadOnlyViewModel reads
+            // the local folder the flow leaves in UriInfo.Uri.
+            Assert.True(EnumUtils.IsNeedDownload(HotType.MindMapResult));
+            Assert.True(EnumUtils.IsNeedDownload(HotType.ExamQuestion));
         }
 
         [Fact]

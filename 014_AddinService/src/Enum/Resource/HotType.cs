@@ -535,7 +535,7 @@ namespace AddinService.Enum.Resource
         ePubPrepareLog = EpubPreLog,
         Essay = CreateTestPaper,
         ExaminationClassResult = 152,
-        ExamQuestion = 153,
+        [EnumNeedDownload(true)]ExamQuestion = 153, // 024 MindMapReadOnlyViewModel opens it as a mind map: the server sends a mind map under it
         ExamReport = 154,
         ExcerciseReview = 155,
         Exchange = 156,
@@ -627,7 +627,7 @@ namespace AddinService.Enum.Resource
         [EnumNeedDownload(false)]Microtopic = MicroCourse,
         MicroudyMcc = 243,
         MindManager_NF_File = MindMap,
-        MindMapResult = 245,
+        MindMapResult = MindMap,
         ModifyGameExercise = 246,
         ModifyTestPaper = 247,
         MultiAnswerRatioResult = StudentAnswerCompareLibrary,
