@@ -245,6 +245,17 @@ namespace RalmeNix.Tests.ResourcePlayer
                 ResourceShowType.Inherit, ResourceShowType.Medium, ResourceShowType.INTRO, ResourceShowType.Integrated, ResourceShowType.Main,
                 ResourceShowType.EXTERNAL_FORM, ResourceShowType.INTRODUCTION, ResourceShowType.OnlineExplore
             });
+            // A topic's files (037 TopicEdit, TeacherTopicEdit) and a question's title video (026 TitleFileInfo), as
+            // dialogs; a question's title file (005 QuestionTitleFileInfo) in the web player and the teaching window.
+            add("037 topic file dialog", f => new[] { HotType.AtTaskPreviewTopic }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Default });
+            add("037 teacher topic file dialog", f => new[] { HotType.Topic }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.Normal });
+            add("026 title file dialog", f => new[] { HotType.EduResource }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.None });
+            add("005 question title file dialog", f => new[] { HotType.Questions }, ResourceEnvironment.PLAYER_WEBAPP, new[] { ResourceShowType.Window });
+            add("005 question title file", f => new[] { HotType.Questions }, ResourceEnvironment.Prepare, new[] { ResourceShowType.INTRODUCTION });
+            // A child task's file browsed (046 ChildTaskBrowseViewModel): a dialog, or the teaching window in a micro course.
+            var childTask = new[] { ResourceShowType.CloseAllOtherAndDisPlayOne, ResourceShowType.NotCloseAndDisPlayOne };
+            add("046 child task file dialog", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, childTask);
+            add("046 child task file", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.Prepare, childTask);
             // Library resources as dialogs: the cloud disks (005), the epub3 prepare log (060), 058's group
             // templates and 031's knowledge points (which play a sound as video under the hot type Audio).
             add("library resource dialog", f => hots(ResourceCenterJoint.ResourceRepository), ResourceEnvironment.PrepareCenter, new[]
@@ -397,6 +408,13 @@ namespace RalmeNix.Tests.ResourcePlayer
             if (!EnumUtils.IsNeedQueryDetails(HotType.HandwrittenRecognition) || !Details.Contains((int)HotType.HandwrittenRecognition + "/" + (int)ResourceShowType.Animation))
                 failures.Add("HandwrittenRecognition/Animation: no details class, or details not queried");
             meta.Add(Tuple.Create(HotType.HandwrittenRecognition, types.GetFormatTypeByExt("zhtml"), ResourceEnvironment.Prepare, ResourceShowType.Animation, "ZHtmlViewOther", "ZHtmlViewModel"));
+            // 024: a mind map opened from a mind map's attachment (also under ExamQuestion, as the server sends it), as a
+            // dialog or in the teaching window, and a student's result from the push result list.
+            foreach (var hot in new[] { HotType.MindMap, HotType.ExamQuestion })
+                meta.Add(Tuple.Create(hot, types.GetFormatTypeByExt("zip_mm"), ResourceEnvironment.PrepareCenter, ResourceShowType.Panel3, "MindMapReadOnlyView", "MindMapReadOnlyViewModel"));
+            meta.Add(Tuple.Create(HotType.MindMap, types.GetFormatTypeByExt("zip_mm"), ResourceEnvironment.Prepare, ResourceShowType.Panel3, "MindMapReadOnlyView", "MindMapReadOnlyViewModel"));
+            foreach (var env in new[] { ResourceEnvironment.StreamPlayPrepare, ResourceEnvironment.Prepare })
+                meta.Add(Tuple.Create(HotType.MindMapResult, FormatType.MindMap, env, ResourceShowType.Tab, "MindMapReadOnlyView", "MindMapReadOnlyViewModel"));
             foreach (var m in meta)
                 Expect(failures, "lookup", m.Item1, m.Item2, m.Item3, m.Item4, m.Item5, m.Item6);
 
@@ -436,6 +454,15 @@ namespace RalmeNix.Tests.ResourcePlayer
                 Tuple.Create(HotType.CourseRecordQuestion, ResourceShowType.弹出窗口), Tuple.Create(HotType.ExamPaper, ResourceShowType.ExamCenter),
                 Tuple.Create(HotType.ExamPaper, ResourceShowType.OtherType)
             }.Where(k => !EnumUtils.IsNeedQueryDetails(k.Item1) || !Details.Contains((int)k.Item1 + "/" + (int)k.Item2)));
+        }
+
+        [Fact]
+        public void AMindMapOpenedAsAStudentsResultOrUnderExamQuestionIsDownloadedForTheReadOnlyView()
+        {
+            // 016 ResourceFlowBiz downloads (and unzips) only a kind that needs it; 024 MindMapReadOnlyViewModel reads
+            // the local folder the flow leaves in UriInfo.Uri.
+            Assert.True(EnumUtils.IsNeedDownload(HotType.MindMapResult));
+            Assert.True(EnumUtils.IsNeedDownload(HotType.ExamQuestion));
         }
 
         [Fact]
