@@ -200,7 +200,7 @@ namespace AddinService.Enum.ResourcePlayer
         edit = 11,
         Excellent = 12,
         First = 13,
-        Free = 14,
+        Free = Normal, // 055's players default to it where IResourcePlayerService defaults to Normal
         Full = 15,
         High = 16,
         Highlight = 17,
