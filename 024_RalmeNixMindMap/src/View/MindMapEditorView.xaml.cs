@@ -42,6 +42,7 @@ namespace RalmeNix.MindMap.View
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.classPlayer, ShowType = ResourceShowType.None)]
     [ResourceContract(TypeHot = HotType.HotControl, UsageEnvironment = ResourceEnvironment.tool, ShowType = ResourceShowType.CommonView)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
     public partial class MindMapEditorView : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {
         #region private data

@@ -16,6 +16,7 @@ namespace RalmeNix.MindMap.ViewModel
     [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.SensibleResource)]
     [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.Panel)]
     [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.弹出窗口)]
 
     public class MindMapDetials:IResourceDetails
     {

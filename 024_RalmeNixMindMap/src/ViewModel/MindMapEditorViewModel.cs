@@ -85,6 +85,7 @@ namespace RalmeNix.MindMap.ViewModel
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.MasterViceDesk, ShowType = ResourceShowType.Default)]
     [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.classPlayer, ShowType = ResourceShowType.None)]
     [ResourceContract(TypeHot = HotType.HotControl, UsageEnvironment = ResourceEnvironment.tool, ShowType = ResourceShowType.CommonView)]
+    [ResourceContract(TypeHot = HotType.MindMap, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
     public class MindMapEditorViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable, IEditer, IRename, IResourcePush, IResourceClose
     {
         private const int DefaultMaxLength = 50;

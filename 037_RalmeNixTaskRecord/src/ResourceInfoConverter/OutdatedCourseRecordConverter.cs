@@ -75,6 +75,10 @@ namespace RalmeNix.TaskRecord.ResourceInfoConverter
                     return HotType.CourseRecordStudycard;//学习卡片
                 case RecordTypeEnum.Micro:
                     return HotType.CourseRecordMicro;//微课
+                case RecordTypeEnum.MindMap:
+                    return HotType.MindMap;//思维导图
+                case RecordTypeEnum.Picture:
+                    return HotType.PicBig;//图片
                 case RecordTypeEnum.Test:
                     return HotType.CourseRecordQuestion;//自测题
                 case RecordTypeEnum.Exercise:
