@@ -50,6 +50,8 @@ namespace RalmeNix.ResourcePush.ViewModel
     [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Task)]
     [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
     [ResourceContract(TypeHot = HotType.FileAddthingsNolinkUrl, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
+    [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsNolinkUrl, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Preview)]
     public class PushInfoViewModel : ViewModelBase, IResourceViewModel, IResourcePart, IDisposable
     {
         #region 定时刷新

@@ -35,6 +35,8 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
     [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Task)]
     [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
     [ResourceContract(TypeHot = HotType.FileAddthingsNolinkUrl, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
+    [ResourceContract(TypeHot = HotType.CourseRecordPage, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.FileAddthingsNolinkUrl, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Preview)]
     public partial class PushFileInfoView : UserControl, IResourceView, IWinFormHostable
     {
         private PushInfoViewModel _viewModel;
@@ -131,8 +133,11 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
                             }
                             else
                             {
+                                // 推送的文件由它自己的播放器打开：同037 FileExtConverter，不带子类型的文件是附件
+                                var fileInfo = FlowFactory.ResourceInfoService().Convert(_viewModel.SelectTaskRecord);
+                                fileInfo.TypeInfo.TypeHot = HotType.FileAddthingsAttach;
                                 CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>()
-                                 .LoadMedia(_viewModel.SelectTaskRecord, ResourceShowType.JustPlayer, _viewModel.SelectTaskRecord,
+                                 .LoadMedia(fileInfo, ResourceShowType.JustPlayer, _viewModel.SelectTaskRecord,
                                 ResourceJoint.P2P, ResourceLevel.PreparingCenterLocalPlayer);
                             }
 

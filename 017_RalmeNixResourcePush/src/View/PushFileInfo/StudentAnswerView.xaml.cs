@@ -137,9 +137,11 @@ namespace RalmeNix.ResourcePush.View.PushFileInfo
                     // Every other format, including unknown ones, is played from the task record
                     // itself in TaskMode, keyed by its courseRecordId.
                     default:
-                        //本地资源及普通资源
+                        //本地资源及普通资源：由文件自己的播放器打开，同037 FileExtConverter，不带子类型的文件是附件
+                        var fileInfo = FlowFactory.ResourceInfoService().Convert(viewModel.SelectTaskRecord);
+                        fileInfo.TypeInfo.TypeHot = AddinService.Enum.Resource.HotType.FileAddthingsAttach;
                         PlayerFactory.GetResourceLoader(
-                            viewModel.SelectTaskRecord,
+                            fileInfo,
                             AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter,
                             AddinService.Enum.Resource.ResourceShowType.Dialog,
                             viewModel.SelectTaskRecord.courseRecordId).ShowAsDialog(Window.GetWindow(this), AddinService.Enum.ResourcePlayer.ResourceJoint.TaskMode, AddinService.Enum.ResourcePlayer.ResourceLevel.Normal);

@@ -26,6 +26,8 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
     [ResourceContract(TypeHot = HotType.QUESTION_LIBRARY_VIDEO_ANALYSIS, ShowType = ResourceShowType.RIGHT_WINDOW)]
     [ResourceContract(TypeHot = HotType.PAPER_SUMMARY_ANALYSIS, ShowType = ResourceShowType.RIGHT_WINDOW)] //练习与测试 课堂练习 作业详情 测验详情
     [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, ShowType = ResourceShowType.弹出窗口)]
+    [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, ShowType = ResourceShowType.Preview)]
+    [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, ShowType = ResourceShowType.Browse)]
     [ResourceContract(TypeHot = HotType.HtExam, ShowType = ResourceShowType.ExamCenter)]
     [ResourceContract(TypeHot = HotType.HtExam, ShowType = ResourceShowType.OtherType)]
     public class GetPaperResultDetails : IResourceDetails

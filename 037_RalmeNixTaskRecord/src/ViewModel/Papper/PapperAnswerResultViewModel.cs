@@ -72,7 +72,9 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
     [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.TeachCenter,
         ShowType = ResourceShowType.RSTResource)]
     [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Browse)]
+    [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Browse)]
     [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
+    [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.ExamCenter)]
     [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.OtherType)]
     public class PapperAnswerResultViewModel : ViewModelBase, IResourceViewModel, IResourcePart

@@ -91,9 +91,13 @@ namespace RalmeNix.PrepareCenter.View.PopUpMsg
                         encryptStatus = resource.encryptstatus,
                         contentKey = resource.contentkey,
                     };
+                    // The file opens in its own player: as 037 FileExtConverter, a file without a
+                    // sub-content type is an attachment.
+                    var fileInfo = FlowFactory.ResourceInfoService().Convert(record);
+                    fileInfo.TypeInfo.TypeHot = AddinService.Enum.Resource.HotType.FileAddthingsAttach;
                     // Shown as a dialog inside this popup's window, so the player is modal over
                     // it.
-                    PlayerFactory.GetResourceLoader(record,
+                    PlayerFactory.GetResourceLoader(fileInfo,
                         AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter,
                         AddinService.Enum.Resource.ResourceShowType.DataDetail, record,
                         AddinService.Enum.ResourceFlow.ResourceFlowEnum.DialogInDialog)

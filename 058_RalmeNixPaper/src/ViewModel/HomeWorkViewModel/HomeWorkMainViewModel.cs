@@ -563,7 +563,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             var data = new ResourceInfo();
             data.TypeInfo = new ResourceTypeInfo()
             {
-                TypeHot = HotType.TestPaper,
+                TypeHot = HotType.HtPaperCopyOrHomeWork,
                 FileExtension = "",
                 TypeFile = FormatType.Custom
             };

@@ -50,6 +50,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
     /// 试卷答卷统计
     /// </summary>
     [ResourceContract(TypeHot = HotType.TestPaper, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Browse)]
+    [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.Browse)]
     [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.PrepareCenter, ShowType = ResourceShowType.ExamCenter)]
     public partial class PapperAnswerResult : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {

@@ -39,6 +39,7 @@ using RalmeNix.UIResources.Models;
 namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
 {
     [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
+    [ResourceContract(TypeHot = HotType.HtPaperCopyOrHomeWork, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Preview)]
     [ResourceContract(TypeHot = HotType.HtExam, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.OtherType)]
     public partial class PapperAnswerResult : UserControl, IResourceView, IWinFormHostable, IResourcePart, IDisposable
     {
