@@ -424,6 +424,18 @@ namespace RalmeNix.Tests.ResourcePlayer
             Expect(failures, "017 record", HotType.FileAddthingsNolinkUrl, video, ResourceEnvironment.Prepare, ResourceShowType.弹出窗口, "PushFileInfoView", "PushInfoViewModel");
             foreach (var hot in new[] { HotType.CourseRecordQuestion, HotType.CourseRecordExercises })
                 Expect(failures, "017 record", hot, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.弹出窗口, "TeachCenter.PapperAnswerResult", "PapperAnswerResultViewModel");
+            // A "4" record opens the mind-map editor, an "8" record and a "6" picture push (PushFileInfoView's
+            // JustPicturePlayer) the picture browser; 017's teaching activities preview each record (Preview).
+            Expect(failures, "017 record", HotType.MindMap, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.弹出窗口, "MindMapEditorView", "MindMapEditorViewModel");
+            Expect(failures, "017 record", HotType.PicBig, FormatType.Picture, ResourceEnvironment.Prepare, ResourceShowType.弹出窗口, "PictureBrowserView", "PictureBrowserViewModel");
+            Expect(failures, "017 picture push", HotType.FileAddthingsNolinkUrl, FormatType.Picture, ResourceEnvironment.Prepare, ResourceShowType.JustPicturePlayer, "PictureBrowserView", "PictureBrowserViewModel");
+            Expect(failures, "017 activity", HotType.CourseRecordPage, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.Preview, "PushFileInfoView", "PushInfoViewModel");
+            Expect(failures, "017 activity", HotType.FileAddthingsNolinkUrl, video, ResourceEnvironment.Prepare, ResourceShowType.Preview, "PushFileInfoView", "PushInfoViewModel");
+            Expect(failures, "017 activity", HotType.CourseRecordExercises, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.Preview, "TeachCenter.PapperAnswerResult", "PapperAnswerResultViewModel");
+            Expect(failures, "017 activity", HotType.MindMap, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.Preview, "MindMapEditorView", "MindMapEditorViewModel");
+            Expect(failures, "017 activity", HotType.PicBig, FormatType.Picture, ResourceEnvironment.Prepare, ResourceShowType.Preview, "PictureBrowserView", "PictureBrowserViewModel");
+            // 058's homework record, as a dialog (HomeWorkMainViewModel.ShowRecordDetail).
+            Expect(failures, "058 homework record", HotType.HtPaperCopyOrHomeWork, FormatType.Custom, ResourceEnvironment.PrepareCenter, ResourceShowType.Browse, "PrepareCenter.PapperAnswerResult", "PapperAnswerResultViewModel");
             // 002's exams (ExamInfoConverter: ExamPaper): the exam list's dialog and the smart exam report in class.
             Expect(failures, "002 exam list", HotType.ExamPaper, FormatType.None, ResourceEnvironment.PrepareCenter, ResourceShowType.ExamCenter, "PrepareCenter.PapperAnswerResult", "PapperAnswerResultViewModel");
             Expect(failures, "002 smart exam", HotType.ExamPaper, FormatType.None, ResourceEnvironment.Prepare, ResourceShowType.OtherType, "TeachCenter.PapperAnswerResult", "PapperAnswerResultViewModel");
@@ -434,6 +446,7 @@ namespace RalmeNix.Tests.ResourcePlayer
             Assert.Empty(new[]
             {
                 Tuple.Create(HotType.CourseRecordQuestion, ResourceShowType.弹出窗口), Tuple.Create(HotType.ExamPaper, ResourceShowType.ExamCenter),
+                Tuple.Create(HotType.CourseRecordExercises, ResourceShowType.Preview), Tuple.Create(HotType.HtPaperCopyOrHomeWork, ResourceShowType.Browse),
                 Tuple.Create(HotType.ExamPaper, ResourceShowType.OtherType)
             }.Where(k => !EnumUtils.IsNeedQueryDetails(k.Item1) || !Details.Contains((int)k.Item1 + "/" + (int)k.Item2)));
         }
