@@ -35,7 +35,7 @@ namespace RalmeNix.MindMap.View
         }
 
         /// <summary>
-        /// Several footer buttons share this handler, and every one of them just closes the view.
+        /// Several footer buttons share this handler, which closes the view; the teacher's OK and cancel also run their commands.
         /// </summary>
         private void BtnOnClick(object sender, RoutedEventArgs e)
         {
