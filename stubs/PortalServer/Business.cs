@@ -16,7 +16,7 @@ namespace PortalServer
     /// when it gives a pagination. The packages, coursewares and papers other teachers share are none:
     /// the stand-in keeps no one else's.
     /// </summary>
-    internal sealed class Business
+    internal sealed partial class Business
     {
         private readonly Accounts _accounts;
         private readonly Kept _kept;

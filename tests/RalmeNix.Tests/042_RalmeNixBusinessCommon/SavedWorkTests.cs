@@ -53,7 +53,7 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
     [Collection("UserDB")]
     public class SavedWorkTests
     {
-        private static void Login(string user)
+        internal static void Login(string user)
         {
             using (var done = new ManualResetEventSlim())
             {
@@ -62,24 +62,24 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
             }
         }
 
-        private static TResp Call<TReq, TResp>(TReq req) where TReq : IReqBase where TResp : class, IRespBase
+        internal static TResp Call<TReq, TResp>(TReq req) where TReq : IReqBase where TResp : class, IRespBase
         {
             Assert.True(BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<TReq, TResp>().GetJsonData(req, out TResp resp, out string msg), msg);
             return resp;
         }
 
         /// <summary>A call whose 050 reply model holds a WPF field (Mono cannot load it): sent as the portal service sends it, its reply read as JSON.</summary>
-        private static JObject Raw(IReqBase req) =>
+        internal static JObject Raw(IReqBase req) =>
             JObject.Parse(JsonHttpRequest.SendRequest(JsonConvertUtils.ObjToJson(req), new HttpTransceiverHelper().GetPortalUri(req), out _, new WebHeaderCollection(), null, false));
 
         /// <summary>051 CreateLessonPackageViewMode: a new package of the current chapter.</summary>
-        private static string NewPackage(string name) => Call<AddLessonPackageReq, AddLessonPackageResp>(new AddLessonPackageReq
+        internal static string NewPackage(string name) => Call<AddLessonPackageReq, AddLessonPackageResp>(new AddLessonPackageReq
         {
             bookId = "book01", catalogId = "cat0101", gradeId = "g01", subjectId = "S0102", termId = "1", schoolSection = "1", shareRange = "500", lessonPackageName = name
         }).lessonPackageId;
 
         /// <summary>060 BrowseCatalogViewModel / 011 TechBridgeViewModel: a new courseware of the chapter.</summary>
-        private static string NewCourseware(string name) => Call<AddPreparelogInfoReq, AddPreparelogInfoResp>(new AddPreparelogInfoReq
+        internal static string NewCourseware(string name) => Call<AddPreparelogInfoReq, AddPreparelogInfoResp>(new AddPreparelogInfoReq
         {
             prepareLogInfo = new SavedPrepareLog { preparelogName = name, bookId = "book01", catalogId = "cat0101", gradeId = "g01", subjectId = "S0102", termId = "1", preparelogType = "3", shareRange = "1" }
         }).prepareId;
