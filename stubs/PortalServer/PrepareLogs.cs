@@ -62,12 +62,12 @@ namespace PortalServer
             var old = _kept.Find(account, "storageBoxes", "coursewareId", oldId)?["storageResourcesList"]?.Children<JObject>().ToList() ?? new List<JObject>();
             var catalogs = new JArray();
             var resources = new JArray();
-            Add(resources, sent["storageResourcesList"], "0", old);
+            AddToBox(resources, sent["storageResourcesList"], "0", old);
             foreach (var folder in sent["storageCatalogList"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
             {
                 var catalog = new JObject { ["catalogId"] = NewId(), ["catalogName"] = folder["catalogName"], ["sortNo"] = folder["sortNo"] };
                 catalogs.Add(catalog);
-                Add(resources, folder["storageResourcesList"], (string)catalog["catalogId"], old);
+                AddToBox(resources, folder["storageResourcesList"], (string)catalog["catalogId"], old);
             }
             Keep(account, "storageBoxes", Clean(new JObject
             {
@@ -78,7 +78,7 @@ namespace PortalServer
         }
 
         /// <summary>The resources save-as names, into a folder, with what the old box knew of each.</summary>
-        private static void Add(JArray resources, JToken sent, string catalogId, List<JObject> old)
+        private static void AddToBox(JArray resources, JToken sent, string catalogId, List<JObject> old)
         {
             foreach (var resource in sent?.Children<JObject>() ?? Enumerable.Empty<JObject>())
             {
