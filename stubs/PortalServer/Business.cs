@@ -45,6 +45,12 @@ namespace PortalServer
                 ["getAllClassList"] = GetAllClassList,
                 ["getClassStudents"] = GetClassStudents,
                 ["addMyPaper"] = AddMyPaper,
+                ["modifyMyPaper"] = ModifyMyPaper,
+                ["getPaperInfo"] = GetPaperInfo,
+                ["batchAddQuestion"] = BatchAddQuestion,
+                ["modifyQuestion"] = ModifyQuestion,
+                ["getQuestionInfo"] = GetQuestionInfo,
+                ["getQuestionResourceList"] = GetQuestionResourceList,
                 ["getActivitieResourceList"] = (req, reply, account) => Listed(reply, "resourceList", "totalCount", req,
                     new[] { null, "", "1" }.Contains((string)req["shareRange"]) // "1": the teacher's own
                         ? Items(account, "papers").Where(p => Asked(req, p, "chapterId") && Asked(req, p, "bookId") && Meets(req, p, "resourcesName"))
@@ -289,6 +295,7 @@ namespace PortalServer
                 ["subjectId"] = paper["subjectId"], ["grade"] = paper["grade"], ["term"] = paper["term"], ["schoolSection"] = paper["paragraphId"],
                 ["creator"] = account, ["createName"] = _accounts.UserInfo(account, "userName"),
                 ["createTime"] = old?["createTime"] ?? Now, ["lastUpdateTime"] = Now,
+                ["paper"] = paper, // its levels, chapters and questions, for getPaperInfo
             });
             Keep(account, "papers", kept);
             reply["paperId"] = kept["resourcesId"];

@@ -4,9 +4,9 @@ using System.Reflection;
 using System.Threading;
 using AddinService.Enum.Question;
 using AddinService.Interface.ClassTest;
-using Newtonsoft.Json.Linq;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
+using RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList;
 using RalmeNix.JsonModel.System.getVncInfo;
 using RalmeNix.Tests.BusinessFramework;
 using RalmeNix.Tests.BusinessLaunchCommon;
@@ -48,7 +48,6 @@ namespace RalmeNix.Tests.ClassTest
                     portal.Context.VncInfo = new ObjVNC { classId = "class7" };
                     portal.Folder.Write("Data/getDictItemList.json", "{\"dictList\":[{\"dictTypeId\":\"QUESTION_TYPE_LEVEL\",\"dictValue\":\"1\",\"dictName\":\"单选题\"},{\"dictTypeId\":\"QUESTION_TYPE_LEVEL\",\"dictValue\":\"3\",\"dictName\":\"判断题\"}]}");
                     portal.Folder.Write("Data/getTypeLevelLabelInfo.json", "{\"TypeInfoList\":[{\"TypeLevelId\":\"1\",\"TypeLevelLabelList\":[{\"TypeLevelLabelId\":\"LB1\",\"TypeLevelLabelName\":\"单选\"}]},{\"TypeLevelId\":\"3\",\"TypeLevelLabelList\":[{\"TypeLevelLabelId\":\"LB3\",\"TypeLevelLabelName\":\"判断\"}]}]}");
-                    portal.Folder.Write("Data/batchAddQuestion.json", "{\"questionList\":[{\"questionid\":\"Q1\"}]}");
 
                     // 011's capture window: the picture's tag as the title, the option count picked.
                     ClassTestServiceFactory.GetClassTestService().AddNewClassTest(Type, "<img src=\"capture.png\"/>", 4, null);
@@ -56,19 +55,20 @@ namespace RalmeNix.Tests.ClassTest
                     var deadline = DateTime.Now.AddSeconds(20);
                     while (!portal.Host.Requests.Any(r => r.Path.EndsWith("/batchAddQuestion")) && DateTime.Now < deadline)
                         Thread.Sleep(100);
-                    var sent = portal.Host.Requests.Single(r => r.Path.EndsWith("/batchAddQuestion"));
-                    var question = (JObject)JObject.Parse(sent.Body)["questionlist"].Single();
-                    Assert.Equal(TypeLevel, (string)question["typelevel"]);
-                    Assert.Equal("LB" + TypeLevel, (string)question["typelevellabelid"]);
-                    Assert.Equal("<img src=\"capture.png\"/>", (string)question["title"]);
-                    Assert.Equal(Enumerable.Range(0, Items).Select(i => i.ToString()), question["itemlist"].Select(i => (string)i["sequenceno"]));
-                    Assert.Equal("teacher01", (string)question["creatorId"]);
-                    Assert.Equal("S1", (string)question["subjectid"]);
-                    Assert.Equal("G7", (string)question["grade"]);
-                    Assert.Equal("P2", (string)question["paragraphid"]);
-                    var material = question["teachingmateriallist"].Single();
-                    Assert.Equal("B1", (string)material["teachingmaterialid"]);
-                    Assert.Equal("C3", (string)material["chapterlist"].Single()["chapterid"]);
+                    // The question as the stand-in keeps it, listed as 058's question bank lists the chapter's.
+                    Assert.Single(portal.Host.Requests, r => r.Path.EndsWith("/batchAddQuestion"));
+                    var question = SavedWorkTests.Call<GetQuestionResourceListReq, GetQuestionResourceListResp>(new GetQuestionResourceListReq { chapterId = "C3" }).questionList.Single();
+                    Assert.Equal(TypeLevel, question.typeLevel);
+                    Assert.Equal("LB" + TypeLevel, question.typeLevelLabelId);
+                    Assert.Equal("<img src=\"capture.png\"/>", question.title);
+                    Assert.Equal(Enumerable.Range(0, Items).Select(i => i.ToString()), question.itemList.Select(i => i.sequenceNo));
+                    Assert.Equal("teacher01", question.creatorId);
+                    Assert.Equal("S1", question.subjectId);
+                    Assert.Equal("G7", question.grade);
+                    Assert.Equal("P2", question.paragraphId);
+                    var material = question.teachingMaterialList.Single();
+                    Assert.Equal("B1", material.teachingMaterialID);
+                    Assert.Equal("C3", material.chapterList.Single().chapterId);
                 }
             }
         }
