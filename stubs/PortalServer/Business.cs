@@ -44,6 +44,13 @@ namespace PortalServer
                 ["getTeachClassList"] = (req, reply, account) => Set(reply, "classList", new JArray(_accounts.Classes(account).Select(c => Class(account, c)))),
                 ["getAllClassList"] = GetAllClassList,
                 ["getClassStudents"] = GetClassStudents,
+                ["addVote"] = AddVote,
+                ["getVoteInfo"] = GetVoteInfo,
+                ["addMindMap"] = SaveMindMap,
+                ["modifyMindMap"] = SaveMindMap,
+                ["getMindMapDetail"] = GetMindMapDetail,
+                ["batchInsertBookHot"] = BatchInsertBookHot,
+                ["getBookHotList"] = GetBookHotList,
                 ["addMyPaper"] = AddMyPaper,
                 ["getActivitieResourceList"] = (req, reply, account) => Listed(reply, "resourceList", "totalCount", req,
                     new[] { null, "", "1" }.Contains((string)req["shareRange"]) // "1": the teacher's own
