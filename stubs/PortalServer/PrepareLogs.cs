@@ -43,7 +43,7 @@ namespace PortalServer
             return reply;
         }
 
-        /// <summary>A new courseware like the old one, with the name, file and box sent; the box's folders get new ids.</summary>
+        /// <summary>A new courseware like the old one, with the name, file, box and hot spots sent; the box's folders get new ids.</summary>
         private JObject SaveAsPreparelog(JObject req, JObject reply, string account)
         {
             var sent = (JObject)req["prepareLogInfo"] ?? new JObject();
@@ -73,6 +73,7 @@ namespace PortalServer
             {
                 ["coursewareId"] = log["preparelogId"], ["courseHourId"] = log["courseHourId"], ["catalogList"] = catalogs, ["storageResourcesList"] = resources,
             }));
+            BatchInsertBookHot(new JObject { ["prepareLogId"] = log["preparelogId"], ["bookId"] = log["bookId"], ["bookHotList"] = sent["bookHotList"] }, new JObject(), account);
             reply["prepareLogId"] = log["preparelogId"];
             return Set(reply, "courseHourId", log["courseHourId"]);
         }

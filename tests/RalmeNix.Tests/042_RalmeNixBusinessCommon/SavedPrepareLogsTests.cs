@@ -11,6 +11,7 @@ using RalmeNix.JsonModel.ResourceOperate;
 using RalmeNix.JsonModel.ResourceOperate.addMyContent;
 using RalmeNix.JsonModel.ResourceOperate.getContentInfo;
 using RalmeNix.JsonModel.ResourceOperate.UpdateMyContent;
+using RalmeNix.JsonModel.Teach.GetBookHotList;
 using RalmeNix.JsonModel.TeachPlan.addTeachingPlan;
 using RalmeNix.JsonModel.TeachPlan.getTeachingPlanByPrepareLogId;
 using RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan;
@@ -20,6 +21,7 @@ using Box = RalmeNix.JsonModel.PrepareLog.BatchAddStorageResources.StorageResour
 using SaveAsInfo = RalmeNix.JsonModel.PrepareLog.SaveAsPreparelog.PrepareLogInfo;
 using SaveAsResource = RalmeNix.JsonModel.PrepareLog.SaveAsPreparelog.StorageResource;
 using SaveAsCatalog = RalmeNix.JsonModel.PrepareLog.SaveAsPreparelog.StorageCatalog;
+using SaveAsHot = RalmeNix.JsonModel.PrepareLog.SaveAsPreparelog.BookHot;
 
 namespace RalmeNix.Tests.BusinessLaunchCommon
 {
@@ -87,6 +89,7 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
                         oldPreparelogId = courseware, preparelogName = "Counting book 2", bookId = "book01", catalogId = "cat0101", preparelogType = "3",
                         storageResourcesList = new List<SaveAsResource> { new SaveAsResource { storageResourceId = "r1", catalogId = "0", orderNo = "1" } },
                         storageCatalogList = new List<SaveAsCatalog> { new SaveAsCatalog { catalogName = "Songs", sortNo = "1", storageResourcesList = new List<SaveAsResource> { new SaveAsResource { storageResourceId = "r2", catalogId = "f1", orderNo = "1" } } } },
+                        bookHotList = new List<SaveAsHot> { new SaveAsHot { pageNum = "3", contentId = "r1", type = "5", startWidth = "10", startHeight = "20", endWidth = "60", endHeight = "70" } },
                     }
                 });
                 var log = Call<GetPreparelogDetailInfoReq, GetPreparelogDetailInfoResp>(new GetPreparelogDetailInfoReq { prepareId = saved.prepareLogId, courseHourId = saved.courseHourId }).prepareLogInfo;
@@ -95,6 +98,9 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
                 Assert.Equal("Count song", (string)copy["rootStorageResourceList"].Single()["storageResourceName"]);
                 Assert.NotEqual("f1", (string)copy["storageCatalogList"].Single()["catalogId"]);
                 Assert.Equal("Ten birds", (string)copy["storageCatalogList"].Single()["storageResourceList"].Single()["storageResourceName"]);
+                // the epub page's hot spots of the new courseware (EpubPrepareLogViewModelBase.GetSelfHot)
+                var hot = Call<GetBookHotListReq, GetBookHotListResp>(new GetBookHotListReq { prepareLogId = log.preparelogId, bookId = "book01" }).bookHotList.Single();
+                Assert.Equal(new[] { "r1", "3" }, new[] { hot.courseWareId, "" + hot.pageNum });
             }
         });
 
