@@ -31,6 +31,9 @@ namespace PortalServer
             _folder = folder;
         }
 
+        /// <summary>The UserInfo fields an account has changed since (the skin's themeId), merged onto its good login; null for none.</summary>
+        public Func<string, JObject> Changes { get; set; }
+
         /// <summary>The account of the last good prepareLogin: the one whose calls carry no user.</summary>
         public string SignedIn { get; private set; }
 
@@ -74,6 +77,9 @@ namespace PortalServer
             reply["loginId"] = SignedIn = Path.GetFileNameWithoutExtension(file);
             reply.Merge(new JObject { ["UserInfo"] = account["UserInfo"] });
             reply.Merge(new JObject { ["UserInfo"] = new JObject { ["orgId"] = org["orgId"], ["schoolId"] = org["orgId"], ["schoolName"] = org["orgName"] } });
+            var changed = Changes?.Invoke(SignedIn);
+            if (changed != null)
+                reply.Merge(new JObject { ["UserInfo"] = changed });
             return reply;
         }
 

@@ -26,6 +26,7 @@ namespace PortalServer
         {
             _accounts = accounts;
             _kept = new Kept(keptFolder);
+            _accounts.Changes = LoginChanges;
             _calls = new Dictionary<string, Func<JObject, JObject, string, JObject>>(StringComparer.OrdinalIgnoreCase)
             {
                 ["addLessonPackage"] = AddLessonPackage,
@@ -38,7 +39,7 @@ namespace PortalServer
                 ["getTaskInfo"] = (req, reply, account) => Set(reply, "courseTask", _kept.Find(account, "tasks", "courseTaskId", (string)req["courseTaskId"])),
                 ["queryTaskList"] = (req, reply, account) => Listed(reply, "taskList", "taskNum", req,
                     Items(account, "tasks").Where(t => Asked(req, t, "courseHourId") && Asked(req, t, "catalogId") && Asked(req, t, "status")
-                        && Asked(req, t, "sectionType") && ForClass(req, t))),
+                        && ((string)req["sectionType"] == "6" || Asked(req, t, "sectionType")) && ForClass(req, t))), // "6": MoreTask, every phase
                 ["publishTask"] = PublishTask,
                 ["deleteTask"] = DeleteTask,
                 ["getTeachClassList"] = (req, reply, account) => Set(reply, "classList", new JArray(_accounts.Classes(account).Select(c => Class(account, c)))),
@@ -60,6 +61,25 @@ namespace PortalServer
                 // The data file's dictionary items of the types asked.
                 ["getDictItemList"] = (req, reply, account) => Set(reply, "dictList", new JArray((reply["dictList"] ?? new JArray()).Children<JObject>()
                     .Where(d => req["dictTypeList"]?.Any(t => (string)t["dictTypeId"] == (string)d["dictTypeId"]) == true))),
+                ["editLessonPackage"] = EditLessonPackage,
+                ["setDefaultLessonPackage"] = SetDefaultLessonPackage,
+                ["saveTask"] = SaveTask,
+                ["addMyCloudResource"] = AddMyCloudResource,
+                ["addMyCloudFolder"] = AddMyCloudFolder,
+                ["updateMyCloudFolder"] = UpdateMyCloudFolder,
+                ["addUserDefinedBook"] = AddUserDefinedBook,
+                ["editUserDefinedBook"] = EditUserDefinedBook,
+                ["getAllBookList"] = GetAllBookList,
+                ["modifyLastTeachmaterial"] = ModifyLastTeachmaterial,
+                ["getLastTeachmaterial"] = GetLastTeachmaterial,
+                ["addSmartThemeInfo"] = AddSmartThemeInfo,
+                ["modifySmartThemeInfo"] = ModifySmartThemeInfo,
+                ["getThemePaperHierarchy"] = GetThemePaperHierarchy,
+                ["savePicture"] = SavePicture,
+                ["getPicAndCatalog"] = GetPicAndCatalog,
+                ["addKnowledgeBindingChapter"] = AddKnowledgeBindingChapter,
+                ["getIntelligenceLearnTestResourceList"] = GetIntelligenceLearnTestResourceList,
+                ["changeThemeInfo"] = ChangeThemeInfo,
             };
         }
 
@@ -82,6 +102,7 @@ namespace PortalServer
             package["createUserName"] = _accounts.UserInfo(account, "userName");
             package["createTime"] = package["updateTime"] = Now;
             package["resourceList"] = new JArray();
+            package["isDefault"] = Items(account, "lessonPackages").Any(p => (string)p["catalogId"] == (string)package["catalogId"]) ? "0" : "1"; // the chapter's first
             Keep(account, "lessonPackages", package);
             return Set(reply, "lessonPackageId", package["lessonPackageId"]);
         }
@@ -94,6 +115,8 @@ namespace PortalServer
                 : Items(account, "lessonPackages").Where(p => string.IsNullOrEmpty(appointed)
                     ? Asked(req, p, "catalogId") && Asked(req, p, "lessonPackageId")
                     : (string)p["lessonPackageId"] == appointed);
+            if ((string)req["isQueryDefault"] == "1")
+                found = found.OrderByDescending(p => (string)p["isDefault"] == "1");
             return Listed(reply, "lessonPackageList", "totalNum", req, found);
         }
 
@@ -156,27 +179,34 @@ namespace PortalServer
             return Set(reply, "contentNo", content["contentNo"]);
         }
 
-        /// <summary>One folder holding the account's resources; by the asked chapter unless asked by type ("0").</summary>
+        /// <summary>
+        /// The account's resources (its uploads in the default folder "0", and those referred into its
+        /// lessons' folders) by the asked chapter unless asked by type ("0"), and the folders; a folder
+        /// view (operationType "4") lists the asked folder's resources, the default one's when none is asked.
+        /// </summary>
         private JObject GetMyCloudResource(JObject req, JObject reply, string account)
         {
-            var found = Items(account, "contents")
-                .Where(c => ((string)req["requestType"] == "0" || Asked(req, c, "catalogId")) && Holds(c["name"], req["resourceName"]))
-                .Select(c =>
-                {
-                    var file = c["fileList"]?.FirstOrDefault() ?? new JObject();
-                    return Clean(new JObject
-                    {
-                        ["folderId"] = "0", ["resourceId"] = c["contentId"], ["resourceName"] = c["name"], ["contentNo"] = c["contentNo"],
-                        ["contentKey"] = c["contentKey"], ["resourceType"] = c["contentType"], ["subContentType"] = c["subContentType"],
-                        ["format"] = c["format"], ["catalogId"] = c["catalogId"], ["creatorId"] = c["createUserId"], ["createName"] = c["createUserName"],
-                        ["createTime"] = c["createTime"], ["lastUpdateTime"] = c["lastUpdateTime"], ["shareRange"] = c["shareing"],
-                        ["fileMd5"] = file["fileMd5"], ["fileUrl"] = file["localPath"], ["fileSize"] = file["size"], ["isStreamFile"] = file["isStreamFile"],
-                    });
-                }).ToList();
-            reply["FolderList"] = new JArray(new JObject { ["folderId"] = "0", ["folderName"] = "My resources", ["folderType"] = "0", ["folderTotal"] = found.Count.ToString() });
+            var found = Items(account, "contents").Select(AsCloudResource).Concat(Items(account, "cloudResources"))
+                .Where(c => ((string)req["requestType"] == "0" || Asked(req, c, "catalogId")) && Asked(req, c, "lessonId") && Holds(c["resourceName"], req["resourceName"]))
+                .ToList();
+            var folder = string.IsNullOrEmpty((string)req["folderId"]) ? "0" : (string)req["folderId"];
+            reply["FolderList"] = CloudFolders(req, account, found);
             reply["resourceTypeList"] = new JArray(found.GroupBy(r => (string)r["resourceType"])
                 .Select(g => new JObject { ["resourceType"] = g.Key, ["resourceTypeCount"] = g.Count().ToString() }));
-            return Listed(reply, "resourceList", "totalNum", req, found);
+            return Listed(reply, "resourceList", "totalNum", req, (string)req["operationType"] == "4" ? found.Where(r => (string)r["folderId"] == folder) : found);
+        }
+
+        private static JObject AsCloudResource(JObject c)
+        {
+            var file = c["fileList"]?.FirstOrDefault() ?? new JObject();
+            return Clean(new JObject
+            {
+                ["folderId"] = "0", ["resourceId"] = c["contentId"], ["resourceName"] = c["name"], ["contentNo"] = c["contentNo"],
+                ["contentKey"] = c["contentKey"], ["resourceType"] = c["contentType"], ["subContentType"] = c["subContentType"],
+                ["format"] = c["format"], ["catalogId"] = c["catalogId"], ["creatorId"] = c["createUserId"], ["createName"] = c["createUserName"],
+                ["createTime"] = c["createTime"], ["lastUpdateTime"] = c["lastUpdateTime"], ["shareRange"] = c["shareing"],
+                ["fileMd5"] = file["fileMd5"], ["fileUrl"] = file["localPath"], ["fileSize"] = file["size"], ["isStreamFile"] = file["isStreamFile"],
+            });
         }
 
         // Tasks: saved unpublished ("1") with their sub-tasks, published ("2") for the classes they name.
@@ -228,6 +258,9 @@ namespace PortalServer
                         cls["subCourseTaskId"] = sub["subCourseTaskId"];
                         cls["status"] = "2";
                     }
+                // The classes the task went to, which the task list reads (029 TaskListViewModel copies only such a task).
+                task["classList"] = new JArray(task.SelectTokens("subTaskList[*].classList[*]").GroupBy(c => (string)c["classId"])
+                    .Select(g => new JObject { ["classId"] = g.Key, ["className"] = g.First()["className"], ["courseTaskId"] = task["courseTaskId"] }));
             }
             _kept.Save(account);
             return reply;
