@@ -5,14 +5,17 @@ using AddinService.Interface.ResourceFlow.Component;
 using AddinService.Interface.Resource.Other;
 using AddinService.Model.Resource;
 using RalmeNix.BusinessCommon;
+using RalmeNix.BusinessCommon.ServerConfig;
+using RalmeNix.JsonModel.Public.Enum;
 using RalmeNix.JsonModel.Teach.GetBookHotList;
+using MelroRex.LaunchUtils;
 using RalmeNix.Utils;
 
 namespace RalmeNix.ResourceFlow.Converter
 {
     /// <summary>
-    /// Maps a hot-list book entry to a ResourceInfo with an empty Uri, so a later step must fill in
-    /// the location before download.
+    /// Maps a hot-list book entry to a ResourceInfo whose Uri is the hot's first attached file, as
+    /// 060 HotPointInfoConvertercs reads it in the teaching window.
     /// </summary>
     public class BookHotConverter : IResourceInfoConverter
     {
@@ -31,6 +34,13 @@ namespace RalmeNix.ResourceFlow.Converter
             HotType hotType = BusinessFactory.GetInstance().GetResourceTypeService().GetHotTypeBySubContentType(bookHot.subContentType.ToString(CultureInfo.InvariantCulture));
           
             var resourceAddInfo = new ResourceAddInfo();
+            FormatType formatType = string.IsNullOrEmpty(bookHot.format) ? FormatType.Other : BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(bookHot.format);
+            // A stream file gets a stream address; any other file resolves by relative path or file id.
+            HotFile file = bookHot.courseWareFileList != null && bookHot.courseWareFileList.Count > 0 ? bookHot.courseWareFileList[0] : null;
+            bool isStream = file != null && file.isStreamFile == EnumUtils.EnumToString(BooleanEnum.True);
+            string uri = file == null || string.IsNullOrEmpty(file.fileUrl) ? "" : isStream
+                ? ServerUriService.GetStreamUri(file.fileId, file.fileUrl, formatType)
+                : ServerUriService.GetServerUriByRelativePathOrFileId(file.fileUrl, file.fileId);
 
             return new ResourceInfo
                        {
@@ -44,10 +54,10 @@ namespace RalmeNix.ResourceFlow.Converter
                            TypeInfo = new ResourceTypeInfo
                            {
                                FileExtension = bookHot.format,
-                               TypeFile = string.IsNullOrEmpty(bookHot.format) ? FormatType.Other : BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(bookHot.format),
+                               TypeFile = formatType,
                                TypeHot = hotType
                            },
-                           UriInfo = new ResourceUriInfo{IsStream = false,Uri = ""},
+                           UriInfo = new ResourceUriInfo{IsStream = isStream,Uri = uri},
                            SubContentType = bookHot.subContentType
                        };
         }
