@@ -43,6 +43,7 @@ namespace RalmeNix.GeneralFile.View.Public
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Prepare)]
     [ResourceContract(TypeHot = HotType.Questions, TypeFile = FormatType.Audio, UsageEnvironment = ResourceEnvironment.Prepare)]

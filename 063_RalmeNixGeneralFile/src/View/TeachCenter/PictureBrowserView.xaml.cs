@@ -48,6 +48,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
     /// </summary>
     [AddinService.Attributes.Resource.ResourceContract(TypeHot = HotType.TeacherMultimedia, TypeFile = FormatType.Album,UsageEnvironment = ResourceEnvironment.AutomaticTeaching)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.PNG, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.PNG, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     [ResourceContract(TypeHot = HotType.PicBig, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
     [ResourceContract(TypeHot = HotType.FileAddthingsNolinkUrl, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.JustPicturePlayer)]
     public partial class PictureBrowserView : IResourceView, IWinFormHostable, IResourcePart, IResourcePush, IResourceTitleAction, IResourcePushVisible, IActive

@@ -46,6 +46,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
     [ResourceContract(TypeHot = HotType.LookState, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.Browse)]
     [ResourceContract(TypeHot = HotType.LookState, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.CourceBrowse)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.PNG, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.PNG, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     [ResourceContract(TypeHot = HotType.PicBig, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.弹出窗口)]
     [ResourceContract(TypeHot = HotType.FileAddthingsNolinkUrl, TypeFile = FormatType.Picture, UsageEnvironment = ResourceEnvironment.TeachCenter, ShowType = ResourceShowType.JustPicturePlayer)]
     public class PictureBrowserViewModel : ViewModelBase, IResourceViewModel

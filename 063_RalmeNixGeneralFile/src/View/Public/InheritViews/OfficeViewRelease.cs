@@ -40,6 +40,7 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare)]
     [ResourceContract(TypeHot = HotType.Questions, TypeFile = FormatType.Swf, UsageEnvironment = ResourceEnvironment.Prepare)]

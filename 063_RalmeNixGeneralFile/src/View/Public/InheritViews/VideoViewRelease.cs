@@ -41,6 +41,7 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Video, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Video, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.Video, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.Video, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.Video, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.Video, UsageEnvironment = ResourceEnvironment.Prepare)]
     [ResourceContract(TypeHot = HotType.Questions, TypeFile = FormatType.Video, UsageEnvironment = ResourceEnvironment.Prepare)]

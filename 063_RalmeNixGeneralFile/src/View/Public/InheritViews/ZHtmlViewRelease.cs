@@ -41,6 +41,7 @@ namespace RalmeNix.GeneralFile.View.Public.InheritViews
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.Average)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     [ResourceContract(TypeHot = HotType.Video, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
+    [ResourceContract(TypeHot = HotType.Courseware, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare, ShowType = ResourceShowType.DefaultOrMult)]
     [ResourceContract(TypeHot = HotType.OpenExUrl, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(TypeHot = HotType.FileAddthingsAttach, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare)]
     [ResourceContract(TypeHot = HotType.Questions, TypeFile = FormatType.ZHtml, UsageEnvironment = ResourceEnvironment.Prepare)]
