@@ -491,7 +491,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 }
             }
 
-            CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadJustFile(resource, ResourceShowType.Center, pictureInfos);
+            // DefaultOrMult: the picture list opens in 063's picture browser, which reads the list.
+            CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadJustFile(resource, ResourceShowType.DefaultOrMult, pictureInfos);
         }
 
         private void OpenMadMap(PictureInfo pictureInfo)
