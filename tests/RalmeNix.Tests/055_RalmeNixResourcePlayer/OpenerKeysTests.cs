@@ -267,7 +267,7 @@ namespace RalmeNix.Tests.ResourcePlayer
             add("001 cloud file", f => new[] { HotType.MyResource }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.ShowUrl });
             add("060 epub3 plug-in dialog", f => new[] { HotType.OpenExUrl }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.None });
             add("058 answer file", f => new[] { HotType.Auxiliary_question }, ResourceEnvironment.Prepare, new[] { ResourceShowType.COMPONENT });
-            // A work opened as a file (018 WorksLibraryViewModelBase.ConvertToResourceInfo: OpenVideoFile, OpenResource,
+            // A work opened as a file (018 WorksLibraryViewModelBase.ConvertToResourceInfo: OpenVideoFile,
             // 063 PictureBrowserView's play button; WorksEvaluateViewModel's video and other works), in class and as a dialog.
             add("018 work file", f => new[] { HotType.Video }, ResourceEnvironment.Prepare, new[] { ResourceShowType.Normal, ResourceShowType.Browse, ResourceShowType.UserControl });
             add("018 work file dialog", f => new[] { HotType.Video }, ResourceEnvironment.PrepareCenter, new[] { ResourceShowType.UserControl });
@@ -488,6 +488,49 @@ namespace RalmeNix.Tests.ResourcePlayer
             Assert.Equal(FormatType.MP3, format);
             Assert.Equal(FormatType.Sounds, format);
             Assert.Equal(new[] { "RalmeNix.GeneralFile.View.Public.AudioView" }, Find(HotType.Video, format, ResourceEnvironment.Prepare, ResourceShowType.RST_NormalSurface, ComposePartType.View));
+        }
+
+        [Fact]
+        public void AHotSpotDroppedOnAnEpubPageOpensFromThePrepareLogInItsFileView()
+        {
+            // 016 BookHotConverter: the hot type by the hot's sub-content code, the format by its extension; the epub2
+            // prepare log opens it as Editor/Default, the epub3 one as Review/Run (060 Epub2/3PrepareLogView).
+            var types = BusinessFactory.GetInstance().GetResourceTypeService();
+            var failures = new List<string>();
+            foreach (var family in Families)
+            {
+                var format = types.GetFormatTypeByExt(family.Key);
+                foreach (var sub in new[] { "20001", "60005" })
+                    Expect(failures, "060 epub2 prepare log hot", types.GetHotTypeBySubContentType(sub), format, ResourceEnvironment.Editor, ResourceShowType.Default, family.Value[0], family.Value[1]);
+                Expect(failures, "060 epub3 prepare log hot", types.GetHotTypeBySubContentType("20001"), format, ResourceEnvironment.Review, ResourceShowType.Run, family.Value[0], family.Value[1]);
+            }
+            Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
+        }
+
+        [Fact]
+        public void ACoursewareHotSpotInTheTeachingWindowFindsTheFileViewForItsFormat()
+        {
+            // 060 BookPageViewModel: a hotspot of a courseware (019's hot type of its code) through 011's LoadMedia
+            // (env Prepare) as DefaultOrMult; its pictures go to the picture browser as one list (PictureInfoListConverter: PNG).
+            var types = BusinessFactory.GetInstance().GetResourceTypeService();
+            var courseware = types.GetHotTypeBySubContentType("60005");
+            var failures = new List<string>();
+            foreach (var family in Families.Where(f => f.Key != "png"))
+                Expect(failures, "060 courseware hotspot", courseware, types.GetFormatTypeByExt(family.Key), ResourceEnvironment.Prepare, ResourceShowType.DefaultOrMult, family.Value[0], family.Value[1]);
+            Expect(failures, "060 courseware pictures", courseware, FormatType.PNG, ResourceEnvironment.Prepare, ResourceShowType.DefaultOrMult, "PictureBrowserView", "PictureBrowserViewModel");
+            Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
+        }
+
+        [Fact]
+        public void APictureWorkOpensInThePictureBrowserWhileAPictureFileKeepsTheImagePlayer()
+        {
+            // 018 WorksLibraryViewModelBase.OpenResource: a picture work (Video, the snapshot's format) with the works'
+            // pictures as a list, through 011's LoadJustFile (env Prepare); a picture opened alone keeps the image player.
+            var format = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByPath("snapshot.jpg");
+            var failures = new List<string>();
+            Expect(failures, "018 picture work", HotType.Video, format, ResourceEnvironment.Prepare, ResourceShowType.DefaultOrMult, "PictureBrowserView", "PictureBrowserViewModel");
+            Expect(failures, "a picture file", HotType.Video, format, ResourceEnvironment.Prepare, ResourceShowType.Center, "ImagerPalerOther", "ImagePlayerViewModel");
+            Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
         }
     }
 }
