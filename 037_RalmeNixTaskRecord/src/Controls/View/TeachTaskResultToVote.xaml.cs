@@ -44,8 +44,11 @@ namespace RalmeNix.TaskRecord.Controls.View
             }
 
             DataContext = _vm;
-            // InitData runs only after DataContext is set, so bindings see the data it loads.
+            // InitData runs only after DataContext is set, so bindings see the data it loads; the
+            // load command then ticks and numbers the first items (InitData's default number is the
+            // one the view model already holds, so setting it refreshes nothing).
             _vm.InitData();
+            _vm.LoadCommand.Execute(null);
         }
 
         public UserControl GetUIObject()
