@@ -10,7 +10,9 @@ namespace PortalServer
 {
     /// <summary>
     /// An account's file holds one list per kind ("lessonPackages", "contents", "tasks", "papers",
-    /// "prepareLogs", "teachRecords"), newest first. Calls made before any login are kept under the
+    /// "questions", "prepareLogs", "storageBoxes", "bookHots", "teachingPlans", "votes", "mindMaps",
+    /// "folders", "cloudResources", "books", "lastBooks", "themes", "pictures", "knowledgeBindings",
+    /// "userInfo", "teachRecords"), newest first. Calls made before any login are kept under the
     /// empty account, in memory only.
     /// </summary>
     internal sealed class Kept
