@@ -21,6 +21,7 @@ namespace RalmeNix.Formula.View
     [ResourceContract(ShowType = ResourceShowType.Window, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(ShowType = ResourceShowType.Default, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     [ResourceContract(ShowType = ResourceShowType.Video, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Prepare)]
+    [ResourceContract(ShowType = ResourceShowType.Normal, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Player)]
     public partial class FormulaEditView : UserControl, IResourceView
     {
         public FormulaEditViewModel ViewModel { get; set; }

@@ -44,6 +44,7 @@ namespace RalmeNix.Formula.ViewModel
     [ResourceContract(ShowType = ResourceShowType.Window, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Courseware)]
     [ResourceContract(ShowType = ResourceShowType.Default, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.PrepareCenter)]
     [ResourceContract(ShowType = ResourceShowType.Video, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Prepare)]
+    [ResourceContract(ShowType = ResourceShowType.Normal, TypeHot = HotType.FormulaEditor, UsageEnvironment = ResourceEnvironment.Player)]
     public class FormulaEditViewModel : ViewModelBase, AddinService.Interface.Resource.Panel.IResourceViewModel, IResourcePush, IResourcePart, IDisposable
     {
         //图形数据
