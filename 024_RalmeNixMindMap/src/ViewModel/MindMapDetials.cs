@@ -12,11 +12,11 @@ using RalmeNix.JsonModel.TaskRecord.GetRecordOfTeachingActivity;
 
 namespace RalmeNix.MindMap.ViewModel
 {
-    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.Main)]
-    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.SensibleResource)]
-    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.Panel)]
-    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.Panel3)]
-    [ResourceContract(TypeHot = HotType.MindMap, ShowType = ResourceShowType.弹出窗口)]
+    [ResourceContract(TypeHot = HotType.Mindmap, ShowType = ResourceShowType.Main)]
+    [ResourceContract(TypeHot = HotType.Mindmap, ShowType = ResourceShowType.SensibleResource)]
+    [ResourceContract(TypeHot = HotType.Mindmap, ShowType = ResourceShowType.Panel)]
+    [ResourceContract(TypeHot = HotType.Mindmap, ShowType = ResourceShowType.Panel3)]
+    [ResourceContract(TypeHot = HotType.Mindmap, ShowType = ResourceShowType.弹出窗口)]
 
     public class MindMapDetials:IResourceDetails
     {

@@ -76,7 +76,7 @@ namespace RalmeNix.TaskRecord.ResourceInfoConverter
                 case RecordTypeEnum.Micro:
                     return HotType.CourseRecordMicro;//微课
                 case RecordTypeEnum.MindMap:
-                    return HotType.MindMap;//思维导图
+                    return HotType.Mindmap;//思维导图
                 case RecordTypeEnum.Picture:
                     return HotType.PicBig;//图片
                 case RecordTypeEnum.Test:

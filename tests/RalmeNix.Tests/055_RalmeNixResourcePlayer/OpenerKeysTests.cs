@@ -489,5 +489,30 @@ namespace RalmeNix.Tests.ResourcePlayer
             Assert.Equal(FormatType.Sounds, format);
             Assert.Equal(new[] { "RalmeNix.GeneralFile.View.Public.AudioView" }, Find(HotType.Video, format, ResourceEnvironment.Prepare, ResourceShowType.RST_NormalSurface, ComposePartType.View));
         }
+
+        [Fact]
+        public void AMindMapCourseRecordAsksItsDetailsAndOpensTheEditorWithThem()
+        {
+            // 037 OutdatedCourseRecordConverter's kind for a "4" record, by its own rule.
+            var meta = BuiltAddins.Scan(typeof(global::AddinService.Interface.TaskRecord.ITaskRecordServiceFactory));
+            var converter = System.Reflection.Assembly.LoadFile(meta.FullPath).GetType("RalmeNix.TaskRecord.ResourceInfoConverter.OutdatedCourseRecordConverter");
+            var record = (HotType)converter.GetMethod("GetHotType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(Activator.CreateInstance(converter), new object[] { "4" });
+            // 016 ResourceFlowBiz asks 024 MindMapDetials for it under the caller's show type (017 TaskRecordViewModel's
+            // 弹出窗口, TeachActivityViewModel's Preview) and downloads it; MindMapDetailConverter gives the details the
+            // kind Course, under which the teaching window finds the editor, which opens the details' map.
+            Assert.True(EnumUtils.IsNeedQueryDetails(record) && EnumUtils.IsNeedDownload(record));
+            var failures = new List<string>();
+            foreach (var show in new[] { ResourceShowType.弹出窗口, ResourceShowType.Preview })
+            {
+                Expect(failures, "017 mind-map record", HotType.Course, FormatType.None, ResourceEnvironment.Prepare, show, "MindMapEditorView", "MindMapEditorViewModel");
+                if (!Details.Contains((int)record + "/" + (int)show))
+                    failures.Add(string.Format("{0}/{1}: no details class", record, show));
+            }
+            Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
+            // The other mind-map openers hand MindMap under show types MindMapDetials does not answer (the resource
+            // centre's Default, a student's result's Tab): it asks no details, so their flow goes on to the view.
+            Assert.False(EnumUtils.IsNeedQueryDetails(HotType.MindMap));
+        }
     }
 }

@@ -628,6 +628,7 @@ namespace AddinService.Enum.Resource
         MicroudyMcc = 243,
         MindManager_NF_File = MindMap,
         MindMapResult = MindMap,
+        [EnumNeedDownload(true), EnumNeedQueryDetails(true)]Mindmap = 463, // a saved mind map opened by its id (037's "4" record): 024 MindMapDetials asks it
         ModifyGameExercise = 246,
         ModifyTestPaper = 247,
         MultiAnswerRatioResult = StudentAnswerCompareLibrary,
