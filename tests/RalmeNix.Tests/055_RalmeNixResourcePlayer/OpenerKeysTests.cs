@@ -514,5 +514,21 @@ namespace RalmeNix.Tests.ResourcePlayer
             // centre's Default, a student's result's Tab): it asks no details, so their flow goes on to the view.
             Assert.False(EnumUtils.IsNeedQueryDetails(HotType.MindMap));
         }
+
+        [Fact]
+        public void AStudentsAnswersFromThePrepareCentresPaperResultsAskTheirDetails()
+        {
+            // 037 PrepareCenter/PapperAnswerResult opens a submitted student's answers as PaperStudentResult/Window with a
+            // StudentResultParam, as a dialog (learnPerform) or in the teaching window; 016 asks 058
+            // PaperStudentResultDetials, which reads that parameter, and StudentPaperReslutViewModel.SetResourceInfo loads
+            // the answers it finds in ResourceDetails.
+            var failures = new List<string>();
+            foreach (var env in new[] { ResourceEnvironment.learnPerform, ResourceEnvironment.Prepare })
+                Expect(failures, "037 student answers", HotType.PaperStudentResult, FormatType.None, env, ResourceShowType.Window,
+                    "TeachStudentPaperResult", "StudentPaperReslutViewModel");
+            Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
+            Assert.True(EnumUtils.IsNeedQueryDetails(HotType.PaperStudentResult));
+            Assert.Contains((int)HotType.PaperStudentResult + "/" + (int)ResourceShowType.Window, Details);
+        }
     }
 }

@@ -285,7 +285,7 @@ namespace AddinService.Enum.Resource
         /// <summary>
         /// 授课场景试卷资源统计
         /// </summary>
-        [EnumNeedDownload(false)]
+        [EnumNeedDownload(false), EnumNeedQueryDetails(true)]
         PaperStudentResult,
 
         /// <summary>
@@ -587,7 +587,7 @@ namespace AddinService.Enum.Resource
         HOTTYPE_PAPERPLAYANSWER = 202,
         HOTTYPE_PAPERRESULT = 203,
         HOTTYPE_SAMLPETRAINQUESTION = ComparisonChangeQuetsion,
-        HOTTYPE_STUDENTPAPERRESULT = 205,
+        HOTTYPE_STUDENTPAPERRESULT = PaperStudentResult,
         HT_ALL_LIKE = 206,
         HT_GALLERY_RESOURCE = WorksLibrary,
         HT_PK_RUSH = 208,
