@@ -167,6 +167,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                 var paperDetailParam = new StudentResultParam
                 {
                     StudentId = groupStudent.studentId,
+                    CurrentStudent = groupStudent, // the student 058 PaperStudentResultDetials asks the answers of
                     ClassId = _vm.Record.classId
                 };
                 var resourceInfo = new AddinService.Model.Resource.ResourceInfo
