@@ -135,8 +135,10 @@ namespace PortalServer
             var found = (string)req["shareing"] == "0"
                 ? Enumerable.Empty<JObject>()
                 : Items(account, "lessonPackages").Where(p => string.IsNullOrEmpty(appointed)
-                    ? Asked(req, p, "catalogId") && Asked(req, p, "lessonPackageId")
+                    ? Asked(req, p, "catalogId") && ((string)p["lessonPackageName"] ?? "").Contains((string)req["title"] ?? "")
                     : (string)p["lessonPackageId"] == appointed);
+            // lessonPackageId names the package the list is about (051's refresh reads it first; 029's More packages lists its chapter).
+            found = found.OrderByDescending(p => (string)p["lessonPackageId"] == (string)req["lessonPackageId"]);
             if ((string)req["isQueryDefault"] == "1")
                 found = found.OrderByDescending(p => (string)p["isDefault"] == "1");
             return Listed(reply, "lessonPackageList", "totalNum", req, found);
@@ -280,8 +282,8 @@ namespace PortalServer
                         cls["subCourseTaskId"] = sub["subCourseTaskId"];
                         cls["status"] = "2";
                     }
-                // The classes the task went to, which the task list reads (029 TaskListViewModel copies only such a task).
-                task["classList"] = new JArray(task.SelectTokens("subTaskList[*].classList[*]").GroupBy(c => (string)c["classId"])
+                // The classes the task went to (its own, as 046 sends them, and its sub-tasks'), which the task list reads (029 TaskListViewModel copies only such a task).
+                task["classList"] = new JArray(task.SelectTokens("classList[*]").Concat(task.SelectTokens("subTaskList[*].classList[*]")).GroupBy(c => (string)c["classId"])
                     .Select(g => new JObject { ["classId"] = g.Key, ["className"] = g.First()["className"], ["courseTaskId"] = task["courseTaskId"] }));
             }
             _kept.Save(account);

@@ -74,6 +74,49 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
         });
 
         [Fact]
+        public void MorePackagesListsTheChaptersPackagesTheCurrentOneFirst() => LaunchDomain.Run(() =>
+        {
+            using (new LaunchPortal())
+            {
+                Login("teacher01");
+                var counting = NewPackage("Counting");
+                var adding = NewPackage("Adding");
+                var addingUp = NewPackage("Adding up");
+                // 029 LessonListViewModel.GetLessonPackageData under Personal; 051 TeachClassViewModel.RefreshCurrentLessonPackage reads the first
+                Func<string, string, IEnumerable<string>> more = (current, keyword) => Call<GetLessonPackageListReq, GetLessonPackageListResp>(new GetLessonPackageListReq
+                {
+                    lessonPackageId = current, shareing = "1", title = keyword, bookId = "book01", catalogId = "cat0101", pagination = new Pagination { pageNo = "1", numPerPage = "6" }
+                }).lessonPackageList.Select(p => p.lessonPackageId);
+                Assert.Equal(new[] { adding, addingUp, counting }, more(adding, ""));
+                Assert.Equal(new[] { addingUp, adding }, more(addingUp, "Adding"));
+            }
+        });
+
+        [Fact]
+        public void ATaskSavedForAClassKeepsItOncePublished() => LaunchDomain.Run(() =>
+        {
+            using (new LaunchPortal())
+            {
+                Login("teacher01");
+                var package = NewPackage("Adding");
+                // 046 TaskModelConverterService.TeachTaskConverterToAddTaskReq: the classes the task suits go on the task itself, with no sub-task
+                var id = Call<AddOrUpdateTaskReq, AddOrUpdateTaskResp>(new AddOrUpdateTaskReq
+                {
+                    courseTask = new CourseTaskInfoSave
+                    {
+                        courseHourId = package, taskTitle = "Adding up", taskType = "2", sectionType = TeachTaskPart.Class.EnumToString(),
+                        classList = new List<TaskSuitClass> { new TaskSuitClass { classId = "class01", className = "Class 1", taskView = "1" } }
+                    }
+                }).courseTaskId;
+                Call<PublishTaskReq, PublishTaskResp>(new PublishTaskReq { courseTaskId = id });
+
+                // 011 TeachTaskToolBar.RefreshTaskList: the class's published tasks, which 029 TaskListViewModel copies only with their classes
+                var published = Call<QueryTaskListReq, QueryTaskListResp>(new QueryTaskListReq { status = "2,3,4", classId = "class01", orderType = "0", courseHourId = package }).taskList.Single();
+                Assert.Equal(new[] { id, "class01" }, new[] { published.courseTaskId, published.classList.Single().classId });
+            }
+        });
+
+        [Fact]
         public void MoreTasksListsEveryPhaseAndACopyOfAPublishedTask() => LaunchDomain.Run(() =>
         {
             using (new LaunchPortal())
