@@ -9,6 +9,7 @@ using AddinService.Interface.Formula;
 using RalmeNix.BusinessCommon;
 using RalmeNix.CommonUIControl.PropertyControl;
 using System;
+using System.IO;
 using AddinService.Utils;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
@@ -54,7 +55,11 @@ namespace RalmeNix.Formula.View
             {
                 if (ViewModel.DesignModel.geometricImageList != null)
                     if (ViewModel.DesignModel.geometricImageList.Count > 0 && ViewModel.DesignModel.geometricImageList[0] != null)
-                        MyFormulaEditControl.LoadFile(ViewModel.DesignModel.geometricImageList[0].sourceFilePath, FormulaType.Normal);
+                    {
+                        // The source file 016's flow downloaded (FormulaDetailConverter's Uri, made local); the board's path is the server's.
+                        var uri = ViewModel._resourceInfo.UriInfo;
+                        MyFormulaEditControl.LoadFile(uri != null && File.Exists(uri.Uri) ? uri.Uri : ViewModel.DesignModel.geometricImageList[0].sourceFilePath, FormulaType.Normal);
+                    }
             }
         }
 
