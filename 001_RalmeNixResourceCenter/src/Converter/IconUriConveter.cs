@@ -28,7 +28,7 @@ namespace RalmeNix.ResourceCenter.Converter
 
             // Continues only when values[2] renders as empty or is the string "1". "1".Equals
             // compares against the object, so a boxed int 1 returns empty.
-            if (!string.IsNullOrEmpty(values[2].ToString()) && !"1".Equals(values[2]))
+            if (!string.IsNullOrEmpty(values[2]?.ToString()) && !"1".Equals(values[2]))
             {
                 return string.Empty;
             }
