@@ -47,6 +47,7 @@ namespace RalmeNix.ResourceCenter.Model
         private double _audioOrVideoDuration;
         private const double Epsilon = 0.000001;
         private IntPtr iConveterPtr = IntPtr.Zero;
+        private readonly object _convertLock = new object();
         private readonly string MediaConverDir = BusinessCommon.ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\MediaConver";
         private DateTime _currentTime;
         private double _currentSize1;
@@ -221,6 +222,7 @@ namespace RalmeNix.ResourceCenter.Model
             {
                 // The context is freed on both outcomes and the field is reset to zero, so Close
                 // and CancelConvering never free it a second time.
+                lock (_convertLock)
                 if (iConveterPtr != IntPtr.Zero)
                 {
                     ms.FreeConvertIntPtrContext(iConveterPtr);
@@ -248,6 +250,7 @@ namespace RalmeNix.ResourceCenter.Model
             }
             else
             {
+                lock (_convertLock)
                 if (iConveterPtr != IntPtr.Zero)
                 {
                     ms.FreeConvertIntPtrContext(iConveterPtr);
@@ -583,7 +586,7 @@ namespace RalmeNix.ResourceCenter.Model
             if (!BusinessLaunchCommonFactory.GetInstance()
                 .GetJsonDataService<SavePictureReq, SavePictureResp>().GetJsonData(savePictureReq, out savePictureResp))
             {
-                OnUpLoadCompleted(false, savePictureResp.serverResult.resultMessage);
+                OnUpLoadCompleted(false, savePictureResp != null && savePictureResp.serverResult != null ? savePictureResp.serverResult.resultMessage : string.Empty);
                 return;
             }
             SavePictureInfo.picId = savePictureResp.pictureId;
@@ -802,9 +805,10 @@ namespace RalmeNix.ResourceCenter.Model
                 }
 
                 // Completion is raised before the resource is built. If the content read-back
-                // above failed, ContentInfo can be null here, and the lines below would throw
-                // after success was already reported.
+                // above failed, ContentInfo can be null here, and no resource is broadcast.
                 OnUpLoadCompleted(true, string.Empty);
+                if (ContentInfo == null)
+                    return;
 
                 resource res = new resource();
                 string resourceType = BusinessFactory.GetInstance().GetResourceTypeService().SubContentTypeToResourceType(ContentInfo.subContentType);
@@ -1035,6 +1039,7 @@ namespace RalmeNix.ResourceCenter.Model
             // and not a plain failure when the stopped conversion returns.
             _isCancelConverter = true;
             //  当iConveterPtr有效时
+            lock (_convertLock)
             if (iConveterPtr != IntPtr.Zero)
             {
                 // 添加转码线程退出函数

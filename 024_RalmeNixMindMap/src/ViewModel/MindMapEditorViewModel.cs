@@ -1254,6 +1254,7 @@ namespace RalmeNix.MindMap.ViewModel
             CoreFactory.GetInstance().GetMessangerService().GetMessanger().UnRegister(MindMapMsg.MSG_DELETESUBJECT, this);
             if (MapEditor != null)
             {
+                lock (_convertLock)
                 if (iConveterPtr != IntPtr.Zero)
                 {
                     if (!ms.StopIntPtrConvert(iConveterPtr))
@@ -2539,6 +2540,7 @@ namespace RalmeNix.MindMap.ViewModel
 
         private readonly string MediaConverDir = SystemConstValue.TEMP_DATA_PATH + "\\MediaConver";
         private IntPtr iConveterPtr = IntPtr.Zero;
+        private readonly object _convertLock = new object();
         private int _mediaType;
         private string _mediaDuration;
         private double _audioOrVideoDuration;
@@ -2608,6 +2610,7 @@ namespace RalmeNix.MindMap.ViewModel
             iConveterPtr = ms.GetIntPtrConvertContext();
             if (ms.ConverMediaToStandard(filePath, detPath, duration, iConveterPtr, ConverterMediaCallback))
             {
+                lock (_convertLock)
                 if (iConveterPtr != IntPtr.Zero)
                 {
                     ms.FreeConvertIntPtrContext(iConveterPtr);
@@ -2626,6 +2629,7 @@ namespace RalmeNix.MindMap.ViewModel
             }
             else
             {
+                lock (_convertLock)
                 if (iConveterPtr != IntPtr.Zero)
                 {
                     ms.FreeConvertIntPtrContext(iConveterPtr);

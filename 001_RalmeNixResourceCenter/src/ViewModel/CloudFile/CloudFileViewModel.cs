@@ -299,6 +299,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.CloudFile
         private readonly string MediaConverDir = SystemConstValue.TEMP_DATA_PATH + "\\MediaConver";
 
         private IntPtr iConveterPtr = IntPtr.Zero;
+        private readonly object _convertLock = new object();
 
         private readonly List<string> SuppotFileTypes = new List<string>
         {
@@ -799,6 +800,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
     if (ms.ConverMediaToStandard(filePath, detPath, duration, iConveterPtr, ConverterMediaCallback))
     {
                     //释放指针
+                    lock (_convertLock)
                     if (iConveterPtr != IntPtr.Zero)
                     {
                         ms.FreeConvertIntPtrContext(iConveterPtr);
@@ -814,6 +816,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
                 }
                 else
                 {
+                    lock (_convertLock)
                     if (iConveterPtr != IntPtr.Zero)
                     {
                         //释放指针
@@ -1581,6 +1584,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
             // StopIntPtrConvert is called before FreeConvertIntPtrContext, with a short pause
             // between them, so the running conversion is told to stop before its context is
             // released.
+            lock (_convertLock)
             if (iConveterPtr != IntPtr.Zero)
             {
                 if (!ms.StopIntPtrConvert(iConveterPtr))
