@@ -31,9 +31,9 @@ namespace RalmeNix.ResourceCenter.Service
         public IResourceFloatPanelService NeedRefWin
         {
             // The weak reference lets the referenced panel be collected; the getter then returns
-            // null, which CanDragResource treats as no target. It assumes SetNeedRefWin has been
-            // called first.
-            get { return _needRefWin.Target; }
+            // null, which CanDragResource treats as no target. It also returns null before
+            // SetNeedRefWin has been called.
+            get { return _needRefWin == null ? null : _needRefWin.Target; }
             set { _needRefWin = new WeakReferencePlus<IResourceFloatPanelService>(value); }
         }
         #region 主要接口
