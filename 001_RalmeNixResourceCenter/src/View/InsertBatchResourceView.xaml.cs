@@ -71,7 +71,7 @@ namespace RalmeNix.ResourceCenter.View
         private void CloseWin(CancelEventArgs eventArgs)
         {
             // The resource list is refreshed and the hide message unregistered before the save
-            // check, so both happen even when the close is then cancelled.
+            // check; if the close is then cancelled, the hide message is registered again.
             var msger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             //刷新资源列表
             msger.NotifyColleagues(CloudDiskMsg.MSG_RESOURCELIST);
@@ -96,6 +96,7 @@ namespace RalmeNix.ResourceCenter.View
                 {
                     // The close button passes null, so there is nothing to cancel; the window
                     // simply stays open.
+                    msger.Register(ResourceSearchMsg.MSG_UPLOADVIEWHIDDEN, MinimizeWin, this);
                     if (eventArgs != null)
                     {
                         eventArgs.Cancel = true;
