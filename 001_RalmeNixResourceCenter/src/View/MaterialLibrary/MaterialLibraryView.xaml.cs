@@ -127,7 +127,7 @@ namespace RalmeNix.ResourceCenter.View.MaterialLibrary
 	            }
 
 	            ITableItemViewModel obj = element.DataContext as ITableItemViewModel;
-	            if (obj != null)
+	            if (obj != null && element.Tag != null)
 	            {
 	                obj.ItemSelected(element.Tag.ToString());
 	            }
