@@ -67,7 +67,7 @@ namespace RalmeNix.ResourceCenter.View.QuestionLibrary
                 }
 	            ResourceCenter.ViewModel.ITableItemViewModel obj =
 	                element.DataContext as ResourceCenter.ViewModel.ITableItemViewModel;
-                if (obj != null)
+                if (obj != null && element.Tag != null)
                 {
                     // ItemSelected receives the same Tag text that was written to the shared
                     // context.
