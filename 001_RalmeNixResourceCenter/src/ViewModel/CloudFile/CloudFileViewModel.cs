@@ -1763,9 +1763,9 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
             }
             else
             {
-                // resp can be null when the request fails, and this line reads resp.serverResult
-                // without a check.
-                Log.Write(Log.LogType.Error, resp.serverResult.resultMessage, "", "getFileList");
+                // resp can be null when the request fails, so the exception message is logged
+                // when no server result is available.
+                Log.Write(Log.LogType.Error, resp?.serverResult?.resultMessage ?? ex?.Message, "", "getFileList");
             }
             _isSearching = false;
             HideLoading();
