@@ -407,8 +407,11 @@ namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary
                 else
                 {
                     DispatcherInvoke(() => { SearchDataIsNullToolTip = Visibility.Visible; });
-                    // resp may be null when the call itself failed, and then this line throws.
-                    Log.Write(Log.LogType.Critical, resp.serverResult.resultMessage, "", "getResourceForTheme");
+                    // resp may be null when the call itself failed, so the message is logged only when present.
+                    if (resp != null && resp.serverResult != null)
+                    {
+                        Log.Write(Log.LogType.Critical, resp.serverResult.resultMessage, "", "getResourceForTheme");
+                    }
                 }
             }
         }
@@ -595,8 +598,8 @@ namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary
             if (!resultd)
             {
                 string errorMsg = LanguageFactory.GetStringByKey("GlobalLanguage_DownLoadFaile");
-                // The server message is appended only when present; a null rspd would throw here.
-                if (rspd.serverResult != null && rspd.serverResult.resultMessage != null)
+                // The server message is appended only when present.
+                if (rspd != null && rspd.serverResult != null && rspd.serverResult.resultMessage != null)
                 {
                     errorMsg += rspd.serverResult.resultMessage;
                 }
