@@ -571,7 +571,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 // 完全路径
                 if (!string.IsNullOrEmpty(url) && !new Uri(selResource.respackagepath, UriKind.RelativeOrAbsolute).IsAbsoluteUri)
                 {
-                    url = Path.Combine(ServerUriService.EcpDlsUrl, url);
+                    url = ServerUriService.EcpDlsUrl.TrimEnd('/') + "/" + url.TrimStart('/');
                 }
 
                 string branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(

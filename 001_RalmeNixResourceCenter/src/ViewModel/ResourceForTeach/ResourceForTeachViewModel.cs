@@ -538,9 +538,12 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
 
                                 // The last folder in the response holds the resource list. It is
                                 // preselected, and its folder entry is hidden.
-                                FolderList[FolderList.Count - 1].FolderVisibility = Visibility.Hidden;
-                                FolderList[FolderList.Count - 1].IsSelected = true;
-                                FolderList[FolderList.Count - 1].ResourceList = new ObservableCollection<JsonModel.MyCloudDisk.QueryCloudResource.Resource>(objResp.resourceList);
+                                if (FolderList.Count > 0)
+                                {
+                                    FolderList[FolderList.Count - 1].FolderVisibility = Visibility.Hidden;
+                                    FolderList[FolderList.Count - 1].IsSelected = true;
+                                    FolderList[FolderList.Count - 1].ResourceList = new ObservableCollection<JsonModel.MyCloudDisk.QueryCloudResource.Resource>(objResp.resourceList);
+                                }
                                 // Assigning the property to itself runs the setter again. This
                                 // recomputes EmptyResource now that the last folder has its
                                 // resources, and raises the change notification.
@@ -554,7 +557,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                             // The overall total from the response goes into the pager. The count
                             // shown to the user is the last folder's folderTotal.
                             PageInfo.TotalNum = objResp.totalNum.ToInt();
-                            TotalNum = FolderList[FolderList.Count - 1].folderTotal.ToInt();
+                            TotalNum = FolderList.Count > 0 ? FolderList[FolderList.Count - 1].folderTotal.ToInt() : 0;
                         });
                     }
                     else//失败
@@ -611,6 +614,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
             
             PageInfo.IsReLoad = true;
             ResourceForTeachList.Clear();
+            FolderList.Clear();
         }
 
         /// <summary>
@@ -621,12 +625,11 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
         private bool IsAllowOperateResource(JsonModel.MyCloudDisk.QueryCloudResource.Resource objRes)
         {
             if (objRes == null) return false;
-            // "0" (not downloaded) and "3" (timed out) start a download and block the open or
-            // push. The user has to act again once the item is ready.
+            // "0" (not downloaded) and "3" (timed out) start a download when one is needed and
+            // block the open or push. The user has to act again once the item is ready.
             if (objRes.isDownloaded == "0" || objRes.isDownloaded == "3")//未下载状态
             {
-                SyncResourceCommandExecute(objRes);
-                return false;
+                return DownLoadFile(objRes);
             }
             // "2" means a download is in progress. The user only gets a tip, and the action is
             // blocked.
@@ -661,7 +664,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
             }
             // This skips resources that are already downloading ("2") or downloaded ("1"), so a
             // second click does not send another download request.
-            if (selResource.isDownloaded.Equals("2") || selResource.isDownloaded.Equals("1")) return;
+            if (selResource.isDownloaded == "2" || selResource.isDownloaded == "1") return;
             DownLoadFile(selResource);
         }
 
@@ -694,7 +697,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 if (!string.IsNullOrEmpty(selResource.respackagepath)
                     && !new Uri(selResource.respackagepath, UriKind.RelativeOrAbsolute).IsAbsoluteUri)
                 {
-                    fileUrl = Path.Combine(ServerUriService.EcpDlsUrl, selResource.respackagepath);
+                    fileUrl = ServerUriService.EcpDlsUrl.TrimEnd('/') + "/" + selResource.respackagepath.TrimStart('/');
                 }
 
                 var branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(ConfigKeyEnum.BranchNumber);
@@ -844,10 +847,9 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                     var resource = resp.resourceList[i];
                     if (resource.isDownloaded == MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.Downed))//已经下载
                     {
-                        // The displayed status is updated only for items found in
-                        // ResourceForTeachList. The item is removed from the pending list either
-                        // way.
-                        var findResult = ResourceForTeachList.FirstOrDefault(o => o.resourceId == resource.resourcesId);
+                        // The status is updated on the queued item, which is the displayed
+                        // resource, and the item is removed from the pending list.
+                        var findResult = _downLoadResourceList.FirstOrDefault(o => o.resourceId == resource.resourcesId);
                         if (findResult != null)
                         {
                             findResult.isDownloaded = MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceDownEnum.Downed);
