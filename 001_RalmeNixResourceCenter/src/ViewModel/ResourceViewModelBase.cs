@@ -105,10 +105,11 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 resourceInfo.IsAllowUse = true;
             }
 
-            if (_subContentList != null && resourceInfo.IsAllowUse)
+            if (_subContentList != null && _subContentList.Count > 0 && resourceInfo.IsAllowUse)
             {
-                // A resource whose subContentType is not in the list is rejected here, unless its
-                // extension maps to an image or audio format that the scene allows.
+                // When the scene lists sub-content types, a resource whose subContentType is not in
+                // the list is rejected here, unless its extension maps to an image or audio format
+                // that the scene allows.
                 string result = _subContentList.FirstOrDefault(o => o.Equals(resourceInfo.subContentType));
                 resourceInfo.IsAllowUse = (result != null);
                 if (_subContentList != null && (!resourceInfo.IsAllowUse) && (!string.IsNullOrEmpty(resourceInfo.format)))
@@ -125,7 +126,6 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 }
             }
 
-            resourceInfo.IsAllowUse = true;
         }
 
         /// <summary>
