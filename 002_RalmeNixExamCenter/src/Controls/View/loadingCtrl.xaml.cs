@@ -17,8 +17,8 @@ namespace RalmeNix.ExamCenter.Controls.View
             InitializeComponent();
         }
         /// <summary>
-        /// The timer is created here but never started in this code, so the bar only advances if
-        /// something calls time.Start().
+        /// The timer is created and started here, so the bar advances while the control is
+        /// loaded.
         /// </summary>
         private void LoadingCtrl_OnLoaded(object sender, RoutedEventArgs e)
         {
@@ -45,6 +45,7 @@ namespace RalmeNix.ExamCenter.Controls.View
                     });
                     
                 };
+                time.Start();
             }
         }
 
