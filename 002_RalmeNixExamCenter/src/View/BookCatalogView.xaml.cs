@@ -546,6 +546,7 @@ namespace RalmeNix.ExamCenter.View
                         // saved question ids back by index over DisplayQuestions.
                         julei.DisplayQuestions = julei.LevelQuestions;
                         SavePaper(julei, theme);
+                        TempQuestionList = null;
                         #endregion
                     }
                     #endregion
@@ -570,8 +571,13 @@ namespace RalmeNix.ExamCenter.View
 
                             // AddPaper loads the uploaded paper synchronously into
                             // CurSelectedPaperInfo, and the conversion below reads paperList[0]
-                            // from it. If the fetch fails, the previous value, or null, is used.
+                            // from it. If the fetch fails, nothing is imported.
+                            var previousPaperInfo = CurSelectedPaperInfo;
                             AddPaper(theme, resource.resourceId);
+                            if (CurSelectedPaperInfo == null || ReferenceEquals(CurSelectedPaperInfo, previousPaperInfo))
+                            {
+                                return;
+                            }
                             PaperList PaperInfo = new PaperList();
                             StudentPaperResultConvertPaperDetail.PaperStudentResultConvertPaperDetail(CurSelectedPaperInfo.paperList[0], "14", HotType.Download, PaperInfo);
                             //设置题目数量/////////////////////////////////////////////////
@@ -769,8 +775,8 @@ namespace RalmeNix.ExamCenter.View
                 {
                     return false;
                 }
-                // TempQuestionList is a field, so a list left over from an earlier template save
-                // is validated and saved again here.
+                // TempQuestionList is a field holding the questions of the current template save;
+                // it is cleared once that save finishes.
                 if (TempQuestionList != null && TempQuestionList.Count > 0)
                 {
                     foreach (var qs in TempQuestionList)
@@ -900,9 +906,9 @@ namespace RalmeNix.ExamCenter.View
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                Log.Write(Log.LogType.Error, "试卷保存失败", ex.Message, ex.ToString());
             }
             return isOk;
         }
