@@ -398,10 +398,11 @@ namespace RalmeNix.ExamCenter.View
             {
                 foreach (var question in this.DetailModel.QuestionList)
                 {
-                    // double.Parse uses the current culture and throws on text that is not a
-                    // number. The first score that is zero or less stops the save, so no score is
-                    // modified.
-                    if (double.Parse(question.QuestionDefaultScore) <= 0)
+                    // double.TryParse uses the current culture and fails on text that is not a
+                    // number. The first score that is not a number or is zero or less stops the
+                    // save, so no score is modified.
+                    double score;
+                    if (!double.TryParse(question.QuestionDefaultScore, out score) || score <= 0)
                     {
                         MsgBoxService.ShowPopupMsg(@"请输入正确的分数","验证失败", RalmeNix.UIResources.Enums.MessageImage.Warn);
                         return;
