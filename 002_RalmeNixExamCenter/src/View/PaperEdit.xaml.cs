@@ -360,8 +360,7 @@ namespace RalmeNix.ExamCenter.View
        
         public void SetDisplayQuestions(PaperList paper)
         {
-            // The level used is the first level of the paper in the view model, or "0" when no
-            // view model is set as Tag.
+            // The level used is the level of the shown questions.
             string leveled = "0";
             if (Tag is PaperDetailsControlViewModel)
             {
@@ -372,6 +371,7 @@ namespace RalmeNix.ExamCenter.View
           
             if (paper.DisplayQuestions.Count > 0)
             {
+                leveled = paper.DisplayQuestions[0].LevelId;
                 var paperList = paper.paperLevelList.Where(o => o.levelOrder == leveled).ToList();
                 if (paperList.Any())
                 {
@@ -688,8 +688,11 @@ namespace RalmeNix.ExamCenter.View
                             {
                                 viewModel.TempQuestionList.Remove(tempList[0]);
                             }
-                            tempQuestion.LevelId = list3[0].LevelId;
-                            tempQuestion.questionsequence = list3[0].questionsequence;
+                            if (list3.Count > 0)
+                            {
+                                tempQuestion.LevelId = list3[0].LevelId;
+                                tempQuestion.questionsequence = list3[0].questionsequence;
+                            }
                             viewModel.TempQuestionList.Add(tempQuestion);
                         }
                     }
