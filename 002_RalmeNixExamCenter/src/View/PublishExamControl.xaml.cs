@@ -371,7 +371,7 @@ namespace RalmeNix.ExamCenter.View
                     }
                 }
                 // Grades without any publishable class are removed from the grade list.
-                GradeList = GradeList.Where(i => i.IsEnabled).ToObservableCollection();
+                GradeList = (GradeList ?? new ObservableCollection<DictInfoViewModel>()).Where(i => i.IsEnabled).ToObservableCollection();
                 ShowSlectGradeList();
             }
         }
@@ -521,8 +521,8 @@ namespace RalmeNix.ExamCenter.View
             {
                 // Reached only when the text parsed as a double and has no dot, so the 0–9999
                 // range check applies to whole minutes.
-                var time = Int32.Parse(examTime.Text);
-                if (time < 0 || time > 9999)
+                int time;
+                if (!Int32.TryParse(examTime.Text, out time) || time < 0 || time > 9999)
                 {
                     AiPopupMsgBox.Show(LanguageFactory.GetStringByKey("ExamCenter_RealseTips4"), "", MessageImage.Information);
                     isValid = false;
