@@ -314,6 +314,11 @@ namespace RalmeNix.ExamCenter.View
 
         private void BookPreview_OnClick(object sender, RoutedEventArgs e)
         {
+            if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.Offline)
+            {
+                this.BookPreview(this._viewModel.CurSelectBook);
+                return;
+            }
             this.GetCurrentBook(sender);
             this.BookPreview(this._viewModel.CurSelectBook);
         }
