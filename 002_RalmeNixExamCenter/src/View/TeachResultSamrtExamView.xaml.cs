@@ -88,10 +88,9 @@ namespace RalmeNix.ExamCenter.View
                 var data = border.Tag as ExamInfo;
                 if (viewModel != null)
                 {
-                    // Starts as an empty ClassInfo, so if no class matches the current class, the
-                    // exam's per-class fields are overwritten with that object's defaults rather
-                    // than skipped.
-                    ClassInfo classInfo= new ClassInfo();
+                    // Starts as null, so if no class matches the current class, the exam's
+                    // per-class fields are left as they are and the report is not opened.
+                    ClassInfo classInfo= null;
                     if (data.classList!=null)
                     {
                         foreach (var classes in data.classList)
