@@ -179,8 +179,8 @@ namespace RalmeNix.ExamCenter.ViewModel
         }
 
         /// <summary>
-        /// When IsGetMore is false this always requests page 1. When it is true, the caller must
-        /// advance ExamPageIndex first, because this method never changes it.
+        /// When IsGetMore is false this always requests page 1 and sets ExamPageIndex back to 1.
+        /// When it is true, the caller must advance ExamPageIndex first.
         /// </summary>
         public void GetUserPublishedPaper()
         {
@@ -205,6 +205,10 @@ namespace RalmeNix.ExamCenter.ViewModel
             var req = new GetTeacherPublishedThemePaperReq();
             req.examName = SearchKey;
             req.pageSize = _pageSize;
+            if (!IsGetMore)
+            {
+                ExamPageIndex = 1;
+            }
             req.pageStart = 1;
             if (IsGetMore)
             {
