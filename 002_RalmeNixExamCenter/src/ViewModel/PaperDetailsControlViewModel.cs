@@ -573,7 +573,6 @@ namespace RalmeNix.ExamCenter.ViewModel
                 levelQuestionInfoTxt.Inlines.Add(l.FenInfo + " ");
             }
             SelectQuestionInfoList = selectQuestionInfos;
-            selectQuestionInfos.Clear();
             PaperInfoTxt = levelQuestionInfoTxt;
         }
 
