@@ -213,8 +213,8 @@ namespace RalmeNix.ExamCenter.ViewModel
 
         /// <summary>
         /// Returns true only when the server create or modify call succeeded. Every early return
-        /// before the server call skips the refresh at the bottom, and so does any exception in the
-        /// block below.
+        /// before the server call skips the refresh at the bottom, and so does any exception thrown
+        /// before the server save succeeds.
         /// </summary>
         public bool SavePaper(PaperModel paper, SaveTypeEnum saveType, bool isDownload = false)
         {
@@ -451,12 +451,18 @@ namespace RalmeNix.ExamCenter.ViewModel
                     DetailModel.TempQuestionList.Clear();
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                Log.Write(Log.LogType.Error, "试卷保存失败", ex.ToString(), "");
+                if (!isRefresh)
+                {
+                    MsgBoxService.ShowMsg(ex.Message, MsgButton.OK,
+                        LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OnlyMainWindow);
+                    return false;
+                }
             }
-            // This code runs even after a caught exception, so the refresh uses whatever id the
-            // paper has at that point.
+            // After a caught exception this code runs only once the server save has succeeded, so
+            // the refresh uses the id the paper has at that point.
             if (saveType == SaveTypeEnum.SaveAs)
             {
                 DetailModel.ExamStatusName = paper.title;
