@@ -39,7 +39,7 @@ namespace RalmeNix.ExamCenter.ViewModel
             paperInfo.paperCode = paper.paperCode;
             paperInfo.paperId = paper.paperId;
             paperInfo.grade = paper.grade;
-            paperInfo.gameName = paper.gradeName;
+            paperInfo.gradeName = paper.gradeName;
             paperInfo.termName = paper.termName;
             paperInfo.term = paper.term;
             paperInfo.subjectId = paper.subjectId;

@@ -37,7 +37,7 @@ namespace RalmeNix.Paper.Function
                 paperCode = paper.paperCode,
                 paperId = paper.paperId,
                 grade = paper.grade,
-                gameName = paper.gradeName,
+                gradeName = paper.gradeName,
                 termName = paper.termName,
                 term = paper.term,
                 subjectId = paper.subjectId,
