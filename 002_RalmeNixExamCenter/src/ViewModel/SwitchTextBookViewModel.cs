@@ -529,7 +529,11 @@ namespace RalmeNix.ExamCenter.ViewModel
                                         // the original extension. An existing file is reused and
                                         // no download is started.
                                         logoPath = SystemConstValue.BookLogoPath + "\\" + book.BookId + "theme" + StringUtils.GetExt(book.BookCoverUri);
-                                        if (!File.Exists(logoPath) && !string.IsNullOrEmpty(book.BookCoverUri))
+                                        if (File.Exists(logoPath))
+                                        {
+                                            book.BookCoverUri = logoPath;
+                                        }
+                                        else if (!string.IsNullOrEmpty(book.BookCoverUri))
                                         {
                                             string downloadUri = ServerUriService.GetServerUriByRelativePathOrFileId(book.BookCoverUri);//下载URL
                                             //图片下载成功 更新列表中相应的图片
