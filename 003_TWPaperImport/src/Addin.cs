@@ -696,15 +696,15 @@ namespace TWPaperImport {
         private int RefreshSelectParagraphs(out string strText)
         {
             int start = Application.Selection.Range.Start;
-            int end = Application.Selection.Range.End;
+            int end = Math.Max(Application.Selection.Range.End, start + 1);
 
             int newStart = start;
             StringBuilder sb = new StringBuilder();
             foreach (Paragraph p in Application.ActiveDocument.Paragraphs)
             {
                 // A paragraph counts as selected when it overlaps the range by at least one
-                // character; with a collapsed selection (start equals end) only paragraphs
-                // spanning the caret match.
+                // character; a collapsed selection (start equals end) is treated as covering
+                // the character after the caret, so the caret's paragraph matches.
                 if (p.Range.End >= (start + 1) && p.Range.Start <= (end - 1))
                 {
                     // Return the start of the first overlapping paragraph, so the check mark is
