@@ -157,9 +157,9 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                 Thread.Sleep(100);
             }
 
-            // Only the first delegate ever supplied is kept for expanding sub-nodes. Later calls
-            // with a different delegate do not replace it.
-            if (_getItems == null)
+            // The delegate supplied here is kept for expanding sub-nodes. Later calls with a
+            // different delegate replace it.
+            if (_getItems != actGetItems)
             {
                 _getItems = actGetItems;
             }
@@ -203,7 +203,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                 Thread.Sleep(100);
             }
 
-            if (_getItems == null)
+            if (_getItems != actGetItems)
             {
                 _getItems = actGetItems;
             }
@@ -215,8 +215,8 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                 _itemRoot = new TreeViewItem();
                 _itemRoot.Header = rootItemName;
                 _itemRoot.Tag = rootObj;
-                _isRootItemVisible = isRootItemVisible;
             }
+            _isRootItemVisible = isRootItemVisible;
             _searchTheme = isSearchTheme;
             // The first-branch flags are only ever set here, never cleared. Once turned on,
             // _expandFirstNode stays on for later loads.
@@ -269,10 +269,10 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                 Thread.Sleep(100);
             }
 
-            if (_getItems == null)
+            if (_getItems != actSubGetItems)
             {
                 // Top-level entries come from actGetItems, while expanded sub-nodes use
-                // actSubGetItems, unless an earlier call already stored a delegate.
+                // actSubGetItems.
                 _getItems = actSubGetItems;
             }
 
@@ -281,6 +281,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                 _itemRoot = new TreeViewItem();
                 _itemRoot.Header = rootItemName;
             }
+            _isRootItemVisible = isRootItemVisible;
 
             SetCancelState(_itemRoot, false);
             _itemRoot.Items.Clear();
