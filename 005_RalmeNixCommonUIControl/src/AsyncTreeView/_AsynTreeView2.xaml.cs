@@ -133,6 +133,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
             {
                 _getItems = actGetItems;
             }
+            _isRootItemVisible = false;
             _searchTheme = isThemeSearch;
 
             // The root must be registered in the cancel dictionary before the loader starts, so
@@ -170,15 +171,14 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
             {
                 _getItems = actGetItems;
             }
-            // The visible root carries rootObj as its Tag. Once set, _isRootItemVisible stays true
-            // for later loads.
+            // The visible root carries rootObj as its Tag. _isRootItemVisible follows each load.
             if (isRootItemVisible)
             {
                 _itemRoot = new TreeViewItem();
                 _itemRoot.Header = rootItemName;
                 _itemRoot.Tag = rootObj;
-                _isRootItemVisible = isRootItemVisible;
             }
+            _isRootItemVisible = isRootItemVisible;
 
             _searchTheme = isSearchTheme;
             // This re-arms _opendRootNode, so the first root of this load is expanded again.
@@ -228,6 +228,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                 _itemRoot = new TreeViewItem();
                 _itemRoot.Header = rootItemName;
             }
+            _isRootItemVisible = isRootItemVisible;
             SetCancelState(_itemRoot, false);
             _itemRoot.Items.Clear();
             AsynTreeViewItemProps.SetIsCanceled(_itemRoot, false);
@@ -278,6 +279,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                     }
                 }
             }
+            _rootLoadVersion++;
             asynTree.Items.Clear();
         }
         /// <summary>
@@ -320,6 +322,8 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
         /// </summary>
         private TreeViewItem _itemRoot = new TreeViewItem();
         private bool _isRootItemVisible = false;
+        // Root additions queued by a load started before the last ResetTree are dropped.
+        private int _rootLoadVersion = 0;
 
         private bool _searchTheme = false;
 
@@ -590,7 +594,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                 }
                 else
                 {
-                    continue;
+                    this.RemoveItem(o, item);
                 }
               
                
@@ -675,6 +679,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
         {
             try
             {
+                int loadVersion = _rootLoadVersion;
                 IEnumerable<MyObject> items = actGetItems(strID);
                 // A null or empty result adds nothing. The finally block still clears the loading
                 // state, and AfterLoadedRoot is still raised.
@@ -697,7 +702,13 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                     }
                     // Tree items belong to the UI thread, so each one is added through the
                     // dispatcher rather than here.
-                    this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, actAddRootItem, i);
+                    this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                    {
+                        if (loadVersion == _rootLoadVersion)
+                        {
+                            actAddRootItem(i);
+                        }
+                    }));
                     
                 }
                 
