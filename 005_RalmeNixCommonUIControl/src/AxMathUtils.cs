@@ -154,7 +154,14 @@ namespace RalmeNix.CommonUIControl
                         // method returns false right away and does not wait for the install.
                         startInfo.FileName = "vcredist_x86_sp1.exe";
                         startInfo.Verb = "runas"; // 以管理员权限运行
-                        Process.Start(startInfo);
+                        try
+                        {
+                            Process.Start(startInfo);
+                        }
+                        catch (Exception e)
+                        {
+                            Log.Write(Log.LogType.Error, e, "启动vcredist安装程序失败");
+                        }
                         return false;
                     }
                 }
@@ -181,7 +188,7 @@ namespace RalmeNix.CommonUIControl
                         // for.
                         imgPath = BusinessCommon.ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\" + System.Guid.NewGuid() + ".bmp";
                         formulaImage.Save(imgPath);
-                        mathCode = dialog.LatexContent;
+                        mathCode = System.Web.HttpUtility.UrlEncode(dialog.LatexContent);
                         return true;
                     }
                 }
