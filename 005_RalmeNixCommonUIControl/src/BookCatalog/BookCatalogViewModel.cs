@@ -56,8 +56,8 @@ namespace RalmeNix.CommonUIControl.BookCatalog
 
         public override void Dispose()
         {
-            // This only drops the shared reference. The old instance stays registered with the
-            // messenger until the next instance's RegisteMsg runs.
+            // This drops the shared reference and removes this instance from the messenger.
+            CoreFactory.GetInstance().GetMessangerService().GetMessanger().UnRegister(SystemMsg.MSG_REFUSHREBOOKTREE, this);
             _factory = null;
         }
 
@@ -325,6 +325,8 @@ namespace RalmeNix.CommonUIControl.BookCatalog
                             // switches to this book skip the request. An exception here is only
                             // logged.
                             SetValue(bookId, rootObject.bookCatalog);
+                            if (bookId != BookId)
+                                return;
                             SetCatalogNodes(rootObject.bookCatalog.catalogList, catalogId);
                         }
                         catch (Exception e)
