@@ -66,10 +66,10 @@ namespace RalmeNix.CommonUIControl.BookCatalog
         }
         public Visibility IsLeaf
         {
-            // The value is stored under the key "Visibility", so property change notices use that
-            // name rather than IsLeaf.
-            get { return GetValue<Visibility>("Visibility"); }
-            set { SetValue("Visibility", value); }
+            // The value is stored under the key "IsLeaf", so property change notices use that
+            // name.
+            get { return GetValue<Visibility>("IsLeaf"); }
+            set { SetValue("IsLeaf", value); }
         }
         /// <summary>
         /// 是否代表书的标题项
