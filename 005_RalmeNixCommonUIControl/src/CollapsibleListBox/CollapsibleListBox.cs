@@ -31,7 +31,7 @@ namespace RalmeNix.CommonUIControl.CollapsibleListBox
         /// </summary>
         public static readonly DependencyProperty MaxNumberOnCollapsedProperty =
             DependencyProperty.Register(
-                "MaxNumberONCollapsed",
+                "MaxNumberOnCollapsed",
                 typeof(int),
                 typeof(CollapsibleListBox),
                 new PropertyMetadata(1, OnMaxNumberChanged));
