@@ -14,8 +14,9 @@ namespace RalmeNix.CommonUIControl.Converters
         public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // The values array cannot itself be UnsetValue, so that check never matches. The casts
-            // below throw if values[0] is not a double or values[1] is not an int.
-            if (!(values != null && values != DependencyProperty.UnsetValue) || values.Count() < 3)
+            // below run only when values[0] is a double and values[1] is an int.
+            if (!(values != null && values != DependencyProperty.UnsetValue) || values.Count() < 3
+                || !(values[0] is double) || !(values[1] is int))
                 return 0;
 
             var tabheight = (double)values[0];
