@@ -59,7 +59,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
         {
             FlowDocument doc = null;
             // The flag is reset in finally, so it is off again even when parsing fails.
-            IsHttpMode = true;
+            IsHttpMode = isHttpMode;
             try
             {
                 string temp = HtmlToXamlConverter.ConvertHtmlToXaml(content, true, IsQuestionSelect, IsChangeQuestion,  IsQuestionDetail);
