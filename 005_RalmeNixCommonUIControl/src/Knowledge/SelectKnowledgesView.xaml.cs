@@ -315,6 +315,7 @@ namespace RalmeNix.CommonUIControl.Knowledge
         {
             // Knownledgelist is cleared in place, so a list the caller passed in is emptied and
             // refilled.
+            if (_knownledgelist == null) _knownledgelist = new List<KnowledgeDBInfo>();
             Knownledgelist.Clear();
             StrIDs.Clear();
             StrNames = "";
