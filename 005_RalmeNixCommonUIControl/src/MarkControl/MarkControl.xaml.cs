@@ -201,11 +201,11 @@ namespace RalmeNix.CommonUIControl.MarkControl
         /// <param name="e"></param>
         void tbStart_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // The cast has to match the element type the star was built as; if it does not, the
-            // click is ignored with no event raised.
+            // The cast accepts either star element type; a sender that is not a star is ignored
+            // with no event raised.
             if (IsCanUse && BaseStyle != "Small")
             {
-                var obj = sender as TextBlock;
+                var obj = sender as FrameworkElement;
                 if (obj != null)
                 {
                     string star = obj.Tag.ToString();
@@ -218,7 +218,7 @@ namespace RalmeNix.CommonUIControl.MarkControl
             }
             else if (IsCanUse && BaseStyle == "Small")
             {
-                var obj = sender as TextBox;
+                var obj = sender as FrameworkElement;
                 if (obj != null)
                 {
                     string star = obj.Tag.ToString();
@@ -242,7 +242,7 @@ namespace RalmeNix.CommonUIControl.MarkControl
                     int currentStar = int.Parse(obj.Tag.ToString());
                     // Children are indexed from 0 while Tags start at 1, so "i < currentStar"
                     // lights exactly the stars up to and including the hovered one.
-                    for (int i = 0; i < int.Parse(Count); i++)
+                    for (int i = 0; i < int.Parse(Count) && i < StartContentPancel.Children.Count; i++)
                     {
                         if (i < currentStar)
                         {
@@ -265,20 +265,20 @@ namespace RalmeNix.CommonUIControl.MarkControl
         /// </summary>
         void setStar()
         {
-            // The branch on IsCanUse decides which element type is restyled; stars of the other
-            // type keep their current style.
-            for (int i = 0; i < int.Parse(Count); i++)
+            // Stars are restyled whatever element type they were built as; only stars already
+            // built are touched.
+            for (int i = 0; i < int.Parse(Count) && i < StartContentPancel.Children.Count; i++)
             {
                 if (IsCanUse)
                 {
                     if (i < int.Parse(SelectStarCount))
                     {
-                        var tb = StartContentPancel.Children[i] as TextBlock;
+                        var tb = StartContentPancel.Children[i] as FrameworkElement;
                         if(tb != null)tb.Style = _selectedStyle;
                     }
                     else
                     {
-                        var tb = StartContentPancel.Children[i] as TextBlock;
+                        var tb = StartContentPancel.Children[i] as FrameworkElement;
                         if(tb != null)tb.Style = _grayStyle;
                     }
                 }
@@ -286,12 +286,12 @@ namespace RalmeNix.CommonUIControl.MarkControl
                 {
                     if (i < int.Parse(SelectStarCount))
                     {
-                        var tb = StartContentPancel.Children[i] as TextBox;
+                        var tb = StartContentPancel.Children[i] as FrameworkElement;
                         if (tb != null) tb.Style = _selectedStyle;
                     }
                     else
                     {
-                        var tb = StartContentPancel.Children[i] as TextBox;
+                        var tb = StartContentPancel.Children[i] as FrameworkElement;
                         if (tb != null) tb.Style = _grayStyle;
                     }
                 }
