@@ -162,7 +162,10 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
             _viewModel.GetCatalogList();
             // Checking "other" clears any chapter and queries with an empty chapter id, so this
             // view starts without a chapter filter.
-            RBother.IsChecked = true;
+            if (RBother.IsChecked == true)
+                RBother_Checked(RBother, e);
+            else
+                RBother.IsChecked = true;
         }
 
         private void OnMouseLeftButtonUpBook(object sender, MouseButtonEventArgs e)
