@@ -116,7 +116,7 @@ namespace RalmeNix.CommonUIControl.PropertyControl
             PropertyInfoModel arg2 = y as PropertyInfoModel;
             if (arg1 == null || arg2 == null)
                 return 0;
-            return (int) arg1.PropertyFactor < (int)arg2.PropertyFactor?-1:1;
+            return ((int)arg1.PropertyFactor).CompareTo((int)arg2.PropertyFactor);
         }
 
         #endregion
