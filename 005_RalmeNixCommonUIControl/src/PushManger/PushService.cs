@@ -284,9 +284,10 @@ namespace RalmeNix.CommonUIControl.PushManger
             };
             // Groups with no checked students are left out, and each included group lists only its
             // checked students.
+            if (releaseClass.Groups != null)
             foreach (var group in releaseClass.Groups)
             {
-                if (group.Students.Count(s => s.IsChecked) == 0)
+                if (group.Students == null || group.Students.Count(s => s.IsChecked) == 0)
                 {
                     continue;
                 }
