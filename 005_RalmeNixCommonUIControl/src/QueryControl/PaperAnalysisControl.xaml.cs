@@ -20,6 +20,7 @@ namespace RalmeNix.CommonUIControl.QueryControl
         {
             InitializeComponent();
             wbGameFlash.AfterCreated += webBrowser_AfterCreated;
+            Loaded += PaperAnalysisControl_OnLoaded;
         }
 
         public PaperAnalysisControl(string strUrl)
@@ -27,6 +28,7 @@ namespace RalmeNix.CommonUIControl.QueryControl
             InitializeComponent();
             PaperAnalysisUrl = strUrl;
             wbGameFlash.AfterCreated += webBrowser_AfterCreated;
+            Loaded += PaperAnalysisControl_OnLoaded;
         }
 
 
@@ -51,12 +53,23 @@ namespace RalmeNix.CommonUIControl.QueryControl
 
 
         /// <summary>
-        /// Unloading disposes the browser. A control that is unloaded and then loaded again keeps a
-        /// disposed browser.
+        /// Unloading disposes the browser. A control that is loaded again gets a new browser.
         /// </summary>
         private void PaperAnalysisControl_OnUnloaded(object sender, RoutedEventArgs e)
         {
             Dispose();
+            _disposed = true;
+        }
+
+        private bool _disposed;
+
+        private void PaperAnalysisControl_OnLoaded(object sender, RoutedEventArgs e)
+        {
+            if (!_disposed) return;
+            _disposed = false;
+            wbGameFlash = new WpfWebControl.WpfWebkit();
+            wbGameFlash.AfterCreated += webBrowser_AfterCreated;
+            bdGameFlash.Child = wbGameFlash;
         }
 
 
