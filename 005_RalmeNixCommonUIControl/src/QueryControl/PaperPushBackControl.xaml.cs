@@ -94,8 +94,11 @@ namespace RalmeNix.CommonUIControl.QueryControl
 
         private void ButtonBase_OnClick(object sender, RoutedEventArgs e)
         {
-            // Old and new values are both null; handlers must read the checkbox state themselves
+            // Old and new values are both null; handlers must read the selection properties
             // rather than rely on the arguments.
+            StandardSelected = this.CheckBoxStandard.IsChecked == true;
+            MarkSelected = this.CheckBoxMark.IsChecked == true;
+            AnalyseSelected = this.CheckBoxAnalyse.IsChecked == true;
             var arg = new RoutedPropertyChangedEventArgs<RoutedEventArgs>(null, null, SubmittedEvent);
             RaiseEvent(arg);
         }
@@ -103,7 +106,8 @@ namespace RalmeNix.CommonUIControl.QueryControl
         private void PaperPushBackControl_OnLoaded(object sender, RoutedEventArgs e)
         {
             // The boxes are filled once, on Loaded, from the current property values; the XAML has
-            // no binding, so later property changes and checkbox clicks do not flow between them.
+            // no binding, so later property changes do not reach the boxes, and the checkbox state
+            // is copied back to the properties only on submit.
             this.CheckBoxStandard.IsChecked = StandardSelected;
             this.CheckBoxMark.IsChecked = MarkSelected;
             this.CheckBoxAnalyse.IsChecked = AnalyseSelected;
