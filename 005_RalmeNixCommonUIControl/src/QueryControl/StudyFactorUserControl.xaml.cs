@@ -458,12 +458,11 @@ namespace RalmeNix.CommonUIControl.QueryControl
                 {
                     //处理逗号拆分问题
                     var dictInfoViewModel = subject != null
-                        ? _studyFactorVm.SubjectList.FirstOrDefault(o => o.DictValue != null && o.DictValue.Contains(subject))
+                        ? _studyFactorVm.SubjectList.FirstOrDefault(o => o.DictValue != null && o.DictValue.Split(',').Contains(subject))
                         : _studyFactorVm.SubjectList.FirstOrDefault(o => o.DictValue == null);
 
                     if (dictInfoViewModel != null)
                     {
-                        dictInfoViewModel.DictValue = subject;
                         dictInfoViewModel.IsChecked = true;
                     }
                 }
