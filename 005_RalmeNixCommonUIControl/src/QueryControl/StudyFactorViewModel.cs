@@ -230,10 +230,9 @@ namespace RalmeNix.CommonUIControl.QueryControl
                     var tmp = SubjectList.FirstOrDefault(item => item.DictName == subject.subjectName);
                     if (tmp != null)
                     {
-                        // This is a substring test on the joined string, so an id that happens to
-                        // be contained in a longer id already present counts as present and is not
-                        // appended.
-                        if (tmp.DictValue.Contains(subject.subjectId))
+                        // The joined string is split, so only an id already in the list counts as
+                        // present and is not appended.
+                        if (tmp.DictValue.Split(',').Contains(subject.subjectId))
                             continue;
                         tmp.DictValue = tmp.DictValue + "," + subject.subjectId;
                     }
@@ -342,11 +341,15 @@ namespace RalmeNix.CommonUIControl.QueryControl
                 {
                     if (tmp.DictValue == grade.dictValue)
                     {
+                        if (tmp.DictId != null && !tmp.DictId.Split(',').Contains(grade.dictId))
+                            tmp.DictId = tmp.DictId + "," + grade.dictId;
                         continue;
                     }
                     else if (!tmp.DictValue.Contains(grade.dictValue))
                     {
                         tmp.DictValue = tmp.DictValue + "," + grade.dictValue;
+                        if (tmp.DictId != null && !tmp.DictId.Split(',').Contains(grade.dictId))
+                            tmp.DictId = tmp.DictId + "," + grade.dictId;
                         continue;
                     }
                 }
@@ -378,7 +381,7 @@ namespace RalmeNix.CommonUIControl.QueryControl
 
         /// <summary>
         /// Unlike the subject removal, grades are matched and trimmed by DictId rather than
-        /// DictValue, and the match is a substring test on the joined id string.
+        /// DictValue, and the match is on the ids of the joined id string.
         /// </summary>
         public void DelGradesBySection(string sectionId)
         {
@@ -396,7 +399,7 @@ namespace RalmeNix.CommonUIControl.QueryControl
                         o => o.dictTypeId == "SCHOOL_SECTION" && o.parentDictId != null && o.parentDictId == sectionId);
                 foreach (var grade in grades)
                 {
-                    var tmp = GradeList.FirstOrDefault(o => o.DictId != null && o.DictId.Contains(grade.dictId));
+                    var tmp = GradeList.FirstOrDefault(o => o.DictId != null && o.DictId.Split(',').Contains(grade.dictId));
                     if (tmp != null)
                     {
                         var idArr = tmp.DictId.Split(',');
