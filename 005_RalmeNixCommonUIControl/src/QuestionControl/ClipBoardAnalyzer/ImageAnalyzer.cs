@@ -162,7 +162,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
             {
                 string s = ImageRtfCode[m * 2].ToString() + ImageRtfCode[m * 2 + 1].ToString();
 
-                ImageByte[m] = Convert.ToByte(s, 16);
+                if (!byte.TryParse(s, System.Globalization.NumberStyles.HexNumber, null, out ImageByte[m]))
+                    return false;
             }
 
 
