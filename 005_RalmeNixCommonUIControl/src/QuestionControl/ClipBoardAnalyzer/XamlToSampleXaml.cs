@@ -409,7 +409,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
 
                                 //未处理得情况下长图片会变得很大 
                                 var img = System.Drawing.Image.FromFile(str);
-                                if (img.Width > MaxImageWidth)
+                                var imgWidth = img.Width;
+                                img.Dispose();
+                                if (imgWidth > MaxImageWidth)
                                 {
                                   
                                     str2 = SystemConstValue.TEMP_DATA_PATH + @"\" + Guid.NewGuid() + FileHelper.GetFileExt(n.Attributes["UriSource"].Value);
