@@ -181,7 +181,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ConnectionLine
             {
                 var contentPresenter =
                     Template.FindName("PART_ContentPresenter", this) as ContentPresenter;
-                if (contentPresenter != null)
+                if (contentPresenter != null && VisualTreeHelper.GetChildrenCount(contentPresenter) > 0)
                 {
                     UIElement contentVisual = VisualTreeHelper.GetChild(contentPresenter, 0) as UIElement;
                     if (contentVisual != null)
