@@ -180,20 +180,27 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
             // Duplicates are found by catalog id, so the same chapter is never listed twice.
             if (SelectCatalog.Any(item => tvi.CatalogNode.catalogId == item.CatalogNode.catalogId)) return;
 
+            var prefix = BookName + "/";
+            var chapterName = tvi.CatalogNode.catalogName ?? string.Empty;
+            if (chapterName.StartsWith(prefix))
+            {
+                chapterName = chapterName.Substring(prefix.Length);
+            }
+
             //属性控件已选章节
             var model = new PropertyInfoModel
             {
                 BookId = CurrentSelectBook.bookId,
                 BookName = CurrentSelectBook.bookName,
-                ChapterName = tvi.CatalogNode.catalogName,
+                ChapterName = chapterName,
                 DictId = tvi.CatalogNode.catalogId,
-                DictName = tvi.CatalogNode.catalogName,
+                DictName = chapterName,
                 PropertyFactor = PropertyFactorEnum.ChapterFactor
             };
             // The book name is written into the tree node itself, so the same node shows as
-            // "Book/Chapter" in the selection list; picking it again after removal adds the prefix
-            // a second time.
-            tvi.CatalogNode.catalogName = BookName + "/" + tvi.CatalogNode.catalogName;
+            // "Book/Chapter" in the selection list; picking it again after removal keeps a single
+            // prefix.
+            tvi.CatalogNode.catalogName = prefix + chapterName;
             tvi.BookId = CurrentSelectBook.bookId;
 
             // SelectCatalog feeds the list on screen and SelectChapterList feeds the property
