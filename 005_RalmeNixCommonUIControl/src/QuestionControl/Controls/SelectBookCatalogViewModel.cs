@@ -216,9 +216,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
 										};
 										// Chapters whose parent id equals the selected book's id
 										// get their parent id blanked, so that Bind treats them as
-										// top-level entries. The check uses CurSelectBook, not
-										// selBook.
-										if (node.CatalogNode.parentCatalogId==CurSelectBook.bookId)
+										// top-level entries. The check uses selBook, the book
+										// whose catalog was requested.
+										if (node.CatalogNode.parentCatalogId==selBook.bookId)
 										{
 											node.CatalogNode.parentCatalogId = "";
 										}
