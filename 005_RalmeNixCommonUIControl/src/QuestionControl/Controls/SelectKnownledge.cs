@@ -331,8 +331,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       if (string.IsNullOrEmpty(this._txt)) {
         this.InitKnownledgeTree();
       } else {
-        // With an empty subject id, only entries whose subjectid is also empty pass this filter.
-        this.CertainSubjectKnowledgeInformationList = ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.subjectid == this._subjectId)).ToList<KnowledgeInformationList>();
+        // With an empty subject id, every entry passes this filter.
+        this.CertainSubjectKnowledgeInformationList = ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => string.IsNullOrEmpty(this._subjectId) || o.subjectid == this._subjectId)).ToList<KnowledgeInformationList>();
         this.KnownledgeTreeView.ResetTree();
         TreeViewItem treeViewItem1 = new TreeViewItem();
         KnowledgeInformationList data = new KnowledgeInformationList() {
