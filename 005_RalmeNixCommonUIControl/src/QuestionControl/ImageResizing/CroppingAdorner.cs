@@ -153,12 +153,12 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ImageResizing
                     dx = dy;
                 else if (Math.Abs(dx) >= Math.Abs(dy))
                 {
-                    dx = dy;
+                    dy = dx;
                 }
                 else
                 {
                     isHorizontal = false;
-                    dy = dx;
+                    dx = dy;
                 }
             }
             else
@@ -493,6 +493,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ImageResizing
 
             crt = new CropThumb(_cpxThumbWidth);
             crt.Cursor = crs;
+            crt.DragStarted += (s, e) => { preX = 0; preY = 0; };
             _cnvThumbs.Children.Add(crt);
         }
 
