@@ -67,7 +67,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             if (radio == null) return;
             MarkBalnkResult balnkResult = radio.DataContext as MarkBalnkResult;
             if (balnkResult == null) return;
-            balnkResult.CorrectScores = balnkResult.DefaultScores.ToString();
+            balnkResult.CorrectScores = System.Convert.ToString(balnkResult.DefaultScores, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
