@@ -237,8 +237,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                     {
                         List<string[]> rightData = null;
                         // Only MyAnswer[0] is read, and it is read again on every pass; an empty
-                        // array would fail here.
-                        if (qs.MyAnswer != null && (!string.IsNullOrEmpty(qs.MyAnswer[0].content)))
+                        // array is skipped here.
+                        if (qs.MyAnswer != null && qs.MyAnswer.Count > 0 && (!string.IsNullOrEmpty(qs.MyAnswer[0].content)))
                         {
                             rightData = GetLineRightAnswer(qs.MyAnswer[0].content);
                             isMyRight = true;
