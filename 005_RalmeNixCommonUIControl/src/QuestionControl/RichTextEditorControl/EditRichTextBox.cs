@@ -40,6 +40,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 new PropertyMetadata(_defaultFontFamily));
 
         private int maxtImageWidth = (int)ImageSizeUtils.MillimetreConvertPixel(SystemConstValue.TitleImage_size);
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         #endregion
 
         #region 属性
@@ -733,7 +736,21 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     // of hour+minute+second with the milliseconds, so different times can produce
                     // the same name and overwrite an earlier file.
                     System.Drawing.Bitmap formulaImg = new System.Drawing.Bitmap(strImagePath);
-                    BitmapSource source = Imaging.CreateBitmapSourceFromHBitmap(formulaImg.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    IntPtr hBitmap = IntPtr.Zero;
+                    BitmapSource source;
+                    try
+                    {
+                        hBitmap = formulaImg.GetHbitmap();
+                        source = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        if (hBitmap != IntPtr.Zero)
+                        {
+                            DeleteObject(hBitmap);
+                        }
+                        formulaImg.Dispose();
+                    }
                     PngBitmapEncoder encoder = new PngBitmapEncoder();
                     encoder.Frames.Add(BitmapFrame.Create(source));
                     string file_name = (DateTime.Now.Hour + DateTime.Now.Minute + DateTime.Now.Second) + DateTime.Now.Millisecond.ToString(CultureInfo.InvariantCulture);
@@ -943,12 +960,12 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         }
         public void InsertSpaceSplit()
         {
-            // isInAdd is set here but never reset, so ChangeHand stops calling ModifySpaceList
-            // after a split marker is inserted, until the next InsertSpace sets isInAdd back to
-            // false.
+            // isInAdd is set only while the split marker is inserted, so ChangeHand does not
+            // call ModifySpaceList for that change.
             isInAdd = true;
             string path = System.AppDomain.CurrentDomain.BaseDirectory + "Themes\\Images\\QuestionImage\\RichTextBoxEdit\\orone.png";
             InsertImage(path, "[split='true']", null);
+            isInAdd = false;
 
         }
         public string SpaceList = "";
