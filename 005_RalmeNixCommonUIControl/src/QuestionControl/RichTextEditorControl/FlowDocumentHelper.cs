@@ -494,9 +494,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             {
                 throw new ArgumentNullException();
             }
-            // OpenWrite does not truncate, so saving shorter content over a longer existing file
-            // leaves old bytes at the end.
-            using (System.IO.FileStream fs = System.IO.File.OpenWrite(filename))
+            // File.Create truncates an existing file, so only the new content is written.
+            using (System.IO.FileStream fs = System.IO.File.Create(filename))
             {
                 var start = richTextBox.Document.ContentStart;
                 var end = richTextBox.Document.ContentEnd;
