@@ -152,8 +152,13 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         {
             ToolBar.Visibility = Visibility.Hidden;
             // Clearing the field makes the next read of ToolBar build a new RichToolBar, so each
-            // focus starts from default button states. The hidden old instance stays in whatever
-            // panel held it, since it is not removed here.
+            // focus starts from default button states. The old instance is first removed from the
+            // panel that held it.
+            Panel oldPanel = ToolBar.Parent as Panel;
+            if (oldPanel != null)
+            {
+                oldPanel.Children.Remove(ToolBar);
+            }
             ToolBar = null;
         }
 
