@@ -197,8 +197,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert
             ReplaceToken(ref oldHtml, ref newHtml, Tokens, simsun, endsimsun);
 
             // After any pass that replaced something, ReplaceToken moves the accumulated text into
-            // oldHtml. The final result is therefore read from oldHtml.
-            newHtml = oldHtml;
+            // oldHtml. The final result is any prefix still held in newHtml followed by oldHtml.
+            newHtml = newHtml + oldHtml;
             if (Tokens.Count > 0)
             {
                 // Each {n} becomes Tokens[n]. count advances in step with Tokens.Add, so index n
@@ -257,7 +257,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert
                     }
 
                     // When no end tag follows, no end placeholder is written. The end markup is
-                    // still added to Tokens, so that entry is never referenced by string.Format.
+                    // then not added to Tokens either.
                     if (oldHtml.Contains(endToken))
                     {
                        
@@ -265,15 +265,15 @@ namespace RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert
                         endIndex = starInde + endToken.Length;
                         newHtml = newHtml + oldHtml.Substring(0, starInde) + "{" + (count++) + "}";
                         oldHtml = oldHtml.Substring(endIndex, oldHtml.Length - endIndex);
-                    }
 
-                    if (endToken == "</u></i>" || endToken == "</i>" || endToken == "</u>")
-                    {
-                        Tokens.Add(endToken + "</font>");
-                    }
-                    else
-                    {
-                        Tokens.Add(endToken);
+                        if (endToken == "</u></i>" || endToken == "</i>" || endToken == "</u>")
+                        {
+                            Tokens.Add(endToken + "</font>");
+                        }
+                        else
+                        {
+                            Tokens.Add(endToken);
+                        }
                     }
 
                     if (oldHtml.Contains(starToken))
