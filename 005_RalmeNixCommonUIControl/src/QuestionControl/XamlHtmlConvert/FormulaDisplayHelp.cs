@@ -112,7 +112,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert
                             {
                                 if (!string.IsNullOrEmpty(imageList[i]))
                                 {
-                                    oldParagraphContent = oldParagraphContent.Replace(user + imageList[i], "");
+                                    oldParagraphContent = oldParagraphContent.Substring((user + imageList[i]).Length);
                                 }
                                 else
                                 {
@@ -123,7 +123,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert
                             {
                                 if (!string.IsNullOrEmpty(imageList[i]))
                                 {
-                                    oldParagraphContent = oldParagraphContent.Replace(imageList[i], "");
+                                    oldParagraphContent = oldParagraphContent.Substring(imageList[i].Length);
                                 }
                             }
                             strList.Add(users[0]);
