@@ -193,7 +193,12 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
                     DicHeadGroups.Add(model.Id + model.ClassId, CurrentHeadGroups);
                 }
                 else
+                {
+                    CurrentAttachmentInfos = new ObservableCollection<AttachmentInfo>();
+                    CurrentHeadGroups = new ObservableCollection<ReleaseGroup>();
+                    GroupInfos = new ObservableCollection<ReleaseGroup>();
                     return;
+                }
             }
             if (CurrentAttachmentInfos != null && CurrentHeadGroups != null)
             {
