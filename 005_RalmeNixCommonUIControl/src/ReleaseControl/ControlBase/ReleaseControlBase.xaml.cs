@@ -529,11 +529,11 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
             if (releaseClass == null) return false;
             if (haveTaskMsg)
             {
-                // With a task present, students are read from the first task's Groups, yet the
-                // null check below tests the class's own Groups; an empty Tasks list never reaches
+                // With a task present, students are read from the first task's Groups, and the
+                // null check below tests those Groups; an empty Tasks list never reaches
                 // here because haveTask requires Count > 0.
                 ReleaseCondition condition = releaseClass.Tasks[0];
-                if (releaseClass.Groups == null)
+                if (condition.Groups == null)
                 {
                     return false;
                 }
