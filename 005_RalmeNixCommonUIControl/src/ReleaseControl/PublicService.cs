@@ -123,7 +123,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl
                 if (SetCfgHandle != null) SetCfgHandle(sender, args);
             };
 
-            if (mode==ShowModes.TeachingCenter)
+            if (mode==ShowModes.PrepareCenter)
                 ShowPrepareReleaseWin(usercontrol, owner, _title);
             else
                 ShowTeachingReleaseWin(usercontrol, _title);
