@@ -147,6 +147,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl
             IsActiveTimeCustom = true;
             // The confirmed state becomes the new baseline for the next cancel.
             _oldActiveTimeStaus = IsActiveTimeCustom;
+            _isSetActiveTimeOk = true;
             IsSetActiveTimeShow = false;
         }
 
@@ -172,7 +173,10 @@ namespace RalmeNix.CommonUIControl.ReleaseControl
         {
             // Hiding or showing the control closes the active-time popup, which rolls back
             // unconfirmed changes.
-            IsSetActiveTimeShow = false;
+            if (IsSetActiveTimeShow)
+            {
+                IsSetActiveTimeShow = false;
+            }
         }
 
         public string ActiveTimeSetting
@@ -371,11 +375,12 @@ namespace RalmeNix.CommonUIControl.ReleaseControl
         private void SetAnswerSelected(int answerTime)
         {
             // Only the listed preset minutes map to their own buttons; any other value, including
-            // typed custom minutes, selects the custom button. Case 0 leaves LimitMin unchanged.
+            // typed custom minutes, selects the custom button. Case 0 sets LimitMin to 0.
             switch (answerTime)
             {
                 case 0:
                     IsAnswerTimeNoLimit.IsChecked = true;
+                    CurrentClass.LimitMin = answerTime;
                     break;
                 case 5:
                     IsAnswerTimeFive.IsChecked = true;
