@@ -156,12 +156,12 @@ namespace RalmeNix.CommonUIControl.Task
                     break;
                 case RankingModeEnum.Question:
                     // The queued dispatcher call runs after this method returns. It then
-                    // overwrites SceneType with PaperEvaluateMode, which may be null, replacing
+                    // overwrites SceneType with PaperEvaluateMode when it is set, and otherwise keeps
                     // the fallback assigned just below.
                     DispatcherUtils.BeginInvoke(() =>
                     {
                         string evaluateMode = BusinessFactory.GetInstance().GetEvaluateService().PaperEvaluateMode;
-                        SceneType = evaluateMode;
+                        SceneType = evaluateMode ?? SceneType;
                     });
 
                     // The evaluate service mode takes priority. When it is null, the value comes
