@@ -246,6 +246,10 @@ namespace RalmeNix.CommonUIControl.Task
                     }
                     task.IsNew = false;
                 }
+                if (CollectionUtils.IsEmpty(o.Tasks))
+                {
+                    AllTaskList.Remove(o);
+                }
             }
             //流式任务在最后
             var streamHeader = AllTaskList.FirstOrDefault(o => o.TaskType == TaskNavigationEnum.StreamTask);

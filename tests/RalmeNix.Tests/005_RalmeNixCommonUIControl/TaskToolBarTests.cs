@@ -1,6 +1,10 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using AddinService.Interface.BusinessFramework;
+using RalmeNix.BusinessCommon;
 using RalmeNix.CommonUIControl.Task;
 using RalmeNix.JsonModel.Task.QueryTaskList;
+using RalmeNix.Tests.BusinessLaunchCommon;
 using Xunit;
 
 namespace RalmeNix.Tests.CommonUIControl
@@ -42,5 +46,23 @@ namespace RalmeNix.Tests.CommonUIControl
             vm.FindNext(out picked);
             Assert.Null(picked);
         }
+
+        [Fact]
+        public void ARefreshWithoutASectionsTasksRemovesThatSectionAndChecksTheNextOne() => LaunchDomain.Run(() =>
+        {
+            BusinessLaunchCommonFactory.GetInstance().GetContextManager().UpdateContext(new LaunchContext());
+            var vm = new TaskToolBarViewModel();
+            vm.AllTaskList.Clear();
+            vm.AllTaskList.Add(new TaskWithHeader { TaskType = TaskNavigationEnum.InClass, Tasks = new ObservableCollection<Task>() });
+            vm.AllTaskList.Add(new TaskWithHeader { TaskType = TaskNavigationEnum.AfterClass, Tasks = new ObservableCollection<Task>() });
+            vm.InitData(new List<Task> { new Task { courseTaskId = "1", sectionType = "1" }, new Task { courseTaskId = "2", sectionType = "3" } });
+            Assert.True(vm.AllTaskList[0].IsChecked);
+
+            vm.InitData(new List<Task> { new Task { courseTaskId = "2", sectionType = "3" } });
+
+            var left = Assert.Single(vm.AllTaskList);
+            Assert.Equal(TaskNavigationEnum.AfterClass, left.TaskType);
+            Assert.True(left.IsChecked);
+        });
     }
 }
