@@ -76,6 +76,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
         /// what Close checks before stopping it.
         /// </summary>
         private IntPtr iConveterPtr = IntPtr.Zero;
+        private readonly object _convertLock = new object();
         #region public
 
 
@@ -542,10 +543,13 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
             Status = FileStatusEnum.MediaConvertering;
             if (ms.ConverMediaToStandard(FullName, detPath, duration, iConveterPtr, new AddinService.EventHandler.BusinessFramework.MediaConvertCallBackHandler(ConverterMediaCallback)))
             {
-                if (iConveterPtr != IntPtr.Zero)
+                lock (_convertLock)
                 {
-                    ms.FreeConvertIntPtrContext(iConveterPtr);
-                    iConveterPtr = IntPtr.Zero;
+                    if (iConveterPtr != IntPtr.Zero)
+                    {
+                        ms.FreeConvertIntPtrContext(iConveterPtr);
+                        iConveterPtr = IntPtr.Zero;
+                    }
                 }
                 if (System.IO.File.Exists(detPath) && FileUtils.GetFileSize(detPath) > 0)
                 {
@@ -568,10 +572,13 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
             }
             else
             {
-                if (iConveterPtr != IntPtr.Zero)
+                lock (_convertLock)
                 {
-                    ms.FreeConvertIntPtrContext(iConveterPtr);
-                    iConveterPtr = IntPtr.Zero;
+                    if (iConveterPtr != IntPtr.Zero)
+                    {
+                        ms.FreeConvertIntPtrContext(iConveterPtr);
+                        iConveterPtr = IntPtr.Zero;
+                    }
                 }
                 IsSelected = false;
                 Status = FileStatusEnum.FILE_STATUS_ERROR;
@@ -677,15 +684,18 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
         /// </summary>
         public void Close()
         {
-            if (iConveterPtr != IntPtr.Zero)
+            lock (_convertLock)
             {
-                if (!ms.StopIntPtrConvert(iConveterPtr))
+                if (iConveterPtr != IntPtr.Zero)
                 {
-                    Log.Write(Log.LogType.Error, "终止转码时进程结束异常");
+                    if (!ms.StopIntPtrConvert(iConveterPtr))
+                    {
+                        Log.Write(Log.LogType.Error, "终止转码时进程结束异常");
+                    }
+                    System.Threading.Thread.Sleep(150);
+                    ms.FreeConvertIntPtrContext(iConveterPtr);
+                    iConveterPtr = IntPtr.Zero;
                 }
-                System.Threading.Thread.Sleep(150);
-                ms.FreeConvertIntPtrContext(iConveterPtr);
-                iConveterPtr = IntPtr.Zero;
             }
         }
 
