@@ -698,10 +698,13 @@ namespace NorteTra.AiPlayer.AvCore
 
         public int SeekTo(double fact, bool delay = true)
         {
-            // Local audio seeks bypass the gate and the null check, and _pAvplay may still be zero
-            // here.
+            // Local audio seeks bypass the gate, and _pAvplay may still be zero here.
             if (_mediaProtocolType == CodecFileTypeAudio)
             {
+                if (IntPtr.Zero == _pAvplay)
+                {
+                    return ErrorAvplayPtrNull;
+                }
                 Libav.av_seek(_pAvplay, fact);
                 return 0;
             }
