@@ -245,9 +245,24 @@ namespace DateTimePickerControl
         {
             if (DisableBeforeDate)
             {
-                // Blocks every day from DateTime.MinValue through yesterday. The range is fixed at
+                // Blocks every day from DateTime.MinValue through yesterday, or through the day
+                // before the selected date if that is earlier. The range is fixed at
                 // load time and is added again on each Loaded event.
-                DatePickerObj.BlackoutDates.Add(new CalendarDateRange(new DateTime(), DateTime.Now.AddDays(-1)));
+                var blackoutEnd = DateTime.Now.AddDays(-1);
+                var selectedDay = DatePickerObj.SelectedDate;
+                var addBlackout = true;
+                if (selectedDay.HasValue && selectedDay.Value.Date <= blackoutEnd.Date)
+                {
+                    addBlackout = selectedDay.Value.Date > DateTime.MinValue;
+                    if (addBlackout)
+                    {
+                        blackoutEnd = selectedDay.Value.Date.AddDays(-1);
+                    }
+                }
+                if (addBlackout)
+                {
+                    DatePickerObj.BlackoutDates.Add(new CalendarDateRange(new DateTime(), blackoutEnd));
+                }
             }
 
             var now = DateTime.Now;
