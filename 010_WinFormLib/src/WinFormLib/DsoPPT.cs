@@ -58,15 +58,6 @@ namespace WinFormLib
             {
                 ListOpenFile.Add(StrCurrentOpenFile);
             }
-            if(_isReplaceHyperlinks)
-            {
-                // Links are resolved against the folder of the opened file, taken as the text
-                // before the last backslash.
-                string rootPath = StringUtils.SubsStringBeforeLastEnd(StrCurrentOpenFile, "\\");
-                // Runs before doc is refreshed below, so it uses the presentation cached from the
-                // previous open. On a first open doc is still null and nothing is replaced.
-                ReplaceHyperlinks(rootPath);
-            }
 			 //取得PPT文档
             lock (axFramerControl1)
             {
@@ -92,6 +83,15 @@ namespace WinFormLib
                 app = doc.Application;
             }
             if (app == null || doc == null) return;
+
+            if(_isReplaceHyperlinks)
+            {
+                // Links are resolved against the folder of the opened file, taken as the text
+                // before the last backslash.
+                string rootPath = StringUtils.SubsStringBeforeLastEnd(StrCurrentOpenFile, "\\");
+                // Runs after doc is refreshed above, so it uses the newly opened presentation.
+                ReplaceHyperlinks(rootPath);
+            }
 
             //设置焦点 是否为需要跳转的地方
             if (SetSlideIndex != 0)
@@ -214,9 +214,12 @@ namespace WinFormLib
                 return;
             try
             {
-                // After SaveAs the presentation refers to the new path, so the Save call below
-                // writes that file again.
-                doc.SaveAs(strPath, PpSaveAsFileType.ppSaveAsDefault, MsoTriState.msoTriStateMixed);
+                // When the source is re-saved, a copy is written so the presentation keeps
+                // referring to the source path for the Save call below.
+                if (needSaveSource)
+                    doc.SaveCopyAs(strPath, PpSaveAsFileType.ppSaveAsDefault, MsoTriState.msoTriStateMixed);
+                else
+                    doc.SaveAs(strPath, PpSaveAsFileType.ppSaveAsDefault, MsoTriState.msoTriStateMixed);
                 doc.Saved = MsoTriState.msoCTrue;
                 //重新保存源文件
                 if(needSaveSource)

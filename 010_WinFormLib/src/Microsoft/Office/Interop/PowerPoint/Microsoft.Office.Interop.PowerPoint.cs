@@ -196,6 +196,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         MsoTriState Saved { get; set; }
 
         void SaveAs(string FileName, PpSaveAsFileType FileFormat = PpSaveAsFileType.ppSaveAsDefault, MsoTriState EmbedTrueTypeFonts = MsoTriState.msoTriStateMixed);
+
+        void SaveCopyAs(string FileName, PpSaveAsFileType FileFormat = PpSaveAsFileType.ppSaveAsDefault, MsoTriState EmbedTrueTypeFonts = MsoTriState.msoTriStateMixed);
     }
 
     [ComImport, Guid("9149346A-5A91-11CF-8700-00AA0060263B"), TypeIdentifier, InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
