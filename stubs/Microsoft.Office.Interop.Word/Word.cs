@@ -16,6 +16,8 @@ namespace Microsoft.Office.Interop.Word
 
         Selection Selection { get; }
 
+        string Caption { get; set; }
+
         void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument);
     }
 

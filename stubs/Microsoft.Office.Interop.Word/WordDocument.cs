@@ -44,6 +44,8 @@ namespace Microsoft.Office.Interop.Word
             }
         }
 
+        public string Caption { get; set; }
+
         public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument)
         {
             foreach (var doc in _documents.Items.ToList())

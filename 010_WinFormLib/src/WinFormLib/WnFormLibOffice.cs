@@ -21,6 +21,7 @@ namespace WinFormLib
         /// </summary>
         Microsoft.Office.Interop.Word.Document doc;
         Microsoft.Office.Interop.Word.Application app;
+        int wordProcessId;
         System.Reflection.EventInfo evi;
         System.Reflection.MethodInfo met;
         Delegate dele;
@@ -239,6 +240,7 @@ namespace WinFormLib
                     // is empty; with two files open, closing one leaves Word running.
                     if (bExit && num == 1 && ListOpenFile.Count == 0)
                     {
+                        wordProcessId = GetWordProcessId();
                         // Arms the timer before Quit, so the process is still killed after 3
                         // seconds if Quit blocks or leaves it running.
                         KillProcessInTimer();
@@ -246,13 +248,8 @@ namespace WinFormLib
                         // False is passed as the first argument so Quit does not save changes.
                         object falseobject = false;
                         app.Quit(ref falseobject, ref nullobject, ref nullobject);
-                        // Kills only the first process found named winword, which might not be the
-                        // one this control used.
-                        Process[] processs = Process.GetProcessesByName("winword");
-                        if (processs.Length > 0)
-                        {
-                            processs[0].Kill();
-                        }
+                        // Kills only the winword process that this control used, if it is still running.
+                        KillWordProcess(wordProcessId);
                     }
                     return bret;
                 }
@@ -271,6 +268,7 @@ namespace WinFormLib
         /// </summary>
         void KillProcessInTimer()
         {
+            int pid = wordProcessId;
             Timer time = new Timer(3000);
             time.Elapsed += delegate(System.Object sender, ElapsedEventArgs args) 
             {
@@ -282,11 +280,7 @@ namespace WinFormLib
                 time.Stop();
                 try
                 {
-                    Process[] processs = Process.GetProcessesByName("winword");
-                    if (processs.Length > 0)
-                    {
-                        processs[0].Kill();
-                    }
+                    KillWordProcess(pid);
                 }
                 catch (Exception e)
                 {
@@ -295,6 +289,36 @@ namespace WinFormLib
             };
             time.AutoReset = false;
             time.Enabled = true;
+        }
+
+        private int GetWordProcessId()
+        {
+            try
+            {
+                string caption = Guid.NewGuid().ToString();
+                app.Caption = caption;
+                HWND hwnd = DllImportUtils.User32ImportUtils.FindWindow("OpusApp", caption);
+                if (hwnd == HWND.Zero) return 0;
+                IntPtr pid;
+                DllImportUtils.User32ImportUtils.GetWindowThreadProcessId(hwnd, out pid);
+                return (int)pid;
+            }
+            catch (Exception)
+            {
+                return 0;
+            }
+        }
+
+        private static void KillWordProcess(int pid)
+        {
+            if (pid == 0) return;
+            foreach (Process p in Process.GetProcessesByName("winword"))
+            {
+                if (p.Id == pid)
+                {
+                    p.Kill();
+                }
+            }
         }
 
     }
