@@ -66,10 +66,10 @@ namespace RalmeNix.TeacherCenter.Controls
 
             // GridBtns follows CurtainCanvas's position through these bindings and follows its
             // size through the XAML bindings, so the buttons move and resize with the panel.
-            Binding blCurtainCanvasTop = new Binding("Top") {Source = CurtainCanvas};
+            Binding blCurtainCanvasTop = new Binding {Path = new PropertyPath(Canvas.TopProperty), Source = CurtainCanvas};
             GridBtns.SetBinding(Canvas.TopProperty, blCurtainCanvasTop);
 
-            Binding blCurtainCanvasLeft = new Binding("Left") { Source = CurtainCanvas };
+            Binding blCurtainCanvasLeft = new Binding { Path = new PropertyPath(Canvas.LeftProperty), Source = CurtainCanvas };
             GridBtns.SetBinding(Canvas.LeftProperty, blCurtainCanvasLeft);
         }
 
