@@ -23,12 +23,13 @@ namespace RalmeNix.TeacherCenter.Converters
             int type = 1;
             string num = "0";
             string date = DateTime.Now.ToString("yyyy-MM-dd HH:mm");
-            if (values == null || values == DependencyProperty.UnsetValue || values.Length < 3)
+            if (values == null || values == DependencyProperty.UnsetValue || values.Length < 3
+                || !(values[0] is int) || (values[2] != null && !(values[2] is string)))
             {
                 return string.Format(LanguageFactory.GetStringByKey("TeacherCenter_HandsUpFormat"),type,num,date);
             }
-            // Unchecked casts: values[0] must be a boxed int and values[2] a string or null, or
-            // this throws.
+            // Casts: values[0] is a boxed int and values[2] a string or null, as checked
+            // above.
             type = (int)values[0];
             num = values[1] as string;
             // An empty time falls back to the current minute, e.g. "2024-05-01 09:30" in the
