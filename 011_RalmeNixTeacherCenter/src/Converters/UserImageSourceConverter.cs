@@ -185,8 +185,8 @@ namespace RalmeNix.TeacherCenter.Converters
         }
 
         /// <summary>
-        /// The circular clip is built once. Later calls with a new size keep the old clip, so a 110
-        /// clip stays on a 172 image.
+        /// The circular clip is built once per size. Later calls with a new size rebuild the clip
+        /// and the white border.
         /// </summary>
         private void SetImgCtrlUi(Image img, int sz, DrawingBrush res)
         {
@@ -194,7 +194,7 @@ namespace RalmeNix.TeacherCenter.Converters
             img.Width = sz;
             img.Height = sz;
             //修改图片的裁剪
-            if (img.Clip != null)
+            if (img.Clip is EllipseGeometry && ((EllipseGeometry)img.Clip).RadiusX == sz / 2)
             {
                 return;
             }
