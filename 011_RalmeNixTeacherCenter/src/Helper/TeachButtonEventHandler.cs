@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
@@ -67,6 +68,9 @@ namespace RalmeNix.TeacherCenter.Helper
         /// itself.
         /// </summary>
         private const int WmClose = 0x0010;
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         private AiDesktopWindow _desktopWindow;
 
@@ -755,8 +759,17 @@ namespace RalmeNix.TeacherCenter.Helper
                             }
                             // The GDI+ bitmap is converted to a WPF BitmapSource before temp is
                             // disposed. The question window only gets the converted image.
-                            var screen = Imaging.CreateBitmapSourceFromHBitmap(temp.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty,
+                            var hBitmap = temp.GetHbitmap();
+                            BitmapSource screen;
+                            try
+                            {
+                                screen = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty,
                                                                                 BitmapSizeOptions.FromEmptyOptions());
+                            }
+                            finally
+                            {
+                                DeleteObject(hBitmap);
+                            }
                             temp.Dispose();
 
                             timer.Stop();
