@@ -413,7 +413,7 @@ namespace RalmeNix.TeacherCenter.Service
                 //当此键值为置顶图层的键值时，重新激活该图层
                 if (GetTopMainlayerKey().Equals(key))
                 {
-                    var layer = top.Layer;
+                    var layer = item.Layer;
                     if (layer != null)
                         layer.Active(reserve);
                 }
