@@ -144,6 +144,7 @@ namespace RalmeNix.TeacherCenter.Service
                     {
                         // A new window gets the next index, which puts it last in the list.
                         _listWindowReferences.Add(new IndexedRefrence { Index = ++_iMaxIndex, Reference = reference });
+                        _lastUpdateWndGuid = string.Empty;
                     }
                 }
 

@@ -61,11 +61,12 @@ namespace RalmeNix.Tests.TeacherCenter
         private sealed class FloatWindow : IFloatWindow
         {
             public readonly List<bool> Shown = new List<bool>();
+            public List<FloatWindow> Refreshed;
             public IntPtr WindowHandle { get; set; }
             public TeachCondition[] HideConditions { get; set; }
             public void Register() { }
             public void UnRegister() { }
-            public void Refresh(bool bShow) { Shown.Add(bShow); }
+            public void Refresh(bool bShow) { Shown.Add(bShow); Refreshed?.Add(this); }
         }
 
         private IEnumerable<PortalServer.PortalRequest> Requests(string portalName)
@@ -116,6 +117,25 @@ namespace RalmeNix.Tests.TeacherCenter
                 factory.FloatWindowService.UnRegister(effectHidden);
                 factory.FloatWindowService.UnRegister(fullScreenHidden);
             }
+        }
+
+        [Fact]
+        public void AFloatWindowRaisedAgainAfterANewOneIsRegisteredIsPutAboveItAgain()
+        {
+            // The windows are kept topmost, and refreshed, in list order: the last is on top.
+            var refreshed = new List<FloatWindow>();
+            var a = new FloatWindow { HideConditions = new TeachCondition[0], Refreshed = refreshed };
+            var b = new FloatWindow { HideConditions = new TeachCondition[0], Refreshed = refreshed };
+            using (var service = new TeachFloatWindowService())
+            {
+                service.Register(a);
+                service.UpdateZIndex(a);
+                service.Register(b);
+                service.UpdateZIndex(a);
+                service.Refresh(TeachCondition.Normal);
+            }
+
+            Assert.Equal(new[] { b, a }, refreshed);
         }
 
         [Fact]
