@@ -9,6 +9,7 @@ using System.Windows.Interop;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading;
+using System.Runtime.InteropServices;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
@@ -468,9 +469,9 @@ namespace RalmeNix.TeacherCenter.View
                     time.AutoReset = false;
                     time.Stop();
                     _indx = 0;
-                    storyboard.Stop();
                     DispatcherUtils.Invoke(new Action(() =>
                     {
+                        storyboard.Stop();
                         GridClassComment.Visibility = System.Windows.Visibility.Collapsed;
                     }));
                 }
@@ -945,9 +946,10 @@ namespace RalmeNix.TeacherCenter.View
                 g.CopyFromScreen(0, 0, 0, 0, image.Size);
 
                 //把图片转换为bitmapsource
+                IntPtr hBitmap = image.GetHbitmap();
                 CroppedBitmap bitmapsource =
      new CroppedBitmap(System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-         image.GetHbitmap(),
+         hBitmap,
          IntPtr.Zero,
          System.Windows.Int32Rect.Empty,
          BitmapSizeOptions.FromEmptyOptions()), new System.Windows.Int32Rect()
@@ -957,6 +959,9 @@ namespace RalmeNix.TeacherCenter.View
              Width = image.Size.Width,
              Height = image.Size.Height,
          });
+                DeleteObject(hBitmap);
+                g.Dispose();
+                image.Dispose();
 
 
                 // The captured screen is used as the ink canvas background, which the magnifier
@@ -1219,6 +1224,9 @@ namespace RalmeNix.TeacherCenter.View
         /// 放大镜实例
         /// </summary>
         private MagnifyGlass _magnifyGlass;
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// 显示桌面工具
