@@ -42,16 +42,17 @@ namespace RalmeNix.TeacherCenter.View.SubView
 				return;
 			}
 
-			// IndexOf returns -1 when the default PPT is not in the list, which would make
-			// ReturnToCourseware index out of range unless a valid index is passed.
+			// IndexOf returns -1 when the default PPT is not in the list, so the first item
+			// is used instead.
 			this._iRecentIndex =
 				TeacherCenterBootstrapper.TeacherContext.CurrentLessonPackage.resourceList.IndexOf(TeacherCenterBootstrapper.TeacherContext.DefaultPpt);
+			if (this._iRecentIndex < 0) this._iRecentIndex = 0;
 		}
 
 		private void CoursewareSubView_OnLoaded(object sender, RoutedEventArgs e)
 		{
 			// Assigned once so reloading the view keeps the same bound list.
-			if (this.LvCourseware.ItemsSource == null)
+			if (this.LvCourseware.ItemsSource == null && TeacherCenterBootstrapper.TeacherContext.CurrentLessonPackage != null)
 			{
 				this.LvCourseware.ItemsSource = TeacherCenterBootstrapper.TeacherContext.CurrentLessonPackage.resourceList;
 			}
