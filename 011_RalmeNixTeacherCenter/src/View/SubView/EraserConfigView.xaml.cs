@@ -9,6 +9,8 @@ using RalmeNix.UIResources.Controls;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 
 namespace RalmeNix.TeacherCenter.View.SubView
 {
@@ -70,10 +72,15 @@ namespace RalmeNix.TeacherCenter.View.SubView
 			}
 
 			// When the bound rate still equals the old value within 0.1, the view model has not
-			// taken the change yet and the cursor is left alone.
+			// taken the change yet, so the slider value is pushed to it before the cursor refresh.
 			if (Math.Abs(vm.EraserShapeRate - e.OldValue) < 0.1)
 			{
-				return;
+				DependencyObject slider = sender as DependencyObject;
+				BindingExpression binding = slider == null ? null : BindingOperations.GetBindingExpression(slider, RangeBase.ValueProperty);
+				if (binding != null)
+				{
+					binding.UpdateSource();
+				}
 			}
 
 			this._desktopWindow.RefreshCursor();
