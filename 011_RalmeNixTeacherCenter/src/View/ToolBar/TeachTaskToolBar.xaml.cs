@@ -120,8 +120,9 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
             // The last/next commands hand their pick to the toolbar they find through this service.
             dataContext.OwnWindowService = new GetOwnWindowService(TaskToolBar);
             var showTaskList = BusinessFactory.GetInstance().GetTaskNavigationService().GetShowTaskNavigation();
-            // One header is added per navigation entry on every load. A control that is loaded
-            // again without a new DataContext gets duplicate headers.
+            dataContext.AllTaskList.Clear();
+            // The list is cleared first, then one header is added per navigation entry on every
+            // load.
             foreach (var taskNavigation in showTaskList)
             {
                 //显示标题的类型
