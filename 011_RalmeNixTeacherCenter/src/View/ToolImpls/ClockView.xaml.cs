@@ -287,6 +287,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             timerChangeColor.IsEnabled = false;
             
             this.BtnMiniState.Visibility = Visibility.Collapsed;
+            this.ViewBoxContent.Visibility = Visibility.Visible;
 
             SetNormalScreen(false);
 
@@ -301,8 +302,12 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
         /// <summary>
         /// 关闭倒计时
         /// </summary>
-        private void CloseClock()
+        private void CloseClock(bool isByMsg = false)
         {
+            if (_currentClockState != ClockState.Stop && null != timer)
+            {
+                SetTimerOver(isByMsg);
+            }
             if (null != timer)
             {
                 timer.Tick -= timer_Tick;
@@ -625,7 +630,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
         {
             DispatcherUtils.Invoke(() =>
             {
-                if (_currentClockState == ClockState.Pause)
+                if (_currentClockState != ClockState.Running)
                     return;
                 if (this.Visibility != Visibility.Visible)
                     return;
@@ -637,7 +642,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
         {
             DispatcherUtils.Invoke(() =>
             {
-                if (_currentClockState == ClockState.Running)
+                if (_currentClockState != ClockState.Pause)
                     return;
                 if (this.Visibility != Visibility.Visible)
                     return;
@@ -657,7 +662,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
 
         public void CloseByMsg()
         {
-            DispatcherUtils.Invoke(CloseClock);
+            DispatcherUtils.Invoke(() => CloseClock(true));
         }
         #endregion
         #region TitleBar管理窗体拖动
