@@ -103,7 +103,8 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             }
             // Writes only when the value differs, so an echo of a count this view just sent does
             // not raise InputChange again and loop.
-            if (int.Parse(randomNumbCtrl.InputNum)!=i)
+            int current;
+            if (!int.TryParse(randomNumbCtrl.InputNum, out current) || current != i)
             {
                 randomNumbCtrl.InputNum = i.ToString();
             }
