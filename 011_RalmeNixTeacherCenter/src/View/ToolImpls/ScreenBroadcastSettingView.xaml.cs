@@ -188,9 +188,9 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
         /// <param name="e"></param>
         private void TitleBar_OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // Capture is taken only once movement starts, so it is released only when a drag
-            // happened.
-            if (_moved)
+            // Capture is taken only once movement starts, so it is released whenever the title
+            // bar holds it.
+            if (TitleBar.IsMouseCaptured)
             {
                 TitleBar.ReleaseMouseCapture();
             }
