@@ -234,9 +234,9 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
                     if (_vm.FirstChars.IndexOf(temp.PinYin.First()) < 1)
                     {
                         // Rows are laid out five per line, each line 166 units tall. Example: the
-                        // 12th shown row has index 11, so (11 + 1) / 5 = 2 and the view scrolls to
+                        // 12th shown row has index 11, so 11 / 5 = 2 and the view scrolls to
                         // 2 * 166 = 332.
-                        var i = (index + 1) / 5;
+                        var i = index / 5;
                         ScrollViewerTouchContentStudent.ScrollToVerticalOffset(i * 166);
                         return;
                     }
@@ -246,6 +246,8 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
                         continue;
                     else if (temp.PinYin.StartsWith(model.FirstChar))
                     {
+                        // The whole-class row is shown first but skipped above without counting,
+                        // so this row's place is index + 1.
                         var i = (index + 1) / 5;
                         ScrollViewerTouchContentStudent.ScrollToVerticalOffset(i * 166);
                         return;
