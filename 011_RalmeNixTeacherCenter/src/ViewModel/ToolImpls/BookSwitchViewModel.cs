@@ -410,7 +410,8 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
 
             string booklogo = BookConstValue.DefaultBookLogo;
 
-            var bindBookId = TeacherCenterBootstrapper.TeacherContext.CurrentCourseware.bookId;
+            var currentCourseware = TeacherCenterBootstrapper.TeacherContext.CurrentCourseware;
+            var bindBookId = currentCourseware != null ? currentCourseware.bookId : null;
 
             // Captured before the request so the chapter preselected later belongs to the
             // courseware that was current when the search started.
@@ -686,7 +687,8 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
         {
             // Locates by the courseware's contentId. When it is empty, this falls back to an
             // ordinary, non-appending book search.
-            var bindBookId = TeacherCenterBootstrapper.TeacherContext.CurrentCourseware.contentId;
+            var currentCourseware = TeacherCenterBootstrapper.TeacherContext.CurrentCourseware;
+            var bindBookId = currentCourseware != null ? currentCourseware.contentId : null;
 
             var bindCatalogId = this.CourseBindCatalogId;
 
