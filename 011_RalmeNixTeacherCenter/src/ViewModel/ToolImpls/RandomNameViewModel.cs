@@ -944,8 +944,8 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
 
         private RandomNameStateEnum _randomNameState = RandomNameStateEnum.Init;
 
-        private List<StudentStatus> _listStudents;
-        private List<StudentStatus> _listStudentsUnNamed;
+        private List<StudentStatus> _listStudents = new List<StudentStatus>();
+        private List<StudentStatus> _listStudentsUnNamed = new List<StudentStatus>();
 
         private int _isChangeCount = 0;
 
