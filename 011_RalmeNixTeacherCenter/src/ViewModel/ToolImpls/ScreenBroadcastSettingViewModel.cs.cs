@@ -234,13 +234,12 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             // presets save no explicit values.
             if (settingInfo.ScreenCastSettingType == ScreenCastSettingType.Custom)
             {
-                // Each Selected* item must be non-null here. They are assigned only in Loaded
-                // after a saved setting is found, so a custom save with no prior setting depends
-                // on the view having set them.
-                settingInfo.FrameRate = SelectedFrameRate.DisplayValue;
-                settingInfo.Quality = SelectedQuality.DisplayValue;
-                settingInfo.Resolustion = SelectedResolution.DisplayValue;
-                settingInfo.Bitrate = SelectedBitrate.DisplayValue;
+                // The Selected* items are assigned only in Loaded after a saved setting is found,
+                // so a Selected* item still unset falls back to the first item of its list.
+                settingInfo.FrameRate = (SelectedFrameRate ?? FrameRateInfos[0]).DisplayValue;
+                settingInfo.Quality = (SelectedQuality ?? QualityInfos[0]).DisplayValue;
+                settingInfo.Resolustion = (SelectedResolution ?? ResolutionInfos[0]).DisplayValue;
+                settingInfo.Bitrate = (SelectedBitrate ?? BitrateInfos[0]).DisplayValue;
             }
             // Saves the setting first, then shows the tip, then asks the broadcast to restart, so
             // the restart reads the new setting.
