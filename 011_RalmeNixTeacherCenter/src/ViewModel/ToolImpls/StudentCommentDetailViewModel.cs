@@ -174,9 +174,9 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                 {
                     // Both 200 and 0 count as success. A failure shows the "no data" hint and
                     // keeps whatever rows are already listed.
-                    if (!b || rsp.serverResult.resultCode != 200 && rsp.serverResult.resultCode != 0)
+                    if (!b || rsp == null || rsp.serverResult.resultCode != 200 && rsp.serverResult.resultCode != 0)
                     {
-                        Log.Write(Log.LogType.Error, rsp.serverResult.resultMessage, arg3 != null ? arg3.Message : "");
+                        Log.Write(Log.LogType.Error, rsp != null ? rsp.serverResult.resultMessage : "", arg3 != null ? arg3.Message : "");
                         DispatcherInvoke(() =>
                         {
                             NoStudentDataVisibility = Visibility.Visible;
