@@ -124,7 +124,14 @@ namespace RalmeNix.GeoPanel.View
                     System.Diagnostics.ProcessStartInfo processInfo = new System.Diagnostics.ProcessStartInfo();
                     processInfo.FileName = GeoPanelEnvironmentCheck._downFile;
                     processInfo.Verb = "runas";
-                    System.Diagnostics.Process.Start(processInfo);
+                    try
+                    {
+                        System.Diagnostics.Process.Start(processInfo);
+                    }
+                    catch (System.ComponentModel.Win32Exception)
+                    {
+                        // The elevation prompt was declined or the installer could not be started.
+                    }
                 }
             }
             else
