@@ -178,9 +178,9 @@ namespace RalmeNix.GeoPanel.ViewModel
                         return false;
                     }
 
-                    // File.Copy does not overwrite, so an existing SavePath that already points to
-                    // a file makes this throw into the catch below.
-                    File.Copy(templeGeoPath, Model.SavePath);
+                    // An existing file at SavePath is reused rather than copied over.
+                    if (!File.Exists(Model.SavePath))
+                        File.Copy(templeGeoPath, Model.SavePath);
                     geoUrl = Model.SavePath;
                 }
                 else
@@ -206,6 +206,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                     // The download runs asynchronously and opens the program in its callback, so
                     // process stays null here.
                     DownLoad(invoker, geoUrl, resURI, Model.ResourceInfo.Id, Model.ResourceInfo.SubContentType);
+                    return true;
                 }
                 else
                 {
@@ -214,8 +215,7 @@ namespace RalmeNix.GeoPanel.ViewModel
 
                 if (process == null)
                 {
-                    // Also reached after a download has merely started, so the caller gets an open
-                    // failure even if the program launches later.
+                    // Reached when the program could not be started locally.
                     invoker.SyncEnd(Language.LanguageFactory.LanguageKeys.GeoPanel_OpenFailure, new Exception(Language.LanguageFactory.LanguageKeys.GeoPanel_CreateHandleError));
                 }
                 else
@@ -292,9 +292,17 @@ namespace RalmeNix.GeoPanel.ViewModel
                 if (result && ex == null && File.Exists(savePath))
                 {
                     Thread.Sleep(100);
-                    // The process is not returned from here, so no window handle is captured after
-                    // a download.
-                    OpenEXE(savePath);
+                    // The window handle is taken once the program has started after the download.
+                    var pro = OpenEXE(savePath);
+                    if (pro == null)
+                    {
+                        invoker.SyncEnd(Language.LanguageFactory.LanguageKeys.GeoPanel_OpenFailure, new Exception(Language.LanguageFactory.LanguageKeys.GeoPanel_CreateHandleError));
+                    }
+                    else
+                    {
+                        Model.Hwnd = pro.MainWindowHandle;
+                        invoker.SyncEnd("SCCUESS", null, Model.Hwnd);
+                    }
                 }
                 else
                 {
