@@ -142,8 +142,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                     invoker.SyncEnd(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_TitleCanNotBeempty);
                     return;
                 }
-                // When there is no drawing window, the method returns silently and never calls
-                // SyncEnd. The caller gets no completion in that case.
+                // When there is no drawing window, a save failure is reported through SyncEnd.
                 if (Model.Hwnd != IntPtr.Zero)
                 {
                     DirectoryInfo dir = new DirectoryInfo(SystemConstValue.CURRENT_PATH + "temp");
@@ -168,6 +167,11 @@ namespace RalmeNix.GeoPanel.ViewModel
                     Log.Write(Log.LogType.Error, "Save", "", "");
 
                     GeoPanelSave(invoker, saveAsShareRange);
+                }
+                else
+                {
+                    invoker.SyncEnd(LanguageFactory.LanguageKeys.GeoPanel_SaveFailure,
+                        new Exception(GlobalLanguage.LanguageFactory.GetStringByKey("GeoPanel_SaveasNoEffect")));
                 }
             }
             catch (Exception exception)
@@ -216,12 +220,17 @@ namespace RalmeNix.GeoPanel.ViewModel
 
             var fInfo = new FileInfo(Model.SavePath);
             // The file's presence is the only proof the save worked. If it is missing, nothing is
-            // uploaded and SyncEnd is not called here.
+            // uploaded and a failure is reported unless one was already reported above.
             if (fInfo.Exists)
             {
                 //完成保存后清掉当前剪切板
                 DispatcherUtils.Invoke(Clipboard.Clear);
                 SaveCore(invoker, saveAsShareRange);
+            }
+            else if (ret != IntPtr.Zero)
+            {
+                invoker.SyncEnd(GlobalLanguage.LanguageFactory.GetStringByKey("GeoPanel_SaveFailure"),
+                    new Exception(GlobalLanguage.LanguageFactory.GetStringByKey("GeoPanel_SaveasNoEffect")));
             }
 
             #endregion
