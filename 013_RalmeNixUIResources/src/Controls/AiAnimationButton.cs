@@ -44,13 +44,13 @@ namespace RalmeNix.UIResources.Controls
 
         /// <summary>
         /// Built lazily on first use so the template's "path" can be found first. If that happens
-        /// before OnApplyTemplate, an empty storyboard is cached and never rebuilt.
+        /// before OnApplyTemplate, an empty storyboard is rebuilt once the path exists.
         /// </summary>
         private Storyboard storyboard
         {
             get
             {
-                if (_storyboard == null)
+                if (_storyboard == null || (_storyboard.Children.Count == 0 && path != null))
                 {
                     _storyboard = StoryInstance();
                 }
@@ -84,14 +84,14 @@ namespace RalmeNix.UIResources.Controls
         }
 		private System.ComponentModel.BackgroundWorker _bgWorker;
         /// <summary>
-        /// While nothing has been set, each get returns a new worker that is not kept, so two reads
-        /// never give the same instance.
+        /// While nothing has been set, the first get creates a worker and keeps it, so later reads
+        /// give the same instance.
         /// </summary>
         public System.ComponentModel.BackgroundWorker bgWorker
 		{
 			get
 			{
-				return this._bgWorker != null ? this._bgWorker : new System.ComponentModel.BackgroundWorker();
+				return this._bgWorker != null ? this._bgWorker : (this._bgWorker = new System.ComponentModel.BackgroundWorker());
 			}
 			set
 			{
@@ -105,6 +105,10 @@ namespace RalmeNix.UIResources.Controls
 			// The name "path" has to match the element in the control template that holds the
 			// icon.
 			this.path = (base.GetTemplateChild("path") as Path);
+			if (this.IsFreshing)
+			{
+				this.storyboard.Begin();
+			}
         }
 
         public Geometry PathData
