@@ -33,7 +33,7 @@ namespace RalmeNix.UIResources.Controls
         public static readonly DependencyProperty OrientationProperty = DependencyProperty.Register(
             "Orientation",
             typeof(Orientation),
-            typeof(AiChartItemData),
+            typeof(AiChart),
             new PropertyMetadata(Orientation.Horizontal));
         public static readonly DependencyProperty SelectedItemIDProperty = DependencyProperty.Register(
             "SelectedItemID",
@@ -68,6 +68,12 @@ namespace RalmeNix.UIResources.Controls
             var aiChart = obj as AiChart;
             if (aiChart == null)
                 return;
+            var oldList = e.OldValue as ObservableCollection<AiChartItemData>;
+            if (oldList != null)
+                oldList.CollectionChanged -= aiChart.ItemList_CollectionChanged;
+            var newList = e.NewValue as ObservableCollection<AiChartItemData>;
+            if (newList != null && aiChart.IsLoaded)
+                newList.CollectionChanged += aiChart.ItemList_CollectionChanged;
             aiChart.ItemListChanged();
         }
 
@@ -109,6 +115,7 @@ namespace RalmeNix.UIResources.Controls
         {
             // ItemList's CollectionChanged is hooked only while the control is loaded, so the
             // collection does not keep a reference to the control after it leaves the tree.
+            SetCurrentValue(ItemListProperty, new ObservableCollection<AiChartItemData>());
             Loaded += AiChart_Loaded;
             Unloaded += AiChart_UnLoaded;
         }
