@@ -262,6 +262,9 @@ DependencyProperty.Register("ExBorderVisible", typeof(Visibility), typeof(AiDrop
                     // example 800 - 200 - 10 = 590.
                     Canvas.SetLeft(_border, _canvas.Width - width - _oriMarin.Right);
                     break;
+                case HorizontalAlignment.Center:
+                    Canvas.SetLeft(_border, (_canvas.Width - width + _oriMarin.Left - _oriMarin.Right) / 2);
+                    break;
                 default:
                     break;
             }
@@ -274,6 +277,9 @@ DependencyProperty.Register("ExBorderVisible", typeof(Visibility), typeof(AiDrop
 
                 case VerticalAlignment.Bottom:
                     Canvas.SetTop(_border, _canvas.Height - height - _oriMarin.Bottom);
+                    break;
+                case VerticalAlignment.Center:
+                    Canvas.SetTop(_border, (_canvas.Height - height + _oriMarin.Top - _oriMarin.Bottom) / 2);
                     break;
                 default:
                     break;
