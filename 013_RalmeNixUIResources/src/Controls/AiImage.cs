@@ -615,7 +615,7 @@ namespace RalmeNix.UIResources.Controls
                     }
                     else if ("file".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                     {
-                        img = LoadLocalImage(t.Url, t.IgnoreDecodeInfo ? 0 : t.DecodeWidth,
+                        img = LoadLocalImage(t.Url.StartsWith("file:", StringComparison.OrdinalIgnoreCase) ? uri.LocalPath : t.Url, t.IgnoreDecodeInfo ? 0 : t.DecodeWidth,
                             t.IgnoreDecodeInfo ? 0 : t.DecodeHeight);
                     }
                     else if ("pack".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
