@@ -156,9 +156,9 @@ namespace RalmeNix.UIResources.Controls
         protected override void OnItemsChanged(NotifyCollectionChangedEventArgs e)
         {
             base.OnItemsChanged(e);
-            // Replace, Move and Reset do not raise the event, even though a Reset can change the
-            // count.
-            if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Remove)
+            // Replace and Move do not raise the event.
+            if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Remove
+                || e.Action == NotifyCollectionChangedAction.Reset)
             {
                 if (OnItemsCountChanged != null)
                     OnItemsCountChanged();
