@@ -62,7 +62,9 @@ namespace RalmeNix.UIResources.Controls
             {
                 // A popup closed by WPF itself (StaysOpen is false) must push the state back,
                 // otherwise IsOpen stays true and the next click would only set it false.
-                IsOpen = false;
+                // A press on the button itself is left to the Click handler.
+                if (Mouse.LeftButton != MouseButtonState.Pressed || InputHitTest(Mouse.GetPosition(this)) == null)
+                    IsOpen = false;
                 _menuPop.Opened -= _menuPop_Activated;
                 _menuPop.Closed -= _menuPop_Deactivated;
             }
@@ -236,6 +238,8 @@ namespace RalmeNix.UIResources.Controls
         {
             if (_menuPop != null)
             {
+                _menuPop.IsOpen = false;
+                _menuPop.Child = null;
                 _menuPop.Loaded -= _menuPop_Loaded;
                 _menuPop.Closed -= _menuPop_Closed;
                 _menuPop = null;
