@@ -264,6 +264,7 @@ namespace RalmeNix.UIResources.Controls
                 this.Text = this.Text.Remove(0, 1);
                 this.SelectionStart = this.Text.Length;
             }
+            base.OnTextChanged(e);
         }
         /// <summary>
         /// 键盘输入
