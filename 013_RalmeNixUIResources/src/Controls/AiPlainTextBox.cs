@@ -373,7 +373,14 @@ namespace RalmeNix.UIResources.Controls
             {
                 _tbNullPrompt.Visibility = Visibility.Collapsed;
             }
-            SetUiState(true);
+            if (this.EditModel)
+            {
+                SetUiState(true);
+            }
+            else
+            {
+                this.EditModel = true;
+            }
         }
 
         /// <summary>
@@ -464,10 +471,10 @@ namespace RalmeNix.UIResources.Controls
                 }
                 _tbContent.IsReadOnly = false;
                 _tbContent.Focusable = true;
+                _tbContent.Visibility = Visibility.Visible;
                 // Focus is set before the select so the selection is shown in the focused editor.
                 _tbContent.Focus();
                 _tbContent.Select(0, _tbContent.Text.Length);
-                _tbContent.Visibility = Visibility.Visible;
                 _tbAppend.Visibility = Visibility.Collapsed;
                 if (_btnEdit != null)
                 {
