@@ -104,15 +104,12 @@ namespace RalmeNix.UIResources.Controls
 
         private void OnPopupLoaded(object sender, RoutedEventArgs e)
         {
-            if (m_alreadyLoaded)
-            {
-                return;
-            }
+            bool firstLoad = !m_alreadyLoaded;
             m_alreadyLoaded = true;
 
             // if we have a child, make it behave like a regular WPF child
             // PopupRoot does not bubble Mouse events normally
-            if (this.Child != null)
+            if (firstLoad && this.Child != null)
             {
                 // handledEventsToo lets the popup see presses and moves even after a child control
                 // has marked them handled.
