@@ -28,12 +28,15 @@ namespace RalmeNix.UIResources.Controls
         }
 
         /// <summary>
-        /// Base OnOpened is not called here, so the Opened event is not raised by this override.
+        /// Base OnOpened is called here, so the Opened event is raised by this override.
         /// </summary>
         protected override void OnOpened(EventArgs e)
         {
+            base.OnOpened(e);
             UpdateWindow();
         }
+
+        private static double deviceScaleY = 1.0;
 
         private void UpdateWindow()
         {
@@ -44,13 +47,15 @@ namespace RalmeNix.UIResources.Controls
             var source = PresentationSource.FromVisual(this.Child) as HwndSource;
             if (source == null) return;
             IntPtr handle = source.Handle;
+            deviceScaleY = source.CompositionTarget.TransformToDevice.M22;
             User32ImportUtils.RECT rect = new User32ImportUtils.RECT();
             if (User32ImportUtils.GetWindowRect(handle, ref rect))
             {
+                int width = rect.right - rect.left, height = rect.bottom - rect.top;
                 ResumRect(ref rect);
                 // Window width and height come from Width and Height; if these are unset (NaN),
-                // the cast value is undefined.
-                User32ImportUtils.SetWindowPos(handle, this.Topmost ? User32ImportUtils.HWND_TOPMOST : User32ImportUtils.HWND_NOTOPMOST, rect.left, rect.top, (int)(this.Width), (int)(this.Height), 0x0000);
+                // the current window size is kept.
+                User32ImportUtils.SetWindowPos(handle, this.Topmost ? User32ImportUtils.HWND_TOPMOST : User32ImportUtils.HWND_NOTOPMOST, rect.left, rect.top, double.IsNaN(this.Width) ? width : (int)(this.Width), double.IsNaN(this.Height) ? height : (int)(this.Height), 0x0000);
             }
         }
         /// <summary>
@@ -59,7 +64,7 @@ namespace RalmeNix.UIResources.Controls
         private static void ResumRect(ref User32ImportUtils.RECT rect)
         {
             // 当窗口高度大于屏幕总高度时
-            if (rect.bottom > SystemParameters.WorkArea.Height)
+            if (rect.bottom > SystemParameters.WorkArea.Height * deviceScaleY)
             {
                 if (2 * rect.top - rect.bottom < 0)
                 {
