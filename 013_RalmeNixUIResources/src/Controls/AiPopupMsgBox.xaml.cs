@@ -268,6 +268,7 @@ namespace RalmeNix.UIResources.Controls
                 {
                     instance = null;
                     this.Close();
+                    return;
                 }
                 if (System.Windows.Input.Mouse.LeftButton == MouseButtonState.Pressed)
                 {
@@ -297,6 +298,9 @@ namespace RalmeNix.UIResources.Controls
             {
                 instance = null;
                 this.Close();
+                dispatcherTimer.Stop();
+                ShowFormTimer.Stop();
+                HideFormTimer.Stop();
             }
 
             /// <summary>
@@ -379,6 +383,9 @@ namespace RalmeNix.UIResources.Controls
                     btnPreviousInfo.Click -= btnPreviousInfo_Click;
                     btnNextInfo.Click -= btnNextInfo_Click;
                     instance = null;
+                    HideFormTimer.Stop();
+                    dispatcherTimer.Stop();
+                    this.Close();
                 }
             }
 
