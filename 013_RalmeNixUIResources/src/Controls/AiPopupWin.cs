@@ -105,7 +105,7 @@ namespace RalmeNix.UIResources.Controls
                 _winMask.Height = owner.ActualHeight - (isRalmeNix ? 20 : 0);
 
                 _winMask.Owner = owner;
-                _winMask.WindowStartupLocation = WindowStartupLocation.Manual;
+                _winMask.WindowStartupLocation = owner.WindowState == WindowState.Maximized ? WindowStartupLocation.CenterOwner : WindowStartupLocation.Manual;
 
                 _winMask.Left = owner.Left + (isRalmeNix ? 10 : 0);
                 _winMask.Top = owner.Top + (isRalmeNix ? 10 : 0);
@@ -224,6 +224,7 @@ namespace RalmeNix.UIResources.Controls
                 _win = new AiPopWin(owner, content, minSize, contentMargin, title, showTitleBar, showBottomBar, canResize, canSetPosition);
             }
 
+            _win.OnBeforeClose += _win_OnBeforeClose;
             _win.Closed += _win_Closed;
             // In Modeless mode the popup is shown directly and this call returns at once. The mask
             // is sized and hooked but never shown, so the popup's Loaded-time ownership is not
@@ -293,6 +294,7 @@ namespace RalmeNix.UIResources.Controls
                 _win = new AiPopWin(owner, content, minSize, contentMargin, title, showTitleBar, showBottomBar, canResize, canSetPosition);
             }
 
+            _win.OnBeforeClose += _win_OnBeforeClose;
             _win.Closed += _win_Closed;
             if (owner == null || !_IsWin7)
             {
