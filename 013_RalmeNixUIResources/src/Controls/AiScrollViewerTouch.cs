@@ -185,6 +185,8 @@ namespace RalmeNix.UIResources.Controls
             this.GetScrollBar();
             basePoint = e.MouseDevice.GetPosition(verScrollBar);
             movePoint = e.MouseDevice.GetPosition(verScrollBar);
+            oriVerVOffset = this.VerticalOffset;
+            oriHorOffset = this.HorizontalOffset;
             if (this.IsOnScrollBar())
             {
                 this.ReleaseMouseCapture();
@@ -263,7 +265,7 @@ namespace RalmeNix.UIResources.Controls
                     e.Handled = true;
                 }
             }
-            // The baseline for the next swipe is taken only here, on release.
+            // The baseline is taken here on release and again on each press.
             oriVerVOffset = this.VerticalOffset;
             oriHorOffset = this.HorizontalOffset;
             this.ReleaseMouseCapture();
