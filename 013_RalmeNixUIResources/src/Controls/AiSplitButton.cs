@@ -182,6 +182,15 @@ namespace RalmeNix.UIResources.Controls
         /// </summary>
         public override void OnApplyTemplate()
         {
+            base.OnApplyTemplate();
+            if (_content != null && _srcParent != null)
+            {
+                var oldEle = _content.Child as FrameworkElement;
+                _content.Child = null;
+                _srcParent.Content = oldEle;
+                _srcParent.Visibility = _srcParent.VisibilityControl;
+                _srcParent = null;
+            }
             _content = this.GetTemplateChild(ContentTemplatePartName) as Border;
             _popup = this.GetTemplateChild(PopupTemplatePartName) as Popup;
             if (_popup != null)
