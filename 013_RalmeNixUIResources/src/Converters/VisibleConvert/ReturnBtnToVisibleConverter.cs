@@ -17,7 +17,7 @@ namespace RalmeNix.UIResources.Converters.VisibleConvert
         {
             // A non-null parameter marks the home page, so index 0 there never shows the button,
             // whatever the other values are.
-            if (parameter != null && (int)values[0] == 0)
+            if (parameter != null && (values[0] == null || values[0] == DependencyProperty.UnsetValue || (int)values[0] == 0))
             {
                 return Visibility.Collapsed;
             }
