@@ -326,9 +326,9 @@ namespace SolroRex.UIResources.Controls
                 {
                     //arrange the container within the caching on measure
                     var containerLayout = this.containerLayouts[containerIndex];
-                    // The offset is only subtracted here when SVName is set; without it, the child
-                    // keeps its unscrolled position.
-                    if (!string.IsNullOrEmpty(SVName))
+                    // The offset is subtracted here when SVName is set or a scroll owner is
+                    // attached; otherwise the child keeps its unscrolled position.
+                    if (!string.IsNullOrEmpty(SVName) || this.ScrollOwner != null)
                     {
                         containerLayout.Offset(this.offset.X * -1, this.offset.Y * -1);
                     }                    
@@ -388,10 +388,10 @@ namespace SolroRex.UIResources.Controls
                         return container.DesiredSize;
                     }
                     var fe = container as FrameworkElement;
-                    if (fe != null)
+                    if (fe != null && !double.IsNaN(fe.Width) && !double.IsNaN(fe.Height))
                     {
-                        // May return NaN when Width or Height is unset; the NaN checks in measure
-                        // and arrange handle that case.
+                        // Used only when both Width and Height are set; otherwise the cached
+                        // rectangle or prevSize is used below.
                         return new Size(fe.Width, fe.Height);
                     }
                 }
@@ -434,8 +434,10 @@ namespace SolroRex.UIResources.Controls
             {
                 case NotifyCollectionChangedAction.Remove:
                 case NotifyCollectionChangedAction.Replace:
-                case NotifyCollectionChangedAction.Move:
                     RemoveInternalChildRange(args.Position.Index, args.ItemUICount);
+                    break;
+                case NotifyCollectionChangedAction.Move:
+                    RemoveInternalChildRange(args.OldPosition.Index, args.ItemUICount);
                     break;
             }
         }
