@@ -33,11 +33,13 @@ namespace RalmeNix.UIResources.UIHelper
                 return false;
 
             Point scPoint;
+            Point scEnd;
             try
             {
                 // PointToScreen throws when the element is not connected to a presentation source;
                 // that case counts as a miss.
                 scPoint = element.PointToScreen(new Point(0, 0));
+                scEnd = element.PointToScreen(new Point(element.ActualWidth, element.ActualHeight));
             }
             catch (Exception)
             {
@@ -45,12 +47,11 @@ namespace RalmeNix.UIResources.UIHelper
             }
 
 
-            // Compares screen pixels with ActualWidth and ActualHeight, which are
-            // device-independent units, so the two match only at 96 DPI and with no render
-            // transform.
+            // Compares screen pixels with the screen positions of the element's top-left and
+            // bottom-right corners, both converted to screen pixels.
             if (point.X >= scPoint.X
-                && point.X <= scPoint.X + element.ActualWidth && point.Y >= scPoint.Y
-                && point.Y <= scPoint.Y + element.ActualHeight)
+                && point.X <= scEnd.X && point.Y >= scPoint.Y
+                && point.Y <= scEnd.Y)
                 return true;
             else
                 return false;
