@@ -90,9 +90,11 @@ namespace AddinService.Component.Resource
         /// </summary>
         public void RunAsync()
         {
-            // The handlers are attached on every call, so calling RunAsync a second time adds
-            // duplicate handlers. It also makes BackgroundWorker throw while the worker is still
-            // busy.
+            // The handlers are detached before being attached, so each is attached only once.
+            // Calling RunAsync while the worker is still busy makes BackgroundWorker throw.
+            _worker.DoWork -= WorkerOnDoWork;
+            _worker.ProgressChanged -= WorkerOnProgressChanged;
+            _worker.RunWorkerCompleted -= WorkerOnRunWorkerCompleted;
             _worker.DoWork += WorkerOnDoWork;
             _worker.ProgressChanged += WorkerOnProgressChanged;
             _worker.RunWorkerCompleted += WorkerOnRunWorkerCompleted;
@@ -138,7 +140,7 @@ namespace AddinService.Component.Resource
         {
             // A null Result turns into an empty message, so ErrorMessage is never null on this
             // path.
-            string message = runWorkerCompletedEventArgs.Result == null?"" : runWorkerCompletedEventArgs.Result.ToString();
+            string message = runWorkerCompletedEventArgs.Error != null || runWorkerCompletedEventArgs.Result == null?"" : runWorkerCompletedEventArgs.Result.ToString();
             // Falls back to empty arguments when DoWork had no handler, which leaves IsSuccess at
             // its default.
             var completedEventArgs = _completedEventArgs ?? new CompletedEventArgs();
