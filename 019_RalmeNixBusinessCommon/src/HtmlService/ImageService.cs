@@ -55,7 +55,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
                     // tags are left in the content as they are.
                     foreach (var imageModel in images)
                     {
-                        if (imageModel.Src.EndsWith("\\orone.png"))
+                        if (imageModel.Src.EndsWith("/orone.png"))
                         {
                             noimages.Add(imageModel);
                         }
@@ -346,7 +346,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
                 List<ImageModel> noimages = new List<ImageModel>();
                 foreach (var imageModel in images)
                 {
-                    if (imageModel.Src.EndsWith("\\orone.png"))
+                    if (imageModel.Src.EndsWith("/orone.png"))
                     {
                         noimages.Add(imageModel);
                     }

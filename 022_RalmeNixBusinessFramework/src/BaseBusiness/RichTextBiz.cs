@@ -74,9 +74,9 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     List<ImageModel> needRemoveImageModels = new List<ImageModel>();
                     foreach (var item in images)
                     {
-                        // Images whose src ends in \orone.png are dropped from the list, so their
+                        // Images whose src ends in /orone.png are dropped from the list, so their
                         // tags are left as they are in the content.
-                        if (item.Src.EndsWith("\\orone.png"))
+                        if (item.Src.EndsWith("/orone.png"))
                             needRemoveImageModels.Add(item);
                     }
                     if (needRemoveImageModels.Count > 0)

@@ -291,9 +291,9 @@ namespace RalmeNix.BusinessFramework.Filter
                     var orList = new List<ImageModel>();
                     foreach (var item in lists)
                     {
-                        // Images whose source ends in "\orone.png" are taken out of the list, so
+                        // Images whose source ends in "/orone.png" are taken out of the list, so
                         // they are neither downloaded nor rewritten.
-                        if (item.Src.EndsWith("\\orone.png"))
+                        if (item.Src.EndsWith("/orone.png"))
                         {
                             orList.Add(item);
                         }

@@ -259,14 +259,14 @@ namespace RalmeNix.Paper.Function
             {
                 //设置图片尺寸（毫米转像素）
                 var imgList = BusinessFactory.GetInstance().GetRechTextService().GetImages(content, false);
-                // Images whose Src ends with "\orone.png" are dropped from the list, so their tags
+                // Images whose Src ends with "/orone.png" are dropped from the list, so their tags
                 // are never resized.
                 if (imgList != null && imgList.Count > 0)
                 {
                     var deleteitem = new List<ImageModel>();
                     foreach (var img in imgList)
                     {
-                        if (img.Src.EndsWith("\\orone.png"))
+                        if (img.Src.EndsWith("/orone.png"))
                         {
                             deleteitem.Add(img);
                         }

@@ -88,9 +88,9 @@ namespace AddinService.Model.BusinessFramework
                         src = src.Substring(8);
                     }
 
-                    // Backslashes were already turned into slashes above, so a backslash-separated
-                    // suffix only matches if the src had none to replace.
-                    IsNeedUpload = src.StartsWith("http://") || src.EndsWith("Themes\\Images\\Default\\FrameWork\\orone.png");
+                    // Backslashes were already turned into slashes above, so the suffix is matched
+                    // in its slash-separated form.
+                    IsNeedUpload = src.StartsWith("http://") || src.EndsWith("Themes/Images/Default/FrameWork/orone.png");
                     Src = src;
                 }
                 else if (m.Groups[1].Value.ToLower() == "code")
