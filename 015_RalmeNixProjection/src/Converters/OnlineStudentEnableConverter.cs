@@ -8,15 +8,15 @@ namespace RalmeNix.Projection.Converters
     public class OnlineStudentEnableConverter : IMultiValueConverter
     {
         /// <summary>
-        /// True if either value is true. Both values must be booleans, because the casts are
-        /// unchecked. Fewer than two values gives false.
+        /// True if either value is true. A value that is not a boolean counts as false.
+        /// Fewer than two values gives false.
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             if (null == values || DependencyProperty.UnsetValue == values || 2 > values.Length) return false;
 
-            bool defaultValue = (bool)values[0];
-            bool bRetVal = (bool)values[1];
+            bool defaultValue = values[0] is bool && (bool)values[0];
+            bool bRetVal = values[1] is bool && (bool)values[1];
             if (bRetVal) return true;
             return defaultValue;
         }
