@@ -389,6 +389,8 @@ namespace RalmeNix.Projection.Model
                     Log.Write(LogType.Debug, "Sesssion.Dispose Start", "释放会话");
                     SuspendReadMsg();
                     Thread.Sleep(50);
+                    if ((_msgReadThread.ThreadState & ThreadState.Unstarted) == 0 && Thread.CurrentThread != _msgReadThread)
+                        _msgReadThread.Join(1000);
                     ReleaseDecodeContext();
 
                     _stream.Clear();
