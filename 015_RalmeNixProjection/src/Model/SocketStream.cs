@@ -282,7 +282,10 @@ namespace RalmeNix.Projection.Model
         public void Clear()
         {
             // Resets the length but keeps the allocated capacity.
-            Remove(_length);
+            lock (_syncBuffer)
+            {
+                Remove(_length);
+            }
         }
 
         private const int AddSize = 4096;   // 增加时数组长度
