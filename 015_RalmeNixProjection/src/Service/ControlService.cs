@@ -106,6 +106,8 @@ namespace RalmeNix.Projection.Service
             if (_heartBeatTimer != null)
             {
                 _heartBeatTimer.Stop();
+                _heartBeatTimer.Elapsed -= HeartBeat;
+                _heartBeatTimer.Elapsed += HeartBeat;
                 _heartBeatTimer.Start();
             }
         }
@@ -288,6 +290,7 @@ namespace RalmeNix.Projection.Service
                 appId = Encoding.Default.GetString(msg.Content);
             }
 
+            lock (_sessions.SyncRoot)
             lock (AppList.SyncRoot)
             {
                 if (!AppList.ContainsKey(appId))
@@ -954,7 +957,7 @@ namespace RalmeNix.Projection.Service
             {
                 if (SingleUserInfo != null && SingleUserInfo.UserId == userInfo.UserId)
                 {
-                    _projectionService.DataService.DisconnectProjectionView(userInfo.SocketObj);
+                    _projectionService.DataService.DisconnectProjectionView(tempUserInfo.SocketObj);
                     result = 0;
                 }
                 else

@@ -67,6 +67,38 @@ namespace RalmeNix.Tests.Projection
             }
         }
 
+        [Fact]
+        public void APadHearsTheHeartbeatInTheNextClassToo()
+        {
+            var addin = Assembly.LoadFile(BuiltAddins.Scan(typeof(IProjectionServiceFactory)).FullPath);
+            var factoryClass = BuiltAddins.FactoryClasses(addin, typeof(IProjectionServiceFactory)).Single();
+            CoreFactory.GetInstance().RegisterServiceFactory(() => (IProjectionServiceFactory)Activator.CreateInstance(factoryClass));
+            var controlPort = SocketUtils.GetFirstAvailablePort(9101);
+            var service = ProjectionFactory.GetProjectionService();
+            service.SetPort(controlPort, 9100);
+            // One class ends and the next begins on the same service.
+            service.StartClass();
+            service.FinishClass();
+            service.StartClass();
+
+            using (var pad = Connect(controlPort))
+            {
+                pad.ReceiveTimeout = 12000;
+                var stream = pad.GetStream();
+                try
+                {
+                    var frame = Frame(AppList, "pad-1");
+                    stream.Write(frame, 0, frame.Length);
+                    AssertReply(stream, AppList, "");
+                    Assert.Equal(HeartBeat, BitConverter.ToInt32(Read(stream, 8), 0));
+                }
+                finally
+                {
+                    service.FinishClass();
+                }
+            }
+        }
+
         private static TcpClient Connect(int port)
         {
             // The listener binds on a thread of its own.
