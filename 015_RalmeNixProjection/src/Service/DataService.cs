@@ -316,6 +316,15 @@ namespace RalmeNix.Projection.Service
                 {
                     _sessions.Clear();
                 }
+                else
+                {
+                    DataSession kept = _sessions[socket] as DataSession;
+                    _sessions.Clear();
+                    if (kept != null)
+                    {
+                        _sessions.Add(socket, kept);
+                    }
+                }
 
             }
 
@@ -481,8 +490,7 @@ namespace RalmeNix.Projection.Service
 
 
 
-            oldSocket = saveUserInfo.SocketObj;
-            saveUserInfo.SocketObj = newSocket;
+            oldSocket = null;
 
 
             userName = saveUserInfo.UserName;
@@ -503,6 +511,7 @@ namespace RalmeNix.Projection.Service
 
             if (SingleUserInfo != null && SingleUserInfo.UserId == curUserInfo.UserId)
             {
+                saveUserInfo.SocketObj = newSocket;
                 oldSocket = SingleUserInfo.SocketObj;
                 SingleUserInfo.SocketObj = newSocket;
                 userName = SingleUserInfo.UserName;
@@ -521,6 +530,8 @@ namespace RalmeNix.Projection.Service
                 }
             }
 
+            oldSocket = saveUserInfo.SocketObj;
+            saveUserInfo.SocketObj = newSocket;
             return VerifyResultEnum.Projection;
         }
     }
