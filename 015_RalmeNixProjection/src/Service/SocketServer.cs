@@ -247,7 +247,10 @@ namespace RalmeNix.Projection.Service
             }
 
             if (readBytes <= 0)
+            {
+                CloseSocket(handler);
                 return;
+            }
 
 
             byte[] imageData = new byte[readBytes];
