@@ -13,6 +13,7 @@ using MelroRex.LaunchUtils;
 using RalmeNix.Core;
 using AddinService.Message;
 using System.Timers;
+using System.Runtime.InteropServices;
 using RalmeNix.Projection.Handler;
 
 namespace RalmeNix.Projection.View
@@ -111,6 +112,8 @@ lock(videoShow.SyncRoot){
 
         public int RenderOneFrame(IntPtr data, int w, int h, int pixelFmt, int strade)
         {
+            var frame = new byte[w * h * 3];
+            Marshal.Copy(data, frame, 0, frame.Length);
             DispatcherUtils.BeginInvoke(() =>
             {
                 lock (SyncRoot)
@@ -136,7 +139,7 @@ lock(videoShow.SyncRoot){
                         var rect = new Int32Rect(0, 0, WriteableBitmapSource.PixelWidth, WriteableBitmapSource.PixelHeight);
                         // The buffer size assumes 3 bytes per pixel (Bgr24) and a frame at least
                         // as large as the bitmap; a 640x480 frame needs 921600 bytes.
-                        WriteableBitmapSource.WritePixels(rect, data, WriteableBitmapSource.PixelWidth * WriteableBitmapSource.PixelHeight * 3, WriteableBitmapSource.BackBufferStride);
+                        WriteableBitmapSource.WritePixels(rect, frame, w * 3, 0);
                         WriteableBitmapSource.AddDirtyRect(rect);
                         WriteableBitmapSource.Unlock();
                         StateEnum = ProjectionStateEnum.Projecting;
