@@ -146,7 +146,8 @@ namespace RalmeNix.ResourceFlow.Component
             ret += GetResourceFileName();
 
             //需加.dcf
-            if (_resourceInfo.EncryptInfo.EncryptState.ToString().Equals(AddinService.Model.Resource.ResourceEncryptStatus.GetSuccessDecryption().ToString()))
+            if (_resourceInfo.EncryptInfo != null && _resourceInfo.EncryptInfo.EncryptState != null &&
+                _resourceInfo.EncryptInfo.EncryptState.ToString().Equals(AddinService.Model.Resource.ResourceEncryptStatus.GetSuccessDecryption().ToString()))
             {
                 // The dcf suffix marks the file as still encrypted, which the decryption step
                 // strips off.

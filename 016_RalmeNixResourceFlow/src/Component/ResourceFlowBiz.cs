@@ -515,7 +515,8 @@ namespace RalmeNix.ResourceFlow.Component
             bool isNeedUnZip = this.IsNeedUnzip(_resourceInfo.TypeInfo.FileExtension);
             // Decryption stays enabled only when the encryption state, compared as text, matches
             // the value returned by GetSuccessDecryption.
-            bool isNeedDecryption = _resourceInfo.EncryptInfo.EncryptState.ToString() == AddinService.Model.Resource.ResourceEncryptStatus.GetSuccessDecryption().ToString();
+            bool isNeedDecryption = _resourceInfo.EncryptInfo != null && _resourceInfo.EncryptInfo.EncryptState != null &&
+                _resourceInfo.EncryptInfo.EncryptState.ToString() == AddinService.Model.Resource.ResourceEncryptStatus.GetSuccessDecryption().ToString();
 
             // Each block only clears bits; nothing is ever added back, so calling this again can
             // only shrink the mask further.
