@@ -166,7 +166,7 @@ namespace RalmeNix.ResourceFlow.Component
             _resourceInfo.UriInfo.Uri = _unZipPath;
             var args = new CompletedEventArgs
             {
-                IsSuccess = !e.Cancelled,
+                IsSuccess = !e.Cancelled && e.Error == null,
                 ErrorMessage = e.Error != null ? e.Error.Message : ""
             };
 
