@@ -77,7 +77,8 @@ namespace RalmeNix.ResourceFlow.Component
                         if (manifestMeta != null)
                         {
                             Type resourceDetailDeriveType = manifestMeta.AddInAssembly.GetType(config.ResourceDetailType);
-                            TryToRegister(key, resourceDetailDeriveType);
+                            if (resourceDetailDeriveType != null)
+                                TryToRegister(key, resourceDetailDeriveType);
                         }
                     }
                 }
