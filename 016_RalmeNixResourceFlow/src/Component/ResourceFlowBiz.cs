@@ -236,9 +236,7 @@ namespace RalmeNix.ResourceFlow.Component
             {
                 Log.Write(Log.LogType.Error, ex, string.Empty, string.Empty);
                 var completedEventArgs = new CompletedEventArgs { ErrorMessage = LanguageFactory.GetStringByKey("ResourceFlow_QueryResourceDetailError"), IsSuccess = false };
-                // Failure is signalled here and also returned, so the completion handler raises
-                // the completion event a second time for the same failure.
-                this.OnResourcePrepareComplete(this, completedEventArgs);
+                // Failure is returned, so the completion handler raises the completion event for it.
                 return completedEventArgs;
             }
         }   
@@ -396,7 +394,12 @@ namespace RalmeNix.ResourceFlow.Component
             {
                 this.ReportProgress(ResourceCurrentProcess.DecryptionResource, 0);
                 // Relies on a download object existing; when the download step was skipped but
-                // decryption is still requested, the download object is null here.
+                // decryption is still requested, the flow ends with a decrypt failure.
+                if (null == _resourceDownload)
+                {
+                    this.OnResourcePrepareComplete(this, new CompletedEventArgs { IsSuccess = false, ResourceInfo = _resourceInfo, ErrorMessage = LanguageFactory.GetStringByKey("ResourceFlow_DecryptingFail") });
+                    return;
+                }
                 string localPath = _resourceDownload.GetLocalPath();
                 _resourceDecryption = new DefaultResourceDecryption(localPath);
                 _resourceDecryption.SetResourceInfo(_resourceInfo);
