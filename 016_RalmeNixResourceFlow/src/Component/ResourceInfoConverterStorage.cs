@@ -165,9 +165,12 @@ namespace RalmeNix.ResourceFlow.Component
                             if (manifestMeta != null)
                             {
                                 //查找实现接口的类型
-                                var converterClass =
-                                    manifestMeta.AddInAssembly.GetType(cachaModel.ConverterType).GetConstructor(
-                                        Type.EmptyTypes);
+                                var converterType = manifestMeta.AddInAssembly == null
+                                    ? null
+                                    : manifestMeta.AddInAssembly.GetType(cachaModel.ConverterType);
+                                var converterClass = converterType == null
+                                    ? null
+                                    : converterType.GetConstructor(Type.EmptyTypes);
                                 if (converterClass != null)
                                 {
 
@@ -213,8 +216,7 @@ namespace RalmeNix.ResourceFlow.Component
             //遍历加载的插件类型，找出实现ResourceInfoConvertInterfaceName的接口
             lock (manifestMetaList.SyncRoot)
             { 
-                // The list is only added to, so calling Cache again appends duplicate entries, and
-                // Read then fails on duplicate keys.
+                // The list is only added to; a source type already in the list is skipped.
                 foreach (var item in manifestMetaList.Values)
                 {
                     //查找基础信息
@@ -263,7 +265,10 @@ namespace RalmeNix.ResourceFlow.Component
                                        BeforeConvertType = converter.GetBeforeConvertType().FullName,
                                        ConverterType = type.FullName 
                                     };
-                                _resourceConvert.ResourceConverterList.Add(resourceDetaiType);
+                                if (!_resourceConvert.ResourceConverterList.Exists(m => m.BeforeConvertType == resourceDetaiType.BeforeConvertType))
+                                {
+                                    _resourceConvert.ResourceConverterList.Add(resourceDetaiType);
+                                }
                             }
                             else
                             {
@@ -312,7 +317,7 @@ namespace RalmeNix.ResourceFlow.Component
             _resourceConvert = JsonConvertUtils.JsonFileToObject<ResourceConvertConfig>(CachePath);
             foreach (var item in _resourceConvert.ResourceConverterList)
             {
-                ResourceConvertConfig.Add(item.BeforeConvertType, item);
+                ResourceConvertConfig[item.BeforeConvertType] = item;
             }
         }
 
