@@ -43,9 +43,9 @@ namespace RalmeNix.ResourceFlow.Services
                 return string.Empty;
             }
 
-            // A resource is rejected only when its type is known and its format is not Code; if
-            // the type is missing, it carries on to the detail lookup.
-            if (resourceInfo.TypeInfo != null &&BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(resourceInfo.TypeInfo.FileExtension)!=FormatType.Code) {
+            // A resource is rejected when its type is missing or its format is not Code; only a
+            // Code resource carries on to the detail lookup.
+            if (resourceInfo.TypeInfo == null || BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(resourceInfo.TypeInfo.FileExtension)!=FormatType.Code) {
                 return string.Empty;
             }
 
