@@ -308,6 +308,11 @@ namespace RalmeNix.ResourceFlow.Services
             catch (Exception e)
             {
                 Log.Write(Log.LogType.Error, "AddContentError", e.ToString(), "AddMyContent");
+                if (_operateCompletedCallBack != null)
+                {
+                    _resourceInfo.twLocalPath = _localpath;
+                    _operateCompletedCallBack(false, e.Message, _operateType, _resourceInfo);
+                }
             }
         }
 
