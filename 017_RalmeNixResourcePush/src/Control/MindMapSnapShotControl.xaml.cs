@@ -33,9 +33,9 @@ namespace RalmeNix.ResourcePush.Control
         private void BgBorder_OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // DataContextChanged is handled, but the bound ControlDataContent is what gets read. A
-            // null value throws here before the null check further down.
+            // null value returns here before the null check further down.
             TaskResultModel data = ControlDataContent;
-            if (data.TaskType == null)
+            if (data == null || data.TaskType == null)
             {
                 return;
             }
