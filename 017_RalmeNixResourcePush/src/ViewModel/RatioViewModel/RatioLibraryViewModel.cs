@@ -226,9 +226,9 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                 {
 
                     taskResultModel.IsChoice = false;
-                    // No student can be operated until a choice is restored below; with no
-                    // previous choice every entry stays disabled.
-                    taskResultModel.OperateEnabled = false;
+                    // Every student stays operable, since the library closes below and no choice
+                    // remains afterwards.
+                    taskResultModel.OperateEnabled = true;
                     taskResultModel.IsCurrent = false;
                 }
                 if (SelStudent != null || RatioStudent != null)
