@@ -366,7 +366,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                                         {
                                             // Only the submit count of an existing row is updated;
                                             // its other fields stay as first loaded.
-                                            if(!piExist.finishNum.Equals(piSrc.finishNum))
+                                            if(!string.Equals(piExist.finishNum, piSrc.finishNum))
                                             {
                                                 piExist.SubmitNum = piSrc.finishNum;
                                             }
@@ -391,11 +391,15 @@ namespace RalmeNix.ResourcePush.ViewModel
                     }
                     else
                     {
-                        // A server error code returns early; the finally block and the restart
-                        // below still run.
+                        // A server error code returns early; the finally block still runs, and the
+                        // timer is restarted here before returning.
                         if ((objResp != null) && (objResp.serverResult.resultCode!=0))
                         {
                             Log.Write(Log.LogType.Error, "GetContentPut error", objResp.serverResult.resultMessage, "");
+                            if (_refushTime!=null&&!_isDispose)
+                            {
+                                _refushTime.Start();
+                            }
                             return;
                         }
                         if (ex != null)
