@@ -336,27 +336,26 @@ namespace RalmeNix.ResourcePush.ViewModel.TeachActivityViewModel
         public void CloseTimer()
         {
             // The flag is set first so that a callback still in flight does not restart the timer.
-            // The cleanup below runs only if the timer is currently running; a timer that was
-            // stopped between ticks is left in place.
+            // The timer cleanup below runs whenever a timer exists, whether it is running or was
+            // stopped between ticks.
             _isDispose = true;
-            if (_refushTime != null && _refushTime.Enabled)
+            if (_refushTime != null)
             {
                 _refushTime.Enabled = false;
                 _refushTime.Elapsed -= RefushTimeOnElapsed;
                 _refushTime.Stop();
                 _refushTime = null;
-
-                // The instance is unregistered from the top-layer and refresh messages only inside
-                // this branch, so a timer that is not running leaves the registrations in place.
-                var messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
-
-                // 反注消息
-                // 顶层消息
-                messanger.UnRegister(AddinService.Message.TeachLayerMsg.MSG_TOPLAYERCHANGED, this);
-
-                // 刷新消息
-                messanger.UnRegister(AddinService.Message.SystemMsg.MSG_TASKRECORDREFRSH, this);
             }
+
+            // The instance is always unregistered from the top-layer and refresh messages.
+            var messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
+
+            // 反注消息
+            // 顶层消息
+            messanger.UnRegister(AddinService.Message.TeachLayerMsg.MSG_TOPLAYERCHANGED, this);
+
+            // 刷新消息
+            messanger.UnRegister(AddinService.Message.SystemMsg.MSG_TASKRECORDREFRSH, this);
         }
     }
 }
