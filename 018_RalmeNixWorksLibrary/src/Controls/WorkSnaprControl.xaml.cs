@@ -71,7 +71,7 @@ namespace RalmeNix.WorksLibrary.Controls
         public static readonly DependencyProperty IsCatalogProperty = DependencyProperty.Register("IsCatalog", typeof(bool), typeof(WorkSnaprControl), new PropertyMetadata(true));
         /// <summary>
         /// These two properties are registered as string, with defaults "0" and "1", and their
-        /// wrappers cast the value to bool.
+        /// wrappers treat "1" as true and any other value as false.
         /// </summary>
         public static readonly DependencyProperty IsDefaultProperty = DependencyProperty.Register("IsDefault", typeof(string), typeof(WorkSnaprControl), new PropertyMetadata("0"));
         public static readonly DependencyProperty CatalogTypeProperty = DependencyProperty.Register("CatalogType", typeof(string), typeof(WorkSnaprControl), new PropertyMetadata("1"));
@@ -102,14 +102,14 @@ namespace RalmeNix.WorksLibrary.Controls
 
         public bool IsDefault
         {
-            get { return (bool)GetValue(IsDefaultProperty); }
-            set { SetValue(IsDefaultProperty, value); }
+            get { return (string)GetValue(IsDefaultProperty) == "1"; }
+            set { SetValue(IsDefaultProperty, value ? "1" : "0"); }
         }
 
         public bool CatalogType
         {
-            get { return (bool)GetValue(CatalogTypeProperty); }
-            set { SetValue(CatalogTypeProperty, value); }
+            get { return (string)GetValue(CatalogTypeProperty) == "1"; }
+            set { SetValue(CatalogTypeProperty, value ? "1" : "0"); }
         }
 
         public WorkSnaprControl()
