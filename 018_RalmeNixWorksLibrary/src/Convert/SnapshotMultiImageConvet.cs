@@ -20,8 +20,8 @@ namespace RalmeNix.WorksLibrary.Convert
                 && values[0] != null)
             {
                 var relativePath = values[0].ToString();
-                // values[1] is read without a null check, so a null compress tag throws here.
-                var compressTag = values[1].ToString();
+                // A null compress tag is treated as empty.
+                var compressTag = values[1] == null ? null : values[1].ToString();
                 var maxHeight = 180.0;
                 if (values[2] != null)
                 {
