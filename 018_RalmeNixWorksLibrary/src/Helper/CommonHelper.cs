@@ -306,12 +306,12 @@ namespace RalmeNix.WorksLibrary.Helper
                     imageSource.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
                     var size = ImageHelper.GetImageSize(imageUrl);
                     // Scaling keeps the aspect ratio inside the width by height box. When both
-                    // sides exceed the box, the height is pinned, which can leave the width above
-                    // the box limit. Example: a 2000x1000 image in a 756x500 box gives 1000x500.
+                    // sides exceed the box, the side that needs the larger reduction sets the
+                    // scale. Example: a 2000x1000 image in a 756x500 box gives 756x378.
                     if (size.Width > width && size.Height > height)
                     {
-                        WidthProperty = (int)((height * size.Width) / size.Height);
-                        HeightProperty = height;
+                        WidthProperty = (int)Math.Min(width, (height * size.Width) / size.Height);
+                        HeightProperty = (int)Math.Min(height, (width * size.Height) / size.Width);
                     }
                     else if (size.Width > width && size.Height <= height)
                     {
