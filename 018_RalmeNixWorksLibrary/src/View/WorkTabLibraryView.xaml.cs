@@ -69,7 +69,10 @@ namespace RalmeNix.WorksLibrary.View
             ClassViewModel = new ClassWorksViewModel(_viewModel.SelectedDate);
             ClassViewModel.OwnWindowService = new GetOwnWindowService(this);
 
-            RdoClassWorks.IsChecked = true;
+            if (RdoClassWorks.IsChecked == true)
+                SetClassCtrl();
+            else
+                RdoClassWorks.IsChecked = true;
 
         }
         void WorkTabLibraryView_Unloaded(object sender, RoutedEventArgs e)
@@ -252,9 +255,9 @@ namespace RalmeNix.WorksLibrary.View
         {
 
             // This replaces the view model the constructor built and set as DataContext.
-            // DataContext is not reassigned here, so the bindings still point at the first
-            // instance.
+            // DataContext is pointed at the new instance so the bindings follow it.
             _viewModel = viewModel as WorkTabLibraryViewModel;
+            DataContext = _viewModel;
 
             // 先清除之前的订阅。  
             RalmeNix.LaunchMVVM.Utils.Messanger messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
