@@ -68,6 +68,9 @@ namespace RalmeNix.WorksLibrary.View
                 _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter;
                 _vm.AutoRefreshEnable = true;
                 _vm.OwnWindowService = new GetOwnWindowService(this);
+                Messanger _messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
+                _messanger.UnRegister(TeachLayerMsg.MSG_TOPLAYERCHANGED, this);
+                _messanger.Register<string>(TeachLayerMsg.MSG_TOPLAYERCHANGED, TopLayerChangedCallback, this);
                 _vm.LoadData();
                 _vm.ShowTimer();
             }
