@@ -129,7 +129,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
         public ClassWorksLibraryViewModel(string catalogId = "", string catalogName = "")
         {
-            catalogId = catalogId;
+            CatalogId = catalogId;
             _parentCatalogId.Add(catalogId);
             _catalogName = catalogName;
             IsTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.ResourceManage
@@ -624,9 +624,9 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
             // Paging stops here. Say the page size is 20 and PageIndex is 3, so result is 60. If
             // the server reports 45 works, 45 < 60 and no further page is requested. Paging also
-            // stops once the list holds at least TotalNum items. Folders count toward
-            // ClassWorksTList.Count, so they can end paging earlier.
-            if (ClassWorksTList.Count >= TotalNum || TotalNum < result)
+            // stops once the list holds at least TotalNum works. Folders are not counted, as
+            // TotalNum is the server's works total.
+            if (ClassWorksTList.Count(e => e.ResourceType != WorksFileTypes.WorksCatalog) >= TotalNum || TotalNum < result)
                 return; //当本窗口的数据已大于等于服务器的数据或者窗口数据中的文件已大于等于文件总数
 
             //其他情况则加载下一页
@@ -731,7 +731,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 // After a successful change the list is cleared and searched again, so
                 // recommendation-dependent content is reloaded.
                 ClassWorksTList.Clear();
-                ResourcePaperInfo.PageIndex = 0;
+                ResourcePaperInfo.PageIndex = 1;
                 SearchResource();
             }
             else if (!string.IsNullOrEmpty(msg))
