@@ -920,11 +920,11 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 }
                 this.RaisePropertyChanged("ClassWorksList");
             }
-            // The next page is fetched only when fewer items are shown than the server total and
+            // The next page is fetched only when fewer works are shown than the server total and
             // the total reaches the pages already requested. For example, with size 20, page 2 and
             // total 45, 45 >= 40, so page 3 loads. With total 35, 35 < 40 and nothing more is
             // fetched.
-            if (ClassWorksList.Count < totalNum && totalNum >= picCount)
+            if (ClassWorksList.Count(o => !o.IsCatalog) < totalNum && totalNum >= picCount)
             {
                 ResourcePaperInfo.PageIndex++;
                 RefreshSearchConditon();
