@@ -387,7 +387,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
             // No further page is requested once every work is listed, or when the total is below
             // what the current pages already cover.
-            if (MyWorksTList.Count >= TotalNum || TotalNum < results)
+            if (MyWorksTList.Count(e => e.ResourceType != RalmeNix.JsonModel.WorksLibrary.WorksFileTypes.WorksCatalog) >= TotalNum || TotalNum < results)
                 return;
             ResourcePaperInfo.PageIndex++;
             SearchResource(true);
