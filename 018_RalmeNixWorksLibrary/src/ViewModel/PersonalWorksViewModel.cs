@@ -606,7 +606,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // Stop paging once every work is shown or the next page would start past the total.
             // Example: page size 20, PageIndex 3 gives topNum 60; with totalNum 45 no page 4 is
             // asked for.
-            if (MyWorksList.Count >= totalNum || (totalNum < topNum)) return;
+            if (MyWorksList.Count(e => e.ResourceType != WorksFileTypes.WorksCatalog) >= totalNum || (totalNum < topNum)) return;
             ResourcePaperInfo.PageIndex++;
             RefreshSearchConditon();
             AsyncLoadWorks(_loadMsg, catalogId);

@@ -64,6 +64,29 @@ namespace RalmeNix.Tests.WorksLibrary
         });
 
         [Fact]
+        public void ScrollingToTheEndAsksForTheNextPageWhileWorksAreMissingWhateverTheFoldersShown() => LaunchDomain.Run(() =>
+        {
+            using (var portal = new LaunchPortal())
+            {
+                portal.Reply("getPicAndCatalog", "{\"pictureCatalogList\":[" +
+                    "{\"catalogId\":\"c1\",\"catalogName\":\"Art\",\"parentCatalogId\":\"0\",\"catalogType\":\"2\",\"isDefault\":\"0\"}]," +
+                    "\"pictureInfoList\":[{\"picId\":\"p1\",\"picName\":\"A\",\"picUrl\":\"works/a.png\",\"resourceType\":\"1\"}," +
+                    "{\"picId\":\"p2\",\"picName\":\"B\",\"picUrl\":\"works/b.png\",\"resourceType\":\"1\"}," +
+                    "{\"picId\":\"p3\",\"picName\":\"C\",\"picUrl\":\"works/c.png\",\"resourceType\":\"1\"}]}");
+                var vm = new PersonalWorksViewModel();
+                vm.ResourcePaperInfo.PageSize = "2";
+
+                vm.ReloadClassWorks();
+                for (var i = 0; i < 100 && !vm.MyWorksList.Any(w => w.Id == "myShare"); i++)
+                    Thread.Sleep(50);
+                vm.PagEndAction();
+
+                // Two of three works are shown beside two folders, so the third is asked for on page 2.
+                Assert.Contains(portal.Calls("getPicAndCatalog"), c => c.Body.Contains("\"pageNum\":\"2\""));
+            }
+        });
+
+        [Fact]
         public void LikeAddsAThumbsUpCommentOfTheTeacherAndUnlikeDeletesItById() => LaunchDomain.Run(() =>
         {
             using (var portal = new LaunchPortal())
