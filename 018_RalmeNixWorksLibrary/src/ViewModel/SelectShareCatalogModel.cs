@@ -245,9 +245,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
             SavePictureToClassCatalogReq req = new SavePictureToClassCatalogReq();
             req.catalogIdList = new List<string>();
             req.picInfoList = new List<PictureInfo>();
-            // ClassInfos is null when loading the classes failed, and enumerating it here then
-            // throws.
-            foreach (TeachClassInfo info in ClassInfos)
+            // ClassInfos is null when loading the classes failed; no catalog is gathered then.
+            foreach (TeachClassInfo info in ClassInfos ?? Enumerable.Empty<TeachClassInfo>())
             {
                 if (info.SelectCatalog != null)
                     req.catalogIdList.Add(info.SelectCatalog.Id);
