@@ -1821,7 +1821,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 DispatcherUtils.Invoke(() =>
                 {
                     var file1 = IsSourceFromLocal ? InsertLocalFiles[_importingIndex] : InsertInternetFiles[_importingIndex];
-                    WriteError(_strErrorLogPath, resp.serverResult.resultMessage);
+                    WriteError(_strErrorLogPath, resp != null && resp.serverResult != null ? resp.serverResult.resultMessage : (ex != null ? ex.Message : null));
                     file1.Result = LanguageFactory.LanguageKeys.GlobalLanguage_ImportFailed;
                     SendUploadErrorMsg();
                     file1.Status = FileStatusEnum.UploadFailed;
