@@ -230,6 +230,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
         public Timer RefreshTimer;
         public volatile bool _isRefreshing;
+        private readonly object _refreshLock = new object();
 
         public void ShowTimer()
         {
@@ -499,12 +500,15 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // Skips a tick while any refresh is running, including LoadData and RefreshWorkList,
             // which set the same flag. Overlapping runs would rebuild AllTaskGroupList and
             // TaskGroupList at the same time.
-            if (_isRefreshing) return;
             if (!this.AutoRefreshEnable)
                 return;
+            lock (_refreshLock)
+            {
+                if (_isRefreshing) return;
+                _isRefreshing = true;
+            }
             try
             {
-                _isRefreshing = true;
                 // Stops the timer for the duration of the fetch so a slow request cannot queue
                 // further ticks. The finally block restarts it, but only if Dispose has not
                 // already set RefreshTimer to null.
@@ -575,7 +579,11 @@ namespace RalmeNix.WorksLibrary.ViewModel
             IsPadTeacherMode = ContextService.AddInDataCtx.Environment == ResourceEnvironment.ClassEvelationEnv && !ContextService.AddInDataCtx.IsAnweModel;
 
             //刷新作品提交列表
-            _isRefreshing = true;
+            lock (_refreshLock)
+            {
+                if (_isRefreshing) return;
+                _isRefreshing = true;
+            }
             _resp = null;
             this.AllTaskGroupList.Clear();
             _resp = this.GetWorkTaskList();
