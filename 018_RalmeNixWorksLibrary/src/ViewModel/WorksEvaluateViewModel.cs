@@ -209,7 +209,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 {
                     DispatcherUtils.Invoke(() =>
                     {
-                        DownLoadSnapUrl(locPath);
+                        BusinessFactory.GetInstance().GetDownloadService().DownFileAttachTag(snapPath, locPath, locPath, new Action<object, bool, string, object>(onDownloadComplete));
                     });
                 }
             }
@@ -1668,7 +1668,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 TypeInfo = new ResourceTypeInfo
                 {
 
-                    FileExtension = ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(pictureInfo.picUrl),
+                    FileExtension = GetFileExtensionByUrl(pictureInfo.picUrl),
                     TypeHot = HotType.VideoFile
                 },
                 Title = pictureInfo.Name,
