@@ -281,15 +281,15 @@ namespace RalmeNix.BusinessCommon.DetectService
                         // "Chrome" matches any name that contains it.
                         if (oDisplayName.ToString().StartsWith(strDisplayName))
                         {
-                            // Throws if a matching entry has DisplayName but no DisplayVersion.
-                            return sk2.GetValue("DisplayVersion").ToString();
+                            // A matching entry without DisplayVersion reads as not found.
+                            return Convert.ToString(sk2.GetValue("DisplayVersion"));
                         }
                     }
                     else
                     {
                         if (oDisplayName.ToString().Contains(strDisplayName))
                         {
-                            return sk2.GetValue("DisplayVersion").ToString();
+                            return Convert.ToString(sk2.GetValue("DisplayVersion"));
                         }
                     }
                 }
