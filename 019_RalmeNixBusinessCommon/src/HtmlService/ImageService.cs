@@ -224,16 +224,18 @@ namespace RalmeNix.BusinessCommon.HtmlService
                 return dragImgPath;
             }
             bool dragImage = false;
-            var fromFile = Image.FromFile(path);
-            if (width <= 0 || height <= 0)
+            using (var fromFile = Image.FromFile(path))
             {
-                return dragImgPath;
-            }
-            // Sizes are compared after rounding to whole pixels, so 99.6 counts as equal to 100.
-            if (Convert.ToInt32(fromFile.Width) != Convert.ToInt32(width) ||
-                Convert.ToInt32(fromFile.Height) != Convert.ToInt32(height))
-            {
-                dragImage = true;
+                if (width <= 0 || height <= 0)
+                {
+                    return dragImgPath;
+                }
+                // Sizes are compared after rounding to whole pixels, so 99.6 counts as equal to 100.
+                if (Convert.ToInt32(fromFile.Width) != Convert.ToInt32(width) ||
+                    Convert.ToInt32(fromFile.Height) != Convert.ToInt32(height))
+                {
+                    dragImage = true;
+                }
             }
             if (dragImage)
             {
@@ -270,16 +272,18 @@ namespace RalmeNix.BusinessCommon.HtmlService
             {
                 return false;
             }
-            var fromFile = Image.FromFile(path);
-            if (width <= 0 || height <= 0)
+            using (var fromFile = Image.FromFile(path))
             {
+                if (width <= 0 || height <= 0)
+                {
+                    return false;
+                }
+                if (Convert.ToInt32(fromFile.Width) < Convert.ToInt32(width) || Convert.ToInt32(fromFile.Height) < Convert.ToInt32(height))
+                {
+                    return true;
+                }
                 return false;
             }
-            if (Convert.ToInt32(fromFile.Width) < Convert.ToInt32(width) || Convert.ToInt32(fromFile.Height) < Convert.ToInt32(height))
-            {
-                return true;
-            }
-            return false;
         }
 
         //上传单个文件
