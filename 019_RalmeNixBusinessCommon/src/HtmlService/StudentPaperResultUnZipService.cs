@@ -186,7 +186,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
                 foreach (var m in myImage)
                 {
                     var myExtend = ExtendConvert(m.ToString());
-                    if (myExtend == null) break;
+                    if (myExtend == null) continue;
                     var filePath = ServerConfig.ServerUriService.ApacheUrl + myExtend.AttaPath;
                     if (FileUtils.IsImage(filePath))
                     {
@@ -294,7 +294,11 @@ namespace RalmeNix.BusinessCommon.HtmlService
                     }
 
                     var myExtend = ExtendConvert(m.ToString());
-                    if (myExtend == null) break;
+                    if (myExtend == null)
+                    {
+                        barringCollection += m.ToString();
+                        continue;
+                    }
                     var filePath = ServerConfig.ServerUriService.ApacheUrl + myExtend.AttaPath;
                     if (FileUtils.IsImage(filePath))
                     { 
@@ -515,7 +519,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
             {
                 case "1":
                 case "3":
-                    if (question.answerlist != null && question.MyAnswer != null && question.MyAnswer[0].content != null)
+                    if (question.answerlist != null && question.MyAnswer != null && question.MyAnswer.Count > 0 && question.MyAnswer[0].content != null)
                     {
                         if (question.MyAnswer[0].content.Equals(question.answerlist[0].content))
                         {
@@ -539,6 +543,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
                                 if (yal.content.Equals(al.content))
                                 {
                                     rightBol = true;
+                                    break;
                                 }
                                 else
                                 {
@@ -640,11 +645,12 @@ namespace RalmeNix.BusinessCommon.HtmlService
                         foreach (Childquestionlist cql in question.childquestionlist)
                         {
                             types = cql.typelevel;
+                            markResult = "1";
                             switch (types)
                             {
                                 case "1":
                                 case "3":
-                                    if (cql.answerlist != null && cql.MyAnswer != null && cql.MyAnswer[0].content != null)
+                                    if (cql.answerlist != null && cql.MyAnswer != null && cql.MyAnswer.Count > 0 && cql.MyAnswer[0].content != null)
                                     {
                                         if (cql.MyAnswer[0].content.Equals(cql.answerlist[0].content))
                                         {
@@ -672,6 +678,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
                                                 if (yal.content.Equals(al.content))
                                                 {
                                                     rightBol = true;
+                                                    break;
                                                 }
                                                 else
                                                 {
