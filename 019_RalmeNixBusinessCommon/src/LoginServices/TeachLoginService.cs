@@ -227,7 +227,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                                 // package, prepareLog or Context.
                                 req2.lessonPackageId = _startTeachingArgs.TeachingLessonPackage.lessonPackageId;
           
-                                req2.coursewareId = _startTeachingArgs.TeachingLessonPackage.prepareLog.preparelogId;
+                                if (_startTeachingArgs.TeachingLessonPackage.prepareLog != null) req2.coursewareId = _startTeachingArgs.TeachingLessonPackage.prepareLog.preparelogId;
                                 req2.userId = _startTeachingArgs.Context.CurrentLoginUser.UserInfo.userAccount;
                                 req2.classId = _startTeachingArgs.Context.VncInfo.classId;
                                 req2.width = _startTeachingArgs.Context.VncInfo.width.ToString();
@@ -266,9 +266,8 @@ namespace RalmeNix.BusinessCommon.LoginServices
                             // the session is accepted without prompting.
                             if (_startTeachingArgs != null && _startTeachingArgs.Context != null && _startTeachingArgs.Context.VncInfo != null && !string.IsNullOrEmpty(_startTeachingArgs.Context.VncInfo.isInClass) && _startTeachingArgs.Context.CurrentLoginUser.UserInfo != null && _startTeachingArgs.Context.CurrentLoginUser != null && _startTeachingArgs.Context.VncInfo.isInClass == "1" && _startTeachingArgs.Context.CurrentLoginUser.UserInfo.userName == _startTeachingArgs.Context.VncInfo.teacherName)
                             {
-                                // The multicast IP is stored only on this path and the path at
-                                // 299. The path where the user confirms at the prompt does not set
-                                // it.
+                                // The multicast IP is stored on this path, the path at 299 and the
+                                // path where the user confirms at the prompt.
                                 ScreenCastService.GetInstance().mutiliCastIp = resp.multicastIp;
                                 IS_InClass = true;
                                 _teachingLoginResp = resp;
@@ -297,6 +296,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                                     MsgButton.YesNo, Application.Current.MainWindow,
                                     LanguageFactory.LanguageKeys.GlobalLanguage_Prompt) == MsgResult.Yes)
                                 {
+                                    ScreenCastService.GetInstance().mutiliCastIp = resp.multicastIp;
                                     IS_InClass = true;
                                     _teachingLoginResp = resp;
                                     _subjeceId = resp.subjectId;
@@ -375,7 +375,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                                 PcTeachingLoginReq req2 = new PcTeachingLoginReq();
                                 req2.isAnsweringMachine = _startTeachingArgs.IsAnswerModel ? "1" : "0";
                                 req2.lessonPackageId = _startTeachingArgs.TeachingLessonPackage.lessonPackageId;
-                                req2.coursewareId = _startTeachingArgs.TeachingLessonPackage.prepareLog.preparelogId;
+                                if (_startTeachingArgs.TeachingLessonPackage.prepareLog != null) req2.coursewareId = _startTeachingArgs.TeachingLessonPackage.prepareLog.preparelogId;
                                 req2.userId = _startTeachingArgs.Context.CurrentLoginUser.UserInfo.userAccount;
                                 req2.classId = _startTeachingArgs.Context.VncInfo.classId;
                                 req2.width = _startTeachingArgs.Context.VncInfo.width.ToString();
