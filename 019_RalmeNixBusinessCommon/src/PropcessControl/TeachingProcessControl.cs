@@ -239,11 +239,13 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                     {
                         if (p3.Equals(p4))
                             return 0;
-                        // Ties return -1 whichever way they are compared, so List.Sort gives no
+                        // Ties compare as equal, and List.Sort is not stable, so it gives no
                         // fixed order among parts with equal priority.
-                        if (p3.StartTeachingPriority >= p4.StartTeachingPriority)
+                        if (p3.StartTeachingPriority > p4.StartTeachingPriority)
                             return -1;
-                        return 1;
+                        if (p3.StartTeachingPriority < p4.StartTeachingPriority)
+                            return 1;
+                        return 0;
                     }
                     return 0;
                 });
@@ -309,9 +311,11 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                                               {
                                                   if (p3.Equals(p4))
                                                       return 0;
-                                                  if (p3.FinishClassPriority >= p4.FinishClassPriority)
+                                                  if (p3.FinishClassPriority > p4.FinishClassPriority)
                                                       return -1;
-                                                  return 1;
+                                                  if (p3.FinishClassPriority < p4.FinishClassPriority)
+                                                      return 1;
+                                                  return 0;
                                               }
                                               return 0;
                                           });

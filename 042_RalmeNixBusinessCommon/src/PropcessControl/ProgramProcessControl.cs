@@ -338,8 +338,8 @@ namespace RalmeNix.BusinessCommon.PropcessControl
             {
                 _isIniting = true;
                 // Sorting happens outside the lock. The comparer puts the higher priority first,
-                // but returns -1 for equal priorities too, so the order among equals is not
-                // stable.
+                // and equal priorities compare as equal; List.Sort is not stable, so the order
+                // among equals is not fixed.
                 _initializationParts.Sort(
                     (p1, p2) =>
                     {
@@ -357,11 +357,11 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                             {
                                 return 0;
                             }
-                            if (initializationPartp1.InitializationPriority >= initializationPart2.InitializationPriority)
+                            if (initializationPartp1.InitializationPriority > initializationPart2.InitializationPriority)
                             {
                                 return -1;
                             }
-                            return 1;
+                            return initializationPartp1.InitializationPriority < initializationPart2.InitializationPriority ? 1 : 0;
                         }
                         return 0;
                     });
@@ -416,11 +416,11 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                             {
                                 return 0;
                             }
-                            if (loadingPartp1.LoadingPriority >= loadingPartp2.LoadingPriority)
+                            if (loadingPartp1.LoadingPriority > loadingPartp2.LoadingPriority)
                             {
                                 return -1;
                             }
-                            return 1;
+                            return loadingPartp1.LoadingPriority < loadingPartp2.LoadingPriority ? 1 : 0;
                         }
                         return 0;
                     });
@@ -501,11 +501,11 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                             {
                                 return 0;
                             }
-                            if (loginInp1.LoginPriority >= loginInp2.LoginPriority)
+                            if (loginInp1.LoginPriority > loginInp2.LoginPriority)
                             {
                                 return -1;
                             }
-                            return 1;
+                            return loginInp1.LoginPriority < loginInp2.LoginPriority ? 1 : 0;
                         }
                         return 0;
                     });
@@ -561,11 +561,11 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                             {
                                 return 0;
                             }
-                            if (loginOutPartp1.LoginOutPriority >= loginOutPart2.LoginOutPriority)
+                            if (loginOutPartp1.LoginOutPriority > loginOutPart2.LoginOutPriority)
                             {
                                 return -1;
                             }
-                            return 1;
+                            return loginOutPartp1.LoginOutPriority < loginOutPart2.LoginOutPriority ? 1 : 0;
                         }
                         return 0;
                     });
