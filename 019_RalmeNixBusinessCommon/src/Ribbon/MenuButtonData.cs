@@ -119,16 +119,17 @@ namespace RalmeNix.BusinessCommon.Ribbon
 
         /// <summary>
         /// This hides the base PropertyChanged event. Notifications from this class's setters go to
-        /// this event, while the inherited setters raise the base event.
+        /// this event and the base event, while the inherited setters raise the base event.
         /// </summary>
         public event PropertyChangedEventHandler PropertyChanged;
 
         /// <summary>
-        /// This hides the base OnPropertyChanged, so setters declared in this class raise only the
-        /// event declared here.
+        /// This hides the base OnPropertyChanged; setters declared in this class raise the event
+        /// declared here and the base event.
         /// </summary>
         private void OnPropertyChanged(PropertyChangedEventArgs e)
         {
+            base.OnPropertyChanged(e);
             if (PropertyChanged != null)
             {
                 PropertyChanged(this, e);
