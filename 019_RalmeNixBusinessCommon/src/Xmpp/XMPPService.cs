@@ -261,17 +261,15 @@ namespace RalmeNix.BusinessCommon.Xmpp
                     {
                         return;
                     }
-                    // Outside a class the timeout returns without setting the event. WaitOne then
-                    // stays blocked until another path signals it, such as an auth error or
-                    // FinishClass in record mode.
-                    if (!BusinessFactory.GetInstance().GetTeachLoginService().IS_InClass)
-                    {
-                        return;
-                    }
+                    // Outside a class the timeout skips the offline heartbeat but still sets the
+                    // event, so WaitOne is released.
                     isLogining = false;
-                    _error = string.Empty;
-                    XmppHeartBeat.XmppHeartStart();
-                    XmppHeartBeat.SetOffline();
+                    if (BusinessFactory.GetInstance().GetTeachLoginService().IS_InClass)
+                    {
+                        _error = string.Empty;
+                        XmppHeartBeat.XmppHeartStart();
+                        XmppHeartBeat.SetOffline();
+                    }
                 }
                 var are = state as AutoResetEvent;
                 if (are != null)
@@ -422,9 +420,9 @@ namespace RalmeNix.BusinessCommon.Xmpp
             {
                 xmppIp = xmppinfo.xmppIp;
                 connectServer = xmppinfo.xmppUrl;
-                // Falls back to 5222 only when the port is null. An empty or non-numeric string
+                // Falls back to 5222 when the port is null or empty. A non-numeric string
                 // makes int.Parse throw before the log line below runs.
-                port = xmppinfo.xmppPort != null ? int.Parse(xmppinfo.xmppPort) : 5222;
+                port = !string.IsNullOrEmpty(xmppinfo.xmppPort) ? int.Parse(xmppinfo.xmppPort) : 5222;
                 if (string.IsNullOrEmpty(xmppinfo.xmppPort))
                 {
                     Log.Write(Log.LogType.Debug, xmppinfo.xmppUrl, "内网下xmpp端口为空,检查该学校即时通讯地址设置", "");
@@ -434,7 +432,7 @@ namespace RalmeNix.BusinessCommon.Xmpp
             {
                 xmppIp = xmppinfo.xmppIpWan;
                 connectServer = xmppinfo.xmppUrlWan;
-                port = xmppinfo.xmppPortWan != null ? int.Parse(xmppinfo.xmppPortWan) : 5222;
+                port = !string.IsNullOrEmpty(xmppinfo.xmppPortWan) ? int.Parse(xmppinfo.xmppPortWan) : 5222;
                 if (string.IsNullOrEmpty(xmppinfo.xmppPortWan))
                 {
                     Log.Write(Log.LogType.Debug, xmppinfo.xmppUrlWan, "外网下xmpp端口为空", "");
