@@ -235,8 +235,7 @@ namespace IxbeRa.CliperService
         public bool MarkBlank(DocNode node, Document doc, string patter)
         {
             Range range = doc.Content;
-            // The search is limited to the node's own range. The replacement below, though, uses
-            // wrap-continue and may reach beyond it.
+            // The search and the replacement below are limited to the node's own range.
             range.SetRange(node.pStartPoint, node.pEndPoint);
             string strSource = range.Text;
             if (string.IsNullOrEmpty(patter) || string.IsNullOrEmpty(strSource))
@@ -264,7 +263,7 @@ namespace IxbeRa.CliperService
                     find.Replacement.Font.Color = WdColor.wdColorRed;
                     find.Replacement.Font.Bold = 1;//wdOne
                     find.Forward = true;
-                    find.Wrap = WdFindWrap.wdFindContinue;
+                    find.Wrap = WdFindWrap.wdFindStop;
                     find.Format = false;
                     find.MatchCase = false;
                     find.MatchWholeWord = false;
