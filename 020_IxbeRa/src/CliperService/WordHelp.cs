@@ -559,6 +559,7 @@ namespace IxbeRa.CliperService
                         else if (left < 0)
                         {
                             var reachEnd = false;
+                            temp = float.MaxValue;
                             while (m-- > 0)
                             {
                                 var nl = (float)wordForImport.Application.Selection.get_Information(
@@ -605,7 +606,7 @@ namespace IxbeRa.CliperService
             {
                 for (int i = 0; i < wordForImport.Document.InlineShapes.Count; i++)
                 {
-                    var shape = wordForImport.Document.InlineShapes[1];
+                    var shape = wordForImport.Document.InlineShapes[i + 1];
                     // Inline pictures stay as they are. Other inline objects are cut and pasted
                     // back as a metafile picture in the same place.
                     if (shape.Type != NetOffice.WordApi.Enums.WdInlineShapeType.wdInlineShapePicture)
@@ -657,7 +658,7 @@ namespace IxbeRa.CliperService
                 {
                     try
                     {
-                        var shape = wordForImport.Document.Shapes[1];
+                        var shape = wordForImport.Document.Shapes[shapes - i];
                         if (shape.Type == NetOffice.OfficeApi.Enums.MsoShapeType.msoLinkedPicture)
                         {
                             if (!connect)
@@ -686,7 +687,7 @@ namespace IxbeRa.CliperService
                 {
                     try
                     {
-                        var shape = wordForImport.Document.InlineShapes[1];
+                        var shape = wordForImport.Document.InlineShapes[inlineShapes - i];
                         // Linked OLE objects are handled the same way as linked pictures here.
                         if (shape.Type == NetOffice.WordApi.Enums.WdInlineShapeType.wdInlineShapeLinkedOLEObject ||
                           shape.Type ==
