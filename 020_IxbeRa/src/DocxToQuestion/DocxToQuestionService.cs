@@ -237,6 +237,7 @@ namespace IxbeRa.DocxToQuestion
 						' '
 					});
                     Match match = new Regex(patt).Match(local);
+                    int lead = PargraphText.Length - local.Length;
                     if (!match.Success)
                     {
                         result = false;
@@ -252,7 +253,7 @@ namespace IxbeRa.DocxToQuestion
                             case MarkType.Q_11题干开头:
                                 // Text after the matched mark is kept; digits before a separator
                                 // such as "12." become MarkValue.
-                                this.dStartPoint = value.Length;
+                                this.dStartPoint = lead + value.Length;
                                 {
                                     Match match2 = Regex.Match(value, @"(?<NetValue>\d+)[\s\.．。、]");
                                     if (match2.Success)
@@ -266,11 +267,11 @@ namespace IxbeRa.DocxToQuestion
                             case MarkType.Q_15后接解析:
                             case MarkType.Q_16后接分数:
                             case MarkType.Q_17后接难度:
-                                this.dStartPoint = value.Length;
+                                this.dStartPoint = lead + value.Length;
                                 break;
                             case MarkType.Q_10小题干开头:
                                 IsSmall = true;
-                                this.dStartPoint = value.Length;
+                                this.dStartPoint = lead + value.Length;
                                 break;
                             case MarkType.N_07题型分组:
                                 // Ordinal search gives the mark position; if not found, -1 makes
