@@ -103,6 +103,7 @@ namespace IxbeRa.DocxToQuestion
             // into the fraction's TempString, and the fraction closes as "√(x)/2".
             Stack<FormulaBase> fStack = new Stack<FormulaBase>();
             int leftBrackets = 0;//左括号出现的次数
+            Stack<int> openDepths = new Stack<int>();
             char[] cArrStr = strCode.ToCharArray(0, strCode.Length);
             string sCache = string.Empty;
 
@@ -110,14 +111,14 @@ namespace IxbeRa.DocxToQuestion
             {
                 if (cArrStr[i] == '\\')
                 {
-                    if (!string.IsNullOrEmpty(sCache))
+                    if (!string.IsNullOrEmpty(sCache) && fStack.Count > 0)
                     {
-                        // Text read so far belongs to the enclosing formula, so a formula must
-                        // already be on the stack here.
-                        fStack.Peek().TempString = sCache; //将当前最新的数式，存放到临时变量，等待下一个区域解析完毕，再加入到数式中
+                        // Text read so far belongs to the enclosing formula, if there is one.
+                        fStack.Peek().TempString += sCache; //将当前最新的数式，存放到临时变量，等待下一个区域解析完毕，再加入到数式中
+                        sCache = string.Empty;
                     }
-                    // Needs one character after the backslash; i++ below skips the switch letter.
-                    string strSwitch = strCode.Substring(i, 2);
+                    // i++ below skips the switch letter; a backslash at the end stays as text.
+                    string strSwitch = strCode.Substring(i, Math.Min(2, strCode.Length - i));
                     switch (strSwitch)
                     {
                         case FormulaBase.ConstFraction:
@@ -133,14 +134,25 @@ namespace IxbeRa.DocxToQuestion
 
                 if (cArrStr[i] == '(')
                 {
-                    // Text between a switch and its opening parenthesis is discarded.
-                    sCache = string.Empty;
                     leftBrackets++;
-                    continue;
+                    if (fStack.Count > openDepths.Count)
+                    {
+                        // Text between a switch and its opening parenthesis is discarded.
+                        sCache = string.Empty;
+                        openDepths.Push(leftBrackets);
+                        continue;
+                    }
                 }
 
                 if (cArrStr[i] == ')')
                 {
+                    if (openDepths.Count == 0 || openDepths.Peek() != leftBrackets)
+                    {
+                        leftBrackets--;
+                        sCache = sCache + cArrStr[i].ToString();
+                        continue;
+                    }
+                    openDepths.Pop();
                     FormulaBase formula = fStack.Peek();
                     if (!string.IsNullOrEmpty(formula.TempString))
                     {
@@ -201,9 +213,9 @@ namespace IxbeRa.DocxToQuestion
             }
 
             int iEndIndex;
-            string strSwitch = strCode.Substring(iSwitchIndex, 2);
-            // Assumes at least one character follows the two-character switch.
-            char cAlignmentoruniversalframebrasket = strCode.ToCharArray()[iSwitchIndex + 2];
+            string strSwitch = strCode.Substring(iSwitchIndex, Math.Min(2, strCode.Length - iSwitchIndex));
+            // A blank stands in when nothing follows the two-character switch.
+            char cAlignmentoruniversalframebrasket = iSwitchIndex + 2 < strCode.Length ? strCode[iSwitchIndex + 2] : ' ';
             int iExpressionStartIndex = 2;
             //如果是大写则需要连续判断两位
             if (cAlignmentoruniversalframebrasket >= 'A' && cAlignmentoruniversalframebrasket <= 'Z' || cAlignmentoruniversalframebrasket >= 'a' && cAlignmentoruniversalframebrasket <= 'z')

@@ -60,12 +60,14 @@ namespace CliperService.Utils
         }
 
         /// <summary>
-        /// Stack-based conversion for \f and \r only. Throws if ")" or a switch arrives while the
-        /// stack is empty, and returns the input unchanged when no outermost formula closes.
+        /// Stack-based conversion for \f and \r only. Parentheses that open no formula stay as
+        /// text, and the input comes back unchanged when no outermost formula closes.
         /// </summary>
         public static string Convert(string strCode)
         {
             Stack<FormulaBase> stack = new Stack<FormulaBase>();
+            int leftBrackets = 0;
+            Stack<int> openDepths = new Stack<int>();
             char[] arrCode = strCode.ToCharArray(0, strCode.Length);
             var strTemp = string.Empty;
             for (int i = 0; i < strCode.Length; i++)
@@ -73,15 +75,15 @@ namespace CliperService.Utils
                 if (arrCode[i] == '\\')
                 {
 
-                    if (!string.IsNullOrEmpty(strTemp))
+                    if (!string.IsNullOrEmpty(strTemp) && stack.Count > 0)
                     {
                         // Text collected before a nested switch is parked on the enclosing formula
                         // so it can be prepended when that formula closes.
-                        stack.Peek().TempString = strTemp;
+                        stack.Peek().TempString += strTemp;
+                        strTemp = string.Empty;
                     }
-                    // Throws when a backslash is the last character, since two characters cannot
-                    // be read there.
-                    switch (strCode.Substring(i, 2))
+                    // A backslash that is the last character stays as text.
+                    switch (strCode.Substring(i, Math.Min(2, strCode.Length - i)))
                     {
                         case "\\f":
                             stack.Push(new FormulaBase()
@@ -111,12 +113,23 @@ namespace CliperService.Utils
 
                 if (arrCode[i] == '(')
                 {
-                    strTemp = string.Empty;
-                    continue;
+                    leftBrackets++;
+                    if (stack.Count > openDepths.Count)
+                    {
+                        strTemp = string.Empty;
+                        openDepths.Push(leftBrackets);
+                        continue;
+                    }
                 }
                 if (arrCode[i] == ')')
                 {
-
+                    if (openDepths.Count == 0 || openDepths.Peek() != leftBrackets)
+                    {
+                        leftBrackets--;
+                        strTemp += arrCode[i].ToString();
+                        continue;
+                    }
+                    openDepths.Pop();
                     FormulaBase fb = stack.Peek();
                     if (!string.IsNullOrEmpty(fb.TempString))
                     {
@@ -148,6 +161,7 @@ namespace CliperService.Utils
                             }
                     }
                     strTemp = string.Empty;
+                    leftBrackets--;
                     continue;
                 }
 
@@ -174,11 +188,10 @@ namespace CliperService.Utils
             else
             {
                 int iEndIndex;//子公式串在strCode中的结束下标
-                var formulaStr = strCode.Substring(iFirstIndex, 2);
+                var formulaStr = strCode.Substring(iFirstIndex, Math.Min(2, strCode.Length - iFirstIndex));
 
-                // Reads two characters past the backslash, so a string ending right after a
-                // one-letter switch throws.
-                char formulaChar = strCode.ToCharArray()[iFirstIndex + 2];
+                // A blank stands in when nothing follows the one-letter switch.
+                char formulaChar = iFirstIndex + 2 < strCode.Length ? strCode[iFirstIndex + 2] : ' ';
                 int iMark = 2;
                 // A letter after the switch makes a three-character switch such as "\al"; other
                 // switches are taken as two characters.
