@@ -16,7 +16,7 @@ namespace IxbeRa.DocxToQuestion
         {
             // Extension applied to each operand. Text already wrapped in parentheses returns
             // unchanged and unmapped; null throws.
-            if (strCode.StartsWith("(") && strCode.EndsWith(")"))
+            if (strCode.StartsWith("(") && strCode.EndsWith(")") && IsSingleGroup(strCode))
                 return strCode;
             char[] arrStr = strCode.ToCharArray();
             for (int i = 0; i < arrStr.Length; i++)
@@ -48,5 +48,17 @@ namespace IxbeRa.DocxToQuestion
         }
 
         private static readonly char[] ArrOpr = { '+', '-', '*', '/' };
+
+        private static bool IsSingleGroup(string strCode)
+        {
+            int depth = 0;
+            for (int i = 0; i < strCode.Length; i++)
+            {
+                if (strCode[i] == '(') depth++;
+                else if (strCode[i] == ')') depth--;
+                if (depth == 0 && i < strCode.Length - 1) return false;
+            }
+            return true;
+        }
     }
 }

@@ -10,11 +10,11 @@ namespace CliperService.Utils
 
         /// <summary>
         /// Brackets an expression holding + - * or /, after full-width operators are turned into
-        /// ASCII ones. Text already starting with "(" and ending with ")" is returned unchanged.
+        /// ASCII ones. Text that is one group in parentheses is returned unchanged.
         /// </summary>
         public static string FormulaToSafeFormat(this string strCode)
         {
-            if (strCode.StartsWith("(") && strCode.EndsWith(")"))
+            if (strCode.StartsWith("(") && strCode.EndsWith(")") && IsSingleGroup(strCode))
             {
                 return strCode;
             }
@@ -45,6 +45,18 @@ namespace CliperService.Utils
                 return "(" + newStr + ")";
             }
             return newStr;
+        }
+
+        private static bool IsSingleGroup(string strCode)
+        {
+            int depth = 0;
+            for (int i = 0; i < strCode.Length; i++)
+            {
+                if (strCode[i] == '(') depth++;
+                else if (strCode[i] == ')') depth--;
+                if (depth == 0 && i < strCode.Length - 1) return false;
+            }
+            return true;
         }
     }
 }

@@ -73,6 +73,21 @@ namespace RalmeNix.Tests.IxbeRa
         }
 
         [Fact]
+        public void AFractionOverADifferenceOfTwoBracketedTermsKeepsTheWholeNumerator()
+        {
+            using (var folder = new TempFolder())
+            {
+                var path = Paper(folder, new[] { "F8", "1. 化简：" });
+                using (var package = WordprocessingDocument.Open(path, true))
+                    package.MainDocumentPart.Document.Body.GetFirstChild<Paragraph>().Append(new SimpleField { Instruction = @"EQ \f((x+1)-(x-1),2)" });
+
+                var parts = new DocxToQuestionService().Process(path, new Status());
+
+                Assert.Equal("化简：((x+1)-(x-1))/2", parts.Values.Single());
+            }
+        }
+
+        [Fact]
         public void APaperTheAddInDidNotStyleGivesNoPartsAndAFileThatIsNoDocxGivesNull()
         {
             using (var folder = new TempFolder())
