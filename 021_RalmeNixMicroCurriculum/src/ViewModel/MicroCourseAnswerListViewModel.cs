@@ -227,7 +227,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                 Log.WritePerformance("M.AutoRefresh.GetMicroCurriculumList end");
                 if (_resp != null)
                 {
-                    UIPresent();
+                    DispatcherUtils.Invoke(() => UIPresent());
                 }
             }
             catch (Exception ex)
@@ -429,8 +429,8 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         {
                             stuInfo.everCompared = queryStuInfo.everCompared;
 
-                            // The snapshot control has to be created on the UI thread, while this
-                            // method runs on the timer thread during auto refresh.
+                            // The snapshot control has to be created on the UI thread, and this
+                            // method may also be called from another thread.
                             DispatcherUtils.Invoke(() =>
                             {
                                 //变化的时候,创造该学生的作答成果呈现ui（stuInfo.taskResult在下面被赋值）
@@ -726,9 +726,9 @@ namespace RalmeNix.MicroCurriculum.ViewModel
             {
                 foreach (TaskResultGroupInfo group in taskResult.taskGroupList)
                 {
-                        // Students are sorted with the latest topTime first, then by name. Every
-                        // student here must have a non-null taskResult.
-                        group.studentListView = group.studentList.OrderByDescending(p => p.taskResult.topTime).ThenBy(p => p.studentName).ToList();
+                        // Students are sorted with the latest topTime first, then by name. A
+                        // student without a taskResult is placed last.
+                        group.studentListView = group.studentList.OrderByDescending(p => p.taskResult == null ? null : (object)p.taskResult.topTime).ThenBy(p => p.studentName).ToList();
                     group.GroupCanVisible = group.studentListView.Count > 0;
                     // The group button is shown only when there is more than one group and this
                     // group has students to show.
@@ -773,6 +773,8 @@ namespace RalmeNix.MicroCurriculum.ViewModel
         {
             // The flag blocks timer ticks while the full load replaces the caches.
             _isRefreshing = true;
+            try
+            {
             _resp = null;
             // Clear the TaskResult first.
             TaskGroupList.Clear();
@@ -797,7 +799,11 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                     isExistencePaper = true;
                 }
             }
-            _isRefreshing = false;
+            }
+            finally
+            {
+                _isRefreshing = false;
+            }
         }
 
         public void UpdateStudents(List<string> selStu)
