@@ -669,8 +669,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
             finally
             {
                 // The flag is cleared on every path. AsyncQueryDissusDetails also sets this flag
-                // but clears it only when there is an error, so after a successful async query the
-                // polls are skipped until a tick runs the finally block here.
+                // and clears it when its query finishes or fails.
                 _isRefreshing = false;
                 //启动计时器
                 if (RefreshTimer != null)
@@ -927,6 +926,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
             {
                 _isRefreshing = true;
                 QueryDissusDetails(isScreen);
+                _isRefreshing = false;
             }, ex =>
             {
                 _isRefreshing = false;
