@@ -170,7 +170,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     }
                     if (OnReturnComplete != null)
                     {
-                        OnReturnComplete.Invoke(false, s, arg3);
+                        OnReturnComplete.Invoke(b, s, arg3);
                     }
 
                 };
@@ -198,10 +198,12 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 _downLoad.SetParam(strServerUrl, strLocUrl);
                 // When FileUtils.IsEmploy is true, no request is queued. OnReturnComplete is
                 // called at once with false and null arguments, through the new request's
-                // OnDataComplete. If OnReturnComplete is null, this call needs HttpWebDownload to
-                // accept a null OnDataComplete.
-                _downLoad.OnDataComplete = OnReturnComplete;
-                _downLoad.OnDataComplete(false, null, null);
+                // OnDataComplete. If OnReturnComplete is null, nothing is reported.
+                if (OnReturnComplete != null)
+                {
+                    _downLoad.OnDataComplete = OnReturnComplete;
+                    _downLoad.OnDataComplete(false, null, null);
+                }
             }
 
 	    }
@@ -331,7 +333,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                                    }
                                                    else if (OnReturnComplete != null)
                                                    {
-                                                       OnReturnComplete.Invoke(false, s, arg3);
+                                                       OnReturnComplete.Invoke(b, s, arg3);
                                                    }
 
                                                };
@@ -508,7 +510,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
         {
             if (String.IsNullOrEmpty(localPath))
             {
-                OnReturnComplete(false, "本地地址错误", null);
+                if (OnReturnComplete != null) OnReturnComplete(false, "本地地址错误", null);
                 return;
             }
             // An existing file is kept only if its hash matches md5Code. With no md5Code the file
@@ -518,7 +520,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             {
                 if (!string.IsNullOrEmpty(md5Code) && FileUtils.GetMd5HashFromFile(localPath) == md5Code)
                 {
-                    OnReturnComplete(true, "文件已存在", null);
+                    if (OnReturnComplete != null) OnReturnComplete(true, "文件已存在", null);
                     return;
                 }
                 if (!FileUtils.IsEmploy(localPath))
@@ -568,7 +570,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                                    }
                                                    if (OnReturnComplete != null)
                                                    {
-                                                       OnReturnComplete.Invoke(false, s, arg3);
+                                                       OnReturnComplete.Invoke(b, s, arg3);
                                                    }
 
                                                };
@@ -593,8 +595,11 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.NetPriority = NetPriority.PriorityHigh;
                 }
                 _downLoad.SetParam(strServerurl, localPath);
-                _downLoad.OnDataComplete = OnReturnComplete;
-                _downLoad.OnDataComplete(false, null, null);
+                if (OnReturnComplete != null)
+                {
+                    _downLoad.OnDataComplete = OnReturnComplete;
+                    _downLoad.OnDataComplete(false, null, null);
+                }
             }
 	    }
 
@@ -716,11 +721,11 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             {
 
                 // A record whose file is gone counts as a miss, and strLocUrl is not deleted.
-                // cachePath still returns the stale path, and nothing is reported to the caller
+                // cachePath returns an empty string, and nothing is reported to the caller
                 // here.
                 if (!FileUtils.Exists(cacheFileInfo.LocalPath))
                 {
-                    cachePath = cacheFileInfo.LocalPath;
+                    cachePath = string.Empty;
                     return false;
                 }
                 if (isSycn)
@@ -858,7 +863,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                                    }
                                                    if (OnReturnComplete != null)
                                                    {
-                                                       OnReturnComplete.Invoke(false, s, arg3);
+                                                       OnReturnComplete.Invoke(b, s, arg3);
                                                    }
                                                };
                 HttpManager.GetInstance().AddHttp(_downLoad);
@@ -877,8 +882,11 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                     OnDataProcess = this.OnProcess
                                 };
                 _downLoad.SetParam(remotePath, localPath);
-                _downLoad.OnDataComplete = OnReturnComplete;
-                _downLoad.OnDataComplete(false, null , null);
+                if (OnReturnComplete != null)
+                {
+                    _downLoad.OnDataComplete = OnReturnComplete;
+                    _downLoad.OnDataComplete(false, null , null);
+                }
             }
 
         }
