@@ -126,15 +126,18 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 return false;
             }
             IntPtr pUnpackage = DrmDllImportUtils.GetIDcfUnpackage();
-            // Stays false if unpacking throws; a false result from the native call still proceeds
-            // to the move.
+            // Stays false if unpacking throws; a false result from the native call skips the move
+            // and the temporary file is deleted.
             var result = false;
             //解包
             try
             {
                  result=DrmDllImportUtils.UnpackageDcf(pUnpackage, dcfFile.FullName, _strKeyValue, unzipSaveFilePath);
                 DrmDllImportUtils.ReleaseIDcfUnpackage(pUnpackage);
-                File.Move(unzipSaveFilePath,saveFilePath);
+                if (result)
+                {
+                    File.Move(unzipSaveFilePath,saveFilePath);
+                }
                 FileUtils.DeleteFile(unzipSaveFilePath);
             }
             catch (Exception ex)
