@@ -79,6 +79,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     {
                         Log.Write(Log.LogType.Error, "文件解压失败-----------文件路径：", ex.ToString(),
                             "ExtraService.ExtractFileSync");
+                        throw;
                     }
                 }
             }
