@@ -110,7 +110,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             }
             else
             {
-                lock (ServerHeartBeat._now)
+                lock (ServerHeartBeat.LockObj)
                 {
                     ServerHeartBeat._now = ((DateTime)_now).AddSeconds(1);
                 }
@@ -149,11 +149,11 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 // network is still reported as unavailable.
                 if (!string.IsNullOrEmpty(stime))
                 {
-                    lock (ServerHeartBeat._now)
+                    lock (ServerHeartBeat.LockObj)
                     {
                         DateTime serverTime;
-                        DateTime.TryParse(stime, out serverTime);
-                        ServerHeartBeat._now = serverTime;
+                        if (DateTime.TryParse(stime, out serverTime))
+                            ServerHeartBeat._now = serverTime;
                     }
                 }
                 Log.Write(Log.LogType.Normal, newRunType.ToString(), "网络状态心跳");
@@ -194,7 +194,9 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             {
                 if (resp != null)
                 {
-                    DateTime.TryParse(resp.currentTime, out time);
+                    DateTime parsed;
+                    if (DateTime.TryParse(resp.currentTime, out parsed))
+                        time = parsed;
                 }
             }
             return time;
