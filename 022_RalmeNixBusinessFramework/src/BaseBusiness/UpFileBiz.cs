@@ -166,12 +166,13 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             _upLoad.OnDataComplete = (b, s, arg3) =>
                                      {
                                          var fileUpRsp = JsonConvertUtils.JsonToObject<FileUpRsp>(s);
-                                         // On a non-zero result code the caller's completion
-                                         // callback is never raised, so listeners only see the log
-                                         // entry.
-                                         if (fileUpRsp.serverResult.resultCode != 0)
+                                         // On a missing response or a non-zero result code the
+                                         // caller's completion callback is raised with failure.
+                                         if (fileUpRsp == null || fileUpRsp.serverResult == null || fileUpRsp.serverResult.resultCode != 0)
                                          {
-                                             Log.Write(Log.LogType.Trace, fileUpRsp.serverResult.resultMessage);
+                                             if (fileUpRsp != null && fileUpRsp.serverResult != null)
+                                                 Log.Write(Log.LogType.Trace, fileUpRsp.serverResult.resultMessage);
+                                             OnDataCompleteFunc(false, fileUpRsp, arg3);
                                              return;
                                          }
                                          // Only the first entry of succFiles is used as the remote
@@ -230,7 +231,12 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
 
             var businessService = new BusinessService<getChunkFileByMD5Req, getChunkFileByMD5Resp>();
             getChunkFileByMD5Resp resp;
-            businessService.GetJsonData(reqInfo, out resp, true);
+            if (!businessService.GetJsonData(reqInfo, out resp, true) || resp == null)
+            {
+                chunkPath = null;
+                chunkSize = "0";
+                return false;
+            }
             if (resp.chunkFile != null)
             {
                 chunkPath = resp.chunkFile.chunkPath;

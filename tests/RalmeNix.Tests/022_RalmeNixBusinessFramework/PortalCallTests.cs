@@ -210,5 +210,20 @@ namespace RalmeNix.Tests.BusinessFramework
             Assert.Equal(content, File.ReadAllBytes(target));
             Assert.Equal("bytes=5000-", portal.Host.Requests.Last(r => r.Method == "GET" && r.Path.EndsWith(Path.GetFileName(local))).Headers["Range"]);
         }
+
+        [Fact]
+        public void UploadThatCannotReachTheServerIsReportedAsAFailure()
+        {
+            var local = Path.Combine(portal.Folder.Path, "upload-" + Guid.NewGuid().ToString("N") + ".bin");
+            File.WriteAllBytes(local, Guid.NewGuid().ToByteArray());
+            bool? ok = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                new UpFileBiz { OnDataComplete = (result, rsp, ex) => { ok = result; done.Set(); } }
+                    .UpFile("http://127.0.0.1:" + PortalFixture.ClosedPort() + "/dls/upload", local);
+                Assert.True(done.Wait(30000));
+            }
+            Assert.False(ok);
+        }
     }
 }
