@@ -153,8 +153,8 @@ namespace RalmeNix.BusinessFramework.Filter
                             continue;
                         }
                         var value = propertyInfo.GetValue(model, null);
-                        // SolidColorBrush values are not descended into.
-                        if (value == null || value.GetType() == typeof(SolidColorBrush))
+                        // SolidColorBrush values and value types are not descended into.
+                        if (value == null || value.GetType() == typeof(SolidColorBrush) || value.GetType().IsValueType)
                         {
                             continue;
                         }
