@@ -422,9 +422,9 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     totalSize += 20480;
                 }
             }
-            // _totalSize already holds the record estimate from the survey, so records are counted
-            // again here.
-            _totalSize += (long)totalSize;
+            // _totalSize already holds the record estimate from the survey, so only the file part
+            // is added here.
+            _totalSize += (long)totalSize - resourcePrimaryKeys.Count * RecordSize;
             return (long)totalSize; 
         }
 
