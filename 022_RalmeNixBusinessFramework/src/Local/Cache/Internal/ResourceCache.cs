@@ -377,7 +377,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             // The response attribute wins unless its operation is VOID, in which case the request
             // attribute is used. If only the request is annotated, respattr is null and reqAttr is
             // returned.
-            return ((respattr != null ? respattr.OperateType : reqAttr.OperateType) == ResourceOperateType.VOID) ? reqAttr : respattr;
+            return (respattr != null && respattr.OperateType != ResourceOperateType.VOID) ? respattr : reqAttr;
 
         }
 
