@@ -184,6 +184,28 @@ namespace RalmeNix.Tests.BusinessFramework
         }
 
         [Fact]
+        public void AFailedSendThatComesBackKeepsTheLaterChangeOfTheSameSettingQueued()
+        {
+            InsertFunctionConfigReq Pen(string value) => new InsertFunctionConfigReq { configModuleList = new List<ConfigModule> { new ConfigModule { configKey = "pen", configValue = value } } };
+            var service = ServiceManager.Instance.GetWebApiService<InsertFunctionConfigReq, InsertFunctionConfigResp>();
+            portal.Context.RunType = RunType.Offline;
+            Assert.True(service.GetJsonDataSyncFromTransceiver(Pen("1"), null, out InsertFunctionConfigResp saved, out string msg));
+            var failed = new BusinessAccess().GetQueues("teacher01").Single();
+            Assert.True(service.GetJsonDataSyncFromTransceiver(Pen("0"), null, out saved, out msg));
+            try
+            {
+                // The first one's send failed while the second was queued; the sync thread puts it back.
+                SubmitService.Instance.Enqueue(failed, true);
+                Assert.True(SubmitService.Instance.Dequeue(out var queued));
+                Assert.Contains("\"configValue\":\"0\"", queued.ReqJson);
+            }
+            finally
+            {
+                while (SubmitService.Instance.Dequeue(out _)) { }
+            }
+        }
+
+        [Fact]
         public void UploadedFileLandsOnTheServerAndComesBackByAResumedDownload()
         {
             AppConfigBiz.InitServerConfig();

@@ -139,6 +139,10 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 		/// <param name="isRetry"></param>
 		public void Enqueue(SyncTask business, bool isRetry = false)
 		{
+			var key = SyncTask.GetKey(business);
+			// A retry gives way to a newer task with the same key that is already queued. Its own
+			// row was deleted when it completed, and saving it would replace the newer task's row.
+			if (isRetry && FindKey(key) != -1) return;
 			// The task is saved to the database before the retry limit is checked. Once RetryTimes
 			// goes over MaxRetryTime (five), it is only reported to SyncListService and is never
 			// queued again.
@@ -153,7 +157,6 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 
 			business.QueueNo = queueNo;
 
-			var key = SyncTask.GetKey(business);
 			lock (_businessQueue.SyncRoot)
 			{
 				// Only one task is kept for each key. A newer task with the same key takes the old
