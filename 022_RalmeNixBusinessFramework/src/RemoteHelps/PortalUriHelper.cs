@@ -184,21 +184,21 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             {
                 case ModuleEnum.Default://当前系统本身的Portal地址 如 备课平台/教学平台 /当前系统本地服务地址
                     // Both branches begin from ConfigPortalUrl; outside Offline, a null or empty
-                    // url triggers the module-based fallback.
+                    // ConfigPortalUrl triggers the module-based fallback.
                     if (CurrentContext.Value.RunType == RunType.Offline)
                     {
                         url = ConfigPortalUrl + portalInfo.PortalName;
                     }
                     else
                     {
-                        url = ConfigPortalUrl + portalInfo.PortalName;
-                        // The result is empty only when both ConfigPortalUrl and PortalName are
-                        // empty, so the fallback rarely runs.
-                        if (string.IsNullOrEmpty(url))
+                        string configPortalUrl = ConfigPortalUrl;
+                        url = configPortalUrl + portalInfo.PortalName;
+                        // The fallback runs when no local portal port is configured.
+                        if (string.IsNullOrEmpty(configPortalUrl))
                         {
                             try
                             {
-                                // Failures of CurrentModule are swallowed and leave url empty.
+                                // Failures of CurrentModule are swallowed and leave the bare portal name.
                                 url = CurrentPortalUrl + ModuleHelper.CurrentModule.PortalUrlPrefix + portalInfo.PortalName;
                             }
                             catch (Exception)
