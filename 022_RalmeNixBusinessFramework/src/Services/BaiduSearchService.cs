@@ -57,8 +57,8 @@ namespace RalmeNix.BusinessFramework.Services
 
         public void GetListModel(SearchApiReq req, Action<bool, SearchApiListResp, Exception> callback)
         {
-            // The search word is encoded as GB2312 bytes even though the URL requests ie=utf-8.
-            string strServerUrl = MusicListUrl + GB2Unicode(req.key);
+            // The search word is percent-encoded as UTF-8 bytes, matching ie=utf-8 in the URL.
+            string strServerUrl = MusicListUrl + Uri.EscapeDataString(req.key);
             var proxy = HttpProxyHelper.GetInstance().GetwWebProxy(CurrentContext.Value.Proxy);
             var http = HttpManager.GetInstance().CreateHttp(null, proxy, ServerLinkHelper.CanLinkToService, NetType.HttpWeb);
             http.BCheck = false;
