@@ -41,9 +41,10 @@ namespace RalmeNix.BusinessFramework.Services
 
         #region 实现接口
         /// <summary>
-        /// Per-request state lives in fields, so one instance running overlapping searches lets a
-        /// later call overwrite an earlier one's callback, type and page.
+        /// Per-request state is captured per call and copied into these fields under a lock just
+        /// before the reply is handled.
         /// </summary>
+        private readonly object _syncRoot = new object();
         private Action<bool, SearchApiListResp, Exception> _callback;
         private string _reqStr;
         public string _reqType;
@@ -59,37 +60,47 @@ namespace RalmeNix.BusinessFramework.Services
             {
                 (http as HttpWeb).SetCredentials(AccountKey, AccountKey);
             }
-            _reqType = req.type;
-            _pageIndx = req.curPage;
-            _reqStr = string.Empty;
+            var reqType = req.type;
+            var pageIndx = req.curPage;
+            var reqStr = string.Empty;
             if (req.type == SearchApiDictionary.SearchApiTypeValue.IMGTypeValue)
             {
                 // The key is wrapped in single quotes without escaping, so a quote in the key
                 // changes the query.
-                _reqStr = SearchUrlImg + "Query='" + req.key + "'";
+                reqStr = SearchUrlImg + "Query='" + req.key + "'";
             }
             else if (req.type == SearchApiDictionary.SearchApiTypeValue.DOCTypeValue)
             {
-                _reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='DOC'";
+                reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='DOC'";
             }
             else if (req.type == SearchApiDictionary.SearchApiTypeValue.PPTTypeValue)
             {
-                _reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='PPT'";
+                reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='PPT'";
             }
             else if (req.type == SearchApiDictionary.SearchApiTypeValue.PDFTypeValue)
             {
                 // An unrecognised type leaves the base URL empty, so only the paging suffix below
                 // is sent.
-                _reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='PDF'";
+                reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='PDF'";
             }
             // Paging is zero-based: pageSize 20 and curPage 2 give $top=20&$skip=40.
-            _reqStr += "&Market='zh-CN'&$format=json&$top=" + req.pageSize + "&$skip=" + (req.pageSize * req.curPage);
-            _callback = callback;
+            reqStr += "&Market='zh-CN'&$format=json&$top=" + req.pageSize + "&$skip=" + (req.pageSize * req.curPage);
+            var reqCallback = callback;
             http.BCheck = false;
-            http.SetParam(_reqStr);
+            http.SetParam(reqStr);
             HttpManager.GetInstance().AddHttp(http);
             // Queued before the handler is attached, like the Baidu search.
-            http.OnDataComplete = OnDataComplete;
+            http.OnDataComplete = (b, s, e) =>
+            {
+                lock (_syncRoot)
+                {
+                    _callback = reqCallback;
+                    _reqType = reqType;
+                    _pageIndx = pageIndx;
+                    _reqStr = reqStr;
+                    OnDataComplete(b, s, e);
+                }
+            };
         }
 
         /// <summary>
