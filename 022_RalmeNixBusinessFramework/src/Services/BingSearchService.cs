@@ -63,25 +63,26 @@ namespace RalmeNix.BusinessFramework.Services
             var reqType = req.type;
             var pageIndx = req.curPage;
             var reqStr = string.Empty;
+            var key = Uri.EscapeDataString(req.key ?? string.Empty);
             if (req.type == SearchApiDictionary.SearchApiTypeValue.IMGTypeValue)
             {
-                // The key is wrapped in single quotes without escaping, so a quote in the key
+                // The key is URL-encoded but its quotes are not doubled, so a quote in the key
                 // changes the query.
-                reqStr = SearchUrlImg + "Query='" + req.key + "'";
+                reqStr = SearchUrlImg + "Query='" + key + "'";
             }
             else if (req.type == SearchApiDictionary.SearchApiTypeValue.DOCTypeValue)
             {
-                reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='DOC'";
+                reqStr = SearchUrlWeb + "Query='" + key + "'&WebFileType='DOC'";
             }
             else if (req.type == SearchApiDictionary.SearchApiTypeValue.PPTTypeValue)
             {
-                reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='PPT'";
+                reqStr = SearchUrlWeb + "Query='" + key + "'&WebFileType='PPT'";
             }
             else if (req.type == SearchApiDictionary.SearchApiTypeValue.PDFTypeValue)
             {
                 // An unrecognised type leaves the base URL empty, so only the paging suffix below
                 // is sent.
-                reqStr = SearchUrlWeb + "Query='" + req.key + "'&WebFileType='PDF'";
+                reqStr = SearchUrlWeb + "Query='" + key + "'&WebFileType='PDF'";
             }
             // Paging is zero-based: pageSize 20 and curPage 2 give $top=20&$skip=40.
             reqStr += "&Market='zh-CN'&$format=json&$top=" + req.pageSize + "&$skip=" + (req.pageSize * req.curPage);

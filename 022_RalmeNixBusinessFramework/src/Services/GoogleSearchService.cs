@@ -59,7 +59,7 @@ namespace RalmeNix.BusinessFramework.Services
 
             // start is 1-based and curPage is 0-based. For example, pageSize 10 with curPage 2
             // gives num=10&start=21.
-            reqStr += "&key=" + this.ApiKey + "&cx=" + Cx + "&q=" + req.key + "&num="
+            reqStr += "&key=" + this.ApiKey + "&cx=" + Cx + "&q=" + Uri.EscapeDataString(req.key ?? string.Empty) + "&num="
                 + req.pageSize.ToString(CultureInfo.InvariantCulture) + "&start=" + (req.pageSize * req.curPage + 1) + "&alt=json";//API接收一个XML或JSON参数
             // Logs show the key as "***" so the request string can be logged.
             string logReqStr = reqStr.Replace(this.ApiKey, "***");
