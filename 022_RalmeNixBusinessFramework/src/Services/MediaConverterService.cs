@@ -83,7 +83,14 @@ namespace RalmeNix.BusinessFramework.Services
               // The parameter is passed by value, so the caller's variable still holds the old
               // context.
               pConvertContext = GetIntPtrConvertContext();
-              i = MediaConverterDllImportUtils.ConvertFile2StandardMp4(sourcePath, destinationPath, countDuration, pConvertContext, convertProgressCallback, IntPtr.Zero, moreParm);
+              try
+              {
+                  i = MediaConverterDllImportUtils.ConvertFile2StandardMp4(sourcePath, destinationPath, countDuration, pConvertContext, convertProgressCallback, IntPtr.Zero, moreParm);
+              }
+              finally
+              {
+                  FreeConvertIntPtrContext(pConvertContext);
+              }
               return i == 1;
           }
           else {
