@@ -38,8 +38,9 @@ namespace RalmeNix.BusinessFramework.Services
                     return false;
                 }
                 // The sheet name is the first four characters of the file name. A name shorter
-                // than four characters throws, and the method returns false.
-                xlSheet.Name = FileUtils.GetFileName(path).Substring(0, 4);
+                // than four characters is used whole.
+                var sheetName = FileUtils.GetFileName(path);
+                xlSheet.Name = sheetName.Substring(0, Math.Min(4, sheetName.Length));
 
                 for (int i = 0; i < content.Count; i++)
                 {
@@ -145,12 +146,14 @@ namespace RalmeNix.BusinessFramework.Services
         public void OpenDoc(string filepath, object attachObj, Action<string, object, ReturnVal, bool> onEmployChange = null, bool bAutoRemain = false)
         {
             _attachObj = attachObj;
-            // Handlers are attached only when a callback is given. Each such call adds another
-            // subscription to the shared watcher.
+            // Handlers are attached only when a callback is given. Each such call keeps a single
+            // subscription on the shared watcher.
             if (onEmployChange != null)
             {
                 EmployChange = onEmployChange;
+                OfficeDocEmployWatcher.GetInstance().OnDocEmployEvent -= OfficeDocService_OnDocEmployEvent;
                 OfficeDocEmployWatcher.GetInstance().OnDocEmployEvent += OfficeDocService_OnDocEmployEvent;
+                OfficeDocEmployWatcher.GetInstance().OnPptExitFullscreenEvent -= OnOnPptExitFullscreenEvent;
                 OfficeDocEmployWatcher.GetInstance().OnPptExitFullscreenEvent += OnOnPptExitFullscreenEvent;
             }
             // Watching starts whether or not a callback was given.
