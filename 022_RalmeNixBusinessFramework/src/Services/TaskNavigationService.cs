@@ -14,11 +14,11 @@ namespace RalmeNix.BusinessFramework.Services
         List<TaskNavigation> list = new List<TaskNavigation>();
 
         /// <summary>
-        /// Every call appends three more entries to the cached list, so calling this method
-        /// repeatedly duplicates the tabs.
+        /// Every call rebuilds the cached list with the three entries.
         /// </summary>
         public List<TaskNavigation> GetAllTaskNavigation()
         {
+            list = new List<TaskNavigation>();
             list.Add(new TaskNavigation() { key = TaskNavigationEnum.AfterClass, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_AfterClassName, false), isEnable = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_AfterClassEnable, false) });
             // The in-class tab is always enabled and cannot be configured.
             list.Add(new TaskNavigation() { key = TaskNavigationEnum.InClass, name = AppConfigBiz.GetEmptyOrConfig(ConfigKeyEnum.CCELessonPrepareionNavigation_InClassName, false), isEnable = "1" });//课中不可配置
@@ -44,9 +44,8 @@ namespace RalmeNix.BusinessFramework.Services
             {
                 list = GetAllTaskNavigation();
             }
-             // ls refers to the same list object, so removing disabled tabs also removes them from
-             // the cache. After this call, GetBaseTaskNavigation only sees enabled tabs.
-             List<TaskNavigation> ls = list;
+             // ls is a copy, so removing disabled tabs leaves the cache intact.
+             List<TaskNavigation> ls = new List<TaskNavigation>(list);
              for (int i = ls.Count - 1; i >= 0; i--)
              {
                  // Only the exact string "1" counts as enabled. Any other configured value,
