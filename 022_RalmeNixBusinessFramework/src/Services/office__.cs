@@ -405,9 +405,9 @@ namespace RalmeNix.BusinessFramework.Services
             // When the window count has not grown past the count recorded at start, no show window
             // can be new. pHandler then gets the first current window, and zero is returned to
             // mean "not full screen".
-            if (initHandles >= curHandles.Count)
+            if (curHandles == null || initHandles >= curHandles.Count)
             {
-                if(curHandles.Count>0)
+                if(curHandles != null && curHandles.Count>0)
                     pHandler = curHandles.Keys.First();
                 return IntPtr.Zero;
             }
@@ -839,6 +839,7 @@ namespace RalmeNix.BusinessFramework.Services
 
         public void CloseAllDocs()
         {
+            lock (((ICollection)_filelist).SyncRoot)
             lock (((ICollection)_remainfiles).SyncRoot)
             {
                 // Each CloseDoc call ends in RemainRemoveDoc, which shrinks _remainfiles. The lock
