@@ -143,9 +143,13 @@ namespace RalmeNix.Topic.View
             // list model uses for this collection.
             lock (viewModel.selStudentInfoList)
             {
+                // A clicked ranking entry with no matching student in the class list leaves the
+                // selection as it was.
+                if (!viewModel.studentInfoList.Any(info => info.studentId == e.ResultItem.studentId))
+                {
+                    return;
+                }
                 viewModel.selStudentInfoList.Clear();
-                // First throws if the clicked ranking entry has no matching student in the class
-                // list.
                 var studentInfo = viewModel.studentInfoList.First(info => info.studentId == e.ResultItem.studentId);
                 viewModel.selStudentInfoList.Add(studentInfo);
             }
