@@ -60,10 +60,11 @@ namespace RalmeNix.Topic.View
 
         public TopicTaskResultListView()
         {
-            // The instance value replaces the registered default, so the system-config fallback in
-            // the metadata applies only if this mode is later cleared; assigning before
+            // The instance value replaces the registered default, so the system-config fallback is
+            // applied here too when no mode is reported; assigning before
             // InitializeComponent lets bindings read it during construction.
-            SceneType = BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode;
+            SceneType = BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode
+                ?? ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Topic].FunctionSettings[FunctionKey.TearcherEvaluate].KeyValue;
             InitializeComponent();
             // Attachments can be saved only while preparing a lesson, so the button is hidden in
             // every other environment.
@@ -142,10 +143,10 @@ namespace RalmeNix.Topic.View
                     }
                     group.studentList.Add(new TaskResultModel() { studentId = info.studentId, studentName = info.studentName });
                 }
-                // Groups are ordered numerically by team number; int.Parse throws if a team number
-                // is empty or not numeric, including for the per-student groups created for
-                // teamless students.
-                infos = CollectionUtils.ToObservableCollection(infos.OrderBy(info => int.Parse(info.groupNo)));
+                // Groups are ordered numerically by team number; a team number that is empty or
+                // not numeric, including for the per-student groups created for teamless
+                // students, sorts last.
+                infos = CollectionUtils.ToObservableCollection(infos.OrderBy(info => { int no; return int.TryParse(info.groupNo, out no) ? no : int.MaxValue; }));
             }else{
                 infos.Add(new RatioGroupInfo() { studentList = new ObservableCollection<TaskResultModel>() });
                 foreach (studentInfo info in viewModel.outStudentInfoList)
