@@ -524,6 +524,10 @@ namespace RalmeNix.Topic.ViewModel
         private List<studentInfo> GetAnswerStudentList()
         {
             List<studentInfo> retAnswerStudentList = new List<studentInfo>();
+            if (studentInfoList == null || outStudentInfoList == null)
+            {
+                return retAnswerStudentList;
+            }
             foreach (var stuMain in studentInfoList)
             {
                 bool isAnswer = false;
@@ -693,9 +697,9 @@ namespace RalmeNix.Topic.ViewModel
         {
             // When every record already fits in the pages loaded so far, the shown list is passed
             // back as it is. Example: a total of 7, on page 2 with a page size of 4, gives 7 <= 8.
-            // Note that this shown list is filtered by the selected students, while the fetch
-            // below is not.
-            if (int.Parse(this.TotalRecordListMode) <= int.Parse(this.CurPageIndexListMode) * int.Parse(this.PageSizeListMode))
+            // The shown list is used only when no students are selected, because it is filtered
+            // by the selected students, while the fetch below is not.
+            if (selStudentInfoList.Count == 0 && int.Parse(this.TotalRecordListMode) <= int.Parse(this.CurPageIndexListMode) * int.Parse(this.PageSizeListMode))
             {
                 afterDataLoaded(this.TopicSuggestListModeList);
                 return;
