@@ -1276,10 +1276,6 @@ namespace RalmeNix.MindMap.Controls
             //主图形选中
             SetSubjectSelect();
 
-            // When no expand/collapse tokens were built, this returns before the tokens are added
-            // and before DrawWallpaper runs.
-            if (_cboTokenList.Count < 1) return;
-
             foreach (var item in _cboTokenList)
             {
                 IcMap.Children.Add(item);
