@@ -63,8 +63,8 @@ namespace RalmeNix.MindMap.Model
         /// </summary>
         public string isImportedSub
         {
-            // Only exactly "1" sets the flag; a null value throws here.
-            set { _isImportedSub = value.Equals("1"); }
+            // Only exactly "1" sets the flag; any other value, including null, clears it.
+            set { _isImportedSub = value == "1"; }
         }
 
         /// <summary>
