@@ -100,7 +100,16 @@ namespace RalmeNix.MindMap.Service
                 FileUtils.DeleteDir(_importDir);
             }
             Directory.CreateDirectory(_importDir);
-            if (AnalysisDocment())
+            bool analysed;
+            try
+            {
+                analysed = AnalysisDocment();
+            }
+            catch (System.Xml.XmlException)
+            {
+                analysed = false;
+            }
+            if (analysed)
             {
                 OnCallback(true, "", PCtxMindMap, _importDir);
             }
@@ -111,17 +120,15 @@ namespace RalmeNix.MindMap.Service
         }
 
         /// <summary>
-        /// Returns false only when the root topic is missing; a missing Document.xml still returns
-        /// true with no map created.
+        /// Returns false when Document.xml or the root topic is missing.
         /// </summary>
         private bool AnalysisDocment()
         {
             string contentPath = _extractDir + DocumentPath;
             if (File.Exists(contentPath))
             {
-                // Takes the first child named OneTopic; every child node is cast to XElement, so a
-                // comment or text node here throws.
-                XElement xmap = (XElement)XElement.Load(contentPath).Nodes().FirstOrDefault(n => ((XElement)n).Name.LocalName == "OneTopic");
+                // Takes the first child element named OneTopic.
+                XElement xmap = XElement.Load(contentPath).Elements().FirstOrDefault(n => n.Name.LocalName == "OneTopic");
 
                 // The first node under OneTopic is the root topic.
                 XElement xTopRoot = (XElement)xmap?.FirstNode;
@@ -145,8 +152,9 @@ namespace RalmeNix.MindMap.Service
                     out pErrormessage, out iErrorlen);
                 // Parent id 0 marks the root, which uses the subject the new map already holds.
                 GetSubjectInXmlElement(xTopRoot, 0);
+                return true;
             }
-            return true;
+            return false;
         }
         
         /// <summary>
@@ -178,7 +186,7 @@ namespace RalmeNix.MindMap.Service
                     if (plainText != null)
                     {
                         var title = plainText.Value.Trim();
-                        CxImageExport.ModifySubjectContent(PCtxMindMap, curId, title, Encoding.Default.GetByteCount(element.Value), AddToHead, out pErrormessage, out iErrorlen, title.Length);
+                        CxImageExport.ModifySubjectContent(PCtxMindMap, curId, title, Encoding.Default.GetByteCount(title), AddToHead, out pErrormessage, out iErrorlen, title.Length);
                     }
                 }
                 else if (element.Name.LocalName == "NotesGroup")
