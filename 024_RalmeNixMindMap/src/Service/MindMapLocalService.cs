@@ -228,6 +228,12 @@ namespace RalmeNix.MindMap.Service
             {
                 Log.Write(Log.LogType.Error, LanguageKeys.GlobalLanguage_ImportFailed, "UpFile error",
                                "ServerNotReturnResourceServerPath");
+                FileUtils.DeleteFile(_zipPath);
+                if (_saveCompleted != null)
+                {
+                    _saveCompleted(false, LanguageKeys.GlobalLanguage_ImportFailed,
+                        _saveMindMapInfo.SaveType, _saveMindMapInfo.MindMapID);
+                }
                 return;
             }
             // Only the first entry of succFiles is used, and its value is taken as the server path
