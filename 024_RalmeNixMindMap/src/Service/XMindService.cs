@@ -147,7 +147,7 @@ namespace RalmeNix.MindMap.Service
 
         /// <summary>
         /// Returns false when the first sheet or its root topic is missing; a missing content.xml
-        /// still returns true with no map created.
+        /// also returns false with no map created.
         /// </summary>
         private bool AnalysisContent()
         {
@@ -156,7 +156,15 @@ namespace RalmeNix.MindMap.Service
             {
                 // The first node of content.xml is taken as the sheet and its first node as the
                 // root topic.
-                XElement xmap = (XElement)XElement.Load(contentPath).FirstNode;
+                XElement xmap;
+                try
+                {
+                    xmap = XElement.Load(contentPath).FirstNode as XElement;
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
                 if (xmap == null)
                 {
                     return false;
@@ -182,8 +190,9 @@ namespace RalmeNix.MindMap.Service
                     out pErrormessage, out iErrorlen);
                 // Parent id 0 marks the root, which uses the subject the new map already holds.
                 GetSubjectInXmlElement(xTopRoot, 0);
+                return true;
             }
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -213,7 +222,7 @@ namespace RalmeNix.MindMap.Service
                 if (element.Name.LocalName == "title")
                 {
                     var title = element.Value.Trim();
-                    CxImageExport.ModifySubjectContent(PCtxMindMap, curId, title, Encoding.Default.GetByteCount(element.Value), AddToHead, out pErrormessage, out iErrorlen, title.Length);
+                    CxImageExport.ModifySubjectContent(PCtxMindMap, curId, title, Encoding.Default.GetByteCount(title), AddToHead, out pErrormessage, out iErrorlen, title.Length);
                 }
                 else if (element.Name.LocalName == "notes")
                 {
