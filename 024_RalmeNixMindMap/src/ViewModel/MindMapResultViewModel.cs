@@ -1066,7 +1066,8 @@ namespace RalmeNix.MindMap.ViewModel
             // The status is set only after the server accepts the request. On failure the task
             // stays open and the end command remains available.
             Status = MindMapStatus.EndText;
-            _editorViewModel.MapEditor.MindMapStatus = MindMapStatus.EndText;
+            if (_editorViewModel != null && _editorViewModel.MapEditor != null)
+                _editorViewModel.MapEditor.MindMapStatus = MindMapStatus.EndText;
             CoreFactory.GetInstance().GetMessangerService().GetMessanger()
                .NotifyColleagues(TeachTaskMsg.MSG_TASKENDED, this._teachChildTask);
             DispatcherUtils.Invoke(() =>
