@@ -21,10 +21,9 @@ namespace RalmeNix.Question.Converter
                 return Visibility.Collapsed;
             }
 
-            // The cast assumes the second value is a bool; UnsetValue or null there throws
-            // InvalidCastException or NullReferenceException during binding. The && only skips the
-            // cast when the first value is not "7".
-            return Equals(values[0], "7") && (bool)values[1] ? Visibility.Visible : Visibility.Collapsed;
+            // The second value must be a boxed bool true; UnsetValue, null or any other value
+            // collapses the element. The && only skips the check when the first value is not "7".
+            return Equals(values[0], "7") && Equals(values[1], true) ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
