@@ -31,8 +31,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
 
 
         /// <summary>
-        /// Assigning a collection adds its items to the groups without clearing them first, so
-        /// setting the same data again would add every item to its group twice.
+        /// Assigning a collection clears the groups first and then adds its items to them, so
+        /// setting the same data again replaces the previous contents.
         /// </summary>
         public ObservableCollection<ItemModel> AllItem
         {
@@ -40,6 +40,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
             set
             {
                 allItem = value;
+                GroupA.Clear();
+                GroupB.Clear();
+                GroupC.Clear();
                 if (allItem != null)
                 {
                     foreach (var item in allItem)
