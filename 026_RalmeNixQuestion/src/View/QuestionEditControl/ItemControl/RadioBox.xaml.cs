@@ -84,7 +84,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                         }
                     }
                     // These labels are provisional, because ReCalculateIndex replaces every Index
-                    // with its zero-based position, so a third option ends up showing "2".
+                    // with its zero-based position, which the Index setter turns into the label of its type.
                     switch (itemModel.Type)
                     {
                         case 0:
