@@ -24,6 +24,10 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         {
             DataContext = new ViewModel.ShortAnswerViewModel(parent);
             InitializeComponent();
+            _refreshStartTextTimer = new Timer(1000) { AutoReset = false };
+            _refreshStartTextTimer.Elapsed += RefreshStartTextTimerOnElapsed;
+            _refreshEndTextTimer = new Timer(1000) { AutoReset = false };
+            _refreshEndTextTimer.Elapsed += RefreshEndTextTimerOnElapsed;
         }
 
         private void RefreshEndTextTimerOnElapsed(object sender, ElapsedEventArgs e)
