@@ -158,7 +158,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 gItems.content = (item.content == "<br>") ? "" : item.content;
                 // This assignment overwrites the "<br>" check on the line above, because both
                 // lines read item.content.
-                gItems.content = (item.content == QuestionFlag.INPUT) ? "" : item.content;
+                gItems.content = (item.content == QuestionFlag.INPUT || item.content == HtmlToXamlConverter.ConvertHtmlToXaml(QuestionFlag.INPUT, true)) ? "" : item.content;
                 gItems.colNo = item.colNo;
                 // Convert.ToInt32 on a double rounds to the nearest integer, with halves going to
                 // even. For example, 12.5 becomes 12 and 13.5 becomes 14.
@@ -391,8 +391,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                     double lastWidth = 0;
                     double lastHeigh = 0;
                     lastHeigh = connection.GroupManager.GroupA[i].ConnectionHeight;
-                    // With two groups, rows that exist only in B are never resized, because the
-                    // loop runs over A's count.
+                    // With two groups, rows that exist only in B are converted by the loop after
+                    // this one, because this loop runs over A's count.
                     if (i <= connection.GroupManager.GroupB.Count - 1
                         && connection.GroupManager.GroupA[i].ConnectionHeight < connection.GroupManager.GroupB[i].ConnectionHeight)
                     {
@@ -412,6 +412,11 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                         connection.GroupManager.GroupB[i].ConnectionHeight = ImageSizeUtils.PixelConvertMillimetre(lastHeigh);
                         connection.GroupManager.GroupB[i].ConnectionWidth = ImageSizeUtils.PixelConvertMillimetre(lastWidth);
                     }
+                }
+                for (int i = connection.GroupManager.GroupA.Count; i < connection.GroupManager.GroupB.Count; i++)
+                {
+                    connection.GroupManager.GroupB[i].ConnectionHeight = ImageSizeUtils.PixelConvertMillimetre(connection.GroupManager.GroupB[i].ConnectionHeight);
+                    connection.GroupManager.GroupB[i].ConnectionWidth = ImageSizeUtils.PixelConvertMillimetre(connection.GroupManager.GroupB[i].ConnectionWidth);
                 }
             }
         }
