@@ -160,9 +160,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             string textLengthTag = LeftSplitChar + LanguageFactory.LanguageKeys.Question_TextLength2 + textLength + RightSplitChar;
 
 
-            // Matches an existing tag of the form bracket + label + digits "~" digits + bracket,
-            // such as a range written "80~120".
-            Regex reg = new Regex(Regex.Escape(LeftSplitChar + LanguageFactory.LanguageKeys.Question_TextLength2) + @"[0-9]+~[0-9]+" + Regex.Escape(RightSplitChar));
+            // Matches an existing tag of the form bracket + label + digits "~" or "-" digits + bracket,
+            // such as a range written "80~120" or "80-120".
+            Regex reg = new Regex(Regex.Escape(LeftSplitChar + LanguageFactory.LanguageKeys.Question_TextLength2) + @"[0-9]+[~-][0-9]+" + Regex.Escape(RightSplitChar));
             MatchCollection matches= reg.Matches(title);
 
             //还没有文本长度的标识则追加到尾部
