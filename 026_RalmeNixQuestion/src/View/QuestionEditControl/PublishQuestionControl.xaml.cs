@@ -70,6 +70,11 @@ namespace RalmeNix.Question.View.QuestionEditControl
         private string _status = "0";
 
         /// <summary>
+        /// 上次PrepareSave是否通过
+        /// </summary>
+        private bool _isPrepareSaveValid;
+
+        /// <summary>
         /// 发布试题viewmodel
         /// </summary>
         public PublishQuestionViewModel PublishQuestionVm
@@ -903,6 +908,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
         /// </summary>
         public void PrepareSave()
         {
+            _isPrepareSaveValid = false;
             if (_questionBase == null)
             {
                 SetLoading(true);
@@ -917,6 +923,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
                 return;
             }
             PublishQuestionVm.ThisQuestion.status = _status;
+            _isPrepareSaveValid = true;
 
         }
 
@@ -1016,6 +1023,10 @@ namespace RalmeNix.Question.View.QuestionEditControl
                         SetLoading(false);
                         _status = "2";
                         PrepareSave();
+                        if (!_isPrepareSaveValid)
+                        {
+                            return null;
+                        }
 
                         PublishQuestionVm.SubmitQuestion();
 
