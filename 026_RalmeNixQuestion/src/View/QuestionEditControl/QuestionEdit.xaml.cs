@@ -38,6 +38,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
         /// after the window closes.
         /// </summary>
         public bool IsSave = false;
+        private bool _isInBeforeClose;
         //英语选择题 修改后的待保存 试题
         public GetQuestionAddReq.Questionlist SaveQs;
         public List<GetGameTemplateRsp.QuestionRule> QuestionRuleList = new List<GetGameTemplateRsp.QuestionRule>();
@@ -251,10 +252,11 @@ namespace RalmeNix.Question.View.QuestionEditControl
                 {
                     if (IsQuestionNotModify(_vm.ThisQuestion))
                     {
-                        // A question with nothing entered closes without asking. Close raises
-                        // OnBeforeClose again, and that second pass also finds the question
-                        // unmodified, so no prompt appears.
-                        this.Close();
+                        // A question with nothing entered closes without asking. When this runs
+                        // from OnBeforeClose the close is already under way, so Close is not
+                        // called again.
+                        if (!_isInBeforeClose)
+                            this.Close();
                         return MsgResult.OK;
                     }
                 }
@@ -304,7 +306,16 @@ namespace RalmeNix.Question.View.QuestionEditControl
         {
             // Both Cancel and Yes keep the window open. For Yes, the save path closes it when it
             // finishes. Any other result lets the close go ahead.
-            var result = Clsoing();
+            MsgResult result;
+            _isInBeforeClose = true;
+            try
+            {
+                result = Clsoing();
+            }
+            finally
+            {
+                _isInBeforeClose = false;
+            }
             if (result == MsgResult.Cancel)
             {
                 e.Cancel = true;
