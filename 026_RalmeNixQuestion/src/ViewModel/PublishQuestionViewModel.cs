@@ -942,11 +942,11 @@ namespace RalmeNix.Question.ViewModel
                 }
                 IsSaveSuccess = true;
                 QuestionId = addQuestionResp.questionList[0].questionid;
-                // Runs after SaveQs.creator has been set to the current account, so it compares
-                // that account with SaveQs.creator. When they differ, the returned id is copied
+                // Compares the current account with the original creator still held by
+                // ThisQuestion. When they differ, the returned id is copied
                 // onto ThisQuestion, its code is cleared and its creator is reassigned, so the
                 // next save edits the new copy.
-                if (!ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount.Equals(SaveQs.creator))
+                if (!IsSubmitOrContinue && !ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount.Equals(ThisQuestion.creator))
                 {
                     QuestionId = addQuestionResp.questionList[0].questionid;
                     ThisQuestion.questionId = addQuestionResp.questionList[0].questionid;
