@@ -162,9 +162,9 @@ namespace RalmeNix.Question.ViewModel
         //重排序号
         internal void ReCalculateIndex(bool reverseSetParent=false)
         {
-            // An empty hint list returns before the write-back, so the parent's ItemList is then
-            // left as it is.
-            if (GistList.IsEmpty()) return;
+            // An empty hint list returns early unless the parent's ItemList is being written
+            // back, so the range and sample answer are still saved.
+            if (GistList.IsEmpty() && !reverseSetParent) return;
 
             for (int i = 0; i < GistList.Count; i++)
             {

@@ -1122,9 +1122,10 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         public virtual void CreateItemContainer()
         {
             var container = ItemFactory.CreateItem(QuestionInfo.typelevel, ItemList, QuestionRuleList, this);
-            // BeforeSave is kept only for FillInTheBlank. It is cleared for every other type, so
-            // FormatQeustionDataToSave does not run a hook left over from a previous container.
-            if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.BlankQuestion))
+            // BeforeSave is kept only for the short answer, whose box has just set it. It is cleared
+            // for every other type, so FormatQeustionDataToSave does not run a hook left over from
+            // a previous container.
+            if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.ShortAnswerQuestion))
             {
                 BeforeSave = null;
             }
@@ -1803,7 +1804,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// <returns></returns>
         public bool FormatQeustionDataToSave(Questionlist qs)
         {
-            // This runs the type-specific hook first, because only FillInTheBlank keeps one.
+            // This runs the type-specific hook first, because only the short answer keeps one.
             // Unlike ChangeQeustionData, it does not convert content to HTML.
             if (BeforeSave != null)
             {
