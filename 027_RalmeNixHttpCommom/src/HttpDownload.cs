@@ -142,9 +142,9 @@ namespace RalmeNix.HttpCommom
 
         private void AsynDownload(HttpWebRequest request, FileInfo fileInfo)
         {
+            FileStream fs = null;
             try
             {
-                FileStream fs = null;
                 // LocalUrl is the ".tmp" path at this point; if another process holds it, two
                 // downloads would write the same file.
                 if (MelroRex.LaunchUtils.FileUtils.IsEmploy(LocalUrl))
@@ -180,6 +180,13 @@ namespace RalmeNix.HttpCommom
                 }
                 using (var response = request.GetResponse() as HttpWebResponse)
                 {
+                    if (startPos > 0 && response.StatusCode != HttpStatusCode.PartialContent)
+                    {
+                        fs.SetLength(0);
+                        fs.Seek(0, SeekOrigin.Begin);
+                        startPos = 0;
+                        revc = 0;
+                    }
                     // ContentLength is only the remaining part, so the start offset is added back:
                     // 3000 + 7000 gives a total of 10000.
                     fileLen = startPos + response.ContentLength;
@@ -195,6 +202,10 @@ namespace RalmeNix.HttpCommom
                                 request.Abort();
                                 st.Dispose();
                                 fs.Dispose();
+                                if (LocalUrl.EndsWith(TmpName))
+                                {
+                                    LocalUrl = LocalUrl.Substring(0, LocalUrl.Length - TmpName.Length);
+                                }
                                 if (OnDataComplete != null)
                                 {
                                     OnDataComplete(false, LanguageFactory.LanguageKeys.msg_StopHttpConnect, null);
@@ -221,36 +232,43 @@ namespace RalmeNix.HttpCommom
                     }
                 }
 
-                if (OnDataComplete != null)
+                // Strips ".tmp" to get the final name again before the rename.
+                if (LocalUrl.EndsWith(TmpName))
                 {
-                    // A short read leaves the tmp file in place, so the next attempt resumes from
-                    // it.
-                    if (fileLen != revc)//文件总大小和下载量不匹配
+                    LocalUrl = LocalUrl.Substring(0, LocalUrl.Length - TmpName.Length);
+                }
+                // A short read leaves the tmp file in place, so the next attempt resumes from
+                // it.
+                if (fileLen != revc)//文件总大小和下载量不匹配
+                {
+                    if (OnDataComplete != null)
                     {
                         OnDataComplete(false, LanguageFactory.LanguageKeys.msg_DownloadFileException + "！", null);
-                        MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "下载失败", "localUrl:" + LocalUrl + "  serurl:" + ServerUrl + "   文件总大小和下载量不匹配,size=" + fileLen + " revc=" + revc, "HttpDownload.DoWork");
                     }
-                    else
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "下载失败", "localUrl:" + LocalUrl + "  serurl:" + ServerUrl + "   文件总大小和下载量不匹配,size=" + fileLen + " revc=" + revc, "HttpDownload.DoWork");
+                }
+                else
+                {
+                    // If the final file already exists the tmp file is not moved but success
+                    // is still reported.
+                    if (!File.Exists(LocalUrl))
                     {
-                        // Strips ".tmp" to get the final name again before the rename.
-                        if (LocalUrl.EndsWith(TmpName))
-                        {
-                            LocalUrl = LocalUrl.Substring(0, LocalUrl.Length - TmpName.Length);
-                        }
-                        // If the final file already exists the tmp file is not moved but success
-                        // is still reported.
-                        if (!File.Exists(LocalUrl))
-                        {
-                            fileInfo.MoveTo(LocalUrl);
-                        }
-                        // On success the message is the total byte count, written invariant so it
-                        // parses the same in any culture.
+                        fileInfo.MoveTo(LocalUrl);
+                    }
+                    // On success the message is the total byte count, written invariant so it
+                    // parses the same in any culture.
+                    if (OnDataComplete != null)
+                    {
                         OnDataComplete(true, fileLen.ToString(CultureInfo.InvariantCulture), null);
                     }
                 }
             }
             catch (Exception ex)
             {
+                if (fs != null)
+                {
+                    fs.Dispose();
+                }
                 // Restores the final name so the log shows it; the tmp file stays for resuming.
                 if (LocalUrl.EndsWith(TmpName))
                 {
@@ -301,13 +319,14 @@ namespace RalmeNix.HttpCommom
         public void CloudDiskDoWork()
         {
             FileInfo fileInfo;
-            if (Prepare(out fileInfo))
+            if (!Prepare(out fileInfo))
             {
                 return;
             }
             var request = (HttpWebRequest)WebRequest.Create(ServerUrl);
             SetHttpInfo(ref request);
             request.ContentLength = 0;
+            request.Method = "POST";
 
             var buffer = Encoding.UTF8.GetBytes(RequestJson);
             request.ContentLength = buffer.Length;
@@ -315,7 +334,6 @@ namespace RalmeNix.HttpCommom
             st.Write(buffer, 0, buffer.Length);
             st.Close();
 
-            request.Method = "GET";
             AsynDownload(request, fileInfo);
         }
 
@@ -351,6 +369,11 @@ namespace RalmeNix.HttpCommom
                 {
                     if (response != null)
                     {
+                        if (fs.Length > 0 && response.StatusCode != HttpStatusCode.PartialContent)
+                        {
+                            fs.SetLength(0);
+                            fs.Seek(0, SeekOrigin.Begin);
+                        }
                         long fileLen = response.ContentLength;
                         long revc = 0;
                         using (var st = response.GetResponseStream())
@@ -416,6 +439,7 @@ namespace RalmeNix.HttpCommom
             var request = (HttpWebRequest)WebRequest.Create(ServerUrl);
             SetHttpInfo(ref request);
             request.ContentLength = 0;
+            FileStream fs = null;
             try
             {
                 using (var response = request.GetResponse() as HttpWebResponse)
@@ -426,7 +450,7 @@ namespace RalmeNix.HttpCommom
                         using (var st = response.GetResponseStream())
                         {
                             // Always recreates the file from zero.
-                            var fs = new FileStream(LocalUrl, FileMode.Create);
+                            fs = new FileStream(LocalUrl, FileMode.Create);
                             long revc = 0;
                             var buffer = new byte[FileBuffSize];
                             while (true)
@@ -435,6 +459,7 @@ namespace RalmeNix.HttpCommom
                                 if (BCutHttp)
                                 {
                                     request.Abort();
+                                    fs.Close();
                                     WorkState = WorkState.Complete;
                                     return;
                                 }
@@ -463,6 +488,10 @@ namespace RalmeNix.HttpCommom
             }
             catch (Exception e)
             {
+                if (fs != null)
+                {
+                    fs.Close();
+                }
                 MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "下载失败", "localUrl:" + LocalUrl + "  serurl:" + ServerUrl + "   " + e, "HttpDownload.DoWork");
             }
             WorkState = WorkState.Complete;

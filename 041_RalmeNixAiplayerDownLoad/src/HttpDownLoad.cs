@@ -72,6 +72,11 @@ namespace RalmeNix.Aiplayer.DownLoad
                     request.GetResponse().Close();
                     request = (HttpWebRequest)WebRequest.Create(_httpUrl);
                     request.AddRange((int)lStartPos);
+                    if (((HttpWebResponse)request.GetResponse()).StatusCode != HttpStatusCode.PartialContent)
+                    {
+                        writeStream.SetLength(0);
+                        writeStream.Seek(0, SeekOrigin.Begin);
+                    }
                 }
                 var responseStream = request.GetResponse().GetResponseStream();
                 var buffer = new byte[FileBufferSize];
