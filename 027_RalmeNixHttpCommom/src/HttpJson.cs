@@ -136,8 +136,7 @@ namespace RalmeNix.HttpCommom
                 {
                     var json = "{\"serverResult\":{\"resultCode\":10010,\"resultMessage\":\"" + LanguageFactory.LanguageKeys.msg_StopHttpConnect + "\"}}";
                     request.Abort();
-                    if (OnDataComplete != null)
-                        OnDataComplete(false, json, null);
+                    newjson = json;
                     WorkState = WorkState.Complete;
                     return;
                 }
@@ -199,7 +198,7 @@ namespace RalmeNix.HttpCommom
             sw.Start();
             Log.WriteJsonLog(Log.JsonLogType.Send, ServerUrl, _isFilterJsonLog ? string.Empty : JsonBody, "", FID);
 
-            _postData = Encoding.UTF8.GetBytes(JsonBody);
+            _postData = Encoding.UTF8.GetBytes(JsonBody ?? "");
             if (!isGetMethod)
             {
                 request.ContentLength = _postData.Length;
