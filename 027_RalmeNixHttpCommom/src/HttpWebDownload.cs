@@ -102,58 +102,59 @@ namespace RalmeNix.HttpCommom
                             // the temporary path.
                             return;
                         }
-                        FileStream writeStream = new FileStream(LocalUrl, FileMode.Create);
-                        long currBytes = 0;
-                        byte[] buffer = new byte[FileBuffSize];
-                        while (true)
+                        using (FileStream writeStream = new FileStream(LocalUrl, FileMode.Create))
                         {
-                            if (BCutHttp)
+                            long currBytes = 0;
+                            byte[] buffer = new byte[FileBuffSize];
+                            while (true)
                             {
-                                winc.Abort();
-                                responseStream.Dispose();
-                                writeStream.Dispose();
-                                if (OnDataComplete != null)
+                                if (BCutHttp)
                                 {
-                                    OnDataComplete(false, LanguageFactory.LanguageKeys.msg_StopHttpConnect, null);
+                                    winc.Abort();
+                                    responseStream.Dispose();
+                                    writeStream.Dispose();
+                                    LocalUrl = LocalUrl.Substring(0, LocalUrl.Length - ".tmp".Length);
+                                    if (OnDataComplete != null)
+                                    {
+                                        OnDataComplete(false, LanguageFactory.LanguageKeys.msg_StopHttpConnect, null);
+                                    }
+                                    base.WorkState = WorkState.Complete;
+                                    // On cancel the partial temporary file is kept on disk;
+                                    // LocalUrl is the final name again.
+                                    return;
                                 }
-                                base.WorkState = WorkState.Complete;
-                                // On cancel the partial temporary file is kept on disk and
-                                // LocalUrl still ends in ".tmp".
-                                return;
+                                int byteLength = responseStream.Read(buffer, 0, buffer.Length);
+                                if (byteLength == 0)
+                                {
+                                    break;
+                                }
+                                writeStream.Write(buffer, 0, byteLength);
+                                currBytes += byteLength;
+                                float pre = totalBytes <= 0 ? 0 : (((float)currBytes) / totalBytes) * 100;
+                                if (OnDataProcess != null)
+                                {
+                                    OnDataProcess(pre, currBytes,
+                                                 totalBytes);
+                                }
                             }
-                            int byteLength = responseStream.Read(buffer, 0, buffer.Length);
-                            if (byteLength == 0)
-                            {
-                                break;
-                            }
-                            writeStream.Write(buffer, 0, byteLength);
-                            currBytes += byteLength;
-                            float pre = totalBytes <= 0 ? 0 : (((float)currBytes) / totalBytes) * 100;
-                            if (OnDataProcess != null)
-                            {
-                                OnDataProcess(pre, currBytes,
-                                             totalBytes);
-                            }
+                            writeStream.Flush();
+                            writeStream.Close();
                         }
-                        writeStream.Flush();
-                        writeStream.Close();
                     }
 
                 }
+                if (LocalUrl.EndsWith(".tmp"))
+                {
+                    LocalUrl = LocalUrl.Substring(0, LocalUrl.Length - ".tmp".Length);
+                }
+                // If the target file already exists, it is replaced by the new download.
+                if (File.Exists(LocalUrl))
+                {
+                    File.Delete(LocalUrl);
+                }
+                delInfo.MoveTo(LocalUrl);
                 if (OnDataComplete != null)
                 {
-                    // The rename and the ".tmp" strip happen only when OnDataComplete is set.
-                    // Without a handler the file stays under its temporary name.
-                    if (LocalUrl.EndsWith(".tmp"))
-                    {
-                        LocalUrl = LocalUrl.Substring(0, LocalUrl.Length - ".tmp".Length);
-                    }
-                    // If the target file already exists, the new download is left in the temporary
-                    // file and the old target is not replaced.
-                    if (!File.Exists(LocalUrl))
-                    {
-                        delInfo.MoveTo(LocalUrl);
-                    }
                     // On success the message is the byte count from Content-Length, formatted with
                     // the invariant culture.
                     OnDataComplete(true, totalBytes.ToString(CultureInfo.InvariantCulture), null);
@@ -218,27 +219,29 @@ namespace RalmeNix.HttpCommom
                     totalBytes = wpResponse.ContentLength;
                     using (Stream responseStream = wpResponse.GetResponseStream())
                     {
-                        FileStream writeStream = new FileStream(LocalUrl, FileMode.Create);
-                        long currBytes = 0;
-                        byte[] buffer = new byte[FileBuffSize];
-                        while (true)
+                        using (FileStream writeStream = new FileStream(LocalUrl, FileMode.Create))
                         {
-                            int byteLength = responseStream.Read(buffer, 0, buffer.Length);
-                            if (byteLength == 0)
+                            long currBytes = 0;
+                            byte[] buffer = new byte[FileBuffSize];
+                            while (true)
                             {
-                                break;
+                                int byteLength = responseStream.Read(buffer, 0, buffer.Length);
+                                if (byteLength == 0)
+                                {
+                                    break;
+                                }
+                                writeStream.Write(buffer, 0, byteLength);
+                                currBytes += byteLength;
+                                float pre = totalBytes <= 0 ? 0 : (currBytes / (float)totalBytes) * 100;
+                                if (OnDataProcess != null)
+                                {
+                                    OnDataProcess(pre, currBytes,
+                                                 totalBytes);
+                                }
                             }
-                            writeStream.Write(buffer, 0, byteLength);
-                            currBytes += byteLength;
-                            float pre = totalBytes <= 0 ? 0 : (currBytes / (float)totalBytes) * 100;
-                            if (OnDataProcess != null)
-                            {
-                                OnDataProcess(pre, currBytes,
-                                             totalBytes);
-                            }
+                            writeStream.Flush();
+                            writeStream.Close();
                         }
-                        writeStream.Flush();
-                        writeStream.Close();
                     }
 
                 }
@@ -246,10 +249,11 @@ namespace RalmeNix.HttpCommom
                 {
                     LocalUrl = LocalUrl.Substring(0, LocalUrl.Length - ".tmp".Length);
                 }
-                if (!File.Exists(LocalUrl))
+                if (File.Exists(LocalUrl))
                 {
-                    delInfo.MoveTo(LocalUrl);
+                    File.Delete(LocalUrl);
                 }
+                delInfo.MoveTo(LocalUrl);
                 retVal = totalBytes.ToString(CultureInfo.InvariantCulture)
                     ;
             }

@@ -77,5 +77,25 @@ namespace RalmeNix.Tests.HttpCommom
             Assert.False(File.Exists(local + ".tmp"));
             Assert.Equal("bytes=3000-", _portal.Requests.Single().Headers["Range"]);
         }
+
+        [Fact]
+        public void WebDownloadReplacesAnOlderCopyOfTheTarget()
+        {
+            Directory.CreateDirectory(Path.Combine(_temp.Path, "files", "res"));
+            File.WriteAllBytes(Path.Combine(_temp.Path, "files", "res", "logo.png"), _content);
+            var local = Path.Combine(_temp.Path, "logo.png");
+            File.WriteAllBytes(local, new byte[] { 1, 2, 3 });
+            File.WriteAllBytes(local + ".tmp", new byte[] { 4 }); // left by a cancelled earlier download
+            bool? ok = null;
+
+            var download = new HttpWebDownload(new WebHeaderCollection(), null, true);
+            download.SetParam(_portal.BaseUrl + "dls/download/res/logo.png", local);
+            download.OnDataComplete = (b, s, e) => ok = b;
+            download.DoWork();
+
+            Assert.True(ok);
+            Assert.Equal(_content, File.ReadAllBytes(local));
+            Assert.False(File.Exists(local + ".tmp"));
+        }
     }
 }
