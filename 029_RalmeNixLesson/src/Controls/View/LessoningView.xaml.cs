@@ -59,7 +59,6 @@ namespace RalmeNix.Lesson.Controls.View
             if (ctx != null)
 	        {
 	            ctx.Register();
-	            ctx.Dispose();
 	        }
 	    }
 
