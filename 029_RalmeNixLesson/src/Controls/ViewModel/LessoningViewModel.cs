@@ -240,10 +240,9 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                                 TotalCount += StringUtils.ToInt(rsp.totalNum) - StringUtils.ToInt(folder.folderTotal);
                                 folder.ResourceList.Clear();
                                 folder.ResourceList = new ObservableCollection<Resource>(rsp.resourceList);
-                                // folderTotal is reset to the number of items returned, not to
-                                // totalNum, so the next delta is measured against what is actually
-                                // shown.
-                                folder.folderTotal = rsp.resourceList.Count.ToString();
+                                // folderTotal is reset to totalNum, so the next delta is measured
+                                // against the server total.
+                                folder.folderTotal = rsp.totalNum;
                                 FolderList = FolderList;
                             }
                             break;
@@ -277,7 +276,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                         TotalCount += StringUtils.ToInt(rsp.totalNum) - StringUtils.ToInt(folder.folderTotal);
                         folder.ResourceList.Clear();
                         folder.ResourceList = new ObservableCollection<Resource>(rsp.resourceList);
-                        folder.folderTotal = rsp.resourceList.Count.ToString();
+                        folder.folderTotal = rsp.totalNum;
                         FolderList = FolderList;
                     }
                 }
@@ -328,7 +327,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                                         DefaultTotalCount = rsp.resourceList.Count;
                                     }
                                     TotalCount += StringUtils.ToInt(rsp.totalNum) - StringUtils.ToInt(folder.folderTotal);
-                                    folder.folderTotal = rsp.FolderList.Count.ToString();
+                                    folder.folderTotal = rsp.resourceList.Count.ToString();
                                     folder.ResourceList = new ObservableCollection<Resource>(rsp.resourceList);
                                     folder.folderTotal = folder.ResourceList.Count.ToString();
                                     FolderList = FolderList;
@@ -373,7 +372,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
             this.TaskListViewModel.InitData(lessonPackage, NavigationInfo);
             // The first load asks for 50 items. CurPageIndex is set to 1 only after the load, so
             // later reloads start from one page.
-            GetResoucreList("4", false, 50, 0);
+            GetResoucreList("4", false, 50, 1);
             CurPageIndex = 1;
         }
         #endregion
@@ -536,7 +535,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                     // from page 1, and folder mode reloads just the target folder.
                     if (_lastOpType.Equals("3"))
                     {
-                        RefreshMyCloudDisk();
+                        DispatcherUtils.Invoke(() => RefreshMyCloudDisk());
                     }
                     else if (_lastOpType.Equals("4"))
                     {
@@ -608,7 +607,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                     // Types "2", "3" and "4" all reload the list from page 1.
                     if (_lastOpType.Equals("2") || _lastOpType.Equals("4") || _lastOpType.Equals("3"))
                     {
-                        RefreshMyCloudDisk();
+                        DispatcherUtils.Invoke(() => RefreshMyCloudDisk());
                     }
 
                     Messanger messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
