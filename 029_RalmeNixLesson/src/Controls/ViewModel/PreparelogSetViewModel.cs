@@ -984,7 +984,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
         {
             // Computer-type plans open in Word, and they are editable only when the button flag is
             // set. Every other case, including having no plan, opens the plan view.
-            if (_teachingPlan!=null&&_teachingPlan.teachingtype.Equals(TeachPlanTypeEnum.TEACH_PLAN_COMPUTER_TYPE.EnumToString()))
+            if (_teachingPlan!=null&&string.Equals(_teachingPlan.teachingtype, TeachPlanTypeEnum.TEACH_PLAN_COMPUTER_TYPE.EnumToString()))
             {
                 if (_IsShowBtn)
                     new Utils.WordHelper().OpenWord(_teachingPlan, CurLessonPackage, sender, OnWordStateChange,true);
