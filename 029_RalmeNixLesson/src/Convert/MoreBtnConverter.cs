@@ -18,7 +18,8 @@ namespace RalmeNix.Lesson.Convert
 			if (parameter == null)
 				return null;
 			var mark = parameter.ToString();
-            if (value.Length != 2 || value[0] == null || value[1] == null)
+            if (value.Length != 2 || value[0] == null || value[1] == null
+                || value[0] == DependencyProperty.UnsetValue || value[1] == DependencyProperty.UnsetValue)
             {
                 if (mark.Equals("btn"))
                 {
