@@ -336,6 +336,7 @@ namespace RalmeNix.Lesson.ViewModel
                             // the fresh page of resources. If the server returns no folders, the
                             // list is empty, and indexing Count - 1 throws here.
                             FolderList[FolderList.Count - 1].ResourceList = new ObservableCollection<Resource>(resp.resourceList);
+                            EmptyResource = FolderList.Count == 1 && FolderList[0].ResourceList.Count < 1 ? Visibility.Visible : Visibility.Collapsed;
                         }
                         else
                         {
