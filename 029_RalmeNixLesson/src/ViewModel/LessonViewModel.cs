@@ -302,6 +302,7 @@ namespace RalmeNix.Lesson.ViewModel
         private void InitLessonPackageRange()
         {
             LessonPackageRangeList.Clear();
+            _selectedLessonPackageRange = null;
             LessonPackageRangeList.Add(new DictInfoViewModel(null)
             {
                 DictName = LanguageFactory.LanguageKeys.GlobalLanguage_Personal,
@@ -352,6 +353,7 @@ namespace RalmeNix.Lesson.ViewModel
         private void InitSearchRange()
         {
             UserInfo userInfo = BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().GetCurrentLoginUser();
+            SearchRangeList.Clear();
             // The search scope values ("2" personal, "1" school, "3" district) follow a different
             // numbering from the sharing scope values above, so the two lists cannot be used in
             // place of each other.
