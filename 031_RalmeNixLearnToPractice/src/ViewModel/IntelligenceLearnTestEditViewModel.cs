@@ -550,9 +550,8 @@ namespace RalmeNix.LearnToPractice.ViewModel
         {
             //删除节点信息
             if(!learnTestCatalog.IsKnowledge) return;
-            // Only Cancel aborts here, while the dialog uses YesNo buttons. Whether a No answer
-            // also maps to Cancel depends on MsgBoxService.
-            if (MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("LearnToPractice_DeleteKnowledgeTips"), MsgButton.YesNo, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.System) == MsgResult.Cancel) return;
+            // Any answer other than Yes aborts here.
+            if (MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("LearnToPractice_DeleteKnowledgeTips"), MsgButton.YesNo, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.System) != MsgResult.Yes) return;
             var req = new DeleteKnowledgeBindingChapterReq();
             // The server binding is keyed by chapter and knowledge id, which is why
             // ParentCatalogId holds the owning chapter for knowledge nodes.
@@ -696,7 +695,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             if (_currentSelctedCatalogKnowledge == null) return true;
 
             //相同知识点目录
-            if (selecteingCatalog.CatalogId == _currentSelctedCatalogKnowledge.CatalogId)
+            if (selecteingCatalog.CatalogId == _currentSelctedCatalogKnowledge.CatalogId && selecteingCatalog.ParentCatalogId == _currentSelctedCatalogKnowledge.ParentCatalogId)
             {
                 return true;
             }
