@@ -844,7 +844,16 @@ namespace RalmeNix.LearnToPractice.ViewModel
                     AllQuestions.Remove(question);
                 }
             }
+            int pageCount = (int)Math.Ceiling((double)AllQuestions.Count / PageSize);
+            if (_currentPageIndex > pageCount)
+            {
+                _currentPageIndex = Math.Max(pageCount, 1);
+            }
             DisplayQuestion(false);
+            if (AllQuestions.Count == 0)
+            {
+                CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(IntelligenceLearnTestMsg.MSG_LEARNTEST_QUESTIONPAGEINFO_CHANGED, 0);
+            }
             IsModified = true;
         }
 
