@@ -417,6 +417,9 @@ namespace RalmeNix.Resource.ViewModel
             this.GetTaskResultInfo(studentId);
 
           TaskResultDataHelper(result);
+
+          this._isRefreshing = false;
+          DispatcherUtils.Invoke(() => CommandManager.InvalidateRequerySuggested());
         },
         ex =>
         {
