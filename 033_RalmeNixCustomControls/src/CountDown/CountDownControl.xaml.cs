@@ -111,6 +111,8 @@ namespace RalmeNix.CustomControls.CountDown
         {
             InitializeComponent();
             FontFamily = new System.Windows.Media.FontFamily("Arial,SimSun,宋体,微软微黑,雅黑,Microsoft Yahei,Yahei,Segoe UI,Segoe UI Light");
+            Loaded += MainWin_Loaded;
+            Unloaded += OnUnloaded;
         }
 
         /// <summary>
