@@ -164,13 +164,8 @@ namespace RalmeNix.CustomControls.FakeLoading
                 return;
             }
 
-            // In this path listeners and the callback run on the timer thread.
-            this.OnCloseEvent();
-            if (_loadCompleteAction != null)
-            {
-                _loadCompleteAction(_actionObject);
-            }
-            this.Dispose();
+            // In this path listeners and the callback run on the UI thread.
+            LoadCompleteImpl(true);
         }
 
         /// <summary>
