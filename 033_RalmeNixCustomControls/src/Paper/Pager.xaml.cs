@@ -400,6 +400,7 @@ namespace RalmeNix.CustomControls.Paper
                     // new size.
                     PageIndex = 1;
                     GetPageCount();
+                    PagingProcess(Total);
                     EventPagingArg arg = new EventPagingArg(PageIndex, PageSize);
                     if (EventPaging != null)
                         EventPaging(arg);
