@@ -38,6 +38,7 @@ namespace RalmeNix.CustomControls.Picture
         public PictureViewer()
         {
             InitializeComponent();
+            SetCurrentValue(ItemSourceProprty, new ObservableCollection<string>());
         }
 
         #region Property
@@ -252,6 +253,7 @@ namespace RalmeNix.CustomControls.Picture
                 {
                     DispatcherUtils.Invoke(() =>
                     {
+                        if (Index < 0 || CollectionUtils.IsEmpty(ItemSource) || Index >= ItemSource.Count || ItemSource[Index] != url) return;
                         LoadImage(localName);
                     });
                 };
@@ -271,10 +273,10 @@ namespace RalmeNix.CustomControls.Picture
                 new PictureViewStateChangedEventArgs
                 {
                     StateChangeType = changeType,
-                    Angle = _imageData.Rotate,
+                    Angle = _imageData == null ? 0 : _imageData.Rotate,
                     Index = Index,
-                    Ratio = _imageData.Ratio,
-                    Path = _imageData.Path,
+                    Ratio = _imageData == null ? 0 : _imageData.Ratio,
+                    Path = _imageData == null ? null : _imageData.Path,
                     IsFullscreen = bFullscreen
                 }, StateChangedEvent);
             RaiseEvent(arg);
@@ -405,6 +407,7 @@ namespace RalmeNix.CustomControls.Picture
 
         private void Zoom(double ratio, bool hasTooltip, MouseEventArgs e)
         {
+            if (_imageData == null) return;
             var curRatio = _imageData.Width/_imageData.NaturalWidth;
             // Widths under one percent of natural size count as zero, so one wheel step up from a
             // tiny image lands on 0.1 rather than a fraction above the floor.
@@ -491,6 +494,7 @@ namespace RalmeNix.CustomControls.Picture
         {
             // At original size go back to the fitted view, otherwise zoom to original size; the
             // full-screen flag flips either way.
+            if (_imageData == null) return;
             if (Math.Abs(_imageData.Ratio - 1) < _epson) // 原始大小则还原
             {
                 _imageData = _initImageData.Clone() as ImageData;
