@@ -168,6 +168,7 @@ namespace WpfWebControl.control
 
         public void ShutDown()
         {
+            _timer.Stop();
             _myAvImpl.Close(0);
         }
     }

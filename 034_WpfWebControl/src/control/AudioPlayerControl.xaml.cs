@@ -27,6 +27,7 @@ namespace WpfWebControl.control
             if (!string.IsNullOrEmpty(AudioPath))
             {
 
+                audioPlayer?.ShutDown();
                 audioPlayer = new AudioPlayer(AudioPath);
                 cbPlay.IsChecked = true;
                 audioPlayer.OnProcessChanged = (current, total) =>
