@@ -142,10 +142,7 @@ namespace WpfWebControl.control
                     if (_audioPlayer.AudioUrl != content.uri)
                     {
                         bCreateNew = true;
-                        if (_audioPlayer.CurrentStatus == AudioPlayer.MediaStatus.Running)
-                        {
-                            _audioPlayer.ShutDown();
-                        }
+                        _audioPlayer.ShutDown();
                     }
                     else
                     {
