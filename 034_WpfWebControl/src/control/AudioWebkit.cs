@@ -76,7 +76,8 @@ namespace WpfWebControl.control
 
                         cefMsg.Reset();
                         cefMsg.methodName = "audio";
-                        cefMsg.returnName = returnName;
+                        if (returnName != null)
+                            cefMsg.returnName = returnName;
                         cefMsg.content = content;
                         var str = cefMsg.ToString();
                         if (_webkit != null)

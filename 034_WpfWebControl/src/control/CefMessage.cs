@@ -70,7 +70,12 @@ namespace WpfWebControl.control
     {
         public static T GetValue<T>(this JObject obj, string propname)
         {
-            return ToObject<T>(obj[propname]);
+            var token = obj[propname];
+            if (token == null)
+            {
+                return default(T);
+            }
+            return ToObject<T>(token);
         }
 
         public static T ToObject<T>(JToken token)
