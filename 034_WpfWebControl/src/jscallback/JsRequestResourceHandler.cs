@@ -188,7 +188,7 @@ namespace WpfWebControl.jscallback
 
                             _strLocalPath = _strLocalPath.Substring(0, index);
                         }
-                        var fileIndex = _strLocalPath.IndexOf("?file=", StringComparison.Ordinal);
+                        var fileIndex = _strLocalPath.IndexOf("?", StringComparison.Ordinal);
                         if (fileIndex != -1)
                         {
 

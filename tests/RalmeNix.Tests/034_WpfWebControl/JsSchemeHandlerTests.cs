@@ -79,6 +79,26 @@ namespace RalmeNix.Tests.WpfWebControl
         }
 
         [Fact]
+        public void FakeDomainServesAFileAskedForWithAQueryString()
+        {
+            var name = "jsscheme-" + Guid.NewGuid().ToString("N");
+            var inside = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name, "page.json");
+            Directory.CreateDirectory(Path.GetDirectoryName(inside));
+            File.WriteAllText(inside, "{\"a\":1}");
+            try
+            {
+                string text;
+                var response = Send("GET", JsHtmlCallBackBase.FakeHttpDomain + name + "/page.json?v=2", null, out text);
+                Assert.Equal(200, response.Status);
+                Assert.Equal("{\"a\":1}", text);
+            }
+            finally
+            {
+                Directory.Delete(Path.GetDirectoryName(inside), true);
+            }
+        }
+
+        [Fact]
         public void PostedMethodRunsOnTheBoundObject()
         {
             string text;
