@@ -67,9 +67,14 @@ namespace RibbonControl
                     if (mainWindowWidth < setPoint.X)
                     {
                         // Only when the popup is wider than the space to the right of the sender
-                        // is it shifted left, with a 30 unit margin. Otherwise point stays at
-                        // (0,0).
+                        // is it shifted left, with a 30 unit margin. Otherwise it opens at the
+                        // sender's X.
                         point.X = (senderPoint.X - setPoint.X) + mainWindowWidth - 30;
+                        point.Y = senderPoint.Y + 25;
+                    }
+                    else
+                    {
+                        point.X = senderPoint.X;
                         point.Y = senderPoint.Y + 25;
                     }
                     return point;
@@ -126,12 +131,14 @@ namespace RibbonControl
                         }
                         else
                         {
-                            point.X = screenWidth - leftabsoulotPoint.X - _targetElement.ActualWidth;
+                            point.X = leftabsoulotPoint.X + _targetElement.ActualWidth;
+                            point.Y = leftabsoulotPoint.Y;
                         }
                     }
                     else
                     {
                         point.X = leftabsoulotPoint.X - setPoint.X;
+                        point.Y = leftabsoulotPoint.Y;
                     }
                     return point;
 
