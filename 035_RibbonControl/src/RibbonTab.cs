@@ -144,10 +144,10 @@ namespace RibbonControl
             }
             if (e.NewSource != null && e.NewSource.RootVisual is System.Windows.Window)
             {
-                // The result is null for a Window that is not a RibbonWindow, and
-                // HookWindowListeners then fails when adding bindings.
+                // The result is null for a Window that is not a RibbonWindow; the key
+                // bindings are still added to the hosting window itself.
                 ribbonTab._window = e.NewSource.RootVisual as RibbonWindow;
-                ribbonTab.HookWindowListeners(ribbonTab._window);
+                ribbonTab.HookWindowListeners((System.Windows.Window)e.NewSource.RootVisual);
             }
         }
 
