@@ -61,7 +61,7 @@ namespace RibbonControl
                 return;
             }
             // Before the template is applied the parts are null and the callback does nothing; the
-            // badge is only refreshed on the next change.
+            // badge is refreshed when the template is applied.
             if (rti._bdShowNumber == null || rti._imgShowNumBG == null)
                 return;
             int sn = 0;
@@ -100,6 +100,7 @@ namespace RibbonControl
             _visibilityButton = GetTemplateChild<Button>(VisibilityButtonName);
             _bdShowNumber = GetTemplateChild<Border>(ShowNumberBorderName);
             _imgShowNumBG = GetTemplateChild<Image>(ShowNumberImageName);
+            OnSettingAndShowNumberChanged(this, new DependencyPropertyChangedEventArgs());
             if (_visibilityButton != null)
             {
                 _visibilityButton.Click += new RoutedEventHandler(_visibilityButton_Click);
