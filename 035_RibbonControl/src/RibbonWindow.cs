@@ -355,8 +355,8 @@ namespace RibbonControl
 
         /// <summary>
         /// Classifies the tray window by its rectangle: top at 0 with left above 0 is Right, top
-        /// and left both 0 is Left, any other top-0 case is Top, and a non-zero top is Bottom. A
-        /// bar docked at the top also starts at 0,0, so it is reported as Left.
+        /// and left both 0 is Left unless the bar is wider than tall, any other top-0 case is Top,
+        /// and a non-zero top is Bottom.
         /// </summary>
         private TaskBarPlacement GetTaskBarPlacement(User32ImportUtils.RECT rc)
         {
@@ -366,7 +366,7 @@ namespace RibbonControl
                 {
                     return TaskBarPlacement.Right;
                 }
-                if (rc.left == 0)
+                if (rc.left == 0 && (rc.right - rc.left) <= (rc.bottom - rc.top))
                 {
                     return TaskBarPlacement.Left;
                 }
@@ -494,8 +494,9 @@ namespace RibbonControl
                     Rect wRect = new Rect(sc.WorkingArea.Left, sc.WorkingArea.Top, sc.WorkingArea.Width, sc.WorkingArea.Height);
                     if (wRect.IntersectsWith(windowLocation))
                     {
-                        // The window counts as being on a secondary screen only if that screen's
-                        // working area exceeds the window's visible area on the primary by at
+                        wRect.Intersect(windowLocation);
+                        // The window counts as being on a secondary screen only if its visible
+                        // area on that screen exceeds its visible area on the primary by at
                         // least 0.0001.
                         double subParam = wRect.Width * wRect.Height - primaryWidthHeight;
                         if ((subParam >= 0.0001))
