@@ -483,6 +483,11 @@ namespace RalmeNix.ClassTest.ViewModel
             // The keypad check comes after the confirmation, so declining the prompt never shows
             // device messages.
             if(!CanStartAction()) { return; } //修复36622
+            if (_timer != null)
+            {
+                _timer.Stop();
+                _timer.Tick -= Timer_Tick;
+            }
             TaskPublishStatus = TeachTaskPublishStatus.Published;
             
              //重复抢答增加截取状态
@@ -829,8 +834,7 @@ namespace RalmeNix.ClassTest.ViewModel
 				    //启动计时器
 				    _timeCount = 0;
 				    // A new timer is created for each answering round. The previous one is stopped
-				    // in EndOfAnswering but keeps its Tick handler, so EndOfAnswering must run
-				    // before the next round starts.
+				    // in EndOfAnswering, or in RedoCommandExec when a round is restarted.
 				    _timer = new DispatcherTimer { Interval = new TimeSpan(TimeSpan.TicksPerSecond) };
 				    _timer.Tick += Timer_Tick;
 				    _timer.Start();
