@@ -43,9 +43,10 @@ namespace RalmeNix.TaskRecord.Controls.View
 
         private void EvaluateTimesCtrl_Loaded(object sender, RoutedEventArgs e)
         {
-            // Reloaded on each Loaded, so a null mode from the service overrides the registered
+            // Reloaded on each Loaded; a null mode from the service falls back to the registered
             // default.
-            SceneType = BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode; // 获取评价模式
+            SceneType = BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode ??
+                        (string)SceneTypeProperty.DefaultMetadata.DefaultValue; // 获取评价模式
         }
     }
 }

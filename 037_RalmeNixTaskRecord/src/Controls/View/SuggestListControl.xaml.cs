@@ -114,7 +114,8 @@ namespace RalmeNix.TaskRecord.Controls.View
         {
             // SceneType is read again on every load, so a mode change in the evaluate service
             // since the default was taken is picked up.
-            SceneType = BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode;
+            SceneType = BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode ??
+                        (string)SceneTypeProperty.DefaultMetadata.DefaultValue;
 
             _suggestInfo = SuggestListContrl.DataContext as SuggestInfo;
             if (_suggestInfo == null)

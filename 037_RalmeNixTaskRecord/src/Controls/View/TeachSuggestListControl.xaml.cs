@@ -108,9 +108,10 @@ namespace RalmeNix.TaskRecord.Controls.View
         private void TeachSuggestListControl_Loaded(object sender, RoutedEventArgs e)
         {
             // Overwrites the registered default with the current mode on every load, so a later
-            // mode change is picked up when the item is shown; this can set null.
+            // mode change is picked up when the item is shown; a null mode keeps the default.
             SceneType =
-                BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode;
+                BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode ??
+                (string)SceneTypeProperty.DefaultMetadata.DefaultValue;
             _suggestInfo = DataContext as SuggestInfo;
             if (_suggestInfo == null)
             {
