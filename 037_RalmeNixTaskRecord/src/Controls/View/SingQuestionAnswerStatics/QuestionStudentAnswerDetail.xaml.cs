@@ -51,6 +51,8 @@ namespace RalmeNix.TaskRecord.Controls.View.SingQuestionAnswerStatics
         /// </summary>
         void QuestionStudentAnswerDetail_Loaded(object sender, RoutedEventArgs e)
         {
+            CoreFactory.GetInstance().GetMessangerService().GetMessanger().UnRegister(PaperMsg.MSG_REFRESHQUESTIONANSWERDETAIL, this);
+            CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register(PaperMsg.MSG_REFRESHQUESTIONANSWERDETAIL, RefreshQuestionDetail, this);
             if (QsContentCtrl.DataContext == null)
             {
                 QuestionStudentAnswerDetailVm = this.DataContext as QuestionStudentAnswerDetailViewModel;
