@@ -28,6 +28,7 @@ namespace RalmeNix.TaskRecord.Controls.View.SingQuestionAnswerStatics
         /// later changes to another type.
         /// </summary>
         public QuestionStudentAnswerDetailViewModel QuestionStudentAnswerDetailVm { get; set; }
+        private bool _refreshUnregistered;
         public TeacherQuestionStudentAnswerDetail()
         {
             InitializeComponent();
@@ -41,6 +42,7 @@ namespace RalmeNix.TaskRecord.Controls.View.SingQuestionAnswerStatics
         void QuestionStudentAnswerDetail_Unloaded(object sender, RoutedEventArgs e)
         {
             CoreFactory.GetInstance().GetMessangerService().GetMessanger().UnRegister(PaperMsg.MSG_REFRESHQUESTIONANSWERDETAIL, this);
+            _refreshUnregistered = true;
         }
 
       
@@ -51,6 +53,11 @@ namespace RalmeNix.TaskRecord.Controls.View.SingQuestionAnswerStatics
         /// </summary>
         void QuestionStudentAnswerDetail_Loaded(object sender, RoutedEventArgs e)
         {
+            if (_refreshUnregistered)
+            {
+                CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register(PaperMsg.MSG_REFRESHQUESTIONANSWERDETAIL, RefreshQuestionDetail, this);
+                _refreshUnregistered = false;
+            }
             if (QsContentCtrl.DataContext == null)
             {
                 QuestionStudentAnswerDetailVm = this.DataContext as QuestionStudentAnswerDetailViewModel;
