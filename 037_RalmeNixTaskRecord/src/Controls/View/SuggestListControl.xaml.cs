@@ -82,6 +82,10 @@ namespace RalmeNix.TaskRecord.Controls.View
         /// </summary>
         SuggestInfo _suggestInfo;
 
+        UIElement _evaChild;
+        UIElement _scoreChild;
+        readonly List<UIElement> _commendChildren = new List<UIElement>();
+
         public SuggestListControl()
         {
             InitializeComponent();
@@ -91,27 +95,38 @@ namespace RalmeNix.TaskRecord.Controls.View
         }
 
         /// <summary>
-        /// Handlers, popup content and DataContext are released so the unloaded item holds no
-        /// references to the rank control or the suggestion.
+        /// Handlers and the local DataContext are released while the item is unloaded; popup
+        /// content is taken out and put back on Loaded.
         /// </summary>
         private void SuggestListControl_Unloaded(object sender, RoutedEventArgs routedEventArgs)
         {
-            // Loaded is also removed, so if the control is loaded again these steps do not run
-            // again.
-            this.Loaded -= SuggestListControl_Loaded;
-            this.Unloaded -= SuggestListControl_Unloaded;
-
             rankCtrl.CloseAction = null;
             rankCtrl.SelScoreAction = null;
+            _commendChildren.Clear();
+            foreach (UIElement child in gdCommend.Children)
+                _commendChildren.Add(child);
             gdCommend.Children.Clear();
 
+            if (bdEva.Child != null)
+                _evaChild = bdEva.Child;
+            if (bdScore.Child != null)
+                _scoreChild = bdScore.Child;
             bdEva.Child = null;
             bdScore.Child = null;
-            DataContext = null;
+            ClearValue(DataContextProperty);
         }
 
         private void SuggestListControl_Loaded(object sender, RoutedEventArgs e)
         {
+            if (bdEva.Child == null && _evaChild != null)
+                bdEva.Child = _evaChild;
+            if (bdScore.Child == null && _scoreChild != null)
+                bdScore.Child = _scoreChild;
+            if (gdCommend.Children.Count == 0)
+            {
+                foreach (var child in _commendChildren)
+                    gdCommend.Children.Add(child);
+            }
             // SceneType is read again on every load, so a mode change in the evaluate service
             // since the default was taken is picked up.
             SceneType = BusinessFactory.GetInstance().GetEvaluateService().TopicEvaluateMode ??
