@@ -113,7 +113,7 @@ namespace RalmeNix.TaskRecord.Controls.View
                 }
                 // A single student click can change its group's state and the All box, so both are
                 // recomputed.
-                if (border.Visibility == Visibility.Visible)
+                if (this.DataContext is TopicViewModel)
                 {
                     SetAllClassCheck();
                 }
