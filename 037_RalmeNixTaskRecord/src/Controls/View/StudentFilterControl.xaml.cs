@@ -114,10 +114,8 @@ namespace RalmeNix.TaskRecord.Controls.View
 
         private void stuFilterView_Loaded(object sender, RoutedEventArgs e)
         {
-            // This assumes StuGropuList is non-null here, even though the next lines check for
-            // null.
-            border.Visibility = StuGropuList.Count < 2 ? Visibility.Collapsed : Visibility.Visible;
-            SetAllClassCheck();
+            border.Visibility = StuGropuList == null || StuGropuList.Count < 2 ? Visibility.Collapsed : Visibility.Visible;
+            if (StuGropuList != null) SetAllClassCheck();
             // Snapshot taken on load so that cancelling can restore the selection as it was when
             // the panel opened.
             if (StuGropuList != null) _oldGropuList = Copy(StuGropuList);

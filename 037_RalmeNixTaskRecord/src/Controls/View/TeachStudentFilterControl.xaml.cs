@@ -47,7 +47,7 @@ namespace RalmeNix.TaskRecord.Controls.View
 
             // With fewer than two groups the select-all row would repeat the single group
             // checkbox, so it is hidden.
-            if (obj.StuGropuList.Count < 2)
+            if (obj.StuGropuList == null || obj.StuGropuList.Count < 2)
             {
                 obj.border.Visibility = Visibility.Collapsed;
             }
@@ -85,7 +85,7 @@ namespace RalmeNix.TaskRecord.Controls.View
 
         private void stuFilterView_Loaded(object sender, RoutedEventArgs e)
         {
-            if (StuGropuList.Count < 2)
+            if (StuGropuList == null || StuGropuList.Count < 2)
             {
                 border.Visibility = Visibility.Collapsed;
             }
@@ -94,11 +94,11 @@ namespace RalmeNix.TaskRecord.Controls.View
                 border.Visibility = Visibility.Visible;
             }
             
-            // Syncs the select-all box with the groups' current state before the snapshot is
-            // taken.
-            SetAllClassCheck();
             if (StuGropuList != null)
             {
+                // Syncs the select-all box with the groups' current state before the snapshot is
+                // taken.
+                SetAllClassCheck();
                 // The copy must be separate objects; saving a reference would make the restore on
                 // cancel write the edited values back onto themselves.
                 _oldGropuList = Copy(StuGropuList);
