@@ -631,7 +631,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
                 var submitItem = submitedStus.FirstOrDefault(o => Equals(o.studentId, rank.studentId));
                 if (submitItem == null)
                 {
-                    return;
+                    continue;
                 }
                 else
                 {
