@@ -19,7 +19,7 @@ namespace RalmeNix.TaskRecord.Converters
             // value[0] is stringified before the unset check, so a null first value throws here,
             // outside the try block.
             var count = value[0].ToString();
-            var visibility = (Visibility)value[1];
+            var visibility = value[1] is Visibility ? (Visibility)value[1] : Visibility.Collapsed;
             string retStr = LanguageFactory.GetStringByKey("TaskRecord_HideComment");
             if (visibility == Visibility.Visible)
             {
