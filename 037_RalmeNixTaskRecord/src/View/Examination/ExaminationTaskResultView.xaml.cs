@@ -129,7 +129,10 @@ namespace RalmeNix.TaskRecord.View.Examination
         /// </summary>
         public void Dispose()
         {
-            _vm.ClassResultViewModel.Dispose();
+            if (_vm.ClassResultViewModel != null)
+            {
+                _vm.ClassResultViewModel.Dispose();
+            }
             if (_vm.AnswerStaticsViewModel != null)
             {
                 _vm.AnswerStaticsViewModel.Dispose();
