@@ -32,10 +32,8 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                 return;
             // Only runs the refresh when the DataContext is an AnswerStaticsViewModel; any other
             // DataContext leaves the screen as it is.
-            using (var vm = DataContext as AnswerStaticsViewModel)
-            {
-                vm?.RefreshCommand.Execute(null);
-            }
+            var vm = DataContext as AnswerStaticsViewModel;
+            vm?.RefreshCommand.Execute(null);
         }
 
         /// <summary>
