@@ -332,6 +332,8 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                     Id = _vm.Record.courseRecordId,
                     ShowType = ResourceShowType.Window
                 };
+                //用于试卷练习答题详情返回到答卷统计的时候重新刷新数据
+                resInfo.CloseEvent += ResourceInfo_CloseEvent;
 
                 if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.learnPerform)
                 {
@@ -343,8 +345,6 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                     CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(resInfo, ResourceShowType.Window, param,
                      ResourceJoint.Launch);
                 }
-                //用于试卷练习答题详情返回到答卷统计的时候重新刷新数据
-                resInfo.CloseEvent += ResourceInfo_CloseEvent;
 
 
             }
@@ -494,6 +494,10 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                 // Each student card is 204 wide plus 10 margin on each side, which gives 224 per
                 // card. For example, a width of 1000 fits 4 cards per row.
                 int studentCtlNumber = Convert.ToInt32(Math.Truncate(albStuGroup.ActualWidth / 224));
+                if (studentCtlNumber <= 0)
+                {
+                    return;
+                }
 
                 // This is how many cards sit in the last, partly filled row. For example, 10
                 // students with 4 per row leaves 2. Zero means the row is already full.
