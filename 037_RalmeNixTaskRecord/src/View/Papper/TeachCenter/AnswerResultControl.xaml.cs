@@ -586,8 +586,13 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
 
                 // Column count comes from the list width divided by 264, the 244-wide student
                 // border plus spacing. For example, a width of 800 gives 3 columns. A width under
-                // 264 gives 0 columns, and the modulo on the next line then throws.
+                // 264 gives 0 columns, and then there is no row to complete.
                 var colsCount = Convert.ToInt32(Math.Truncate(this.albStuGroup.ActualWidth / 264));
+                if (colsCount <= 0)
+                {
+                    return;
+                }
+
                 // This is how many students sit in the last, partly filled row of the last shown
                 // group. With 7 students and 3 columns it is 1, so 2 more students would complete
                 // the row.
