@@ -357,7 +357,7 @@ namespace RalmeNix.TaskRecord.View.PrepareLesson
             PrepareLessonAnswerListViewModel viewModel = this.DataContext as PrepareLessonAnswerListViewModel;
             if (viewModel == null) return;
             // IsRefreshing stays true while the rating popup is open and is cleared once a score
-            // is picked.
+            // is picked or the popup closes.
             viewModel.IsRefreshing = true;
             // The cast assumes the template's DockPanel contains a popup named TearchEvalPop.
             var popup =
@@ -365,7 +365,15 @@ namespace RalmeNix.TaskRecord.View.PrepareLesson
                     "TearchEvalPop");
             // With StaysOpen false, a click outside closes the popup without rating.
             popup.StaysOpen = false;
+            popup.Closed -= TearchEvalPop_OnClosed;
+            popup.Closed += TearchEvalPop_OnClosed;
             popup.IsOpen = true;
+        }
+
+        private void TearchEvalPop_OnClosed(object sender, System.EventArgs e)
+        {
+            var viewModel = this.DataContext as PrepareLessonAnswerListViewModel;
+            if (viewModel != null) viewModel.IsRefreshing = false;
         }
 
         private void TearchEvalPop_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
