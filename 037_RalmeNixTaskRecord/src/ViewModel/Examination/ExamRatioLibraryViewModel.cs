@@ -42,9 +42,9 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             set
             {
                 _student4GroupList = value;
-                // The raised name differs in case from the property, so bindings to
-                // Student4GroupList are not notified by this setter.
-                RaisePropertyChanged("student4GroupList");
+                // The raised name matches the property, so bindings to
+                // Student4GroupList are notified by this setter.
+                RaisePropertyChanged("Student4GroupList");
             }
         }
         /// <summary>
