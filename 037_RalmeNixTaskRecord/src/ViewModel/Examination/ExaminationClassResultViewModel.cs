@@ -625,10 +625,9 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                     return false;
                 }
 
-                // Aggregate without a seed throws on an empty list; the count check above does not
-                // rule out two empty lists.
-                var i = listOrigin[index].resultList.Aggregate((a, b) => a + b);
-                var j = listNew[index].resultList.Aggregate((a, b) => a + b);
+                // Aggregate is seeded with an empty string, so two empty lists compare as equal.
+                var i = listOrigin[index].resultList.Aggregate(string.Empty, (a, b) => a + b);
+                var j = listNew[index].resultList.Aggregate(string.Empty, (a, b) => a + b);
                 if (i != j)
                 {
                     return false;
@@ -836,6 +835,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             var notAnsweredNum = 0;
             var tempList = new List<string>();
 
+            if (PaperResult.groupInfoList != null)
             foreach (var group in PaperResult.groupInfoList)
             {
                 if (group.student4GroupList != null)
