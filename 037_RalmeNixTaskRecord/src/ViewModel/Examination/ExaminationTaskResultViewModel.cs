@@ -384,7 +384,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                 subCourseTaskId = _teachChildTask.TaskId,
                 classId = _classId,
                 type = operateType,
-                isAllow = isAllow ? BooleanEnum.False.EnumToString() : BooleanEnum.True.EnumToString()
+                isAllow = isAllow ? BooleanEnum.True.EnumToString() : BooleanEnum.False.EnumToString()
             };
 
             var jsonDataService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SetSubTaskPropertyReq, SetSubTaskPropertyResp>();
@@ -500,15 +500,18 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             {
                 DispatcherUtils.Invoke(() =>
                 {
+                    var errorMessage = sendControlMessageResp != null && sendControlMessageResp.serverResult != null
+                        ? sendControlMessageResp.serverResult.resultMessage
+                        : LanguageFactory.GetStringByKey("GlobalLanguage_OperationFailRetryed") + arg3;
                     if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Client)
                     {
-                        // On failure the server's result message is shown. This assumes a response
-                        // object arrived.
-                        MsgBoxService.ShowMsg(sendControlMessageResp.serverResult.resultMessage, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Client);
+                        // On failure the server's result message is shown when a response object
+                        // arrived; otherwise the generic failure text is shown.
+                        MsgBoxService.ShowMsg(errorMessage, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Client);
                     }
                     else
                     {
-                        MsgBoxService.ShowMsg(sendControlMessageResp.serverResult.resultMessage, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Server);
+                        MsgBoxService.ShowMsg(errorMessage, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Error, ShowModes.Server);
                     }
                 });
             }
