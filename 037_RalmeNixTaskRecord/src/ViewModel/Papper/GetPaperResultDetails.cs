@@ -116,7 +116,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                             // student's resultList, so the offset grows by this level's question
                             // count: with levels of 4 and 6 questions, the second starts at index
                             // 4.
-                            index += levelResultInfo.questionResultNumInfoList.Count;
+                            index += newLevelResultInfo.questionResultNumInfoList.Count;
                         }
                     }
                 }
