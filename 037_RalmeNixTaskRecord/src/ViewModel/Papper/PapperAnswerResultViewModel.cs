@@ -869,7 +869,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         /// </summary>
         private void TimerInsertOnElapsed(object sender, ElapsedEventArgs elapsedEventArgs)
         {
-            InserStdeuntFunction();
+            DispatcherUtils.Invoke(() => InserStdeuntFunction());
         }
 
         /// <summary>
@@ -1280,6 +1280,10 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             catch (Exception ex)
             {
                 Log.Write(Log.LogType.Error, ex.StackTrace, "授课获取试卷记录详情异常(GetPapperResult_Callback)", "");
+                DispatcherUtils.Invoke(() =>
+                {
+                    IsRefreshing = false;
+                });
             }
         }
         #endregion
