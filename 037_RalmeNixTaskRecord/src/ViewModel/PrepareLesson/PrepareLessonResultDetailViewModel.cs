@@ -271,6 +271,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
             // a slow request.
             _isRefreshing = true; //加锁
             RefreshTimer.Stop();
+            TaskResultStuInfo refreshStu = CurrStuResult;
 
             try {
                 Log.WritePerformance("AutoRefresh.GetTaskResultInfo begin");
@@ -279,7 +280,9 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
                 TaskResultInfo taskResultInfo = GetTaskResultInfo(CurrStuResult.studentId); //获取某个学生的预习作答成果(包含了说明和评论)
                 Log.WritePerformance("AutoRefresh.GetTaskResultInfo end");
 
-                TaskResultDataHelper(taskResultInfo);
+                if (refreshStu == CurrStuResult) {
+                    TaskResultDataHelper(taskResultInfo);
+                }
             }
             catch (Exception ex) {
                 Log.Write(Log.LogType.Error, string.Format(@"刷新某个学生预习作答成果异常，失败信息: :{0}", ex.Message), "刷新某个学生预习作答成果异常", "M.AutoRefresh");
@@ -289,6 +292,9 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
                 // CanExecute after the lock is released.
                 RaisePropertyChanged("NextStudentCommand"); //刷新命令的CanExec
                 _isRefreshing = false; //解锁
+                if (CurrStuResult != null && CurrStuResult != refreshStu) {
+                    LoadData(CurrStuResult.studentId);
+                }
                 if (RefreshTimer != null) {
                     RefreshTimer.Start();
                 }
@@ -385,8 +391,8 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
                     // group lists. Those entries are separate from CurrStuResult, and the
                     // comparison view opened later reads _task, so without this it would show
                     // stale data.
-                    _task.taskGroupList.First(o => o.studentList.Any(s => s.studentId.Equals(CurrStuResult.studentId))).studentList.First(s => s.studentId.Equals(CurrStuResult.studentId))
-                       .taskResult = taskResultInfo;
+                    TaskResultStuInfo groupStu = _task.taskGroupList.SelectMany(o => o.studentList).FirstOrDefault(s => s.studentId.Equals(CurrStuResult.studentId));
+                    if (groupStu != null) { groupStu.taskResult = taskResultInfo; }
                     if (CurrStuResult != null && CurrStuResult.taskResult != null && CurrStuResult.taskResult.resultPicList != null && taskResultInfo.resultPicList.Count > 0) {
                         // Zip attachments are dropped before the first attachment is selected and
                         // before the count is taken. AttachmentIndex in
