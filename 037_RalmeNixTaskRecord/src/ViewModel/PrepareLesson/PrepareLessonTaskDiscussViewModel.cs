@@ -387,8 +387,8 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
             {
                 _studentList = studentList;
             }
-            // Loading is shown from the background worker. Only the error callback collapses it
-            // here.
+            // Loading is shown from the background worker. The completion callback collapses it
+            // after success and failure alike (ex is null on success).
             AsyncInvokeUtils.Invoke(()=>
             {
                 LoadingVisibility=Visibility.Visible;
