@@ -952,7 +952,10 @@ namespace RalmeNix.TaskRecord.ViewModel
                 if (!b)
                 {
                     MsgBoxService.ShowMsg(LanguageKeys.TaskRecord_DeleteReplyFailed, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModel);
-                    Log.Write(Log.LogType.Error, exception.ToString(), "异常了");
+                    if (exception != null)
+                    {
+                        Log.Write(Log.LogType.Error, exception.ToString(), "异常了");
+                    }
                     return;
                 }
 
@@ -1698,6 +1701,7 @@ namespace RalmeNix.TaskRecord.ViewModel
                 if (ReciveFailStuList != null)
                 {
                     ReciveFailStuList.Clear();
+                    ReciveFailStuList = ReciveFailStuList;
                 }
             }
             if (_refreshResultsTimer != null)
