@@ -234,9 +234,9 @@ namespace RalmeNix.Vote.View
             {
                 var group = string.Empty;
                 var userIdList = new List<string>();
-                // If IsAll is false, every group goes in; if it is true, only the checked groups
+                // If IsAll is true, every group goes in; if it is false, only the checked groups
                 // are used.
-                if (!viewModel.TopicList[selectIndex].IsAll)
+                if (viewModel.TopicList[selectIndex].IsAll)
                 {
                     foreach (GroupInfo item in viewModel.TopicList[selectIndex].groupList)
                     {
