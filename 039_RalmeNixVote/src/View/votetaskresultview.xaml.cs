@@ -319,8 +319,8 @@ namespace RalmeNix.Vote.View
                     if (string.Compare(item.groupList[i].groupId, item.groupList[j].groupId) > 0)
                     {
                         GroupInfo temp = item.groupList[i];
-                        item.groupList.Remove(item.groupList[i]);
-                        item.groupList.Add(temp);
+                        item.groupList[i] = item.groupList[j];
+                        item.groupList[j] = temp;
                     }
                 }
             }
@@ -479,8 +479,8 @@ namespace RalmeNix.Vote.View
                     if (string.Compare(item.groupList[i].groupId, item.groupList[j].groupId) > 0)
                     {
                         GroupInfo temp = item.groupList[i];
-                        item.groupList.Remove(item.groupList[i]);
-                        item.groupList.Add(temp);
+                        item.groupList[i] = item.groupList[j];
+                        item.groupList[j] = temp;
                     }
                 }
             }
@@ -607,6 +607,8 @@ namespace RalmeNix.Vote.View
                 answerService.StartAction(CommandType.Vote, true, !_voteTaskResultViewModel.TeachChildTask.IsMultipleChoice, _voteTaskResultViewModel.TeachChildTask.VoteItems.Count, false);
             else
             {
+                if (_voteTaskResultViewModel.DesignModel.maxVotes == 0)
+                    _voteTaskResultViewModel.DesignModel.maxVotes = _voteTaskResultViewModel.TeachChildTask.VoteItems.Count;
                 answerService.StartAction(CommandType.Vote, true, !_voteTaskResultViewModel.TeachChildTask.IsMultipleChoice, _voteTaskResultViewModel.TeachChildTask.VoteItems.Count, _voteTaskResultViewModel.DesignModel.maxVotes, false);
             }
 
