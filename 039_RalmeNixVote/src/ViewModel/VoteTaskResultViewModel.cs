@@ -567,7 +567,7 @@ namespace RalmeNix.Vote.ViewModel
                 // columns so the row matches the table width.
                 var blod = "1" == rsp1.voteType ? false : true;
                 // Only the first child vote of each response is written.
-                VoteModel rsp = rsp1.childVoteList[0];
+                VoteModel rsp = rsp1.childVoteList != null && rsp1.childVoteList.Count > 0 ? rsp1.childVoteList[0] : rsp1;
                 int count = rsp.itemList.Count + 4;
                 WritesInfo[][] info = new WritesInfo[count][];
                 info[0] = new WritesInfo[2];
@@ -657,7 +657,12 @@ namespace RalmeNix.Vote.ViewModel
                 var s = new Regex("<img(.*?)>", RegexOptions.IgnoreCase);
                 description = s.Replace(description, "{图片}");
                 // The title row's width is taken from the first response only. With an empty
-                // _resps this index throws, and the exception surfaces inside the async callback.
+                // _resps nothing is written and the failure message is shown.
+                if (_resps.Count == 0)
+                {
+                    MsgBoxService.MsgBoxService.ShowPopupMsg("导出失败", true);
+                    return;
+                }
                 var blod = "1" == _resps[0].voteType ? false : true;
                 title[1] = new WritesInfo { text = description, isBlod = true, crossColumns = blod ? 5 : 3 };
                 datas.Insert(0, title);
@@ -1512,7 +1517,7 @@ namespace RalmeNix.Vote.ViewModel
         private void InitApplicableObject()
         {
             // The server is queried only when the child task carries no applicable objects.
-            // Otherwise its own list is reused and allowStudentIdList is not rebuilt.
+            // Otherwise its own list is reused and allowStudentIdList is rebuilt from it.
             if (!TeachChildTask.TeachTaskApplicableObjectInfos.Any())
             {
                 TeachTaskApplicableObjectInfos = GetTaskApplicableObjectInfos();
@@ -1520,6 +1525,8 @@ namespace RalmeNix.Vote.ViewModel
             else
             {
                 TeachTaskApplicableObjectInfos = TeachChildTask.TeachTaskApplicableObjectInfos;
+                allowStudentIdList = TeachChildTask.TeachTaskApplicableObjectInfos.SelectMany(a => a.GroupInfos)
+                    .SelectMany(g => g.StudentInfos).Select(s => s.StudentId).ToList();
             }
         }
 
