@@ -125,9 +125,8 @@ namespace RalmeNix.Formula.Controls
             // in the temporary folder.
             _FormulaID = Guid.NewGuid().ToString();
             this.ImageUrl = imagePath + _FormulaID + ".gif";
-            // "+" binds tighter than "??", so the fallback applies to the whole joined string,
-            // which is never null; the formula itself goes into the query unencoded.
-            string url = ServerUriService.LatextUrl + "?" + imageContent ?? "";
+            // The formula is escaped before it goes into the query.
+            string url = ServerUriService.LatextUrl + "?" + Uri.EscapeDataString(imageContent ?? "");
             //网页地址
             try
             {
@@ -230,9 +229,12 @@ namespace RalmeNix.Formula.Controls
 
         public string GetFormulaData()
         {
-            // Rendering is called for its side effect: CreateImage sets formulaInfo to the
-            // normalized text, or clears it on failure.
-            GetDataImage(); 
+            // CreateImage sets formulaInfo to the normalized text, or clears it on failure; a text
+            // that fails the checks before it clears it here.
+            if (string.IsNullOrEmpty(GetDataImage()))
+            {
+                this.formulaInfo = "";
+            }
             return this.formulaInfo;
         }
 
