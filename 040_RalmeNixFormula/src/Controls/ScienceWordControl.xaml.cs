@@ -131,16 +131,23 @@ namespace RalmeNix.Formula.Controls
             string script = string.Empty;
             if (wbMath == null || wbMath.Document == null)
             {
-                InsertWebBrowser();
-                // Sleeping blocks the UI thread, so the document cannot finish loading in the
-                // meantime and may still not be ready when the script is invoked.
-                Thread.Sleep(1000);
+                if (wbMath == null)
+                {
+                    InsertWebBrowser();
+                }
+                // Messages are pumped while waiting, so the document can go on loading in the
+                // meantime.
+                WaitForDocument(1000);
             }
             // This waits only once; a page still loading after one second gets the script call
             // anyway.
             if (wbMath.ReadyState == WebBrowserReadyState.Loading)
             {
-                Thread.Sleep( 1000);
+                WaitForDocument(1000);
+            }
+            if (wbMath.Document == null)
+            {
+                return script;
             }
             object obj = wbMath.Document.InvokeScript(methodName, param);
             if (obj != null)
@@ -148,6 +155,16 @@ namespace RalmeNix.Formula.Controls
                 script = obj.ToString();
             }
             return script;
+        }
+
+        private void WaitForDocument(int milliseconds)
+        {
+            DateTime until = DateTime.Now.AddMilliseconds(milliseconds);
+            while (DateTime.Now < until && wbMath != null
+                && (wbMath.Document == null || wbMath.ReadyState == WebBrowserReadyState.Loading))
+            {
+                System.Windows.Forms.Application.DoEvents();
+            }
         }
 
         private void wbMath_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
