@@ -18,8 +18,8 @@ namespace RalmeNix.BusinessCommon.CommonService
         {
             try
             {
-                // Captured by the lambda; it ends up false on both paths, so runComplete always
-                // gets false.
+                // Captured by the lambda; it ends up false when the updater is missing or the
+                // launch fails.
                 bool bSucess = true;
                 Action entryPointFunc = () =>
                 {
@@ -52,7 +52,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                         // Waits at most three seconds, so the callback does not wait for the
                         // update to finish.
                         p.WaitForExit(3000);
-                        bSucess = false;
+                        bSucess = true;
                     }
                     else
                     {
@@ -64,6 +64,15 @@ namespace RalmeNix.BusinessCommon.CommonService
                 // the surrounding try.
                 entryPointFunc.BeginInvoke((iasyc) =>
                 {
+                    try
+                    {
+                        entryPointFunc.EndInvoke(iasyc);
+                    }
+                    catch (Exception ex)
+                    {
+                        bSucess = false;
+                        Log.Write(Log.LogType.Warn, ex.Message, "", "RunAutoUpdate()");
+                    }
                     if (runComplete != null)
                     {
                         runComplete(bSucess);
