@@ -311,8 +311,19 @@ namespace RalmeNix.BusinessCommon.CommonService
                         configKey = systemConfig.AppCenterConfig.ModuleKey,
                         configValue = systemConfig.AppCenterConfig.IsLoad ? "1" : "0"
                     });
-                // Resource-centre function flags are not sent here, only the centre's own flag;
-                // the app centre sends both levels.
+                // Resource-centre and app-centre function flags are sent alongside each centre's
+                // own flag.
+                if (systemConfig.ResxCenterConfig.FunctionSettings != null)
+                {
+                    foreach (var resxConfig in systemConfig.ResxCenterConfig.FunctionSettings)
+                    {
+                        preInfo.Add(new ConfigModule()
+                        {
+                            configKey = resxConfig.Value.ModuleKey,
+                            configValue = resxConfig.Value.IsLoad ? "1" : "0"
+                        });
+                    }
+                }
                 foreach (var configest in systemConfig.AppCenterConfig.FunctionSettings)
                 {
                     preInfo.Add(new ConfigModule()
