@@ -70,8 +70,8 @@ namespace RalmeNix.BusinessCommon.CommonService
         }
 
         /// <summary>
-        /// Windows are fixed to the date at construction time; IsInDuration compares only against
-        /// these dates and moves an inverted window forward by a day.
+        /// Windows start on the date at construction time; IsInDuration moves them to the current
+        /// date and moves an inverted window forward by a day.
         /// </summary>
         private void AddDuration(string[] hours)
         {
@@ -106,6 +106,15 @@ namespace RalmeNix.BusinessCommon.CommonService
             if (_durations == null || _durations.Count == 0)
             {
                 return true;
+            }
+            var days = (GetTime().Date - _durations[0].StartTime.Date).Days;
+            if (days != 0)
+            {
+                foreach (var shifted in _durations)
+                {
+                    shifted.StartTime = shifted.StartTime.AddDays(days);
+                    shifted.EndTime = shifted.EndTime.AddDays(days);
+                }
             }
             DateTime lastTime = GetTime();
             var isExits = File.Exists(_lastTimeTxt);
@@ -152,9 +161,14 @@ namespace RalmeNix.BusinessCommon.CommonService
                     }
                 }
             }
-            // After the last window of the day, sleep until the first window starts again
-            // tomorrow.
-            _interval = (int)(_durations[0].StartTime.AddDays(1) - GetTime()).TotalMilliseconds;
+            // No window is open now, so sleep until the nearest upcoming window start.
+            var next = DateTime.MaxValue;
+            foreach (var d in _durations)
+            {
+                var start = d.StartTime > GetTime() ? d.StartTime : d.StartTime.AddDays(1);
+                if (start < next) next = start;
+            }
+            _interval = (int)(next - GetTime()).TotalMilliseconds;
             return false;
         }
 
