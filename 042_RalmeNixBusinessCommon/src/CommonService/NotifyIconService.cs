@@ -140,6 +140,11 @@ namespace RalmeNix.BusinessCommon.CommonService
         /// </summary>
         private static void timer_Tick(object sender, EventArgs e)
         {
+            if (_notifyIcon == null)
+            {
+                ((Timer)sender).Stop();
+                return;
+            }
             _notifyIcon.Icon = tick ? _xmppOnlineIcon : _offlineIcon;
             tick = !tick;
         }
