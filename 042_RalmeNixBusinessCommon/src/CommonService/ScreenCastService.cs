@@ -329,9 +329,13 @@ namespace RalmeNix.BusinessCommon.CommonService
             {
                 FileUtils.Copy(DeafultConfigPath,customConfigPath,true);
             }
-            // A malformed Custom.xml makes ReadConfig return null and throws
-            // NullReferenceException here.
+            // A malformed Custom.xml makes ReadConfig return null, and the setting is then
+            // returned without profile values.
             var defaultscreenCastSettingInfo = ReadConfig(customConfigPath);
+            if (defaultscreenCastSettingInfo == null)
+            {
+                return screenCastSettingInfo;
+            }
             screenCastSettingInfo.Resolustion = defaultscreenCastSettingInfo.Resolustion;
             screenCastSettingInfo.FrameRate = defaultscreenCastSettingInfo.FrameRate;
             screenCastSettingInfo.Quality = defaultscreenCastSettingInfo.Quality;
@@ -466,7 +470,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                         FileUtils.Copy(DeafultConfigPath, customFilePath,true);
                     }
                     var customSettingInfo = ReadConfig(customFilePath);
-                    if (customSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < customSettingInfo.Resolustion)
+                    if (customSettingInfo != null && customSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < customSettingInfo.Resolustion)
                     {
                         customSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
                         WriteConfig(customSettingInfo, customFilePath);
@@ -511,9 +515,9 @@ namespace RalmeNix.BusinessCommon.CommonService
                     screenCastSettingInfo.Bitrate = deafultSettingInfo.Bitrate;
                     break;
                 case ScreenCastSettingType.HighDefinition:
-                    // This uses Default.xml rather than HighDefinition.xml, so for the
-                    // high-definition type it reports the size from the default profile.
-                    string hightFilePath = configDir + "\\" + DefaultConfigFileName;
+                    // This uses HighDefinition.xml, so for the high-definition type it reports
+                    // the size from the high-definition profile.
+                    string hightFilePath = configDir + "\\" + HighDefinitionConfigFileName;
                     if (!File.Exists(hightFilePath)) // 不存在则复制默认配置里面的设置
                     {
                         FileUtils.Copy(DeafultConfigPath, hightFilePath,true);
@@ -530,7 +534,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     {
                         FileUtils.Copy(DeafultConfigPath, customFilePath,true);
                     }
-                    var customSettingInfo = ReadConfig(customFilePath);
+                    var customSettingInfo = ReadConfig(customFilePath) ?? new ScreenCastSettingInfo { Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1) };
                     screenCastSettingInfo.Resolustion = customSettingInfo.Resolustion;
                     screenCastSettingInfo.FrameRate = customSettingInfo.FrameRate;
                     screenCastSettingInfo.Quality = customSettingInfo.Quality;

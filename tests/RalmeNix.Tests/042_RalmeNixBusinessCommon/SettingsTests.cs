@@ -3,8 +3,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using AddinService.Enum;
+using AddinService.Enum.ScreenCast;
 using AddinService.Model;
 using AddinService.Model.BusinessModel;
+using AddinService.Model.ScreenCast;
 using RalmeNix.BusinessCommon;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.DBCommon;
@@ -85,6 +87,20 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
             Assert.Equal("http://10.1.2.3:3128/", web.Address.ToString());
             Assert.Equal("u", ((NetworkCredential)web.Credentials).UserName);
             File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + "Config/ProxyConfig.ini");
+        });
+
+        [Fact]
+        public void ACustomBroadcastProfileWithAnEmptyValueStillShowsItsPresetAndStartsTheClass() => LaunchDomain.Run(() =>
+        {
+            var cast = BusinessLaunchCommonFactory.GetInstance().GetScreenCastService();
+            cast.GetLocalSettingInfo("cast01"); // shown first, the settings panel makes the teacher's profile
+            cast.SaveSetting(new ScreenCastSettingInfo { UserId = "cast01", ScreenCastSettingType = ScreenCastSettingType.Custom, FrameRate = 10, Quality = 2, Resolustion = 360, Bitrate = 800 });
+            // The teacher's Custom.xml with a value left empty (not a number).
+            File.WriteAllText((SystemConstValue.DATA_PATH + "\\ScreenCast\\cast01\\Custom.xml").Replace('\\', '/'),
+                "<root><resolution>360</resolution><framRate></framRate><quality>2</quality><bitRate>800</bitRate></root>");
+
+            Assert.Equal(ScreenCastSettingType.Custom, cast.GetLocalSettingInfo("cast01").ScreenCastSettingType);
+            Assert.True(cast.StartTeaching("cast01"));
         });
 
         [Fact]
