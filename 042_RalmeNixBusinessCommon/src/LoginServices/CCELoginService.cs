@@ -192,7 +192,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                         else
                         {
                             //处理结果
-                            callBack(null, exCurrentTime);
+                            callBack(null, new Exception("获取服务器时间失败"));
                         }
                     }
                 }
@@ -256,7 +256,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                         else
                         {
                             //处理结果
-                            callBack(null, exCurrentTime);
+                            callBack(null, new Exception("获取服务器时间失败"));
                         }
                     }
                 }
