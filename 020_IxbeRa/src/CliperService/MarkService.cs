@@ -308,14 +308,14 @@ namespace IxbeRa.CliperService
                 {
                     Range range = doc.Content;
 
-                    // The text is taken from the parent node's range. Each answer child
+                    // The text is taken from the answer child's own range. Each answer child
                     // contributes the part from its own pdStartPoint to the end of that text.
-                    range.SetRange(node.pStartPoint, node.pEndPoint);
+                    range.SetRange(item.pStartPoint, item.pEndPoint);
                     if (string.IsNullOrEmpty(range.Text))
                     {
                         return null;
                     }
-                    string answer = range.Text.Substring(item.pdStartPoint, range.Text.Length - item.pdStartPoint);
+                    string answer = range.Text.Substring(Math.Max(0, Math.Min(item.pdStartPoint, range.Text.Length)));
                     // Carriage returns and spaces are removed so that "A, C" and "A,C" compare
                     // alike.
                     answer = answer.Replace("\r", "");

@@ -288,15 +288,16 @@ namespace CliperService.CliperService
                 if (child.pType == NodeType.N_12ChoiceAnswer || child.pType == NodeType.N_11CommonAnswer)
                 {
                     var docRange = doc.Content;
-                    // The whole question range is read and each answer child's dStartPoint is used
-                    // as an offset into it.
-                    docRange.SetRange(node.pStartPoint, node.pEndPoint);
+                    // Each answer child's own range is read and its dStartPoint is used as an
+                    // offset into it.
+                    docRange.SetRange(child.pStartPoint, child.pEndPoint);
                     var everAnswer = docRange.Text;
                     if (string.IsNullOrEmpty(everAnswer))
                     {
                         return null;
                     }
-                    var tAnswer = everAnswer.Substring(child.pdStartPoint, everAnswer.Length - child.pdStartPoint);
+                    var dStart = Math.Max(0, Math.Min(child.pdStartPoint, everAnswer.Length));
+                    var tAnswer = everAnswer.Substring(dStart);
                     tAnswer = tAnswer.Replace("\r", "");
                     tAnswer = tAnswer.Replace(" ", "");
                     tAnswer = tAnswer.Trim();

@@ -61,5 +61,16 @@ namespace RalmeNix.Tests.CliperService
             Assert.False(MarkService.CheckMarkType(MarkType.SOC_Score, "分数：2.555"));
             Assert.False(MarkService.CheckMarkType(MarkType.DIF_Dif, "难度：很难"));
         }
+
+        [Fact]
+        public void AQuestionWithoutAHeadingIsTypedByTheTextOfItsOwnAnswer()
+        {
+            var doc = Paper("1. 地球绕着太阳转。", "答案：对");
+
+            new WordHelp().Start(doc, false);
+            new MarkHelper().Start(doc, 2052);
+
+            Assert.Equal(new[] { "F9判断题", "F4答案" }, Styles(doc));
+        }
     }
 }
