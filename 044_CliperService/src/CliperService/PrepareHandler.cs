@@ -77,11 +77,10 @@ namespace CliperService.CliperService
                 {
                     try
                     {
-                        // The index stays at 1 because a picture removed here shifts the next
-                        // shape into first place; a shape that is kept stays first, so it is
-                        // visited again on every pass.
-                        Shape shape = document.Shapes[1];               ///注意Index为1开始计数
-                        if (shape.Type == NetOffice.OfficeApi.Enums.MsoShapeType.msoPicture)
+                        // Shapes are visited from the last to the first, so a picture removed
+                        // here does not shift the shapes that are still to be visited.
+                        Shape shape = document.Shapes[ishapecount - j];               ///注意Index为1开始计数
+                        if (shape.Type == NetOffice.OfficeApi.Enums.MsoShapeType.msoLinkedPicture)
                         {
                             if (!iCreate)
                             {
@@ -118,9 +117,9 @@ namespace CliperService.CliperService
                     try
                     {
 
-                        // Same first-item pattern as the Shapes loop: the count is taken once and
-                        // index 1 is read on each pass.
-                        InlineShape ishape = document.InlineShapes[1];
+                        // Same last-to-first order as the Shapes loop: the count is taken once and
+                        // each pass reads the next item from the end.
+                        InlineShape ishape = document.InlineShapes[iinlineShapeCount - j];
 
                         if (ishape.Type == WdInlineShapeType.wdInlineShapeLinkedOLEObject ||      ///断开图片外网链接
                             ishape.Type == WdInlineShapeType.wdInlineShapeLinkedPicture ||
@@ -288,6 +287,7 @@ namespace CliperService.CliperService
                         {
                             ///判断<0情况
                             bool ishorizontal = false;
+                            previousvalue = float.MaxValue;
                             while (count-- > 0)
                             {
                                 float hpage = (float)document.Application.Selection.get_Information(WdInformation.wdHorizontalPositionRelativeToPage);
@@ -324,11 +324,11 @@ namespace CliperService.CliperService
 
             if (document.InlineShapes.Count > 0)
             {
-                // This loop always reads InlineShapes[1]. When that item is already a picture,
-                // nothing changes, so later items are not reached through this index.
+                // This loop reads each InlineShapes item in turn; a converted item keeps its
+                // position, so the index still points at the next item.
                 for (int i = 0; i < document.InlineShapes.Count; i++)
                 {
-                    InlineShape shape = document.InlineShapes[1];
+                    InlineShape shape = document.InlineShapes[i + 1];
                     if (shape.Type != WdInlineShapeType.wdInlineShapePicture)
                     {
                         try
@@ -362,9 +362,9 @@ namespace CliperService.CliperService
                 || document.Content.Fields.Count < 1) return;
             try
             {
-                // Any exception that escapes stops the whole loop silently. ProcessField deletes
-                // fields while they are being enumerated.
-                foreach (Field field in document.Content.Fields)
+                // Any exception that escapes stops the whole loop silently. The fields are copied
+                // to a list first, since ProcessField deletes fields.
+                foreach (Field field in document.Content.Fields.ToList())
                 {
                     if (field != null) ProcessField(field, document);
                 }

@@ -2,6 +2,7 @@ using NetOffice;
 using NetOffice.WordApi;
 using NetOffice.WordApi.Enums;
 using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace QuestionImport.Word
@@ -128,7 +129,7 @@ namespace QuestionImport.Word
         {
             if (Document.Content.Fields != null)
             {
-                foreach (NetOffice.WordApi.Field field in Document.Content.Fields)
+                foreach (NetOffice.WordApi.Field field in Document.Content.Fields.ToList())
                 {
                     if (field != null)
                     {

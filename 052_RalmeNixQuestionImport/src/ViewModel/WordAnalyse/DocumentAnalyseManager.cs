@@ -671,7 +671,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             {
                 try
                 {
-                    foreach (Field field in _content.Fields)
+                    foreach (Field field in _content.Fields.ToList())
                     {
                         if (field == null)
                         {
@@ -988,7 +988,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             {
                 ProcessOMath(mmath);
             }
-            foreach (Field field in selection.Fields)
+            foreach (Field field in selection.Fields.ToList())
             {
                 ProcessField(field);
             }
