@@ -717,8 +717,8 @@ namespace IxbeRa.CliperService
 
 
     /// <summary>
-    /// Orders floating shapes by the page position of their anchor paragraph's start: left first,
-    /// then top, then the shape's own Left.
+    /// Orders floating shapes by the page position of their anchor paragraph's start: page first,
+    /// then left, then top, then the shape's own Left.
     /// </summary>
     public class ShapeComparer : IComparer<NetOffice.WordApi.Shape>
     {
@@ -739,6 +739,8 @@ namespace IxbeRa.CliperService
                 NetOffice.WordApi.Enums.WdInformation.wdVerticalPositionRelativeToPage);
             var left11 = (float)TheMsWordForImport.Application.Selection.get_Information(
                 NetOffice.WordApi.Enums.WdInformation.wdHorizontalPositionRelativeToPage);
+            var page11 = Convert.ToInt32(TheMsWordForImport.Application.Selection.get_Information(
+                NetOffice.WordApi.Enums.WdInformation.wdActiveEndPageNumber));
 
             var range2 = y.Anchor.Paragraphs[1].Range;
             var range22 = TheMsWordForImport.Application.ActiveDocument.Range(range2.Start, range2.Start);
@@ -748,7 +750,13 @@ namespace IxbeRa.CliperService
                 NetOffice.WordApi.Enums.WdInformation.wdVerticalPositionRelativeToPage);
             var left22 = (float)TheMsWordForImport.Application.Selection.get_Information(
                 NetOffice.WordApi.Enums.WdInformation.wdHorizontalPositionRelativeToPage);
+            var page22 = Convert.ToInt32(TheMsWordForImport.Application.Selection.get_Information(
+                NetOffice.WordApi.Enums.WdInformation.wdActiveEndPageNumber));
 
+            if (page11 != page22)
+            {
+                return page11 < page22 ? -1 : 1;
+            }
             if (left11 < left22)
             {
                 return -1;

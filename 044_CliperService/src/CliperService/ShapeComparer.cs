@@ -25,6 +25,7 @@ namespace CliperService.CliperService
             Rng.Select();
             float xPageLeft = (float)Application.Selection.get_Information(WdInformation.wdHorizontalPositionRelativeToPage);
             float xPageTop = (float)Application.Selection.get_Information(WdInformation.wdVerticalPositionRelativeToPage);
+            int xPage = Convert.ToInt32(Application.Selection.get_Information(WdInformation.wdActiveEndPageNumber));
 
             Range y_Ararge = y.Anchor.Paragraphs[1].Range;
             Range rng_y = Application.ActiveDocument.Range(y_Ararge.Start, y_Ararge.Start);
@@ -32,8 +33,17 @@ namespace CliperService.CliperService
             rng_y.Select();
             float yPageLeft = (float)Application.Selection.get_Information(WdInformation.wdHorizontalPositionRelativeToPage);
             float yPageTop = (float)Application.Selection.get_Information(WdInformation.wdVerticalPositionRelativeToPage);
+            int yPage = Convert.ToInt32(Application.Selection.get_Information(WdInformation.wdActiveEndPageNumber));
 
-            if (xPageTop < yPageTop)
+            if (xPage < yPage)
+            {
+                return -1;
+            }
+            else if (xPage > yPage)
+            {
+                return 1;
+            }
+            else if (xPageTop < yPageTop)
             {
                 return -1;
             }
