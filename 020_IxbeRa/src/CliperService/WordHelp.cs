@@ -46,6 +46,7 @@ namespace IxbeRa.CliperService
         public void Start(MSWordForImport msWordForImport)
         {
             NetOffice.WordApi.Document ThisDoc = msWordForImport.Document;
+            this.ParagraphString = "";
             DelAllBookMark(ThisDoc);
             DeleteNote(ThisDoc);
             //word公式转图片
@@ -219,8 +220,8 @@ namespace IxbeRa.CliperService
             else
             {
                 // For example, index 3 with type N_00一般文本 gives the prefix "N_00", so the pattern
-                // finds "p3_N_00_@V…@@V_@S…@S_@E…@E_@D…@D" with any value and signed numbers.
-                string OldMarkDNA = string.Format(@"p{0}_{1}_@V[^@]*@@V_@S[\-\d]+@S_@E[\-\d]+@E_@D[\-\d]+@D",
+                // finds "p3_N_00_@V…@V_@S…@S_@E…@E_@D…@D" with any value and signed numbers.
+                string OldMarkDNA = string.Format(@"p{0}_{1}_@V[^@]*@V_@S[\-\d]+@S_@E[\-\d]+@E_@D[\-\d]+@D",
                                           ParMark.pPargraphIndex, ParMark.pMarkType.ToString().Substring(0, 4));
                 ParagraphString = Regex.Replace(ParagraphString, OldMarkDNA, ParMark.pMarDNA);
             }

@@ -64,6 +64,7 @@ namespace CliperService.CliperService
         public void Start(NetOffice.WordApi.Document doc,bool bFormatCleard=false)
         {
             Init(doc);
+            ParagraphString = "";
             // Old bookmarks and comments are removed first so marks from an earlier run cannot
             // overlap the new ones.
             DelAllBookMark(doc);
@@ -278,8 +279,8 @@ namespace CliperService.CliperService
             }
             else
             {
-                // The "@@V" here does not match the "@V" that PMarDna writes.
-                string patt_pdx = string.Format(@"p{0}_{1}_@V[^@]*@@V_@S[\-\d]+@S_@E[\-\d]+@E_@D[\-\d]+@D", ParMark.PPargraphIndex, ParMark.PMarkType.ToString().Substring(0, 4));
+                // The "@V" here matches the "@V" that PMarDna writes.
+                string patt_pdx = string.Format(@"p{0}_{1}_@V[^@]*@V_@S[\-\d]+@S_@E[\-\d]+@E_@D[\-\d]+@D", ParMark.PPargraphIndex, ParMark.PMarkType.ToString().Substring(0, 4));
                 ParagraphString = Regex.Replace(ParagraphString, patt_pdx, ParMark.PMarDna);
             }
         }
