@@ -101,11 +101,14 @@ namespace RalmeNix.Other.View
     }
 
     /// <summary>
-    /// Empty, so the view model's Dispose and its embedded sub-view are not disposed through this
-    /// view.
+    /// Disposes the view model, which in turn disposes its embedded sub-view.
     /// </summary>
     public void Dispose()
     {
+      if (ViewModel != null)
+      {
+        ViewModel.Dispose();
+      }
     }
     #endregion
   }
