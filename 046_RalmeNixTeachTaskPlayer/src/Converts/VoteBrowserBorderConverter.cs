@@ -27,8 +27,12 @@ namespace RalmeNix.TeachTaskPlayer.Converts
 			{
 				// A value that is not this exact collection type leaves the highest number at 0.
 				var collection = values[0] as ObservableCollection<AddinService.Model.TeachTask.VoteItem>;
-				// Convert.ToInt32 throws on UnsetValue or a non-numeric value, since the second
-				// value is not checked first.
+				// An unset or null second value yields no border; Convert.ToInt32 still throws
+				// on a non-numeric value.
+				if (values[1] == null || values[1] == DependencyProperty.UnsetValue)
+				{
+					return new Thickness(0, 0, 0, 0);
+				}
 				var itemCount = System.Convert.ToInt32(values[1]);
 				var lastItemNumber = 0;
 				if (collection != null)
