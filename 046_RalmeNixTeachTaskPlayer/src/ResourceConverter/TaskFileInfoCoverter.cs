@@ -51,7 +51,9 @@ namespace RalmeNix.TeachTaskPlayer.ResourceConverter
                         ? FileUtils.GetFileExtNonePoint2(oriResource.FileUrl)
                         : oriResource.Format,
                     TypeFile = BusinessFactory.GetInstance().GetResourceTypeService()
-                        .GetFormatTypeByExt(oriResource.Format),
+                        .GetFormatTypeByExt(String.IsNullOrEmpty(oriResource.Format)
+                            ? FileUtils.GetFileExtNonePoint2(oriResource.FileUrl)
+                            : oriResource.Format),
                     TypeHot = resourceHotType
                 },
                 UriInfo = new ResourceUriInfo
