@@ -301,7 +301,7 @@ namespace RalmeNix.TeachTaskPlayer.Service
             {
                 CourseTaskId = subTask.courseTaskId,
                 TopicTaskId = subTask.TopicTaskId,
-                TaskId = subTask.courseTaskId,
+                TaskId = subTask.subCourseTaskId,
                 ContentId = subTask.contentId,
                 Title = subTask.subtaskTitle,
                 Description = subTask.description.TextToXText(),
