@@ -166,7 +166,9 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskResult
         {
             // A task with more than one sub-step keeps the list open so a sub-step can be picked;
             // single-step tasks close it on click.
-            if (_teachTaskResultViewModel.CurrentTeachTaskInfo.TeachChildTaskInfos.Count > 1)
+            var currentTaskInfo = _teachTaskResultViewModel.CurrentTeachTaskInfo;
+            if (currentTaskInfo != null && currentTaskInfo.TeachChildTaskInfos != null &&
+                currentTaskInfo.TeachChildTaskInfos.Count > 1)
             {
                 return;
             }
