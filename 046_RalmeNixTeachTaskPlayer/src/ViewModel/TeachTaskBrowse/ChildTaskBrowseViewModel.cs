@@ -133,8 +133,8 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
 
         public ObservableCollection<Model.TopicResouceGroupInfo> TopicResouceGroupInfos
         {
-            // Groups are only ever added, never cleared. Calling ChildChanged a second time on the
-            // same instance adds to the groups from the earlier sub-task.
+            // Groups are cleared and built again each time ChildChanged runs, so groups from an
+            // earlier sub-task do not remain.
             get { return _topicResouceGroupInfos ?? (_topicResouceGroupInfos = new ObservableCollection<Model.TopicResouceGroupInfo>()); }
             set
             {
@@ -788,6 +788,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
         // 按话题分组时候 获取话题列表
         private void InitTopicResourceGroup()
         {
+            TopicResouceGroupInfos.Clear();
             if (IsShowNomalResources)
             {
                 return;
