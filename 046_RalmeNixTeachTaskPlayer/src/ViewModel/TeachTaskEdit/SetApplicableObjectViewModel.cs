@@ -1662,8 +1662,11 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 if (i == 0)
                 {
                     TeachTaskClassInfo teachClass = InitTeachTaskApplicableObjectInfo(teachTaskApplicableObjectInfo);
-                    teachClass.IsInitApplicableObject = true;
-                    TeachTaskClassInfos.Add(teachClass);
+                    if (teachClass != null)
+                    {
+                        teachClass.IsInitApplicableObject = true;
+                        TeachTaskClassInfos.Add(teachClass);
+                    }
                 }
                 else
                 {
