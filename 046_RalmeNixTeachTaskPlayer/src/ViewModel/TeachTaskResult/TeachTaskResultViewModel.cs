@@ -321,6 +321,10 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskResult
             }
             var cancelEventArgs = new CancelEventArgs();
             childTask.Closing(this, cancelEventArgs);
+            if (cancelEventArgs.Cancel)
+            {
+                e.Cancel = true;
+            }
         }
 
         public override void Dispose()
