@@ -117,9 +117,9 @@ namespace Uninstall.Control.ViewModel
 
         public void _worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Any error logged during the run shows a message, but the final screen is still
-            // shown.
-            if (Log.ErrorCount != 0)
+            // Any error logged or thrown during the run shows a message, but the final screen is
+            // still shown.
+            if (Log.ErrorCount != 0 || e.Error != null)
             {
                 MessageBox.Show(LocalizationService.GetThemeRes("UninstallError").ToString());
             }
