@@ -138,9 +138,9 @@ namespace RalmeNix.JsonModel.ActivitieResourceList
         public string PublishRange
         {
             get { return _publishRange; }
-            // The setter raises the notification for publishStatus, not PublishRange. A binding to
-            // PublishRange is not told when this value changes.
-            set { _publishRange = value; RaisePropertyChanged("publishStatus"); }
+            // The setter raises the notification for PublishRange, so a binding to
+            // PublishRange is told when this value changes.
+            set { _publishRange = value; RaisePropertyChanged("PublishRange"); }
         }
 
         /// <summary>
