@@ -112,13 +112,12 @@ namespace RalmeNix.JsonModel.Book.GetBookAllPage
             set;
         }
         /// <summary>
-        /// Reads paragraphId but writes lastPrepareCatalogId, so a value assigned here is not
-        /// returned by the getter.
+        /// Reads and writes paragraphId, so a value assigned here is returned by the getter.
         /// </summary>
         public string sectionId
         {
             get { return bookCatalog.paragraphId; }
-            set { bookCatalog.lastPrepareCatalogId = value; }
+            set { bookCatalog.paragraphId = value; }
         }
 
         public string gradeId
