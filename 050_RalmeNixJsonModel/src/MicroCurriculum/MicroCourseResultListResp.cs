@@ -68,12 +68,12 @@ namespace RalmeNix.JsonModel.MicroCurriculum
         /// </summary>
         public string canResubmit
         {
-            // Throws on a null value, because Equals is called on it. Only "1" counts as
+            // A null value counts as not resubmittable. Only "1" counts as
             // resubmittable, and both the raw and the derived property notify.
             set
             {
                 _canResubmit = value;
-                this._isResubmit = value.Equals("1");
+                this._isResubmit = "1".Equals(value);
                 RaisePropertyChanged("canResubmit");
                 RaisePropertyChanged("IsResubmit");
             }
@@ -109,11 +109,11 @@ namespace RalmeNix.JsonModel.MicroCurriculum
         {
             get { return _status; }
             // IsOver becomes "1" only when status is "1" and "0" for every other status. A null
-            // status throws.
+            // status gives "0".
             set
             {
                 _status = value;
-                IsOver = value.Equals("1") ? "1" : "0";
+                IsOver = "1".Equals(value) ? "1" : "0";
                 RaisePropertyChanged("status");
             }
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using MelroRex.LaunchUtils;
 using Newtonsoft.Json.Linq;
 using RalmeNix.JsonModel.Attributes;
+using RalmeNix.JsonModel.MicroCurriculum;
 using RalmeNix.JsonModel.PrepareLog.DeleteStorageCatalog;
 using Xunit;
 
@@ -43,6 +44,17 @@ namespace RalmeNix.Tests.JsonModel
             Assert.Equal(new[] { "catalogId", "coursewareId", "subContentType" }, body.Properties().Select(p => p.Name).OrderBy(n => n, StringComparer.Ordinal));
             Assert.Equal("c1", (string)body["catalogId"]);
             Assert.Equal("StorageResourceList", (string)body["subContentType"]);
+        }
+
+        /// <summary>A micro-course's result list whose resubmit flag and status come back null is read as the transceiver reads it.</summary>
+        [Fact]
+        public void AResultListWithNullFlagsIsStillRead()
+        {
+            var resp = JsonConvertUtils.JsonToObject<MicroCourseResultListResp>("{\"title\":\"Week 1\",\"canResubmit\":null,\"status\":null,\"currentTime\":\"2024-03-01 08:00:00\"}");
+
+            Assert.Equal("Week 1", resp.title);
+            Assert.False(resp.IsResubmit);
+            Assert.Equal("0", resp.IsOver);
         }
     }
 }
