@@ -83,9 +83,8 @@ namespace RalmeNix.JsonModel.MindMap.monitorPushMindMap
         {
             // Lazily creates an empty list so the group never exposes a null student list.
             get { return _studentList ?? (_studentList = new List<Student>()); }
-            // Raises the notice under the name "StudentList", which differs in case from the
-            // property, so bindings to studentList may not refresh.
-            set { UpdateProper(ref _studentList, value, "StudentList"); }
+            // Raises the notice under the property's own name, so bindings to studentList refresh.
+            set { UpdateProper(ref _studentList, value, "studentList"); }
         }
 
         public string groupId { set; get; }
