@@ -77,11 +77,13 @@ namespace RalmeNix.JsonModel.PrepareLesson.AddBatchPrepareLesson
                 if (_resourceCodeList == null)
                 {
                     _resourceCodeList = new List<string>();
-                    // Unlike AfterSyncIdList, there is no null check here, so a null
-                    // prepareLessonList throws on first read.
-                    foreach (var item in prepareLessonList)
+                    // A null list gives an empty result, not an error.
+                    if (prepareLessonList != null)
                     {
-                        _resourceCodeList.Add(item.prepareLessonId);
+                        foreach (var item in prepareLessonList)
+                        {
+                            _resourceCodeList.Add(item.prepareLessonId);
+                        }
                     }
                 }
                 return _resourceCodeList;
