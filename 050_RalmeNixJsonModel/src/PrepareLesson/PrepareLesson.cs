@@ -35,8 +35,8 @@ namespace RalmeNix.JsonModel.PrepareLesson
     public class PrepareLesson : PrepareLessonBase, IResourceCache, IResourceKey
     {
         /// <summary>
-        /// The handler is attached to the initial collection only. If taskList is replaced through
-        /// its setter, changes to the new collection no longer set EditFlag.
+        /// The handler is attached to the initial collection here. If taskList is replaced through
+        /// its setter, the handler moves to the new collection.
         /// </summary>
         public PrepareLesson()
         {
@@ -100,7 +100,15 @@ namespace RalmeNix.JsonModel.PrepareLesson
             }
             set
             {
+                if (_taskList != null)
+                {
+                    _taskList.CollectionChanged -= taskList_CollectionChanged;
+                }
                 _taskList = value;
+                if (_taskList != null)
+                {
+                    _taskList.CollectionChanged += taskList_CollectionChanged;
+                }
                 RaisePropertyChanged("taskList");
             }
         }
