@@ -284,8 +284,8 @@ namespace RalmeNix.JsonModel.PushResource.GetContentPutAnswer
         }
 
         /// <summary>
-        /// This setter raises "NoPartici", not "IsParticipate", so bindings to IsParticipate are
-        /// not refreshed by it.
+        /// This setter raises "IsParticipate", so bindings to IsParticipate are
+        /// refreshed by it.
         /// </summary>
         [JsonIgnore]
         public string IsParticipate
@@ -297,7 +297,7 @@ namespace RalmeNix.JsonModel.PushResource.GetContentPutAnswer
             set
             {
                 this.isParticipate = value;
-                RaisePropertyChanged("NoPartici");
+                RaisePropertyChanged("IsParticipate");
             }
         }
 
