@@ -14,9 +14,9 @@ namespace RalmeNix.JsonModel.Question.GetDegreeList
     }
 
     /// <summary>
-    /// This portal name differs from the request's, so the pair is not matched by a shared name.
+    /// This portal name matches the request's, so the pair is matched by a shared name.
     /// </summary>
-    [Portal(ProtalName = "getQuestionAnswerStats")]
+    [Portal(ProtalName = "getDegreeList")]
     public class GetDegreeListResp : IRespBase
     {
         /// <summary>
