@@ -1345,12 +1345,12 @@ namespace RalmeNix.JsonModel.Vote
             }
             set
             {
-                // SequenceTitle is raised twice and SequenceTitleForVisible is not raised, so
-                // bindings to the computed label are not refreshed by a type change.
+                // SequenceTitle and SequenceTitleForVisible are raised, so bindings to the
+                // computed label are refreshed by a type change.
                 _voteType = value;
                 RaisePropertyChanged("SequenceTitle");
                 RaisePropertyChanged("voteTypeDisplay");
-                RaisePropertyChanged("SequenceTitle");
+                RaisePropertyChanged("SequenceTitleForVisible");
                 RaisePropertyChanged("voteType");
             }
         }
