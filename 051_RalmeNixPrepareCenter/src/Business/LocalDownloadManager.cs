@@ -194,8 +194,8 @@ namespace RalmeNix.PrepareCenter.Business
         /// <param name="result"></param>
         private void DownloadComplete(string sessionId, bool result)
         {
-            // A failed download stays in DownloadingTasks and does not free a queue slot for a
-            // waiting task.
+            // A failed download stays in DownloadingTasks; a waiting task may then take the
+            // freed queue slot.
             if (result)
             {
                 // ReSharper disable once InconsistentlySynchronizedField
@@ -205,7 +205,7 @@ namespace RalmeNix.PrepareCenter.Business
                     // Waits for any sort in progress before moving the task between lists.
                     WaitOrder();
                     // ReSharper disable once InconsistentlySynchronizedField
-                    lock (DownloadedTasks)
+                    lock (DownloadingTasks)
                         DownloadingTasks.Remove(current);
                     // ReSharper disable once InconsistentlySynchronizedField
                     lock (DownloadedTasks)
@@ -220,6 +220,19 @@ namespace RalmeNix.PrepareCenter.Business
 
                     NotifyRefresh();
                 }
+            }
+            else
+            {
+                WaitOrder();
+                // ReSharper disable once InconsistentlySynchronizedField
+                var waitTask = DownloadingTasks.FirstOrDefault(t => Equals(t.DownloadState, LocalDownloadState.Waiting));
+                if (waitTask != null && GetDownloadingCount() < MAX_DOWNLOADINGTASK_COUNT)
+                {
+                    waitTask.DownloadState = LocalDownloadState.Downloading;
+                    waitTask.StartDownload(DownloadComplete);
+                }
+
+                NotifyRefresh();
             }
         }
 

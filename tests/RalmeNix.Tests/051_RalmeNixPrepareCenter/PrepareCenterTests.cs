@@ -13,6 +13,7 @@ using RalmeNix.Core;
 using RalmeNix.Core.Interface.Addin;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.PrepareCenter;
+using RalmeNix.PrepareCenter.Enums;
 using RalmeNix.PrepareCenter.ViewModel.Systems;
 using RalmeNix.PrepareCenter.ViewModel.TeachTab;
 using RalmeNix.Tests.BusinessLaunchCommon;
@@ -103,6 +104,31 @@ namespace RalmeNix.Tests.PrepareCenter
             vm.ClearListCommand.Execute(null);
             Assert.Empty(vm.DownloadedTasks);
             Assert.Equal(new[] { "w" }, vm.DownloadingTasks.Select(t => t.SessionId));
+        });
+
+        [Fact]
+        public void ADownloadThatFailsStartsTheTaskWaitingBehindIt() => LaunchDomain.Run(() =>
+        {
+            using (var portal = new LaunchPortal())
+            {
+                portal.Context.Proxy = new ProxyInfo();
+                // A restored running task whose server refuses the connection, and one queued behind it.
+                Directory.CreateDirectory(SystemConstValue.DATA_PATH);
+                File.WriteAllText(SystemConstValue.DATA_PATH + "MyDownLoad.json", Newtonsoft.Json.JsonConvert.SerializeObject(new[]
+                {
+                    new { SessionId = "r", DownloadState = 1, DownloadUrl = "http://127.0.0.1:1/r.ppt", LocalFilePath = SystemConstValue.DATA_PATH + "r.ppt" },
+                    new { SessionId = "w", DownloadState = 3, DownloadUrl = "http://127.0.0.1:1/w.ppt", LocalFilePath = SystemConstValue.DATA_PATH + "w.ppt" }
+                }));
+                var manager = typeof(MyDownloadViewModel).Assembly.GetType("RalmeNix.PrepareCenter.Business.LocalDownloadManager");
+                manager.GetMethod("InitData").Invoke(manager.GetMethod("GetInstance").Invoke(null, null), null);
+                var vm = new MyDownloadViewModel();
+                vm.InitData();
+                var waiting = vm.DownloadingTasks.Single(t => t.SessionId == "w");
+
+                for (var i = 0; i < 100 && waiting.DownloadState == LocalDownloadState.Waiting; i++)
+                    Thread.Sleep(50);
+                Assert.NotEqual(LocalDownloadState.Waiting, waiting.DownloadState);
+            }
         });
     }
 }
