@@ -259,6 +259,7 @@ namespace RalmeNix.Lesson.Utils
                        lessonResourceInfo.contentKey);
                     //更新MD5
                     if (b) pptInfo.CurrentCourseTaskRecordInfo.fileMd5 = FileUtils.GetMd5HashFromFile(pptInfo.OpenPptLocalFilePath);
+                    else return false;
                 }
             }
             return true;
@@ -345,7 +346,7 @@ namespace RalmeNix.Lesson.Utils
             var tempMd5 = FileUtils.GetMd5HashFromFile(packagePptInfo.OpenPptLocalFilePath);
             
             //文件没被修改 什么都不要做
-            if (packagePptInfo.CurrentCourseTaskRecordInfo.fileMd5.Equals(tempMd5))
+            if (string.Equals(packagePptInfo.CurrentCourseTaskRecordInfo.fileMd5, tempMd5))
             {
                 curOpenFile.Remove(packagePptInfo.PptLocalFilePath);
                 Log.Write(Log.LogType.Debug, "tempMd5", "", "");
@@ -395,10 +396,17 @@ namespace RalmeNix.Lesson.Utils
                         break;
                 }
             }
-            // If the file is still unreadable, the upload is abandoned here with only a debug log.
+            // If the file is still unreadable, the upload is abandoned; the open claim and the busy
+            // state are released.
             if (!FileUtils.IsCanRead(packagePptInfo.OpenPptLocalFilePath))
             {
                 Log.Write(Log.LogType.Debug, "文件被占用", "", "");
+                curOpenFile.Remove(packagePptInfo.PptLocalFilePath);
+                DispatcherUtils.Invoke((Action)(() =>
+                {
+                    packagePptInfo.CurrentCourseTaskRecordInfo.IsShowProcess = false;
+                    IsProgressing = false;
+                }));
                 return;
             }
             FileUpRsp fileUpRsp;

@@ -172,7 +172,7 @@ namespace RalmeNix.PrepareCenter.Utils
                 // The package info is passed through as the tag.
                 var isOutCall = BusinessFactory.GetInstance().GetDownloadService().DownFileAttachTag(fileUri, localPath, packagePptInfo, OnDownloadComplete);
 
-                if (!isOutCall && !string.IsNullOrEmpty(currentCourseTaskRecordInfo.courseRecordId))
+                if (!isOutCall)
                 {
                     Log.Write(Log.LogType.Debug, "PPT下载出错");
                 }
@@ -323,8 +323,8 @@ namespace RalmeNix.PrepareCenter.Utils
         /// <summary>
         /// Decrypts PptLocalFilePath into OpenPptLocalFilePath only when the resource is marked
         /// encrypted and has a content key. The MD5 of the decrypted file becomes the baseline that
-        /// OnEmployChange compares against to detect edits. The result is always true, so an
-        /// unencrypted file opens directly.
+        /// OnEmployChange compares against to detect edits. The result is false only when decryption
+        /// fails, so an unencrypted file opens directly.
         /// </summary>
         private bool DrmUnpackaged(LessonPackagePptInfo pptInfo)
         {
@@ -347,6 +347,10 @@ namespace RalmeNix.PrepareCenter.Utils
                     {
                         packagePptInfo.PptInfo2.file.fileMd5 = FileUtils.GetMd5HashFromFile(pptInfo.OpenPptLocalFilePath);
                     }
+                }
+                else
+                {
+                    return false;
                 }
             }
 
@@ -386,12 +390,11 @@ namespace RalmeNix.PrepareCenter.Utils
             }
 
             // The watch ends here, so each open produces at most one upload. Afterwards this
-            // instance's service reference is cleared.
+            // instance's service is unregistered but kept, so a later open can use it again.
             _officeDocService.FreeWatchDoc(packagePptInfo.OpenPptLocalFilePath);
             if (list.Contains(_officeDocService))
             {
                 list.Remove(_officeDocService);
-                _officeDocService = null;
             }
 
             // && binds tighter than ||, so this reads as "either pair is set and says no save is
@@ -441,7 +444,7 @@ namespace RalmeNix.PrepareCenter.Utils
             // The baseline is the MD5 set at decryption, or the server MD5 for an unencrypted
             // deck. If it equals the current hash, the deck was not edited.
             var resourcesMd5 = packagePptInfo.PptInfo != null ? packagePptInfo.PptInfo.fileMd5 : packagePptInfo.PptInfo2.file.fileMd5;
-            if (resourcesMd5.Equals(tempMd5))
+            if (string.Equals(resourcesMd5, tempMd5))
             {
                 curOpenFile.Remove(packagePptInfo.PptLocalFilePath);
                 Log.Write(Log.LogType.Info, "tempMd5");
@@ -489,6 +492,15 @@ namespace RalmeNix.PrepareCenter.Utils
             if (!FileUtils.IsCanRead(packagePptInfo.OpenPptLocalFilePath))
             {
                 Log.Write(Log.LogType.Info, "文件被占用");
+                curOpenFile.Remove(packagePptInfo.PptLocalFilePath);
+                DispatcherUtils.Invoke(() =>
+                {
+                    IsProgressing = false;
+                    if (currentCourseTaskRecordInfo != null)
+                    {
+                        currentCourseTaskRecordInfo.IsShowProcess = false;
+                    }
+                });
                 return;
             }
 
