@@ -34,7 +34,11 @@ namespace RalmeNix.PrepareCenter.View.AnalyzeCenter
 
         private void WebKitOnAfterCreated()
         {
-            if (_bHasClosed) return;
+            if (_bHasClosed)
+            {
+                _bCreated = true;
+                return;
+            }
 
             DispatcherUtils.Invoke(() =>
             {
@@ -48,7 +52,7 @@ namespace RalmeNix.PrepareCenter.View.AnalyzeCenter
         {
             _bHasClosed = true;
 
-            if (WebKit != null)
+            if (WebKit != null && _bCreated)
             {
                 WebKit.AfterCreated -= WebKitOnAfterCreated;
                 WebKit.SuccessLoad -= WebKitOnSuccessLoad;
@@ -86,6 +90,11 @@ namespace RalmeNix.PrepareCenter.View.AnalyzeCenter
         private void AnalyzeCenterView_OnLoaded(object sender, RoutedEventArgs e)
         {
             _bHasClosed = false;
+
+            WebKit.AfterCreated -= WebKitOnAfterCreated;
+            WebKit.AfterCreated += WebKitOnAfterCreated;
+            WebKit.SuccessLoad -= WebKitOnSuccessLoad;
+            WebKit.SuccessLoad += WebKitOnSuccessLoad;
 
             if (!_bCreated)
 
