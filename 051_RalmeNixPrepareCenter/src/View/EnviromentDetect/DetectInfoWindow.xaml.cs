@@ -17,11 +17,17 @@ namespace RalmeNix.PrepareCenter.View.EnviromentDetect
         private DetectInfoWindow()
         {
             InitializeComponent();
+            Closed += (sender, args) =>
+            {
+                if (_instance == this)
+                {
+                    _instance = null;
+                }
+            };
         }
 
         /// <summary>
-        /// Single window per process; the instance is cleared only by the close button, so closing
-        /// it another way leaves a closed window cached.
+        /// Single window per process; the instance is cleared whenever the window closes.
         /// </summary>
         public static DetectInfoWindow GetInstance()
         {
