@@ -279,7 +279,8 @@ namespace RalmeNix.PrepareCenter.View.Systems
             string status = null;
             // The first plan of a class is sent as the default (status "2"); otherwise status
             // stays null.
-            if (teachClassInfo.recordList == null || teachClassInfo.recordList.Count == 0)
+            if (teachClassInfo.recordList == null || teachClassInfo.recordList.Count == 0
+                || (teachClassInfo.recordList.Count == 1 && string.IsNullOrEmpty(teachClassInfo.recordList[0].historyRecordId)))
             {
                 status = "2";//默认方案
             }
