@@ -93,7 +93,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 				switch (msgResult)
 				{
 					case MsgResult.No:
-						e.Cancel = true;
+						e.Cancel = false;
 						return;
 					case MsgResult.Cancel:
 						e.Cancel = false;
