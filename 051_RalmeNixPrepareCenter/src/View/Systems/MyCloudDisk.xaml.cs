@@ -20,12 +20,12 @@ namespace RalmeNix.PrepareCenter.View.Systems
         #region 释放
 
         /// <summary>
-        /// Drops the page's references to the two host grids once it leaves the visual tree.
+        /// Removes the child views from the two host grids once the page leaves the visual tree.
         /// </summary>
         private void MyCloudDisk_UnLoaded(object sender, RoutedEventArgs e)
         {
-            OrderByTree = null;
-            MyCloudDiskResourceList = null;
+            OrderByTree.Children.Clear();
+            MyCloudDiskResourceList.Children.Clear();
         }
 
         #endregion
