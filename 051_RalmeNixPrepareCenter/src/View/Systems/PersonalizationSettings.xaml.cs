@@ -47,7 +47,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
                 ApplicationCenterSet.Visibility = runType == RunType.Offline ? Visibility.Collapsed : Visibility.Visible;
             }
 
-            if (AiTabControl != null)
+            if (AiTabControl != null && runType == RunType.Offline)
             {
                 AiTabControl.SelectedItem = PrepareSet;
             }
