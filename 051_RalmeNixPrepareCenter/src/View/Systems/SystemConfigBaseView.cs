@@ -38,10 +38,9 @@ namespace RalmeNix.PrepareCenter.View.Systems
                 case MsgResult.Cancel:
                     return false;
                 default:
-                    // The result of SaveConfig is ignored, so this method returns true even when
+                    // The result of SaveConfig is returned, so this method returns false when
                     // saving fails.
-                    SaveConfig();
-                    break;
+                    return SaveConfig();
             }
             return true;
         }
@@ -63,8 +62,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
                 case MsgResult.Cancel:
                     return false;
                 default:
-                    SaveConfig();
-                    break;
+                    return SaveConfig();
             }
             return true;
         }
