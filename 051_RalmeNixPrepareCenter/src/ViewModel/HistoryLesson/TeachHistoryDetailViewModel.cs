@@ -185,7 +185,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
             {
                 // When the result code is non-zero, FolderList is left unchanged. An error popup
                 // is shown only if the server returned a result object.
-                if (queryCloudResourceRsp.serverResult.resultCode == 0)
+                if (queryCloudResourceRsp.serverResult != null && queryCloudResourceRsp.serverResult.resultCode == 0)
                 {
                     if (queryCloudResourceRsp.FolderList != null)
                     {
@@ -203,6 +203,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
                         // top-level resource list; the other folders keep whatever resources the
                         // response gave them.
                         FolderList[count - 1].ResourceList = new ObservableCollection<Resource>(queryCloudResourceRsp.resourceList);
+                        FolderList = _folderList;
                     }
                     else
                     {
