@@ -446,6 +446,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.MembershipPoint
                 {
                     IntegralType integralType = new IntegralType();
                     int allIntegraValue = 0;
+                    if (getUserIntegralDetailListResp.integralTypeList != null)
                     foreach (var item in getUserIntegralDetailListResp.integralTypeList)
                     {
                         int integraValue;
@@ -462,6 +463,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.MembershipPoint
                     {
                         bool isHaveType = false;
                         IntegralType intergalType = new IntegralType();
+                        if (getUserIntegralDetailListResp.integralTypeList != null)
                         foreach (var item in getUserIntegralDetailListResp.integralTypeList)
                         {
                             if (item.integraId == EnumUtils.EnumToString(categoryId))
