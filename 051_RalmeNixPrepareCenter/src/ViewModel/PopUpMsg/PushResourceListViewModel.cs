@@ -277,8 +277,8 @@ namespace RalmeNix.PrepareCenter.ViewModel.PopUpMsg
         /// <param name="pagination">分页信息</param>
         private void LoadData(string searchType, Pagination pagination)
         {
-            // The busy overlay is shown before the request. It is hidden only in the callback's
-            // finally block.
+            // The busy overlay is shown before the request. It is hidden in the callback's
+            // finally block, or right away when the request does not succeed.
             IsActive = Visibility.Visible;
             var req = new GetSystemPublishResourcesReq
             {
@@ -295,6 +295,10 @@ namespace RalmeNix.PrepareCenter.ViewModel.PopUpMsg
             if (ret)
             {
                 LoadDataCallBack(resp);
+            }
+            else
+            {
+                IsActive = Visibility.Collapsed;
             }
 
             // This runs after the callback and reads TotalNum, so the empty notices and sections
