@@ -1325,7 +1325,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                                                                                                                               // published message is broadcast to other listeners.
                                                                                                                               // Otherwise the tip is hidden and the package
                                                                                                                               // removed from the unpublished list here.
-                                                                                                                              if (UnPublishedPackageId == ContextService.AddInDataCtx.CurrentLessonPackage.lessonPackageId)
+                                                                                                                              if (UnPublishedPackageId == ContextService.AddInDataCtx.CurrentLessonPackage?.lessonPackageId)
                                                                                                                               {
                                                                                                                                   Core.CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(AddinService.Message.LessonPackageMessage.MSG_LESSONPACKAGE_PUBLISHED);
                                                                                                                               }
