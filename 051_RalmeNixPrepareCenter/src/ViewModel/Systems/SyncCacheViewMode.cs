@@ -25,6 +25,10 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
 
         private Timer refreshTimer = null;
 
+        private readonly object timerLock = new object();
+
+        private bool isDisposed = false;
+
         public SyncCacheViewMode()
         {
 
@@ -86,7 +90,13 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                 }
             }
             // Restarted even when the request fails, so polling continues.
-            refreshTimer.Start();
+            lock (timerLock)
+            {
+                if (!isDisposed)
+                {
+                    refreshTimer.Start();
+                }
+            }
         }
         public ObservableCollection<SysncWork> SysncWorks
         {
@@ -104,10 +114,14 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
         public override void Dispose()
         {
 
-            if (refreshTimer != null)
+            lock (timerLock)
             {
-                refreshTimer.Stop();
-                refreshTimer.Dispose();
+                isDisposed = true;
+                if (refreshTimer != null)
+                {
+                    refreshTimer.Stop();
+                    refreshTimer.Dispose();
+                }
             }
             base.Dispose();
         }
