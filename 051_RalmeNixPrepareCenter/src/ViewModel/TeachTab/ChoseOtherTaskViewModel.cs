@@ -191,7 +191,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
                 DispatcherInvoke(() =>
                 {
                     // The window closes in both cases. ManualClosed is false only after a
-                    // successful publish.
+                    // failed publish.
                     CloseWindow(!bPublishFailed);
                 });
             }, true);
