@@ -74,8 +74,9 @@ namespace RalmeNix.QuestionImport.View
                     {
                         myProcess.Value = 100;
                         myProcessLabel.Content = LanguageFactory.LanguageKeys.QuestionImport_NoAnalyzingquestions;
-                        System.Threading.Thread.Sleep(2000);
-                        this.Close();
+                        var closeTimer = new System.Windows.Threading.DispatcherTimer { Interval = TimeSpan.FromSeconds(2) };
+                        closeTimer.Tick += (s, args) => { closeTimer.Stop(); this.Close(); };
+                        closeTimer.Start();
                         QuestionImportViewModel.IsImporting = false;
                         return;
                     }
