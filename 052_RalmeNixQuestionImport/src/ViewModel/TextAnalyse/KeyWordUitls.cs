@@ -27,17 +27,18 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
             }
             Hashtable ht = _wordTree.Chartable;  //从初始树的树根开始
             int i = 0;
+            int start = 0;
             int maxLength = sourceText.Length;
             while (i < maxLength)
             {
                 //每读一个字就用到树查询
                 string c = sourceText.Substring(i, 1);
-                // On a mismatch the search resets to the root but skips this character instead of
-                // retrying it from the root. So "aab" does not match the word "ab" if the first
-                // "a" started a partial match.
+                // On a mismatch the search resets to the root and starts again from the character
+                // after the one where the failed partial match began.
                 if (!ht.Contains(c))
                 {
-                    i += 1;
+                    start += 1;
+                    i = start;
                     ht = _wordTree.Chartable;
                     continue;
                 }
