@@ -113,6 +113,8 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
             // unLineHeaderQueue and are placed only after the line-head tree exists.
             Queue<Node> queueNode, unLineHeaderQueue;
 
+            _machineStatus = MachineStatus.NotReady;
+            _notReadyProcessContent = "";
             GetNodeQueue(out queueNode, out unLineHeaderQueue, text);
             // Runs of empty mid-line symbols are folded into their neighbour before the tree is
             // built, so the later placement never sees them as separate questions.
@@ -454,13 +456,13 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                     {
                         adjacentNode.Content = adjacentNode.Content.Insert(node.AdjacentPos, node.IndexWord + node.Content);
                     }
-                    // Length stays -1 for empty text, which MoveAdjacent treats as no shift.
+                    // Length stays -1 for empty text, which the loop below treats as no shift.
                     var length = -1;
                     if (!string.IsNullOrEmpty(currnetContent))
                     {
                         length = currnetContent.Length;
                     }
-                    MoveAdjacent(adjacentNode, node, unLineHeaderQueue, length);
+                    MoveAdjacent(adjacentNode, node, unLineHeaderQueue);
                     // Other pending nodes anchored to the same node shift their offsets by the
                     // inserted length. Example: offset 10 plus an insert of 4 gives 14. An offset
                     // of 0 is never shifted.
