@@ -100,8 +100,8 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         }
         /// <summary>
         /// Walks the children of a node in order. Answer, Analysis, Score and Difficulty nodes do
-        /// not create a question. They are applied to the question added last, so one must already
-        /// be in the list when they appear. Default nodes are treated as section headings and
+        /// not create a question. They are applied to the question added last, and are ignored
+        /// when none has been added yet. Default nodes are treated as section headings and
         /// searched recursively.
         /// </summary>
         private void BuildQuestions(Node node, List<Question> list)
@@ -129,9 +129,11 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                         this.BuildQuestions(child, list);
                         break;
                     case QuestionType.Analysis:
+                        if (list.Count == 0) break;
                         list[list.Count - 1].note = child.Content;
                         break;
                     case QuestionType.Score:
+                        if (list.Count == 0) break;
                         var question4 = list[list.Count - 1];
                         // Takes the first number in the text and keeps at most two decimals. For
                         // example, "5.5 points" gives 5.5, and "12.345" gives 12.34.
@@ -143,6 +145,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                         }
                         break;
                     case QuestionType.Difficulty:
+                        if (list.Count == 0) break;
                         var question = list[list.Count - 1];
 
                         question.degreename = GetNoBrContent(child.Content);
@@ -602,6 +605,11 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                     if (!string.IsNullOrEmpty(answer))
                     {
                         answer = answer.Substring(0, answer.Length - 1);
+                    }
+                    if (answer.Split(',').Length > 1)
+                    {
+                        question.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice);
+                        question.typelevelname = LanguageKeys.GlobalLanguage_Option;
                     }
                 }
                 question.answerlist = new[]
