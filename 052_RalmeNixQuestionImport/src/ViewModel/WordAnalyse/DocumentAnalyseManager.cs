@@ -186,10 +186,11 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
         {
             _bar = bar;
             _lblMsg = lblMsg;
-            // ImgList is cleared per document so $img0$ starts again. The static Replace* helpers
+            // ImgList and SpaceList are cleared per document so $img0$ starts again. The static Replace* helpers
             // read these dictionaries, so they must run after this analysis and before the next
             // one.
             ImgList.Clear();
+            SpaceList.Clear();
             CallbackAction = callBack;
             _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
             //正在工作
@@ -1324,7 +1325,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                     {
                         //否则取EmfMetafile格式数据用Graphics保存为png格式
                         MemoryStream ms = new MemoryStream((byte[])table.Range.EnhMetaFileBits);
-                        image = Image.FromStream(ms);
+                        image = new Bitmap(Image.FromStream(ms));
                         ms.Close();
                         ms.Dispose();
                     }
