@@ -16,6 +16,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             // Each open switch is pushed here; a ')' pops the innermost one, so nesting is
             // resolved from the inside out.
             var stackFormula = new Stack<FormulaBase>();
+            var stackOpen = new Stack<int>();
             var iIndex = 0;
 
             // Works on a char array of the whole input, so j indexes the same positions as
@@ -35,7 +36,8 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                         // Text collected before a nested switch is parked on the enclosing formula
                         // so it is not lost when the inner formula is parsed. A '\' before any
                         // switch has been pushed makes Peek throw on an empty stack.
-                        stackFormula.Peek().TempString = strTemporary;
+                        stackFormula.Peek().TempString += strTemporary;
+                        strTemporary = string.Empty;
                     }
 
                     // Reads two characters, so a '\' as the last character throws
@@ -72,10 +74,23 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                     // 扩展点 可以在这里增加不同 域代码的支持
                 else if (arrFieldCode[j] == '(') // 进入括号里面后，监听后面的所有开关
                 {
-                    // Anything before '(' (switch options, spaces) is dropped, so only bracket
-                    // content becomes elements.
-                    strTemporary = string.Empty; //  转换此记录，代表需要找出内容
                     iIndex++;
+                    if (stackOpen.Count < stackFormula.Count)
+                    {
+                        // Anything before a switch's '(' (switch options, spaces) is dropped, so only bracket
+                        // content becomes elements.
+                        strTemporary = string.Empty; //  转换此记录，代表需要找出内容
+                        stackOpen.Push(iIndex);
+                    }
+                    else
+                    {
+                        strTemporary += arrFieldCode[j];
+                    }
+                }
+                else if (arrFieldCode[j] == ')' && stackOpen.Count > 0 && stackOpen.Peek() != iIndex)
+                {
+                    strTemporary += arrFieldCode[j];
+                    iIndex--;
                 }
                 else if (arrFieldCode[j] == ')') // 退出括号 停止对后面域代码开关的监听
                 {
@@ -104,6 +119,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                             var currentData = currentFormula;
 
                             stackFormula.Pop();
+                            if (stackOpen.Count > 0) stackOpen.Pop();
 
                             if (stackFormula.Count > 0)
                             {
@@ -145,11 +161,10 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             if (indexStart == -1) return strCode; // 如果没有发现域的开关，就直接退出
 
             // 开关替换识别域
-            var strSwitch = strCode.Substring(indexStart, 2);
+            var strSwitch = strCode.Substring(indexStart, indexStart + 1 < strCode.Length ? 2 : 1);
 
-            // Indexes two characters after the '\'. A switch at the very end of the string throws
-            // IndexOutOfRangeException.
-            var charTemp = strCode.ToCharArray()[indexStart + 2];
+            // Indexes two characters after the '\'; a blank stands in when the string ends first.
+            var charTemp = indexStart + 2 < strCode.Length ? strCode[indexStart + 2] : ' ';
             var iMatch = 2;
             // A third letter is taken as part of the switch name, so "\al(" matches case "\al" and
             // not "\a".
@@ -249,6 +264,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             var iMatchStartIndex = iStartIndex; // 确定开始的位置"("
 
             var iBracketsIndex = 0; // 匹配括号的数目
+            var blnFound = false;
 
             var arrCharCode = strCode.ToCharArray(0, strCode.Length);
 
@@ -266,6 +282,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                             // Only the outermost '(' sets the start; nested ones just deepen the
                             // count.
                             iMatchStartIndex = i;
+                            blnFound = true;
                         }
                         iBracketsIndex++;
                     }
@@ -286,7 +303,8 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                 }
             }
             // Drops the opening '(' and the closing ')'. For "\f(a,(b))" from index 2 this returns
-            // "a,(b)". If no '(' is found, the first character is cut from the slice instead.
+            // "a,(b)". If no '(' is found, the text from the start index is returned as is.
+            if (!blnFound) return strCode.Substring(iStartIndex);
             return strCode.Substring(iMatchStartIndex, iEndIndex - 1 - iMatchStartIndex).Remove(0, 1);
         }
     }
@@ -455,6 +473,18 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
     {
         private static readonly char[] ArrOpr = { '+', '-', '*', '/' };
 
+        private static bool IsWholeBracketed(string strCode)
+        {
+            if (!strCode.StartsWith("(") || !strCode.EndsWith(")")) return false;
+            var iDepth = 0;
+            for (var i = 0; i < strCode.Length - 1; i++)
+            {
+                if (strCode[i] == '(') iDepth++;
+                else if (strCode[i] == ')' && --iDepth == 0) return false;
+            }
+            return true;
+        }
+
         /// <summary>
         ///     公式编辑器(word和
         /// </summary>
@@ -464,7 +494,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
         {
             // Already parenthesised input is returned untouched, including any full-width
             // operators inside it.
-            if (strCode.StartsWith("(") && strCode.EndsWith(")"))
+            if (IsWholeBracketed(strCode))
             {
                 return strCode;
             }
