@@ -107,13 +107,13 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             int countInline = word.Document.InlineShapes.Count;
             if (count > 0)
             {
-                // Always reads item 1. This works only while the first shape is removed each pass;
-                // otherwise the same shape is handled count times.
+                // Reads item 1 while offline, since linked pictures are then removed each pass;
+                // otherwise reads each item in turn.
                 for (var i = 0; i < count; i++)
                 {
                     try
                     {
-                        var shape = word.Document.Shapes[1];
+                        var shape = word.Document.Shapes[internetIsOn ? i + 1 : 1];
 
                         if (shape.Type == NetOffice.OfficeApi.Enums.MsoShapeType.msoLinkedPicture)
                         {
@@ -143,7 +143,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
                 {
                     try
                     {
-                        var shape = word.Document.InlineShapes[1];
+                        var shape = word.Document.InlineShapes[internetIsOn ? i + 1 : 1];
 
                         if (shape.Type == NetOffice.WordApi.Enums.WdInlineShapeType.wdInlineShapeLinkedOLEObject ||
                             shape.Type == NetOffice.WordApi.Enums.WdInlineShapeType.wdInlineShapeLinkedPicture ||
@@ -349,9 +349,9 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
             {
                 for (int i = 0; i < word.Document.InlineShapes.Count; ++i)
                 {
-                    // Always reads item 1, while the loop bound re-reads the count after each
+                    // Reads each item in turn, while the loop bound re-reads the count after each
                     // paste.
-                    NetOffice.WordApi.InlineShape shape = word.Document.InlineShapes[1];
+                    NetOffice.WordApi.InlineShape shape = word.Document.InlineShapes[i + 1];
                     if (shape.Type != NetOffice.WordApi.Enums.WdInlineShapeType.wdInlineShapePicture)
                     {
                         try
