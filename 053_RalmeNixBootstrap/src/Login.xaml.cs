@@ -286,6 +286,12 @@ namespace RalmeNix.Bootstrap
         private void LoginWnd_Closed(object sender, EventArgs e)
         {
       
+            if (_codeLoginTimer != null)
+            {
+                _codeLoginTimer.Stop();
+                _codeRefreshTimer.Stop();
+            }
+
             // Dropping the DataContext releases the view model and its bindings when the window
             // closes.
             this.DataContext = null;
