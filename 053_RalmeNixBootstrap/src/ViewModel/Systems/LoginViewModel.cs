@@ -792,7 +792,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
             bool result = true;
             ErrMsgContent = "";
             //用户名正确性校验
-            if (string.IsNullOrEmpty(CurrentUser.Trim()))
+            if (string.IsNullOrEmpty(CurrentUser) || string.IsNullOrEmpty(CurrentUser.Trim()))
             {
                 ErrMsgContent = Language.LanguageFactory.LanguageKeys.Bootstrap_SystemError_InputUserName;
                 result = false;
