@@ -71,6 +71,11 @@ namespace WinFormOffice
         private static object obj = new object();
 
         /// <summary>
+        /// True while a synchronous SendPipeMsg is waiting on obj for a reply.
+        /// </summary>
+        private static bool waitingReply;
+
+        /// <summary>
         /// Holds the latest WM_COPYDATA text, written on the UI thread in DefWndProc and read by
         /// the waiting SendPipeMsg overloads.
         /// </summary>
@@ -252,7 +257,9 @@ namespace WinFormOffice
             {
                 // If the reply has already been handled before this Wait starts, the pulse is lost
                 // and the call waits the full 3 s.
+                waitingReply = true;
                 Monitor.Wait(obj, 3000);
+                waitingReply = false;
                 retMsg = strReturn;
                 // Releases DefWndProc, which waits up to 1.5 s after storing the reply so this
                 // reader can pick it up first.
@@ -277,7 +284,9 @@ namespace WinFormOffice
             SendString(s);
             lock (obj)
             {
+                waitingReply = true;
                 Monitor.Wait(obj, 3000);
+                waitingReply = false;
                 retMsg = strReturn;
                 Monitor.Pulse(obj);
 
@@ -329,7 +338,10 @@ namespace WinFormOffice
                 {
                     Monitor.Pulse(obj);
                     strReturn = strMsg;
-                    Monitor.Wait(obj, 1500);
+                    if (waitingReply)
+                    {
+                        Monitor.Wait(obj, 1500);
+                    }
                 }
                 if (OnMessageCallBack != null)
                 {
