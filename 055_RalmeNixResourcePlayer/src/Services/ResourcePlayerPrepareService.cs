@@ -644,17 +644,17 @@ namespace RalmeNix.ResourcePlayer.Services
             if (existWindowInfo != null)
             {
                 var resourceWindow = existWindowInfo.Window.Target as ResouceWindow;
-                if (resourceWindow != null)
+                if (resourceWindow != null && PresentationSource.FromVisual(resourceWindow) != null)
                 {
                     var panel = resourceWindow.Content as ResoucePanelForPrepareView;
                     if (panel != null)
                     {
                         panel.ReloadResourceCenter();
                     }
+                    // Returns true even when the open window holds another panel type, so no new
+                    // window opens in that case.
+                    return true;
                 }
-                // Returns true even when the stored window is gone or holds another panel type, so
-                // no new window opens in that case.
-                return true;
             }
             return false;
         }
