@@ -255,7 +255,7 @@ namespace RalmeNix.ResourcePlayer.View
         private void Drag_MouseMove(object sender, EventArgs e)
         {
             // Skipped for audio windows, which SetCanDrag marks as not dragging the owner.
-            if (!_isAudioResourceWindow)
+            if (!_isAudioResourceWindow && ParentWindow != null)
             {
                 var owner = ParentWindow;
                 owner.Left = Left;
