@@ -388,13 +388,17 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Title
 
 		private void EditSubmitCommand_Execute(string aiPlainText)
 		{
-			// Compares with the title from SetResourceInfo; before that call every submitted value
-			// counts as changed.
+			// Compares with the last renamed title, initially the one from SetResourceInfo; before
+			// that call every submitted value counts as changed.
 			if (aiPlainText != _oldTitle)
 			{
 				// The rename service may already have been collected; the edit is then dropped.
 				var rename = _renameService.Target as IRename;
-				if (rename != null) rename.Rename(aiPlainText);
+				if (rename != null)
+				{
+					rename.Rename(aiPlainText);
+					_oldTitle = aiPlainText;
+				}
 			}
 		}
 	}
