@@ -150,6 +150,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Title
 				// Relies on CanRename having kept the edit disabled when no rename service was
 				// given.
 				_renameService.Rename(aiPlainText);
+				this.Title = aiPlainText;
 			}
 		}
 	}
