@@ -22,6 +22,7 @@ namespace RalmeNix.ResourceOnline.Control
             DataContext = _vm;
             // Clearing the data context on unload detaches bindings from the view model.
             Unloaded += AddWebFile_Unloaded;
+            Loaded += (s, e) => DataContext = _vm;
         }
 
         private void AddWebFile_Unloaded(object sender, RoutedEventArgs e)
