@@ -151,6 +151,11 @@ namespace RalmeNix.ResourceOnline.ViewModel
                             return;
                         }
 
+                        if (string.IsNullOrEmpty(OnlineUrl) || !System.Text.RegularExpressions.Regex.IsMatch(OnlineUrl, ResOnlineViewModel.Regex))
+                        {
+                            Save();
+                            return;
+                        }
                         CloseFlag = true;
                         Save();
                         e.Cancel = false;
@@ -541,7 +546,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             // Decided before the async work starts: an empty contentId means the content has never
             // been saved (or SaveAs cleared it), so it is created; otherwise the existing content
             // is updated. The same flag later picks add versus edit when notifying the courseware.
-            bool isAdd = string.IsNullOrEmpty(CurResDetails.contentId);
+            bool isAdd = null == CurResDetails || string.IsNullOrEmpty(CurResDetails.contentId);
             bool ret = false;
             // The first delegate does the network call; the second runs afterwards and reads ret,
             // so everything after it depends on the save having returned true.
@@ -708,13 +713,15 @@ namespace RalmeNix.ResourceOnline.ViewModel
             var req = new UpdateMyContentReq { content = this.CurResDetails };
             bool ret = BusinessCommon.BusinessLaunchCommonFactory.
                 GetInstance().GetJsonDataService<UpdateMyContentReq, UpdateMyContentResp>().GetJsonData(req, out var retResp, out var retMsg, true);
-            if (!ret && !string.IsNullOrEmpty(retMsg))
+            if (!ret)
             {
-                MsgBoxService.ShowMsg(retMsg, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
+                if (!string.IsNullOrEmpty(retMsg))
+                {
+                    MsgBoxService.ShowMsg(retMsg, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
+                }
                 return ret;
             }
-            // retResp is read even when ret is false with no message, in which case it may be
-            // null.
+            // retResp is read only after a successful request.
             CurResDetails.contentId = retResp.contentId;
             MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SaveSuccess"), true);
             return ret;
@@ -882,6 +889,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 // Another user's link is copied to this account before pushing; otherwise the link
                 // is pushed as it is.
                 if (CanSaveAsExecute()
+                   && !string.IsNullOrEmpty(CurResDetails.publishUserId)
                    && CurResDetails.publishUserId.ToLower() != ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount.ToLower())
                 {
                     //另存为
