@@ -1036,7 +1036,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_SelectUploadRes"),
                     LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"));
                 // When nothing is selected, a prompt is shown, and the import does not start.
-                CanClosed = false;
+                CanClosed = true;
                 FlowerIsVisibity = false;
                 return;
             }
@@ -1718,7 +1718,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 {
                     // The duration is truncated to a whole number through its string form. A value
                     // that does not parse gives 0, and negative values are also set to 0.
-                    var duration = StrConvertInt(_audioOrVideoDuration.ToString());
+                    var duration = StrConvertInt(Math.Truncate(_audioOrVideoDuration).ToString());
                     duration = duration < 0 ? 0 : duration;
                     file.duration = duration.ToString();
                 }
