@@ -1742,7 +1742,7 @@ namespace RalmeNix.GlobalLanguage
         {
             get
             {
-                return TryFindResource("GlobalLanguage_IP").ToString();
+                return TryFindResource("GlobalLanguage_Port").ToString();
             }
         }
 
