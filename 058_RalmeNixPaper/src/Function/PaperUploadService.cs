@@ -321,9 +321,9 @@ namespace RalmeNix.Paper.Function
             {
                 foreach (var file in noteFileList)
                 {
-                    // The Uri is built before the empty check. A null localpath throws here, lands
-                    // in the catch and fails the whole list.
-                    Uri test = new Uri(file.localpath, UriKind.RelativeOrAbsolute);
+                    // The Uri is built only for a non-empty localpath. An entry without one is
+                    // skipped by the check below.
+                    Uri test = string.IsNullOrEmpty(file.localpath) ? null : new Uri(file.localpath, UriKind.RelativeOrAbsolute);
                     // A file is uploaded only if it has no streamPath, has a non-empty absolute
                     // localpath, and is not already on the server.
                     if (string.IsNullOrEmpty(file.streamPath)
@@ -405,7 +405,7 @@ namespace RalmeNix.Paper.Function
                 // Same rules as UploadNoteFile, applied to title attachments.
                 foreach (var file in fileList)
                 {
-                    Uri test = new Uri(file.localpath, UriKind.RelativeOrAbsolute);
+                    Uri test = string.IsNullOrEmpty(file.localpath) ? null : new Uri(file.localpath, UriKind.RelativeOrAbsolute);
                     if (string.IsNullOrEmpty(file.streamPath)
                         && !string.IsNullOrEmpty(file.localpath) && test.IsAbsoluteUri
                         && !file.localpath.StartsWith(ServerConfig.ServerUriService.ApacheUrl)
