@@ -63,9 +63,9 @@ namespace RalmeNix.Paper.ResourceConvert
                 
 
                 IResourceTypeService myService = BusinessFactory.GetInstance().GetResourceTypeService();
-                // ext can still be null here when the resource has no format, and ToLower would
-                // then throw.
-                FormatType format = myService.GetFormatTypeByExt(ext.ToLower());
+                // ext can still be null here when the resource has no format, so it is looked up
+                // as an empty extension.
+                FormatType format = myService.GetFormatTypeByExt((ext ?? String.Empty).ToLower());
 
 
                 HotType hottype = myService.GetHotTypeBySubContentType(subConType);
