@@ -518,6 +518,7 @@ namespace RalmeNix.Paper.ResourceConvert
                         copyChildquestionlist =
                             new RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Childquestionlist();
 
+                    copyChildquestionlist.childid = childquestion.childid;
                     // The score is already a number here, so it is copied as it is.
                     copyChildquestionlist.defaultscore = childquestion.defaultscore;
                     copyChildquestionlist.note = childquestion.note;
@@ -527,6 +528,7 @@ namespace RalmeNix.Paper.ResourceConvert
                     copyChildquestionlist.typelevellabelid = childquestion.typelevellabelid;
                     copyChildquestionlist.typelevellabelname = childquestion.typelevellabelname;
                     copyChildquestionlist.isAutoMark = childquestion.isAutoMark;
+                    copyChildquestionlist.sequenceno = childquestion.sequenceno;
                     copyChildquestionlist.itemEmpty = childquestion.itemEmpty;
                     copyChildquestionlist.rowlable = childquestion.rowlable;
                     if (childquestion.itemlist != null && childquestion.itemlist.Length > 0)
