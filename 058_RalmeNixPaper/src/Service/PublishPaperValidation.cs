@@ -196,10 +196,9 @@ namespace RalmeNix.Paper.Service
             #region 校验主观题
             if (qs.typelevel == EnumUtils.EnumToString(AddinService.Enum.Question.QuestionTypeLevelEnum.Subjective))
             {
-                // qs.title is trimmed with no null guard, so a subjective question with a null
-                // title throws here. The general title check above only adds a message; it does
-                // not stop the run.
-                if (ComputeContentLength(qs.title.TrimStart().TrimEnd()) > 1000)
+                // A null title counts as an empty string in this block. The general title check above
+                // only adds a message; it does not stop the run.
+                if (ComputeContentLength((qs.title ?? string.Empty).TrimStart().TrimEnd()) > 1000)
                 {
                     alertMessage.Add(string.Format(strPre + GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_LengthOverRange, 1000));
                 }
@@ -208,7 +207,7 @@ namespace RalmeNix.Paper.Service
                 // the pattern below.
                 if (qs.subjectid == "100000000003" || qs.subjectid == "110000000003" || qs.subjectid == "120000000003")
                 {
-                    if (!ValidateFontOrUnderline(qs.title, strPre, false))
+                    if (!ValidateFontOrUnderline(qs.title ?? string.Empty, strPre, false))
                     {
                         alertMessage.Add(strPre + GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_ImagesFont);
                     }
@@ -216,7 +215,7 @@ namespace RalmeNix.Paper.Service
                     {
                         alertMessage.Add(strPre + GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_pleaseChinese);
                     }
-                    string str = qs.title;
+                    string str = qs.title ?? string.Empty;
                     // Brackets, backslashes, hyphens and spaces are stripped after the entity
                     // conversion, so they pass even though the pattern does not list them.
                     str = StringUtils.SpecialSignConvert.CharsToSign(str).Replace("[","").Replace("]", "").Replace("\\", "").Replace("-","").Replace(" ","");
