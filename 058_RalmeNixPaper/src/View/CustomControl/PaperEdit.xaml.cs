@@ -742,10 +742,13 @@ namespace RalmeNix.Paper.View.CustomControl
                             {
                                 vm.TempQuestionList.Remove(tempList1[0]);
                             }
-                            // tempList[0] is used even when the questioncode matched nothing
+                            // Level and sequence are copied only when the questioncode matched
                             // above.
-                            tempQuestion.LevelId = tempList[0].LevelId;
-                            tempQuestion.questionsequence = tempList[0].questionsequence;
+                            if (tempList.Count > 0)
+                            {
+                                tempQuestion.LevelId = tempList[0].LevelId;
+                                tempQuestion.questionsequence = tempList[0].questionsequence;
+                            }
                             vm.TempQuestionList.Add(tempQuestion);
                         }
                     }
