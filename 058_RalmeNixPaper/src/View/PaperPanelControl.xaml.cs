@@ -274,12 +274,16 @@ namespace RalmeNix.Paper.View
                 // memory. Later detail lookups for those ids can then be served from the cache.
                 if (ContextService.AddInDataCtx.RunType != AddinService.Enum.RunType.OFFICE)
                 {
-                    // This loop assumes PaperLevelList, every paperChapterList and every
-                    // DisplayQuestions are non-null.
+                    // This loop assumes PaperLevelList and every paperChapterList are non-null.
+                    // Chapters without a question list are skipped.
                     foreach (PaperLevel paperLevel in PaperPanelControlVm.QueryQuestionVm.SelectQuestionNumberStatisticsVm.PaperLevelList)
                     {
                         foreach (var chapter in paperLevel.paperChapterList)
                         {
+                            if (chapter.DisplayQuestions == null)
+                            {
+                                continue;
+                            }
                             foreach (var item in chapter.DisplayQuestions)
                             {
                                 JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailReq questionDetailReq = new
