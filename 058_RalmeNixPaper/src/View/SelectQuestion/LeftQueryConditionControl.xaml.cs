@@ -505,7 +505,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             // books, and deeper levels come from catalog nodes.
             if ("0".Equals(fatherTheme))//最外层
             {
-                if(isFirstLoad && LeftQueryConditionVm.CatalogList == null || LeftQueryConditionVm.CatalogList.Count == 0)
+                if(isFirstLoad && (LeftQueryConditionVm.CatalogList == null || LeftQueryConditionVm.CatalogList.Count == 0))
                 {
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(PaperMsg.MSG_QUERYQUESTION,
                         null);
@@ -1153,6 +1153,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
         private void BookCatalogTree_OnAfterLoadedSub(object sender, RoutedPropertyChangedEventArgs<AsynTreeView2> e)
         {
             //load schoolbook catalog
+            if (!isFirstLoad) { return; }
             string catalogId = LeftQueryConditionVm.LastUsedBookInfo.catalogId;
             string bookId = LeftQueryConditionVm.LastUsedBookInfo.bookId;
             // Only top-level items are scanned, because the book items form the root level of this
@@ -1216,7 +1217,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 if (node.CatalogNode.catalogId.Equals(catalogId))
                 {
                     // Clearing isFirstLoad and _parents ends the restore. Later AfterLoadedSub
-                    // events then recompute the path instead of reusing this one.
+                    // events then skip the restore.
                     isFirstLoad = false;
                     selectedItem.IsSelected = true;
                     node.IsSelected = true;
