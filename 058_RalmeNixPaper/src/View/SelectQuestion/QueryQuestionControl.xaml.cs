@@ -1324,6 +1324,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                     }
                     else
                     {
+                        QueryQuestionVm.QuestionTypeLevel.Remove(rangItem);
                         List<ResourceTypeCustom> currentQuestionTypes = qsTypeList.Where(o => o.TypeId != "all" && o.IsChecked).ToList();
                         List<ResourceTypeCustom> allTypes = qsTypeList.Where(o => o.TypeId == "all").ToList();
                         if (allTypes.Any())
@@ -1427,6 +1428,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                     }
                     else
                     {
+                        QueryQuestionVm.DifficultChecks.Remove(difficultItem);
                         List<ResourceTypeCustom> currentQuestionTypes = qsDifficultList.Where(o => o.TypeId != "all" && o.IsChecked).ToList();
                         List<ResourceTypeCustom> allTypes = qsDifficultList.Where(o => o.TypeId == "all").ToList();
                         if (allTypes.Any())
@@ -1987,6 +1989,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 }
                 else
                 {
+                    _isDeleteAfterSave = false;
                     questionView.OnPaperQuestionEdit = PaperQuestionEditSave;
                     questionView.PaperQuetsionEditSave(qsEdit1);
                     this.qsDetailCtrl = qsDetailCtrl1;
@@ -2047,9 +2050,8 @@ namespace RalmeNix.Paper.View.SelectQuestion
                                             detail.LevelId = qsDetails[0].LevelId;
                                             int index = paperChapter.DisplayQuestions.IndexOf(qsDetails[0]);
                                             paperChapter.DisplayQuestions.Remove(qsDetails[0]);
-                                            // _isDeleteAfterSave is never reset here, so after one
-                                            // drop-on-save, later saves also remove the question
-                                            // instead of replacing it.
+                                            // _isDeleteAfterSave is cleared before every other
+                                            // save, so it applies to the agreed save only.
                                             if (!this._isDeleteAfterSave)
                                             {
                                                 paperChapter.DisplayQuestions.Insert(index, detail);
