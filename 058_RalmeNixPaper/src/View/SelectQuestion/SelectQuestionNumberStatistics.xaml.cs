@@ -442,10 +442,15 @@ namespace RalmeNix.Paper.View.SelectQuestion
             int i = 1;
             foreach (PaperLevel level in paperLevelList)
             {
-                // The old order has to be read before it is overwritten, because
-                // UpdatePaperQuestionLevel uses it to find the matching level. If two levels share
-                // an old order, both have their questions relabelled on each pass.
+                // All old orders are read before any is overwritten, because
+                // UpdatePaperQuestionLevel uses them to find the matching level. Writing the new
+                // orders in a second pass keeps a renumbered level from matching a later old order.
                 UpdatePaperQuestionLevel(level.levelOrder, i);
+                i++;
+            }
+            i = 1;
+            foreach (PaperLevel level in paperLevelList)
+            {
                 level.levelOrder = i.ToString();
                 i++;
             }
