@@ -202,7 +202,7 @@ namespace RalmeNix.Paper.View.SeparateEducate
 
             //复制下拖拽资源，避免被复用
             object tempObj = ObjectUtils.Copy(_objRef);
-            _objRef = null;
+            this._objRef = null;
             if (tempObj == null)
             {
                 return;
@@ -234,9 +234,8 @@ namespace RalmeNix.Paper.View.SeparateEducate
                         //判断拖拽的资源是什么类型
                         var hotType = String.IsNullOrEmpty(resourceInfo.subContentType) ? resourceTypeService.FromPrepareLessonHotConverHotType(resourceInfo.resourcesType) : resourceTypeService.GetHotTypeBySubContentType(resourceInfo.subContentType);
                         // resourceCode is compared by calling Equals on it, so a learning task
-                        // dropped with no resource code would throw. That exception goes to the
-                        // catch in GroupTemplateCtrl_Drop.
-                        if (hotType == HotType.learnTask && resourceInfo.resourceCode.Equals(model.ResourceCode))
+                        // dropped with no resource code skips this comparison.
+                        if (hotType == HotType.learnTask && resourceInfo.resourceCode != null && resourceInfo.resourceCode.Equals(model.ResourceCode))
                         {
                             MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Paper_AlertMsg119"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Dialog);
                             return;
