@@ -207,7 +207,7 @@ namespace RalmeNix.Paper.View.SeparateEducate
             // The resource is copied so that the attached entry does not share its instance with
             // the library or drag source that is still holding the original.
             Object objRef = ObjectUtils.Copy(_objRef);
-            _objRef = null;
+            this._objRef = null;
 
             if (objRef == null)
             {
