@@ -59,9 +59,8 @@ namespace RalmeNix.Paper.View.SelectQuestion
             Loaded += LeftQueryConditionControl_Loaded;
             Unloaded += LeftQueryConditionControl_Unloaded;
 
-            // These registrations are keyed to this instance. Unloaded removes the catalog
-            // registration, while the run-type registration stays in place.
-            CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register(PaperMsg.MSG_REFRESHCATALOGLIST, RefreshCatalogList, this);
+            // These registrations are keyed to this instance. The catalog registration is made
+            // in Loaded and removed in Unloaded, while the run-type registration stays in place.
             CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register<RunType>(SystemMsg.MSG_RUNTYPE_CHANGED, this.SetTreeViewEnable, this);
         }
 
@@ -82,6 +81,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             // the AfterLoaded handlers.
             isFirstLoad = true;
             _parents = new List<string>();
+            CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register(PaperMsg.MSG_REFRESHCATALOGLIST, RefreshCatalogList, this);
             if (DataContext is LeftQueryConditionViewModel)
             {
                 LeftQueryConditionVm = DataContext as LeftQueryConditionViewModel;

@@ -62,9 +62,8 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
 
             Loaded += OnLoaded;
             Unloaded += OnUnloaded;
-            // Registered in the constructor but removed in Unloaded; a control loaded again after
-            // unloading no longer receives catalog refresh messages.
-            CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register( PaperMsg.MSG_REFRESHCATALOGLIST, RefreshCatalogList,this);
+            // Registered in Loaded and removed in Unloaded, so a control loaded again keeps
+            // receiving catalog refresh messages.
             
         }
 
@@ -78,6 +77,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             //目录树、知识点树未加载状态
             isFirstLoad = true;
             _parents = new List<string>();
+            CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register( PaperMsg.MSG_REFRESHCATALOGLIST, RefreshCatalogList,this);
 
             // _vm stays null if DataContext is another type, and the null check below would then
             // throw.
@@ -421,7 +421,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
 
                 SmartOrganizeConditionsViewModel vm = this.Tag as SmartOrganizeConditionsViewModel;
                 //与上次选择的书不一致，且存在选择的题   弹窗提示用户选择是否清空上次选择的条件 草稿箱没有记录此位置
-                if(_vm.IsBookChanged(node,vm.ConditionList))
+                if(vm != null && _vm.IsBookChanged(node,vm.ConditionList))
                 {
                     var result = MsgBoxService.ShowMsg("切换书本将清空你的当前设置，是否继续", MsgButton.OkCancel, "提示");
                     if (result == MsgResult.Cancel)
