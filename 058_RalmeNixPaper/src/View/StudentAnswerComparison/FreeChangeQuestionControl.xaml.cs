@@ -235,8 +235,12 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
             }
             else
             {
-                // With several levels, only the level that is marked as selected is rebound to the
-                // new page.
+                // With several levels, the level that is marked as selected is rebound to the
+                // new page. When none is marked, the first level, which is shown on open, is used.
+                if (!PaperDetailVm.PaperInfo.paperLevelList.Any(item => item.IsSelectLeveled))
+                {
+                    BindData(PaperDetailVm.PaperInfo.paperLevelList[0]);
+                }
                 foreach (var item in PaperDetailVm.PaperInfo.paperLevelList)
                 {
                     if (item.IsSelectLeveled)
