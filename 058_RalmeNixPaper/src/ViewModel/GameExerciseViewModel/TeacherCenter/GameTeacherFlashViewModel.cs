@@ -137,9 +137,8 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
             // A null group selection makes PushGameExercise fall back to the class in VncInfo.
             var currentClassGroup = args != null && needGroup ? args.CurrentClass : null;
 
-            // The first attempt already passes "1" as isRePublish, the same value as the confirmed
-            // retry.
-            PushGameExercise(ContextService.AddInDataCtx, out msg, out code, currentClassGroup, needGroup, this._resourceInfo, "1");
+            // The first attempt leaves isRePublish empty; only the confirmed retry passes "1".
+            PushGameExercise(ContextService.AddInDataCtx, out msg, out code, currentClassGroup, needGroup, this._resourceInfo, "");
 
             // 101598 is the server code for which the teacher is asked to confirm pushing again;
             // only this path shows the success text as a tip.
