@@ -114,9 +114,8 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
             }
             var paperLevelList = new ObservableCollection<PaperLevel>();
             foreach (var paperList1 in paperList) {
-                // A non-null but empty paperLevelList fails both branches, so that paper's
-                // chapters are dropped.
-                if (paperList1.paperLevelList == null && paperList1.paperChapterList != null && paperList1.paperChapterList.Count > 0) {
+                // A non-null but empty paperLevelList is treated the same as no levels.
+                if ((paperList1.paperLevelList == null || paperList1.paperLevelList.Count <= 0) && paperList1.paperChapterList != null && paperList1.paperChapterList.Count > 0) {
                     var paperLevel = new PaperLevel();
                     paperLevel.paperChapterList = new List<PaperChapterList>();
                     var paperChapterList = new PaperChapterList();
@@ -177,7 +176,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
         /// </summary>
         public ObservableCollection<Question> GetDisplayQuetionList(PaperLevel paperLevel) {
             ObservableCollection<Question> oQuestionList = new ObservableCollection<Question>();
-            if (paperLevel == null) {
+            if (paperLevel == null || paperLevel.paperChapterList == null) {
                 return oQuestionList;
             }
             int iPaperSequence = 0;

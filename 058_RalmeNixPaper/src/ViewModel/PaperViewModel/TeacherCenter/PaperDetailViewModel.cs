@@ -127,11 +127,11 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
             ObservableCollection<PaperLevel> result = new ObservableCollection<PaperLevel>();
             foreach (var paper in paperList)
             {
-                // A paper with no level list but with chapters is wrapped in one synthetic level
-                // holding one chapter. Every question from all its chapters is flattened into that
-                // chapter, so both paper kinds share the same shape for display. A paper with
-                // neither levels nor chapters adds nothing.
-                if (paper.paperLevelList == null && paper.paperChapterList != null && paper.paperChapterList.Count > 0)//非公开
+                // A paper with no or an empty level list but with chapters is wrapped in one
+                // synthetic level holding one chapter. Every question from all its chapters is
+                // flattened into that chapter, so both paper kinds share the same shape for
+                // display. A paper with neither levels nor chapters adds nothing.
+                if ((paper.paperLevelList == null || paper.paperLevelList.Count <= 0) && paper.paperChapterList != null && paper.paperChapterList.Count > 0)//非公开
                 {
                     //伪装一层，返回公开与非公开统一样式
                     PaperLevel tempPaperLevel = new PaperLevel();
@@ -196,13 +196,13 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
         public ObservableCollection<GetQuestionDetailResp.Question> GetDisplayQuetionList(PaperLevel paperLevel)
         {
             ObservableCollection<GetQuestionDetailResp.Question> questionList = new ObservableCollection<GetQuestionDetailResp.Question>();
-            if (paperLevel == null)
+            if (paperLevel == null || paperLevel.paperChapterList == null)
             {
                 return questionList;
             }
             int count = 0;
-            // A null paperChapterList or paperQuestionList throws here. Null questions, and
-            // questions the converter rejects, are skipped without using up a number.
+            // A null paperQuestionList throws here. Null questions, and questions the converter
+            // rejects, are skipped without using up a number.
             foreach (var chapter in paperLevel.paperChapterList)
             {
                 foreach (var question in chapter.paperQuestionList)
