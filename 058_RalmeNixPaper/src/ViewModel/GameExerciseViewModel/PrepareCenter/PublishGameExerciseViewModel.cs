@@ -1121,6 +1121,10 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             catch (Exception ex)
             {
                 Log.Write(Log.LogType.Error, ex.StackTrace);
+                if (!isSavePaper)
+                {
+                    return false;
+                }
             }
 
             // Release and preview do not reload. For release the reload happens when the publish
@@ -1139,8 +1143,8 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             }
             //删除试题
             var messenger = CoreFactory.GetInstance().GetMessangerService();
-            // These broadcasts go out after every save attempt that reached the server or threw,
-            // including failed-by-exception ones.
+            // These broadcasts go out after every save the server took, even when a later step
+            // threw.
             messenger.GetMessanger().NotifyColleagues(ResourceSearchMsg.MSG_REFUSHQUESTION);
             //局部刷新资源库 （提取从课件出来的资源，进行刷新）
 

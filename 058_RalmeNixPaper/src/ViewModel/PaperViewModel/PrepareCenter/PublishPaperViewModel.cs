@@ -657,11 +657,8 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                     quescion.defaultscore = count;
                 }
             }
-            // DisplayQuestions is replaced by a deep copy. Edits in the display list therefore no
-            // longer reach LevelQuestions.
-            ObservableCollection<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> copiedQuestions = ObjectUtils.Copy(Paper.LevelQuestions);
-            Paper.DisplayQuestions.Clear();
-            this.Paper.DisplayQuestions = copiedQuestions;
+            // DisplayQuestions holds the shown page's questions from LevelQuestions itself, so the
+            // new scores show there without rebuilding it.
             SetSelectQuestionInfo();
 
         }
@@ -1618,9 +1615,13 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 #endregion
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Log.Write(Log.LogType.Error, ex.StackTrace, "试卷保存失败", "");
+                if (!result)
+                {
+                    return false;
+                }
             }
 
             if (saveType == SaveTypeEnum.SaveAs)
