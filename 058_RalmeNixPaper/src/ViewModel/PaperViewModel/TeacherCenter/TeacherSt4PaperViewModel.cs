@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows;
 using AddinService.Attributes.Resource;
 using AddinService.Enum.Resource;
@@ -111,35 +112,22 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                                     paperQuestionList.isChecked = true;
                                     // Rewrites relative image sources to absolute local paths. For
                                     // example, <img src="img/a.png"> with folder D:\p becomes <img
-                                    // src="D:\p\img\a.png">. Every "/" in the text becomes "\",
-                                    // which also breaks closing tags, so "<\" is turned back into
-                                    // "</". A self-closing "/>" stays as "\>". title must not be
+                                    // src="D:\p\img\a.png">. Only the "/" inside image sources
+                                    // become "\"; the rest of the text is kept. title must not be
                                     // null, or Contains throws.
                                     if (paperQuestionList.title.Contains("<img src=")) {
-                                        paperQuestionList.title = paperQuestionList.title.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                        paperQuestionList.title = paperQuestionList.title.Replace("/", "\\");
-                                        if (paperQuestionList.title.Contains("<\\")) {
-                                            paperQuestionList.title = paperQuestionList.title.Replace("<\\", "</");
-                                        }
+                                        paperQuestionList.title = LocalImageSources(paperQuestionList.title, dataFilePath);
                                     }
 
                                     // Same rewrite as the title; note must also be non-null.
                                     if (paperQuestionList.note.Contains("<img src=")) {
-                                        paperQuestionList.note = paperQuestionList.note.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                        paperQuestionList.note = paperQuestionList.note.Replace("/", "\\");
-                                        if (paperQuestionList.note.Contains("<\\")) {
-                                            paperQuestionList.note = paperQuestionList.note.Replace("<\\", "</");
-                                        }
+                                        paperQuestionList.note = LocalImageSources(paperQuestionList.note, dataFilePath);
                                     }
 
                                     if (paperQuestionList.itemList != null) {
                                         for (int i = 0; i < paperQuestionList.itemList.Count; i++) {
                                             if (paperQuestionList.itemList[i].content.Contains("<img src=")) {
-                                                paperQuestionList.itemList[i].content = paperQuestionList.itemList[i].content.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                                paperQuestionList.itemList[i].content = paperQuestionList.itemList[i].content.Replace("/", "\\");
-                                                if (paperQuestionList.itemList[i].content.Contains("<\\")) {
-                                                    paperQuestionList.itemList[i].content = paperQuestionList.itemList[i].content.Replace("<\\", "</");
-                                                }
+                                                paperQuestionList.itemList[i].content = LocalImageSources(paperQuestionList.itemList[i].content, dataFilePath);
                                             }
                                         }
                                     }
@@ -168,29 +156,17 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                                     if (paperQuestionList.childQuestionList != null) {
                                         foreach (var childQuestion in paperQuestionList.childQuestionList) {
                                             if (childQuestion.title.Contains("<img src=")) {
-                                                childQuestion.title = childQuestion.title.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                                childQuestion.title = childQuestion.title.Replace("/", "\\");
-                                                if (childQuestion.title.Contains("<\\")) {
-                                                    childQuestion.title = childQuestion.title.Replace("<\\", "</");
-                                                }
+                                                childQuestion.title = LocalImageSources(childQuestion.title, dataFilePath);
                                             }
 
                                             if (childQuestion.note.Contains("<img src=")) {
-                                                childQuestion.note = childQuestion.note.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                                childQuestion.note = childQuestion.note.Replace("/", "\\");
-                                                if (childQuestion.note.Contains("<\\")) {
-                                                    childQuestion.note = childQuestion.note.Replace("<\\", "</");
-                                                }
+                                                childQuestion.note = LocalImageSources(childQuestion.note, dataFilePath);
                                             }
 
                                             if (childQuestion.itemList != null) {
                                                 for (int i = 0; i < childQuestion.itemList.Count; i++) {
                                                     if (childQuestion.itemList[i].content.Contains("<img src=")) {
-                                                        childQuestion.itemList[i].content = childQuestion.itemList[i].content.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                                        childQuestion.itemList[i].content = childQuestion.itemList[i].content.Replace("/", "\\");
-                                                        if (childQuestion.itemList[i].content.Contains("<\\")) {
-                                                            childQuestion.itemList[i].content = childQuestion.itemList[i].content.Replace("<\\", "</");
-                                                        }
+                                                        childQuestion.itemList[i].content = LocalImageSources(childQuestion.itemList[i].content, dataFilePath);
                                                     }
                                                 }
                                             }
@@ -246,29 +222,17 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                                 foreach (var paperQuestionList in paperChapterList1.paperQuestionList) {
                                     paperQuestionList.isChecked = true;
                                     if (paperQuestionList.title.Contains("<img src=")) {
-                                        paperQuestionList.title = paperQuestionList.title.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                        paperQuestionList.title = paperQuestionList.title.Replace("/", "\\");
-                                        if (paperQuestionList.title.Contains("<\\")) {
-                                            paperQuestionList.title = paperQuestionList.title.Replace("<\\", "</");
-                                        }
+                                        paperQuestionList.title = LocalImageSources(paperQuestionList.title, dataFilePath);
                                     }
 
                                     if (paperQuestionList.note.Contains("<img src=")) {
-                                        paperQuestionList.note = paperQuestionList.note.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                        paperQuestionList.note = paperQuestionList.note.Replace("/", "\\");
-                                        if (paperQuestionList.note.Contains("<\\")) {
-                                            paperQuestionList.note = paperQuestionList.note.Replace("<\\", "</");
-                                        }
+                                        paperQuestionList.note = LocalImageSources(paperQuestionList.note, dataFilePath);
                                     }
 
                                     if (paperQuestionList.itemList != null) {
                                         for (int i = 0; i < paperQuestionList.itemList.Count; i++) {
                                             if (paperQuestionList.itemList[i].content.Contains("<img src=")) {
-                                                paperQuestionList.itemList[i].content = paperQuestionList.itemList[i].content.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                                paperQuestionList.itemList[i].content = paperQuestionList.itemList[i].content.Replace("/", "\\");
-                                                if (paperQuestionList.itemList[i].content.Contains("<\\")) {
-                                                    paperQuestionList.itemList[i].content = paperQuestionList.itemList[i].content.Replace("<\\", "</");
-                                                }
+                                                paperQuestionList.itemList[i].content = LocalImageSources(paperQuestionList.itemList[i].content, dataFilePath);
                                             }
                                         }
                                     }
@@ -289,29 +253,17 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                                     if (paperQuestionList.childQuestionList != null) {
                                         foreach (var childQuestion in paperQuestionList.childQuestionList) {
                                             if (childQuestion.title.Contains("<img src=")) {
-                                                childQuestion.title = childQuestion.title.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                                childQuestion.title = childQuestion.title.Replace("/", "\\");
-                                                if (childQuestion.title.Contains("<\\")) {
-                                                    childQuestion.title = childQuestion.title.Replace("<\\", "</");
-                                                }
+                                                childQuestion.title = LocalImageSources(childQuestion.title, dataFilePath);
                                             }
 
                                             if (childQuestion.note.Contains("<img src=")) {
-                                                childQuestion.note = childQuestion.note.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                                childQuestion.note = childQuestion.note.Replace("/", "\\");
-                                                if (childQuestion.note.Contains("<\\")) {
-                                                    childQuestion.note = childQuestion.note.Replace("<\\", "</");
-                                                }
+                                                childQuestion.note = LocalImageSources(childQuestion.note, dataFilePath);
                                             }
 
                                             if (childQuestion.itemList != null) {
                                                 for (int i = 0; i < childQuestion.itemList.Count; i++) {
                                                     if (childQuestion.itemList[i].content.Contains("<img src=")) {
-                                                        childQuestion.itemList[i].content = childQuestion.itemList[i].content.Replace("<img src=\"", "<img src=\"" + dataFilePath + "\\");
-                                                        childQuestion.itemList[i].content = childQuestion.itemList[i].content.Replace("/", "\\");
-                                                        if (childQuestion.itemList[i].content.Contains("<\\")) {
-                                                            childQuestion.itemList[i].content = childQuestion.itemList[i].content.Replace("<\\", "</");
-                                                        }
+                                                        childQuestion.itemList[i].content = LocalImageSources(childQuestion.itemList[i].content, dataFilePath);
                                                     }
                                                 }
                                             }
@@ -401,6 +353,13 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                 }
             }
             return oQuestionList;
+        }
+
+        /// <summary>
+        /// Puts the folder before each image source and turns the "/" in that source into "\".
+        /// </summary>
+        private static string LocalImageSources(string text, string dataFilePath) {
+            return Regex.Replace(text, "<img src=\"([^\"]*)\"", m => "<img src=\"" + (dataFilePath + "\\" + m.Groups[1].Value).Replace("/", "\\") + "\"");
         }
     }
 }
