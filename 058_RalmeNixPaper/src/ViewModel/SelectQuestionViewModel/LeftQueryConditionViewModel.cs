@@ -546,8 +546,8 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                         }
                         else
                         {
-                            // On failure the message is read from resp, so this path relies on the
-                            // response object and its serverResult being present.
+                            // On failure the message is read from resp; the service always passes
+                            // one with serverResult, a network failure as its 10010 reply.
                             MsgBoxService.ShowPopupMsg(resp.serverResult.resultMessage);
                         }
                     }
