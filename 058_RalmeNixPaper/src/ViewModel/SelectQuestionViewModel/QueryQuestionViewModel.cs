@@ -2404,6 +2404,10 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                         paperChapter.paperQuestionList = new List<RalmeNix.JsonModel.Paper.PaperQuestion>();
                                     }
                                     paperChapter.paperQuestionList.Clear();
+                                    if (paperChapter.DisplayQuestions != null)
+                                    {
+                                        paperChapter.DisplayQuestions.Clear();
+                                    }
                                 }
                             }
                         }
