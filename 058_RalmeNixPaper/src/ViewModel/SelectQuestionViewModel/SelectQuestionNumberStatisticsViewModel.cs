@@ -549,23 +549,14 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             {
                 tip = "“" + resultPaperlevels[0].levelName + "”" + LanguageFactory.LanguageKeys.Paper_Layer2;//层2
             }
-            // The confirmation and the deletion only run when the current language is ZH; for any
-            // other language the method returns here and no question is removed.
-            if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
-                LanguageType.zh_CN
-                )
-            {
-                MsgResult isOk = MsgBoxService.ShowMsg(
-                    String.Format(LanguageFactory.LanguageKeys.Paper_DeleteThoseQuestions,
-                                  tip, selectQuestionInfo.QuestionTypeName),
-                    RalmeNix.UIResources.Enums.MsgButton.OkCancel,
-                    GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
-                if (isOk == MsgResult.No)
-                {
-                    return;
-                }
-            }
-            else
+            // The user is asked to confirm in every language before any question is removed; an
+            // OkCancel box answers OK or Cancel (Close when it could not be shown).
+            MsgResult isOk = MsgBoxService.ShowMsg(
+                String.Format(LanguageFactory.LanguageKeys.Paper_DeleteThoseQuestions,
+                              tip, selectQuestionInfo.QuestionTypeName),
+                RalmeNix.UIResources.Enums.MsgButton.OkCancel,
+                GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
+            if (isOk != MsgResult.OK)
             {
                 return;
             }
