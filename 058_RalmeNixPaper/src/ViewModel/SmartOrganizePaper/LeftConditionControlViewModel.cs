@@ -1070,8 +1070,13 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                 {
                     return;
                 }
+                var leafIds = catalog.Nodes.Where(o => o.IsLeaf == Visibility.Collapsed).Select(o => o.CatalogNode.catalogId).ToList();
+                if (leafIds.IsEmpty())
+                {
+                    return;
+                }
                 odj = catalog;
-                req.catalogIdList = catalog.Nodes.Where(o => o.IsLeaf == Visibility.Collapsed).Select(o => o.CatalogNode.catalogId).ToList();
+                req.catalogIdList = leafIds;
             }
             if (knowledge != null)
             {
