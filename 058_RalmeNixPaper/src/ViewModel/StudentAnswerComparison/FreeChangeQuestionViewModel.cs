@@ -212,18 +212,19 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
             }
 
             #region 目前版本上只有一个层级，所以暂时之考虑返回一个层级
-            // A paper with chapters but no level list is wrapped in one new level holding one
-            // chapter. That chapter collects every chapter's paperQuestionList entries as they
-            // are, without converting them to Question. Papers with a level list keep their own
+            // A paper with chapters but no or an empty level list is wrapped in one new level
+            // holding one chapter. That chapter collects every chapter's paperQuestionList entries
+            // and their questions converted for display. Papers with a level list keep their own
             // levels instead.
             foreach (var paper in paperList)
             {
-                if ((paper.paperLevelList == null) && (paper.paperChapterList != null) && (paper.paperChapterList.Count > 0))
+                if ((paper.paperLevelList == null || paper.paperLevelList.Count <= 0) && (paper.paperChapterList != null) && (paper.paperChapterList.Count > 0))
                 {
                     PaperLevel paperLevel = new PaperLevel();
                     paperLevel.paperChapterList = new List<PaperChapterList>();
                     PaperChapterList paperChapterList = new PaperChapterList();
                     paperChapterList.paperQuestionList = new List<PaperQuestionList>();
+                    paperChapterList.QuestionList = new ObservableCollection<Question>();
                     paperLevel.paperChapterList.Add(paperChapterList);
 
                     paperLevelList.Add(paperLevel);
@@ -242,6 +243,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
                             foreach (var paperQuestion in chapter.paperQuestionList)
                             {
                                 paperChapterList.paperQuestionList.Add(paperQuestion);
+                                paperChapterList.QuestionList.Add(StudentPaperResultConvertPaperDetail.PublishAchievementConvertQuestion(paperQuestion, HotType.HOTTYPE_SAMLPETRAINQUESTION));
                             }
                         }
                     }
