@@ -243,6 +243,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
         public GetComparedQuestionResultResp.sortedQuestion GetSortedQuestion(string questionId, string parentId)
         {
             GetComparedQuestionResultResp.sortedQuestion ret;
+            if (SortedQuestionList == null) { return null; }
             if (string.IsNullOrEmpty(parentId))
             {
                 // Only the first match is used when several entries share an id.
