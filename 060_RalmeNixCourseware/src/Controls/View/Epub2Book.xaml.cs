@@ -195,16 +195,15 @@ namespace RalmeNix.Courseware.Controls.View
         {
            
             // Out-of-range indexes leave the sheet unchanged, but the buttons are still refreshed
-            // from the unadjusted value.
+            // from the unadjusted value. They get the first page number of the page's sheet, as
+            // after a turn; for example, index 5 gives page 5.
             if (pageNum >=0 && pageNum <= GetItemsCount() - 1)
             {
                 // Integer division maps a page index to its sheet. For example, indexes 4 and 5
                 // both give sheet 2.
-                pageNum /= 2;
-
-                CurrentSheetIndex = pageNum;
+                CurrentSheetIndex = pageNum / 2;
             }
-            int num = pageNum + 1;  //当前页
+            int num = pageNum / 2 * 2 + 1;  //当前首页的页码
 
             ShowPageButtom(num);
         }
@@ -435,9 +434,9 @@ namespace RalmeNix.Courseware.Controls.View
 
         public void AnimateToNextPage(bool fromTop, int duration)
         {
-            // The turn needs a following sheet below count/2. This is stricter than the setter: 8
-            // items gives 4 sheets, so turning forward works only from sheets 0 to 2.
-            if (CurrentSheetIndex + 1 < GetItemsCount()/2)
+            // The turn needs a following sheet below (count+1)/2, the number of sheets that hold
+            // pages: 7 or 8 items give 4 sheets, so turning forward works only from sheets 0 to 2.
+            if (CurrentSheetIndex + 1 < (GetItemsCount() + 1)/2)
             {
                 if (Sheet0 == null || Sheet1 == null) return;
                 // Sheet1 is raised above Sheet0 so its corner animation draws on top.
@@ -539,7 +538,7 @@ namespace RalmeNix.Courseware.Controls.View
             var leftVisible = _currentSheetIndex == 0 ? Visibility.Hidden : Visibility.Visible;
 
             var itemsCount = GetItemsCount();
-            var numPages = itemsCount / 2;
+            var numPages = (itemsCount + 1) / 2;
 
             // Enable sheet
             Sheet1.IsEnabled = true;
