@@ -294,8 +294,10 @@ namespace RalmeNix.Courseware.Controls.ViewModel
 
                         // Only the teacher environment opens image hotspots as a gallery of every
                         // image hotspot on the page; students get the single resource through the
-                        // player dialog.
+                        // player dialog. A picture whose local path is no image name is not in the
+                        // gallery, so it opens singly too.
                         if (hotPoint.FileList != null && hotPoint.FileList[0].FileFormat == FormatType.Picture &&
+                            hotPoint.FileList[0].LocalPath.IsImageName() &&
                             ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teacher)
                         {
                             OpenImageList(hotPoint);
