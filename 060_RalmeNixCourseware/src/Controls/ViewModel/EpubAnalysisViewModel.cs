@@ -221,7 +221,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 }
                 // The extraction service reports through this worker. Its completion handler
                 // continues to AfterExract only when there is neither a Result nor an Error. A
-                // worker that was cancelled or faulted stops silently, without calling Complete.
+                // worker that was cancelled stops silently; one that faulted calls Complete(false).
                 _analysisBackWork = new BackgroundWorker();
                 _analysisBackWork.RunWorkerCompleted += BkgrndOnRunWorkerCompleted;
                 BusinessFactory.GetInstance().GetExExtractService().ExtractFileAync(path, _extractFilePath, _analysisBackWork);
@@ -244,7 +244,13 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             {
                 SetProcess(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_Unziped, 80);
                 AfterExract();
-            }  
+            }
+            else if (error != null)
+            {
+                Log.Write(Log.LogType.Error, "epub文件数据无法解压" + _filePath, error.ToString(), "");
+                SetProcess(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_UnzipFailed + error.Message, 0);
+                Complete(false);
+            }
         }
         /// <summary>
         /// epub文件解压后回调
@@ -744,10 +750,10 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.SingleMode)
                 {
                     objUploading.content.resourcesId = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLoacalResourceId();
-                    // This uses contentId, which is not set in this import path. Any catalog with
+                    // This uses the new resource id. Any catalog with
                     // an empty parent gets that same value.
-                    UpdateRootCatalogParentId(objUploading.content.contentId);
-                    BookService.LocalCacheBook(objUploading.content.contentId, _file.CoverPath, _extractFilePath, _bookInfo.imgfile, ref _cacheBookPageResp);
+                    UpdateRootCatalogParentId(objUploading.content.resourcesId);
+                    BookService.LocalCacheBook(objUploading.content.resourcesId, _file.CoverPath, _extractFilePath, _bookInfo.imgfile, ref _cacheBookPageResp);
                     bool b = jSonService.GetJsonData(objUploading, out retMyContent, out returnMsg, true);
                     return b;
                 }
@@ -1026,7 +1032,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 _isChangeCover = true;
                 DispatcherUtils.Invoke(() =>
                   {
-                      bool isSuccess = UploadFile(CoverPath, epubFile, null);
+                      bool isSuccess = UploadFile(CoverPath, epubFile, complete);
                       // complete(true) reports only that the upload started. The save result is
                       // shown later from the upload callback.
                       if (isSuccess) complete(true);
