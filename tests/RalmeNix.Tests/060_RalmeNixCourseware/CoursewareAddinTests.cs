@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using AddinService.Interface.Courseware;
@@ -68,6 +69,22 @@ namespace RalmeNix.Tests.Courseware
                 Assert.True(model.GetIsEncryption());
                 Assert.True(model.isEncryption);
                 Assert.Equal("K-42", model.contentkey);
+            }
+        }
+
+        [Fact]
+        public void ATextbookWithoutChapterListGivesItsPagesAndImagesUnderThePackageFolder()
+        {
+            using (var book = UnpackedTextbook())
+            {
+                File.Delete(Path.Combine(book.Path, "META-INF", "chapter.xml"));
+                book.Write("OEBPS/toc.ncx", "<ncx xmlns=\"http://www.daisy.org/z3986/2005/ncx/\"><navMap><navPoint><content src=\"Text/p1.html\"/></navPoint></navMap></ncx>");
+                book.Write("OEBPS/Text/p1.html", "<html><body><img src=\"../Images/p1.jpg\"/></body></html>");
+
+                var info = new EpubBookModel(book.Path + "\\").GetBookInfo();
+
+                Assert.Equal(new[] { "OEBPS/Text/p1.html" }, info.htmlfile);
+                Assert.Equal(new[] { "OEBPS/Images/p1.jpg" }, info.imgfile);
             }
         }
 

@@ -258,7 +258,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                     // must come after it.
                     for (int j = 0; j < bookinfo.htmlfile.Length; j++)
                     {
-                        bookinfo.htmlfile[j] = UrlMerge(localPath, bookinfo.htmlfile[j]);
+                        bookinfo.htmlfile[j] = UrlMerge(localPath.Replace("\\", "/"), bookinfo.htmlfile[j]);
                     }
                 }
             }
@@ -432,7 +432,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
         //拼图片路径
         private string MakeImgUrl(string htmlurl, string imgurl)
         {
-            string localPath = this.localPath;
+            string localPath = this.localPath.Replace("\\", "/");
             string fath = UrlMerge(localPath, htmlurl);
             return UrlMerge(fath, imgurl);
         }
