@@ -16,25 +16,25 @@ namespace RalmeNix.Courseware.Convert
             // separators are always all four.
             if (values.Length >= 1)
             {
-                // Each value is cast to string, so a non-string or unset value throws instead of
-                // being skipped.
-                Type = (string)values[0];
+                // Each value is read as a string, so a non-string or unset value is left empty
+                // instead of throwing.
+                Type = values[0] as string;
             }
             if (values.Length > 1)
             {
-                major = (string)values[1];
+                major = values[1] as string;
             }
             if (values.Length > 2)
             {
-                grade = (string)values[2];
+                grade = values[2] as string;
             }
             if (values.Length > 3)
             {
-                term = (string)values[3];
+                term = values[3] as string;
             }
             if (values.Length > 4)
             {
-                catalog = (string)values[4];
+                catalog = values[4] as string;
             }
             string newString = Type + "/" + major + "/" + grade + "/" + term + "/" + catalog;
             return newString;
