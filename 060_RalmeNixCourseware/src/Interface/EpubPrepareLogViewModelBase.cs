@@ -96,7 +96,8 @@ namespace RalmeNix.Courseware.Interface
         /// <summary>
         /// Counts save completions. ExecuteSaveCourseWare and SubmitBookHot each add one.
         /// SaveComplete(true) is called from ExecuteSaveCourseWare only when the count reaches 2,
-        /// and a failed hotspot save reports SaveComplete(false) only at 2.
+        /// and a failed hotspot save reports SaveComplete(false) only at 2. SaveComplete itself
+        /// ignores any call made before the count is 2.
         /// </summary>
         public int SaveCallBackIndex { get; set; }
 
@@ -298,15 +299,15 @@ namespace RalmeNix.Courseware.Interface
                 // case.
                 while (++i < 9000)
                 {
-                    // Stops when every step flag is set or when the flags are exactly LoadErr.
-                    if (_eLoadData == LoadDataEnum.LoadCompelete || _eLoadData == LoadDataEnum.LoadErr)
+                    // Stops when every step flag is set or when the LoadErr flag is set.
+                    if (_eLoadData == LoadDataEnum.LoadCompelete || (_eLoadData & LoadDataEnum.LoadErr) == LoadDataEnum.LoadErr)
                     {
                         var messageService = CoreFactory.GetInstance().GetMessangerService();
                         messageService.GetMessanger().NotifyColleagues("ShowPageInfo");
                         messageService.GetMessanger().NotifyColleagues("HideLoading");
                         // The error popup is shown through DispatcherUtils.Invoke because this
                         // code runs on a timer thread.
-                        if (_eLoadData == LoadDataEnum.LoadErr) DispatcherUtils.Invoke(() => MsgBoxService.ShowPopupMsg(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_CourseWareDataError, true));
+                        if ((_eLoadData & LoadDataEnum.LoadErr) == LoadDataEnum.LoadErr) DispatcherUtils.Invoke(() => MsgBoxService.ShowPopupMsg(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_CourseWareDataError, true));
                         return;
                     }
                     System.Threading.Thread.CurrentThread.Join(30);
