@@ -794,6 +794,12 @@ namespace RalmeNix.Courseware.Service
         {
             string bookFolder = BookConstValue.EPUBBOOK_PATH + bookId;
             var absPath = bookFolder + @"\" + relativePath;
+            if (!IsPathInsideFolder(bookFolder, absPath))
+            {
+                Log.Write(Log.LogType.Error, "热点文件路径不在书本目录内", absPath, "GetAbsolutePath");
+                remoteUrl = string.Empty;
+                return string.Empty;
+            }
             string destFilePath;
             if (bDrm)
             {
