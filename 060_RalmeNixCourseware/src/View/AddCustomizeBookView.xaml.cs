@@ -705,6 +705,8 @@ namespace RalmeNix.Courseware.View
 		/// </summary>
 		private void isUsed_Checked(object sender, RoutedEventArgs e)
 		{
+			PeriodScrollView.PageIndex = 1;
+			PeriodScrollView.VisibilityType = Visibility.Visible;
 			_viewModel.isAll = false;
 			_viewModel.UpdateBookData(new InvokeContext(SearchBegin, SearchEnded), false);
 		}
