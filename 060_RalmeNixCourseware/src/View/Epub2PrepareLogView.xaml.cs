@@ -185,9 +185,8 @@ namespace RalmeNix.Courseware.View
         }
         private void ShowHot()
         {
-            // _isLoading collapses re-entrant requests into one. It is cleared only on the
-            // visible-page path, which is why the message handlers clear it before calling this
-            // method.
+            // _isLoading collapses re-entrant requests into one. It is cleared once either path
+            // has finished, and the message handlers also clear it before calling this method.
             if (_isLoading)
                 return;
             _isLoading = true;
@@ -246,6 +245,7 @@ namespace RalmeNix.Courseware.View
                         else if (this.ViewModel.CurPageInfo == null)
                             TbNoBookPage.Text = LanguageFactory.LanguageKeys.CourseWare_DeletedBooksTips;
                     }
+                    _isLoading = false;
                 }
             });
         }
@@ -1600,6 +1600,8 @@ namespace RalmeNix.Courseware.View
             msgger.GetMessanger().UnRegister(SystemMsg.MSG_REFUSHRECOURSEWARE, this);
             msgger.GetMessanger().UnRegister(SystemMsg.MSG_RESOURCEREF, this);
             msgger.GetMessanger().UnRegister(SystemMsg.MSG_APPMOUSEUP, this);
+            msgger.GetMessanger().UnRegister(SystemMsg.MSG_ADDRESOURCE, this);
+            msgger.GetMessanger().UnRegister(CloudDiskMsg.MSG_REFCLOUDDISKFILE, this);
         }
 
         public System.Action<System.Windows.Visibility> BookViewVisiableAction

@@ -267,9 +267,8 @@ namespace RalmeNix.Courseware.View
       /// </summary>
       private void ShowHot(bool bRemoveAll = true)
       {
-         // The guard prevents overlapping redraws. The flag stays set when the early-return branch
-         // below runs, and from then on only the "ShowPageInfo" message or a courseware refresh
-         // clears it.
+         // The guard prevents overlapping redraws. It is cleared once either branch below has
+         // finished, and the "ShowPageInfo" message and a courseware refresh also clear it.
          if (_isLoading) return;
          _isLoading = true;
 
@@ -295,6 +294,7 @@ namespace RalmeNix.Courseware.View
                      TbNoBookPage.Text = LanguageFactory.LanguageKeys.CourseWare_DeletedBooksTips;
                }
 
+               _isLoading = false;
                return;
             }
 
