@@ -1478,8 +1478,10 @@ namespace RalmeNix.Courseware.View
          msg.GetMessanger().UnRegister("ShowPageInfo", this);
          msg.GetMessanger().UnRegister(SystemMsg.MSG_EDITRESOURCE, this);
          msg.GetMessanger().UnRegister(SystemMsg.MSG_REFUSHRECOURSEWARE, this);
+         msg.GetMessanger().UnRegister(SystemMsg.MSG_ADDRESOURCE, this);
          msg.GetMessanger().UnRegister(SystemMsg.MSG_RESOURCEREF, this);
          msg.GetMessanger().UnRegister(SystemMsg.MSG_APPMOUSEUP, this);
+         msg.GetMessanger().UnRegister(CloudDiskMsg.MSG_REFCLOUDDISKFILE, this);
          webBrowser.Dispose();
       }
 
