@@ -312,10 +312,12 @@ namespace RalmeNix.Courseware.View
             if (checkBox != null)
             {
                 var ct = _viewModel.CurSelectBookList.FirstOrDefault(item => item.bookId.Equals(selectBook.bookId));
+                if (ct == null)
+                    return;
                 _viewModel.CurSelectBookList.Remove(ct);
                 // If the removed book was the current one, the last book still in the list becomes
                 // current; when the list is empty, the current book becomes null.
-                if (_viewModel.CurSelectBook.bookId == ct.bookId)
+                if (_viewModel.CurSelectBook == null || _viewModel.CurSelectBook.bookId == ct.bookId)
                 {
                     if (_viewModel.CurSelectBookList.Count > 0)
                         _viewModel.CurSelectBook = _viewModel.CurSelectBookList.Last();
@@ -569,6 +571,14 @@ namespace RalmeNix.Courseware.View
             if (book == null)
                 return;
 
+            if (book.isUsed.Equals("1"))
+            {
+                MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CourseWare_CantRemoveUsedBook,
+                    RalmeNix.UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
+                    RalmeNix.UIResources.Enums.ShowModes.POP);
+                return;
+            }
+
             var service = BusinessLaunchCommonFactory.GetInstance()
                 .GetJsonDataService<GetBookAllPageReq, GetBookAllPageResp>();
 
@@ -598,7 +608,10 @@ namespace RalmeNix.Courseware.View
                     //从当前列表中删除
                     var currentBook = _viewModel.NewBookList.FirstOrDefault(item => item.BookId.Equals(book.bookId));
                     if (currentBook != null)
+                    {
                         _viewModel.NewBookList.Remove(currentBook);
+                        _viewModel.TotalCount--;
+                    }
 
                     _viewModel.CurSelectBook = null;
                 }
