@@ -237,14 +237,17 @@ namespace RalmeNix.Courseware.View
 
         private void UcTeachResourceView_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Both handlers are removed here. After the first unload, a later Loaded no longer
-            // calls UpdateCourseResource.
+            // Both handlers are removed here, and Loaded is attached again so a later Loaded
+            // still calls UpdateCourseResource.
             RemoveEvent();
+            Loaded += UcTeachResourceView_Loaded;
         }
 
         private void UcTeachResourceView_Loaded(object sender, RoutedEventArgs e)
         {
             // Resources are refreshed each time the control loads while the handler is attached.
+            Unloaded -= UcTeachResourceView_Unloaded;
+            Unloaded += UcTeachResourceView_Unloaded;
             ViewModel.UpdateCourseResource();
         }
 
