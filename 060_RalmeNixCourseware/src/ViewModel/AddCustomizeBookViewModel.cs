@@ -835,6 +835,7 @@ namespace RalmeNix.Courseware.ViewModel
             if (flag)
             {
                 var parent = srcRes.Parent;
+                int srcIndex = parent.childTeachMaterialCatalogList.IndexOf(srcRes);
                 parent.childTeachMaterialCatalogList.Remove(srcRes);
                 for (int i = 0; i < parent.childTeachMaterialCatalogList.Count; i++)
                 {
@@ -847,13 +848,17 @@ namespace RalmeNix.Courseware.ViewModel
                         // nested catalog lists change.
                         CustomizeBookList = null;
                         CustomizeBookList = array;
+                        editUserDefinedBook(srcRes.ParentBook);
                         return;
                     }
                 }
+                if (srcIndex >= 0)
+                    parent.childTeachMaterialCatalogList.Insert(srcIndex, srcRes);
             }
             else
             {
                 var parent = srcRes.ParentBook;
+                int srcIndex = parent.teachMaterialCatalogList.IndexOf(srcRes);
                 parent.teachMaterialCatalogList.Remove(srcRes);
                 for (int i = 0; i < parent.teachMaterialCatalogList.Count; i++)
                 {
@@ -863,13 +868,16 @@ namespace RalmeNix.Courseware.ViewModel
                         var array = CustomizeBookList;
                         CustomizeBookList = null;
                         CustomizeBookList = array;
+                        editUserDefinedBook(srcRes.ParentBook);
                         return;
                     }
                 }
+                if (srcIndex >= 0)
+                    parent.teachMaterialCatalogList.Insert(srcIndex, srcRes);
             }
-            // Reached only when dstCatalog was not found after the removal. The successful
-            // branches return before saving to the server.
-            editUserDefinedBook(srcRes.ParentBook);
+            // Reached only when dstCatalog was not found, e.g. a chapter dropped on itself; the
+            // entry is back in its original place and nothing is saved. The successful branches
+            // save to the server before returning.
         }
 
         /// <summary>
