@@ -446,11 +446,11 @@ namespace RalmeNix.Courseware.ViewModel
             //根据课件主页ID得到显示的课件页(找本课件的主页)
             string pageNum = FindPageNumByCatalogId(CatalogList, prepareLogInfo.catalogId);
             // The starting page is the page of the record's catalog. Without one, the first
-            // top-level catalog, or its first descendant that has pages, is used. CatalogList[0]
-            // throws if the tree is empty, and int.Parse throws if pageNum is not numeric.
+            // top-level catalog, or its first descendant that has pages, is used. An empty tree
+            // sets no page, and int.Parse throws if pageNum is not numeric.
             if (!string.IsNullOrEmpty(pageNum))
                 CurrentPageNum = int.Parse(pageNum);
-            else
+            else if (CatalogList.Count > 0)
             {
                 CatalogInfo catalogInfoTemp = CatalogList[0];
                 GetSelectCatalog(ref catalogInfoTemp);
