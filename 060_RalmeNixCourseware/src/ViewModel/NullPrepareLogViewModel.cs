@@ -171,7 +171,7 @@ namespace RalmeNix.Courseware.ViewModel
                 StorageResourcesList.storageCatalogList.Clear();
             StorageResourcesListBuf.Clear();
             StorageResourcesList.rootCatalogId = null;
-            _addCatalogButtonEnable = true;
+            AddCatalogButtonEnable = true;
             _isCataEdit = false;
             _isResEdit = false;
             SetNullVisible();
@@ -614,17 +614,12 @@ namespace RalmeNix.Courseware.ViewModel
             // toward completion.
             if (!_isCataEdit && !_isResEdit)
             {
-                if (prepareLog.preparelogType == saveNum)
+                // SaveCallBackIndex counts finished save steps toward 2. This box is one step, for
+                // an education package too, and the hotspot step of the caller
+                // (EpubPrepareLogViewModelBase.ExecuteSaveCourseWare), which counts after it, is the
+                // other; the save completes when the second step counts.
+                if (++ePubViewModel.SaveCallBackIndex == 2)
                     SaveComplete(true);
-                else
-                {
-                    // SaveCallBackIndex counts finished save steps toward 2. For an education
-                    // package this save is the only step, so it completes at once; otherwise this
-                    // box is one of two steps and completes only when the other step has already
-                    // counted.
-                    if (++ePubViewModel.SaveCallBackIndex == 2)
-                        SaveComplete(true);
-                }
                 return;
             }
             if (prepareLog.preparelogType == saveNum)
@@ -711,8 +706,6 @@ namespace RalmeNix.Courseware.ViewModel
                         }
                     }
                 }
-                // The request is sent only when the catalog list exists; with a null catalog list
-                // the root resources are collected but nothing is submitted.
                 req.storageResourcesList = storageResourcesList;
                 req.catalogList = catalogs;
                 AddStorageResources(req);
