@@ -1144,16 +1144,15 @@ namespace RalmeNix.Courseware.ViewModel
         {
             if (b && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
             {
-                // Books reported as downloaded are looked up in BookList by resourcesId and marked
-                // with the downloaded value. The entry is removed from the poll list whether or
-                // not the lookup found a book. When the lookup finds nothing, Remove is passed
-                // null and the pending entry stays in the list until the timeout sweep drops it.
+                // Books reported as downloaded are looked up in the poll list by resourcesId, marked
+                // with the downloaded value and removed from it. When the lookup finds nothing,
+                // Remove is passed null and the list is left as it is.
                 for (int i = resp.resourceList.Count - 1; i > -1; i--)
                 {
                     var resource = resp.resourceList[i];
                     if (resource.isDownloaded == MelroRex.LaunchUtils.EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.ResourceDownEnum.Downed))
                     {
-                        var book = BookList.FirstOrDefault(o => o.resourcesId == resource.resourcesId);
+                        var book = _downLoadBookList.FirstOrDefault(o => o.resourcesId == resource.resourcesId);
                         if (book != null)
                             book.isDownload = MelroRex.LaunchUtils.EnumUtils.EnumToString(
                                 RalmeNix.JsonModel.Public.Enum.ResourceDownEnum.Downed);
