@@ -277,8 +277,8 @@ namespace RalmeNix.Courseware.ViewModel
             retItem.isResouce = false;
             retItem.sortNo = System.Convert.ToInt32(catalog.sortNo);
             retItem.tag = catalog;
-            // Label shows the resource count, e.g. "Unit 1 ( 3 )"; storageResourceList must not be
-            // null here, though the sorter allows null.
+            // Label shows the resource count, e.g. "Unit 1 ( 3 )"; storageResourceList is never
+            // null, as the model creates it on first read.
             retItem.catalogName = string.Format("{0} ( {1} )", catalog.catalogName, catalog.storageResourceList.Count);
             retItem.Resources = new ObservableCollection<ResourceTreeViewItem>();
             return retItem;
@@ -412,9 +412,9 @@ namespace RalmeNix.Courseware.ViewModel
             retItem.isResouce = false;
             retItem.sortNo = System.Convert.ToInt32(catalog.sortNo);
             retItem.tag = catalog;
-            // resourceList must not be null here; for the extra category that means
-            // themeResourcesList must be non-null.
-            retItem.catalogName = string.Format("{0} ( {1} )", catalog.presourceFormatName, catalog.resourceList.Count);
+            // A null resourceList, as the sorter allows (for the extra category a null
+            // themeResourcesList), counts as 0.
+            retItem.catalogName = string.Format("{0} ( {1} )", catalog.presourceFormatName, catalog.resourceList == null ? 0 : catalog.resourceList.Count);
             retItem.Resources = new ObservableCollection<ResourceTreeViewItem>();
             return retItem;
         }
