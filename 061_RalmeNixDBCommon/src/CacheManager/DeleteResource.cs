@@ -50,12 +50,14 @@ namespace RalmeNix.DBCommon.CacheManager
             {
                 if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                 {
-                    // Only the first referenced md5 is gathered; other files of the resource lose
-                    // their reference but are not checked for removal.
-                    string md5 = ObjectConvertHelper.GetString(ds.Tables[0].Rows[0]["Md5Code"]);
-                    if (!string.IsNullOrEmpty(md5))
+                    // Every referenced md5 is gathered so each file of the resource is checked for removal.
+                    for (int r = 0; r < ds.Tables[0].Rows.Count; r++)
                     {
-                        md5Codes.Add(md5);
+                        string md5 = ObjectConvertHelper.GetString(ds.Tables[0].Rows[r]["Md5Code"]);
+                        if (!string.IsNullOrEmpty(md5) && !md5Codes.Contains(md5))
+                        {
+                            md5Codes.Add(md5);
+                        }
                     }
                 }
             }
