@@ -147,12 +147,12 @@ namespace RalmeNix.DBCommon.Resource
         {
           if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.Asc))
           {
-            sb.Append(string.Format(" ORDER BY '{0}' ASC", fieldName));
+            sb.Append(string.Format(" ORDER BY {0} ASC", fieldName));
           }
 
           if (orderMethod.Method == EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc))
           {
-            sb.Append(string.Format(" ORDER BY '{0}' DESC", fieldName));
+            sb.Append(string.Format(" ORDER BY {0} DESC", fieldName));
           }
 
         }
@@ -164,8 +164,15 @@ namespace RalmeNix.DBCommon.Resource
 
       if (req.pagination != null)
       {
-        Int32.TryParse(req.pagination.pageNo, out pageNo);
-        Int32.TryParse(req.pagination.numPerPage, out numPerPage);
+        int parsed;
+        if (Int32.TryParse(req.pagination.pageNo, out parsed))
+        {
+          pageNo = parsed;
+        }
+        if (Int32.TryParse(req.pagination.numPerPage, out parsed))
+        {
+          numPerPage = parsed;
+        }
       }
 
       sb.Append(string.Format(" LIMIT {0} OFFSET {1}", numPerPage, (pageNo - 1) * numPerPage));
