@@ -54,7 +54,16 @@ namespace RalmeNix.DBCommon.Resource
           }
         }
 
-        bookListRsp.totalNum = bookListRsp.bookList.Count.ToString(CultureInfo.InvariantCulture);
+        var countSql = string.Format("SELECT COUNT(*) FROM ({0})", sql.Substring(0, sql.LastIndexOf(" LIMIT ", StringComparison.Ordinal)));
+        var totalNum = 0;
+        using (IDataReader reader = SQLiteHelper.ExecuteReader(countSql, new SQLiteParameter("@in_UserAccoount", userAccount)))
+        {
+          if (reader != null && reader.Read())
+          {
+            totalNum = Convert.ToInt32(reader[0]);
+          }
+        }
+        bookListRsp.totalNum = totalNum.ToString(CultureInfo.InvariantCulture);
         bookListRsp.serverResult = new ServerResult { resultCode = 0 };
 
         var json = JsonConvertUtils.ObjToJson(bookListRsp, false);

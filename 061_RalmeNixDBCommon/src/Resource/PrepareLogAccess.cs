@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Data.SQLite;
@@ -171,7 +172,17 @@ namespace RalmeNix.DBCommon.Resource
                     dr?.Close();
                     dr?.Dispose();
                 }
-                dbResp.totalNum = dbResp.prepareLogList.Count;
+                var countSql = $"SELECT COUNT(*) FROM ({strSql.Substring(0, strSql.LastIndexOf(" LIMIT "))})";
+                var totalNum = 0;
+                using (var dr = SQLiteHelper.ExecuteReader(countSql, new[] { new SQLiteParameter("@in_UserAccoount", userAccount) }))
+                {
+                    if (dr != null && dr.Read())
+                    {
+                        totalNum = Convert.ToInt32(dr[0]);
+                    }
+                    dr?.Close();
+                }
+                dbResp.totalNum = totalNum;
                 dbResp.serverResult = new ServerResult
                 {
                     resultCode = 0

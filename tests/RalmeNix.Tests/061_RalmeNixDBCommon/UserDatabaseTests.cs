@@ -3,11 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using AddinService.Model.BusinessModel;
+using MelroRex.LaunchUtils;
 using RalmeNix.DBCommon;
 using RalmeNix.DBCommon.BuninessQueue;
 using RalmeNix.DBCommon.Resource;
 using RalmeNix.DBCommon.User;
 using RalmeNix.JsonModel.Other.PrepareLogin;
+using RalmeNix.JsonModel.PrepareLog.GetPreparelogDetailInfo;
+using RalmeNix.JsonModel.PrepareLog.QueryPrepareLogList;
 using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.ResourceOperate.getResourceList;
 using Xunit;
@@ -119,6 +122,30 @@ namespace RalmeNix.Tests.DBCommon
             Assert.Equal("r2", found.resourcesId);
             Assert.Equal("2", found.resourceVersion);
             Assert.Equal(1, resp.totalCount);
+        }
+
+        [Fact]
+        public void PrepareLogPageReportsTheTotalOfAllMatchingLogs()
+        {
+            for (var i = 1; i <= 3; i++)
+            {
+                var log = new GetPreparelogDetailInfoResp
+                {
+                    prepareLogInfo = new PrepareLogInfo
+                    {
+                        preparelogId = "p" + i, preparelogName = "Lesson " + i, subContentType = "20002",
+                        lastUpdateTime = "2024-05-0" + i + " 10:00:00"
+                    }
+                };
+                log.jsonPath = Path.Combine(folder.Path, log.resourcesId + ".json");
+                log.jsonPath.SaveObject(log);
+                new ResourceAccess().SaveResource(log, "t001", "getPreparelogDetailInfo");
+            }
+
+            var req = new QueryPrepareLogListReq { pagination = new Pagination { pageNo = "1", numPerPage = "2" } };
+            Assert.True(new PrepareLogAccess().QueryPrepareLogList("t001", req, out QueryPrepareLogListResp resp, out string msg));
+            Assert.Equal(2, resp.prepareLogList.Count);
+            Assert.Equal(3, resp.totalNum);
         }
 
         private static resource Resource(string id, string code, string version, string name, string time) => new resource
