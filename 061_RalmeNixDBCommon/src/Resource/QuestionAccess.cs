@@ -102,8 +102,8 @@ namespace RalmeNix.DBCommon.Resource
             var pageNum = 20;
             if (req.pagination != null)
             {
-                int.TryParse(req.pagination.pageNo, out pageNo);
-                int.TryParse(req.pagination.numPerPage, out pageNum);
+                if (!int.TryParse(req.pagination.pageNo, out pageNo)) pageNo = 1;
+                if (!int.TryParse(req.pagination.numPerPage, out pageNum)) pageNum = 20;
             }
             strSql1.Append($" LIMIT {pageNum} OFFSET {(pageNo - 1) * pageNum}");
 

@@ -940,14 +940,14 @@ namespace RalmeNix.DBCommon.Resource
                 builder.Append(string.Format(" ORDER BY {0} DESC", "LastModifyTime"));
             }
 
-            // The defaults are page 1 with 20 rows. A value that is present but fails to parse
-            // becomes 0 through TryParse, not the default.
+            // The defaults are page 1 with 20 rows; a value that is missing or fails to parse
+            // keeps the default.
             var pageNo = 1;
             var pageSize = 20;
             if (req.pagination != null)
             {
-                int.TryParse(req.pagination.pageNo, out pageNo);
-                int.TryParse(req.pagination.numPerPage, out pageSize);
+                if (!int.TryParse(req.pagination.pageNo, out pageNo)) pageNo = 1;
+                if (!int.TryParse(req.pagination.numPerPage, out pageSize)) pageSize = 20;
             }
 
             // Page numbers start at 1. For example, pageNo 3 with pageSize 20 gives LIMIT 20

@@ -146,6 +146,11 @@ namespace RalmeNix.Tests.DBCommon
             Assert.True(new PrepareLogAccess().QueryPrepareLogList("t001", req, out QueryPrepareLogListResp resp, out string msg));
             Assert.Equal(2, resp.prepareLogList.Count);
             Assert.Equal(3, resp.totalNum);
+
+            // A request that gives only the page number keeps the default page size.
+            req.pagination = new Pagination { pageNo = "1" };
+            Assert.True(new PrepareLogAccess().QueryPrepareLogList("t001", req, out resp, out msg));
+            Assert.Equal(3, resp.prepareLogList.Count);
         }
 
         private static resource Resource(string id, string code, string version, string name, string time) => new resource
