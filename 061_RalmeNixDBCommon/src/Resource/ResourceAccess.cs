@@ -150,7 +150,7 @@ namespace RalmeNix.DBCommon.Resource
             // back the SQL as a one-entry set together with its parameters, so the caller can run
             // many of them in one transaction.
             sqlHash = new HashSet<string>();
-            if (resource == null && string.IsNullOrEmpty(userAccount))
+            if (resource == null || string.IsNullOrEmpty(userAccount))
             {
                 sqlHash = null;
                 parms = null;
@@ -357,6 +357,7 @@ namespace RalmeNix.DBCommon.Resource
             // Each key is a distinct HashSet instance, so Add never collides even when the SQL
             // text is the same for every resource.
             var parmsRow= new Dictionary<HashSet<string>, SQLiteParameter[]>(); 
+            var queriedList = new List<IResourceCache>();
             var access = new ResourceAccess();
             if (resourceList != null && !string.IsNullOrEmpty(userAcount))
             {
@@ -368,11 +369,12 @@ namespace RalmeNix.DBCommon.Resource
                         SQLiteParameter[] parms;
                         BatchNonEssentialSaveResource(resourceList[i], userAcount, portalName, out sql, out parms);
                         parmsRow.Add(sql, parms);
+                        queriedList.Add(resourceList[i]);
                     }
                 }
 
                 var dslist = SQLiteHelper.Query(parmsRow);
-                // Result j is paired with resourceList[j], so the helper is expected to return one
+                // Result j is paired with queriedList[j], so the helper is expected to return one
                 // DataSet per query, in the order the queries were added.
                 for (var j = 0; j < dslist.Count; j++)
                 {
@@ -383,12 +385,12 @@ namespace RalmeNix.DBCommon.Resource
                         var unSyncTimes = ds.Tables[0].Rows[0]["UnSyncTimes"].GetLong();
                         if (unSyncTimes >= 0 || !string.IsNullOrEmpty(oldResourceId))
                         {
-                            tempList.Add(resourceList[j]);
+                            tempList.Add(queriedList[j]);
                         }
                     }
                     else
                     {
-                        tempList.Add(resourceList[j]);
+                        tempList.Add(queriedList[j]);
                     }
                 }
             }
@@ -412,7 +414,10 @@ namespace RalmeNix.DBCommon.Resource
                     // Each entry gets its own parameter array, because the SQL text is shared
                     // across resources and only the values differ.
                     BatchSaveResource(resourceList[i], userAccount, portalName, out sql, out parms);
-                    parmsRow.Add(sql, parms);
+                    if (sql != null)
+                    {
+                        parmsRow.Add(sql, parms);
+                    }
                 }
 
                 SQLiteHelper.ExecuteSqlTran(parmsRow);
