@@ -14,7 +14,7 @@ namespace RalmeNix.DBCommon.Resource.SqliteFunctions
             Dictionary<string, string> tempDic = new Dictionary<string, string> ();
 
             tempDic.Add("UserAccoount", args[0].ToString());
-            tempDic.Add("UserAccoount", args[1].ToString());
+            tempDic["UserAccoount"] = args[1].ToString();
 
             return null;
         }
