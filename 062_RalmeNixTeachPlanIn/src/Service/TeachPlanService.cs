@@ -152,8 +152,8 @@ namespace RalmeNix.TeachPlanIn.Service
             }
             else
             {
-                // This branch runs when the request itself failed; resp may then be null or carry
-                // no serverResult.
+                // This branch runs when the request itself failed; the service then still hands
+                // back a reply whose serverResult carries the error message.
                 RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(resp.serverResult.resultMessage, "", ShowModes.OKOnly);
             }
         }
