@@ -235,6 +235,7 @@ namespace RalmeNix.Lesson.Utils
 
             if (!FileUtils.IsCanRead(tpData.DownloadLocalPath))
             {
+                curOpenFile.Remove(tpData.DownloadLocalPath);
                 Log.Write(Log.LogType.Info, "文件被占用");
                 return;
             }

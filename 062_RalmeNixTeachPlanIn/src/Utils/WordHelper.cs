@@ -219,6 +219,7 @@ namespace RalmeNix.TeachPlanIn.Utils
             if (!FileUtils.IsCanRead(data.DownloadLocalPath))
             {
                 // The file is still unreadable after the wait, so this close is not uploaded.
+                curOpenFile.Remove(data.DownloadLocalPath);
                 Log.Write(Log.LogType.Info, "文件被占用");
                 return;
             }
