@@ -202,8 +202,12 @@ namespace RalmeNix.TeachPlanIn.View
             // stops calling back into this view.
             CoreFactory.GetInstance().GetMessangerService().GetMessanger().UnRegister(TeacherPlanMsg.MSG_OPENTEACHERPLANWORD, this);
 
-            OfficeOpen = null;
             officeContent.Child = null;
+            if (OfficeOpen != null)
+            {
+                OfficeOpen.Dispose();
+            }
+            OfficeOpen = null;
         }
 
         private void exit_OnClick(object sender, RoutedEventArgs e)
