@@ -19,6 +19,11 @@ namespace RalmeNix.TeachPlanIn.View
         /// from it.
         /// </summary>
         private readonly TeachPlanEditContentViewModel _vm;
+
+        /// <summary>
+        /// The window the control was last loaded into; the view model is disposed when it closes.
+        /// </summary>
+        private Window _ownerWindow;
         #endregion
 
         #region Construction
@@ -66,6 +71,26 @@ namespace RalmeNix.TeachPlanIn.View
             // Assigned on every Loaded, so a control that is unloaded and loaded again gets a
             // fresh window service.
             this._vm.OwnWindowService = new GetOwnWindowService(this);
+            var window = Window.GetWindow(this);
+            if (window != null && window != this._ownerWindow)
+            {
+                if (this._ownerWindow != null)
+                {
+                    this._ownerWindow.Closed -= this.OwnerWindow_OnClosed;
+                }
+                this._ownerWindow = window;
+                this._ownerWindow.Closed += this.OwnerWindow_OnClosed;
+            }
+        }
+
+        private void OwnerWindow_OnClosed(object sender, EventArgs e)
+        {
+            ((Window)sender).Closed -= this.OwnerWindow_OnClosed;
+            this._ownerWindow = null;
+            if (this._vm != null)
+            {
+                this._vm.Dispose();
+            }
         }
 
         private void BtnUp_OnClick(object sender, RoutedEventArgs e)
@@ -104,12 +129,8 @@ namespace RalmeNix.TeachPlanIn.View
         #region Methods
         private void TeachPlanControl_OnUnloaded(object sender, RoutedEventArgs e)
         {
-            // Disposes on every Unloaded, while the view model is created only in the constructor;
-            // a control reloaded after this keeps the disposed instance.
-            if (this._vm != null)
-            {
-                this._vm.Dispose();
-            }
+            // The view model is created only in the constructor, so it is kept across Unloaded
+            // and disposed when the hosting window closes.
         }
         #endregion
 
