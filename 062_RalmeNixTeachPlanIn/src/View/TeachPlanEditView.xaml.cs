@@ -335,7 +335,7 @@ namespace RalmeNix.TeachPlanIn.View
                 GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.TextAndImage);
 
             // Ok cancels the close. Yes saves and cancels only if SaveTeachPlan returns false, and
-            // the view model is disposed even then. Any other answer closes and disposes.
+            // the view model is disposed only when the close goes ahead. Any other answer closes and disposes.
             switch (result)
             {
                 case MsgResult.OK:
@@ -347,6 +347,7 @@ namespace RalmeNix.TeachPlanIn.View
                     if ((curTeachPlanInfo != null)&&_vm != null&&!_vm.SaveTeachPlan(curTeachPlanInfo, false))
                     {
                         e.Cancel = true;
+                        return;
                     }
                         _vm?.Dispose();
                     break;
