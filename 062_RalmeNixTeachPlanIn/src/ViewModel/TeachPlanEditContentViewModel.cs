@@ -560,11 +560,20 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                 var resourceList = TeachPlanItemCollection.FirstOrDefault(o => o.ItemType == TeachPlanItemTypeEnum.ResourceList) as TeachPlanResourceList;
                 var newResourceList = resourceList ?? new TeachPlanResourceList();
 
-                //固定属性增加
-                newResourceList.FixFlag = "1";
+                var oldResources = newResourceList.StorageResourcesList.ToList();
                 newResourceList.StorageResourcesList.Clear();
                 //同步课本热点
                 SyncBookHot(newResourceList, bookId, preparelogId);
+                if (!newResourceList.StorageResourcesList.Any())
+                {
+                    foreach (var oldResource in oldResources)
+                    {
+                        newResourceList.StorageResourcesList.Add(oldResource);
+                    }
+                    return;
+                }
+                //固定属性增加
+                newResourceList.FixFlag = "1";
 
                 //如果是新对象，则添加至集合中
                 if (newResourceList != resourceList)

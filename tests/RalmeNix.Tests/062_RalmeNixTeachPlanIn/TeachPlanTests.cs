@@ -6,6 +6,7 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using RalmeNix.JsonModel.TeachPlan.modifyTeachingPlan;
 using RalmeNix.TeachPlanIn.Export;
 using RalmeNix.TeachPlanIn.ViewModel;
+using RalmeNix.Tests.BusinessLaunchCommon;
 using RalmeNix.Tests.BusinessFramework;
 using Xunit;
 
@@ -89,5 +90,30 @@ namespace RalmeNix.Tests.TeachPlanIn
                 vm.Dispose();
             }
         }
+
+        // The stand-in has no hot list for the book, so the sync gets no data and the plan's
+        // resources stay as they were. The hot list is a cached reply, which meets a 050 model with
+        // a WPF field, so the test runs in a copy.
+        [Fact]
+        public void ASyncThatGetsNoHotListKeepsThePlansResources() => LaunchDomain.RunInCopy(() =>
+        {
+            using (new PortalFixture())
+            {
+                var vm = new TeachPlanEditContentViewModel();
+                vm.SetTeachPlanInfo(new TeachingPlanInfo
+                {
+                    title = "Plan",
+                    teachingPlanLinkList = new List<TeachingPlanLink>
+                    {
+                        new TeachingPlanLink { linkType = "05", linkName = "Resources", linkValue = "{\"StorageResourcesList\":[{\"storageResourceName\":\"Poem.mp3\"}]}", isEdit = "1" },
+                    }
+                });
+
+                vm.SyncResources("book01", "lesson01", "log01");
+
+                Assert.Contains("Poem.mp3", vm.GetTeachPlanInfo().teachingPlanLinkList.Single().linkValue);
+                vm.Dispose();
+            }
+        });
     }
 }
