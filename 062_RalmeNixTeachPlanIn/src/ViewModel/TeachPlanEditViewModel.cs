@@ -408,7 +408,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             {
 
                 // Reselecting the same plan changes nothing and keeps the running timer.
-                if (tmpTeachPlan.teachingPlanId == CurrentTeachingPlanInfo.teachingPlanId)
+                if (CurrentTeachingPlanInfo != null && tmpTeachPlan.teachingPlanId == CurrentTeachingPlanInfo.teachingPlanId)
                 {
                     return;
                 }
