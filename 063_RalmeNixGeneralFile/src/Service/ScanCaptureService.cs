@@ -143,7 +143,7 @@ namespace RalmeNix.GeneralFile.Service
         /// </summary>
         public int GetPicture(string sPath, int m_Percen = 100)
         {
-            return GetPicture(CapId, sPath.ToCharArray(), m_Percen);
+            return GetPicture(CapId, (sPath + "\0").ToCharArray(), m_Percen);
         }
 
         /// <summary>
@@ -157,9 +157,12 @@ namespace RalmeNix.GeneralFile.Service
             var buff = new byte[nMemLen];
             GetPictureMem(CapId, buff, ref nMemLen);
             var ms = new MemoryStream(buff);
-            // StreamSource is set outside BeginInit/EndInit, and the stream stays open because the
+            // StreamSource is set between BeginInit and EndInit, and the stream stays open because the
             // bitmap refers to it.
-            var bitmap = new BitmapImage {StreamSource = ms};
+            var bitmap = new BitmapImage();
+            bitmap.BeginInit();
+            bitmap.StreamSource = ms;
+            bitmap.EndInit();
             return bitmap;
         }
         #endregion
