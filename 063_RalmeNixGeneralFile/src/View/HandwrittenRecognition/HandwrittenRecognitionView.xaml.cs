@@ -78,8 +78,12 @@ namespace RalmeNix.GeneralFile.View.HandwrittenRecognition
                 double height = this.ActualHeight - this.GridTool.ActualHeight;
 
                 // Bounds of every stroke on the canvas; when there are no strokes the rect is
-                // Rect.Empty, whose infinite edges feed straight into the margin maths below.
+                // Rect.Empty, and the panel is left as it is.
                 Rect rect = this.IcHandwriten.Strokes.GetBounds();
+                if (rect.IsEmpty)
+                {
+                    return;
+                }
 
                 // The title row sits above the ink and the result row below it, so the panel
                 // encloses the strokes.
