@@ -90,6 +90,10 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
         public void Active(object reserve)
         {
             // This needs SetResourceInfo to have run first, because _resourceInfo is read here.
+            if (_iOfficeDocService == null)
+            {
+                return;
+            }
             _iOfficeDocService.ActiveDoc(_resourceInfo.UriInfo.Uri, ActiveOpr.Edit);
         }
 
@@ -117,7 +121,7 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
         {
             // The service may report on other documents, so only calls for this editor's path are
             // handled.
-            if (str != _resourceInfo.UriInfo.Uri)
+            if (_iOfficeDocService == null || str != _resourceInfo.UriInfo.Uri)
             {
                 return;
             }
@@ -165,8 +169,8 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
             if (officeList.Contains(_iOfficeDocService))
             {
                 officeList.Remove(_iOfficeDocService);
-                // After removal the service field is null, so Active or a second callback would
-                // throw.
+                // After removal the service field is null, so Active and later callbacks do
+                // nothing.
                 _iOfficeDocService = null;
             }
         }
@@ -182,10 +186,13 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
         /// </summary>
         public void Dispose()
         {
-            // Dispose only removes the service from the shared list. It does not stop watching the
-            // document.
+            // Dispose stops watching the document and removes the service from the shared list.
             if (officeList.Contains(_iOfficeDocService))
             {
+                if (_resourceInfo != null)
+                {
+                    _iOfficeDocService.FreeWatchDoc(_resourceInfo.UriInfo.Uri);
+                }
                 officeList.Remove(_iOfficeDocService);
                 _iOfficeDocService = null;
             }
