@@ -43,7 +43,7 @@ namespace RalmeNix.GeneralFile.View.Public
             WinFormShadow _WinFormShadow = (WinFormShadow)obj;
             if (args.NewValue != null)
             {
-                args.NewValue.Equals(_WinFormShadow.ShadowUri);
+                _WinFormShadow.SetShadow((string)args.NewValue);
             }
         }
 
