@@ -181,11 +181,15 @@ namespace RalmeNix.GeneralFile.View.Public
                 var bitmapImage = new BitmapImage();
                 bitmapImage.BeginInit();
                 // The image stream is left open because the BitmapImage reads from it. The
-                // previous image's stream is not closed on this path.
+                // previous image's stream is closed once the new image is shown.
                 StreamResourceInfo streamResourceInfo = new StreamResourceInfo(new System.IO.StreamReader(capturedPath).BaseStream, "");
                 bitmapImage.StreamSource = streamResourceInfo.Stream;
                 bitmapImage.EndInit();
                 imgCapture.Source = bitmapImage;
+                if (imgSource != null)
+                {
+                    imgSource.StreamSource.Close();
+                }
                 ShowImage();
             }
             else
