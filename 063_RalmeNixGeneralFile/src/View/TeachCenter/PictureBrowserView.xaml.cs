@@ -145,6 +145,8 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
 
         private bool _isThisTopMost = true;
 
+        private bool _isDownloading;
+
         #endregion
 
         #region Constructor
@@ -173,8 +175,9 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             // Downloading starts only after the control is loaded. This is because
             // LoaderPicturesToQueue may have filled the queue from the constructor or from
             // SetViewModel beforehand.
-            if (_pictureInfosTemp.Count > 0)
+            if (_pictureInfosTemp.Count > 0 && !_isDownloading)
             {
+                _isDownloading = true;
                 Thread thread = new Thread(DownloadImage);
                 thread.Start();
             }
@@ -352,7 +355,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             }
             // Rebuilds the viewer's list once the queue is drained, so files fetched during the
             // loop switch from remote URLs to local paths.
-            DispatcherUtils.Invoke(() => { RefreshImageList(); });
+            DispatcherUtils.Invoke(() => { _isDownloading = false; RefreshImageList(); });
         }
         /// <summary>
         /// 刷新图片链表
@@ -754,7 +757,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
         private void UIElement_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             BindShowImage(ListPics.SelectedItem as PictureInfo);
-            InfoMarkOffset();
+            InfoMarkOffset(true);
             ChangePictureVisibility(Visibility.Visible);
         }
 
