@@ -134,9 +134,9 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             {
                 return;
             }
-            // The document opens from a copy named "<name>_tmp<ext>" in the temp data folder, e.g.
-            // "a.pptx" becomes "a_tmp.pptx". An existing copy is reused, not refreshed.
-            var tempPptFile = FileUtils.GetFileNameNoneExt(_officeViewModel.Uri) + "_tmp" + FileUtils.GetFileExt(_officeViewModel.Uri);
+            // The document opens from a copy named "<name>_tmp<unique id><ext>" in the temp data
+            // folder, e.g. "a.pptx" becomes "a_tmp<unique id>.pptx". Each open makes its own fresh copy.
+            var tempPptFile = FileUtils.GetFileNameNoneExt(_officeViewModel.Uri) + "_tmp" + Guid.NewGuid().ToString("N") + FileUtils.GetFileExt(_officeViewModel.Uri);
             var newPptFile = RalmeNix.BusinessCommon.ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\" + tempPptFile;
             if (!FileUtils.Exists(newPptFile))
             {

@@ -197,9 +197,8 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             if (_pptViewModel == null)
                 return;
             // The document is opened from a copy in the temp folder, e.g. "C:\a\Lesson.pptx"
-            // becomes TEMP_DATA_PATH\Lesson_tmp.pptx. An existing copy is reused, not refreshed,
-            // and two sources with the same file name share one copy.
-            var tmpFile = FileUtils.GetFileNameNoneExt(_pptViewModel.Uri) + "_tmp" +
+            // becomes TEMP_DATA_PATH\Lesson_tmp<unique id>.pptx. Each open makes its own fresh copy.
+            var tmpFile = FileUtils.GetFileNameNoneExt(_pptViewModel.Uri) + "_tmp" + Guid.NewGuid().ToString("N") +
                          FileUtils.GetFileExt(_pptViewModel.Uri);
             var tmpPath = RalmeNix.BusinessCommon.ConstValue.SystemConstValue.TEMP_DATA_PATH + "\\" + tmpFile;
             if (!FileUtils.Exists(tmpPath))
