@@ -558,9 +558,9 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
                 RecognitionResult recoResult = recoContext.Recognize(out status);
                 RecognizeResult = recoResult.TopString;
                 ChineseRecognizeResult = null;
-                // Pinyin is built only when the language check is off; ChineseRecognizeResult was
+                // Pinyin is built only when the Chinese recognizer is in use; ChineseRecognizeResult was
                 // cleared above, so it stays null otherwise.
-                if (IsLanguageCheck == false)
+                if (Language == Cn)
                 {
                     List<WordModel> words = new List<WordModel>();
                     string errorMsg = "";
