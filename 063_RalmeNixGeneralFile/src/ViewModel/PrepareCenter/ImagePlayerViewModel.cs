@@ -256,7 +256,8 @@ namespace RalmeNix.GeneralFile.ViewModel.PrepareCenter
             }
             else
             {
-                SaveSyn(null,false,false);
+                var vv = SaveSyn(null,false,false);
+                if (saveCompleted != null) saveCompleted(vv);
             }
         }
 
@@ -322,10 +323,9 @@ namespace RalmeNix.GeneralFile.ViewModel.PrepareCenter
         /// </summary>
         public void PrepareDownLoad(Action<bool, ResourceInfo, string> prepareCompleted)
         {
-            // This reads the backing field, not Angle, so a rotation held only in the viewer is
-            // not seen here; at 0 the resource is reported ready with no title and nothing is
-            // saved.
-            if (_angle == 0)
+            // This reads Angle, so a rotation held only in the viewer is seen here; at 0 the
+            // resource is reported ready with no title and nothing is saved.
+            if (Angle == 0)
             {
                 prepareCompleted(true,ResourceInfo,string.Empty);
                 return;
