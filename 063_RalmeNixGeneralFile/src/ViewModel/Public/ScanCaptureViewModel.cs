@@ -239,6 +239,12 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
         /// </summary>
         private void AddContent(string ftpUrl)
         {
+            // The panel was closed before the upload finished, so there is no request to add.
+            if (_req == null)
+            {
+                LoadBorderVisibility = Visibility.Collapsed;
+                return;
+            }
             // This must be worked out before localPath is replaced by the remote URL just below,
             // because the check reads the local file path.
             var isStream = FileUtils.IsAudio(_req.content.fileList[0].localPath) ||
@@ -382,7 +388,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
         public void Closing(object sender, CancelEventArgs e)
         {
             // Dropping these means an upload that completes after closing skips the push.
-            // AddContent would still need _req, though.
+            // AddContent then skips adding the content as well.
             _req = null;
             pushResource = null;
         }
