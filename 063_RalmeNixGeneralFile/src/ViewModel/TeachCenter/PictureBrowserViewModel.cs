@@ -141,7 +141,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
         private Visibility _resourceDetailVisibility = Visibility.Collapsed;
         public Visibility ResourceDetailVisibility
         {
-            get { return Visibility.Collapsed; }
+            get { return _resourceDetailVisibility; }
             set
             {
                 if (value != _resourceDetailVisibility)
