@@ -144,13 +144,13 @@ namespace AddinService.Model.SystemConfig
                 courseModule.FunctionSettings = new Dictionary<FunctionKey, ConfigModelBase>();
             }
             courseModule.FunctionSettings.Clear();
-            ConfigModelBase courseResumit = new ConfigModelBase()
+            ConfigModelBase courseResubmit = new ConfigModelBase()
             {
                 ModuleKey = "ReSub_MicroCourse",
                 DisplayKey = "GlobalLanguage_AllowRepeatedAnswer",
                 IsLoad = false
             };
-            courseModule.FunctionSettings.Add(FunctionKey.ReSubmit, courseResumit);
+            courseModule.FunctionSettings.Add(FunctionKey.ReSubmit, courseResubmit);
 
             ModuleConfigModel topicModule = new ModuleConfigModel()
             {
