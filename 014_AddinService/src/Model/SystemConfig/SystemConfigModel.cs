@@ -288,13 +288,13 @@ namespace AddinService.Model.SystemConfig
                 resourceModule.FunctionSettings = new Dictionary<FunctionKey, ConfigModelBase>();
             }
             resourceModule.FunctionSettings.Clear();
-            ConfigModelBase resourceResubimt = new ConfigModelBase()
+            ConfigModelBase resourceResubmit = new ConfigModelBase()
             {
                 ModuleKey = "ReSub_Content",
                 DisplayKey = "GlobalLanguage_AllowRepeatedAnswer",
                 IsLoad = true
             };
-            resourceModule.FunctionSettings.Add(FunctionKey.ReSubmit, resourceResubimt);
+            resourceModule.FunctionSettings.Add(FunctionKey.ReSubmit, resourceResubmit);
 
             ModuleConfigModel productionModule = new ModuleConfigModel()
             {
