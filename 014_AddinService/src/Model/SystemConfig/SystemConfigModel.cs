@@ -114,13 +114,13 @@ namespace AddinService.Model.SystemConfig
                 lessonModule.FunctionSettings = new Dictionary<FunctionKey, ConfigModelBase>();
             }
             lessonModule.FunctionSettings.Clear();
-            ConfigModelBase preparLesson = new ConfigModelBase()
+            ConfigModelBase lessonResubmit = new ConfigModelBase()
             {
                 ModuleKey = "ReSub_PrepareLesson",
                 DisplayKey = "GlobalLanguage_AllowRepeatedAnswer",
                 IsLoad = false
             };
-            lessonModule.FunctionSettings.Add(FunctionKey.ReSubmit, preparLesson);
+            lessonModule.FunctionSettings.Add(FunctionKey.ReSubmit, lessonResubmit);
             ConfigModelBase lessonMutual = new ConfigModelBase()
             {
                 ModuleKey = "Mutual_PrepareLesson",
