@@ -37,7 +37,7 @@ namespace AddinService.Model.TeachTask
         private bool _isMultipleChoice;
         private string _maxChoiceCount;
         private ObservableCollection<VoteItem> _voteItems;
-        private Visibility _tilteVisibility;
+        private Visibility _titleVisibility;
         private ObservableCollection<TeachTaskApplicableObjectInfo> _teachTaskApplicableObjectInfos;
         private ObservableCollection<TeachTaskPublishClass> _teachTaskPublishClasses;
         public string _applicableObject;
@@ -298,18 +298,14 @@ namespace AddinService.Model.TeachTask
             }
         }
 
-        /// <summary>
-        /// The property name and the backing field are spelled differently; the notification uses
-        /// the property name, which is what bindings resolve.
-        /// </summary>
         public Visibility TitleVisibility
         {
             set
             {
-                _tilteVisibility = value;
+                _titleVisibility = value;
                 RaisePropertyChanged("TitleVisibility");
             }
-            get { return _tilteVisibility; }
+            get { return _titleVisibility; }
         }
 
         public ObservableCollection<TeachTaskApplicableObjectInfo> TeachTaskApplicableObjectInfos
