@@ -38,16 +38,16 @@ namespace AddinService.Model.Pagination
                 RaisePropertyChanged("PageIndex");
             }
         }
-        private int toatlNum = 0;
+        private int totalNum = 0;
         public int TotalNum  //总页数
         {
             get
             {
-                return toatlNum;
+                return totalNum;
             }
             set
             {
-                toatlNum = value;
+                totalNum = value;
                 RaisePropertyChanged("TotalNum");
             }
         }
