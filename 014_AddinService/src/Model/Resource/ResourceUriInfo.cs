@@ -53,7 +53,7 @@ namespace AddinService.Model.Resource
 
         public bool IsDownloadUri()
         {
-            return (!string.IsNullOrEmpty(Uri) && ProtocolPrefix.DownloadPrefxi.Any(downloadPrefxi => Uri.StartsWith(downloadPrefxi)));
+            return (!string.IsNullOrEmpty(Uri) && ProtocolPrefix.DownloadPrefxi.Any(downloadPrefix => Uri.StartsWith(downloadPrefix)));
         }
     }
 }
