@@ -6,6 +6,6 @@ namespace AddinService.Model.Resource
         /// Used to tell streamed media apart by URI prefix.
         /// </summary>
         public const string StreamPrefix = "rtmp://";
-        public static readonly string[] DownloadPrefxi = new[] { "http://", "https://" };
+        public static readonly string[] DownloadPrefix = new[] { "http://", "https://" };
     }
 }

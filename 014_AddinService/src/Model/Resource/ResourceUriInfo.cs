@@ -53,7 +53,7 @@ namespace AddinService.Model.Resource
 
         public bool IsDownloadUri()
         {
-            return (!string.IsNullOrEmpty(Uri) && ProtocolPrefix.DownloadPrefxi.Any(downloadPrefix => Uri.StartsWith(downloadPrefix)));
+            return (!string.IsNullOrEmpty(Uri) && ProtocolPrefix.DownloadPrefix.Any(downloadPrefix => Uri.StartsWith(downloadPrefix)));
         }
     }
 }
