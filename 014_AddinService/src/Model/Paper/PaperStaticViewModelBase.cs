@@ -684,7 +684,7 @@ namespace AddinService.Model.Paper
                     // 2, and to null otherwise.
                     var typelevel = CollectionUtils.IsNotEmpty(QuestionDetail.childquestionlist) ? QuestionDetail.childquestionlist[0].typelevel : QuestionDetail.typelevel;
                     //客观非选择题界面显示
-                    GroupInfoList = QuestionAnswerStatsHelp.GetStduentAnswerTemplateStatus(typelevel) == 2 ? ErrorGroupInfoList : null;
+                    GroupInfoList = QuestionAnswerStatsHelp.GetStudentAnswerTemplateStatus(typelevel) == 2 ? ErrorGroupInfoList : null;
                 }
             }
             if (userAnswerList.Count > 0)
@@ -799,7 +799,7 @@ namespace AddinService.Model.Paper
                             if (user.userId == student.userId && user.result ==
                                 EnumUtils.EnumToString(ResultEnum.Right))
                             {
-                                user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStduentAnswerTemplateStatus(typeLevel);
+                                user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStudentAnswerTemplateStatus(typeLevel);
                                 model.StudentList.Add(user);
                             }
                         }
@@ -848,7 +848,7 @@ namespace AddinService.Model.Paper
                             if (user.userId == student.userId && user.hasSubmit ==
                                 EnumUtils.EnumToString(BooleanEnum.True))
                             {
-                                user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStduentAnswerTemplateStatus(typeLevel);
+                                user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStudentAnswerTemplateStatus(typeLevel);
                                 model.StudentList.Add(user);
                             }
                         }
@@ -942,7 +942,7 @@ namespace AddinService.Model.Paper
                                 // The same test as IsWrongAnswer.
                                 if (user.result == EnumUtils.EnumToString(ResultEnum.Wrong))
                                 {
-                                    user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStduentAnswerTemplateStatus(typeLevel);
+                                    user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStudentAnswerTemplateStatus(typeLevel);
                                     model.StudentList.Add(user);
                                 }
                             }
@@ -1131,7 +1131,7 @@ namespace AddinService.Model.Paper
                         // from every entry joins no group.
                         if (Equals(item.content, user.answer))
                         {
-                            user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStduentAnswerTemplateStatus(typeLevel);
+                            user.StduentAnswerTemplateStatus = QuestionAnswerStatsHelp.GetStudentAnswerTemplateStatus(typeLevel);
                             students.Add(user);
                         }
                     }

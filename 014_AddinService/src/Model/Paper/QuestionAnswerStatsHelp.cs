@@ -31,7 +31,7 @@ namespace AddinService.Model.Paper
             // only students whose result equals the chosen status are kept.
             if ((parameter == "1" || parameter == "2") && item.result == parameter)
             {
-                item.StduentAnswerTemplateStatus = GetStduentAnswerTemplateStatus(questionType, item);  //解析模板
+                item.StduentAnswerTemplateStatus = GetStudentAnswerTemplateStatus(questionType, item);  //解析模板
                 return true;
             }
 
@@ -39,7 +39,7 @@ namespace AddinService.Model.Paper
             // or other result counts here.
             if (parameter == "3" && item.result != "1" && item.result != "2" && item.hasSubmit == "1")
             {
-                item.StduentAnswerTemplateStatus = GetStduentAnswerTemplateStatus(questionType, item);  //解析模板
+                item.StduentAnswerTemplateStatus = GetStudentAnswerTemplateStatus(questionType, item);  //解析模板
                 return true;
             }
 
@@ -71,7 +71,7 @@ namespace AddinService.Model.Paper
                 userName = item.userName,
                 paperResultId = item.paperResultId
             };
-            userAnswerInfo.StduentAnswerTemplateStatus = GetStduentAnswerTemplateStatus(questionType, userAnswerInfo);  //解析模板
+            userAnswerInfo.StduentAnswerTemplateStatus = GetStudentAnswerTemplateStatus(questionType, userAnswerInfo);  //解析模板
 
             return userAnswerInfo;
         }
@@ -155,7 +155,7 @@ namespace AddinService.Model.Paper
                 userName = item.userName,
                 paperResultId = item.paperResultId
             };
-            userAnswerInfo.StduentAnswerTemplateStatus = GetStduentAnswerTemplateStatus(questionType, userAnswerInfo);  //解析模板
+            userAnswerInfo.StduentAnswerTemplateStatus = GetStudentAnswerTemplateStatus(questionType, userAnswerInfo);  //解析模板
             // The full answer list is kept so that later judging can see every blank, not only
             // this one.
             userAnswerInfo.answerList = item.answerList;  //答题列表给判定使用
@@ -367,7 +367,7 @@ namespace AddinService.Model.Paper
                 {
                     if (item.result == "2") //已回答-对
                     {
-                        item.StduentAnswerTemplateStatus = GetStduentAnswerTemplateStatus(questionType, item);  //解析模板
+                        item.StduentAnswerTemplateStatus = GetStudentAnswerTemplateStatus(questionType, item);  //解析模板
                         userAnswerInfoList.Add(item);
                     }
                 }
@@ -379,7 +379,7 @@ namespace AddinService.Model.Paper
                     // "3" is also excluded here because WrongAll treats it as wrong.
                     if (item.hasSubmit == "1" && item.result != "1" && item.result != "2" && item.result != "3")
                     {
-                        item.StduentAnswerTemplateStatus = GetStduentAnswerTemplateStatus(questionType, item);  //解析模板
+                        item.StduentAnswerTemplateStatus = GetStudentAnswerTemplateStatus(questionType, item);  //解析模板
                         userAnswerInfoList.Add(item);
                     }
                 }
@@ -390,7 +390,7 @@ namespace AddinService.Model.Paper
                 {
                     if (item.result == "1" || item.result == "3") //已回答-错
                     {
-                        item.StduentAnswerTemplateStatus = GetStduentAnswerTemplateStatus(questionType, item);  //解析模板
+                        item.StduentAnswerTemplateStatus = GetStudentAnswerTemplateStatus(questionType, item);  //解析模板
                         userAnswerInfoList.Add(item);
                     }
                 }
@@ -406,7 +406,7 @@ namespace AddinService.Model.Paper
         /// <param name="questionType"></param>
         /// <param name="userInfo"></param>
         /// <returns></returns>
-        public static int GetStduentAnswerTemplateStatus(string questionType, UserAnswerInfo userInfo)
+        public static int GetStudentAnswerTemplateStatus(string questionType, UserAnswerInfo userInfo)
         {
             //templateStatus 2：题型4、5、8、9
             //1：其他题型
@@ -421,7 +421,7 @@ namespace AddinService.Model.Paper
         /// <summary>
         /// Same mapping as the overload above, for callers without a student record.
         /// </summary>
-        public static int GetStduentAnswerTemplateStatus(string questionType)
+        public static int GetStudentAnswerTemplateStatus(string questionType)
         {
             //templateStatus 2：题型4、5、8、9
             //1：其他题型
