@@ -9,11 +9,11 @@ namespace AddinService.Model.TeachLayer
     }
 
     /// <summary>
-    /// Field names are kept as spelled; they are plain int counters with no rules enforced here.
+    /// Plain int counters with no rules enforced here.
     /// </summary>
     public struct ButtonStatu
     {
-        public int EnabelTick;
+        public int EnableTick;
         public int CheckTick;
     }
 
