@@ -1041,10 +1041,10 @@ namespace AddinService.Model.Paper
                 var values = errorAnswer.content.Split(',');
                 foreach (string value in values)
                 {
-                    int temp = 0;
-                    if (int.TryParse(value, out temp))
+                    int optionIndex = 0;
+                    if (int.TryParse(value, out optionIndex))
                     {
-                        string number = GetAutoNum(temp + 1, itemType);
+                        string number = GetAutoNum(optionIndex + 1, itemType);
                         name = name + number;
                     }
                 }
