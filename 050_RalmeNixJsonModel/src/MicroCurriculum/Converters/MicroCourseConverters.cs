@@ -46,12 +46,11 @@ namespace RalmeNix.JsonModel.MicroCurriculum.Converters
             // Round-trips through JSON to map cache fields onto MicroCourseDetail by matching
             // names; fields without a match are not carried over.
             var json = Utils.ObjToJson(resourceCache, false);
-            var resp = new GetMicroCourseResp
+            return new GetMicroCourseResp
             {
                 microCourse = Utils.JsonToObject<MicroCourseDetail>(json),
                 serverResult = serverResult
             };
-            return resp;
         }
         #endregion
     }
