@@ -50,12 +50,11 @@ namespace RalmeNix.JsonModel.Topic.Converters
             // The JSON round trip maps fields by name between unrelated types, so renaming a
             // property on either side silently drops that value.
             string difResult = JsonConvertUtils.ObjToJson(resourceCache);
-            getTopicDetailResp topicDetail = new getTopicDetailResp()
+            return new getTopicDetailResp()
             {
                 topicInfo = JsonConvertUtils.JsonToObject<TopicInfo>(difResult),
                 serverResult = serverResult
             };
-            return topicDetail;
 
         }
     }
