@@ -128,9 +128,9 @@ namespace RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult
             if (CollectionUtils.IsNotEmpty(this.questionResultNumInfoList))
             {
                 levelInfo.questionResultNumInfoList = new List<questionResultNumInfo>();
-                foreach (var aqestionResultNumInfo in this.questionResultNumInfoList)
+                foreach (var resultNumInfo in this.questionResultNumInfoList)
                 {
-                    levelInfo.questionResultNumInfoList.Add(aqestionResultNumInfo.Clone() as questionResultNumInfo);
+                    levelInfo.questionResultNumInfoList.Add(resultNumInfo.Clone() as questionResultNumInfo);
                 }
             }
 
