@@ -22,8 +22,8 @@ namespace RalmeNix.Tests.JsonModel
         [Fact]
         public void EveryRequestHasOnePortalNameAndSharedNamesShareTheModule()
         {
-            var ass = System.Reflection.Assembly.LoadFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RalmeNix.JsonModel.dll"));
-            var requests = ass.GetTypes().Where(t => t.GetInterface("IReqBase") != null && !t.IsAbstract)
+            var assembly = System.Reflection.Assembly.LoadFile(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RalmeNix.JsonModel.dll"));
+            var requests = assembly.GetTypes().Where(t => t.GetInterface("IReqBase") != null && !t.IsAbstract)
                 .Select(t => new { Type = t, Portals = Attribute.GetCustomAttributes(t).OfType<PortalAttribute>().ToList() })
                 .ToList();
 
