@@ -36,7 +36,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
 	    /// Created per capture in AfterStateChanged and kept here so its completion and cancel
 	    /// handlers stay attached while the user selects a region.
 	    /// </summary>
-	    private ScreenCaputre screenCaputre = null;
+	    private ScreenCapture screenCaputre = null;
 		/// <summary>
 		/// 截屏结束完成事件
 		/// </summary>
@@ -259,7 +259,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
                 // Extra delay so the minimize animation finishes before the capture overlay takes
                 // the screen.
                 Thread.Sleep(300);
-                screenCaputre = new ScreenCaputre();
+                screenCaputre = new ScreenCapture();
                 // The argument 30 and lastSize are passed through to the capture control; lastSize
                 // is never assigned here, so it is always null.
                 screenCaputre.StartCaputre(30, lastSize); //初始化截屏控件

@@ -675,7 +675,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             DispatcherUtils.BeginInvoke(() =>
             {
                 Thread.Sleep(500);
-                _screenCaputre = new ScreenCaputre();
+                _screenCaputre = new ScreenCapture();
                 // _lastSize is never assigned here, so the capture always receives null for it.
                 _screenCaputre.StartCaputre(30, _lastSize);
                 _screenCaputre.ScreenCaputred += screenCaputre_ScreenCaputred;
@@ -706,7 +706,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         }
 
         private System.Windows.Size? _lastSize;
-        private ScreenCaputre _screenCaputre;
+        private ScreenCapture _screenCaputre;
         private void screenCaputre_ScreenCaputred(object sender,
             ScreenCaputredEventArgs e)
         {

@@ -13,7 +13,7 @@ namespace RalmeNix.CommonUIControl.Screenshot
     /// hands the region's bitmap on; ScreenCaputreCancelled tells that the user cancelled or the
     /// time ran out.
     /// </summary>
-    public class ScreenCaputre
+    public class ScreenCapture
     {
         private MaskWindow _maskWindow;
 
@@ -92,13 +92,13 @@ namespace RalmeNix.CommonUIControl.Screenshot
     /// </summary>
     internal class MaskWindow : Window
     {
-        private readonly ScreenCaputre _owner;
+        private readonly ScreenCapture _owner;
         private readonly MaskCanvas _canvas;
         private BitmapSource _screen;
         private DispatcherTimer _timer;
         private bool _done;
 
-        public MaskWindow(ScreenCaputre owner)
+        public MaskWindow(ScreenCapture owner)
         {
             _owner = owner;
             WindowStyle = WindowStyle.None;
@@ -118,7 +118,7 @@ namespace RalmeNix.CommonUIControl.Screenshot
 
         public void Show(int timeOutSeconds, Size? defaultSize)
         {
-            _screen = ScreenCaputre.CopyScreen();
+            _screen = ScreenCapture.CopyScreen();
             Background = new ImageBrush(_screen) { Stretch = Stretch.Fill };
             Show();
             Activate();
