@@ -295,7 +295,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void screenCaputre_ScreenCaputred(object sender, ScreenCaputredEventArgs e)
+        private void screenCaputre_ScreenCaputred(object sender, ScreenCapturedEventArgs e)
         {
 			// An empty capture returns before the window is restored and before the completion
 			// event is raised.

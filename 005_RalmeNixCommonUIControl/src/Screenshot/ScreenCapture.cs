@@ -17,7 +17,7 @@ namespace RalmeNix.CommonUIControl.Screenshot
     {
         private MaskWindow _maskWindow;
 
-        public event EventHandler<ScreenCaputredEventArgs> ScreenCaputred;
+        public event EventHandler<ScreenCapturedEventArgs> ScreenCaputred;
 
         public event EventHandler ScreenCaputreCancelled;
 
@@ -39,7 +39,7 @@ namespace RalmeNix.CommonUIControl.Screenshot
         internal void OnScreenCaputred(BitmapSource bmp)
         {
             CloseMaskWindow();
-            ScreenCaputred?.Invoke(this, new ScreenCaputredEventArgs(bmp));
+            ScreenCaputred?.Invoke(this, new ScreenCapturedEventArgs(bmp));
         }
 
         internal void OnScreenCaputreCancelled()

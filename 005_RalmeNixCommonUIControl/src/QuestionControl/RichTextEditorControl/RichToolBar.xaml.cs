@@ -708,7 +708,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         private System.Windows.Size? _lastSize;
         private ScreenCapture _screenCaputre;
         private void screenCaputre_ScreenCaputred(object sender,
-            ScreenCaputredEventArgs e)
+            ScreenCapturedEventArgs e)
         {
             // A null bitmap leaves the windows minimized; only the cancel path or a real capture
             // restores them.

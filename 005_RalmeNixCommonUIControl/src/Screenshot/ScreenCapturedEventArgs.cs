@@ -7,7 +7,7 @@ namespace RalmeNix.CommonUIControl.Screenshot
     /// <summary>
     /// 通知截图完成的事件类
     /// </summary>
-    public class ScreenCaputredEventArgs : EventArgs
+    public class ScreenCapturedEventArgs : EventArgs
     {
         /// <summary>
         /// 截好的框选区域内的截图
@@ -17,7 +17,7 @@ namespace RalmeNix.CommonUIControl.Screenshot
         /// <summary>
         /// 构造函数
         /// </summary>
-        public ScreenCaputredEventArgs(BitmapSource bmp)
+        public ScreenCapturedEventArgs(BitmapSource bmp)
         {
             // Stored as given; the private setter keeps event handlers from replacing the captured
             // image.
