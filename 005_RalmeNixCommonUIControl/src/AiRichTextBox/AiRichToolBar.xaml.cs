@@ -263,8 +263,8 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
                 // The argument 30 and lastSize are passed through to the capture control; lastSize
                 // is never assigned here, so it is always null.
                 screenCaputre.StartCaputre(30, lastSize); //初始化截屏控件
-                screenCaputre.ScreenCaputred += screenCaputre_ScreenCaputred;
-                screenCaputre.ScreenCaputreCancelled += screenCaputre_ScreenCaputreCancelled;
+                screenCaputre.ScreenCaptured += screenCaputre_ScreenCaptured;
+                screenCaputre.ScreenCaptureCancelled += screenCaputre_ScreenCaptureCancelled;
                 var view = Application.Current.MainWindow as AddinService.Interface.CommonUIControl.IScreenshotImage;
                 // Unsubscribes at once, so later state changes of the main window do not start
                 // another capture.
@@ -277,7 +277,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void screenCaputre_ScreenCaputreCancelled(object sender, EventArgs e)
+		private void screenCaputre_ScreenCaptureCancelled(object sender, EventArgs e)
 		{
             var view = Application.Current.MainWindow as AddinService.Interface.CommonUIControl.IScreenshotImage;
             if (view != null)
@@ -295,7 +295,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void screenCaputre_ScreenCaputred(object sender, ScreenCapturedEventArgs e)
+        private void screenCaputre_ScreenCaptured(object sender, ScreenCapturedEventArgs e)
         {
 			// An empty capture returns before the window is restored and before the completion
 			// event is raised.

@@ -9,17 +9,17 @@ namespace RalmeNix.CommonUIControl.Screenshot
 {
     /// <summary>
     /// The screenshot the rich-text tool bars insert: StartCaputre freezes the whole screen into a
-    /// full-screen top-most window (MaskWindow) where the user selects a region. ScreenCaputred
-    /// hands the region's bitmap on; ScreenCaputreCancelled tells that the user cancelled or the
+    /// full-screen top-most window (MaskWindow) where the user selects a region. ScreenCaptured
+    /// hands the region's bitmap on; ScreenCaptureCancelled tells that the user cancelled or the
     /// time ran out.
     /// </summary>
     public class ScreenCapture
     {
         private MaskWindow _maskWindow;
 
-        public event EventHandler<ScreenCapturedEventArgs> ScreenCaputred;
+        public event EventHandler<ScreenCapturedEventArgs> ScreenCaptured;
 
-        public event EventHandler ScreenCaputreCancelled;
+        public event EventHandler ScreenCaptureCancelled;
 
         public void StartCaputre(int timeOutSeconds)
         {
@@ -36,16 +36,16 @@ namespace RalmeNix.CommonUIControl.Screenshot
             _maskWindow.Show(timeOutSeconds, defaultSize);
         }
 
-        internal void OnScreenCaputred(BitmapSource bmp)
+        internal void OnScreenCaptured(BitmapSource bmp)
         {
             CloseMaskWindow();
-            ScreenCaputred?.Invoke(this, new ScreenCapturedEventArgs(bmp));
+            ScreenCaptured?.Invoke(this, new ScreenCapturedEventArgs(bmp));
         }
 
-        internal void OnScreenCaputreCancelled()
+        internal void OnScreenCaptureCancelled()
         {
             CloseMaskWindow();
-            ScreenCaputreCancelled?.Invoke(this, EventArgs.Empty);
+            ScreenCaptureCancelled?.Invoke(this, EventArgs.Empty);
         }
 
         private void CloseMaskWindow()
@@ -166,8 +166,8 @@ namespace RalmeNix.CommonUIControl.Screenshot
             if (_done) return;
             _done = true;
             _timer?.Stop();
-            if (bmp != null) _owner.OnScreenCaputred(bmp);
-            else _owner.OnScreenCaputreCancelled();
+            if (bmp != null) _owner.OnScreenCaptured(bmp);
+            else _owner.OnScreenCaptureCancelled();
             if (IsVisible) Close();
         }
     }

@@ -678,8 +678,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 _screenCaputre = new ScreenCapture();
                 // _lastSize is never assigned here, so the capture always receives null for it.
                 _screenCaputre.StartCaputre(30, _lastSize);
-                _screenCaputre.ScreenCaputred += screenCaputre_ScreenCaputred;
-                _screenCaputre.ScreenCaputreCancelled += screenCaputre_ScreenCaputreCancelled;
+                _screenCaputre.ScreenCaptured += screenCaputre_ScreenCaptured;
+                _screenCaputre.ScreenCaptureCancelled += screenCaputre_ScreenCaptureCancelled;
                 var window = Application.Current.MainWindow as IScreenshotImage;
                 // The handler detaches itself so the next minimize does not start another capture.
                 if (window != null) window.AfterStateChanged -= AfterStateChanged;
@@ -687,7 +687,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         }
 
        
-        private void screenCaputre_ScreenCaputreCancelled(object sender, EventArgs e)
+        private void screenCaputre_ScreenCaptureCancelled(object sender, EventArgs e)
         {
             var window = Application.Current.MainWindow as IScreenshotImage;
             if (window != null) window.SetStartLocation();
@@ -707,7 +707,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 
         private System.Windows.Size? _lastSize;
         private ScreenCapture _screenCaputre;
-        private void screenCaputre_ScreenCaputred(object sender,
+        private void screenCaputre_ScreenCaptured(object sender,
             ScreenCapturedEventArgs e)
         {
             // A null bitmap leaves the windows minimized; only the cancel path or a real capture
