@@ -262,7 +262,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
                 screenCaputre = new ScreenCapture();
                 // The argument 30 and lastSize are passed through to the capture control; lastSize
                 // is never assigned here, so it is always null.
-                screenCaputre.StartCaputre(30, lastSize); //初始化截屏控件
+                screenCaputre.StartCapture(30, lastSize); //初始化截屏控件
                 screenCaputre.ScreenCaptured += screenCaputre_ScreenCaptured;
                 screenCaputre.ScreenCaptureCancelled += screenCaputre_ScreenCaptureCancelled;
                 var view = Application.Current.MainWindow as AddinService.Interface.CommonUIControl.IScreenshotImage;

@@ -8,7 +8,7 @@ using System.Windows.Threading;
 namespace RalmeNix.CommonUIControl.Screenshot
 {
     /// <summary>
-    /// The screenshot the rich-text tool bars insert: StartCaputre freezes the whole screen into a
+    /// The screenshot the rich-text tool bars insert: StartCapture freezes the whole screen into a
     /// full-screen top-most window (MaskWindow) where the user selects a region. ScreenCaptured
     /// hands the region's bitmap on; ScreenCaptureCancelled tells that the user cancelled or the
     /// time ran out.
@@ -21,16 +21,16 @@ namespace RalmeNix.CommonUIControl.Screenshot
 
         public event EventHandler ScreenCaptureCancelled;
 
-        public void StartCaputre(int timeOutSeconds)
+        public void StartCapture(int timeOutSeconds)
         {
-            StartCaputre(timeOutSeconds, null);
+            StartCapture(timeOutSeconds, null);
         }
 
         /// <summary>
         /// Opens the capture window. After timeOutSeconds without a result (0: no limit) the capture
         /// is cancelled; defaultSize, when given, is the size of the selection shown at the start.
         /// </summary>
-        public void StartCaputre(int timeOutSeconds, Size? defaultSize)
+        public void StartCapture(int timeOutSeconds, Size? defaultSize)
         {
             _maskWindow = new MaskWindow(this);
             _maskWindow.Show(timeOutSeconds, defaultSize);

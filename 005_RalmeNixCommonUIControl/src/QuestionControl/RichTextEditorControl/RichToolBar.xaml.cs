@@ -677,7 +677,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 Thread.Sleep(500);
                 _screenCaputre = new ScreenCapture();
                 // _lastSize is never assigned here, so the capture always receives null for it.
-                _screenCaputre.StartCaputre(30, _lastSize);
+                _screenCaputre.StartCapture(30, _lastSize);
                 _screenCaputre.ScreenCaptured += screenCaputre_ScreenCaptured;
                 _screenCaputre.ScreenCaptureCancelled += screenCaputre_ScreenCaptureCancelled;
                 var window = Application.Current.MainWindow as IScreenshotImage;
