@@ -36,7 +36,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
 	    /// Created per capture in AfterStateChanged and kept here so its completion and cancel
 	    /// handlers stay attached while the user selects a region.
 	    /// </summary>
-	    private ScreenCapture screenCaputre = null;
+	    private ScreenCapture screenCapture = null;
 		/// <summary>
 		/// 截屏结束完成事件
 		/// </summary>
@@ -259,12 +259,12 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
                 // Extra delay so the minimize animation finishes before the capture overlay takes
                 // the screen.
                 Thread.Sleep(300);
-                screenCaputre = new ScreenCapture();
+                screenCapture = new ScreenCapture();
                 // The argument 30 and lastSize are passed through to the capture control; lastSize
                 // is never assigned here, so it is always null.
-                screenCaputre.StartCapture(30, lastSize); //初始化截屏控件
-                screenCaputre.ScreenCaptured += screenCaputre_ScreenCaptured;
-                screenCaputre.ScreenCaptureCancelled += screenCaputre_ScreenCaptureCancelled;
+                screenCapture.StartCapture(30, lastSize); //初始化截屏控件
+                screenCapture.ScreenCaptured += screenCapture_ScreenCaptured;
+                screenCapture.ScreenCaptureCancelled += screenCapture_ScreenCaptureCancelled;
                 var view = Application.Current.MainWindow as AddinService.Interface.CommonUIControl.IScreenshotImage;
                 // Unsubscribes at once, so later state changes of the main window do not start
                 // another capture.
@@ -277,7 +277,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
 		/// </summary>
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
-		private void screenCaputre_ScreenCaptureCancelled(object sender, EventArgs e)
+		private void screenCapture_ScreenCaptureCancelled(object sender, EventArgs e)
 		{
             var view = Application.Current.MainWindow as AddinService.Interface.CommonUIControl.IScreenshotImage;
             if (view != null)
@@ -295,7 +295,7 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void screenCaputre_ScreenCaptured(object sender, ScreenCapturedEventArgs e)
+        private void screenCapture_ScreenCaptured(object sender, ScreenCapturedEventArgs e)
         {
 			// An empty capture returns before the window is restored and before the completion
 			// event is raised.

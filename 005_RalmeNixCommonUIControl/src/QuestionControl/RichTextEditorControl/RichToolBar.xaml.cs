@@ -675,11 +675,11 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             DispatcherUtils.BeginInvoke(() =>
             {
                 Thread.Sleep(500);
-                _screenCaputre = new ScreenCapture();
+                _screenCapture = new ScreenCapture();
                 // _lastSize is never assigned here, so the capture always receives null for it.
-                _screenCaputre.StartCapture(30, _lastSize);
-                _screenCaputre.ScreenCaptured += screenCaputre_ScreenCaptured;
-                _screenCaputre.ScreenCaptureCancelled += screenCaputre_ScreenCaptureCancelled;
+                _screenCapture.StartCapture(30, _lastSize);
+                _screenCapture.ScreenCaptured += screenCapture_ScreenCaptured;
+                _screenCapture.ScreenCaptureCancelled += screenCapture_ScreenCaptureCancelled;
                 var window = Application.Current.MainWindow as IScreenshotImage;
                 // The handler detaches itself so the next minimize does not start another capture.
                 if (window != null) window.AfterStateChanged -= AfterStateChanged;
@@ -687,7 +687,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         }
 
        
-        private void screenCaputre_ScreenCaptureCancelled(object sender, EventArgs e)
+        private void screenCapture_ScreenCaptureCancelled(object sender, EventArgs e)
         {
             var window = Application.Current.MainWindow as IScreenshotImage;
             if (window != null) window.SetStartLocation();
@@ -706,8 +706,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         }
 
         private System.Windows.Size? _lastSize;
-        private ScreenCapture _screenCaputre;
-        private void screenCaputre_ScreenCaptured(object sender,
+        private ScreenCapture _screenCapture;
+        private void screenCapture_ScreenCaptured(object sender,
             ScreenCapturedEventArgs e)
         {
             // A null bitmap leaves the windows minimized; only the cancel path or a real capture
