@@ -49,18 +49,18 @@ namespace RalmeNix.UIResources.Controls
                 var offset = VerticalOffset;
                 var viewPort = ViewportHeight;
                 var scrollBarHeight = ExtentHeight;
-                bool reslut = false;
+                bool result = false;
                 if(offset != 0&& offset + viewPort == scrollBarHeight)
                 {
-                    reslut = true;
+                    result = true;
                 }
 
                 // Reports true for Auto or Hidden visibility whatever the offset.
                 if((VerticalScrollBarVisibility==ScrollBarVisibility.Auto||VerticalScrollBarVisibility == ScrollBarVisibility.Hidden))
                 {
-                    reslut = true;
+                    result = true;
                 }
-                return reslut;
+                return result;
             }
         }
 
@@ -68,13 +68,13 @@ namespace RalmeNix.UIResources.Controls
         {
             get
             {
-                bool  reslut = false;
+                bool  result = false;
                 // Offsets under one unit count as the top.
                 if (VerticalOffset<1)
                 {
-                    reslut = true;
+                    result = true;
                 }
-                return reslut;
+                return result;
             }
         }
 
