@@ -41,7 +41,7 @@ namespace RalmeNix.UIResources.Controls
         private System.Windows.Point movePoint = new System.Windows.Point(0, 0);
         private bool isMouseMove = true;
 
-        private readonly Timer _mouseDonwTimer;
+        private readonly Timer _mouseDownTimer;
         private bool _isMouseDown;
 
         private double oriVerVOffset;
@@ -59,14 +59,14 @@ namespace RalmeNix.UIResources.Controls
 
             // Fires once per Start on a thread-pool thread; the handler only sets a flag and
             // touches no UI.
-            _mouseDonwTimer = new Timer(ElapsedTime)
+            _mouseDownTimer = new Timer(ElapsedTime)
             {
                 AutoReset = false
             };
-            _mouseDonwTimer.Elapsed += _mouseDonwTimer_Elapsed;
+            _mouseDownTimer.Elapsed += _mouseDownTimer_Elapsed;
         }
 
-        void _mouseDonwTimer_Elapsed(object sender, ElapsedEventArgs e)
+        void _mouseDownTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             _isMouseDown = true;
         }
@@ -180,7 +180,7 @@ namespace RalmeNix.UIResources.Controls
             {
                 return;
             }
-            _mouseDonwTimer.Start();
+            _mouseDownTimer.Start();
 
             this.GetScrollBar();
             basePoint = e.MouseDevice.GetPosition(verScrollBar);
@@ -249,7 +249,7 @@ namespace RalmeNix.UIResources.Controls
 
             // Reset so the next press has to wait the full 150 ms again.
             _isMouseDown = false;
-            _mouseDonwTimer.Stop();
+            _mouseDownTimer.Stop();
             if (e.LeftButton == MouseButtonState.Pressed && !this.IsMouseCaptured && CanTouch)
             {
                 this.isMouseMove = false;
