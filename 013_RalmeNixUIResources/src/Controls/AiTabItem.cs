@@ -45,11 +45,11 @@ namespace RalmeNix.UIResources.Controls
                         tabParent.TabVisitedHistory.Add(this);
                     }
 
-                    var currentSelcted = tabParent != null ? tabParent.SelectedItem as AiTabItem : null;
-                    if (currentSelcted != null && currentSelcted.SelectChanging != null)
+                    var currentSelected = tabParent != null ? tabParent.SelectedItem as AiTabItem : null;
+                    if (currentSelected != null && currentSelected.SelectChanging != null)
                     {
                         var canChange = true;
-                        currentSelcted.SelectChanging(ref canChange, false);
+                        currentSelected.SelectChanging(ref canChange, false);
                         if (!canChange)
                         {
                             return;
