@@ -48,19 +48,19 @@ namespace RalmeNix.UIResources.Controls
             // Content size is taken from Width and Height, then ActualWidth and ActualHeight when
             // those are NaN, then MinWidth and MinHeight if still zero or less.
             FrameworkElement showContent = this.Content as FrameworkElement;
-            double showContentWdith = default(double);
+            double showContentWidth = default(double);
             double showContentHeight = default(double);
             if (showContent != null)
             {
-                showContentWdith = double.IsNaN(showContent.Width) ? showContent.ActualWidth : showContent.Width;
+                showContentWidth = double.IsNaN(showContent.Width) ? showContent.ActualWidth : showContent.Width;
                 showContentHeight = double.IsNaN(showContent.Height) ? showContent.ActualHeight : showContent.Height;
                 if (showContentHeight <= 0)
                 {
                     showContentHeight = showContent.MinHeight;
                 }
-                if (showContentWdith <= 0)
+                if (showContentWidth <= 0)
                 {
-                    showContentWdith = showContent.MinWidth;
+                    showContentWidth = showContent.MinWidth;
                 }
             }
 
@@ -72,7 +72,7 @@ namespace RalmeNix.UIResources.Controls
                     {
                         // Left: the menu ends Right margin before the anchor's left edge, top
                         // aligned with the anchor minus the Top margin.
-                        newXCoordinate = senderPoint.X - showContentWdith -
+                        newXCoordinate = senderPoint.X - showContentWidth -
                                          showContentMargin.Right;
                         newYCoordinate = senderPoint.Y - showContentMargin.Top;
                         break;
@@ -81,7 +81,7 @@ namespace RalmeNix.UIResources.Controls
                     {
                         // Up: right edges align, shifted by the Left margin; the menu ends Bottom
                         // margin above the anchor.
-                        newXCoordinate = senderPoint.X - showContentMargin.Left - showContentWdith + senderWidth;
+                        newXCoordinate = senderPoint.X - showContentMargin.Left - showContentWidth + senderWidth;
                         newYCoordinate = senderPoint.Y - showContentHeight -
                                          showContentMargin.Bottom;
                         break;
@@ -107,9 +107,9 @@ namespace RalmeNix.UIResources.Controls
             {
                 newXCoordinate = 0;
             }
-            else if (showContentWdith + newXCoordinate > SystemParameters.PrimaryScreenWidth)
+            else if (showContentWidth + newXCoordinate > SystemParameters.PrimaryScreenWidth)
             {
-                newXCoordinate = SystemParameters.PrimaryScreenWidth - showContentWdith;
+                newXCoordinate = SystemParameters.PrimaryScreenWidth - showContentWidth;
             }
 
             if (newYCoordinate < 0)
