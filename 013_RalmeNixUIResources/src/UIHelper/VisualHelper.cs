@@ -154,9 +154,9 @@ namespace RalmeNix.UIResources.UIHelper
             get
             {
                 // These are pixel sizes of the primary screen only.
-                int wigth = User32ImportUtils.GetSystemMetrics(User32ImportUtils.SystemMetric.SM_CXSCREEN);
+                int width = User32ImportUtils.GetSystemMetrics(User32ImportUtils.SystemMetric.SM_CXSCREEN);
                 int height = User32ImportUtils.GetSystemMetrics(User32ImportUtils.SystemMetric.SM_CYSCREEN);
-                return new Size(wigth, height);
+                return new Size(width, height);
             }
         }
 
