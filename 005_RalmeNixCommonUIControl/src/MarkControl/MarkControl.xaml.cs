@@ -129,19 +129,19 @@ namespace RalmeNix.CommonUIControl.MarkControl
                 if (BaseStyle == "")
                 {
                     if (i <= int.Parse(SelectStarCount))
-                        StartContentPancel.Children.Add(BuildSingleSmallStatr(i, _selectedStyle));
+                        StartContentPancel.Children.Add(BuildSingleSmallStar(i, _selectedStyle));
                     else
                     {
-                        StartContentPancel.Children.Add(BuildSingleSmallStatr(i, _grayStyle));
+                        StartContentPancel.Children.Add(BuildSingleSmallStar(i, _grayStyle));
                     }
                 }
                 else
                 {
                     if (i <= int.Parse(SelectStarCount))
-                        StartContentPancel.Children.Add(BuildSingleStatr(i, _selectedStyle));
+                        StartContentPancel.Children.Add(BuildSingleStar(i, _selectedStyle));
                     else
                     {
-                        StartContentPancel.Children.Add(BuildSingleStatr(i, _grayStyle));
+                        StartContentPancel.Children.Add(BuildSingleStar(i, _grayStyle));
                     }
                 }
             }
@@ -153,7 +153,7 @@ namespace RalmeNix.CommonUIControl.MarkControl
         /// <param name="value">tag,记录值</param>
         /// <param name="style">样式</param>
         /// <returns></returns>
-        TextBlock BuildSingleStatr(int value, Style style)
+        TextBlock BuildSingleStar(int value, Style style)
         {
             TextBlock tbStar = new TextBlock();
             tbStar.Style = style;
@@ -168,7 +168,7 @@ namespace RalmeNix.CommonUIControl.MarkControl
         /// Each star's Tag holds its 1-based position, which the mouse handlers parse back as the
         /// rating value.
         /// </summary>
-        TextBox BuildSingleSmallStatr(int value, Style style)
+        TextBox BuildSingleSmallStar(int value, Style style)
         {
             TextBox tbStar = new TextBox();
             tbStar.Style = style;
