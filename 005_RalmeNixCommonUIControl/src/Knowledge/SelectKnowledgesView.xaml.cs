@@ -343,13 +343,13 @@ namespace RalmeNix.CommonUIControl.Knowledge
 
         private void BtnAdd_OnClick(object sender, RoutedEventArgs e)
         {
-            var seelctedItem = (TreeViewItem) KnownledgeTreeView.asynTree.SelectedItem;
+            var selectedItem = (TreeViewItem) KnownledgeTreeView.asynTree.SelectedItem;
             // Nodes that already have child items are refused, which includes the unloaded
             // placeholder child of an unexpanded inner node.
-            if (seelctedItem == null || seelctedItem.Items.Count > 0)
+            if (selectedItem == null || selectedItem.Items.Count > 0)
                 return;
             //获取tag
-            var db = seelctedItem.Tag as KnowledgeDBInfo;
+            var db = selectedItem.Tag as KnowledgeDBInfo;
             if (null == db) return;
             if (db.KnowledgeId=="0")
             {
