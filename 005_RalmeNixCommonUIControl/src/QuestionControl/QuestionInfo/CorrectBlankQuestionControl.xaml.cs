@@ -65,9 +65,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
         {
             AiRadioButton radio = sender as AiRadioButton;
             if (radio == null) return;
-            MarkBalnkResult balnkResult = radio.DataContext as MarkBalnkResult;
-            if (balnkResult == null) return;
-            balnkResult.CorrectScores = System.Convert.ToString(balnkResult.DefaultScores, System.Globalization.CultureInfo.InvariantCulture);
+            MarkBalnkResult blankResult = radio.DataContext as MarkBalnkResult;
+            if (blankResult == null) return;
+            blankResult.CorrectScores = System.Convert.ToString(blankResult.DefaultScores, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -78,9 +78,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
         {
             AiRadioButton radio = sender as AiRadioButton;
             if (radio == null) return;
-            MarkBalnkResult balnkResult = radio.DataContext as MarkBalnkResult;
-            if (balnkResult == null) return;
-            balnkResult.CorrectScores = "0";
+            MarkBalnkResult blankResult = radio.DataContext as MarkBalnkResult;
+            if (blankResult == null) return;
+            blankResult.CorrectScores = "0";
         }
     }
 }
