@@ -62,37 +62,37 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                 defaultscores = Math.Round(defaultscores, 1);
                 for (int j = 0; j < groupList.Count(); j++)
                 {
-                    var markBalnk = new GetQuestionDetailResp.MarkBalnkResult();
-                    markBalnk.GroupName = "QuestionCorrect" + (j + 1);
-                    markBalnk.BlankName = string.Format(LanguageKeys.CommonUIControl_Blank, j + 1);
+                    var markBlank = new GetQuestionDetailResp.MarkBalnkResult();
+                    markBlank.GroupName = "QuestionCorrect" + (j + 1);
+                    markBlank.BlankName = string.Format(LanguageKeys.CommonUIControl_Blank, j + 1);
                     //如果未作答
                     if (dc.MyAnswer == null || dc.MyAnswer.Count <= 0)
                     {
-                        markBalnk.IsWrongChecked = true;
-                        markBalnk.IsRightChecked = false;
+                        markBlank.IsWrongChecked = true;
+                        markBlank.IsRightChecked = false;
                         if (j + 1 < groupList.Count())
                         {
-                            markBalnk.DefaultScores = defaultscores;
-                            markBalnk.CorrectScores = "0";
+                            markBlank.DefaultScores = defaultscores;
+                            markBlank.CorrectScores = "0";
                         }
                         else
                         {
                             // The last blank takes the remainder so the blank scores add up to the
                             // full score despite rounding, e.g. 10 over 3 blanks gives 3.3, 3.3
                             // and 3.4.
-                            markBalnk.DefaultScores = dc.defaultscore - defaultscores * (groupList.Count() - 1);
-                            markBalnk.CorrectScores = "0";
+                            markBlank.DefaultScores = dc.defaultscore - defaultscores * (groupList.Count() - 1);
+                            markBlank.CorrectScores = "0";
                         }
                     }
                     else
                     {
                         if (j + 1 < groupList.Count())
                         {
-                            markBalnk.DefaultScores = defaultscores;
+                            markBlank.DefaultScores = defaultscores;
                         }
                         else
                         {
-                            markBalnk.DefaultScores = dc.defaultscore - defaultscores * (groupList.Count() - 1);
+                            markBlank.DefaultScores = dc.defaultscore - defaultscores * (groupList.Count() - 1);
                         }
                         // Blanks beyond the answers given are left out of MarkBalnkResultList
                         // entirely, because the loop stops here before Add.
@@ -102,24 +102,24 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                         }
 
                         var result = dc.MyAnswer[j].result;
-                        markBalnk.IsWrongChecked = false;
-                        markBalnk.IsRightChecked = false;
+                        markBlank.IsWrongChecked = false;
+                        markBlank.IsRightChecked = false;
                         if (!string.IsNullOrEmpty(result))
                         {
                             // Result "1" marks a blank wrong and "2" marks it right; any other
                             // non-empty value leaves both unchecked.
-                            markBalnk.IsWrongChecked = result == "1";
-                            markBalnk.IsRightChecked = result == "2";
+                            markBlank.IsWrongChecked = result == "1";
+                            markBlank.IsRightChecked = result == "2";
                         }
-                        markBalnk.CorrectScores = "" ;
+                        markBlank.CorrectScores = "" ;
                         if (!string.IsNullOrEmpty(result))
                         {
                             // Invariant culture keeps the decimal point as "." whatever the
                             // machine's locale, so the text can be parsed back the same way.
-                            markBalnk.CorrectScores = dc.MyAnswer[j].score.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                            markBlank.CorrectScores = dc.MyAnswer[j].score.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         }
                     }
-                    dc.MarkBalnkResultList.Add(markBalnk);
+                    dc.MarkBalnkResultList.Add(markBlank);
                 }
                 var bControl = new CorrectBlankQuestionControl();
                 CtlContent.DataContext = dc.MarkBalnkResultList;
