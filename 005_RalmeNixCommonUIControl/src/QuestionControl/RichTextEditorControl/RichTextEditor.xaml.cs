@@ -169,14 +169,14 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         /// <param name="e"></param>
         private void mainRTB_GotFocus(object sender, RoutedEventArgs e)
         {
-            bool isGameAddQusetion = false;
+            bool isGameAddQuestion = false;
             // Looks for a Questionlist in three places, in order: the toolbar panel's DataContext,
             // the Grid parent of the nearest UserControl ancestor, then the Grid parent of the
             // next UserControl up. The search stops after these two levels, and if none is found
             // the flag stays false.
             if(ToolBarPan.DataContext is Questionlist)
             {
-                isGameAddQusetion = (ToolBarPan.DataContext as Questionlist).IsGameAddQusetion;
+                isGameAddQuestion = (ToolBarPan.DataContext as Questionlist).IsGameAddQusetion;
             }else
             {
                 var parentObject = VisualTreeUtils.GetParentObject<UserControl>(this, "");
@@ -187,7 +187,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     {
                         if(parentGrid.DataContext is Questionlist)
                         {
-                            isGameAddQusetion = (parentGrid.DataContext as Questionlist).IsGameAddQusetion;
+                            isGameAddQuestion = (parentGrid.DataContext as Questionlist).IsGameAddQusetion;
                         }else
                         {
                             var parent1Object = VisualTreeUtils.GetParentObject<UserControl>(parentObject, "");
@@ -198,7 +198,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                                 {
                                     if(parent1Grid.DataContext is Questionlist)
                                     {
-                                        isGameAddQusetion = (parent1Grid.DataContext as Questionlist).IsGameAddQusetion;
+                                        isGameAddQuestion = (parent1Grid.DataContext as Questionlist).IsGameAddQusetion;
                                     }
                                 }
                             }
@@ -225,7 +225,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             }
             else
             {
-                if (isGameAddQusetion)
+                if (isGameAddQuestion)
                 {
                     ToolBar.Visibility = Visibility.Visible;
                     ToolBar.InsertImage.Visibility = Visibility.Visible;
