@@ -247,8 +247,8 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                         try
                         {
                             // The input image path is built from the application's base directory.
-                            string loaction = AppDomain.CurrentDomain.BaseDirectory + @"Themes\Images\QuestionImage\RichTextBoxEdit\SpaceInput.png";
-                            title = title.Substring(0, index) + string.Format(img_space, loaction, "[space=" + i + "]") + title.Substring(index + "#BLANK#".Length);
+                            string location = AppDomain.CurrentDomain.BaseDirectory + @"Themes\Images\QuestionImage\RichTextBoxEdit\SpaceInput.png";
+                            title = title.Substring(0, index) + string.Format(img_space, location, "[space=" + i + "]") + title.Substring(index + "#BLANK#".Length);
                         }
                         catch (Exception ex)
                         {
