@@ -976,9 +976,9 @@ namespace RalmeNix.CommonUIControl.PropertyControl
         {
             var obProperties = ItemSource;
             if (obProperties == null) return;
-            var subjectCurPorperty = obProperties.FirstOrDefault(o => o.PropertyFactor == PropertyFactorEnum.SubjectFactor);
-            if (subjectCurPorperty != null)
-                obProperties.Remove(subjectCurPorperty);
+            var subjectCurProperty = obProperties.FirstOrDefault(o => o.PropertyFactor == PropertyFactorEnum.SubjectFactor);
+            if (subjectCurProperty != null)
+                obProperties.Remove(subjectCurProperty);
         }
         /// <summary>
         /// 刷新学科数据
