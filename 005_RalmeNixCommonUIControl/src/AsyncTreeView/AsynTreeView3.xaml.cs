@@ -371,7 +371,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
             return false;
         }
 
-        public void SetItemNotLoaded(TreeViewItem tviSender,bool isLaoded)
+        public void SetItemNotLoaded(TreeViewItem tviSender,bool isLoaded)
         {
             if (tviSender != null)
             {
@@ -379,14 +379,14 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                 // Passing false puts the node back into its lazy state: collapsed, with only a
                 // placeholder, and with the expand handler attached again. Each call attaches
                 // another handler.
-                if (!isLaoded)
+                if (!isLoaded)
                 {
                     tviSender.IsExpanded = false;
                     tviSender.Items.Clear();
                     tviSender.Items.Add(dummyNode);
                     tviSender.Expanded += OnNode_Expanded;
                 }
-                AsynTreeViewItemProps.SetIsLoaded(tviSender, isLaoded);
+                AsynTreeViewItemProps.SetIsLoaded(tviSender, isLoaded);
             }
         }
 

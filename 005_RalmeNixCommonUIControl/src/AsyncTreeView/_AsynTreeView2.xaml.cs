@@ -359,12 +359,12 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
         /// 置节点下是否加载标志。
         /// </summary>
         /// <param name="tviSender"></param>
-        /// <param name="isLaoded"></param>
-        public void SetItemNotLoaded(TreeViewItem tviSender,bool isLaoded)
+        /// <param name="isLoaded"></param>
+        public void SetItemNotLoaded(TreeViewItem tviSender,bool isLoaded)
         {
             if (tviSender != null)
             {
-                if (!isLaoded)
+                if (!isLoaded)
                 {
                     // Passing false returns the node to its unloaded state: it is collapsed, shows
                     // only the placeholder, and loads again on the next expansion.
@@ -373,7 +373,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                     tviSender.Items.Add(dummyNode);
                     tviSender.Expanded += OnNode_Expanded;
                 }
-                AsynTreeViewItemProps.SetIsLoaded(tviSender, isLaoded);
+                AsynTreeViewItemProps.SetIsLoaded(tviSender, isLoaded);
             }
         }
         /// <summary>
