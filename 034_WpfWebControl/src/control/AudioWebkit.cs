@@ -62,7 +62,7 @@ namespace WpfWebControl.control
                                 Audio_Start(content);
                                 break;
                             case "pause":
-                                Audio_Pasue(content);
+                                Audio_Pause(content);
                                 break;
                             case "resume":
                                 Audio_Resume(content);
@@ -114,7 +114,7 @@ namespace WpfWebControl.control
         /// <summary>
         /// 暂停播放
         /// </summary>
-        private void  Audio_Pasue(audioOper content)
+        private void  Audio_Pause(audioOper content)
         {
             if (_audioPlayer != null)
             {
