@@ -20,7 +20,7 @@ namespace WinformWebControl
         private GeckoWebBrowser _webBrowser;
         private ProgressBar _loadProgressBar;
         private string _url;
-        private System.Windows.Forms.Timer _progressTiemer;
+        private System.Windows.Forms.Timer _progressTimer;
 
         /// <summary>
         /// 封锁Popup事件
@@ -115,10 +115,10 @@ namespace WinformWebControl
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (_progressTiemer != null)
+            if (_progressTimer != null)
             {
-                _progressTiemer.Stop();
-                _progressTiemer = null;
+                _progressTimer.Stop();
+                _progressTimer = null;
             }
             if (disposing && (components != null))
             {
@@ -153,9 +153,9 @@ namespace WinformWebControl
                 _loadProgressBar.Height = 0;
 
                 // The timer is only stopped, not released, so the next navigation reuses it.
-                if (_progressTiemer != null)
+                if (_progressTimer != null)
                 {
-                    _progressTiemer.Stop();
+                    _progressTimer.Stop();
                 }
             }
         }
@@ -192,20 +192,20 @@ namespace WinformWebControl
             {
                 return;
             }
-            if (_progressTiemer == null)
+            if (_progressTimer == null)
             {
-                _progressTiemer = new System.Windows.Forms.Timer();
-                _progressTiemer.Interval = 200;
+                _progressTimer = new System.Windows.Forms.Timer();
+                _progressTimer.Interval = 200;
             }
             // Detaching first keeps the tick from firing twice when the page is refreshed.
-            _progressTiemer.Tick -= ProgressTiemerOnTick;
-            _progressTiemer.Tick += ProgressTiemerOnTick;
-            _progressTiemer.Start();
+            _progressTimer.Tick -= ProgressTimerOnTick;
+            _progressTimer.Tick += ProgressTimerOnTick;
+            _progressTimer.Start();
 
             this._webBrowser.Navigate(Url);
         }
 
-        private void ProgressTiemerOnTick(object sender, EventArgs e)
+        private void ProgressTimerOnTick(object sender, EventArgs e)
         {
             // Invoke runs the update on the thread that owns the form's handle.
             this.Invoke(new AsynUpdateProgress(UpdateProgress));
@@ -237,12 +237,12 @@ namespace WinformWebControl
                 // redirects or pop-ups opened in place.
                 BrowserCloseEvent(sender, new BrowserCloseEventArgs(((Gecko.GeckoDomDocument)this._webBrowser.Document).Uri));
             }
-            if (_progressTiemer != null)
+            if (_progressTimer != null)
             {
-                _progressTiemer.Tick -= ProgressTiemerOnTick;
-                _progressTiemer.Stop();
-                _progressTiemer.Dispose();
-                _progressTiemer = null;
+                _progressTimer.Tick -= ProgressTimerOnTick;
+                _progressTimer.Stop();
+                _progressTimer.Dispose();
+                _progressTimer = null;
             }
             
             // Close runs after the timer is released so that no tick fires on a closed form.
