@@ -232,7 +232,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
 
             string xaml = XamlWriter.Save(document);
 
-            return XamlToSampleXaml.Convter( xaml, ImageList );
+            return XamlToSampleXaml.Convert( xaml, ImageList );
         }
 
         /// <summary>

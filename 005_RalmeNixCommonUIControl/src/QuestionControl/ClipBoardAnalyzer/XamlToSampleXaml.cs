@@ -26,7 +26,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
         /// <summary>将XamlDoc 转换为实际写Word时可以使用的Xaml
         /// </summary>
         /// <param name="doc"></param>
-        public static string Convter(string doc, List<string> ImageList)
+        public static string Convert(string doc, List<string> ImageList)
         {
             imageIndex = 0;
             XmlDocument _doc = new XmlDocument();
