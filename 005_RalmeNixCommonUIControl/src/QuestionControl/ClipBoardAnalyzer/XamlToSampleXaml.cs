@@ -286,7 +286,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
         /// </summary>
         /// <param name="doc"></param>
         /// <returns></returns>
-        public static string ConvterImage(string doc)
+        public static string ConvertImage(string doc)
         {
             XmlDocument _doc = new XmlDocument();
             XmlReader reader = new XmlTextReader(new StringReader(doc)) { XmlResolver = null };
