@@ -68,7 +68,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
         //检查绑定来源是否为绑定属性
         private bool _changeFromBinding = false;
         //是否为DOC文件转换格式
-        public bool isDocumnetConvert = false;
+        public bool isDocumentConvert = false;
 
         //异步刷新计时器
         private Timer _asyncRefreshTimer = null;
@@ -138,11 +138,11 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 
                 //为DOC文件转换格式
 
-                if (!isDocumnetConvert)
+                if (!isDocumentConvert)
                 {
                     // The flag is raised and lowered within this same call, so every text change
                     // not caused by binding schedules a timeout.
-                    isDocumnetConvert = true;
+                    isDocumentConvert = true;
 
                     if (_asyncRefreshTimer != null)
                         TimerUtils.ClearTimeout(_asyncRefreshTimer);
@@ -151,7 +151,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     // further change.
                     _asyncRefreshTimer = TimerUtils.SetTimeout(AsyncRefreshBindableDocument, 50);
                 }
-                isDocumnetConvert = false;
+                isDocumentConvert = false;
                 ChangeHand();
 
             }
