@@ -57,12 +57,12 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       }
       set {
         this._knownledgelist = value;
-        ((ItemsControl)this.SelectedListView).Items.Clear();
+        this.SelectedListView.Items.Clear();
         if (this._knownledgelist == null)
           return;
         foreach (MyKnownledge y in this._knownledgelist) {
           MyKnownledge item = y;
-          ((ItemsControl)this.SelectedListView).Items.Add((object)item);
+          this.SelectedListView.Items.Add(item);
         }
       }
     }
@@ -114,8 +114,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
         isleaf = "0",
         subjectid = this._subjectId
       };
-      obj.Header = (object)data.name;
-      obj.Tag = (object)data;
+      obj.Header = data.name;
+      obj.Tag = data;
       // Without a subject, the root is loaded by id only. With a subject, the root item carries a
       // data object with id "0", so GetChildKnowledge reads its knowledgeid.
       if (string.IsNullOrEmpty(this._subjectId))
@@ -126,17 +126,17 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
     private void SearchKnownledgeTree() {
       this.KnownledgeTreeView.ResetTree();
       TreeViewItem treeViewItem1 = new TreeViewItem() {
-        Header = (object)"*",
-        Tag = (object)"*"
+        Header = "*",
+        Tag = "*"
       };
       TreeViewItem treeViewItem2 = new TreeViewItem() {
-        Header = (object)LanguageFactory.GetStringByKey("GlobalLanguage_Knowledge"),
-        Tag = (object)"0"
+        Header = LanguageFactory.GetStringByKey("GlobalLanguage_Knowledge"),
+        Tag = "0"
       };
       // The placeholder child only makes the root expandable when no subject is set.
       if (this._subjectId == "")
-        treeViewItem2.Items.Add((object)treeViewItem1);
-      ((ItemsControl)this.KnownledgeTreeView.asynTree).Items.Add((object)treeViewItem2);
+        treeViewItem2.Items.Add(treeViewItem1);
+      this.KnownledgeTreeView.asynTree.Items.Add(treeViewItem2);
     }
     private void SearchItem() {
       this._txt = this.txtSearch.Text.Trim();
@@ -166,17 +166,17 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
         SelectKnownledge._root = XElement.Load(SelectKnownledge.DataUrl);
       foreach (KnowledgeInformationList knowledgeInformationList in ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.parentknowledgeid == KnowLedgeId)).ToList<KnowledgeInformationList>()) {
         TreeViewItem treeViewItem1 = new TreeViewItem() {
-          Tag = (object)knowledgeInformationList.knowledgeid,
-          Header = (object)knowledgeInformationList.name
+          Tag = knowledgeInformationList.knowledgeid,
+          Header = knowledgeInformationList.name
         };
         if (knowledgeInformationList.isleaf == "0") {
           TreeViewItem treeViewItem2 = new TreeViewItem() {
-            Header = (object)"*",
-            Tag = (object)"*"
+            Header = "*",
+            Tag = "*"
           };
-          treeViewItem1.Items.Add((object)treeViewItem2);
+          treeViewItem1.Items.Add(treeViewItem2);
         }
-        item.Items.Add((object)treeViewItem1);
+        item.Items.Add(treeViewItem1);
       }
     }
     public IEnumerable<AsynTreeView2.MyObject> GetChildKnowledge(object itemSelf) {
@@ -199,18 +199,18 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       // When a node has no children, null is returned instead of an empty sequence.
       if (!children.Any<KnowledgeInformationList>())
         return null;
-      return children.Select<KnowledgeInformationList, AsynTreeView2.MyObject>((Func<KnowledgeInformationList, AsynTreeView2.MyObject>)(o => new AsynTreeView2.MyObject(o.name, (object)o, o.isleaf, null, false)));
+      return children.Select<KnowledgeInformationList, AsynTreeView2.MyObject>((Func<KnowledgeInformationList, AsynTreeView2.MyObject>)(o => new AsynTreeView2.MyObject(o.name, o, o.isleaf, null, false)));
     }
     private void ReTreeExpanded(IEnumerable<List<KnowledgeInformationList>> lineLists) {
       this.KnownledgeTreeView.ResetTree();
       TreeViewItem treeViewItem1 = new TreeViewItem() {
-        Header = (object)LanguageFactory.GetStringByKey("GlobalLanguage_Knowledge"),
-        Tag = (object)"0"
+        Header = LanguageFactory.GetStringByKey("GlobalLanguage_Knowledge"),
+        Tag = "0"
       };
-      ((ItemsControl)this.KnownledgeTreeView.asynTree).Items.Add((object)treeViewItem1);
+      this.KnownledgeTreeView.asynTree.Items.Add(treeViewItem1);
       this._txt = this.txtSearch.Text.Trim();
-      TreeViewItem treeViewItem2 = (TreeViewItem)null;
-      TreeViewItem obj1 = (TreeViewItem)null;
+      TreeViewItem treeViewItem2 = null;
+      TreeViewItem obj1 = null;
       List<TreeViewItem> treeViewItemList = new List<TreeViewItem>();
       foreach (List<KnowledgeInformationList> source in lineLists) {
         // Each line is stored leaf-first, so it is walked backwards to build from the top ancestor
@@ -235,10 +235,10 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
               knowledge = knowledge
             };
             obj1 = new TreeViewItem() {
-              Header = (object)data.name,
-              Tag = (object)data.knowledge
+              Header = data.name,
+              Tag = data.knowledge
             };
-            treeViewItem2.Items.Add((object)obj1);
+            treeViewItem2.Items.Add(obj1);
             // This expands the parent of the new node. With search text, every parent is expanded.
             // With no text, only the nodes for the last two entries of a line are expanded. For a
             // line of 4 [leaf, p, gp, top], index 3 expands the root and index 2 expands the node
@@ -274,17 +274,17 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       this.KnownledgeTreeView.FontFamily = new FontFamily("微软雅黑,宋体");
     }
     private void SelectedListView_Loaded(object sender, RoutedEventArgs e) {
-      ((Control)this.SelectedListView).FontFamily = new FontFamily("微软雅黑,宋体");
+      this.SelectedListView.FontFamily = new FontFamily("微软雅黑,宋体");
     }
     /// <summary>
     /// The tree is rebuilt on every keystroke. Focus is then returned to the box.
     /// </summary>
     private void txtSearch_TextChanged(object sender, TextChangedEventArgs e) {
       this.BuildSearchTree();
-      ((UIElement)this.txtSearch).Focus();
+      this.txtSearch.Focus();
     }
     private void KnownledgeTreeView_MouseDoubleClick(object sender, MouseButtonEventArgs e) {
-      Point position = e.GetPosition((IInputElement)this.KnownledgeTreeView);
+      Point position = e.GetPosition(this.KnownledgeTreeView);
       FrameworkElement frameworkElement = this.KnownledgeTreeView.InputHitTest(position) as FrameworkElement;
       // This carries on only when nothing is hit or the hit element's DataContext is a string.
       // Anything else ends the handler.
@@ -296,35 +296,35 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
         return;
       MyKnownledge knownledge = new MyKnownledge(tagAsEntity.name, tagAsEntity.knowledgeid);
       // A point is added only if no item already in the list has the same ID.
-      if (((ItemsControl)this.SelectedListView).Items.Cast<object>().Select<object, MyKnownledge>((Func<object, MyKnownledge>)(o => o as MyKnownledge)).Any<MyKnownledge>((Func<MyKnownledge, bool>)(item => item != null && item.ID == knownledge.ID)))
+      if (this.SelectedListView.Items.Cast<object>().Select<object, MyKnownledge>((Func<object, MyKnownledge>)(o => o as MyKnownledge)).Any<MyKnownledge>((Func<MyKnownledge, bool>)(item => item != null && item.ID == knownledge.ID)))
         return;
-      ((ItemsControl)this.SelectedListView).Items.Add((object)knownledge);
+      this.SelectedListView.Items.Add(knownledge);
     }
     private void ButtonAdd_Click(object sender, RoutedEventArgs e) {
       KnowledgeInformationList tagAsEntity = this.KnownledgeTreeView.GetCurSelItemTag() as KnowledgeInformationList;
       if (tagAsEntity == null || tagAsEntity.isleaf == "0" || tagAsEntity.knowledgeid == "0")
         return;
       MyKnownledge knownledge = new MyKnownledge(tagAsEntity.name, tagAsEntity.knowledgeid);
-      if (((ItemsControl)this.SelectedListView).Items.Cast<object>().Select<object, MyKnownledge>((Func<object, MyKnownledge>)(o => o as MyKnownledge)).Any<MyKnownledge>((Func<MyKnownledge, bool>)(item => item != null && item.ID == knownledge.ID)))
+      if (this.SelectedListView.Items.Cast<object>().Select<object, MyKnownledge>((Func<object, MyKnownledge>)(o => o as MyKnownledge)).Any<MyKnownledge>((Func<MyKnownledge, bool>)(item => item != null && item.ID == knownledge.ID)))
         return;
-      ((ItemsControl)this.SelectedListView).Items.Add((object)knownledge);
+      this.SelectedListView.Items.Add(knownledge);
     }
     private void DeleteSelected(object sender, RoutedEventArgs e) {
       // This iterates in reverse, because each Remove shrinks SelectedItems.
-      for (int index = ((ListBox)this.SelectedListView).SelectedItems.Count - 1; index >= 0; --index) {
-        MyKnownledge myKnownledge = ((ListBox)this.SelectedListView).SelectedItems[index] as MyKnownledge;
-        ((ItemsControl)this.SelectedListView).Items.Remove((object)myKnownledge);
+      for (int index = this.SelectedListView.SelectedItems.Count - 1; index >= 0; --index) {
+        MyKnownledge myKnownledge = this.SelectedListView.SelectedItems[index] as MyKnownledge;
+        this.SelectedListView.Items.Remove(myKnownledge);
       }
     }
     private void SelectedListView_MouseDoubleClick(object sender, MouseButtonEventArgs e) {
-      if (((Selector)this.SelectedListView).SelectedItem == null)
+      if (this.SelectedListView.SelectedItem == null)
         return;
-      Point position = e.GetPosition((IInputElement)this.SelectedListView);
-      FrameworkElement frameworkElement = ((UIElement)this.SelectedListView).InputHitTest(position) as FrameworkElement;
+      Point position = e.GetPosition(this.SelectedListView);
+      FrameworkElement frameworkElement = this.SelectedListView.InputHitTest(position) as FrameworkElement;
       // Double-clicks that do not land on a list entry are ignored.
       if (frameworkElement == null || !(frameworkElement.DataContext is MyKnownledge))
         return;
-      ((ItemsControl)this.SelectedListView).Items.Remove(((Selector)this.SelectedListView).SelectedItem);
+      this.SelectedListView.Items.Remove(this.SelectedListView.SelectedItem);
     }
     private void BuildSearchTree() {
       this._txt = this.txtSearch.Text.Trim();
@@ -341,16 +341,16 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
           isleaf = "0",
           subjectid = this._subjectId
         };
-        treeViewItem1.Header = (object)data.name;
-        treeViewItem1.Tag = (object)data;
+        treeViewItem1.Header = data.name;
+        treeViewItem1.Tag = data;
         treeViewItem1.IsExpanded = true;
-        ((ItemsControl)this.KnownledgeTreeView.asynTree).Items.Add((object)treeViewItem1);
+        this.KnownledgeTreeView.asynTree.Items.Add(treeViewItem1);
         this.searchedTreeItems.Clear();
         this.searchedTreeItems.Add(treeViewItem1);
         foreach (KnowledgeInformationList knowledgeInformationList in ((IEnumerable<KnowledgeInformationList>)this.CertainSubjectKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.isleaf == "1"))) {
           System.Windows.Controls.TreeViewItem curItem = new System.Windows.Controls.TreeViewItem();
-          curItem.Header = (object)knowledgeInformationList.name;
-          curItem.Tag = (object)knowledgeInformationList;
+          curItem.Header = knowledgeInformationList.name;
+          curItem.Tag = knowledgeInformationList;
           // This is checked against every leaf of the subject, and the tree is rebuilt each time.
           this.RecuFindFather(curItem, knowledgeInformationList.name.Contains(this._txt));
         }
@@ -378,14 +378,14 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
         if (nodeTag == null)
           return;
         TreeViewItem treeViewItem = new TreeViewItem() {
-          Header = (object)nodeTag.name,
-          Tag = (object)nodeTag
+          Header = nodeTag.name,
+          Tag = nodeTag
         };
         bool flag = nodeTag.name.Contains(this._txt);
         // Only a branch that leads to a match is attached; a branch with no match is built and
         // then dropped.
         if (isContainKey) {
-          treeViewItem.Items.Add((object)curItem);
+          treeViewItem.Items.Add(curItem);
           treeViewItem.IsExpanded = true;
         }
         if (flag)
@@ -395,18 +395,18 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       } else {
         // The lazy-load placeholder "*" is removed before real children are added, so it never
         // shows next to them.
-        TreeViewItem firstChild = father.Items.Count > 0 ? father.Items[0] as TreeViewItem : (TreeViewItem)null;
+        TreeViewItem firstChild = father.Items.Count > 0 ? father.Items[0] as TreeViewItem : null;
         if (firstChild != null && firstChild.Tag == (object)"*")
           father.Items.Clear();
         KnowledgeInformationList tag1 = father.Tag as KnowledgeInformationList;
         // A father whose own name contains the text is not given the child here.
         if (tag1 == null || tag1.name.Contains(this._txt) || !isContainKey)
           return;
-        father.Items.Add((object)curItem);
+        father.Items.Add(curItem);
       }
     }
     private void Button_Click(object sender, RoutedEventArgs e) {
-      TreeViewItem selectedItem = (TreeViewItem)((TreeView)this.KnownledgeTreeView.asynTree).SelectedItem;
+      TreeViewItem selectedItem = (TreeViewItem)this.KnownledgeTreeView.asynTree.SelectedItem;
       // Any item with children is rejected, and that includes an item that only has the "*"
       // placeholder.
       if (selectedItem == null || selectedItem.Items.Count > 0)
@@ -416,21 +416,21 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       } else {
         // Header must be a string here, as all headers built in this control are.
         MyKnownledge myKnownledge1 = new MyKnownledge((string)selectedItem.Header, ((KnowledgeInformationList)selectedItem.Tag).knowledgeid);
-        foreach (MyKnownledge myKnownledge2 in (IEnumerable)((ItemsControl)this.SelectedListView).Items) {
+        foreach (MyKnownledge myKnownledge2 in (IEnumerable)this.SelectedListView.Items) {
           if (myKnownledge2.ID == myKnownledge1.ID)
             return;
         }
-        ((ItemsControl)this.SelectedListView).Items.Add((object)myKnownledge1);
+        this.SelectedListView.Items.Add(myKnownledge1);
       }
     }
     private void SaveButton_Click(object sender, RoutedEventArgs e) {
       this.Knownledgelist.Clear();
       this.StrIDs.Clear();
       this.StrNames = "";
-      MyKnownledge myKnownledge1 = (MyKnownledge)null;
+      MyKnownledge myKnownledge1 = null;
       StringBuilder stringBuilder = new StringBuilder();
-      foreach (MyKnownledge myKnownledge2 in (IEnumerable)((ItemsControl)this.SelectedListView).Items) {
-        myKnownledge1 = (MyKnownledge)myKnownledge2;
+      foreach (MyKnownledge myKnownledge2 in (IEnumerable)this.SelectedListView.Items) {
+        myKnownledge1 = myKnownledge2;
         if (myKnownledge1 != null) {
           stringBuilder.Append(myKnownledge1.Name + ";");
           this.StrIDs.Add(myKnownledge1.ID);
@@ -449,7 +449,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       // Knownledgelist is left as it was, so only a later save replaces it.
       this.StrIDs.Clear();
       this.StrNames = "";
-      ((ItemsControl)this.SelectedListView).Items.Clear();
+      this.SelectedListView.Items.Clear();
     }
     private void QuitButton_Click(object sender, RoutedEventArgs e) {
       AiPopupWin.Close();
