@@ -313,29 +313,29 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
                     {
                         node.RemoveAll();
 
-                        var temp = doc.CreateAttribute("Source");
-                        temp.Value = src;
-                        node.Attributes.Append(temp);
+                        var sourceAttribute = doc.CreateAttribute("Source");
+                        sourceAttribute.Value = src;
+                        node.Attributes.Append(sourceAttribute);
 
-                        var temp1 = doc.CreateAttribute("VerticalAlignment");
-                        temp1.Value = "Center";
-                        node.Attributes.Append(temp1);
+                        var verticalAlignmentAttribute = doc.CreateAttribute("VerticalAlignment");
+                        verticalAlignmentAttribute.Value = "Center";
+                        node.Attributes.Append(verticalAlignmentAttribute);
 
-                        var temp2 = doc.CreateAttribute("Stretch");
-                        temp2.Value = "Fill";
-                        node.Attributes.Append(temp2);
+                        var stretchAttribute = doc.CreateAttribute("Stretch");
+                        stretchAttribute.Value = "Fill";
+                        node.Attributes.Append(stretchAttribute);
 
-                        var temp3 = doc.CreateAttribute("StretchDirection");
-                        temp3.Value = "DownOnly";
-                        node.Attributes.Append(temp3);
+                        var stretchDirectionAttribute = doc.CreateAttribute("StretchDirection");
+                        stretchDirectionAttribute.Value = "DownOnly";
+                        node.Attributes.Append(stretchDirectionAttribute);
                     }
                     else
                     {
                         //图片引用找不到时 替换成提示文本
                         node.RemoveAll();
-                        var temp = doc.CreateAttribute("Source");
-                        temp.Value = LanguageFactory.LanguageKeys.CommonUIControl_ImageEmpty;
-                        node.Attributes.Append(temp);
+                        var sourceAttribute = doc.CreateAttribute("Source");
+                        sourceAttribute.Value = LanguageFactory.LanguageKeys.CommonUIControl_ImageEmpty;
+                        node.Attributes.Append(sourceAttribute);
                     }
                 }
                 else
