@@ -125,17 +125,17 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
                     if (!string.IsNullOrEmpty(src))
                     {
                         var image = new System.Windows.Controls.Image();
-                        var d = new BitmapImage();
-                        d.BeginInit();
+                        var bitmap = new BitmapImage();
+                        bitmap.BeginInit();
 
-                        d.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
-                        d.UriSource = new Uri(src, UriKind.Relative);
-                        d.EndInit();
-                        var c = d as BitmapSource;
+                        bitmap.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
+                        bitmap.UriSource = new Uri(src, UriKind.Relative);
+                        bitmap.EndInit();
+                        var c = bitmap as BitmapSource;
                         image.Source = c;
                         content.Append("<Image  VerticalAlignment=\"Center\" Source=\"" + src +
                                        "\" Stretch=\"Fill\" Tag=\"\" StretchDirection=\"DownOnly\" Uid=\"\"  Width=\"" +
-                                       d.Width + "\" Height=\"" + d.Height + "\" />");
+                                       bitmap.Width + "\" Height=\"" + bitmap.Height + "\" />");
                     }
                     else
                     {
@@ -374,24 +374,24 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
                         {
                             if (n.Name == "BitmapImage")
                             {
-                                var d = new BitmapImage();
-                                d.BeginInit();
+                                var bitmap = new BitmapImage();
+                                bitmap.BeginInit();
 
-                                d.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
-                                d.BaseUri = new Uri(n.Attributes["BaseUri"].Value);
+                                bitmap.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
+                                bitmap.BaseUri = new Uri(n.Attributes["BaseUri"].Value);
                                 if (ImageList != null && ImageList.Count > 0 && imageIndex < ImageList.Count)
                                 {
-                                    d.UriSource = new Uri(ImageList[imageIndex], UriKind.RelativeOrAbsolute);
+                                    bitmap.UriSource = new Uri(ImageList[imageIndex], UriKind.RelativeOrAbsolute);
                                 }
                                 else
                                 {
-                                    d.UriSource = new Uri(n.Attributes["UriSource"].Value, UriKind.RelativeOrAbsolute);
+                                    bitmap.UriSource = new Uri(n.Attributes["UriSource"].Value, UriKind.RelativeOrAbsolute);
                                 }
-                                d.EndInit();
+                                bitmap.EndInit();
 
                                 //索引往前移
                                 imageIndex++;
-                                var c = d as BitmapSource;
+                                var c = bitmap as BitmapSource;
                                 //强制转无损的PNG 
                                 var encoder = new PngBitmapEncoder();
                                 encoder.Frames.Add(BitmapFrame.Create(c));
