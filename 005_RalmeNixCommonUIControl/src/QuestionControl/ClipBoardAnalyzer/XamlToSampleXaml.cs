@@ -131,8 +131,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
                         bitmap.CreateOptions = BitmapCreateOptions.IgnoreColorProfile;
                         bitmap.UriSource = new Uri(src, UriKind.Relative);
                         bitmap.EndInit();
-                        var c = bitmap as BitmapSource;
-                        image.Source = c;
+                        image.Source = bitmap;
                         content.Append("<Image  VerticalAlignment=\"Center\" Source=\"" + src +
                                        "\" Stretch=\"Fill\" Tag=\"\" StretchDirection=\"DownOnly\" Uid=\"\"  Width=\"" +
                                        bitmap.Width + "\" Height=\"" + bitmap.Height + "\" />");
