@@ -363,8 +363,8 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                 src = httpUrl + src;
             }
 
-            double widthLoc = 0;
-            double heightLoc = 0;
+            double parsedHeight = 0;
+            double parsedWidth = 0;
 
             if (!string.IsNullOrEmpty(height))
             {
@@ -372,7 +372,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                 bool result2 = Double.TryParse(height, out theight);
                 if (result2)
                 {
-                    widthLoc = theight;
+                    parsedHeight = theight;
                 }
             }
 
@@ -382,7 +382,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                 bool result3 = Double.TryParse(width, out twidth);
                 if (result3)
                 {
-                    heightLoc = twidth;
+                    parsedWidth = twidth;
                 }
             }
 
@@ -393,19 +393,19 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             }
             // Which size attributes are written depends on which of the two parsed values are
             // positive. Text that is not numeric counts as 0.
-            if (!string.IsNullOrEmpty(height) && widthLoc > 0 && !string.IsNullOrEmpty(width) && (heightLoc > 0))
+            if (!string.IsNullOrEmpty(height) && parsedHeight > 0 && !string.IsNullOrEmpty(width) && (parsedWidth > 0))
             {
                 return string.Format("<img src=\"{0}\" Code=\"{1}\" Type=\"{2}\" Width=\"{3}\" Height=\"{4}\" />", src, code, type, width, height);
             }
-            else if ((widthLoc <= 0 && heightLoc > 0))
+            else if ((parsedHeight <= 0 && parsedWidth > 0))
             {
                 return string.Format("<img src=\"{0}\" Code=\"{1}\" Type=\"{2}\" Width=\"{3}\"  />", src, code, type, width);
             }
-            else if ((widthLoc > 0 && heightLoc <= 0))
+            else if ((parsedHeight > 0 && parsedWidth <= 0))
             {
                 return string.Format("<img src=\"{0}\" Code=\"{1}\" Type=\"{2}\" Height=\"{3}\"  />", src, code, type, height);
             }
-            else if (widthLoc <= 0 && heightLoc <= 0)
+            else if (parsedHeight <= 0 && parsedWidth <= 0)
             {
                 return string.Format("<img src=\"{0}\" Code=\"{1}\" Type=\"{2}\"   />", src, code , type);
             }
