@@ -369,8 +369,8 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             if (!string.IsNullOrEmpty(height))
             {
                 double theight;
-                bool result2 = Double.TryParse(height, out theight);
-                if (result2)
+                bool heightParsed = Double.TryParse(height, out theight);
+                if (heightParsed)
                 {
                     parsedHeight = theight;
                 }
@@ -379,8 +379,8 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             if (!string.IsNullOrEmpty(width))
             {
                 double twidth;
-                bool result3 = Double.TryParse(width, out twidth);
-                if (result3)
+                bool widthParsed = Double.TryParse(width, out twidth);
+                if (widthParsed)
                 {
                     parsedWidth = twidth;
                 }
