@@ -264,7 +264,7 @@ namespace WinFormOffice
                     _closeCallBack(b);
                 }
             }
-            else if (cmd == 4024)
+            else if (cmd == (int)PpOperateEvent.EventSlideShowBegin)
             {
                 if (OnSlideShowBegin != null)
                 {
@@ -272,7 +272,7 @@ namespace WinFormOffice
                     OnSlideShowBegin(live);
                 }
             }
-            else if (cmd == 4025)
+            else if (cmd == (int)PpOperateEvent.EventSlideShowEnd)
             {
                 //Playback of every slide has ended   
                 if (OnSlideShowEnd != null)
