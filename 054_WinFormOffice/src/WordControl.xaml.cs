@@ -88,8 +88,7 @@ namespace WinFormOffice
             {
                 if (_closeCallBack != null)
                 {
-                    var b = bool.Parse(ss[2]);
-                    _closeCallBack(b);
+                    _closeCallBack(bool.Parse(ss[2]));
                 }
             }
         }
