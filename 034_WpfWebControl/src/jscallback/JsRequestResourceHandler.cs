@@ -320,15 +320,15 @@ namespace WpfWebControl.jscallback
                     }
                 }
 
-                int btyesReadCount = bytesToRead;
-                while (btyesReadCount != 0)
+                int bytesLeftToRead = bytesToRead;
+                while (bytesLeftToRead != 0)
                 {
-                    int loadBytes = btyesReadCount > UnitSize ? UnitSize : btyesReadCount;
+                    int loadBytes = bytesLeftToRead > UnitSize ? UnitSize : bytesLeftToRead;
                     int readCount = sr.BaseStream.Read(buffer, 0, loadBytes);
                     if (readCount == 0) break;  // eof
 
                     response.Write(buffer, 0, readCount);
-                    btyesReadCount -= readCount;
+                    bytesLeftToRead -= readCount;
                     bytesRead += readCount;
                 }
                 sr.Close();
