@@ -76,10 +76,10 @@ namespace WpfWebControl.jscallback
             var index = filePath.LastIndexOf('.');
             if (index != -1)
             {
-                var tt = filePath.Substring(index);
+                var extension = filePath.Substring(index);
                 foreach(var key in _typeDictionary)
                 {
-                    if(string.Compare(key.Key,tt,StringComparison.CurrentCultureIgnoreCase) == 0)
+                    if(string.Compare(key.Key,extension,StringComparison.CurrentCultureIgnoreCase) == 0)
                     {
                         return key.Value;
                     }
