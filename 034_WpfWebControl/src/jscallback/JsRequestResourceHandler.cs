@@ -148,22 +148,22 @@ namespace WpfWebControl.jscallback
                     else
                     {
                         var query = UriHelper.GetQueryString(requestStr, new UTF8Encoding(false));
-                        object[] tt = null;
+                        object[] args = null;
 
                         if (query.Count > 1)
                         {
-                            tt = new object[query.Count - 1];
-                            for (int i = 0; i < tt.Length; i++)
+                            args = new object[query.Count - 1];
+                            for (int i = 0; i < args.Length; i++)
                             {
                                 var ss = query[i + 1];
-                                tt[i] = ss;
+                                args[i] = ss;
                             }
                         }
                         var funcName = query["method"];
                         var method = _bindObj.GetType().GetMethod(funcName);
                         if (method != null)
                         {
-                            var c = method.Invoke(_bindObj, tt);
+                            var c = method.Invoke(_bindObj, args);
                             if (c != null)
                             {
                                 _responseData = System.Text.Encoding.UTF8.GetBytes(c.ToString());
