@@ -163,10 +163,10 @@ namespace WpfWebControl.jscallback
                         var method = _bindObj.GetType().GetMethod(funcName);
                         if (method != null)
                         {
-                            var c = method.Invoke(_bindObj, args);
-                            if (c != null)
+                            var result = method.Invoke(_bindObj, args);
+                            if (result != null)
                             {
-                                _responseData = System.Text.Encoding.UTF8.GetBytes(c.ToString());
+                                _responseData = System.Text.Encoding.UTF8.GetBytes(result.ToString());
                                 _pos = 0;
                             }
                         }
