@@ -155,8 +155,7 @@ namespace WpfWebControl.jscallback
                             args = new object[query.Count - 1];
                             for (int i = 0; i < args.Length; i++)
                             {
-                                var ss = query[i + 1];
-                                args[i] = ss;
+                                args[i] = query[i + 1];
                             }
                         }
                         var funcName = query["method"];
