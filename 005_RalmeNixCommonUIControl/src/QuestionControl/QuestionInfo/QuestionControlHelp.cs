@@ -167,8 +167,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                     if (question.MyAnswer != null&&(question.MyAnswer.Count + numCount - 1  >= i && question.MyAnswer.Count > count - 1))
                     {
                         tmpstr = question.MyAnswer[count - 1].content;
-                        string ison =  question.MyAnswer[count - 1].result;
-                            if (question.typelevel == "4" && !string.IsNullOrEmpty(ison))
+                        string answerResult =  question.MyAnswer[count - 1].result;
+                            if (question.typelevel == "4" && !string.IsNullOrEmpty(answerResult))
                             {
                                 // 显示正确或错误的图标
                                 string imgstr = SystemConstValue.CURRENT_PATH_RIGHT + "Themes/Images/QuestionImage/Buttons/mistake.png";
