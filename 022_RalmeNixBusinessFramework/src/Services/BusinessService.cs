@@ -46,18 +46,18 @@ namespace RalmeNix.BusinessFramework.Services
             }
 
             //创建请求
-            var heplper = new HttpTransceiverHelper();
+            var helper = new HttpTransceiverHelper();
             // Portal address and headers are derived from the request itself, so each request type
             // can reach its own endpoint.
-            var serverLinkUri = heplper.GetPortalUri(req);
+            var serverLinkUri = helper.GetPortalUri(req);
             var factor = new TransceiverFactor
             {
-                Headers = heplper.GetHttpHeader(req),
-                WebProxy = heplper.GetHttpProxy()
+                Headers = helper.GetHttpHeader(req),
+                WebProxy = helper.GetHttpProxy()
             };
             // Passed through so the transceiver itself decides whether to attempt the call; only
             // this synchronous overload forwards it.
-            var canLink = heplper.CanLinkToServer;
+            var canLink = helper.CanLinkToServer;
 
             // The transceiver's return value and message are passed back unchanged.
             return _remoteTransceiver.GetJsonData(req, serverLinkUri, out resp, factor, canLink, out returnMsg);
@@ -105,12 +105,12 @@ namespace RalmeNix.BusinessFramework.Services
                 return;
             }
             //创建请求
-            var heplper = new HttpTransceiverHelper();
-            var serverLinkUri = heplper.GetPortalUri(req);
+            var helper = new HttpTransceiverHelper();
+            var serverLinkUri = helper.GetPortalUri(req);
             var factor = new TransceiverFactor
             {
-                Headers = heplper.GetHttpHeader(req),
-                WebProxy = heplper.GetHttpProxy()
+                Headers = helper.GetHttpHeader(req),
+                WebProxy = helper.GetHttpProxy()
             };
             _remoteTransceiver.GetJsonData(req, serverLinkUri, callback, factor);
         }
@@ -139,12 +139,12 @@ namespace RalmeNix.BusinessFramework.Services
                 return;
             }
             //创建请求
-            var heplper = new HttpTransceiverHelper();
-            var serverLinkUri = heplper.GetPortalUri(req);
+            var helper = new HttpTransceiverHelper();
+            var serverLinkUri = helper.GetPortalUri(req);
             var factor = new TransceiverFactor
             {
-                Headers = heplper.GetHttpHeader(req),
-                WebProxy = heplper.GetHttpProxy()
+                Headers = helper.GetHttpHeader(req),
+                WebProxy = helper.GetHttpProxy()
             };
             // The sequence token is passed on so the remote reply's callback carries it too.
             _remoteTransceiver.GetJsonData(req, reqSequence, serverLinkUri, callback, factor);
