@@ -709,9 +709,9 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
         /// <summary>
         /// Looks up a cached copy by key or by either path form. On a hit, it copies the file to
         /// strLocUrl and notifies the caller, synchronously or on a worker thread depending on
-        /// isSycn.
+        /// isSync.
         /// </summary>
-        private bool CheckCache(string strServerUrl, string strLocUrl, string md5Code, bool isSycn, out string cachePath)
+        private bool CheckCache(string strServerUrl, string strLocUrl, string md5Code, bool isSync, out string cachePath)
         {
             string file;
 
@@ -728,7 +728,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     cachePath = string.Empty;
                     return false;
                 }
-                if (isSycn)
+                if (isSync)
                 {
                     if (cacheFileInfo.LocalPath != strLocUrl)
                     {
