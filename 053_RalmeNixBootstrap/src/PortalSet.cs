@@ -85,11 +85,11 @@ namespace RalmeNix.Bootstrap
             set { _textError = value; OnPropertyChanged("TextError"); }
         }
 
-        private Visibility _reslutVisibility;
+        private Visibility _resultVisibility;
         public Visibility ResultVisibility
         {
-            get { return _reslutVisibility; }
-            set { _reslutVisibility = value; OnPropertyChanged("ResultVisibility");}
+            get { return _resultVisibility; }
+            set { _resultVisibility = value; OnPropertyChanged("ResultVisibility");}
         }
 
         private LoginViewModel _loginViewModel; 
