@@ -302,15 +302,15 @@ namespace RalmeNix.Bootstrap
         /// </summary>
         private void ThirdParty_OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var iamgeElemnt = sender as AiImage;
-            if (iamgeElemnt == null)
+            var imageElement = sender as AiImage;
+            if (imageElement == null)
             {
                 return;
             }
             // The click is marked handled before the type check, so it never bubbles even when the
             // item is not a ThirdPartyList.
             e.Handled = true;
-            var tagObj = iamgeElemnt.DataContext;
+            var tagObj = imageElement.DataContext;
 
             var vm = this.DataContext as LoginViewModel;
             if (vm != null && tagObj is ThirdPartyList)
