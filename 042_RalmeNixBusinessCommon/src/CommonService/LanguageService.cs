@@ -39,7 +39,7 @@ namespace RalmeNix.BusinessCommon.CommonService
         #endregion Singleton
         #region Fields
 
-        private LanguageType _lastLangugaeType;
+        private LanguageType _lastLanguageType;
 
         #endregion Fields
 
@@ -59,7 +59,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                 LoadLanguage();
                 NotifyProperties();
 
-                _lastLangugaeType = value;
+                _lastLanguageType = value;
             }
         }
 
@@ -118,7 +118,7 @@ namespace RalmeNix.BusinessCommon.CommonService
         /// </summary>
         private void RemoveResource()
         {
-            ResourceDictionary langResource = GetActualResourceDictionary(_lastLangugaeType);
+            ResourceDictionary langResource = GetActualResourceDictionary(_lastLanguageType);
 
             if (langResource == null) return;
 
