@@ -27,7 +27,7 @@ namespace RalmeNix.DBCommon.Resource.Condition
                 string keyName = ConditionKeyUtils.GetConditionKey(condition.key, searchType);
                 if (!string.IsNullOrEmpty(keyName))
                 {
-                    string condtionVlaue = string.Empty;
+                    string conditionValue = string.Empty;
                     // Single quotes are doubled so that the value stays inside its SQL string
                     // literal.
                     string safeValue = condition.value.Replace("'", "''");
@@ -40,30 +40,30 @@ namespace RalmeNix.DBCommon.Resource.Condition
                         {
                             if (i != items.Length - 1)
                             {
-                                condtionVlaue += string.Format("'{0}',", items[i]);
+                                conditionValue += string.Format("'{0}',", items[i]);
                             }
                             else
                             {
-                                condtionVlaue += string.Format("'{0}'", items[i]);
+                                conditionValue += string.Format("'{0}'", items[i]);
                             }
                         }
 
-                        condtionVlaue = string.Format("({0})", condtionVlaue);
+                        conditionValue = string.Format("({0})", conditionValue);
                     }
                     else if (operatorForDB == "LIKE")
                     {
                         // LIKE matches a substring: "abc" becomes '%abc%'. Any % or _ in the value
                         // still act as wildcards.
-                        condtionVlaue = string.Format("'%{0}%'", safeValue);
+                        conditionValue = string.Format("'%{0}%'", safeValue);
                     }
                     else
                     {
-                        condtionVlaue = string.Format("'{0}'", safeValue);
+                        conditionValue = string.Format("'{0}'", safeValue);
                     }
 
                     // The leading " AND " lets callers append the result directly after an
                     // existing WHERE clause.
-                    return string.Format(" AND {0} {1} {2}", keyName, operatorForDB, condtionVlaue);
+                    return string.Format(" AND {0} {1} {2}", keyName, operatorForDB, conditionValue);
                 }
             }
 
