@@ -276,7 +276,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             //2、根据试题ids，在db里面取得试题的详情
             Dictionary<string,GetQuestionDetailResp.Question> questionDictionary= new QuestionAccess().GetQuestionList(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, questionIdLst);
             //3、替换循环机制里面的试题
-            RepalceQuestionDetails(paperList, questionDictionary);
+            ReplaceQuestionDetails(paperList, questionDictionary);
         }
 
         /// <summary>
@@ -323,7 +323,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             return questionIds;
         }
 
-        private void RepalceQuestionDetails(IEnumerable<PaperList> paperList, Dictionary<string, GetQuestionDetailResp.Question> questionDictionary)
+        private void ReplaceQuestionDetails(IEnumerable<PaperList> paperList, Dictionary<string, GetQuestionDetailResp.Question> questionDictionary)
         {
             if (paperList != null)
             {
