@@ -120,7 +120,7 @@ namespace RalmeNix.BusinessCommon.MsgBoxService
                                        }
                                        else
                                        {
-                                           var currentWin = GetActvieWindow();
+                                           var currentWin = GetActiveWindow();
                                            // Dialog mode always anchors to the main window and
                                            // sets Topmost, ignoring the active window.
                                            if (showMode == ShowModes.Dialog)
@@ -175,7 +175,7 @@ namespace RalmeNix.BusinessCommon.MsgBoxService
          /// Finds the window whose handle matches the Win32 active window, skipping popup menus and
          /// drop-downs.
          /// </summary>
-         private static Window GetActvieWindow()
+         private static Window GetActiveWindow()
         {
             if (Application.Current.Windows.SyncRoot != null)
             {
