@@ -29,9 +29,9 @@ namespace RalmeNix.Bootstrap
         /// <summary>
         /// 设置自动登录信息(启动参数t10001000…), used by the login window when it loads.
         /// </summary>
-        public static void SetPrepareAutoLoginInfo(bool autoLogin, string usreId, string userCode, string userPass, string orgId, string logId)
+        public static void SetPrepareAutoLoginInfo(bool autoLogin, string userId, string userCode, string userPass, string orgId, string logId)
         {
-            LoginViewModel.SetPrepareAutoLoginInfo(autoLogin, usreId, userCode, userPass, orgId, logId);
+            LoginViewModel.SetPrepareAutoLoginInfo(autoLogin, userId, userCode, userPass, orgId, logId);
         }
     }
 }
