@@ -66,25 +66,25 @@ namespace RalmeNix.BusinessCommon.HtmlService
                                 && GetVersion(aIMatchCollection) == "3.0"
                                 && questionType != EnumUtils.EnumToString(QuestionTypeLevelEnum.AnsweredQuestion))
                             {
-                                muContent = BarringSnapshootGetSundentAnswer(aIMatchCollection,
+                                muContent = BarringSnapshootGetStudentAnswer(aIMatchCollection,
                                     content, isStudentAnswerCompared);
                             }
                             else
                             {
-                                muContent = IncludeSnapshootGetSundentAnswer(aIMatchCollection,
+                                muContent = IncludeSnapshootGetStudentAnswer(aIMatchCollection,
                                     isStudentAnswerCompared);
                             }
                         }
                         else
                         {
-                            muContent = BarringSnapshootGetSundentAnswer(aIMatchCollection,
+                            muContent = BarringSnapshootGetStudentAnswer(aIMatchCollection,
                                 content, isStudentAnswerCompared);
                         }
                     }
                     //4.填空题是自动批阅就屏蔽快照、
                     if (questionType == "4" && isAutoMark == "1")
                     {
-                        muContent = BarringSnapshootGetSundentAnswer(aIMatchCollection,
+                        muContent = BarringSnapshootGetStudentAnswer(aIMatchCollection,
                                 content, isStudentAnswerCompared);
                     }
             }
@@ -177,7 +177,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
         }
 
         //包含快照的题目获取学生作答
-        public string IncludeSnapshootGetSundentAnswer(MatchCollection myImage, bool isStudentAnswerCompared = false)
+        public string IncludeSnapshootGetStudentAnswer(MatchCollection myImage, bool isStudentAnswerCompared = false)
         {
             var includeCollection = "";
             if (myImage.Count > 0)
@@ -277,7 +277,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
         }
 
         //屏蔽快照的题目获取学生作答
-        public string BarringSnapshootGetSundentAnswer(MatchCollection myImage, string content, bool isStudentAnswerCompared = false)
+        public string BarringSnapshootGetStudentAnswer(MatchCollection myImage, string content, bool isStudentAnswerCompared = false)
         {
             var barringCollection = "";
             var myContent = content;
