@@ -365,14 +365,14 @@ namespace RalmeNix.BusinessCommon.CommonService
                     {
                         FileUtils.Copy(DeafultConfigPath, defaultFilePath,true);
                     }
-                     var deafultSettingInfo = ReadConfig(defaultFilePath);
+                     var defaultSettingInfo = ReadConfig(defaultFilePath);
                     // Caps the resolution to the screen. For example, a profile asking for 1080 on
                     // a 768-pixel-high screen is reset to the Normal value, which stands for the
                     // screen's own size.
-                    if (deafultSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < deafultSettingInfo.Resolustion)
+                    if (defaultSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < defaultSettingInfo.Resolustion)
                     {
-                        deafultSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
-                        WriteConfig(deafultSettingInfo, defaultFilePath);
+                        defaultSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
+                        WriteConfig(defaultSettingInfo, defaultFilePath);
                     }
                     FileUtils.Copy(defaultFilePath,SCreenCastConfigFilePath,true);
                     break;
@@ -437,11 +437,11 @@ namespace RalmeNix.BusinessCommon.CommonService
                     // Unlike SaveSetting, this always refreshes Default.xml from the template, so
                     // any edits to that file are discarded.
                     FileUtils.Copy(DeafultConfigPath, defaultFilePath, true);
-                     var deafultSettingInfo = ReadConfig(defaultFilePath);
-                    if (deafultSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < deafultSettingInfo.Resolustion)
+                     var defaultSettingInfo = ReadConfig(defaultFilePath);
+                    if (defaultSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < defaultSettingInfo.Resolustion)
                     {
-                        deafultSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
-                        WriteConfig(deafultSettingInfo, defaultFilePath);
+                        defaultSettingInfo.Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1);
+                        WriteConfig(defaultSettingInfo, defaultFilePath);
                     }
                     FileUtils.Copy(defaultFilePath, SCreenCastConfigFilePath,true);
                     break;
@@ -508,11 +508,11 @@ namespace RalmeNix.BusinessCommon.CommonService
                     {
                         FileUtils.Copy(DeafultConfigPath, defaultFilePath,true);
                     }
-                    var deafultSettingInfo = ReadConfig(defaultFilePath);
-                    screenCastSettingInfo.Resolustion = deafultSettingInfo.Resolustion;
-                    screenCastSettingInfo.FrameRate = deafultSettingInfo.FrameRate;
-                    screenCastSettingInfo.Quality = deafultSettingInfo.Quality;
-                    screenCastSettingInfo.Bitrate = deafultSettingInfo.Bitrate;
+                    var defaultSettingInfo = ReadConfig(defaultFilePath);
+                    screenCastSettingInfo.Resolustion = defaultSettingInfo.Resolustion;
+                    screenCastSettingInfo.FrameRate = defaultSettingInfo.FrameRate;
+                    screenCastSettingInfo.Quality = defaultSettingInfo.Quality;
+                    screenCastSettingInfo.Bitrate = defaultSettingInfo.Bitrate;
                     break;
                 case ScreenCastSettingType.HighDefinition:
                     // This uses HighDefinition.xml, so for the high-definition type it reports
