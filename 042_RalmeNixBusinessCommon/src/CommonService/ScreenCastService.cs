@@ -24,7 +24,7 @@ namespace RalmeNix.BusinessCommon.CommonService
     {
         private static readonly string ScreenCastConfigDir = SystemConstValue.DATA_PATH + "\\ScreenCast";
         private static readonly  string UserConfigFilePath = ScreenCastConfigDir + "\\UserConfig.xml";
-        private static readonly string DeafultConfigPath = SystemConstValue.CURRENT_PATH + "\\Config\\ScreenDefaultSetting.xml"; //默认广播配置文件目录init
+        private static readonly string DefaultConfigPath = SystemConstValue.CURRENT_PATH + "\\Config\\ScreenDefaultSetting.xml"; //默认广播配置文件目录init
         private static readonly string SCreenCastConfigFilePath = SystemConstValue.CURRENT_PATH + "\\Commom\\ScreenRoute\\userConfig.xml"; //屏幕广播的配置文件的路径
         private static ScreenCastService _instance;
         //默认配置文件名
@@ -221,7 +221,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                 // the caller.
                 File.Delete(filePath);
             }
-            FileUtils.Copy(DeafultConfigPath, filePath,true);
+            FileUtils.Copy(DefaultConfigPath, filePath,true);
             try
             {
                 var xmlDoc = new XmlDocument();
@@ -265,11 +265,11 @@ namespace RalmeNix.BusinessCommon.CommonService
             if (string.IsNullOrEmpty(filePath))
             {
                 Log.Write(Log.LogType.Normal , "屏幕广播配置文件读取有误");
-                return ReadConfig(DeafultConfigPath);
+                return ReadConfig(DefaultConfigPath);
             }
             if (!File.Exists(filePath))
             {
-                FileUtils.Copy(DeafultConfigPath, filePath,true);
+                FileUtils.Copy(DefaultConfigPath, filePath,true);
             }
             
             var screenCastSettingInfo=new ScreenCastSettingInfo();
@@ -327,7 +327,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             var customConfigPath = configDir+"\\"+CustomConfigFileName;
             if (!File.Exists(customConfigPath))
             {
-                FileUtils.Copy(DeafultConfigPath,customConfigPath,true);
+                FileUtils.Copy(DefaultConfigPath,customConfigPath,true);
             }
             // A malformed Custom.xml makes ReadConfig return null, and the setting is then
             // returned without profile values.
@@ -363,7 +363,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     string defaultFilePath = configDir + "\\" + DefaultConfigFileName;
                     if (!File.Exists(defaultFilePath))  // 不存在则复制默认配置里面的设置
                     {
-                        FileUtils.Copy(DeafultConfigPath, defaultFilePath,true);
+                        FileUtils.Copy(DefaultConfigPath, defaultFilePath,true);
                     }
                      var defaultSettingInfo = ReadConfig(defaultFilePath);
                     // Caps the resolution to the screen. For example, a profile asking for 1080 on
@@ -380,7 +380,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     string hightFilePath = configDir + "\\" + HighDefinitionConfigFileName;
                     if (!File.Exists(hightFilePath)) // 不存在则复制默认配置里面的设置
                     {
-                        FileUtils.Copy(DeafultConfigPath, hightFilePath,true);
+                        FileUtils.Copy(DefaultConfigPath, hightFilePath,true);
                     }
                     // When the app config value is missing or invalid, the existing
                     // HighDefinition.xml, or the template copied just above, is published
@@ -400,7 +400,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     string customFilePath = configDir + "\\" + CustomConfigFileName;
                     if (!File.Exists(customFilePath))  // 不存在则复制默认配置里面的设置
                     {
-                        FileUtils.Copy(DeafultConfigPath, customFilePath,true);
+                        FileUtils.Copy(DefaultConfigPath, customFilePath,true);
                     }
                     // Custom settings are not capped here, unlike the Default and HighDefinition
                     // branches. StartTeaching caps them later.
@@ -436,7 +436,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     var defaultFilePath = configDir + "\\" + DefaultConfigFileName;
                     // Unlike SaveSetting, this always refreshes Default.xml from the template, so
                     // any edits to that file are discarded.
-                    FileUtils.Copy(DeafultConfigPath, defaultFilePath, true);
+                    FileUtils.Copy(DefaultConfigPath, defaultFilePath, true);
                      var defaultSettingInfo = ReadConfig(defaultFilePath);
                     if (defaultSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < defaultSettingInfo.Resolustion)
                     {
@@ -449,7 +449,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     string hightFilePath = configDir + "\\" + HighDefinitionConfigFileName;
                     if (!File.Exists(hightFilePath)) // 不存在则复制默认配置里面的设置
                     {
-                        FileUtils.Copy(DeafultConfigPath, hightFilePath,true);
+                        FileUtils.Copy(DefaultConfigPath, hightFilePath,true);
                     }
                     var hightSettingInfo = GetHighDefinitionSettingInfo();
                     if (hightSettingInfo != null)
@@ -467,7 +467,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     string customFilePath = configDir + "\\" + CustomConfigFileName;
                     if (!File.Exists(customFilePath))  // 不存在则复制默认配置里面的设置
                     {
-                        FileUtils.Copy(DeafultConfigPath, customFilePath,true);
+                        FileUtils.Copy(DefaultConfigPath, customFilePath,true);
                     }
                     var customSettingInfo = ReadConfig(customFilePath);
                     if (customSettingInfo != null && customSettingInfo.Resolustion != Convert.ToInt32(ScreenCastResolutionType.P1) && deskHeight < customSettingInfo.Resolustion)
@@ -506,7 +506,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     string defaultFilePath = configDir + "\\" + DefaultConfigFileName;
                     if (!File.Exists(defaultFilePath))  // 不存在则复制默认配置里面的设置
                     {
-                        FileUtils.Copy(DeafultConfigPath, defaultFilePath,true);
+                        FileUtils.Copy(DefaultConfigPath, defaultFilePath,true);
                     }
                     var defaultSettingInfo = ReadConfig(defaultFilePath);
                     screenCastSettingInfo.Resolustion = defaultSettingInfo.Resolustion;
@@ -520,7 +520,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     string hightFilePath = configDir + "\\" + HighDefinitionConfigFileName;
                     if (!File.Exists(hightFilePath)) // 不存在则复制默认配置里面的设置
                     {
-                        FileUtils.Copy(DeafultConfigPath, hightFilePath,true);
+                        FileUtils.Copy(DefaultConfigPath, hightFilePath,true);
                     }
                     var hightSettingInfo = ReadConfig(hightFilePath);
                     screenCastSettingInfo.Resolustion =  hightSettingInfo.Resolustion;
@@ -532,7 +532,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     string customFilePath = configDir + "\\" + CustomConfigFileName;
                     if (!File.Exists(customFilePath))  // 不存在则复制默认配置里面的设置
                     {
-                        FileUtils.Copy(DeafultConfigPath, customFilePath,true);
+                        FileUtils.Copy(DefaultConfigPath, customFilePath,true);
                     }
                     var customSettingInfo = ReadConfig(customFilePath) ?? new ScreenCastSettingInfo { Resolustion = Convert.ToInt32(ScreenCastResolutionType.P1) };
                     screenCastSettingInfo.Resolustion = customSettingInfo.Resolustion;
