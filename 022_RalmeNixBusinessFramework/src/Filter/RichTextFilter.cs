@@ -48,15 +48,15 @@ namespace RalmeNix.BusinessFramework.Filter
             {
                 return null;
             }
-            var protalAttribute = PortalAttribute.GetCachePropertyName(typeof(TResp));
-            if (protalAttribute != null && protalAttribute.IsContainRichText)
+            var portalAttribute = PortalAttribute.GetCachePropertyName(typeof(TResp));
+            if (portalAttribute != null && portalAttribute.IsContainRichText)
             {
                 var model = JsonConvertUtils.JsonToObject<TResp>(returnJson);
                 //得到资源Id
                 var resourceCache = new ResourceCache();
                 // The resource id and sub-content type come from the first resource key found in
                 // the model; a missing, empty or null first entry leaves both null.
-                var resourCacheInterfaceResKeys = resourceCache.GetResourceCaches<IResourceKey>(model, protalAttribute);
+                var resourCacheInterfaceResKeys = resourceCache.GetResourceCaches<IResourceKey>(model, portalAttribute);
                 var resourceId = resourCacheInterfaceResKeys != null && resourCacheInterfaceResKeys.Count > 0 && resourCacheInterfaceResKeys[0] != null
                     ? resourCacheInterfaceResKeys[0].resourcesId
                     : null;
@@ -89,9 +89,9 @@ namespace RalmeNix.BusinessFramework.Filter
             {
                 return null;
             }
-            var protalAttribute = PortalAttribute.GetCachePropertyName(typeof(TReq));
+            var portalAttribute = PortalAttribute.GetCachePropertyName(typeof(TReq));
             
-            if (protalAttribute != null && protalAttribute.IsContainRichText)
+            if (portalAttribute != null && portalAttribute.IsContainRichText)
             {
                 var model = JsonConvertUtils.JsonToObject<TReq>(reqJson);
                 var req = resp as ISyncResp;
