@@ -215,7 +215,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         returnMsg = string.Empty;
                         return false;
                     }
-                    var changeloacalId = false;
+                    var changeLocalId = false;
                     // A resource created offline has no server id. It receives a local id, which
                     // also serves as its clientCode, so it can be cached and looked up until it
                     // syncs.
@@ -224,13 +224,13 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         resourceCache.clientCode = LocalResourceUtils.GetNewLoacalResourceId();
                         resourceCache.resourcesId = resourceCache.clientCode;
                         resourceCache.resourceCode = LocalResourceUtils.GetGetNewLoacalResourceCode(resourceCache.clientCode);
-                        changeloacalId = true;
+                        changeLocalId = true;
                     }
                     else if (LocalResourceUtils.IsLocalResource(resourceCache.resourcesId) && string.IsNullOrEmpty(resourceCache.clientCode))
                     {
                         if(portalAttribute.OperateType== ResourceOperateType.Add&& portalAttribute.ResoureType != InterfaceResoureType.Vote && portalAttribute.ResoureType != InterfaceResoureType.ATTACHMENT && portalAttribute.ResoureType != InterfaceResoureType.BLACK_BOAD)
                         {
-                            changeloacalId = true;
+                            changeLocalId = true;
                         }
                         resourceCache.clientCode = resourceCache.resourcesId;
                     }
@@ -254,7 +254,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     // Local ids are cleared after caching so that the request, when it is later
                     // replayed to the server, carries no server id. Only clientCode keeps the
                     // link.
-                    if (changeloacalId)
+                    if (changeLocalId)
                     {
                         resourceCache.resourcesId = null;
                         resourceCache.resourceCode = null;
