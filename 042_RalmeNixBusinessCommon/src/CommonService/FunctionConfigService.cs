@@ -136,16 +136,16 @@ namespace RalmeNix.BusinessCommon.CommonService
 
             if (_systemConfig.PreparationConfig.ModuleSettings != null && _systemConfig.PreparationConfig.ModuleSettings.Count > 0)
             {
-                foreach (var moudelConfig in _systemConfig.PreparationConfig.ModuleSettings)
+                foreach (var moduleConfig in _systemConfig.PreparationConfig.ModuleSettings)
                 {
-                    var moudule = resp.configModuleList.Where(o => o.configKey.ToLower().Trim().Equals(moudelConfig.Value.ModuleKey.ToLower().Trim()));
+                    var moudule = resp.configModuleList.Where(o => o.configKey.ToLower().Trim().Equals(moduleConfig.Value.ModuleKey.ToLower().Trim()));
                     if (moudule.Any())
                     {
-                        moudelConfig.Value.IsLoad = moudule.FirstOrDefault().configValue == "1" ? true : false;
+                        moduleConfig.Value.IsLoad = moudule.FirstOrDefault().configValue == "1" ? true : false;
                     }
-                    if (moudelConfig.Value.FunctionSettings != null && moudelConfig.Value.FunctionSettings.Count >= 1)
+                    if (moduleConfig.Value.FunctionSettings != null && moduleConfig.Value.FunctionSettings.Count >= 1)
                     {
-                        foreach (var funConfig in moudelConfig.Value.FunctionSettings)
+                        foreach (var funConfig in moduleConfig.Value.FunctionSettings)
                         {
                             var functManage = resp.configModuleList.Where(o => o.configKey.ToLower().Trim().Equals(funConfig.Value.ModuleKey.ToLower().Trim()));
                             if (functManage.Any())
@@ -273,21 +273,21 @@ namespace RalmeNix.BusinessCommon.CommonService
                     preInfo.Add(item);
                     if (keyValuePair.Value.FunctionSettings != null && keyValuePair.Value.FunctionSettings.Count >= 1)
                     {
-                        foreach (var moudelConfig in keyValuePair.Value.FunctionSettings)
+                        foreach (var moduleConfig in keyValuePair.Value.FunctionSettings)
                         {
                             var preManagerItem = new ConfigModule()
                             {
-                                configKey = moudelConfig.Value.ModuleKey,
-                                configValue = moudelConfig.Value.IsLoad ? "1" : "0"
+                                configKey = moduleConfig.Value.ModuleKey,
+                                configValue = moduleConfig.Value.IsLoad ? "1" : "0"
                             };
                             // Material management adds two entries: its free-form value under
                             // KeyValueString, then its own 0/1 flag.
-                            if (moudelConfig.Key == FunctionKey.MaterialManage)
+                            if (moduleConfig.Key == FunctionKey.MaterialManage)
                             {
                                 var primaryItem = new ConfigModule()
                                     {
-                                        configKey = moudelConfig.Value.KeyValueString,
-                                        configValue = moudelConfig.Value.KeyValue
+                                        configKey = moduleConfig.Value.KeyValueString,
+                                        configValue = moduleConfig.Value.KeyValue
                                     };
                                 preInfo.Add(primaryItem);
                             }
