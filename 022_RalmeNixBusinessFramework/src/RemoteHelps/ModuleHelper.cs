@@ -30,7 +30,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
         {
             // The list is rebuilt on every call, so each PortalUrlKey reflects the RunType at the
             // time of the call, not at startup.
-            List<ModuleInfo> moudles = new List<ModuleInfo>();
+            List<ModuleInfo> modules = new List<ModuleInfo>();
             //添加题库中心模块配置信息
             ModuleInfo moduleInfo=new ModuleInfo();
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.QuestionCenter);
@@ -42,7 +42,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.AppIp = "QuestionAppIp";
             moduleInfo.AppPort = "QuestionAppPort";
             moduleInfo.AppAddress = "QuestionAppAddress";
-            moudles.Add(moduleInfo);
+            modules.Add(moduleInfo);
             //添加门户模块配置信息
             moduleInfo =new ModuleInfo();
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.ResourceCenter);
@@ -53,7 +53,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.AppIp = "AiSchoolAppIp";
             moduleInfo.AppPort = "AiSchoolAppPort";
             moduleInfo.AppAddress = "AiSchoolAppAddress";
-            moudles.Add(moduleInfo);
+            modules.Add(moduleInfo);
             moduleInfo = new ModuleInfo();
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.TeachingCenter);
             moduleInfo.Name = "TeachingCenter";
@@ -63,7 +63,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.AppIp = "TeachingAppIp";
             moduleInfo.AppPort = "TeachingAppPort";
             moduleInfo.AppAddress = "TeachingAppAddress";
-            moudles.Add(moduleInfo);
+            modules.Add(moduleInfo);
 
             // This entry sets no AppIp, AppPort or AppAddress, so those stay at their defaults for
             // the drm module.
@@ -73,7 +73,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.Title = "DRM加解密";
             moduleInfo.PortalUrlKey = CurrentContext.Value.RunType == RunType.ExtranetOnline ? ConfigKeyEnum.DrmPortal_WAN : ConfigKeyEnum.DrmPortal;
             moduleInfo.PortalUrlPrefix = "";
-            moudles.Add(moduleInfo);
+            modules.Add(moduleInfo);
 
             moduleInfo =new ModuleInfo();
             moduleInfo.ID = EnumUtils.EnumToString(MouleIdEnum.PrepareCenter);
@@ -86,7 +86,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.AppIp = "PrepareAppIp";
             moduleInfo.AppPort = "PrepareAppPort";
             moduleInfo.AppAddress = "PrepareAppAddress";
-            moudles.Add(moduleInfo);
+            modules.Add(moduleInfo);
 
             // This entry reuses the ResourceCenter ID and Name of the portal entry above, so
             // lookups by ID or by name always return the earlier entry and never this one.
@@ -99,9 +99,9 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
             moduleInfo.AppIp = "PrepareAppIp";
             moduleInfo.AppPort = "PrepareAppPort";
             moduleInfo.AppAddress = "PrepareAppAddress";
-            moudles.Add(moduleInfo);
+            modules.Add(moduleInfo);
 
-            return moudles;
+            return modules;
         }
         private static ModuleInfo GetModuleById(string id)
         {
