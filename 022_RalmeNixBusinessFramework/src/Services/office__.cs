@@ -322,7 +322,7 @@ namespace RalmeNix.BusinessFramework.Services
             remove { _onDocEmployEvent.Remove(value); }
         }
 
-        private void OnDocEmployEventHanlder(string strfilepath, ReturnVal isSuccess)
+        private void OnDocEmployEventHandler(string strfilepath, ReturnVal isSuccess)
         {
 
             if (_onDocEmployEvent != null)
@@ -541,7 +541,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             catch(Exception ex)
             {
-                OnDocEmployEventHanlder(strFilePath, ReturnVal.Fail);
+                OnDocEmployEventHandler(strFilePath, ReturnVal.Fail);
                 Log.Write(Log.LogType.Error, "MinimizeDoc ex:" + ex.StackTrace);
             }
         }
@@ -607,7 +607,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             catch (Exception ex)
             {
-                OnDocEmployEventHanlder(strFilePath, ReturnVal.Fail);
+                OnDocEmployEventHandler(strFilePath, ReturnVal.Fail);
                 Log.Write(Log.LogType.Error, "ActiveDoc ex:" + ex.StackTrace);
             }
         }
@@ -682,7 +682,7 @@ namespace RalmeNix.BusinessFramework.Services
             }
             catch (Exception ex)
             {
-                OnDocEmployEventHanlder(strFilePath, ReturnVal.Fail);
+                OnDocEmployEventHandler(strFilePath, ReturnVal.Fail);
                 Log.Write(Log.LogType.Error, "ActiveDoc ex:" + ex.StackTrace);
             }
         }
@@ -876,7 +876,7 @@ namespace RalmeNix.BusinessFramework.Services
                     }
             catch (Exception ex)
             {
-                OnDocEmployEventHanlder(strfilepath, ReturnVal.FileDamaged);
+                OnDocEmployEventHandler(strfilepath, ReturnVal.FileDamaged);
                 Log.Write(Log.LogType.Error, "WatchFileOnce ex:" + ex.StackTrace);
                 return;
             }                
@@ -899,7 +899,7 @@ namespace RalmeNix.BusinessFramework.Services
                             }
                             catch (Exception ex)
                             {
-                                OnDocEmployEventHanlder(strfilepath, ReturnVal.GetTaskFail);
+                                OnDocEmployEventHandler(strfilepath, ReturnVal.GetTaskFail);
                                 Log.Write(Log.LogType.Error, "取进程name ex:" + ex.StackTrace);
                                 return;
                             }
@@ -924,7 +924,7 @@ namespace RalmeNix.BusinessFramework.Services
                         }
                         else
                         {
-                            OnDocEmployEventHanlder(strfilepath, ReturnVal.GetTaskFail);
+                            OnDocEmployEventHandler(strfilepath, ReturnVal.GetTaskFail);
                             Log.Write(Log.LogType.Error, "未获取到进程id");
                             return;
                         }
@@ -1062,7 +1062,7 @@ namespace RalmeNix.BusinessFramework.Services
                                 IntPtr.Zero)
                                 continue;
 
-                            OnDocEmployEventHanlder(strpath, ReturnVal.Closed);
+                            OnDocEmployEventHandler(strpath, ReturnVal.Closed);
                             if (_filelist.ContainsKey(tmpDictionary[i]))
                             {
                                 _filelist.Remove(tmpDictionary[i]);
