@@ -67,17 +67,17 @@ namespace RalmeNix.Core.Services.Addin
                     {
                         foreach (var i in ManifestStorage.GetManifestList().Values)
                         {
-                            var mainfestMeta = i as IManifestMeta;
-                            if (mainfestMeta == null)
+                            var manifestMeta = i as IManifestMeta;
+                            if (manifestMeta == null)
                                 continue;
 
                             // Lazy plugins start only when a service is first requested.
-                            if (mainfestMeta.LoadMode == AssemblyLoadMode.Lazy)
+                            if (manifestMeta.LoadMode == AssemblyLoadMode.Lazy)
                                 continue;
 
                             // AddInAssembly is non-null here because immediate manifests load it
                             // during parsing; a failed load returns no manifest.
-                            var addin = mainfestMeta.AddInAssembly.CreateInstance(mainfestMeta.AddinClass) as IAddIn;
+                            var addin = manifestMeta.AddInAssembly.CreateInstance(manifestMeta.AddinClass) as IAddIn;
 
                             if (addin != null)
                             {
