@@ -141,11 +141,11 @@ namespace RalmeNix.BusinessCommon.UserServices
             }
 
             // The download URL is ApacheUrl followed by the relative portraitUrl.
-            var portaitUrl =ServerConfig.ServerUriService.ApacheUrl + user.UserInfo.portraitUrl;
-            var faceFileName = FileUtils.GetFileName(portaitUrl);
+            var portraitUrl =ServerConfig.ServerUriService.ApacheUrl + user.UserInfo.portraitUrl;
+            var faceFileName = FileUtils.GetFileName(portraitUrl);
             var savePath = SystemConstValue.USER_FacePATH + @"\"+faceFileName;
             //下载用户头像
-            SaveUserFace(portaitUrl, savePath, (b, s, obj) =>
+            SaveUserFace(portraitUrl, savePath, (b, s, obj) =>
             {
                 if(b)
                 {
