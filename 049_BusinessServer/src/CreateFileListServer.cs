@@ -55,12 +55,12 @@ namespace BusinessServer
                     // Recursion rebuilds the path with a backslash, so nesting depth is bounded
                     // only by the stack. A subfolder that returns null adds nothing to the hash or
                     // the size.
-                    DirInfor newDirInof = GetDirInfor(folderPath+"\\"+ dir.Name);
-                    if(newDirInof != null)
+                    DirInfor newDirInfo = GetDirInfor(folderPath+"\\"+ dir.Name);
+                    if(newDirInfo != null)
                     {
-                        dirInfor.DirInfors.Add(newDirInof);
-                        hash += newDirInof.dirHash;
-                        dirInfor.dirSize += newDirInof.dirSize;
+                        dirInfor.DirInfors.Add(newDirInfo);
+                        hash += newDirInfo.dirHash;
+                        dirInfor.dirSize += newDirInfo.dirSize;
                     }
                 }
             }
