@@ -13,7 +13,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
     class UploadFileSizeConfigService : AddinService.Interface.BusinessCommon.IUploadFileSizeConfigService
     {
         private static UploadFileSizeConfigService _instance;
-        private const int DefualtSize = 20;
+        private const int DefaultSize = 20;
 
         public static UploadFileSizeConfigService GetInstance()
         {
@@ -37,7 +37,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             if (string.IsNullOrEmpty(fileExt))
             {
-                return DefualtSize;
+                return DefaultSize;
             }
 
             // Works for "a.PDF", ".pdf" and "pdf" alike, giving "pdf". Keys read from config are
@@ -67,7 +67,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                             {
                                 int inte;
                                 // Add throws if the config lists the same extension twice.
-                                WorksFileSectionDic.Add(prefix[0], int.TryParse(prefix[1], out inte) ? inte : DefualtSize);
+                                WorksFileSectionDic.Add(prefix[0], int.TryParse(prefix[1], out inte) ? inte : DefaultSize);
                             }
                         }
                     }
@@ -95,7 +95,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                             if (prefix.Length == 2)
                             {
                                 int inte;
-                                FileSectionDic.Add(prefix[0], int.TryParse(prefix[1], out inte) ? inte : DefualtSize);
+                                FileSectionDic.Add(prefix[0], int.TryParse(prefix[1], out inte) ? inte : DefaultSize);
                             }
                         }
                     }
@@ -106,7 +106,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
                 }
             }
 
-            return DefualtSize;
+            return DefaultSize;
         }
     }
 }
