@@ -517,7 +517,7 @@ namespace RalmeNix.BusinessFramework.Services
             return false;
         }
 
-        private bool IsPreareLogRelation(SysncWork syncItem)
+        private bool IsPrepareLogRelation(SysncWork syncItem)
         {
             string subContentType = syncItem.Work.SubContentType;
             if ((subContentType == EnumUtils.EnumToString(SubContentTypeEnum.PRE_FLIGHT)) || (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.POST_FLIGHT)) || IsPrepareLog(syncItem))
@@ -627,7 +627,7 @@ namespace RalmeNix.BusinessFramework.Services
                     for (int j = i + 1; j < resp.SyncList.Count; j++)
                     {
 
-                        if (IsPreareLogRelation(resp.SyncList[j]) && IsPreareLogRelation(resp.SyncList[i]))
+                        if (IsPrepareLogRelation(resp.SyncList[j]) && IsPrepareLogRelation(resp.SyncList[i]))
                         {
                             if (resp.SyncList[i].Work.ResourceId == resp.SyncList[j].Work.ResourceId)
                             {
