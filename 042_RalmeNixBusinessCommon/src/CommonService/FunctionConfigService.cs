@@ -273,21 +273,21 @@ namespace RalmeNix.BusinessCommon.CommonService
                     preInfo.Add(item);
                     if (keyValuePair.Value.FunctionSettings != null && keyValuePair.Value.FunctionSettings.Count >= 1)
                     {
-                        foreach (var moduleConfig in keyValuePair.Value.FunctionSettings)
+                        foreach (var funConfig in keyValuePair.Value.FunctionSettings)
                         {
                             var preManagerItem = new ConfigModule()
                             {
-                                configKey = moduleConfig.Value.ModuleKey,
-                                configValue = moduleConfig.Value.IsLoad ? "1" : "0"
+                                configKey = funConfig.Value.ModuleKey,
+                                configValue = funConfig.Value.IsLoad ? "1" : "0"
                             };
                             // Material management adds two entries: its free-form value under
                             // KeyValueString, then its own 0/1 flag.
-                            if (moduleConfig.Key == FunctionKey.MaterialManage)
+                            if (funConfig.Key == FunctionKey.MaterialManage)
                             {
                                 var primaryItem = new ConfigModule()
                                     {
-                                        configKey = moduleConfig.Value.KeyValueString,
-                                        configValue = moduleConfig.Value.KeyValue
+                                        configKey = funConfig.Value.KeyValueString,
+                                        configValue = funConfig.Value.KeyValue
                                     };
                                 preInfo.Add(primaryItem);
                             }
