@@ -32,13 +32,13 @@ namespace MelroRex.LaunchUtils
             }
         }
 
-        /// <summary>Keeps the system (and, when asked, the display) from going to sleep until <see cref="ResotreSleep"/>.</summary>
+        /// <summary>Keeps the system (and, when asked, the display) from going to sleep until <see cref="RestoreSleep"/>.</summary>
         public static void PreventSleep(bool keepDisplayOn)
         {
             SetThreadExecutionState(ES_CONTINUOUS | ES_SYSTEM_REQUIRED | (keepDisplayOn ? ES_DISPLAY_REQUIRED : 0));
         }
 
-        public static void ResotreSleep()
+        public static void RestoreSleep()
         {
             SetThreadExecutionState(ES_CONTINUOUS);
         }

@@ -52,7 +52,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             {
                 // Restores both settings whatever the teach mode, mirroring the start step.
                 Win32Support.EnableScrSaver();
-                Win32Support.ResotreSleep();
+                Win32Support.RestoreSleep();
             }
             catch (System.Exception e)
             {
