@@ -115,7 +115,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
         }
 
 
-        public static bool TryLinkLoaclPortal()
+        public static bool TryLinkLocalPortal()
         {
             string systemTime;
             // ConfigPortalUrl must end in "/" for this path to resolve.

@@ -114,7 +114,7 @@ namespace RalmeNix.BusinessCommon.RunTimeProcessPart
             LauchProcessControl.OnLoadingTipChanged(new LoadingTipChangedArgs() { Tip = LanguageFactory.LanguageKeys.BusinessLaunchCommon_InitServiceConfig });
             LoadingTip = LanguageFactory.LanguageKeys.BusinessLaunchCommon_InitServiceConfig;
             //首先采用本地服务器配置
-            context.RunType = ServerLinkHelper.TryLinkLoaclPortal() ? AddinService.Enum.RunType.IntranetOnline : RunType.Online;
+            context.RunType = ServerLinkHelper.TryLinkLocalPortal() ? AddinService.Enum.RunType.IntranetOnline : RunType.Online;
             //更新当前类型
             ContextManager.Instance.UpdateRunType(context.RunType);
             AppConfigBiz.InitServerConfig();

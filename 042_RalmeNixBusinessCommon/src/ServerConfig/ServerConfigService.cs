@@ -127,7 +127,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             }
             RunType runType;
             //尝试连接到局域网端口
-            if (ServerLinkHelper.TryLinkLoaclPortal())
+            if (ServerLinkHelper.TryLinkLocalPortal())
             {
                 //更新基本配置信息
                 if (isUpdateConfig)
