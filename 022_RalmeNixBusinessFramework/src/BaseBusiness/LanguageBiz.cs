@@ -6,12 +6,12 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
     internal class LanguageBiz
     {
         /// <summary>
-        /// Holds no state of its own. Reads and writes go straight through to LanguageTypeStroage.
+        /// Holds no state of its own. Reads and writes go straight through to LanguageTypeStorage.
         /// </summary>
         public static LanguageType LanguageType
         {
-            get { return LanguageTypeStroage.LanguageType; }
-            set { LanguageTypeStroage.LanguageType = value; }
+            get { return LanguageTypeStorage.LanguageType; }
+            set { LanguageTypeStorage.LanguageType = value; }
         }
     }
 }

@@ -4,7 +4,7 @@ using AddinService.Enum;
 namespace RalmeNix.HttpCommom.Language
 {
     /// <summary>
-    /// Each property reads LanguageTypeStroage.LanguageType on every get, so a language switch
+    /// Each property reads LanguageTypeStorage.LanguageType on every get, so a language switch
     /// shows in the next message read without rebuilding this object. Only LanguageType.Eng gives
     /// English; every other value falls through to the Chinese text.
     /// </summary>
@@ -16,7 +16,7 @@ namespace RalmeNix.HttpCommom.Language
             {
                 // The value is read once into a local so the English or Chinese choice below is
                 // made on a single reading.
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "Local network is unavailable, please check the network";
                 else
@@ -27,7 +27,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "The server address is empty";
                 else
@@ -38,7 +38,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "The save address is empty";
                 else
@@ -49,7 +49,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "The file is occupied";
                 else
@@ -60,7 +60,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "File already exists";
                 else
@@ -71,7 +71,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "Stop Http interlinking";
                 else
@@ -82,7 +82,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "Anomalies in downloading the file";
                 else
@@ -96,7 +96,7 @@ namespace RalmeNix.HttpCommom.Language
                 // Here the two languages do not match in meaning: the Chinese text speaks of being
                 // unable to reach the network and checking the firewall, while the English speaks
                 // of a request anomaly.
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "Anomalies in requesting the file";
                 else
@@ -107,7 +107,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "The response of file uploading appears abnormal";
                 else
@@ -118,7 +118,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "The request of file uploading appears abnormal";
                 else
@@ -133,7 +133,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "The request of file uploading appears abnormal";
                 else
@@ -148,7 +148,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "The local file path is empty";
                 else
@@ -159,7 +159,7 @@ namespace RalmeNix.HttpCommom.Language
         {
             get
             {
-                LanguageType languagetype = LanguageTypeStroage.LanguageType;
+                LanguageType languagetype = LanguageTypeStorage.LanguageType;
                 if (languagetype == LanguageType.en_US)
                     return "Failed to connect to server. Please check the network";
                 else

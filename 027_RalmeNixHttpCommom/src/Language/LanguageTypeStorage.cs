@@ -2,7 +2,7 @@ using AddinService.Enum;
 
 namespace RalmeNix.HttpCommom.Language
 {
-    class LanguageTypeStroage
+    class LanguageTypeStorage
     {
         /// <summary>
         /// Static setting, so one language applies to the whole process.
