@@ -8,14 +8,14 @@ namespace RalmeNix.Bootstrap
     /// </summary>
     public static class Bootstrapper
     {
-        private static readonly DeafultContext _deafultContext = new DeafultContext();
+        private static readonly DefaultContext _defaultContext = new DefaultContext();
 
         /// <summary>
         /// 默认上下文
         /// </summary>
-        public static DeafultContext DeafultContext
+        public static DefaultContext DefaultContext
         {
-            get { return _deafultContext; }
+            get { return _defaultContext; }
         }
 
         /// <summary>

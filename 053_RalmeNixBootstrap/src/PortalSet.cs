@@ -487,13 +487,13 @@ namespace RalmeNix.Bootstrap
         /// </summary>
         private void InitProxyConfig()
         {
-            if (Bootstrapper.DeafultContext.Proxy == null)
+            if (Bootstrapper.DefaultContext.Proxy == null)
                 return;
             // This relies on the enum's numeric values matching the combo item order. Setting
             // SelectedIndex raises SelectionChanged, which empties and locks the fields for
             // anything but custom. For custom, the fields are filled after that change.
-            this.CmbProxyType.SelectedIndex = EnumUtils.GetNumberByEnum(Bootstrapper.DeafultContext.Proxy.Type);
-            switch (Bootstrapper.DeafultContext.Proxy.Type)
+            this.CmbProxyType.SelectedIndex = EnumUtils.GetNumberByEnum(Bootstrapper.DefaultContext.Proxy.Type);
+            switch (Bootstrapper.DefaultContext.Proxy.Type)
             {
                 case ProxyType.Http:
                     this.TbxProxyAddress.IsReadOnly = false;
@@ -503,11 +503,11 @@ namespace RalmeNix.Bootstrap
                     this.TbxProxyDomain.IsReadOnly = false;
                     // Each stored string is trimmed directly, so a null field in a saved custom
                     // proxy would throw here.
-                    this.TbxProxyAddress.Text = Bootstrapper.DeafultContext.Proxy.Address.Trim();
-                    this.TbxProxyPort.Text = Bootstrapper.DeafultContext.Proxy.Port.Trim();
-                    this.TbxProxyUserName.Text = Bootstrapper.DeafultContext.Proxy.UserName.Trim();
-                    this.TbxProxyPassword.Text = Bootstrapper.DeafultContext.Proxy.Password.Trim();
-                    this.TbxProxyDomain.Text = Bootstrapper.DeafultContext.Proxy.Domain.Trim();
+                    this.TbxProxyAddress.Text = Bootstrapper.DefaultContext.Proxy.Address.Trim();
+                    this.TbxProxyPort.Text = Bootstrapper.DefaultContext.Proxy.Port.Trim();
+                    this.TbxProxyUserName.Text = Bootstrapper.DefaultContext.Proxy.UserName.Trim();
+                    this.TbxProxyPassword.Text = Bootstrapper.DefaultContext.Proxy.Password.Trim();
+                    this.TbxProxyDomain.Text = Bootstrapper.DefaultContext.Proxy.Domain.Trim();
                     break;
                 default:
                     this.TbxProxyAddress.IsReadOnly = true;
@@ -546,7 +546,7 @@ namespace RalmeNix.Bootstrap
                         // The form is read again at callback time, so any edits made during the
                         // test are what gets saved.
                         ProxyInfo info = GetProxySet();
-                        BusinessLaunchCommonFactory.GetInstance().GetProxyConfigService().SetProxy(info, Bootstrapper.DeafultContext);
+                        BusinessLaunchCommonFactory.GetInstance().GetProxyConfigService().SetProxy(info, Bootstrapper.DefaultContext);
                     }
                     catch (Exception ex)
                     {

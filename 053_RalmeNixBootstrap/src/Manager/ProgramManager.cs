@@ -69,8 +69,8 @@ namespace RalmeNix.Bootstrap.Manager
             StartDaemon();
             Log.WritePerformance("StartDaemon End");
 
-            Bootstrapper.DeafultContext.SystemModel = SystemModels.Client;
-            Bootstrapper.DeafultContext.TeachModel = TeachModel.Normal;
+            Bootstrapper.DefaultContext.SystemModel = SystemModels.Client;
+            Bootstrapper.DefaultContext.TeachModel = TeachModel.Normal;
 
             try
             {
@@ -113,9 +113,9 @@ namespace RalmeNix.Bootstrap.Manager
             Log.WritePerformance("WriteSystemModel Start");
             Log.WritePerformance("WriteSystemModel End");
 
-            Bootstrapper.DeafultContext.RunType = RunType.ClientProgram;
+            Bootstrapper.DefaultContext.RunType = RunType.ClientProgram;
             var contextManager = RalmeNix.BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetContextManager();
-            contextManager.UpdateContext(Bootstrapper.DeafultContext);
+            contextManager.UpdateContext(Bootstrapper.DefaultContext);
 
             var app = new App();
             app.Run();
@@ -150,7 +150,7 @@ namespace RalmeNix.Bootstrap.Manager
             //客户端模式和教学服务模式切换
             if (arg.ToUpper() == "TEACHSERVICE")
             {
-                Bootstrapper.DeafultContext.SystemModel = SystemModels.Server;
+                Bootstrapper.DefaultContext.SystemModel = SystemModels.Server;
             }
             else if (arg.StartsWith("t10001000"))
             {

@@ -43,7 +43,7 @@ namespace RalmeNix.Bootstrap.ViewModel
             string errorMessage = null;
             AsyncInvokeUtils.Invoke(() =>
             {
-                isSuccess = LauchProcessControl.LoadingSystem(Bootstrapper.DeafultContext, out errorMessage);
+                isSuccess = LauchProcessControl.LoadingSystem(Bootstrapper.DefaultContext, out errorMessage);
             }, ex => DispatcherInvoke(() =>
             {
                 LauchProcessControl.LoadingTipChanged -= LoadingTipChanged;

@@ -20,7 +20,7 @@ using RalmeNix.JsonModel.System.getVncInfo;
 
 namespace RalmeNix.Tests.BusinessLaunchCommon
 {
-    /// <summary>The context the launcher hands the chain (053's DeafultContext holds the same).</summary>
+    /// <summary>The context the launcher hands the chain (053's DefaultContext holds the same).</summary>
     public class LaunchContext : IContext
     {
         public ContextType ContextType { get; set; } = ContextType.Default;

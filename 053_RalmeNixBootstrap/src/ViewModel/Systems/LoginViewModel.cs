@@ -676,7 +676,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                 MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Normal, ex, string.Empty, string.Empty);
             }
             //检测登录界面是否需要升级
-            if (Bootstrapper.DeafultContext.RunType != RunType.Offline)
+            if (Bootstrapper.DefaultContext.RunType != RunType.Offline)
             {
                 CheckWhetherUpgrade();
             }
@@ -737,7 +737,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
         {
             LoadingVisiblity = Visibility.Visible;
             _isLogining = true;
-            if (Bootstrapper.DeafultContext.RunType != RunType.Offline)
+            if (Bootstrapper.DefaultContext.RunType != RunType.Offline)
             {
                 if (string.IsNullOrEmpty(username))
                 {
@@ -1025,28 +1025,28 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                 }
                 if (action != null)
                     action(true, ex);
-                Bootstrapper.DeafultContext.CurrentLoginUser = userInfo;
+                Bootstrapper.DefaultContext.CurrentLoginUser = userInfo;
                 if (userInfo.UserInfo.userAccount == null)
                 {
                     Log.Write(Log.LogType.Normal, "登陆用户ID为空", "登陆");
                 }
                 if (!string.IsNullOrEmpty(userInfo.UserInfo.loginName))
                 {
-                    Bootstrapper.DeafultContext.LoginID = userInfo.UserInfo.loginName;
+                    Bootstrapper.DefaultContext.LoginID = userInfo.UserInfo.loginName;
                 }
                 else
                 {
-                    Bootstrapper.DeafultContext.LoginID = CurrentUser.Trim();
+                    Bootstrapper.DefaultContext.LoginID = CurrentUser.Trim();
                 }   
-                Bootstrapper.DeafultContext.CurrentLoginUser.UserInfo.userPass = CurrentPassWord;
-                Bootstrapper.DeafultContext.CurrentLoginUser.UserInfo.faceLocalPath = CurrentUserFacePath;
-                Bootstrapper.DeafultContext.CurrentLoginUser.UserInfo.isParentOrgTypeDistrict = userInfo.UserInfo.isParentOrgTypeDistrict;
+                Bootstrapper.DefaultContext.CurrentLoginUser.UserInfo.userPass = CurrentPassWord;
+                Bootstrapper.DefaultContext.CurrentLoginUser.UserInfo.faceLocalPath = CurrentUserFacePath;
+                Bootstrapper.DefaultContext.CurrentLoginUser.UserInfo.isParentOrgTypeDistrict = userInfo.UserInfo.isParentOrgTypeDistrict;
                 VirifyVisible = Visibility.Collapsed;
                 #region Init Const Value
                 try
                 {
                     BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().InitDictionaryConst(
-                        Bootstrapper.DeafultContext);
+                        Bootstrapper.DefaultContext);
                 }
                 catch (Exception)
                 {  
@@ -1070,23 +1070,23 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                 string EncryptOrgId1Hour = Md5Utils.UserMd5(userInfo.loginId + "1");
                 if (EncryptOrgId0HourStr.Equals(userInfo.sSI))
                 {
-                    Bootstrapper.DeafultContext.IsLicenseExpired = true;
+                    Bootstrapper.DefaultContext.IsLicenseExpired = true;
                 }
                 else
                 {
                     if (EncryptOrgId1Hour.Equals(userInfo.sSI))
                     {
-                        Bootstrapper.DeafultContext.IsLicenseExpired = false;
+                        Bootstrapper.DefaultContext.IsLicenseExpired = false;
                     }
                     else
                     {
-                        Bootstrapper.DeafultContext.IsLicenseExpired = true;
+                        Bootstrapper.DefaultContext.IsLicenseExpired = true;
                     }
                 }
                 #endregion
                 //校验是否登陆成功
                 string errMsg;
-                if (!LauchProcessControl.LoginSystem(Bootstrapper.DeafultContext, out errMsg))
+                if (!LauchProcessControl.LoginSystem(Bootstrapper.DefaultContext, out errMsg))
                 {
                     Log.Write(Log.LogType.Normal, errMsg, "登陆操作异常");
                     ErrMsgContent = errMsg;
@@ -1102,7 +1102,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                 var pWindow = Application.Current.MainWindow;
                 _autoLogin = false;
                 LoadingVisiblity = Visibility.Collapsed;
-                PrepareCenterFcatory.GetPrepareCenterService().RunPrepareCenter(Bootstrapper.DeafultContext, pWindow, Bootstrapper.StrVersion, Appid);
+                PrepareCenterFcatory.GetPrepareCenterService().RunPrepareCenter(Bootstrapper.DefaultContext, pWindow, Bootstrapper.StrVersion, Appid);
             };
         }
 
@@ -1242,20 +1242,20 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                 LoadingVisiblity = Visibility.Collapsed;
                 return;
             }
-            Bootstrapper.DeafultContext.CurrentLoginUser = userInfo;
+            Bootstrapper.DefaultContext.CurrentLoginUser = userInfo;
             if (userInfo.UserInfo.userAccount == null)
             {
                 Log.Write(Log.LogType.Normal, "登陆用户ID为空", "登陆");
             }
-            Bootstrapper.DeafultContext.LoginID = CurrentUser.Trim();
-            Bootstrapper.DeafultContext.CurrentLoginUser.UserInfo.userPass = CurrentPassWord;
-            Bootstrapper.DeafultContext.CurrentLoginUser.UserInfo.faceLocalPath = CurrentUserFacePath;
-            Bootstrapper.DeafultContext.CurrentLoginUser.UserInfo.isParentOrgTypeDistrict = userInfo.UserInfo.isParentOrgTypeDistrict;
+            Bootstrapper.DefaultContext.LoginID = CurrentUser.Trim();
+            Bootstrapper.DefaultContext.CurrentLoginUser.UserInfo.userPass = CurrentPassWord;
+            Bootstrapper.DefaultContext.CurrentLoginUser.UserInfo.faceLocalPath = CurrentUserFacePath;
+            Bootstrapper.DefaultContext.CurrentLoginUser.UserInfo.isParentOrgTypeDistrict = userInfo.UserInfo.isParentOrgTypeDistrict;
             VirifyVisible = Visibility.Collapsed;
             #region Init Const Value
             try
             {
-                BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().InitDictionaryConst(Bootstrapper.DeafultContext);
+                BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().InitDictionaryConst(Bootstrapper.DefaultContext);
             }
             catch (Exception e)
             {
@@ -1275,7 +1275,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
             #endregion
             //校验是否登陆成功
             string strCallBack;
-            if (!LauchProcessControl.LoginSystem(Bootstrapper.DeafultContext, out strCallBack))
+            if (!LauchProcessControl.LoginSystem(Bootstrapper.DefaultContext, out strCallBack))
             {
                 Log.Write(Log.LogType.Normal, strCallBack, "登陆操作异常");
                 ErrMsgContent = strCallBack;
@@ -1290,7 +1290,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
             var PrepareWindow = Application.Current.MainWindow;
             _autoLogin = false;
             LoadingVisiblity = Visibility.Collapsed;
-            PrepareCenterFcatory.GetPrepareCenterService().RunPrepareCenter(Bootstrapper.DeafultContext, PrepareWindow, Bootstrapper.StrVersion, null);
+            PrepareCenterFcatory.GetPrepareCenterService().RunPrepareCenter(Bootstrapper.DefaultContext, PrepareWindow, Bootstrapper.StrVersion, null);
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace RalmeNix.Bootstrap
     /// <summary>
     /// 默认上下文
     /// </summary>
-    public class DeafultContext : IContext
+    public class DefaultContext : IContext
     {
         /// <summary>
         /// 上下文类型
