@@ -9,7 +9,7 @@ namespace RalmeNix.Core.Interface.Addin
         /// When isSync is false, scanning runs in the background and immediate plugins start after
         /// it completes.
         /// </summary>
-        void LoadAddIn(string addinDirectroy, bool isSync = false);
+        void LoadAddIn(string addinDirectory, bool isSync = false);
 
         void TryStartAddin(string serviceFactoryFullName);
     }

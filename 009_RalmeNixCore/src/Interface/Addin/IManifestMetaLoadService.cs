@@ -5,6 +5,6 @@ namespace RalmeNix.Core.Interface.Addin
         /// <summary>
         /// Scans each subfolder of the directory for a manifest file.
         /// </summary>
-        void LoadManifestMetaList(string addinDirectroy, bool isSync = false);
+        void LoadManifestMetaList(string addinDirectory, bool isSync = false);
     }
 }

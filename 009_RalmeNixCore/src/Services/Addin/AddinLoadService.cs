@@ -9,9 +9,9 @@ namespace RalmeNix.Core.Services.Addin
     {
         private readonly IManifestMetaLoadService _manifestMetaService = new ManifestMetaLoadService();
 
-        public void LoadAddIn(string addinDirectroy, bool isSync = false)
+        public void LoadAddIn(string addinDirectory, bool isSync = false)
         {
-            _manifestMetaService.LoadManifestMetaList(addinDirectroy, isSync);
+            _manifestMetaService.LoadManifestMetaList(addinDirectory, isSync);
         }
 
         public void TryStartAddin(string serviceFactoryFullName)

@@ -13,15 +13,15 @@ namespace RalmeNix.Core.Services.Addin
 {
     internal class ManifestMetaLoadService : IManifestMetaLoadService
     {
-        private string _addinDirectroy;
+        private string _addinDirectory;
         private const string ManifestFile = "Manifest.ATConfig";
 
         #region Loader
 
-        public void LoadManifestMetaList(string addinDirectroy, bool isSync = false)
+        public void LoadManifestMetaList(string addinDirectory, bool isSync = false)
         {
             // Kept in a field because the async path calls a parameterless method.
-            _addinDirectroy = addinDirectroy;
+            _addinDirectory = addinDirectory;
 
             if (!isSync)
             {
@@ -36,7 +36,7 @@ namespace RalmeNix.Core.Services.Addin
         private void GetManifestMetaList()
         {
             // Null means a missing or empty path, which yields no manifests.
-            var files = GetManifestFileList(_addinDirectroy);
+            var files = GetManifestFileList(_addinDirectory);
             if (files == null)
             {
                 return;
@@ -45,7 +45,7 @@ namespace RalmeNix.Core.Services.Addin
             //其实算是一个预加载
             foreach (var file in files)
             {
-                var manifestMeta = GetManifestMeta(file.FullName, _addinDirectroy);
+                var manifestMeta = GetManifestMeta(file.FullName, _addinDirectory);
                 if (manifestMeta == null)
                     continue;
 
@@ -124,7 +124,7 @@ namespace RalmeNix.Core.Services.Addin
         /// <summary>
         /// 解析ManifestFile
         /// </summary>
-        private IManifestMeta GetManifestMeta(string manifestPath, string addinDirectroy)
+        private IManifestMeta GetManifestMeta(string manifestPath, string addinDirectory)
         {
             if (string.IsNullOrEmpty(manifestPath) || !File.Exists(manifestPath))
                 return null;
@@ -150,7 +150,7 @@ namespace RalmeNix.Core.Services.Addin
 
                 // Plain concatenation: directory "C:\Addins" and path "\Math" with dll "M.dll"
                 // give "C:\Addins\Math\M.dll", so separators must already be in the manifest.
-                string fullPath = addinDirectroy + manifestMeta.Path + @"\" + manifestMeta.DllName;
+                string fullPath = addinDirectory + manifestMeta.Path + @"\" + manifestMeta.DllName;
                 manifestMeta.FullPath = fullPath;
 
                 if (manifestMeta.LoadMode == AssemblyLoadMode.Immediately)
