@@ -5,7 +5,7 @@ namespace RalmeNix.DBCommon.Resource
     //offline
     internal class LocalResourceUtils
     {
-        public const string LoacalResourceIdPrefix = "_#OFFLINE#_#ID#_";
+        public const string LocalResourceIdPrefix = "_#OFFLINE#_#ID#_";
         public const string LocalLoacalResourceCodePrefix = "_#OFFLINE#_#CODE#_";
 
         private const int GuidLength = 36;
@@ -14,13 +14,13 @@ namespace RalmeNix.DBCommon.Resource
 
         public static string GetNewLoacalResourceId()
         {
-            return LoacalResourceIdPrefix + Guid.NewGuid().ToString().ToUpper();
+            return LocalResourceIdPrefix + Guid.NewGuid().ToString().ToUpper();
         }
 
         public static string GetGetNewLoacalResourceCode(string localId)
         {
-            var idx = localId.IndexOf(LoacalResourceIdPrefix, StringComparison.Ordinal);
-            var newCode = localId.Substring(idx+ LoacalResourceIdPrefix.Length, GuidLength);
+            var idx = localId.IndexOf(LocalResourceIdPrefix, StringComparison.Ordinal);
+            var newCode = localId.Substring(idx+ LocalResourceIdPrefix.Length, GuidLength);
             return LocalLoacalResourceCodePrefix+ newCode;
         }
 
@@ -36,7 +36,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 return false;
             }
-            if (id.StartsWith(LoacalResourceIdPrefix))
+            if (id.StartsWith(LocalResourceIdPrefix))
             {
                 return true;
             }
@@ -67,7 +67,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 return false;
             }
-            var idx = json.IndexOf(LoacalResourceIdPrefix, StringComparison.Ordinal);
+            var idx = json.IndexOf(LocalResourceIdPrefix, StringComparison.Ordinal);
             while (idx >= 0)
             {
                 var tempIdx = json.Substring(0, idx);
@@ -75,7 +75,7 @@ namespace RalmeNix.DBCommon.Resource
                 {
                     return true;
                 }
-                idx = json.IndexOf(LoacalResourceIdPrefix, idx + 1, StringComparison.Ordinal);
+                idx = json.IndexOf(LocalResourceIdPrefix, idx + 1, StringComparison.Ordinal);
             }
             return false;
         }
@@ -105,10 +105,10 @@ namespace RalmeNix.DBCommon.Resource
             {
                 return json;
             }
-            var idx = json.IndexOf(LoacalResourceIdPrefix, StringComparison.Ordinal);
+            var idx = json.IndexOf(LocalResourceIdPrefix, StringComparison.Ordinal);
             while (idx >= 0)
             {
-                var resourceId = json.Substring(idx, LoacalResourceIdPrefix.Length + GuidLength);
+                var resourceId = json.Substring(idx, LocalResourceIdPrefix.Length + GuidLength);
                 var tempIdx = json.Substring(0, idx);
                 if (!tempIdx.EndsWith(ClientCode))
                 {
@@ -122,7 +122,7 @@ namespace RalmeNix.DBCommon.Resource
                         return json;
                     }
                 }
-                idx = json.IndexOf(LoacalResourceIdPrefix, idx + 1, StringComparison.Ordinal);
+                idx = json.IndexOf(LocalResourceIdPrefix, idx + 1, StringComparison.Ordinal);
             }
             return json;
         }
@@ -133,10 +133,10 @@ namespace RalmeNix.DBCommon.Resource
             {
                 return false;
             }
-            var idx = json.IndexOf(LoacalResourceIdPrefix, StringComparison.Ordinal);
+            var idx = json.IndexOf(LocalResourceIdPrefix, StringComparison.Ordinal);
             while (idx >= 0)
             {
-                var resourceId = json.Substring(idx, LoacalResourceIdPrefix.Length + GuidLength);
+                var resourceId = json.Substring(idx, LocalResourceIdPrefix.Length + GuidLength);
                 var tempIdx = json.Substring(0, idx);
                 if (!tempIdx.EndsWith(ClientCode))
                 {
@@ -146,7 +146,7 @@ namespace RalmeNix.DBCommon.Resource
                         return true;
                     }
                 }
-                idx = json.IndexOf(LoacalResourceIdPrefix, idx + 1, StringComparison.Ordinal);
+                idx = json.IndexOf(LocalResourceIdPrefix, idx + 1, StringComparison.Ordinal);
             }
             return false;
         }
@@ -162,7 +162,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 var code = json.Substring(idx, LocalLoacalResourceCodePrefix.Length + GuidLength);
                 string filePath;
-                var localId = code.Replace(LocalLoacalResourceCodePrefix, LoacalResourceIdPrefix);
+                var localId = code.Replace(LocalLoacalResourceCodePrefix, LocalResourceIdPrefix);
                 if (findResource(localId, out filePath))
                 {
                     json = json.Replace(code, filePath);
