@@ -6,7 +6,7 @@ namespace RalmeNix.DBCommon.Resource
     internal class LocalResourceUtils
     {
         public const string LocalResourceIdPrefix = "_#OFFLINE#_#ID#_";
-        public const string LocalLoacalResourceCodePrefix = "_#OFFLINE#_#CODE#_";
+        public const string LocalResourceCodePrefix = "_#OFFLINE#_#CODE#_";
 
         private const int GuidLength = 36;
 
@@ -21,7 +21,7 @@ namespace RalmeNix.DBCommon.Resource
         {
             var idx = localId.IndexOf(LocalResourceIdPrefix, StringComparison.Ordinal);
             var newCode = localId.Substring(idx+ LocalResourceIdPrefix.Length, GuidLength);
-            return LocalLoacalResourceCodePrefix+ newCode;
+            return LocalResourceCodePrefix+ newCode;
         }
 
         public static bool IsLocalResource(string id)
@@ -49,7 +49,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 return false;
             }
-            if (id.StartsWith(LocalLoacalResourceCodePrefix))
+            if (id.StartsWith(LocalResourceCodePrefix))
             {
                 return true;
             }
@@ -86,7 +86,7 @@ namespace RalmeNix.DBCommon.Resource
             {
                 return false;
             }
-            var idx = json.IndexOf(LocalLoacalResourceCodePrefix, StringComparison.Ordinal);
+            var idx = json.IndexOf(LocalResourceCodePrefix, StringComparison.Ordinal);
             while (idx >= 0)
             {
                 var tempIdx = json.Substring(0, idx);
@@ -94,7 +94,7 @@ namespace RalmeNix.DBCommon.Resource
                 {
                     return true;
                 }
-                idx = json.IndexOf(LocalLoacalResourceCodePrefix, idx + 1, StringComparison.Ordinal);
+                idx = json.IndexOf(LocalResourceCodePrefix, idx + 1, StringComparison.Ordinal);
             }
             return false;
         }
@@ -157,12 +157,12 @@ namespace RalmeNix.DBCommon.Resource
             {
                 return json;
             }
-            var idx = json.IndexOf(LocalLoacalResourceCodePrefix, StringComparison.Ordinal);
+            var idx = json.IndexOf(LocalResourceCodePrefix, StringComparison.Ordinal);
             while (idx >= 0)
             {
-                var code = json.Substring(idx, LocalLoacalResourceCodePrefix.Length + GuidLength);
+                var code = json.Substring(idx, LocalResourceCodePrefix.Length + GuidLength);
                 string filePath;
-                var localId = code.Replace(LocalLoacalResourceCodePrefix, LocalResourceIdPrefix);
+                var localId = code.Replace(LocalResourceCodePrefix, LocalResourceIdPrefix);
                 if (findResource(localId, out filePath))
                 {
                     json = json.Replace(code, filePath);
@@ -171,7 +171,7 @@ namespace RalmeNix.DBCommon.Resource
                 {
                     return json;
                 }
-                idx = json.IndexOf(LocalLoacalResourceCodePrefix, idx + 1, StringComparison.Ordinal);
+                idx = json.IndexOf(LocalResourceCodePrefix, idx + 1, StringComparison.Ordinal);
             }
             return json;
         }
@@ -182,12 +182,12 @@ namespace RalmeNix.DBCommon.Resource
             {
                 return json;
             }
-            var idx = json.IndexOf(LocalLoacalResourceCodePrefix, StringComparison.Ordinal);
+            var idx = json.IndexOf(LocalResourceCodePrefix, StringComparison.Ordinal);
             while (idx >= 0)
             {
-                var code = json.Substring(idx-1, LocalLoacalResourceCodePrefix.Length + GuidLength+2);
+                var code = json.Substring(idx-1, LocalResourceCodePrefix.Length + GuidLength+2);
                 json = json.Replace(code, "null");
-                idx = json.IndexOf(LocalLoacalResourceCodePrefix, idx + 1, StringComparison.Ordinal);
+                idx = json.IndexOf(LocalResourceCodePrefix, idx + 1, StringComparison.Ordinal);
             }
             return json;
         }
