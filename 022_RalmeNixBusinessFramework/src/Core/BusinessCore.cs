@@ -76,7 +76,7 @@ namespace RalmeNix.BusinessFramework.Core
                             if (jsonAttr != null)
                             {
                                 isAttr = true;
-                                var protalInfo = new ProtalInfo
+                                var portalInfo = new ProtalInfo
                                 {
                                     IsFilterWhenPrviewTeach = jsonAttr.IsFilterWhenPreivewTeach,
                                     Module = jsonAttr.Module,
@@ -90,7 +90,7 @@ namespace RalmeNix.BusinessFramework.Core
                                 };
                                 // Duplicate keys throw here; the catch logs the error and moves on
                                 // to the next type.
-                                reqDictionary.Add(type, protalInfo);
+                                reqDictionary.Add(type, portalInfo);
                             }
                         }
                         if (!isAttr)

@@ -168,8 +168,8 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
         public string GetPortalUri(IReqBase req)
         {
             // The indexer throws for a request type not registered in ReqTypes.
-            ProtalInfo protalInfo = BusinessCore.ReqTypes[req.GetType()];
-            return GetPortalUri(protalInfo);
+            ProtalInfo portalInfo = BusinessCore.ReqTypes[req.GetType()];
+            return GetPortalUri(portalInfo);
         }
         /// <summary>
         /// 获取 Portal Url

@@ -279,7 +279,7 @@ namespace RalmeNix.BusinessFramework.Services
 
             if (bookAllPage == null || string.IsNullOrEmpty(bookId))
                 return;
-            var protalInfo = BusinessCore.ReqTypes[req.GetType()];
+            var portalInfo = BusinessCore.ReqTypes[req.GetType()];
             string jsonPath;
             string subFile;
             var result = new ResourceAccess().GetJsonByResourceIdAndSubContentTypes(bookId, EnumUtils.EnumToString(
@@ -294,7 +294,7 @@ namespace RalmeNix.BusinessFramework.Services
                         // This must run before recaching, because DeleteBookInfo reads the old
                         // JSON to find which MD5s to delete.
                         DeleteBookInfo(bookId);
-                        CacheService.ServerToCacheResource(protalInfo.PortalName, bookAllPage, req);
+                        CacheService.ServerToCacheResource(portalInfo.PortalName, bookAllPage, req);
                     }
                     else
                     {
@@ -306,7 +306,7 @@ namespace RalmeNix.BusinessFramework.Services
 
             // Reached when the lookup fails, the JSON is missing or unreadable, or the
             // version-change branch has run.
-            CacheService.ServerToCacheResource(protalInfo.PortalName, bookAllPage, req);
+            CacheService.ServerToCacheResource(portalInfo.PortalName, bookAllPage, req);
         }
 
 

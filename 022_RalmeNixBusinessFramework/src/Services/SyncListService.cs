@@ -63,8 +63,8 @@ namespace RalmeNix.BusinessFramework.Services
             if (t != null)
             {
                 // Indexing ReqTypes assumes every resolvable request type is registered there.
-                ProtalInfo protalInfo = BusinessCore.ReqTypes[t];
-                if (protalInfo.CacheType != RalmeNix.JsonModel.Enum.CacheType.LOCAL)
+                ProtalInfo portalInfo = BusinessCore.ReqTypes[t];
+                if (portalInfo.CacheType != RalmeNix.JsonModel.Enum.CacheType.LOCAL)
                 {
                     return;
                 }
@@ -113,8 +113,8 @@ namespace RalmeNix.BusinessFramework.Services
             Type t = Type.GetType(syncTask.ReqModeType);
             if (t != null)
             {
-                ProtalInfo protalInfo = BusinessCore.ReqTypes[t];
-                if (protalInfo.CacheType != RalmeNix.JsonModel.Enum.CacheType.LOCAL)
+                ProtalInfo portalInfo = BusinessCore.ReqTypes[t];
+                if (portalInfo.CacheType != RalmeNix.JsonModel.Enum.CacheType.LOCAL)
                 {
                     return;
                 }
@@ -143,8 +143,8 @@ namespace RalmeNix.BusinessFramework.Services
             Type t = Type.GetType(syncTask.ReqModeType);
             if (t != null)
             {
-                ProtalInfo protalInfo = BusinessCore.ReqTypes[t];
-                if (protalInfo.CacheType != RalmeNix.JsonModel.Enum.CacheType.LOCAL)
+                ProtalInfo portalInfo = BusinessCore.ReqTypes[t];
+                if (portalInfo.CacheType != RalmeNix.JsonModel.Enum.CacheType.LOCAL)
                 {
                     return;
                 }
@@ -273,9 +273,9 @@ namespace RalmeNix.BusinessFramework.Services
             string tips = string.Empty;
             if (t != null)
             {
-                AddinService.Model.BusinessFramework.ProtalInfo protalInfo = BusinessCore.ReqTypes[t];
+                AddinService.Model.BusinessFramework.ProtalInfo portalInfo = BusinessCore.ReqTypes[t];
                 // An operate type other than CREATE, DELETE or SAVE leaves Tips empty.
-                if (protalInfo.OperateType == ResourceOperateType.CREATE)
+                if (portalInfo.OperateType == ResourceOperateType.CREATE)
                 {
                     if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                     {
@@ -286,7 +286,7 @@ namespace RalmeNix.BusinessFramework.Services
                         tips = "New";
                     }
                 }
-                else if (protalInfo.OperateType == ResourceOperateType.Delete)
+                else if (portalInfo.OperateType == ResourceOperateType.Delete)
                 {
                     if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                     {
@@ -297,7 +297,7 @@ namespace RalmeNix.BusinessFramework.Services
                         tips = "Delete";
                     }
                 }
-                else if (protalInfo.OperateType == ResourceOperateType.SAVE)
+                else if (portalInfo.OperateType == ResourceOperateType.SAVE)
                 {
                     if (LanguageBiz.LanguageType == LanguageType.zh_CN)
                     {

@@ -20,35 +20,35 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             where TResp : class
         {
             // The indexer throws when the request type is not registered in BusinessCore.ReqTypes.
-            ProtalInfo protalInfo = BusinessCore.ReqTypes[req.GetType()];
-            if (protalInfo.PortalName == "getRecentPreparelogInfo")
+            ProtalInfo portalInfo = BusinessCore.ReqTypes[req.GetType()];
+            if (portalInfo.PortalName == "getRecentPreparelogInfo")
             {
                 // The last flag is false only in Teacher run mode and true in every other run
                 // type.
                 return  new PrepareLogAccess().GetRecentPreparelogInfo<TResp>(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, out resp, out returnMsg,CurrentContext.Value.RunType == AddinService.Enum.RunType.Teacher ? false : true);
             }
-            else if (protalInfo.PortalName == "queryPrepareLogList")
+            else if (portalInfo.PortalName == "queryPrepareLogList")
             {
                 return new PrepareLogAccess().QueryPrepareLogList<TReq, TResp>(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, req, out resp, out returnMsg);
             }
-            else if(protalInfo.PortalName=="getResourceList")
+            else if(portalInfo.PortalName=="getResourceList")
             {
                 return new ResourceAccess().GetResourceList<TReq,TResp>(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount,req,out resp,out returnMsg, CurrentContext.Value.RunType == AddinService.Enum.RunType.Teacher ? false : true);
             }
-            else if(protalInfo.PortalName == "getResourcesNumber")
+            else if(portalInfo.PortalName == "getResourcesNumber")
             {
                 return new ResourceAccess().GetResourcesNumber<TReq, TResp>(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, req, out resp, out returnMsg, CurrentContext.Value.RunType == AddinService.Enum.RunType.Teacher ? false : true);
                    
             }
-            else if (protalInfo.PortalName == "getAllBookList")
+            else if (portalInfo.PortalName == "getAllBookList")
             {
                 return new BookAccess().GetAllBookList<TReq, TResp>(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, req, out resp, out returnMsg, CurrentContext.Value.RunType == AddinService.Enum.RunType.Teacher ? false : true);
             }
-            else if (protalInfo.PortalName == "getBookCatalogList")
+            else if (portalInfo.PortalName == "getBookCatalogList")
             {
                 return new BookAccess().GetBookCatalogList<TReq, TResp>(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, req, out resp, out returnMsg);
             }
-            else if (protalInfo.PortalName == "getQuestionResourceList")
+            else if (portalInfo.PortalName == "getQuestionResourceList")
             {
                 return new QuestionAccess().GetQuestionResourceList<TReq, TResp>(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount, req, out resp, out returnMsg);
             }
