@@ -72,8 +72,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         {
             string serveUrl;
             // The resolved server URL is thrown away; only whether the link worked is returned.
-            bool linkResult = ServerLinkHelper.TryLinkServerUrl(url, timeOut, out serveUrl);
-            return linkResult;
+            return ServerLinkHelper.TryLinkServerUrl(url, timeOut, out serveUrl);
         }
 
         /// <summary>
