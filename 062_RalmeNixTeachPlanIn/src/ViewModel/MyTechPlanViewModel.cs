@@ -72,7 +72,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
         private Visibility _noDataVisibility = Visibility.Collapsed;
         private DateTime _activeStartTime;
         private DateTime _activeEndTime;
-        private DateTime _selcetedStartTime;
+        private DateTime _selectedStartTime;
         private DateTime _selcetedActiveEndTime;
         private bool _isSelectedDuration;
 
@@ -272,10 +272,10 @@ namespace RalmeNix.TeachPlanIn.ViewModel
         /// </summary>
         public DateTime SelcetedStartTime
         {
-            get { return _selcetedStartTime; }
+            get { return _selectedStartTime; }
             set
             {
-                _selcetedStartTime = value;
+                _selectedStartTime = value;
                 RaisePropertyChanged("SelcetedStartTime");
             }
         }

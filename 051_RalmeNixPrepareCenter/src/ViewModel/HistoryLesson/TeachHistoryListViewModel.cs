@@ -255,16 +255,16 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
             }
         }
 
-        private DateTime _selcetedStartTime;
+        private DateTime _selectedStartTime;
         public DateTime SelcetedStartTime
         {
             get
             {
-                return _selcetedStartTime;
+                return _selectedStartTime;
             }
             set
             {
-                _selcetedStartTime = value;
+                _selectedStartTime = value;
                 RaisePropertyChanged("SelcetedStartTime");
             }
         }

@@ -35,7 +35,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.MembershipPoint
 
         private DateTime _activeEndTime;
 
-        private DateTime _selcetedStartTime;
+        private DateTime _selectedStartTime;
 
         private DateTime _selcetedActiveEndTime;
 
@@ -280,10 +280,10 @@ namespace RalmeNix.PrepareCenter.ViewModel.MembershipPoint
 
         public DateTime SelcetedStartTime
         {
-            get { return _selcetedStartTime; }
+            get { return _selectedStartTime; }
             set
             {
-                _selcetedStartTime = value;
+                _selectedStartTime = value;
                 RaisePropertyChanged("SelcetedStartTime");
             }
         }
