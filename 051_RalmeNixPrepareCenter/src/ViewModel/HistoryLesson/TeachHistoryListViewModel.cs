@@ -269,16 +269,16 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
             }
         }
 
-        private DateTime _selcetedEndTime;
+        private DateTime _selectedEndTime;
         public DateTime SelcetedEndTime
         {
             get
             {
-                return _selcetedEndTime;
+                return _selectedEndTime;
             }
             set
             {
-                _selcetedEndTime = value;
+                _selectedEndTime = value;
                 RaisePropertyChanged("SelcetedEndTime");
             }
         }
