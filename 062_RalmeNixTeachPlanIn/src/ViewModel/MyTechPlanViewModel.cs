@@ -73,7 +73,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
         private DateTime _activeStartTime;
         private DateTime _activeEndTime;
         private DateTime _selectedStartTime;
-        private DateTime _selcetedActiveEndTime;
+        private DateTime _selectedActiveEndTime;
         private bool _isSelectedDuration;
 
         private bool _isInitStartTime;
@@ -285,10 +285,10 @@ namespace RalmeNix.TeachPlanIn.ViewModel
         /// </summary>
         public DateTime SelcetedActiveEndTime
         {
-            get { return _selcetedActiveEndTime; }
+            get { return _selectedActiveEndTime; }
             set
             {
-                _selcetedActiveEndTime = value;
+                _selectedActiveEndTime = value;
                 RaisePropertyChanged("SelcetedActiveEndTime");
             }
         }

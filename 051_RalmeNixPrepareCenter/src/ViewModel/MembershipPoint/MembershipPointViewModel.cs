@@ -37,7 +37,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.MembershipPoint
 
         private DateTime _selectedStartTime;
 
-        private DateTime _selcetedActiveEndTime;
+        private DateTime _selectedActiveEndTime;
 
         private bool _isSelectedDuration;
 
@@ -290,10 +290,10 @@ namespace RalmeNix.PrepareCenter.ViewModel.MembershipPoint
 
         public DateTime SelcetedActiveEndTime
         {
-            get { return _selcetedActiveEndTime; }
+            get { return _selectedActiveEndTime; }
             set
             {
-                _selcetedActiveEndTime = value;
+                _selectedActiveEndTime = value;
                 RaisePropertyChanged("SelcetedActiveEndTime");
             }
         }
