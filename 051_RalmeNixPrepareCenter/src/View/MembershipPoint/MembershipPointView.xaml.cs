@@ -41,7 +41,7 @@ namespace RalmeNix.PrepareCenter.View.MembershipPoint
             }
             else
             {
-                _viewModel.TypeSeletedChangedCommand.Execute(null);
+                _viewModel.TypeSelectedChangedCommand.Execute(null);
             }
         }
 
@@ -54,7 +54,7 @@ namespace RalmeNix.PrepareCenter.View.MembershipPoint
                 var selectedItem = checkedButton.DataContext as IntegralType;
                 _viewModel.SelectedIntegralType = selectedItem;
                 _viewModel.CurPageIndex = 1;
-                _viewModel.TypeSeletedChangedCommand.Execute(null);
+                _viewModel.TypeSelectedChangedCommand.Execute(null);
             }
         }
 

@@ -53,7 +53,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.MembershipPoint
 
         private ICommand _setActiveTimeOkCommand;
 
-        private ICommand _typeSeletedChangedCommand;
+        private ICommand _typeSelectedChangedCommand;
 
         #endregion
 
@@ -125,12 +125,12 @@ namespace RalmeNix.PrepareCenter.ViewModel.MembershipPoint
             
         }
 
-        public ICommand TypeSeletedChangedCommand
+        public ICommand TypeSelectedChangedCommand
         {
-            get { return _typeSeletedChangedCommand ?? (_typeSeletedChangedCommand = new RelayCommand(TypeSeletedChangedCommand_Execute)); }
+            get { return _typeSelectedChangedCommand ?? (_typeSelectedChangedCommand = new RelayCommand(TypeSelectedChangedCommand_Execute)); }
         }
 
-        private void TypeSeletedChangedCommand_Execute()
+        private void TypeSelectedChangedCommand_Execute()
         {
             // Changing the category restarts the history at page 1.
             InitUserIntegralDetailList(true);
