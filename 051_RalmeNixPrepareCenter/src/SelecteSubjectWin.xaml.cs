@@ -17,7 +17,7 @@ namespace RalmeNix.PrepareCenter
     public partial class SelecteSubjectWin : INotifyPropertyChanged
     {
         private readonly string _schoolSection;
-        private  ObservableCollection<SubjectInfo> _teahcingSubjects;
+        private  ObservableCollection<SubjectInfo> _teachingSubjects;
         private  ObservableCollection<SubjectInfo> _otherSubjects;
         private  SubjectInfo _selecetedTeachingSubject;
         private  SubjectInfo _selecetedOtherSubject;
@@ -29,10 +29,10 @@ namespace RalmeNix.PrepareCenter
 
         public ObservableCollection<SubjectInfo> TeachingSubjects
         {
-            get { return _teahcingSubjects ?? (_teahcingSubjects = new ObservableCollection<SubjectInfo>()); }
+            get { return _teachingSubjects ?? (_teachingSubjects = new ObservableCollection<SubjectInfo>()); }
             set
             {
-                _teahcingSubjects = value;
+                _teachingSubjects = value;
                 OnPropertyChanged("TeachingSubjects");
             }
         }
