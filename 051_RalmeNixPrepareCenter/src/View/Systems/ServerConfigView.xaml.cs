@@ -41,7 +41,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
         private const string Address = "/portal/ClientApi/";
         private const string Modelname = "TeachingCenter";
         private ObservableCollection<PortalSetitingInfo> _portalSettingInfos;
-        private PortalSetitingInfo _selctedSetting;
+        private PortalSetitingInfo _selectedSetting;
         #endregion
 
         #region 构造函数
@@ -86,11 +86,11 @@ namespace RalmeNix.PrepareCenter.View.Systems
         {
             get
             {
-                return _selctedSetting;
+                return _selectedSetting;
             }
             set
             {
-                _selctedSetting = value;
+                _selectedSetting = value;
                 OnPropertyChanged("SelctedSetting");
             }
         }
