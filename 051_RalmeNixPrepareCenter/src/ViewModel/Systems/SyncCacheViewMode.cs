@@ -21,7 +21,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
     /// </summary>
     public class SyncCacheViewMode : ViewModelBase
     {
-        private ObservableCollection<SysncWork> _sysncWorks;
+        private ObservableCollection<SysncWork> _syncWorks;
 
         private Timer refreshTimer = null;
 
@@ -102,11 +102,11 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
         {
             get
             {
-                return _sysncWorks;
+                return _syncWorks;
             }
             set
             {
-                _sysncWorks = value;
+                _syncWorks = value;
                 RaisePropertyChanged("SysncWorks");
             }
         }
