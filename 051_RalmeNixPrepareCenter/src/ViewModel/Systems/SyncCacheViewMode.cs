@@ -64,16 +64,16 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                 {
                     // A job is matched on ResourceId plus SubContentType; unmatched jobs are added
                     // and jobs missing from the response are never removed.
-                    SysncWork sysncWork = SysncWorks.FirstOrDefault(e => e.Work.ResourceId == syncItem.Work.ResourceId && e.Work.SubContentType == syncItem.Work.SubContentType);
-                    if (sysncWork != null)
+                    SysncWork syncWork = SysncWorks.FirstOrDefault(e => e.Work.ResourceId == syncItem.Work.ResourceId && e.Work.SubContentType == syncItem.Work.SubContentType);
+                    if (syncWork != null)
                     {
-                        sysncWork.Work.SyncStatus = syncItem.Work.SyncStatus;
-                        sysncWork.Work.Tips = syncItem.Work.Tips;
-                        if (syncItem.Tasks != null && sysncWork.Tasks != null)
+                        syncWork.Work.SyncStatus = syncItem.Work.SyncStatus;
+                        syncWork.Work.Tips = syncItem.Work.Tips;
+                        if (syncItem.Tasks != null && syncWork.Tasks != null)
                         {
                             foreach (var task in syncItem.Tasks)
                             {
-                                var workTasks = sysncWork.Tasks.FirstOrDefault(e => e.ResourceId == task.ResourceId && e.SubContentType == task.SubContentType);
+                                var workTasks = syncWork.Tasks.FirstOrDefault(e => e.ResourceId == task.ResourceId && e.SubContentType == task.SubContentType);
                                 if (workTasks != null)
                                 {
                                     workTasks.SyncStatus = task.SyncStatus;
