@@ -29,15 +29,15 @@ namespace RalmeNix.PrepareCenter.View.Systems
         }
 
 
-        private bool _isChekced;
+        private bool _isChecked;
         public bool IsChecked
         {
-            get { return _isChekced; }
+            get { return _isChecked; }
             set
             {
-                if (_isChekced != value)
+                if (_isChecked != value)
                 {
-                    _isChekced = value;
+                    _isChecked = value;
                     OnPropertyChanged(new PropertyChangedEventArgs("IsChecked"));
                 }
             }
