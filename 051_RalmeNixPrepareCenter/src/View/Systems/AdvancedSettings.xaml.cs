@@ -93,12 +93,12 @@ namespace RalmeNix.PrepareCenter.View.Systems
             if (PrepareCenterBootstrapper
                             .PrepareContext.SystemConfig.PreparationConfig != null)
             {
-                var moudleSetting = PrepareCenterBootstrapper
+                var moduleSetting = PrepareCenterBootstrapper
                         .PrepareContext.SystemConfig.PreparationConfig.ModuleSettings[ModuleKey.A_Paper];
-                if (moudleSetting != null)
+                if (moduleSetting != null)
                 {
-                    var resubSetting = moudleSetting.FunctionSettings[FunctionKey.ReSubmit];
-                    var autobackSetting = moudleSetting.FunctionSettings[FunctionKey.AutoPostback];
+                    var resubSetting = moduleSetting.FunctionSettings[FunctionKey.ReSubmit];
+                    var autobackSetting = moduleSetting.FunctionSettings[FunctionKey.AutoPostback];
                     if (resubSetting != null && autobackSetting != null && resubSetting.IsLoad && autobackSetting.IsLoad)
                     {
                         MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_AllowAutoPostbackMsg"), "", ShowModes.SureMode);
