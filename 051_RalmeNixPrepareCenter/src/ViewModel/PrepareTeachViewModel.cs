@@ -33,7 +33,7 @@ namespace RalmeNix.PrepareCenter.ViewModel
         private ObservableCollection<ClassInfo>                    _teachClassList;
         private ObservableCollection<ClassInfo>                    _otherclassList;
         private ObservableCollection<ClassInfo>                    _mainclassList;
-        private Visibility                                         _moreClassVisisble;
+        private Visibility                                         _moreClassVisible;
         private FirstUnEmptyListEnum                               _firstUnEmptyList = FirstUnEmptyListEnum.NoneList;
         private bool                                               _moreClassExpanded;
         private Visibility                                         _loadingVisibility;
@@ -167,16 +167,16 @@ namespace RalmeNix.PrepareCenter.ViewModel
         {
             get
             {
-                return _moreClassVisisble;
+                return _moreClassVisible;
             }
             set
             {
-                if (_moreClassVisisble == value)
+                if (_moreClassVisible == value)
                 {
                     return;
                 }
 
-                _moreClassVisisble = value;
+                _moreClassVisible = value;
                 RaisePropertyChanged("MoreClassVisisble");
             }
         }
