@@ -31,7 +31,7 @@ namespace RalmeNix.PrepareCenter
             InitializeComponent();
 
             _currentPage = 0;
-            MoveOpreateCavasPlace();
+            MoveOperateCanvasPlace();
             PreviousPageBtn.Visibility = Visibility.Collapsed;
             CloseBtn.Visibility = Visibility.Collapsed;
             _imgList = new ArrayList { "Step1.png", "Step2.png", "Step3.png", "Step4.png" };
@@ -77,7 +77,7 @@ namespace RalmeNix.PrepareCenter
                 ReminderImg.Source = new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute));
             }
 
-            MoveOpreateCavasPlace();
+            MoveOperateCanvasPlace();
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace RalmeNix.PrepareCenter
                 ReminderImg.Source = new BitmapImage(new Uri(path, UriKind.RelativeOrAbsolute));
             }
 
-            MoveOpreateCavasPlace();
+            MoveOperateCanvasPlace();
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace RalmeNix.PrepareCenter
         /// <summary>
         /// 移动Opreate Canvas位置
         /// </summary>
-        private void MoveOpreateCavasPlace()
+        private void MoveOperateCanvasPlace()
         {
             // Resets the same placement the XAML sets, so paging never shifts the buttons.
             JumpBtn.VerticalAlignment = VerticalAlignment.Top;
