@@ -137,15 +137,15 @@ namespace RalmeNix.PrepareCenter
         /// 设置自动登录信息
         /// </summary>
         /// <param name="autoLogin"></param>
-        /// <param name="usreId"></param>
+        /// <param name="userId"></param>
         /// <param name="userCode"></param>
         /// <param name="userPass"></param>
         /// <param name="orgId"></param>
         /// <param name="logId"></param>
-        public static void SetPrepareAutoLoginInfo(bool autoLogin, string usreId, string userCode, string userPass, string orgId, string logId)
+        public static void SetPrepareAutoLoginInfo(bool autoLogin, string userId, string userCode, string userPass, string orgId, string logId)
         {
             _autoLogin = autoLogin;
-            _userId = usreId;
+            _userId = userId;
             _userCode = userCode;
             _userPass = userPass;
             _orgId = orgId;
