@@ -119,7 +119,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
 
         public string BookType { set; get; }
 
-        public EpubAnalysisViewModel(AddinService.Interface.Context.IContext curretnContext = null)
+        public EpubAnalysisViewModel(AddinService.Interface.Context.IContext currentContext = null)
         {
             this._upLoadService = BusinessFactory.GetInstance().GetUpLoadService();
         }
