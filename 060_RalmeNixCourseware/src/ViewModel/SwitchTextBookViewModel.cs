@@ -427,16 +427,16 @@ namespace RalmeNix.Courseware.ViewModel
             ResourcePropertyControl.GetProperty(CourseProperties, PropertyFactorEnum.SectionFactor, ref s);
             if (string.IsNullOrEmpty(s))
             {
-                var secitons = new List<RalmeNix.JsonModel.Other.GetDictItemList.DictInfo>();
+                var sections = new List<RalmeNix.JsonModel.Other.GetDictItemList.DictInfo>();
                 // Top-level entries are those whose parentDictId is "0". Index 0 below assumes at
                 // least one exists.
-                secitons = BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllDictionary().Where(o => o.dictTypeId == "SCHOOL_SECTION" && o.parentDictId != null && o.parentDictId == "0").ToList();
+                sections = BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllDictionary().Where(o => o.dictTypeId == "SCHOOL_SECTION" && o.parentDictId != null && o.parentDictId == "0").ToList();
                 var info = new PropertyInfoModel
                 {
                     PropertyFactor = PropertyFactorEnum.SectionFactor,
-                    DictId = secitons[0].dictId,
-                    DictValue = secitons[0].dictValue,
-                    DictName = secitons[0].dictName,
+                    DictId = sections[0].dictId,
+                    DictValue = sections[0].dictValue,
+                    DictName = sections[0].dictName,
                     IsChecked = true
                 };
                 CourseProperties.Add(info);
