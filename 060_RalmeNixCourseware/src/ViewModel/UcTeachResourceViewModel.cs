@@ -249,7 +249,7 @@ namespace RalmeNix.Courseware.ViewModel
             retItem.isResouce = true;
             retItem.subContentType = resItem.subContentType;
             retItem.contentType = resItem.contentType;
-            retItem.PushEnabled = PushedEanbled(resItem.subMediaFormat, resItem.subContentType);
+            retItem.PushEnabled = PushedEnabled(resItem.subMediaFormat, resItem.subContentType);
             retItem.IsEnabled = true;
             retItem.format = resItem.format;
             retItem.FileSize = resItem.size;
@@ -387,7 +387,7 @@ namespace RalmeNix.Courseware.ViewModel
             ResourceTreeViewItem retItem = new ResourceTreeViewItem();
             retItem.isResouce = true;
             retItem.subContentType = resItem.subContentType;
-            retItem.PushEnabled = PushedEanbled(resItem.subMediaFormat, resItem.subContentType);
+            retItem.PushEnabled = PushedEnabled(resItem.subMediaFormat, resItem.subContentType);
             retItem.IsEnabled = true;
             retItem.format = resItem.format;
             retItem.FileSize = resItem.fileSize;
@@ -475,7 +475,7 @@ namespace RalmeNix.Courseware.ViewModel
         }
 
         //是否可以推送
-        public Visibility PushedEanbled(string subMediaFormat, string subContentType)
+        public Visibility PushedEnabled(string subMediaFormat, string subContentType)
         {
             //添加平台类型过滤
             string type = ServerUriService.protalLoginType;
