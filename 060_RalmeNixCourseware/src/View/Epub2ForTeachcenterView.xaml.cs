@@ -178,7 +178,7 @@ namespace RalmeNix.Courseware.View
             var messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             // Registrations are keyed by this instance, so UnRegister with this removes all three.
             messanger.Register<string>(TeachCenterBookMsg.MSG_SYNCPADTURNPAGE, TurnPage,this); //老师同步学生端翻页
-            messanger.Register<string>(TeachCenterBookMsg.MSG_LAYERTURNPAGE, LaryerTurnPage,this); //教学区域那边翻页
+            messanger.Register<string>(TeachCenterBookMsg.MSG_LAYERTURNPAGE, LayerTurnPage,this); //教学区域那边翻页
             messanger.Register<string>(TeachLayerMsg.MSG_TOPLAYERCHANGED, TeachTopLayerChangedCallback,this);//教学区域最顶上的资源变更
         }
         /// <summary>
@@ -209,7 +209,7 @@ namespace RalmeNix.Courseware.View
         /// 教学区域那边翻页
         /// </summary>
         /// <param name="turnPageFlag"></param>
-        private void LaryerTurnPage(string turnPageFlag)
+        private void LayerTurnPage(string turnPageFlag)
         {
             // Turns from the teaching layer apply only while this view is the top layer, so books
             // hidden underneath do not turn. The turn is dispatched because the message may arrive

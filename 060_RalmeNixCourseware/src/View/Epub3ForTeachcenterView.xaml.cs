@@ -176,7 +176,7 @@ namespace RalmeNix.Courseware.View
             Messanger messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             // Registered with this view as owner so Unloaded can remove all three by owner.
             messanger.Register<string>(TeachCenterBookMsg.MSG_SYNCPADTURNPAGE,TurnPage,this);
-            messanger.Register<string>(TeachCenterBookMsg.MSG_LAYERTURNPAGE,LaryerTurnPage,this);
+            messanger.Register<string>(TeachCenterBookMsg.MSG_LAYERTURNPAGE,LayerTurnPage,this);
             messanger.Register<string>(TeachLayerMsg.MSG_TOPLAYERCHANGED,TeachTopLayerChangedCallback,this);
         }
 
@@ -193,7 +193,7 @@ namespace RalmeNix.Courseware.View
             this.PageView.TurnPage(turnPageFlag);
         }
 
-        private void LaryerTurnPage(string turnPageFlag)
+        private void LayerTurnPage(string turnPageFlag)
         {
             // Layer page turns are ignored unless this view is the top layer; synced tablet turns
             // in TurnPage have no such check.
