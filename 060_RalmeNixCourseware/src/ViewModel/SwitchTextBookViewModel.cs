@@ -498,7 +498,7 @@ namespace RalmeNix.Courseware.ViewModel
                 var data = uploadView.DataContext as UcUploadBookViewModel;
                 if (data == null)
                     return;
-                if (data.UploadSccuess && data.AnalysisViewModel != null && data.epubFile != null)
+                if (data.UploadSuccess && data.AnalysisViewModel != null && data.epubFile != null)
                 {
                     StudyFactorChangedArgs arg = new StudyFactorChangedArgs();
                     if (!string.IsNullOrEmpty(data.AnalysisViewModel.Section))

@@ -520,7 +520,7 @@ namespace RalmeNix.Courseware.Controls.View
                 _vm.UploadInfoVisible = Visibility.Visible;
             }));
             // These two view-model updates run after the dispatched block returns, not inside it.
-            if (result) _vm.UploadSccuess = true;
+            if (result) _vm.UploadSuccess = true;
             _vm.ScanEnable = true;
         }
 

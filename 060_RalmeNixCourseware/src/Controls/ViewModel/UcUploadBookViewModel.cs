@@ -131,7 +131,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             }
         }
         public readonly EpubAnalysisViewModel AnalysisViewModel;
-        public bool UploadSccuess;
+        public bool UploadSuccess;
         /// <summary>
         /// 默认设置参数
         /// </summary>
