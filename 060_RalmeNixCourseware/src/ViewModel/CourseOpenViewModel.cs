@@ -252,11 +252,11 @@ namespace RalmeNix.Courseware.ViewModel
         /// <summary>
         /// 打开课件方法
         /// </summary>
-        /// <param name="perpareLogInfo">课件</param>
-        private void OpenCourseCommandExcute(PrepareLogInfo perpareLogInfo)
+        /// <param name="prepareLogInfo">课件</param>
+        private void OpenCourseCommandExcute(PrepareLogInfo prepareLogInfo)
         {
             // A null lesson skips this check and still closes the screen.
-            if (perpareLogInfo != null && perpareLogInfo.IsActive)
+            if (prepareLogInfo != null && prepareLogInfo.IsActive)
             {
                 //课件正在编辑
                 MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.CourseWare_CourseWareIsEditing, true);
@@ -265,7 +265,7 @@ namespace RalmeNix.Courseware.ViewModel
             {
                 ResourceInfo resinfo = new ResourceInfo();
                 // The chosen lesson is wrapped as Reserve in a ResourceInfo built here.
-                resinfo.AddInfo = new ResourceAddInfo() { Reserve = perpareLogInfo };
+                resinfo.AddInfo = new ResourceAddInfo() { Reserve = prepareLogInfo };
 
                 // Closing the screen is left to the view, which sets CloseAction; when it is null,
                 // picking a lesson has no visible effect.
@@ -280,15 +280,15 @@ namespace RalmeNix.Courseware.ViewModel
         /// <summary>
         /// 下载课件
         /// </summary>
-        /// <param name="perpareLogInfo"></param>
-        public void DownLoadCourse(PrepareLogInfo perpareLogInfo)
+        /// <param name="prepareLogInfo"></param>
+        public void DownLoadCourse(PrepareLogInfo prepareLogInfo)
         {
             string branchCode = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(ConfigKeyEnum.CloudResPoolCodeKey, false);
             var req = new DownloadCloudResReq()
             {
-                fileUrl = perpareLogInfo.exoportPath,
-                resourcesId = perpareLogInfo.preparelogId,
-                contentNo = perpareLogInfo.preparelogId,
+                fileUrl = prepareLogInfo.exoportPath,
+                resourcesId = prepareLogInfo.preparelogId,
+                contentNo = prepareLogInfo.preparelogId,
                 resourcesType = EnumUtils.EnumToString(CloudResourceTypeEmum.PPTPricate),
                 branchCode = string.IsNullOrEmpty(branchCode) ? null : branchCode
             };
