@@ -54,7 +54,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
         private static readonly string FileExt = ".jpg";
 
         //是否显示图片
-        private bool _isShowImgae;
+        private bool _isShowImage;
         //是否在上传中
         private bool _isUploading;
 
@@ -80,7 +80,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
         {
             // No photo exists yet, so both push commands only show the "take a photo" prompt until
             // DoCapture succeeds.
-            _isShowImgae = false;
+            _isShowImage = false;
             ScanActionContent = Language.LanguageFactory.LanguageKeys.GeneralFile_ScanCapture_Capture;
         }
 
@@ -331,9 +331,9 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
 
         private void AllPushExec()
         {
-            // This guard requires a capture first. _isShowImgae is only true after DoCapture took
+            // This guard requires a capture first. _isShowImage is only true after DoCapture took
             // a picture and before it is cancelled.
-            if (!_isShowImgae)
+            if (!_isShowImage)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GeneralFile_ScanCapture_PleaseTakePhoto"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                       ShowModes.OK);
@@ -357,7 +357,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
 
         private void AdvancePushExec()
         {
-            if (!_isShowImgae)
+            if (!_isShowImage)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GeneralFile_ScanCapture_PleaseTakePhoto"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt,
                      ShowModes.OK);
@@ -428,10 +428,10 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
         {
             // A second press acts as cancel. It restores the capture label and returns an empty
             // string without deleting the saved file.
-            if (_isShowImgae)
+            if (_isShowImage)
             {
                 ScanActionContent = Language.LanguageFactory.LanguageKeys.GeneralFile_ScanCapture_Capture;
-                _isShowImgae = false;
+                _isShowImage = false;
                 return string.Empty;
             }
 
@@ -448,7 +448,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             // here.
             CoreFactory.GetInstance().GetServiceFactory<IGeneralFileServiceFactory>(null).ScanCaptureService.GetPicture(savePath, 100);
             ScanActionContent = LanguageFactory.LanguageKeys.GlobalLanguage_Cancel;
-            _isShowImgae = true;
+            _isShowImage = true;
             return savePath;
         }
     }
