@@ -335,7 +335,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             // insertion and are merged into place when Recognize runs.
             _bInsertStroke = HandStocks.Count > 0;
             _bEdit = false;
-            HideRecongizeFrame();
+            HideRecognizeFrame();
             HandEditMode = IsHandwriteCheck ? InkCanvasEditingMode.Ink : InkCanvasEditingMode.None;
             SearchPanelVisiable = Visibility.Collapsed;
         }
@@ -355,7 +355,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             HandEditMode = InkCanvasEditingMode.Ink;
             SearchPanelVisiable = Visibility.Collapsed;
             IsHandwriteCheck = true;
-            HideRecongizeFrame();
+            HideRecognizeFrame();
             _bEdit = false;
         }
 
@@ -367,7 +367,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             HandEditMode = InkCanvasEditingMode.Ink;
             SearchPanelVisiable = Visibility.Collapsed;
             IsHandwriteCheck = true;
-            HideRecongizeFrame();
+            HideRecognizeFrame();
             _bEdit = false;
         }
 
@@ -430,7 +430,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
         {
             _bEdit = true;
             SearchPanelVisiable = Visibility.Collapsed;
-            HideRecongizeFrame();
+            HideRecognizeFrame();
             HandEditMode = InkCanvasEditingMode.Ink;
         }
 
@@ -479,7 +479,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
         /// <summary>
         /// 隐藏识别框
         /// </summary>
-        private void HideRecongizeFrame()
+        private void HideRecognizeFrame()
         {
             FunctionPanelVisiable = Visibility.Hidden;
         }
