@@ -486,7 +486,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
         /// <summary>
         /// 显示识别框
         /// </summary>
-        private void DisplayRecongizeFrame()
+        private void DisplayRecognizeFrame()
         {
             FunctionPanelVisiable = Visibility.Visible;
         }
@@ -528,7 +528,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
 
             // The result frame is shown even when recognition threw, in which case it holds the
             // empty result set above.
-            DisplayRecongizeFrame();
+            DisplayRecognizeFrame();
         }
 
         /// <summary>
