@@ -211,7 +211,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             messanger.UnRegister(AddinService.Message.TeachLayerMsg.MSG_TOPLAYERCHANGED, this);
             messanger.Register<string>(AddinService.Message.TeachLayerMsg.MSG_TOPLAYERCHANGED, TeachTopLayerChangedCallback, this);
             messanger.UnRegister(AddinService.Message.TeachCenterBookMsg.MSG_LAYERTURNPAGE,this);
-            messanger.Register<string>(AddinService.Message.TeachCenterBookMsg.MSG_LAYERTURNPAGE, TrunPage, this);
+            messanger.Register<string>(AddinService.Message.TeachCenterBookMsg.MSG_LAYERTURNPAGE, TurnPage, this);
         }
 
         private void listPics_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -632,7 +632,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
         /// 翻页消息处理
         /// </summary>
         /// <param name="pageNo"></param>
-        private void TrunPage(String pageNo)
+        private void TurnPage(String pageNo)
         {
             // Only the top-most layer reacts, so one page-turn message does not move every open
             // viewer. "-1" means previous, "1" means next, and any other value is ignored.
@@ -1114,7 +1114,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             Messanger messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             messanger.Register<object>(AddinService.Message.ResourcePlayerMsg.MSG_RESOURCEFULLSCREEN, ResourceFullScreen, this);
             messanger.Register<string>(AddinService.Message.TeachLayerMsg.MSG_TOPLAYERCHANGED, TeachTopLayerChangedCallback, this);
-            messanger.Register<string>(AddinService.Message.TeachCenterBookMsg.MSG_LAYERTURNPAGE, TrunPage, this);
+            messanger.Register<string>(AddinService.Message.TeachCenterBookMsg.MSG_LAYERTURNPAGE, TurnPage, this);
         }
 
         private void UnRegusterMsg()

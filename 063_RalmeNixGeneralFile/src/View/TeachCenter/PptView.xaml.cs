@@ -158,14 +158,14 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             // them.
             var messenger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             messenger.Register(TeachLayerMsg.MSG_TOPLAYERCHANGED, (Action<string>)TeachTopLayerChangedCallback, this);
-            messenger.Register(TeachCenterBookMsg.MSG_LAYERTURNPAGE, (Action<string>)TrunPage, this);
+            messenger.Register(TeachCenterBookMsg.MSG_LAYERTURNPAGE, (Action<string>)TurnPage, this);
         }
 
         /// <summary>
         /// Page requests are ignored unless this presentation is the top layer; only "-1" and "1"
         /// are acted on, any other value does nothing.
         /// </summary>
-        private void TrunPage(string pageNo)
+        private void TurnPage(string pageNo)
         {
             if(!IsThisTopMost)
                 return;
