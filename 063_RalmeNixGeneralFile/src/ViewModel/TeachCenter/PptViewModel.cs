@@ -60,7 +60,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
 
         public int PageNum { get; set; }
 
-        public bool IsAutoPaly { get; set; }
+        public bool IsAutoPlay { get; set; }
 
         public string Id { get; set; }
 
