@@ -51,7 +51,7 @@ namespace Uninstall.Service
         /// uninstaller's own folder, which can't delete itself while it runs. Each failure is logged as
         /// an error (Log.ErrorCount); progress goes through ReportProgessServer.
         /// </summary>
-        public static void StratUninstall()
+        public static void StartUninstall()
         {
             string errorMsg;
             var configure = GetConfigure(out errorMsg);

@@ -90,7 +90,7 @@ namespace Uninstall.Control.ViewModel
         {
             // Resets the error count so that Completed reports only errors from this run.
             Log.ErrorCount = 0;
-            UninstallServer.StratUninstall();
+            UninstallServer.StartUninstall();
         }
 
 

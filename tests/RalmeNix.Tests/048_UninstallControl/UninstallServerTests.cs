@@ -38,7 +38,7 @@ namespace RalmeNix.Tests.UninstallControl
             UninstallServer.UninstallDirectory = Path.GetDirectoryName(uninstaller);
             string error;
             Assert.Equal("RalmeNix test", UninstallServer.GetConfigure(out error).ShortcutName);
-            UninstallServer.StratUninstall();
+            UninstallServer.StartUninstall();
 
             Assert.Equal(new[] { "Program" }, Directory.GetFileSystemEntries(setupPath).Select(Path.GetFileName));
             Assert.Equal(new[] { "Uninstall" }, Directory.GetFileSystemEntries(Path.Combine(setupPath, "Program")).Select(Path.GetFileName));
