@@ -1113,14 +1113,14 @@ namespace RalmeNix.Courseware.View
             if (tb == null || tb.Tag == null) continue;
             if (tb.Tag == obj)
             {
-               var o1 = tb.GetValue(Grid.ColumnProperty);
-               var o2 = tb.GetValue(Grid.RowProperty);
+               var column = tb.GetValue(Grid.ColumnProperty);
+               var row = tb.GetValue(Grid.RowProperty);
 
                double colorWidth = PrepareHotContent.Width / GridColumns;
                double rowHeight = PrepareHotContent.Height / GridRows;
 
-               double left = colorWidth * StringUtils.ToDouble(o1);
-               double top = rowHeight * StringUtils.ToDouble(o2);
+               double left = colorWidth * StringUtils.ToDouble(column);
+               double top = rowHeight * StringUtils.ToDouble(row);
                Rect rectCur = new Rect(left, top, colorWidth, rowHeight);
                if (rectCur.Contains(pt)) return false;
 
@@ -1283,10 +1283,10 @@ namespace RalmeNix.Courseware.View
             // spot.
             if (!(o is Border)) continue;
             FrameworkElement tb = o as FrameworkElement;
-            var o1 = tb.GetValue(Grid.ColumnProperty);
-            var o2 = tb.GetValue(Grid.RowProperty);
-            Rect rect = new Rect(System.Convert.ToInt32(o1) * colorWidth,
-               System.Convert.ToInt32(o2) * rowHeight,
+            var column = tb.GetValue(Grid.ColumnProperty);
+            var row = tb.GetValue(Grid.RowProperty);
+            Rect rect = new Rect(System.Convert.ToInt32(column) * colorWidth,
+               System.Convert.ToInt32(row) * rowHeight,
                colorWidth,
               rowHeight);
 
@@ -1427,11 +1427,11 @@ namespace RalmeNix.Courseware.View
          {
             Border tb = c as Border;
             if (tb == null) continue;
-            var o1 = tb.GetValue(Grid.ColumnProperty);
-            var o2 = tb.GetValue(Grid.RowProperty);
+            var column = tb.GetValue(Grid.ColumnProperty);
+            var row = tb.GetValue(Grid.RowProperty);
 
-            var left = StringUtils.ToDouble(o1) * PrepareHotContent.Width / GridColumns;
-            var top = StringUtils.ToDouble(o2) * PrepareHotContent.Height / GridRows;
+            var left = StringUtils.ToDouble(column) * PrepareHotContent.Width / GridColumns;
+            var top = StringUtils.ToDouble(row) * PrepareHotContent.Height / GridRows;
 
             Rect rectTb = new Rect(left,top, tb.ActualWidth,tb.ActualHeight);
             if (rect.IntersectsWith(rectTb))
