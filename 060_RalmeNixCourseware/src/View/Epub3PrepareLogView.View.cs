@@ -463,9 +463,9 @@ namespace RalmeNix.Courseware.View
          // width and the cell height, and never less than 3. For example, a 960 by 600 page has
          // cells of 40 by 31, so the size is 31.
          PrepareHotContent.Children.Clear();
-         var colorWidth = (int)InternalHotContent.Width / GridColumns;
+         var columnWidth = (int)InternalHotContent.Width / GridColumns;
          var rowHeight = (int)InternalHotContent.Height / GridRows;
-         var size = colorWidth > rowHeight ? rowHeight : colorWidth;
+         var size = columnWidth > rowHeight ? rowHeight : columnWidth;
          if (size <= 2) size = 3;
 
          foreach (var book in ViewModel.PrepareHotList)
@@ -592,7 +592,7 @@ namespace RalmeNix.Courseware.View
          double addY = imgHeight * (top / pageheight);
 
          Point srcPoint = new Point(addX, addY);
-         var colorWidth = InternalHotContent.Width / GridColumns;
+         var columnWidth = InternalHotContent.Width / GridColumns;
          var rowHeight = InternalHotContent.Height / GridRows;
          // A hot spot whose position falls outside every cell is never added to the grid, so it
          // does not appear.
@@ -600,7 +600,7 @@ namespace RalmeNix.Courseware.View
          {
             for (int i = 0; i < GridRows; i++)
             {
-               Rect rectCur = new Rect(j * colorWidth, i * rowHeight, colorWidth, rowHeight);
+               Rect rectCur = new Rect(j * columnWidth, i * rowHeight, columnWidth, rowHeight);
                if (!rectCur.Contains(srcPoint)) continue;
                Grid.SetRow(tb, i);
                Grid.SetColumn(tb, j);
@@ -1084,13 +1084,13 @@ namespace RalmeNix.Courseware.View
       private Point ConvertPtToGridPos(Point ptSrc)
       {
          Point ret = new Point();
-         double colorWidth = PrepareHotContent.Width / GridColumns;
+         double columnWidth = PrepareHotContent.Width / GridColumns;
          double rowHeight = PrepareHotContent.Height / GridRows;
          for (int j = 0; j < GridColumns; j++)
          {
             for (int i = 0; i < GridRows; i++)
             {
-               Rect rectCur = new Rect(j * colorWidth, i * rowHeight, colorWidth, rowHeight);
+               Rect rectCur = new Rect(j * columnWidth, i * rowHeight, columnWidth, rowHeight);
                if (!rectCur.Contains(ptSrc)) continue;
                ret.X = rectCur.Left + 8;
                ret.Y = rectCur.Top + 8;
@@ -1116,19 +1116,19 @@ namespace RalmeNix.Courseware.View
                var column = tb.GetValue(Grid.ColumnProperty);
                var row = tb.GetValue(Grid.RowProperty);
 
-               double colorWidth = PrepareHotContent.Width / GridColumns;
+               double columnWidth = PrepareHotContent.Width / GridColumns;
                double rowHeight = PrepareHotContent.Height / GridRows;
 
-               double left = colorWidth * StringUtils.ToDouble(column);
+               double left = columnWidth * StringUtils.ToDouble(column);
                double top = rowHeight * StringUtils.ToDouble(row);
-               Rect rectCur = new Rect(left, top, colorWidth, rowHeight);
+               Rect rectCur = new Rect(left, top, columnWidth, rowHeight);
                if (rectCur.Contains(pt)) return false;
 
                for (int j = 0; j < GridColumns; j++)
                {
                   for (int i = 0; i < GridRows; i++)
                   {
-                     Rect rectCur1 = new Rect(j * colorWidth, i * rowHeight, colorWidth, rowHeight);
+                     Rect rectCur1 = new Rect(j * columnWidth, i * rowHeight, columnWidth, rowHeight);
                      if (!rectCur1.Contains(pt)) continue;
                      Grid.SetRow(tb, i);
                      Grid.SetColumn(tb, j);
@@ -1275,7 +1275,7 @@ namespace RalmeNix.Courseware.View
       private bool HasHot(Point pt, BookHot obj = null)
       {
          bool bHas = false;
-         double colorWidth = PrepareHotContent.Width / GridColumns;
+         double columnWidth = PrepareHotContent.Width / GridColumns;
          double rowHeight = PrepareHotContent.Height / GridRows;
          foreach (object o in PrepareHotContent.Children)
          {
@@ -1285,9 +1285,9 @@ namespace RalmeNix.Courseware.View
             FrameworkElement tb = o as FrameworkElement;
             var column = tb.GetValue(Grid.ColumnProperty);
             var row = tb.GetValue(Grid.RowProperty);
-            Rect rect = new Rect(System.Convert.ToInt32(column) * colorWidth,
+            Rect rect = new Rect(System.Convert.ToInt32(column) * columnWidth,
                System.Convert.ToInt32(row) * rowHeight,
-               colorWidth,
+               columnWidth,
               rowHeight);
 
             if (obj != null)
@@ -1395,13 +1395,13 @@ namespace RalmeNix.Courseware.View
       /// </summary>
       private void GetRowColumn(Point pt, out int iRow, out int iColumn)
       {
-         double colorWidth = PrepareHotContent.Width / GridColumns;
+         double columnWidth = PrepareHotContent.Width / GridColumns;
          double rowHeight = PrepareHotContent.Height / GridRows;
          for (int j = 0; j < GridColumns; j++)
          {
             for (int i = 0; i < GridRows; i++)
             {
-               Rect rectCur = new Rect(j * colorWidth, i * rowHeight, colorWidth, rowHeight);
+               Rect rectCur = new Rect(j * columnWidth, i * rowHeight, columnWidth, rowHeight);
                if (!rectCur.Contains(pt)) continue;
                iColumn = j;
                iRow = i;
