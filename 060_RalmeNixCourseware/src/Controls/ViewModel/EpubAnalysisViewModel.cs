@@ -754,8 +754,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                     // an empty parent gets that same value.
                     UpdateRootCatalogParentId(objUploading.content.resourcesId);
                     BookService.LocalCacheBook(objUploading.content.resourcesId, _file.CoverPath, _extractFilePath, _bookInfo.imgfile, ref _cacheBookPageResp);
-                    bool b = jSonService.GetJsonData(objUploading, out retMyContent, out returnMsg, true);
-                    return b;
+                    return jSonService.GetJsonData(objUploading, out retMyContent, out returnMsg, true);
                 }
                 else
                 {
@@ -793,8 +792,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                     objUploading.content.resourcesId = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLoacalResourceId();
                     UpdateRootCatalogParentId(modifyData.content.contentId);
                     BookService.LocalCacheBook(modifyData.content.contentId, _file.CoverPath, _extractFilePath, _bookInfo.imgfile, ref _cacheBookPageResp);
-                    bool b = jSonService.GetJsonData(modifyData, out retMyContent, out returnMsg, true);
-                    return b;
+                    return jSonService.GetJsonData(modifyData, out retMyContent, out returnMsg, true);
                 }
                 else
                 {
