@@ -58,8 +58,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             nsmgr.AddNamespace("x", "urn:oasis:names:tc:opendocument:xmlns:container");        
             // Only the first rootfile is used. A missing rootfile element or full-path attribute
             // throws a NullReferenceException rather than returning empty.
-            string opfurl = root.SelectSingleNode("/x:container/x:rootfiles/x:rootfile", nsmgr).Attributes["full-path"].Value;
-            return opfurl;
+            return root.SelectSingleNode("/x:container/x:rootfiles/x:rootfile", nsmgr).Attributes["full-path"].Value;
         }
 
         /// <summary>
