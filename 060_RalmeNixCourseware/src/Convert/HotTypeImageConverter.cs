@@ -28,8 +28,7 @@ namespace RalmeNix.Courseware.Convert
                     // when subContentType is null or empty.
                     HotType hType = !string.IsNullOrEmpty(book.subContentType) ? resourceType.GetHotTypeBySubContentType(book.subContentType) : resourceType.FromPrepareLessonHotConverHotType(book.resourceType);
                     FormatType format = resourceType.GetFormatTypeByExt(book.format);
-                    IconTypes icon = BusinessFactory.GetInstance().GetResourceIconService().GetIconPathForCS(hType,format);
-                    return icon;
+                    return BusinessFactory.GetInstance().GetResourceIconService().GetIconPathForCS(hType,format);
                 }
 
             }
