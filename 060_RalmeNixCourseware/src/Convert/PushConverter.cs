@@ -16,8 +16,7 @@ namespace RalmeNix.Courseware.Convert
             string format = values[0].ToString();
             // A size that fails to parse is passed on as 0.
             long size; long.TryParse(values[1].ToString(), out size);
-            PushSupport support = BusinessFactory.GetInstance().GetPushResourceService().IsPadSupportFormat(format, size);
-            return support;
+            return BusinessFactory.GetInstance().GetPushResourceService().IsPadSupportFormat(format, size);
         }
     }
 }
