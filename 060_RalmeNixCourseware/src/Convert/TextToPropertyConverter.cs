@@ -36,8 +36,7 @@ namespace RalmeNix.Courseware.Convert
             {
                 catalog = values[4] as string;
             }
-            string newString = Type + "/" + major + "/" + grade + "/" + term + "/" + catalog;
-            return newString;
+            return Type + "/" + major + "/" + grade + "/" + term + "/" + catalog;
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
