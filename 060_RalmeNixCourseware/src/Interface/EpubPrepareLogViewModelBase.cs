@@ -233,14 +233,12 @@ namespace RalmeNix.Courseware.Interface
             if (eNst == NeedSaveType.SaveCatalog)
             {
                 string strMsg = RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_ConfirmSaveCatalog;
-                MsgResult msgResult = MsgBoxService.ShowMsg(strMsg, MsgButton.YesNoCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
-                return msgResult;
+                return MsgBoxService.ShowMsg(strMsg, MsgButton.YesNoCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
             else if (eNst == NeedSaveType.SaveRes || eNst == NeedSaveType.SaveResAndCatalog)
             {
                 string strMsg = RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_ConfirmSaveCourseWare;
-                MsgResult msgResult = MsgBoxService.ShowMsg(strMsg, MsgButton.YesNoCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
-                return msgResult;
+                return MsgBoxService.ShowMsg(strMsg, MsgButton.YesNoCancel, RalmeNix.GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
             }
             return MsgResult.No;
         }
