@@ -930,14 +930,12 @@ namespace RalmeNix.Courseware.Service
 
         public System.Windows.Controls.UserControl GetSwitchBookView(ObservableCollection<JsonModel.Book.GetAllBookList.BookInfo> RecentBooks, bool isIntelligenceTestSelecteBook = false, AddinService.EventArgs.CommonUIControl.StudyFactorChangedArgs currentSearchCondition = null)
         {
-            var view = new View.SwitchTextBookView(RecentBooks, isIntelligenceTestSelecteBook, currentSearchCondition);
-            return view;
+            return new View.SwitchTextBookView(RecentBooks, isIntelligenceTestSelecteBook, currentSearchCondition);
         }
 
         public System.Windows.Controls.UserControl GetAddCustomizeBookView(ObservableCollection<JsonModel.Book.GetAllBookList.BookInfo> RecentBooks, bool isIntelligenceTestSelecteBook = false, AddinService.EventArgs.CommonUIControl.StudyFactorChangedArgs currentSearchCondition = null)
         {
-            var view = new View.AddCustomizeBookView(RecentBooks, isIntelligenceTestSelecteBook, currentSearchCondition);
-            return view;
+            return new View.AddCustomizeBookView(RecentBooks, isIntelligenceTestSelecteBook, currentSearchCondition);
         }
     }
 }
