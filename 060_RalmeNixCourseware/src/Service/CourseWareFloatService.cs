@@ -15,8 +15,7 @@ namespace RalmeNix.Courseware.Service
         /// </summary>
         public static UserControl CreateTeachProcessControl()
         {
-            var view = new UcTeachResourceView();
-            return view;
+            return new UcTeachResourceView();
         }
 
         /// <summary>
