@@ -27,7 +27,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
     /// </summary>
     public class CacheControlViewMode : ViewModelBase
     {
-        private bool _sacnEnable = true;
+        private bool _scanEnable = true;
 
         private bool _deleteEnable = true;
 
@@ -189,11 +189,11 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
         {
             get
             {
-                return _sacnEnable;
+                return _scanEnable;
             }
             set
             {
-                _sacnEnable = value;
+                _scanEnable = value;
                 RaisePropertyChanged("SacnEnable");
             }
         }
