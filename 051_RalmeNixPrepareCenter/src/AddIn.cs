@@ -20,7 +20,7 @@ namespace RalmeNix.PrepareCenter
         {
             AvImpl.OnResetMediaUrlHandle = OnResetMediaUrlHandle;
             AddinService.Utils.LanguageUtils.LoadLanguage("RalmeNix.PrepareCenter", BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType());
-            CoreFactory.GetInstance().RegisterServiceFactory<IPrepareCenterServiceFcatory>(() => new PrepareCenterServiceFcatory());
+            CoreFactory.GetInstance().RegisterServiceFactory<IPrepareCenterServiceFcatory>(() => new PrepareCenterServiceFactory());
         }
 
         /// <summary>

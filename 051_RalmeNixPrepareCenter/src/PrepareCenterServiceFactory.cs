@@ -8,7 +8,7 @@ namespace RalmeNix.PrepareCenter
     /// <summary>
     /// 服务工厂
     /// </summary>
-    public class PrepareCenterServiceFcatory: IPrepareCenterServiceFcatory, IServiceFactoryBase
+    public class PrepareCenterServiceFactory: IPrepareCenterServiceFcatory, IServiceFactoryBase
     {
         private static PrepareCenterService iSrv;
         /// <summary>
