@@ -1191,8 +1191,8 @@ namespace RalmeNix.Courseware.View
          // A resource that is not in the storage list yet is added at the end of that list.
          if (!ViewModel.StorageResourceViewModel.HasRes(res))
          {
-            int a = ViewModel.StorageResourceViewModel.StorageResourcesList.rootStorageResourceList.Count;
-            ViewModel.StorageResourceViewModel.ExecuteAddResource(a, res);
+            int index = ViewModel.StorageResourceViewModel.StorageResourcesList.rootStorageResourceList.Count;
+            ViewModel.StorageResourceViewModel.ExecuteAddResource(index, res);
          }
 
          LoadingPreparePageHot();
