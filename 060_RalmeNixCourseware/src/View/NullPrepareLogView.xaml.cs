@@ -850,9 +850,9 @@ namespace RalmeNix.Courseware.View
             {
                 for (int i = 0; i < CatalogResourceList.Items.Count; i++)
                 {
-                    var c = CatalogResourceList.ItemContainerGenerator.ContainerFromIndex(i) as DependencyObject;
-                    if (c == null) continue;
-                    AiListBox lst = c.GetChildObject<AiListBox>("ResListUi");
+                    var container = CatalogResourceList.ItemContainerGenerator.ContainerFromIndex(i) as DependencyObject;
+                    if (container == null) continue;
+                    AiListBox lst = container.GetChildObject<AiListBox>("ResListUi");
                     if (lst == null) continue;
                     lst.SelectedIndex = -1;
                 }
