@@ -71,9 +71,9 @@ namespace RalmeNix.PrepareCenter.View.Systems
             {
                 return true;
             }
-            bool flag = BusinessLaunchCommonFactory.GetInstance().GetFunctionConfigService().InsertFunctionConfig(PrepareCenterBootstrapper.PrepareContext.SystemConfig);
+            bool saved = BusinessLaunchCommonFactory.GetInstance().GetFunctionConfigService().InsertFunctionConfig(PrepareCenterBootstrapper.PrepareContext.SystemConfig);
             //当备课助手配置发生改变的时候
-            if (flag)
+            if (saved)
             {
                 //重新匹配校本素材功能图标可用性
                 RibbonManager.MatchModuleSetting();
@@ -83,7 +83,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
             // The usage record is sent whether or not the write succeeded.
             req.useRecordList[0].actionType = "4";
             recordCmmonService.SubmitRecordCommon(RecordCommonType.D作为资源进行修改保存, req);
-            return flag;
+            return saved;
         }
 
         public override bool IsDirty()
