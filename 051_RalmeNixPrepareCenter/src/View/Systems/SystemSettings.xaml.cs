@@ -331,7 +331,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
             var languageService = BusinessLaunchCommonFactory.GetInstance().GetLanguageService();
             // The result of this write is what the method returns. The formula editor settings and
             // the usage report below run whatever the result is.
-            var flag = languageService.WriteLanguage(rdoENG.IsChecked == true ? "en_US" : "zh_CN");
+            var saved = languageService.WriteLanguage(rdoENG.IsChecked == true ? "en_US" : "zh_CN");
            
             // English is chosen only when its radio button is explicitly checked, so a null state
             // on rdoENG counts as Chinese.
@@ -354,7 +354,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 
             #endregion
 
-            return flag;
+            return saved;
         }
 
         #endregion
