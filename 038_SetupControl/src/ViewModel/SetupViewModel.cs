@@ -138,7 +138,7 @@ namespace Setup.Control.ViewModel
 
         private void CheckBox_ClickExcute()
         {
-            if ((bool) _readAgreement)
+            if (_readAgreement)
             {
                 IsEnabled = true;
             }
