@@ -127,14 +127,14 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             set { _isHandwriteCheck = value; RaisePropertyChanged("IsHandwriteCheck"); }
         }
 
-        private StrokeCollection _handStocks;
+        private StrokeCollection _handStrokes;
         /// <summary>
         /// 手写笔画集合
         /// </summary>
         public StrokeCollection HandStocks
         {
-            get { return _handStocks ?? (_handStocks = new StrokeCollection()); }
-            set { _handStocks = value; RaisePropertyChanged("HandStocks"); }
+            get { return _handStrokes ?? (_handStrokes = new StrokeCollection()); }
+            set { _handStrokes = value; RaisePropertyChanged("HandStocks"); }
         }
 
         private InkCanvasEditingMode _handEditMode;
