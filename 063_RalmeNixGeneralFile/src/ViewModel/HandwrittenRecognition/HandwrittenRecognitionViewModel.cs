@@ -443,7 +443,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
         /// </summary>
         /// <param name="strokes">图片笔迹集合</param>
         /// <param name="c">图片个数</param>
-        private string GetStocksRecognize(ICollection<Stroke> strokes, int c)
+        private string GetStrokesRecognize(ICollection<Stroke> strokes, int c)
         {
             string result = null;
             // Takes the last c strokes, e.g. 5 strokes and c = 1 gives only the newest. A c larger
@@ -742,7 +742,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             {
                 try
                 {
-                    string recognizeResult = GetStocksRecognize(HandStocks, 1);
+                    string recognizeResult = GetStrokesRecognize(HandStocks, 1);
                     // Single recognized characters that count as an insert (caret-like) gesture.
                     string[] insert = { "」", "V", "Ⅴ", "v", "ⅴ" ,"U"};
                     // Single recognized characters that count as a delete (stroke-through)
