@@ -55,7 +55,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
         /// <summary>
         /// Position in HandStocks where CombineStrokes reinserts the newly written strokes.
         /// </summary>
-        private int _stockIndex;
+        private int _strokeIndex;
         /// <summary>
         /// True while a read-aloud click is being ignored; a 2 second timer in SoundCommand_Execute
         /// clears it.
@@ -594,7 +594,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             var addStrokes = new Stroke[addList.Count];
             addList.CopyTo(addStrokes);
             // Removes those new strokes from the tail, then inserts them again in order starting
-            // at _stockIndex.
+            // at _strokeIndex.
             for (int i = allStrokes.Count - 1; i >= _stockCount; i--)
             {
                 for (int j = addList.Count - 1; j >= 0; j--)
@@ -609,7 +609,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             }
             for (int i = 0; i < addStrokes.Length; i++)
             {
-                allStrokes.Insert(_stockIndex + i, addStrokes[i]);
+                allStrokes.Insert(_strokeIndex + i, addStrokes[i]);
             }
             HandStocks = allStrokes;
         }
@@ -652,17 +652,17 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             }
             if (index == 0)
             {
-                _stockIndex = index;
+                _strokeIndex = index;
             }
             else
             {
-                _stockIndex = index + 1;
+                _strokeIndex = index + 1;
             }
 
             _stockCount = HandStocks.Count;
             // Every stroke from the insertion index on is shifted right by the gesture width plus
             // 20 units, e.g. a 30 wide gesture moves them 50, to open a gap for new writing.
-            for (int i = _stockIndex; i < HandStocks.Count; i++)
+            for (int i = _strokeIndex; i < HandStocks.Count; i++)
             {
                 var points = HandStocks[i].StylusPoints;
                 StylusPointCollection newPoints = new StylusPointCollection();
@@ -691,12 +691,12 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
             {
                 // With nothing hit, the insertion point is set to the last stroke and no strokes
                 // count as new.
-                _stockIndex = HandStocks.Count - 1;
+                _strokeIndex = HandStocks.Count - 1;
                 _stockCount = HandStocks.Count;
                 return;
             }
             // Taken before deletion: the index of the first hit stroke.
-            _stockIndex = HandStocks.IndexOf(removeStrokes[0]);
+            _strokeIndex = HandStocks.IndexOf(removeStrokes[0]);
             for (int i = HandStocks.Count - 1; i >= 0; i--)
             {
                 for (int j = removeStrokes.Count - 1; j >= 0; j--)
