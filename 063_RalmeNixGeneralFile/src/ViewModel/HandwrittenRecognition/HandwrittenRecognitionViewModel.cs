@@ -51,7 +51,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
         /// Stroke count left after the last insert or delete gesture; CombineStrokes treats every
         /// stroke past this index as newly written.
         /// </summary>
-        private int _stockCount;
+        private int _strokeCount;
         /// <summary>
         /// Position in HandStocks where CombineStrokes reinserts the newly written strokes.
         /// </summary>
@@ -588,14 +588,14 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
         private void CombineStrokes()
         {
             var allStrokes = HandStocks;
-            // Strokes past _stockCount were written after the last insert gesture; e.g. 8 strokes
-            // with _stockCount 5 gives three new strokes.
-            var addList = allStrokes.Skip(_stockCount).Take(allStrokes.Count - _stockCount).ToList();
+            // Strokes past _strokeCount were written after the last insert gesture; e.g. 8 strokes
+            // with _strokeCount 5 gives three new strokes.
+            var addList = allStrokes.Skip(_strokeCount).Take(allStrokes.Count - _strokeCount).ToList();
             var addStrokes = new Stroke[addList.Count];
             addList.CopyTo(addStrokes);
             // Removes those new strokes from the tail, then inserts them again in order starting
             // at _strokeIndex.
-            for (int i = allStrokes.Count - 1; i >= _stockCount; i--)
+            for (int i = allStrokes.Count - 1; i >= _strokeCount; i--)
             {
                 for (int j = addList.Count - 1; j >= 0; j--)
                 {
@@ -659,7 +659,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
                 _strokeIndex = index + 1;
             }
 
-            _stockCount = HandStocks.Count;
+            _strokeCount = HandStocks.Count;
             // Every stroke from the insertion index on is shifted right by the gesture width plus
             // 20 units, e.g. a 30 wide gesture moves them 50, to open a gap for new writing.
             for (int i = _strokeIndex; i < HandStocks.Count; i++)
@@ -692,7 +692,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
                 // With nothing hit, the insertion point is set to the last stroke and no strokes
                 // count as new.
                 _strokeIndex = HandStocks.Count - 1;
-                _stockCount = HandStocks.Count;
+                _strokeCount = HandStocks.Count;
                 return;
             }
             // Taken before deletion: the index of the first hit stroke.
@@ -709,7 +709,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
                     }
                 }
             }
-            _stockCount = HandStocks.Count;
+            _strokeCount = HandStocks.Count;
         }
 
         #endregion
