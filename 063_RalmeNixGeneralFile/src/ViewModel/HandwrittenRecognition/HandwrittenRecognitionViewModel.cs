@@ -616,7 +616,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
         /// <summary>
         /// 插入图片
         /// </summary>
-        private void InsertStock()
+        private void InsertStroke()
         {
             if (!HandStocks.Any())
                 return;
@@ -677,7 +677,7 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
         /// <summary>
         /// 移除图片
         /// </summary>
-        private void RemoveStock()
+        private void RemoveStroke()
         {
             if (!HandStocks.Any())
                 return;
@@ -750,11 +750,11 @@ namespace RalmeNix.GeneralFile.ViewModel.HandwrittenRecognition
                     string[] delete = { @"\", @"丶", "、", "/", "1", "﹨", "－", "ㄧ", "丿", "一", "|" ,"-"};
                     if (insert.Contains(recognizeResult))
                     {
-                        InsertStock();
+                        InsertStroke();
                     }
                     else if (delete.Contains(recognizeResult))
                     {
-                        RemoveStock();
+                        RemoveStroke();
                         _bEdit = false;
                     }
                     else
