@@ -25,7 +25,7 @@ namespace IxbeRa.CliperService
         /// <summary>
         /// 大节点规则集合
         /// </summary>
-        static public List<RagnePatt> RagnePatts = new List<RagnePatt>();
+        static public List<RangePatt> RangePatts = new List<RangePatt>();
 
 
         /// <summary>
@@ -109,8 +109,8 @@ namespace IxbeRa.CliperService
             }
             foreach (XmlElement node in xmlDoc.SelectNodes("//Root//RagnePatts//RagnePatt"))
             {
-                RagnePatt ragnePatt = GetRangePattItem(node);
-                if (ragnePatt != null)
+                RangePatt rangePatt = GetRangePattItem(node);
+                if (rangePatt != null)
                 {
                     // Descendant ChildPatt elements are matched at any depth.
                     XmlNodeList childNodes = node.GetElementsByTagName("ChildPatt");
@@ -118,14 +118,14 @@ namespace IxbeRa.CliperService
                     {
                         foreach (XmlElement node3 in childNodes)
                         {
-                            RagnePatt childRagnePatt = GetRangePattItem(node3);
-                            if (childRagnePatt != null)
+                            RangePatt childRangePatt = GetRangePattItem(node3);
+                            if (childRangePatt != null)
                             {
-                                ragnePatt.ChildPatt = childRagnePatt;
+                                rangePatt.ChildPatt = childRangePatt;
                             }
                         }
                     }
-                    RagnePatts.Add(ragnePatt);
+                    RangePatts.Add(rangePatt);
                 }
             }
 
@@ -161,16 +161,16 @@ namespace IxbeRa.CliperService
         }
 
 
-        private static RagnePatt GetRangePattItem(XmlElement element)
+        private static RangePatt GetRangePattItem(XmlElement element)
         {
-            string ragneName = element.GetElementsByTagName("RagneName")[0].InnerText;
-            string ragnePattStr = element.GetElementsByTagName("RagnePattStr")[0].InnerText;
+            string rangeName = element.GetElementsByTagName("RagneName")[0].InnerText;
+            string rangePattStr = element.GetElementsByTagName("RagnePattStr")[0].InnerText;
             string nodeType = element.GetElementsByTagName("NodeType")[0].InnerText;
             if (string.IsNullOrEmpty(nodeType))
             {
                 return null;
             }
-            return new RagnePatt(nodeType, ragneName, ragnePattStr);
+            return new RangePatt(nodeType, rangeName, rangePattStr);
         }
 
 

@@ -21,7 +21,7 @@ namespace IxbeRa.CliperService
         private bool brekDown;
 
         /// <summary>
-        /// Loads the mark patterns here, so PattCollection.RagnePatts is filled before
+        /// Loads the mark patterns here, so PattCollection.RangePatts is filled before
         /// GenertNodesTreeRoot reads it.
         /// </summary>
         public WordHelp()
@@ -180,11 +180,11 @@ namespace IxbeRa.CliperService
             // Counts as failed until a tree is built.
             brekDown = true;
 
-            if (PattCollection.RagnePatts.Count > 0)
+            if (PattCollection.RangePatts.Count > 0)
             {
-                foreach (var row in PattCollection.RagnePatts)
+                foreach (var row in PattCollection.RangePatts)
                 {
-                    GetRagneNodesByRagnePattRow(pargraphMarkAll, row, ref RangeNodes);
+                    GetRangeNodesByRangePattRow(pargraphMarkAll, row, ref RangeNodes);
                 }
                 // RangeNodes stays null only when no row had a usable type and pattern. Rows that
                 // matched nothing still give an empty list, and so a root with no children.
@@ -231,17 +231,17 @@ namespace IxbeRa.CliperService
         /// 获取匹配的节点
         /// </summary>
         /// <param name="string_0">段落标记字符串</param>
-        /// <param name="ragnePattRow">匹配模式</param>
+        /// <param name="rangePattRow">匹配模式</param>
         /// <param name="RangeNodes">输出的文档节点的集合</param>
-        private void GetRagneNodesByRagnePattRow(string string_0, RagnePatt ragnePattRow, ref List<DocNode> RangeNodes)
+        private void GetRangeNodesByRangePattRow(string string_0, RangePatt rangePattRow, ref List<DocNode> RangeNodes)
         {
             // Rows with type UnKnown or an empty pattern add nothing, and RangeNodes is left as it
             // is.
-            if (ragnePattRow.NodeType != NodeType.UnKnown && !string.IsNullOrEmpty(ragnePattRow.Patters))
+            if (rangePattRow.NodeType != NodeType.UnKnown && !string.IsNullOrEmpty(rangePattRow.Patters))
             {
-                string pMatchPatt = ragnePattRow.Patters;
-                string Name = ragnePattRow.NodeName;
-                NodeType NodeType = ragnePattRow.NodeType;
+                string pMatchPatt = rangePattRow.Patters;
+                string Name = rangePattRow.NodeName;
+                NodeType NodeType = rangePattRow.NodeType;
                 if (pMatchPatt != "")
                 {
                     if (RangeNodes == null)

@@ -43,7 +43,7 @@ namespace CliperService.CliperService
         /// <summary>
         /// 节点范围匹配规则集合
         /// </summary>
-        public static List<RagnePatt> RagnePatts = new List<RagnePatt>();
+        public static List<RangePatt> RangePatts = new List<RangePatt>();
 
 
         /// <summary>
@@ -111,7 +111,7 @@ namespace CliperService.CliperService
 
             foreach (XmlElement xmlEle in xmldoc.SelectNodes(@"//Root//RagnePatts//RagnePatt"))
             {
-                RagnePatt patItem = GetRangePattItem(xmlEle);
+                RangePatt patItem = GetRangePattItem(xmlEle);
                 if (patItem != null)
                 {
                     XmlNodeList xmlSonns = xmlEle.GetElementsByTagName("ChildPatt");
@@ -119,7 +119,7 @@ namespace CliperService.CliperService
                     {
                         foreach (XmlElement sonEle in xmlSonns)
                         {
-                            RagnePatt sonItem = GetRangePattItem(sonEle);
+                            RangePatt sonItem = GetRangePattItem(sonEle);
 
                             if (sonItem != null)
                             {
@@ -127,7 +127,7 @@ namespace CliperService.CliperService
                             }
                         }
                     }
-                    RagnePatts.Add(patItem);
+                    RangePatts.Add(patItem);
                 }
             }
 
@@ -165,9 +165,9 @@ namespace CliperService.CliperService
             hasLoaded = true;
         }
 
-        private static RagnePatt GetRangePattItem(XmlElement element)
+        private static RangePatt GetRangePattItem(XmlElement element)
         {
-            string ragneName = element.GetElementsByTagName("RagneName")[0].InnerText;
+            string rangeName = element.GetElementsByTagName("RagneName")[0].InnerText;
             string pattStr = element.GetElementsByTagName("RagnePattStr")[0].InnerText;
             string nodeType = element.GetElementsByTagName("NodeType")[0].InnerText;
 
@@ -176,7 +176,7 @@ namespace CliperService.CliperService
                 return null;
             }
 
-            return new RagnePatt(nodeType, ragneName, pattStr);
+            return new RangePatt(nodeType, rangeName, pattStr);
         }
 
 

@@ -233,13 +233,13 @@ namespace CliperService.CliperService
             // Set in advance so that every early return reports failure; it is cleared only after
             // a tree has been built.
             _breakDown = true;
-            if (PattCollection.RagnePatts.Count > 0)
+            if (PattCollection.RangePatts.Count > 0)
             {
 
                 //每一张结果行进行分解
-                foreach (RagnePatt item in PattCollection.RagnePatts)
+                foreach (RangePatt item in PattCollection.RangePatts)
                 {
-                    GetRagneNodesByRagnePattRow(temParagraphSting, item, ref RangeNodes);
+                    GetRangeNodesByRangePattRow(temParagraphSting, item, ref RangeNodes);
                 }
 
                 //根节点，已检测完特征语句，着两个检测结果节点RangeNodes集合，封装到根节点中
@@ -289,15 +289,15 @@ namespace CliperService.CliperService
         /// 把段落整卷文档分解成整个节点树，然后转换模式字符串保存到整篇文档字符串中
         /// </summary>
         /// <param name="string_0">字符串</param>
-        /// <param name="ragnePattRow">匹配模式集合</param>
+        /// <param name="rangePattRow">匹配模式集合</param>
         /// <param name="RangeNodes">分解出的节点集合</param>
-        private void GetRagneNodesByRagnePattRow(string string_0, RagnePatt ragnePattRow, ref List<DocNode> RangeNodes)
+        private void GetRangeNodesByRangePattRow(string string_0, RangePatt rangePattRow, ref List<DocNode> RangeNodes)
         {
-            if (ragnePattRow.NodeType != NodeType.UnKnown && !string.IsNullOrEmpty(ragnePattRow.Patters))
+            if (rangePattRow.NodeType != NodeType.UnKnown && !string.IsNullOrEmpty(rangePattRow.Patters))
             {
-                string patter = ragnePattRow.Patters;
-                string nodeName = ragnePattRow.NodeName;
-                NodeType nodeType = ragnePattRow.NodeType;
+                string patter = rangePattRow.Patters;
+                string nodeName = rangePattRow.NodeName;
+                NodeType nodeType = rangePattRow.NodeType;
 
                 if (patter != "")
                 {

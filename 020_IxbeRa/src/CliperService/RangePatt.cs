@@ -6,9 +6,9 @@ namespace IxbeRa.CliperService
     /// <summary>
     /// A node rule read from XML: the node type, a name, and the pattern text.
     /// </summary>
-    public class RagnePatt
+    public class RangePatt
     {
-        public RagnePatt(string nodeType, string nodeName, string patters)
+        public RangePatt(string nodeType, string nodeName, string patters)
         {
             // Parsing is case-sensitive. An unknown type name throws and stops rule loading.
             _nodeType = (NodeType)Enum.Parse(typeof(NodeType), nodeType);
@@ -40,12 +40,12 @@ namespace IxbeRa.CliperService
             set { _patters = value; }
         }
 
-        private RagnePatt _childPatt;
+        private RangePatt _childPatt;
 
         /// <summary>
         /// Only one child rule is kept. When several are read, the last one wins.
         /// </summary>
-        public RagnePatt ChildPatt
+        public RangePatt ChildPatt
         {
             get { return _childPatt; }
             set { _childPatt = value; }

@@ -6,7 +6,7 @@ namespace CliperService.CliperService
     /// One range rule read from the configuration: a pattern over the paragraph token string plus
     /// the node type and name to give each match.
     /// </summary>
-    public class RagnePatt
+    public class RangePatt
     {
         NodeType _nodeType;
 
@@ -14,9 +14,9 @@ namespace CliperService.CliperService
 
         string _patters;
 
-        RagnePatt _childPatt;
+        RangePatt _childPatt;
 
-        public RagnePatt(string nodeType, string nodeName, string patters)
+        public RangePatt(string nodeType, string nodeName, string patters)
         {
             // Throws when the text is not a NodeType member name; case must match.
             _nodeType=(NodeType) Enum.Parse(typeof(NodeType),nodeType);
@@ -45,7 +45,7 @@ namespace CliperService.CliperService
         /// <summary>
         /// Holds only one child rule; loading overwrites it, so the last ChildPatt element wins.
         /// </summary>
-        public RagnePatt ChildPatt
+        public RangePatt ChildPatt
         {
             get { return _childPatt; }
             set { _childPatt = value; }
