@@ -10,7 +10,7 @@ namespace IxbeRa.CliperService
         /// </summary>
         E_99异常类型 = 99,
         /// <summary>
-        /// AddOrMordify uses the first four characters of these names, such as "N_00", in its
+        /// AddOrModify uses the first four characters of these names, such as "N_00", in its
         /// regex, so the prefixes must keep that shape.
         /// </summary>
         N_00一般文本 = 0,

@@ -27,7 +27,7 @@ namespace IxbeRa.CliperService
         public WordHelp()
         {
             PattCollection.InitMarkPatts();
-            // Starts empty rather than null, because AddOrMordify calls Contains on it and appends
+            // Starts empty rather than null, because AddOrModify calls Contains on it and appends
             // to it.
             this.ParagraphString = "";
         }
@@ -156,7 +156,7 @@ namespace IxbeRa.CliperService
                         paraMark.pMarkType = MarkType.N_00一般文本;
                     }
                     // The mark goes into ParagraphString before the next paragraph is read.
-                    AddOrMordify(paraMark);
+                    AddOrModify(paraMark);
                     i++;
                     paragraphMarks.Add(paraMark);
                 }
@@ -211,7 +211,7 @@ namespace IxbeRa.CliperService
         /// Appends the paragraph's mark string. If "p" plus the index already occurs, it instead
         /// replaces the old entry for this index and type prefix.
         /// </summary>
-        private void AddOrMordify(PargraphMark ParMark)
+        private void AddOrModify(PargraphMark ParMark)
         {
             if (!ParagraphString.Contains("p" + ParMark.pPargraphIndex))
             {

@@ -208,7 +208,7 @@ namespace CliperService.CliperService
                 }
 
                 //构建文档段落字符串ParagraphString
-                AddOrMordify(aPargraphMark);
+                AddOrModify(aPargraphMark);
                 i++;
                 aPargraphMarkList.Add(aPargraphMark);
             }
@@ -269,7 +269,7 @@ namespace CliperService.CliperService
         /// 添加段落标记对象信息到段落字符串中
         /// </summary>
         /// <param name="ParMark"></param>
-        private void AddOrMordify(PargraphMark ParMark)
+        private void AddOrModify(PargraphMark ParMark)
         {
             // A plain substring test: "p1" is also found inside "p12", so paragraph 1 would take
             // the replace branch once paragraph 12 exists.
