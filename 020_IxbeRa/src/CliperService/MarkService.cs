@@ -185,7 +185,7 @@ namespace IxbeRa.CliperService
                     // heading text, not the reverse.
                     if (PattCollection.IsContainKeyWord(queTypeName, PattCollection.ChoicePatt.QueType))
                     {
-                        return IsMulitChoice(node, doc) ? QueType.MulitChoice : QueType.SingleChoice;
+                        return IsMultiChoice(node, doc) ? QueType.MulitChoice : QueType.SingleChoice;
                     }
                     else if (PattCollection.IsContainKeyWord(queTypeName, PattCollection.JudgePatt.QueType))
                     {
@@ -199,7 +199,7 @@ namespace IxbeRa.CliperService
                 //否则利用选项关键词判断
                 if (node.String_0.Contains(MarkType.Q_12选择项目.ToString().Substring(0, 4)))
                 {
-                    return IsMulitChoice(node, doc) ? QueType.MulitChoice : QueType.SingleChoice;
+                    return IsMultiChoice(node, doc) ? QueType.MulitChoice : QueType.SingleChoice;
                 }
                 else
                 {
@@ -333,7 +333,7 @@ namespace IxbeRa.CliperService
         /// <param name="node"></param>
         /// <param name="doc"></param>
         /// <returns></returns>
-        private bool IsMulitChoice(DocNode node, Document doc)
+        private bool IsMultiChoice(DocNode node, Document doc)
         {
             if (node.ChildNodes == null || node.ChildNodes.Count == 0)
             {

@@ -182,7 +182,7 @@ namespace CliperService.CliperService
                 {
                     if (PattCollection.IsContainKeyWord(typeName, PattCollection.ChoicePatt.QueType))
                     {
-                        return IsMulitChoice(node, doc) ? QueType.MulitChoice : QueType.SingleChoice;
+                        return IsMultiChoice(node, doc) ? QueType.MulitChoice : QueType.SingleChoice;
                     }
                     if (PattCollection.IsContainKeyWord(typeName, PattCollection.JudgePatt.QueType))
                     {
@@ -198,7 +198,7 @@ namespace CliperService.CliperService
                 // the parent heading gives no type.
                 if (node.String_0.Contains(MarkType.Q_12选择项目.ToString().Substring(0, 4)))
                 {
-                    if (IsMulitChoice(node, doc))
+                    if (IsMultiChoice(node, doc))
                     {
                         return QueType.MulitChoice;
                     }
@@ -307,7 +307,7 @@ namespace CliperService.CliperService
             return answer.Trim();
         }
 
-        private bool IsMulitChoice(DocNode node, Document doc)
+        private bool IsMultiChoice(DocNode node, Document doc)
         {
             if (node.ChildNodes == null || node.ChildNodes.Count == 0)
             {
