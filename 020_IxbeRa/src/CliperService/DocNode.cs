@@ -236,7 +236,7 @@ namespace IxbeRa.CliperService
             get { return string_0; }
         }
 
-        public string TheMarkVaule
+        public string TheMarkValue
         {
             get
             {

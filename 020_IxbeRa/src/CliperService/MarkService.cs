@@ -145,7 +145,7 @@ namespace IxbeRa.CliperService
             QueType queType = node.QueType;
             // The comment text looks like "【Type_Value】", where Value is the node's mark value,
             // such as a question number.
-            string commentString = string.Format("【{0}_{1}】", EnumUtils.EnumToString(queType), node.TheMarkVaule);
+            string commentString = string.Format("【{0}_{1}】", EnumUtils.EnumToString(queType), node.TheMarkValue);
 
             int conuntCount = doc.Comments.Count;
 
@@ -370,7 +370,7 @@ namespace IxbeRa.CliperService
                 {
                     // Heading values longer than 10 characters are ignored, so keyword matching
                     // falls back to the option, answer and blank checks.
-                    queTypeName = (nodeParent.TheMarkVaule.Length > 0 && nodeParent.TheMarkVaule.Length <= 10) ? nodeParent.TheMarkVaule : "";
+                    queTypeName = (nodeParent.TheMarkValue.Length > 0 && nodeParent.TheMarkValue.Length <= 10) ? nodeParent.TheMarkValue : "";
                     break;
                 }
                 nodeParent = nodeParent.Parent;

@@ -262,7 +262,7 @@ namespace CliperService.CliperService
             }
         }
 
-        public string TheMarkVaule
+        public string TheMarkValue
         {
             get
             {

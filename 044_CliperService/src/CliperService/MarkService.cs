@@ -116,7 +116,7 @@ namespace CliperService.CliperService
                 return;
             }
             var type = node.QueType;
-            var comment = string.Format("【{0}_{1}】", type.EnumToString(), node.TheMarkVaule);
+            var comment = string.Format("【{0}_{1}】", type.EnumToString(), node.TheMarkValue);
             var count = doc.Comments.Count;
             // Shifted by the current comment count for the same reason as in MarkHelper: every
             // comment added earlier moves later positions by one.
@@ -337,7 +337,7 @@ namespace CliperService.CliperService
                 {
                     // A heading value is used as a type name only if it is 1 to 10 characters
                     // long.
-                    typeName = (parent.TheMarkVaule.Length > 0 && parent.TheMarkVaule.Length <= 10) ? parent.TheMarkVaule : "";
+                    typeName = (parent.TheMarkValue.Length > 0 && parent.TheMarkValue.Length <= 10) ? parent.TheMarkValue : "";
                     break;
                 }
                 parent = parent.Parent;
