@@ -147,12 +147,12 @@ namespace IxbeRa.CliperService
             // such as a question number.
             string commentString = string.Format("【{0}_{1}】", EnumUtils.EnumToString(queType), node.TheMarkValue);
 
-            int conuntCount = doc.Comments.Count;
+            int commentCount = doc.Comments.Count;
 
             // Each existing comment shifts later character positions by one, so the stored offset
             // is increased by the current comment count. For example, pStartPoint 200,
             // pdStartPoint 3 and 2 comments give position 205.
-            int StPoint = node.pStartPoint + node.pdStartPoint + conuntCount;
+            int StPoint = node.pStartPoint + node.pdStartPoint + commentCount;
 
 
             Range range = doc.Content;
