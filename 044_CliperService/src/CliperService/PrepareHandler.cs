@@ -189,7 +189,7 @@ namespace CliperService.CliperService
                         range.Select();
                         // The page coordinates of the paragraph start are the baseline; the
                         // shape's Top and Left offsets are measured from it.
-                        float heigth = (float)document.Application.Selection.get_Information(WdInformation.wdVerticalPositionRelativeToPage);    ///获取选中位置的距离/page 的坐标(垂直坐标Vpage)
+                        float height = (float)document.Application.Selection.get_Information(WdInformation.wdVerticalPositionRelativeToPage);    ///获取选中位置的距离/page 的坐标(垂直坐标Vpage)
                         float width = (float)document.Application.Selection.get_Information(WdInformation.wdHorizontalPositionRelativeToPage);  ///获取水平坐标(Hpage)
 
                         // Offsets below -200 points are treated as unusable and reset to 0, so no
@@ -209,14 +209,14 @@ namespace CliperService.CliperService
                             {
                                 document.Application.Selection.MoveDown(WdUnits.wdLine, 1);
                                 float vpage = (float)document.Application.Selection.get_Information(WdInformation.wdVerticalPositionRelativeToPage);   ///移动垂直位置Vpge 
-                                if (heigth + otop <= vpage)                    ///调整至图片插入的区域在Vpage位置情况
+                                if (height + otop <= vpage)                    ///调整至图片插入的区域在Vpage位置情况
                                 {
                                     // Once the line reaches the target height, an overshoot of
                                     // more than 15 points means the picture belongs on the
                                     // previous line, so the cursor steps back one line. Example:
                                     // base 100 plus Top 50 is 150; a line at 170 steps back, a
                                     // line at 160 stays.
-                                    if (heigth + otop <= vpage - 15)
+                                    if (height + otop <= vpage - 15)
                                     {
                                         ontface = true;
                                     }
@@ -229,12 +229,12 @@ namespace CliperService.CliperService
                         else if (otop < 0)
                         {
                             //处理<0的情况
-                            float vpage2 = heigth;
+                            float vpage2 = height;
                             while (countflg-- > 0)
                             {
                                 document.Application.Selection.MoveUp(WdUnits.wdLine, 1);
                                 float vpage = (float)document.Application.Selection.get_Information(WdInformation.wdVerticalPositionRelativeToPage);
-                                if (heigth + otop < vpage)
+                                if (height + otop < vpage)
                                 {
                                     vpage2 = vpage;
                                 }
@@ -243,7 +243,7 @@ namespace CliperService.CliperService
                                     // Moving up, vpage2 holds the last line still below the
                                     // target; if the target is within 15 points of it, the cursor
                                     // goes back down to that line.
-                                    if (heigth + otop >= vpage2 - 15)
+                                    if (height + otop >= vpage2 - 15)
                                     {
                                         ontface = true;
                                     }
