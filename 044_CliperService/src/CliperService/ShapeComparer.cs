@@ -17,8 +17,8 @@ namespace CliperService.CliperService
         public NetOffice.WordApi.Application Application { get; set; }
         public int Compare(NetOffice.WordApi.Shape x, NetOffice.WordApi.Shape y)
         {
-            Range aPararnge = x.Anchor.Paragraphs[1].Range;
-            Range Rng = Application.ActiveDocument.Range(aPararnge.Start, aPararnge.Start);
+            Range paraRange = x.Anchor.Paragraphs[1].Range;
+            Range Rng = Application.ActiveDocument.Range(paraRange.Start, paraRange.Start);
             float x_Left = x.Left;
             // The selection is moved because position information is read from the Selection; this
             // changes the user's selection as a side effect.
