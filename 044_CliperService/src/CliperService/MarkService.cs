@@ -9,11 +9,11 @@ namespace CliperService.CliperService
     public class MarkService
     {
         private bool _flag;
-        private static MarkService _instacService;
+        private static MarkService _instance;
 
         public static MarkService Instance()
         {
-            return _instacService ?? (_instacService = new MarkService());
+            return _instance ?? (_instance = new MarkService());
         }
 
         public void Start(DocNode node, string bookMarkName, Document doc, int stPoint, int endPoint)
