@@ -63,7 +63,7 @@ namespace IxbeRa.CliperService
             ConvertListNumber(ThisDoc);
             // Must come before GetParMarkInf. Pasting pictures inline adds characters and shifts
             // every later Range.Start.
-            PrepareHandel(msWordForImport);
+            PrepareHandle(msWordForImport);
             //解析段落标记[p1_00一般文本 123]
             GetParMarkInf(ThisDoc);
             if (this.brekDown) { return; }
@@ -402,7 +402,7 @@ namespace IxbeRa.CliperService
             }
         }
 
-        private void PrepareHandel(MSWordForImport wordForImport)
+        private void PrepareHandle(MSWordForImport wordForImport)
         {
             // Floating pictures are made inline first, and links are broken after that.
             PrepareHandelImage(wordForImport);

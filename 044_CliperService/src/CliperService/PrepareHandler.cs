@@ -16,7 +16,7 @@ namespace CliperService.CliperService
         /// 预处理
         /// </summary>
         /// <param name="document"></param>
-        public static void PrepareHandel(Document document, bool bFormatCleard = false)
+        public static void PrepareHandle(Document document, bool bFormatCleard = false)
         {
             if (!bFormatCleard)
             {

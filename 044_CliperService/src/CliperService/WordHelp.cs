@@ -70,7 +70,7 @@ namespace CliperService.CliperService
             DelAllBookMark(doc);
             DeleteNote(doc);
 
-            PrepareHandler.PrepareHandel(doc, bFormatCleard);
+            PrepareHandler.PrepareHandle(doc, bFormatCleard);
 
             //为每一个段落建立索引，使用PargraphMark保存段落信息，构建文档段落字符串ParagraphString
             GetParMarkInf(doc);
