@@ -405,12 +405,12 @@ namespace IxbeRa.CliperService
         private void PrepareHandle(MSWordForImport wordForImport)
         {
             // Floating pictures are made inline first, and links are broken after that.
-            PrepareHandelImage(wordForImport);
+            PrepareHandleImage(wordForImport);
             BreakInternetPictureLinks(wordForImport);
         }
 
         //图片紧接着文本移动
-        private void PrepareHandelImage(MSWordForImport wordForImport)
+        private void PrepareHandleImage(MSWordForImport wordForImport)
         {
             var missing = Missing.Value;
             if (wordForImport.Document.Shapes.Count > 0)

@@ -26,7 +26,7 @@ namespace CliperService.CliperService
 
             // 将浮动图片 Shape 转为内嵌图片, 以便于处理. 
             // 勿变动此处顺序
-            PrepareHandelImage(document);
+            PrepareHandleImage(document);
 
             PrepareHandelMathField(document);
         }
@@ -161,7 +161,7 @@ namespace CliperService.CliperService
             ShapeComparer comparer = new ShapeComparer() { Application = document.Application };
             listShapes.Sort(comparer);
         }
-        private static void PrepareHandelImage(Document document)    ///转化Shape为InlineShape
+        private static void PrepareHandleImage(Document document)    ///转化Shape为InlineShape
         {
             object paraValue = Type.Missing;
             if (document.Shapes.Count > 0)

@@ -29,7 +29,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
 
                 BaseHandel(range);//基础的单词处理
                 BreakInternetPictureLinks(word);
-                PrepareHandelImage(word);//将图片化为特殊文本块
+                PrepareHandleImage(word);//将图片化为特殊文本块
 
                 // Paragraph marks become manual line breaks ("^l"); BaseHandel earlier turned
                 // vertical tabs into paragraph marks.
@@ -171,7 +171,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
         /// 处理图片：1.在分析图片的时候打到对应图片的文本位置;2 将word中所有的图片转为特殊的格式图片占位符
         /// </summary>
         /// <param name="word"></param>
-        private void PrepareHandelImage(MSWord word)
+        private void PrepareHandleImage(MSWord word)
         {
             object name = Type.Missing;
             if (word.Document.Shapes.Count > 0)
