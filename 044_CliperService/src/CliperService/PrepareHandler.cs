@@ -28,7 +28,7 @@ namespace CliperService.CliperService
             // 勿变动此处顺序
             PrepareHandleImage(document);
 
-            PrepareHandelMathField(document);
+            PrepareHandleMathField(document);
         }
 
 
@@ -354,7 +354,7 @@ namespace CliperService.CliperService
         /// 处理MathType公式
         /// </summary>
         /// <param name="document"></param>
-        public static void PrepareHandelMathField(Document document)
+        public static void PrepareHandleMathField(Document document)
         {
             // Returns early on a null document or when there are no fields, so the loop only runs
             // over a populated collection.
