@@ -202,7 +202,7 @@ namespace RalmeNix.QuestionImport.Service
                 {
                     if (curQuestion != null)
                     {
-                        BulidAnswer(curQuestion, paraText);
+                        BuildAnswer(curQuestion, paraText);
                     }
                 }
             }
@@ -215,7 +215,7 @@ namespace RalmeNix.QuestionImport.Service
         /// option numbers and any number past the last option is dropped; more than one valid
         /// answer turns the question into a multiple-choice question.
         /// </summary>
-        private static void BulidAnswer(GetQuestionDetailResp.Question cureQuestion, string answerStr)
+        private static void BuildAnswer(GetQuestionDetailResp.Question cureQuestion, string answerStr)
         {
             if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.SingleChoice)
                 || cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice))
