@@ -252,7 +252,7 @@ namespace RalmeNix.QuestionImport.ViewModel
             // looked-up label replaces the name default only when exactly one label matches.
             if (!string.IsNullOrEmpty(qs.paragraphid) && !string.IsNullOrEmpty(qs.subjectid))
             {
-                var typeLevelInfo = GetTypeLevelLable(qs.subjectid, qs.paragraphid, qs.typelevel);
+                var typeLevelInfo = GetTypeLevelLabel(qs.subjectid, qs.paragraphid, qs.typelevel);
                 if (typeLevelInfo != null && typeLevelInfo.TypeLevelLabelList != null && typeLevelInfo.TypeLevelLabelList.Count == 1)
                 {
                     qs.typelevellabelid = typeLevelInfo.TypeLevelLabelList[0].TypeLevelLabelId;
@@ -292,7 +292,7 @@ namespace RalmeNix.QuestionImport.ViewModel
             return _typeLevel.First(o => o.dictValue == id).dictName;
         }
 
-        public TypeLevelInfo GetTypeLevelLable(string subject, string paragraphId, string typeLevel)
+        public TypeLevelInfo GetTypeLevelLabel(string subject, string paragraphId, string typeLevel)
         {
             GetTypeLevelLabelInfoReq req = new GetTypeLevelLabelInfoReq()
             {
