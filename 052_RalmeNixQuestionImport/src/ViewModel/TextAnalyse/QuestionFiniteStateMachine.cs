@@ -131,7 +131,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         /// </summary>
         /// <param name="root"></param>
         /// <param name="unLineHeaderQueue"></param>
-        public void PreHanldeRoot(Node root, Queue<Node> unLineHeaderQueue)
+        public void PreHandleRoot(Node root, Queue<Node> unLineHeaderQueue)
         {
             // Loops until no argument node with a parent is left; each merge reshapes the tree, so
             // the search restarts from root every time.
@@ -180,7 +180,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                 
                 // Runs on every pass because nodes added in earlier passes may have made a new
                 // argument node.
-                PreHanldeRoot(root, unLineHeaderQueue);
+                PreHandleRoot(root, unLineHeaderQueue);
                 
                 if (NodeUtils.IsSameTypeNode(nodeHeader.IndexType, peekNode, nodeHeader.IndexWord, _indexWords, false))
                 {
