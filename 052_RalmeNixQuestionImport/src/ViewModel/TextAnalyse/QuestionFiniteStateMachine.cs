@@ -768,7 +768,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                 unlineMergeIndex = -1;
             }
             // Drops every merged node so that only real mid-line symbols stay queued.
-            unlineHeaders.RemoveAll(PredicateMathc);
+            unlineHeaders.RemoveAll(PredicateMatch);
 
             unLineHeaderQueue.Clear();
             foreach (var node in unlineHeaders)
@@ -777,7 +777,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
             }
         }
 
-        private static bool PredicateMathc(Node node)
+        private static bool PredicateMatch(Node node)
         {
             if (node.IsInvalid)
             {
