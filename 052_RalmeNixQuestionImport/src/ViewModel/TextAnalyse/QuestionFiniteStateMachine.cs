@@ -445,7 +445,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                 #region 判断是附属节点
 
                 case UnHeaderLineResult.AsContent:
-                    var currnetContent = node.IndexWord + node.Content;
+                    var currentContent = node.IndexWord + node.Content;
                     // AdjacentPos -1 means append to the end; any other value splices the text in
                     // at that offset in adjacentNode.Content.
                     if (node.AdjacentPos == -1)
@@ -458,9 +458,9 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                     }
                     // Length stays -1 for empty text, which the loop below treats as no shift.
                     var length = -1;
-                    if (!string.IsNullOrEmpty(currnetContent))
+                    if (!string.IsNullOrEmpty(currentContent))
                     {
-                        length = currnetContent.Length;
+                        length = currentContent.Length;
                     }
                     MoveAdjacent(adjacentNode, node, unLineHeaderQueue);
                     // Other pending nodes anchored to the same node shift their offsets by the
