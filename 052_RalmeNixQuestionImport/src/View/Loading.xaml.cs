@@ -54,7 +54,7 @@ namespace RalmeNix.QuestionImport.View
         /// Called by the analyser when it finishes or is cancelled. The work is marshalled onto the
         /// UI thread because the window's controls are touched here.
         /// </summary>
-        private void Complete(List<Question> questionList, bool isCancle)
+        private void Complete(List<Question> questionList, bool isCancel)
         {
             DispatcherUtils.Invoke(() =>
             {
@@ -62,7 +62,7 @@ namespace RalmeNix.QuestionImport.View
                 {
                     // A cancelled analysis closes the window without building a paper or notifying
                     // anyone.
-                    if (isCancle)
+                    if (isCancel)
                     {
                         this.Close();
                         QuestionImportViewModel.IsImporting = false;
