@@ -1,7 +1,7 @@
 namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
 {
     /// <summary>
-    /// The keyword files under WordData that KeyWordUitls loads: words naming a question type, and the
+    /// The keyword files under WordData that KeyWordUtils loads: words naming a question type, and the
     /// words of a true or a false answer.
     /// </summary>
     public enum DictType

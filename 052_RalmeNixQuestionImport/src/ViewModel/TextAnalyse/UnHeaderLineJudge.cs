@@ -15,14 +15,14 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         /// <summary>
         /// 判断是否含有关键词
         /// </summary>
-        public static KeyWordUitls _trueFalseDict = new KeyWordUitls(DictType.TrueFalseQuestionDict);
-        private static KeyWordUitls _blankQuestionDict = new KeyWordUitls(DictType.BlankQuestionDict);
-        private static KeyWordUitls _briefQuestionDict = new KeyWordUitls(DictType.BriefQuestionDict);
-        private static KeyWordUitls _choiceQuestionDict = new KeyWordUitls(DictType.ChoiceQuestionDict);
-        private static KeyWordUitls _otherQuestionDict = new KeyWordUitls(DictType.OtherQuestionDict);
-        private static KeyWordUitls _readingQuestionDict = new KeyWordUitls(DictType.ReadingQuestionDict);
-        private static KeyWordUitls _trueAnswerDict = new KeyWordUitls(DictType.TrueAnswerDict);
-        private static KeyWordUitls _falseAnswerDict = new KeyWordUitls(DictType.FalseAnswerDict);
+        public static KeyWordUtils _trueFalseDict = new KeyWordUtils(DictType.TrueFalseQuestionDict);
+        private static KeyWordUtils _blankQuestionDict = new KeyWordUtils(DictType.BlankQuestionDict);
+        private static KeyWordUtils _briefQuestionDict = new KeyWordUtils(DictType.BriefQuestionDict);
+        private static KeyWordUtils _choiceQuestionDict = new KeyWordUtils(DictType.ChoiceQuestionDict);
+        private static KeyWordUtils _otherQuestionDict = new KeyWordUtils(DictType.OtherQuestionDict);
+        private static KeyWordUtils _readingQuestionDict = new KeyWordUtils(DictType.ReadingQuestionDict);
+        private static KeyWordUtils _trueAnswerDict = new KeyWordUtils(DictType.TrueAnswerDict);
+        private static KeyWordUtils _falseAnswerDict = new KeyWordUtils(DictType.FalseAnswerDict);
         
 
 

@@ -10,7 +10,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
     /// <summary>
     /// Keyword matcher over a character trie built from one dictionary file.
     /// </summary>
-    public class KeyWordUitls
+    public class KeyWordUtils
     {
         private readonly WordTree _wordTree;
 
@@ -58,7 +58,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         /// <summary>
         /// 文件加载处理
         /// </summary>
-        public KeyWordUitls(DictType dictType)
+        public KeyWordUtils(DictType dictType)
         {
             _wordTree = new WordTree();
             _wordTree.LoadDict(dictType);
