@@ -719,7 +719,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 reRequest = false;
             }
 
-            SeachStart();
+            SearchStart();
             // The API counts pages from 0, while CurPgIndx starts at 1.
             SearchApiReq reqparams = new SearchApiReq
             {
@@ -735,7 +735,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
         private void GetMultiSearchListData()
         {
             IsSelecteAllChecked = false;
-            SeachStart();
+            SearchStart();
             var reqparams = new SearchApiReq
             {
                 key = Title,
@@ -836,7 +836,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             }));
 
         }
-        private void SeachStart()
+        private void SearchStart()
         {
 
             DispatcherUtils.Invoke((() =>
