@@ -102,10 +102,10 @@ namespace RalmeNix.ResourceOnline.ViewModel
             }
 
             // 如果修改过则提示保存至资源中心
-            MsgResult msgResut = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("ResourceOnline_SaveNetworkMsg"), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Modal);
+            MsgResult msgResult = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("ResourceOnline_SaveNetworkMsg"), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Modal);
             // Yes saves (or copies) and closes, No closes without saving, Cancel keeps the editor
             // open.
-            switch (msgResut)
+            switch (msgResult)
             {
                 case MsgResult.Cancel:
                     {
