@@ -33,7 +33,7 @@ namespace RalmeNix.ResourceOnline.View
     [ResourceContract(TypeHot = HotType.微课资源, UsageEnvironment = ResourceEnvironment.在线资源,ShowType = ResourceShowType.主窗体加载资源)]
     public partial class WebResourceView : IResourceClose, IDisposable
     {
-        private Window onwerWin;
+        private Window ownerWin;
         public WebResourceView()
         {
             InitializeComponent();
@@ -48,7 +48,7 @@ namespace RalmeNix.ResourceOnline.View
             CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register(WebResourceMsg.MSG_CLOSEWEBRESCONTROL, (Action) (() => {DispatcherUtils.Invoke(new Action(Close));}), this);
             // Captured at load time so CloseWin can still close the owning window after the view
             // has been detached from it.
-            onwerWin = Window.GetWindow(this);
+            ownerWin = Window.GetWindow(this);
 
             // The model is created on every Loaded event, so reloading the view replaces any
             // earlier model and its edits.
@@ -86,7 +86,7 @@ namespace RalmeNix.ResourceOnline.View
             // captured at load is closed instead.
             if (Window.GetWindow(this) == null)
             {
-                onwerWin.Close();
+                ownerWin.Close();
             }
             Window winHandle = Window.GetWindow(this);
             if (winHandle !=null)
