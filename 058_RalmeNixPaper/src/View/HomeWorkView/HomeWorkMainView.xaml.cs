@@ -55,7 +55,7 @@ namespace RalmeNix.Paper.View.HomeWorkView
             switch (button.Tag as string)
             {
                 case "Browse":
-                    _viewModel.Broswer();
+                    _viewModel.Browser();
                     break;
                 case "Push":
                     _viewModel.Push();

@@ -309,7 +309,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             getActivitieResourceListReq.orderMethodList = orderMethodList;
             var searchConditionList = new List<SearchCondition>();
             // Only resource types 2 (paper) and 19 (game exercise) are requested. The same two
-            // codes pick the branches in Push, Delete, Broswer and Collect.
+            // codes pick the branches in Push, Delete, Browser and Collect.
             searchConditionList.Add(new SearchCondition()
             {
                 key = "resourcesType",
@@ -644,7 +644,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
         /// <summary>
         /// 浏览
         /// </summary>
-        public void Broswer()
+        public void Browser()
         {
             if (SelectActivitieResourceInfo == null)
                 return;
