@@ -229,7 +229,7 @@ namespace RalmeNix.Paper.View.PaperView.PrepareCenter
                 // When a property changes, the question type levels are rebuilt and the template
                 // questions are changed.
                 PublishPaperVm.ChangQuestionTypeLevel();
-                PublishPaperVm.ChangTmeplateQuestion(null);
+                PublishPaperVm.ChangTemplateQuestion(null);
             }
         }
 

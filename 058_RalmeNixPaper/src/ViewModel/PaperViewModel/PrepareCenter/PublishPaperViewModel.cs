@@ -1178,7 +1178,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             // 章节和知识点 需要随LevelQuestions 导入是转换时处理
             ChangQuestionTypeLevel();
 
-            ChangTmeplateQuestion();
+            ChangTemplateQuestion();
 
             //更改界面显示已选择的试题
             SetSelectQuestionInfo();
@@ -2552,7 +2552,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
         /// <summary>
         /// 重新设置模版试题
         /// </summary>
-        public void ChangTmeplateQuestion(ObservableCollection<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> levelQuestions = null)
+        public void ChangTemplateQuestion(ObservableCollection<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> levelQuestions = null)
         {
             if (PaperEnumType == PaperEnum.Import &&
                 TempQuestionList != null && TempQuestionList.Count > 0)
