@@ -218,7 +218,7 @@ namespace RalmeNix.Paper.Function
         /// <returns></returns>
         public static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question ConnectionStudentAnswerConvert(RalmeNix.JsonModel.Paper.GetComparedQuestionResult.GetComparedQuestionResultResp.Question comparedQuestion, UserAnswerInfo userAnswer)
         {
-            var deatilQuestion = new RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question();
+            var detailQuestion = new RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question();
 
             // When the question has child questions, options and answers come only from the first
             // child, and the parent's own lists are not read.
@@ -237,7 +237,7 @@ namespace RalmeNix.Paper.Function
                         itemlist.width = item.width;
                         itemlistList.Add(itemlist);
                     }
-                    deatilQuestion.itemlist = itemlistList.ToArray();
+                    detailQuestion.itemlist = itemlistList.ToArray();
                 }
 
                 if (comparedQuestion.childQuestionList[0].answerlist != null && comparedQuestion.childQuestionList[0].answerlist.Count > 0)
@@ -258,7 +258,7 @@ namespace RalmeNix.Paper.Function
                         answerlist.sequenceno = item.sequenceno;
                         answerlistList.Add(answerlist);
                     }
-                    deatilQuestion.answerlist = answerlistList.ToArray();
+                    detailQuestion.answerlist = answerlistList.ToArray();
                 }
             }
             else
@@ -276,7 +276,7 @@ namespace RalmeNix.Paper.Function
                         itemlist.width = item.width;
                         itemlistList.Add(itemlist);
                     }
-                    deatilQuestion.itemlist = itemlistList.ToArray();
+                    detailQuestion.itemlist = itemlistList.ToArray();
                 }
 
                 if (comparedQuestion.answerlist != null && comparedQuestion.answerlist.Count > 0)
@@ -297,7 +297,7 @@ namespace RalmeNix.Paper.Function
                         answerlist.sequenceno = item.sequenceno;
                         answerlistList.Add(answerlist);
                     }
-                    deatilQuestion.answerlist = answerlistList.ToArray();
+                    detailQuestion.answerlist = answerlistList.ToArray();
                 }
             }
 
@@ -317,10 +317,10 @@ namespace RalmeNix.Paper.Function
                     answerlist.sequenceno = answer.sequenceNo;
                     answerList.Add(answerlist);
                 }
-                deatilQuestion.MyAnswer = answerList;
+                detailQuestion.MyAnswer = answerList;
             }
 
-            return deatilQuestion;
+            return detailQuestion;
         }
 
 
@@ -337,23 +337,23 @@ namespace RalmeNix.Paper.Function
         /// <returns></returns>
         public static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question StudentQuestionConvertDeatilQuestion(RalmeNix.JsonModel.Paper.GetComparedQuestionResult.GetComparedQuestionResultResp.Question question)
         {
-            var deatilQuestion = new RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question();
-            deatilQuestion.title = question.title;
+            var detailQuestion = new RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question();
+            detailQuestion.title = question.title;
 
-            deatilQuestion.defaultscore = string.IsNullOrEmpty(question.defaultScore) ? 0 : StringUtils.ToDouble(question.defaultScore);
-            deatilQuestion.degree = question.degree;
-            deatilQuestion.degreename = question.degreeName;
-            deatilQuestion.note = question.note;
-            deatilQuestion.questionid = question.questionId;
-            deatilQuestion.typelevel = question.typeLevel;
-            deatilQuestion.typelevelname = question.typeLevelName;
-            deatilQuestion.typelevellabelid = question.typeLevelLabelId;
-            deatilQuestion.typelevellabelname = question.typeLevelLabelName;
-            deatilQuestion.creator = question.creator;
-            deatilQuestion.rowlable = question.rowlable;
-            deatilQuestion.isautomark = question.isAutoMark;
-            deatilQuestion.itemEmpty = question.itemEmpty;
-            deatilQuestion.cycleNum = question.cycleNum;
+            detailQuestion.defaultscore = string.IsNullOrEmpty(question.defaultScore) ? 0 : StringUtils.ToDouble(question.defaultScore);
+            detailQuestion.degree = question.degree;
+            detailQuestion.degreename = question.degreeName;
+            detailQuestion.note = question.note;
+            detailQuestion.questionid = question.questionId;
+            detailQuestion.typelevel = question.typeLevel;
+            detailQuestion.typelevelname = question.typeLevelName;
+            detailQuestion.typelevellabelid = question.typeLevelLabelId;
+            detailQuestion.typelevellabelname = question.typeLevelLabelName;
+            detailQuestion.creator = question.creator;
+            detailQuestion.rowlable = question.rowlable;
+            detailQuestion.isautomark = question.isAutoMark;
+            detailQuestion.itemEmpty = question.itemEmpty;
+            detailQuestion.cycleNum = question.cycleNum;
 
             if (question.itemlist != null && question.itemlist.Count > 0)
             {
@@ -368,7 +368,7 @@ namespace RalmeNix.Paper.Function
                     itemlist.width = item.width;
                     itemlistList.Add(itemlist);
                 }
-                deatilQuestion.itemlist = itemlistList.ToArray();
+                detailQuestion.itemlist = itemlistList.ToArray();
             }
 
             if (question.fileList != null && question.fileList.Count > 0)
@@ -385,7 +385,7 @@ namespace RalmeNix.Paper.Function
                     reFile.streamPath = file.streamPath;
                     fileList.Add(reFile);
                 }
-                deatilQuestion.filelist = fileList;
+                detailQuestion.filelist = fileList;
             }
 
             if (question.answerlist != null && question.answerlist.Count > 0)
@@ -406,7 +406,7 @@ namespace RalmeNix.Paper.Function
                     answerlist.sequenceno = item.sequenceno;
                     answerlistList.Add(answerlist);
                 }
-                deatilQuestion.answerlist = answerlistList.ToArray();
+                detailQuestion.answerlist = answerlistList.ToArray();
             }
 
             if (question.noteFileList != null && question.noteFileList.Count > 0)
@@ -422,13 +422,13 @@ namespace RalmeNix.Paper.Function
                     reFile.type = noteFile.type;
                     noteFileLists.Add(reFile);
                 }
-                deatilQuestion.noteFileList = noteFileLists;
+                detailQuestion.noteFileList = noteFileLists;
             }
 
             // This always runs, and it returns an empty collection when there are no child
             // questions, so childquestionlist is never left null here.
-            deatilQuestion.childquestionlist = ChildQuestionConvert(question);
-            return deatilQuestion;
+            detailQuestion.childquestionlist = ChildQuestionConvert(question);
+            return detailQuestion;
         }
 
         /// <summary>
