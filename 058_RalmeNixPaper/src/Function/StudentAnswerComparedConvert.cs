@@ -331,11 +331,11 @@ namespace RalmeNix.Paper.Function
 
 
         /// <summary>
-        /// StudnetQuestion转version4    DeatailQuestion(3.0.0以后转换成4.0)
+        /// StudnetQuestion转version4    DetailQuestion(3.0.0以后转换成4.0)
         /// </summary>
         /// <param name="question"></param>
         /// <returns></returns>
-        public static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question StudentQuestionConvertDeatilQuestion(RalmeNix.JsonModel.Paper.GetComparedQuestionResult.GetComparedQuestionResultResp.Question question)
+        public static RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question StudentQuestionConvertDetailQuestion(RalmeNix.JsonModel.Paper.GetComparedQuestionResult.GetComparedQuestionResultResp.Question question)
         {
             var detailQuestion = new RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question();
             detailQuestion.title = question.title;

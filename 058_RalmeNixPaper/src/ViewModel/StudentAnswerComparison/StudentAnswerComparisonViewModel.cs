@@ -363,7 +363,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
                     // bound views drop the old question before the converted one arrives, even
                     // when the two are equal.
                     QuestionDetail = null;
-                    QuestionDetail = StudentAnswerComparedConvert.StudentQuestionConvertDeatilQuestion(resp.question);
+                    QuestionDetail = StudentAnswerComparedConvert.StudentQuestionConvertDetailQuestion(resp.question);
                     QuestionDetail.questionsequence = "1";
                     List<int> sequence = GetSortQuestionSequence(selectQuestion.questionId);
                     if (QuestionDetail.childquestionlist == null || QuestionDetail.childquestionlist.Count <= 0)
@@ -575,7 +575,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
             // result.
             if (obj.question == null || obj.comparedUserResultList == null || obj.comparedUserResultList.Count <= 0) { return; }
             SetQuestionTypeLevel(obj);
-            QuestionDetail = StudentAnswerComparedConvert.StudentQuestionConvertDeatilQuestion(obj.question);
+            QuestionDetail = StudentAnswerComparedConvert.StudentQuestionConvertDetailQuestion(obj.question);
             QuestionDetail.questionsequence = "1";
             if (QuestionDetail.childquestionlist == null || QuestionDetail.childquestionlist.Count <= 0)
             {
