@@ -221,7 +221,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
         /// 获取当前查询参数
         /// </summary>
         /// <returns></returns>
-        public List<string> GetCurrentQureyParameters()
+        public List<string> GetCurrentQueryParameters()
         {
             if (_vm == null)
             {

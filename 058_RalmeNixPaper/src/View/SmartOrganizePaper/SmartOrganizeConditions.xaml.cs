@@ -404,7 +404,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
 
         private void RestoreSelectContrlParameter()
         {
-            var parameterList = LeftQueryConditionCtrl.GetCurrentQureyParameters();
+            var parameterList = LeftQueryConditionCtrl.GetCurrentQueryParameters();
             if (parameterList == null)
                 return;
 
