@@ -260,7 +260,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             }
 
             //刷新视图数据
-            _vm.SetQureyParameters(sections, grades, subjects, gradeName, subjectName);
+            _vm.SetQueryParameters(sections, grades, subjects, gradeName, subjectName);
 
             //更新树
             if (_vm.IsCheckedRadCatalog)

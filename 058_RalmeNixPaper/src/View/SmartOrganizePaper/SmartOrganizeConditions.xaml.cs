@@ -208,7 +208,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                     var subjectName0 = selectedEntityModel.SubjectNameList.Any() ? selectedEntityModel.SubjectNameList[0] : string.Empty;
                     // Copies are passed so the view model does not share list instances with the
                     // selector, which later resets them through SetData.
-                    ConditionsVm.LeftConditionVm.SetQureyParameters(selectItems.SectionsList.Copy(),selectItems.GradeList.Copy(),selectItems.SubjectList.Copy(),grade, subjectName0);
+                    ConditionsVm.LeftConditionVm.SetQueryParameters(selectItems.SectionsList.Copy(),selectItems.GradeList.Copy(),selectItems.SubjectList.Copy(),grade, subjectName0);
                 }
 
             }

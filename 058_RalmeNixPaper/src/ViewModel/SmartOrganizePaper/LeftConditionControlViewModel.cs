@@ -950,7 +950,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
 
         #region 清空
 
-        public void SetQureyParameters(List<string> sections, List<string> grades, List<string> subjects, string gradeName, string subjectName)
+        public void SetQueryParameters(List<string> sections, List<string> grades, List<string> subjects, string gradeName, string subjectName)
         {
             Section = sections;
             Grade = grades;
