@@ -252,7 +252,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
         /// <param name="gradeName">年级名称</param>
         /// <param name="subjectName">学科名称</param>
         /// <returns></returns>
-        public bool UpdateQureyParameters(List<string> sections, List<string> grades, List<string> subjects,string gradeName,string subjectName)
+        public bool UpdateQueryParameters(List<string> sections, List<string> grades, List<string> subjects,string gradeName,string subjectName)
         {
             if (_vm == null)
             {

@@ -308,7 +308,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                     // existing conditions were built for the old subject.
                     ConditionsVm.ClearAllConditions();
                     //判断是否修改了相关条件，否则题型就不会自动进行更新了
-                    if (LeftQueryConditionCtrl.UpdateQureyParameters(sectionLists, gradeLists, subjectLists, grade, subjectName))
+                    if (LeftQueryConditionCtrl.UpdateQueryParameters(sectionLists, gradeLists, subjectLists, grade, subjectName))
                     {
                         ConditionsVm.InitQuestionType();
                     }
