@@ -484,9 +484,9 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
 
         private bool VaildQueryParameterEdit(List<string> sections, List<string> grades, List<string> subjects, ConditionTypeEnum queryTypeEnum)
         {
-            var qureySection = "";
-            var qureySubject = "";
-            var qureyGrade = "";
+            var querySection = "";
+            var querySubject = "";
+            var queryGrade = "";
             switch (queryTypeEnum)
             {
                 case ConditionTypeEnum.Catalog:
@@ -494,61 +494,61 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                     // new value then counts as a change.
                     if (_vm.QueryBookParameter != null && _vm.QueryBookParameter.Count >= 3)
                     {
-                        qureySection = _vm.QueryBookParameter[0];
-                        qureySubject = _vm.QueryBookParameter[1];
-                        qureyGrade = _vm.QueryBookParameter[2];
+                        querySection = _vm.QueryBookParameter[0];
+                        querySubject = _vm.QueryBookParameter[1];
+                        queryGrade = _vm.QueryBookParameter[2];
                     }
                     break;
                 case ConditionTypeEnum.Knownledge:
                     if (_vm.QueryKnownledgeParameter != null && _vm.QueryKnownledgeParameter.Count >= 3)
                     {
-                        qureySection = _vm.QueryKnownledgeParameter[0];
-                        qureySubject = _vm.QueryKnownledgeParameter[1];
-                        qureyGrade = _vm.QueryKnownledgeParameter[2];
+                        querySection = _vm.QueryKnownledgeParameter[0];
+                        querySubject = _vm.QueryKnownledgeParameter[1];
+                        queryGrade = _vm.QueryKnownledgeParameter[2];
                     }
                     break;
             }
 
-            if (string.IsNullOrEmpty(qureySection))
+            if (string.IsNullOrEmpty(querySection))
             {
-                qureySection = "";
+                querySection = "";
             }
 
-            if (string.IsNullOrEmpty(qureySubject))
+            if (string.IsNullOrEmpty(querySubject))
             {
-                qureySubject = "";
+                querySubject = "";
             }
 
-            if (string.IsNullOrEmpty(qureyGrade))
+            if (string.IsNullOrEmpty(queryGrade))
             {
-                qureyGrade = "";
+                queryGrade = "";
             }
 
-            var newQureySection = "";
-            var newQureySubject = "";
-            var newQureyGrade = "";
+            var newQuerySection = "";
+            var newQuerySubject = "";
+            var newQueryGrade = "";
             // Only the first element of each list takes part in the comparison; an empty list or a
             // null first element counts as empty.
             if (CollectionUtils.IsNotEmpty(sections) && sections[0] != null)
             {
-                newQureySection = sections[0];
+                newQuerySection = sections[0];
             }
 
             if (CollectionUtils.IsNotEmpty(subjects) && subjects[0] != null)
             {
-                newQureySubject = subjects[0];
+                newQuerySubject = subjects[0];
             }
 
             if (CollectionUtils.IsNotEmpty(grades) && grades[0] != null)
             {
-                newQureyGrade = grades[0];
+                newQueryGrade = grades[0];
             }
 
             // Returns true when any of section, subject or grade differs from the values last
             // saved for that mode, so a tree is only reloaded when its query really changed. Null
             // or missing values on either side count as empty strings, so null and "" compare as
             // equal.
-            if (!newQureySection.Equals(qureySection) || !newQureySubject.Equals(qureySubject) || !newQureyGrade.Equals(qureyGrade))
+            if (!newQuerySection.Equals(querySection) || !newQuerySubject.Equals(querySubject) || !newQueryGrade.Equals(queryGrade))
             {
                 return true;
             }
