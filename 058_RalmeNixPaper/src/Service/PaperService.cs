@@ -101,7 +101,7 @@ namespace RalmeNix.Paper.Service
         /// <param name="paper"></param>
         public bool IsQuestionEditStats(PaperModel paper)
         {
-            return PaperEditVaildate.IsQuestionEditStats(paper);
+            return PaperEditValidate.IsQuestionEditStats(paper);
         }
         /// <summary>
         /// Converts a question detail into a question of the same type, so the result is a

@@ -687,7 +687,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         /// </summary>
         public void SaveGameExercise()
         {
-            if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
+            if (PaperEditValidate.IsQuestionEditStats(this.Paper))
             {
                 MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
@@ -715,7 +715,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         /// </summary>
         public void SaveAsGameExercise()
         {
-            if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
+            if (PaperEditValidate.IsQuestionEditStats(this.Paper))
             {
                 MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
@@ -875,7 +875,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         public void PreviewGameTemplate()
         {
             //判断当前试题是否编辑
-            if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
+            if (PaperEditValidate.IsQuestionEditStats(this.Paper))
             {
                 MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Paper_SaveQuestionBeingEdited"), MsgButton.OK, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"));
                 return;
@@ -885,7 +885,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             if (OldPaper != null && !string.IsNullOrEmpty(OldPaper.paperId))
             {
                 //判断是否修改过，保存过的需要判断是否修改过
-                if (PaperEditVaildate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList, true, true))
+                if (PaperEditValidate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList, true, true))
                 {
                     if (!SavePaper(SaveTypeEnum.Preview))
                     {
@@ -975,7 +975,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                 // refused with a notice. Preview and save-as always go on.
                 if (saveType != SaveTypeEnum.Preview && saveType != SaveTypeEnum.SaveAs && OldPaper != null &&
                       !string.IsNullOrEmpty(OldPaper.paperId) &&
-                      !PaperEditVaildate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList) && !IsEditScore)
+                      !PaperEditValidate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList) && !IsEditScore)
                 {
                     MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_NoModificationsPaper"));
                     return false;
@@ -1339,7 +1339,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         public void Release()
         {
             //判断当前试题是否编辑
-            if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
+            if (PaperEditValidate.IsQuestionEditStats(this.Paper))
             {
                 MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
@@ -1356,7 +1356,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             if (OldPaper != null && !string.IsNullOrEmpty(OldPaper.paperId))
             {
                 //判断是否修改过，保存过的需要判断是否修改过
-                if (PaperEditVaildate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList, true, true))
+                if (PaperEditValidate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList, true, true))
                 {
                     //修改过判断是不是创建人，不是创建人发布时要另存为
                     if (this.Paper.createUser != ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount)
@@ -1616,7 +1616,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             bool isSave = false;
             if (OldPaper != null && !string.IsNullOrEmpty(OldPaper.paperId))
             {
-                if (PaperEditVaildate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList, true, true))
+                if (PaperEditValidate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList, true, true))
                 {
                     isSave = true;
                 }
@@ -1639,7 +1639,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
 
                     default:
                         //判断当前试题是否编辑
-                        if (PaperEditVaildate.IsQuestionEditStats(this.Paper))
+                        if (PaperEditValidate.IsQuestionEditStats(this.Paper))
                         {
                             MsgBoxService.MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                             return false;

@@ -1265,7 +1265,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
         public void Save()
         {
             //修改为：点击保存按钮后
-            if (PaperEditVaildate.IsQuestionEditStats(Paper))
+            if (PaperEditValidate.IsQuestionEditStats(Paper))
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_EditQuestionNeedSave"),
                                       MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
@@ -1355,7 +1355,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 #region 判断试卷是否发生改变
                 // 修改 试题未增加，未删除的情况下，如果试卷属性没有被改变，则提示信息
                 if (saveType != SaveTypeEnum.SaveAs && OldPaper != null && !string.IsNullOrEmpty(OldPaper.paperId) &&
-                    !PaperEditVaildate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList, false, true))
+                    !PaperEditValidate.IsPaperEdit(OldPaper, this.Paper, PropertyInfoList, false, true))
                 {
                     // 如果试题对象为空或者试题为0 并且没有修改属性
                     if (TempQuestionList == null || TempQuestionList.Count <= 0)
@@ -1663,7 +1663,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
         public void SaveAs()
         {
             //修改为：点击保存按钮后
-            if (PaperEditVaildate.IsQuestionEditStats(Paper))
+            if (PaperEditValidate.IsQuestionEditStats(Paper))
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_EditQuestionNeedSave"),
                                       MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
@@ -1839,7 +1839,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             GC.Collect();
 
             //修改为：点击保存按钮后
-            if (PaperEditVaildate.IsQuestionEditStats(Paper))
+            if (PaperEditValidate.IsQuestionEditStats(Paper))
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_EditQuestionNeedSave"),
                                       MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
@@ -1865,7 +1865,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             if (OldPaper != null && !string.IsNullOrEmpty(OldPaper.paperId))
             {
                 // 此处为了替代IsModify需要更改复制体的属性才能判断修改属性
-                if (PaperEditVaildate.IsPaperEdit(OldPaper, Paper, PropertyInfoList, false, true) ||
+                if (PaperEditValidate.IsPaperEdit(OldPaper, Paper, PropertyInfoList, false, true) ||
                     (TempQuestionList != null && TempQuestionList.Count > 0))
                 {
                     // 判断 编辑状态 公开状态
@@ -2662,7 +2662,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                     return true;
                 default:
                     //修改为：点击保存按钮后
-                    if (PaperEditVaildate.IsQuestionEditStats(Paper))
+                    if (PaperEditValidate.IsQuestionEditStats(Paper))
                     {
                         MsgBoxService.ShowMsg(PaperLanguageFactory.LanguageKeys.Paper_SaveQuestionBeingEdited,
                             MsgButton.OK, "");
@@ -2717,7 +2717,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             {
                 // These flags differ from the Save and Release check (false, true). Closing and
                 // download therefore compare differently from save.
-                if (PaperEditVaildate.IsPaperEdit(OldPaper, Paper, PropertyInfoList, true, false) ||
+                if (PaperEditValidate.IsPaperEdit(OldPaper, Paper, PropertyInfoList, true, false) ||
                                         (TempQuestionList != null && TempQuestionList.Count > 0) )
                 {
                     isEdit = true;

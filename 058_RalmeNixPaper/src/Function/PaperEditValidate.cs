@@ -10,7 +10,7 @@ namespace RalmeNix.Paper.Function
     /// <summary>
     /// 试卷编辑状态验证
     /// </summary>
-    public class PaperEditVaildate
+    public class PaperEditValidate
     {
 
         /// <summary>
