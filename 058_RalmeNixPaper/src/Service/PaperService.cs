@@ -131,7 +131,7 @@ namespace RalmeNix.Paper.Service
         {
             // Passes the game-exercise and exam-center flags through unchanged; they select which
             // validation rules apply.
-            return PaperVaildate.Validate(paper, isGameExercise, isExamCentent);
+            return PaperValidate.Validate(paper, isGameExercise, isExamCentent);
         }
 
 

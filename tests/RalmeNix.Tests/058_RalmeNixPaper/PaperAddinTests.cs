@@ -11,7 +11,7 @@ namespace RalmeNix.Tests.Paper
     // Every job of the paper add-in holds 050's paper and question models (PaperModel, PaperLevel and the
     // question detail carry Visibility fields Mono cannot load), its views and view models, its
     // StringKey (a FrameworkElement) or the WPF message box: creating, saving and publishing a paper
-    // (PaperConvert, PaperVaildate, PublishPaperViewModel), smart organising (SmartOrganizeConditionsViewModel),
+    // (PaperConvert, PaperValidate, PublishPaperViewModel), smart organising (SmartOrganizeConditionsViewModel),
     // the game template rules (GameExerciseValidate.VaildateQuestion), the answer statistics and comparison
     // (StudentPaperReslutViewModel, StudentAnswerComparedConvert) and the homework list (HomeWorkMainViewModel)
     // are read, not run here; so is the paper service itself, whose methods name WPF types (Mono cannot

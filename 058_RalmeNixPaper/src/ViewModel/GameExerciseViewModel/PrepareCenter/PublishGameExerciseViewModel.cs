@@ -966,7 +966,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                     this.Paper.share = saveAsShareRange;
                 }
 
-                if (!PaperVaildate.Validate(Paper, true))
+                if (!PaperValidate.Validate(Paper, true))
                 {
                     return false;
                 }

@@ -1324,7 +1324,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
                 #region 验证
                 #region 验证试卷信息是否完整
-                if (PaperVaildate.Validate(Paper, false) == false)
+                if (PaperValidate.Validate(Paper, false) == false)
                 {
                     return false;
                 }

@@ -15,7 +15,7 @@ namespace RalmeNix.Paper.Function
     /// Checks a paper before it is saved. Each failed rule shows one prompt and returns false, so
     /// the user only ever sees the first problem found.
     /// </summary>
-    public class PaperVaildate
+    public class PaperValidate
     {
 
         /// <summary>
