@@ -31,7 +31,7 @@ namespace RalmeNix.Paper.Function
                 return true;
             }
             // Only the presence of a rule with a matching questionType matters here; its column
-            // and item limits are checked in VaildateQuestion.
+            // and item limits are checked in ValidateQuestion.
             if ((from o in ruleList
                  where o.questionType == questionType
                  select o).ToList().Count <= 0)
@@ -45,7 +45,7 @@ namespace RalmeNix.Paper.Function
         /// <summary>
         /// 验证题的添加和导入
         /// </summary>
-        public static bool VaildateQuestion(GetQuestionDetailResp.Question question, List<GetGameTemplateRsp.QuestionRule> ruleList)
+        public static bool ValidateQuestion(GetQuestionDetailResp.Question question, List<GetGameTemplateRsp.QuestionRule> ruleList)
         {
             if (ruleList == null || ruleList.Count <= 0)
             {

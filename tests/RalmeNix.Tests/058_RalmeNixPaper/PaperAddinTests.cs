@@ -12,7 +12,7 @@ namespace RalmeNix.Tests.Paper
     // question detail carry Visibility fields Mono cannot load), its views and view models, its
     // StringKey (a FrameworkElement) or the WPF message box: creating, saving and publishing a paper
     // (PaperConvert, PaperValidate, PublishPaperViewModel), smart organising (SmartOrganizeConditionsViewModel),
-    // the game template rules (GameExerciseValidate.VaildateQuestion), the answer statistics and comparison
+    // the game template rules (GameExerciseValidate.ValidateQuestion), the answer statistics and comparison
     // (StudentPaperReslutViewModel, StudentAnswerComparedConvert) and the homework list (HomeWorkMainViewModel)
     // are read, not run here; so is the paper service itself, whose methods name WPF types (Mono cannot
     // lay out its class). What runs: the program's way to the part, the factory its callers (002, 031,

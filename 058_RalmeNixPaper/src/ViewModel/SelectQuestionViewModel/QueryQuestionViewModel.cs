@@ -1169,7 +1169,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                             {
                                 ruleList = SelectGameTemplateInfo.ruleList;
                             }
-                            if (GameExerciseValidate.VaildateQuestion(question, ruleList))
+                            if (GameExerciseValidate.ValidateQuestion(question, ruleList))
                             {
                                 ThemeQuestionList.Add(question);
                             }
@@ -2631,7 +2631,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                     {
                                         ruleList = SelectGameTemplateInfo.ruleList;
                                     }
-                                    if (GameExerciseValidate.VaildateQuestion(question, ruleList))
+                                    if (GameExerciseValidate.ValidateQuestion(question, ruleList))
                                     {
                                         ThemeQuestionList.Add(question);
                                     }
@@ -2661,7 +2661,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                         {
                                             ruleList = SelectGameTemplateInfo.ruleList;
                                         }
-                                        if (GameExerciseValidate.VaildateQuestion(question, ruleList))
+                                        if (GameExerciseValidate.ValidateQuestion(question, ruleList))
                                         {
                                             ThemeQuestionList.Add(question);
                                         }

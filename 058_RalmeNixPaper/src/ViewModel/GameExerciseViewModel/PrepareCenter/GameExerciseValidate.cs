@@ -44,7 +44,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         /// <param name="question">试题</param>
         /// <param name="ruleList">类型规则表</param>
         /// <returns>true:符合规则 | false:不符合规则</returns>
-        public static bool VaildateQuestion(Question question, List<QuestionRule> ruleList)
+        public static bool ValidateQuestion(Question question, List<QuestionRule> ruleList)
         {
             // No rules means no limits, so any question passes.
             if (ruleList == null || ruleList.Count <= 0)
