@@ -229,7 +229,7 @@ namespace RalmeNix.Paper.Function
         /// <summary>
         /// 智能模板下自定义组卷验证
         /// </summary>
-        public static bool VaildateSelectPaper(ObservableCollection<GameTemplateIncludePaper> gameTemplateIncludePapers,
+        public static bool ValidateSelectPaper(ObservableCollection<GameTemplateIncludePaper> gameTemplateIncludePapers,
             ObservableCollection<GetQuestionDetailResp.Question> displayQuestions)
         {
             // Custom assembly under the smart template requires exactly one included paper whose

@@ -4,7 +4,7 @@ namespace RalmeNix.Paper.Model
 {
     /// <summary>
     /// A paper a smart game template takes in: the ids of its questions in their order, against which
-    /// the questions shown for a custom assembly are checked (GameExerciseValidate.VaildateSelectPaper).
+    /// the questions shown for a custom assembly are checked (GameExerciseValidate.ValidateSelectPaper).
     /// </summary>
     public class GameTemplateIncludePaper
     {

@@ -197,7 +197,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             return true;
         }
 
-        public static bool VaildateSelectPaper(ObservableCollection<GameTemplateIncludePaper> gameTemplateIncludePapers, ObservableCollection<Question> displayQuestions)
+        public static bool ValidateSelectPaper(ObservableCollection<GameTemplateIncludePaper> gameTemplateIncludePapers, ObservableCollection<Question> displayQuestions)
         {
             // Exactly one template must be selected; zero or several fail.
             if (gameTemplateIncludePapers.Count != 1)//只能有一个游戏模板
