@@ -226,14 +226,14 @@ namespace RalmeNix.Paper.View
                     // names the level that is empty.
                     if (PaperPanelControlVm.QueryQuestionVm.SelectQuestionNumberStatisticsVm.PaperLevelList.Count > 1)
                     {
-                        if (!VailadePaperInfo(title))
+                        if (!ValidatePaperInfo(title))
                         {
                             return;
                         }
                     }
                     else if (PaperPanelControlVm.QueryQuestionVm.SelectQuestionNumberStatisticsVm.PaperLevelList.Count == 1 && !PaperPanelControlVm.QueryQuestionVm.SelectQuestionNumberStatisticsVm.PaperLevelList[0].IsLoadAdd)
                     {
-                        if (!VailadePaperInfo(title))
+                        if (!ValidatePaperInfo(title))
                         {
                             return;
                         }
@@ -377,7 +377,7 @@ namespace RalmeNix.Paper.View
         /// 进入发布页面时检验题目
         /// </summary>
         /// <returns></returns>
-        private bool VailadePaperInfo(string title)
+        private bool ValidatePaperInfo(string title)
         {
             foreach (PaperLevel paperLevel in PaperPanelControlVm.QueryQuestionVm.SelectQuestionNumberStatisticsVm.PaperLevelList)
             {
