@@ -186,7 +186,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             // query runs only when the subject, grade or key has changed since this mode last
             // loaded.
             SetQueryParameterStatus(QueryTypeEnum.CatalogEnum);
-            if (VaildQueryParameterEdit(QueryTypeEnum.CatalogEnum))
+            if (ValidQueryParameterEdit(QueryTypeEnum.CatalogEnum))
             {
                 LeftQueryConditionVm.QueryResource();
             }
@@ -218,7 +218,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             SetQueryParameterStatus(QueryTypeEnum.ThemePaperEnum);
             // A changed condition clears the paper tree, so the empty-tree branch below reloads it
             // from the root.
-            if (VaildQueryParameterEdit(QueryTypeEnum.ThemePaperEnum))
+            if (ValidQueryParameterEdit(QueryTypeEnum.ThemePaperEnum))
             {
                 ThemePaperTree.asynTree.Items.Clear();
             }
@@ -263,7 +263,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
             SetQueryParameterStatus(QueryTypeEnum.AppEnum);
             // A changed condition also drops the chosen knowledge point, so the reloaded tree
             // starts with nothing selected.
-            if (VaildQueryParameterEdit(QueryTypeEnum.AppEnum))
+            if (ValidQueryParameterEdit(QueryTypeEnum.AppEnum))
             {
                 LeftQueryConditionVm.KnowledgeId = string.Empty;
                 _oldSelectKnowledge = null;
@@ -375,7 +375,7 @@ namespace RalmeNix.Paper.View.SelectQuestion
         /// Key 索引以哪种方式索引
         /// Value对应筛选条件
         /// </summary>
-        public bool VaildQueryParameterEdit(QueryTypeEnum queryTypeEnum)
+        public bool ValidQueryParameterEdit(QueryTypeEnum queryTypeEnum)
         {
             string oldSubjectId = "";
             string oldGradeId = "";

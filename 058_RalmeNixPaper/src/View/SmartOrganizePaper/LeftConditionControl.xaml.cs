@@ -174,7 +174,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             // without a chosen book.
             _vm.CurrentBookId = string.Empty;
 
-            if (VaildQueryParameterEdit(ConditionTypeEnum.Knownledge))
+            if (ValidQueryParameterEdit(ConditionTypeEnum.Knownledge))
             {
                 RefreshKnownledgeList();
             }
@@ -211,7 +211,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                 _vm.ClearCurrentConditionsCmd.Execute(null);
             }
 
-            if (VaildQueryParameterEdit(ConditionTypeEnum.Catalog))
+            if (ValidQueryParameterEdit(ConditionTypeEnum.Catalog))
             {
                 _vm.QueryBookData();
             }
@@ -265,7 +265,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             //更新树
             if (_vm.IsCheckedRadCatalog)
             {
-                if (!VaildQueryParameterEdit(ConditionTypeEnum.Catalog))
+                if (!ValidQueryParameterEdit(ConditionTypeEnum.Catalog))
                 {
                     return false;
                 }
@@ -274,7 +274,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             }
             else if (_vm.IsCheckedKnownledgeTree)
             {
-                if (!VaildQueryParameterEdit(ConditionTypeEnum.Knownledge))
+                if (!ValidQueryParameterEdit(ConditionTypeEnum.Knownledge))
                 {
                     return false;
                 }
@@ -482,7 +482,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             
         }
 
-        private bool VaildQueryParameterEdit(List<string> sections, List<string> grades, List<string> subjects, ConditionTypeEnum queryTypeEnum)
+        private bool ValidQueryParameterEdit(List<string> sections, List<string> grades, List<string> subjects, ConditionTypeEnum queryTypeEnum)
         {
             var querySection = "";
             var querySubject = "";
@@ -556,21 +556,21 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             return false;
         }
 
-        private bool VaildQueryParameterEdit(ConditionTypeEnum queryTypeEnum)
+        private bool ValidQueryParameterEdit(ConditionTypeEnum queryTypeEnum)
         {
-            return VaildQueryParameterEdit(_vm.Section, _vm.Grade, _vm.Subject, queryTypeEnum);
+            return ValidQueryParameterEdit(_vm.Section, _vm.Grade, _vm.Subject, queryTypeEnum);
         }
 
-        public bool VaildQueryParameterEdit(List<string> sections, List<string> grades, List<string> subjects)
+        public bool ValidQueryParameterEdit(List<string> sections, List<string> grades, List<string> subjects)
         {
             if (_vm.IsCheckedRadCatalog)
             {
-                return VaildQueryParameterEdit(sections, grades, subjects, ConditionTypeEnum.Catalog);
+                return ValidQueryParameterEdit(sections, grades, subjects, ConditionTypeEnum.Catalog);
             }
 
             if (_vm.IsCheckedKnownledgeTree)
             {
-                return VaildQueryParameterEdit(sections, grades, subjects, ConditionTypeEnum.Knownledge);
+                return ValidQueryParameterEdit(sections, grades, subjects, ConditionTypeEnum.Knownledge);
             }
 
             return false;

@@ -285,7 +285,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                 var subjectLists = selectedEntityModel.SubjectList.Copy();
 
                 // Nothing is cleared or asked unless the edit is accepted as valid.
-                if (LeftQueryConditionCtrl.VaildQueryParameterEdit(sectionLists, gradeLists, subjectLists))
+                if (LeftQueryConditionCtrl.ValidQueryParameterEdit(sectionLists, gradeLists, subjectLists))
                 {
 
                     #region 已经定义了组卷条件，提示用户将要被清除
