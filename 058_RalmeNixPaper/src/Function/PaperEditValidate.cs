@@ -19,7 +19,7 @@ namespace RalmeNix.Paper.Function
         /// <param name="oldPaper"></param>
         /// <param name="newPaper"></param>
         /// <returns></returns>
-        public static bool IsPaperEdit(PaperModel oldPaperInfo, PaperModel newPaper, ObservableCollection<PropertyInfoModel> propertyInfoList, bool isGameVaildate = false, bool isSave = true)
+        public static bool IsPaperEdit(PaperModel oldPaperInfo, PaperModel newPaper, ObservableCollection<PropertyInfoModel> propertyInfoList, bool isGameValidate = false, bool isSave = true)
         {
             // Checks run cheapest first and stop at the first difference; title, level names and
             // accuracy are assumed non-null on the old paper.
@@ -27,7 +27,7 @@ namespace RalmeNix.Paper.Function
                 return true;
             // The template is compared only for games and only when both papers have one, so
             // adding or removing a template does not count as an edit.
-            if (isGameVaildate && newPaper.gameTemplate != null && oldPaperInfo.gameTemplate != null && !oldPaperInfo.gameTemplate.templateId.Equals(newPaper.gameTemplate.templateId))
+            if (isGameValidate && newPaper.gameTemplate != null && oldPaperInfo.gameTemplate != null && !oldPaperInfo.gameTemplate.templateId.Equals(newPaper.gameTemplate.templateId))
                 return true;
             string shareValue = "";
             ResourcePropertyControl.GetProperty(propertyInfoList, PropertyFactorEnum.RangeFactor, ref shareValue);
