@@ -241,7 +241,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
         /// </summary>
         public void InitQuestionType()
         {
-            GetTypelevelLableInfoRequest(LeftConditionVm.Section[0], LeftConditionVm.Subject[0]);
+            GetTypelevelLabelInfoRequest(LeftConditionVm.Section[0], LeftConditionVm.Subject[0]);
         }
 
         private void UpdateQuestionTypeLevelLabels()
@@ -640,7 +640,7 @@ AddQuestionCount > MaxQuestionCount)
         /// <summary>
         /// 获取条件组卷所需的 题型-标签对应集合
         /// </summary>
-        private void GetTypelevelLableInfoRequest(string sectionId, string subjectId)
+        private void GetTypelevelLabelInfoRequest(string sectionId, string subjectId)
         {
             // The type list is emptied before the request, so a failed or empty response leaves no
             // stale types.
