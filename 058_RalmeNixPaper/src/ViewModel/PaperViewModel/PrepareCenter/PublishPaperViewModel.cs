@@ -766,13 +766,13 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
             // 知识目录
             ObservableCollection<JsonModel.Question.Knowledgelist> knowledgeList =
-                ImportQuestionPropteryUpdate.GetKnowledgeList(
+                ImportQuestionPropertyUpdate.GetKnowledgeList(
                     ContextService.AddInDataCtx.CurrentCourseware.bookId,
                     ContextService.AddInDataCtx.CurrentCourseware.catalogId);
 
             List<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.TeachingMaterialInfo>
                 teachingMaterialInfoList =
-                ImportQuestionPropteryUpdate.GetTeachingMaterialInfo(
+                ImportQuestionPropertyUpdate.GetTeachingMaterialInfo(
                     ContextService.AddInDataCtx.CurrentCourseware.bookId,
                     ContextService.AddInDataCtx.CurrentCourseware.catalogId);
 
@@ -1348,7 +1348,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
                     // 发布试卷弹出框 导入试题 的时候 先判断选择的 知识点和章节或试题的学段和科目有无变化，
                     // 如果有需要同步到导入的试题中
-                    ImportQuestionPropteryUpdate.UpdateQuestionProptery(share, paragraphId, subjectId, grade, term,
+                    ImportQuestionPropertyUpdate.UpdateQuestionProptery(share, paragraphId, subjectId, grade, term,
                         knowledgeList, TempQuestionList, teachingMaterialList);
                 }
 
@@ -2540,7 +2540,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
             #endregion
 
-            if (ImportQuestionPropteryUpdate.UpdateQuestionTypeLevel(selectParagraphid, selectSubjectid, TempQuestionList,Paper))
+            if (ImportQuestionPropertyUpdate.UpdateQuestionTypeLevel(selectParagraphid, selectSubjectid, TempQuestionList,Paper))
             {
                 // The remembered period and subject move forward only after the questions are
                 // updated successfully.

@@ -22,7 +22,7 @@ namespace RalmeNix.Paper.Function
     /// Applies the shared properties chosen at import time, and server-provided type labels, to
     /// questions that have not yet been saved.
     /// </summary>
-    public class ImportQuestionPropteryUpdate
+    public class ImportQuestionPropertyUpdate
     {
         #region 题属性更新
 
