@@ -37,7 +37,7 @@ namespace RalmeNix.Paper.Function
         /// <param name="tempQuestionList">分解好的试题队列</param>
         /// <param name="chapterList">教材章节列表</param>
         /// <param name="termId">学期</param>
-        public static void UpdateQuestionProptery(string rangeId, string paragraphId, string subjectId, string gradeId, string termId, 
+        public static void UpdateQuestionProperty(string rangeId, string paragraphId, string subjectId, string gradeId, string termId, 
             List<PropertyInfoModel> knowledgeList,
             List<GetQuestionDetailResp.Question> tempQuestionList, List<PropertyInfoModel> chapterList)
         {

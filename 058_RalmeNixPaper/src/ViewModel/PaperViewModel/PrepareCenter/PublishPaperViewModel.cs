@@ -1348,7 +1348,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
 
                     // 发布试卷弹出框 导入试题 的时候 先判断选择的 知识点和章节或试题的学段和科目有无变化，
                     // 如果有需要同步到导入的试题中
-                    ImportQuestionPropertyUpdate.UpdateQuestionProptery(share, paragraphId, subjectId, grade, term,
+                    ImportQuestionPropertyUpdate.UpdateQuestionProperty(share, paragraphId, subjectId, grade, term,
                         knowledgeList, TempQuestionList, teachingMaterialList);
                 }
 
