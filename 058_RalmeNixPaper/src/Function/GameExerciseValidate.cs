@@ -239,14 +239,14 @@ namespace RalmeNix.Paper.Function
                 return false;
             }
 
-            if (displayQuestions.Count != gameTemplateIncludePapers[0].QuetsionIdList.Count)
+            if (displayQuestions.Count != gameTemplateIncludePapers[0].QuestionIdList.Count)
             {
                 return false;
             }
 
             // The index i pairs each displayed question with the id at the same position. Because
             // the counts were checked above, this indexing cannot run past the end of the list.
-            if (displayQuestions.Where((t, i) => gameTemplateIncludePapers[0].QuetsionIdList[i] != t.questionid).Any())
+            if (displayQuestions.Where((t, i) => gameTemplateIncludePapers[0].QuestionIdList[i] != t.questionid).Any())
             {
                 return false;
             }

@@ -11,6 +11,6 @@ namespace RalmeNix.Paper.Model
         /// <summary>
         /// 试卷所含试题的id，按顺序
         /// </summary>
-        public List<string> QuetsionIdList { get; set; }
+        public List<string> QuestionIdList { get; set; }
     }
 }

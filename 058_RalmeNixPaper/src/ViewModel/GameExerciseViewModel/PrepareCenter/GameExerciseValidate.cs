@@ -206,11 +206,11 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             }
             // The displayed questions must match the template list in number and in order,
             // compared by id position by position.
-            if (displayQuestions.Count != gameTemplateIncludePapers[0].QuetsionIdList.Count)//试题数量对不上
+            if (displayQuestions.Count != gameTemplateIncludePapers[0].QuestionIdList.Count)//试题数量对不上
             {
                 return false;
             }
-            if (displayQuestions.Where((t, i) => gameTemplateIncludePapers[0].QuetsionIdList[i] != t.questionid).Any())//试题序列id不全
+            if (displayQuestions.Where((t, i) => gameTemplateIncludePapers[0].QuestionIdList[i] != t.questionid).Any())//试题序列id不全
             {
                 return false;
             }
