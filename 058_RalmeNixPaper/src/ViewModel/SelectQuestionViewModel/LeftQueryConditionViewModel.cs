@@ -395,7 +395,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             // The book view is the default, so QueryResource loads books until another radio is
             // chosen; ThemeAppList and TemplateAppThemeList are not created here and start null.
             IsCheckedRadCatalog = true;
-            QueryResourceCommand = new RelayCommand(SeachQueryResource);
+            QueryResourceCommand = new RelayCommand(SearchQueryResource);
         }
 
         /// <summary>
@@ -414,7 +414,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 GetThemePaper();
             }
         }
-        public void SeachQueryResource()
+        public void SearchQueryResource()
         {
            
         }
