@@ -189,7 +189,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
                 // paper.
                 PaperInfo.paperId = paperInfoResp.paperList[0].paperId;
                 PaperInfo.paperLevelList = PaperLevelConvert(paperInfoResp.paperList);
-                SetPaperDetialBasic();
+                SetPaperDetailBasic();
             }
             #endregion
 
@@ -300,7 +300,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
         /// <summary>
         /// 设置试卷显示基础数据
         /// </summary>
-        private void SetPaperDetialBasic()
+        private void SetPaperDetailBasic()
         {
             // Nothing is set when there are no levels, and LayerControlVisibility keeps its
             // default.

@@ -95,7 +95,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
                 // Only paperId and the levels are copied from the response; other paper fields
                 // stay at their defaults.
                 PaperInfo.paperLevelList = PaperLevelConvert(paperInfoResp.paperList);
-                SetPaperDetialBasic();
+                SetPaperDetailBasic();
             }
             Level = resourceInfo.Level;
         }
@@ -151,7 +151,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
         /// percentage comes from level 0's accuracy with empty read as "0", the label names level
         /// 1, and only level 0's questions are shown.
         /// </summary>
-        private void SetPaperDetialBasic() {
+        private void SetPaperDetailBasic() {
             if (PaperInfo.paperLevelList == null || PaperInfo.paperLevelList.Count <= 0) {
                 return;
             }

@@ -106,7 +106,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                 PaperInfo.paperId = resp.paperList[0].paperId;
                 PaperInfo.autoGroupId = resp.paperList[0].autoGroupId;
                 PaperInfo.paperLevelList = PaperLevelConvert(resp.paperList);
-                SetPaperDetialBasic();
+                SetPaperDetailBasic();
             }
             Level = resourceInfo.Level;
         }
@@ -160,7 +160,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                 }
             }
             // The first level is pre-selected only when more than one level exists. A single level
-            // is left unselected, matching SetPaperDetialBasic, which keeps the layer control
+            // is left unselected, matching SetPaperDetailBasic, which keeps the layer control
             // collapsed in that case.
             if (result.Count > 1)
             {
@@ -172,7 +172,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
         /// <summary>
         /// 初始化试卷详情基本信息
         /// </summary>
-        private void SetPaperDetialBasic()
+        private void SetPaperDetailBasic()
         {
             // With no levels, the layer control visibility and percent are left untouched.
             if (PaperInfo.paperLevelList == null || PaperInfo.paperLevelList.Count <= 0) return;

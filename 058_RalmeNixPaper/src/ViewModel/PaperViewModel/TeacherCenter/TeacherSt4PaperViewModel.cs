@@ -184,7 +184,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
 
                         // Display numbers start at 1 and increase only for questions that convert
                         // to a non-null result, so skipped questions leave no gaps.
-                        // SetPaperDetialBasic replaces this list at the end anyway.
+                        // SetPaperDetailBasic replaces this list at the end anyway.
                         int iPaperSequence = 0;
                         foreach (var paperChapterList in PaperInfo.paperLevelList[0].paperChapterList) {
                             if (paperChapterList.paperQuestionList == null) {
@@ -292,7 +292,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
 
                     // Rebuilds DisplayQuestions from level 0, replacing the list filled above with
                     // the same numbering.
-                    SetPaperDetialBasic();
+                    SetPaperDetailBasic();
                 }
             }
         }
@@ -302,7 +302,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
         /// comes from level 0's accuracy, with empty read as "0", and the "advance to" label names
         /// level 1.
         /// </summary>
-        private void SetPaperDetialBasic() {
+        private void SetPaperDetailBasic() {
             if (PaperInfo.paperLevelList == null || PaperInfo.paperLevelList.Count <= 0) {
                 return;
             }
