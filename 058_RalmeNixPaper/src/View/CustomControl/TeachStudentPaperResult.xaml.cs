@@ -82,7 +82,7 @@ namespace RalmeNix.Paper.View.CustomControl
         /// <summary>
         /// 多张试卷模型
         /// </summary>
-        public StudentPaperReslutViewModel StudentPaperReslutVm;
+        public StudentPaperReslutViewModel StudentPaperResultVm;
 
         /// <summary>
         /// 初始化<see cref="TeachStudentPaperResult"/>类的新实例。
@@ -105,29 +105,29 @@ namespace RalmeNix.Paper.View.CustomControl
             if (viewModel is StudentPaperReslutViewModel)
             {
                 //试卷信息
-                StudentPaperReslutVm = viewModel as StudentPaperReslutViewModel;
+                StudentPaperResultVm = viewModel as StudentPaperReslutViewModel;
 
                 // The ratio checkbox starts from the current student's stored state, before any
                 // visibility rules below hide it.
-                CheckBoxAddAnswerRation.IsChecked = StudentPaperReslutVm.CurrStuResult.IsChecked;
+                CheckBoxAddAnswerRation.IsChecked = StudentPaperResultVm.CurrStuResult.IsChecked;
                 //获取Owner窗口模型
-                StudentPaperReslutVm.OwnWindowService = new GetOwnWindowService(this);
+                StudentPaperResultVm.OwnWindowService = new GetOwnWindowService(this);
                 // The pager is bound before DataContext is set, so the first level's questions are
                 // already in DisplayQuestions when bindings read them.
                 SetPagerInfo();
 
-                this.DataContext = StudentPaperReslutVm;
+                this.DataContext = StudentPaperResultVm;
                 //记录打开统计 学生多张试卷
                 var recordCommonService = BusinessLaunchCommonFactory.GetInstance().GetRecordCommonService();
                 var req = recordCommonService.GetReq(RecordCommonType.ResourceKeepOpen);
                 // This assumes GetReq returns a request with at least one record in useRecordList.
-                req.useRecordList[0].resourceId = StudentPaperReslutVm._resourceInfo.Id;
+                req.useRecordList[0].resourceId = StudentPaperResultVm._resourceInfo.Id;
                 req.useRecordList[0].resourceType = "3"; //作业模式
                 recordCommonService.SubmitRecordCommon(RecordCommonType.ChangedResourceExtendPractice, req);
                 //Default behavior
-                if (StudentPaperReslutVm.StudentResultParam != null)
+                if (StudentPaperResultVm.StudentResultParam != null)
                 {
-                    string type = StudentPaperReslutVm.StudentResultParam.SourceType;
+                    string type = StudentPaperResultVm.StudentResultParam.SourceType;
                     // Lesson-plan draft and record tasks are marked through a mission, so
                     // send-back and the answer ratio are hidden here.
                     if (Equals(type, EnumUtils.EnumToString(GetRecordOfTeachingActivity.RecordTypeEnum.TeachPlanDraftTask)) || Equals(type, EnumUtils.EnumToString(GetRecordOfTeachingActivity.RecordTypeEnum.TeachPlanRecordTask)))
@@ -143,7 +143,7 @@ namespace RalmeNix.Paper.View.CustomControl
                     }
                     // Homework opened from personalised marking has already been sent back, so
                     // both controls are hidden.
-                    if (Equals(StudentPaperReslutVm.StudentResultParam.ContentType, EnumUtils.EnumToString(ResourceTypeEnum.CorrectedAnswerHomework)))
+                    if (Equals(StudentPaperResultVm.StudentResultParam.ContentType, EnumUtils.EnumToString(ResourceTypeEnum.CorrectedAnswerHomework)))
                     {
                         //个性化批改-发回，没有消息编辑添加比例
                         btnSendBack.Visibility = Visibility.Collapsed;
@@ -227,7 +227,7 @@ namespace RalmeNix.Paper.View.CustomControl
                 return;
             }
 
-            var req = StudentPaperReslutVm.MarkHomeworkByQuesion(qsDetail);
+            var req = StudentPaperResultVm.MarkHomeworkByQuesion(qsDetail);
             if (req == null ||
                 !req.isSuccess)
             {
@@ -303,7 +303,7 @@ namespace RalmeNix.Paper.View.CustomControl
                 // copy has to be updated to match the marking just saved.
                 if (!string.IsNullOrEmpty(qsDetail.ParentQuestionId))
                 {
-                    var parQuestlist = StudentPaperReslutVm.PaperInfo.DisplayQuestions.Where(o => o.questionid == qsDetail.ParentQuestionId).ToList();
+                    var parQuestlist = StudentPaperResultVm.PaperInfo.DisplayQuestions.Where(o => o.questionid == qsDetail.ParentQuestionId).ToList();
                     if (!parQuestlist.Any())
                     {
                         // Returning here also skips the menu refresh and the score totals below,
@@ -379,7 +379,7 @@ namespace RalmeNix.Paper.View.CustomControl
                     }
                 }
                 // Totals are recomputed last, after every score above has been written back.
-                StudentPaperReslutVm.GetPaperTotalScoreAndAcquireScore();
+                StudentPaperResultVm.GetPaperTotalScoreAndAcquireScore();
             }
         }
 
@@ -462,13 +462,13 @@ namespace RalmeNix.Paper.View.CustomControl
                 MessageBox.ShowPopupMsg(LanguageKeys.Paper_PleaseFirstSendBack, LanguageKeys.Paper_PleaseFirstSendBack);
                 return false;
             }
-            if (StudentPaperReslutVm._resourceInfo == null)
+            if (StudentPaperResultVm._resourceInfo == null)
             {
                 return false;
             }
 
             RebackPublishReq req = new RebackPublishReq();
-            req.publishId = StudentPaperReslutVm._resourceInfo.Id;
+            req.publishId = StudentPaperResultVm._resourceInfo.Id;
             req.questionIdList = new List<string>();
             req.answerUserIdList = new List<string>();
             // The server flags are the strings "1" and "0", not booleans.
@@ -477,14 +477,14 @@ namespace RalmeNix.Paper.View.CustomControl
             req.sendBackNote = analyseSelected ? "1" : "0";
 
             //判断是否存在题目
-            if (StudentPaperReslutVm.PaperInfo == null || StudentPaperReslutVm.PaperInfo.paperLevelList == null || StudentPaperReslutVm.PaperInfo.paperLevelList.Count <= 0)
+            if (StudentPaperResultVm.PaperInfo == null || StudentPaperResultVm.PaperInfo.paperLevelList == null || StudentPaperResultVm.PaperInfo.paperLevelList.Count <= 0)
             {
                 MessageBox.ShowPopupMsg(LanguageKeys.Paper_PleaseQuestionSendBack, LanguageKeys.Paper_PleaseQuestionSendBack);
                 return false;
             }
             // Checked questions are gathered from every level and chapter, not just the displayed
             // page.
-            foreach (PaperLevel leveled in StudentPaperReslutVm.PaperInfo.paperLevelList)
+            foreach (PaperLevel leveled in StudentPaperResultVm.PaperInfo.paperLevelList)
             {
                 if (leveled.paperChapterList != null)
                 {
@@ -506,10 +506,10 @@ namespace RalmeNix.Paper.View.CustomControl
                 return false;
             }
             // Without StudentResultParam the request carries no class and no student.
-            if (StudentPaperReslutVm.StudentResultParam != null)
+            if (StudentPaperResultVm.StudentResultParam != null)
             {
-                req.classId = StudentPaperReslutVm.StudentResultParam.ClassId;
-                req.answerUserIdList.Add(StudentPaperReslutVm.StudentResultParam.StudentId);
+                req.classId = StudentPaperResultVm.StudentResultParam.ClassId;
+                req.answerUserIdList.Add(StudentPaperResultVm.StudentResultParam.StudentId);
             }
             RebackPublishResp resp;
             // The popup after this call reports success only when GetJsonData returned true.
@@ -525,7 +525,7 @@ namespace RalmeNix.Paper.View.CustomControl
 
         public void SetQuestionState(bool standardSelected, bool analyseSelected)
         {
-            foreach (PaperLevel leveled in StudentPaperReslutVm.PaperInfo.paperLevelList)
+            foreach (PaperLevel leveled in StudentPaperResultVm.PaperInfo.paperLevelList)
             {
                 if (leveled.paperChapterList != null)
                 {
@@ -562,13 +562,13 @@ namespace RalmeNix.Paper.View.CustomControl
             {
                 return;
             }
-            if (StudentPaperReslutVm == null || StudentPaperReslutVm.PaperInfo == null)
+            if (StudentPaperResultVm == null || StudentPaperResultVm.PaperInfo == null)
             {
                 return;
             }
-            if (StudentPaperReslutVm.PaperInfo != null && StudentPaperReslutVm.PaperInfo.paperLevelList != null)
+            if (StudentPaperResultVm.PaperInfo != null && StudentPaperResultVm.PaperInfo.paperLevelList != null)
             {
-                foreach (PaperLevel leveled in StudentPaperReslutVm.PaperInfo.paperLevelList)
+                foreach (PaperLevel leveled in StudentPaperResultVm.PaperInfo.paperLevelList)
                 {
                     //取消选中
                     leveled.IsSelectLeveled = false;
@@ -588,14 +588,14 @@ namespace RalmeNix.Paper.View.CustomControl
             //设置显示题目
             SetDisplayQuestions(currLeveled);
             //设置右边信息
-            SetRightLeveledInfo(currLeveled, StudentPaperReslutVm.PaperInfo.paperLevelList);
+            SetRightLeveledInfo(currLeveled, StudentPaperResultVm.PaperInfo.paperLevelList);
             //升级练习控件隐藏，升级层题目显示
-            StudentPaperReslutVm.UpgradeExcerciseVisibility = currLeveled.IsUpgradeExcercise
+            StudentPaperResultVm.UpgradeExcerciseVisibility = currLeveled.IsUpgradeExcercise
                 ? Visibility.Collapsed
                 : Visibility.Visible;
             // An upgrade-exercise level shows only the progress text and accuracy in place of the
             // question list.
-            StudentPaperReslutVm.UpgradeBlankklVisibility = currLeveled.IsUpgradeExcercise
+            StudentPaperResultVm.UpgradeBlankklVisibility = currLeveled.IsUpgradeExcercise
                 ? Visibility.Visible
                 : Visibility.Collapsed;
             //设置全选为真
@@ -615,15 +615,15 @@ namespace RalmeNix.Paper.View.CustomControl
 
         public void SetDisplayQuestions(PaperLevel leveled)
         {
-            if (StudentPaperReslutVm.PaperInfo == null)
+            if (StudentPaperResultVm.PaperInfo == null)
             {
                 return;
             }
-            if (StudentPaperReslutVm.PaperInfo.DisplayQuestions == null)
+            if (StudentPaperResultVm.PaperInfo.DisplayQuestions == null)
             {
-                StudentPaperReslutVm.PaperInfo.DisplayQuestions = new ObservableCollection<Question>();
+                StudentPaperResultVm.PaperInfo.DisplayQuestions = new ObservableCollection<Question>();
             }
-            StudentPaperReslutVm.PaperInfo.DisplayQuestions.Clear();
+            StudentPaperResultVm.PaperInfo.DisplayQuestions.Clear();
             //总数根据总共题目数量计算(限制展示题目小于等于10)
             var totalCount = (from chapter in leveled.paperChapterList
                               from question in chapter.paperQuestionList
@@ -660,7 +660,7 @@ namespace RalmeNix.Paper.View.CustomControl
         /// <param name="paperLevel"></param>
         public void SetRightLeveledInfo(PaperLevel paperLevel, ObservableCollection<PaperLevel> paperLevels)
         {
-            if (StudentPaperReslutVm.PaperInfo == null)
+            if (StudentPaperResultVm.PaperInfo == null)
             {
                 return;
             }
@@ -670,22 +670,22 @@ namespace RalmeNix.Paper.View.CustomControl
             // this level is done. Otherwise it names the next level as the one advanced to.
             if (currIndex + 1 >= paperLevels.Count)
             {
-                StudentPaperReslutVm.PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Done + "“" + paperLevel.levelName + "”";
+                StudentPaperResultVm.PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Done + "“" + paperLevel.levelName + "”";
             }
             else if (paperLevels[currIndex + 1].IsUpgradeExcercise)
             {
-                StudentPaperReslutVm.PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Done + "“" + paperLevel.levelName + "”";
+                StudentPaperResultVm.PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_Done + "“" + paperLevel.levelName + "”";
             }
             else
             {
-                StudentPaperReslutVm.PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_AdvanceTo + "“" + paperLevels[currIndex + 1].levelName + "”";
+                StudentPaperResultVm.PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_AdvanceTo + "“" + paperLevels[currIndex + 1].levelName + "”";
             }
             //正确率
-            StudentPaperReslutVm.PaperInfo.Percent = paperLevel.accuracy;
+            StudentPaperResultVm.PaperInfo.Percent = paperLevel.accuracy;
             // An empty accuracy is shown as "0" rather than as blank text.
             if (string.IsNullOrEmpty(paperLevels[currIndex].accuracy))
             {
-                StudentPaperReslutVm.PaperInfo.Percent = "0";
+                StudentPaperResultVm.PaperInfo.Percent = "0";
             }
         }
 
@@ -695,10 +695,10 @@ namespace RalmeNix.Paper.View.CustomControl
         /// <param name="e">分页事件参数</param>
         private void Pager_OnEventPaging(EventPagingArg e)
         {
-            if (StudentPaperReslutVm == null ||
-                this.StudentPaperReslutVm.PaperInfo == null ||
-                this.StudentPaperReslutVm.PaperInfo.paperLevelList == null ||
-                this.StudentPaperReslutVm.PaperInfo.paperLevelList.Count <= 0)
+            if (StudentPaperResultVm == null ||
+                this.StudentPaperResultVm.PaperInfo == null ||
+                this.StudentPaperResultVm.PaperInfo.paperLevelList == null ||
+                this.StudentPaperResultVm.PaperInfo.paperLevelList.Count <= 0)
             {
                 // With no levels the pager is reset to zero pages.
                 PagerCtrl.PageCount = 0;
@@ -707,13 +707,13 @@ namespace RalmeNix.Paper.View.CustomControl
             }
 
             //显示被选中层级题目
-            if (this.StudentPaperReslutVm.PaperInfo.paperLevelList.Count == 1)
+            if (this.StudentPaperResultVm.PaperInfo.paperLevelList.Count == 1)
             {
-                BindData(this.StudentPaperReslutVm.PaperInfo.paperLevelList[0]);
+                BindData(this.StudentPaperResultVm.PaperInfo.paperLevelList[0]);
             }
             else
             {
-                foreach (PaperLevel leveled in this.StudentPaperReslutVm.PaperInfo.paperLevelList)
+                foreach (PaperLevel leveled in this.StudentPaperResultVm.PaperInfo.paperLevelList)
                 {
                     if (leveled.IsSelectLeveled)
                     {
@@ -739,10 +739,10 @@ namespace RalmeNix.Paper.View.CustomControl
             // The pager is reset to page 1 and the first level is shown with every displayed
             // question checked. This runs both on SetViewModel and on the change message.
             PagerCtrl.PageIndex = 1;
-            if (StudentPaperReslutVm == null ||
-                this.StudentPaperReslutVm.PaperInfo == null ||
-                this.StudentPaperReslutVm.PaperInfo.paperLevelList == null ||
-                this.StudentPaperReslutVm.PaperInfo.paperLevelList.Count <= 0)
+            if (StudentPaperResultVm == null ||
+                this.StudentPaperResultVm.PaperInfo == null ||
+                this.StudentPaperResultVm.PaperInfo.paperLevelList == null ||
+                this.StudentPaperResultVm.PaperInfo.paperLevelList.Count <= 0)
             {
                 PagerCtrl.PageCount = 0;
                 PagerCtrl.PagingProcess(0);
@@ -750,7 +750,7 @@ namespace RalmeNix.Paper.View.CustomControl
             }
             //其余初始化默认选中第一关
             //显示第一关题目
-            var paperLevel = this.StudentPaperReslutVm.PaperInfo.paperLevelList[0];
+            var paperLevel = this.StudentPaperResultVm.PaperInfo.paperLevelList[0];
             BindData(paperLevel);
             //全选
             AiChkAll.IsChecked = true;
@@ -779,11 +779,11 @@ namespace RalmeNix.Paper.View.CustomControl
             PagerCtrl.PageCount = totalCount;
             PagerCtrl.PagingProcess(totalCount);
 
-            if (StudentPaperReslutVm.PaperInfo.DisplayQuestions == null)
+            if (StudentPaperResultVm.PaperInfo.DisplayQuestions == null)
             {
-                StudentPaperReslutVm.PaperInfo.DisplayQuestions = new ObservableCollection<Question>();
+                StudentPaperResultVm.PaperInfo.DisplayQuestions = new ObservableCollection<Question>();
             }
-            StudentPaperReslutVm.PaperInfo.DisplayQuestions.Clear();
+            StudentPaperResultVm.PaperInfo.DisplayQuestions.Clear();
             SetQuestionDisplay(paperLevel, PagerCtrl.PageIndex, PagerCtrl.PageSize);
 
             // The page shown is stored on the level so SetDisplayQuestions can restore it when the
@@ -793,7 +793,7 @@ namespace RalmeNix.Paper.View.CustomControl
             //通知批改状态显示
             if (UpdateTitleAction != null)
             {
-                this.UpdateTitleAction(StudentPaperReslutVm.CurrStuResult.studentName + GlobalLanguageFactory.GetStringByKey("Paper_AnsweredDetails"));
+                this.UpdateTitleAction(StudentPaperResultVm.CurrStuResult.studentName + GlobalLanguageFactory.GetStringByKey("Paper_AnsweredDetails"));
             }
         }
 
@@ -825,7 +825,7 @@ namespace RalmeNix.Paper.View.CustomControl
                             // questionsequence is overwritten with the running number within the
                             // level, so it changes only with the chapter order.
                             question.questionsequence = index.ToString(CultureInfo.InvariantCulture);
-                            StudentPaperReslutVm.PaperInfo.DisplayQuestions.Add(question);
+                            StudentPaperResultVm.PaperInfo.DisplayQuestions.Add(question);
                         }
                     }
                 }
@@ -863,14 +863,14 @@ namespace RalmeNix.Paper.View.CustomControl
         /// <param name="e"></param>
         private void BtnComparisonAnswer_OnClick(object sender, RoutedEventArgs e)
         {
-            if (this.StudentPaperReslutVm.PaperInfo == null || StudentPaperReslutVm.PaperInfo.paperLevelList == null || StudentPaperReslutVm.PaperInfo.paperLevelList.Count <= 0)
+            if (this.StudentPaperResultVm.PaperInfo == null || StudentPaperResultVm.PaperInfo.paperLevelList == null || StudentPaperResultVm.PaperInfo.paperLevelList.Count <= 0)
             {
                 MsgBoxService.ShowMsg(LanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             var selectQuesions = new List<Question>();
             //判断是否存在题目  选中的层信息
-            foreach (PaperLevel leveled in StudentPaperReslutVm.PaperInfo.paperLevelList)
+            foreach (PaperLevel leveled in StudentPaperResultVm.PaperInfo.paperLevelList)
             {
                 if (leveled.paperChapterList != null)
                 {
@@ -899,23 +899,23 @@ namespace RalmeNix.Paper.View.CustomControl
             }
             // The student id is stamped on the question so that whoever receives the message knows
             // whose answer to compare.
-            selectQuesions[0].StudentId = this.StudentPaperReslutVm.CurrStuResult.studentId;
+            selectQuesions[0].StudentId = this.StudentPaperResultVm.CurrStuResult.studentId;
 
             //存在题目
             //消息传递 1）试卷信息 2）题目 3）显示题目
             var param = new ChangeQuestionParam()
             {
                 QuestionDetail = selectQuesions[0],
-                PublishId = this.StudentPaperReslutVm.StudentResultParam.PublishId,
-                ClassId = this.StudentPaperReslutVm.ClassId
+                PublishId = this.StudentPaperResultVm.StudentResultParam.PublishId,
+                ClassId = this.StudentPaperResultVm.ClassId
             };
             var iMsgr = CoreFactory.GetInstance().GetMessangerService();
             // The notification is queued on the dispatcher so it is handled after this resource
             // has closed below.
             DispatcherUtils.BeginInvoke(() => iMsgr.GetMessanger().NotifyColleagues(PaperMsg.MSG_CHECKEDQUESTION, param));
-            if (StudentPaperReslutVm._resourceInfo != null)
+            if (StudentPaperResultVm._resourceInfo != null)
             {
-                StudentPaperReslutVm._resourceInfo.Close();
+                StudentPaperResultVm._resourceInfo.Close();
             }
         }
 
@@ -946,11 +946,11 @@ namespace RalmeNix.Paper.View.CustomControl
         /// <param name="isChecked">是否选中</param>
         public void SetQuestionChecked(bool isChecked)
         {
-            if (this.StudentPaperReslutVm != null &&
-                this.StudentPaperReslutVm.PaperInfo != null &&
-                this.StudentPaperReslutVm.PaperInfo.DisplayQuestions != null)
+            if (this.StudentPaperResultVm != null &&
+                this.StudentPaperResultVm.PaperInfo != null &&
+                this.StudentPaperResultVm.PaperInfo.DisplayQuestions != null)
             {
-                foreach (Question question in this.StudentPaperReslutVm.PaperInfo.DisplayQuestions)
+                foreach (Question question in this.StudentPaperResultVm.PaperInfo.DisplayQuestions)
                 {
                     question.IsCheckedPush = isChecked;
                 }
@@ -975,11 +975,11 @@ namespace RalmeNix.Paper.View.CustomControl
         {
             // With no displayed questions, select-all stays checked.
             bool isAllChecked = true;
-            if (this.StudentPaperReslutVm != null &&
-                this.StudentPaperReslutVm.PaperInfo != null &&
-                this.StudentPaperReslutVm.PaperInfo.DisplayQuestions != null)
+            if (this.StudentPaperResultVm != null &&
+                this.StudentPaperResultVm.PaperInfo != null &&
+                this.StudentPaperResultVm.PaperInfo.DisplayQuestions != null)
             {
-                foreach (Question question in this.StudentPaperReslutVm.PaperInfo.DisplayQuestions)
+                foreach (Question question in this.StudentPaperResultVm.PaperInfo.DisplayQuestions)
                 {
                     if (question.IsCheckedPush == false)
                     {
@@ -998,11 +998,11 @@ namespace RalmeNix.Paper.View.CustomControl
             // The count covers checked questions on every level and page, not only the displayed
             // ones.
             int selectNum = 0;
-            if (this.StudentPaperReslutVm != null &&
-                this.StudentPaperReslutVm.PaperInfo != null &&
-                this.StudentPaperReslutVm.PaperInfo.paperLevelList != null)
+            if (this.StudentPaperResultVm != null &&
+                this.StudentPaperResultVm.PaperInfo != null &&
+                this.StudentPaperResultVm.PaperInfo.paperLevelList != null)
             {
-                foreach (PaperLevel leveled in StudentPaperReslutVm.PaperInfo.paperLevelList)
+                foreach (PaperLevel leveled in StudentPaperResultVm.PaperInfo.paperLevelList)
                 {
                     if (leveled.paperChapterList != null)
                     {
@@ -1047,9 +1047,9 @@ namespace RalmeNix.Paper.View.CustomControl
                 isRecommend = "1";
             }
             GetSubmitTeacherRecommendReq req = new GetSubmitTeacherRecommendReq();
-            req.answerUserId = StudentPaperReslutVm.CurrStuResult.studentId;
+            req.answerUserId = StudentPaperResultVm.CurrStuResult.studentId;
             req.isRecommend = isRecommend;
-            req.publishId = StudentPaperReslutVm._resourceInfo.Id;
+            req.publishId = StudentPaperResultVm._resourceInfo.Id;
             req.questionId = qsDetail.questionid;
             // A child question is sent as its parent's id with the child's own id in childId.
             if (qsDetail.IsChild)
@@ -1096,7 +1096,7 @@ namespace RalmeNix.Paper.View.CustomControl
         /// <param name="e"></param>
         private void AiButton_Click(object sender, RoutedEventArgs e)
         {
-            StudentPaperReslutVm._resourceInfo.Close();
+            StudentPaperResultVm._resourceInfo.Close();
         }
 
         #endregion
@@ -1154,13 +1154,13 @@ namespace RalmeNix.Paper.View.CustomControl
         public bool RebackPublishPapper(bool bSendStandard, bool bSendMark, bool bSendAnalyse, out string errMsg, bool isAllSend)
         {
             RebackPublishReq req = new RebackPublishReq();
-            req.classId = StudentPaperReslutVm.ClassId;
-            req.publishId = StudentPaperReslutVm._resourceInfo.Id;
+            req.classId = StudentPaperResultVm.ClassId;
+            req.publishId = StudentPaperResultVm._resourceInfo.Id;
             req.sendBackNote = bSendAnalyse ? "1" : "0";
             req.sendBackAnswer = bSendStandard ? "1" : "0";
             req.sendBackResult = bSendMark ? "1" : "0";
             //传过来的answerUserId应该为paper.ginandklink的id,注意和学生的id区分开
-            string answerUserId = StudentPaperReslutVm.CurrStuResult.studentId;
+            string answerUserId = StudentPaperResultVm.CurrStuResult.studentId;
             req.answerUserIdList = new List<string>();
             req.answerUserIdList.Add(answerUserId);
             // Only questions on the displayed page are gathered here, unlike RebackPublish, which
@@ -1169,11 +1169,11 @@ namespace RalmeNix.Paper.View.CustomControl
             {
                 List<string> questionIds = new List<string>();
                 List<string> childQuestionIds = new List<string>();
-                if (StudentPaperReslutVm != null &&
-                    StudentPaperReslutVm.PaperInfo != null &&
-                    StudentPaperReslutVm.PaperInfo.DisplayQuestions != null)
+                if (StudentPaperResultVm != null &&
+                    StudentPaperResultVm.PaperInfo != null &&
+                    StudentPaperResultVm.PaperInfo.DisplayQuestions != null)
                 {
-                    foreach (Question question in StudentPaperReslutVm.PaperInfo.DisplayQuestions)
+                    foreach (Question question in StudentPaperResultVm.PaperInfo.DisplayQuestions)
                     {
                         if (question.IsCheckedPush)
                         {
@@ -1220,9 +1220,9 @@ namespace RalmeNix.Paper.View.CustomControl
                 insMessgService.GetMessanger().NotifyColleagues(QuestionMessage.MSG_ADDANSWERRATION, new AddRatioParam()
                 {
                     IsCheck = CheckBoxAddAnswerRation.IsChecked.Value,
-                    StudentId = StudentPaperReslutVm.CurrStuResult.studentId,
-                    PublishId = StudentPaperReslutVm.StudentResultParam.PublishId,
-                    ClassId = StudentPaperReslutVm.ClassId
+                    StudentId = StudentPaperResultVm.CurrStuResult.studentId,
+                    PublishId = StudentPaperResultVm.StudentResultParam.PublishId,
+                    ClassId = StudentPaperResultVm.ClassId
                 });
             }
         }
@@ -1237,11 +1237,11 @@ namespace RalmeNix.Paper.View.CustomControl
             }
             List<string> questionIds = new List<string>();
             List<string> childQuestionIds = new List<string>();
-            if (StudentPaperReslutVm != null &&
-                StudentPaperReslutVm.PaperInfo != null &&
-                StudentPaperReslutVm.PaperInfo.DisplayQuestions != null)
+            if (StudentPaperResultVm != null &&
+                StudentPaperResultVm.PaperInfo != null &&
+                StudentPaperResultVm.PaperInfo.DisplayQuestions != null)
             {
-                foreach (Question question in StudentPaperReslutVm.PaperInfo.DisplayQuestions)
+                foreach (Question question in StudentPaperResultVm.PaperInfo.DisplayQuestions)
                 {
                     if (question.IsCheckedPush)
                     {
