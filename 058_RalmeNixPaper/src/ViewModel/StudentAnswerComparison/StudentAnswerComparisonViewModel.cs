@@ -218,9 +218,9 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
             UpQuestionCommand = new RelayCommand(SetUpQuestionAnswer);
             DownQuestionCommand = new RelayCommand(SetDownQuestionAnswer);
             StudentNameVisibilityCommand = new RelayCommand(SetStudentNameVisibility);
-            ChangeStudentCommand = new RelayCommand<GetComparedQuestionResultResp.ComparedUserResult>(compaerUserResult =>
+            ChangeStudentCommand = new RelayCommand<GetComparedQuestionResultResp.ComparedUserResult>(compareUserResult =>
             {
-                ChangeStudent(compaerUserResult);
+                ChangeStudent(compareUserResult);
             });
             ChangeQuestionCommand = new RelayCommand(ChangeQuestion);
             VisibilityTitleCtrlCommand = new RelayCommand(SetTitleCtrlVisibility);
@@ -423,7 +423,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
             }
         }
 
-        public void ChangeStudent(GetComparedQuestionResultResp.ComparedUserResult compaerUserResult)
+        public void ChangeStudent(GetComparedQuestionResultResp.ComparedUserResult compareUserResult)
         {
             StudentChangeParam param = new StudentChangeParam
                                        {
@@ -432,11 +432,11 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
                                            QuestionDetail = _questionDetail,
                                            CompareUserIdList = new List<string>()
                                        };
-            if (compaerUserResult != null && !string.IsNullOrEmpty(compaerUserResult.userId))
+            if (compareUserResult != null && !string.IsNullOrEmpty(compareUserResult.userId))
             {
                 // The clicked student goes first in the list and the other student, if any, goes
                 // second, so the receiver knows which one to replace.
-                if (compaerUserResult == ComparedUserResultLeft)
+                if (compareUserResult == ComparedUserResultLeft)
                 {
                     param.CompareUserIdList.Add(ComparedUserResultLeft.userId);
                     if (ComparedUserResultRight != null && !string.IsNullOrEmpty(ComparedUserResultRight.userId))
