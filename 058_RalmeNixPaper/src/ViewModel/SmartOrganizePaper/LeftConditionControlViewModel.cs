@@ -1062,7 +1062,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
         public void CheckNodesHasQuestions(BookCatalogNode catalog, KnowledgeInformationList knowledge)
         {
             CheckCatalogKnowledgeBgQuestionReq req = new CheckCatalogKnowledgeBgQuestionReq();
-            object odj = null;
+            object target = null;
             if (catalog != null)
             {
                 // Leaves, and nodes whose children have not been loaded, have nothing to check.
@@ -1075,7 +1075,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                 {
                     return;
                 }
-                odj = catalog;
+                target = catalog;
                 req.catalogIdList = leafIds;
             }
             if (knowledge != null)
@@ -1087,12 +1087,12 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                 {
                     return;
                 }
-                odj = knowledge;
+                target = knowledge;
                 req.knowledgeIdList = kids;
             }
             // The callback runs on the background worker thread, so only the message box is sent
             // to the dispatcher. HasNoneQuestion is set from the worker thread.
-            AsyncGetJsonDataWithParam<CheckCatalogKnowledgeBgQuestionReq, CheckCatalogKnowledgeBgQuestionResp>(req, odj, (b, resp, obj, msg) =>
+            AsyncGetJsonDataWithParam<CheckCatalogKnowledgeBgQuestionReq, CheckCatalogKnowledgeBgQuestionResp>(req, target, (b, resp, obj, msg) =>
             {
                 if (!b)
                 {
