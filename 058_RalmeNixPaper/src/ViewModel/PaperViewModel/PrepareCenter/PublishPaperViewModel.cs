@@ -1112,11 +1112,11 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 Paper.paperLevelList[0].IsLoadAdd = true;
             }
             //获取分层试卷中的试题
-            List<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> optiions =
+            List<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> options =
                 Paper.LevelQuestions.Where(o => o.LevelId == Paper.paperLevelList[0].levelOrder)
                      .ToList();
             Paper.DisplayQuestions.Clear();
-            foreach (JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question y in optiions)
+            foreach (JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question y in options)
             {
                 Paper.DisplayQuestions.Add(y);
             }
