@@ -140,11 +140,11 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                     tempPaperChapterList.paperQuestionList = new List<PaperQuestionList>();
                     tempPaperLevel.paperChapterList.Add(tempPaperChapterList);
                     result.Add(tempPaperLevel);
-                    foreach (var pagcatert in paper.paperChapterList)
+                    foreach (var paperChapter in paper.paperChapterList)
                     {
-                        if (pagcatert.paperQuestionList != null)
+                        if (paperChapter.paperQuestionList != null)
                         {
-                            foreach (var paperquestion in pagcatert.paperQuestionList)
+                            foreach (var paperquestion in paperChapter.paperQuestionList)
                             {
                                 tempPaperChapterList.paperQuestionList.Add(paperquestion);
                             }
