@@ -431,10 +431,10 @@ namespace RalmeNix.Paper.View.CustomControl
             // An empty page skips renumbering.
             if (paper.DisplayQuestions.Count > 0)
             {
-                var paperlves = paper.paperLevelList.Where(o => o.levelOrder == leveled).ToList();
-                if (paperlves.Any())
+                var paperLevels = paper.paperLevelList.Where(o => o.levelOrder == leveled).ToList();
+                if (paperLevels.Any())
                 {
-                    ComputeQuestionSequence(paper.DisplayQuestions, paperlves[0].PageIndex);
+                    ComputeQuestionSequence(paper.DisplayQuestions, paperLevels[0].PageIndex);
                 }
                 else
                 {
