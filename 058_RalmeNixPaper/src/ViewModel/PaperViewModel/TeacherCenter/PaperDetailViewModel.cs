@@ -350,7 +350,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
 
         public void AssaignPaperReqSet(ReleaseClass releaseClass, GetAssignPaperReq rootObj, bool needGroup)
         {
-            PushService pushSerivce = new PushService();
+            PushService pushService = new PushService();
             rootObj.paperId = PaperInfo.paperId;
             if (ContextService.AddInDataCtx != null && ContextService.AddInDataCtx.CurrentLoginUser != null && ContextService.AddInDataCtx.CurrentLoginUser.UserInfo != null)
             {
@@ -378,10 +378,10 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                 classinfo.isTimeLimit = "1";
                 classinfo.finishTime = releaseClass.FinishedTime;
             }
-            else if (!needGroup && pushSerivce.HasFinishTime(HotType.TestPaper))
+            else if (!needGroup && pushService.HasFinishTime(HotType.TestPaper))
             {
                 classinfo.isTimeLimit = "1";
-                classinfo.finishTime = pushSerivce.DefaultFinishTime;
+                classinfo.finishTime = pushService.DefaultFinishTime;
             }
             classinfo.isTimeRelease = "0";
             classinfo.timeReleaseTime = "";
@@ -473,7 +473,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
             {
                 classinfo.answerDuration = releaseClass.LimitMin;
             }
-            else if (!needGroup && pushSerivce.HasLimitAnswerTime(HotType.TestPaper))
+            else if (!needGroup && pushService.HasLimitAnswerTime(HotType.TestPaper))
             {
                 // Without the dialog, a configured answer-time limit always uses 15 minutes. If no
                 // limit applies, answerDuration keeps its default.
