@@ -600,25 +600,25 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
         {
             if (Paper.LevelQuestions != null && Paper.LevelQuestions.Count > 0)
             {
-                foreach (var quescion in Paper.LevelQuestions)
+                foreach (var question in Paper.LevelQuestions)
                 {
-                    if (quescion.childquestionlist == null || quescion.childquestionlist.Count <= 0)
+                    if (question.childquestionlist == null || question.childquestionlist.Count <= 0)
                     {
                         foreach (var q in QuestionList)
                         {
-                            if (quescion.typelevel == q.QuestionId)
+                            if (question.typelevel == q.QuestionId)
                             {
                                 // Type "4" is scored per blank. The per-item score is multiplied
                                 // by the number of distinct answer sequence numbers. For example,
                                 // 1 point and 3 blanks gives 3.
-                                if (quescion.typelevel != "4")
+                                if (question.typelevel != "4")
                                 {
-                                    quescion.defaultscore = Convert.ToDouble(q.QuestionDefaultScore);
+                                    question.defaultscore = Convert.ToDouble(q.QuestionDefaultScore);
                                 }
                                 else
                                 {
-                                    var cards = quescion.answerlist.Select(a => a).GroupBy(a => a.sequenceno).ToArray();
-                                    quescion.defaultscore = Convert.ToDouble(q.QuestionDefaultScore) * cards.Count();
+                                    var cards = question.answerlist.Select(a => a).GroupBy(a => a.sequenceno).ToArray();
+                                    question.defaultscore = Convert.ToDouble(q.QuestionDefaultScore) * cards.Count();
                                 }
 
                                 IsEditScore = true;
@@ -632,7 +632,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                     // updated. Children whose type has no row in QuestionList keep their old
                     // score.
                     double count = 0;
-                    foreach (var childquestion in quescion.childquestionlist)
+                    foreach (var childquestion in question.childquestionlist)
                     {
                         foreach (var q in QuestionList)
                         {
@@ -654,7 +654,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                         }
                         count += childquestion.defaultscore;
                     }
-                    quescion.defaultscore = count;
+                    question.defaultscore = count;
                 }
             }
             // DisplayQuestions holds the shown page's questions from LevelQuestions itself, so the
