@@ -631,7 +631,7 @@ namespace RalmeNix.Paper.View.CustomControl
                                   into a
                                   where a.question != null
                                   select QuestionModelConverter.PublishConvertQuestion(a.question))
-                                  .Where(quetsion => quetsion != null)
+                                  .Where(question => question != null)
                                   .Count();
 
             // A PageIndex of 0 or less means this level has never been shown, so it starts at page
@@ -772,7 +772,7 @@ namespace RalmeNix.Paper.View.CustomControl
                                   into a
                                   where a.question != null
                                   select QuestionModelConverter.PublishConvertQuestion(a.question))
-                                  .Where(quetsion => quetsion != null)
+                                  .Where(question => question != null)
                                   .Count();
             // PagerCtrl.PageCount is given the question count, not a page count, and PagingProcess
             // derives the pages from that same total.

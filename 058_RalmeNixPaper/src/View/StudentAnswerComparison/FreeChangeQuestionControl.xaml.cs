@@ -98,7 +98,7 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
             var questionCount = paperLevel.paperChapterList.SelectMany(chapter => chapter.paperQuestionList, (chapter, question) => new { chapter, question })
                 .Where(a => a.question != null)
                 .Select(a => QuestionModelConverter.PublishConvertQuestion(a.question))
-                .Where(quetsion => quetsion != null).Count();
+                .Where(question => question != null).Count();
 
             // A PageIndex of 0 or less means this level has not been shown yet, so it starts at
             // page 1 and that page is stored on the level.
@@ -334,7 +334,7 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
             var questionCount = paperLevel.paperChapterList.SelectMany(chapter => chapter.paperQuestionList, (chapter, question) => new { chapter, question })
                 .Where(a => a.question != null)
                 .Select(a => QuestionModelConverter.PublishConvertQuestion(a.question))
-                .Where(quetsion => quetsion != null).Count();
+                .Where(question => question != null).Count();
 
             PagerCtrl.PageCount = questionCount;
             PagerCtrl.PagingProcess(questionCount);

@@ -105,7 +105,7 @@ namespace RalmeNix.Paper.View.PaperView.TeacherCenter
                     paperLevel.paperChapterList.SelectMany(chapter => chapter.paperQuestionList,
                                                            (chapter, question) => new { chapter, question })
                               .Where(a => a.question != null).Select(a => QuestionModelConverter.PublishConvertQuestion(a.question)).Where(
-                                  quetsion => quetsion != null).Count();
+                                  question => question != null).Count();
 
                 // A PageIndex of zero or less means this level has not been shown yet; otherwise
                 // its last page is restored so switching back and forth keeps the teacher's place.
@@ -360,7 +360,7 @@ namespace RalmeNix.Paper.View.PaperView.TeacherCenter
                                                        (chapter, question) => new { chapter, question })
                           .Where(a => a.question != null)
                           .Select(a => QuestionModelConverter.PublishConvertQuestion(a.question))
-                          .Where(quetsion => quetsion != null)
+                          .Where(question => question != null)
                           .ToList();
             PagerCtrl.PageCount = allQuestions.Count();
             PagerCtrl.PagingProcess(allQuestions.Count());
