@@ -438,10 +438,10 @@ namespace RalmeNix.Paper.Function
         /// <returns></returns>
         public static System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Childquestionlist> ChildQuestionConvert(RalmeNix.JsonModel.Paper.GetComparedQuestionResult.GetComparedQuestionResultResp.Question paperQuestion)
         {
-            var reChildQeustions = new System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Childquestionlist>();
+            var reChildQuestions = new System.Collections.ObjectModel.ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Childquestionlist>();
             if (paperQuestion == null)
             {
-                return reChildQeustions;
+                return reChildQuestions;
             }
             if (paperQuestion.childQuestionList != null && paperQuestion.childQuestionList.Count > 0)
             {
@@ -554,10 +554,10 @@ namespace RalmeNix.Paper.Function
                         }
                         childquestionlist.fileList = fileList;
                     }
-                    reChildQeustions.Add(childquestionlist);
+                    reChildQuestions.Add(childquestionlist);
                 }
             }
-            return reChildQeustions;
+            return reChildQuestions;
         }
     }
 }
