@@ -286,14 +286,14 @@ namespace RalmeNix.Paper.Function
         {
             var servers = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetBookAllPageReq, GetBookAllPageResp>();
             GetBookAllPageResp res;
-            var reqesut = new GetBookAllPageReq
+            var request = new GetBookAllPageReq
                 {
                     bookId = bookId
                 };
             string resJson;
             // Any failed request is reported to the caller as null, and the raw response JSON is
             // discarded.
-            if (servers.GetJsonData(reqesut, out res, out resJson, true))
+            if (servers.GetJsonData(request, out res, out resJson, true))
             {
                 return res;
             }
