@@ -651,7 +651,7 @@ namespace RalmeNix.Paper.Function
         /// </summary>
         public static string ConvertBlankTitle(string title)
         {
-            string reultTitle = string.Empty;
+            string resultTitle = string.Empty;
             string[] array = new string[] { "#BLANK#" };
             // Split always yields at least one element, so the Length check below always passes.
             var titles = title.Split(array, StringSplitOptions.None);
@@ -663,23 +663,23 @@ namespace RalmeNix.Paper.Function
                     // it is joined with " #BLANK#".
                     if (i != 0 && string.IsNullOrEmpty(titles[i]) && i < (titles.Length - 1))
                     {
-                        reultTitle = reultTitle + titles[i] + " #BLANK#";
+                        resultTitle = resultTitle + titles[i] + " #BLANK#";
                     }
                     else
                     if (i == titles.Length - 1 && !string.IsNullOrEmpty(titles[i]))
                     {
-                        reultTitle = reultTitle + titles[i];
+                        resultTitle = resultTitle + titles[i];
                     }//如果最后一个为空格则不进行任何操作 直接丢弃
                     else
                     if (i < (titles.Length - 1))
                     {
                         // A leading empty segment still keeps its marker, so "#BLANK#a" is
                         // returned unchanged.
-                        reultTitle = reultTitle + titles[i] + "#BLANK#";
+                        resultTitle = resultTitle + titles[i] + "#BLANK#";
                     }
 
                 }
-                return reultTitle;
+                return resultTitle;
             }
             return title;
         }
