@@ -250,15 +250,15 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 return;
             }
             // 获取当前选中的的层数
-            List<PaperLevel> selctedLevels = PaperLevelList.Where(o => o.IsSelectLeveled).ToList();
-            if (selctedLevels.Count > 0)
+            List<PaperLevel> selectedLevels = PaperLevelList.Where(o => o.IsSelectLeveled).ToList();
+            if (selectedLevels.Count > 0)
             {
                 // 如果存在，则首先取消当前选中的层，改为未选中
-                var position = PaperLevelList.IndexOf(selctedLevels[0]);
-                PaperLevelList.Remove(selctedLevels[0]);
-                selctedLevels[0].IsSelectLeveled = false;
-                selctedLevels[0].LevelQuestionInfoVisibility = Visibility.Collapsed;
-                PaperLevelList.Insert(position, selctedLevels[0]);
+                var position = PaperLevelList.IndexOf(selectedLevels[0]);
+                PaperLevelList.Remove(selectedLevels[0]);
+                selectedLevels[0].IsSelectLeveled = false;
+                selectedLevels[0].LevelQuestionInfoVisibility = Visibility.Collapsed;
+                PaperLevelList.Insert(position, selectedLevels[0]);
             }
             // 然后再将层次的编辑标识取消
             foreach (var paperLevel in PaperLevelList)
@@ -358,13 +358,13 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             {
                 return;
             }
-            List<PaperLevel> selctedLevels = PaperLevelList.Where(o => o.IsSelectLeveled).ToList();
-            if (!selctedLevels.Any())
+            List<PaperLevel> selectedLevels = PaperLevelList.Where(o => o.IsSelectLeveled).ToList();
+            if (!selectedLevels.Any())
             {
                 return;
             }
             // Only the first selected level is edited; AddLayer keeps at most one level selected.
-            PaperLevel paperLevel = selctedLevels[0];
+            PaperLevel paperLevel = selectedLevels[0];
             LayerSettingVm = new PaperLayerSettingViewModel();
             LayerSettingVm.OnLayerSettingComplete = OnLayerSettingComplete;
             LayerSettingVm.CurrentHierarchyName = paperLevel.levelName;
