@@ -780,17 +780,17 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             string coursewareSchoolSection = ContextService.AddInDataCtx.CurrentCourseware.schoolSection;
             string coursewareSubjectId = ContextService.AddInDataCtx.CurrentCourseware.subjectId;
 
-            string seledtSchoolSection = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref seledtSchoolSection);
+            string selectedSchoolSection = "";
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SectionFactor, ref selectedSchoolSection);
 
-            string seledtSubjectId = "";
-            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref seledtSubjectId);
+            string selectedSubjectId = "";
+            ResourcePropertyControl.GetProperty(PropertyInfoList, PropertyFactorEnum.SubjectFactor, ref selectedSubjectId);
 
             //当前课件和当前选择的属性值中的  学段和科目是一致的情况下才添加该课件知识目录和知识点和章节
             if (!string.IsNullOrEmpty(coursewareSchoolSection) && !string.IsNullOrEmpty(coursewareSubjectId)
-                && !string.IsNullOrEmpty(seledtSchoolSection) && !string.IsNullOrEmpty(seledtSubjectId)
-                && seledtSchoolSection.Equals(coursewareSchoolSection)
-                && coursewareSubjectId.Equals(seledtSubjectId)
+                && !string.IsNullOrEmpty(selectedSchoolSection) && !string.IsNullOrEmpty(selectedSubjectId)
+                && selectedSchoolSection.Equals(coursewareSchoolSection)
+                && coursewareSubjectId.Equals(selectedSubjectId)
                 && knowledgeList != null && knowledgeList.Any())
             {
                 foreach (JsonModel.Question.Knowledgelist knowledge in knowledgeList)
