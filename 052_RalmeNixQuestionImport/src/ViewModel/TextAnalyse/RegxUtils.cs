@@ -74,8 +74,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
             // Matches one or more image markers followed by one punctuation mark. Inside [] the |
             // characters are literal, so a '|' after an image is matched too.
             var regex = new Regex(@"(\$img\d+\$)+[\.|:|、|：|）|)]");
-            var str = regex.Replace(text, ImageMatchEvaluator);
-            return str;
+            return regex.Replace(text, ImageMatchEvaluator);
         }
 
         /// <summary>
@@ -103,8 +102,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                 preBlankPattern += pattern2Str;
                 preBlankPattern += ")";
                 var regex = new Regex(preBlankPattern);
-                var str = regex.Replace(text, BlankMatchEvaluator);
-                return str;
+                return regex.Replace(text, BlankMatchEvaluator);
             }
             return text;
         }
@@ -178,8 +176,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         public static string RemoveImage(string sourceText)
         {
             var regex = new Regex(@"(\$img\d+\$)+");
-            var content = regex.Replace(sourceText, "");
-            return content;
+            return regex.Replace(sourceText, "");
         }
 
         /// <summary>
@@ -201,8 +198,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         public static string RemoveBlank(string sourceText)
         {
             var regex = new Regex(@"\[_\]");
-            var newText = regex.Replace(sourceText, Remover);
-            return newText;
+            return regex.Replace(sourceText, Remover);
         }
 
         /// <summary>
