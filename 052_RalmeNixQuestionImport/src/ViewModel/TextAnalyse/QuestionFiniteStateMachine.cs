@@ -568,8 +568,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
         {
             var symbolAnalyzer = new SymbolAnalyzer();
             var stringReader = new StringReader(text);
-            var tokenStream = symbolAnalyzer.GetTokenStream(null, stringReader);
-            return tokenStream;
+            return symbolAnalyzer.GetTokenStream(null, stringReader);
         }
 
         /// <summary>
