@@ -37,8 +37,7 @@ namespace RalmeNix.Paper.Service
         {
             // Each call builds a new control, so the caller owns the returned instance and the
             // passed collections are handed to it as they are.
-            var user = new QueryQuestionControl(isExamCenter, paperLevelList, levelQuestions, isIntelligenceLearnTest, bookInfo, knowledgeInfo);
-            return user;
+            return new QueryQuestionControl(isExamCenter, paperLevelList, levelQuestions, isIntelligenceLearnTest, bookInfo, knowledgeInfo);
         }
         /// <summary>
         /// 试题校验
