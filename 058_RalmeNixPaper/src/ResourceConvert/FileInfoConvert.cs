@@ -43,19 +43,19 @@ namespace RalmeNix.Paper.ResourceConvert
         public AddinService.Model.Resource.ResourceInfo Convert(object value)
         {
             //定义需要用到的模板
-            Resource returnvalueTemp = value as Resource;
+            Resource resource = value as Resource;
             // A missing drop resource or sub content type yields null rather than a partial
             // record.
-            if (returnvalueTemp == null 
-                || returnvalueTemp.dropResource == null 
-                || returnvalueTemp.dropResource.subContentType == null)
+            if (resource == null 
+                || resource.dropResource == null 
+                || resource.dropResource.subContentType == null)
             {
                 return null;
             }
             //根据资源类型，获取热点类型。
             HotType tempHotType = BusinessFactory.GetInstance().
                         GetResourceTypeService().GetHotTypeBySubContentType(
-                        returnvalueTemp.dropResource.subContentType.ToString(
+                        resource.dropResource.subContentType.ToString(
                             System.Globalization.CultureInfo.InvariantCulture));
             //构建一个附加信息。
             ResourceAddInfo tempResourceAddInfo =
@@ -63,42 +63,42 @@ namespace RalmeNix.Paper.ResourceConvert
             //构建一个资源信息。
             ResourceInfo returnvalue = new ResourceInfo()
             {
-                AuthorId = returnvalueTemp.dropResource.creator,
-                Id = returnvalueTemp.dropResource.resourcesId,
-                No = returnvalueTemp.dropResource.contentNo,
+                AuthorId = resource.dropResource.creator,
+                Id = resource.dropResource.resourcesId,
+                No = resource.dropResource.contentNo,
                 //上面三个属性要进行包含到里面来
                 AddInfo = tempResourceAddInfo,
                 EncryptInfo = new ResourceEncryptInfo()
                 {
                     EncryptState =
                         ResourceEncryptStatus.GetANewStatus(
-                            returnvalueTemp.dropResource.isEncrypt),
+                            resource.dropResource.isEncrypt),
                     //是否加密
-                    ContentKey = returnvalueTemp.dropResource.contentKey
+                    ContentKey = resource.dropResource.contentKey
                     //加密串
                 },
                 ResourceDetails = null,
-                Title = returnvalueTemp.dropResource.resourcesName,
+                Title = resource.dropResource.resourcesName,
                 TypeInfo = new ResourceTypeInfo()
                 {
-                    FileExtension = returnvalueTemp.dropResource.format,
+                    FileExtension = resource.dropResource.format,
                     TypeFile = BusinessFactory.GetInstance().
                     GetResourceTypeService().
-                    GetFormatTypeByExt(returnvalueTemp.dropResource.format),
+                    GetFormatTypeByExt(resource.dropResource.format),
                     TypeHot = tempHotType
 
                 },
                 UriInfo = new ResourceUriInfo()
                 {
-                    IsStream = returnvalueTemp.dropResource.isStreamFile
+                    IsStream = resource.dropResource.isStreamFile
                     == EnumUtils.EnumToString(
                         BooleanEnum.NotBoolean),
                     //流资源标识
-                    Md5Code = returnvalueTemp.dropResource.fileMd5
+                    Md5Code = resource.dropResource.fileMd5
                     //md5码
                 },
-                SubContentType = returnvalueTemp.dropResource.subContentType,
-                IsSynced = returnvalueTemp.dropResource.UnSyncTimes <= 0
+                SubContentType = resource.dropResource.subContentType,
+                IsSynced = resource.dropResource.UnSyncTimes <= 0
             };
             //根据资源是否流资源设置uri
             if (returnvalue.UriInfo.IsStream)
@@ -107,11 +107,11 @@ namespace RalmeNix.Paper.ResourceConvert
                 FormatType formatResource = 
                     BusinessFactory.GetInstance().
                     GetResourceTypeService().GetFormatTypeByExt(
-                    returnvalueTemp.dropResource.format);
+                    resource.dropResource.format);
                 returnvalue.UriInfo.Uri = RalmeNix.BusinessCommon.ServerConfig.
                     ServerUriService.GetStreamUri(
-                    returnvalueTemp.dropResource.fileId,
-                    returnvalueTemp.dropResource.streamUrl,
+                    resource.dropResource.fileId,
+                    resource.dropResource.streamUrl,
                     formatResource);
             }
             else
@@ -121,8 +121,8 @@ namespace RalmeNix.Paper.ResourceConvert
                 returnvalue.UriInfo.Uri =
                     RalmeNix.BusinessCommon.ServerConfig.ServerUriService
                     .GetServerUriRecordDownloadTimers(
-                    returnvalueTemp.dropResource.fileId,
-                    returnvalueTemp.dropResource.contentNo);
+                    resource.dropResource.fileId,
+                    resource.dropResource.contentNo);
             }
             //返回资源信息
             return returnvalue;
