@@ -28,7 +28,7 @@ namespace RalmeNix.TaskRecord.Controls.View
             typeof(ObservableCollection<StuFilterGroupModel>),
             typeof(StudentFilterControl), new PropertyMetadata(new ObservableCollection<StuFilterGroupModel>(), StuGroupListChanged));
 
-        private ObservableCollection<StuFilterGroupModel> _oldGropuList;
+        private ObservableCollection<StuFilterGroupModel> _oldGroupList;
         /// <summary>
         /// Set to true only by the confirm path and never reset here, so readers can tell a
         /// confirmed close from a cancel.
@@ -118,7 +118,7 @@ namespace RalmeNix.TaskRecord.Controls.View
             if (StuGropuList != null) SetAllClassCheck();
             // Snapshot taken on load so that cancelling can restore the selection as it was when
             // the panel opened.
-            if (StuGropuList != null) _oldGropuList = Copy(StuGropuList);
+            if (StuGropuList != null) _oldGroupList = Copy(StuGropuList);
             // Closing the popup by other means also restores the snapshot. Close and
             // RecoverSelectStatus detach this handler so it runs at most once.
             AiPopupWin.BeforeClose += RecoverSelectStatus;
@@ -271,7 +271,7 @@ namespace RalmeNix.TaskRecord.Controls.View
 
         private void RecoverSelectStatus()
         {
-            if (_oldGropuList != null)
+            if (_oldGroupList != null)
             {
                 // Every group is cleared first, so groups missing from the snapshot end up
                 // unselected.
@@ -279,7 +279,7 @@ namespace RalmeNix.TaskRecord.Controls.View
                 {
                     group.IsSelected = false;
                 }
-                foreach (var oldGroup in _oldGropuList)
+                foreach (var oldGroup in _oldGroupList)
                 {
                     // Groups and students are matched by ID, not by position, so reordered or
                     // replaced items still get their old state. IDs with no match are skipped.

@@ -17,7 +17,7 @@ namespace RalmeNix.TaskRecord.Controls.View
          /// Snapshot of the group list taken on load; cancel and close copy its selection flags
          /// back onto the live list, and it stays null until the control has loaded.
          /// </summary>
-         private ObservableCollection<StuFilterGroupModel> _oldGropuList=null;
+         private ObservableCollection<StuFilterGroupModel> _oldGroupList=null;
         public bool IsOpenScreen;
         #region 依赖属性
 
@@ -101,7 +101,7 @@ namespace RalmeNix.TaskRecord.Controls.View
                 SetAllClassCheck();
                 // The copy must be separate objects; saving a reference would make the restore on
                 // cancel write the edited values back onto themselves.
-                _oldGropuList = Copy(StuGropuList);
+                _oldGroupList = Copy(StuGropuList);
             }
 
         }
@@ -288,7 +288,7 @@ namespace RalmeNix.TaskRecord.Controls.View
         private void RecoverSelectStatus()
         {
             // Does nothing if the control never loaded, so no snapshot exists.
-            if (_oldGropuList != null)
+            if (_oldGroupList != null)
             {
                 //全部置为空
                 foreach (StuFilterGroupModel item in StuGropuList)
@@ -298,7 +298,7 @@ namespace RalmeNix.TaskRecord.Controls.View
                     item.IsSelected = false;
                 }
                 //恢复之前选择结果。
-                foreach (StuFilterGroupModel oldGroup in _oldGropuList)
+                foreach (StuFilterGroupModel oldGroup in _oldGroupList)
                 {
                     // Matched by GroupID, so the restore still works if the live list was replaced
                     // by new objects with the same IDs.
