@@ -238,9 +238,9 @@ namespace RalmeNix.TaskRecord.Controls.View
         /// The argument is only null-checked. The loop reads StuGropuList, so the copy always comes
         /// from the bound property.
         /// </summary>
-        private ObservableCollection<StuFilterGroupModel> Copy(ObservableCollection<StuFilterGroupModel> stuGropuList)
+        private ObservableCollection<StuFilterGroupModel> Copy(ObservableCollection<StuFilterGroupModel> stuGroupList)
         {
-            if (stuGropuList != null)
+            if (stuGroupList != null)
             {
                 ObservableCollection<StuFilterGroupModel> result = new ObservableCollection<StuFilterGroupModel>();
                 foreach (var group in StuGropuList)
@@ -307,11 +307,11 @@ namespace RalmeNix.TaskRecord.Controls.View
             if (AiPopupWin.BeforeClose != null) AiPopupWin.BeforeClose -= RecoverSelectStatus;
         }
 
-        private StuFilterGroupModel GetStuFilterGroupModel(string groupId, ObservableCollection<StuFilterGroupModel> stuGropuList)
+        private StuFilterGroupModel GetStuFilterGroupModel(string groupId, ObservableCollection<StuFilterGroupModel> stuGroupList)
         {
-            if (stuGropuList != null)
+            if (stuGroupList != null)
             {
-                foreach (var s in stuGropuList)
+                foreach (var s in stuGroupList)
                 {
                     if (s.GroupID == groupId)
                         return s;

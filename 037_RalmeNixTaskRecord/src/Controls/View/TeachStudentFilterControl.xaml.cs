@@ -246,11 +246,11 @@ namespace RalmeNix.TaskRecord.Controls.View
         /// <summary>
         /// 深拷贝 打开时用到
         /// </summary>
-        /// <param name="stuGropuList"></param>
+        /// <param name="stuGroupList"></param>
         /// <returns></returns>
-        private ObservableCollection<StuFilterGroupModel> Copy(ObservableCollection<StuFilterGroupModel> stuGropuList)
+        private ObservableCollection<StuFilterGroupModel> Copy(ObservableCollection<StuFilterGroupModel> stuGroupList)
         {
-            if (stuGropuList != null)
+            if (stuGroupList != null)
             {
                 ObservableCollection<StuFilterGroupModel> newStuGropuList = new ObservableCollection<StuFilterGroupModel>();
                 // Iterates the StuGropuList property, not the parameter; the two are the same only
@@ -324,11 +324,11 @@ namespace RalmeNix.TaskRecord.Controls.View
         }
 
 
-        private StuFilterGroupModel GetStuFilterGroupModel(string groupId, ObservableCollection<StuFilterGroupModel> stuGropuList)
+        private StuFilterGroupModel GetStuFilterGroupModel(string groupId, ObservableCollection<StuFilterGroupModel> stuGroupList)
         {
-            if (stuGropuList!=null)
+            if (stuGroupList!=null)
             {
-                foreach (StuFilterGroupModel item in stuGropuList)
+                foreach (StuFilterGroupModel item in stuGroupList)
                 {
                     // The first match wins; with duplicate IDs later groups are never restored.
                     if (item.GroupID == groupId)
