@@ -252,7 +252,7 @@ namespace RalmeNix.TaskRecord.Controls.View
         {
             if (stuGroupList != null)
             {
-                ObservableCollection<StuFilterGroupModel> newStuGropuList = new ObservableCollection<StuFilterGroupModel>();
+                ObservableCollection<StuFilterGroupModel> newStuGroupList = new ObservableCollection<StuFilterGroupModel>();
                 // Iterates the StuGropuList property, not the parameter; the two are the same only
                 // because the one caller passes StuGropuList.
                 foreach (StuFilterGroupModel item in  StuGropuList)
@@ -275,9 +275,9 @@ namespace RalmeNix.TaskRecord.Controls.View
                             stuFilterGroup.StudentList.Add(newStu);
                         }
                     }
-                    newStuGropuList.Add(stuFilterGroup);
+                    newStuGroupList.Add(stuFilterGroup);
                 }
-                return newStuGropuList;
+                return newStuGroupList;
             }
             return null;
         }
