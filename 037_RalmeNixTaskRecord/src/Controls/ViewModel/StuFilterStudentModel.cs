@@ -20,7 +20,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
             set;
         }
 
-        public string GropuID
+        public string GroupID
         {
             get;
             set;
