@@ -28,7 +28,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
     {
         #region Members
 
-        private readonly TeachTaskBorwseViewModel _teachTaskBorwseViewModel;
+        private readonly TeachTaskBorwseViewModel _teachTaskBrowseViewModel;
         private TeachTaskInfo _currenTeachTaskInfo;
         private int _childIndex;
 
@@ -39,8 +39,8 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
         public TeachTaskBorwseView()
         {
             InitializeComponent();
-            _teachTaskBorwseViewModel = new TeachTaskBorwseViewModel();
-            this.DataContext = _teachTaskBorwseViewModel;
+            _teachTaskBrowseViewModel = new TeachTaskBorwseViewModel();
+            this.DataContext = _teachTaskBrowseViewModel;
             RegisterMessage();
         }
 
@@ -91,9 +91,9 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
         /// </summary>
         private void TeachTaskBorwseView_OnLoaded(object sender, RoutedEventArgs e)
         {
-            _teachTaskBorwseViewModel.OwnWindowService = new GetOwnWindowService(this);
-            _teachTaskBorwseViewModel.SetTeachTaskInfo(_currenTeachTaskInfo, _childIndex, false);
-            ChildTaskBrowse.SetTeachTaskInfo(_teachTaskBorwseViewModel.CurrentTeachTaskInfo);
+            _teachTaskBrowseViewModel.OwnWindowService = new GetOwnWindowService(this);
+            _teachTaskBrowseViewModel.SetTeachTaskInfo(_currenTeachTaskInfo, _childIndex, false);
+            ChildTaskBrowse.SetTeachTaskInfo(_teachTaskBrowseViewModel.CurrentTeachTaskInfo);
         }
 
         #endregion
@@ -122,7 +122,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
             }
             // A message without a task id, or for a different task code, is ignored.
             if (string.IsNullOrEmpty(taskQ.courseTaskId)
-                || taskQ.taskCode != _teachTaskBorwseViewModel.CurrentTeachTaskInfo.TaskCode)
+                || taskQ.taskCode != _teachTaskBrowseViewModel.CurrentTeachTaskInfo.TaskCode)
             {
                 return;
             }
@@ -134,9 +134,9 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
             }
             // After a save the view always reopens on the first subtask; indexing [0] assumes the
             // converted task has at least one subtask.
-            _teachTaskBorwseViewModel.SetTeachTaskInfo(taskInfo, 0, true);
-            ChildTaskBrowse.SetTeachTaskInfo(_teachTaskBorwseViewModel.CurrentTeachTaskInfo);
-            ChildTaskBrowse.SetChildTaskInfo(_teachTaskBorwseViewModel.CurrentTeachTaskInfo.TeachChildTaskInfos[0]);
+            _teachTaskBrowseViewModel.SetTeachTaskInfo(taskInfo, 0, true);
+            ChildTaskBrowse.SetTeachTaskInfo(_teachTaskBrowseViewModel.CurrentTeachTaskInfo);
+            ChildTaskBrowse.SetChildTaskInfo(_teachTaskBrowseViewModel.CurrentTeachTaskInfo.TeachChildTaskInfos[0]);
         }
 
         #endregion
@@ -181,7 +181,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
         {
             UnRegisterMessage();
             ChildTaskBrowse.Dispose();
-            _teachTaskBorwseViewModel.Dispose();
+            _teachTaskBrowseViewModel.Dispose();
         }
 
         #endregion
