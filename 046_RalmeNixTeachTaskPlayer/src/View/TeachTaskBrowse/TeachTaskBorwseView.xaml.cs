@@ -28,7 +28,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
     {
         #region Members
 
-        private readonly TeachTaskBorwseViewModel _teachTaskBrowseViewModel;
+        private readonly TeachTaskBrowseViewModel _teachTaskBrowseViewModel;
         private TeachTaskInfo _currenTeachTaskInfo;
         private int _childIndex;
 
@@ -39,7 +39,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
         public TeachTaskBorwseView()
         {
             InitializeComponent();
-            _teachTaskBrowseViewModel = new TeachTaskBorwseViewModel();
+            _teachTaskBrowseViewModel = new TeachTaskBrowseViewModel();
             this.DataContext = _teachTaskBrowseViewModel;
             RegisterMessage();
         }

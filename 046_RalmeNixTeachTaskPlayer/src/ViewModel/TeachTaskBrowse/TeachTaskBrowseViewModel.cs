@@ -18,7 +18,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
     /// <summary>
     /// 教学任务浏览窗口上下文
     /// </summary>
-    public class TeachTaskBorwseViewModel : ViewModelBase
+    public class TeachTaskBrowseViewModel : ViewModelBase
     {
         #region privatefield
         /// <summary>
