@@ -27,7 +27,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
     /// TeachTaskEditView.xaml 的交互逻辑
     /// </summary>
     [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.Edit, TeachTaskUsageEnvironment.PrepareCenter)] // 029 TaskListViewModel: new and edited tasks of the lesson package
-    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.Create, TeachTaskUsageEnvironment.PrepareCenter)] // 046 TeachTaskBorwseViewModel: Edit from the browser
+    [TeachTaskContract(TeachTaskType.TeachTask, TeachTaskShowType.Create, TeachTaskUsageEnvironment.PrepareCenter)] // 046 TeachTaskBrowseViewModel: Edit from the browser
     public partial class TeachTaskEditView : UserControl, ITeachTaskView, IResourceFloatPanelService
     {
         #region Members
