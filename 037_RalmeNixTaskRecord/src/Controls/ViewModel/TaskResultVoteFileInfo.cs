@@ -52,7 +52,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
         /// <summary>
         ///   资源详细信息
         /// </summary>
-        public object OriFielInfo
+        public object OriFileInfo
         {
             get;
             set;

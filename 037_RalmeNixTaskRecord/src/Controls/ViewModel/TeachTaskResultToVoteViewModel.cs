@@ -246,28 +246,28 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
                 }
             }
             //话题投票的处理
-            if (model.OriFielInfo is FileExt)
+            if (model.OriFileInfo is FileExt)
             {
-                var suggestInfo = model.OriFielInfo as FileExt;
+                var suggestInfo = model.OriFileInfo as FileExt;
                 if (suggestInfo.fileType.Equals("zip_mm") || suggestInfo.fileType.Contains("mm"))
                 {
-                    CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(model.OriFielInfo, ResourceShowType.Om, model.StuID, ResourceJoint.Prepare, ResourceLevel.Student);
+                    CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(model.OriFileInfo, ResourceShowType.Om, model.StuID, ResourceJoint.Prepare, ResourceLevel.Student);
                 }
                 else
                 {
-                    CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(model.OriFielInfo, ResourceShowType.Wps, model.StuID, ResourceJoint.Prepare, ResourceLevel.Student);
+                    CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(model.OriFileInfo, ResourceShowType.Wps, model.StuID, ResourceJoint.Prepare, ResourceLevel.Student);
                 }
                 return;
             }
-            var resultPicList = model.OriFielInfo as ResultPicList;
+            var resultPicList = model.OriFileInfo as ResultPicList;
             if (resultPicList == null) return;
             if (resultPicList.fileType.Equals("zip_mm") || resultPicList.fileType.Contains("mm"))
             {
-                CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(model.OriFielInfo, ResourceShowType.Om, model.StuID, ResourceJoint.Prepare, ResourceLevel.Student);
+                CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(model.OriFileInfo, ResourceShowType.Om, model.StuID, ResourceJoint.Prepare, ResourceLevel.Student);
             }
             else
             {
-                CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(model.OriFielInfo, ResourceShowType.Wps, model.StuID, ResourceJoint.Prepare, ResourceLevel.Student);
+                CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(model.OriFileInfo, ResourceShowType.Wps, model.StuID, ResourceJoint.Prepare, ResourceLevel.Student);
             }
 
         }
@@ -708,7 +708,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
                     FileName = file.resultPicName,
                     FilrUrl = file.fileUrl,
                     SubContentType = file.subContentType,
-                    OriFielInfo = file
+                    OriFileInfo = file
                 };
                 item.FileList.Add(fileItem);
             }
@@ -757,7 +757,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
                     FileName = file.fileName,
                     FilrUrl = file.fileUrl,
                     SubContentType = file.subContentType,
-                    OriFielInfo = file
+                    OriFileInfo = file
                 };
                 item.FileList.Add(fileItem);
             }
