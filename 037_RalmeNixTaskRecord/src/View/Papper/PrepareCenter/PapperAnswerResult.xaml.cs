@@ -653,7 +653,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
 
                     _vm.IsStopInsert = true;
                 }
-                SetStduentInfo(100);
+                SetStudentInfo(100);
             }
             catch (Exception ex)
             {
@@ -737,14 +737,14 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
             // list is filled directly.
             if (aiScrollViewer.ScrollableHeight <= 0)
             {
-                SetStduentInfo(0);
+                SetStudentInfo(0);
             }
         }
         /// <summary>
         /// 根据不同数据,设置展示学生数据
         /// </summary>
         /// <param name="scrollableHeight"></param>
-        public void SetStduentInfo(double scrollableHeight)
+        public void SetStudentInfo(double scrollableHeight)
         {
             double singleHeight = GetStudentControlHeight();
             if (singleHeight <= 0) return;
@@ -835,7 +835,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                     }
                     if (aiScrollViewer.ScrollableHeight <= 0)
                     {
-                        SetStduentInfo(0);
+                        SetStudentInfo(0);
                     }
 
                     aiScrollViewer.ScrollToVerticalOffset(0);

@@ -785,7 +785,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
                         this.isSetStudentResultStatus = false;
                     }
 
-                    this.SetStduentInfo(100);
+                    this.SetStudentInfo(100);
 
                     vm.PaperStudentOrderBy();
                 }
@@ -895,7 +895,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
         /// <summary>
         /// 设置学生信息
         /// </summary>
-        public void SetStduentInfo(double scrollableHeight)
+        public void SetStudentInfo(double scrollableHeight)
         {
             PapperAnswerResultViewModel vm = this.GetViewModel();
             if (vm == null)
@@ -1026,7 +1026,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
 
                                 if (this.aiScrollViewer.ScrollableHeight <= 0)
                                 {
-                                    this.SetStduentInfo(0);
+                                    this.SetStudentInfo(0);
                                 }
 
                                 this.aiScrollViewer.ScrollToVerticalOffset(0);

@@ -852,7 +852,7 @@ namespace RalmeNix.TaskRecord.View.Papper.TeachCenter
             // If the list cannot scroll, the student info is positioned directly at offset 0.
             if (AnswerResultCtrl.aiScrollViewer.ScrollableHeight <= 0)
             {
-                AnswerResultCtrl.SetStduentInfo(0);
+                AnswerResultCtrl.SetStudentInfo(0);
             }
         }
 
