@@ -195,7 +195,7 @@ namespace RalmeNix.TeachTaskPlayer.Service
             teachChildTaskInfo.MaxResourceCount = teachChildTaskInfo.TeachTaskType.GetMaxResourceCountByTeachTaskType();
             teachChildTaskInfo.MaxVideoCount = teachChildTaskInfo.TeachTaskType.GetMaxVideoCountByTeachTaskType();
             teachChildTaskInfo.MaxMapCount = teachChildTaskInfo.TeachTaskType.GetMaxMindMapCountByTeachTaskType();
-            teachChildTaskInfo.IsSupportScoreVote = SystemConfigUtils.IsSupportScroeVote();
+            teachChildTaskInfo.IsSupportScoreVote = SystemConfigUtils.IsSupportScoreVote();
             // The answer time is copied even when it is 0. The no-limit flag is what tells a 0
             // apart from a real limit.
             teachChildTaskInfo.IsAnswerTimeNoLimit = subTask.limitTime == 0;
@@ -313,7 +313,7 @@ namespace RalmeNix.TeachTaskPlayer.Service
             teachChildTaskInfo.MaxVideoCount = teachChildTaskInfo.TeachTaskType.GetMaxVideoCountByTeachTaskType();
             teachChildTaskInfo.MaxMapCount = teachChildTaskInfo.TeachTaskType.GetMaxMindMapCountByTeachTaskType();
 
-            teachChildTaskInfo.IsSupportScoreVote = SystemConfigUtils.IsSupportScroeVote();
+            teachChildTaskInfo.IsSupportScoreVote = SystemConfigUtils.IsSupportScoreVote();
 
             if (subTask.classList != null)
             {

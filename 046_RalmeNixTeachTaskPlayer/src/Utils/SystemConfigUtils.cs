@@ -121,7 +121,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
         /// True only when Discuss is configured, has function settings, and ScoreVote is present
         /// and loaded. Any missing level gives false.
         /// </summary>
-        public static bool IsSupportScroeVote()
+        public static bool IsSupportScoreVote()
         {
             var moduleConfig = RalmeNix.TeachTaskPlayer.Service.ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings;
             return moduleConfig.ContainsKey(AddinService.Model.SystemConfig.ModuleKey.Discuss)
@@ -131,7 +131,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
         }
 
         /// <summary>
-        /// Same chain of checks as IsSupportScroeVote, for AllowClientReDo on the module of the
+        /// Same chain of checks as IsSupportScoreVote, for AllowClientReDo on the module of the
         /// given type.
         /// </summary>
         public static bool GetCanResubmit(TeachTaskType teachTaskType)

@@ -663,7 +663,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             newChildTaskInfo.MaxMapCount = TeachTaskResourceCountUtils.GetMaxMindMapCountByTeachTaskType(type);
             
      
-            newChildTaskInfo.IsSupportScoreVote = SystemConfigUtils.IsSupportScroeVote();
+            newChildTaskInfo.IsSupportScoreVote = SystemConfigUtils.IsSupportScoreVote();
             // A vote type always starts with two choice-type options, the minimum allowed.
             if (type == TeachTaskType.TEACHCEN_VOTE)
             {

@@ -775,7 +775,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     MaxPaperCount = TeachTaskType.GetMaxPaperCountByTeachTaskType(),
                     MaxVideoCount = TeachTaskType.GetMaxVideoCountByTeachTaskType(),
                     MaxMapCount = TeachTaskType.GetMaxMindMapCountByTeachTaskType(),
-                    IsSupportScoreVote = SystemConfigUtils.IsSupportScroeVote()//把支持评分的相关的配置信息带过去
+                    IsSupportScoreVote = SystemConfigUtils.IsSupportScoreVote()//把支持评分的相关的配置信息带过去
                 };
                 // A vote child starts with two empty choice items numbered 1 and 2, because
                 // validation later rejects items with empty content.
@@ -1448,14 +1448,14 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             // default prefix plus 3.
             childTask.SortNumber = ChildTaskViewModels.Count + 1;
             childTask.SecondTeachTaskType = TaskTypeUtils.GetActivityTypeByTeachTaskType(TeachTaskType);
-            childTask.IsSupportScoreVote = SystemConfigUtils.IsSupportScroeVote();//把支持评分的相关的配置信息带过去
+            childTask.IsSupportScoreVote = SystemConfigUtils.IsSupportScoreVote();//把支持评分的相关的配置信息带过去
             childTask.MaxResourceCount = TeachTaskResourceCountUtils.GetMaxResourceCountByTeachTaskType(TeachTaskType);//资源最大值
             childTask.MaxPaperCount = TeachTaskResourceCountUtils.GetMaxPaperCountByTeachTaskType(TeachTaskType); //试卷最大值
             childTask.MaxVideoCount = TeachTaskResourceCountUtils.GetMaxVideoCountByTeachTaskType(TeachTaskType);//视频最大值
             childTask.MaxMapCount = TeachTaskResourceCountUtils.GetMaxMindMapCountByTeachTaskType(TeachTaskType);//微思考导图最大值
             childTask.IsNewTask = true;
             childTask.Title = DefaultChildTitle + (ChildTaskViewModels.Count + 1);
-            childTask.IsSupportScoreVote = SystemConfigUtils.IsSupportScroeVote();//把支持评分的相关的配置信息带过去
+            childTask.IsSupportScoreVote = SystemConfigUtils.IsSupportScoreVote();//把支持评分的相关的配置信息带过去
             if (TeachTaskType == TeachTaskType.Vote)//投票类型
             {
                 childTask.IsChoiceType = true;
