@@ -1945,7 +1945,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             // Reserve holds either an OutdatedCourseRecord or an ExamInfo, so one of the two casts
             // yields null.
             _record = _currResourceInfo.AddInfo.Reserve as OutdatedCourseRecord;
-            var exmaInfo = _currResourceInfo.AddInfo.Reserve as ExamInfo;
+            var examInfo = _currResourceInfo.AddInfo.Reserve as ExamInfo;
             var paperResult = resourceInfo.ResourceDetails as GetPaperAnswerResultResp;
             if (paperResult == null)
             {
@@ -1958,14 +1958,14 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 ExamCenterShow = Visibility.Visible;
                 ExamCenterHide = Visibility.Collapsed;
 
-                PublishId = exmaInfo != null ? exmaInfo.publishId : "";
-                PaperId = exmaInfo != null ? exmaInfo.paperId : "";
+                PublishId = examInfo != null ? examInfo.publishId : "";
+                PaperId = examInfo != null ? examInfo.paperId : "";
                 // Record creates an empty record when _record is null, so an exam view always gets
                 // a record that carries the exam publishId.
                 Record.courseRecordId = PublishId;
 
                 PaperType = PaperType.ExamPaper;
-                ClassId = exmaInfo != null ? exmaInfo.classId : "";
+                ClassId = examInfo != null ? examInfo.classId : "";
             }
             else
             {
