@@ -311,10 +311,10 @@ namespace RalmeNix.Vote.ViewModel
             get { return _closeCommand ?? (_closeCommand = new RelayCommand(CloseCommand_Execute)); }
         }
 
-        private ICommand _opneResourceCommand;
+        private ICommand _openResourceCommand;
         public ICommand OpenResourceCommand
         {
-            get { return _opneResourceCommand ?? (_opneResourceCommand = new RelayCommand<object>(OpenResourceCommand_Execute)); }
+            get { return _openResourceCommand ?? (_openResourceCommand = new RelayCommand<object>(OpenResourceCommand_Execute)); }
         }
 
         private ICommand _VoteTaskEndCommand;

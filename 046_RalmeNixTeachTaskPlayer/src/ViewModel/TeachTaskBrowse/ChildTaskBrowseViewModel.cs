@@ -192,10 +192,10 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
             }
         }
 
-        private  ICommand _opneResourceCommand;
+        private  ICommand _openResourceCommand;
         public ICommand OpenResourceCommand
         {
-            get { return _opneResourceCommand ?? (_opneResourceCommand = new RelayCommand<object>(OpenResourceCommand_Execute)); }
+            get { return _openResourceCommand ?? (_openResourceCommand = new RelayCommand<object>(OpenResourceCommand_Execute)); }
         }
 
         /// <summary>
