@@ -139,7 +139,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             }
         }
 
-        private static List<FiveQuestionResult> ConverterQuestions(List<questionResultNumInfo> questionList,List<string> reslutList, int resultIndex)
+        private static List<FiveQuestionResult> ConverterQuestions(List<questionResultNumInfo> questionList,List<string> results, int resultIndex)
         {
             // A level with no questions gets a null row list, not an empty one.
             if (questionList == null || questionList.Count == 0)
@@ -157,7 +157,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                     endNo = questionList[0].orderNo,
                     orderNo = questionList[0].orderNo,
                     questionLevel = questionList[0].questionLevel,
-                    resultList = new List<string> {reslutList[curResultIndex]}
+                    resultList = new List<string> {results[curResultIndex]}
                 }
             };
             // The first row's label keeps only the text before the first '.' or ':', so "3.1"
@@ -170,7 +170,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             var questionListCount = questionList.Count;
             for (var i = 1; i < questionListCount; i++)
             {
-                // curResultIndex moves one step per question, so reslutList must hold at least
+                // curResultIndex moves one step per question, so results must hold at least
                 // resultIndex plus the question count entries, or the indexing throws.
                 curResultIndex++;
                 var cyrBigQuestion = (questionList[i].questionLevel == "1");
@@ -201,7 +201,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                         questionByFive[questionByFiveIndex].orderNo = questionByFive[questionByFiveIndex].startNo + "-" +
                                                                       questionByFive[questionByFiveIndex].endNo + ":";    
                     }
-                    questionByFive[questionByFiveIndex].resultList.Add(reslutList[curResultIndex]);
+                    questionByFive[questionByFiveIndex].resultList.Add(results[curResultIndex]);
                     continue;
                 }
                 questionByFiveIndex++;
@@ -211,7 +211,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                     startNo = questionList[i].orderNo,
                     endNo = questionList[i].orderNo,
                     questionLevel = questionList[i].questionLevel,
-                    resultList = new List<string> {reslutList[curResultIndex]}
+                    resultList = new List<string> {results[curResultIndex]}
                 });
                 var tempNext = questionList[i].orderNo.Split(new char[] { '.', ':' });
                 if (tempNext.Any())
