@@ -59,14 +59,14 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
         /// Every Init step in ChildChanged reads this property without a null check, so it must be
         /// set before any of them runs.
         /// </summary>
-        private TeachChildTaskInfo _cutrrenTeachChildTaskInfo;
+        private TeachChildTaskInfo _currentTeachChildTaskInfo;
 
         public TeachChildTaskInfo CurrentTeachChildTaskInfo
         {
-            get { return _cutrrenTeachChildTaskInfo; }
+            get { return _currentTeachChildTaskInfo; }
             set
             {
-                _cutrrenTeachChildTaskInfo = value;
+                _currentTeachChildTaskInfo = value;
                 RaisePropertyChanged(()=> CurrentTeachChildTaskInfo);
             }
         }
@@ -302,7 +302,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                 return;
             }
             // 判断是否是在本类触发的事件
-            if (string.IsNullOrEmpty(obj.TaskId) || obj.TaskId != _cutrrenTeachChildTaskInfo.TaskId)
+            if (string.IsNullOrEmpty(obj.TaskId) || obj.TaskId != _currentTeachChildTaskInfo.TaskId)
             {
                 return;
             }
@@ -728,7 +728,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                 return;
             }
             TeachTaskPublishClass firstClassPublishInfo =
-                _cutrrenTeachChildTaskInfo.TeachTaskPublishClasses.FirstOrDefault(
+                _currentTeachChildTaskInfo.TeachTaskPublishClasses.FirstOrDefault(
                     c => !string.IsNullOrEmpty(_classId) && _classId == c.ClassId);
             string status = firstClassPublishInfo == null
                 ? CurrentTeachTaskInfo.Status
