@@ -37,7 +37,7 @@ namespace RalmeNix.TeachTaskPlayer.Component
 		/// value -> 派生类的配置
 		/// 本类实现kv-cache
 		/// </summary>
-		static readonly Dictionary<long, Model.TeachTaskDeriveClassModel> TeachTaskDervieConfig = new Dictionary<long, Model.TeachTaskDeriveClassModel>();
+		static readonly Dictionary<long, Model.TeachTaskDeriveClassModel> TeachTaskDeriveConfig = new Dictionary<long, Model.TeachTaskDeriveClassModel>();
 		/// <summary>
 		/// 教学任务派生类配置表
 		/// </summary>
@@ -120,9 +120,9 @@ namespace RalmeNix.TeachTaskPlayer.Component
 			// file, then the add-in assembly named in that config.
 			if (!TeachTaskTable.ContainsKey(key))
 			{
-				if (TeachTaskDervieConfig.ContainsKey(key))
+				if (TeachTaskDeriveConfig.ContainsKey(key))
 				{
-					var config = TeachTaskDervieConfig[key];
+					var config = TeachTaskDeriveConfig[key];
 					// Read must have run first, or the add-in table is still null and this lock
 					// throws.
 					lock (_manifestMetaList.SyncRoot)
@@ -290,9 +290,9 @@ namespace RalmeNix.TeachTaskPlayer.Component
 			foreach (var teachTaskDeriveClassModel in _teachTaskDeriveClass.TeachTaskDeriveClassList)
 			{
 				// With duplicate keys in the file, the first entry is kept.
-				if (!TeachTaskDervieConfig.ContainsKey(teachTaskDeriveClassModel.Key))
+				if (!TeachTaskDeriveConfig.ContainsKey(teachTaskDeriveClassModel.Key))
 				{
-					TeachTaskDervieConfig.Add(teachTaskDeriveClassModel.Key, teachTaskDeriveClassModel);
+					TeachTaskDeriveConfig.Add(teachTaskDeriveClassModel.Key, teachTaskDeriveClassModel);
 				}
 			}
 		}
