@@ -44,7 +44,7 @@ namespace RalmeNix.ResourcePlayer.Component
         /// Maps a key to its cached model. Entries stay here until TryToCache loads the add-in and
         /// moves the resolved type into ResourceTable.
         /// </summary>
-        static readonly Dictionary<long, ResourceDeriveClassModel> ResourceDervieConfig = new Dictionary<long, ResourceDeriveClassModel>();
+        static readonly Dictionary<long, ResourceDeriveClassModel> ResourceDeriveConfig = new Dictionary<long, ResourceDeriveClassModel>();
 
         #endregion 初始化资源播放组件派生类的存储器
 
@@ -340,9 +340,9 @@ namespace RalmeNix.ResourcePlayer.Component
         {
             // Does nothing when the type is already registered or the cache has no entry for the
             // key, so repeated lookups cost only two dictionary checks.
-            if (!ResourceTable.ContainsKey(key) && ResourceDervieConfig.ContainsKey(key))
+            if (!ResourceTable.ContainsKey(key) && ResourceDeriveConfig.ContainsKey(key))
             {
-                var model = ResourceDervieConfig[key];
+                var model = ResourceDeriveConfig[key];
                 // Read must have run first, because _manifestMetaList is null until Read assigns
                 // it.
                 lock (_manifestMetaList.SyncRoot)
@@ -492,9 +492,9 @@ namespace RalmeNix.ResourcePlayer.Component
             foreach (var m in _resourceDeriveClass.ResourceDeriveClassList)
             {
                 // Duplicate keys in the file keep their first entry.
-                if (!ResourceDervieConfig.ContainsKey(m.Key))
+                if (!ResourceDeriveConfig.ContainsKey(m.Key))
                 {
-                    ResourceDervieConfig.Add(m.Key, m);
+                    ResourceDeriveConfig.Add(m.Key, m);
                 }
             }
         }
