@@ -25,7 +25,7 @@ namespace RalmeNix.ResourcePlayer.View.Panels
             _resourceInfo = resourceInfo;
             _viewModel.Close += sender => CloseEvent == null || CloseEvent(this);
             _viewModel.Load(resourceInfo, (sender, e) => OnResourcePrepareComplete(e), isMetaType, userControl, isJustFile);
-            _viewModel.BottomForTeachViewModel.FullSceenEvent += sender => _viewModel.FullScreenChanged(this);
+            _viewModel.BottomForTeachViewModel.FullScreenEvent += sender => _viewModel.FullScreenChanged(this);
             DataContext = _viewModel;
         }
 

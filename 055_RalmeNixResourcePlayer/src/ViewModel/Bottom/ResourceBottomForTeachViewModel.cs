@@ -140,12 +140,12 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         /// <summary>
         /// 全屏事件
         /// </summary>
-        public event FullScreenHandler FullSceenEvent;
+        public event FullScreenHandler FullScreenEvent;
 
         #region Event raising methods
         protected virtual void OnFullSceenEvent()
         {
-            if (FullSceenEvent != null) FullSceenEvent(this);
+            if (FullScreenEvent != null) FullScreenEvent(this);
         }
 
         protected void OnClose(object sender)
@@ -228,7 +228,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
             // stay attached.
             if (_resourceInfo == null || _resourceInfo.TypeInfo == null)
             {
-                FullSceenEvent = null;
+                FullScreenEvent = null;
                 Close = null;
             }
         }
