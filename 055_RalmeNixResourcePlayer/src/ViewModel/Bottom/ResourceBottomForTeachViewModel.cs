@@ -143,7 +143,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         public event FullScreenHandler FullScreenEvent;
 
         #region Event raising methods
-        protected virtual void OnFullSceenEvent()
+        protected virtual void OnFullScreenEvent()
         {
             if (FullScreenEvent != null) FullScreenEvent(this);
         }
@@ -246,7 +246,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
 
         private void FullScreenCommand_Execute()
         {
-            OnFullSceenEvent();
+            OnFullScreenEvent();
         }
 
         private void PushCommand_Execute(string needGroup)
