@@ -26,7 +26,7 @@ namespace RalmeNix.ResourcePlayer.View
     {
         /// <summary>
         /// Only created when AddMask runs; every use outside AddMask checks it for null first,
-        /// except ResetMarsk.
+        /// except ResetMask.
         /// </summary>
         private Window _winMask;
 
@@ -317,7 +317,7 @@ namespace RalmeNix.ResourcePlayer.View
             _isAudioResourceWindow = !canDarg;
         }
 
-        public void ResetMarsk()
+        public void ResetMask()
         {
             // Needs both an owner and a mask; the mask is sized and placed to cover the owner
             // window exactly.
@@ -352,7 +352,7 @@ namespace RalmeNix.ResourcePlayer.View
             //改变资源播放器位置或大小
             if (Owner != null)
             {
-                ResetMarsk();
+                ResetMask();
             }
 
             _winMask.Topmost = false;
@@ -371,7 +371,7 @@ namespace RalmeNix.ResourcePlayer.View
             }
             if (_winMask!=null)
             {
-                ResetMarsk();
+                ResetMask();
             }
         }
     }
