@@ -27,15 +27,15 @@ namespace RalmeNix.Vote.Convert
                 return LanguageFactory.GetStringByKey("GlobalLanguage_ScoreType");
             }
 
-            var mulit = false;
+            var multi = false;
             // values[1] is read only for choice votes, and the array must then hold at least two
             // items or indexing throws.
             if(values[1] != DependencyProperty.UnsetValue)
             {
-                mulit = System.Convert.ToBoolean(values[1]);
+                multi = System.Convert.ToBoolean(values[1]);
             }
 
-            if (!mulit)
+            if (!multi)
             {
                 return LanguageFactory.GetStringByKey("GlobalLanguage_SingleSelect");
             }
