@@ -574,15 +574,15 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// <summary>
         /// 投票选项编号修改
         /// </summary>
-        /// <param name="changedTpye">修改类型</param>
+        /// <param name="changedType">修改类型</param>
          /// <param name="itemNumber">修改的项</param>
-        private void VoteItemNumberChanged(int changedTpye,int itemNumber)
+        private void VoteItemNumberChanged(int changedType,int itemNumber)
         {
             // ItemNumber is 1-based, and the list index is ItemNumber minus 1. This relies on
             // items being numbered 1..Count in list order, which the renumbering at the end of
             // this method maintains.
             var index = itemNumber - 1;
-            switch (changedTpye)
+            switch (changedType)
             {
                 case 1:
                     if (index <= 0)//第一个不能上移
