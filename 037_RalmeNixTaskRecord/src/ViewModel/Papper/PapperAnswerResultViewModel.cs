@@ -1628,7 +1628,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             {
                 if (levelResultInfo.questionResultByFive == null || (levelResultInfo.questionResultByFive.Count <= 0)) continue;
 
-                var bIsAnwser = false;
+                var bIsAnswer = false;
 
                 foreach (FiveQuestionResult resultByFive in levelResultInfo.questionResultByFive)
                 {
@@ -1636,11 +1636,11 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                         resultByFive.resultList.Contains("3"))
                     {
                         // 作答过的试题结果信息
-                        bIsAnwser = true;
+                        bIsAnswer = true;
                     }
                 }
 
-                if (bIsAnwser)
+                if (bIsAnswer)
                 {
                     resultInfo = levelResultInfo;
                 }
