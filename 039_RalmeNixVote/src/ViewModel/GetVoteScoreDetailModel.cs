@@ -24,7 +24,7 @@ namespace RalmeNix.Vote.ViewModel
         /// Plain holders for the score summary; each setter raises PropertyChanged for bindings,
         /// even when the value has not changed.
         /// </summary>
-        private double _totalSocre;
+        private double _totalScore;
         private double _average;
         private ObservableCollection<VoteModel> _taskVoteModelList;
 
@@ -33,10 +33,10 @@ namespace RalmeNix.Vote.ViewModel
         /// </summary>
         public double ToTalScore
         {
-            get { return _totalSocre; }
+            get { return _totalScore; }
             set
             {
-                _totalSocre = value;
+                _totalScore = value;
                 RaisePropertyChanged("ToTalScore");
             }
         }
