@@ -36,7 +36,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.Panel
 
         private Visibility _titleVisibility;
 
-        private string _tilte;
+        private string _title;
 
         private UserControl _teachtaskContent;
 
@@ -54,10 +54,10 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.Panel
 
         public string Title
         {
-            get { return _tilte; }
+            get { return _title; }
             set
             {
-                _tilte = value;
+                _title = value;
                 RaisePropertyChanged(() => Title);
             }
         }
