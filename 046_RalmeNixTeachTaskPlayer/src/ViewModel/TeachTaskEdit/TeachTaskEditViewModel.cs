@@ -188,14 +188,14 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             }
         }
 
-        private string _taskTilte;//任务标题
+        private string _taskTitle;//任务标题
 
         public string TaskTitle
         {
-            get { return _taskTilte; }
+            get { return _taskTitle; }
             set
             {
-                _taskTilte = value;
+                _taskTitle = value;
                 RaisePropertyChanged("TaskTitle");
             }
         }
