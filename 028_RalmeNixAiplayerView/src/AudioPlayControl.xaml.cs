@@ -69,7 +69,7 @@ namespace RalmeNix.Aiplayer.View
 
 		private bool _isSliderMoveing;
 
-		private TimeSpan _realTatolTime;
+		private TimeSpan _realTotalTime;
 
 		private bool _isVolumeMoveing;
 
@@ -207,7 +207,7 @@ namespace RalmeNix.Aiplayer.View
 				// segment, e.g. begin 30 and end 90 give a maximum of 60.
 				if (this.DbEndTime <= 0)
 				{
-					this.SliderTime.MaxValue = this._realTatolTime.TotalSeconds;
+					this.SliderTime.MaxValue = this._realTotalTime.TotalSeconds;
 					return;
 				}
 				this.SliderTime.MaxValue = this.DbEndTime - this.DbBeginTime;
@@ -691,7 +691,7 @@ namespace RalmeNix.Aiplayer.View
 			{
 				// The total is measured from the begin time, e.g. a 120 s file with begin 30 and
 				// no end gives 90 s.
-				this._realTatolTime = (this.DbEndTime <= 0 ? TimeSpan.FromSeconds(this._myAvImpl.GetDuration() - this.DbBeginTime) : TimeSpan.FromSeconds(this.DbEndTime - this.DbBeginTime));
+				this._realTotalTime = (this.DbEndTime <= 0 ? TimeSpan.FromSeconds(this._myAvImpl.GetDuration() - this.DbBeginTime) : TimeSpan.FromSeconds(this.DbEndTime - this.DbBeginTime));
 			}
 		}
 
