@@ -869,7 +869,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         /// </summary>
         private void TimerInsertOnElapsed(object sender, ElapsedEventArgs elapsedEventArgs)
         {
-            DispatcherUtils.Invoke(() => InserStdeuntFunction());
+            DispatcherUtils.Invoke(() => InsertStudentFunction());
         }
 
         /// <summary>
@@ -951,7 +951,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         /// </summary>
         /// <param name="isNewGroup"></param>
         /// <param name="isScrollViewerMouseMove"></param>
-        public void InserStdeuntFunction(bool isNewGroup = false, bool isScrollViewerMouseMove = false)
+        public void InsertStudentFunction(bool isNewGroup = false, bool isScrollViewerMouseMove = false)
         {
             try
             {
@@ -1152,7 +1152,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         public void ScrollViewerMouseMove()
         {
             // IsAddNewGroup carries over whether the last insert started a group.
-            InserStdeuntFunction(IsAddNewGroup, true);
+            InsertStudentFunction(IsAddNewGroup, true);
         }
         #endregion
 
