@@ -188,11 +188,11 @@ namespace RalmeNix.Formula.Controls
 
         private void btnPreviewno_Click(object sender, RoutedEventArgs e)
         {
-            string ImageUlr = GetDataImage();
-            if (!string.IsNullOrEmpty(ImageUlr))
+            string imageUrl = GetDataImage();
+            if (!string.IsNullOrEmpty(imageUrl))
             {
                 imgFormula.BeginInit();
-                imgFormula.Source = new BitmapImage(new Uri(ImageUlr, UriKind.RelativeOrAbsolute));
+                imgFormula.Source = new BitmapImage(new Uri(imageUrl, UriKind.RelativeOrAbsolute));
                 imgFormula.EndInit();
             }
         }
