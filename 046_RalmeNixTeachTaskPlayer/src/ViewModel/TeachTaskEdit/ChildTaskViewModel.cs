@@ -707,7 +707,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     temp.AutoSendBack = SystemConfigUtils.GetAllowSendBack(type) && SystemConfigUtils.GetAllowSendBack(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.AutoSendBack : GetDeafultSendBack(type);
                     //错题收录
                     temp.GleanWrongQuestion = SystemConfigUtils.IsSupportGleanWrongQuestion(type)
-                       && SystemConfigUtils.IsSupportGleanWrongQuestion(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.GleanWrongQuestion : GetDefaltGleanWorngQuestion();
+                       && SystemConfigUtils.IsSupportGleanWrongQuestion(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.GleanWrongQuestion : GetDefaultGleanWrongQuestion();
                     newChildTaskInfo.TeachTaskApplicableObjectInfos.Add(temp);
                 }
             }
@@ -1057,7 +1057,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// 获取是否允许错题收录默认值
         /// </summary>
         /// <returns></returns>
-        private bool GetDefaltGleanWorngQuestion()
+        private bool GetDefaultGleanWrongQuestion()
         {
             return false;
         }
@@ -1082,7 +1082,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     AutoSendBack = GetDeafultSendBack(CurrentTeachChildTaskInfo.TeachTaskType),
                     SelectedNumber = suitClass.StudentNum,
                     StudentNumber = suitClass.StudentNum,
-                    GleanWrongQuestion=GetDefaltGleanWorngQuestion()
+                    GleanWrongQuestion=GetDefaultGleanWrongQuestion()
             };
             return teachTaskApplicableObjectInfo;
         }
