@@ -851,8 +851,8 @@ namespace NorteTra.AiPlayer.AvCore
             }
 
             int nWidth = GetVideoWidth();
-            int nHeigth = GetVideoHeight();
-            _video.AspectRatio(_pVideo, nWidth, nHeigth, nFillFull);
+            int nHeight = GetVideoHeight();
+            _video.AspectRatio(_pVideo, nWidth, nHeight, nFillFull);
 
             return 0;
         }
