@@ -1871,11 +1871,11 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         {
             if (!IsLoaded)
             {
-                var classFalg = (!_isNewTask) && _isClassChanged;
+                var classFlag = (!_isNewTask) && _isClassChanged;
                 IsLoaded = true;
                 // Assigning false here also clears EditFlag and every child's IsModified through
                 // the IsModified setter.
-                IsModified = classFalg;
+                IsModified = classFlag;
             }
         }
           
