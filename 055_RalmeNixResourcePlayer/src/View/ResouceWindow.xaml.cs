@@ -310,11 +310,11 @@ namespace RalmeNix.ResourcePlayer.View
             }
         }
 
-        public void SetCanDrag(bool canDarg)
+        public void SetCanDrag(bool canDrag)
         {
             // A window that cannot be dragged is treated like an audio window and stops moving its
             // owner.
-            _isAudioResourceWindow = !canDarg;
+            _isAudioResourceWindow = !canDrag;
         }
 
         public void ResetMask()
