@@ -645,8 +645,8 @@ namespace RalmeNix.ClassTest.BizHelper
             GetExpandTestAnswerDetailResp result;
             string errMsg;
             // This call blocks until the server replies.
-            var b = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetExpandTestAnswerDetailReq, GetExpandTestAnswerDetailResp>().GetJsonData(request, out result, out errMsg);
-            if (!b)
+            var success = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetExpandTestAnswerDetailReq, GetExpandTestAnswerDetailResp>().GetJsonData(request, out result, out errMsg);
+            if (!success)
             {
                 Log.Write(Log.LogType.Error, "获取学生作答结果失败", errMsg, "getExpandTestAnswerDetail");
                 return false;
