@@ -633,8 +633,8 @@ namespace RalmeNix.ClassTest.ViewModel
                             // not jump back to the same question.
                             ContextService.AddInDataCtx.CacheQuestionId = null;
 
-                            bool b2 = CanStartAction();
-                            TaskPublishStatus = b2 ? TeachTaskPublishStatus.Published : TeachTaskPublishStatus.Finished;
+                            bool canStart = CanStartAction();
+                            TaskPublishStatus = canStart ? TeachTaskPublishStatus.Published : TeachTaskPublishStatus.Finished;
                             // Passing true stops UpdateQuestionCtrl from calling CanStartAction a
                             // second time, because the status was already set just above.
                             UpdateQuestionCtrl(AllQuestions[_currentIndex], true);
