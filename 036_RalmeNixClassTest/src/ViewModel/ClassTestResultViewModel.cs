@@ -1078,15 +1078,15 @@ namespace RalmeNix.ClassTest.ViewModel
                         // The class is matched with classId.Equals(_classId), so this throws if
                         // any returned class has a null classId; _classId must be set through
                         // SetClassId before InitPaper runs.
-                        var xx = resp.classList.FirstOrDefault(o => o.classId.Equals(_classId));
-                        if (xx == null || xx.groupList == null)
+                        var classInfo = resp.classList.FirstOrDefault(o => o.classId.Equals(_classId));
+                        if (classInfo == null || classInfo.groupList == null)
                         {
                             BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.ClassTest_NotFindApplicableStudentInfo,GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                             if (callback != null)
                                 callback(false);
                             return;
                         }
-                        foreach (var group in xx.groupList)
+                        foreach (var group in classInfo.groupList)
                         {
                             // This throws if a group's student4GroupList is null.
                             var students = group.student4GroupList.Select(o => new TaskResultModel
