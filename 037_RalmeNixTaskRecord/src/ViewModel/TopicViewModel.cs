@@ -1585,7 +1585,7 @@ namespace RalmeNix.TaskRecord.ViewModel
                 GetTopicReceiveList(null, null);
                 RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AgainSendSuccess);
             }
-            else if (resp != null && resp.serverResult != null && resp.serverResult.resultCode == 101667)
+            else if (resp != null && resp.serverResult != null && resp.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.ActivityEnd)
             {
                 RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowPopupMsg((GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_ActivityCanNotResend")));
                 Status = "2";//设置状态为结束

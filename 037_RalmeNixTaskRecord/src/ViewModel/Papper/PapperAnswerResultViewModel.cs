@@ -1812,7 +1812,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 ().GetJsonData(req, out resp, out errStr);
             if (b == false)
             {
-                if (resp != null && resp.serverResult != null && resp.serverResult.resultCode == 101667)
+                if (resp != null && resp.serverResult != null && resp.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.ActivityEnd)
                 {
                     MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_ActivityCanNotResend"));
                     return;
