@@ -1575,10 +1575,10 @@ namespace RalmeNix.Vote.ViewModel
 
             if (_isAnswerView)
             {
-                TeachTaskApplicableObjectInfo appplicalble = TeachTaskApplicableObjectInfos.FirstOrDefault(a => !string.IsNullOrEmpty(_classId) && a.ClassId == _classId);
-                if (appplicalble != null)
+                TeachTaskApplicableObjectInfo applicable = TeachTaskApplicableObjectInfos.FirstOrDefault(a => !string.IsNullOrEmpty(_classId) && a.ClassId == _classId);
+                if (applicable != null)
                 {
-                    TeachTaskSuitClass suitClass = TeachTaskInfo.SuitClasses.FirstOrDefault(c => c.ClassId == appplicalble.ClassId);
+                    TeachTaskSuitClass suitClass = TeachTaskInfo.SuitClasses.FirstOrDefault(c => c.ClassId == applicable.ClassId);
                     string className = "";
                     string cVisuial = "";
                     if (suitClass != null)
@@ -1587,16 +1587,16 @@ namespace RalmeNix.Vote.ViewModel
                         cVisuial = suitClass.IsVisiable ? LanguageFactory.GetStringByKey("TeachTaskPlayer_Show") : LanguageFactory.GetStringByKey("TeachTaskPlayer_Hide");
                     }
                     string suitableObj = LanguageFactory.GetStringByKey("GlobalLanguage_SuitableObject");
-                    if (appplicalble.GroupInfos.Any())
+                    if (applicable.GroupInfos.Any())
                     {
                         string groupCount;
                         int ncount = 0;
                         // For personal tasks, people are counted across all groups; otherwise
                         // groups are counted. The all-classes branch below counts only the first
                         // group's students.
-                        if (IsPersonalTask && !appplicalble.IsResourceGroup)
+                        if (IsPersonalTask && !applicable.IsResourceGroup)
                         {
-                            foreach (TeachTaskApplicableGroupInfo groupInfo in appplicalble.GroupInfos)
+                            foreach (TeachTaskApplicableGroupInfo groupInfo in applicable.GroupInfos)
                             {
                                 ncount += groupInfo.StudentInfos.Count;
                             }
@@ -1604,7 +1604,7 @@ namespace RalmeNix.Vote.ViewModel
                         }
                         else
                         {
-                            ncount = appplicalble.GroupInfos.Count;
+                            ncount = applicable.GroupInfos.Count;
                             groupCount = className + (string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_TotalGroupFormat"), ncount));
                         }
                         suitableObj += groupCount;

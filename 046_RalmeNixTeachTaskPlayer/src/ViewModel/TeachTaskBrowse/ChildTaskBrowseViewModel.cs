@@ -569,21 +569,21 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
             TaskSettingInfo += replyTime + bigSplit;
             if (_isAnswerView)
             {
-                TeachTaskApplicableObjectInfo appplicalble =
+                TeachTaskApplicableObjectInfo applicable =
                     TeachTaskApplicableObjectInfos.FirstOrDefault(
                         a =>
                             !string.IsNullOrEmpty(_classId) && a.ClassId == _classId);
-                if (appplicalble != null)
+                if (applicable != null)
                 {
                     TeachTaskPublishClass teachTaskPublishClass =
                         CurrentTeachChildTaskInfo.TeachTaskPublishClasses.FirstOrDefault(
-                            o => o.ClassId == appplicalble.ClassId);
+                            o => o.ClassId == applicable.ClassId);
                     if (teachTaskPublishClass != null && teachTaskPublishClass.GleanWrongQuestion)
                     {
                         TaskSettingInfo += LanguageFactory.GetStringByKey("GlobalLanguage_CollectErrsOnTime") + bigSplit;
                     }
                     TeachTaskSuitClass suitClass =
-                        CurrentTeachTaskInfo.SuitClasses.FirstOrDefault(c => c.ClassId == appplicalble.ClassId);
+                        CurrentTeachTaskInfo.SuitClasses.FirstOrDefault(c => c.ClassId == applicable.ClassId);
 
                     string className = "";
                     string showStatus = "";
@@ -597,15 +597,15 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                     }
 
                     string suitObject = LanguageFactory.GetStringByKey("GlobalLanguage_SuitableObject");
-                    if (appplicalble.GroupInfos.Any())
+                    if (applicable.GroupInfos.Any())
                     {
                         string appliableString;
                         int count = 0;
                         // Personal tasks that are not grouped by resource count students, for
                         // example groups of 3 and 4 give 7. All other tasks count groups.
-                        if (IsPersonalTask && !appplicalble.IsResourceGroup)
+                        if (IsPersonalTask && !applicable.IsResourceGroup)
                         {
-                            foreach (var teachTaskApplicableGroupInfo in appplicalble.GroupInfos)
+                            foreach (var teachTaskApplicableGroupInfo in applicable.GroupInfos)
                             {
                                 count += teachTaskApplicableGroupInfo.StudentInfos.Count;
                             }
@@ -613,7 +613,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskBrowse
                         }
                         else
                         {
-                            count = appplicalble.GroupInfos.Count;
+                            count = applicable.GroupInfos.Count;
                             appliableString = className + string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_TotalGroupFormat"), count);
                         }
                         suitObject += appliableString;
