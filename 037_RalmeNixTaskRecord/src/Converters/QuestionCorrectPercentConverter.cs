@@ -19,18 +19,18 @@ namespace RalmeNix.TaskRecord.Converters
             {
                 return "0%";
             }
-            int correctNum, incorrectNum, totoalNum;
+            int correctNum, incorrectNum, totalNum;
             int.TryParse(info.correctNum, out correctNum);
             int.TryParse(info.undoNum, out incorrectNum);
-            int.TryParse(info.totalNum, out totoalNum);
+            int.TryParse(info.totalNum, out totalNum);
             // The guard adds the undo count but the division uses only the total, so a zero total
             // with undo above zero divides by zero and relies on the NaN and infinity outcomes
             // below.
-            if ((totoalNum + incorrectNum) == 0)
+            if ((totalNum + incorrectNum) == 0)
             {
                 return "0%";
             }
-            var result = ((double)100 * correctNum) / totoalNum;
+            var result = ((double)100 * correctNum) / totalNum;
             // Zero and negative results both read as "0%".
             if (result < double.Epsilon)
             {

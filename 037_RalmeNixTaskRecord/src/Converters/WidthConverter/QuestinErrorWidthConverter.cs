@@ -19,17 +19,17 @@ namespace RalmeNix.TaskRecord.Converters.WidthConverter
             {
                 return 0;
             }
-            int incorrectNum,undoNum, totoalNum;
+            int incorrectNum,undoNum, totalNum;
             int.TryParse(info.incorrectNum, out incorrectNum);
             int.TryParse(info.undoNum, out undoNum);
-            int.TryParse(info.totalNum, out totoalNum);
+            int.TryParse(info.totalNum, out totalNum);
             // Guards the division below; an empty record gets zero width.
-            if ((totoalNum + undoNum) == 0)
+            if ((totalNum + undoNum) == 0)
             {
                 return 0;
             }
             // E.g. 3 incorrect of total 20 plus undo 5 is 12, which is raised to the minimum 6.
-            return QuestionCorrectWidthConverter.GetMinWidth(((double)100 * incorrectNum) / (totoalNum + undoNum), GridUnitType.Star);
+            return QuestionCorrectWidthConverter.GetMinWidth(((double)100 * incorrectNum) / (totalNum + undoNum), GridUnitType.Star);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

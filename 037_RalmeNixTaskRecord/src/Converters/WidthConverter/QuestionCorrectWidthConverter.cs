@@ -19,16 +19,16 @@ namespace RalmeNix.TaskRecord.Converters.WidthConverter
             {
                 return 0;
             }
-            int correctNum, undoNum, totoalNum;
+            int correctNum, undoNum, totalNum;
             int.TryParse(info.correctNum, out correctNum);
             int.TryParse(info.undoNum, out undoNum);
-            int.TryParse(info.totalNum, out totoalNum);
-            if ((totoalNum + undoNum)==0)
+            int.TryParse(info.totalNum, out totalNum);
+            if ((totalNum + undoNum)==0)
             {
                 return 0;
             }
             // E.g. 15 correct, total 20, undo 5 gives 60 stars.
-            return GetMinWidth(((double)100 * correctNum) / (totoalNum + undoNum), GridUnitType.Star);
+            return GetMinWidth(((double)100 * correctNum) / (totalNum + undoNum), GridUnitType.Star);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

@@ -20,21 +20,21 @@ namespace RalmeNix.TaskRecord.Converters.WidthConverter
             {
                 return 0;
             }
-            int correctNum, incorrectNum, undoNum, totoalNum,unApprovedNum;
+            int correctNum, incorrectNum, undoNum, totalNum,unApprovedNum;
             int.TryParse(info.correctNum, out correctNum);
             int.TryParse(info.incorrectNum, out incorrectNum);
             int.TryParse(info.undoNum, out undoNum);
-            int.TryParse(info.totalNum, out totoalNum);
+            int.TryParse(info.totalNum, out totalNum);
             int.TryParse(info.unApproved, out unApprovedNum);
             // "0" uses total plus undo like the correct and error bars; every other value,
             // including null, sums the four counts.
             if (info.isSubjective == "0")
             {
-                if ((totoalNum + undoNum) == 0)
+                if ((totalNum + undoNum) == 0)
                 {
                     return 0;
                 }
-                return QuestionCorrectWidthConverter.GetMinWidth(((double)100 * unApprovedNum) / (totoalNum + undoNum), GridUnitType.Star);
+                return QuestionCorrectWidthConverter.GetMinWidth(((double)100 * unApprovedNum) / (totalNum + undoNum), GridUnitType.Star);
             }
             // E.g. correct 4, unapproved 2, incorrect 3, undo 1 gives sum 10, so unapproved is 20
             // stars.

@@ -19,20 +19,20 @@ namespace RalmeNix.TaskRecord.Converters.WidthConverter
             {
                 return 0;
             }
-            int correctNum, incorrectNum, undoNum, totoalNum, unApprovedNum;
+            int correctNum, incorrectNum, undoNum, totalNum, unApprovedNum;
             int.TryParse(info.correctNum, out correctNum);
             int.TryParse(info.incorrectNum, out incorrectNum);
             int.TryParse(info.undoNum, out undoNum);
-            int.TryParse(info.totalNum, out totoalNum);
+            int.TryParse(info.totalNum, out totalNum);
             int.TryParse(info.unApproved, out unApprovedNum);
             // Non-"0" values, including null, fall through to the four-count sum below.
             if (info.isSubjective=="0")
             {
-                if ((totoalNum + undoNum) == 0)
+                if ((totalNum + undoNum) == 0)
                 {
                     return 0;
                 }
-                return QuestionCorrectWidthConverter.GetMinWidth(((double)100 * undoNum) / (totoalNum + undoNum), GridUnitType.Star);
+                return QuestionCorrectWidthConverter.GetMinWidth(((double)100 * undoNum) / (totalNum + undoNum), GridUnitType.Star);
             }
             // E.g. counts 4, 2, 3 and 1 give sum 10, so 1 undone is 10 stars.
             int sum = correctNum + unApprovedNum + incorrectNum + undoNum;
