@@ -138,8 +138,8 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
             }
             // The combo box holds display names in the current language, so Simplified Chinese
             // text and English text are parsed back to TeachTaskType by different converters.
-            TeachTaskType seletedTaskType = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == global::AddinService.Enum.LanguageType.zh_CN ? select.StringToEnum<TeachTaskType>() : select.EnglishStringToEnum<TeachTaskType>();
-            if (seletedTaskType == viewModel.CurrentTeachChildTaskInfo.TeachTaskType)
+            TeachTaskType selectedTaskType = BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == global::AddinService.Enum.LanguageType.zh_CN ? select.StringToEnum<TeachTaskType>() : select.EnglishStringToEnum<TeachTaskType>();
+            if (selectedTaskType == viewModel.CurrentTeachChildTaskInfo.TeachTaskType)
             {
                 return;
             }
