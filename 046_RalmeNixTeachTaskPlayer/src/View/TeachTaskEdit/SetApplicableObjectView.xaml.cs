@@ -126,7 +126,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
                 return;
             }
             var isCheck = checkbox.IsChecked != null && checkbox.IsChecked.Value;
-            _setApplicableObjectViewModel.SetClassSlected(classInfo.ClassId, isCheck);
+            _setApplicableObjectViewModel.SetClassSelected(classInfo.ClassId, isCheck);
         }
 
         private void CbGropuReource_OnClick(object sender, RoutedEventArgs e)
@@ -160,7 +160,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
             {
                 return;
             }
-            _setApplicableObjectViewModel.SetClassSlected(classInfo.ClassId,true);
+            _setApplicableObjectViewModel.SetClassSelected(classInfo.ClassId,true);
         }
 
         /// <summary>

@@ -1280,7 +1280,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// view. The list is then searched again, because the item at that position is a new
         /// object.
         /// </summary>
-        public void SetClassSlected(string classId, bool isSelectedAll)
+        public void SetClassSelected(string classId, bool isSelectedAll)
         {
             if (String.IsNullOrEmpty(classId))
             {
