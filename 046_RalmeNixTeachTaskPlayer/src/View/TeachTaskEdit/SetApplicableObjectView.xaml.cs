@@ -141,7 +141,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
             {
                 return;
             }
-            _setApplicableObjectViewModel.SetResourceSelectd(fileInfo);
+            _setApplicableObjectViewModel.SetResourceSelected(fileInfo);
         }
 
         /// <summary>

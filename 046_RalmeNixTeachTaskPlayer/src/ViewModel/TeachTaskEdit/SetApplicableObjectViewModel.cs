@@ -991,7 +991,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     }
                 }
                 // The select-all group is rebuilt from the real groups, using the same
-                // per-ContentId rule as SetResourceSelectd.
+                // per-ContentId rule as SetResourceSelected.
                 TeachTaskResourceGroupInfo selectedAllResource = teachClass.TeachTaskResourceGroupInfos.FirstOrDefault(
                     g => string.IsNullOrEmpty(g.GroupId) == false && g.GroupId == SelectedAllGroupName);
                 if (selectedAllResource != null)
@@ -1378,7 +1378,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 return;
             }
             // Classes grouped by attachment have no group ticks. Their selection goes through
-            // SetResourceSelectd.
+            // SetResourceSelected.
             if (teachClass.IsResourceGroup)
             {
                 return;
@@ -1461,7 +1461,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             }
         }
 
-        public void SetResourceSelectd(TaskFileInfo fileInfo)
+        public void SetResourceSelected(TaskFileInfo fileInfo)
         {
             if (fileInfo == null)
             {
