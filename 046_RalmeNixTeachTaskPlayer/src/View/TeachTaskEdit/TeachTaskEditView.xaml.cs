@@ -93,7 +93,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
                 return;
             }
 
-            _teachTaskEditViewModel.ClassSelectdChanged();
+            _teachTaskEditViewModel.ClassSelectedChanged();
         }
 
         /// <summary>

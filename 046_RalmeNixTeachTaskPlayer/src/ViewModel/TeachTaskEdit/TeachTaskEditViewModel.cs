@@ -1882,7 +1882,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// <summary>
         /// 班级选择发生变化
         /// </summary>
-        public void ClassSelectdChanged()
+        public void ClassSelectedChanged()
         {
             bool resFlag;
             //更新适用班级
