@@ -134,7 +134,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
                 var selectedQuestionAnswerInfo = QuestionInfoList[index - 1];
                 // Order matters here: statistics are fetched first, groups rebuilt from them, then
                 // the converted data raised to the view.
-                GetQuestionAnswerStatasDetials(selectedQuestionAnswerInfo.parentQuestionId, selectedQuestionAnswerInfo.questionId);
+                GetQuestionAnswerStatsDetails(selectedQuestionAnswerInfo.parentQuestionId, selectedQuestionAnswerInfo.questionId);
                 InitGroupInfo();
                 QuestionAnswerStatsRespConvert(true);
                 // The notifications are queued on the dispatcher so listeners see the newly
@@ -202,7 +202,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
             if (index + 1 <= QuestionInfoList.Count - 1)
             {
                 var selectedQuestionAnswerInfo = QuestionInfoList[index + 1];
-                GetQuestionAnswerStatasDetials(selectedQuestionAnswerInfo.parentQuestionId, selectedQuestionAnswerInfo.questionId);
+                GetQuestionAnswerStatsDetails(selectedQuestionAnswerInfo.parentQuestionId, selectedQuestionAnswerInfo.questionId);
                 InitGroupInfo();
                 QuestionAnswerStatsRespConvert(true);
                 DispatcherUtils.BeginInvoke(() =>
@@ -230,7 +230,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
             {
                 return;
             }
-            GetQuestionAnswerStatasDetials(QestionResultNumInfo.parentQuestionId, QestionResultNumInfo.questionId);
+            GetQuestionAnswerStatsDetails(QestionResultNumInfo.parentQuestionId, QestionResultNumInfo.questionId);
             // Here conversion runs before rebuilding groups, the opposite order to stepping
             // between questions.
             QuestionAnswerStatsRespConvert(false);
@@ -305,7 +305,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
 
 
 
-        public void GetQuestionAnswerStatasDetials(string parentQuestionId, string questionId)
+        public void GetQuestionAnswerStatsDetails(string parentQuestionId, string questionId)
         {
             //获取统计信息
             var dataService = BusinessLaunchCommonFactory.GetInstance()
