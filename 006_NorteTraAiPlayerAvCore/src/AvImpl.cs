@@ -775,8 +775,7 @@ namespace NorteTra.AiPlayer.AvCore
                 return -1;
             }
 
-            double millSecond = Libav.av_curr_play_time(_pAvplay);
-            return millSecond;
+            return Libav.av_curr_play_time(_pAvplay);
         }
 
         /// <summary>
