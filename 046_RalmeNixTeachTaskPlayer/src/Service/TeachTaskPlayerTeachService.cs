@@ -47,8 +47,7 @@ namespace RalmeNix.TeachTaskPlayer.Service
         /// </summary>
         public ITeachTaskPanelView ShowAsUserControl(Window parentWindow, string layerKey)
         {
-            TeachTaskPanelForTeachView teachTaskPanelView = new TeachTaskPanelForTeachView(_teachTaskInfo, _classId, _childIndex, layerKey);
-            return teachTaskPanelView;
+            return new TeachTaskPanelForTeachView(_teachTaskInfo, _classId, _childIndex, layerKey);
         }
     }
 }
