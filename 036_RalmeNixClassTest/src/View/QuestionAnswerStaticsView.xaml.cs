@@ -98,7 +98,7 @@ namespace RalmeNix.ClassTest.View
                 };
                 AxisXDataModel axisXData = new AxisXDataModel()
                 {
-                    Name = GetItemLable(((staticsInfo).RowLableType), itemStatics.SequenceNo),
+                    Name = GetItemLabel(((staticsInfo).RowLableType), itemStatics.SequenceNo),
                     Value = itemStatics.StudentsCount,
                     DescriptionContent = descriptionContent,
                     CurIndex = itemStatics.SequenceNo,
@@ -163,7 +163,7 @@ namespace RalmeNix.ClassTest.View
                 var typeLevel = (QuestionTypeLevelEnum)Enum.Parse(typeof(QuestionTypeLevelEnum), _staticsInfo.TypeLevel);
                 for (int i = 0; i < itemsCount; i++)
                 {
-                    var itemLable = GetItemLable(rowLableType, i);
+                    var itemLable = GetItemLabel(rowLableType, i);
                     AiCheckBox checkBox = new AiCheckBox()
                     {
                         Text = itemLable,
@@ -358,7 +358,7 @@ namespace RalmeNix.ClassTest.View
         /// RomanNumeral names; any other value falls back to Abcd. A sequence beyond an enum's
         /// defined members prints as the plain number.
         /// </summary>
-        private static string GetItemLable(string rowlable, int sequence)
+        private static string GetItemLabel(string rowlable, int sequence)
         {
             switch (rowlable)
             {
