@@ -163,10 +163,10 @@ namespace RalmeNix.ClassTest.View
                 var typeLevel = (QuestionTypeLevelEnum)Enum.Parse(typeof(QuestionTypeLevelEnum), _staticsInfo.TypeLevel);
                 for (int i = 0; i < itemsCount; i++)
                 {
-                    var itemLable = GetItemLabel(rowLableType, i);
+                    var itemLabel = GetItemLabel(rowLableType, i);
                     AiCheckBox checkBox = new AiCheckBox()
                     {
-                        Text = itemLable,
+                        Text = itemLabel,
                         Tag = i,
                     };
 
