@@ -156,14 +156,14 @@ namespace RalmeNix.ClassTest.View
             if (show)
             {
                 var itemsCount = _staticsInfo.ItemStaticsList.Count;
-                var rowLableType = _staticsInfo.RowLableType;
+                var rowLabelType = _staticsInfo.RowLableType;
                 // An empty or null answer means no option starts checked.
                 var correctOptions = string.IsNullOrEmpty(this._staticsInfo.Answer) ? new string[0] : this._staticsInfo.Answer.Split(',');
                 // Enum.Parse throws if TypeLevel is not a QuestionTypeLevelEnum name.
                 var typeLevel = (QuestionTypeLevelEnum)Enum.Parse(typeof(QuestionTypeLevelEnum), _staticsInfo.TypeLevel);
                 for (int i = 0; i < itemsCount; i++)
                 {
-                    var itemLabel = GetItemLabel(rowLableType, i);
+                    var itemLabel = GetItemLabel(rowLabelType, i);
                     AiCheckBox checkBox = new AiCheckBox()
                     {
                         Text = itemLabel,
