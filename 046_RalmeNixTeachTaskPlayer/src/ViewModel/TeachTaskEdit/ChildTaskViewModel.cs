@@ -703,7 +703,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                      temp.IsAllowEval = SystemConfigUtils.GetIsAllowEval(type)
                         && SystemConfigUtils.GetIsAllowEval(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.IsAllowEval : GetDeafultAllowEval(type);
                      temp.CanResubmit = SystemConfigUtils.GetCanResubmit(type)
-                        && SystemConfigUtils.GetCanResubmit(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.CanResubmit : GetDeafultResubmit(type);
+                        && SystemConfigUtils.GetCanResubmit(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.CanResubmit : GetDefaultResubmit(type);
                     temp.AutoSendBack = SystemConfigUtils.GetAllowSendBack(type) && SystemConfigUtils.GetAllowSendBack(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.AutoSendBack : GetDeafultSendBack(type);
                     //错题收录
                     temp.GleanWrongQuestion = SystemConfigUtils.IsSupportGleanWrongQuestion(type)
@@ -1013,7 +1013,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// </summary>
         /// <param name="teachTaskType">任务类型</param>
         /// <returns>默认是否允许重提</returns>
-        private bool GetDeafultResubmit(TeachTaskType teachTaskType)
+        private bool GetDefaultResubmit(TeachTaskType teachTaskType)
         {
             if (!SystemConfigUtils.GetCanResubmit(teachTaskType))
             {
@@ -1077,7 +1077,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     ClassName = className,
                     IsResourceGroup = false,
                     IsGroup = suitClass.IsGroup,
-                    CanResubmit = GetDeafultResubmit(CurrentTeachChildTaskInfo.TeachTaskType),
+                    CanResubmit = GetDefaultResubmit(CurrentTeachChildTaskInfo.TeachTaskType),
                     IsAllowEval = GetDeafultAllowEval(CurrentTeachChildTaskInfo.TeachTaskType),
                     AutoSendBack = GetDeafultSendBack(CurrentTeachChildTaskInfo.TeachTaskType),
                     SelectedNumber = suitClass.StudentNum,
