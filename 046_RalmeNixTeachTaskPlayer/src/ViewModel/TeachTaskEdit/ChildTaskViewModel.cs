@@ -701,7 +701,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                      // a type without evaluation followed by one with evaluation gets the default,
                      // not the stale false.
                      temp.IsAllowEval = SystemConfigUtils.GetIsAllowEval(type)
-                        && SystemConfigUtils.GetIsAllowEval(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.IsAllowEval : GetDeafultAllowEval(type);
+                        && SystemConfigUtils.GetIsAllowEval(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.IsAllowEval : GetDefaultAllowEval(type);
                      temp.CanResubmit = SystemConfigUtils.GetCanResubmit(type)
                         && SystemConfigUtils.GetCanResubmit(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.CanResubmit : GetDefaultResubmit(type);
                     temp.AutoSendBack = SystemConfigUtils.GetAllowSendBack(type) && SystemConfigUtils.GetAllowSendBack(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.AutoSendBack : GetDeafultSendBack(type);
@@ -1032,7 +1032,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// </summary>
         /// <param name="teachTaskType">任务类型</param>
         /// <returns>默认是否允许点评</returns>
-        private bool GetDeafultAllowEval(TeachTaskType teachTaskType)
+        private bool GetDefaultAllowEval(TeachTaskType teachTaskType)
         {
             if (!SystemConfigUtils.GetIsAllowEval(teachTaskType))
             {
@@ -1078,7 +1078,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     IsResourceGroup = false,
                     IsGroup = suitClass.IsGroup,
                     CanResubmit = GetDefaultResubmit(CurrentTeachChildTaskInfo.TeachTaskType),
-                    IsAllowEval = GetDeafultAllowEval(CurrentTeachChildTaskInfo.TeachTaskType),
+                    IsAllowEval = GetDefaultAllowEval(CurrentTeachChildTaskInfo.TeachTaskType),
                     AutoSendBack = GetDeafultSendBack(CurrentTeachChildTaskInfo.TeachTaskType),
                     SelectedNumber = suitClass.StudentNum,
                     StudentNumber = suitClass.StudentNum,
