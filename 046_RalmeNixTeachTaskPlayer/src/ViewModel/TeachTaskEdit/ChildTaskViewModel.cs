@@ -704,7 +704,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                         && SystemConfigUtils.GetIsAllowEval(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.IsAllowEval : GetDefaultAllowEval(type);
                      temp.CanResubmit = SystemConfigUtils.GetCanResubmit(type)
                         && SystemConfigUtils.GetCanResubmit(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.CanResubmit : GetDefaultResubmit(type);
-                    temp.AutoSendBack = SystemConfigUtils.GetAllowSendBack(type) && SystemConfigUtils.GetAllowSendBack(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.AutoSendBack : GetDeafultSendBack(type);
+                    temp.AutoSendBack = SystemConfigUtils.GetAllowSendBack(type) && SystemConfigUtils.GetAllowSendBack(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.AutoSendBack : GetDefaultSendBack(type);
                     //错题收录
                     temp.GleanWrongQuestion = SystemConfigUtils.IsSupportGleanWrongQuestion(type)
                        && SystemConfigUtils.IsSupportGleanWrongQuestion(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.GleanWrongQuestion : GetDefaultGleanWrongQuestion();
@@ -1045,7 +1045,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// </summary>
         /// <param name="teachTaskType">任务类型</param>
         /// <returns>默认是否自动退回</returns>
-        private bool GetDeafultSendBack(TeachTaskType teachTaskType)
+        private bool GetDefaultSendBack(TeachTaskType teachTaskType)
         {
             if (!SystemConfigUtils.GetAllowSendBack(teachTaskType))
             {
@@ -1079,7 +1079,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     IsGroup = suitClass.IsGroup,
                     CanResubmit = GetDefaultResubmit(CurrentTeachChildTaskInfo.TeachTaskType),
                     IsAllowEval = GetDefaultAllowEval(CurrentTeachChildTaskInfo.TeachTaskType),
-                    AutoSendBack = GetDeafultSendBack(CurrentTeachChildTaskInfo.TeachTaskType),
+                    AutoSendBack = GetDefaultSendBack(CurrentTeachChildTaskInfo.TeachTaskType),
                     SelectedNumber = suitClass.StudentNum,
                     StudentNumber = suitClass.StudentNum,
                     GleanWrongQuestion=GetDefaultGleanWrongQuestion()
