@@ -53,7 +53,7 @@ namespace RalmeNix.ResourcePlayer.Services
         private bool _notDialog;
         private bool _isFullScreen;
         private readonly bool _hasWinformHost;
-        private readonly ResourceCenterJoint _resourceCenterJiont;
+        private readonly ResourceCenterJoint _resourceCenterJoint;
         private ResouceWindow _resouceWindow;
         private IResourceLoadView _resourceLoadView;
         private bool _isloadWindowClosed;
@@ -146,7 +146,7 @@ namespace RalmeNix.ResourcePlayer.Services
             };
             _playerType = PlayerType.UserControl;
             _hasWinformHost = hasWinformHost;
-            _resourceCenterJiont = resourceCenterJiont;
+            _resourceCenterJoint = resourceCenterJiont;
         }
 
         /// <summary>
@@ -556,7 +556,7 @@ namespace RalmeNix.ResourcePlayer.Services
             // The panel is built from the _resourceInfo field, not the parameter. In the Object
             // path the completion handler has already assigned that field, so both refer to the
             // same object.
-            var resourcePanel = new ResoucePanelForPrepareView(_resourceInfo, _userControl, _resourceCenterJiont);
+            var resourcePanel = new ResoucePanelForPrepareView(_resourceInfo, _userControl, _resourceCenterJoint);
             resouceWindow.Content = resourcePanel;
             resourcePanel.CloseEvent += resourcePanel_Close;
             resourcePanel.Owner = resouceWindow;
