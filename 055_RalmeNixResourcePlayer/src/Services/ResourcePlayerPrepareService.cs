@@ -131,9 +131,9 @@ namespace RalmeNix.ResourcePlayer.Services
         /// <param name="title"></param>
         /// <param name="reserve"></param>
         /// <param name="hasWinformHost"></param>
-        /// <param name="resourceCenterJiont"></param>
+        /// <param name="resourceCenterJoint"></param>
         public ResourcePlayerPrepareService(UserControl userControl, string title, object reserve = null,
-            bool hasWinformHost = false, ResourceCenterJoint resourceCenterJiont = ResourceCenterJoint.None)
+            bool hasWinformHost = false, ResourceCenterJoint resourceCenterJoint = ResourceCenterJoint.None)
         {
             _userControl = userControl;
             _resourceInfo = new ResourceInfo
@@ -146,7 +146,7 @@ namespace RalmeNix.ResourcePlayer.Services
             };
             _playerType = PlayerType.UserControl;
             _hasWinformHost = hasWinformHost;
-            _resourceCenterJoint = resourceCenterJiont;
+            _resourceCenterJoint = resourceCenterJoint;
         }
 
         /// <summary>
