@@ -132,7 +132,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
             base.Load(resourceInfo, isMetaType, userControl, locationPosition);
             IRelease releaseInterface = InitResourceRelease(resourceInfo);
             IRename resourceRename = InitResourceRename(resourceInfo);
-            IResourcePreview resourcePrewview = InitResourcePreivew(resourceInfo);
+            IResourcePreview resourcePrewview = InitResourcePreview(resourceInfo);
 
             // The editor and downloader are held by weak reference. A collected target becomes
             // null here and is passed on as null.

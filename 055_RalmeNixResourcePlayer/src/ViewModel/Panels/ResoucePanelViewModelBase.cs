@@ -576,7 +576,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
             return resourceRename;
         }
 
-        protected IResourcePreview InitResourcePreivew(ResourceInfo resourceInfo)
+        protected IResourcePreview InitResourcePreview(ResourceInfo resourceInfo)
         {
             if (resourceInfo.TypeInfo == null)
             {
