@@ -21,7 +21,7 @@ namespace RalmeNix.TaskRecord.Service
     {
 
         //暂时使用原型的颜色（只修改此处即可修改所有相关文字和图标的颜色）
-        readonly SolidColorBrush contentGaryBackgroundSolidColorBrush;
+        readonly SolidColorBrush contentGrayBackgroundSolidColorBrush;
         /// <summary>
         /// Read once from application resources; a missing key leaves a null brush or geometry, and
         /// the element shows without that colour or icon.
@@ -47,7 +47,7 @@ namespace RalmeNix.TaskRecord.Service
             FrameworkElement noUse = new FrameworkElement();
 
             //暂时使用原型的颜色（只修改此处即可修改所有相关文字和图标的颜色）
-            contentGaryBackgroundSolidColorBrush = noUse.TryFindResource("BackLightBlueBrush") as SolidColorBrush;
+            contentGrayBackgroundSolidColorBrush = noUse.TryFindResource("BackLightBlueBrush") as SolidColorBrush;
             iconInfoGeometry = noUse.TryFindResource("IconInfo") as Geometry;
             // The resource is read twice because TryFindResource returns object; a non-double
             // value leaves the font size at 0.
@@ -120,7 +120,7 @@ namespace RalmeNix.TaskRecord.Service
             //无提交快照
             Border brdSnapShotView = new Border()
             {
-                Background = contentGaryBackgroundSolidColorBrush,
+                Background = contentGrayBackgroundSolidColorBrush,
                 BorderBrush = notAnswerSolidColorBrush,
                 BorderThickness = new Thickness(2)
             };
