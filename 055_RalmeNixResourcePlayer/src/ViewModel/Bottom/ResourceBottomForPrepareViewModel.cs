@@ -160,14 +160,14 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
             service.GetMessanger().Register<object>(SystemMsg.MSG_REFUSHRESOURCEINFO, ResourceRe, this);
             // When an edited resource has the same hot type and resource code as the one shown,
             // only its Id is taken over, so later favorite and reference calls use the new Id.
-            service.GetMessanger().Register<resource>(SystemMsg.MSG_EDITRESOURCE, agr =>
+            service.GetMessanger().Register<resource>(SystemMsg.MSG_EDITRESOURCE, editedResource =>
                                 {
                                     IResourceTypeService relationService = BusinessFactory.GetInstance().GetResourceTypeService();
-                                    var t1 = relationService.GetHotTypeBySubContentType(agr.subContentType);
+                                    var t1 = relationService.GetHotTypeBySubContentType(editedResource.subContentType);
                                     var t2 = relationService.GetHotTypeBySubContentType(_resourceInfo.SubContentType);
-                                    if (t1 == t2 && agr.resourceCode == _resourceInfo.No)
+                                    if (t1 == t2 && editedResource.resourceCode == _resourceInfo.No)
                                     {
-                                        _resourceInfo.Id = agr.resourcesId;
+                                        _resourceInfo.Id = editedResource.resourcesId;
                                     }
                                 }, this);
             // A missing preview service hides the button, and the command also rechecks the weak
