@@ -163,9 +163,9 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
             service.GetMessanger().Register<resource>(SystemMsg.MSG_EDITRESOURCE, editedResource =>
                                 {
                                     IResourceTypeService relationService = BusinessFactory.GetInstance().GetResourceTypeService();
-                                    var t1 = relationService.GetHotTypeBySubContentType(editedResource.subContentType);
-                                    var t2 = relationService.GetHotTypeBySubContentType(_resourceInfo.SubContentType);
-                                    if (t1 == t2 && editedResource.resourceCode == _resourceInfo.No)
+                                    var editedHotType = relationService.GetHotTypeBySubContentType(editedResource.subContentType);
+                                    var shownHotType = relationService.GetHotTypeBySubContentType(_resourceInfo.SubContentType);
+                                    if (editedHotType == shownHotType && editedResource.resourceCode == _resourceInfo.No)
                                     {
                                         _resourceInfo.Id = editedResource.resourcesId;
                                     }
