@@ -101,8 +101,8 @@ namespace RalmeNix.Aiplayer.DownLoad
                         writeStream.Write(buffer, 0, nReadSize);
                         nDownloaded += nReadSize;
                         // Zero length yields 0 percent rather than a division by zero.
-                        var longSecond = fileSizeLong == 0 ? 0 : (float)nDownloaded / fileSizeLong * 100;
-                        if(OnDataProcess!=null)OnDataProcess(longSecond, nDownloaded, fileSizeLong);
+                        var percent = fileSizeLong == 0 ? 0 : (float)nDownloaded / fileSizeLong * 100;
+                        if(OnDataProcess!=null)OnDataProcess(percent, nDownloaded, fileSizeLong);
                     } while (nReadSize > 0);
                 }
                 writeStream.Close();
