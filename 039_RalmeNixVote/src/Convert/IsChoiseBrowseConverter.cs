@@ -17,12 +17,12 @@ namespace RalmeNix.Vote.Convert
         /// <returns></returns>
         public object Convert(object[] values, Type targetType, object parameter,System.Globalization.CultureInfo culture)
         {
-            var hav = false;
+            var isChoice = false;
             // values[0] says whether this is a choice vote; a missing or unset value counts as
             // false and gives the score-type label.
             if (values != null && values[0] != DependencyProperty.UnsetValue)
-            { hav = System.Convert.ToBoolean(values[0]); }
-            if (!hav)
+            { isChoice = System.Convert.ToBoolean(values[0]); }
+            if (!isChoice)
             {
                 return LanguageFactory.GetStringByKey("GlobalLanguage_ScoreType");
             }
