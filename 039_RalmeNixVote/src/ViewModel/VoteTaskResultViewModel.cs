@@ -565,7 +565,7 @@ namespace RalmeNix.Vote.ViewModel
                 // voteType "1" gives 4 columns: option, content, count and share. Any other type
                 // adds score and total-score columns, giving 6. The title cell then spans 5 or 3
                 // columns so the row matches the table width.
-                var blod = "1" == rsp1.voteType ? false : true;
+                var hasScoreColumns = "1" == rsp1.voteType ? false : true;
                 // Only the first child vote of each response is written.
                 VoteModel rsp = rsp1.childVoteList != null && rsp1.childVoteList.Count > 0 ? rsp1.childVoteList[0] : rsp1;
                 int count = rsp.itemList.Count + 4;
@@ -577,11 +577,11 @@ namespace RalmeNix.Vote.ViewModel
                 description = SpecialSignConvert.CharsToSign(description);
                 var subtitleTitle1 = new Regex("<img(.*?)>", RegexOptions.IgnoreCase);
                 description = subtitleTitle1.Replace(description, "{图片}");
-                info[0][1] = new WritesInfo { text = description, isBlod = true, crossColumns = blod ? 5 : 3 };
-                info[1] = new WritesInfo[blod ? 6 : 4];
+                info[0][1] = new WritesInfo { text = description, isBlod = true, crossColumns = hasScoreColumns ? 5 : 3 };
+                info[1] = new WritesInfo[hasScoreColumns ? 6 : 4];
                 info[1][0] = new WritesInfo { text = "投票选项", isBlod = true };
                 info[1][1] = new WritesInfo { text = "选项内容", isBlod = true };
-                if (blod)
+                if (hasScoreColumns)
                 {
                     info[1][2] = new WritesInfo { text = "选项分值", isBlod = true };
                     info[1][3] = new WritesInfo { text = "投票人次", isBlod = true };
@@ -599,7 +599,7 @@ namespace RalmeNix.Vote.ViewModel
                 for (int i = 0; i < rsp.itemList.Count; i++)
                 {
                     var irsp = rsp.itemList[i];
-                    info[2 + i] = new WritesInfo[blod ? 6 : 4];
+                    info[2 + i] = new WritesInfo[hasScoreColumns ? 6 : 4];
                     info[2 + i][0] = new WritesInfo { text = "选项" + (i + 1), isBlod = true };
                     //获取选项内容
                     string content = irsp.content.Replace("<br>", "\n");
@@ -607,7 +607,7 @@ namespace RalmeNix.Vote.ViewModel
                     var subtitleTitles = new Regex("<img(.*?)>", RegexOptions.IgnoreCase);
                     content = subtitleTitles.Replace(content, "{图片}");
                     info[2 + i][1] = new WritesInfo { text = content };
-                    if (blod)
+                    if (hasScoreColumns)
                     {
                         // x sums per-option total scores for the total row. The running percent
                         // sum is not written; that cell shows "-".
@@ -628,10 +628,10 @@ namespace RalmeNix.Vote.ViewModel
                         info[2 + i][3] = new WritesInfo { text = (irsp.percent * 100) + "%" };
                     }
                 }
-                info[count - 2] = new WritesInfo[blod ? 6 : 4];
+                info[count - 2] = new WritesInfo[hasScoreColumns ? 6 : 4];
                 info[count - 2][0] = new WritesInfo { text = "合计", isBlod = true };
                 info[count - 2][1] = new WritesInfo { text = "-" };
-                if (blod)
+                if (hasScoreColumns)
                 {
                     info[count - 2][2] = new WritesInfo { text = "-" };
                     info[count - 2][3] = new WritesInfo { text = voteCount + "" };
@@ -645,7 +645,7 @@ namespace RalmeNix.Vote.ViewModel
                 }
                 info[count - 1] = new WritesInfo[1];
                 // A single blank cell spanning the table width separates this vote from the next.
-                info[count - 1][0] = new WritesInfo { crossColumns = blod ? 6 : 4 };
+                info[count - 1][0] = new WritesInfo { crossColumns = hasScoreColumns ? 6 : 4 };
                 datas.AddRange(info);
             }
             {
@@ -663,8 +663,8 @@ namespace RalmeNix.Vote.ViewModel
                     MsgBoxService.MsgBoxService.ShowPopupMsg("导出失败", true);
                     return;
                 }
-                var blod = "1" == _resps[0].voteType ? false : true;
-                title[1] = new WritesInfo { text = description, isBlod = true, crossColumns = blod ? 5 : 3 };
+                var hasScoreColumns = "1" == _resps[0].voteType ? false : true;
+                title[1] = new WritesInfo { text = description, isBlod = true, crossColumns = hasScoreColumns ? 5 : 3 };
                 datas.Insert(0, title);
                 MsgBoxService.MsgBoxService.ShowPopupMsg(BusinessFactory.GetInstance().GetOfficeDocService().WriteExcel(destPath, datas) ? "导出成功" : "导出失败", true);
             }
