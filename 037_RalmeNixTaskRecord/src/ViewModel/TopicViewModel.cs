@@ -1623,14 +1623,14 @@ namespace RalmeNix.TaskRecord.ViewModel
             // Otherwise it is loaded as a left-side pane of the teach center.
             if (RalmeNix.TaskRecord.Service.ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter)
             {
-                FliterPersonControl fliterPersonControl = new Controls.View.FliterPersonControl();
-                fliterPersonControl.DataContext = this;
-                fliterPersonControl.CloseAction = new Action(() =>
+                FliterPersonControl filterPersonControl = new Controls.View.FliterPersonControl();
+                filterPersonControl.DataContext = this;
+                filterPersonControl.CloseAction = new Action(() =>
                 {
                     AiPopupWin.Close();
                 });
                 // The popup's close action closes the shared popup window.
-                AiPopupWin.Show(base.OwnWindowService.GetOwnWindow(), fliterPersonControl, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_Filter"), ModelStatus.Normal, true, false, false, false);
+                AiPopupWin.Show(base.OwnWindowService.GetOwnWindow(), filterPersonControl, new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_Filter"), ModelStatus.Normal, true, false, false, false);
             }
             else
             {
