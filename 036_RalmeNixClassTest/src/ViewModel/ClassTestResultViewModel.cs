@@ -962,11 +962,11 @@ namespace RalmeNix.ClassTest.ViewModel
 
             // The paper levels, chapters and questions are flattened into one list in display
             // order, so the resulting numbers run continuously across the whole paper.
-            var f0 = from l in paper.paperLevelList
+            var questionQuery = from l in paper.paperLevelList
                          from c in l.paperChapterList
                          from q in c.paperQuestionList
                          select q;
-            var fg = f0.ToList();
+            var fg = questionQuery.ToList();
 
 
             // AllQuestions is bound to the UI, so every replacement and Add is marshalled to the
