@@ -966,7 +966,7 @@ namespace RalmeNix.ClassTest.ViewModel
                          from c in l.paperChapterList
                          from q in c.paperQuestionList
                          select q;
-            var fg = questionQuery.ToList();
+            var paperQuestions = questionQuery.ToList();
 
 
             // AllQuestions is bound to the UI, so every replacement and Add is marshalled to the
@@ -976,7 +976,7 @@ namespace RalmeNix.ClassTest.ViewModel
                     AllQuestions = new ObservableCollection<QuestionModel>();
                 }));
             int i = 1;
-            foreach (var q0 in fg)
+            foreach (var q0 in paperQuestions)
             {
                 var q = CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.Paper.IPaperServiceFactory>().GetPaperService.ConvertQuestion(q0);
 
