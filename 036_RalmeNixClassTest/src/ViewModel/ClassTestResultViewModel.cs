@@ -1006,13 +1006,13 @@ namespace RalmeNix.ClassTest.ViewModel
                 {
                     q.ParentQuestionSequence = i.ToString();
                     q.questionsequence = i.ToString();
-                    var c0 = q.childquestionlist;
+                    var childQuestions = q.childquestionlist;
                     // The child list is detached before copying, so each copy in q1 holds only its
                     // own child. A question with 3 children becomes models "2.1", "2.2" and "2.3",
                     // each a separate parent copy.
                     q.childquestionlist = null;
                     int j = 1;
-                    foreach (var question in c0)
+                    foreach (var question in childQuestions)
                     {
                         // A copy is made for each child so that the models do not share one parent
                         // instance and its per-question answering time.
