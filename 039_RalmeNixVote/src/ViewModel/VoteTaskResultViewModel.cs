@@ -593,7 +593,7 @@ namespace RalmeNix.Vote.ViewModel
                     info[1][2] = new WritesInfo { text = "投票人次", isBlod = true };
                     info[1][3] = new WritesInfo { text = "投票占比", isBlod = true };
                 }
-                int x = 0;
+                int totalScore = 0;
                 int voteCount = 0;
                 double percent = 0;
                 for (int i = 0; i < rsp.itemList.Count; i++)
@@ -609,9 +609,9 @@ namespace RalmeNix.Vote.ViewModel
                     info[2 + i][1] = new WritesInfo { text = content };
                     if (hasScoreColumns)
                     {
-                        // x sums per-option total scores for the total row. The running percent
+                        // totalScore sums per-option total scores for the total row. The running percent
                         // sum is not written; that cell shows "-".
-                        x += irsp.sum;
+                        totalScore += irsp.sum;
                         percent += irsp.percent;
                         voteCount += irsp.voteCount;
                         info[2 + i][2] = new WritesInfo { text = irsp.score + "" };
@@ -636,7 +636,7 @@ namespace RalmeNix.Vote.ViewModel
                     info[count - 2][2] = new WritesInfo { text = "-" };
                     info[count - 2][3] = new WritesInfo { text = voteCount + "" };
                     info[count - 2][4] = new WritesInfo { text = "-" };
-                    info[count - 2][5] = new WritesInfo{text=x+""};
+                    info[count - 2][5] = new WritesInfo{text=totalScore+""};
                 }
                 else
                 {
