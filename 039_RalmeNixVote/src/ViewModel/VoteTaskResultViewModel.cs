@@ -955,23 +955,23 @@ namespace RalmeNix.Vote.ViewModel
                 return;
             }
 
-            var r = DesignModel;
-            if (r == null || r.itemList == null)
+            var designModel = DesignModel;
+            if (designModel == null || designModel.itemList == null)
             {
                 return;
             }
             switch (judge)
             {
                 case 1:
-                    r.itemList = CollectionUtils.ToObservableCollection(r.itemList.OrderBy(p => p.voteCount));
+                    designModel.itemList = CollectionUtils.ToObservableCollection(designModel.itemList.OrderBy(p => p.voteCount));
                     AxisX.Datas = AxisX.Datas.OrderBy(p => p.Value).ToList();
                     break;
                 case 2:
-                    r.itemList = CollectionUtils.ToObservableCollection(r.itemList.OrderByDescending(p => p.voteCount));
+                    designModel.itemList = CollectionUtils.ToObservableCollection(designModel.itemList.OrderByDescending(p => p.voteCount));
                     AxisX.Datas = AxisX.Datas.OrderByDescending(p => p.Value).ToList();
                     break;
                 case 3:
-                    r.itemList = CollectionUtils.ToObservableCollection(r.itemList.OrderBy(p => p.sequenceNo));
+                    designModel.itemList = CollectionUtils.ToObservableCollection(designModel.itemList.OrderBy(p => p.sequenceNo));
                     // CurIndex is the option's position in the server response, so ordering by it
                     // restores the original option order.
                     AxisX.Datas = AxisX.Datas.OrderBy(p => p.CurIndex).ToList();
