@@ -996,7 +996,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     g => string.IsNullOrEmpty(g.GroupId) == false && g.GroupId == SelectedAllGroupName);
                 if (selectedAllResource != null)
                 {
-                    bool isAllSeletcted = true;
+                    bool isAllSelected = true;
                     foreach (TaskFileInfo taskFileInfo in selectedAllResource.Resources)
                     {
                         if (taskFileInfo.IsSlectedFlag == false)
@@ -1013,10 +1013,10 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                                     }
                                 }
                             }
-                            isAllSeletcted = !isExistUnselectSource;
+                            isAllSelected = !isExistUnselectSource;
                         }
 
-                        taskFileInfo.IsSelected = isAllSeletcted;
+                        taskFileInfo.IsSelected = isAllSelected;
                     }
 
                     TaskFileInfo taskFileInfo1 = selectedAllResource.Resources.FirstOrDefault(f => f.IsSlectedFlag);
