@@ -136,14 +136,14 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             get { return _teachTaskCategory; }
             set
             {
-                // TeahchTaskCategoryChanged only runs on a real change, so setting the same
+                // TeachTaskCategoryChanged only runs on a real change, so setting the same
                 // category again does not reselect every class.
                 bool isChanged = value != _teachTaskCategory;
                 _teachTaskCategory = value;
                 RaisePropertyChanged("TeachTaskCategory");
                 if (isChanged)
                 {
-                    TeahchTaskCategoryChanged();
+                    TeachTaskCategoryChanged();
                 }
             }
         }
@@ -1006,7 +1006,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// <summary>
         /// 任务修改切换操作整体用来切换个人小组的操作可用性（比如执行结束的时候）
         /// </summary>
-        private void TeahchTaskCategoryChanged()
+        private void TeachTaskCategoryChanged()
         {          
             // Before load, the category is only recorded and no reselection happens, so
             // InitSuitClass can apply the saved classes.
