@@ -24,14 +24,14 @@ namespace RalmeNix.TeachTaskPlayer.Converts
                 {
                     surplusCount = System.Convert.ToInt32(values[0]);
                 }
-                int totolCount = 0;
+                int totalCount = 0;
                 if (values[1] != null && values[1] != DependencyProperty.UnsetValue)
                 {
-                    totolCount = System.Convert.ToInt32(values[1]);
+                    totalCount = System.Convert.ToInt32(values[1]);
                 }
                 // A zero used count picks the non-"Surplus" text; both formats take the same
                 // single remaining-count argument.
-                tipStr = string.Format(LanguageFactory.GetStringByKey((surplusCount == 0) ? "GeoPanelCountTip" : "GeoPanelSurplusCountTip"),  totolCount - surplusCount);
+                tipStr = string.Format(LanguageFactory.GetStringByKey((surplusCount == 0) ? "GeoPanelCountTip" : "GeoPanelSurplusCountTip"),  totalCount - surplusCount);
             }
             return tipStr;
         }

@@ -23,14 +23,14 @@ namespace RalmeNix.TeachTaskPlayer.Converts
                 {
                     surplusCount = System.Convert.ToInt32(values[0]);
                 }
-                int totolCount = 0;
+                int totalCount = 0;
                 if (values[1] != null && values[1] != DependencyProperty.UnsetValue)
                 {
-                    totolCount = System.Convert.ToInt32(values[1]);
+                    totalCount = System.Convert.ToInt32(values[1]);
                 }
                 // A zero used count selects "MindMapCountTip"; both keys take the remaining count
                 // as their only argument.
-                tipStr = string.Format(LanguageFactory.GetStringByKey((surplusCount == 0) ? "MindMapCountTip" : "MindMapSurplusCountTip"), totolCount - surplusCount);
+                tipStr = string.Format(LanguageFactory.GetStringByKey((surplusCount == 0) ? "MindMapCountTip" : "MindMapSurplusCountTip"), totalCount - surplusCount);
             }
             return tipStr;
         }

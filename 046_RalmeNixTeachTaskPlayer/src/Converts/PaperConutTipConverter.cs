@@ -24,13 +24,13 @@ namespace RalmeNix.TeachTaskPlayer.Converts
                 {
                     surplusCount = System.Convert.ToInt32(values[0]);
                 }
-                int totolCount = 0;
+                int totalCount = 0;
                 if (values[1] != null && values[1] != DependencyProperty.UnsetValue)
                 {
-                    totolCount = System.Convert.ToInt32(values[1]);
+                    totalCount = System.Convert.ToInt32(values[1]);
                 }
                 // The remaining count goes negative if the used count exceeds the total.
-                tipStr = string.Format(LanguageFactory.GetStringByKey((surplusCount == 0) ? "PaperCountTip" : "PaperSurplusCountTip"), totolCount - surplusCount);
+                tipStr = string.Format(LanguageFactory.GetStringByKey((surplusCount == 0) ? "PaperCountTip" : "PaperSurplusCountTip"), totalCount - surplusCount);
             }
             return tipStr;
         }
