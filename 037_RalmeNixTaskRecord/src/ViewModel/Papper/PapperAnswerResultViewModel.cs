@@ -973,7 +973,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 {
                     //判断本组是否有显示学生，有则切换分组，否则继续添加学生
                     bool bIsAnyStudentVisibility = false;
-                    bool bIsCurGoup = false;
+                    bool bIsCurGroup = false;
                     foreach (var groupInfo in PaperResult.groupInfoList)
                     {
                         groupInfo.IsGroupVisibility = Visibility.Visible;
@@ -998,7 +998,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                             if (_tempGroupInfos != null && _tempGroupInfos.Count > 0 &&
                                 groupInfo.groupId == _tempGroupInfos[0].groupId)
                             {
-                                bIsCurGoup = true;
+                                bIsCurGroup = true;
                                 break;
                             }
                             if (bIsAnyStudentVisibility)
@@ -1007,7 +1007,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                             }
                         }
                     }
-                    if (bIsAnyStudentVisibility && !bIsCurGoup)
+                    if (bIsAnyStudentVisibility && !bIsCurGroup)
                     {
                         return;
                     }
