@@ -2360,7 +2360,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             }
 
             //遍历搜索指定数量的状态学生个数
-            var groupStunent = new List<GroupStudent>();
+            var groupStudents = new List<GroupStudent>();
             var nCount = 0;
             foreach (var student in tempGroupStudent)
             {
@@ -2396,7 +2396,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                         }
                         #endregion
 
-                        groupStunent.Add(student);
+                        groupStudents.Add(student);
                         if (isRemove)
                             groupInfo.student4GroupList.Remove(student);
                         nCount++;
@@ -2411,7 +2411,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 _tempGroupInfos.Remove(groupInfo);
             }
 
-            return groupStunent;
+            return groupStudents;
         }
 
 
