@@ -92,7 +92,7 @@ namespace RalmeNix.TaskRecord.View.Papper
             }
         }
 
-        public void SetStudentResultStatus(JsonModel.TaskRecord.getPaperAnswerResult.GroupStudent student, Visibility roughlyVisibility, Visibility studetScoreVisibility)
+        public void SetStudentResultStatus(JsonModel.TaskRecord.getPaperAnswerResult.GroupStudent student, Visibility roughlyVisibility, Visibility studentScoreVisibility)
         {
             // Students without paper levels are left unchanged, including their score visibility.
             if (student.paperLevelList == null || student.paperLevelList.Count <= 0)
@@ -101,7 +101,7 @@ namespace RalmeNix.TaskRecord.View.Papper
             }
 
             //设置学生分数隐藏显示
-            student.StudentScoreVisibility = studetScoreVisibility;
+            student.StudentScoreVisibility = studentScoreVisibility;
             //设置题目解析隐藏显示
             foreach (var pa in student.paperLevelList)
             {
