@@ -228,12 +228,12 @@ namespace RalmeNix.Vote.View
 
         private void CbOpen_OnClick(object sender, RoutedEventArgs e)
         {
-            var ssnder = sender as CheckBox;
-            if (ssnder == null)
+            var checkBox = sender as CheckBox;
+            if (checkBox == null)
                 return;
             // IsChecked is nullable for three-state boxes; null counts as unchecked and keeps the
             // description folded to 40 pixels.
-            var isChecked = ssnder.IsChecked != null && (bool)ssnder.IsChecked;
+            var isChecked = checkBox.IsChecked != null && (bool)checkBox.IsChecked;
             TbInfo.MaxHeight = isChecked ? double.PositiveInfinity : 40;
         }
         private void BtnNonVoting_OnClick(object sender, RoutedEventArgs e)
@@ -299,11 +299,11 @@ namespace RalmeNix.Vote.View
         }
         private void CheckBoxItem_OnChecked(object sender, RoutedEventArgs e)
         {
-            var ssnder = sender as CheckBox;
+            var checkBox = sender as CheckBox;
             VoteItem item = new VoteItem();
-            if (ssnder != null)
+            if (checkBox != null)
             {
-                item = ssnder.Tag as VoteItem;
+                item = checkBox.Tag as VoteItem;
                 if (item == null||item.groupList==null||item.groupList.Count==0)
                 {
                     MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("Vote_SelectNoStudents"), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Dialog);
@@ -414,13 +414,13 @@ namespace RalmeNix.Vote.View
         }
         private void ItemFile_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            var ssnder = sender as AiIcon;
-            if (ssnder == null)
+            var checkBox = sender as AiIcon;
+            if (checkBox == null)
                 return;
-            var grid = ssnder.Parent as Grid;
+            var grid = checkBox.Parent as Grid;
             if (grid == null)
                 return;
-            var fileInfo = ssnder.Tag as JsonModel.Vote.FileInfo;
+            var fileInfo = checkBox.Tag as JsonModel.Vote.FileInfo;
             if (fileInfo == null)
                 return;
             // In the report player the file opens as a dialog on its own window; elsewhere the
