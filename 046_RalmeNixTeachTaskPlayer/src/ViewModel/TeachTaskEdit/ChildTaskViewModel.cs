@@ -693,22 +693,22 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 // whole-class entry with default flags. That class must still be in _suitClasses,
                 // or the entry is dropped. Other entries are copied so the old info keeps its own
                 // instances.
-                var temp = taskApplicableObjectInfo.IsResourceGroup ? GetClassSelecteAllObject(taskApplicableObjectInfo.ClassId, taskApplicableObjectInfo.ClassName) : taskApplicableObjectInfo.CopyObject();
-                if (temp != null)
+                var newApplicableObjectInfo = taskApplicableObjectInfo.IsResourceGroup ? GetClassSelecteAllObject(taskApplicableObjectInfo.ClassId, taskApplicableObjectInfo.ClassName) : taskApplicableObjectInfo.CopyObject();
+                if (newApplicableObjectInfo != null)
                 {
                      // A flag keeps the user's value only when both the old type and the new type
                      // support it. Otherwise it falls back to the new type's default. For example,
                      // a type without evaluation followed by one with evaluation gets the default,
                      // not the stale false.
-                     temp.IsAllowEval = SystemConfigUtils.GetIsAllowEval(type)
+                     newApplicableObjectInfo.IsAllowEval = SystemConfigUtils.GetIsAllowEval(type)
                         && SystemConfigUtils.GetIsAllowEval(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.IsAllowEval : GetDefaultAllowEval(type);
-                     temp.CanResubmit = SystemConfigUtils.GetCanResubmit(type)
+                     newApplicableObjectInfo.CanResubmit = SystemConfigUtils.GetCanResubmit(type)
                         && SystemConfigUtils.GetCanResubmit(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.CanResubmit : GetDefaultResubmit(type);
-                    temp.AutoSendBack = SystemConfigUtils.GetAllowSendBack(type) && SystemConfigUtils.GetAllowSendBack(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.AutoSendBack : GetDefaultSendBack(type);
+                    newApplicableObjectInfo.AutoSendBack = SystemConfigUtils.GetAllowSendBack(type) && SystemConfigUtils.GetAllowSendBack(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.AutoSendBack : GetDefaultSendBack(type);
                     //错题收录
-                    temp.GleanWrongQuestion = SystemConfigUtils.IsSupportGleanWrongQuestion(type)
+                    newApplicableObjectInfo.GleanWrongQuestion = SystemConfigUtils.IsSupportGleanWrongQuestion(type)
                        && SystemConfigUtils.IsSupportGleanWrongQuestion(CurrentTeachChildTaskInfo.TeachTaskType) ? taskApplicableObjectInfo.GleanWrongQuestion : GetDefaultGleanWrongQuestion();
-                    newChildTaskInfo.TeachTaskApplicableObjectInfos.Add(temp);
+                    newChildTaskInfo.TeachTaskApplicableObjectInfos.Add(newApplicableObjectInfo);
                 }
             }
             //英语作文提示
