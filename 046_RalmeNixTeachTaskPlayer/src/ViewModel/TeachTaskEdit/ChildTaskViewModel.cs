@@ -1295,10 +1295,10 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 if (_suitClasses != null)
                 {
                 
-                var temp = _suitClasses.FirstOrDefault(t => t.ClassId == teachTaskApplicableObjectInfo.ClassId);
-                    if (temp != null)
+                var suitClass = _suitClasses.FirstOrDefault(t => t.ClassId == teachTaskApplicableObjectInfo.ClassId);
+                    if (suitClass != null)
                     {
-                        className = temp.ClassName;
+                        className = suitClass.ClassName;
                     }
                 }
                 string selectMsg;
