@@ -76,7 +76,7 @@ namespace RalmeNix.ClassTest.BizHelper
             {
                 _resultInfo.QuestionId = question.questionid;
                 _resultInfo.TypeLevel = question.typelevel;
-                _resultInfo.RowLableType = question.rowlable;
+                _resultInfo.RowLabelType = question.rowlable;
                 _resultInfo.DefaultScore = question.defaultscore;
                 if (question.answerlist != null)
                 {
@@ -92,7 +92,7 @@ namespace RalmeNix.ClassTest.BizHelper
                 _resultInfo.QuestionId = child.childid;
                 _resultInfo.ParentId = question.questionid;
                 _resultInfo.TypeLevel = child.typelevel;
-                _resultInfo.RowLableType = child.rowlable;
+                _resultInfo.RowLabelType = child.rowlable;
                 _resultInfo.DefaultScore = child.defaultscore;
                 if (child.answerlist != null)
                 {
@@ -134,7 +134,7 @@ namespace RalmeNix.ClassTest.BizHelper
 
             // Row label "1" means lettered options; any other value is sent to the device as the
             // non-letter layout.
-            var isSubjectalItem = _resultInfo.RowLableType != "1";
+            var isSubjectalItem = _resultInfo.RowLabelType != "1";
 
             switch (_commandType)
             {
@@ -212,7 +212,7 @@ namespace RalmeNix.ClassTest.BizHelper
             if (_resultInfo != null)
             {
                 // Right-or-wrong signals are parsed as digits ("3"), all others as letters ("1"); the
-                // question's RowLableType is not used here.
+                // question's RowLabelType is not used here.
                 var typeLevel = _resultInfo.TypeLevel == QuestionTypeLevelEnum.JudgeQuestion.EnumToString()
                     ? "3"
                     : "1";
@@ -488,7 +488,7 @@ namespace RalmeNix.ClassTest.BizHelper
                     {
                         PublishId = publishId,
                         QuestionId = temp.QuestionId,
-                        RowLableType = temp.RowLableType,
+                        RowLabelType = temp.RowLabelType,
                         TypeLevel = temp.TypeLevel,
                         Answer = temp.Answer,
                         AnsweredStudentList = answerList,
@@ -662,7 +662,7 @@ namespace RalmeNix.ClassTest.BizHelper
                 Answer = result.submitAnswerList[0].questionContent,
                 TypeLevel = typeLevel,
                 ParentId = parentId,
-                RowLableType = rowlable,
+                RowLabelType = rowlable,
                 DefaultScore = score,
                 IsUploaded = true,
                 StudentAnswers = result.submitAnswerList[0].answerList.Select(answer => new StudentAnswerModel

@@ -11,7 +11,7 @@ namespace RalmeNix.ClassTest.Model
         public string PublishId { get; set; }
         public string QuestionId { get; set; }
         public string TypeLevel { get; set; }
-        public string RowLableType { get; set; }
+        public string RowLabelType { get; set; }
         public string Answer { get; set; }
         public List<string> AnsweredStudentList { get; set; }
         public string Accuracy { get; set; }

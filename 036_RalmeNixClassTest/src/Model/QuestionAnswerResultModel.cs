@@ -30,7 +30,7 @@ namespace RalmeNix.ClassTest.Model
         /// <summary>
         /// 行列标示
         /// </summary>
-        public string RowLableType { get; set; }
+        public string RowLabelType { get; set; }
 
         /// <summary>
         /// 花费时间

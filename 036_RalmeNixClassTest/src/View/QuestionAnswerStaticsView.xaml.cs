@@ -98,7 +98,7 @@ namespace RalmeNix.ClassTest.View
                 };
                 AxisXDataModel axisXData = new AxisXDataModel()
                 {
-                    Name = GetItemLabel(((staticsInfo).RowLableType), itemStatics.SequenceNo),
+                    Name = GetItemLabel(((staticsInfo).RowLabelType), itemStatics.SequenceNo),
                     Value = itemStatics.StudentsCount,
                     DescriptionContent = descriptionContent,
                     CurIndex = itemStatics.SequenceNo,
@@ -156,7 +156,7 @@ namespace RalmeNix.ClassTest.View
             if (show)
             {
                 var itemsCount = _staticsInfo.ItemStaticsList.Count;
-                var rowLabelType = _staticsInfo.RowLableType;
+                var rowLabelType = _staticsInfo.RowLabelType;
                 // An empty or null answer means no option starts checked.
                 var correctOptions = string.IsNullOrEmpty(this._staticsInfo.Answer) ? new string[0] : this._staticsInfo.Answer.Split(',');
                 // Enum.Parse throws if TypeLevel is not a QuestionTypeLevelEnum name.
