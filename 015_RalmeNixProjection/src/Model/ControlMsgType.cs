@@ -3,11 +3,11 @@ namespace RalmeNix.Projection.Model
     public class ControlMsgType
     {
         public static readonly byte[] SyncUserList = { 0x05, 0x00, 0x00, 0x00 };
-        public static readonly byte[] PreparePorjection = { 0x05, 0x00, 0x00, 0x01 };
-        public static readonly byte[] PorjectionZoomIn = { 0x05, 0x00, 0x00, 0x02 };
-        public static readonly byte[] PorjectionZoomOut = { 0x05, 0x00, 0x00, 0x03 };
-        public static readonly byte[] ShutdownPorjection = { 0x05, 0x00, 0x00, 0x04 };
-        public static readonly byte[] ShutdownAllPorjection = { 0x05, 0x00, 0x00, 0x05 };
+        public static readonly byte[] PrepareProjection = { 0x05, 0x00, 0x00, 0x01 };
+        public static readonly byte[] ProjectionZoomIn = { 0x05, 0x00, 0x00, 0x02 };
+        public static readonly byte[] ProjectionZoomOut = { 0x05, 0x00, 0x00, 0x03 };
+        public static readonly byte[] ShutdownProjection = { 0x05, 0x00, 0x00, 0x04 };
+        public static readonly byte[] ShutdownAllProjection = { 0x05, 0x00, 0x00, 0x05 };
         public static readonly byte[] NoSuchUserInfo = { 0x05, 0x00, 0x00, 0x06 };
         public static readonly byte[] HeartBeat = { 0x05, 0x00, 0x00, 0x07 };
         public static readonly byte[] UserName = { 0x05, 0x00, 0x00, 0x09 };
@@ -17,11 +17,11 @@ namespace RalmeNix.Projection.Model
         public static readonly byte[] FinishClass = { 0x05, 0x00, 0x01, 0x03 };
 
         public const int SyncUserListInt32 = 0x00000005;
-        public const int PreparePorjectionInt32 = 0x01000005;
-        public const int PorjectionZoomInInt32 = 0x02000005;
-        public const int PorjectionZoomOutInt32 = 0x03000005;
-        public const int ShutdownPorjectionInt32 = 0x04000005;
-        public const int ShutdownAllPorjectionInt32 = 0x05000005;
+        public const int PrepareProjectionInt32 = 0x01000005;
+        public const int ProjectionZoomInInt32 = 0x02000005;
+        public const int ProjectionZoomOutInt32 = 0x03000005;
+        public const int ShutdownProjectionInt32 = 0x04000005;
+        public const int ShutdownAllProjectionInt32 = 0x05000005;
         public const int NoSuchUserInfoInt32 = 0x06000005;
         public const int HeartBeatInt32 = 0x07000005;
         public const int UserNameInt32 = 0x09000005;
