@@ -412,14 +412,14 @@ namespace RalmeNix.Projection.Service
 
         public void SendZoomIn(DataSession session)
         {
-            SendMsgByVisiual(session, 33554437);
+            SendMsgByVisiual(session, ControlMsgType.ProjectionZoomInInt32);
         }
 
         public void SendZoomOut(DataSession session)
         {
             AsyncInvokeUtils.Invoke(() =>
             {
-                SendMsgByVisiual(session, 50331653);
+                SendMsgByVisiual(session, ControlMsgType.ProjectionZoomOutInt32);
             });
         }
 
@@ -475,19 +475,19 @@ namespace RalmeNix.Projection.Service
             switch (msg.Type)
             {
                 //控制信息 放大
-                case 33554437:
+                case ControlMsgType.ProjectionZoomInInt32:
                     OnSocketZoomIn(msg.Content, socket);
                     SyncOtherApplication(socket);
                     break;
 
                     //控制信息 缩小
-                case 50331653:
+                case ControlMsgType.ProjectionZoomOutInt32:
                     OnSocketZoomOut(msg.Content, socket);
                     SyncOtherApplication(socket);
                     break;
 
                     //准备投影
-                case 16777221:
+                case ControlMsgType.PrepareProjectionInt32:
 
                     PreparePorjection(msg.Content, socket);
                     var destination = GetVirtualXmppDestination(msg, virtualXmppMeta);
@@ -501,7 +501,7 @@ namespace RalmeNix.Projection.Service
                     break;
 
                     //关闭全部投影
-                case 83886085:
+                case ControlMsgType.ShutdownAllProjectionInt32:
                     lock (_shutdownLocker)
                     {
                         //发消息到平板
@@ -541,7 +541,7 @@ namespace RalmeNix.Projection.Service
                     break;
 
                     //关闭单个投影
-                case 67108869:
+                case ControlMsgType.ShutdownProjectionInt32:
                     lock (_shutdownLocker)
                     {
                         ShutdownProjection(msg.Content, socket);
@@ -561,28 +561,28 @@ namespace RalmeNix.Projection.Service
                     break;
 
                     //应用列表
-                case 5:
+                case ControlMsgType.SyncUserListInt32:
                     CheckAppId(msg,socket);
                     SyncUserList(socket);
                     break;
 
                     //隐藏
-                case 65541:
+                case ControlMsgType.HideProjectionInt:
                     HideProjection();
                     break;
 
                     //能够显示
-                case 16842757:
+                case ControlMsgType.ShowProjectionInt:
                     ShowProjection();
                     break;
 
                     //设置用户名
-                case 150994949:
+                case ControlMsgType.UserNameInt32:
                     OnSetUserName(msg.Content);
                     break;
 
                     //初始化学生列表
-                case 33619973:
+                case ControlMsgType.UserIdInt:
                     CheckUserId(msg, socket);
                     break;
             }
@@ -970,7 +970,7 @@ namespace RalmeNix.Projection.Service
             //发消息到pad
             var msg = new SocketMsg
                 {
-                    Type = 67108869,
+                    Type = ControlMsgType.ShutdownProjectionInt32,
                     Content = Encoding.Default.GetBytes(result == 0
                                                             ? tempUserInfo.ToStringWithOutStatus(true)
                                                             : tempUserInfo.ToStringWithOutStatus(false))
@@ -1041,7 +1041,7 @@ namespace RalmeNix.Projection.Service
 
             var msg = new SocketMsg
                 {
-                    Type = 5,
+                    Type = ControlMsgType.SyncUserListInt32,
                     Content = Encoding.Default.GetBytes(userIdList)
                 };
             msg.Size = msg.Content.Length;
@@ -1052,7 +1052,7 @@ namespace RalmeNix.Projection.Service
 
         private void HeartBeat(object sender, ElapsedEventArgs e)
         {
-            var socketMsg = new SocketMsg {Type = 117440517, Size = 0 };
+            var socketMsg = new SocketMsg {Type = ControlMsgType.HeartBeatInt32, Size = 0 };
             if (AsyncSendMsg(socketMsg) == false)
             {
                 Log.Write(LogType.Error, "发送心跳消息 失败", "");
@@ -1108,7 +1108,7 @@ namespace RalmeNix.Projection.Service
 
             var msg = new SocketMsg
                 {
-                    Type = 100663301,
+                    Type = ControlMsgType.NoSuchUserInfoInt32,
                     Content = Encoding.Default.GetBytes(content)
                 };
             msg.Size = msg.Content == null ? 0 : msg.Content.Length;
@@ -1133,7 +1133,7 @@ namespace RalmeNix.Projection.Service
 
             var msg = new SocketMsg
                 {
-                    Type = 33554437,
+                    Type = ControlMsgType.ProjectionZoomInInt32,
                     Content = Encoding.Default.GetBytes(info.ToStringWithOutStatus(isSuccess))
                 };
             msg.Size = msg.Content.Length;
@@ -1158,7 +1158,7 @@ namespace RalmeNix.Projection.Service
 
             var msg = new SocketMsg
                 {
-                    Type = 50331653,
+                    Type = ControlMsgType.ProjectionZoomOutInt32,
                     Content = Encoding.Default.GetBytes(info.ToStringWithOutStatus(isSuccess))
                 };
             msg.Size = msg.Content.Length;
@@ -1181,7 +1181,7 @@ namespace RalmeNix.Projection.Service
 
             var msg = new SocketMsg
                 {
-                    Type = 83886085,
+                    Type = ControlMsgType.ShutdownAllProjectionInt32,
                     Content = Encoding.Default.GetBytes(content)
                 };
             msg.Size = msg.Content == null ? 0 : msg.Content.Length;
@@ -1202,7 +1202,7 @@ namespace RalmeNix.Projection.Service
 
             var msg = new SocketMsg
                 {
-                    Type = 16777221,
+                    Type = ControlMsgType.PrepareProjectionInt32,
                     Content = Encoding.Default.GetBytes(result)
                 };
             msg.Size = msg.Content.Length;
@@ -1255,7 +1255,7 @@ namespace RalmeNix.Projection.Service
 
             var msg = new SocketMsg
                 {
-                    Type = 5,
+                    Type = ControlMsgType.SyncUserListInt32,
                     Content = Encoding.Default.GetBytes(userIdList)
                 };
             msg.Size = msg.Content.Length;
@@ -1268,7 +1268,7 @@ namespace RalmeNix.Projection.Service
         {
             Log.Write(LogType.Info, "ControlService.SendFinishClassMsg Start", "发送下课消息");
 
-            var msg = new SocketMsg { Type = 50397189, Size = 0 };
+            var msg = new SocketMsg { Type = ControlMsgType.FinishClassdInt, Size = 0 };
             SendMsgToAllSocket(msg, true);
 
             Log.Write(LogType.Info, "ControlService.SendFinishClassMsg End", "发送下课消息");
@@ -1278,7 +1278,7 @@ namespace RalmeNix.Projection.Service
         {
             Log.Write(LogType.Info, "ControlService.SendShutdownAllProjectionMsg Start", "向发送关闭全部投影");
 
-            var msg = new SocketMsg { Type = 83886085, Size = 0 };
+            var msg = new SocketMsg { Type = ControlMsgType.ShutdownAllProjectionInt32, Size = 0 };
             SendMsgToAllSocket(msg, true);
 
             Log.Write(LogType.Info, "ControlService.SendShutdownAllProjectionMsg End", "向发送关闭全部投影");
