@@ -813,7 +813,7 @@ namespace RalmeNix.Projection.ViewModel
             var msg1 = DataUtils.StringToBytes(student.userId + "_" + i);
             projectionService.ChangProjection(new SocketMsg()
             {
-                Type = 16777221,
+                Type = ControlMsgType.PrepareProjectionInt32,
                 Content = msg1,
                 Size = msg1.Length
             }, student.userId);
@@ -821,7 +821,7 @@ namespace RalmeNix.Projection.ViewModel
             var msg2 = DataUtils.StringToBytes(student.userId + "_" + student.studentName);
             projectionService.ChangProjection(new SocketMsg()
             {
-                Type = 150994949,
+                Type = ControlMsgType.UserNameInt32,
                 Content = msg2,
                 Size = msg2.Length
             }, student.userId);
@@ -854,7 +854,7 @@ namespace RalmeNix.Projection.ViewModel
             var msg1 = DataUtils.StringToBytes(userId + "_" + i);
             projectionService.ChangProjection(new SocketMsg()
             {
-                Type = 67108869,
+                Type = ControlMsgType.ShutdownProjectionInt32,
                 Content = msg1,
                 Size = msg1.Length
             }, userId);
