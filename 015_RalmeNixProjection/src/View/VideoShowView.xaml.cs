@@ -213,18 +213,18 @@ lock(videoShow.SyncRoot){
             }
         }
 
-        public void InitDataSession(DataSession sesion, int index)
+        public void InitDataSession(DataSession session, int index)
         {
 lock(SyncRoot){
                 // A different earlier session is detached and disposed before the new one takes
                 // its callbacks; passing the same session again only rebinds it.
-                if (!Equals(_session, sesion) && !Equals(_session, null))
+                if (!Equals(_session, session) && !Equals(_session, null))
                 {
                     _session.Rendercallback = null;
                     _session.Dispose();
                     _session = null;
                 }
-                _session = sesion;
+                _session = session;
                 _session.Index = index;
                 _session.Rendercallback = RenderOneFrame;
                 _session.RotateProjectionCallback = RotateProjection;
