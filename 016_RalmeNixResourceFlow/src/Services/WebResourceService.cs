@@ -49,12 +49,12 @@ namespace RalmeNix.ResourceFlow.Services
         /// <summary>
         /// 资源上传进度的回调
         /// </summary>
-        private Action<float, long, long> _operateUpLaodProcessCallBack;
+        private Action<float, long, long> _operateUpLoadProcessCallBack;
 
         /// <summary>
         /// 资源下载进度的回调
         /// </summary>
-        private Action<float, long, long> _operateDownLaodProcessCallBack;
+        private Action<float, long, long> _operateDownLoadProcessCallBack;
         
         /// <summary>
         /// web 资源
@@ -83,8 +83,8 @@ namespace RalmeNix.ResourceFlow.Services
             //保存必要信息信息
             _resourceInfo = resourceInfo;
             _operateCompletedCallBack = operateCompletedCallBack;
-            _operateUpLaodProcessCallBack = operateUpLoadProcessCallBack;
-            _operateDownLaodProcessCallBack = operateDownLoadCallback;
+            _operateUpLoadProcessCallBack = operateUpLoadProcessCallBack;
+            _operateDownLoadProcessCallBack = operateDownLoadCallback;
             _operateType = operateType;
 
             var fileServerPath = resourceInfo.ServerPath;
@@ -392,9 +392,9 @@ namespace RalmeNix.ResourceFlow.Services
         /// <param name="arg3">总下载</param>
         private void DownLoadProcessCallBack(float arg1, long arg2, long arg3)
         {
-            if (_operateDownLaodProcessCallBack != null)
+            if (_operateDownLoadProcessCallBack != null)
             {
-                _operateDownLaodProcessCallBack(arg1, arg2, arg3);
+                _operateDownLoadProcessCallBack(arg1, arg2, arg3);
             }
         }
 
@@ -446,9 +446,9 @@ namespace RalmeNix.ResourceFlow.Services
         /// <param name="arg3">总下载大小</param>
         private void UploadProcessCallback(float f, long l, long arg3)
         {
-            if (_operateUpLaodProcessCallBack != null)
+            if (_operateUpLoadProcessCallBack != null)
             {
-                _operateUpLaodProcessCallBack(f, l, arg3);
+                _operateUpLoadProcessCallBack(f, l, arg3);
             }
         }
 
