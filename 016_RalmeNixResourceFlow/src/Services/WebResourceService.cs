@@ -195,7 +195,7 @@ namespace RalmeNix.ResourceFlow.Services
 
                 // A transfer that finds a duplicate returns the existing server path as a string,
                 // not the resource.
-                if (_operateType == (int)ResoureceOpearteType.TurnStorage)
+                if (_operateType == (int)ResourceOperateType.TurnStorage)
                 {
                     if (_operateCompletedCallBack != null)
                     {
@@ -362,7 +362,7 @@ namespace RalmeNix.ResourceFlow.Services
             {
                 // An export ends once the file is local; the other operation types go on to
                 // upload.
-                if (_operateType == (int)ResoureceOpearteType.Export)
+                if (_operateType == (int)ResourceOperateType.Export)
                 {
                     if (_operateCompletedCallBack != null)
                     {
@@ -415,7 +415,7 @@ namespace RalmeNix.ResourceFlow.Services
                 var ftppath = dic.Entry.Value.ToString();
                 // A transfer returns only the uploaded path; any other type files the resource in
                 // the library.
-                if (_operateType == (int)ResoureceOpearteType.TurnStorage)
+                if (_operateType == (int)ResourceOperateType.TurnStorage)
                 {
                     if (_operateCompletedCallBack != null)
                     {

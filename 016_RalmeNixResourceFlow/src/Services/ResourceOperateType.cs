@@ -3,7 +3,7 @@ namespace RalmeNix.ResourceFlow.Services
     /// <summary>
     /// Operation types of IWebResourceService.OperateWebSource (its operateType: 0 download, 1 collect, 2 send).
     /// </summary>
-    internal enum ResoureceOpearteType
+    internal enum ResourceOperateType
     {
         /// <summary>下载到本地</summary>
         Export = 0,
