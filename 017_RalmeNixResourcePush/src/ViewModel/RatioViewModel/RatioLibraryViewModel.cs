@@ -74,14 +74,14 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
         public TaskResultModel SelStudent { get; set; }
         public TaskResultModel RatioStudent { get; set; }
 
-        private ICommand _stratRatioCommand;
+        private ICommand _startRatioCommand;
 
         /// <summary>
         ///     开始命令
         /// </summary>
         public ICommand StartRatioCommand
         {
-            get { return _stratRatioCommand ?? (_stratRatioCommand = new RelayCommand(StartRatioCommandExecute)); }
+            get { return _startRatioCommand ?? (_startRatioCommand = new RelayCommand(StartRatioCommandExecute)); }
         }
 
         private ICommand _closeCommand;
