@@ -195,7 +195,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                 return;
             }
 
-            bool isFrist = true;
+            bool isFirst = true;
             foreach (var group in GroupList)
             {
                 foreach (var taskResultModel in group.studentList.Where(taskResultModel => taskResultModel.IsChoice))
@@ -203,7 +203,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                     // If the new student is the first selected one in group order, it goes to the
                     // front; otherwise it is appended. This keeps SelectedStudentList ordered to
                     // match the selection order used by CloseCommand.
-                    if (isFrist)
+                    if (isFirst)
                     {
                         if (taskResultModel.studentId == student.studentId)
                         {
@@ -211,7 +211,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                         }
                         else
                         {
-                            isFrist = false;
+                            isFirst = false;
                         }
                     }
                     else
