@@ -92,7 +92,7 @@ namespace RalmeNix.ResourcePush.Control
                     }
                     else if (ratioControl.TaskType.Equals("6"))
                     {
-                        var pictrueSnapShotControl = new PictrueSnapShotControl()
+                        var pictureSnapShotControl = new PictrueSnapShotControl()
                         {
                             HorizontalAlignment = HorizontalAlignment.Stretch,
                             VerticalAlignment = VerticalAlignment.Stretch
@@ -102,8 +102,8 @@ namespace RalmeNix.ResourcePush.Control
                         {
                             Path = new PropertyPath(""),
                         };
-                        BindingOperations.SetBinding(pictrueSnapShotControl, PictrueSnapShotControl.ControlDataContentProperty, picSnapShotCtBingding);
-                        ratioControl.SnapShotPresenter.Child = pictrueSnapShotControl;
+                        BindingOperations.SetBinding(pictureSnapShotControl, PictrueSnapShotControl.ControlDataContentProperty, picSnapShotCtBingding);
+                        ratioControl.SnapShotPresenter.Child = pictureSnapShotControl;
                     }
                 }
             }
