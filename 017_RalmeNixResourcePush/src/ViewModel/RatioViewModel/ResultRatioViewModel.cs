@@ -599,7 +599,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
         }
 
         /// <summary>
-        /// Switching pictures remembers the publish id for this class. RefreshPictrueResult later
+        /// Switching pictures remembers the publish id for this class. RefreshPictureResult later
         /// sends that id as putId.
         /// </summary>
         private void SwitchPictureCommandExecute(TaskFileInfo taskFileInfo)
@@ -678,7 +678,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             if (TaskType.Equals("3"))
             {
                 studentList.Add(student.studentId);
-                PictrueRatio(studentList);
+                PictureRatio(studentList);
             }
             else if (TaskType.Equals("16"))
             {
@@ -694,7 +694,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             }
         }
 
-        private void PictrueRatio(List<string> studentList)
+        private void PictureRatio(List<string> studentList)
         {
             // A record of any other type means nothing is sent.
             var recordInfo = RatioCourseRecord as TeachChildTaskInfo;
@@ -770,14 +770,14 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             }
             else if (TaskType.Equals("3"))
             {
-                RefreshPictrueResult();
+                RefreshPictureResult();
             }
         }
 
         /// <summary>
         /// 刷新组图片的答题结果
         /// </summary>
-        private void RefreshPictrueResult()
+        private void RefreshPictureResult()
         {
             // This runs only for the picture branch. It uses the publish id last set by
             // SwitchPictureCommandExecute.
