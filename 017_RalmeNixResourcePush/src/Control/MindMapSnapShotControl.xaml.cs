@@ -79,7 +79,7 @@ namespace RalmeNix.ResourcePush.Control
 
         private void GetMindMapReadOnlyViewCallBack(bool b, UserControl userControl, string arg3)
         {
-            RatioControl.SetRetrunMsg();
+            RatioControl.SetReturnMsg();
             if (b)
             {
 
@@ -90,7 +90,7 @@ namespace RalmeNix.ResourcePush.Control
             }
         }
 
-        private void SetRetrunMsg()
+        private void SetReturnMsg()
         {
             RalmeNix.Core.CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(PushMsg.MSG_DownComplate);
         }
