@@ -10,7 +10,7 @@ namespace RalmeNix.ResourceCenter.Controls
     /// </summary>
     [TemplatePart(Name = FileInfoGridName, Type = typeof(Grid))]
     [TemplatePart(Name = ReferButtonName, Type = typeof(AiButton))]
-    [TemplatePart(Name = SycnBordeButtonName, Type = typeof(Border))]
+    [TemplatePart(Name = SyncBorderButtonName, Type = typeof(Border))]
     public class ResourceItemControl : Control
     {
 
@@ -20,8 +20,8 @@ namespace RalmeNix.ResourceCenter.Controls
         private AiButton _referButton;
         private const string AiSplitButtonName = "btAiSplitButton";
         private AiSplitButton _aiSplitButton;
-        private const string SycnBordeButtonName = "bdSycnButton";
-        private Border _sycnBordeButton;
+        private const string SyncBorderButtonName = "bdSycnButton";
+        private Border _syncBorderButton;
 
         public static RoutedEvent QuoteResourceEvent;
         public event RoutedEventHandler QuoteResource
@@ -182,10 +182,10 @@ namespace RalmeNix.ResourceCenter.Controls
                 _referButton.Click += _buttonCombox_OnLeftBtnClick;
             }
 
-            _sycnBordeButton = GetTemplateChild(SycnBordeButtonName) as Border;
-            if (_sycnBordeButton != null)
+            _syncBorderButton = GetTemplateChild(SyncBorderButtonName) as Border;
+            if (_syncBorderButton != null)
             {
-                _sycnBordeButton.MouseLeftButtonDown += SycnBordeButtonOnMouseLeftButtonDown;
+                _syncBorderButton.MouseLeftButtonDown += SyncBorderButtonOnMouseLeftButtonDown;
             }
 
             _aiSplitButton = GetTemplateChild(AiSplitButtonName) as AiSplitButton;
@@ -234,7 +234,7 @@ namespace RalmeNix.ResourceCenter.Controls
             e.Handled = true;
         }
 
-        private void SycnBordeButtonOnMouseLeftButtonDown(object sender, MouseButtonEventArgs mouseButtonEventArgs)
+        private void SyncBorderButtonOnMouseLeftButtonDown(object sender, MouseButtonEventArgs mouseButtonEventArgs)
         {
             // The item's DataContext is passed as the command parameter, and nothing happens when
             // no command is bound; CanExecute is not checked.
