@@ -564,18 +564,18 @@ namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary
         #region 同步资源
 
 
-        private ICommand _sycnResourceCommand;
-        public ICommand SycnResourceCommand
+        private ICommand _syncResourceCommand;
+        public ICommand SyncResourceCommand
         {
             get
             {
-                if (_sycnResourceCommand == null)
+                if (_syncResourceCommand == null)
                 {
                     // This overload takes a SpecialTreeModel and syncs a whole album instead of
                     // downloading one file.
-                    _sycnResourceCommand = new RelayCommand<SpecialTreeModel>(this.DownResourceCommandExecute);
+                    _syncResourceCommand = new RelayCommand<SpecialTreeModel>(this.DownResourceCommandExecute);
                 }
-                return _sycnResourceCommand;
+                return _syncResourceCommand;
             }
         }
 
