@@ -134,7 +134,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             }
             PageVisiblity = Visibility.Collapsed;
             // The retry counter is reset here so that each new search gets its own three retries.
-            SreachCount = 0;
+            SearchCount = 0;
 
             // Music and the other types keep separate buffers in the service; the true argument
             // selects the non-music buffer.
@@ -151,9 +151,9 @@ namespace RalmeNix.ResourceCenter.ViewModel
         }
         private void GetMultiSearchListData()
         {
-            if (SreachStart != null)
+            if (SearchStart != null)
             {
-                SreachStart(null, null);
+                SearchStart(null, null);
             }
             // The type is sent as the string form of TypeItem.Value. For example, with CurPgIndx
             // "3" and a page size of 20, curPage is 2.
@@ -176,9 +176,9 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 }
                 bChange = false;
             }
-            if (SreachStart != null)
+            if (SearchStart != null)
             {
-                SreachStart(null, null);
+                SearchStart(null, null);
             }
             var fileReq = new SearchApiReq { key = Title, pageSize = _pageSize, curPage = Convert.ToInt32(CurPgIndx) - 1 };
             _searcher.GetXiamiMusicList(fileReq, bChange, (b, resp, arg3) => ShowSearchResponse(b, resp, arg3, false));
@@ -193,16 +193,16 @@ namespace RalmeNix.ResourceCenter.ViewModel
         private void ShowSearchResponse(bool b, SearchApiListResp resp, Exception arg3, bool bShowPageBtn = true)
         {
             //查询完了
-            if (SreachEnd != null)
+            if (SearchEnd != null)
             {
-                SreachEnd(null, null);
+                SearchEnd(null, null);
             }
             if (!b)
             {
                 // Incremented before the check: failures 1 to 3 retry, and the fourth shows the
                 // error.
-                SreachCount++;
-                if (SreachCount <= 3)
+                SearchCount++;
+                if (SearchCount <= 3)
                 {
                     //再次查询
                     if (((SearchApiDictionary.SearchApiTypeValue)TypeItem.Value).Equals(SearchApiDictionary.SearchApiTypeValue.MusicTypeValue))
@@ -239,7 +239,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             }
             else
             {
-                SreachCount = 0;
+                SearchCount = 0;
                 if (((SearchApiDictionary.SearchApiTypeValue)TypeItem.Value).Equals(SearchApiDictionary.SearchApiTypeValue.MusicTypeValue))
                 {
                     _strSearchApiTitle = Title;
@@ -743,9 +743,9 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 ApiListChangedEvent(null, null);
             }
         }
-        public event EventHandler SreachStart;
-        public event EventHandler SreachEnd;
-        private int SreachCount;
+        public event EventHandler SearchStart;
+        public event EventHandler SearchEnd;
+        private int SearchCount;
 
         public int PageSize
         {
