@@ -390,7 +390,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
             }
             PushResource(obj as JsonModel.MyCloudDisk.QueryCloudResource.Resource, true);
         }
-        private void pushGeoPaenl(JsonModel.MyCloudDisk.QueryCloudResource.Resource resource, Window owner)
+        private void pushGeoPanel(JsonModel.MyCloudDisk.QueryCloudResource.Resource resource, Window owner)
         {
             // A ResourceInfo is built that the picture player can handle: the extension is fixed
             // to png, and the encryption info is left empty.
@@ -440,7 +440,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                     // service.
                     if ("70002".Equals(objRes.subContentType))
                     {
-                        pushGeoPaenl(objRes, owner);
+                        pushGeoPanel(objRes, owner);
                     }
                     else
                     {
