@@ -938,8 +938,8 @@ namespace RalmeNix.ResourceCenter.ViewModel
             //1.提示正在上传
             if (IsUploading || (_threadMediaConverter != null && _threadMediaConverter.IsAlive))
             {
-                var reuslt = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_InsertDoing"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
-                if (reuslt != MsgResult.OK) return false;
+                var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_InsertDoing"), MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Modal);
+                if (result != MsgResult.OK) return false;
                 Close();
                 return true;
             }
@@ -947,8 +947,8 @@ namespace RalmeNix.ResourceCenter.ViewModel
             //2.等待上传
             if (InsertLocalFiles.Any(f => f.Status == UpLoadStatus.Init))
             {
-                var reuslt = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("ResourceCenter_InsertWaiting"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Modal);
-                if (reuslt != MsgResult.OK) return false;
+                var result = MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("ResourceCenter_InsertWaiting"), MsgButton.OkCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.Modal);
+                if (result != MsgResult.OK) return false;
                 Close();
                 return true;
             }
