@@ -23,7 +23,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             bool isContainsEncrypt = BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.EncrypResource);
             bool isContainsZip = BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.ZipResource);
             bool isContainsPic = BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.CommonImage);
-            bool isContainsVedio = BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.AudioResource);
+            bool isContainsAudio = BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.AudioResource);
             List<string> reseourceCenterJointList=new List<string>();
             
             // Every enum member whose bits are all set in the mask adds its sub-content types. A
@@ -77,7 +77,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._isAllowZip = isContainsZip;
                 // The stored list is replaced by this new instance rather than edited in place.
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._subContentList = reseourceCenterJointList;
-                RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._isAllowAudio = isContainsVedio;
+                RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._isAllowAudio = isContainsAudio;
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._isAllowPic = isContainsPic;
             }
 
