@@ -317,7 +317,7 @@ namespace RalmeNix.ExamCenter.View
             var questionCount = leveled.paperChapterList.SelectMany(chapter => chapter.paperQuestionList,
                             (chapter, question) => new { chapter, question })
                         .Where(a => a.question != null).Select(a => QuestionModelConverter.PublishConvertQuestion(a.question))
-                        .Where(quetsion => quetsion != null).Count();
+                        .Where(question => question != null).Count();
 
             // A PageIndex of zero or less means this level has not been shown yet, so it opens on
             // page 1 and records that page.
