@@ -131,8 +131,8 @@ namespace RalmeNix.ExamCenter.View
         /// 更正顺序后 更新排序
         /// </summary>
         /// <param name="newQuestion"></param>
-        /// <param name="quetsionDetail"></param>
-        void UpdateQuetsionNumber(GetQuestionDetailResp.Question newQuestion, GetQuestionDetailResp.Question quetsionDetail)
+        /// <param name="questionDetail"></param>
+        void UpdateQuestionNumber(GetQuestionDetailResp.Question newQuestion, GetQuestionDetailResp.Question questionDetail)
         {
             try
             {
@@ -150,7 +150,7 @@ namespace RalmeNix.ExamCenter.View
                 {
                     oldIndex = paper.AllQuestionList.IndexOf(oldList[0]);
                 }
-                var newList = paper.AllQuestionList.Where(o => o.questioncode == quetsionDetail.questioncode).ToList();
+                var newList = paper.AllQuestionList.Where(o => o.questioncode == questionDetail.questioncode).ToList();
                 int newIndex = 0;
                 if (newList.Count > 0)
                 {
@@ -816,10 +816,10 @@ namespace RalmeNix.ExamCenter.View
                 // Converts the absolute number to an index in the current page list: newSequence
                 // 13 on page 2 with PageSize 10 gives index 2.
                 var detaiOldQuestion = Questions[newSequence - (paperLevelList[0].PageIndex - 1) * PageSize - 1];//取到该位置的试题信息
-                // The paper-wide list must move before the page list, because UpdateQuetsionNumber
+                // The paper-wide list must move before the page list, because UpdateQuestionNumber
                 // finds both questions by code in AllQuestionList and moves the clicked one into
                 // the target's slot.
-                UpdateQuetsionNumber(detaiOldQuestion, questionDetail);
+                UpdateQuestionNumber(detaiOldQuestion, questionDetail);
                 // Both old and new numbers are mapped to page-local indexes the same way; the old
                 // number is assumed to lie on the current page because the clicked question is
                 // shown there.
@@ -832,7 +832,7 @@ namespace RalmeNix.ExamCenter.View
                 // questions of the same level, so newSequence is treated as 1-based within that
                 // level.
                 var detaiOldQuestion = paper.AllQuestionList.Where(o => o.LevelId == questionDetail.LevelId).ToList()[newSequence - 1];//取到该位置的试题信息
-                UpdateQuetsionNumber(detaiOldQuestion, questionDetail);
+                UpdateQuestionNumber(detaiOldQuestion, questionDetail);
                 // Re-paging is done by the hosting PaperDetailsControl, reached through the grid
                 // named GdPaper.
                 var gdPaper = VisualTreeUtils.GetParentObject<Grid>(Paper, "GdPaper");
