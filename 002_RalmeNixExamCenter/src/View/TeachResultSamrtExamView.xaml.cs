@@ -142,7 +142,7 @@ namespace RalmeNix.ExamCenter.View
                 viewModel.IsGetMore = true;
                 // Page index grows by one on every click, with no upper bound here.
                 viewModel.ExamPageIndex++;
-                viewModel.GetSamrtExamInfo();
+                viewModel.GetSmartExamInfo();
             }
         }
         #endregion

@@ -100,14 +100,14 @@ namespace RalmeNix.ExamCenter.ViewModel
 		/// </summary>
 		public TeachResultSamrtExamViewModel()
 		{
-			GetSamrtExamInfo();
+			GetSmartExamInfo();
 		}
 
 		/// <summary>
 		/// Requests one page for the class in the current context; pageStart is 1 unless IsGetMore
 		/// is set.
 		/// </summary>
-		public void GetSamrtExamInfo()
+		public void GetSmartExamInfo()
 		{
 			GetTeacherPublishedThemePaperReq getTeacherPublishedThemePaperReq = new GetTeacherPublishedThemePaperReq();
 			getTeacherPublishedThemePaperReq.pageSize = _pageSize;
