@@ -538,7 +538,7 @@ namespace RalmeNix.ExamCenter.View
                         if (_viewModel.SelectedInRecentBook != null)
                         {
                             ImportQuestionHelp.UpdateQuestionTypeLevel(TempQuestionList, PaperInfo, _viewModel.SelectedInRecentBook.schoolSection, _viewModel.SelectedInRecentBook.subjectId);
-                            ImportQuestionHelp.ChangTmeplateQuestionProperty(TempQuestionList, PaperInfo, _viewModel.SelectedInRecentBook.schoolSection, _viewModel.SelectedInRecentBook.subjectId, _viewModel.SelectedInRecentBook.grade, _viewModel.SelectedInRecentBook.term);
+                            ImportQuestionHelp.ChangeTemplateQuestionProperty(TempQuestionList, PaperInfo, _viewModel.SelectedInRecentBook.schoolSection, _viewModel.SelectedInRecentBook.subjectId, _viewModel.SelectedInRecentBook.grade, _viewModel.SelectedInRecentBook.term);
                         }
                         julei.title = result.Name;
                         julei.shareRange = result.Share;

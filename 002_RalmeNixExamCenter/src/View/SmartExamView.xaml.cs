@@ -306,7 +306,7 @@ namespace RalmeNix.ExamCenter.View
                     if (_viewModel.SelecTheme != null)
                     {
                         ImportQuestionHelp.UpdateQuestionTypeLevel(tempContextMenu.TempQuestionList, tempContextMenu.PaperInfo, _viewModel.SelecTheme.schoolSection, _viewModel.SelecTheme.subjectId);
-                        ImportQuestionHelp.ChangTmeplateQuestionProperty(tempContextMenu.TempQuestionList, tempContextMenu.PaperInfo, _viewModel.SelecTheme.schoolSection,
+                        ImportQuestionHelp.ChangeTemplateQuestionProperty(tempContextMenu.TempQuestionList, tempContextMenu.PaperInfo, _viewModel.SelecTheme.schoolSection,
                                                        _viewModel.SelecTheme.subjectId, _viewModel.SelecTheme.grade, _viewModel.SelecTheme.term);
                     }
                 }

@@ -186,7 +186,7 @@ namespace RalmeNix.ExamCenter.ViewModel
         ///一键导入微课-------修改题目属性
         /// </summary>
         /// <param name="tempQuestionList"></param>
-        public static void ChangTmeplateQuestionProperty(List<Question> tempQuestionList, PaperList paperInfo, string paragraphId, string subjectId, string grade, string term)
+        public static void ChangeTemplateQuestionProperty(List<Question> tempQuestionList, PaperList paperInfo, string paragraphId, string subjectId, string grade, string term)
         {
             foreach (Question q in tempQuestionList)
             {
@@ -233,7 +233,7 @@ namespace RalmeNix.ExamCenter.ViewModel
         }
 
         /// <summary>
-        /// This repeats the per-question logic in ChangTmeplateQuestionProperty for an
+        /// This repeats the per-question logic in ChangeTemplateQuestionProperty for an
         /// ObservableCollection, so any change to the property or validation rules must be made in
         /// both places.
         /// </summary>
