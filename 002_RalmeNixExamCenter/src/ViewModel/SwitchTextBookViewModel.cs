@@ -365,11 +365,11 @@ namespace RalmeNix.ExamCenter.ViewModel
             if (string.IsNullOrEmpty(optionValues1))
             {
                 var schoolSectionsSub = RalmeNix.BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllSectionSubject();
-                var boradList = schoolSectionsSub.ToList();
+                var boardList = schoolSectionsSub.ToList();
                 PropertyInfoModel tmp1 = null;
                 // A later matching section overwrites an earlier one, so the last match wins. The
                 // matched section must have at least one subject, because index 0 is read.
-                foreach (Section section in boradList)
+                foreach (Section section in boardList)
                 {
                     /*获取第一个教系段学科*/
                     if (section != null && section.sectionId == optionValues)
