@@ -45,13 +45,13 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
     [ResourceContract(TypeHot = HotType.Resources_LessonCenter_TeachResource, UsageEnvironment = ResourceEnvironment.Teacher, ShowType = ResourceShowType.Video)]
     public class ResourceForTeachViewModel : ViewModelBase, IResourceViewModel
     {
-        private int toatlNum;
+        private int totalNum;
         public int TotalNum
         {
-            get { return toatlNum; }
+            get { return totalNum; }
             set
             {
-                toatlNum = value;
+                totalNum = value;
                 RaisePropertyChanged("TotalNum");
             }
         }
