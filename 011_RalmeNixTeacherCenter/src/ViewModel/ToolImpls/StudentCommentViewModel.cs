@@ -564,7 +564,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
 
         #region Submit Student evaluate
 
-        private void SubmitEvaluateStudent(StudentEvaluate studentEvaluate, bool bAdd, bool isArgee = false)
+        private void SubmitEvaluateStudent(StudentEvaluate studentEvaluate, bool bAdd, bool isAgree = false)
         {
             BatchSubmitEvaluateReq req = new BatchSubmitEvaluateReq
                                              {
@@ -624,7 +624,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                                                                                            // Local counts change here only on the agree path.
                                                                                            // Plain plus or minus clicks rely on the rank
                                                                                            // refresh.
-                                                                                           if (isArgee)
+                                                                                           if (isAgree)
                                                                                            {
                                                                                                var originalStudentEvaluate =
                                                                                                    StudentEvaluateRankList.
