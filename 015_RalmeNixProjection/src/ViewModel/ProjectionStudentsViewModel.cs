@@ -254,7 +254,7 @@ namespace RalmeNix.Projection.ViewModel
                 }
             }
 
-            CancleStudentProjection(student.userId, i);
+            CancelStudentProjection(student.userId, i);
 
             HasEmptySpot = GetFirstBlanks() < ProjectionPanel.DefaultMaxProjection;
         }
@@ -837,7 +837,7 @@ namespace RalmeNix.Projection.ViewModel
         /// <summary>
         /// 取消投影
         /// </summary>
-        private static void CancleStudentProjection(string userId, int i)
+        private static void CancelStudentProjection(string userId, int i)
         {
             IProjectionServiceFactory projectionServiceFactory =
                  CoreFactory.GetInstance().GetServiceFactory<IProjectionServiceFactory>();
