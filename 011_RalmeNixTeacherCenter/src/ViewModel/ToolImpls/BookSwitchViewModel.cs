@@ -791,7 +791,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                                 long fileSize = 0;
                                 // The total size reported during the download is kept so
                                 // completion can compare it with the size the server announced.
-                                downloadService.OnProcess += (persent, curent, total) =>
+                                downloadService.OnProcess += (percent, current, total) =>
                                 {
                                     fileSize = total;
                                 };
