@@ -793,7 +793,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
         {
             _searcher.StopHttpDnFile();
         }
-        private void OnDataProcessD(float precent, long currentSize, long fileSize)
+        private void OnDataProcessD(float percent, long currentSize, long fileSize)
         {
         }
     }
