@@ -288,13 +288,13 @@ namespace RalmeNix.ExamCenter.View
                 }
                 if (control.Tag is PaperModel && _viewModel != null)
                 {
-                    PaperModel temp1 = control.Tag as PaperModel;
+                    PaperModel paperModel = control.Tag as PaperModel;
                     // AllQuestionList keeps the picker's own question objects, while
                     // TempQuestionList holds converted copies with image sizes turned from
                     // millimetres into pixels.
                     _viewModel.DetailModel.PaperInfo.AllQuestionList = new AsyncObservableCollection<Question>();
                     _viewModel.DetailModel.TempQuestionList = new List<Question>();
-                    foreach (Question levelQuestion in temp1.LevelQuestions)
+                    foreach (Question levelQuestion in paperModel.LevelQuestions)
                     {
                         Question newQuestion = AddinService.Interface.CoreService.PaperFactory.GetPaperService.QuestionDetailConvertQuestionDetail(levelQuestion);
                         AddinService.Interface.CoreService.PaperFactory.GetPaperService.SetImageMillimetreConvertPixel(newQuestion);
