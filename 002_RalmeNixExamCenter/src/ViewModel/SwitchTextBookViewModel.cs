@@ -366,7 +366,7 @@ namespace RalmeNix.ExamCenter.ViewModel
             {
                 var schoolSectionsSub = RalmeNix.BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllSectionSubject();
                 var boardList = schoolSectionsSub.ToList();
-                PropertyInfoModel tmp1 = null;
+                PropertyInfoModel subjectProperty = null;
                 // A later matching section overwrites an earlier one, so the last match wins. The
                 // matched section must have at least one subject, because index 0 is read.
                 foreach (Section section in boardList)
@@ -374,7 +374,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                     /*获取第一个教系段学科*/
                     if (section != null && section.sectionId == optionValues)
                     {
-                        tmp1 = new PropertyInfoModel()
+                        subjectProperty = new PropertyInfoModel()
                         {
                             DictId = section.subjectList[0].subjectId,
                             DictValue = section.subjectList[0].subjectId,
@@ -386,8 +386,8 @@ namespace RalmeNix.ExamCenter.ViewModel
                 }
                 // No matching section means no default subject is added, and the reorder below is
                 // skipped.
-                if (null == tmp1) return;
-                CourseProperties.Add(tmp1);
+                if (null == subjectProperty) return;
+                CourseProperties.Add(subjectProperty);
             }
             SwapProperties();
         }
