@@ -39,7 +39,7 @@ namespace RalmeNix.ResourceCenter.Controls
             typeof (UIElement), typeof (ScreenControl), new PropertyMetadata(null));
 
         public static readonly DependencyProperty PopupWidthProperty = DependencyProperty.Register("PopupWidth",
-            typeof (double), typeof (ScreenControl), new PropertyMetadata((double) 0.0));
+            typeof (double), typeof (ScreenControl), new PropertyMetadata(0.0));
         //刷新目录命令
 
         public static readonly DependencyProperty RefushreCatalogCommandProperty =
