@@ -32,8 +32,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                     IntPtr ptr = Kernel32ImportUtils.GetModuleHandle(curModule.ModuleName);
                     // WH_MOUSE_LL with thread id 0 is a global low-level hook; its callback runs
                     // on the thread that installed it, which needs a message loop.
-                    IntPtr hook = User32ImportUtils.SetWindowsHookEx((int)User32ImportUtils.HookType.WH_MOUSE_LL, _proc, ptr, 0);
-                    return hook;
+                    return User32ImportUtils.SetWindowsHookEx((int)User32ImportUtils.HookType.WH_MOUSE_LL, _proc, ptr, 0);
             }
         }
 
