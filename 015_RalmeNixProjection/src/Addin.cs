@@ -17,8 +17,7 @@ namespace RalmeNix.Projection
             CoreFactory.GetInstance()
                 .RegisterServiceFactory<IProjectionServiceFactory>(() =>
                     {
-                        var factory = new ProjectionServiceFactory();
-                        return factory;
+                        return new ProjectionServiceFactory();
                     });
         }
 
