@@ -196,7 +196,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                 BtnDelVisible = Visibility.Collapsed;
                 // Captured before the loop below clears IsCurrent on every item, including
                 // SelStudent and RatioStudent when they are list items themselves.
-                var obj = SelStudent.IsCurrent;
+                var wasCurrent = SelStudent.IsCurrent;
                 foreach (var taskResultModel in StudentList)
                 {
 
@@ -206,7 +206,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
                 }
                 // Only the partner of the student that was IsCurrent gets IsChoice back; both are
                 // then marked IsCurrent again.
-                if (obj)
+                if (wasCurrent)
                 {
                     StudentList.First(o => o.studentId == RatioStudent.studentId).IsChoice = true;
                 }
@@ -258,7 +258,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
         {
             // Read before the loop clears IsCurrent; it decides whether to reopen the comparison
             // or close the library.
-            var obj = SelStudent != null && SelStudent.IsCurrent ||
+            var wasCurrent = SelStudent != null && SelStudent.IsCurrent ||
                       RatioStudent != null && RatioStudent.IsCurrent;
 
             // 取消勾选(从结果视图中退出需要)
@@ -269,7 +269,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             }
             // Closing the resource is the default whenever a full pair with an IsCurrent student
             // is not available.
-            if (!obj || SelStudent == null || RatioStudent == null)
+            if (!wasCurrent || SelStudent == null || RatioStudent == null)
             {
                 // Listeners receive the whole StudentList after every IsChoice and IsCurrent flag
                 // was cleared.
