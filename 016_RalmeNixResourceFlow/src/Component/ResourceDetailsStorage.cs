@@ -45,11 +45,11 @@ namespace RalmeNix.ResourceFlow.Component
             {
                 // Implementations need a public parameterless constructor; a new instance is built
                 // on every call.
-                var c = ResourceDetailsTable[key].GetConstructor(Type.EmptyTypes);
+                var constructor = ResourceDetailsTable[key].GetConstructor(Type.EmptyTypes);
 
-                if(c!=null)
+                if(constructor!=null)
                 {
-                    var resourceDetailtFactory = c.Invoke(null) as IResourceDetails;
+                    var resourceDetailtFactory = constructor.Invoke(null) as IResourceDetails;
                     if (resourceDetailtFactory != null) return resourceDetailtFactory.GetResourceInfo(resourceInfo, out resp, out errorMessage);
                 }
             }
