@@ -40,10 +40,10 @@ namespace RalmeNix.ResourceCenter.Converter
                 return null;
             }
 
-            var ss = ColorConverter.ConvertFromString("#F3A42D");
-            if (ss != null)
+            var color = ColorConverter.ConvertFromString("#F3A42D");
+            if (color != null)
             {
-                return new SolidColorBrush((Color)ss);
+                return new SolidColorBrush((Color)color);
             }
             return null;
         }
