@@ -314,8 +314,8 @@ namespace RalmeNix.ExamCenter.View
             var req= new GetAllClassListReq();
             GetAllClassListResp resp;
             string msg;
-            bool b = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetAllClassListReq, GetAllClassListResp>().GetJsonData(req, out resp, out msg);
-            if (b)
+            bool success = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetAllClassListReq, GetAllClassListResp>().GetJsonData(req, out resp, out msg);
+            if (success)
             {
                 //先放授课班级
                 if (resp.teachingClassList!=null && resp.teachingClassList.Count > 0)
@@ -385,11 +385,11 @@ namespace RalmeNix.ExamCenter.View
             var req = new GetThemePaperExamTypeReq();
             GetThemePaperExamTypeResp resp;
             string msg;
-            bool b =
+            bool success =
                 BusinessLaunchCommonFactory.GetInstance()
                     .GetJsonDataService<GetThemePaperExamTypeReq, GetThemePaperExamTypeResp>()
                     .GetJsonData(req, out resp, out msg);
-            if (b)
+            if (success)
             {
                 if (resp.evaluationTypeList != null)
                 {
