@@ -10,6 +10,7 @@ using AddinService.Enum;
 using RalmeNix.Bootstrap.ViewModel.Systems;
 using RalmeNix.BusinessCommon;
 using RalmeNix.JsonModel.Other.ThirdPartyLogin;
+using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.System.getBindUser;
 using RalmeNix.JsonModel.System.login;
 using RalmeNix.LaunchMVVM.AttachedBehavior;
@@ -395,7 +396,7 @@ namespace RalmeNix.Bootstrap
                 {
                     // Result code 10010 is the only failure whose server message is shown to the
                     // user; all failures are logged.
-                    if (rep.serverResult.resultCode == 10010 && vm != null)
+                    if (rep.serverResult.resultCode == ResultCodeEnum.NetError && vm != null)
                     {
                         vm.ErrMsgContent = rep.serverResult.resultMessage;
                     }

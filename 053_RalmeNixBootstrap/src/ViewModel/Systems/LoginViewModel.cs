@@ -22,6 +22,7 @@ using RalmeNix.JsonModel.Other.GetCurrentTime;
 using RalmeNix.JsonModel.Other.GetOrgListByUserName;
 using RalmeNix.JsonModel.Other.PrepareLogin;
 using RalmeNix.JsonModel.Other.ThirdPartyLogin;
+using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.System.getBindUser;
 using RalmeNix.UIResources.Themes;
 using MelroRex.LaunchUtils;
@@ -904,9 +905,9 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                 }
                 if (userInfo.serverResult != null)
                 {
-                    if (userInfo.serverResult.resultCode == 172005
-                        || userInfo.serverResult.resultCode == 172006
-                        || userInfo.serverResult.resultCode == 172025)
+                    if (userInfo.serverResult.resultCode == ResultCodeEnum.UserIdOrPasswordError
+                        || userInfo.serverResult.resultCode == ResultCodeEnum.UserIsLockedRetry
+                        || userInfo.serverResult.resultCode == ResultCodeEnum.UserIsLocked)
                     {
                         // 密码连续登录错误
                         if (!_autoLogin)
@@ -944,8 +945,8 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                         LoadingVisiblity = Visibility.Collapsed;
                         return;
                     }
-                    if (userInfo.serverResult.resultCode == 172003 ||
-                        userInfo.serverResult.resultCode == 172007)
+                    if (userInfo.serverResult.resultCode == ResultCodeEnum.UserNoExist ||
+                        userInfo.serverResult.resultCode == ResultCodeEnum.UserIsForbidden)
                     {
                         if (!_autoLogin && SelectedUser != null && !SelectedUser.IsOld)
                         {   //删除本地用户
@@ -960,11 +961,11 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                         LoadingVisiblity = Visibility.Collapsed;
                         return;
                     }
-                    if (userInfo.serverResult.resultCode == 170024 || userInfo.serverResult.resultCode == 170025)
+                    if (userInfo.serverResult.resultCode == ResultCodeEnum.WeakCipher || userInfo.serverResult.resultCode == ResultCodeEnum.InCompleteInformation)
                     {
                         //密码弱口令时 userInfo.serverResult.resultCode == 170024
-                        UserEditType type = userInfo.serverResult.resultCode == 170024 ? UserEditType.ModityPassword : UserEditType.Complete;
-                        ErrMsgContent = Language.LanguageFactory.GetStringByKey(userInfo.serverResult.resultCode == 170024 ? "GlobalLanguage_PasswordWeak" : "GlobalLanguage_IncompleteUserInformation");
+                        UserEditType type = userInfo.serverResult.resultCode == ResultCodeEnum.WeakCipher ? UserEditType.ModityPassword : UserEditType.Complete;
+                        ErrMsgContent = Language.LanguageFactory.GetStringByKey(userInfo.serverResult.resultCode == ResultCodeEnum.WeakCipher ? "GlobalLanguage_PasswordWeak" : "GlobalLanguage_IncompleteUserInformation");
                         if (!string.IsNullOrEmpty(userInfo.serverResult.resultMessage))
                         {
                             string passWord;
@@ -1114,7 +1115,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
         /// <param name="passWord">密码</param>
         private bool EditUserInfo(int resultCode, string url, out string passWord)
         {
-            var editLogin = new UserInfoEditWin(resultCode == 170024 ? UserEditType.ModityPassword : UserEditType.Complete, url);
+            var editLogin = new UserInfoEditWin(resultCode == ResultCodeEnum.WeakCipher ? UserEditType.ModityPassword : UserEditType.Complete, url);
             editLogin.Owner = OwnWindowService.GetOwnWindow();
             bool? result = editLogin.ShowDialog();
             if (result != null && (bool)result)
