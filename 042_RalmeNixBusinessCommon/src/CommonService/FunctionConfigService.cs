@@ -5,6 +5,7 @@ using AddinService.Model.SystemConfig;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessFramework.RemoteHelps;
 using RalmeNix.BusinessFramework.Services;
+using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.System;
 using RalmeNix.JsonModel.System.insertFunctionConfig;
 using RalmeNix.JsonModel.System.queryFunctionConfig;
@@ -345,8 +346,8 @@ namespace RalmeNix.BusinessCommon.CommonService
                         // code is checked, so it can reflect settings the server did not accept.
                         var cache = JsonConvertUtils.ObjToJson(systemConfig, false);
                         _systemConfigCache = JsonConvertUtils.JsonToObject<SystemConfigModel>(cache);
-                        // Only result code 101033 counts as a successful save.
-                        return (response.serverResult.resultCode == 101033) ? true : false;
+                        // Only SuccessWithoutResponeBody (101033) counts as a successful save.
+                        return (response.serverResult.resultCode == ResultCodeEnum.SuccessWithoutResponeBody) ? true : false;
                     }
                 }
                 return false;
