@@ -1797,25 +1797,25 @@ namespace RalmeNix.WorksLibrary.ViewModel
         {
             try
             {
-                int tempPictureLsitIndex = TempPictureLsit.IndexOf(CurrentSelectPicture) ;
+                int tempPictureListIndex = TempPictureLsit.IndexOf(CurrentSelectPicture) ;
                 // Within the window, the selection just moves right. An IndexOf of -1 selects item
                 // 0.
-                if (tempPictureLsitIndex + 1 < limitShowCount)
+                if (tempPictureListIndex + 1 < limitShowCount)
                 {
-                    CurrentSelectPicture = TempPictureLsit[tempPictureLsitIndex + 1];
+                    CurrentSelectPicture = TempPictureLsit[tempPictureListIndex + 1];
                 }
                 else
                 {
                     // At the window edge, the oldest thumbnail is dropped so the next work can be
                     // appended and the window stays at limitShowCount items.
                     TempPictureLsit.RemoveAt(0);
-                    int pictureLsitIndex = PictureLsit.IndexOf(CurrentSelectPicture);
+                    int pictureListIndex = PictureLsit.IndexOf(CurrentSelectPicture);
                     // The next work is already loaded when the current one is not last in
                     // PictureLsit.
-                    if (pictureLsitIndex +1 != PictureLsit.Count)
+                    if (pictureListIndex +1 != PictureLsit.Count)
                     {
-                        TempPictureLsit.Add(PictureLsit[pictureLsitIndex + 1]);
-                        CurrentSelectPicture = PictureLsit[pictureLsitIndex + 1];
+                        TempPictureLsit.Add(PictureLsit[pictureListIndex + 1]);
+                        CurrentSelectPicture = PictureLsit[pictureListIndex + 1];
                     }
                     else
                     {
@@ -1839,8 +1839,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
                                 {
                                     PictureLsit.AddRange(pictureInfoList);
                                     PageIndexList.Add(_pageIndex);
-                                    TempPictureLsit.Add(PictureLsit[pictureLsitIndex + 1]);
-                                    CurrentSelectPicture = PictureLsit[pictureLsitIndex + 1];
+                                    TempPictureLsit.Add(PictureLsit[pictureListIndex + 1]);
+                                    CurrentSelectPicture = PictureLsit[pictureListIndex + 1];
                                     return;
                                 }
                             }
@@ -2049,10 +2049,10 @@ namespace RalmeNix.WorksLibrary.ViewModel
         {
             try
             {
-                int tempPictureLsitIndex = TempPictureLsit.IndexOf(CurrentSelectPicture);
-                if (tempPictureLsitIndex - 1 >= 0)//显示集合中取得小于限制集合数量
+                int tempPictureListIndex = TempPictureLsit.IndexOf(CurrentSelectPicture);
+                if (tempPictureListIndex - 1 >= 0)//显示集合中取得小于限制集合数量
                 { 
-                    CurrentSelectPicture = TempPictureLsit[tempPictureLsitIndex - 1];
+                    CurrentSelectPicture = TempPictureLsit[tempPictureListIndex - 1];
                 }
                 else
                 {
@@ -2060,13 +2060,13 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     // front.
                     if(TempPictureLsit.Count >= limitShowCount)
                     TempPictureLsit.RemoveAt(limitShowCount - 1);
-                    int pictureLsitIndex = PictureLsit.IndexOf(CurrentSelectPicture);
+                    int pictureListIndex = PictureLsit.IndexOf(CurrentSelectPicture);
                     // The previous work is already loaded unless the current one is first in
                     // PictureLsit.
-                    if (pictureLsitIndex != 0)
+                    if (pictureListIndex != 0)
                     {
-                        TempPictureLsit.Insert(0, PictureLsit[pictureLsitIndex - 1]);
-                        CurrentSelectPicture = PictureLsit[pictureLsitIndex - 1];
+                        TempPictureLsit.Insert(0, PictureLsit[pictureListIndex - 1]);
+                        CurrentSelectPicture = PictureLsit[pictureListIndex - 1];
                     }
                     else
                     {
@@ -2089,16 +2089,16 @@ namespace RalmeNix.WorksLibrary.ViewModel
                                     // Inserting from the last element backwards at position 0
                                     // keeps the fetched page in server order in front of the
                                     // existing items. Each insert shifts the current picture by
-                                    // one, so pictureLsitIndex is increased to keep pointing at
+                                    // one, so pictureListIndex is increased to keep pointing at
                                     // it.
                                     for (int i = pictureInfoList.Count; i >0 ; i--)
                                     {
                                         PictureLsit.Insert(0, pictureInfoList[i-1]);
-                                        pictureLsitIndex +=1;
+                                        pictureListIndex +=1;
                                     }                                     
                                     PageIndexList.Add(_pageIndex);
-                                    TempPictureLsit.Insert(0,PictureLsit[pictureLsitIndex-1]);
-                                    CurrentSelectPicture = PictureLsit[pictureLsitIndex-1];
+                                    TempPictureLsit.Insert(0,PictureLsit[pictureListIndex-1]);
+                                    CurrentSelectPicture = PictureLsit[pictureListIndex-1];
                                     return;
                                 }
                             }
