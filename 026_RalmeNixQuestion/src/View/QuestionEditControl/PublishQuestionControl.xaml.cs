@@ -617,7 +617,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
             PublishQuestionVm.SaveQs = QuestionConvertToView.CopyQuestionDetail(this.PublishQuestionVm.ThisQuestion);
 
             //保存时，需要进行保存题型试题对应的数据
-            _questionBase.ChangeQeustionData(PublishQuestionVm.SaveQs);
+            _questionBase.ChangeQuestionData(PublishQuestionVm.SaveQs);
             // The input placeholder marker is stripped from the note, and a note that is only
             // "<br>" counts as empty.
             PublishQuestionVm.SaveQs.note = string.IsNullOrEmpty(PublishQuestionVm.SaveQs.note)? "": PublishQuestionVm.SaveQs.note.Replace(QuestionFlag.INPUT, "");

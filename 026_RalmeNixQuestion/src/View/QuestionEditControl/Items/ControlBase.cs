@@ -1782,7 +1782,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// </summary>
         /// <param name="qs"></param>
         /// <returns></returns>
-        public bool ChangeQeustionData(Questionlist qs)
+        public bool ChangeQuestionData(Questionlist qs)
         {
             // Answer and option values are copied from the editor before the XAML-to-HTML
             // conversion, so the conversion sees the current content.
@@ -1805,7 +1805,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         public bool FormatQeustionDataToSave(Questionlist qs)
         {
             // This runs the type-specific hook first, because only the short answer keeps one.
-            // Unlike ChangeQeustionData, it does not convert content to HTML.
+            // Unlike ChangeQuestionData, it does not convert content to HTML.
             if (BeforeSave != null)
             {
                 BeforeSave();
