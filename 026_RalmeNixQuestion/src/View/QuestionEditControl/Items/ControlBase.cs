@@ -1792,7 +1792,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             ConvertTitle(qs);
             if (HasChild)
             {
-                FormaChildtQeustionDataToSave(qs);
+                FormatChildQuestionDataToSave(qs);
             }
             return true;
         }
@@ -1816,7 +1816,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
 
             if (HasChild)
             {
-                FormaChildtQeustionDataToSave(qs);
+                FormatChildQuestionDataToSave(qs);
             }
 
             return true;
@@ -1864,7 +1864,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// 格式话子问题对象
         /// </summary>
         /// <param name="qs"></param>
-        protected virtual void FormaChildtQeustionDataToSave(Questionlist qs)
+        protected virtual void FormatChildQuestionDataToSave(Questionlist qs)
         {
 
         }

@@ -79,7 +79,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// Stops at the first child that fails FormatQeustionDataToSave, leaving
         /// qs.childquestionlist unchanged and Childs holding only the children before the failure.
         /// </summary>
-        protected override void FormaChildtQeustionDataToSave(Questionlist qs)
+        protected override void FormatChildQuestionDataToSave(Questionlist qs)
         {
             List<Childquestionlist> childItems = new List<Childquestionlist>();
             // Childs is rebuilt on every save because UpLoadChildQeustionFile walks it in the same
@@ -228,7 +228,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
 
         /// <summary>
         /// Relies on Childs and childList sharing order and length, so
-        /// FormaChildtQeustionDataToSave must have run first.
+        /// FormatChildQuestionDataToSave must have run first.
         /// </summary>
         public override bool UpLoadChildQeustionFile(Questionlist qs)
         {
