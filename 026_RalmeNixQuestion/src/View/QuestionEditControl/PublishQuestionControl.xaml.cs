@@ -917,7 +917,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
 
             // When the editor's validation fails, the loading overlay is hidden and the status is
             // not written.
-            if (_questionBase.FormatQeustionDataToSave(PublishQuestionVm.ThisQuestion) == false)
+            if (_questionBase.FormatQuestionDataToSave(PublishQuestionVm.ThisQuestion) == false)
             {
                 SetLoading(true);
                 return;
@@ -1050,7 +1050,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
                     PublishQuestionVm.IsSaveSuccess = true;
                     List<GetQuestionAddReq.Questionlist> result = new List<GetQuestionAddReq.Questionlist>();
                     var returnModel = QuestionConvertToView.CopyQuestionDetail(PublishQuestionVm.ThisQuestion);
-                    _questionBase.FormatQeustionDataToSave(returnModel);
+                    _questionBase.FormatQuestionDataToSave(returnModel);
                     //将当前试题转换为标准格式，以便于后续的下载处理
                     QuestionConvertUtils.ConvertToStandardFormat(returnModel, true);
                     //试题中空项目//主观题有空的Item 必须要置为null
@@ -1072,7 +1072,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
                     result.Add(returnModel);
 
                     var oldQuestion = QuestionConvertToView.CopyQuestionDetail(PublishQuestionVm.ThisQuestion);
-                    _questionBase.FormatQeustionDataToSave(oldQuestion);
+                    _questionBase.FormatQuestionDataToSave(oldQuestion);
                     //将当前试题转换为标准格式，以便于后续的下载处理
                     QuestionConvertUtils.ConvertToStandardFormat(oldQuestion, false);
                     //试题中空项目 //主观题有空的Item 必须要置为null

@@ -1123,7 +1123,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         {
             var container = ItemFactory.CreateItem(QuestionInfo.typelevel, ItemList, QuestionRuleList, this);
             // BeforeSave is kept only for the short answer, whose box has just set it. It is cleared
-            // for every other type, so FormatQeustionDataToSave does not run a hook left over from
+            // for every other type, so FormatQuestionDataToSave does not run a hook left over from
             // a previous container.
             if (QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.ShortAnswerQuestion))
             {
@@ -1802,7 +1802,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// </summary>
         /// <param name="qs"></param>
         /// <returns></returns>
-        public bool FormatQeustionDataToSave(Questionlist qs)
+        public bool FormatQuestionDataToSave(Questionlist qs)
         {
             // This runs the type-specific hook first, because only the short answer keeps one.
             // Unlike ChangeQuestionData, it does not convert content to HTML.

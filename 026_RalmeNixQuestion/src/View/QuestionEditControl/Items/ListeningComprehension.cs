@@ -76,7 +76,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         public FilesInfo MediaFileList { get; set; }
 
         /// <summary>
-        /// Stops at the first child that fails FormatQeustionDataToSave, leaving
+        /// Stops at the first child that fails FormatQuestionDataToSave, leaving
         /// qs.childquestionlist unchanged and Childs holding only the children before the failure.
         /// </summary>
         protected override void FormatChildQuestionDataToSave(Questionlist qs)
@@ -90,7 +90,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 foreach (ControlBase item in childList)
                 {
                     Questionlist childQs = QuestionConvertToView.CopyQuestionDetail(item.QuestionInfo);
-                    if (!item.FormatQeustionDataToSave(childQs))
+                    if (!item.FormatQuestionDataToSave(childQs))
                     {
                         return;
                     }
