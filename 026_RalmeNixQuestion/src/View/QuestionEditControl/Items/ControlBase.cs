@@ -2017,7 +2017,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             //子问题
             if (qs.childquestionlist != null && qs.childquestionlist.Length > 0)
             {
-                isSuccess &= UpLoadChildQeustionFile(qs);
+                isSuccess &= UpLoadChildQuestionFile(qs);
             }
             return isSuccess;
         }
@@ -2026,7 +2026,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// 将子非出题文件上传
         /// </summary>
         /// <param name="qs"></param>
-        public virtual bool UpLoadChildQeustionFile(Questionlist qs)
+        public virtual bool UpLoadChildQuestionFile(Questionlist qs)
         {
             // The base type has no children, so it reports failure. Subclasses with children
             // override this.

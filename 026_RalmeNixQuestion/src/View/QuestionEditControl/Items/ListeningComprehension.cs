@@ -82,7 +82,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         protected override void FormatChildQuestionDataToSave(Questionlist qs)
         {
             List<Childquestionlist> childItems = new List<Childquestionlist>();
-            // Childs is rebuilt on every save because UpLoadChildQeustionFile walks it in the same
+            // Childs is rebuilt on every save because UpLoadChildQuestionFile walks it in the same
             // order as childList.
             Childs=new List<Questionlist>();
             if (childList != null)
@@ -230,7 +230,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// Relies on Childs and childList sharing order and length, so
         /// FormatChildQuestionDataToSave must have run first.
         /// </summary>
-        public override bool UpLoadChildQeustionFile(Questionlist qs)
+        public override bool UpLoadChildQuestionFile(Questionlist qs)
         {
             List<Childquestionlist> childItems = new List<Childquestionlist>();
             if (Childs != null)
