@@ -934,7 +934,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
         {
             // Files must upload before the question itself is saved. On failure the "continue"
             // state is reset so the next save does not start a new question.
-            if (!_questionBase.UpLoadQeustionFile(saveQuestion, false))
+            if (!_questionBase.UpLoadQuestionFile(saveQuestion, false))
             {
                 SetLoading(true);
                 PublishQuestionVm.IsSubmitOrContinue = false;

@@ -1992,7 +1992,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// </summary>
         /// <param name="qs"></param>
         /// <returns></returns>
-        public bool UpLoadQeustionFile(Questionlist qs, bool isChild = false)
+        public bool UpLoadQuestionFile(Questionlist qs, bool isChild = false)
         {
             bool isSuccess = true;
 

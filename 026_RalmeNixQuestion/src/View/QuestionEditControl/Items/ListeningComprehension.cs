@@ -239,7 +239,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 foreach (Questionlist item in Childs)
                 {
                     QuestionConvertUtils.ConvertToStandardFormat(item, false);
-                    if (!UpLoadQeustionFile(item, true))
+                    if (!UpLoadQuestionFile(item, true))
                     {
                         return false;
                     }
