@@ -358,7 +358,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             }
 
             spQuestionType.Children.Add(lblQuestionType);
-            var cbxQeustionType = new AiComboBox
+            var cbxQuestionType = new AiComboBox
             {
                 Name = "CmbQuestionTypeLevel",
                 Width = 120,
@@ -374,34 +374,34 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             {
                 Mode = BindingMode.TwoWay
             };
-            cbxQeustionType.SetBinding(Selector.SelectedValueProperty, bindingTypelevel);
+            cbxQuestionType.SetBinding(Selector.SelectedValueProperty, bindingTypelevel);
             var bindingSelectCmbBoxItem = new Binding("SelectCmbBoxItem")
             {
                 Mode = BindingMode.TwoWay
             };
-            cbxQeustionType.SetBinding(Selector.SelectedItemProperty, bindingSelectCmbBoxItem);
+            cbxQuestionType.SetBinding(Selector.SelectedItemProperty, bindingSelectCmbBoxItem);
             var bindingQuestionTypeLevel = new Binding("QuestionTypeLevelList")
             {
                 Mode = BindingMode.TwoWay
             };
-            cbxQeustionType.SetBinding(ItemsControl.ItemsSourceProperty, bindingQuestionTypeLevel);
+            cbxQuestionType.SetBinding(ItemsControl.ItemsSourceProperty, bindingQuestionTypeLevel);
 
 
 
 
 
-            cbxQeustionType.Margin = new Thickness(9, 0, 0, 0);
+            cbxQuestionType.Margin = new Thickness(9, 0, 0, 0);
 
             if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() ==
                 LanguageType.en_US)
             {
-                cbxQeustionType.Margin = new Thickness(5, 0, 0, 0);
+                cbxQuestionType.Margin = new Thickness(5, 0, 0, 0);
             }
 
             // A ShortAnswer without child questions gets a fresh MaxItmes option set whenever the
             // type level changes. The change is then raised as the bubbling TypeLevelIdChanged
             // routed event so that parent containers can rebuild the question.
-            cbxQeustionType.SelectionChanged += (sender, args) =>
+            cbxQuestionType.SelectionChanged += (sender, args) =>
             {
                 if (!HasChild && this is ShortAnswer)
                 {
@@ -410,7 +410,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 var eArg = new SelectionChangedEventArgs(TypeLevelIdChangedEvent, args.RemovedItems, args.AddedItems);
                 RaiseEvent(eArg);
             };
-            spQuestionType.Children.Add(cbxQeustionType);
+            spQuestionType.Children.Add(cbxQuestionType);
 
             #region 英文提示信息
             var spEnglishTip = new StackPanel { Orientation = Orientation.Horizontal, };
