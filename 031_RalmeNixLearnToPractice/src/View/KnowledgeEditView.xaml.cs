@@ -101,12 +101,12 @@ namespace RalmeNix.LearnToPractice.View
                 return;
             }
 
-            Grid gdQusetion = VisualTreeUtils.GetParentObject<Grid>(c, "gdquestion");
-            if (gdQusetion == null)
+            Grid gdquestion = VisualTreeUtils.GetParentObject<Grid>(c, "gdquestion");
+            if (gdquestion == null)
             {
                 return;
             }
-            QuestionDetailControl detailCtrl = gdQusetion.GetChildObject<QuestionDetailControl>("");
+            QuestionDetailControl detailCtrl = gdquestion.GetChildObject<QuestionDetailControl>("");
             if (detailCtrl == null)
             {
                 return;
@@ -139,16 +139,16 @@ namespace RalmeNix.LearnToPractice.View
             var qsEditCtrl = QuestionFactory.GetQuestionService().ShowQuestionControl(paperType, newQuestion, false, new List<GetGameTemplateRsp.QuestionRule>(), true, string.IsNullOrEmpty(question.questionid));
             Grid.SetRow(qsEditCtrl, 1);
             Grid.SetColumn(qsEditCtrl, 2);
-            gdQusetion.Children.Add(qsEditCtrl);
+            gdquestion.Children.Add(qsEditCtrl);
 
             var stkBottom = VisualTreeUtils.GetParentObject<StackPanel>(c, "StkQuestionEditCtrl");
             if (stkBottom != null)
             {
-                gdQusetion.Children.Remove(stkBottom);
+                gdquestion.Children.Remove(stkBottom);
                 Grid.SetRow(stkBottom, 0);
                 Grid.SetColumn(stkBottom, 0);
                 Grid.SetColumnSpan(stkBottom, 4);
-                gdQusetion.Children.Add(stkBottom);
+                gdquestion.Children.Add(stkBottom);
             }
 
             KnowledgeEditViewModel contextViewModel = DataContext as KnowledgeEditViewModel;
@@ -193,12 +193,12 @@ namespace RalmeNix.LearnToPractice.View
                 return;
             }
 
-            Grid gdQusetion = VisualTreeUtils.GetParentObject<Grid>(c, "gdquestion");
-            if (gdQusetion == null)
+            Grid gdquestion = VisualTreeUtils.GetParentObject<Grid>(c, "gdquestion");
+            if (gdquestion == null)
             {
                 return;
             }
-            QuestionDetailControl detailCtrl = gdQusetion.GetChildObject<QuestionDetailControl>("");
+            QuestionDetailControl detailCtrl = gdquestion.GetChildObject<QuestionDetailControl>("");
             if (detailCtrl == null)
             {
                 return;
@@ -223,16 +223,16 @@ namespace RalmeNix.LearnToPractice.View
             var qsEditCtrl = QuestionFactory.GetQuestionService().ShowQuestionControl(paperType, newQuestion, false, new List<GetGameTemplateRsp.QuestionRule>(), true, string.IsNullOrEmpty(question.questionid));
             Grid.SetRow(qsEditCtrl, 1);
             Grid.SetColumn(qsEditCtrl, 2);
-            gdQusetion.Children.Add(qsEditCtrl);
+            gdquestion.Children.Add(qsEditCtrl);
 
             var stkBottom = VisualTreeUtils.GetParentObject<StackPanel>(c, "StkQuestionEditCtrl");
             if (stkBottom != null)
             {
-                gdQusetion.Children.Remove(stkBottom);
+                gdquestion.Children.Remove(stkBottom);
                 Grid.SetRow(stkBottom, 0);
                 Grid.SetColumn(stkBottom, 0);
                 Grid.SetColumnSpan(stkBottom, 4);
-                gdQusetion.Children.Add(stkBottom);
+                gdquestion.Children.Add(stkBottom);
             }
 
             KnowledgeEditViewModel contextViewModel = DataContext as KnowledgeEditViewModel;
