@@ -54,7 +54,7 @@ namespace RalmeNix.MindMap.ViewModel
         private List<Student> _studentList;
         private ObservableCollection<Student> _selectedStudentList;
         private ObservableCollection<groupInfo> _groups;
-        private ObservableCollection<Student> _selectedSutdents;
+        private ObservableCollection<Student> _selectedStudents;
         private bool _deleteRepeat;
         private bool? _selectStatus = false;
         private Visibility _teachStyleVisible = Visibility.Collapsed;
@@ -94,7 +94,7 @@ namespace RalmeNix.MindMap.ViewModel
             _detailResp.pushId = pushId;
             _subjectId = subjectId;
             Groups.Clear();
-            SelectedSutdents.Clear();
+            SelectedStudents.Clear();
             ResultListResp = resultResp;
             GetStudentAnswed();
             CheckSelectedStatus();
@@ -126,10 +126,10 @@ namespace RalmeNix.MindMap.ViewModel
             }
         }
 
-        public ObservableCollection<Student> SelectedSutdents
+        public ObservableCollection<Student> SelectedStudents
         {
-            get { return _selectedSutdents ?? (_selectedSutdents = new ObservableCollection<Student>()); }
-            set { _selectedSutdents = value; }
+            get { return _selectedStudents ?? (_selectedStudents = new ObservableCollection<Student>()); }
+            set { _selectedStudents = value; }
         }
 
         public bool DeleteRepeat
@@ -346,26 +346,26 @@ namespace RalmeNix.MindMap.ViewModel
                 return;
             // Only one answered and selected student can be opened: with none or with several, a
             // prompt is shown and nothing is opened.
-            SelectedSutdents = _studentList.Where(o => o.isAnswer == "1" && o.IsSelected).ToObservableCollection();
+            SelectedStudents = _studentList.Where(o => o.isAnswer == "1" && o.IsSelected).ToObservableCollection();
             var IsTeachCenter = ShowModes.Main;
             if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenterPrepare)
             {
                 IsTeachCenter = ShowModes.TeachCenterPrepare;
             }
 
-            if (!SelectedSutdents.Any())
+            if (!SelectedStudents.Any())
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("MindMap_Select1StudentResult"), MsgButton.OK,
                     LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, IsTeachCenter);
             }
-            else if (SelectedSutdents.Count > 1) //当选中学生不只一个时，提示只查看单个学生作答结果
+            else if (SelectedStudents.Count > 1) //当选中学生不只一个时，提示只查看单个学生作答结果
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("MindMap_OneStudentView"), MsgButton.OK,
                     LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, IsTeachCenter);
             }
             else
             {
-                var resourceInfo = StudentResultConverterToResource(SelectedSutdents[0]);
+                var resourceInfo = StudentResultConverterToResource(SelectedStudents[0]);
                 if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.StreamPlayPrepare)
                 {
                     Window owner = null;
@@ -386,19 +386,19 @@ namespace RalmeNix.MindMap.ViewModel
 
         private void CancelCommand_Execute(object sender)
         {
-            SelectedSutdents.Clear();
+            SelectedStudents.Clear();
             if (OnClose != null)
-                OnClose(SelectedSutdents, false);
+                OnClose(SelectedStudents, false);
         }
 
         private void OKCommand_Execute(object sender)
         {
             if (_studentList != null)
             {
-                SelectedSutdents =
+                SelectedStudents =
                     _studentList.Where(o => o.isAnswer == "1" && o.IsSelected).ToObservableCollection();
                 if (OnClose != null)
-                    OnClose(SelectedSutdents, true);
+                    OnClose(SelectedStudents, true);
             }
         }
 
