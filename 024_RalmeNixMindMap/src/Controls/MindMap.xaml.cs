@@ -2956,7 +2956,7 @@ namespace RalmeNix.MindMap.Controls
         /// </summary>
         /// <param name="certianStuSubId">当前正在处理的学生的图形ＩＤ</param> 
         /// <param name="originalSubjectId">思维导图中相同的ｓｕｂｊｅｃｔ的ＩＤ</param>
-        private void AddSubjectAnsweredStuedntsNamesChild(string certianStuSubId, string originalSubjectId)
+        private void AddSubjectAnsweredStudentsNamesChild(string certianStuSubId, string originalSubjectId)
         {
             //一个学生的分支节点
             foreach (var certianStudSub in SubjectList.Where(o => o.FatherSubjectID.ToString() == certianStuSubId && o.IsImportedSub).ToList())
@@ -2997,7 +2997,7 @@ namespace RalmeNix.MindMap.Controls
                 {
                     foreach (var certaintSubjectId in lstStuSubId)
                     {
-                        AddSubjectAnsweredStuedntsNamesChild(certianStudSub.SubjectID.ToString(), certaintSubjectId);
+                        AddSubjectAnsweredStudentsNamesChild(certianStudSub.SubjectID.ToString(), certaintSubjectId);
                     }
                 }
 
@@ -3062,7 +3062,7 @@ namespace RalmeNix.MindMap.Controls
                     {
                         foreach (var certaintSubjectId in lstStuSubId)
                         {
-                            AddSubjectAnsweredStuedntsNamesChild(certianStudSub.SubjectID.ToString(), certaintSubjectId);
+                            AddSubjectAnsweredStudentsNamesChild(certianStudSub.SubjectID.ToString(), certaintSubjectId);
                         }
                     }
                     if (lstStuName.Count > 0)
