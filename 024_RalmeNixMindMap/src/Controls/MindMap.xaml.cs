@@ -771,7 +771,7 @@ namespace RalmeNix.MindMap.Controls
                 _subjectList = mindmap.subjectList;
 
                 //如果不去除重复的节点，要记录每个回答过的学生名字，在刷新重绘的时候显示其名字
-                AddSubjectAnsweredStuedntsNames(subjectId.ToString(), bDeleteRepeat, studentId);
+                AddSubjectAnsweredStudentsNames(subjectId.ToString(), bDeleteRepeat, studentId);
                 AddImportStudentId(subjectId.ToString(), studentId);
             }
         }
@@ -3023,7 +3023,7 @@ namespace RalmeNix.MindMap.Controls
         /// </summary>
         /// <param name="subjectId">原始ＳｕｂＩｄ</param>
         /// <param name="isDeleteRepeat">　是否去掉重复答案</param>
-        public void AddSubjectAnsweredStuedntsNames(string subjectId, bool isDeleteRepeat, string studendId)
+        public void AddSubjectAnsweredStudentsNames(string subjectId, bool isDeleteRepeat, string studendId)
         {
             // With duplicate removal on, each first-level imported branch is matched against every
             // recorded student's original branches by trimmed content, attachments and remark.
