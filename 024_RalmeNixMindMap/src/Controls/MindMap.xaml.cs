@@ -1900,7 +1900,7 @@ namespace RalmeNix.MindMap.Controls
                     // a second drag or a second timer.
                     _canDrag = false;
 
-                    var callback = new EventHandler(DargingTimerCallback);
+                    var callback = new EventHandler(DraggingTimerCallback);
                     // Every 100 ms the native side is asked where the dragged node would land, and
                     // the result is shown on the highlight layer. Nothing is committed until the
                     // mouse is released on the shadow.
@@ -1919,7 +1919,7 @@ namespace RalmeNix.MindMap.Controls
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="eventArgs"></param>
-        private void DargingTimerCallback(object sender, EventArgs eventArgs)
+        private void DraggingTimerCallback(object sender, EventArgs eventArgs)
         {
             //获取中央图形
             var parentCbo = _cboList.First(o =>
