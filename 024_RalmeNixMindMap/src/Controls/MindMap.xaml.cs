@@ -138,7 +138,7 @@ namespace RalmeNix.MindMap.Controls
         private Action<bool> _afterReset;
 
         /// <summary>是否正在拖动</summary>
-        private bool _isDarging;
+        private bool _isDragging;
 
         /// <summary>是否可以拖动</summary>
         private bool _canDrag;
@@ -1881,7 +1881,7 @@ namespace RalmeNix.MindMap.Controls
                 // keeps small jitter during a click from turning into a drag.
                 if ((Math.Abs(p.X - _position.X) > 10) || (Math.Abs(p.Y - _position.Y) > 10))
                 {
-                    _isDarging = true;
+                    _isDragging = true;
                     Shadow.Width = CurChecked.ActualWidth;
                     Shadow.Height = CurChecked.ActualHeight;
                     Shadow.Fill = new VisualBrush(CurChecked);
@@ -1981,7 +1981,7 @@ namespace RalmeNix.MindMap.Controls
         private void CboOnMouseLeftButtonUp(object sender, MouseButtonEventArgs mouseButtonEventArgs)
         {
             _canDrag = false;
-            _isDarging = false;
+            _isDragging = false;
 
             Shadow.ReleaseMouseCapture();
             if (_timer != null)
@@ -1998,7 +1998,7 @@ namespace RalmeNix.MindMap.Controls
         /// <param name="e"></param>
         private void Shadow_OnMouseMove(object sender, MouseEventArgs e)
         {
-            if (_isDarging && e.LeftButton == MouseButtonState.Pressed)
+            if (_isDragging && e.LeftButton == MouseButtonState.Pressed)
             {
                 Point p = e.GetPosition(GridMain);
                 // Within 30 px of any edge, the view scrolls by 3 px on each mouse move, so
@@ -2032,7 +2032,7 @@ namespace RalmeNix.MindMap.Controls
             }
             else
             {
-                _isDarging = false;
+                _isDragging = false;
                 Shadow.ReleaseMouseCapture();
                 Shadow.Visibility = Visibility.Collapsed;
                 if (_timer != null)
@@ -2053,7 +2053,7 @@ namespace RalmeNix.MindMap.Controls
         private void Shadow_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             _canDrag = false;
-            _isDarging = false;
+            _isDragging = false;
             Shadow.ReleaseMouseCapture();
             Shadow.Visibility = Visibility.Collapsed;
             if (_timer != null)
