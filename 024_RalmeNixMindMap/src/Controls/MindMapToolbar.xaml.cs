@@ -312,7 +312,7 @@ namespace RalmeNix.MindMap.Controls
             }
             _position = e.GetPosition(panel);
             _bMoved = false;
-            _darging = true;
+            _dragging = true;
             // Capture keeps move and up events coming while the pointer is outside the small
             // border.
             Mouse.Capture(BdBord);
@@ -320,7 +320,7 @@ namespace RalmeNix.MindMap.Controls
 
         private void BdBord_OnMouseMove(object sender, MouseEventArgs e)
         {
-            if (_darging && e.LeftButton == MouseButtonState.Pressed)
+            if (_dragging && e.LeftButton == MouseButtonState.Pressed)
             {
                 var panel = Parent as Grid;
                 if (panel == null)
@@ -353,15 +353,15 @@ namespace RalmeNix.MindMap.Controls
             {
                 // A move without the left button pressed ends the drag, for example when the
                 // button was released outside the window.
-                _darging = false;
+                _dragging = false;
                 BdBord.ReleaseMouseCapture();
             }
         }
         private void BdBord_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (_darging)
+            if (_dragging)
             {
-                _darging = false;
+                _dragging = false;
                 BdBord.ReleaseMouseCapture();
             }
             // The ToggleButton is not hit-testable, so the border toggles it, but only when no
@@ -372,7 +372,7 @@ namespace RalmeNix.MindMap.Controls
             }
         }
         private Point _position;
-        private bool _darging;        
+        private bool _dragging;        
 
         /// <summary>
         /// Drops every host callback and the tooltips so the control keeps no references to the
