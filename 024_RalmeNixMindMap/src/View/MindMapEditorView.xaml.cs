@@ -51,7 +51,7 @@ namespace RalmeNix.MindMap.View
         private bool _isWaitforRefMelrilinCloudResource; 
         
         private Point _position;
-        private bool _darging;
+        private bool _dragging;
         private bool _isDraged;
 
         #endregion
@@ -117,14 +117,14 @@ namespace RalmeNix.MindMap.View
         // 工具栏拖动控制
         private void ToolbarOnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            _darging = true;
+            _dragging = true;
             _position = e.GetPosition(this);
             Mouse.Capture(EditorToolbar);
         }
 
         private void ToolbarOnOnPreviewMouseMove(object sender, MouseEventArgs e)
         {
-            if (_darging && e.LeftButton == MouseButtonState.Pressed)
+            if (_dragging && e.LeftButton == MouseButtonState.Pressed)
             {
                 Point p = e.GetPosition(this);
 
@@ -178,7 +178,7 @@ namespace RalmeNix.MindMap.View
             {
                 // Once the button is released, mouse capture is dropped so the toolbar stops
                 // swallowing input.
-                _darging = false;
+                _dragging = false;
                 EditorToolbar.ReleaseMouseCapture();
             }
         }
@@ -188,7 +188,7 @@ namespace RalmeNix.MindMap.View
         /// </summary>
         private void ToolbarOnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            _darging = false;
+            _dragging = false;
             EditorToolbar.ReleaseMouseCapture();
 
             // The mouse is captured during a press, so child controls never get their own click.
