@@ -463,7 +463,7 @@ namespace RalmeNix.Lesson.Controls.View
                     // The resource list is reloaded from page 1 for the origin tab currently
                     // chosen. The Tag values are "all", "upload", "cite" and "collect".
                     vm.CurPageIndex = 1;
-                    vm.GetResoucreList(selectedItem.Tag as string, false);
+                    vm.GetResourceList(selectedItem.Tag as string, false);
                 }
             }
         }
@@ -483,7 +483,7 @@ namespace RalmeNix.Lesson.Controls.View
 
             // Switching the origin always restarts paging at page 1.
             vm.CurPageIndex = 1;
-            vm.GetResoucreList(selectedItem.Tag as string, false);
+            vm.GetResourceList(selectedItem.Tag as string, false);
             e.Handled = true;
         }
 

@@ -177,7 +177,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
             // CurPageIndex 3 asks for 150 items on page 1, so the list keeps its length after a
             // refresh.
             int numPage = this.CurPageIndex * 50;
-            GetResoucreList(_lastOpType, false, numPage, 1);
+            GetResourceList(_lastOpType, false, numPage, 1);
         }
 
         private void ReFolderInfo(object obj)
@@ -213,7 +213,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 {
                     foreach (var folder in FolderList)
                     {
-                        // folderId "0" is the single folder that GetResoucreList builds itself
+                        // folderId "0" is the single folder that GetResourceList builds itself
                         // when the operation type is not "4". It matches whatever folder id came
                         // in the message.
                         if (folder.folderId == tempId || folder.folderId.Equals("0"))
@@ -372,7 +372,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
             this.TaskListViewModel.InitData(lessonPackage, NavigationInfo);
             // The first load asks for 50 items. CurPageIndex is set to 1 only after the load, so
             // later reloads start from one page.
-            GetResoucreList("4", false, 50, 1);
+            GetResourceList("4", false, 50, 1);
             CurPageIndex = 1;
         }
         #endregion
@@ -384,7 +384,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
         /// <param name="add"></param>
         /// <param name="numPage"></param>
         /// <param name="curIndex">如果curIndex 0则用CurPageIndex传递</param>
-        public void GetResoucreList(string opType, bool add = false, int numPage = 50, int curIndex = 0)
+        public void GetResourceList(string opType, bool add = false, int numPage = 50, int curIndex = 0)
         {
             // The type is stored before the request so later refreshes and "more" reuse the
             // current view, even if this request fails.
@@ -625,7 +625,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
         {
             // The page resets to 1 so the reload does not keep a stale page count.
             CurPageIndex = 1;
-            GetResoucreList(_lastOpType, false, 50, 0);
+            GetResourceList(_lastOpType, false, 50, 0);
         }
 
         /// <summary>
@@ -634,7 +634,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
         private void GetMyCloudDiskMore()
         {
             // Appends the next page to the last folder, using CurPageIndex as the page number.
-            GetResoucreList(_lastOpType, true, 50, 0);
+            GetResourceList(_lastOpType, true, 50, 0);
         }
         #endregion
 
