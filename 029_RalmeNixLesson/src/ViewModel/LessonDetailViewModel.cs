@@ -243,7 +243,7 @@ namespace RalmeNix.Lesson.ViewModel
             // reads CurPageIndex as pageNo.
             CurPageIndex = 1;
             GetTaskList();
-            GetResoucreList();
+            GetResourceList();
             // Each open of the detail view counts as one view. The response is ignored, so a
             // failed count has no visible effect.
             AddBrowerLessonPackage();
@@ -288,7 +288,7 @@ namespace RalmeNix.Lesson.ViewModel
         /// <summary>
         /// 获取资源列表
         /// </summary>
-        public void GetResoucreList(bool add = false)
+        public void GetResourceList(bool add = false)
         {
             var request = new QueryCloudResourceReq
             {
@@ -443,7 +443,7 @@ namespace RalmeNix.Lesson.ViewModel
         {
             // Resources added from My cloud disk request the page at the current CurPageIndex and
             // append it instead of resetting.
-            GetResoucreList(true);
+            GetResourceList(true);
         }
 
         /// <summary>
@@ -454,7 +454,7 @@ namespace RalmeNix.Lesson.ViewModel
             // Deleting or refreshing in the cloud disk reloads from page 1 and replaces the folder
             // list.
             CurPageIndex = 1;
-            GetResoucreList(false);
+            GetResourceList(false);
         }
 
         /// <summary>
@@ -464,7 +464,7 @@ namespace RalmeNix.Lesson.ViewModel
         private void ReResourceInfo(object obj)
         {
             CurPageIndex = 1;
-            GetResoucreList(false);
+            GetResourceList(false);
         }
     }
 }
