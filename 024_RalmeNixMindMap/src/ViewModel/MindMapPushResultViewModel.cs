@@ -63,7 +63,7 @@ namespace RalmeNix.MindMap.ViewModel
         private Visibility _loadingVisiable = Visibility.Collapsed;
         private Visibility _answerRatioVisibility = Visibility.Collapsed;
         private bool _isOnlyAnswer;
-        private Visibility _megreVisibility = Visibility.Collapsed;
+        private Visibility _mergeVisibility = Visibility.Collapsed;
         private bool _isResultForRecode;
 
         /// <summary>
@@ -222,10 +222,10 @@ namespace RalmeNix.MindMap.ViewModel
 
         public Visibility MegreVisibility
         {
-            get { return _megreVisibility; }
+            get { return _mergeVisibility; }
             set
             {
-                _megreVisibility = value;
+                _mergeVisibility = value;
                 RaisePropertyChanged("MegreVisibility");
             }
         }
