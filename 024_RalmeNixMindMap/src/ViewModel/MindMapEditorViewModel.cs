@@ -1639,11 +1639,11 @@ namespace RalmeNix.MindMap.ViewModel
                     Log.Write(Log.LogType.Error, @"数据异常", "ResourceInfo.AddInfo.Reserve数据缺失！", "MindMapTaskRecordViewModel.SetresourceInfo");
                     return false;
                 }
-                GetMindMapPushActivityDetailVM detialVM;
-                if (_service.GetMindMapPushActivityDetail(_detailResp.mindMapId, resid, _classId, out detialVM) && detialVM != null && detialVM.pushMindMapList != null)
+                GetMindMapPushActivityDetailVM detailVM;
+                if (_service.GetMindMapPushActivityDetail(_detailResp.mindMapId, resid, _classId, out detailVM) && detailVM != null && detailVM.pushMindMapList != null)
                 {
                     // Only the first map of the first push entry is used.
-                    var currentMindMap = detialVM.pushMindMapList[0].mindMapList[0];
+                    var currentMindMap = detailVM.pushMindMapList[0].mindMapList[0];
                     MindMapId = currentMindMap.mindMapId;
                     MindMapTitle = currentMindMap.mindMapName;
                     PushId = resid;
