@@ -335,10 +335,10 @@ namespace RalmeNix.MindMap.Service
                     req.sendResourceMessageReq.contentName = courseWareResource.title;
                 }
                 req.publish = new Publish() { publishId = pushId };//如果是重新推送,赋值为之前推送的pushId
-                SendControlMessageResp perpareActivityOperateResp;
+                SendControlMessageResp prepareActivityOperateResp;
                 var result = BusinessLaunchCommonFactory.GetInstance()
                                                     .GetJsonDataService<SendControlMessageReq, SendControlMessageResp
-                                                        >().GetJsonData(req, out perpareActivityOperateResp, out resultMsg);
+                                                        >().GetJsonData(req, out prepareActivityOperateResp, out resultMsg);
                 if (result)//推送成功
                 {
                     var useRecordLogService = BusinessLaunchCommonFactory.GetInstance().GetRecordCommonService();
@@ -360,10 +360,10 @@ namespace RalmeNix.MindMap.Service
                 else//推送失败
                 {
                     //如果内容不为空
-                    if (perpareActivityOperateResp != null)
+                    if (prepareActivityOperateResp != null)
                     {
                         //如果返回的报文，是因为班级没有学生
-                        if (perpareActivityOperateResp.serverResult.resultCode == 102306)
+                        if (prepareActivityOperateResp.serverResult.resultCode == 102306)
                         {
                             ShowModes showMode;
                             // In the focus-prepare environment the prompt is centred; elsewhere it
