@@ -2445,9 +2445,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// <summary>
         /// 变更iScrollView的水平偏移量
         /// </summary>
-        /// <param name="scorllHeight">偏移高度值</param>
+        /// <param name="scrollHeight">偏移高度值</param>
         /// <param name="operationType">操作类型</param>
-        public void ChangeScrollViewToHorizontalOffset(double scorllHeight, string operationType)
+        public void ChangeScrollViewToHorizontalOffset(double scrollHeight, string operationType)
         {
             var iscrollView = VisualTreeUtils.GetParentObject<iScrollView>(this, "myScroll");
             if (iscrollView == null)
@@ -2459,11 +2459,11 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 // The offset is relative to the current vertical position. For example, with a
                 // current offset of 500 and a height of 180, "Up" scrolls to 320 and "Down"
                 // scrolls to 680. Any operationType other than "Up" or "Down" does nothing.
-                iscrollView.ScrollToVerticalOffset(current_scroll - scorllHeight);
+                iscrollView.ScrollToVerticalOffset(current_scroll - scrollHeight);
             }
             else if (operationType == "Down")
             {
-                iscrollView.ScrollToVerticalOffset(current_scroll + scorllHeight);
+                iscrollView.ScrollToVerticalOffset(current_scroll + scrollHeight);
             }
         }
 
