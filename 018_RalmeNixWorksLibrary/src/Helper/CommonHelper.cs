@@ -562,7 +562,7 @@ namespace RalmeNix.WorksLibrary.Helper
             PlayerFactory.GetResourcePushService().PushResource(resourceInfo, ownWind, false);
         }
 
-        public static bool ModifyPictureRecommend(string picId,string type,out string msg ,string resourceTpye="1")
+        public static bool ModifyPictureRecommend(string picId,string type,out string msg ,string resourceType="1")
         {
              msg =  "";
             // An empty type is rejected before any request is made, and msg stays empty.
@@ -570,7 +570,7 @@ namespace RalmeNix.WorksLibrary.Helper
                 return false;
             var request = new ModifyPictureRecommendReq();
             request.picId = picId;
-            request.resourceType = resourceTpye;
+            request.resourceType = resourceType;
             request.type = type;
             IService<ModifyPictureRecommendReq, ModifyPictureRecommendResp> service =
                 BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<ModifyPictureRecommendReq, ModifyPictureRecommendResp>();
