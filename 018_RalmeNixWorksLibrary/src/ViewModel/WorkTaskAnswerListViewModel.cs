@@ -1222,8 +1222,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
             else
             {
                 view.CloseEvent += new AddinService.EventHandler.Resource.CloseEventHandler(view_CloseEvent);
-                var teachPlubishModel = _teachChildTaskInfo.TeachTaskPublishClasses.FirstOrDefault(o => o.ClassId == _classId);
-                var p = new LayerKey() { Key = string.Format("{0}_{1}", teachPlubishModel.PublishId, _teachChildTaskInfo.ContentId) };
+                var teachPublishModel = _teachChildTaskInfo.TeachTaskPublishClasses.FirstOrDefault(o => o.ClassId == _classId);
+                var p = new LayerKey() { Key = string.Format("{0}_{1}", teachPublishModel.PublishId, _teachChildTaskInfo.ContentId) };
                 CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(view, p, AddinService.Enum.ResourcePlayer.ResourceJoint.LinkScreen, GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_ViewAnswerInfo"));
             }
         }
