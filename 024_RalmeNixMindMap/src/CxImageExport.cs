@@ -108,10 +108,10 @@ namespace RalmeNix.MindMap
         public static extern int OpenMindMapFromStream(IntPtr pMindMap, float inBaseX, float inBaseY, float inFontHalfWidth, float inFontFullWidth, float inFontFullHeight, string inMindMapContent, int inMindMapContentLen, string defSubContent, int defSubContentLen, out IntPtr outParam, out int OutBufLen);
 
         [DllImport("MindMapExport.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int SetSubjectLineStyle(IntPtr pMindMap, int subjectId, int styleFalg, out IntPtr outParam, out int OutBufLen);
+        public static extern int SetSubjectLineStyle(IntPtr pMindMap, int subjectId, int styleFlag, out IntPtr outParam, out int OutBufLen);
 
         [DllImport("MindMapExport.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int SetSubjectFrameStyle(IntPtr pMindMap, int subjectId, int styleFalg, out IntPtr outParam, out int OutBufLen);
+        public static extern int SetSubjectFrameStyle(IntPtr pMindMap, int subjectId, int styleFlag, out IntPtr outParam, out int OutBufLen);
 
         [DllImport("MindMapExport.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int SetWallPaperBackground(IntPtr pMindMap, int operationFlag, string pWallPath, int wallpaperShowStyle, string pBackColor, out IntPtr outParam, out int OutBufLen);
