@@ -208,7 +208,7 @@ namespace RalmeNix.MindMap.Service
             int curId = 9001;
             if (parentId != 0)
             {
-                curId = AddChlidSubject(parentId);
+                curId = AddChildSubject(parentId);
             }
             // The flag passed to ModifySubjectContent is 1 only for the root subject.
             int AddToHead = curId == 9001 ? 1 : 0;
@@ -282,7 +282,7 @@ namespace RalmeNix.MindMap.Service
         }
 
         //添加子节点
-        private int AddChlidSubject(int parentId)
+        private int AddChildSubject(int parentId)
         {
             int errorLen;
             IntPtr pErrormessage;
