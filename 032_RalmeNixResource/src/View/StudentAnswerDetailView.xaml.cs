@@ -68,7 +68,7 @@ namespace RalmeNix.Resource.View
         /// </summary>
         private void BtnExplain_Click(object sender, RoutedEventArgs e)
         {
-            ViewModel.AddOrCancleExplain();
+            ViewModel.AddOrCancelExplain();
         }
 
         /// <summary>

@@ -823,7 +823,7 @@ namespace RalmeNix.Resource.ViewModel
 
     #region 全屏分享功能
 
-    public void AddOrCancleExplain()
+    public void AddOrCancelExplain()
     {
 
       //只有学生提交作答结果才可进行分享
