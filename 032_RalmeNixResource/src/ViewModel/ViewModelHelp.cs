@@ -382,7 +382,7 @@ namespace RalmeNix.Resource.ViewModel
                     // there are no answers.
                     if (stu.contentAnswerList.Count>1)
                     {
-                        studentInfo.SnapshotUi = GetStudentAnwserSnapshot(stu);
+                        studentInfo.SnapshotUi = GetStudentAnswerSnapshot(stu);
                     }
                     else
                     {
@@ -453,7 +453,7 @@ namespace RalmeNix.Resource.ViewModel
             return list;
         }
 
-        public static FrameworkElement GetStudentAnwserSnapshot(StudentAnswerInfo stuResults)
+        public static FrameworkElement GetStudentAnswerSnapshot(StudentAnswerInfo stuResults)
         {
             FrameworkElement fe = new FrameworkElement();
             //单张有单张的style 
