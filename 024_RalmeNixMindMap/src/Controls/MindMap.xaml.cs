@@ -2954,12 +2954,12 @@ namespace RalmeNix.MindMap.Controls
         /// <summary>
         /// 添加重复的答案（不去掉重复答案的思维导图使用）上一级图形内容不相同，那么他的子孙节点都不相同，实际上需要最后一个判断
         /// </summary>
-        /// <param name="certianStuSubId">当前正在处理的学生的图形ＩＤ</param> 
+        /// <param name="certainStuSubId">当前正在处理的学生的图形ＩＤ</param> 
         /// <param name="originalSubjectId">思维导图中相同的ｓｕｂｊｅｃｔ的ＩＤ</param>
-        private void AddSubjectAnsweredStudentsNamesChild(string certianStuSubId, string originalSubjectId)
+        private void AddSubjectAnsweredStudentsNamesChild(string certainStuSubId, string originalSubjectId)
         {
             //一个学生的分支节点
-            foreach (var certianStudSub in SubjectList.Where(o => o.FatherSubjectID.ToString() == certianStuSubId && o.IsImportedSub).ToList())
+            foreach (var certianStudSub in SubjectList.Where(o => o.FatherSubjectID.ToString() == certainStuSubId && o.IsImportedSub).ToList())
             {
                 string strSubContent = certianStudSub.subjectCharacter.subjectContent.Trim();
                 //每个分支将各自的作者写在字典中
