@@ -2959,9 +2959,9 @@ namespace RalmeNix.MindMap.Controls
         private void AddSubjectAnsweredStudentsNamesChild(string certainStuSubId, string originalSubjectId)
         {
             //一个学生的分支节点
-            foreach (var certianStudSub in SubjectList.Where(o => o.FatherSubjectID.ToString() == certainStuSubId && o.IsImportedSub).ToList())
+            foreach (var certainStudSub in SubjectList.Where(o => o.FatherSubjectID.ToString() == certainStuSubId && o.IsImportedSub).ToList())
             {
-                string strSubContent = certianStudSub.subjectCharacter.subjectContent.Trim();
+                string strSubContent = certainStudSub.subjectCharacter.subjectContent.Trim();
                 //每个分支将各自的作者写在字典中
                 List<string> lstStuName = new List<string>();
                 List<string> lstStuSubId = new List<string>();
@@ -2979,9 +2979,9 @@ namespace RalmeNix.MindMap.Controls
                     //subject签名为原来ＳｕｂＩｄ配上答案内容
                     var maybeCSubject = originalSubs.Where(subject => subject.subjectCharacter.subjectContent.Trim() == strSubContent
                     &&
-                    CheckIsSamefigureAttachments(subject, certianStudSub)
+                    CheckIsSamefigureAttachments(subject, certainStudSub)
                     &&
-                    CheckIsSameRemark(subject, certianStudSub));
+                    CheckIsSameRemark(subject, certainStudSub));
 
                     foreach (var cSubject in maybeCSubject)
                     {
@@ -2997,7 +2997,7 @@ namespace RalmeNix.MindMap.Controls
                 {
                     foreach (var certaintSubjectId in lstStuSubId)
                     {
-                        AddSubjectAnsweredStudentsNamesChild(certianStudSub.SubjectID.ToString(), certaintSubjectId);
+                        AddSubjectAnsweredStudentsNamesChild(certainStudSub.SubjectID.ToString(), certaintSubjectId);
                     }
                 }
 
@@ -3005,13 +3005,13 @@ namespace RalmeNix.MindMap.Controls
                 {
                     // Any earlier name list for this node is replaced, with duplicate names
                     // removed, so repeated imports do not pile up names.
-                    if (SubjectAnsweredStudeNames.ContainsKey(certianStudSub.SubjectID.ToString()))
+                    if (SubjectAnsweredStudeNames.ContainsKey(certainStudSub.SubjectID.ToString()))
                     {
-                        SubjectAnsweredStudeNames.Remove(certianStudSub.SubjectID.ToString());
+                        SubjectAnsweredStudeNames.Remove(certainStudSub.SubjectID.ToString());
                     }
                     //去重
                     lstStuName = lstStuName.Distinct().ToList();
-                    SubjectAnsweredStudeNames.Add(certianStudSub.SubjectID.ToString(), lstStuName);
+                    SubjectAnsweredStudeNames.Add(certainStudSub.SubjectID.ToString(), lstStuName);
                 }
 
             }
@@ -3031,9 +3031,9 @@ namespace RalmeNix.MindMap.Controls
             if (isDeleteRepeat)
             {
                 //一个学生的第一层分支
-                foreach (var certianStudSub in SubjectList.Where(o => o.FatherSubjectID.ToString() == subjectId && o.IsImportedSub).ToList())
+                foreach (var certainStudSub in SubjectList.Where(o => o.FatherSubjectID.ToString() == subjectId && o.IsImportedSub).ToList())
                 {
-                    string strSubContent = certianStudSub.subjectCharacter.subjectContent.Trim();
+                    string strSubContent = certainStudSub.subjectCharacter.subjectContent.Trim();
                     //每个分支将各自的作者写在字典中
                     List<string> lstStuName = new List<string>();
                     List<string> lstStuSubId = new List<string>();
@@ -3048,8 +3048,8 @@ namespace RalmeNix.MindMap.Controls
                         var originalSubs = OriginalStudentsSubjects[key].Where(o => o.FatherSubjectID.ToString() == subjectId).ToList();
                         //subject的签名为原来ＳｕｂＩｄ配上答案内容
                         var maybeCSubject = originalSubs.Where(subject => subject.subjectCharacter.subjectContent.Trim() == strSubContent
-                        && CheckIsSamefigureAttachments(subject, certianStudSub)
-                        && CheckIsSameRemark(subject, certianStudSub));
+                        && CheckIsSamefigureAttachments(subject, certainStudSub)
+                        && CheckIsSameRemark(subject, certainStudSub));
 
                         foreach (var cSubject in maybeCSubject)
                         {
@@ -3062,18 +3062,18 @@ namespace RalmeNix.MindMap.Controls
                     {
                         foreach (var certaintSubjectId in lstStuSubId)
                         {
-                            AddSubjectAnsweredStudentsNamesChild(certianStudSub.SubjectID.ToString(), certaintSubjectId);
+                            AddSubjectAnsweredStudentsNamesChild(certainStudSub.SubjectID.ToString(), certaintSubjectId);
                         }
                     }
                     if (lstStuName.Count > 0)
                     {
-                        if (SubjectAnsweredStudeNames.ContainsKey(certianStudSub.SubjectID.ToString()))
+                        if (SubjectAnsweredStudeNames.ContainsKey(certainStudSub.SubjectID.ToString()))
                         {
-                            SubjectAnsweredStudeNames.Remove(certianStudSub.SubjectID.ToString());
+                            SubjectAnsweredStudeNames.Remove(certainStudSub.SubjectID.ToString());
                         }
                         //去重
                         lstStuName = lstStuName.Distinct().ToList();
-                        SubjectAnsweredStudeNames.Add(certianStudSub.SubjectID.ToString(), lstStuName);
+                        SubjectAnsweredStudeNames.Add(certainStudSub.SubjectID.ToString(), lstStuName);
                     }
 
                 }
@@ -3082,15 +3082,15 @@ namespace RalmeNix.MindMap.Controls
             {
                 // Without duplicate removal, each imported branch is credited to the importing
                 // student only, and a name already recorded for a node is kept.
-                foreach (var certianStudSub in SubjectList.Where(o => o.FatherSubjectID.ToString() == subjectId && o.IsImportedSub).ToList())
+                foreach (var certainStudSub in SubjectList.Where(o => o.FatherSubjectID.ToString() == subjectId && o.IsImportedSub).ToList())
                 {
                     var authour = _studentResults.FirstOrDefault(o => o.createUserId == studendId);
                     if (authour != null)
                     {
                         var lstStuName = new List<string> { authour.createUserName };
-                        if (!SubjectAnsweredStudeNames.ContainsKey(certianStudSub.SubjectID.ToString()))
+                        if (!SubjectAnsweredStudeNames.ContainsKey(certainStudSub.SubjectID.ToString()))
                         {
-                            SubjectAnsweredStudeNames.Add(certianStudSub.SubjectID.ToString(), lstStuName);
+                            SubjectAnsweredStudeNames.Add(certainStudSub.SubjectID.ToString(), lstStuName);
                         }
                     }
                 }
