@@ -23,7 +23,7 @@ namespace RalmeNix.Question.ResourceConvert
         /// answers, files, note files. Returns false only if all of them match. resp.question must
         /// be non-null.
         /// </summary>
-        public static bool VailadeQuestionEdit(GetQuestionDetailResp resp, GetQuestionAddReq.Questionlist question)
+        public static bool ValidateQuestionEdit(GetQuestionDetailResp resp, GetQuestionAddReq.Questionlist question)
          {
              var resp1 = resp.question;
              // A question created by another account always counts as edited, whatever its fields
