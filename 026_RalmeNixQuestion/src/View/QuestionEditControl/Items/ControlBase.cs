@@ -816,28 +816,28 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         {
             try
             {
-                var contorl = new SelectKnownledge(QuestionInfo.subjectid);
+                var control = new SelectKnownledge(QuestionInfo.subjectid);
                 var knowledgellist = new List<MyKnownledge>();
                 if (CollectionUtils.IsNotEmpty(QuestionInfo.knowledgelist))
                 {
                     knowledgellist.AddRange(QuestionInfo.knowledgelist.Select(item => new MyKnownledge(item.knowledgeName, item.knowledgeId)));
                 }
-                contorl.Knownledgelist = knowledgellist;
-                contorl.Width = 750;
-                contorl.Height = 550;
+                control.Knownledgelist = knowledgellist;
+                control.Width = 750;
+                control.Height = 550;
                 // The popup is modal. BSave and the chosen lists are read only after it closes.
-                AiPopupWin.Show(Window.GetWindow(this), contorl, LanguageFactory.LanguageKeys.GlobalLanguage_SelectKnowledge, ModelStatus.Null, true, false, false, false, false, true, false);
-                if (!contorl.BSave) { return; }
+                AiPopupWin.Show(Window.GetWindow(this), control, LanguageFactory.LanguageKeys.GlobalLanguage_SelectKnowledge, ModelStatus.Null, true, false, false, false, false, true, false);
+                if (!control.BSave) { return; }
                 // A confirmed selection that has both names and ids replaces knowledgelist with a
                 // new collection. A confirmed empty selection clears the list and sets it to null.
-                if (!string.IsNullOrEmpty(contorl.StrNames) && contorl.StrIDs != null && contorl.StrIDs.Count > 0)
+                if (!string.IsNullOrEmpty(control.StrNames) && control.StrIDs != null && control.StrIDs.Count > 0)
                 {
                     if (CollectionUtils.IsNotEmpty(QuestionInfo.knowledgelist))
                     {
                         QuestionInfo.knowledgelist.Clear();
                     }
                     ObservableCollection<Knowledgelist> tempcol = new ObservableCollection<Knowledgelist>();
-                    foreach (var item in contorl.Knownledgelist)
+                    foreach (var item in control.Knownledgelist)
                     {
                         tempcol.Add(new Knowledgelist()
                         {
