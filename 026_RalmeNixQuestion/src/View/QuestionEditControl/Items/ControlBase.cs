@@ -309,7 +309,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             }
             // ListeningRepeat has no option area, so option rows are skipped for it.
             if (QuestionInfo != null && QuestionInfo.typelevel != EnumUtils.EnumToString(QuestionTypeLevelEnum.ListeningRepeat))
-                CreateItmes();
+                CreateItems();
             CreateDescription();
             //不加这个几行代码,UI显示总出现问题，
             //添加这个代码是因为在动态添加控件时,总是过去添加的内容没有被渲染
@@ -1030,7 +1030,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// <summary>
         /// 创建题目选项
         /// </summary>
-        public virtual void CreateItmes()
+        public virtual void CreateItems()
         {
             if (!IsChild)
             {
