@@ -129,7 +129,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// <summary>
         /// 每一个题目的最大选项，
         /// </summary>
-        public virtual int MaxItmes
+        public virtual int MaxItems
         {
             get { return 4; }
         }
@@ -142,7 +142,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         }
 
         /// <summary>
-        /// 是否增加MaxItmes个选线
+        /// 是否增加MaxItems个选线
         /// </summary>
         public virtual bool IsAddItems
         {
@@ -398,7 +398,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 cbxQuestionType.Margin = new Thickness(5, 0, 0, 0);
             }
 
-            // A ShortAnswer without child questions gets a fresh MaxItmes option set whenever the
+            // A ShortAnswer without child questions gets a fresh MaxItems option set whenever the
             // type level changes. The change is then raised as the bubbling TypeLevelIdChanged
             // routed event so that parent containers can rebuild the question.
             cbxQuestionType.SelectionChanged += (sender, args) =>
@@ -1576,7 +1576,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             QuestionInfo.sharerange = "2";
             QuestionInfo.keyword = "";
             QuestionInfo.knowledgelist = new ObservableCollection<Knowledgelist>();
-            // Questions without children get MaxItmes empty options first. In edit mode, a switch
+            // Questions without children get MaxItems empty options first. In edit mode, a switch
             // between the two choice types then copies the old option content into those options.
             if (!HasChild)
                 AddItems();
@@ -1765,8 +1765,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             else
                 ItemList.Clear();
             // Existing options are cleared first, so calling this again always leaves exactly
-            // MaxItmes options, numbered from "0".
-            for (var i = 0; i < MaxItmes; i++)
+            // MaxItems options, numbered from "0".
+            for (var i = 0; i < MaxItems; i++)
             {
                 var item = new ItemModel()
                 {

@@ -27,7 +27,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         }
 
         //选取题最多能加6个选项所以只需要调6次
-        public override int MaxItmes
+        public override int MaxItems
         {
             // Caps the options at 6; the editor starts with 4 of them.
             get { return 6; }

@@ -34,7 +34,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             }
         }
 
-        public override int MaxItmes
+        public override int MaxItems
         {
             get { return 1; }
         }

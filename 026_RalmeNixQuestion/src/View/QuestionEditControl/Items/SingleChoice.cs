@@ -39,7 +39,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             // clears the others and the options stay independent of other questions' groups.
             string groupName = Guid.NewGuid().ToString();
             ItemList = new System.Collections.ObjectModel.ObservableCollection<ItemModel>();
-            for (int i = 0; i < MaxItmes; i++)
+            for (int i = 0; i < MaxItems; i++)
             {
                 ItemModel item = new ItemModel
                 {
