@@ -274,18 +274,18 @@ namespace RalmeNix.WorksLibrary.Controls
             type.ShowType = ResourceShowType.None;
 
             Window parent = VisualTreeUtils.GetAncestor<Window>(this);
-            Messanger messganer = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
+            Messanger messenger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             // The handler is registered before the modal editor opens so the save message from the
             // editor is caught; it unregisters itself on first call.
-            messganer.Register<object>(MindMapMsg.MSG_MINDMAP_ADDTOWORKSLIBRARY, OnAddMindMapToWorksLibrary, this);
+            messenger.Register<object>(MindMapMsg.MSG_MINDMAP_ADDTOWORKSLIBRARY, OnAddMindMapToWorksLibrary, this);
             
             PlayerFactory.GetResourceLoader(type, "WorksLibraryMindMapEdit").ShowAsDialog(parent, ResourceJoint.Normal, ResourceLevel.edit, true);
         }
 
         private void OnAddMindMapToWorksLibrary(object obj)
         {
-            Messanger messganer = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
-            messganer.UnRegister(MindMapMsg.MSG_MINDMAP_ADDTOWORKSLIBRARY, this);
+            Messanger messenger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
+            messenger.UnRegister(MindMapMsg.MSG_MINDMAP_ADDTOWORKSLIBRARY, this);
             if (obj == null) return;
             List<string> resultStringList = obj as List<string>;
             // The editor result must hold at least four strings in the order picture url, snapshot
