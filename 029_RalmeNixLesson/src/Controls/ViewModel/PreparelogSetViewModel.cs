@@ -332,8 +332,8 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 DispatcherUtils.Invoke(() => {
                     PPTList.Clear();
                 });
-                var messagner = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
-            messagner.NotifyColleagues(LessonPackageMessage.MSG_LESSONPACKAGE_EDITED);
+                var messenger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
+            messenger.NotifyColleagues(LessonPackageMessage.MSG_LESSONPACKAGE_EDITED);
             }
             GetLessonPackageListReq req = new GetLessonPackageListReq()
             {
@@ -719,8 +719,8 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                         {
                             resourcesId = resp.contentId
                         });
-                        var messagner = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
-                        messagner.NotifyColleagues(LessonPackageMessage.MSG_LESSONPACKAGE_ADDPPTPREPARELOG);
+                        var messenger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
+                        messenger.NotifyColleagues(LessonPackageMessage.MSG_LESSONPACKAGE_ADDPPTPREPARELOG);
                     }
                     
                 });
@@ -801,8 +801,8 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                         {
                             progressSp.Visibility = Visibility.Collapsed;
                             GetPreparelogList(true);
-                            var messagner = CoreFactory.GetInstance().GetMessangerService();
-                            messagner.GetMessanger().NotifyColleagues(LessonPackageMessage.MSG_LESSONPACKAGE_FLUSHPPTLISTDATA, this);
+                            var messenger = CoreFactory.GetInstance().GetMessangerService();
+                            messenger.GetMessanger().NotifyColleagues(LessonPackageMessage.MSG_LESSONPACKAGE_FLUSHPPTLISTDATA, this);
                             
                         }
                         break;
