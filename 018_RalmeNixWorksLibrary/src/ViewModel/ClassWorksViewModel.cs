@@ -535,10 +535,10 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
         #region 评价
 
-        private ICommand _worksEvalutaCommand;
+        private ICommand _worksEvaluateCommand;
         public ICommand WorksEvaluateCommand
         {
-            get { return _worksEvalutaCommand ?? (_worksEvalutaCommand = new RelayCommand<ClassWorkItem>(WorksEvaluateCommandExcule)); }
+            get { return _worksEvaluateCommand ?? (_worksEvaluateCommand = new RelayCommand<ClassWorkItem>(WorksEvaluateCommandExcule)); }
         }
 
         /// <summary>
