@@ -304,7 +304,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
         {
             if (_teachChildTaskInfo != null && !string.IsNullOrEmpty(_classId))
             {
-                var publisthId = GetPublisthId();
+                var publishId = GetPublisthId();
                 var request = new MicroCourseResultListReq
                 {
                     orderBySupport = "support",
@@ -332,7 +332,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         {
                             key = "publishId",
                             @operator = "EQUAL",
-                            value = publisthId
+                            value = publishId
                         }
                     }
                 };
