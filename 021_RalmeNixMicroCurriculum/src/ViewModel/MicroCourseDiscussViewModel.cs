@@ -41,7 +41,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
         public TeachChildTaskInfo _teachChildTask;
         public string _classId;
 
-        private string _currentPublishCotent;
+        private string _currentPublishContent;
 
         private ICommand _reflushCommentCommand;
         private ICommand _deleteTalkCommand;
@@ -91,10 +91,10 @@ namespace RalmeNix.MicroCurriculum.ViewModel
         /// </summary>
         public string CurrentPublishCotent
         {
-            get { return _currentPublishCotent; }
+            get { return _currentPublishContent; }
             set
             {
-                _currentPublishCotent = value;
+                _currentPublishContent = value;
                 RaisePropertyChanged("CurrentPublishCotent");
             }
         }
