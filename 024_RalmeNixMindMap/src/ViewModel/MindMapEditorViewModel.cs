@@ -1686,7 +1686,7 @@ namespace RalmeNix.MindMap.ViewModel
                                     _mapEditor.NumTipClick += ShowResultList;
                                     _mapEditor.OnShowAttachment -= OnShowAttachment;
                                     _mapEditor.OnShowAttachment += OnShowAttachment;
-                                    RefreshAnswerResulut(true);
+                                    RefreshAnswerResult(true);
                                 }
                                 else
                                 {
@@ -1711,7 +1711,7 @@ namespace RalmeNix.MindMap.ViewModel
                                     _mapEditor.NumTipClick += ShowResultList;
                                     _mapEditor.OnShowAttachment -= OnShowAttachment;
                                     _mapEditor.OnShowAttachment += OnShowAttachment;
-                                    RefreshAnswerResulut(true);
+                                    RefreshAnswerResult(true);
                                 }
                                 else
                                 {
@@ -2246,7 +2246,7 @@ namespace RalmeNix.MindMap.ViewModel
         /// response without a push id takes the current one. isRecover also restores saved merge
         /// state.
         /// </summary>
-        public GetPushMindMapResultListResp RefreshAnswerResulut(bool isRecover = false)
+        public GetPushMindMapResultListResp RefreshAnswerResult(bool isRecover = false)
         {
             if (MapEditor == null || (MapEditor.MindMapStatus != MindMapStatus.Pushed && MapEditor.MindMapStatus != MindMapStatus.Submitted))
             {

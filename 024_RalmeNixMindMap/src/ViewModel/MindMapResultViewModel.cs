@@ -989,7 +989,7 @@ namespace RalmeNix.MindMap.ViewModel
                 {
                     // If the editor is not created yet, the previous result list is kept and still
                     // broadcast, and it may be null before the first load.
-                    _resultListResp = _editorViewModel.RefreshAnswerResulut(false);
+                    _resultListResp = _editorViewModel.RefreshAnswerResult(false);
                 }
                 RefreshAnswerCount();
                 // Other views listening for MSG_ANSWERRESULTREFRESH get the same list this window
