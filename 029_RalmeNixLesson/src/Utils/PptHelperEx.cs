@@ -691,13 +691,13 @@ namespace RalmeNix.Lesson.Utils
         /// <summary>
         /// 构建请求参数 /课件统计
         /// </summary>
-        /// <param name="pptOperaeType">ppt操作类型</param>
+        /// <param name="pptOperateType">ppt操作类型</param>
         /// <param name="lessonPackageInfo">课件包详情</param>
         /// <param name="lessonResourceInfo">课件详情</param>
         /// <param name="pptMD5">文件MD5</param>
         /// <param name="pptUrl">ftp</param>
         /// <returns></returns>
-        private static UpdatePreparelogInfoReq BuildUpdatePreparelogInfoReq(PptOperaeTypeEnum pptOperaeType,
+        private static UpdatePreparelogInfoReq BuildUpdatePreparelogInfoReq(PptOperaeTypeEnum pptOperateType,
             LessonPackageInfo lessonPackageInfo, LessonResourceInfo lessonResourceInfo, string pptMD5 = "",
             string pptUrl = "")
         {
@@ -730,7 +730,7 @@ namespace RalmeNix.Lesson.Utils
 
                 var updatePreparelogInfoReq = new UpdatePreparelogInfoReq()
                 {
-                    operateType = ((int)pptOperaeType).ToString(),
+                    operateType = ((int)pptOperateType).ToString(),
                     chapterId = lessonPackageInfo.catalogId,
                     lessonPackageId = lessonPackageInfo.lessonPackageId,
                     isMyLessonPackage = isPackage,
