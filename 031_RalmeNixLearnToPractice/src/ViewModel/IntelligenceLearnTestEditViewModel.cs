@@ -41,7 +41,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
         /// <summary>
         /// 当前选中的知识点
         /// </summary>
-        private LearnTestCatalog _currentSelctedCatalogKnowledge;
+        private LearnTestCatalog _currentSelectedCatalogKnowledge;
 
         /// <summary>
         /// 智能巩固练习封面
@@ -463,13 +463,13 @@ namespace RalmeNix.LearnToPractice.ViewModel
                         learnTestCatalog.ChildrenLearnTestCatalogs.Remove(childdCatalog);
 
                         //是否是选中的知识点
-                        if (_currentSelctedCatalogKnowledge != null && _currentSelctedCatalogKnowledge.CatalogId == childdCatalog.CatalogId && _currentSelctedCatalogKnowledge.ParentCatalogId == childdCatalog.ParentCatalogId)
+                        if (_currentSelectedCatalogKnowledge != null && _currentSelectedCatalogKnowledge.CatalogId == childdCatalog.CatalogId && _currentSelectedCatalogKnowledge.ParentCatalogId == childdCatalog.ParentCatalogId)
                         {
                             // The current selection is cleared before selecting a sibling. This
                             // way KnowledgeSelectedChanged does not treat the new sibling as the
                             // same knowledge point, and OnSelectedKnowledgChanging takes its
                             // first-load path.
-                            _currentSelctedCatalogKnowledge = null;
+                            _currentSelectedCatalogKnowledge = null;
                             if (learnTestCatalog.ChildrenLearnTestCatalogs.Any())
                             {
                                 learnTestCatalog.ChildrenLearnTestCatalogs[0].IsSelected = true;
@@ -589,13 +589,13 @@ namespace RalmeNix.LearnToPractice.ViewModel
                 return;
             }
             //相同知识点
-            if (_currentSelctedCatalogKnowledge != null && _currentSelctedCatalogKnowledge.CatalogId ==learnTestCatalog.CatalogId && _currentSelctedCatalogKnowledge.ParentCatalogId == learnTestCatalog.ParentCatalogId)
+            if (_currentSelectedCatalogKnowledge != null && _currentSelectedCatalogKnowledge.CatalogId ==learnTestCatalog.CatalogId && _currentSelectedCatalogKnowledge.ParentCatalogId == learnTestCatalog.ParentCatalogId)
             {
                 NoDataVisibility = Visibility.Collapsed;
                 return;
             }
             NoDataVisibility = Visibility.Collapsed;
-            _currentSelctedCatalogKnowledge = learnTestCatalog;
+            _currentSelectedCatalogKnowledge = learnTestCatalog;
             KnowledgeEditViewModel.SetKnowldgeInfo(learnTestCatalog);
         }
 
@@ -667,7 +667,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                         learnTestCatalog.IsExpanded = true;
                         // The first child is selected only when nothing is selected yet. Index 0
                         // is safe because at least one node was just added.
-                        if(_currentSelctedCatalogKnowledge==null)
+                        if(_currentSelectedCatalogKnowledge==null)
                             learnTestCatalog.ChildrenLearnTestCatalogs[0].IsSelected = true;
                     }
                     else
@@ -692,10 +692,10 @@ namespace RalmeNix.LearnToPractice.ViewModel
         public bool OnSelectedKnowledgChanging(LearnTestCatalog selecteingCatalog)
         {
             //第一次加载
-            if (_currentSelctedCatalogKnowledge == null) return true;
+            if (_currentSelectedCatalogKnowledge == null) return true;
 
             //相同知识点目录
-            if (selecteingCatalog.CatalogId == _currentSelctedCatalogKnowledge.CatalogId && selecteingCatalog.ParentCatalogId == _currentSelctedCatalogKnowledge.ParentCatalogId)
+            if (selecteingCatalog.CatalogId == _currentSelectedCatalogKnowledge.CatalogId && selecteingCatalog.ParentCatalogId == _currentSelectedCatalogKnowledge.ParentCatalogId)
             {
                 return true;
             }
@@ -732,7 +732,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
         {
             // With no knowledge point selected, nothing can have been edited, so closing goes
             // ahead without asking.
-            if (_currentSelctedCatalogKnowledge == null) return true;
+            if (_currentSelectedCatalogKnowledge == null) return true;
             if (_knowledgeEditViewModel.IsModified)
             {
                 switch (MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("LearnToPractice_CloseEditTips"), MsgButton.YesNoCancel, LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.System))
@@ -760,10 +760,10 @@ namespace RalmeNix.LearnToPractice.ViewModel
         public void CollapsedCatalog(LearnTestCatalog catalog)
         {
             if(catalog==null||CollectionUtils.IsEmpty(catalog.ChildrenLearnTestCatalogs))return;
-            if (_currentSelctedCatalogKnowledge == null) return;
+            if (_currentSelectedCatalogKnowledge == null) return;
             // The result is ignored. Calling this only re-applies IsSelected inside the subtree
             // that holds the current knowledge point.
-            SelecetedCatalogInCatalog(catalog,_currentSelctedCatalogKnowledge);
+            SelecetedCatalogInCatalog(catalog,_currentSelectedCatalogKnowledge);
         }
 
         #endregion
