@@ -491,7 +491,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
         /// <param name="learnTestCatalogParent"></param>
         /// <param name="catalog"></param>
         /// <returns></returns>
-        private bool SelecetedCatalogInCatalog(LearnTestCatalog learnTestCatalogParent, LearnTestCatalog catalog)
+        private bool SelectedCatalogInCatalog(LearnTestCatalog learnTestCatalogParent, LearnTestCatalog catalog)
         {
             if (learnTestCatalogParent == null || CollectionUtils.IsEmpty(learnTestCatalogParent.ChildrenLearnTestCatalogs)) return false;
             if (catalog == null) return false;
@@ -507,7 +507,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                 }
                 return true;
             }
-            return learnTestCatalogParent.ChildrenLearnTestCatalogs.Any(childrenLearnTestCatalog => SelecetedCatalogInCatalog(childrenLearnTestCatalog, catalog));
+            return learnTestCatalogParent.ChildrenLearnTestCatalogs.Any(childrenLearnTestCatalog => SelectedCatalogInCatalog(childrenLearnTestCatalog, catalog));
         }
 
         /// <summary>
@@ -763,7 +763,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             if (_currentSelectedCatalogKnowledge == null) return;
             // The result is ignored. Calling this only re-applies IsSelected inside the subtree
             // that holds the current knowledge point.
-            SelecetedCatalogInCatalog(catalog,_currentSelectedCatalogKnowledge);
+            SelectedCatalogInCatalog(catalog,_currentSelectedCatalogKnowledge);
         }
 
         #endregion
