@@ -689,13 +689,13 @@ namespace RalmeNix.LearnToPractice.ViewModel
         /// 知识点选择项改变中
         /// </summary>
         /// <returns></returns>
-        public bool OnSelectedKnowledgChanging(LearnTestCatalog selecteingCatalog)
+        public bool OnSelectedKnowledgChanging(LearnTestCatalog selectingCatalog)
         {
             //第一次加载
             if (_currentSelectedCatalogKnowledge == null) return true;
 
             //相同知识点目录
-            if (selecteingCatalog.CatalogId == _currentSelectedCatalogKnowledge.CatalogId && selecteingCatalog.ParentCatalogId == _currentSelectedCatalogKnowledge.ParentCatalogId)
+            if (selectingCatalog.CatalogId == _currentSelectedCatalogKnowledge.CatalogId && selectingCatalog.ParentCatalogId == _currentSelectedCatalogKnowledge.ParentCatalogId)
             {
                 return true;
             }
