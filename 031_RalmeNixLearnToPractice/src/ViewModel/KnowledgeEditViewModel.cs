@@ -224,17 +224,17 @@ namespace RalmeNix.LearnToPractice.ViewModel
         /// <summary>
         /// 试题描述信息
         /// </summary>
-        private UIElement _quetionInfoTxt;
+        private UIElement _questionInfoTxt;
 
         /// <summary>
         /// 试题描述信息
         /// </summary>
         public UIElement QuetionInfoTxt
         {
-            get { return _quetionInfoTxt; }
+            get { return _questionInfoTxt; }
             set
             {
-                _quetionInfoTxt = value;
+                _questionInfoTxt = value;
                 RaisePropertyChanged("QuetionInfoTxt");
             }
         }
