@@ -401,16 +401,16 @@ namespace RalmeNix.Resource.ViewModel
         //获取单个学生的状态
         public static string GetStudentStatus(List<ContentAnswerInfo> stuAnswers)
         {
-            string ststus = "";
+            string status = "";
             if (stuAnswers == null || stuAnswers.Count < 1)
             {
-                ststus = "2";    //尚未提交  
+                status = "2";    //尚未提交  
             }
             else
             {
-                ststus = stuAnswers.Any(p => p.submitStatus == "1") ? "3" : "2";    //1:已提交应答信息  2：尚未提交
+                status = stuAnswers.Any(p => p.submitStatus == "1") ? "3" : "2";    //1:已提交应答信息  2：尚未提交
             }
-            return ststus;
+            return status;
         }
 
         //判断学生提交答案方式（单次或多次）
