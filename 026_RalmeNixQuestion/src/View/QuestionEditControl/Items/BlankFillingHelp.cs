@@ -77,16 +77,16 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             var reg = new Regex(@"<img[^>]+>", RegexOptions.IgnoreCase);
             foreach (Match match in reg.Matches(content))
             {
-                string ttt = "";
+                string imageType = "";
                 var counter = new Regex(@"type=""([^""]+)""", RegexOptions.IgnoreCase);
                 MatchCollection values = counter.Matches(match.Value);
                 if (values.Count >= 1)
                 {
-                    ttt = values[0].Groups[1].Value;
+                    imageType = values[0].Groups[1].Value;
                 }
                 // An image with no type attribute, or a type other than "lt" (in any case), is
                 // removed.
-                if (string.IsNullOrEmpty(ttt) || ttt.ToLower() != "lt")
+                if (string.IsNullOrEmpty(imageType) || imageType.ToLower() != "lt")
                 {
                     newqContent = newqContent.Replace(match.Value, "");
                 }
@@ -109,16 +109,16 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             var reg = new Regex(@"<img[^>]+>", RegexOptions.IgnoreCase);
             foreach (Match match in reg.Matches(content))
             {
-                string ttt = "";
+                string imageType = "";
                 var counter = new Regex(@"type=""([^""]+)""", RegexOptions.IgnoreCase);
                 MatchCollection values = counter.Matches(match.Value);
                 if (values.Count >= 1)
                 {
-                    ttt = values[0].Groups[1].Value;
+                    imageType = values[0].Groups[1].Value;
                 }
                 // Only the first code attribute is used; a formula image without one is replaced
                 // by an empty string.
-                if (!string.IsNullOrEmpty(ttt) && ttt.ToLower() == "lt")
+                if (!string.IsNullOrEmpty(imageType) && imageType.ToLower() == "lt")
                 {
                     string code = "";
                     var countergg = new Regex(@"code=""([^""]+)""", RegexOptions.IgnoreCase);
