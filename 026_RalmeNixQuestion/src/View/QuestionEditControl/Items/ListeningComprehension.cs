@@ -243,24 +243,24 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                     {
                         return false;
                     }
-                    bool flag = true;
+                    bool noteUploaded = true;
                     // The guard allows index == Count, which would throw on childList[index]; it
                     // only holds because Childs is never longer than childList.
                     if (childList != null && childList.Count > 0 && index <= childList.Count)
                     {
-                        flag = UpLoadNoteFile(item, childList[index]);
+                        noteUploaded = UpLoadNoteFile(item, childList[index]);
                     }
-                    if (!flag)
+                    if (!noteUploaded)
                     {
                         return false;
                     }
-                    bool flag2 = true;
+                    bool titleUploaded = true;
                     if (childList != null && childList.Count > 0 && index <= childList.Count)
                     {
-                        flag2 = UpLoadTitleFile(item, childList[index]);
+                        titleUploaded = UpLoadTitleFile(item, childList[index]);
                     }
                     index++;
-                    if (!flag2)
+                    if (!titleUploaded)
                     {
                         return false;
                     }
