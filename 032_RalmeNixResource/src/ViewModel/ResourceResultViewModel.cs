@@ -825,10 +825,10 @@ namespace RalmeNix.Resource.ViewModel
                 // keeps the teacher's chosen group.
                 if (ContentPutGroupList != null)
                 {
-                    var grlo = ContentPutGroupList.FirstOrDefault(o => o.groupId.Equals(groupInfo.groupId));
-                    if (grlo != null)
+                    var previousGroup = ContentPutGroupList.FirstOrDefault(o => o.groupId.Equals(groupInfo.groupId));
+                    if (previousGroup != null)
                     {
-                        infos.IsSelected = grlo.IsSelected;
+                        infos.IsSelected = previousGroup.IsSelected;
                     }
                 }
                 tmpList.Add(infos);
