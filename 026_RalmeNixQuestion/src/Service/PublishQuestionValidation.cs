@@ -451,14 +451,14 @@ namespace RalmeNix.Question.Service
                                                     List<Answerlist> ansList =
                                                         qs.answerlist.Where(o => o.sequenceno == (itemIndex - 1).ToString())
                                                             .ToList();
-                                                    int a = 0;
-                                                    int b = 0;
+                                                    int ansPosition = 0;
+                                                    int ansOtherPosition = 0;
                                                     if (ansList.Any())
                                                     {
-                                                        a = ansList.IndexOf(ans) + 1;
-                                                        b = ansList.IndexOf(ansOther) + 1;
+                                                        ansPosition = ansList.IndexOf(ans) + 1;
+                                                        ansOtherPosition = ansList.IndexOf(ansOther) + 1;
                                                     }
-                                                    exceptionStr += string.Format(LanguageFactory.GetStringByKey("Question_SameAnswerReset2"), itemIndex, a, b);
+                                                    exceptionStr += string.Format(LanguageFactory.GetStringByKey("Question_SameAnswerReset2"), itemIndex, ansPosition, ansOtherPosition);
                                                 }
                                                 MsgBoxService.ShowMsg(exceptionStr, MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt);
                                                 return false;
