@@ -32,7 +32,7 @@ namespace RalmeNix.Lesson.Utils
                 var hmod = Kernel32ImportUtils.GetModuleHandle(curModule.ModuleName);
                 // Thread id 0 makes the hook system-wide, which is what lets releases outside the
                 // window be seen.
-                return User32ImportUtils.SetWindowsHookEx(14, _proc, hmod, 0);
+                return User32ImportUtils.SetWindowsHookEx(User32ImportUtils.WH_MOUSE_LL, _proc, hmod, 0);
             }
         }
 
@@ -42,8 +42,8 @@ namespace RalmeNix.Lesson.Utils
             if (nCode >= 0)
             {
                 //514代表鼠标左键抬起，517代表鼠标右键抬起
-                if ((int) wParam == 514 ||
-                    (int) wParam == 517)
+                if ((int) wParam == User32ImportUtils.WM_LBUTTONUP ||
+                    (int) wParam == User32ImportUtils.WM_RBUTTONUP)
                 {
                     Log.Write(Log.LogType.Error, "全局钩子msg.", "", "");
                     var cusor = User32ImportUtils.LoadCursor(IntPtr.Zero, User32ImportUtils.CursorType.IDC_ARROW);
