@@ -559,16 +559,16 @@ namespace RalmeNix.WorksLibrary.ViewModel
         /// <summary>
         /// 该作品是否是自己点赞过
         /// </summary>
-        private bool _seltLikeClick;
+        private bool _selfLikeClick;
         public bool SelfLikeClick
         {
             get
             {
-                return _seltLikeClick;
+                return _selfLikeClick;
             }
             set
             {
-                _seltLikeClick = value;
+                _selfLikeClick = value;
                 RaisePropertyChanged("SelfLikeClick");
             }
         }
