@@ -214,11 +214,11 @@ namespace RalmeNix.WorksLibrary.ViewModel
         {
             get
             {
-                return _seltLikeClick;
+                return _selfLikeClick;
             }
             set
             {
-                _seltLikeClick = value;
+                _selfLikeClick = value;
                 RaisePropertyChanged(() => SelfLikeClick);
             }
         }
@@ -1149,7 +1149,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         /// <summary>
         /// 自己点赞状态
         /// </summary>
-        private bool _seltLikeClick;
+        private bool _selfLikeClick;
 
         /// <summary>
         /// 评论
