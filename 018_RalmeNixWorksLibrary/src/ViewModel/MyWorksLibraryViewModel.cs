@@ -404,10 +404,10 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 int startNum = pageSize * (ResourcePaperInfo.PageIndex - 1);
                 // End is clamped to WorksList.Count so the last partial page does not index past
                 // the end.
-                int endNume = pageSize * ResourcePaperInfo.PageIndex < WorksList.Count ? pageSize * ResourcePaperInfo.PageIndex : WorksList.Count;
+                int endNum = pageSize * ResourcePaperInfo.PageIndex < WorksList.Count ? pageSize * ResourcePaperInfo.PageIndex : WorksList.Count;
                 DispatcherInvoke(() =>
                     {
-                        for (int i = startNum; i < endNume; i++)
+                        for (int i = startNum; i < endNum; i++)
                         {
                             MyWorksList.Add(WorksList[i]);
                         }
@@ -427,7 +427,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     });
 
                 // Fetch starts again from scratch when fewer than a page of items remain unshown.
-                if (haveExculeSearchResource && WorksList.Count - endNume < pageSize)
+                if (haveExculeSearchResource && WorksList.Count - endNum < pageSize)
                 {
                     SearchResource(false);
                 }
