@@ -101,7 +101,7 @@ namespace RalmeNix.Resource.ViewModel
         /// <summary>
         /// 该资源关联任务的教学任务集合(赋值后,该资源按照此集合中的数据进行数据接口请求,资源内部的数据改变也将被过滤不显示)
         /// </summary>
-        public List<string> fliterStudentIds { get; set; }
+        public List<string> filterStudentIds { get; set; }
 
         /// <summary>
         /// TeachTaskInfo不为空时剩余时间显示方式
@@ -702,10 +702,10 @@ namespace RalmeNix.Resource.ViewModel
         public void SearchStudentAnswer(List<string> studentIdList = null)
         {
             // A null argument keeps the current filter; an empty list clears it. For example,
-            // passing [] sets fliterStudentIds to null and shows all submitted students.
+            // passing [] sets filterStudentIds to null and shows all submitted students.
             if (studentIdList != null)
             {
-                fliterStudentIds = studentIdList.Count == 0 ? null : studentIdList;
+                filterStudentIds = studentIdList.Count == 0 ? null : studentIdList;
             }
             // Only one request may be outstanding; a call made while one is pending is dropped,
             // not queued.
@@ -794,12 +794,12 @@ namespace RalmeNix.Resource.ViewModel
                 List<StudentAnswerInfo> studentList;
                 // The student filter is applied only when groups are already shown; on the first
                 // load (no groups yet) every submitted student is listed.
-                if (fliterStudentIds != null && ContentPutGroupList.Count > 0)
+                if (filterStudentIds != null && ContentPutGroupList.Count > 0)
                 {
                     studentList = groupInfo.student4GroupList.Where(s =>
                         s.contentAnswerList != null && 
                         s.contentAnswerList.Any(a => "1".Equals(a.submitStatus)) && 
-                        fliterStudentIds.Any(o => o.Equals(s.studentId))).ToList();
+                        filterStudentIds.Any(o => o.Equals(s.studentId))).ToList();
                 }
                 else
                 {
