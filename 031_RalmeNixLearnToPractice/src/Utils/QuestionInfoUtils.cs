@@ -75,13 +75,13 @@ namespace RalmeNix.LearnToPractice.Utils
 
             if (qsDetail.knowledgeList != null && qsDetail.knowledgeList.Count > 0)
             {
-                var list4 = new List<Knowledgelist>();
+                var knowledges = new List<Knowledgelist>();
                 foreach (var knowledgeName in qsDetail.knowledgeList)
                 {
                     var knowledgelist = new Knowledgelist { knowledgeId = knowledgeName.knowledgeId, knowledgeName = knowledgeName.knowledgeName };
-                    list4.Add(knowledgelist);
+                    knowledges.Add(knowledgelist);
                 }
-                info.knowledgelist = list4.ToObservableCollection();
+                info.knowledgelist = knowledges.ToObservableCollection();
             }
 
             // Null entries in the teaching material list are skipped.
@@ -142,10 +142,10 @@ namespace RalmeNix.LearnToPractice.Utils
             // extension.
             if (qsDetail.noteFileList != null && qsDetail.noteFileList.Count > 0)
             {
-                var list5 = new List<GetQuestionDetailResp.NoteFileList>();
+                var noteFiles = new List<GetQuestionDetailResp.NoteFileList>();
                 foreach (var file7 in qsDetail.noteFileList)
                 {
-                    var list6 = new GetQuestionDetailResp.NoteFileList
+                    var noteFile = new GetQuestionDetailResp.NoteFileList
                     {
                         filename = file7.fileName,
                         localpath = ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(file7.localPath),
@@ -159,19 +159,19 @@ namespace RalmeNix.LearnToPractice.Utils
 
                     // The stream URI is built with an empty file id, so it rests only on the
                     // stream path and the format type.
-                    list6.streamPath = ServerConfig.ServerUriService.GetStreamUri(string.Empty, file7.streamPath, formatType);
+                    noteFile.streamPath = ServerConfig.ServerUriService.GetStreamUri(string.Empty, file7.streamPath, formatType);
 
-                    list5.Add(list6);
+                    noteFiles.Add(noteFile);
                 }
-                info.noteFileList = list5;
+                info.noteFileList = noteFiles;
             }
 
             if (qsDetail.fileList != null && qsDetail.fileList.Count > 0)
             {
-                var list7 = new List<GetQuestionDetailResp.Filelist>();
+                var files = new List<GetQuestionDetailResp.Filelist>();
                 foreach (var file8 in qsDetail.fileList)
                 {
-                    var list8 = new GetQuestionDetailResp.Filelist
+                    var fileItem = new GetQuestionDetailResp.Filelist
                     {
                         filename = file8.fileName,
                         localpath = ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(file8.localPath),
@@ -183,11 +183,11 @@ namespace RalmeNix.LearnToPractice.Utils
                     var formatType = BusinessCommon.BusinessFactory.GetInstance().GetResourceTypeService().
                                         GetFormatTypeByExt(fileExt);
 
-                    list8.streamPath = ServerConfig.ServerUriService.GetStreamUri(string.Empty, file8.streamPath, formatType);
+                    fileItem.streamPath = ServerConfig.ServerUriService.GetStreamUri(string.Empty, file8.streamPath, formatType);
 
-                    list7.Add(list8);
+                    files.Add(fileItem);
                 }
-                info.filelist = list7;
+                info.filelist = files;
             }
             if (qsDetail.answerList != null && qsDetail.answerList.Count > 0)
             {
@@ -279,25 +279,25 @@ namespace RalmeNix.LearnToPractice.Utils
                     }
                     if (childQuestion.answerList != null && childQuestion.answerList.Count > 0)
                     {
-                        var list2 = new List<GetQuestionDetailResp.Answerlist>();
+                        var answers = new List<GetQuestionDetailResp.Answerlist>();
                         foreach (var answer in childQuestion.answerList)
                         {
                             var item2 = new GetQuestionDetailResp.Answerlist();
                             item2.content = answer.content;
                             item2.score = answer.score;
                             item2.sequenceno = answer.sequenceNo;
-                            list2.Add(item2);
+                            answers.Add(item2);
                         }
-                        Childquestion.answerlist = list2.ToArray();
+                        Childquestion.answerlist = answers.ToArray();
                     }
 
                     // Note files and files get the same URI handling as on the parent question.
                     if (childQuestion.noteFileList != null && childQuestion.noteFileList.Count > 0)
                     {
-                        var list5 = new List<GetQuestionDetailResp.NoteFileList>();
+                        var noteFiles = new List<GetQuestionDetailResp.NoteFileList>();
                         foreach (var file7 in childQuestion.noteFileList)
                         {
-                            var list6 = new GetQuestionDetailResp.NoteFileList
+                            var noteFile = new GetQuestionDetailResp.NoteFileList
                             {
                                 filename = file7.fileName,
                                 localpath = ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(file7.localPath),
@@ -309,19 +309,19 @@ namespace RalmeNix.LearnToPractice.Utils
                             var formatType = BusinessCommon.BusinessFactory.GetInstance().GetResourceTypeService().
                                                 GetFormatTypeByExt(fileExt);
 
-                            list6.streamPath = ServerConfig.ServerUriService.GetStreamUri(string.Empty, file7.streamPath, formatType);
+                            noteFile.streamPath = ServerConfig.ServerUriService.GetStreamUri(string.Empty, file7.streamPath, formatType);
 
-                            list5.Add(list6);
+                            noteFiles.Add(noteFile);
                         }
-                        Childquestion.noteFileList = list5;
+                        Childquestion.noteFileList = noteFiles;
                     }
 
                     if (childQuestion.fileList != null && childQuestion.fileList.Count > 0)
                     {
-                        var list7 = new List<GetQuestionDetailResp.Filelist>();
+                        var files = new List<GetQuestionDetailResp.Filelist>();
                         foreach (var file8 in childQuestion.fileList)
                         {
-                            var list8 = new GetQuestionDetailResp.Filelist
+                            var fileItem = new GetQuestionDetailResp.Filelist
                             {
                                 filename = file8.fileName,
                                 localpath = ServerConfig.ServerUriService.GetServerUriByRelativePathOrFileId(file8.localPath),
@@ -333,11 +333,11 @@ namespace RalmeNix.LearnToPractice.Utils
                             var formatType = BusinessCommon.BusinessFactory.GetInstance().GetResourceTypeService().
                                                 GetFormatTypeByExt(fileExt);
 
-                            list8.streamPath = ServerConfig.ServerUriService.GetStreamUri(string.Empty, file8.streamPath, formatType);
+                            fileItem.streamPath = ServerConfig.ServerUriService.GetStreamUri(string.Empty, file8.streamPath, formatType);
 
-                            list7.Add(list8);
+                            files.Add(fileItem);
                         }
-                        Childquestion.fileList = list7;
+                        Childquestion.fileList = files;
                     }
                     result.Add(Childquestion);
                 }
