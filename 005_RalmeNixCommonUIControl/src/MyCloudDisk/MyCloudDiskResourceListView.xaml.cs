@@ -99,13 +99,13 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk {
         /// </summary>
         private void ReResourceListTwo(object obj) {
             int pageindex = (MyCloudDiskResourceVm.CurPageIndex) * 10;
-            MyCloudDiskResourceVm.GetResoucreList(false, pageindex, 1);
+            MyCloudDiskResourceVm.GetResourceList(false, pageindex, 1);
         }
 
         private void ReResourceList()
         {
             int pageindex = (MyCloudDiskResourceVm.CurPageIndex) * 10;
-            MyCloudDiskResourceVm.GetResoucreList(false, pageindex, 1);
+            MyCloudDiskResourceVm.GetResourceList(false, pageindex, 1);
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk {
                     MyCloudDiskResourceVm.ResourceType = (string)resourcettype.Tag;
                     MyCloudDiskResourceVm.CurPageIndex = 1;
                     // A type change restarts at page 1 and requests 10 items.
-                    MyCloudDiskResourceVm.GetResoucreList(false, 10, 0);
+                    MyCloudDiskResourceVm.GetResourceList(false, 10, 0);
                 }
             }
         }
@@ -309,7 +309,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk {
                 {
                     MyCloudDiskResourceVm.OperationType = (string)resourcettype.Tag;
                     MyCloudDiskResourceVm.CurPageIndex = 1;
-                    MyCloudDiskResourceVm.GetResoucreList(false, 10, 0);
+                    MyCloudDiskResourceVm.GetResourceList(false, 10, 0);
                 }
             }
         }
@@ -347,7 +347,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk {
         {
             if (MyCloudDiskResourceVm != null)
             {
-                MyCloudDiskResourceVm.GetResoucreList(true, 10, 0);
+                MyCloudDiskResourceVm.GetResourceList(true, 10, 0);
             }
         }
         #endregion

@@ -55,7 +55,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
         {
             get
             {
-                return _searchCommand ?? (_searchCommand = new RelayCommand(() => GetResoucreList()));
+                return _searchCommand ?? (_searchCommand = new RelayCommand(() => GetResourceList()));
 
             }
         }
@@ -64,9 +64,9 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
         /// asynchronous, so this message carries the list as it was before the new results arrive.
         /// The callback sends a second message once they are in.
         /// </summary>
-        private void GetResoucreList()
+        private void GetResourceList()
         {
-            GetResoucreList(false, 10, 0);
+            GetResourceList(false, 10, 0);
             TreeAndResource treeAndResource = new TreeAndResource();
             treeAndResource.operationType = OperationType;
             // The resource type list is attached only when it has entries, so listeners receive no
@@ -244,7 +244,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
         }
         #endregion
         /// <summary>
-        /// Sets the default query, starting from page 1, before the first load. GetResoucreList
+        /// Sets the default query, starting from page 1, before the first load. GetResourceList
         /// reads these values when it builds the request.
         /// </summary>
         public MyCloudDiskResourceListViewModel()
@@ -254,7 +254,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
             ResourceType = "CNBJTW0100000000005"; //CNBJTW0100000000005--文件夹
             OperationType = "4"; //查询类型-资源查询
             CurPageIndex = 1;//第一页
-            GetResoucreList(false, 10, 0);
+            GetResourceList(false, 10, 0);
         }
 
 
@@ -264,7 +264,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
         /// <param name="add">是否添加，默认刷新列表</param>
         /// <param name="numPage">每页数量</param>
         /// <param name="curIndex">当前页码</param>
-        public void GetResoucreList(bool add = false, int numPage = 10, int curIndex = 0)
+        public void GetResourceList(bool add = false, int numPage = 10, int curIndex = 0)
         {
             var cloudResourceReq = new QueryCloudResourceReq();
             cloudResourceReq.requestType = RequestType;
@@ -278,8 +278,8 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
             }
             cloudResourceReq.userid = ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount;
 
-            // A curIndex of 0 means "use the current page". For example, GetResoucreList(true, 10,
-            // 3) asks for page 3 with 10 items per page, while GetResoucreList() asks for page
+            // A curIndex of 0 means "use the current page". For example, GetResourceList(true, 10,
+            // 3) asks for page 3 with 10 items per page, while GetResourceList() asks for page
             // CurPageIndex.
             int pageNo = (curIndex == 0) ? CurPageIndex : curIndex;
             RalmeNix.JsonModel.Public.Pagination pagination = new Pagination() { numPerPage = numPage.ToString(), pageNo = Convert.ToString(pageNo) };

@@ -113,7 +113,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
             curSelectTree = tree;
             // Queries with the chapter id just set; RBother is unchecked first so the "other"
             // filter is no longer shown as active.
-            _viewModel.GetResoucreList();
+            _viewModel.GetResourceList();
         }
 
         private void RBType_Checked(object sender, RoutedEventArgs e)
@@ -130,7 +130,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
                 {
                     // Same default type code the view model starts with.
                     _viewModel.ResourceType = "CNBJTW0100000000005";
-                    _viewModel.GetResoucreList();
+                    _viewModel.GetResourceList();
                 }
                 else
                 {
@@ -202,7 +202,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
             // Throws if the selected item is not a ResourceType, since item is used without a null
             // check.
             _viewModel.ResourceType = item.resourceType;
-            _viewModel.GetResoucreList();
+            _viewModel.GetResourceList();
             ResourceByType.SelectedIndex = selectIndex;
             }
         }
@@ -220,7 +220,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
                 // tree.
                 curSelectTree = null;
             }
-            _viewModel.GetResoucreList();
+            _viewModel.GetResourceList();
         }
         }
     }

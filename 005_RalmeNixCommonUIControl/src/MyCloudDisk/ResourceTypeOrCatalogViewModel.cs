@@ -96,7 +96,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
             RequestType = "0";
             ResourceType = "CNBJTW0100000000005";
             OperationType = "4";
-            GetResoucreList();     
+            GetResourceList();     
         }
         #endregion
 
@@ -104,7 +104,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
         /// <summary>
         /// 查询我的资源
         /// </summary>
-        public void GetResoucreList()
+        public void GetResourceList()
         {
             
             var req = new QueryCloudResourceReq();

@@ -160,7 +160,7 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
                 Login("teacher01");
                 var package = NewPackage("Counting");
                 var user = "teacher01";
-                // 029 LessonDetailViewModel.GetResoucreList, or a folder's own list (005 cbCatalogName_Checked)
+                // 029 LessonDetailViewModel.GetResourceList, or a folder's own list (005 cbCatalogName_Checked)
                 Func<string, JObject> disk = folderId => Raw(new QueryCloudResourceReq
                 {
                     isQueryFolder = "1", folderId = folderId, lessonId = package, catalogId = "cat0101", requestType = "1", operationType = "4", resourceType = "all",

@@ -125,7 +125,7 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
                     Assert.Equal(path, Call<GetContentInfoReq, GetContentInfoResp>(new GetContentInfoReq { contentId = added.contentId }).content.fileList.Single().localPath);
                 }
 
-                // 005 ResourceTypeOrCatalogViewModel.GetResoucreList, by chapter
+                // 005 ResourceTypeOrCatalogViewModel.GetResourceList, by chapter
                 var mine = Raw(new QueryCloudResourceReq
                 {
                     requestType = "1", operationType = "4", resourceType = "all", catalogId = "cat0101", userid = "teacher01", pagination = new Pagination { numPerPage = "10", pageNo = "1" }
