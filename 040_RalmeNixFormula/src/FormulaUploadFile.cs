@@ -26,7 +26,7 @@ namespace RalmeNix.Formula
             }
             FileUpRsp resp;
             var upLoadService = BusinessFactory.GetInstance().GetUpLoadService();
-            if (!upLoadService.UpFileSync(serverUrl ?? ServerUriService.HttpUplaodPath, localPath, out resp)
+            if (!upLoadService.UpFileSync(serverUrl ?? ServerUriService.HttpUploadPath, localPath, out resp)
                 || resp == null || resp.succFiles == null || resp.succFiles.Count == 0)
             {
                 Log.Write(Log.LogType.Error, "公式文件上传失败：" + localPath,

@@ -558,7 +558,7 @@ namespace RalmeNix.ResourceCenter.Model
                 // The video frame is uploaded synchronously so its server path can go into
                 // snapshotUrl. If this upload returns false, snapshotUrl stays as the local temp
                 // path.
-                if (BusinessFactory.GetInstance().GetUpLoadService().UpFileSync(BusinessCommon.ServerConfig.ServerUriService.HttpUplaodPath, localUrl, out upRsp))
+                if (BusinessFactory.GetInstance().GetUpLoadService().UpFileSync(BusinessCommon.ServerConfig.ServerUriService.HttpUploadPath, localUrl, out upRsp))
                 {
                     // Result codes 0 and 1 both count as stored. Any other code falls back to the
                     // generic video icon.
@@ -666,7 +666,7 @@ namespace RalmeNix.ResourceCenter.Model
                 _fileUp = BusinessFactory.GetInstance().GetUpLoadService();
                 _fileUp.OnDataComplete += UpLoadComplete;
                 _fileUp.OnDataProcess += OnUpFileDataProcess;
-                _fileUp.UpFile(BusinessCommon.ServerConfig.ServerUriService.HttpUplaodPath, FullName);
+                _fileUp.UpFile(BusinessCommon.ServerConfig.ServerUriService.HttpUploadPath, FullName);
             }
         }
 

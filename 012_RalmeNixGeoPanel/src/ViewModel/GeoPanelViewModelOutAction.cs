@@ -419,7 +419,7 @@ namespace RalmeNix.GeoPanel.ViewModel
             var frame = BusinessFactory.GetInstance().GetUpLoadService();
             FileUpRsp fileUpload;
             var failReason = "";
-            if (frame.UpFileSync(BusinessCommon.ServerConfig.ServerUriService.HttpUplaodPath, path, out fileUpload, true, true))
+            if (frame.UpFileSync(BusinessCommon.ServerConfig.ServerUriService.HttpUploadPath, path, out fileUpload, true, true))
             {
                 if (fileUpload != null)
                 {

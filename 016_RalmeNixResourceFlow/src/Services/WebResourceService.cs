@@ -210,7 +210,7 @@ namespace RalmeNix.ResourceFlow.Services
             {
                 //上传
                 var upLoadService = BusinessFactory.GetInstance().GetUpLoadService();
-                var filepath = ServerUriService.HttpUplaodPath;
+                var filepath = ServerUriService.HttpUploadPath;
                 upLoadService.OnDataComplete = completedCallback;
                 upLoadService.OnDataProcess = processCallback;
                 upLoadService.UpFile(filepath, _localpath, true, false);

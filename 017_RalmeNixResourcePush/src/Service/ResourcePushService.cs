@@ -182,7 +182,7 @@ namespace RalmeNix.ResourcePush.Service
         private IUpLoadService DoUpload(Action<double> progressCallback)
         {
             // 上传路径
-            string uploadPath = ServerUriService.HttpUplaodPath;
+            string uploadPath = ServerUriService.HttpUploadPath;
             // 开始上传
             IUpLoadService upLoadService = BusinessFactory.GetInstance().GetUpLoadService();
             //回调注册

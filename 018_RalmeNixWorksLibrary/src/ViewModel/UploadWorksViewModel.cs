@@ -1270,7 +1270,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 StartNextFileUpLoad();
                 return;
             }
-            String fileUploadPath = ServerUriService.HttpUplaodPath;
+            String fileUploadPath = ServerUriService.HttpUploadPath;
             _currentTime = DateTime.Now;
             // The duration is measured before the upload starts and kept in a field. AddContent
             // later sends it in whole seconds.
@@ -1503,7 +1503,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 // The video frame is uploaded synchronously because the URL it returns is needed
                 // before the save request. If the server answers with a result code other than 0
                 // or 1, the generic video icon is used instead.
-                var result = server.UpFileSync(ServerUriService.HttpUplaodPath, picturePath, out rsp);
+                var result = server.UpFileSync(ServerUriService.HttpUploadPath, picturePath, out rsp);
 
                 if (result)
                 {

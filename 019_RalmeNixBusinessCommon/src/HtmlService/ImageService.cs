@@ -293,7 +293,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
             FileUpRsp rsp;
             // Returns the upload result. When the call succeeds, targetFilename holds the server
             // name that the response gives for the local file's name.
-            bool res = BusinessFactory.GetInstance().GetUpLoadService().UpFileSync(ServerUriService.HttpUplaodPath, localFilename, out rsp);
+            bool res = BusinessFactory.GetInstance().GetUpLoadService().UpFileSync(ServerUriService.HttpUploadPath, localFilename, out rsp);
             if (res && rsp != null)
             {
                 // Result codes 0 and 1 both count as accepted. Any other code, or any listed

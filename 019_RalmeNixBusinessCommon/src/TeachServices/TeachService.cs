@@ -409,7 +409,7 @@ namespace RalmeNix.BusinessCommon.TeachServices
             };
             // The upload starts only after the handler is attached, so the completion event cannot
             // be missed.
-            svc.UpFile(ServerUriService.HttpUplaodPath, strFilePath, true, false);
+            svc.UpFile(ServerUriService.HttpUploadPath, strFilePath, true, false);
         }
 
         private readonly string _strMarSetFilePath = AppUtils.GetAppPath() + "Config\\UserMarkSetting.xml";

@@ -79,7 +79,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             }
         }
 
-        public static string HttpUplaodPath
+        public static string HttpUploadPath
         {
             // Plain concatenation, so PortalUriHelper.Dls must already end with a separator for
             // the upload folder name to join correctly.

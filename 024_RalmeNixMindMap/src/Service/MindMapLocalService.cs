@@ -170,7 +170,7 @@ namespace RalmeNix.MindMap.Service
             _md5Hash = md5Code;
             _zipPath = zipPath;
             var service = BusinessFactory.GetInstance().GetUpLoadService();
-            var url = ServerUriService.HttpUplaodPath;
+            var url = ServerUriService.HttpUploadPath;
             // Wait up to five tries, 100 ms apart (about 0.5 s at most), for the packed file to
             // become readable. Setting the counter to 10 ends the loop, but the sleep after a
             // successful check still runs once. The upload starts afterwards whether or not the

@@ -1039,7 +1039,7 @@ namespace RalmeNix.MindMap.ViewModel
                 return;
             }
             var upLoadService = BusinessFactory.GetInstance().GetUpLoadService();
-            var httpUpPath = ServerUriService.HttpUplaodPath;
+            var httpUpPath = ServerUriService.HttpUploadPath;
             // Waits until the zip is readable, trying at most 5 times at 100 ms each (about half a
             // second). Setting i to 10 ends the loop early; the upload is attempted either way.
             int i = 0;
@@ -2908,7 +2908,7 @@ namespace RalmeNix.MindMap.ViewModel
                 });
                 return;
             }
-            string httpUpPath = ServerUriService.HttpUplaodPath;
+            string httpUpPath = ServerUriService.HttpUploadPath;
             if (FileUtils.IsAudio(filepath) || FileUtils.IsVedio(filepath))
             {
                 var mediao = new AvImpl();

@@ -315,7 +315,7 @@ namespace RalmeNix.MindMap.ViewModel
                 }
             }
             var uploadService = BusinessFactory.GetInstance().GetUpLoadService();
-            var url = ServerUriService.HttpUplaodPath;
+            var url = ServerUriService.HttpUploadPath;
             // Waits up to five tries of 100 ms each, about half a second, for the package file to
             // become readable. The sleep runs even on a successful check, and the upload is
             // attempted whether or not the file ever became readable.

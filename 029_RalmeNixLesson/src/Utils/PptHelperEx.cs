@@ -410,7 +410,7 @@ namespace RalmeNix.Lesson.Utils
                 return;
             }
             FileUpRsp fileUpRsp;
-            bool result = upLoadService.UpFileSync(ServerUriService.HttpUplaodPath, packagePptInfo.OpenPptLocalFilePath,
+            bool result = upLoadService.UpFileSync(ServerUriService.HttpUploadPath, packagePptInfo.OpenPptLocalFilePath,
                  out fileUpRsp, false, true, false, false);
             // The open guard is released whatever the upload result, so a failed upload still
             // allows the file to be reopened.

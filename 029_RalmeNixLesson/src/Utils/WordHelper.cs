@@ -257,7 +257,7 @@ namespace RalmeNix.Lesson.Utils
                 });
             };
             FileUpRsp fileUpRsp;
-            bool b = upLoadService.UpFileSync(ServerUriService.HttpUplaodPath, s, out fileUpRsp, false, true);
+            bool b = upLoadService.UpFileSync(ServerUriService.HttpUploadPath, s, out fileUpRsp, false, true);
             // The path is released right after the upload attempt, whether it succeeded or failed,
             // so the user can reopen the plan.
             if (tpData.CurrenteachPlanInfo != null && curOpenFile.Contains(tpData.DownloadLocalPath))

@@ -385,11 +385,11 @@ namespace RalmeNix.BusinessCommon.ServerConfig
             }
         }
 
-        public static string HttpUplaodPath
+        public static string HttpUploadPath
         {
             get
             {
-                return ServerUriBiz.HttpUplaodPath;
+                return ServerUriBiz.HttpUploadPath;
             }
         }
 

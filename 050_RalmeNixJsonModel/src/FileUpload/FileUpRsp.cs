@@ -5,7 +5,7 @@ using RalmeNix.JsonModel.Public;
 namespace RalmeNix.JsonModel.FileUpload
 {
     /// <summary>
-    /// Reply of the multipart file upload (HttpUplaodPath). succFiles and failFiles map the
+    /// Reply of the multipart file upload (HttpUploadPath). succFiles and failFiles map the
     /// uploaded file name to its server path or failure; the first succFiles value is the stored path.
     /// </summary>
     public class FileUpRsp : IRespBase

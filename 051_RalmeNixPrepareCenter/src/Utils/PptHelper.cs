@@ -526,7 +526,7 @@ namespace RalmeNix.PrepareCenter.Utils
             string courseRecordId = packagePptInfo.PptInfo != null ? packagePptInfo.PptInfo.courseRecordId : packagePptInfo.PptInfo2.resourceId;
             // Uploads synchronously, so this callback's thread stays blocked until the upload
             // finishes.
-            bool bo = uploadService.UpFileSync(ServerUriService.HttpUplaodPath, packagePptInfo.OpenPptLocalFilePath, out fileUpRsp);
+            bool bo = uploadService.UpFileSync(ServerUriService.HttpUploadPath, packagePptInfo.OpenPptLocalFilePath, out fileUpRsp);
             // The claim is released whether or not the upload succeeded, so the deck can be opened
             // again afterwards.
             curOpenFile.Remove(packagePptInfo.PptLocalFilePath);

@@ -237,7 +237,7 @@ namespace RalmeNix.Bootstrap.Manager
             }
             try
             {
-                msg += "[Http上传地址" + ServerUriService.HttpUplaodPath + "] <br/>";
+                msg += "[Http上传地址" + ServerUriService.HttpUploadPath + "] <br/>";
                 msg += "[软件安装路径" + SystemConstValue.CURRENT_PATH + "] <br/><br/>";
                 msg += "[操作系统版本" + WindowsVersion.GetWindowsVersionStr() + " ] <br/><br/>";
             }

@@ -1428,7 +1428,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 return;
             }
 
-            var uploadFilePath = ServerUriService.HttpUplaodPath;
+            var uploadFilePath = ServerUriService.HttpUploadPath;
 
             _currentTime = DateTime.Now;
 

@@ -334,7 +334,7 @@ namespace RalmeNix.Paper.Function
                         var upService = BusinessFactory.GetInstance().GetUpLoadService();
                         FileUpRsp result;
                         string errmessage = "";
-                        if (!upService.UpFileSync(ServerConfig.ServerUriService.HttpUplaodPath, file.localpath,
+                        if (!upService.UpFileSync(ServerConfig.ServerUriService.HttpUploadPath, file.localpath,
                             out result, false, true, false))
                         {
                             Log.Write(Log.LogType.Error,
@@ -414,7 +414,7 @@ namespace RalmeNix.Paper.Function
                         var upService = BusinessFactory.GetInstance().GetUpLoadService();
                         FileUpRsp result;
                         string errmessage = "";
-                        if (!upService.UpFileSync(ServerConfig.ServerUriService.HttpUplaodPath, file.localpath,
+                        if (!upService.UpFileSync(ServerConfig.ServerUriService.HttpUploadPath, file.localpath,
                             out result, false, true, false))
                         {
                             Log.Write(Log.LogType.Error,

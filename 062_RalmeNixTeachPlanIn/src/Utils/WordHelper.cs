@@ -236,7 +236,7 @@ namespace RalmeNix.TeachPlanIn.Utils
             IUpLoadService upLoadService = BusinessFactory.GetInstance().GetUpLoadService();
             upLoadService.OnDataProcess += ((dataProcess, currentSize, fileSize) => DispatcherUtils.Invoke(() => { if (tp.OnStateChange!=null) tp.OnStateChange(tp.sender,StateEnum.Progress, (int)dataProcess);}));
             FileUpRsp fileUpRsp;
-            bool upOk = upLoadService.UpFileSync(ServerUriService.HttpUplaodPath, s, out fileUpRsp, false, true, false, false);
+            bool upOk = upLoadService.UpFileSync(ServerUriService.HttpUploadPath, s, out fileUpRsp, false, true, false, false);
             // The path is released whether or not the upload succeeded, so the plan can be opened
             // again.
             if (tp.CurrenteachPlanInfo!=null && curOpenFile.Contains(tp.DownloadLocalPath))

@@ -278,7 +278,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             // The handler is added on every save. If GetUpLoadService returns a shared instance,
             // earlier saves would also receive later results.
             fileImageService.OnDataComplete += OnUploadDataComplete;
-            string httpUri = ServerUriService.HttpUplaodPath;
+            string httpUri = ServerUriService.HttpUploadPath;
             fileImageService.UpFile(httpUri, FileLocalPath, true, true);
         }
         /// <summary>

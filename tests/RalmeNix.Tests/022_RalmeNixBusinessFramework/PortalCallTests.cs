@@ -213,7 +213,7 @@ namespace RalmeNix.Tests.BusinessFramework
             var local = Path.Combine(portal.Folder.Path, "lesson-" + Guid.NewGuid().ToString("N") + ".bin");
             File.WriteAllBytes(local, content);
 
-            Assert.True(new UpFileBiz().UpFileSync(ServerUriBiz.HttpUplaodPath, local, out FileUpRsp uploaded));
+            Assert.True(new UpFileBiz().UpFileSync(ServerUriBiz.HttpUploadPath, local, out FileUpRsp uploaded));
 
             var stored = uploaded.succFiles[Path.GetFileName(local)];
             Assert.Equal(content, File.ReadAllBytes(Path.Combine(portal.Host.FilesFolder, stored)));

@@ -114,7 +114,7 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
                 {
                     var local = Path.Combine(Path.GetDirectoryName(portal.DataFolder), name);
                     File.WriteAllText(local, name);
-                    Assert.True(new UpFileBiz().UpFileSync(ServerUriBiz.HttpUplaodPath, local, out FileUpRsp uploaded));
+                    Assert.True(new UpFileBiz().UpFileSync(ServerUriBiz.HttpUploadPath, local, out FileUpRsp uploaded));
                     var path = uploaded.succFiles[name];
                     // 001 UpLoadTaskModel.AddContent, then its callback reads the content back
                     var added = Call<AddAndModifyContentReq, AddAndModifyContentResp>(new AddAndModifyContentReq

@@ -1236,7 +1236,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
             CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(CloudDiskMsg.MSG_SEARCHINGRESOURCE, ResourceLanguageFactory.LanguageKeys.ResourceCenter_Uploading);
                 // The completion handler is attached after UpFile is started. It is removed first
                 // and then added again so that repeated uploads keep only one subscription.
-                _fileUp.UpFile(ServerUriService.HttpUplaodPath, upObj.localPath);
+                _fileUp.UpFile(ServerUriService.HttpUploadPath, upObj.localPath);
             _fileUp.OnDataComplete -= OnDataComplete;
             _fileUp.OnDataComplete += OnDataComplete;
         }

@@ -263,7 +263,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             }
 
             LoadBorder.Visibility = Visibility.Visible;
-            string httpUploadUrl = ServerUriService.HttpUplaodPath;
+            string httpUploadUrl = ServerUriService.HttpUploadPath;
             var upLoad = BusinessFactory.GetInstance().GetUpLoadService();
             // Handlers are added with +=. If the upload service is a shared instance, any handler
             // left from an earlier upload would also run.
@@ -646,7 +646,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             // Build the request now, while the temp file is still at its local path.
             AddAndModifyContentReq req = GetAddMyContentReq(filePath, iWidth, iHeight);
 
-            string httpUploadUrl = ServerUriService.HttpUplaodPath;
+            string httpUploadUrl = ServerUriService.HttpUploadPath;
             var upLoad = BusinessFactory.GetInstance().GetUpLoadService();
             upLoad.OnDataComplete += (b, rsp, ex) =>
                 {

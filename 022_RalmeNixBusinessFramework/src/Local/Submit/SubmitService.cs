@@ -312,7 +312,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 
 		private void Upload(SyncTask business)
 		{
-			new UpFileBiz { OnSyncComplete = OnUpLoadComplete }.UpFileSync(business, ServerUriBiz.HttpUplaodPath);
+			new UpFileBiz { OnSyncComplete = OnUpLoadComplete }.UpFileSync(business, ServerUriBiz.HttpUploadPath);
 		}
 
 		private void OnUpLoadComplete(bool b, string ftpPath, string md5, SyncTask business)

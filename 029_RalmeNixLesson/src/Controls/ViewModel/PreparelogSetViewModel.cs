@@ -511,7 +511,7 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                     AddContent(filePath, oRetVal.fileMd5, pptpath, sender);
                 }
             };
-            trans.UpFile(ServerUriService.HttpUplaodPath, filePath);
+            trans.UpFile(ServerUriService.HttpUploadPath, filePath);
         }
         /// <summary>
         /// 控制上传进度条显示与进度

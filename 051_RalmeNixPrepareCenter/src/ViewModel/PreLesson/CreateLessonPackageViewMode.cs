@@ -702,7 +702,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                 }
 
             };
-            uploadService.UpFile(ServerUriService.HttpUplaodPath, strDnLocalPath, true, false);
+            uploadService.UpFile(ServerUriService.HttpUploadPath, strDnLocalPath, true, false);
         }
 
         //检查所选择的ppt课件

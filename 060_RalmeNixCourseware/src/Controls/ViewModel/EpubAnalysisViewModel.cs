@@ -160,7 +160,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 _upLoadService.StopUpFile();
                 _upLoadService.OnDataComplete = null;
                 _upLoadService.OnDataComplete += upload_Complete;
-                _upLoadService.UpFile(RalmeNix.BusinessCommon.ServerConfig.ServerUriService.HttpUplaodPath, filePath, true, false);
+                _upLoadService.UpFile(RalmeNix.BusinessCommon.ServerConfig.ServerUriService.HttpUploadPath, filePath, true, false);
                 return true;
             }
             catch (Exception ex)

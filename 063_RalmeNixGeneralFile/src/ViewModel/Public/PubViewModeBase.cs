@@ -586,7 +586,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             IsSaveAs = isSaveAs;
             SaveAsshareRange = saveAsshareRange;
             var upHelp = BusinessFactory.GetInstance().GetUpLoadService();
-            string path = ServerUriService.HttpUplaodPath;
+            string path = ServerUriService.HttpUploadPath;
             upHelp.OnDataComplete += OnUpdateDataComplete;
             upHelp.UpFile(path, uri);
         }

@@ -156,7 +156,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             GetAddMyContentReq(savePath);
 
             IUpLoadService upload = BusinessFactory.GetInstance().GetUpLoadService();
-            string url = ServerUriService.HttpUplaodPath;
+            string url = ServerUriService.HttpUploadPath;
             // The handler is added on every call and never removed. If the factory hands back the
             // same service each time, later uploads raise OnDataComplete more than once.
             upload.OnDataComplete += OnDataComplete;

@@ -359,7 +359,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                         number = 1;
                         fs.OnDataProcess = OnDataProcess;
                         RalmeNix.JsonModel.FileUpload.FileUpRsp uploadProjo;
-                        if (fs.UpFileSync(ServerUriService.HttpUplaodPath, file.localpath, out uploadProjo))
+                        if (fs.UpFileSync(ServerUriService.HttpUploadPath, file.localpath, out uploadProjo))
                         {
                             if (uploadProjo != null)
                             {

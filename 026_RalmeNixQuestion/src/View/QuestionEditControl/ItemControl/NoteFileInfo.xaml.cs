@@ -443,7 +443,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                     number = 1;
                     upLoadService.OnDataProcess = OnDataProcess;
                     //调用上传资源接口上传
-                    if (upLoadService.UpFileSync(ServerUriService.HttpUplaodPath, info.localpath, out upRsp))
+                    if (upLoadService.UpFileSync(ServerUriService.HttpUploadPath, info.localpath, out upRsp))
                     {
                         if (upRsp != null)
                         {

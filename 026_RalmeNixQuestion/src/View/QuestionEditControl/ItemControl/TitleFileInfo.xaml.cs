@@ -414,7 +414,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                                 // UpFileSync.
                                 upLoad.OnDataProcess = OnDataProcess;
                                 FileUpRsp uploadResult;
-                                if (upLoad.UpFileSync(ServerUriService.HttpUplaodPath,file.localpath,out uploadResult))
+                                if (upLoad.UpFileSync(ServerUriService.HttpUploadPath,file.localpath,out uploadResult))
                                 {
                                     if (uploadResult != null)
                                     {

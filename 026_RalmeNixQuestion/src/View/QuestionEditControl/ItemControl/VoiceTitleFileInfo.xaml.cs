@@ -376,7 +376,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                             number = 1;
                             uploadService.OnDataProcess = OnDataProcess;
                             if (uploadService.UpFileSync(
-                                ServerUriService.HttpUplaodPath, imgFile.localpath, out uploadRsp, false, true, false, false))
+                                ServerUriService.HttpUploadPath, imgFile.localpath, out uploadRsp, false, true, false, false))
                             {
                                 if (uploadRsp != null)
                                 {
