@@ -47,7 +47,7 @@ namespace MelroRex.LaunchUtils
             {
                 return MediaType.Audio;
             }
-            return FileUtils.IsVedio(pathOrExt) ? MediaType.Video : MediaType.Other;
+            return FileUtils.IsVideo(pathOrExt) ? MediaType.Video : MediaType.Other;
         }
     }
 }

@@ -159,7 +159,7 @@ namespace MelroRex.LaunchUtils
             return IsKind(path, AudioExts);
         }
 
-        public static bool IsVedio(this string path)
+        public static bool IsVideo(this string path)
         {
             return IsKind(path, VideoExts);
         }

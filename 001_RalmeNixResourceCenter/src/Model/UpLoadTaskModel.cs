@@ -639,7 +639,7 @@ namespace RalmeNix.ResourceCenter.Model
                 return;
             }
             // The play length is read now because AddContent sends it as the file duration.
-            if (FileUtils.IsAudio(FullName) || FileUtils.IsVedio(FullName))
+            if (FileUtils.IsAudio(FullName) || FileUtils.IsVideo(FullName))
             {
                 // 暂时取视频和音频的播放时长
                 AvImpl av = new AvImpl();
@@ -746,7 +746,7 @@ namespace RalmeNix.ResourceCenter.Model
                 // CheckMediaInfo or conversion.
                 if (IsMediaConverterSucceed)
                 {
-                    if (FileUtils.IsAudio(FullName) || FileUtils.IsVedio(FullName))
+                    if (FileUtils.IsAudio(FullName) || FileUtils.IsVideo(FullName))
                     {
                         contentFile.isStreamFile = "1";
                     }
@@ -759,7 +759,7 @@ namespace RalmeNix.ResourceCenter.Model
                 {
                     contentFile.isStreamFile = "0";
                 }
-                if (FileUtils.IsAudio(FullName) || FileUtils.IsVedio(FullName))
+                if (FileUtils.IsAudio(FullName) || FileUtils.IsVideo(FullName))
                 {
                     int duration = Convert.ToInt32(_audioOrVideoDuration);
                     // Negative durations, such as an error value from the player, are sent as 0.
@@ -869,7 +869,7 @@ namespace RalmeNix.ResourceCenter.Model
             {
                 strfilemp3Ext = ".mp3";
             }
-            if (FileUtils.IsVedio(FullName))
+            if (FileUtils.IsVideo(FullName))
             {
                 strfilemp3Ext = ".mp4";
             }
@@ -936,7 +936,7 @@ namespace RalmeNix.ResourceCenter.Model
                 return;
             }
 
-            if (!FileUtils.IsAudio(FullName) && !FileUtils.IsVedio(FullName))
+            if (!FileUtils.IsAudio(FullName) && !FileUtils.IsVideo(FullName))
             {
                 return;
             }
@@ -972,7 +972,7 @@ namespace RalmeNix.ResourceCenter.Model
                 Status = UpLoadStatus.MediaConvertering;
                 return;
             }
-            if (FileUtils.IsVedio(FullName) && FileUtils.GetFileExtNonePoint(FullName).ToLower() != "mp4")
+            if (FileUtils.IsVideo(FullName) && FileUtils.GetFileExtNonePoint(FullName).ToLower() != "mp4")
             {
                 Status = UpLoadStatus.MediaConvertering;
                 return;
@@ -981,7 +981,7 @@ namespace RalmeNix.ResourceCenter.Model
             // 如果是视频且视频格式是真实的就改变视频的实际格式
             try
             {
-                if (FileUtils.IsVedio(FullName) && media.format != null)
+                if (FileUtils.IsVideo(FullName) && media.format != null)
                 {
                     string formatName = media.format.format_name;
                     if (!string.IsNullOrEmpty(formatName) && !formatName.ToLower().Contains(FileUtils.GetFileExtNonePoint(FullName).ToLower()))

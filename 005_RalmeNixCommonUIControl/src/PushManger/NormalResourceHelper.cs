@@ -39,7 +39,7 @@ namespace RalmeNix.CommonUIControl.PushManger
                     uri = uri.Substring(0, uri.Length - ResourceDcfsuffix.Length);
                 }
 
-                if (FileUtils.IsAudio(uri) || FileUtils.IsVedio(uri) || FileUtils.IsFlash(uri) || FileUtils.IsZip(uri) || FileUtils.IsZhtml(uri))
+                if (FileUtils.IsAudio(uri) || FileUtils.IsVideo(uri) || FileUtils.IsFlash(uri) || FileUtils.IsZip(uri) || FileUtils.IsZhtml(uri))
                 {
                     return true;
                 }
@@ -53,7 +53,7 @@ namespace RalmeNix.CommonUIControl.PushManger
         /// </summary>
         public static bool CanNotRepeatSumbit(string format)
         {
-            if (FileUtils.IsAudio(format) || FileUtils.IsFlash(format) || FileUtils.IsVedio(format)
+            if (FileUtils.IsAudio(format) || FileUtils.IsFlash(format) || FileUtils.IsVideo(format)
                 || FileUtils.IsZip(format) || FileUtils.IsZhtml(format)||FileUtils.IsOnline(format))
                 return true;
             return false;

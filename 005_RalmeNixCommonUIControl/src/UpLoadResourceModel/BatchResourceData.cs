@@ -351,7 +351,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
             {
                 ext = ".mp3";
             }
-            if (FileUtils.IsVedio(FullName))
+            if (FileUtils.IsVideo(FullName))
             {
                 ext = ".mp4";
             }
@@ -437,7 +437,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
             {
                 return;
             }
-            if (!(FileUtils.IsAudio(FullName) || FileUtils.IsVedio(FullName)))
+            if (!(FileUtils.IsAudio(FullName) || FileUtils.IsVideo(FullName)))
             {
                 return;
             }
@@ -485,7 +485,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
                     return
 ;
                 }
-                if (FileUtils.IsVedio(FullName) && FileUtils.GetFileExtNonePoint(FullName).ToLower() != "mp4")
+                if (FileUtils.IsVideo(FullName) && FileUtils.GetFileExtNonePoint(FullName).ToLower() != "mp4")
                 {
                     Result = LanguageFactory.GetStringByKey("GlobalLanguage_WaitForConverter");
                     IsSelected = false;
@@ -496,7 +496,7 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
                 #region 对FLV伪装MP4格式的文件转码，增加的代码[2014-10-12]
                 try
                 {
-                    if (FileUtils.IsVedio(FullName) && md.format!=null)
+                    if (FileUtils.IsVideo(FullName) && md.format!=null)
                     {
                         string fomatname = md.format.format_name;
                         // A mismatch is detected by substring, so a format_name list such as

@@ -178,7 +178,7 @@ namespace RalmeNix.ResourceFlow.Services
                 return;
             }
             //获取播放时长
-            if (FileUtils.IsAudio(localPath) || FileUtils.IsVedio(localPath))
+            if (FileUtils.IsAudio(localPath) || FileUtils.IsVideo(localPath))
             {
                 var avImpl = new AvImpl();
                 avImpl.Open(localPath, 0, 0);
@@ -288,7 +288,7 @@ namespace RalmeNix.ResourceFlow.Services
                 contentFile.type = "1";
                 contentFile.fileMd5 = FileUtils.GetMd5HashFromFile(filepath);
                 contentFile.size = FileUtils.GetFileSize(file.FullName).ToString();
-                if (FileUtils.IsAudio(file.FullName) || FileUtils.IsVedio(file.FullName))
+                if (FileUtils.IsAudio(file.FullName) || FileUtils.IsVideo(file.FullName))
                 {
                     // The duration is rounded to whole units, and a negative value becomes 0; for
                     // example, 12.6 gives "13" and -1 gives "0".

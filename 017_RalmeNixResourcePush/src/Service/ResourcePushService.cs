@@ -265,7 +265,7 @@ namespace RalmeNix.ResourcePush.Service
             bool result = false;
             // Worked out from the possibly compressed local file, and tells the push whether to
             // stream the resource.
-            bool isStreamFile = FileUtils.IsAudio(FilePath) || FileUtils.IsVedio(FilePath);
+            bool isStreamFile = FileUtils.IsAudio(FilePath) || FileUtils.IsVideo(FilePath);
             // 调用服务接口
             IService<AddAndModifyContentReq, AddAndModifyContentResp> addContentService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddAndModifyContentReq, AddAndModifyContentResp>();
             AddAndModifyContentResp addMyContentResp;
@@ -401,7 +401,7 @@ namespace RalmeNix.ResourcePush.Service
             };
 
             //音视频添加时长
-            if (FileUtils.IsAudio(FileName) || FileUtils.IsVedio(FileName))
+            if (FileUtils.IsAudio(FileName) || FileUtils.IsVideo(FileName))
             {
                 AvImpl av = new AvImpl();
                 av.Open(FilePath, 0, 0);

@@ -1274,7 +1274,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             _currentTime = DateTime.Now;
             // The duration is measured before the upload starts and kept in a field. AddContent
             // later sends it in whole seconds.
-            if (FileUtils.IsAudio(filepath) || FileUtils.IsVedio(filepath))
+            if (FileUtils.IsAudio(filepath) || FileUtils.IsVideo(filepath))
             {
                 AvImpl player = new AvImpl();
                 player.Open(filepath, 0, 0);
@@ -1729,7 +1729,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 };
                 // Audio or video is flagged as a stream file only after a successful media
                 // conversion. Unconverted media is sent as "0".
-                if (file.IsMediaConverterSucceed && (FileUtils.IsAudio(file.FullName) || FileUtils.IsVedio(file.FullName)))
+                if (file.IsMediaConverterSucceed && (FileUtils.IsAudio(file.FullName) || FileUtils.IsVideo(file.FullName)))
                 {
                     contentfile.isStreamFile = "1";
                 }
@@ -1737,7 +1737,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 {
                     contentfile.isStreamFile = "0";
                 }
-                if (FileUtils.IsAudio(file.FullName) || FileUtils.IsVedio(file.FullName))
+                if (FileUtils.IsAudio(file.FullName) || FileUtils.IsVideo(file.FullName))
                 {
                     int seconds = Convert.ToInt32(_audioOrVideoDuration);
                     // Negative durations are clamped to 0. For example, 12.6 s converts to "13".

@@ -2490,7 +2490,7 @@ namespace RalmeNix.MindMap.ViewModel
         private FileStatusEnum CheckMediaInfo(string filePath, out string realExt)
         {
             realExt = null;
-            if (!FileUtils.IsAudio(filePath) && !FileUtils.IsVedio(filePath)) return FileStatusEnum.Default;
+            if (!FileUtils.IsAudio(filePath) && !FileUtils.IsVideo(filePath)) return FileStatusEnum.Default;
             MediaDetailInfo mediaDetail;
             _mediaType = ms.GetMediaDetail(filePath, out mediaDetail);
             if (mediaDetail == null || mediaDetail.streams == null || !mediaDetail.streams.Any())
@@ -2507,10 +2507,10 @@ namespace RalmeNix.MindMap.ViewModel
                 return FileStatusEnum.MediaConvert;
             }
             if (FileUtils.IsAudio(filePath) && FileUtils.GetFileExtNonePoint(filePath).ToLower() != "mp3") return FileStatusEnum.MediaConvert;
-            if (FileUtils.IsVedio(filePath) && FileUtils.GetFileExtNonePoint(filePath).ToLower() != "mp4") return FileStatusEnum.MediaConvert;
+            if (FileUtils.IsVideo(filePath) && FileUtils.GetFileExtNonePoint(filePath).ToLower() != "mp4") return FileStatusEnum.MediaConvert;
             try
             {
-                if (FileUtils.IsVedio(filePath) && mediaDetail.format != null)
+                if (FileUtils.IsVideo(filePath) && mediaDetail.format != null)
                 {
                     var form = mediaDetail.format.format_name;
                     if (!string.IsNullOrEmpty(form) && !form.ToLower().Contains(FileUtils.GetFileExtNonePoint(filePath).ToLower()))
@@ -2558,7 +2558,7 @@ namespace RalmeNix.MindMap.ViewModel
             {
                 saveExt = ".mp3";
             }
-            if (FileUtils.IsVedio(filePath))
+            if (FileUtils.IsVideo(filePath))
             {
                 saveExt = ".mp4";
             }
@@ -2909,7 +2909,7 @@ namespace RalmeNix.MindMap.ViewModel
                 return;
             }
             string httpUpPath = ServerUriService.HttpUploadPath;
-            if (FileUtils.IsAudio(filepath) || FileUtils.IsVedio(filepath))
+            if (FileUtils.IsAudio(filepath) || FileUtils.IsVideo(filepath))
             {
                 var mediao = new AvImpl();
                 mediao.Open(filepath, 0, 0);
@@ -3049,7 +3049,7 @@ namespace RalmeNix.MindMap.ViewModel
                 // streamable.
                 if (_isMediaConverterSucceed)
                 {
-                    if (FileUtils.IsAudio(_uploadFinalPath) || FileUtils.IsVedio(_uploadFinalPath))
+                    if (FileUtils.IsAudio(_uploadFinalPath) || FileUtils.IsVideo(_uploadFinalPath))
                     {
                         file.isStreamFile = "1";
                     }
@@ -3062,7 +3062,7 @@ namespace RalmeNix.MindMap.ViewModel
                 {
                     file.isStreamFile = "0";
                 }
-                if (FileUtils.IsAudio(_uploadFinalPath) || FileUtils.IsVedio(_uploadFinalPath))
+                if (FileUtils.IsAudio(_uploadFinalPath) || FileUtils.IsVideo(_uploadFinalPath))
                 {
                     //mp3 和 mp4 需要带 duration字段
                     var duration = Convert.ToInt32(_audioOrVideoDuration);

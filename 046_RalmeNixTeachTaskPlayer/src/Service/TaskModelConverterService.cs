@@ -393,7 +393,7 @@ namespace RalmeNix.TeachTaskPlayer.Service
             // video whose sub content type counts as a paper or study card still gets "1". Only
             // non-video files can become "2". Everything else is "3", which the switch in
             // SubTaskConvertToChildTask puts into Resources.
-            if (taskFileInfo.Format.IsVedio())
+            if (taskFileInfo.Format.IsVideo())
             {
                 //是视频
                 taskFileInfo.ResourcePart = "1";

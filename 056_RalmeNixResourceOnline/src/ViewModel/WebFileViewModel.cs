@@ -1433,7 +1433,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             _currentTime = DateTime.Now;
 
             // The duration is read here because AddContent sends it for audio and video files.
-            if (FileUtils.IsAudio(filepath) || FileUtils.IsVedio(filepath))
+            if (FileUtils.IsAudio(filepath) || FileUtils.IsVideo(filepath))
             {
                 var avImpl = new AvImpl();
                 avImpl.Open(filepath, 0, 0);
@@ -1714,7 +1714,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 };
 
 
-                if (FileUtils.IsAudio(workItem.FullName) || FileUtils.IsVedio(workItem.FullName))  //视频音频
+                if (FileUtils.IsAudio(workItem.FullName) || FileUtils.IsVideo(workItem.FullName))  //视频音频
                 {
                     // The duration is truncated to a whole number through its string form. A value
                     // that does not parse gives 0, and negative values are also set to 0.

@@ -661,7 +661,7 @@ private FileStatusEnum CheckMediaInfo(string filePath, out string realExt)
 {
     realExt = null;
             //非音视频直接返回
-    if (!FileUtils.IsAudio(filePath) && !FileUtils.IsVedio(filePath))
+    if (!FileUtils.IsAudio(filePath) && !FileUtils.IsVideo(filePath))
     {
         return FileStatusEnum.FileOk;
     }
@@ -689,7 +689,7 @@ private FileStatusEnum CheckMediaInfo(string filePath, out string realExt)
     {
         return FileStatusEnum.MediaConvert;
     }
-    if (FileUtils.IsVedio(filePath) && (FileUtils.GetFileExtNonePoint(filePath).ToLower() != "mp4"))
+    if (FileUtils.IsVideo(filePath) && (FileUtils.GetFileExtNonePoint(filePath).ToLower() != "mp4"))
     {
         return FileStatusEnum.MediaConvert;
     }
@@ -698,7 +698,7 @@ private FileStatusEnum CheckMediaInfo(string filePath, out string realExt)
         // For an mp4-named video, the container's format name is compared with the extension. When
         // the name does not contain the extension, realExt is set from it: "mp4" if the name
         // contains it, otherwise the first comma-separated entry, otherwise the whole name.
-        if (FileUtils.IsVedio(filePath) && detailInfo.format != null)
+        if (FileUtils.IsVideo(filePath) && detailInfo.format != null)
         {
             string extStr = detailInfo.format.format_name;
             if (!string.IsNullOrEmpty(extStr) && !extStr.ToLower().Contains(FileUtils.GetFileExtNonePoint(filePath).ToLower()))
@@ -738,7 +738,7 @@ public bool MediaConverter(string filePath, out string detPath)
     {
         ext = ".mp3";
     }
-    if (FileUtils.IsVedio(filePath))
+    if (FileUtils.IsVideo(filePath))
     {
         ext = ".mp4";
     }
@@ -1155,7 +1155,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
             };
             if (_isMediaConverterSucceed)
             {
-                if (FileUtils.IsAudio(addObj.localPath) || FileUtils.IsVedio(addObj.localPath))
+                if (FileUtils.IsAudio(addObj.localPath) || FileUtils.IsVideo(addObj.localPath))
                 {
                     file.isStreamFile = "1";
                 }
@@ -1168,7 +1168,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
             {
                 file.isStreamFile = "0";
             }
-            if (FileUtils.IsAudio(addObj.localPath) || FileUtils.IsVedio(addObj.localPath))
+            if (FileUtils.IsAudio(addObj.localPath) || FileUtils.IsVideo(addObj.localPath))
             {
                 // The duration comes from AvImpl in UpLoadRes and is clamped to at least 0 before
                 // it is sent as whole seconds.
@@ -1225,7 +1225,7 @@ private bool ProgressConvert(string filePath, string detPath, string duration)
                 return;
             }
             _upLoadFile = upObj;
-            if (FileUtils.IsAudio(upObj.localPath) || FileUtils.IsVedio(upObj.localPath))
+            if (FileUtils.IsAudio(upObj.localPath) || FileUtils.IsVideo(upObj.localPath))
             {//获取视频时长
                 var av = new AvImpl();
                 av.Open(upObj.localPath, 0, 0);

@@ -582,7 +582,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
         {
             // The audio and video check must run while fileList[0].localPath is still the local
             // path, before the lines below overwrite it.
-            bool isAv = FileUtils.IsAudio(req.content.fileList[0].localPath) || FileUtils.IsVedio(req.content.fileList[0].localPath);
+            bool isAv = FileUtils.IsAudio(req.content.fileList[0].localPath) || FileUtils.IsVideo(req.content.fileList[0].localPath);
 
             var iService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddAndModifyContentReq, AddAndModifyContentResp>();
             // The server receives the uploaded URL instead of the temp file path.

@@ -806,7 +806,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                         }
                         // A video is recognised by its file format, not by its hot type. Videos go
                         // into Videos and count against MaxVideoCount.
-                        if (FileUtils.IsVedio(taskFileInfo.Format))
+                        if (FileUtils.IsVideo(taskFileInfo.Format))
                         {
                             if (CurrentTeachChildTaskInfo.Videos.Count >= CurrentTeachChildTaskInfo.MaxVideoCount)
                             {
@@ -959,7 +959,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                         resCount = CurrentTeachChildTaskInfo.Papers.Count;
                         resMax = CurrentTeachChildTaskInfo.MaxPaperCount;
                     }
-                    else if (FileUtils.IsVedio(taskFileInfo.Format))
+                    else if (FileUtils.IsVideo(taskFileInfo.Format))
                     {
                         resCount = CurrentTeachChildTaskInfo.Videos.Count;
                         resMax = CurrentTeachChildTaskInfo.MaxVideoCount;

@@ -248,7 +248,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             // This must be worked out before localPath is replaced by the remote URL just below,
             // because the check reads the local file path.
             var isStream = FileUtils.IsAudio(_req.content.fileList[0].localPath) ||
-                           FileUtils.IsVedio(_req.content.fileList[0].localPath);
+                           FileUtils.IsVideo(_req.content.fileList[0].localPath);
 
             //添加到网盘
             var service = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddAndModifyContentReq, AddAndModifyContentResp>();
