@@ -106,7 +106,7 @@ namespace RalmeNix.ResourceFlow.Component
         /// or hands straight to the next, and every path ends in exactly one completion event
         /// unless a step throws.
         /// </summary>
-        public void RunAysn()
+        public void RunAsync()
         {
             GetResourceDetials();
         }

@@ -31,7 +31,7 @@ namespace RalmeNix.ResourceFlow.Services
         /// 本地资源：已本地资源来打开
         /// </param>
         /// <param name="control">执行控制</param>
-        public virtual void RunAysn(object resource, ResourceFlowEnum control, AddinService.Enum.Resource.ResourceShowType showType = AddinService.Enum.Resource.ResourceShowType.Normal, object reserve = null, AddinService.Enum.ResourcePlayer.ResourceLevel level = AddinService.Enum.ResourcePlayer.ResourceLevel.Normal)
+        public virtual void RunAsync(object resource, ResourceFlowEnum control, AddinService.Enum.Resource.ResourceShowType showType = AddinService.Enum.Resource.ResourceShowType.Normal, object reserve = null, AddinService.Enum.ResourcePlayer.ResourceLevel level = AddinService.Enum.ResourcePlayer.ResourceLevel.Normal)
         {
             
         }

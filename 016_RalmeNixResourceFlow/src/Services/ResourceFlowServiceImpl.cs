@@ -16,7 +16,7 @@ namespace RalmeNix.ResourceFlow.Services
     internal class ResourceFlowServiceImpl : ResourceFlowService
     {
         /// <summary>
-        /// Only the most recent flow is kept, so Cancel affects only the last call to RunAysn.
+        /// Only the most recent flow is kept, so Cancel affects only the last call to RunAsync.
         /// </summary>
         private ResourceFlowBiz _resourceFlowBiz;
 
@@ -41,7 +41,7 @@ namespace RalmeNix.ResourceFlow.Services
         /// <param name="showType">资源展现类型</param>
         /// <param name="reserve">保留参数备用</param>
         /// <param name="level">描述教学过程中资源在教学中所处位置</param>
-        public override void RunAysn(object resource, ResourceFlowEnum control, AddinService.Enum.Resource.ResourceShowType showType = AddinService.Enum.Resource.ResourceShowType.Normal, object reserve = null, AddinService.Enum.ResourcePlayer.ResourceLevel level = AddinService.Enum.ResourcePlayer.ResourceLevel.Normal)
+        public override void RunAsync(object resource, ResourceFlowEnum control, AddinService.Enum.Resource.ResourceShowType showType = AddinService.Enum.Resource.ResourceShowType.Normal, object reserve = null, AddinService.Enum.ResourcePlayer.ResourceLevel level = AddinService.Enum.ResourcePlayer.ResourceLevel.Normal)
         {
             var resourceInfo = ResourceInfoConverterStorage.ToResourceInfo(resource);
             if (resourceInfo == null)
@@ -60,11 +60,11 @@ namespace RalmeNix.ResourceFlow.Services
              // Each call builds a new flow, and an earlier flow keeps its event subscriptions to
              // this service.
              _resourceFlowBiz = new ResourceFlowBiz(resourceInfo, control, SystemConstValue.ResourcePath);
-            // The handlers are attached before RunAysn, so a result that arrives early is still
+            // The handlers are attached before RunAsync, so a result that arrives early is still
             // delivered.
             _resourceFlowBiz.ResourcePrepareComplete += OnResourcePrepareComplete;
             _resourceFlowBiz.ResourceProgress += OnResourceProgress;
-            _resourceFlowBiz.RunAysn();
+            _resourceFlowBiz.RunAsync();
         }
 
         /// <summary>

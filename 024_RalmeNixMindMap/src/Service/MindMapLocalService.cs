@@ -942,7 +942,7 @@ namespace RalmeNix.MindMap.Service
             // receives the prepare-complete event, and reserve is passed through to the flow
             // unchanged.
             resourceFlowService.ResourcePrepareComplete += onComplated;
-            resourceFlowService.RunAysn(info, ResourceFlowEnum.Unzip, default(ResourceShowType), reserve, default(ResourceLevel));
+            resourceFlowService.RunAsync(info, ResourceFlowEnum.Unzip, default(ResourceShowType), reserve, default(ResourceLevel));
         }
         #endregion
     }

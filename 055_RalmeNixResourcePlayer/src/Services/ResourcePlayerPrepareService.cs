@@ -185,7 +185,7 @@ namespace RalmeNix.ResourcePlayer.Services
             _resourceFlowService = FlowFactory.GetResourceFlowService();
             _resourceFlowService.ResourcePrepareComplete += ServiceOnResourcePrepareComplete;
             _resourceFlowService.ResourceProgress += service_ResourceProgress;
-            _resourceFlowService.RunAysn(_resource, _resourceFlowEnum, _showType, _reserve, _level);
+            _resourceFlowService.RunAsync(_resource, _resourceFlowEnum, _showType, _reserve, _level);
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace RalmeNix.ResourcePlayer.Services
 
         private void ServiceOnResourcePrepareComplete(object sender, CompletedEventArgs completedEventArgs)
         {
-            // Set before anything else so that a completion raised during RunAysn, before the
+            // Set before anything else so that a completion raised during RunAsync, before the
             // loading window is shown, keeps Show and LoadPrepareResource from opening a window
             // that nothing would close.
             _isloadWindowClosed = true;
@@ -356,9 +356,9 @@ namespace RalmeNix.ResourcePlayer.Services
                     service.ResourcePrepareComplete += ServiceOnResourcePrepareComplete;
                     service.ResourcePrepareComplete += completedEventHandler;
                     service.ResourceProgress += service_ResourceProgress;
-                    service.RunAysn(_resource, ResourceFlowEnum.All, _showType, _reserve, level);
+                    service.RunAsync(_resource, ResourceFlowEnum.All, _showType, _reserve, level);
                    
-                    // RunAysn may already have completed synchronously. In that case the loading
+                    // RunAsync may already have completed synchronously. In that case the loading
                     // window must not be shown, because it would never be closed.
                     if (!_isloadWindowClosed)
                     {

@@ -555,7 +555,7 @@ namespace RalmeNix.Courseware.Service
                    }
               });
             };
-            flowService.RunAysn(resourceInfo, AddinService.Enum.ResourceFlow.ResourceFlowEnum.STEP_PRE, AddinService.Enum.Resource.ResourceShowType.IN_EPUB, pageInfo);
+            flowService.RunAsync(resourceInfo, AddinService.Enum.ResourceFlow.ResourceFlowEnum.STEP_PRE, AddinService.Enum.Resource.ResourceShowType.IN_EPUB, pageInfo);
         }
 
         public static void DownloadHotXmlFile(string bookId, PageInfo pageInfo, ref string strLocalPath, Action<bool, string, object> callback)

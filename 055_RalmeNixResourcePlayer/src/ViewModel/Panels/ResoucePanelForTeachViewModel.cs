@@ -346,14 +346,14 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
 
                     ResourceContent = _resourceLoadView.GetUIObject();
 
-                    // Both handlers are attached before RunAysn, so no early event is missed.
+                    // Both handlers are attached before RunAsync, so no early event is missed.
                     _flowService = FlowFactory.GetResourceFlowService();
                     _flowService.ResourcePrepareComplete += ServiceOnResourcePrepareComplete;
                     _flowService.ResourceProgress += ServiceOnResourceProgress;
                     // A missing AddInfo passes null as the reserve value.
                     var addInfo = resourceInfo.AddInfo == null ? null : resourceInfo.AddInfo.Reserve;
                     // isJustFile selects the Cache flow instead of the Default flow.
-                    _flowService.RunAysn(resourceInfo.ResourceDetails,
+                    _flowService.RunAsync(resourceInfo.ResourceDetails,
                                          isJustFile
                                              ? AddinService.Enum.ResourceFlow.ResourceFlowEnum.Cache
                                              : AddinService.Enum.ResourceFlow.ResourceFlowEnum.Default,

@@ -302,7 +302,7 @@ namespace RalmeNix.GeneralFile.ViewModel.PrepareCenter {
             if (FormatType.Zip == BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByPath(obj.Path)) {
                 IResourceFlowService flow = CoreFactory.GetInstance().GetServiceFactory<IResourceFlowFactory>(null).GetResourceFlowService();
                 flow.ResourcePrepareComplete += Service_ResourcePrepareComplete;
-                flow.RunAysn(obj, ResourceFlowEnum.Normal, ResourceShowType.None, null, ResourceLevel.Browse);
+                flow.RunAsync(obj, ResourceFlowEnum.Normal, ResourceShowType.None, null, ResourceLevel.Browse);
                 return;
             } else if (FormatType.HTML == BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByPath(obj.Path)) {
                 Process.Start(obj.Path);

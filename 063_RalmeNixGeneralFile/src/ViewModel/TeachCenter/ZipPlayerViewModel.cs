@@ -619,7 +619,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
                 {
                     IResourceFlowService resFlow = CoreFactory.GetInstance().GetServiceFactory<IResourceFlowFactory>().GetResourceFlowService();
                     resFlow.ResourcePrepareComplete += Service_ResourcePrepareComplete;
-                    resFlow.RunAysn(obj, ResourceFlowEnum.FileDirctoryOpen, ResourceShowType.Popup);
+                    resFlow.RunAsync(obj, ResourceFlowEnum.FileDirctoryOpen, ResourceShowType.Popup);
                     return;
                 }
                 if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Teacher)

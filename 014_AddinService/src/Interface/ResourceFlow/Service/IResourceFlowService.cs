@@ -15,7 +15,7 @@ namespace AddinService.Interface.ResourceFlow.Service
         /// <summary>
         /// Defaults are edit mode, no reserve and normal level; subscribe to events before calling.
         /// </summary>
-        void RunAysn(object resource, ResourceFlowEnum control, ResourceShowType showType = ResourceShowType.Edit,object reserve = null, ResourceLevel level = ResourceLevel.Normal);
+        void RunAsync(object resource, ResourceFlowEnum control, ResourceShowType showType = ResourceShowType.Edit,object reserve = null, ResourceLevel level = ResourceLevel.Normal);
         /// <summary>
         /// Stops a running flow.
         /// </summary>
