@@ -38,7 +38,7 @@ namespace RalmeNix.ResourceFlow.Component
         ///<summary>
         /// 异步解压文件
         ///</summary>
-        public bool RunAsyn()
+        public bool RunAsync()
         {
             // One static lock serializes the setup of all unzip instances; extraction itself runs
             // asynchronously after the lock is released.
@@ -94,7 +94,7 @@ namespace RalmeNix.ResourceFlow.Component
                 }
                 try
                 {
-                    // Handlers are added on every call to the same worker, so calling RunAsyn
+                    // Handlers are added on every call to the same worker, so calling RunAsync
                     // twice on one instance raises the completion event twice.
                     _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
                     _backgroundWorker.ProgressChanged += _backgroundWorker_ProgressChanged;

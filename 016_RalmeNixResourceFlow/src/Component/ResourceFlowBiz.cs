@@ -478,7 +478,7 @@ namespace RalmeNix.ResourceFlow.Component
                 _resourceUnzip = new DefaultResourceUnzip(_resourceInfo);
                 _resourceUnzip.UnzipCompleted += _resourceUnzip_UnzipCompleted;
                 _resourceUnzip.UnzipProgress += _resourceUnzip_UnzipProgress;
-                _resourceUnzip.RunAsyn();
+                _resourceUnzip.RunAsync();
             }
             else
             {

@@ -13,7 +13,7 @@ namespace AddinService.Interface.ResourceFlow.Component
         /// Despite the name, this returns at once with a bool; the result comes through
         /// UnzipCompleted.
         /// </summary>
-        bool RunAsyn();
+        bool RunAsync();
         string GetLocalPath();
 
         /// <summary>
