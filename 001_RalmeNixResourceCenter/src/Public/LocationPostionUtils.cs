@@ -15,20 +15,20 @@ namespace RalmeNix.ResourceCenter.Public
         public static LocationPosition GetLocationPosition(ResourceCenterJoint resourceCenterJoint)
         {
             var joint = LocationPosition.CloudFilePosition;
-            if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationUrl))
+            if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationUrl))
             {
                 //url自定义文件
                 joint = LocationPosition.NetFilePosition;
             }
-            else if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationLocal))
+            else if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationLocal))
             {
                 joint = LocationPosition.LocalFilePosition;
             }
-            else if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationWorks))
+            else if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationWorks))
             {
                 joint = LocationPosition.WorksPosition;
             }
-            else if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationCloudFile))
+            else if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.LocationCloudFile))
             {
                 joint = LocationPosition.CloudFilePosition;
             }

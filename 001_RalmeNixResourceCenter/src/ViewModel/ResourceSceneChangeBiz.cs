@@ -20,10 +20,10 @@ namespace RalmeNix.ResourceCenter.ViewModel
         /// </summary>
         public static void AgainQuery(ResourceCenterJoint resourceCenterJoint)
         {
-            bool isContainsEncrypt = BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.EncrypResource);
-            bool isContainsZip = BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.ZipResource);
-            bool isContainsPic = BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.CommonImage);
-            bool isContainsAudio = BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.AudioResource);
+            bool isContainsEncrypt = BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.EncrypResource);
+            bool isContainsZip = BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.ZipResource);
+            bool isContainsPic = BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.CommonImage);
+            bool isContainsAudio = BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.AudioResource);
             List<string> reseourceCenterJointList=new List<string>();
             
             // Every enum member whose bits are all set in the mask adds its sub-content types. A
@@ -31,7 +31,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             // mask if IsContainMask tests (value & mask) == mask.
             foreach (var OneResourceCenterJoint in Enum.GetValues(typeof(ResourceCenterJoint)))
 	        {
-                if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)OneResourceCenterJoint))
+                if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)OneResourceCenterJoint))
                 {
                     foreach (string OneResourceCenterSubContentType in  
                         BusinessFactory.GetInstance().GetResourceTypeService().GetSubContentTypeListByHotType(
@@ -96,23 +96,23 @@ namespace RalmeNix.ResourceCenter.ViewModel
             RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._showMindMapTab = false;
             RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._showGeometryDrawPanelTab = false;
             // Either question bit is enough to show the question library tab.
-            if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.Question) ||
-                BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.SearchQuestionLibrary))
+            if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.Question) ||
+                BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.SearchQuestionLibrary))
             {
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._showQuestionLibraryTab = true;
             }
 
-            if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.HopeMaterial))
+            if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.HopeMaterial))
             {
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._showMaterialTab = true;
             }
 
-            if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.MindMap))
+            if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.MindMap))
             {
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._showMindMapTab = true;
             }
 
-            if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.GeometryDraw))
+            if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.GeometryDraw))
             {
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._showGeometryDrawPanelTab = true;
             }
@@ -120,13 +120,13 @@ namespace RalmeNix.ResourceCenter.ViewModel
 
             // HideTab and HideMine are applied last and only ever hide, so they win over any show
             // flag set above.
-            if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.HideTab))
+            if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.HideTab))
             {
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._showTabHeader = false;
             }
 
 
-            if (BitUitls.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.HideMine))
+            if (BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.HideMine))
             {
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._hideMyResourceTabItem = true;
             }

@@ -265,7 +265,7 @@ namespace RalmeNix.Projection.Service
             if (session == null)
                 return;
 
-            if (BitUitls.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.Projection))
+            if (BitUtils.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.Projection))
             {
                 DataInitModel param = new DataInitModel
                 {
@@ -396,7 +396,7 @@ namespace RalmeNix.Projection.Service
                 if (session == null)
                     return;
 
-                bool singleVerifyResult = BitUitls.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.NosubmitProjection);
+                bool singleVerifyResult = BitUtils.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.NosubmitProjection);
 
 
                 DataInitModel param = new DataInitModel
@@ -406,7 +406,7 @@ namespace RalmeNix.Projection.Service
                     UserName = userName
                 };
 
-                if (BitUitls.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.Projection) || singleVerifyResult)
+                if (BitUtils.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.Projection) || singleVerifyResult)
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(ProjectionMsg.MSG_PROJECTION_DATA_INIT, param);
             }));
 
@@ -425,14 +425,14 @@ namespace RalmeNix.Projection.Service
             if (session == null)
                 return;
 
-            bool singleVerifyResult = BitUitls.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.NosubmitProjection);
+            bool singleVerifyResult = BitUtils.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.NosubmitProjection);
 
             DataInitModel param = new DataInitModel
             {
                 Position = (uint)(singleVerifyResult ? (int)ProjectionPanel.DefaultMaxProjection : position),
                 Session = session
             };
-            if (BitUitls.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.Projection) || singleVerifyResult)
+            if (BitUtils.IsContainMask((int)verifyResultEnum, (int)VerifyResultEnum.Projection) || singleVerifyResult)
                 DispatcherUtils.BeginInvoke(new Action(() =>
                 {
 

@@ -379,16 +379,16 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
             // mask include it, e.g. contract TitleBar|BottomBar with resource TitleBar shows the
             // title bar only.
             var joint = GetResourceJoint(resourceInfo);
-            TitleBarVisibility = (BitUitls.IsContainMask((int) joint, (int) ResourceJoint.TitleBar)
-                                  && BitUitls.IsContainMask((int) resourceInfo.Joint, (int) ResourceJoint.TitleBar))
+            TitleBarVisibility = (BitUtils.IsContainMask((int) joint, (int) ResourceJoint.TitleBar)
+                                  && BitUtils.IsContainMask((int) resourceInfo.Joint, (int) ResourceJoint.TitleBar))
                 ? Visibility.Visible
                 : Visibility.Collapsed;
-            BottomVisibility = (BitUitls.IsContainMask((int) joint, (int) ResourceJoint.Bottom)
-                                && BitUitls.IsContainMask((int) resourceInfo.Joint, (int) ResourceJoint.Bottom))
+            BottomVisibility = (BitUtils.IsContainMask((int) joint, (int) ResourceJoint.Bottom)
+                                && BitUtils.IsContainMask((int) resourceInfo.Joint, (int) ResourceJoint.Bottom))
                 ? Visibility.Visible
                 : Visibility.Collapsed;
             // The sidebar ignores resourceInfo.Joint and instead needs a non-null Id.
-            SidebarVisibility = (BitUitls.IsContainMask((int) joint, (int) ResourceJoint.Sidebar)
+            SidebarVisibility = (BitUtils.IsContainMask((int) joint, (int) ResourceJoint.Sidebar)
                                  && resourceInfo.Id !=null)
                 ? Visibility.Visible
                 : Visibility.Collapsed;
@@ -401,7 +401,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
                 BottomVisibility = Visibility.Collapsed;
             }
 
-            var resourceCenterVisibilityTemp = BitUitls.IsContainMask((int)joint, (int)ResourceJoint.ResourceCenter);
+            var resourceCenterVisibilityTemp = BitUtils.IsContainMask((int)joint, (int)ResourceJoint.ResourceCenter);
             // A caller-supplied control always gets the resource center regardless of the contract
             // mask.
             if (userControl!=null)

@@ -1,7 +1,7 @@
 namespace RalmeNix.Utils
 {
     /// <summary>Bit masks.</summary>
-    public static class BitUitls
+    public static class BitUtils
     {
         /// <summary>Whether every bit of the mask is set in the value.</summary>
         public static bool IsContainMask(this int value, int mask)
