@@ -14,14 +14,14 @@ namespace RalmeNix.BusinessCommon.RechTextServices
     /// </summary>
     class FontSizeService:AddinService.Interface.BusinessCommon.IFontSizeService
     {
-        public bool IsContainEnvrionment(AddinService.Enum.ResourcePlayer.ResourceEnvironment environment)
+        public bool IsContainEnvironment(AddinService.Enum.ResourcePlayer.ResourceEnvironment environment)
         {
             return RalmeNix.BusinessFramework.BaseBusiness.FontSizeBiz.FontSizeDic.ContainsKey(environment);
         }
 
         /// <summary>
         /// Returns 0 for an environment that has no entry, so callers cannot tell a missing entry
-        /// from a size of 0 unless they call IsContainEnvrionment first.
+        /// from a size of 0 unless they call IsContainEnvironment first.
         /// </summary>
         public double GetFontSizeByRnvironment(AddinService.Enum.ResourcePlayer.ResourceEnvironment environment)
         {

@@ -271,7 +271,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 Instances.Add(_refIndex, new WeakReference(this));
                 // A box loaded after SetGlobalFontSize picks up the size stored for its
                 // environment and so matches the others.
-                if (BusinessFactory.GetInstance().GetFontSizeService().IsContainEnvrionment(CurrentEnvironment))
+                if (BusinessFactory.GetInstance().GetFontSizeService().IsContainEnvironment(CurrentEnvironment))
                 {
                     FontSize = BusinessFactory.GetInstance().GetFontSizeService().GetFontSizeByRnvironment(CurrentEnvironment);
                 }

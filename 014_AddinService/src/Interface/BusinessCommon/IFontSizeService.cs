@@ -12,7 +12,7 @@ namespace AddinService.Interface.BusinessCommon
         /// </summary>
         /// <param name="environment">环境</param>
         /// <returns>如果包含则返回真，反之返回假</returns>
-        bool IsContainEnvrionment(ResourceEnvironment environment);
+        bool IsContainEnvironment(ResourceEnvironment environment);
 
         /// <summary>
         ///  获取字号
