@@ -8,9 +8,9 @@ namespace RalmeNix.BusinessFramework.Services
     /// </summary>
     class LocalResourceIdService : ILocalResourceId
     {
-        public string GetNewLoacalResourceId()
+        public string GetNewLocalResourceId()
         {
-            return  LocalResourceUtils.GetNewLoacalResourceId();
+            return  LocalResourceUtils.GetNewLocalResourceId();
         }
 
         public string GetNewLoacalResourceCode(string id)

@@ -12,7 +12,7 @@ namespace RalmeNix.DBCommon.Resource
 
         private const string ClientCode = "\"clientCode\":\"";
 
-        public static string GetNewLoacalResourceId()
+        public static string GetNewLocalResourceId()
         {
             return LocalResourceIdPrefix + Guid.NewGuid().ToString().ToUpper();
         }

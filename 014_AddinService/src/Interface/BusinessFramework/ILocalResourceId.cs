@@ -8,7 +8,7 @@ namespace AddinService.Interface.BusinessFramework  {
         /// 获得本地新的资源ID
         /// </summary>
         /// <returns></returns>
-        string GetNewLoacalResourceId();
+        string GetNewLocalResourceId();
 
         /// <summary>
         /// 获得本地资源ID编码

@@ -749,7 +749,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 // is skipped.
                 if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.SingleMode)
                 {
-                    objUploading.content.resourcesId = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLoacalResourceId();
+                    objUploading.content.resourcesId = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLocalResourceId();
                     // This uses the new resource id. Any catalog with
                     // an empty parent gets that same value.
                     UpdateRootCatalogParentId(objUploading.content.resourcesId);
@@ -789,7 +789,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 var jSonService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<UpdateMyContentReq, UpdateMyContentResp>();
                 if (ContextService.AddInDataCtx.RunType == AddinService.Enum.RunType.SingleMode)
                 {
-                    objUploading.content.resourcesId = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLoacalResourceId();
+                    objUploading.content.resourcesId = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLocalResourceId();
                     UpdateRootCatalogParentId(modifyData.content.contentId);
                     BookService.LocalCacheBook(modifyData.content.contentId, _file.CoverPath, _extractFilePath, _bookInfo.imgfile, ref _cacheBookPageResp);
                     return jSonService.GetJsonData(modifyData, out retMyContent, out returnMsg, true);
@@ -958,7 +958,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             // Each catalog gets a fresh local id, which children use as their parent id.
             RalmeNix.JsonModel.Book.GetAllBookList.CatalogInfo tCatalogDat = new RalmeNix.JsonModel.Book.GetAllBookList.CatalogInfo()
             {
-                catalogId = service.GetNewLoacalResourceId(),
+                catalogId = service.GetNewLocalResourceId(),
                 catalogName = teachCatalog.catalogname,
                 pageNum = teachCatalog.pagenum.ToString(CultureInfo.InvariantCulture),
                 parentCatalogId = parentCatalogId

@@ -221,7 +221,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     // syncs.
                     if (string.IsNullOrEmpty(resourceCache.resourcesId))
                     {
-                        resourceCache.clientCode = LocalResourceUtils.GetNewLoacalResourceId();
+                        resourceCache.clientCode = LocalResourceUtils.GetNewLocalResourceId();
                         resourceCache.resourcesId = resourceCache.clientCode;
                         resourceCache.resourceCode = LocalResourceUtils.GetGetNewLoacalResourceCode(resourceCache.clientCode);
                         changeLocalId = true;

@@ -115,7 +115,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             AddStorageCatalogReq storageCatalogReq=req as AddStorageCatalogReq;
              return new AddStorageCatalogResp
              {
-                 catalogId = LocalResourceUtils.GetNewLoacalResourceId(),
+                 catalogId = LocalResourceUtils.GetNewLocalResourceId(),
                  sortNo=storageCatalogReq.sortNo,
                  serverResult = new ServerResult
                  {
