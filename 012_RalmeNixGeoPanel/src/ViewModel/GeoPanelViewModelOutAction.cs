@@ -330,7 +330,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                 // courseware entry always carries a contentNo.
                 if (BusinessFactory.GetInstance().GetLocalResourceIdService().IsLocalResource(res.resourcesId) && string.IsNullOrEmpty(contentNo))
                 {
-                    res.contentNo = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLoacalResourceCode(res.resourcesId);
+                    res.contentNo = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLocalResourceCode(res.resourcesId);
                 }
                 else
                 {
@@ -575,7 +575,7 @@ namespace RalmeNix.GeoPanel.ViewModel
                 // is empty.
                 if (BusinessFactory.GetInstance().GetLocalResourceIdService().IsLocalResource(response.contentId) && string.IsNullOrEmpty(response.contentNo))
                 {
-                    Model.ResourceInfo.No = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLoacalResourceCode(response.contentId);
+                    Model.ResourceInfo.No = BusinessFactory.GetInstance().GetLocalResourceIdService().GetNewLocalResourceCode(response.contentId);
                 }
                 else
                 {

@@ -13,7 +13,7 @@ namespace RalmeNix.BusinessFramework.Services
             return  LocalResourceUtils.GetNewLocalResourceId();
         }
 
-        public string GetNewLoacalResourceCode(string id)
+        public string GetNewLocalResourceCode(string id)
         {
             return LocalResourceUtils.GetGetNewLoacalResourceCode(id);
         }

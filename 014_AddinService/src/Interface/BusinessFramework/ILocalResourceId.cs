@@ -15,7 +15,7 @@ namespace AddinService.Interface.BusinessFramework  {
         /// </summary>
         /// <param name="id">本地资源ID</param>
         /// <returns></returns>
-        string GetNewLoacalResourceCode(string id);
+        string GetNewLocalResourceCode(string id);
 
         /// <summary>
         /// 判断ID是否是本地的资源ID存储
