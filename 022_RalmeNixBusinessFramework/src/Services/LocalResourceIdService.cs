@@ -15,7 +15,7 @@ namespace RalmeNix.BusinessFramework.Services
 
         public string GetNewLocalResourceCode(string id)
         {
-            return LocalResourceUtils.GetGetNewLoacalResourceCode(id);
+            return LocalResourceUtils.GetNewLocalResourceCode(id);
         }
 
         public bool IsLocalResource(string id)

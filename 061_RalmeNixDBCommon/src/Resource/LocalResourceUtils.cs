@@ -17,7 +17,7 @@ namespace RalmeNix.DBCommon.Resource
             return LocalResourceIdPrefix + Guid.NewGuid().ToString().ToUpper();
         }
 
-        public static string GetGetNewLoacalResourceCode(string localId)
+        public static string GetNewLocalResourceCode(string localId)
         {
             var idx = localId.IndexOf(LocalResourceIdPrefix, StringComparison.Ordinal);
             var newCode = localId.Substring(idx+ LocalResourceIdPrefix.Length, GuidLength);

@@ -223,7 +223,7 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     {
                         resourceCache.clientCode = LocalResourceUtils.GetNewLocalResourceId();
                         resourceCache.resourcesId = resourceCache.clientCode;
-                        resourceCache.resourceCode = LocalResourceUtils.GetGetNewLoacalResourceCode(resourceCache.clientCode);
+                        resourceCache.resourceCode = LocalResourceUtils.GetNewLocalResourceCode(resourceCache.clientCode);
                         changeLocalId = true;
                     }
                     else if (LocalResourceUtils.IsLocalResource(resourceCache.resourcesId) && string.IsNullOrEmpty(resourceCache.clientCode))
