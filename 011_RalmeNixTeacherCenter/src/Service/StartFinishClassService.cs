@@ -65,7 +65,7 @@ namespace RalmeNix.TeacherCenter.Service
                 };
                 //释放UDP通信监听
                 SystemProcessControl.SystemProcessControlStart();
-                PrepareCenterFcatory.GetPrepareCenterService().FinishClass(e);
+                PrepareCenterFactory.GetPrepareCenterService().FinishClass(e);
                 BusinessFactory.GetInstance().GetTeachLoginService().IS_InClass = false;//取消上课标识
                 TaskBarUtils.SetTop(false);
                 Log.Write(Log.LogType.All, "成功执行下课操作", "下课成功", "FinishClass");

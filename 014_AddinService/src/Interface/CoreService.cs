@@ -65,7 +65,7 @@ namespace AddinService.Interface
         public static IQuestionImportServiceFactory QuestionImportFactory { get { return CoreFactory.GetInstance().GetServiceFactory<IQuestionImportServiceFactory>(null); } }
 
         //预设课程工厂类
-        public static IPrepareCenterServiceFcatory PrepareCenterFcatory { get { return CoreFactory.GetInstance().GetServiceFactory<IPrepareCenterServiceFcatory>(null); } }
+        public static IPrepareCenterServiceFcatory PrepareCenterFactory { get { return CoreFactory.GetInstance().GetServiceFactory<IPrepareCenterServiceFcatory>(null); } }
 
         /// <summary>
         /// The property name is spelled as declared.

@@ -337,7 +337,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
                 PreviewClassId = ClassInfo.classId
             };
 
-            PrepareCenterFcatory.GetPrepareCenterService().StartTeaching(arg);
+            PrepareCenterFactory.GetPrepareCenterService().StartTeaching(arg);
         }
 
         /// <summary>
@@ -467,7 +467,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.TeachTab
             arg.DeviceID = PrepareCenterBootstrapper.PrepareContext.DeviceID;
             arg.DefaultPpt = PrepareCenterBootstrapper.PrepareContext.DefaultPpt;
 
-            PrepareCenterFcatory.GetPrepareCenterService().StartTeaching(arg);
+            PrepareCenterFactory.GetPrepareCenterService().StartTeaching(arg);
             CloseWin();
 
         }

@@ -1103,7 +1103,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
                 var pWindow = Application.Current.MainWindow;
                 _autoLogin = false;
                 LoadingVisiblity = Visibility.Collapsed;
-                PrepareCenterFcatory.GetPrepareCenterService().RunPrepareCenter(Bootstrapper.DefaultContext, pWindow, Bootstrapper.StrVersion, Appid);
+                PrepareCenterFactory.GetPrepareCenterService().RunPrepareCenter(Bootstrapper.DefaultContext, pWindow, Bootstrapper.StrVersion, Appid);
             };
         }
 
@@ -1291,7 +1291,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
             var PrepareWindow = Application.Current.MainWindow;
             _autoLogin = false;
             LoadingVisiblity = Visibility.Collapsed;
-            PrepareCenterFcatory.GetPrepareCenterService().RunPrepareCenter(Bootstrapper.DefaultContext, PrepareWindow, Bootstrapper.StrVersion, null);
+            PrepareCenterFactory.GetPrepareCenterService().RunPrepareCenter(Bootstrapper.DefaultContext, PrepareWindow, Bootstrapper.StrVersion, null);
         }
 
         /// <summary>
