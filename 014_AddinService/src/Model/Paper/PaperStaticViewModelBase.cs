@@ -348,7 +348,7 @@ namespace AddinService.Model.Paper
                 // Setting null first forces a change notification even if the converter returns an
                 // equal reference.
                 QuestionDetail = null;
-                QuestionDetail = StudentAnswerStatsConvert.StudentAnswerStatsQuestionConvertDeatilQuestion(QuestionAnswerStatsResp.question);
+                QuestionDetail = StudentAnswerStatsConvert.StudentAnswerStatsQuestionConvertDetailQuestion(QuestionAnswerStatsResp.question);
             }
             #region 学生回答列表
 

@@ -13,7 +13,7 @@ namespace AddinService.Model.Paper
     public class StudentAnswerStatsConvert
     {
         ///数据结构类型转化 （GetQuestionAnswerStatsResp.Question =》 GetQuestionDetailResp.Question）
-        public static GetQuestionDetailResp.Question StudentAnswerStatsQuestionConvertDeatilQuestion(GetQuestionAnswerStatsResp.Question question)
+        public static GetQuestionDetailResp.Question StudentAnswerStatsQuestionConvertDetailQuestion(GetQuestionAnswerStatsResp.Question question)
         {
             GetQuestionDetailResp.Question qst = new GetQuestionDetailResp.Question()
             {

@@ -187,7 +187,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
                 return;
             }
             //学生回答的试题
-            QuestionDetail = StudentAnswerStatsConvert.StudentAnswerStatsQuestionConvertDeatilQuestion(paramerter.AnswerStatsResp.question);
+            QuestionDetail = StudentAnswerStatsConvert.StudentAnswerStatsQuestionConvertDetailQuestion(paramerter.AnswerStatsResp.question);
             userAnswerInfo = paramerter.UserAnswerInfo;
             UserAnswerConvert(userAnswerInfo);
         }
@@ -225,7 +225,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
             // The question is set to null first and then rebuilt, so bindings see a new object and
             // the previous student's MyAnswer, Score and markResult are not left on it.
             QuestionDetail = null;
-            QuestionDetail = StudentAnswerStatsConvert.StudentAnswerStatsQuestionConvertDeatilQuestion(StudentAnswerParam.AnswerStatsResp.question);
+            QuestionDetail = StudentAnswerStatsConvert.StudentAnswerStatsQuestionConvertDetailQuestion(StudentAnswerParam.AnswerStatsResp.question);
             ObservableCollection<UserAnswerInfo> tempListUserAnswerInfo = StudentAnswerParam.UserAnswerInfoList;
             // The current student is found by userId, not by reference, so a record that is equal
             // in content but a different instance still gives its position. With duplicate userIds
@@ -592,7 +592,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
                 return;
             }
             //学生回答的试题
-            QuestionDetail = StudentAnswerStatsConvert.StudentAnswerStatsQuestionConvertDeatilQuestion(StudentAnswerParam.AnswerStatsResp.question);
+            QuestionDetail = StudentAnswerStatsConvert.StudentAnswerStatsQuestionConvertDetailQuestion(StudentAnswerParam.AnswerStatsResp.question);
             userAnswerInfo = StudentAnswerParam.UserAnswerInfo;
             UserAnswerConvert(userAnswerInfo);
         }
