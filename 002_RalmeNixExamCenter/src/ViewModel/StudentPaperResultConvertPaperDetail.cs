@@ -99,7 +99,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                                 if (paperQuestion.typeLevel == "5" || paperQuestion.typeLevel == "4" && paperQuestion.isAutoMark != "1")
                                 {
                                     // 对客观题或主观题手动批改的试题结果进行处理
-                                    paperQuestion.myAnswerList = stuResultUnZipService.AnalysisStuswntResultContent(
+                                    paperQuestion.myAnswerList = stuResultUnZipService.AnalysisStudentResultContent(
                                         paperQuestion.myAnswerList, paperQuestion.typeLevel, paperQuestion.isAutoMark);
                                 }
                                 else if (paperQuestion.typeLevel == "4" && paperQuestion.isAutoMark == "1" &&
@@ -134,7 +134,7 @@ namespace RalmeNix.ExamCenter.ViewModel
                                                 // 对客观题或主观题手动批改的试题结果进行处理
                                                 if (childQuestionList.resultPicList != null && childQuestionList.resultPicList.Count > 0)
                                                 {
-                                                    childQuestionList.myAnswerList = stuResultUnZipService.AnalysisStuswntResultContent(
+                                                    childQuestionList.myAnswerList = stuResultUnZipService.AnalysisStudentResultContent(
                                                         childQuestionList.myAnswerList, childQuestionList.typeLevel, childQuestionList.isAutoMark);
                                                     // Only child questions that have result pictures are
                                                     // parsed. The continue skips the auto-mark cleanup

@@ -19,7 +19,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
     internal class StudentPaperResultUnZipService : IStudentPaperResultUnZipService
     {
         public const string StrBr = "<br>";
-        public List<Answer> AnalysisStuswntResultContent(List<Answer> myAnswers,
+        public List<Answer> AnalysisStudentResultContent(List<Answer> myAnswers,
             string questionType, string isAutoMark)
         {
             List<Answer> txtAnswers = new List<Answer>();

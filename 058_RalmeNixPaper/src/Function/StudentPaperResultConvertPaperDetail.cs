@@ -107,14 +107,14 @@ namespace RalmeNix.Paper.Function
 
                                 if (isNeedAnalysis)
                                 {
-                                    paperQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStuswntResultContent(paperQuestion.myAnswerList, paperQuestion.typeLevel, paperQuestion.isAutoMark);
+                                    paperQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStudentResultContent(paperQuestion.myAnswerList, paperQuestion.typeLevel, paperQuestion.isAutoMark);
                                 }
                                 //2015-8-24修改填空题特殊符号转化逻辑并且修改代码
                                 else if (paperQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) && paperQuestion.isAutoMark == "1")
                                 {
                                     // Auto-marked single-pick answers are unpacked too, and then
                                     // each non-empty content has its special characters restored.
-                                    paperQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStuswntResultContent(paperQuestion.myAnswerList, paperQuestion.typeLevel, paperQuestion.isAutoMark);
+                                    paperQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStudentResultContent(paperQuestion.myAnswerList, paperQuestion.typeLevel, paperQuestion.isAutoMark);
                                     if (paperQuestion.myAnswerList != null)
                                     {
                                         foreach (Answer ans in paperQuestion.myAnswerList)
@@ -151,14 +151,14 @@ namespace RalmeNix.Paper.Function
                                             // special-character restore done in the branch below.
                                             if (isSubQuestionNeedAnalysis)
                                             {
-                                                childQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStuswntResultContent(childQuestion.myAnswerList, childQuestion.typeLevel, childQuestion.isAutoMark);
+                                                childQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStudentResultContent(childQuestion.myAnswerList, childQuestion.typeLevel, childQuestion.isAutoMark);
                                                 continue;
                                             }
 
                                             //2015-8-24修改填空题特殊符号转化逻辑并且修改代码
                                             else if (childQuestion.typeLevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) && childQuestion.isAutoMark == "1")
                                             {
-                                                childQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStuswntResultContent(childQuestion.myAnswerList, childQuestion.typeLevel, childQuestion.isAutoMark);
+                                                childQuestion.myAnswerList = studentPaperResultUnZipService.AnalysisStudentResultContent(childQuestion.myAnswerList, childQuestion.typeLevel, childQuestion.isAutoMark);
                                                 if (childQuestion.myAnswerList != null)
                                                 {
                                                     foreach (Answer ans in childQuestion.myAnswerList)

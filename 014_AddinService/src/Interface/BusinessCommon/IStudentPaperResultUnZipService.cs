@@ -25,7 +25,7 @@ namespace AddinService.Interface.BusinessCommon
         /// <param name="questionType">题目类型</param>
         /// <param name="isAutoMark">自动批阅</param>
         /// <returns>学生答案</returns>
-        List<Answer> AnalysisStuswntResultContent(List<Answer> myAnswers, string questionType,string isAutoMark);
+        List<Answer> AnalysisStudentResultContent(List<Answer> myAnswers, string questionType,string isAutoMark);
         /// <summary>
         /// 替换科学字符
         /// </summary>

@@ -439,7 +439,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
                 answers.Add(answer);
                 // The raw answer is wrapped as a one-item list because the unzip service works on
                 // lists; only its first result is used.
-                answers = BusinessFactory.GetInstance().GetStudentPaperResultUnZipService().AnalysisStuswntResultContent(answers, questionType, isAutoMark);
+                answers = BusinessFactory.GetInstance().GetStudentPaperResultUnZipService().AnalysisStudentResultContent(answers, questionType, isAutoMark);
                 Answer.content = answers[0].content;
             }
             Answer.result = userAnswerInfo.result;
@@ -501,7 +501,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
                             answer.sequenceno = i.ToString();
                             answers.Add(answer);
                             var tempStuswntResultUnZipService = BusinessFactory.GetInstance().GetStudentPaperResultUnZipService();
-                            answers = tempStuswntResultUnZipService.AnalysisStuswntResultContent(answers, questionType, isAutoMark);
+                            answers = tempStuswntResultUnZipService.AnalysisStudentResultContent(answers, questionType, isAutoMark);
                             // For auto-marked questions ("1"), science words are replaced only
                             // when the unpacked content is non-empty; otherwise the content stays
                             // "".
