@@ -171,7 +171,7 @@ namespace RalmeNix.BusinessFramework.Services
         {
             AsyncInvokeUtils.Invoke(() => 
             {
-                GetSyncListResp resp = new GetSyncListResp() { SyncList = new List<SysncWork>() };
+                GetSyncListResp resp = new GetSyncListResp() { SyncList = new List<SyncWork>() };
                 lock (SyncList.SyncRoot)
                 {
                     // Works on a copy so that grouped entries can be removed without changing the
@@ -182,11 +182,11 @@ namespace RalmeNix.BusinessFramework.Services
                         syncListFilter.Add(deSyncTask.Key, deSyncTask.Value);
                     }
                     // Maps each parent key to the keys of its child items. Each parent becomes one
-                    // SysncWork with its children listed under Tasks.
+                    // SyncWork with its children listed under Tasks.
                     Hashtable hashParentRelation = FindParentRelation(syncListFilter);
                     foreach (DictionaryEntry deParentRelation in hashParentRelation)
                     {
-                        SysncWork work = new SysncWork();
+                        SyncWork work = new SyncWork();
                         string key = deParentRelation.Key as string;
                         work.Tasks = new ObservableCollection<WorkTasks>();
                         // A parent key is taken from the snapshot itself, so si is normally
@@ -237,7 +237,7 @@ namespace RalmeNix.BusinessFramework.Services
                     foreach (DictionaryEntry deSyncListFilter in syncListFilter)
                     {
                         SyncItem si = deSyncListFilter.Value as SyncItem;
-                        SysncWork work = new SysncWork()
+                        SyncWork work = new SyncWork()
                         {
                             Work = SyncItemToWorkTask(si)
                         };
@@ -506,7 +506,7 @@ namespace RalmeNix.BusinessFramework.Services
         /// never reach this check as such, since SyncItemToWorkTask has already mapped them to
         /// LESSON.
         /// </summary>
-        private bool IsPrepareLog(SysncWork syncItem)
+        private bool IsPrepareLog(SyncWork syncItem)
         {
             string subContentType = syncItem.Work.SubContentType;
             if (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.LESSON) || subContentType == EnumUtils.EnumToString(SubContentTypeEnum.LIVE)
@@ -517,7 +517,7 @@ namespace RalmeNix.BusinessFramework.Services
             return false;
         }
 
-        private bool IsPrepareLogRelation(SysncWork syncItem)
+        private bool IsPrepareLogRelation(SyncWork syncItem)
         {
             string subContentType = syncItem.Work.SubContentType;
             if ((subContentType == EnumUtils.EnumToString(SubContentTypeEnum.PRE_FLIGHT)) || (subContentType == EnumUtils.EnumToString(SubContentTypeEnum.POST_FLIGHT)) || IsPrepareLog(syncItem))

@@ -11,12 +11,12 @@ namespace RalmeNix.JsonModel.Cache.GetSyncList
         /// <summary>
         /// Each entry pairs one parent work item with its child tasks.
         /// </summary>
-        public List<SysncWork> SyncList { get; set; }
+        public List<SyncWork> SyncList { get; set; }
 
         public ServerResult serverResult { get; set; }
     }
 
-    public class SysncWork
+    public class SyncWork
     {
         public WorkTasks Work { get; set; }
 

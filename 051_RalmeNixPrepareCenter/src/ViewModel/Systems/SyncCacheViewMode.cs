@@ -21,7 +21,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
     /// </summary>
     public class SyncCacheViewMode : ViewModelBase
     {
-        private ObservableCollection<SysncWork> _syncWorks;
+        private ObservableCollection<SyncWork> _syncWorks;
 
         private Timer refreshTimer = null;
 
@@ -56,7 +56,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
             // between refreshes.
             if (SysncWorks == null)
             {
-                SysncWorks = new ObservableCollection<SysncWork>();
+                SysncWorks = new ObservableCollection<SyncWork>();
             }
             if (b && getSyncListResp != null)
             {
@@ -64,7 +64,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                 {
                     // A job is matched on ResourceId plus SubContentType; unmatched jobs are added
                     // and jobs missing from the response are never removed.
-                    SysncWork syncWork = SysncWorks.FirstOrDefault(e => e.Work.ResourceId == syncItem.Work.ResourceId && e.Work.SubContentType == syncItem.Work.SubContentType);
+                    SyncWork syncWork = SysncWorks.FirstOrDefault(e => e.Work.ResourceId == syncItem.Work.ResourceId && e.Work.SubContentType == syncItem.Work.SubContentType);
                     if (syncWork != null)
                     {
                         syncWork.Work.SyncStatus = syncItem.Work.SyncStatus;
@@ -98,7 +98,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                 }
             }
         }
-        public ObservableCollection<SysncWork> SysncWorks
+        public ObservableCollection<SyncWork> SysncWorks
         {
             get
             {
