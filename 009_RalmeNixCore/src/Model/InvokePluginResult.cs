@@ -50,7 +50,7 @@ namespace RalmeNix.Core.Model
 
             InvokeArg arg = new InvokeArg();
             arg.Message = "";
-            arg.Excetpion = null;
+            arg.Exception = null;
             arg.Item1 = item1;
             arg.Item2 = item2;
             arg.Item3 = item3;
@@ -84,7 +84,7 @@ namespace RalmeNix.Core.Model
             }
             InvokeArg arg = new InvokeArg();
             arg.Message = message;
-            arg.Excetpion = ex;
+            arg.Exception = ex;
             arg.Item1 = item1;
             arg.Item2 = item2;
             arg.Item3 = item3;
@@ -115,7 +115,7 @@ namespace RalmeNix.Core.Model
 
             InvokeArg arg = new InvokeArg();
             arg.Message = "";
-            arg.Excetpion = null;
+            arg.Exception = null;
             arg.Item1 = item1;
             arg.Item2 = item2;
             arg.Item3 = item3;
@@ -138,7 +138,7 @@ namespace RalmeNix.Core.Model
 
         public string Message { get; internal set; }
 
-        public Exception Excetpion { get; internal set; }
+        public Exception Exception { get; internal set; }
 
         public object Item1 { get; internal set; }
 

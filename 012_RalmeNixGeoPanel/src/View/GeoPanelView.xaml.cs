@@ -104,7 +104,7 @@ namespace RalmeNix.GeoPanel.View
             }
             if (_viewModel != null)
             {
-                _viewModel.OutAction.WriteErrorLog(arg.Excetpion, arg.Message, arg.Item1 as string);
+                _viewModel.OutAction.WriteErrorLog(arg.Exception, arg.Message, arg.Item1 as string);
                 _viewModel.OutAction.ShowMessageBox(arg.Message, Window.GetWindow(this));
             }
             return false;

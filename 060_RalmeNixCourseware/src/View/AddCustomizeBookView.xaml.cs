@@ -185,7 +185,7 @@ namespace RalmeNix.Courseware.View
 			else
 			{
                 _viewModel.HideLoading();
-				_viewModel.WriteErrorLog(arg.Excetpion, "new Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
+				_viewModel.WriteErrorLog(arg.Exception, "new Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
 				var str = arg.Item3 == null ? LanguageFactory.LanguageKeys.GlobalLanguage_Error : arg.Item3.ToString();
 				_viewModel.ShowMessageBox(arg.Message, Window.GetWindow(this), str);
 			}
@@ -210,7 +210,7 @@ namespace RalmeNix.Courseware.View
 			}
 			else
 			{
-				_viewModel.WriteErrorLog(arg.Excetpion, "Upload Book error");
+				_viewModel.WriteErrorLog(arg.Exception, "Upload Book error");
 			}
 		}
 
@@ -273,7 +273,7 @@ namespace RalmeNix.Courseware.View
 				}
 				if (arg.Message != "SCCUESS")
 				{
-					_viewModel.WriteErrorLog(arg.Excetpion, "Search Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
+					_viewModel.WriteErrorLog(arg.Exception, "Search Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
 				}
 			}
 			catch (Exception err)

@@ -283,7 +283,7 @@ namespace RalmeNix.Courseware.View
             }
             else
             {
-                _viewModel.WriteErrorLog(arg.Excetpion, "Upload Book error");
+                _viewModel.WriteErrorLog(arg.Exception, "Upload Book error");
             }
 
         }
@@ -647,7 +647,7 @@ namespace RalmeNix.Courseware.View
                 // A failed search is only logged; the list keeps whatever it already held.
                 if (arg.Message != "SCCUESS")
                 {
-                    _viewModel.WriteErrorLog(arg.Excetpion, "Search Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
+                    _viewModel.WriteErrorLog(arg.Exception, "Search Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
                 }
 
             }
@@ -808,7 +808,7 @@ namespace RalmeNix.Courseware.View
                 _viewModel.HideLoading();
                 if (_viewModel != null)
                 {
-                    _viewModel.WriteErrorLog(arg.Excetpion, "new Course error",
+                    _viewModel.WriteErrorLog(arg.Exception, "new Course error",
                         arg.Item1 == null ? "" : arg.Item1.ToString());
                     // Item3 carries a custom caption when there is one; otherwise the generic
                     // error title is used.
@@ -841,7 +841,7 @@ namespace RalmeNix.Courseware.View
                 }
                 else
                 {
-                    _viewModel.WriteErrorLog(arg.Excetpion, "Import CCEBook error",
+                    _viewModel.WriteErrorLog(arg.Exception, "Import CCEBook error",
                         arg.Item1 == null ? "" : arg.Item1.ToString());
                     _viewModel.ShowMessageBox(arg.Message, Window.GetWindow(this));
                 }

@@ -157,7 +157,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             }
             else
             {
-                _viewModel.WriteErrorLog(arg.Excetpion, "Search Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
+                _viewModel.WriteErrorLog(arg.Exception, "Search Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
             }
         }
         /// <summary>
@@ -190,7 +190,7 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             }
             else
             {
-                _viewModel.WriteErrorLog(arg.Excetpion, "new Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
+                _viewModel.WriteErrorLog(arg.Exception, "new Course error", arg.Item1 == null ? "" : arg.Item1.ToString());
                 _viewModel.ShowMessageBox(arg.Message, Window.GetWindow(this));
             }
         }
