@@ -23,7 +23,7 @@ namespace RalmeNix.CommonUIControl.PushManger
         /// Returns true when a resource must be published with resubmission disabled: pushed
         /// lessons, online types, and audio, video, flash, zip or zhtml files.
         /// </summary>
-        public static bool CanNotRepeatSumbit(ResourceInfo resource)
+        public static bool CanNotRepeatSubmit(ResourceInfo resource)
         {
             if (resource.TypeInfo != null && (resource.TypeInfo.TypeHot == HotType.微课推送||FileUtils.IsOnline(resource.TypeInfo.FileExtension)))
             {
@@ -51,7 +51,7 @@ namespace RalmeNix.CommonUIControl.PushManger
         /// Same rule keyed on a format string alone, with no suffix stripping and no check of the
         /// hot type.
         /// </summary>
-        public static bool CanNotRepeatSumbit(string format)
+        public static bool CanNotRepeatSubmit(string format)
         {
             if (FileUtils.IsAudio(format) || FileUtils.IsFlash(format) || FileUtils.IsVideo(format)
                 || FileUtils.IsZip(format) || FileUtils.IsZhtml(format)||FileUtils.IsOnline(format))

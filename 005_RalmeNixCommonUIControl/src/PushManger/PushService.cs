@@ -158,7 +158,7 @@ namespace RalmeNix.CommonUIControl.PushManger
                 hotType = resource.TypeInfo.TypeHot;
             }
 
-            var isNoAllRepeatSumbit = NormalResourceHelper.CanNotRepeatSumbit(resource);
+            var isNoAllRepeatSumbit = NormalResourceHelper.CanNotRepeatSubmit(resource);
 
             // 分组数据绑定
             var service = new PublicService(context,

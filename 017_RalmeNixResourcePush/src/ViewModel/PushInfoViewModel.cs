@@ -304,7 +304,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                     {
                         if (!string.IsNullOrEmpty(SelectTaskRecord.format))
                         {
-                            if (NormalResourceHelper.CanNotRepeatSumbit(SelectTaskRecord.format))
+                            if (NormalResourceHelper.CanNotRepeatSubmit(SelectTaskRecord.format))
                             {
                                 reSubmitVisibility = Visibility.Collapsed;
                             }
