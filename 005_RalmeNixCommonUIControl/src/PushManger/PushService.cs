@@ -193,7 +193,7 @@ namespace RalmeNix.CommonUIControl.PushManger
             }
         }
 
-        private void group_SubmitEvent(object sender, SumbitArgs args)
+        private void group_SubmitEvent(object sender, SubmitArgs args)
         {
             var groupIds = string.Empty;
             var student4groupIds = new List<string>();

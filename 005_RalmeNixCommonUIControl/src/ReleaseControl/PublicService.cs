@@ -24,7 +24,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl
 
         public EventHandler CloseAction;
 
-        public EventHandler<SumbitArgs> SubmitHanlde;
+        public EventHandler<SubmitArgs> SubmitHanlde;
         public EventHandler<SetCfgArgs> SetCfgHandle; 
 
         /// <summary>

@@ -1779,7 +1779,7 @@ namespace RalmeNix.MindMap.ViewModel
         /// refresh stopped), and that copy is pushed to the chosen groups. In lesson planning the
         /// save completes without pushing.
         /// </summary>
-        private void PushGroup_SubmitEvent(object sender, SumbitArgs args)
+        private void PushGroup_SubmitEvent(object sender, SubmitArgs args)
         {
             if (MapEditor != null && MapEditor.IsChanged)
             {
@@ -1809,7 +1809,7 @@ namespace RalmeNix.MindMap.ViewModel
         /// <summary>
         /// 发布脑图-选组成员发布
         /// </summary>
-        private void BeSureToPushGroup(SumbitArgs args)
+        private void BeSureToPushGroup(SubmitArgs args)
         {
             var result = _service.PushMindMap(args.CurrentClass, _detailResp);
             if (result)

@@ -423,7 +423,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
                 Close(null, EventArgs.Empty);
         }
 
-        public event EventHandler<SumbitArgs> SubmitHandler;
+        public event EventHandler<SubmitArgs> SubmitHandler;
 
         /// <summary>
         /// 向理论容器控件发送发布事件
@@ -432,7 +432,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
         {
             if (SubmitHandler != null)
             {
-                var e = new SumbitArgs() { CurrentClass = CurrentClass, IsSave = isSave };
+                var e = new SubmitArgs() { CurrentClass = CurrentClass, IsSave = isSave };
 
                 // The null check comes after the args are built, so a null CurrentClass leaves the
                 // panel open and raises no submit event.

@@ -5,7 +5,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ServiceClass
     /// <summary>
     /// Carries the class being submitted and whether the dialog was saved or closed.
     /// </summary>
-    public class SumbitArgs : EventArgs
+    public class SubmitArgs : EventArgs
     {
         public ReleaseClass CurrentClass { get; internal set; }
         public bool IsSave { get; set; }

@@ -815,8 +815,8 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
         /// 创建试卷发布任务报文
         /// </summary>
         /// <param name="sender">The sender.</param>
-        /// <param name="args">The <see cref="SumbitArgs"/> instance containing the event data.</param>
-        private void group_SubmitEvent(object sender, SumbitArgs args)
+        /// <param name="args">The <see cref="SubmitArgs"/> instance containing the event data.</param>
+        private void group_SubmitEvent(object sender, SubmitArgs args)
         {
 
             var req = new GetAssignPaperReq();
@@ -1062,8 +1062,8 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
         /// 创建游戏练习发布任务报文
         /// </summary>
         /// <param name="sender">The sender.</param>
-        /// <param name="args">The <see cref="SumbitArgs"/> instance containing the event data.</param>
-        private void groupGameExercise_SubmitEvent(object sender, SumbitArgs args)
+        /// <param name="args">The <see cref="SubmitArgs"/> instance containing the event data.</param>
+        private void groupGameExercise_SubmitEvent(object sender, SubmitArgs args)
         {
 
             var req = new PublishGameReq();

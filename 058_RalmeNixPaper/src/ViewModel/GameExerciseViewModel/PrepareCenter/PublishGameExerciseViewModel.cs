@@ -1408,7 +1408,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         /// codes listed, the server's message is shown. Any other failure shows the generic failure
         /// text. On success the record list is refreshed for this game.
         /// </summary>
-        private void group_SubmitEvent(object sender, SumbitArgs args)
+        private void group_SubmitEvent(object sender, SubmitArgs args)
         {
             PublishGameReq rootObj = new PublishGameReq();
             rootObj.gameId = this.Paper.gameId;

@@ -114,7 +114,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
                     // The dialog calls group_SubmitEvent on submit; nothing is pushed if the
                     // teacher closes it without submitting.
                     PublicService service = new PublicService(ContextService.AddInDataCtx, HotType.GameExercise, LanguageKeys.Paper_PushGameExercise) {
-                        SubmitHanlde = new EventHandler<SumbitArgs>(this.group_SubmitEvent)
+                        SubmitHanlde = new EventHandler<SubmitArgs>(this.group_SubmitEvent)
                     };
                     service.TeachCenterNomalPush(classInfo);
                 }
@@ -125,12 +125,12 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
         /// 选择班级分组提交后推送
         /// </summary>
         /// <param name="args"></param>
-        private void group_SubmitEvent(object sender, SumbitArgs args)
+        private void group_SubmitEvent(object sender, SubmitArgs args)
         {
             this.PushIntert(args, true);
         }
 
-        private void PushIntert(SumbitArgs args, bool needGroup)
+        private void PushIntert(SubmitArgs args, bool needGroup)
         {
             string msg;
             int code;

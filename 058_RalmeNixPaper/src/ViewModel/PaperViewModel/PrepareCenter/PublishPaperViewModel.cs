@@ -1930,7 +1930,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="args"></param>
-        private void group_SubmitEvent(object sender, SumbitArgs args)
+        private void group_SubmitEvent(object sender, SubmitArgs args)
         {
             GetAssignPaperReq req = new GetAssignPaperReq();
 

@@ -278,7 +278,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
             }.TeachCenterNomalPush(classinfo);
         }
 
-        private void AssignPaper(SumbitArgs args, bool needGroup)
+        private void AssignPaper(SubmitArgs args, bool needGroup)
         {
             // Without groups, releaseClass is null, and every dialog-driven setting below falls
             // back to its default.
@@ -343,7 +343,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
             }
         }
 
-        private void group_SubmitEvent(object sender, SumbitArgs args)
+        private void group_SubmitEvent(object sender, SubmitArgs args)
         {
             AssignPaper(args, true);
         }
