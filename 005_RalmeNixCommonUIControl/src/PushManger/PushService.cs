@@ -164,7 +164,7 @@ namespace RalmeNix.CommonUIControl.PushManger
             var service = new PublicService(context,
                 hotType,
                 resource.Title);
-            service.SubmitHanlde = group_SubmitEvent;
+            service.SubmitHandle = group_SubmitEvent;
             // Resubmission is turned off in the dialog settings when the resource type forbids it,
             // so the teacher cannot switch it on.
             service.SetCfgHandle += (sender, args) =>

@@ -24,7 +24,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl
 
         public EventHandler CloseAction;
 
-        public EventHandler<SubmitArgs> SubmitHanlde;
+        public EventHandler<SubmitArgs> SubmitHandle;
         public EventHandler<SetCfgArgs> SetCfgHandle; 
 
         /// <summary>
@@ -113,9 +113,9 @@ namespace RalmeNix.CommonUIControl.ReleaseControl
             usercontrol.DataInit(_context, _hotType, classInfo);
             // Only the handler assigned at publish time is attached; a later assignment is not
             // picked up.
-            if (SubmitHanlde != null)
+            if (SubmitHandle != null)
             {
-                usercontrol.SubmitHandler += SubmitHanlde;
+                usercontrol.SubmitHandler += SubmitHandle;
             }
             // The field is read at call time, so a handler assigned after Publish still receives
             // config events.

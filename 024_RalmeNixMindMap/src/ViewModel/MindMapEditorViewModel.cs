@@ -1398,7 +1398,7 @@ namespace RalmeNix.MindMap.ViewModel
                 return;
             }
             var classInfo = new ClassInfoBase { classId = ClassId, className = ContextService.AddInDataCtx.VncInfo.className };
-            new PublicService(ContextService.AddInDataCtx, HotType.ResourceMindMap, MindMapLanguage.LanguageKeys.MindMap_PushMindMap) { SubmitHanlde = PushGroup_SubmitEvent }.TeachCenterNomalPush(classInfo);
+            new PublicService(ContextService.AddInDataCtx, HotType.ResourceMindMap, MindMapLanguage.LanguageKeys.MindMap_PushMindMap) { SubmitHandle = PushGroup_SubmitEvent }.TeachCenterNomalPush(classInfo);
         }
 
         #endregion

@@ -805,7 +805,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
                     e.SystemCfg.IsLayeredSetEnable = isLayeredSet;
                     e.SystemCfg.ErrQueCollectNowEnable = true;
                 },
-                SubmitHanlde = group_SubmitEvent,
+                SubmitHandle = group_SubmitEvent,
                 CloseAction = group_Close,
             };
             service.PrepareCenterNoramlPush(owner, null);
@@ -1043,7 +1043,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             }
             var service = new PublicService(ContextService.AddInDataCtx, HotType.Game, PaperLanguageFactory.LanguageKeys.Paper_GameExercisePush)
             {
-                SubmitHanlde = groupGameExercise_SubmitEvent,
+                SubmitHandle = groupGameExercise_SubmitEvent,
                 CloseAction = group_CloseGameExercise,
             };
             service.PrepareCenterNoramlPush(owner, null);

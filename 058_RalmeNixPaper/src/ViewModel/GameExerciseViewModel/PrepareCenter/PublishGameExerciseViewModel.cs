@@ -1393,7 +1393,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             // The publish dialog drives the rest. Submit sends the request for the chosen class,
             // and close reloads the exercise.
             PublicService service = new PublicService(ContextService.AddInDataCtx, HotType.GameExercise, PaperLanguageFactory.LanguageKeys.Paper_GameExercisePush);
-            service.SubmitHanlde += group_SubmitEvent;
+            service.SubmitHandle += group_SubmitEvent;
             service.CloseAction += group_Close;
             service.PrepareCenterNoramlPush(window);
         }

@@ -114,7 +114,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
                     // The dialog calls group_SubmitEvent on submit; nothing is pushed if the
                     // teacher closes it without submitting.
                     PublicService service = new PublicService(ContextService.AddInDataCtx, HotType.GameExercise, LanguageKeys.Paper_PushGameExercise) {
-                        SubmitHanlde = new EventHandler<SubmitArgs>(this.group_SubmitEvent)
+                        SubmitHandle = new EventHandler<SubmitArgs>(this.group_SubmitEvent)
                     };
                     service.TeachCenterNomalPush(classInfo);
                 }

@@ -1920,7 +1920,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                     e.SystemCfg.IsLayeredSetEnable = isLayeredSet;
                     e.SystemCfg.ErrQueCollectNowEnable = true;
                 },
-                SubmitHanlde = group_SubmitEvent,
+                SubmitHandle = group_SubmitEvent,
                 CloseAction = group_Close //返回后隐藏作业条件设置页面，展示试卷页面
             }.PrepareCenterNoramlPush(otherWindow, null);
         }

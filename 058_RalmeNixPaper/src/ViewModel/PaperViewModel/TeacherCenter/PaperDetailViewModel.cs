@@ -274,7 +274,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                     e.SystemCfg.IsLayeredSetEnable = GetSettingAutoGroup();
                     e.SystemCfg.ErrQueCollectNowEnable = true;
                 },
-                SubmitHanlde = group_SubmitEvent
+                SubmitHandle = group_SubmitEvent
             }.TeachCenterNomalPush(classinfo);
         }
 
