@@ -176,7 +176,7 @@ namespace RalmeNix.CommonUIControl.PushManger
             };
             if (context.Environment == ResourcePlayer.ResourceEnvironment.NormalTeaching)
             {
-                service.PrepareCenterNoramlPush(_resourceInfo.Owner, null);
+                service.PrepareCenterNormalPush(_resourceInfo.Owner, null);
             }
             else
             {

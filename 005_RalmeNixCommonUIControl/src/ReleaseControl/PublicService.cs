@@ -50,7 +50,7 @@ namespace RalmeNix.CommonUIControl.ReleaseControl
         /// </summary>
         /// <param name="owner"></param>
         /// <param name="classInfo"></param>
-        public void PrepareCenterNoramlPush(Window owner, ClassInfoBase classInfo = null)
+        public void PrepareCenterNormalPush(Window owner, ClassInfoBase classInfo = null)
         {
             Publish(owner, classInfo);
         }

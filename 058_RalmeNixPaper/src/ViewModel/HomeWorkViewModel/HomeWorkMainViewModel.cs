@@ -808,7 +808,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
                 SubmitHandle = group_SubmitEvent,
                 CloseAction = group_Close,
             };
-            service.PrepareCenterNoramlPush(owner, null);
+            service.PrepareCenterNormalPush(owner, null);
         }
 
         /// <summary>
@@ -1046,7 +1046,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
                 SubmitHandle = groupGameExercise_SubmitEvent,
                 CloseAction = group_CloseGameExercise,
             };
-            service.PrepareCenterNoramlPush(owner, null);
+            service.PrepareCenterNormalPush(owner, null);
         }
 
         /// <summary>

@@ -1395,7 +1395,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             PublicService service = new PublicService(ContextService.AddInDataCtx, HotType.GameExercise, PaperLanguageFactory.LanguageKeys.Paper_GameExercisePush);
             service.SubmitHandle += group_SubmitEvent;
             service.CloseAction += group_Close;
-            service.PrepareCenterNoramlPush(window);
+            service.PrepareCenterNormalPush(window);
         }
 
         private void group_Close(object sender, EventArgs e)

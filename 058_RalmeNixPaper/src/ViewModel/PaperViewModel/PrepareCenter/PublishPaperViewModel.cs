@@ -1922,7 +1922,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 },
                 SubmitHandle = group_SubmitEvent,
                 CloseAction = group_Close //返回后隐藏作业条件设置页面，展示试卷页面
-            }.PrepareCenterNoramlPush(otherWindow, null);
+            }.PrepareCenterNormalPush(otherWindow, null);
         }
 
         /// <summary>
