@@ -126,7 +126,7 @@ namespace RalmeNix.Paper.View.CustomControl
         /// <summary>
         /// 更新试题序号
         /// </summary>
-        private void UpdateQuetsionNumber(Question newQuestion, Question quetsionDetail)
+        private void UpdateQuestionNumber(Question newQuestion, Question quetsionDetail)
         {
             try
             {
@@ -920,10 +920,10 @@ namespace RalmeNix.Paper.View.CustomControl
                 // PageSize 10, PageIndex 3 and newSequence 24, this gives 24 - 20 - 1 = 3.
                 var tempQuestion = Questions[newSequence - ((paperLevels[0].PageIndex - 1) * PageSize) - 1];
 
-                // The level list is reordered before the displayed page. UpdateQuetsionNumber
+                // The level list is reordered before the displayed page. UpdateQuestionNumber
                 // looks up the target by questioncode in LevelQuestions, so it must see the
                 // question that currently sits at the target slot.
-                UpdateQuetsionNumber(tempQuestion, questionDetail);
+                UpdateQuestionNumber(tempQuestion, questionDetail);
                 // oldSequence is converted with the same page offset, so it must also fall on the
                 // current page. Move throws if either index lies outside 0 to Count-1.
                 Questions.Move(oldSequence - ((paperLevels[0].PageIndex - 1) * PageSize) - 1, newSequence - ((paperLevels[0].PageIndex - 1) * PageSize) - 1);
@@ -937,7 +937,7 @@ namespace RalmeNix.Paper.View.CustomControl
                 var tempQuestion = paper.LevelQuestions.Where(o => o.LevelId == questionDetail.LevelId).ToList()[
                         newSequence - 1];
 
-                UpdateQuetsionNumber(tempQuestion, questionDetail);
+                UpdateQuestionNumber(tempQuestion, questionDetail);
 
                 PublishPaperView paperView;
                 PublishGameExerciseView publishGameExerciseView;
