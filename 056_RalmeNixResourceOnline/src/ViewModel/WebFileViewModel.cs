@@ -681,7 +681,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             SearchApiListResult?.Clear();
             PageVisiblity = Visibility.Collapsed;
             // Resets the retry counter so each new search gets up to three automatic retries.
-            SreachCount = 0;
+            SearchCount = 0;
 
             // The music branch uses its own cached request path. Because MusicTypeValue is never
             // added to TypeItemList here, this branch runs only if TypeItem is set elsewhere.
@@ -695,7 +695,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             GetMultiSearchListData();
         }
 
-        private int SreachCount;
+        private int SearchCount;
         private int _queryPageIndex;
 
         private int StrConvertInt(string str)
@@ -750,15 +750,15 @@ namespace RalmeNix.ResourceOnline.ViewModel
 
         /// <summary>
         /// Failures are retried up to three times in a row. On the fourth, an error is shown.
-        /// SreachCount is reset only by a new search or a success.
+        /// SearchCount is reset only by a new search or a success.
         /// </summary>
         private void ShowSearchResponse(bool b, SearchApiListResp resp, Exception arg3, bool bShowPageBtn = true)
         {
             _searchApiVm_SreachEnd();
             if (!b)
             {
-                SreachCount++;
-                if (SreachCount <= 3)
+                SearchCount++;
+                if (SearchCount <= 3)
                 {
                     var type = TypeItem.Value;
                     if (type.Equals(SearchApiDictionary.SearchApiTypeValue.MusicTypeValue))
@@ -790,7 +790,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 return;
             }
 
-            SreachCount = 0;
+            SearchCount = 0;
             if (TypeItem.Value.Equals(SearchApiDictionary.SearchApiTypeValue.MusicTypeValue))
             {
                 _strSearchApiTitle = Title;
