@@ -39,7 +39,7 @@ namespace RalmeNix.Lesson.Utils
 {
     public class PptHelperEx
     {
-        public enum PptOperaeTypeEnum
+        public enum PptOperateTypeEnum
         {
             /// <summary>
             /// 新增教案
@@ -447,7 +447,7 @@ namespace RalmeNix.Lesson.Utils
             // An empty string is returned when the response lists no uploaded files.
             var ftp = GetFtpPath(fileUpRsp);
             //获取课件详情用于更新课件统计信息
-            var updatePreparelogInfoReq = BuildUpdatePreparelogInfoReq(PptOperaeTypeEnum.Update, temp, currentCwd,
+            var updatePreparelogInfoReq = BuildUpdatePreparelogInfoReq(PptOperateTypeEnum.Update, temp, currentCwd,
                 tempMd5, ftp);
             //课件更新  课件包详情也更新。课件封面 以课件包为优先
             if (temp != null && temp.catalogId != null)
@@ -515,7 +515,7 @@ namespace RalmeNix.Lesson.Utils
          
             var temp = currentResourceInfo.primaryObject as LessonPackageInfo;
             var currentCwd = currentCourseTaskRecordInfo.primaryObject as LessonResourceInfo;
-            var updatePreparelogInfoReq = BuildUpdatePreparelogInfoReq(PptOperaeTypeEnum.Delete, temp, currentCwd);
+            var updatePreparelogInfoReq = BuildUpdatePreparelogInfoReq(PptOperateTypeEnum.Delete, temp, currentCwd);
             // 删除ppt以后，要刷新目录信息。若是共享的课件，则修改的是共享者的目录信息
             updatePreparelogInfoReq.catalogId = temp.catalogId;
             if (updatePreparelogInfoReq.isMyLessonPackage == "1")
@@ -697,7 +697,7 @@ namespace RalmeNix.Lesson.Utils
         /// <param name="pptMD5">文件MD5</param>
         /// <param name="pptUrl">ftp</param>
         /// <returns></returns>
-        private static UpdatePreparelogInfoReq BuildUpdatePreparelogInfoReq(PptOperaeTypeEnum pptOperateType,
+        private static UpdatePreparelogInfoReq BuildUpdatePreparelogInfoReq(PptOperateTypeEnum pptOperateType,
             LessonPackageInfo lessonPackageInfo, LessonResourceInfo lessonResourceInfo, string pptMD5 = "",
             string pptUrl = "")
         {

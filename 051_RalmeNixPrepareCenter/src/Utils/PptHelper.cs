@@ -566,7 +566,7 @@ namespace RalmeNix.PrepareCenter.Utils
 
             // Update request with the new MD5 and the uploaded path. When the package carries a
             // catalog id, that id is also copied to catalogId.
-            var reqUpdatePreparelogInfo = BuildUpdatePreparelogInfoReq(PptOperaeTypeEnum.Update, lessonPackageInfo, lessonResourceInfo, tempMd5, ftpPath);
+            var reqUpdatePreparelogInfo = BuildUpdatePreparelogInfoReq(PptOperateTypeEnum.Update, lessonPackageInfo, lessonResourceInfo, tempMd5, ftpPath);
 
             if (lessonPackageInfo != null && lessonPackageInfo.catalogId != null)
             {
@@ -627,7 +627,7 @@ namespace RalmeNix.PrepareCenter.Utils
                 {
                     var lessonPackageInfo = currentResourceInfo.primaryObject as LessonPackageInfo;
                     var lessonResourceInfo = currentCourseTaskRecordInfo.primaryObject as LessonResourceInfo;
-                    var req = BuildUpdatePreparelogInfoReq(PptOperaeTypeEnum.Delete, lessonPackageInfo, lessonResourceInfo);
+                    var req = BuildUpdatePreparelogInfoReq(PptOperateTypeEnum.Delete, lessonPackageInfo, lessonResourceInfo);
 
                     req.catalogId = lessonPackageInfo.catalogId;
 
@@ -822,7 +822,7 @@ namespace RalmeNix.PrepareCenter.Utils
         /// <param name="pptMD5"></param>
         /// <param name="pptUrl"></param>
         /// <returns></returns>
-        private static UpdatePreparelogInfoReq BuildUpdatePreparelogInfoReq(PptOperaeTypeEnum operaeType, LessonPackageInfo lessonPackageInfo, LessonResourceInfo lessonResourceInfo, string pptMD5 = "", string pptUrl = "")
+        private static UpdatePreparelogInfoReq BuildUpdatePreparelogInfoReq(PptOperateTypeEnum operaeType, LessonPackageInfo lessonPackageInfo, LessonResourceInfo lessonResourceInfo, string pptMD5 = "", string pptUrl = "")
         {
             if (lessonPackageInfo != null && lessonResourceInfo != null)
             {

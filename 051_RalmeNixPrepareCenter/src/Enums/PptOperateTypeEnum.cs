@@ -3,7 +3,7 @@ namespace RalmeNix.PrepareCenter.Enums
     /// <summary>
     /// Kind of change made to a PPT: add, update or delete.
     /// </summary>
-    public enum PptOperaeTypeEnum
+    public enum PptOperateTypeEnum
     {
         Add=1,
         Update=2,
