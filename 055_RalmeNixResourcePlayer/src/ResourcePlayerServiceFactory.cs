@@ -57,15 +57,15 @@ namespace RalmeNix.ResourcePlayer
        /// <param name="title">标题，窗口式使用</param>
        /// <param name="reserve">保留字</param>
        /// <param name="hasWinformhost">ActiveX存在的容器不是WPF控件，而是Winform其他系统自建的控件，此参数为true</param>
-       /// <param name="resourceCenterJiont">资源名称，在设置了<paramref name="hasWinformhost"/>为true时有效</param>
+       /// <param name="resourceCenterJoint">资源名称，在设置了<paramref name="hasWinformhost"/>为true时有效</param>
        /// <returns></returns>
-       public IResourcePlayerService GetResourceLoader(UserControl userControl, ResourceEnvironment uageEnvironment, string title = null, object reserve = null, bool hasWinformhost = false, ResourceCenterJoint resourceCenterJiont = ResourceCenterJoint.None)
+       public IResourcePlayerService GetResourceLoader(UserControl userControl, ResourceEnvironment uageEnvironment, string title = null, object reserve = null, bool hasWinformhost = false, ResourceCenterJoint resourceCenterJoint = ResourceCenterJoint.None)
        {
            if (uageEnvironment == ResourceEnvironment.PrepareCenter)
            {
-               return new ResourcePlayerPrepareService(userControl, title, reserve, hasWinformhost, resourceCenterJiont);
+               return new ResourcePlayerPrepareService(userControl, title, reserve, hasWinformhost, resourceCenterJoint);
            }
-           // The teach service is not given hasWinformhost or resourceCenterJiont, so those two
+           // The teach service is not given hasWinformhost or resourceCenterJoint, so those two
            // arguments only matter in prepare.
            return new ResourcePlayerTeachService(userControl, uageEnvironment, title, reserve);
        }

@@ -27,7 +27,7 @@ namespace AddinService.Interface.ResourcePlayer
         /// <summary>
         /// Wraps a ready-made control in a player window, with no resource flow.
         /// </summary>
-        IResourcePlayerService GetResourceLoader(UserControl userControl, ResourceEnvironment uageEnvironment, string title = null, object reserve = null, bool hasWinformHost = false, ResourceCenterJoint resourceCenterJiont = ResourceCenterJoint.None);
+        IResourcePlayerService GetResourceLoader(UserControl userControl, ResourceEnvironment uageEnvironment, string title = null, object reserve = null, bool hasWinformHost = false, ResourceCenterJoint resourceCenterJoint = ResourceCenterJoint.None);
         /// <summary>
         /// Opens the file directly, with no flow enum to choose steps.
         /// </summary>
