@@ -55,10 +55,10 @@ namespace RalmeNix.BusinessCommon.LoginServices
              CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register(SystemMsg.MSG_SERVERCONFIGCHANGED, ChangeServerConfig, this);
         }
         
-        public bool ComporeVisionToPlat(string clientVision, out string loaclV, out string strV)
+        public bool ComporeVisionToPlat(string clientVision, out string localV, out string strV)
         {
             strV = string.Empty;
-            loaclV = string.Empty;
+            localV = string.Empty;
             try
             {
                 strV = AppConfigBiz.GetAppConfigValue(ConfigKeyEnum.PlatformVersion, false);
@@ -83,8 +83,8 @@ namespace RalmeNix.BusinessCommon.LoginServices
             {
                 return true;
             }
-            loaclV = strClientV[0];
-             return ComporeVision(loaclV, strV);
+            localV = strClientV[0];
+             return ComporeVision(localV, strV);
         }
 
         /// <summary>

@@ -78,10 +78,10 @@ namespace AddinService.Interface.BusinessCommon
         void OffLineLogin(UserInfo user, Action<LoginResp, Exception> callBack);
 
         /// <summary>
-        /// Compares the client version against the platform. loaclV and strV are always set on
+        /// Compares the client version against the platform. localV and strV are always set on
         /// return, because out parameters must be assigned before the method returns. The bool
         /// carries the result of the comparison.
         /// </summary>
-        bool ComporeVisionToPlat(string clientVision, out string loaclV, out string strV);
+        bool ComporeVisionToPlat(string clientVision, out string localV, out string strV);
     }
 }
