@@ -112,14 +112,14 @@ namespace RalmeNix.BusinessCommon.UserServices
         /// 切换用户
         /// </summary>
         /// <param name="user"></param>
-        public void ChangeUser(LoginResp user, string currentUser, bool isSacePassWord, bool isAutoLogin,bool needSaveLocal = true)
+        public void ChangeUser(LoginResp user, string currentUser, bool isSavePassWord, bool isAutoLogin,bool needSaveLocal = true)
         {
             if(user==null || user.UserInfo==null)
             {
                 return;
             }
             user.UserInfo.loginAccount=currentUser;
-            user.UserInfo.IsRemeberPass = isSacePassWord;
+            user.UserInfo.IsRemeberPass = isSavePassWord;
             user.UserInfo.IsAutoLogin = isAutoLogin;
             // These fields are set even when offline, but in that case nothing is saved.
             user.UserInfo.lastLogTime = System.DateTime.Now;

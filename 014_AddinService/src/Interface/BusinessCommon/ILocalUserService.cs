@@ -54,10 +54,10 @@ namespace AddinService.Interface.BusinessCommon
         /// </summary>
         /// <param name="user">备课用户</param>
         /// <param name="currentUser">当前用户</param>
-        /// <param name="isSacePassWord">是否保存密码</param>
+        /// <param name="isSavePassWord">是否保存密码</param>
         /// <param name="isAutoLogin">是否是自动登录</param>
         /// <param name="needSaveLocal"></param>
-        void ChangeUser(LoginResp user, string currentUser, bool isSacePassWord, bool isAutoLogin, bool needSaveLocal = true);
+        void ChangeUser(LoginResp user, string currentUser, bool isSavePassWord, bool isAutoLogin, bool needSaveLocal = true);
         /// <summary>
         /// 登出
         /// </summary>
