@@ -340,7 +340,7 @@ namespace RalmeNix.CommonUIControl.PushManger
             }
         }
         private void PushResource(ResourceInfo resourceInfo = null, string groupIds = "", List<string> students = null,
-            bool needReceipt = false, bool allowRepeatSumbit = true,string classid=null)
+            bool needReceipt = false, bool allowRepeatSubmit = true,string classid=null)
         {
             var service = BusinessFactory.GetInstance().GeTeachControlMessageService();
             string msgTip;
@@ -373,7 +373,7 @@ namespace RalmeNix.CommonUIControl.PushManger
                 classId = ContextService.AddInDataCtx.VncInfo.classId,
                 isGroup = "0",
                 publishType = "0",
-                canReSubmit = allowRepeatSumbit ? "1" : "0",
+                canReSubmit = allowRepeatSubmit ? "1" : "0",
                 isAllowEval = "1"
             };
 

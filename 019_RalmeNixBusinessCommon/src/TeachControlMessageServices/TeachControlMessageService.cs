@@ -209,7 +209,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
             }, true);
         }
 
-        public bool PushResource(ResourceInfo resourceInfo, out string resultMsg, string groupIds = "", List<string> students = null, bool needReceipt = false, bool allowRepeatSumbit = false, string classid = null)
+        public bool PushResource(ResourceInfo resourceInfo, out string resultMsg, string groupIds = "", List<string> students = null, bool needReceipt = false, bool allowRepeatSubmit = false, string classid = null)
         {
             if (resourceInfo == null)
             {
@@ -264,7 +264,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 sendResourceMsg.encryptStates = resourceInfo.EncryptInfo != null && resourceInfo.EncryptInfo.EncryptState != null ? resourceInfo.EncryptInfo.EncryptState.ToString() : null;
                 sendResourceMsg.contentKey = resourceInfo.EncryptInfo != null && resourceInfo.EncryptInfo.ContentKey != null ? resourceInfo.EncryptInfo.ContentKey : null;
                 sendResourceMsg.scheduleId = CurrentContext.Value.CurrentLoginUser.UserInfo.scheduleId;
-                sendResourceMsg.canResubmit = allowRepeatSumbit ? "1" : "0"; //1:可重交 0:不可重交
+                sendResourceMsg.canResubmit = allowRepeatSubmit ? "1" : "0"; //1:可重交 0:不可重交
                 sendResourceMsg.isLive = null;
             }
             else
@@ -276,7 +276,7 @@ namespace RalmeNix.BusinessCommon.TeachControlMessageServices
                 sendResourceMsg.scheduleId = CurrentContext.Value.CurrentLoginUser.UserInfo.scheduleId;
                 sendResourceMsg.isLive = null;
                 sendResourceMsg.filePath = uriStr;
-                sendResourceMsg.canResubmit = allowRepeatSumbit ? "1" : "0"; //1:可重交 0:不可重交
+                sendResourceMsg.canResubmit = allowRepeatSubmit ? "1" : "0"; //1:可重交 0:不可重交
             }
             req.sendResourceMessageReq = sendResourceMsg;
             bool successful = this.SendControlMessage(req, out resultMsg);

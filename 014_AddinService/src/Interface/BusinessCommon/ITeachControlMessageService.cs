@@ -53,8 +53,8 @@ namespace AddinService.Interface.BusinessCommon
         /// <param name="groupIds">班分组专用，发送到哪个班组</param>
         /// <param name="students">选择推送到哪些学生功能专用，可为空</param>
         /// <param name="needReceipt">是否需要回执</param>
-        /// <param name="allowRepeatSumbit">whether allowed repeat sumbit</param>
-        bool PushResource(ResourceInfo resourceInfo, out string resultMsg, string groupIds = "", List<string> students = null, bool needReceipt = false, bool allowRepeatSumbit = false, string classid = null);
+        /// <param name="allowRepeatSubmit">whether allowed repeat sumbit</param>
+        bool PushResource(ResourceInfo resourceInfo, out string resultMsg, string groupIds = "", List<string> students = null, bool needReceipt = false, bool allowRepeatSubmit = false, string classid = null);
 
         /// <summary>
         /// Unlike PushResource, the caller builds the task request and receives the server response
