@@ -126,7 +126,7 @@ namespace RalmeNix.Paper.View.CustomControl
         /// <summary>
         /// 更新试题序号
         /// </summary>
-        private void UpdateQuestionNumber(Question newQuestion, Question quetsionDetail)
+        private void UpdateQuestionNumber(Question newQuestion, Question questionDetail)
         {
             try
             {
@@ -144,8 +144,8 @@ namespace RalmeNix.Paper.View.CustomControl
                 {
                     newIndex = paper.LevelQuestions.IndexOf(tempList[0]);
                 }
-                int oldIndex = paper.LevelQuestions.IndexOf(quetsionDetail);
-                // IndexOf returns -1 when quetsionDetail is no longer in the list. Move then
+                int oldIndex = paper.LevelQuestions.IndexOf(questionDetail);
+                // IndexOf returns -1 when questionDetail is no longer in the list. Move then
                 // throws, and the catch only logs it, so the level order stays unchanged.
                 paper.LevelQuestions.Move(oldIndex, newIndex);
 
