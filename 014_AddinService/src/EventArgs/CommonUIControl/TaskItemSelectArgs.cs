@@ -19,8 +19,8 @@ namespace AddinService.EventArgs.CommonUIControl
         /// </summary>
         public int ChildIndex { get; set; }
 
-        public TaskItemSelectArgs(RoutedEvent routedEvent, object obj)
-            : base(routedEvent, obj)
+        public TaskItemSelectArgs(RoutedEvent routedEvent, object source)
+            : base(routedEvent, source)
         {
         }
     }
