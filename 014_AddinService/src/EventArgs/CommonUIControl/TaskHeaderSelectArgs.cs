@@ -22,8 +22,8 @@ namespace AddinService.EventArgs.CommonUIControl
         /// <summary>
         /// Both arguments go straight to RoutedEventArgs: the routed event and its source.
         /// </summary>
-        public TaskHeaderSelectArgs(RoutedEvent routedEvent, object obj)
-            : base(routedEvent, obj)
+        public TaskHeaderSelectArgs(RoutedEvent routedEvent, object source)
+            : base(routedEvent, source)
         {
 
         }
