@@ -244,29 +244,29 @@ namespace AddinService.Model.Paper
                         continue;
                     }
 
-                    UserAnswerInfo tempinfo;
+                    UserAnswerInfo matchedAnswerInfo;
 
                     if (isWholeBlank)
                     {
                         // The whole-question view uses a copy with a summary answer, so the shared
                         // response object keeps its original answer text.
-                        tempinfo = IsAnswerMatchForWhole(ref tempAnswerInfo, parameter, questionType) ? MakeUpWholeBlankAnswer(tempAnswerInfo) : null;
+                        matchedAnswerInfo = IsAnswerMatchForWhole(ref tempAnswerInfo, parameter, questionType) ? MakeUpWholeBlankAnswer(tempAnswerInfo) : null;
                     }
                     else
                     {
-                        tempinfo = GetAnswerForSingleBlank(ref tempAnswerInfo, parameter, questionType, (blankInfo.blankIndex - 1).ToString(), isQuestionObjective);
+                        matchedAnswerInfo = GetAnswerForSingleBlank(ref tempAnswerInfo, parameter, questionType, (blankInfo.blankIndex - 1).ToString(), isQuestionObjective);
                     }
 
-                    if (tempinfo == null)
+                    if (matchedAnswerInfo == null)
                     {
                         continue;
                     }
 
                     // A student is added to the flat list and to the group's list, so the flat
                     // list runs group by group.
-                    userAnswerInfoList.Add(tempinfo);
+                    userAnswerInfoList.Add(matchedAnswerInfo);
 
-                    tempGroupInfo.StudentList.Add(tempinfo);
+                    tempGroupInfo.StudentList.Add(matchedAnswerInfo);
                 }
 
 
