@@ -452,13 +452,13 @@ namespace AddinService.Model.Paper
             //添加整体选项
             if (answerlistArr.Count() > 1)
             {
-                var tempInfo = new BlankInfo()
+                var wholeQuestionInfo = new BlankInfo()
                 {
                     blankName = "整题",
                     blankIndex = 0,
                     isChecked = true
                 };
-                outResult.Add(tempInfo);
+                outResult.Add(wholeQuestionInfo);
                 // Tab numbers run from 1 in order of count, not from the sequenceno values
                 // themselves.
                 for (var ab = 1; ab <= answerlistArr.Count(); ab++)
