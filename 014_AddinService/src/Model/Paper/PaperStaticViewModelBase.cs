@@ -443,13 +443,13 @@ namespace AddinService.Model.Paper
                 {
                     foreach (var errorAnswer in QuestionAnswerStatsResp.errorAnswerList)
                     {
-                        ErrorAnswer temp = new ErrorAnswer
+                        ErrorAnswer errorAnswerCopy = new ErrorAnswer
                         {
                             selectorCount = errorAnswer.selectorCount,
                             content = errorAnswer.content,
                             isMultiple = errorAnswer.isMultiple,
                         };
-                        ErrorAnswerList.Add(temp);
+                        ErrorAnswerList.Add(errorAnswerCopy);
                     }
                 }
             }
@@ -472,13 +472,13 @@ namespace AddinService.Model.Paper
                         {
                             foreach (var errorAnswer in QuestionAnswerStatsResp.errorAnswerList)
                             {
-                                ErrorAnswer temp = new ErrorAnswer
+                                ErrorAnswer errorAnswerCopy = new ErrorAnswer
                                 {
                                     selectorCount = errorAnswer.selectorCount,
                                     content = errorAnswer.content,
                                     isMultiple = errorAnswer.isMultiple,
                                 };
-                                ErrorAnswerList.Add(temp);
+                                ErrorAnswerList.Add(errorAnswerCopy);
                             }
                         }
                     }
