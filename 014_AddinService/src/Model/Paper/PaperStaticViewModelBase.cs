@@ -633,7 +633,7 @@ namespace AddinService.Model.Paper
                 var blankInfoList = BlankInfoList.Where(o => o.isChecked).ToList();
                 if (blankInfoList.Any())
                 {
-                    AllQuestionResultNumInfo temp = new AllQuestionResultNumInfo();
+                    AllQuestionResultNumInfo blankResultNumInfo = new AllQuestionResultNumInfo();
                     // Status codes passed to the helper: "1" for anything not listed below, "2"
                     // right, "3" unapproved, "4" unsubmitted.
                     string status = "1";
@@ -654,7 +654,7 @@ namespace AddinService.Model.Paper
                         status = "4";
                     }
                     List<GroupInfoModel> tempGroupInfo;
-                    QuestionAnswerStatsHelp.GetUserGroupInfo(blankInfoList[0], status, QestionResultNumInfo.questionType, QuestionAnswerStatsResp, ref userAnswerList, ref temp,out tempGroupInfo, QuestionAnswerStatsResp.groupInfoList);
+                    QuestionAnswerStatsHelp.GetUserGroupInfo(blankInfoList[0], status, QestionResultNumInfo.questionType, QuestionAnswerStatsResp, ref userAnswerList, ref blankResultNumInfo,out tempGroupInfo, QuestionAnswerStatsResp.groupInfoList);
                     // The group list chosen above is always replaced by the helper's output. This
                     // happens only when at least one blank is checked.
                     GroupInfoList = tempGroupInfo.ToObservableCollection();
@@ -740,15 +740,15 @@ namespace AddinService.Model.Paper
                 || QuestionAnswerStatsResp == null 
                 || CollectionUtils.IsEmpty(QuestionAnswerStatsResp.userAnswerInfoList)) { return; }
             List<UserAnswerInfo> userAnswerList = new List<UserAnswerInfo>();
-            AllQuestionResultNumInfo temp= new AllQuestionResultNumInfo();
+            AllQuestionResultNumInfo blankResultNumInfo= new AllQuestionResultNumInfo();
             List<GroupInfoModel> tempGroupInfo;
             QuestionAnswerStatsHelp.GetUserGroupInfo(blankInfo, parameter, QestionResultNumInfo.questionType,
-                QuestionAnswerStatsResp, ref userAnswerList, ref temp, out tempGroupInfo, QuestionAnswerStatsResp.groupInfoList);
+                QuestionAnswerStatsResp, ref userAnswerList, ref blankResultNumInfo, out tempGroupInfo, QuestionAnswerStatsResp.groupInfoList);
             // Only correct, incorrect and unapproved counts are refreshed from the blank. The
             // unsubmitted count keeps its whole-question value.
-            QestionResultNumInfo.correctNum = temp.correctNum;
-            QestionResultNumInfo.incorrectNum = temp.incorrectNum;
-            QestionResultNumInfo.unApproved = temp.unApproved;
+            QestionResultNumInfo.correctNum = blankResultNumInfo.correctNum;
+            QestionResultNumInfo.incorrectNum = blankResultNumInfo.incorrectNum;
+            QestionResultNumInfo.unApproved = blankResultNumInfo.unApproved;
             if (userAnswerList.Count > 0)
             {
                 UserAnswerInfoList.AddRange(userAnswerList);
