@@ -1123,8 +1123,8 @@ namespace AddinService.Model.Paper
                         continue;
                     }
                     //判断 错误设置为假答案
-                    bool over = IsWrongAnswer(user);
-                    if (over)
+                    bool isWrong = IsWrongAnswer(user);
+                    if (isWrong)
                     {
                         // A student joins an error group only when their answer text equals the
                         // error entry's content exactly. An answer that differs only in format
