@@ -140,9 +140,9 @@ namespace RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult
             if (CollectionUtils.IsNotEmpty(this._questionResultByFive))
             {
                 levelInfo._questionResultByFive = new List<FiveQuestionResult>();
-                foreach (var questionResultByFives in this._questionResultByFive)
+                foreach (var fiveQuestionResult in this._questionResultByFive)
                 {
-                    levelInfo._questionResultByFive.Add(questionResultByFives.Clone() as FiveQuestionResult);
+                    levelInfo._questionResultByFive.Add(fiveQuestionResult.Clone() as FiveQuestionResult);
                 }
             }
             return levelInfo;
