@@ -202,9 +202,9 @@ namespace RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult
             if (CollectionUtils.IsNotEmpty(this.resultList))
             {
                 questionResultNum.resultList = new List<string>();
-                foreach (string resultStartR in this.resultList)
+                foreach (string result in this.resultList)
                 {
-                    questionResultNum.resultList.Add(resultStartR);
+                    questionResultNum.resultList.Add(result);
                 }
             }
 
