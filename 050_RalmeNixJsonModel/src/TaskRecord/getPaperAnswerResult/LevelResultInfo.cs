@@ -189,7 +189,7 @@ namespace RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult
             // FiveQuestionResult does not derive from ModelBase, so its fields give no change
             // notification. Replacing the object in the list is the only way to refresh a bound
             // view.
-            FiveQuestionResult questionResultNum = new FiveQuestionResult
+            FiveQuestionResult fiveQuestionResult = new FiveQuestionResult
             {
                 startNo = this.startNo,
                 endNo = this.endNo,
@@ -201,14 +201,14 @@ namespace RalmeNix.JsonModel.TaskRecord.getPaperAnswerResult
             // are shared, and the list holding them is new.
             if (CollectionUtils.IsNotEmpty(this.resultList))
             {
-                questionResultNum.resultList = new List<string>();
+                fiveQuestionResult.resultList = new List<string>();
                 foreach (string result in this.resultList)
                 {
-                    questionResultNum.resultList.Add(result);
+                    fiveQuestionResult.resultList.Add(result);
                 }
             }
 
-            return questionResultNum;
+            return fiveQuestionResult;
         }
     }
 
