@@ -979,9 +979,9 @@ namespace RalmeNix.JsonModel.Vote
                     }
                     if (itemList != null && itemList.Count > 0)
                     {
-                        foreach (VoteItem tempItem in itemList)
+                        foreach (VoteItem voteItem in itemList)
                         {
-                            tempItem.voteType = this.voteType;
+                            voteItem.voteType = this.voteType;
                         }
                     }
                 }
