@@ -51,9 +51,9 @@ namespace RalmeNix.JsonModel.MicroCurriculum.AddBatchMicroCourse
         public void OfflineResp(List<string> idList)
         {
             microCourseList = new List<MicroCurriculumBase>();
-            foreach (var s in idList)
+            foreach (var id in idList)
             {
-                microCourseList.Add(new MicroCurriculumBase{microCourseId = s});
+                microCourseList.Add(new MicroCurriculumBase{microCourseId = id});
             }
             BeforeSyncIdList = idList;
         }
