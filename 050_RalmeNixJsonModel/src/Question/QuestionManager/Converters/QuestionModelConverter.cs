@@ -229,7 +229,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
                     };
                     if (child.itemlist != null && child.itemlist.Length > 0)
                     {
-                        var itemls = new List<Itemlist>();
+                        var items = new List<Itemlist>();
                         foreach (var item in child.itemlist)
                         {
                             var itemInfo = new Itemlist
@@ -240,10 +240,10 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
                                 width = item.width,
                                 height = item.height
                             };
-                            itemls.Add(itemInfo);
+                            items.Add(itemInfo);
                         }
 
-                        question.itemlist = itemls.ToArray();
+                        question.itemlist = items.ToArray();
                     }
 
                     if (child.answerlist != null && child.answerlist.Length > 0)
@@ -499,7 +499,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
 
                     if (childItem.itemlist != null && childItem.itemlist.Length > 0)
                     {
-                        var itemls = new ObservableCollection<item>();
+                        var items = new ObservableCollection<item>();
                         foreach (var itemItem in childItem.itemlist)
                         {
                             var itemInfo = new item
@@ -510,10 +510,10 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
                                 width = itemItem.width,
                                 height = itemItem.height
                             };
-                            itemls.Add(itemInfo);
+                            items.Add(itemInfo);
                         }
 
-                        question.itemList = itemls;
+                        question.itemList = items;
                     }
 
                     if (childItem.answerlist != null && childItem.answerlist.Length > 0)
@@ -766,7 +766,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
                     };
                     if (child.itemlist != null && child.itemlist.Length > 0)
                     {
-                        var itemls = new List<Itemlist>();
+                        var items = new List<Itemlist>();
                         foreach (var item in child.itemlist)
                         {
                             var itemInfo = new Itemlist
@@ -777,10 +777,10 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
                                 width = item.width,
                                 height = item.height
                             };
-                            itemls.Add(itemInfo);
+                            items.Add(itemInfo);
                         }
 
-                        question.itemlist = itemls.ToArray();
+                        question.itemlist = items.ToArray();
                     }
 
                     if (child.answerlist != null && child.answerlist.Length > 0)
@@ -1020,7 +1020,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
                     };
                     if (child.itemList != null && child.itemList.Count > 0)
                     {
-                        var itemls = new List<Itemlist>();
+                        var items = new List<Itemlist>();
                         foreach (var itemItem in child.itemList)
                         {
                             var itemInfo = new Itemlist
@@ -1031,10 +1031,10 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
                                 width = itemItem.width,
                                 height = itemItem.height
                             };
-                            itemls.Add(itemInfo);
+                            items.Add(itemInfo);
                         }
 
-                        question.itemlist = itemls.ToArray();
+                        question.itemlist = items.ToArray();
                     }
 
                     if (child.answerList != null && child.answerList.Count > 0)
@@ -1279,7 +1279,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
 
                     if (child.itemlist != null && child.itemlist.Length > 0)
                     {
-                        var itemls = new List<ItemList>();
+                        var items = new List<ItemList>();
                         foreach (var itemItem in child.itemlist)
                         {
                             var itemInfo = new ItemList
@@ -1290,10 +1290,10 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
                                 width = itemItem.width,
                                 height = itemItem.height
                             };
-                            itemls.Add(itemInfo);
+                            items.Add(itemInfo);
                         }
 
-                        question.itemList = itemls;
+                        question.itemList = items;
                     }
 
                     if (child.answerlist != null && child.answerlist.Length > 0)
