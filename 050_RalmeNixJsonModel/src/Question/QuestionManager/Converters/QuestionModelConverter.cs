@@ -1238,7 +1238,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
             }
 
             // Sub-questions are always present as a list, which may be empty.
-            question.childQuestionList = ChilidConvertPublish(paperQuestion);
+            question.childQuestionList = ChildConvertPublish(paperQuestion);
             return question;
         }
 
@@ -1246,7 +1246,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.Converters
         /// Maps the detail sub-questions back to the paper format. The type is written to both
         /// field pairs and the score is written as text.
         /// </summary>
-        public static List<ChildQuestion> ChilidConvertPublish(Question paperQuestion)
+        public static List<ChildQuestion> ChildConvertPublish(Question paperQuestion)
         {
             var listChild = new List<ChildQuestion>();
             if (null == paperQuestion)
