@@ -77,7 +77,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
             set
             {
                 catalogCover = value;
-                RasizePropertyChanged("SnapshotUrl");
+                RaisePropertyChanged("SnapshotUrl");
             }
         }
 

@@ -10,7 +10,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string CatalogType
         {
             get { return _catalogType; }
-            set { _catalogType = value;  RasizePropertyChanged("CatalogType"); }
+            set { _catalogType = value;  RaisePropertyChanged("CatalogType"); }
         }
         /// <summary>
         /// 是否分享
@@ -23,7 +23,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string isShared
         {
             get { return _isShared; }
-            set { _isShared = value; RasizePropertyChanged("isShared"); }
+            set { _isShared = value; RaisePropertyChanged("isShared"); }
         }
 
         public string isDefault { get; set; }
@@ -36,7 +36,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string CreatorId
         {
             get { return creatorId; }
-            set { creatorId = value; RasizePropertyChanged("CreatorId"); 
+            set { creatorId = value; RaisePropertyChanged("CreatorId"); 
             }
         }
         public bool IsCatalog { get; set; }
@@ -73,7 +73,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string commentId
         {
             get { return _commentId; }
-            set { _commentId = value; RasizePropertyChanged("commentId"); }
+            set { _commentId = value; RaisePropertyChanged("commentId"); }
         }
         /// <summary>
         /// 是否推荐,0未推荐，1推荐
@@ -84,7 +84,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string isRecommend
         {
             get { return _isRecommend; }
-            set { _isRecommend = value; RasizePropertyChanged("isRecommend"); }
+            set { _isRecommend = value; RaisePropertyChanged("isRecommend"); }
         }
         /// <summary>
         /// 点赞数。可赞图片分享：点赞
@@ -99,7 +99,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string likeCount
         {
             get { return _likeCount; }
-            set { _likeCount = value; RasizePropertyChanged("likeCount"); }
+            set { _likeCount = value; RaisePropertyChanged("likeCount"); }
         }
 
         #endregion 作业老师结果
@@ -123,7 +123,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public bool InCatalogView
         {
             get { return _inCatalogView; }
-            set { _inCatalogView = value; RasizePropertyChanged("InCatalogView"); }
+            set { _inCatalogView = value; RaisePropertyChanged("InCatalogView"); }
         }
     }
 }

@@ -23,7 +23,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string isShared
         {
             get { return _isShared; }
-            set { _isShared = value; RasizePropertyChanged("isShared"); }
+            set { _isShared = value; RaisePropertyChanged("isShared"); }
         }
      
         /// <summary>
@@ -34,7 +34,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string commentCount
         {
             get { return _commentCount; }
-            set { _commentCount = value; RasizePropertyChanged("commentCount"); }
+            set { _commentCount = value; RaisePropertyChanged("commentCount"); }
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string creatorName
         {
             get { return _creatorName; }
-            set { _creatorName = value; RasizePropertyChanged("creatorName"); }
+            set { _creatorName = value; RaisePropertyChanged("creatorName"); }
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string picName
         {
             get { return _picName; }
-            set { _picName = value; RasizePropertyChanged("picName"); }
+            set { _picName = value; RaisePropertyChanged("picName"); }
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string picUrl
         {
             get { return _picUrl; }
-            set { _picUrl = value; RasizePropertyChanged("picUrl"); }
+            set { _picUrl = value; RaisePropertyChanged("picUrl"); }
         }
 
 
@@ -112,14 +112,14 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string status
         {
             get { return _status; }
-            set { _status = value; RasizePropertyChanged("status"); }
+            set { _status = value; RaisePropertyChanged("status"); }
         }
 
         private string _isDel;
         public string isDel
         {
             get{return _isDel;}
-            set{_isDel=value;RasizePropertyChanged("isDel");}
+            set{_isDel=value;RaisePropertyChanged("isDel");}
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string commentId
         {
             get { return _commentId; }
-            set { _commentId = value;RasizePropertyChanged("commentId"); }
+            set { _commentId = value;RaisePropertyChanged("commentId"); }
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string isRecommend
         {
             get { return _isRecommend; }
-            set { _isRecommend = value; RasizePropertyChanged("isRecommend"); }
+            set { _isRecommend = value; RaisePropertyChanged("isRecommend"); }
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public string likeCount
         {
             get { return _likeCount; }
-            set { _likeCount = value; RasizePropertyChanged("likeCount"); }
+            set { _likeCount = value; RaisePropertyChanged("likeCount"); }
         }
         /// <summary>
         /// Excluded from JSON; holds display-only snapshot content for the interface.
@@ -183,7 +183,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public object ResultSnapShot
         {
             get{ return resultSnapShot; }
-            set{ resultSnapShot= value; RasizePropertyChanged("ResultSnapShot"); }
+            set{ resultSnapShot= value; RaisePropertyChanged("ResultSnapShot"); }
         }
 
         private bool _isChoice;
@@ -194,7 +194,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public bool IsChoice
         {
             get { return _isChoice; }
-            set { _isChoice = value; RasizePropertyChanged("IsChoice"); }
+            set { _isChoice = value; RaisePropertyChanged("IsChoice"); }
         }
         public string everCompared { get; set; }
         #region IWorksModelBase 成员
@@ -238,7 +238,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
             set
             {
                 snapshotUrl = value;
-                RasizePropertyChanged("SnapshotUrl");
+                RaisePropertyChanged("SnapshotUrl");
             }
         }
 

@@ -31,7 +31,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         public bool IsSelected
         {
             get { return _isSelected; }
-            set { _isSelected = value; RasizePropertyChanged("IsSelected"); }
+            set { _isSelected = value; RaisePropertyChanged("IsSelected"); }
         }
 
         #region INotifyPropertyChanged 成员
@@ -42,7 +42,7 @@ namespace RalmeNix.JsonModel.WorksLibrary
         /// Copies no handler before the call, so it assumes it is raised on a single thread such as
         /// the UI thread.
         /// </summary>
-        public void RasizePropertyChanged(string propertyName)
+        public void RaisePropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {
