@@ -44,7 +44,7 @@ namespace RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog
         public string picName
         {
             get { return _picName; }
-            set { _picName = value; RasizePropertyChanged("picName"); }
+            set { _picName = value; RaisePropertyChanged("picName"); }
         }
 
         public string resourceType { get; set; }
@@ -62,14 +62,14 @@ namespace RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog
         public bool IsSelected
         {
             get { return isSelected; }
-            set { isSelected = value; RasizePropertyChanged("IsSelected"); }
+            set { isSelected = value; RaisePropertyChanged("IsSelected"); }
         }
 
         #region INotifyPropertyChanged 成员
 
         public event global::System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
 
-        public void RasizePropertyChanged(string propertyName)
+        public void RaisePropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {
