@@ -28,13 +28,13 @@ namespace RalmeNix.JsonModel.MicroCurriculum.Converters
         public IRespBase AddReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
             // Add and modify build the same detail response from the cache.
-            return ResoueceCacheToDetailsResp(resourceCache, serverResult);
+            return ResourceCacheToDetailsResp(resourceCache, serverResult);
         }
         public IRespBase ModifyReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-            return ResoueceCacheToDetailsResp(resourceCache, serverResult);
+            return ResourceCacheToDetailsResp(resourceCache, serverResult);
         }
-        private IRespBase ResoueceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
+        private IRespBase ResourceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
             // A resource not yet synced has no server id; the client code is used so the detail
             // still has an id. This writes back into the cache object.

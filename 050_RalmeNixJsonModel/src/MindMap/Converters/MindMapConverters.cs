@@ -25,7 +25,7 @@ namespace RalmeNix.JsonModel.MindMap.Converters
         /// </summary>
         public IRespBase AddReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-            GetMindMapDetailResp getMindMapDetailResp = ResoueceCacheToDetailsResp(resourceCache, serverResult) as GetMindMapDetailResp;
+            GetMindMapDetailResp getMindMapDetailResp = ResourceCacheToDetailsResp(resourceCache, serverResult) as GetMindMapDetailResp;
 
             AddMindMapReq addMindMapReq = resourceCache as AddMindMapReq;
             // Either cast can fail, and then the response goes back without sourceFilePath; the
@@ -40,7 +40,7 @@ namespace RalmeNix.JsonModel.MindMap.Converters
 
         public IRespBase ModifyReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-            return ResoueceCacheToDetailsResp(resourceCache, serverResult) as GetMindMapDetailResp;
+            return ResourceCacheToDetailsResp(resourceCache, serverResult) as GetMindMapDetailResp;
         }
 
 
@@ -48,7 +48,7 @@ namespace RalmeNix.JsonModel.MindMap.Converters
         /// Mutates the cache object: an empty resourcesId is filled with clientCode before
         /// serialising, so the response always carries some id.
         /// </summary>
-        private IRespBase ResoueceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
+        private IRespBase ResourceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
             if (String.IsNullOrEmpty(resourceCache.resourcesId))
             {

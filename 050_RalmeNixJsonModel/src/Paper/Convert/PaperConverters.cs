@@ -22,7 +22,7 @@ namespace RalmeNix.JsonModel.Paper.Convert
         /// </summary>
         public IRespBase AddReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-            return ResoueceCacheToDetailsResp(resourceCache, serverResult);
+            return ResourceCacheToDetailsResp(resourceCache, serverResult);
         }
 
         /// <summary>
@@ -30,14 +30,14 @@ namespace RalmeNix.JsonModel.Paper.Convert
         /// </summary>
         public IRespBase ModifyReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-            return ResoueceCacheToDetailsResp(resourceCache, serverResult);
+            return ResourceCacheToDetailsResp(resourceCache, serverResult);
         }
 
 
         /// <summary>
         /// 将cache里面保存的PaperModel 转换成IDetailsResp以供本地调用
         /// </summary>
-        private IRespBase ResoueceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
+        private IRespBase ResourceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
             // Records made offline have no server id yet, so clientCode takes its place; the
             // resourcesId in the cache entry itself is changed by this.

@@ -17,10 +17,10 @@ namespace RalmeNix.JsonModel.PrepareLesson.Converters
     {
         public IRespBase AddReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-            return ResoueceCacheToDetailsResp(resourceCache, serverResult);
+            return ResourceCacheToDetailsResp(resourceCache, serverResult);
         }
 
-        private IRespBase ResoueceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
+        private IRespBase ResourceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
             // A resource not yet saved on the server has no resourcesId, so the client code stands
             // in as its id; this writes back into the cache object itself.
@@ -35,7 +35,7 @@ namespace RalmeNix.JsonModel.PrepareLesson.Converters
         }
         public IRespBase ModifyReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-            return ResoueceCacheToDetailsResp(resourceCache, serverResult);
+            return ResourceCacheToDetailsResp(resourceCache, serverResult);
         }
     }
 }

@@ -30,7 +30,7 @@ namespace RalmeNix.JsonModel.PrepareLog.Converters
         {
             // Adding and reading back share one path: the cache is round-tripped through JSON into
             // the list item type.
-            return ResoueceCacheToDetailsResp(resourceCache, serverResult);
+            return ResourceCacheToDetailsResp(resourceCache, serverResult);
         }
 
 
@@ -69,7 +69,7 @@ namespace RalmeNix.JsonModel.PrepareLog.Converters
         /// </summary>
         /// <param name="resourceCache"></param>
         /// <param name="serverResult"></param>
-        private IRespBase ResoueceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
+        private IRespBase ResourceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
             // The id must be filled before serializing, otherwise the copied PrepareLogInfo
             // carries an empty id.

@@ -21,19 +21,19 @@ namespace RalmeNix.JsonModel.ResourceOperate.Converter
         /// </summary>
         public IRespBase AddReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-           return ResoueceCacheToDetailsResp(resourceCache,serverResult);
+           return ResourceCacheToDetailsResp(resourceCache,serverResult);
         }
 
         public IRespBase ModifyReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-            return ResoueceCacheToDetailsResp(resourceCache, serverResult); 
+            return ResourceCacheToDetailsResp(resourceCache, serverResult); 
         }
 
         /// <summary>
         /// Copies the cache into Content by a JSON round trip, so only properties whose names match
         /// are carried over. It changes resourceCache when the id is empty.
         /// </summary>
-        private IRespBase ResoueceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
+        private IRespBase ResourceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
             // A resource without a server id takes clientCode, so the detail reply still carries a
             // key.

@@ -24,14 +24,14 @@ namespace RalmeNix.JsonModel.Topic.Converters
         {
             // Adding and modifying share one conversion, so a change there affects both
             // operations.
-            return this.ResoueceCacheToDetailsResp(resourceCache, serverResult);
+            return this.ResourceCacheToDetailsResp(resourceCache, serverResult);
         }
         /// <summary>
         /// A modified topic is turned into a detail response the same way an added one is.
         /// </summary>
         public IRespBase ModifyReqToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
-            return this.ResoueceCacheToDetailsResp(resourceCache, serverResult);
+            return this.ResourceCacheToDetailsResp(resourceCache, serverResult);
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace RalmeNix.JsonModel.Topic.Converters
         /// reading that JSON back as a TopicInfo. Only fields whose JSON names match TopicInfo
         /// properties carry over.
         /// </summary>
-        IRespBase ResoueceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
+        IRespBase ResourceCacheToDetailsResp(IResourceCache resourceCache, ServerResult serverResult)
         {
             // A resource with no server id yet, null or empty, falls back to its clientCode. This
             // writes into the cache object passed in.
