@@ -86,9 +86,9 @@ namespace AddinService.Model.SystemConfig
             {
                 return;
             }
-            foreach (var b in buttons)
+            foreach (var button in buttons)
             {
-                BasePath.Add(b);
+                BasePath.Add(button);
             }
         }
 
@@ -103,9 +103,9 @@ namespace AddinService.Model.SystemConfig
             {
                 return;
             }
-            foreach (var b in buttons)
+            foreach (var button in buttons)
             {
-                MorePath.Add(b);
+                MorePath.Add(button);
             }
         }
     }
