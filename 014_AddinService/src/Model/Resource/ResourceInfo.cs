@@ -117,8 +117,8 @@ namespace AddinService.Model.Resource
         {
             // Copying to a local first means a handler removed on another thread cannot turn the
             // call into a null call.
-            var delegateTmp = CloseEvent;
-            if (delegateTmp != null) delegateTmp(this);
+            var handler = CloseEvent;
+            if (handler != null) handler(this);
         }
 
         /// <summary>
