@@ -188,13 +188,13 @@ namespace AddinService.Model.SystemConfig
                 paperModule.FunctionSettings = new Dictionary<FunctionKey, ConfigModelBase>();
             }
             paperModule.FunctionSettings.Clear();
-            ConfigModelBase paper = new ConfigModelBase()
+            ConfigModelBase paperResubmit = new ConfigModelBase()
             {
                 ModuleKey = "ReSub_Paper",
                 DisplayKey = "GlobalLanguage_AllowRepeatedAnswer",
                 IsLoad = false
             };
-            paperModule.FunctionSettings.Add(FunctionKey.ReSubmit, paper);
+            paperModule.FunctionSettings.Add(FunctionKey.ReSubmit, paperResubmit);
             ConfigModelBase postback = new ConfigModelBase()
             {
                 ModuleKey = "Auto_Send_Back",
