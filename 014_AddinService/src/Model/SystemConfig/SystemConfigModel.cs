@@ -398,14 +398,14 @@ namespace AddinService.Model.SystemConfig
             };
             AppCenterConfig.FunctionSettings.Add(FunctionKey.TeacherZone, appTeacherZone);
 
-            ConfigModelBase teacherConfig = new ConfigModelBase()
+            ConfigModelBase examCenterConfig = new ConfigModelBase()
             {
                 ModuleKey = "APP_ExamCenter",
                 DisplayKey = "PrepareCenter_TestCenter",
                 DescKey = "PrepareCenter_TestCenterRemark",
                 IsLoad = true
             };
-            AppCenterConfig.FunctionSettings.Add(FunctionKey.ExamCenter, teacherConfig);
+            AppCenterConfig.FunctionSettings.Add(FunctionKey.ExamCenter, examCenterConfig);
 
             // The class library entry reuses the exam center's display and description keys, so
             // both show the same label.
