@@ -48,9 +48,9 @@ namespace RalmeNix.JsonModel.Paper.Convert
             // The round trip through JSON copies the fields that have matching names into
             // PaperList.
             var respContent = JsonConvertUtils.ObjToJson(resourceCache, false);
-            GetPaperInfoResp getQuestionDetailResp = new GetPaperInfoResp();
-            getQuestionDetailResp.paperList = new List<PaperList>();
-            getQuestionDetailResp.serverResult = serverResult;
+            GetPaperInfoResp getPaperInfoResp = new GetPaperInfoResp();
+            getPaperInfoResp.paperList = new List<PaperList>();
+            getPaperInfoResp.serverResult = serverResult;
             var respObj = JsonConvertUtils.JsonToObject<PaperList>(respContent);
             var paperModel = resourceCache as PaperModel;
             // PaperModel names these fields differently (sectionId, gradeId), so they are copied
@@ -62,8 +62,8 @@ namespace RalmeNix.JsonModel.Paper.Convert
                 respObj.subjectId = paperModel.subjectId;
             }
             // Always exactly one paper in the list, as a detail response would have.
-            getQuestionDetailResp.paperList.Add(respObj);
-            return getQuestionDetailResp;
+            getPaperInfoResp.paperList.Add(respObj);
+            return getPaperInfoResp;
         }
     }
 }
