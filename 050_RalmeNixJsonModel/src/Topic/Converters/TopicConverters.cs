@@ -49,10 +49,10 @@ namespace RalmeNix.JsonModel.Topic.Converters
             }
             // The JSON round trip maps fields by name between unrelated types, so renaming a
             // property on either side silently drops that value.
-            string difResult = JsonConvertUtils.ObjToJson(resourceCache);
+            string json = JsonConvertUtils.ObjToJson(resourceCache);
             return new getTopicDetailResp()
             {
-                topicInfo = JsonConvertUtils.JsonToObject<TopicInfo>(difResult),
+                topicInfo = JsonConvertUtils.JsonToObject<TopicInfo>(json),
                 serverResult = serverResult
             };
 
