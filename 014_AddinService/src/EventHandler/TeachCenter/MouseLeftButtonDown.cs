@@ -5,7 +5,7 @@ namespace AddinService.EventHandler.TeachCenter
     /// <summary>
     /// 鼠标左键按下事件
     /// </summary>
-    /// <param name="o">发送者</param>
+    /// <param name="sender">发送者</param>
     /// <param name="e">参数</param>
-    public delegate void MouseLeftButtonDown(object o, MouseButtonEventArgs e);
+    public delegate void MouseLeftButtonDown(object sender, MouseButtonEventArgs e);
 }

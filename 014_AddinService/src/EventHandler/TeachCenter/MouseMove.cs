@@ -5,7 +5,7 @@ namespace AddinService.EventHandler.TeachCenter
     /// <summary>
     /// 鼠标移动的事件
     /// </summary>
-    /// <param name="o">发送者</param>
+    /// <param name="sender">发送者</param>
     /// <param name="e">事件参数</param>
-    public delegate void MouseMove(object o, MouseEventArgs e);
+    public delegate void MouseMove(object sender, MouseEventArgs e);
 }
