@@ -159,7 +159,7 @@ namespace RalmeNix.HttpCommom
 
                 long startPos = 0;
                 long fileLen;
-                long revc = 0;
+                long received = 0;
                 // Resume: for a 3000-byte tmp file the request asks for bytes from 3000 on and
                 // counting starts at 3000.
                 if (File.Exists(LocalUrl))
@@ -170,7 +170,7 @@ namespace RalmeNix.HttpCommom
                     {
                         // AddRange takes an int here, so the offset is cast down.
                         request.AddRange((int)startPos);
-                        revc = startPos;
+                        received = startPos;
                         fs.Seek(startPos, SeekOrigin.Current);
                     }
                 }
@@ -185,7 +185,7 @@ namespace RalmeNix.HttpCommom
                         fs.SetLength(0);
                         fs.Seek(0, SeekOrigin.Begin);
                         startPos = 0;
-                        revc = 0;
+                        received = 0;
                     }
                     // ContentLength is only the remaining part, so the start offset is added back:
                     // 3000 + 7000 gives a total of 10000.
@@ -219,12 +219,12 @@ namespace RalmeNix.HttpCommom
                                 break;
                             }
                             fs.Write(buffer, 0, count);
-                            revc += count;
+                            received += count;
                             // Percent of the whole file, resumed bytes included.
-                            var percent = (float)revc / (float)fileLen * 100;
+                            var percent = (float)received / (float)fileLen * 100;
                             if (OnDataProcess != null)
                             {
-                                OnDataProcess(percent, revc, fileLen);
+                                OnDataProcess(percent, received, fileLen);
                             }
                         }
                         fs.Flush();
@@ -239,13 +239,13 @@ namespace RalmeNix.HttpCommom
                 }
                 // A short read leaves the tmp file in place, so the next attempt resumes from
                 // it.
-                if (fileLen != revc)//文件总大小和下载量不匹配
+                if (fileLen != received)//文件总大小和下载量不匹配
                 {
                     if (OnDataComplete != null)
                     {
                         OnDataComplete(false, LanguageFactory.LanguageKeys.msg_DownloadFileException + "！", null);
                     }
-                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "下载失败", "localUrl:" + LocalUrl + "  serurl:" + ServerUrl + "   文件总大小和下载量不匹配,size=" + fileLen + " revc=" + revc, "HttpDownload.DoWork");
+                    MelroRex.LaunchUtils.Log.Write(MelroRex.LaunchUtils.Log.LogType.Error, "下载失败", "localUrl:" + LocalUrl + "  serurl:" + ServerUrl + "   文件总大小和下载量不匹配,size=" + fileLen + " received=" + received, "HttpDownload.DoWork");
                 }
                 else
                 {
@@ -375,7 +375,7 @@ namespace RalmeNix.HttpCommom
                             fs.Seek(0, SeekOrigin.Begin);
                         }
                         long fileLen = response.ContentLength;
-                        long revc = 0;
+                        long received = 0;
                         using (var st = response.GetResponseStream())
                         {
                             var buffer = new byte[FileBuffSize];
@@ -390,18 +390,18 @@ namespace RalmeNix.HttpCommom
                                         break;
                                     }
                                     fs.Write(buffer, 0, count);
-                                    revc += count;
+                                    received += count;
                                 }
 
-                                var percent = (float)revc / fileLen * 100;
+                                var percent = (float)received / fileLen * 100;
                                 if (OnDataProcess != null)
                                 {
-                                    OnDataProcess(percent, revc, fileLen);
+                                    OnDataProcess(percent, received, fileLen);
                                 }
                             }
                         }
 
-                        if (fileLen != revc)//文件总大小和下载量不匹配
+                        if (fileLen != received)//文件总大小和下载量不匹配
                         {
                             // A short read returns false with retVal left empty and ex null,
                             // unlike an exception, which sets "error".
@@ -451,7 +451,7 @@ namespace RalmeNix.HttpCommom
                         {
                             // Always recreates the file from zero.
                             fs = new FileStream(LocalUrl, FileMode.Create);
-                            long revc = 0;
+                            long received = 0;
                             var buffer = new byte[FileBuffSize];
                             while (true)
                             {
@@ -473,12 +473,12 @@ namespace RalmeNix.HttpCommom
                                         break;
                                     }
                                     fs.Write(buffer, 0, count);
-                                    revc += count;
+                                    received += count;
                                 }
-                                percent = (float)revc / fileLen * 100;
+                                percent = (float)received / fileLen * 100;
                                 if (OnDataProcess != null)
                                 {
-                                    OnDataProcess(percent, revc, fileLen);
+                                    OnDataProcess(percent, received, fileLen);
                                 }
                             }
                             fs.Close();
