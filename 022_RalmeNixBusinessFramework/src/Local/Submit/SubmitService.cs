@@ -38,7 +38,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 		/// <summary>
 		///     静态实例
 		/// </summary>
-		private static SubmitService _insatance;
+		private static SubmitService _instance;
 
 		/// <summary>
 		///     服务启动线程对象
@@ -96,7 +96,7 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 		/// <summary>
 		///     本服务实例的静态构建属性
 		/// </summary>
-		internal static SubmitService Instance => _insatance ?? (_insatance = new SubmitService());
+		internal static SubmitService Instance => _instance ?? (_instance = new SubmitService());
 
 		#endregion
 
