@@ -62,10 +62,10 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     offlineList.Add(id);
                 }
             }
-            var loacResp = resp as IOfflineResp;
-            if(loacResp != null)
+            var offlineResp = resp as IOfflineResp;
+            if(offlineResp != null)
             {
-                loacResp.OfflineResp(offlineList);
+                offlineResp.OfflineResp(offlineList);
             }
 
         }
