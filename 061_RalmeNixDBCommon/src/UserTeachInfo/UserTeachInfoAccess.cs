@@ -14,7 +14,7 @@ namespace RalmeNix.DBCommon.UserTeachInfo
     /// 用户初始化数据信息
     /// </summary>
     /// <returns></returns>
-    internal bool GetUserInits(string userAccount, out string josn, out string msg)
+    internal bool GetUserInits(string userAccount, out string json, out string msg)
     {
       var resp = new GetUserInitInfoResp()
                    {
@@ -24,7 +24,7 @@ namespace RalmeNix.DBCommon.UserTeachInfo
       if (string.IsNullOrEmpty(userAccount))
       {
         resp.serverResult = new ServerResult() { resultCode = -1, resultMessage = "用户ID为空" };
-        josn = resp.ObjToJson(false);
+        json = resp.ObjToJson(false);
         msg = "用户ID为空";
         return false;
       }
@@ -64,7 +64,7 @@ namespace RalmeNix.DBCommon.UserTeachInfo
           }
         }
         resp.serverResult = new ServerResult() { resultCode = 0, resultMessage = "成功" };
-        josn = resp.ObjToJson(false);
+        json = resp.ObjToJson(false);
         msg = "成功";
         return true;
       }
@@ -74,7 +74,7 @@ namespace RalmeNix.DBCommon.UserTeachInfo
         msg = ex.Message;
       }
 
-      josn = resp.ObjToJson(false);
+      json = resp.ObjToJson(false);
       return false;
 
     }
