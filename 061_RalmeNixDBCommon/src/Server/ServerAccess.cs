@@ -56,7 +56,7 @@ namespace RalmeNix.DBCommon.Server
       {
         return null;
       }
-      ServerInfo srverInfo = null;
+      ServerInfo serverInfo = null;
 
       #region sql
 
@@ -79,11 +79,11 @@ namespace RalmeNix.DBCommon.Server
         {
           while (reader != null && reader.Read())
           {
-            srverInfo = new ServerInfo();
+            serverInfo = new ServerInfo();
 
-            srverInfo.ServerPortal = ObjectConvertHelper.GetString(reader["ServerPortal"]);
-            srverInfo.Portal = ObjectConvertHelper.GetString(reader["Portal"]);
-            srverInfo.Portal_WAN = ObjectConvertHelper.GetString(reader["Portal_WAN"]);
+            serverInfo.ServerPortal = ObjectConvertHelper.GetString(reader["ServerPortal"]);
+            serverInfo.Portal = ObjectConvertHelper.GetString(reader["Portal"]);
+            serverInfo.Portal_WAN = ObjectConvertHelper.GetString(reader["Portal_WAN"]);
 
           }
 
@@ -99,7 +99,7 @@ namespace RalmeNix.DBCommon.Server
         Log.Write(Log.LogType.Error, ex, "查询服务器出错", string.Empty);
       }
 
-      return srverInfo;
+      return serverInfo;
     }
   }
 }
