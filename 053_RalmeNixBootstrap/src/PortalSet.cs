@@ -60,7 +60,7 @@ namespace RalmeNix.Bootstrap
             }
         }
 
-        private PortalSetitingInfo _selctedSetting; 
+        private PortalSetitingInfo _selectedSetting; 
         /// <summary>
         /// 选中的配置
         /// </summary>
@@ -68,11 +68,11 @@ namespace RalmeNix.Bootstrap
         {
             get
             {
-                return _selctedSetting;
+                return _selectedSetting;
             }
             set
             {
-                _selctedSetting = value;
+                _selectedSetting = value;
                 OnPropertyChanged("SelctedSetting");
             }
         }
