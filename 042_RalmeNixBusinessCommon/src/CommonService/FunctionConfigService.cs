@@ -139,10 +139,10 @@ namespace RalmeNix.BusinessCommon.CommonService
             {
                 foreach (var moduleConfig in _systemConfig.PreparationConfig.ModuleSettings)
                 {
-                    var moudule = resp.configModuleList.Where(o => o.configKey.ToLower().Trim().Equals(moduleConfig.Value.ModuleKey.ToLower().Trim()));
-                    if (moudule.Any())
+                    var module = resp.configModuleList.Where(o => o.configKey.ToLower().Trim().Equals(moduleConfig.Value.ModuleKey.ToLower().Trim()));
+                    if (module.Any())
                     {
-                        moduleConfig.Value.IsLoad = moudule.FirstOrDefault().configValue == "1" ? true : false;
+                        moduleConfig.Value.IsLoad = module.FirstOrDefault().configValue == "1" ? true : false;
                     }
                     if (moduleConfig.Value.FunctionSettings != null && moduleConfig.Value.FunctionSettings.Count >= 1)
                     {
@@ -177,10 +177,10 @@ namespace RalmeNix.BusinessCommon.CommonService
             {
                 foreach (var funConfig in _systemConfig.ResxCenterConfig.FunctionSettings)
                 {
-                    var moudule = resp.configModuleList.Where(o => o.configKey.ToLower().Trim().Equals(funConfig.Value.ModuleKey.ToLower().Trim()));
-                    if (moudule.Any())
+                    var module = resp.configModuleList.Where(o => o.configKey.ToLower().Trim().Equals(funConfig.Value.ModuleKey.ToLower().Trim()));
+                    if (module.Any())
                     {
-                        funConfig.Value.IsLoad = moudule.FirstOrDefault().configValue == "1" ? true : false;
+                        funConfig.Value.IsLoad = module.FirstOrDefault().configValue == "1" ? true : false;
                     }
                 }
             }
@@ -193,10 +193,10 @@ namespace RalmeNix.BusinessCommon.CommonService
             {
                 foreach (var funConfig in _systemConfig.AppCenterConfig.FunctionSettings)
                 {
-                    var moudule = resp.configModuleList.Where(o => o.configKey.ToLower().Trim().Equals(funConfig.Value.ModuleKey.ToLower().Trim()));
-                    if (moudule.Any())
+                    var module = resp.configModuleList.Where(o => o.configKey.ToLower().Trim().Equals(funConfig.Value.ModuleKey.ToLower().Trim()));
+                    if (module.Any())
                     {
-                        funConfig.Value.IsLoad = moudule.FirstOrDefault().configValue == "1" ? true : false;
+                        funConfig.Value.IsLoad = module.FirstOrDefault().configValue == "1" ? true : false;
                     }
                 }
             }
