@@ -156,15 +156,15 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             {
                 string fontSizeFilePath = GetConfigXmlPath();
                 XmlDocument xmlDoc = new XmlDocument();
-                XmlElement xmlDoot = xmlDoc.CreateElement(RootKey);
-                xmlDoc.AppendChild(xmlDoot);
+                XmlElement xmlRoot = xmlDoc.CreateElement(RootKey);
+                xmlDoc.AppendChild(xmlRoot);
                 foreach (var resouceSizeSet in FontSizeDic)
                 {
                     // The element name is the enum value's text, which InitFontSizeSettings maps
                     // back through GetEnumbyNumber.
                     XmlElement tempNode = xmlDoc.CreateElement(resouceSizeSet.Key.ToString());
                     tempNode.InnerText = resouceSizeSet.Value.ToString();
-                    xmlDoot.AppendChild(tempNode);
+                    xmlRoot.AppendChild(tempNode);
                 }
                 xmlDoc.Save(fontSizeFilePath);
             }
