@@ -25,9 +25,9 @@ namespace Startup
                 splashScreen.Close(new TimeSpan(0, 0, 10));
             }
 
-            var p2 = Assembly.GetEntryAssembly();                             //获得当前可执行程序集
-            string p3 = p2.Location;                                         //获得程序集路径
-            FileInfo fi = new FileInfo(p3);                              //获得程序集信息
+            var entryAssembly = Assembly.GetEntryAssembly();                             //获得当前可执行程序集
+            string assemblyPath = entryAssembly.Location;                                         //获得程序集路径
+            FileInfo fi = new FileInfo(assemblyPath);                              //获得程序集信息
             if (fi.Directory != null)
             {
                 string path = fi.Directory.FullName + @"\RalmeNix.exe";             //重新定位到主程序位置
