@@ -81,10 +81,10 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 {
                     string respJson = string.Empty;
 
-                    var ss = new UserTeachInfoAccess().GetUserInits(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount
+                    var succeeded = new UserTeachInfoAccess().GetUserInits(CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount
                         , out respJson, out returnMsg);
                     resp = JsonConvertUtils.JsonToObject<TResp>(respJson);
-                    return ss;
+                    return succeeded;
                 }
                 catch (Exception ex)
                 {
