@@ -31,10 +31,10 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             };
             var bService = new BusinessService<GetAppConfigInfoReq, GetAppConfigInfoResp>();
             GetAppConfigInfoResp obj;
-            var b = bService.GetJsonData(req, out obj, true);
+            var succeeded = bService.GetJsonData(req, out obj, true);
             var errMSg = LanguageFactory.LanguageKeys.BusinessFramework_GetConfigDataResultEmpy;
 
-            if (b && obj != null)
+            if (succeeded && obj != null)
             {
                 if (obj.configList != null && obj.configList.Length > 0)
                 {
