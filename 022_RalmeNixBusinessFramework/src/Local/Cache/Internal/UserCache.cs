@@ -29,11 +29,11 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             {
                 try
                 {
-                    UserTeachInfoAccess ss = new UserTeachInfoAccess();
+                    UserTeachInfoAccess userTeachInfoAccess = new UserTeachInfoAccess();
                     GetUserInitInfoResp respNew = resp as GetUserInitInfoResp;
                     if (respNew != null)
                     {
-                        ss.SaveUserInits(respNew, CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount);
+                        userTeachInfoAccess.SaveUserInits(respNew, CurrentContext.Value.CurrentLoginUser.UserInfo.userAccount);
                     }
                               
                 }
