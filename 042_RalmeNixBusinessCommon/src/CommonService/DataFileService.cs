@@ -102,10 +102,10 @@ namespace RalmeNix.BusinessCommon.CommonService
             {
                 string name = string.Empty;
                 FileBase fileBase = new FileBase();
-                var arry = (row as System.Data.DataRow);
-                if (arry != null)
+                var dataRow = (row as System.Data.DataRow);
+                if (dataRow != null)
                 {
-                    object[] os = arry.ItemArray.ToArray();
+                    object[] os = dataRow.ItemArray.ToArray();
                     for (int i = 0; i < os.Length; i++)
                     {
                         switch (dt.Columns[i].ColumnName.ToLower())
