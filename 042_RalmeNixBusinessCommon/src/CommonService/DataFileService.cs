@@ -171,8 +171,8 @@ namespace RalmeNix.BusinessCommon.CommonService
         {
             while (stk.Count > 0)
             {
-                var temp = stk.Pop();
-                foreach (var f in temp.GetFiles())
+                var directory = stk.Pop();
+                foreach (var f in directory.GetFiles())
                 {
                     FileInfos fileinfo = new FileInfos()
                     {
@@ -183,7 +183,7 @@ namespace RalmeNix.BusinessCommon.CommonService
                     files.Add(fileinfo);
                     fileSizeCount += f.Length;
                 }
-                foreach (var d in temp.GetDirectories())
+                foreach (var d in directory.GetDirectories())
                 {
                     stk.Push(d);
                 }
