@@ -49,15 +49,15 @@ namespace RalmeNix.BusinessCommon.CommonService
                 {
                     if (!String.IsNullOrEmpty(time))
                     {
-                        var s = time.Split('-');
-                        if (Convert.ToInt32(s[1]) < Convert.ToInt32(s[0]))
+                        var hours = time.Split('-');
+                        if (Convert.ToInt32(hours[1]) < Convert.ToInt32(hours[0]))
                         {
-                            AddDuration(new[] { s[0], "24" });
-                            AddDuration(new[] { "0", s[1] });
+                            AddDuration(new[] { hours[0], "24" });
+                            AddDuration(new[] { "0", hours[1] });
                         }
                         else
                         {
-                            AddDuration(s);
+                            AddDuration(hours);
                         }
                     }
                 }
