@@ -75,19 +75,19 @@ namespace RalmeNix.BusinessCommon.CommonService
         /// </summary>
         private void AddDuration(string[] hours)
         {
-            var d = new Duration();
-            d.StartTime = new DateTime(GetTime().Year, GetTime().Month, GetTime().Day, Convert.ToInt32(hours[0]), 0, 0);
+            var duration = new Duration();
+            duration.StartTime = new DateTime(GetTime().Year, GetTime().Month, GetTime().Day, Convert.ToInt32(hours[0]), 0, 0);
             // Hour 24 is not a valid DateTime hour, so it becomes midnight of the next day.
             if (hours[1] == "24")
             {
-                var h = new DateTime(GetTime().Year, GetTime().Month, GetTime().Day, 0, 0, 0);
-                d.EndTime = h.AddDays(1);
+                var midnight = new DateTime(GetTime().Year, GetTime().Month, GetTime().Day, 0, 0, 0);
+                duration.EndTime = midnight.AddDays(1);
             }
             else
             {
-                d.EndTime = new DateTime(GetTime().Year, GetTime().Month, GetTime().Day, Convert.ToInt32(hours[1]), 0, 0);
+                duration.EndTime = new DateTime(GetTime().Year, GetTime().Month, GetTime().Day, Convert.ToInt32(hours[1]), 0, 0);
             }
-            _durations.Add(d);
+            _durations.Add(duration);
         }
 
         /// <summary>
