@@ -107,12 +107,12 @@ namespace RalmeNix.BusinessFramework.Services
         /// <summary>
         /// 下载数据完成
         /// </summary>
-        /// <param name="b"></param>
-        /// <param name="s"></param>
+        /// <param name="succeeded"></param>
+        /// <param name="json"></param>
         /// <param name="arg3"></param>
-        private void OnDataComplete(bool b, string s, Exception arg3)
+        private void OnDataComplete(bool succeeded, string json, Exception arg3)
         {
-            if (b)
+            if (succeeded)
             {
                 if (_callback != null)
                 {
@@ -122,7 +122,7 @@ namespace RalmeNix.BusinessFramework.Services
                     // handler cannot see the request.
                     if (_reqType == SearchApiDictionary.SearchApiTypeValue.IMGTypeValue)
                     {
-                        var searchApiResp = JsonConvertUtils.JsonToObject<Img.RootObject>(s);
+                        var searchApiResp = JsonConvertUtils.JsonToObject<Img.RootObject>(json);
                         // Assumes d and d.results are present in every successful reply.
                         foreach (Img.Result res in searchApiResp.d.results)
                         {
@@ -144,7 +144,7 @@ namespace RalmeNix.BusinessFramework.Services
                     }
                     else
                     {
-                        var searchApiResp = JsonConvertUtils.JsonToObject<Web.RootObject>(s);
+                        var searchApiResp = JsonConvertUtils.JsonToObject<Web.RootObject>(json);
                         foreach (Web.Result res in searchApiResp.d.results)
                         {
                             var dat = new SearchApiResp
