@@ -129,7 +129,7 @@ namespace RalmeNix.BusinessCommon.Xmpp
             if (xmppinfo != null && xmppinfo.xmppUser != null)
             {
                 string userId = xmppinfo.xmppUser;
-                var c = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<XmppOnlineReq, XmppOnlineResp>();
+                var jsonDataService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<XmppOnlineReq, XmppOnlineResp>();
                 XmppOnlineReq req = new XmppOnlineReq()
                 {
                     userIdList = new System.Collections.Generic.List<string> { userId }
@@ -137,7 +137,7 @@ namespace RalmeNix.BusinessCommon.Xmpp
 
                 XmppOnlineResp rsp;
                 string message;
-                bool result = c.GetJsonData(req, out rsp, out message, true);
+                bool result = jsonDataService.GetJsonData(req, out rsp, out message, true);
                 if (result && rsp != null && rsp.userMap != null)
                 {
                     // A value of 1 in userMap means the account is online. If the server reports
@@ -379,7 +379,7 @@ namespace RalmeNix.BusinessCommon.Xmpp
 
         private void SaveMac()
         {
-            var c = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<XmppSaveMacReq, XmppSaveMacResp>();
+            var jsonDataService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<XmppSaveMacReq, XmppSaveMacResp>();
             XmppSaveMacReq req = new XmppSaveMacReq
             {
                 userId = xmppinfo.xmppUser,
@@ -388,7 +388,7 @@ namespace RalmeNix.BusinessCommon.Xmpp
 
             XmppSaveMacResp rsp;
             string message;
-            bool result = c.GetJsonData(req, out rsp, out message, true);
+            bool result = jsonDataService.GetJsonData(req, out rsp, out message, true);
             if (!result)
             {
                 Log.Write(Log.LogType.Debug, message, "", "");
