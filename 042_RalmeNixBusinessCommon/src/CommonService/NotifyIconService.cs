@@ -82,14 +82,14 @@ namespace RalmeNix.BusinessCommon.CommonService
         {
             try
             {
-                var w = Application.Current.MainWindow;
-                if (w != null)
+                var mainWindow = Application.Current.MainWindow;
+                if (mainWindow != null)
                 {
-                    w.Visibility = Visibility.Visible;
-                    w.Activate();
-                    if (w.WindowState == WindowState.Minimized)
+                    mainWindow.Visibility = Visibility.Visible;
+                    mainWindow.Activate();
+                    if (mainWindow.WindowState == WindowState.Minimized)
                     {
-                        w.WindowState = WindowState.Normal;
+                        mainWindow.WindowState = WindowState.Normal;
                     }
                 }
             }
