@@ -105,8 +105,8 @@ namespace RalmeNix.BusinessCommon.CommonService
                     {
                         // First() throws on a file with no knowledgelist; the catch below turns
                         // that into the fixed timestamp.
-                        XElement temp = root.Elements("knowledgelist").First();
-                        if (temp.Element("subjectid") == null)
+                        XElement knowledgeList = root.Elements("knowledgelist").First();
+                        if (knowledgeList.Element("subjectid") == null)
                         {
                             return "2010-11-12 09:52:58";
                         }
