@@ -904,15 +904,15 @@ namespace RalmeNix.DBCommon.Resource
                                 && req.resourceTypeList.Any())
             {
                 builder.Append(" AND(");
-                for (var temp = 0; temp < req.resourceTypeList.Count; temp++)
+                for (var i = 0; i < req.resourceTypeList.Count; i++)
                 {
-                    if (temp == 0)
+                    if (i == 0)
                     {
-                        builder.Append(ResourceHelper.GetResourceTypeInSql(req.resourceTypeList[temp]));
+                        builder.Append(ResourceHelper.GetResourceTypeInSql(req.resourceTypeList[i]));
                     }
                     else
                     {
-                        builder.Append(string.Format(" OR {0}", ResourceHelper.GetResourceTypeInSql(req.resourceTypeList[temp])));
+                        builder.Append(string.Format(" OR {0}", ResourceHelper.GetResourceTypeInSql(req.resourceTypeList[i])));
                     }
 
                 }
