@@ -315,9 +315,9 @@ namespace RalmeNix.BusinessFramework.Local.Submit
 			new UpFileBiz { OnSyncComplete = OnUpLoadComplete }.UpFileSync(business, ServerUriBiz.HttpUploadPath);
 		}
 
-		private void OnUpLoadComplete(bool b, string ftpPath, string md5, SyncTask business)
+		private void OnUpLoadComplete(bool succeeded, string ftpPath, string md5, SyncTask business)
 		{
-			if (b)
+			if (succeeded)
 			{
 				var service = new CacheFileService();
 				var cacheFileInfo = service.GetCacheFileByMd5Code(md5);
