@@ -117,8 +117,8 @@ namespace RalmeNix.BusinessCommon.CommonService
                 }
             }
             DateTime lastTime = GetTime();
-            var isExits = File.Exists(_lastTimeTxt);
-            if (isExits)
+            var isExists = File.Exists(_lastTimeTxt);
+            if (isExists)
             {
                 var txt = File.ReadAllText(_lastTimeTxt);
                 if (!String.IsNullOrEmpty(txt))
@@ -130,7 +130,7 @@ namespace RalmeNix.BusinessCommon.CommonService
             }
             // The last successful upload was under 12 hours ago; wait out the rest, e.g. an upload
             // at 08:00 checked at 15:00 waits 5 hours.
-            if (isExits && lastTime.AddHours(12) >= GetTime())
+            if (isExists && lastTime.AddHours(12) >= GetTime())
             {
                 _interval = (int)(lastTime.AddHours(12) - GetTime()).TotalMilliseconds;
                 return false;
