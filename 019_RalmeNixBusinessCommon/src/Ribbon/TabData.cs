@@ -565,9 +565,9 @@ namespace RalmeNix.BusinessCommon.Ribbon
 				// The type name is restored before rethrowing, so the tab keeps a string and a
 				// later selection retries creation.
 				this.FrameContent = text;
-				string text2 = "创建Tab Content失败——AssemblyName:" + this.AssemblyName + "——TypeName:" + text;
-				Log.Write(Log.LogType.Error, text2, ex.ToString(), "");
-				throw new Exception(text2);
+				string errorMessage = "创建Tab Content失败——AssemblyName:" + this.AssemblyName + "——TypeName:" + text;
+				Log.Write(Log.LogType.Error, errorMessage, ex.ToString(), "");
+				throw new Exception(errorMessage);
 			}
 			return result;
 		}
