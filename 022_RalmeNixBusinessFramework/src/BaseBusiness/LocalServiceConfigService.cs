@@ -212,10 +212,10 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             }
             // Entries are matched on portal and port only. A matching entry keeps its own address
             // and is just re-flagged.
-            var portalSetitingInfo1 = portalSetitingInfos.FirstOrDefault(s=>s.Portal==insertSet.Portal&&s.Port==insertSet.Port);
-            if (portalSetitingInfo1 != null)
+            var matchingSetting = portalSetitingInfos.FirstOrDefault(s=>s.Portal==insertSet.Portal&&s.Port==insertSet.Port);
+            if (matchingSetting != null)
             {
-                portalSetitingInfo1.IsLastConfig = true;
+                matchingSetting.IsLastConfig = true;
             }
             else
             {
