@@ -354,14 +354,14 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 _upLoad.SetParam(strServerUrl, strLocUrl);
                 _upLoad.SetReq(bUnZip, fileMd5, chunkSize, chunkPath);
                 _upLoad.OnDataProcess = OnDataProcessFunc;
-                string result1;
+                string respJson;
                 Exception ex;
                 // Blocks until the HTTP request ends; the result reflects the transfer, and
                 // failures while parsing or caching below are swallowed.
-                result = HttpManager.GetInstance().SyncAddHttp(_upLoad, out result1, out ex);
+                result = HttpManager.GetInstance().SyncAddHttp(_upLoad, out respJson, out ex);
                 try
                 {
-                    fileUpRsp = JsonConvertUtils.JsonToObject<FileUpRsp>(result1);
+                    fileUpRsp = JsonConvertUtils.JsonToObject<FileUpRsp>(respJson);
 
                     // Servers that omit the MD5 get the locally computed one filled in.
                     if (string.IsNullOrEmpty(fileUpRsp.fileMd5))//兼容老通用服务，老版本没有返回文件MD5
