@@ -523,13 +523,13 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
         /// <summary>
         /// 數據上傳進度
         /// </summary>
-        /// <param name="f"></param>
-        /// <param name="l"></param>
-        /// <param name="arg3"></param>
-        private void OnDataProcessFunc(float f, long l, long arg3)
+        /// <param name="percent"></param>
+        /// <param name="sentBytes"></param>
+        /// <param name="totalBytes"></param>
+        private void OnDataProcessFunc(float percent, long sentBytes, long totalBytes)
         {
             if (OnDataProcess != null)
-                OnDataProcess(f, l, arg3);
+                OnDataProcess(percent, sentBytes, totalBytes);
         }
 
         private void OnSyncCompleteFunc(Boolean b, string localPath, FileUpRsp fileUpRsp, string md5, SyncTask business)
