@@ -146,14 +146,14 @@ namespace RalmeNix.DBCommon.Resource
                 returnMsg = "userAccount is empty";
                 return false;
             }
-            var req1 = req as QueryPrepareLogListReq;
-            if (req1 != null)
+            var listReq = req as QueryPrepareLogListReq;
+            if (listReq != null)
             {
                 var dbResp = new QueryPrepareLogListResp();
                 dbResp.prepareLogList = new List<PrepareLogInfo>();
                 var strSql = string.Empty;
                 SQLiteParameter[] parms;
-                GetQueryPrepareLogSql(userAccount, req1, out strSql, out parms);
+                GetQueryPrepareLogSql(userAccount, listReq, out strSql, out parms);
                 using (var dr = SQLiteHelper.ExecuteReader(strSql, parms))
                 {
                     while (dr != null && dr.Read())
