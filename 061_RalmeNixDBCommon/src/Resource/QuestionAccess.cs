@@ -152,8 +152,8 @@ namespace RalmeNix.DBCommon.Resource
                 returnMsg = "userAccount is empty";
                 return false;
             }
-            var req1 = req as GetQuestionResourceListReq;
-            if (req1 != null)
+            var listReq = req as GetQuestionResourceListReq;
+            if (listReq != null)
             {
                
                 var dbResp = new GetQuestionResourceListResp()
@@ -164,7 +164,7 @@ namespace RalmeNix.DBCommon.Resource
                 //题目 数量
                 foreach (var t in Enum.GetValues(typeof(QuestionLevelType)))
                 {
-                    var resourceNum = GetCountByQuestionType((QuestionLevelType)t,req1, userAccount);
+                    var resourceNum = GetCountByQuestionType((QuestionLevelType)t,listReq, userAccount);
                     if (resourceNum != null)
                     {
                         dbResp.resourceNumList.Add(resourceNum);
@@ -179,7 +179,7 @@ namespace RalmeNix.DBCommon.Resource
 
                 var strSql = string.Empty;
                 SQLiteParameter[] parms;
-                GetQueryQuestionSql(userAccount, req1, out strSql, out parms);
+                GetQueryQuestionSql(userAccount, listReq, out strSql, out parms);
                 using (var dr2 = SQLiteHelper.ExecuteReader(strSql, parms))
                 {
                     while (dr2 != null && dr2.Read())
