@@ -349,19 +349,19 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                         {
                             return 0;
                         }
-                        IInitializationPart initializationPartp1 = p1.Target as IInitializationPart;
+                        IInitializationPart initializationPart1 = p1.Target as IInitializationPart;
                         IInitializationPart initializationPart2 = p2.Target as IInitializationPart;
-                        if (initializationPartp1 != null && initializationPart2!=null)
+                        if (initializationPart1 != null && initializationPart2!=null)
                         {
-                            if (initializationPartp1.Equals(initializationPart2))
+                            if (initializationPart1.Equals(initializationPart2))
                             {
                                 return 0;
                             }
-                            if (initializationPartp1.InitializationPriority > initializationPart2.InitializationPriority)
+                            if (initializationPart1.InitializationPriority > initializationPart2.InitializationPriority)
                             {
                                 return -1;
                             }
-                            return initializationPartp1.InitializationPriority < initializationPart2.InitializationPriority ? 1 : 0;
+                            return initializationPart1.InitializationPriority < initializationPart2.InitializationPriority ? 1 : 0;
                         }
                         return 0;
                     });
@@ -408,19 +408,19 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                         {
                             return 0;
                         }
-                        ILoadingPart loadingPartp1 = p1.Target as ILoadingPart;
-                        ILoadingPart loadingPartp2 = p2.Target as ILoadingPart;
-                        if (loadingPartp1 != null && loadingPartp2 != null)
+                        ILoadingPart loadingPart1 = p1.Target as ILoadingPart;
+                        ILoadingPart loadingPart2 = p2.Target as ILoadingPart;
+                        if (loadingPart1 != null && loadingPart2 != null)
                         {
-                            if (loadingPartp1.Equals(loadingPartp2))
+                            if (loadingPart1.Equals(loadingPart2))
                             {
                                 return 0;
                             }
-                            if (loadingPartp1.LoadingPriority > loadingPartp2.LoadingPriority)
+                            if (loadingPart1.LoadingPriority > loadingPart2.LoadingPriority)
                             {
                                 return -1;
                             }
-                            return loadingPartp1.LoadingPriority < loadingPartp2.LoadingPriority ? 1 : 0;
+                            return loadingPart1.LoadingPriority < loadingPart2.LoadingPriority ? 1 : 0;
                         }
                         return 0;
                     });
@@ -553,19 +553,19 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                         {
                             return 0;
                         }
-                        ILoginOutPart loginOutPartp1 = p1.Target as ILoginOutPart;
+                        ILoginOutPart loginOutPart1 = p1.Target as ILoginOutPart;
                         ILoginOutPart loginOutPart2 = p2.Target as ILoginOutPart;
-                        if (loginOutPartp1 != null && loginOutPart2 != null)
+                        if (loginOutPart1 != null && loginOutPart2 != null)
                         {
-                            if (loginOutPartp1.Equals(loginOutPart2))
+                            if (loginOutPart1.Equals(loginOutPart2))
                             {
                                 return 0;
                             }
-                            if (loginOutPartp1.LoginOutPriority > loginOutPart2.LoginOutPriority)
+                            if (loginOutPart1.LoginOutPriority > loginOutPart2.LoginOutPriority)
                             {
                                 return -1;
                             }
-                            return loginOutPartp1.LoginOutPriority < loginOutPart2.LoginOutPriority ? 1 : 0;
+                            return loginOutPart1.LoginOutPriority < loginOutPart2.LoginOutPriority ? 1 : 0;
                         }
                         return 0;
                     });
