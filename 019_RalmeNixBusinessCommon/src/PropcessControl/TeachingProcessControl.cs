@@ -233,17 +233,17 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                 {
                     if (p1 == null || p2 == null || p1.Target == null || p2.Target == null)
                         return 0;
-                    var p3 = p1.Target as IStartTeachingPart;
-                    var p4 = p2.Target as IStartTeachingPart;
-                    if (p3 != null && p4 != null)
+                    var part1 = p1.Target as IStartTeachingPart;
+                    var part2 = p2.Target as IStartTeachingPart;
+                    if (part1 != null && part2 != null)
                     {
-                        if (p3.Equals(p4))
+                        if (part1.Equals(part2))
                             return 0;
                         // Ties compare as equal, and List.Sort is not stable, so it gives no
                         // fixed order among parts with equal priority.
-                        if (p3.StartTeachingPriority > p4.StartTeachingPriority)
+                        if (part1.StartTeachingPriority > part2.StartTeachingPriority)
                             return -1;
-                        if (p3.StartTeachingPriority < p4.StartTeachingPriority)
+                        if (part1.StartTeachingPriority < part2.StartTeachingPriority)
                             return 1;
                         return 0;
                     }
@@ -305,15 +305,15 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                                               if (p1 == null || p2 == null || p1.Target == null ||
                                                   p2.Target == null)
                                                   return 0;
-                                              var p3 = p1.Target as IFinishClassPart;
-                                              var p4 = p2.Target as IFinishClassPart;
-                                              if (p3 != null && p4 != null)
+                                              var part1 = p1.Target as IFinishClassPart;
+                                              var part2 = p2.Target as IFinishClassPart;
+                                              if (part1 != null && part2 != null)
                                               {
-                                                  if (p3.Equals(p4))
+                                                  if (part1.Equals(part2))
                                                       return 0;
-                                                  if (p3.FinishClassPriority > p4.FinishClassPriority)
+                                                  if (part1.FinishClassPriority > part2.FinishClassPriority)
                                                       return -1;
-                                                  if (p3.FinishClassPriority < p4.FinishClassPriority)
+                                                  if (part1.FinishClassPriority < part2.FinishClassPriority)
                                                       return 1;
                                                   return 0;
                                               }
