@@ -8,6 +8,7 @@ using RalmeNix.BusinessCommon.CommonService;
 using RalmeNix.BusinessCommon.ConstValue;
 using RalmeNix.BusinessCommon.MsgBoxService;
 using RalmeNix.GlobalLanguage;
+using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.User.pcTeachingLogin;
 using RalmeNix.JsonModel.User.pcTeachingLogout;
 using RalmeNix.UIResources.Enums;
@@ -214,7 +215,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                     // The server asks for confirmation. OK resends the same request with loginFlag
                     // "1", and this callback runs again for that reply, so the event stays unset
                     // until the second answer arrives.
-                    case 101046:
+                    case ResultCodeEnum.ClassTeaching:
                         DispatcherUtils.Invoke(() =>
                         {
                             if (MsgBoxService.MsgBoxService.ShowMsg(resp.serverResult.resultMessage,
@@ -257,7 +258,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                     case 0:
                     case 1:
                     case 200:
-                    case 101033:
+                    case ResultCodeEnum.SuccessWithoutResponeBody:
                         // The default schedule id means the server found no scheduled lesson for
                         // this class.
                         if (resp.scheduleId == SystemConstValue.DefaultScheduleId)
@@ -361,7 +362,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                         break;
                     // The server needs a subject. The user picks one and the login is resent with
                     // that subject. Cancelling reports the server message and fails.
-                    case 132004:
+                    case ResultCodeEnum.NotSetSubject:
                         IPrepareCenterService prepareCenterService =
                             CoreFactory.GetInstance().GetServiceFactory<IPrepareCenterServiceFcatory>().
                                 GetPrepareCenterService();
@@ -403,7 +404,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                         break;
                     // The server reports no curriculum. The localized message is shown instead of
                     // the server text.
-                    case 120003:
+                    case ResultCodeEnum.NotExistCurriculum:
                         args = new StartTeachingTipChangedArgs();
                         args.Tip = LanguageFactory.GetStringByKey("BusinessCommon_NotExistCurriculum");
                         SystemProcessControl.TeachingProcess.OnStartTeachingTipChanged(args);
@@ -411,7 +412,7 @@ namespace RalmeNix.BusinessCommon.LoginServices
                         _teachloginAutoResetEvent.Set(); // 唤起
                         break;
                     // The server message is shown as-is and the login fails.
-                    case 10010:
+                    case ResultCodeEnum.NetError:
                         _success = false;
                         try
                         {
