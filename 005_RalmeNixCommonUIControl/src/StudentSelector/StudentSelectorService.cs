@@ -17,10 +17,10 @@ namespace RalmeNix.CommonUIControl.StudentSelector
     {
         /// <summary>
         /// Returns null if classId is null or empty or the request fails. Students in
-        /// selectedStuends are marked selected. A non-null studentRange limits which students are
+        /// selectedStudents are marked selected. A non-null studentRange limits which students are
         /// included.
         /// </summary>
-        public TeachTaskClassInfo GetClassStudentsInfo(string classId, List<string> selectedStuends = null, List<string> studentRange=null)
+        public TeachTaskClassInfo GetClassStudentsInfo(string classId, List<string> selectedStudents = null, List<string> studentRange=null)
         {
             if (string.IsNullOrEmpty(classId)) return null;
 
@@ -35,7 +35,7 @@ namespace RalmeNix.CommonUIControl.StudentSelector
 
             if (service.GetJsonData(req, out resp, out errMsg, true))
             {
-                return ConvertFromResp(resp, selectedStuends, studentRange);
+                return ConvertFromResp(resp, selectedStudents, studentRange);
             }
             else
             {
@@ -52,7 +52,7 @@ namespace RalmeNix.CommonUIControl.StudentSelector
         /// students appear twice. Students whose teamId matches no group appear only in the flat
         /// list.
         /// </summary>
-        private TeachTaskClassInfo ConvertFromResp(GetClassStudentsResp resp, List<string> selectedStuends, List<string> studentRange = null)
+        private TeachTaskClassInfo ConvertFromResp(GetClassStudentsResp resp, List<string> selectedStudents, List<string> studentRange = null)
         {
             if (null == resp) return null;
 
@@ -103,7 +103,7 @@ namespace RalmeNix.CommonUIControl.StudentSelector
                                 // none.
                                 foreach (var studentInfo1 in ss.Where(studentInfo1 => null == studentRange || studentRange.Any(o => o.Equals(studentInfo1.userId))))
                                 {
-                                    if (null != selectedStuends && selectedStuends.Any(o => o.Equals(studentInfo1.userId)))
+                                    if (null != selectedStudents && selectedStudents.Any(o => o.Equals(studentInfo1.userId)))
                                     {
                                         gInfo.StudentInfos.Add(StudentConverterToTeachTaskStudentInfo(studentInfo1, resp.classId,true));
 
@@ -130,7 +130,7 @@ namespace RalmeNix.CommonUIControl.StudentSelector
             {
                 foreach (var studentInfo in resp.studentInfoList.Where(studentInfo => null == studentRange || studentRange.Any(o => o.Equals(studentInfo.userId))))
                 {
-                    if (null != selectedStuends && selectedStuends.Any(o => o.Equals(studentInfo.userId)))
+                    if (null != selectedStudents && selectedStudents.Any(o => o.Equals(studentInfo.userId)))
                     {
                         classInfo.StudentInfos.Add(StudentConverterToTeachTaskStudentInfo(studentInfo, resp.classId,true));
                     }
