@@ -448,7 +448,7 @@ namespace RalmeNix.UIResources.Controls
         /// drop-down windows; if that window is this popup, the window listed just before it is
         /// returned instead.
         /// </summary>
-        private static Window GetActvieWindow()
+        private static Window GetActiveWindow()
         {
             if (System.Windows.Application.Current.Windows.SyncRoot != null)
             {
