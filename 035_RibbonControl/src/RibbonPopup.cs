@@ -81,21 +81,21 @@ namespace RibbonControl
 
                 case PlacementMode.Fllow:
 
-                    Point absoulotPoint = _targetElement.PointToScreen(new Point(0, 0));
+                    Point absolutePoint = _targetElement.PointToScreen(new Point(0, 0));
 
                     // Opens above the target when there is no room below within the work area, and
                     // otherwise opens just beneath it; e.g. work area height 1000, target at Y 900
                     // with height 30 and popup height 200 gives 1000-900-200-30 < 0, so Y = 700.
-                    if ((screenHeight - absoulotPoint.Y - setPoint.Y - _targetElement.ActualHeight) < 0)
+                    if ((screenHeight - absolutePoint.Y - setPoint.Y - _targetElement.ActualHeight) < 0)
                     {
-                        point.Y = absoulotPoint.Y - setPoint.Y;
+                        point.Y = absolutePoint.Y - setPoint.Y;
                     }
                     else
                     {
-                        point.Y = absoulotPoint.Y + _targetElement.ActualHeight;
+                        point.Y = absolutePoint.Y + _targetElement.ActualHeight;
                     }
 
-                    if ((screenWidth - absoulotPoint.X - setPoint.X) < 0)
+                    if ((screenWidth - absolutePoint.X - setPoint.X) < 0)
                     {
                         // Clamped against the right edge: with width 1920, X 1800 and popup width
                         // 300, X becomes 1620.
@@ -103,42 +103,42 @@ namespace RibbonControl
                     }
                     else
                     {
-                        point.X = absoulotPoint.X;
+                        point.X = absolutePoint.X;
                     }
                     return point;
 
                 case PlacementMode.Left:
 
-                    Point leftabsoulotPoint = _targetElement.PointToScreen(new Point(0, 0));
+                    Point leftAbsolutePoint = _targetElement.PointToScreen(new Point(0, 0));
 
                     // Opens to the left of the target. When there is no room on the left, it moves
                     // to the right side, or to X 0 above or below the target when neither side
                     // fits.
-                    if ((leftabsoulotPoint.X - setPoint.X) < 0)
+                    if ((leftAbsolutePoint.X - setPoint.X) < 0)
                     {
-                        if (screenWidth - leftabsoulotPoint.X - _targetElement.ActualWidth - setPoint.X < 0)
+                        if (screenWidth - leftAbsolutePoint.X - _targetElement.ActualWidth - setPoint.X < 0)
                         {
                             point.X = 0;
 
-                            if ((screenHeight - leftabsoulotPoint.Y - setPoint.Y - _targetElement.ActualHeight) < 0)
+                            if ((screenHeight - leftAbsolutePoint.Y - setPoint.Y - _targetElement.ActualHeight) < 0)
                             {
-                                point.Y = leftabsoulotPoint.Y - setPoint.Y;
+                                point.Y = leftAbsolutePoint.Y - setPoint.Y;
                             }
                             else
                             {
-                                point.Y = leftabsoulotPoint.Y + _targetElement.ActualHeight;
+                                point.Y = leftAbsolutePoint.Y + _targetElement.ActualHeight;
                             }
                         }
                         else
                         {
-                            point.X = leftabsoulotPoint.X + _targetElement.ActualWidth;
-                            point.Y = leftabsoulotPoint.Y;
+                            point.X = leftAbsolutePoint.X + _targetElement.ActualWidth;
+                            point.Y = leftAbsolutePoint.Y;
                         }
                     }
                     else
                     {
-                        point.X = leftabsoulotPoint.X - setPoint.X;
-                        point.Y = leftabsoulotPoint.Y;
+                        point.X = leftAbsolutePoint.X - setPoint.X;
+                        point.Y = leftAbsolutePoint.Y;
                     }
                     return point;
 
