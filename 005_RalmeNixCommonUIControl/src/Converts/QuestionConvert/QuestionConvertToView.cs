@@ -450,8 +450,8 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         foreach (var item2 in item.QuestionTypeLevelList)
                         {
-                            ComboBoxItemcs combobxiteem = new ComboBoxItemcs(item2.Text,item2.Other);
-                            question.QuestionTypeLevelList.Add(combobxiteem);
+                            ComboBoxItemcs comboBoxItem = new ComboBoxItemcs(item2.Text,item2.Other);
+                            question.QuestionTypeLevelList.Add(comboBoxItem);
                         }
                     }
                     if (item.itemlist != null && item.itemlist.Length>0)
