@@ -220,10 +220,10 @@ namespace RalmeNix.CommonUIControl.Task
             {
                 var o = AllTaskList[i];
                 //自由任务1,整体同步任务2，个人同步任务3，拓展任务4，
-                var tt = (int)o.TaskType;
+                var taskType = (int)o.TaskType;
                 // Headers whose type lies outside 1 to 4 are left untouched. They keep their tasks
                 // even when InitData brings no new ones for them.
-                if ((tt < 1) || (tt > 4))
+                if ((taskType < 1) || (taskType > 4))
                 {
                     continue;
                 }
