@@ -274,7 +274,7 @@ namespace RalmeNix.CommonUIControl.Task
         /// <summary>
         /// 拓展任务按创建时间排序
         /// </summary>
-        private void SortExtentdTasksByTime()
+        private void SortExtendedTasksByTime()
         {
             var extentHeader =
                 AllTaskList.FirstOrDefault(o => o.TaskType == TaskNavigationEnum.Extended);
@@ -426,7 +426,7 @@ namespace RalmeNix.CommonUIControl.Task
             }
             // Headers are trimmed first, so only the surviving extended tasks are then sorted.
             AdjustHeaders();
-            SortExtentdTasksByTime();
+            SortExtendedTasksByTime();
         }
 
         /// <summary>

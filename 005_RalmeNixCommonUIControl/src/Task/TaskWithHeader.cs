@@ -37,7 +37,7 @@ namespace RalmeNix.CommonUIControl.Task
         }
 
         /// <summary>
-        /// The whole collection can be swapped out, as SortExtentdTasksByTime does, so bindings
+        /// The whole collection can be swapped out, as SortExtendedTasksByTime does, so bindings
         /// must follow this property and not just one collection instance.
         /// </summary>
         public ObservableCollection<RalmeNix.JsonModel.Task.QueryTaskList.Task> Tasks
