@@ -47,7 +47,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                     // When there are more answers than markers, the count still advances but
                     // nothing is replaced.
                     if (indx < 0) continue;
-                    string tmpstr = question.answerlist[i].content;
+                    string blankAnswer = question.answerlist[i].content;
 
                     // Later answers with the same sequenceno belong to the same blank. They are
                     // joined with #BLANKSPLIT#, and their sequenceno is recorded so the outer loop
@@ -57,17 +57,17 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                         if (question.answerlist[i].sequenceno != question.answerlist[j].sequenceno)
                             continue;
 
-                        tmpstr = tmpstr + "#BLANKSPLIT#" + question.answerlist[j].content;
+                        blankAnswer = blankAnswer + "#BLANKSPLIT#" + question.answerlist[j].content;
                         splitstr = splitstr + question.answerlist[j].sequenceno + ",";
                     }
                     splitstr = splitstr + question.answerlist[i].sequenceno + ",";
                     
-                    tmpstr = QuestionConvertToEdit.GetImageHttpSrc(tmpstr);
+                    blankAnswer = QuestionConvertToEdit.GetImageHttpSrc(blankAnswer);
                     // The underline tags are stripped unless a closing </u> appears after the
                     // first character.
-                    if (tmpstr.IndexOf("</u>", StringComparison.Ordinal) < 1)
+                    if (blankAnswer.IndexOf("</u>", StringComparison.Ordinal) < 1)
                     {
-                        tmpstr = tmpstr.Replace("<u>", "").Replace("</u>", "");
+                        blankAnswer = blankAnswer.Replace("<u>", "").Replace("</u>", "");
                     }
                     if (question.answerlist.Length <= 2)
                     {
@@ -75,21 +75,21 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                             && (question.answerlist[0].sequenceno != question.answerlist[1].sequenceno))
                         {
                             // 两个小空，一个大空 排版处理
-                            result = result + "(" + count + ") " + tmpstr + "<br/>";
+                            result = result + "(" + count + ") " + blankAnswer + "<br/>";
                         }
                         else
                         {
-                             result = result + tmpstr + "<br/>"; 
+                             result = result + blankAnswer + "<br/>"; 
                         }
                        
                     }
                     else
                     {
-                         result = result + "(" + count + ") " + tmpstr + "<br/>"; 
+                         result = result + "(" + count + ") " + blankAnswer + "<br/>"; 
                     }
                    
-                    tmpstr = HtmlToXamlConverter.ConvertHtmlToXaml(tmpstr, false);
-                    tmpstr = tmpstr.Replace("<Section xml:space=\"preserve\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Paragraph>", "").Replace("</Paragraph></Section>", "");
+                    blankAnswer = HtmlToXamlConverter.ConvertHtmlToXaml(blankAnswer, false);
+                    blankAnswer = blankAnswer.Replace("<Section xml:space=\"preserve\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Paragraph>", "").Replace("</Paragraph></Section>", "");
 
                     // Every blank is drawn as a plain underline, whatever the answer text is.
                     question.TitleContent = question.TitleContent.Substring(0, indx) + "<Span Foreground=\"#1563a6\" BaselineAlignment=\"Baseline\">__________ </Span>" + question.TitleContent.Substring(indx + "#BLANK#".Length);
@@ -160,13 +160,13 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                     if (indx < 0)
                         continue;
 
-                    string tmpstr = "";
+                    string blankAnswer = "";
                         string tmpScoreStr = "";
                     // MyAnswer is indexed by blank number (count - 1), not by i, so it must have
                     // at least count entries.
                     if (question.MyAnswer != null&&(question.MyAnswer.Count + numCount - 1  >= i && question.MyAnswer.Count > count - 1))
                     {
-                        tmpstr = question.MyAnswer[count - 1].content;
+                        blankAnswer = question.MyAnswer[count - 1].content;
                         string answerResult =  question.MyAnswer[count - 1].result;
                             if (question.typelevel == "4" && !string.IsNullOrEmpty(answerResult))
                             {
@@ -181,7 +181,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                                              "Themes/Images/QuestionImage/Buttons/right.png";
                                 }
 
-                                tmpstr = tmpstr + "  <img src=\"" + imgstr +
+                                blankAnswer = blankAnswer + "  <img src=\"" + imgstr +
                                             "\" type=\"Judge\"  code=\"\"  /> ";
 
                                 // scoreList has one entry per sequenceno group, so it lines up
@@ -198,7 +198,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                     {
                         string imgstr = SystemConstValue.CURRENT_PATH_RIGHT +
                                         "Themes/Images/QuestionImage/Buttons/mistake.png";
-                        tmpstr = tmpstr + "     <img src=\"" + imgstr +
+                        blankAnswer = blankAnswer + "     <img src=\"" + imgstr +
                                    "\" type=\"Judge\"  code=\"\" /> ";
 
                         if (scoreList != null && scoreList.Count > 0)
@@ -213,10 +213,10 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                     splitstr = splitstr + question.answerlist[i].sequenceno + ",";
 
 
-                    tmpstr = QuestionConvertToEdit.GetImageHttpSrc(tmpstr);
-                    if (tmpstr.IndexOf("</u>", StringComparison.Ordinal) < 1)
+                    blankAnswer = QuestionConvertToEdit.GetImageHttpSrc(blankAnswer);
+                    if (blankAnswer.IndexOf("</u>", StringComparison.Ordinal) < 1)
                     {
-                        tmpstr = tmpstr.Replace("<u>", "").Replace("</u>", "");
+                        blankAnswer = blankAnswer.Replace("<u>", "").Replace("</u>", "");
                     }
 
                     if (question.MyAnswer != null && question.MyAnswer.Count <= 2)
@@ -225,26 +225,26 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                             && (question.MyAnswer[0].sequenceno != question.MyAnswer[1].sequenceno))
                         {
                             // 两个小空，一个大空 排版处理
-                            result = result + "(" + count + ") " + tmpstr + "<br/>";
+                            result = result + "(" + count + ") " + blankAnswer + "<br/>";
                         }
                         else
                         {
-                            result = result + tmpstr + "<br/>";
+                            result = result + blankAnswer + "<br/>";
                         }
 
                     }
                     else
                     {
 
-                        result = result + "(" + count + ") " + tmpstr + "<br/>";
+                        result = result + "(" + count + ") " + blankAnswer + "<br/>";
                     }
 
 
-                    tmpstr = HtmlToXamlConverter.ConvertHtmlToXaml(tmpstr, false);
+                    blankAnswer = HtmlToXamlConverter.ConvertHtmlToXaml(blankAnswer, false);
                     // Both Section wrapper forms are removed so that the converted XAML can sit
                     // inline inside a Span.
-                    tmpstr =
-                        tmpstr.Replace(
+                    blankAnswer =
+                        blankAnswer.Replace(
                             "<Section xml:space=\"preserve\" xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\"><Paragraph>",
                             "")
                             .Replace("</Paragraph></Section>", "")
@@ -258,14 +258,14 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 
                     // An empty answer still gets an underlined run, so the blank stays visible and
                     // can carry the score.
-                    if (string.IsNullOrEmpty(tmpstr))
+                    if (string.IsNullOrEmpty(blankAnswer))
                     {
                         question.TitleContent = question.TitleContent.Substring(0, indx) + "<Span Foreground=\"#1563a6\" BaselineAlignment=\"Baseline\"><Span.TextDecorations><TextDecoration Location =\"Underline\"  PenOffset=\"2\"/></Span.TextDecorations >       <Span Foreground=\"#ca6333\">" + tmpScoreStr + "</Span></Span>" +
                                             question.TitleContent.Substring(indx + "#BLANK#".Length);
                     }
                     else
                     {
-                        question.TitleContent = question.TitleContent.Substring(0, indx) + "   <Span Foreground=\"#1563a6\" BaselineAlignment=\"Baseline\"><Span.TextDecorations><TextDecoration Location =\"Underline\"  PenOffset=\"2\"/></Span.TextDecorations ><Span Foreground=\"#333333\">   " + tmpstr + "</Span><Span Foreground=\"#ca6333\">" + tmpScoreStr + "</Span> </Span>" +
+                        question.TitleContent = question.TitleContent.Substring(0, indx) + "   <Span Foreground=\"#1563a6\" BaselineAlignment=\"Baseline\"><Span.TextDecorations><TextDecoration Location =\"Underline\"  PenOffset=\"2\"/></Span.TextDecorations ><Span Foreground=\"#333333\">   " + blankAnswer + "</Span><Span Foreground=\"#ca6333\">" + tmpScoreStr + "</Span> </Span>" +
                                             question.TitleContent.Substring(indx + "#BLANK#".Length);
                     }
 
