@@ -171,17 +171,17 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                             if (question.typelevel == "4" && !string.IsNullOrEmpty(answerResult))
                             {
                                 // 显示正确或错误的图标
-                                string imgstr = SystemConstValue.CURRENT_PATH_RIGHT + "Themes/Images/QuestionImage/Buttons/mistake.png";
+                                string iconPath = SystemConstValue.CURRENT_PATH_RIGHT + "Themes/Images/QuestionImage/Buttons/mistake.png";
                                 // A result of "2" shows the right icon. Every other non-empty
                                 // result shows the mistake icon.
                                 if (!string.IsNullOrEmpty(question.MyAnswer[count - 1].result) &&
                                     question.MyAnswer[count - 1].result == "2")
                                 {
-                                    imgstr = SystemConstValue.CURRENT_PATH_RIGHT +
+                                    iconPath = SystemConstValue.CURRENT_PATH_RIGHT +
                                              "Themes/Images/QuestionImage/Buttons/right.png";
                                 }
 
-                                blankAnswer = blankAnswer + "  <img src=\"" + imgstr +
+                                blankAnswer = blankAnswer + "  <img src=\"" + iconPath +
                                             "\" type=\"Judge\"  code=\"\"  /> ";
 
                                 // scoreList has one entry per sequenceno group, so it lines up
@@ -196,9 +196,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                         //没有作答默认错误
                     if ((question.MyAnswer == null || question.MyAnswer.Count <= 0) && question.typelevel == "4")
                     {
-                        string imgstr = SystemConstValue.CURRENT_PATH_RIGHT +
+                        string iconPath = SystemConstValue.CURRENT_PATH_RIGHT +
                                         "Themes/Images/QuestionImage/Buttons/mistake.png";
-                        blankAnswer = blankAnswer + "     <img src=\"" + imgstr +
+                        blankAnswer = blankAnswer + "     <img src=\"" + iconPath +
                                    "\" type=\"Judge\"  code=\"\" /> ";
 
                         if (scoreList != null && scoreList.Count > 0)
@@ -343,13 +343,13 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                             {
                                 if (st == "0")
                                 {
-                                    string imgstr = AppDomain.CurrentDomain.BaseDirectory + "Themes\\Images\\QuestionImage\\Buttons\\right.png";
-                                    answers.Append("<img src=\"" + imgstr + "\" Code=\"\" />,");
+                                    string iconPath = AppDomain.CurrentDomain.BaseDirectory + "Themes\\Images\\QuestionImage\\Buttons\\right.png";
+                                    answers.Append("<img src=\"" + iconPath + "\" Code=\"\" />,");
                                 }
                                 else
                                 {
-                                    string imgstr = AppDomain.CurrentDomain.BaseDirectory + "Themes\\Images\\QuestionImage\\Buttons\\mistake.png";
-                                    answers.Append("<img src=\"" + imgstr + "\" Code=\"\" />,");
+                                    string iconPath = AppDomain.CurrentDomain.BaseDirectory + "Themes\\Images\\QuestionImage\\Buttons\\mistake.png";
+                                    answers.Append("<img src=\"" + iconPath + "\" Code=\"\" />,");
                                 }
                             }
                             else
