@@ -291,23 +291,23 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             if (matches.Count <= 0) return;
             foreach (Match m in matches)
             {
-                string tmp = m.Groups[0].Value;
+                string imageTag = m.Groups[0].Value;
 
-                string tmpValue = "<Image ";
-                if (string.IsNullOrEmpty(tmp)) continue;
+                string newImageTag = "<Image ";
+                if (string.IsNullOrEmpty(imageTag)) continue;
 
-                MatchCollection tageMatch = Regex.Matches(tmp, @"([^\s=]+)=(""|')(.*?)(""|')");
+                MatchCollection tageMatch = Regex.Matches(imageTag, @"([^\s=]+)=(""|')(.*?)(""|')");
 
                 foreach (Match match in tageMatch)
                 {
-                    tmpValue += " " + match.Groups[1].Value + "=\"" + match.Groups[3].Value + "\"";
+                    newImageTag += " " + match.Groups[1].Value + "=\"" + match.Groups[3].Value + "\"";
                 }
 
-                tmpValue += " Margin=\"0,4,0,0\" />";
+                newImageTag += " Margin=\"0,4,0,0\" />";
 
                 // Replace swaps every identical copy of this tag at once. A later match with the
                 // same text then no longer finds its original text and is left alone.
-                question.TitleContent = question.TitleContent.Replace(tmp, tmpValue);
+                question.TitleContent = question.TitleContent.Replace(imageTag, newImageTag);
             }
         }
 
