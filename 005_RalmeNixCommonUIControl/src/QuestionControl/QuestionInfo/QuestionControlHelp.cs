@@ -296,9 +296,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                 string newImageTag = "<Image ";
                 if (string.IsNullOrEmpty(imageTag)) continue;
 
-                MatchCollection tageMatch = Regex.Matches(imageTag, @"([^\s=]+)=(""|')(.*?)(""|')");
+                MatchCollection attributeMatches = Regex.Matches(imageTag, @"([^\s=]+)=(""|')(.*?)(""|')");
 
-                foreach (Match match in tageMatch)
+                foreach (Match match in attributeMatches)
                 {
                     newImageTag += " " + match.Groups[1].Value + "=\"" + match.Groups[3].Value + "\"";
                 }
