@@ -356,8 +356,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
         {
             //图片最大宽度
             int MaxImageWidth = ClipBoardAnalyzer.MaxImageWidth;
-            string str = "";
-            string str2 = "";
+            string pngPath = "";
+            string imagePath = "";
             if (type == "Table")
             {
                 MaxImageWidth = 200;
@@ -394,12 +394,12 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
                                 //强制转无损的PNG 
                                 var encoder = new PngBitmapEncoder();
                                 encoder.Frames.Add(BitmapFrame.Create(c));
-                                str = TempPath + "\\" + Guid.NewGuid().ToString() + ".png";
-                                if (File.Exists(str))
+                                pngPath = TempPath + "\\" + Guid.NewGuid().ToString() + ".png";
+                                if (File.Exists(pngPath))
                                 {
-                                    File.Delete(str);
+                                    File.Delete(pngPath);
                                 }
-                                using (var fs = File.Create(str))
+                                using (var fs = File.Create(pngPath))
                                 {
                                     encoder.Save(fs);
                                 }
@@ -407,20 +407,20 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
 
 
                                 //未处理得情况下长图片会变得很大 
-                                var img = System.Drawing.Image.FromFile(str);
+                                var img = System.Drawing.Image.FromFile(pngPath);
                                 var imgWidth = img.Width;
                                 img.Dispose();
                                 if (imgWidth > MaxImageWidth)
                                 {
                                   
-                                    str2 = SystemConstValue.TEMP_DATA_PATH + @"\" + Guid.NewGuid() + FileHelper.GetFileExt(n.Attributes["UriSource"].Value);
+                                    imagePath = SystemConstValue.TEMP_DATA_PATH + @"\" + Guid.NewGuid() + FileHelper.GetFileExt(n.Attributes["UriSource"].Value);
                                     
-                                    ImageUtils.MakeThumbnail(str, str2, MaxImageWidth, 0, "W",
-                                        FileHelper.GetFileExt(str));
+                                    ImageUtils.MakeThumbnail(pngPath, imagePath, MaxImageWidth, 0, "W",
+                                        FileHelper.GetFileExt(pngPath));
                                 }
                                 else
                                 {
-                                    str2 = str;
+                                    imagePath = pngPath;
                                 }
 
                             }
@@ -436,7 +436,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
 
                 }
             }
-            return str2;
+            return imagePath;
         }
 
 
