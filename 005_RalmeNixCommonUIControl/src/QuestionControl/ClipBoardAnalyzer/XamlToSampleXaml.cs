@@ -390,10 +390,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
 
                                 //索引往前移
                                 imageIndex++;
-                                var c = bitmap as BitmapSource;
                                 //强制转无损的PNG 
                                 var encoder = new PngBitmapEncoder();
-                                encoder.Frames.Add(BitmapFrame.Create(c));
+                                encoder.Frames.Add(BitmapFrame.Create(bitmap));
                                 pngPath = TempPath + "\\" + Guid.NewGuid().ToString() + ".png";
                                 if (File.Exists(pngPath))
                                 {
