@@ -62,8 +62,8 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             IsHttpMode = isHttpMode;
             try
             {
-                string temp = HtmlToXamlConverter.ConvertHtmlToXaml(content, true, IsQuestionSelect, IsChangeQuestion,  IsQuestionDetail);
-                doc = (FlowDocument)XamlReader.Parse(temp);
+                string xaml = HtmlToXamlConverter.ConvertHtmlToXaml(content, true, IsQuestionSelect, IsChangeQuestion,  IsQuestionDetail);
+                doc = (FlowDocument)XamlReader.Parse(xaml);
             }
             catch (Exception ex)
             {
