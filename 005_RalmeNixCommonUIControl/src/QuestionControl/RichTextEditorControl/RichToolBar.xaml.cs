@@ -98,16 +98,16 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 // Files over 800 KB are always shrunk, even when already narrow enough. In that
                 // case the target width becomes the image's own width, so a 500 px, 900 KB image
                 // with a 600 px limit is re-encoded at 500 px instead of being scaled up.
-                bool flag = FileUtils.GetFileSizeByKb(fileName) > 800;
+                bool isLargeFile = FileUtils.GetFileSizeByKb(fileName) > 800;
                 var image = Image.FromFile(fileName);
                 var imgTmpPath = $"{SystemConstValue.TEMP_DATA_PATH}\\{Guid.NewGuid()}{FileHelper.GetFileExt(fileName)}";
                 // A non-short-circuit | is used, but both operands are plain bools so the result
                 // is the same as ||.
-                if (image.Width > maxWidth | flag)
+                if (image.Width > maxWidth | isLargeFile)
                 {
                     try
                     {
-                        if (flag)
+                        if (isLargeFile)
                         {
                             maxWidth = Math.Min(maxWidth, image.Width);
                         }
@@ -177,15 +177,15 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
             }
 
             var targetImage = formulaEdit.GetFormulaImage();
-            bool flag = FileUtils.GetFileSizeByKb(targetImage) > 800;
+            bool isLargeFile = FileUtils.GetFileSizeByKb(targetImage) > 800;
             var image = Image.FromFile(targetImage);
             var imgTmpPath = SystemConstValue.TEMP_DATA_PATH + "\\" + Guid.NewGuid() + FileHelper.GetFileExt(formulaEdit.GetFormulaImage());
 
-            if (image.Width > maxWidth | flag)
+            if (image.Width > maxWidth | isLargeFile)
             {
                 try
                 {
-                    if (flag)
+                    if (isLargeFile)
                     {
                         maxWidth = Math.Min(maxWidth, image.Width);
                     }
@@ -759,16 +759,16 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
 
             var fileName = sourcePath;
 
-            bool flag = FileUtils.GetFileSizeByKb(fileName) > 800;
+            bool isLargeFile = FileUtils.GetFileSizeByKb(fileName) > 800;
             var image = Image.FromFile(fileName);
             var imgTmpPath = $"{SystemConstValue.TEMP_DATA_PATH}\\{Guid.NewGuid()}{FileHelper.GetFileExt(fileName)}";
             // Uses the same width and size rules as InsertImage_Click. Captures wider than the
             // limit are bounded by height too when they are taller than the limit.
-            if (image.Width > maxWidth | flag)
+            if (image.Width > maxWidth | isLargeFile)
             {
                 try
                 {
-                    if (flag)
+                    if (isLargeFile)
                     {
                         maxWidth = Math.Min(maxWidth, image.Width);
                     }
