@@ -45,10 +45,10 @@ namespace RalmeNix.CommonUIControl.Screenshot
         /// </returns>
         protected override bool ReleaseHandle()
         {
-            bool flag = DllImportUtils.User32ImportUtils.DestroyIcon(this.handle);
+            bool isDestroyed = DllImportUtils.User32ImportUtils.DestroyIcon(this.handle);
             // Reset to the invalid marker so the icon is not destroyed a second time.
             this.handle = new IntPtr(-1);
-            return flag;
+            return isDestroyed;
         }
 
         /// <summary>
