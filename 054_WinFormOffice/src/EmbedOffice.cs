@@ -129,9 +129,9 @@ namespace WinFormOffice
                 Graphics g = this.CreateGraphics();
                 Bitmap bitmap = new Bitmap(this.Size.Width, this.Size.Height, g);
                 Graphics memory = Graphics.FromImage(bitmap);
-                IntPtr h = memory.GetHdc();
-                DllImportUtils.User32ImportUtils.PrintWindow(this.Handle, h, 0);
-                memory.ReleaseHdc(h);
+                IntPtr hdc = memory.GetHdc();
+                DllImportUtils.User32ImportUtils.PrintWindow(this.Handle, hdc, 0);
+                memory.ReleaseHdc(hdc);
                 // The file name becomes, for example, "CaptureImg\temp<guid>+.png", so every
                 // capture gets a distinct path.
                 string path = AppDomain.CurrentDomain.BaseDirectory + "CaptureImg";
