@@ -135,10 +135,10 @@ namespace WinFormOffice
                 // The file name becomes, for example, "CaptureImg\temp<guid>+.png", so every
                 // capture gets a distinct path.
                 string path = AppDomain.CurrentDomain.BaseDirectory + "CaptureImg";
-                string s = path + "\\" + "temp"+Guid.NewGuid() + @"+.png";
+                string imagePath = path + "\\" + "temp"+Guid.NewGuid() + @"+.png";
                 System.IO.Directory.CreateDirectory(path);
-                bitmap.Save(s);
-                return s;
+                bitmap.Save(imagePath);
+                return imagePath;
             }
             catch(Exception e)
             {
