@@ -231,12 +231,12 @@ namespace WinFormOffice
             {
                 return;
             }
-            string s = strType + splitFlag + strCmd;
+            string message = strType + splitFlag + strCmd;
             if (!string.IsNullOrEmpty(strAppendParam))
             {
-                s += splitFlag + strAppendParam;
+                message += splitFlag + strAppendParam;
             }
-            SendString(s);
+            SendString(message);
         }
 
         /// <summary>
@@ -251,8 +251,8 @@ namespace WinFormOffice
                 return;
             }
             strReturn = string.Empty;
-            string s = strType + splitFlag + strCmd;
-            SendString(s);
+            string message = strType + splitFlag + strCmd;
+            SendString(message);
             lock (obj)
             {
                 // If the reply has already been handled before this Wait starts, the pulse is lost
@@ -276,12 +276,12 @@ namespace WinFormOffice
                 return;
             }
             strReturn = string.Empty;
-            string s = strType + splitFlag + strCmd;
+            string message = strType + splitFlag + strCmd;
             if (!string.IsNullOrEmpty(strAppendParam))
             {
-                s += splitFlag + strAppendParam;
+                message += splitFlag + strAppendParam;
             }
-            SendString(s);
+            SendString(message);
             lock (obj)
             {
                 waitingReply = true;
