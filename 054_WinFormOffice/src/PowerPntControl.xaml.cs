@@ -177,9 +177,9 @@ namespace WinFormOffice
                 // 10). Payloads without ';' are ignored.
                 if (ss[2].Contains(";"))
                 {
-                    var tmp = ss[2].Split(';');
-                    int current = int.Parse(tmp[0]);
-                    int count = int.Parse(tmp[1]);
+                    var progressParts = ss[2].Split(';');
+                    int current = int.Parse(progressParts[0]);
+                    int count = int.Parse(progressParts[1]);
                     if (ExportProgress != null)
                     {
                         ExportProgress(current, count);
