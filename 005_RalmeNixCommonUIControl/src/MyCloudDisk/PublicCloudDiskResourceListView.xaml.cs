@@ -597,7 +597,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
                             imsg.NotifyColleagues(CloudDiskMsg.MSG_REFRESHFOLDERRESOURCE, lst);
                         });
                     }
-                    else if (resp.serverResult.resultCode == 109002)
+                    else if (resp.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.LimitExceeded)
                     {
                         DispatcherUtils.Invoke(() => MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_MaxFolderHaveResource"), LanguageFactory.GetStringByKey("GlobalLanguage_Prompt"), ShowModes.OnlyOne));
                         //资源已满
