@@ -22,20 +22,20 @@ namespace WinFormLib
         /// The runtime supplies the bodies. PreserveSig keeps each signature as declared, with no
         /// HRESULT translation.
         /// </summary>
-        [DispId((int)1)]
+        [DispId(1)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [TypeLibFunc((short)65)]
         void Startup();
 
-        [DispId((int)2)]
+        [DispId(2)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void Quit();
 
-        [DispId((int)3)]
+        [DispId(3)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void DocumentChange();
 
-        [DispId((int)4)]
+        [DispId(4)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void DocumentOpen(
             [In, MarshalAs(UnmanagedType.Interface)] Document Doc);
@@ -44,12 +44,12 @@ namespace WinFormLib
         /// Ids jump from 4 to 6, and renumbering to close the gap would send events to the wrong
         /// methods. Cancel is by ref so a value the handler sets goes back to the source.
         /// </summary>
-        [DispId((int)6)]
+        [DispId(6)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void DocumentBeforeClose(
             [In, MarshalAs(UnmanagedType.Interface)] Document Doc, [In] ref bool Cancel);
 
-        [DispId((int)7)]
+        [DispId(7)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void DocumentBeforePrint(
             [In, MarshalAs(UnmanagedType.Interface)] Document Doc, [In] ref bool Cancel);
@@ -57,12 +57,12 @@ namespace WinFormLib
         /// <summary>
         /// SaveAsUI is also by ref, so a handler may change it along with Cancel.
         /// </summary>
-        [DispId((int)8)]
+        [DispId(8)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void DocumentBeforeSave(
             [In, MarshalAs(UnmanagedType.Interface)] Document Doc, [In] ref bool SaveAsUI, [In] ref bool Cancel);
 
-        [DispId((int)9)]
+        [DispId(9)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void NewDocument(
             [In, MarshalAs(UnmanagedType.Interface)] Document Doc);
@@ -70,29 +70,29 @@ namespace WinFormLib
         /// <summary>
         /// Activation passes both the document and the window it was activated in.
         /// </summary>
-        [DispId((int)10)]
+        [DispId(10)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void WindowActivate(
             [In, MarshalAs(UnmanagedType.Interface)] Document Doc,
             [In, MarshalAs(UnmanagedType.Interface)] Window Wn);
 
-        [DispId((int)11)]
+        [DispId(11)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void WindowDeactivate(
             [In, MarshalAs(UnmanagedType.Interface)] Document Doc,
             [In, MarshalAs(UnmanagedType.Interface)] Window Wn);
 
-        [DispId((int)12)]
+        [DispId(12)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void WindowSelectionChange(
             [In, MarshalAs(UnmanagedType.Interface)] Selection Sel);
 
-        [DispId((int)13)]
+        [DispId(13)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void WindowBeforeRightClick(
             [In, MarshalAs(UnmanagedType.Interface)] Selection Sel, [In] ref bool Cancel);
 
-        [DispId((int)14)]
+        [DispId(14)]
         [MethodImplAttribute(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         void WindowBeforeDoubleClick(
             [In, MarshalAs(UnmanagedType.Interface)] Selection Sel, [In] ref bool Cancel);
