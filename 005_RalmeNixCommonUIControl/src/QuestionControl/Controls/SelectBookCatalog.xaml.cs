@@ -217,10 +217,10 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
             {
                 // Each filter list is joined into one string and wrapped as an item for the view
                 // model before the book list is queried again.
-                SelectBookCatalogVM.CurSelGrade=new JsonModel.ResourceOperate.CustomComboBoxItem("grade", (object)StringUtils.ListConvertString(e.NewValue.GradeList.ToArray()));
-                SelectBookCatalogVM.CurSelSubject = new JsonModel.ResourceOperate.CustomComboBoxItem("subject", (object)StringUtils.ListConvertString(e.NewValue.SubjectList.ToArray()));
-                SelectBookCatalogVM.CurSelTerm = new JsonModel.ResourceOperate.CustomComboBoxItem("term", (object)StringUtils.ListConvertString(e.NewValue.TermList.ToArray()));
-                SelectBookCatalogVM.CurSelSection = new JsonModel.ResourceOperate.CustomComboBoxItem("section", (object)StringUtils.ListConvertString(e.NewValue.SectionsList.ToArray()));
+                SelectBookCatalogVM.CurSelGrade=new JsonModel.ResourceOperate.CustomComboBoxItem("grade", StringUtils.ListConvertString(e.NewValue.GradeList.ToArray()));
+                SelectBookCatalogVM.CurSelSubject = new JsonModel.ResourceOperate.CustomComboBoxItem("subject", StringUtils.ListConvertString(e.NewValue.SubjectList.ToArray()));
+                SelectBookCatalogVM.CurSelTerm = new JsonModel.ResourceOperate.CustomComboBoxItem("term", StringUtils.ListConvertString(e.NewValue.TermList.ToArray()));
+                SelectBookCatalogVM.CurSelSection = new JsonModel.ResourceOperate.CustomComboBoxItem("section", StringUtils.ListConvertString(e.NewValue.SectionsList.ToArray()));
                 SelectBookCatalogVM.GetBookData();
             }
 
