@@ -121,7 +121,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       if (string.IsNullOrEmpty(this._subjectId))
         this.KnownledgeTreeView.StartItemLoading("0", new AsynTreeView2.DEL_GetItems(this.GetChildKnowledge), true);
       else
-        this.KnownledgeTreeView.StartItemLoading("0", (object)data, new AsynTreeView2.DEL_GetItems(this.GetChildKnowledge), LanguageFactory.GetStringByKey("GlobalLanguage_Knowledge"), true, false, false);
+        this.KnownledgeTreeView.StartItemLoading("0", data, new AsynTreeView2.DEL_GetItems(this.GetChildKnowledge), LanguageFactory.GetStringByKey("GlobalLanguage_Knowledge"), true, false, false);
     }
     private void SearchKnownledgeTree() {
       this.KnownledgeTreeView.ResetTree();
