@@ -26,7 +26,7 @@ namespace RalmeNix.CommonUIControl.MoreDataScrollView.PrepareCenter
 
         public object Content
         {
-            get { return (object)GetValue(ContentProperty); }
+            get { return GetValue(ContentProperty); }
             set { SetValue(ContentProperty, value); }
         }
         public static readonly DependencyProperty ContentProperty =
