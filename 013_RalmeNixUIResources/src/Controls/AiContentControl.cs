@@ -117,7 +117,7 @@ namespace RalmeNix.UIResources.Controls
         /// </summary>
         public object TitleContent
         {
-            get { return (object)GetValue(TitleContentProperty); }
+            get { return GetValue(TitleContentProperty); }
             set { SetValue(TitleContentProperty, value); }
         }
 
