@@ -38,8 +38,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     // as a FlowDocument.
                     var html = QuestionConvertToEdit.GetImageHttpSrc(xaml);                    
                     html = HtmlToXamlConverter.ConvertHtmlToXaml(html, true, iseditor,false, false);
-                    var res = (FlowDocument)XamlReader.Parse(html);
-                    return res;
+                    return (FlowDocument)XamlReader.Parse(html);
                 }
             }
             catch (Exception e)
@@ -67,14 +66,12 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                 string savedContent = sr.ReadToEnd();
                 sr.Close();
                 outputreslist.Add(savedContent);
-                object[] outputres = outputreslist.ToArray();
-                return outputres;
+                return outputreslist.ToArray();
             }
             else
             {
                 // A value that is not a FlowDocument gives an empty array.
-                object[] outputres = outputreslist.ToArray();
-                return outputres;
+                return outputreslist.ToArray();
             }
         }
     }
