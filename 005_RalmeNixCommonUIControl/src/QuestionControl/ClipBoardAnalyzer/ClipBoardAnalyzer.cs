@@ -129,8 +129,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
                             // An equation that also has a bitmap is pasted as a single image
                             // instead of converted text.
                             formats = DataFormats.Bitmap;
-                            string path = GetSingleImage();
-                            return path;
+                            return GetSingleImage();
                         }
 
                         return GetRtf(iData);
@@ -174,21 +173,18 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
                 if (Clipboard.ContainsData(DataFormats.Bitmap))
                 {
                     formats = DataFormats.Bitmap;
-                    string path = GetSingleImage();
-                    return path;
+                    return GetSingleImage();
                 }
 
                 if (iData.GetDataPresent(DataFormats.Html))
                 {
                     // HTML content is pasted as its plain text form, not as markup.
-                    string text = Clipboard.GetText();
-                    return text;
+                    return Clipboard.GetText();
                 }
 
                 if (iData.GetDataPresent(DataFormats.Text))
                 {
-                    string text = Clipboard.GetText();
-                    return text;
+                    return Clipboard.GetText();
                 }
             }
             catch (OutOfMemoryException)
