@@ -50,21 +50,18 @@ namespace RalmeNix.CommonUIControl.UpLoadResourceModel
         public bool AddMyContentForDiscuss(AddAndModifyContentReq req, out AddAndModifyContentResp resp)
         {
             var getJsonDataService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddAndModifyContentReq, AddAndModifyContentResp>();
-            var ret = getJsonDataService.GetJsonData(req, out resp, true);
-            return ret;
+            return getJsonDataService.GetJsonData(req, out resp, true);
         }
         public bool GetFileInfoByMd5List(GetFileInfoByMd5ListReq req, out GetFileInfoByMd5ListRsp resp)
         {
             var getJsonDataService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetFileInfoByMd5ListReq, GetFileInfoByMd5ListRsp>();
-            var ret = getJsonDataService.GetJsonData(req, out resp, true);
-            return ret;
+            return getJsonDataService.GetJsonData(req, out resp, true);
         }
 
         public bool GetContentListByMd5(GetContentListByMd5Req req, out GetContentListByMd5Rsp resp)
         {
             var getJsonDataService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetContentListByMd5Req, GetContentListByMd5Rsp>();
-            var ret = getJsonDataService.GetJsonData(req, out resp, true);
-            return ret;
+            return getJsonDataService.GetJsonData(req, out resp, true);
         }
     }
 }
