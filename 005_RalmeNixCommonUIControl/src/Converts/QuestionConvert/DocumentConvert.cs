@@ -31,8 +31,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     }
                     content = QuestionConvertToEdit.GetImageHttpSrc(content);
                     content = HtmlToXamlConverter.ConvertHtmlToXaml(content, true, false, false, false);//拆字转换
-                    FlowDocument doc = (FlowDocument)XamlReader.Parse(content);
-                    return doc;
+                    return (FlowDocument)XamlReader.Parse(content);
                 }
             }
             catch (Exception ex)
