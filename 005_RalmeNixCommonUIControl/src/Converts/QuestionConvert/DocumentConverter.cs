@@ -32,8 +32,7 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     // Blank or whitespace-only content gives null without an attempt to parse it.
                     if (!string.IsNullOrEmpty(content.Trim()))
                     {
-                        FlowDocument doc = (FlowDocument)XamlReader.Parse(content);
-                        return doc;
+                        return (FlowDocument)XamlReader.Parse(content);
                     }
                 }
                 catch (Exception)
