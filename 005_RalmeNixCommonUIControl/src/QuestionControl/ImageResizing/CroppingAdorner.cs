@@ -468,8 +468,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ImageResizing
                                                                      s_dpiX, s_dpiY, PixelFormats.Default);
             bmpCopyImage.Render(AdornedElement);
 
-            CroppedBitmap bmpCropped = new CroppedBitmap(bmpCopyImage, rcCrop);
-            return bmpCropped;
+            return new CroppedBitmap(bmpCopyImage, rcCrop);
         }
 
         private Thickness AdornerMargin()
