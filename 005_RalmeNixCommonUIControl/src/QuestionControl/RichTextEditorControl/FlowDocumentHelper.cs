@@ -100,8 +100,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                     // ColumnCount is a non-public Table property read through reflection. If it is
                     // renamed or missing, property is null and the next line throws.
                     System.Reflection.PropertyInfo property = type2.GetProperty("ColumnCount", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                    int num = (int)property.GetValue(table, null);
-                    return num;
+                    return (int)property.GetValue(table, null);
                 }
             }
             return 0;
