@@ -110,8 +110,7 @@ namespace RalmeNix.UIResources.Controls
             // handlers attached in code are not copied. The cast yields null if the parsed root is
             // not an AiCheckBox.
             var xamlText = XamlWriter.Save(this);
-            var clone = XamlReader.Parse(xamlText) as AiCheckBox;
-            return clone;
+            return XamlReader.Parse(xamlText) as AiCheckBox;
         }
     }
 }
