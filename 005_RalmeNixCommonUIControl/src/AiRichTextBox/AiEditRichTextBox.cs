@@ -182,10 +182,10 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
                     Rect adornedElementRect = new Rect(-2, -2, element.ActualWidth + 2, element.ActualHeight + 2);
                     AdornerLayer aly = AdornerLayer.GetAdornerLayer(element);
                     //得到所有的Adorner
-                    var alys = aly.GetAdorners(element);
-                    if (alys != null && alys.Length > 0)
+                    var adorners = aly.GetAdorners(element);
+                    if (adorners != null && adorners.Length > 0)
                     {
-                        foreach (Adorner item in alys)
+                        foreach (Adorner item in adorners)
                         {
                             //如果找到了当前控件的Adorner,直接返回
                             if (item.GetType().Equals(typeof(CroppingAdorner))) return;
@@ -226,11 +226,11 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
 
                 if (aly == null) return;
                 //获取所有的Adorner
-                var alys = aly.GetAdorners(element);
+                var adorners = aly.GetAdorners(element);
 
-                if (alys != null && alys.Length > 0)
+                if (adorners != null && adorners.Length > 0)
                 {
-                    foreach (var item in alys)
+                    foreach (var item in adorners)
                     {
                         //找到当前控件绑定的裁剪Adorner后移除
                         if (item.GetType().Equals(typeof(CroppingAdorner)))
