@@ -74,13 +74,13 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
     public static List<KnowledgeInformationList> AllKnowledgeInformationList {
       get {
         if (SelectKnownledge._allKnowledgeInformationList.Count == 0) {
-          IEnumerable<KnowledgeInformationList> source = ((IEnumerable<XElement>)SelectKnownledge._root.Elements((XName)"knowledgelist")).Select<XElement, KnowledgeInformationList>((Func<XElement, KnowledgeInformationList>)(n => new KnowledgeInformationList() {
+          IEnumerable<KnowledgeInformationList> source = ((IEnumerable<XElement>)SelectKnownledge._root.Elements((XName)"knowledgelist")).Select<XElement, KnowledgeInformationList>(n => new KnowledgeInformationList() {
             parentknowledgeid = n.Element((XName)"parentknowledgeid").Value,
             knowledgeid = n.Element((XName)"knowledgeid").Value,
             name = n.Element((XName)"name").Value,
             isleaf = n.Element((XName)"isleaf").Value,
             subjectid = n.Element((XName)"subjectid").Value
-          }));
+          });
           SelectKnownledge._allKnowledgeInformationList = source.ToList<KnowledgeInformationList>();
         }
         return SelectKnownledge._allKnowledgeInformationList;
@@ -141,13 +141,13 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
     private void SearchItem() {
       this._txt = this.txtSearch.Text.Trim();
       if (this._txt != "" && this._subjectId != "")
-        this._list = ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.isleaf == "1" && o.name.ToLower().Contains(this._txt.ToLower()) && o.subjectid == this._subjectId)).ToList<KnowledgeInformationList>();
+        this._list = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>(o => o.isleaf == "1" && o.name.ToLower().Contains(this._txt.ToLower()) && o.subjectid == this._subjectId).ToList<KnowledgeInformationList>();
       else if (this._txt != "" && this._subjectId == "")
-        this._list = ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.isleaf == "1" && o.name.ToLower().Contains(this._txt.ToLower()) && o.subjectid == this._subjectId)).ToList<KnowledgeInformationList>();
+        this._list = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>(o => o.isleaf == "1" && o.name.ToLower().Contains(this._txt.ToLower()) && o.subjectid == this._subjectId).ToList<KnowledgeInformationList>();
       else if (this._txt == "" && this._subjectId != "")
-        this._list = ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.isleaf == "1" && o.subjectid == this._subjectId)).ToList<KnowledgeInformationList>();
+        this._list = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>(o => o.isleaf == "1" && o.subjectid == this._subjectId).ToList<KnowledgeInformationList>();
       else
-        this._list = ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.isleaf == "1")).ToList<KnowledgeInformationList>();
+        this._list = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>(o => o.isleaf == "1").ToList<KnowledgeInformationList>();
       // No search results means the tree is left as it is.
       if (this._list == null || !this._list.Any<KnowledgeInformationList>())
         return;
@@ -164,7 +164,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       string KnowLedgeId = item.Tag as string;
       if (SelectKnownledge._root == null)
         SelectKnownledge._root = XElement.Load(SelectKnownledge.DataUrl);
-      foreach (KnowledgeInformationList knowledgeInformationList in ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.parentknowledgeid == KnowLedgeId)).ToList<KnowledgeInformationList>()) {
+      foreach (KnowledgeInformationList knowledgeInformationList in SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>(o => o.parentknowledgeid == KnowLedgeId).ToList<KnowledgeInformationList>()) {
         TreeViewItem treeViewItem1 = new TreeViewItem() {
           Tag = knowledgeInformationList.knowledgeid,
           Header = knowledgeInformationList.name
@@ -193,13 +193,13 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       }
       List<KnowledgeInformationList> children;
       if (string.IsNullOrEmpty(this._subjectId))
-        children = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.parentknowledgeid == fatherKnowledgeId)).ToList<KnowledgeInformationList>();
+        children = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>(o => o.parentknowledgeid == fatherKnowledgeId).ToList<KnowledgeInformationList>();
       else
-        children = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.parentknowledgeid == fatherKnowledgeId && o.subjectid == this._subjectId)).ToList<KnowledgeInformationList>();
+        children = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>(o => o.parentknowledgeid == fatherKnowledgeId && o.subjectid == this._subjectId).ToList<KnowledgeInformationList>();
       // When a node has no children, null is returned instead of an empty sequence.
       if (!children.Any<KnowledgeInformationList>())
         return null;
-      return children.Select<KnowledgeInformationList, AsynTreeView2.MyObject>((Func<KnowledgeInformationList, AsynTreeView2.MyObject>)(o => new AsynTreeView2.MyObject(o.name, o, o.isleaf, null, false)));
+      return children.Select<KnowledgeInformationList, AsynTreeView2.MyObject>(o => new AsynTreeView2.MyObject(o.name, o, o.isleaf, null, false));
     }
     private void ReTreeExpanded(IEnumerable<List<KnowledgeInformationList>> lineLists) {
       this.KnownledgeTreeView.ResetTree();
@@ -262,7 +262,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
     private void FindPre(string id) {
       if (id.Equals("0"))
         return;
-      List<KnowledgeInformationList> list = ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.knowledgeid == id)).ToList<KnowledgeInformationList>();
+      List<KnowledgeInformationList> list = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>(o => o.knowledgeid == id).ToList<KnowledgeInformationList>();
       if (!list.Any<KnowledgeInformationList>())
         return;
       foreach (KnowledgeInformationList knowledgeInformationList in list) {
@@ -296,7 +296,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
         return;
       MyKnownledge knownledge = new MyKnownledge(tagAsEntity.name, tagAsEntity.knowledgeid);
       // A point is added only if no item already in the list has the same ID.
-      if (this.SelectedListView.Items.Cast<object>().Select<object, MyKnownledge>((Func<object, MyKnownledge>)(o => o as MyKnownledge)).Any<MyKnownledge>((Func<MyKnownledge, bool>)(item => item != null && item.ID == knownledge.ID)))
+      if (this.SelectedListView.Items.Cast<object>().Select<object, MyKnownledge>(o => o as MyKnownledge).Any<MyKnownledge>(item => item != null && item.ID == knownledge.ID))
         return;
       this.SelectedListView.Items.Add(knownledge);
     }
@@ -305,7 +305,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       if (tagAsEntity == null || tagAsEntity.isleaf == "0" || tagAsEntity.knowledgeid == "0")
         return;
       MyKnownledge knownledge = new MyKnownledge(tagAsEntity.name, tagAsEntity.knowledgeid);
-      if (this.SelectedListView.Items.Cast<object>().Select<object, MyKnownledge>((Func<object, MyKnownledge>)(o => o as MyKnownledge)).Any<MyKnownledge>((Func<MyKnownledge, bool>)(item => item != null && item.ID == knownledge.ID)))
+      if (this.SelectedListView.Items.Cast<object>().Select<object, MyKnownledge>(o => o as MyKnownledge).Any<MyKnownledge>(item => item != null && item.ID == knownledge.ID))
         return;
       this.SelectedListView.Items.Add(knownledge);
     }
@@ -332,7 +332,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
         this.InitKnownledgeTree();
       } else {
         // With an empty subject id, every entry passes this filter.
-        this.CertainSubjectKnowledgeInformationList = ((IEnumerable<KnowledgeInformationList>)SelectKnownledge.AllKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => string.IsNullOrEmpty(this._subjectId) || o.subjectid == this._subjectId)).ToList<KnowledgeInformationList>();
+        this.CertainSubjectKnowledgeInformationList = SelectKnownledge.AllKnowledgeInformationList.Where<KnowledgeInformationList>(o => string.IsNullOrEmpty(this._subjectId) || o.subjectid == this._subjectId).ToList<KnowledgeInformationList>();
         this.KnownledgeTreeView.ResetTree();
         TreeViewItem treeViewItem1 = new TreeViewItem();
         KnowledgeInformationList data = new KnowledgeInformationList() {
@@ -347,7 +347,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
         this.KnownledgeTreeView.asynTree.Items.Add(treeViewItem1);
         this.searchedTreeItems.Clear();
         this.searchedTreeItems.Add(treeViewItem1);
-        foreach (KnowledgeInformationList knowledgeInformationList in ((IEnumerable<KnowledgeInformationList>)this.CertainSubjectKnowledgeInformationList).Where<KnowledgeInformationList>((Func<KnowledgeInformationList, bool>)(o => o.isleaf == "1"))) {
+        foreach (KnowledgeInformationList knowledgeInformationList in ((IEnumerable<KnowledgeInformationList>)this.CertainSubjectKnowledgeInformationList).Where<KnowledgeInformationList>(o => o.isleaf == "1")) {
           System.Windows.Controls.TreeViewItem curItem = new System.Windows.Controls.TreeViewItem();
           curItem.Header = knowledgeInformationList.name;
           curItem.Tag = knowledgeInformationList;
