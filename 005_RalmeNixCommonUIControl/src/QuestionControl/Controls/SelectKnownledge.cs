@@ -210,7 +210,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       this.KnownledgeTreeView.asynTree.Items.Add(treeViewItem1);
       this._txt = this.txtSearch.Text.Trim();
       TreeViewItem treeViewItem2 = null;
-      TreeViewItem obj1 = null;
+      TreeViewItem nodeItem = null;
       List<TreeViewItem> treeViewItemList = new List<TreeViewItem>();
       foreach (List<KnowledgeInformationList> source in lineLists) {
         // Each line is stored leaf-first, so it is walked backwards to build from the top ancestor
@@ -225,7 +225,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
           foreach (TreeViewItem treeViewItem3 in treeViewItemList) {
             KnowledgeInformationList tag = treeViewItem3.Tag as KnowledgeInformationList;
             if (tag != null && tag.knowledgeid == knowledge.knowledgeid) {
-              obj1 = treeViewItem3;
+              nodeItem = treeViewItem3;
               flag = true;
             }
           }
@@ -234,20 +234,20 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
               name = knowledge.name,
               knowledge = knowledge
             };
-            obj1 = new TreeViewItem() {
+            nodeItem = new TreeViewItem() {
               Header = data.name,
               Tag = data.knowledge
             };
-            treeViewItem2.Items.Add(obj1);
+            treeViewItem2.Items.Add(nodeItem);
             // This expands the parent of the new node. With search text, every parent is expanded.
             // With no text, only the nodes for the last two entries of a line are expanded. For a
             // line of 4 [leaf, p, gp, top], index 3 expands the root and index 2 expands the node
             // for top.
             if (this._txt != "" || index > source.Count - 3)
               treeViewItem2.IsExpanded = true;
-            treeViewItemList.Add(obj1);
+            treeViewItemList.Add(nodeItem);
           }
-          treeViewItem2 = obj1;
+          treeViewItem2 = nodeItem;
         }
         // Each line starts again from the root.
         treeViewItem2 = treeViewItem1;
