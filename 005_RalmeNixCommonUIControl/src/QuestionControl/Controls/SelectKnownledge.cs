@@ -209,7 +209,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
       };
       this.KnownledgeTreeView.asynTree.Items.Add(treeViewItem1);
       this._txt = this.txtSearch.Text.Trim();
-      TreeViewItem treeViewItem2 = null;
+      TreeViewItem parentItem = null;
       TreeViewItem nodeItem = null;
       List<TreeViewItem> treeViewItemList = new List<TreeViewItem>();
       foreach (List<KnowledgeInformationList> source in lineLists) {
@@ -217,8 +217,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
         // down to the leaf.
         for (int index = source.Count - 1; index >= 0; --index) {
           KnowledgeInformationList knowledge = source[index];
-          if (treeViewItem2 == null)
-            treeViewItem2 = treeViewItem1;
+          if (parentItem == null)
+            parentItem = treeViewItem1;
           bool flag = false;
           // A node already built for the same knowledgeid is reused, so lines that share ancestors
           // merge into one branch instead of repeating it.
@@ -238,19 +238,19 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
               Header = data.name,
               Tag = data.knowledge
             };
-            treeViewItem2.Items.Add(nodeItem);
+            parentItem.Items.Add(nodeItem);
             // This expands the parent of the new node. With search text, every parent is expanded.
             // With no text, only the nodes for the last two entries of a line are expanded. For a
             // line of 4 [leaf, p, gp, top], index 3 expands the root and index 2 expands the node
             // for top.
             if (this._txt != "" || index > source.Count - 3)
-              treeViewItem2.IsExpanded = true;
+              parentItem.IsExpanded = true;
             treeViewItemList.Add(nodeItem);
           }
-          treeViewItem2 = nodeItem;
+          parentItem = nodeItem;
         }
         // Each line starts again from the root.
-        treeViewItem2 = treeViewItem1;
+        parentItem = treeViewItem1;
       }
     }
     /// <summary>
