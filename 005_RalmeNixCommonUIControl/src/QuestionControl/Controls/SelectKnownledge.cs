@@ -203,11 +203,11 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
     }
     private void ReTreeExpanded(IEnumerable<List<KnowledgeInformationList>> lineLists) {
       this.KnownledgeTreeView.ResetTree();
-      TreeViewItem treeViewItem1 = new TreeViewItem() {
+      TreeViewItem rootItem = new TreeViewItem() {
         Header = LanguageFactory.GetStringByKey("GlobalLanguage_Knowledge"),
         Tag = "0"
       };
-      this.KnownledgeTreeView.asynTree.Items.Add(treeViewItem1);
+      this.KnownledgeTreeView.asynTree.Items.Add(rootItem);
       this._txt = this.txtSearch.Text.Trim();
       TreeViewItem parentItem = null;
       TreeViewItem nodeItem = null;
@@ -218,7 +218,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
         for (int index = source.Count - 1; index >= 0; --index) {
           KnowledgeInformationList knowledge = source[index];
           if (parentItem == null)
-            parentItem = treeViewItem1;
+            parentItem = rootItem;
           bool flag = false;
           // A node already built for the same knowledgeid is reused, so lines that share ancestors
           // merge into one branch instead of repeating it.
@@ -250,7 +250,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
           parentItem = nodeItem;
         }
         // Each line starts again from the root.
-        parentItem = treeViewItem1;
+        parentItem = rootItem;
       }
     }
     /// <summary>
