@@ -219,17 +219,17 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
           KnowledgeInformationList knowledge = source[index];
           if (parentItem == null)
             parentItem = rootItem;
-          bool flag = false;
+          bool isExisting = false;
           // A node already built for the same knowledgeid is reused, so lines that share ancestors
           // merge into one branch instead of repeating it.
           foreach (TreeViewItem treeViewItem3 in treeViewItemList) {
             KnowledgeInformationList tag = treeViewItem3.Tag as KnowledgeInformationList;
             if (tag != null && tag.knowledgeid == knowledge.knowledgeid) {
               nodeItem = treeViewItem3;
-              flag = true;
+              isExisting = true;
             }
           }
-          if (!flag) {
+          if (!isExisting) {
             var data = new {
               name = knowledge.name,
               knowledge = knowledge
