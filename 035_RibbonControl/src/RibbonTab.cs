@@ -224,9 +224,9 @@ namespace RibbonControl
         {
             OnSetting = isOnSetting;
             // Items are looked up in the visual tree, so only tabs already realised get the flag.
-            var rtis = Helper.GetChildObjects<RibbonTabItem>(this, "");
-            var selectedrti = rtis.Where(o => o.IsSelected).FirstOrDefault();
-            foreach (var item in rtis)
+            var tabItems = Helper.GetChildObjects<RibbonTabItem>(this, "");
+            var selectedrti = tabItems.Where(o => o.IsSelected).FirstOrDefault();
+            foreach (var item in tabItems)
             {
                 item.OnSetting = isOnSetting;
             }
