@@ -233,12 +233,12 @@ namespace WinFormLib
                 {
                     // The document count is read before the base close, so a value of 1 means this
                     // was the last document open in the word processor.
-                    int num = app.Documents.Count;
+                    int documentCount = app.Documents.Count;
                     ListOpenFile.Remove(StrCurrentOpenFile);
                     bool bret = base.CloseFile(bExit);
                     // Quit runs only on exit, when this was the last document and the shared list
                     // is empty; with two files open, closing one leaves Word running.
-                    if (bExit && num == 1 && ListOpenFile.Count == 0)
+                    if (bExit && documentCount == 1 && ListOpenFile.Count == 0)
                     {
                         wordProcessId = GetWordProcessId();
                         // Arms the timer before Quit, so the process is still killed after 3
