@@ -235,7 +235,7 @@ namespace WinFormLib
                     // was the last document open in the word processor.
                     int documentCount = app.Documents.Count;
                     ListOpenFile.Remove(StrCurrentOpenFile);
-                    bool bret = base.CloseFile(bExit);
+                    bool isClosed = base.CloseFile(bExit);
                     // Quit runs only on exit, when this was the last document and the shared list
                     // is empty; with two files open, closing one leaves Word running.
                     if (bExit && documentCount == 1 && ListOpenFile.Count == 0)
@@ -251,7 +251,7 @@ namespace WinFormLib
                         // Kills only the winword process that this control used, if it is still running.
                         KillWordProcess(wordProcessId);
                     }
-                    return bret;
+                    return isClosed;
                 }
                 catch (Exception e)
                 {
