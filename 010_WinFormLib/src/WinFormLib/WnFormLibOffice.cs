@@ -183,8 +183,8 @@ namespace WinFormLib
                 object missObj = System.Reflection.Missing.Value;
                 // The copy is always written in the default document format, whatever the
                 // extension of strPath.
-                var ow = WdSaveFormat.wdFormatDocumentDefault;
-                object val = ow;
+                var saveFormat = WdSaveFormat.wdFormatDocumentDefault;
+                object val = saveFormat;
                 // Only the file name and format are passed; every other optional argument is
                 // Missing so Word uses its defaults.
                 doc.SaveAs(
