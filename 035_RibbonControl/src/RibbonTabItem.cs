@@ -64,18 +64,18 @@ namespace RibbonControl
             // badge is refreshed when the template is applied.
             if (rti._bdShowNumber == null || rti._imgShowNumBG == null)
                 return;
-            int sn = 0;
-            // Text that does not parse, such as "" or "abc", leaves sn at 0 and hides the badge;
+            int shownNumber = 0;
+            // Text that does not parse, such as "" or "abc", leaves shownNumber at 0 and hides the badge;
             // "3" shows it unless in the mode.
-            int.TryParse(rti.ShowNumber, out sn);
-            if (sn > 0 && rti.OnSetting)
+            int.TryParse(rti.ShowNumber, out shownNumber);
+            if (shownNumber > 0 && rti.OnSetting)
             {
                 // Hidden rather than Collapsed keeps the badge's space in the layout so the header
                 // does not change size.
                 rti._bdShowNumber.Visibility = System.Windows.Visibility.Hidden;
                 rti._imgShowNumBG.Visibility = System.Windows.Visibility.Hidden;
             }
-            else if (sn > 0 && !rti.OnSetting)
+            else if (shownNumber > 0 && !rti.OnSetting)
             {
                 rti._bdShowNumber.Visibility = System.Windows.Visibility.Visible;
                 rti._imgShowNumBG.Visibility = System.Windows.Visibility.Visible;
