@@ -44,9 +44,7 @@ namespace RalmeNix.UIResources.Language
             get
             {
                 // Null when the key is missing or its resource is not a BitmapImage.
-                BitmapImage b = this.TryFindResource("NoBookCover") as BitmapImage;
-
-                return b;
+                return this.TryFindResource("NoBookCover") as BitmapImage;
 
             }
         }
