@@ -120,7 +120,7 @@ namespace RalmeNix.CustomControls.CountDown
         /// zero. The strings are later parsed with Convert.ToInt32, so each must hold a whole
         /// number.
         /// </summary>
-        public CountDownControl(string day, string hour, string minute, string seconarea)
+        public CountDownControl(string day, string hour, string minute, string second)
         {
             InitializeComponent();
 
@@ -130,8 +130,8 @@ namespace RalmeNix.CustomControls.CountDown
                 HourCount = string.Format("{0:D2}", hour);
             if (!string.IsNullOrEmpty(minute))
                 MinuteCount = string.Format("{0:D2}", minute);
-            if (!string.IsNullOrEmpty(seconarea))
-                SecondCount = string.Format("{0:D2}", seconarea);
+            if (!string.IsNullOrEmpty(second))
+                SecondCount = string.Format("{0:D2}", second);
 
             // The timer is created on Loaded rather than here, so counting starts only once the
             // control is in the visual tree.
