@@ -297,8 +297,8 @@ namespace WinFormOffice
         {
             try
             {
-                byte[] sarr = System.Text.Encoding.UTF8.GetBytes(str);
-                int len = sarr.Length;
+                byte[] bytes = System.Text.Encoding.UTF8.GetBytes(str);
+                int len = bytes.Length;
                 COPYDATASTRUCT cds;
                 // dwData carries our own handle, so the receiver can reply to this control with
                 // WM_COPYDATA.
@@ -307,7 +307,7 @@ namespace WinFormOffice
                 // The length is in UTF-8 bytes, not characters. For example, "el:1224" is 7 bytes,
                 // while each Chinese character in a path adds 3.
                 cds.lpData = Marshal.AllocHGlobal(len);  // 发送给目标窗口所在进程的数据
-                Marshal.Copy(sarr, 0, cds.lpData, len);
+                Marshal.Copy(bytes, 0, cds.lpData, len);
                 SendMessage(_appWin, WM_COPYDATA, IntPtr.Zero, ref cds);
                 Marshal.FreeHGlobal(cds.lpData);
                 return true;
