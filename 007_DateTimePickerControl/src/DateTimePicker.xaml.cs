@@ -428,22 +428,22 @@ namespace DateTimePickerControl
             }
             if (datestring.Contains(":")) datestring = datestring.Substring(0, datestring.IndexOf(' ')).Trim();
 
-            var timestring = "";
+            var hourString = "";
             var timemin = "";
             // Teacher mode reads the NumInputControl fields; the other mode reads the editable
             // combo text. An empty field counts as "00".
             if (IsTeacherMode)
             {
-                timestring = string.IsNullOrEmpty(HourCtr.InputNum) ? "00" : HourCtr.InputNum;
+                hourString = string.IsNullOrEmpty(HourCtr.InputNum) ? "00" : HourCtr.InputNum;
                 timemin = string.IsNullOrEmpty(MinsCtr.InputNum) ? "00" : MinsCtr.InputNum;
             }
             else
             {
-                timestring = string.IsNullOrEmpty(cboHour.Text) ? "00" : cboHour.Text;
+                hourString = string.IsNullOrEmpty(cboHour.Text) ? "00" : cboHour.Text;
                 timemin = string.IsNullOrEmpty(cboMins.Text) ? "00" : cboMins.Text;
             }
             
-            var resultString = datestring + " " + timestring + ":" + timemin + ":00";
+            var resultString = datestring + " " + hourString + ":" + timemin + ":00";
             var outValue = DateTime.Now;
             // If the joined text cannot be parsed, for example when the hour is 25,
             // SelectedDateTime stays as it was.
