@@ -429,21 +429,21 @@ namespace DateTimePickerControl
             if (datestring.Contains(":")) datestring = datestring.Substring(0, datestring.IndexOf(' ')).Trim();
 
             var hourString = "";
-            var timemin = "";
+            var minuteString = "";
             // Teacher mode reads the NumInputControl fields; the other mode reads the editable
             // combo text. An empty field counts as "00".
             if (IsTeacherMode)
             {
                 hourString = string.IsNullOrEmpty(HourCtr.InputNum) ? "00" : HourCtr.InputNum;
-                timemin = string.IsNullOrEmpty(MinsCtr.InputNum) ? "00" : MinsCtr.InputNum;
+                minuteString = string.IsNullOrEmpty(MinsCtr.InputNum) ? "00" : MinsCtr.InputNum;
             }
             else
             {
                 hourString = string.IsNullOrEmpty(cboHour.Text) ? "00" : cboHour.Text;
-                timemin = string.IsNullOrEmpty(cboMins.Text) ? "00" : cboMins.Text;
+                minuteString = string.IsNullOrEmpty(cboMins.Text) ? "00" : cboMins.Text;
             }
             
-            var resultString = datestring + " " + hourString + ":" + timemin + ":00";
+            var resultString = datestring + " " + hourString + ":" + minuteString + ":00";
             var outValue = DateTime.Now;
             // If the joined text cannot be parsed, for example when the hour is 25,
             // SelectedDateTime stays as it was.
