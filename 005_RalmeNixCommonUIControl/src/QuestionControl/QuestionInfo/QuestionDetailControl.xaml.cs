@@ -2212,16 +2212,16 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             restrictionAnswer.IsEnabled = false;
 
             //用stack承载两个radiobutton
-            var staple = new StackPanel();
-            staple.Orientation = Orientation.Horizontal;
-            staple.HorizontalAlignment = HorizontalAlignment.Left;
+            var stackPanel = new StackPanel();
+            stackPanel.Orientation = Orientation.Horizontal;
+            stackPanel.HorizontalAlignment = HorizontalAlignment.Left;
 
-            staple.Children.Add(correctAnswer);
-            staple.Children.Add(restrictionAnswer);
+            stackPanel.Children.Add(correctAnswer);
+            stackPanel.Children.Add(restrictionAnswer);
 
-            Grid.SetRow(staple, RowIndex);
-            Grid.SetColumnSpan(staple, 2);
-            GdQuestionCtl.Children.Add(staple);
+            Grid.SetRow(stackPanel, RowIndex);
+            Grid.SetColumnSpan(stackPanel, 2);
+            GdQuestionCtl.Children.Add(stackPanel);
             RowIndex++;
         }
 
@@ -2281,10 +2281,10 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             }
                       
 
-            var staple = new StackPanel();
-            staple.Name = "stkResultCtrl";
-            staple.Orientation = Orientation.Horizontal;
-            staple.HorizontalAlignment = HorizontalAlignment.Right;
+            var stackPanel = new StackPanel();
+            stackPanel.Name = "stkResultCtrl";
+            stackPanel.Orientation = Orientation.Horizontal;
+            stackPanel.HorizontalAlignment = HorizontalAlignment.Right;
 
             if (!IsHideMasktScoreCtrl)
             {
@@ -2304,7 +2304,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                     // The empty score is also written back to the model as "0".
                     question.Score = "0";
                 }
-                staple.Children.Add(result);
+                stackPanel.Children.Add(result);
             }
 
 
@@ -2322,10 +2322,10 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                 Fill = new SolidColorBrush(Equals(markResultType, "IconQuestionRight") ? Color.FromRgb(116, 204, 102) : Color.FromRgb(250, 87, 29))
             };
 
-            staple.Children.Add(imgResult);
-            Grid.SetRow(staple, 0);
-            Grid.SetColumn(staple, 1);
-            gdItem.Children.Add(staple);
+            stackPanel.Children.Add(imgResult);
+            Grid.SetRow(stackPanel, 0);
+            Grid.SetColumn(stackPanel, 1);
+            gdItem.Children.Add(stackPanel);
         }
 
        /// <summary>
