@@ -157,8 +157,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                         }
                         else if (null != this.LastCaret)
                         {
-                            TextRange rang = new TextRange(this.LastCaret, this.Selection.End);
-                            rang.ApplyPropertyValue(TextElement.FontFamilyProperty, CurrentFontFamily);
+                            TextRange range = new TextRange(this.LastCaret, this.Selection.End);
+                            range.ApplyPropertyValue(TextElement.FontFamilyProperty, CurrentFontFamily);
                         }
                         this.LastStart = this.Selection.Start;
                         this.LastEnd = this.Selection.End;
