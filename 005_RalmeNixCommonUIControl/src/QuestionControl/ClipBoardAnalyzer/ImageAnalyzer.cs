@@ -115,9 +115,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
           
 
               
-                string temp = _RtfText.Substring(0, i).Replace("\r\n", "");
+                string imageHex = _RtfText.Substring(0, i).Replace("\r\n", "");
 
-                if (RtfSaveImage(temp, W, H))
+                if (RtfSaveImage(imageHex, W, H))
                 {
                     if (ClipBoardAnalyzer.ImageList.Count > 0)
                     {
