@@ -156,9 +156,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
         }
         private static bool RtfSaveImage(string ImageRtfCode, int width, int hight)
         {
-            int n = ImageRtfCode.Length / 2;
+            int byteCount = ImageRtfCode.Length / 2;
             byte[] ImageByte = new byte[ImageRtfCode.Length / 2];
-            for (int m = 0; m != n; m++)
+            for (int m = 0; m != byteCount; m++)
             {
                 string s = ImageRtfCode[m * 2].ToString() + ImageRtfCode[m * 2 + 1].ToString();
 
