@@ -160,9 +160,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
             byte[] ImageByte = new byte[ImageRtfCode.Length / 2];
             for (int m = 0; m != byteCount; m++)
             {
-                string s = ImageRtfCode[m * 2].ToString() + ImageRtfCode[m * 2 + 1].ToString();
+                string hexPair = ImageRtfCode[m * 2].ToString() + ImageRtfCode[m * 2 + 1].ToString();
 
-                if (!byte.TryParse(s, System.Globalization.NumberStyles.HexNumber, null, out ImageByte[m]))
+                if (!byte.TryParse(hexPair, System.Globalization.NumberStyles.HexNumber, null, out ImageByte[m]))
                     return false;
             }
 
