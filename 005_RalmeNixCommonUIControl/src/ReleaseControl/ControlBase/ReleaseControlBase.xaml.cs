@@ -627,9 +627,9 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
 
             if (currentClassGroup.LimitMinEnable)
             {
-                int temp = currentClassGroup.LimitMin;
+                int limitMin = currentClassGroup.LimitMin;
                 // Only a negative limit is rejected; zero passes this check.
-                if (temp < 0)
+                if (limitMin < 0)
                 {
                     MsgBoxService.ShowMsg(LanguageFactory.LanguageKeys.CommonUIControl_AnserTimeCanNotEmpty, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, showMode);
                     return false;
