@@ -161,15 +161,15 @@ namespace RalmeNix.CommonUIControl.Converters
                 res = new List<SubTask> { list.First() };
             else
             {
-                var l = new List<SubTask>();
-                // The query is lazy, so each subTask is checked against l as it grows. This is
+                var distinctTasks = new List<SubTask>();
+                // The query is lazy, so each subTask is checked against distinctTasks as it grows. This is
                 // what makes the duplicate check work; putting the query into a list first would
                 // let every item through.
-                foreach (var item in list.Select(subTask => new { subTask, bHas = l.Any(t => subTask.subActivityType.Equals(t.subActivityType)) }).Where(a => !a.bHas).Select(a => a.subTask))
+                foreach (var item in list.Select(subTask => new { subTask, bHas = distinctTasks.Any(t => subTask.subActivityType.Equals(t.subActivityType)) }).Where(a => !a.bHas).Select(a => a.subTask))
                 {
-                    l.Add(item);
+                    distinctTasks.Add(item);
                 }
-                res=l.Count>4? l.Take(4).ToList():l;
+                res=distinctTasks.Count>4? distinctTasks.Take(4).ToList():distinctTasks;
             }
             return res;
         }
