@@ -271,11 +271,11 @@ namespace RalmeNix.CommonUIControl
                 keyPath = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{9A25302D-30C0-39D9-BD6F-21E6EC160475}";
             }
             //支持win7Sp1,win8
-            RegistryKey m = Registry.LocalMachine;
+            RegistryKey localMachine = Registry.LocalMachine;
             RegistryKey regKey;
             try
             {
-                regKey = m.OpenSubKey(keyPath, false);    
+                regKey = localMachine.OpenSubKey(keyPath, false);    
             }
             catch (Exception e)
             {
