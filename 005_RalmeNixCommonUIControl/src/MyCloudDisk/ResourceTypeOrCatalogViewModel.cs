@@ -315,7 +315,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
                                 }
                                 this.BookList.Add(newOne);
                                 //绑定目录树
-                                var c = new List<BookNode>();
+                                var catalogNodes = new List<BookNode>();
                                 if (book.catalogList != null)
                                 {
                                   
@@ -333,13 +333,13 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
                                         temp.BookId = book.bookId;
                                         temp.BookName = book.bookName;
                                         
-                                        c.Add(temp);
+                                        catalogNodes.Add(temp);
                                        
                                     }
                                    
                                 }
                             
-                                this.BookList[i].Nodes.AddRange(Bind(c, book));
+                                this.BookList[i].Nodes.AddRange(Bind(catalogNodes, book));
                                 i++;
                             }
 
