@@ -322,7 +322,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
                                     for (int j = 0; j < book.catalogList.Count; j++)
                                     {
           
-                                        var temp = new BookNode
+                                        var catalogNode = new BookNode
                                         {
                                             CatalogNode = book.catalogList[j],
                                             IsExistCloudResource = (book.catalogList[j].isExistCloudResource == "0" ? true : false),
@@ -330,10 +330,10 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
                                         
                                            
                                         };
-                                        temp.BookId = book.bookId;
-                                        temp.BookName = book.bookName;
+                                        catalogNode.BookId = book.bookId;
+                                        catalogNode.BookName = book.bookName;
                                         
-                                        catalogNodes.Add(temp);
+                                        catalogNodes.Add(catalogNode);
                                        
                                     }
                                    
