@@ -580,10 +580,10 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
             {
                 if (o.DataContext is MyObject)
                 {
-                    MyObject temp = o.DataContext as MyObject;
+                    MyObject itemData = o.DataContext as MyObject;
                     // Matching is by strId. The MyObject constructor does not set strId, so it
                     // must be assigned before items are added or deleted.
-                    if (temp.strId == item.strId)
+                    if (itemData.strId == item.strId)
                     {
                         // Return immediately after removing, because the collection is being
                         // enumerated. Only the first match found at this level is removed.
