@@ -615,8 +615,8 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                     return;
                 if (o.DataContext is MyObject)
                 {
-                    MyObject temp1 = o.DataContext as MyObject;
-                    if (temp1.strId == item.strId)
+                    MyObject itemData = o.DataContext as MyObject;
+                    if (itemData.strId == item.strId)
                     {
                         temp.Items.Remove(o);
                         return;
