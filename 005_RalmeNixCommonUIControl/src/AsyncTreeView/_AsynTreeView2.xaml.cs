@@ -603,11 +603,11 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
         /// <summary>
         /// 删除树节点
         /// </summary>
-        /// <param name="temp"></param>
+        /// <param name="parent"></param>
         /// <param name="item"></param>
-        private void RemoveItem(TreeViewItem temp, MyObject item)
+        private void RemoveItem(TreeViewItem parent, MyObject item)
         {
-            foreach (TreeViewItem o in temp.Items)
+            foreach (TreeViewItem o in parent.Items)
             {
                 // A null entry is the placeholder of a node that has not been loaded. That node
                 // has no real children to search.
@@ -618,7 +618,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                     MyObject itemData = o.DataContext as MyObject;
                     if (itemData.strId == item.strId)
                     {
-                        temp.Items.Remove(o);
+                        parent.Items.Remove(o);
                         return;
                     }
                     this.RemoveItem(o, item);
