@@ -274,10 +274,10 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                                     if (!string.IsNullOrEmpty(subdata) && subdata.Contains("-"))
                                     {
                                         //操作的
-                                        var tempA = subdata.Split('-');
+                                        var endpoints = subdata.Split('-');
                                         // Only the first character of each side is treated as the
                                         // column letter; the rest of the text is kept unchanged.
-                                        char charA = char.Parse(tempA[0].Substring(0, 1));
+                                        char charA = char.Parse(endpoints[0].Substring(0, 1));
 
                                         // A pair that starts at column B or later and does not end
                                         // at A has both letters shifted up by two before
@@ -285,19 +285,19 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                                         // like "A1-B2" is left unchanged. The same shift is
                                         // applied to the reference pairs in GetLineRightAnswer, so
                                         // both sides line up.
-                                        if (charA >= char.Parse("B") && tempA[1].Substring(0, 1) != "A")
+                                        if (charA >= char.Parse("B") && endpoints[1].Substring(0, 1) != "A")
                                         {
                                             charA = (char)(charA + 2);//转换成存储的
 
-                                            char charB = char.Parse(tempA[1].Substring(0, 1));
+                                            char charB = char.Parse(endpoints[1].Substring(0, 1));
                                             charB = (char)(charB + 2);//转换成存储的
 
-                                            tempA[0] = charA.ToString() + tempA[0].Substring(1);
-                                            tempA[1] = charB.ToString() + tempA[1].Substring(1);
+                                            endpoints[0] = charA.ToString() + endpoints[0].Substring(1);
+                                            endpoints[1] = charB.ToString() + endpoints[1].Substring(1);
                                         }
 
                                         //和正确的连线进行比较 
-                                        if (rData[0] == tempA[0] && rData[1] == tempA[1])
+                                        if (rData[0] == endpoints[0] && rData[1] == endpoints[1])
                                         {
                                             isSame = true;
                                         }
@@ -344,18 +344,18 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                             if (!string.IsNullOrEmpty(subdata) && subdata.Contains("-"))
                             {
                                 //添加默认连线
-                                var tempA = subdata.Split('-');
-                                char charA = char.Parse(tempA[0].Substring(0, 1));
+                                var endpoints = subdata.Split('-');
+                                char charA = char.Parse(endpoints[0].Substring(0, 1));
 
-                                if (charA >= char.Parse("B") && tempA[1].Substring(0, 1) != "A")
+                                if (charA >= char.Parse("B") && endpoints[1].Substring(0, 1) != "A")
                                 {
                                     charA = (char)(charA + 2);//转换成存储的
 
-                                    char charB = char.Parse(tempA[1].Substring(0, 1));
+                                    char charB = char.Parse(endpoints[1].Substring(0, 1));
                                     charB = (char)(charB + 2);//转换成存储的
 
-                                    tempA[0] = charA.ToString() + tempA[0].Substring(1);
-                                    tempA[1] = charB.ToString() + tempA[1].Substring(1);
+                                    endpoints[0] = charA.ToString() + endpoints[0].Substring(1);
+                                    endpoints[1] = charB.ToString() + endpoints[1].Substring(1);
                                 }
 
                                 // With no RightContent every drawn line is marked right, and
@@ -368,7 +368,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                                     {
                                         // Despite its name, isNotHave becomes true when the pair
                                         // is found in the correct answer.
-                                        if (cData[0] == tempA[0] && cData[1] == tempA[1])
+                                        if (cData[0] == endpoints[0] && cData[1] == endpoints[1])
                                         {
                                             isNotHave = true;
                                         }
@@ -380,7 +380,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                                 }
                                 // The shifted pair is what gets passed to the canvas, so the
                                 // canvas receives the same letter form as the reference pairs.
-                                myCanvas.AddConnection(tempA, nowRight, isMyRight);
+                                myCanvas.AddConnection(endpoints, nowRight, isMyRight);
                             }
                         }
                     }
@@ -418,21 +418,21 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             {
                 if (!string.IsNullOrEmpty(subdata) && subdata.Contains("-"))
                 {
-                    var tempA = subdata.Split('-');
-                    char charA = char.Parse(tempA[0].Substring(0, 1));
+                    var endpoints = subdata.Split('-');
+                    char charA = char.Parse(endpoints[0].Substring(0, 1));
 
-                    if (charA >= char.Parse("B") && tempA[1].Substring(0, 1) != "A")
+                    if (charA >= char.Parse("B") && endpoints[1].Substring(0, 1) != "A")
                     {
                         charA = (char)(charA + 2);//转换成展示的
 
-                        char charB = char.Parse(tempA[1].Substring(0, 1));
+                        char charB = char.Parse(endpoints[1].Substring(0, 1));
                         charB = (char)(charB + 2);//转换成展示的
 
-                        tempA[0] = charA.ToString() + tempA[0].Substring(1);
-                        tempA[1] = charB.ToString() + tempA[1].Substring(1);
+                        endpoints[0] = charA.ToString() + endpoints[0].Substring(1);
+                        endpoints[1] = charB.ToString() + endpoints[1].Substring(1);
                     }
 
-                    subdatas.Add(tempA);
+                    subdatas.Add(endpoints);
                 }
             }
             return subdatas;
