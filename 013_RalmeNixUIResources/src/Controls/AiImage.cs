@@ -195,9 +195,9 @@ namespace RalmeNix.UIResources.Controls
         ///     加载图片，显示本地图片的时候，对URL进行处理同时判断图片是否位于加载列表中
         /// </summary>
         /// <param name="img">图片</param>
-        /// <param name="u">路径</param>
+        /// <param name="loadedUrl">路径</param>
         /// <returns>是否继续加载</returns>
-        private static bool CheckImage(AiImage img, string u)
+        private static bool CheckImage(AiImage img, string loadedUrl)
         {
             try
             {
@@ -217,7 +217,7 @@ namespace RalmeNix.UIResources.Controls
                 }
                 // StartsWith rather than equality, because LoadImage may strip a query string on
                 // its last attempts and then report the shorter URL.
-                if (!url.StartsWith(u))
+                if (!url.StartsWith(loadedUrl))
                 {
                     return false;
                 }
@@ -239,14 +239,14 @@ namespace RalmeNix.UIResources.Controls
         ///     显示加载后的图片
         /// </summary>
         /// <param name="img">图片</param>
-        /// <param name="u">路径</param>
+        /// <param name="loadedUrl">路径</param>
         /// <param name="bNeedCheck"></param>
         /// <param name="bFailed">是否失败</param>
-        private static void ShowContent(AiImage img, string u, bool bNeedCheck = true, bool bFailed = false)
+        private static void ShowContent(AiImage img, string loadedUrl, bool bNeedCheck = true, bool bFailed = false)
         {
             // Completed loads arrive already checked and pass false here; failures pass true so a
             // stale failure cannot swap in the fallback picture.
-            if (bNeedCheck && !CheckImage(img, u))
+            if (bNeedCheck && !CheckImage(img, loadedUrl))
             {
                 return;
             }
@@ -266,16 +266,16 @@ namespace RalmeNix.UIResources.Controls
         ///     处理队列返回的图片
         /// </summary>
         /// <param name="reference">队列的弱引用</param>
-        /// <param name="u">图片路径</param>
+        /// <param name="loadedUrl">图片路径</param>
         /// <param name="bmp">图片对象</param>
-        private static void ImageQueue_OnComplate(WeakReference reference, string u, BitmapImage bmp)
+        private static void ImageQueue_OnComplate(WeakReference reference, string loadedUrl, BitmapImage bmp)
         {
             if (reference == null || reference.Target == null)
             {
                 return;
             }
             var img = reference.Target as AiImage;
-            if (img == null || !CheckImage(img, u))
+            if (img == null || !CheckImage(img, loadedUrl))
             {
                 return;
             }
@@ -283,7 +283,7 @@ namespace RalmeNix.UIResources.Controls
             // the fallback picture.
             img._imgContent.Stretch = img.Stretch;
             img._imgContent.Source = bmp;
-            ShowContent(img, u, false);
+            ShowContent(img, loadedUrl, false);
         }
 
         /// <summary>
