@@ -18,27 +18,27 @@ namespace RalmeNix.UIResources.Converters.ImageConverters
                 // null if a key is missing or is not a Geometry.
                 return fe.TryFindResource("IconOther") as Geometry;
             }
-            string v = value as string;
+            string typeCode = value as string;
             // Same codes as NameToTitleConverter, except its 9999 code has no case here and gets
             // IconOther.
-            if (v == "CNBJTW0100000000005")
+            if (typeCode == "CNBJTW0100000000005")
             {
                 return fe.TryFindResource("IconText") as Geometry;
             }
-            if (v == "CNBJTW0100000000004")
+            if (typeCode == "CNBJTW0100000000004")
             {
                 return fe.TryFindResource("IconPicture") as Geometry;
             }
-            if (v == "CNBJTW0100000000002")
+            if (typeCode == "CNBJTW0100000000002")
             {
                 return fe.TryFindResource("IconVideo") as Geometry;
 
             }
-            if (v == "CNBJTW0100000000003")
+            if (typeCode == "CNBJTW0100000000003")
             {
                 return fe.TryFindResource("IconFlash") as Geometry;
             }
-            if (v == "CNBJTW0100000000007")
+            if (typeCode == "CNBJTW0100000000007")
             {
                 return fe.TryFindResource("IconEarth") as Geometry;
             }
