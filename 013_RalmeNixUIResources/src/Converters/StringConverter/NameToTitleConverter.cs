@@ -30,28 +30,28 @@ namespace RalmeNix.UIResources.Converters.StringConverter
             // throws on the cast.
             if (values.Length >= 2 && values[0] != null)
             {
-                string v = (string)values[0];
-                if (v == "CNBJTW0100000000005")
+                string typeCode = (string)values[0];
+                if (typeCode == "CNBJTW0100000000005")
                 {
                     curetType = "文本";
                 }
-                else if (v == "CNBJTW0100000000004")
+                else if (typeCode == "CNBJTW0100000000004")
                 {
                     curetType = "图片";
                 }
-                else if (v == "CNBJTW0100000000002")
+                else if (typeCode == "CNBJTW0100000000002")
                 {
                     curetType = "影音";
                 }
-                else if (v == "CNBJTW0100000000003")
+                else if (typeCode == "CNBJTW0100000000003")
                 {
                     curetType = "动画";
                 }
-                else if (v == "CNBJTW0100000009999")
+                else if (typeCode == "CNBJTW0100000009999")
                 {
                     curetType = "其他";
                 }
-                else if (v == "CNBJTW0100000000007")
+                else if (typeCode == "CNBJTW0100000000007")
                 {
                     curetType = "超链接";
                 }
