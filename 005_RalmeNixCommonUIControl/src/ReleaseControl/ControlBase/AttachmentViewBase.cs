@@ -309,11 +309,11 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
             {
                 foreach (var item in CurrentAttachmentInfos)
                 {
-                    foreach (var itema in item.Groupfos)
+                    foreach (var groupInfo in item.Groupfos)
                     {
-                        if (itema.groupId == id)
+                        if (groupInfo.groupId == id)
                         {
-                            itema.IsSelected = true;
+                            groupInfo.IsSelected = true;
                         }
                     }
                 }
@@ -322,11 +322,11 @@ namespace RalmeNix.CommonUIControl.ReleaseControl.ControlBase
             {
                 foreach (var item in CurrentAttachmentInfos)
                 {
-                    foreach (var itema in item.Groupfos)
+                    foreach (var groupInfo in item.Groupfos)
                     {
-                        if (itema.groupId == id)
+                        if (groupInfo.groupId == id)
                         {
-                            itema.IsSelected = false;
+                            groupInfo.IsSelected = false;
                         }
                     }
                 }
