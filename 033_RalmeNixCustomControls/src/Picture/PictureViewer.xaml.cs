@@ -23,7 +23,7 @@ namespace RalmeNix.CustomControls.Picture
         private bool _wheeling;
         private const double _zoomRatio = 0.1; // 缩放比例基数
         private const double _minZoomRatio = 0.01;
-        private const double _epson = 0.0001;
+        private const double _epsilon = 0.0001;
         private const double _maxZoomRatio = 100;
 
         private ImageData _imageData;
@@ -289,7 +289,7 @@ namespace RalmeNix.CustomControls.Picture
             if (!resize && _imageData != null && Equals(_imageData.Path, path)) return;
             // Before loading, or while the grid has no width, the fitted size cannot be computed,
             // so nothing is done.
-            if (!_bLoaded || GridImage.ActualWidth < _epson || string.IsNullOrEmpty(path)) return;
+            if (!_bLoaded || GridImage.ActualWidth < _epsilon || string.IsNullOrEmpty(path)) return;
 
             if (path.StartsWith("http://") || path.StartsWith("https://"))
             {
@@ -306,7 +306,7 @@ namespace RalmeNix.CustomControls.Picture
             var naturalHeight = size.Height;
             // A zero width or height means the size could not be read; a ratio of 1 avoids
             // dividing by zero and the error tip is shown.
-            var bError = naturalHeight < _epson || naturalWidth < _epson;
+            var bError = naturalHeight < _epsilon || naturalWidth < _epsilon;
             var ratio = bError ? 1 : naturalWidth/naturalHeight;
             var gridWidth = GridImage.ActualWidth;
             var gridHeight = GridImage.ActualHeight - BdPicToolbar.ActualHeight; // 除去工具栏
@@ -382,7 +382,7 @@ namespace RalmeNix.CustomControls.Picture
         {
             // The parameter is overwritten; the tip reflects only whether the image size was
             // readable.
-            bError = _imageData.NaturalWidth < _epson || _imageData.NaturalHeight < _epson;
+            bError = _imageData.NaturalWidth < _epsilon || _imageData.NaturalHeight < _epsilon;
             DispatcherUtils.Invoke(() =>
             {
                 // Ratio 1.5 shows as "150%".
@@ -495,7 +495,7 @@ namespace RalmeNix.CustomControls.Picture
             // At original size go back to the fitted view, otherwise zoom to original size; the
             // full-screen flag flips either way.
             if (_imageData == null) return;
-            if (Math.Abs(_imageData.Ratio - 1) < _epson) // 原始大小则还原
+            if (Math.Abs(_imageData.Ratio - 1) < _epsilon) // 原始大小则还原
             {
                 _imageData = _initImageData.Clone() as ImageData;
                 RenderImage();
