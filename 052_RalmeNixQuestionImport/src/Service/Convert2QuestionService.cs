@@ -56,55 +56,55 @@ namespace RalmeNix.QuestionImport.Service
                 if (Equals(styleName, "f80")) styleName = "f8";
                 if (MatchType("F1填空题", styleName))
                 {
-                    var qstion = BuildFillBlank(paraText);
+                    var question = BuildFillBlank(paraText);
                     // Once a compound question has been seen, it stays the parent for every later
                     // flagged paragraph; no later style clears it.
-                    if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(qstion);
-                    else questions.Add(qstion);
-                    curQuestion = qstion;
+                    if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(question);
+                    else questions.Add(question);
+                    curQuestion = question;
                     continue;
                 }
 
                 if (MatchType("F8简答题", styleName))
                 {
-                    var qstion = new GetQuestionDetailResp.Question
+                    var question = new GetQuestionDetailResp.Question
                     {
                         title = paraText,
                         typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Brief),
                         typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_AnalyseQuestion
                     };
-                    if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(qstion);
-                    else questions.Add(qstion);
-                    curQuestion = qstion;
+                    if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(question);
+                    else questions.Add(question);
+                    curQuestion = question;
                     continue;
                 }
 
                 if (MatchType("F9判断题", styleName))
                 {
-                    var qstion = new GetQuestionDetailResp.Question
+                    var question = new GetQuestionDetailResp.Question
                     {
                         title = paraText,
                         typelevel = EnumUtils.EnumToString(QuestionLevelEnum.TrueFalse),
                         typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_JudgeQuestion
                     };
-                    if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(qstion);
-                    else questions.Add(qstion);
-                    curQuestion = qstion;
+                    if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(question);
+                    else questions.Add(question);
+                    curQuestion = question;
                     continue;
                 }
 
                 if (MatchType("F2选择题题干", styleName))
                 {
-                    var qstion = new GetQuestionDetailResp.Question
+                    var question = new GetQuestionDetailResp.Question
                     {
                         title = paraText,
                         typelevel = EnumUtils.EnumToString(QuestionLevelEnum.SingleChoice),
                         typelevelname =
                             LanguageFactory.LanguageKeys.GlobalLanguage_Option
                     };
-                    if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(qstion);
-                    else questions.Add(qstion);
-                    curQuestion = qstion;
+                    if (curParentQuestion != null && hasBody) curParentQuestion.TmpChildQuestions.Add(question);
+                    else questions.Add(question);
+                    curQuestion = question;
                     continue;
                 }
 
@@ -153,7 +153,7 @@ namespace RalmeNix.QuestionImport.Service
                 // the previous question.
                 if (MatchType("F7综合题", styleName))
                 {
-                    var qstion = new GetQuestionDetailResp.Question
+                    var question = new GetQuestionDetailResp.Question
                     {
                         title = paraText,
                         typelevel = EnumUtils.EnumToString(QuestionLevelEnum.Compound),
@@ -161,8 +161,8 @@ namespace RalmeNix.QuestionImport.Service
                         childquestionlist = new System.Collections.ObjectModel.ObservableCollection<GetQuestionDetailResp.Childquestionlist>(),
                         TmpChildQuestions=new List<GetQuestionDetailResp.Question>()
                     };
-                    questions.Add(qstion);
-                    curParentQuestion = qstion;
+                    questions.Add(question);
+                    curParentQuestion = question;
                     continue;
                 }
 
@@ -467,13 +467,13 @@ namespace RalmeNix.QuestionImport.Service
 
         private static GetQuestionDetailResp.Question BuildFillBlank(string content)
         {
-            var qstion = new GetQuestionDetailResp.Question
+            var question = new GetQuestionDetailResp.Question
             {
                 title = AnalyseSpace(content),
                 typelevel = EnumUtils.EnumToString(QuestionLevelEnum.FillBlank),
                 typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_GapFilling
             };
-            return qstion;
+            return question;
         }
         /// <summary>
         /// Normalises blank markers to #BLANK#: runs of underscores are wrapped in #, "[_]" is
