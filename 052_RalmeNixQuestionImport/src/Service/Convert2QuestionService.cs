@@ -222,7 +222,7 @@ namespace RalmeNix.QuestionImport.Service
             {
                 IEnumerable<int> answerArray = GetAnswers(answerStr);
 
-                var newAnserStr = "";
+                var newAnswerStr = "";
                 foreach (var ret in answerArray)
                 {
                     int temp;
@@ -230,17 +230,17 @@ namespace RalmeNix.QuestionImport.Service
                         && int.TryParse(ret.ToString(CultureInfo.InvariantCulture), out temp)
                         && cureQuestion.itemlist != null && temp < cureQuestion.itemlist.Length)
                     {
-                        newAnserStr += ret + ",";
+                        newAnswerStr += ret + ",";
                     }
                 }
 
-                if (!string.IsNullOrEmpty(newAnserStr))
+                if (!string.IsNullOrEmpty(newAnswerStr))
                 {
                     // Removes the trailing comma; "A,C" becomes "0,2", and two parts make it
                     // multiple choice.
-                    newAnserStr = newAnserStr.Substring(0, newAnserStr.Length - 1);
+                    newAnswerStr = newAnswerStr.Substring(0, newAnswerStr.Length - 1);
 
-                    if (newAnserStr.Split(',').Length > 1)
+                    if (newAnswerStr.Split(',').Length > 1)
                     {
                         cureQuestion.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice);
                         cureQuestion.typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_Option;
@@ -250,7 +250,7 @@ namespace RalmeNix.QuestionImport.Service
 
                 // For a choice question, the stored answer is the number list, not the source
                 // text, and is empty if no letter matched an option.
-                answerStr = newAnserStr;
+                answerStr = newAnswerStr;
             }
 
             cureQuestion.answerlist = new GetQuestionDetailResp.Answerlist[]
