@@ -64,12 +64,12 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
 
                 // For an enum, GetHashCode returns its underlying value, which is used as the
                 // zero-based option index.
-                var iAanswer = abcd.GetHashCode();
+                var iAnswer = abcd.GetHashCode();
                 var bSame = false;
 
                 foreach (var iChooseanser in answerList)
                 {
-                    if (iChooseanser == iAanswer)
+                    if (iChooseanser == iAnswer)
                     {
                         bSame = true;
                     }
@@ -79,7 +79,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                 // 0, 2.
                 if (!bSame)
                 {
-                    answerList.Add(iAanswer);
+                    answerList.Add(iAnswer);
                 }
             }
 
