@@ -67,9 +67,9 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                 var iAnswer = abcd.GetHashCode();
                 var bSame = false;
 
-                foreach (var iChooseanser in answerList)
+                foreach (var iChosenAnswer in answerList)
                 {
-                    if (iChooseanser == iAnswer)
+                    if (iChosenAnswer == iAnswer)
                     {
                         bSame = true;
                     }
