@@ -992,9 +992,9 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 item.AccuracyInfo = string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_AccuracyOfObjective"), item.accuracy);
                 if (Paper.LevelQuestions != null && Paper.LevelQuestions.Count > 0)
                 {
-                    List<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> qestions = Paper.LevelQuestions.Where(o => o.LevelId == item.levelOrder)
+                    List<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> questions = Paper.LevelQuestions.Where(o => o.LevelId == item.levelOrder)
                                                                                                                             .ToList();
-                    item.SelectQuestionNumber = string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_Question1s"), qestions.Count);
+                    item.SelectQuestionNumber = string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_Question1s"), questions.Count);
                     item.AccuracyInfo = string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_AccuracyOfObjective"), item.accuracy);
                 }
             }
