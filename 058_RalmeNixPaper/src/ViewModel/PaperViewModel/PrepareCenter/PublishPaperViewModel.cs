@@ -2271,11 +2271,11 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                 this.Paper.wordPath = getPaperInfoResp.paperList[0].wordPath;
                 this.Paper.isAllowDownload = getPaperInfoResp.paperList[0].isAllowDownload;
                 //更新试题ID
-                var qustions = PublishPaperViewConverter.GetPaperQuestionList(getPaperInfoResp.paperList[0]);
+                var questions = PublishPaperViewConverter.GetPaperQuestionList(getPaperInfoResp.paperList[0]);
 
-                if (qustions != null && qustions.Count > 0)
+                if (questions != null && questions.Count > 0)
                 {
-                    PublishPaperViewConverter.ReplacePaperQuestionCode(Paper, qustions);
+                    PublishPaperViewConverter.ReplacePaperQuestionCode(Paper, questions);
 
                 }
 
