@@ -795,13 +795,13 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             {
                 foreach (JsonModel.Question.Knowledgelist knowledge in knowledgeList)
                 {
-                    var teachingTearchProp = new PropertyInfoModel
+                    var knowledgeProp = new PropertyInfoModel
                     {
                         DictId = knowledge.knowledgeId,
                         DictName = knowledge.knowledgeName,
                         PropertyFactor = PropertyFactorEnum.KnowledgeFactor
                     };
-                    _propertyInfoList.Add(teachingTearchProp);
+                    _propertyInfoList.Add(knowledgeProp);
                 }
             }
 
