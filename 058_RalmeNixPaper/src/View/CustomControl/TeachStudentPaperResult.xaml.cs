@@ -417,10 +417,10 @@ namespace RalmeNix.Paper.View.CustomControl
                 var chList = VisualTreeUtils.GetChildObjects<Grid>(qCtrl, "gdItemCtrl");
                 foreach (Grid gd in chList)
                 {
-                    var questinDetail = gd.DataContext as Question;
+                    var questionDetail = gd.DataContext as Question;
                     // Reference comparison: only the grid bound to this same Question instance
                     // gets its mark result rebuilt.
-                    if (qsDetail == questinDetail)
+                    if (qsDetail == questionDetail)
                     {
                         qCtrl.CreateMarkResultControl(qsDetail, gd);
                         return;
