@@ -868,7 +868,7 @@ namespace RalmeNix.Paper.View.CustomControl
                 MsgBoxService.ShowMsg(LanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
-            var selectQuesions = new List<Question>();
+            var selectQuestions = new List<Question>();
             //判断是否存在题目  选中的层信息
             foreach (PaperLevel leveled in StudentPaperResultVm.PaperInfo.paperLevelList)
             {
@@ -880,32 +880,32 @@ namespace RalmeNix.Paper.View.CustomControl
                         {
                             if (question.IsCheckedPush)
                             {
-                                selectQuesions.Add(question);
+                                selectQuestions.Add(question);
                             }
                         }
                     }
                 }
             }
-            if (selectQuesions.Count <= 0)
+            if (selectQuestions.Count <= 0)
             {
                 MsgBoxService.ShowMsg(LanguageKeys.Paper_PleaseQuestionComparison, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             // Comparison works on exactly one checked question across all levels.
-            if (selectQuesions.Count > 1)
+            if (selectQuestions.Count > 1)
             {
                 MsgBoxService.ShowMsg(LanguageKeys.Paper_PleaseSelectOnlyQuestion, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                 return;
             }
             // The student id is stamped on the question so that whoever receives the message knows
             // whose answer to compare.
-            selectQuesions[0].StudentId = this.StudentPaperResultVm.CurrStuResult.studentId;
+            selectQuestions[0].StudentId = this.StudentPaperResultVm.CurrStuResult.studentId;
 
             //存在题目
             //消息传递 1）试卷信息 2）题目 3）显示题目
             var param = new ChangeQuestionParam()
             {
-                QuestionDetail = selectQuesions[0],
+                QuestionDetail = selectQuestions[0],
                 PublishId = this.StudentPaperResultVm.StudentResultParam.PublishId,
                 ClassId = this.StudentPaperResultVm.ClassId
             };
