@@ -1312,15 +1312,15 @@ callback) where TReq : IReqBase where TResp : class, IRespBase
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += (sender, args) =>
             {
-                TResp respone;
+                TResp response;
                 string errorMsg;
-                var result = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<TReq, TResp>().GetJsonData(req, out respone, out errorMsg, true);
+                var result = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<TReq, TResp>().GetJsonData(req, out response, out errorMsg, true);
                 object[] pams = args.Argument as object[];
                 Action<bool, TResp, object, string> ac = pams[0] as Action<bool, TResp, object, string>;
                 var p = pams[1];
                 if (ac != null)
                 {
-                    ac(result, respone, p, errorMsg);
+                    ac(result, response, p, errorMsg);
                 }
             };
             object[] para = { callback, param };
