@@ -185,7 +185,7 @@ namespace RalmeNix.Paper.Function
                                     {
                                         paperQuestion.myAnswerList = new List<Answer>();
                                     }
-                                    string accurracy = string.Empty;
+                                    string accuracy = string.Empty;
                                     // The accuracy text is appended only for the three listed
                                     // subject ids, and only when an answer exists. An empty first
                                     // answer is shown as "0".
@@ -193,7 +193,7 @@ namespace RalmeNix.Paper.Function
                                         && StringUtils.OneOf(paperQuestion.subjectId, new string[] { "100000000003", "110000000003", "120000000003" }))
                                     {
                                         string result = string.IsNullOrEmpty(paperQuestion.myAnswerList[0].content) ? "0" : paperQuestion.myAnswerList[0].content;
-                                        accurracy = string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_AccuracyFormat"), result);
+                                        accuracy = string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_AccuracyFormat"), result);
                                     }
                                     // The previous answers are replaced by one synthetic answer.
                                     // When the first result picture is not audio, that answer's
@@ -208,7 +208,7 @@ namespace RalmeNix.Paper.Function
                                         // The answer becomes an img tag using the audio button
                                         // icon, with the server URL of the recording in its code
                                         // attribute. The accuracy text follows the tag.
-                                        ansnew.content += "<img src=\"" + urlPath + "\" type=\"Audio\"  code=\"" + path + "\" />" + accurracy;
+                                        ansnew.content += "<img src=\"" + urlPath + "\" type=\"Audio\"  code=\"" + path + "\" />" + accuracy;
                                     }
                                     ansnew.sequenceno = "0";
                                     paperQuestion.myAnswerList.Add(ansnew);
