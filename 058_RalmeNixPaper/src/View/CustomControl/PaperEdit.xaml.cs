@@ -359,18 +359,18 @@ namespace RalmeNix.Paper.View.CustomControl
             Question questionDetail=JsonConvertUtils.CopyObject(tempQuestion);
 
             IQuestionService questionService = QuestionFactory.GetQuestionService();
-            var gameruluList = new List<QuestionRule>();
+            var gameRuleList = new List<QuestionRule>();
 
             if (Tag is PublishGameExerciseViewModel)
             {
-                gameruluList = (Tag as PublishGameExerciseViewModel).SelectGameTemplateInfo.ruleList;
+                gameRuleList = (Tag as PublishGameExerciseViewModel).SelectGameTemplateInfo.ruleList;
             }
 
             // A question without a questionid has not been saved yet, and that is passed to the
             // editor as isModify.
             var isModify = string.IsNullOrEmpty(questionDetail.questionid);
 
-            UserControl questionEdit = questionService.ShowQuestionControl(QuestionType.TestPaper, questionDetail, false, gameruluList, true, isModify,false);
+            UserControl questionEdit = questionService.ShowQuestionControl(QuestionType.TestPaper, questionDetail, false, gameRuleList, true, isModify,false);
 
             Grid.SetRow(questionEdit, 1);
             Grid.SetColumn(questionEdit, 2);
