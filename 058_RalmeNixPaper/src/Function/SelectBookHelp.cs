@@ -38,7 +38,7 @@ namespace RalmeNix.Paper.Function
                     }
                     if (rsp.serverResult.resultCode == 0)
                     {
-                        var nodies = new List<BookCatalogNode>();
+                        var nodes = new List<BookCatalogNode>();
                         if (rsp.bookCatalog.catalogList != null)
                         {
                             for (int i = 0; i < rsp.bookCatalog.catalogList.Count; i++)
@@ -56,11 +56,11 @@ namespace RalmeNix.Paper.Function
                                     // copy.
                                     node.CatalogNode.parentCatalogId = "";
                                 }
-                                nodies.Add(node);
+                                nodes.Add(node);
                             }
                         }
 
-                        bindingDataCatalogs = Bind(nodies, selBook.bookId);
+                        bindingDataCatalogs = Bind(nodes, selBook.bookId);
                     }
                     else
                     {
