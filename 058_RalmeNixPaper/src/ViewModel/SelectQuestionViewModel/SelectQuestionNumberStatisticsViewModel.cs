@@ -651,7 +651,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
             {
                 return;
             }
-            ObservableCollection<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> questionsTempory =
+            ObservableCollection<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> questionsTemporary =
                 new ObservableCollection<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question>();
             foreach (var paperLevel in PaperLevelList)
             {
@@ -675,12 +675,12 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                         }
                         foreach (var question in paperChapter.DisplayQuestions)
                         {
-                            questionsTempory.Add(question);
+                            questionsTemporary.Add(question);
                         }
                     }
                     // Questions are grouped by type level; a type with no QUESTION_TYPE_LEVEL
                     // dictionary entry gets no row and is left out of the total.
-                    var resultGroups = questionsTempory.Select(a => a).GroupBy(a => a.typelevel).ToArray();
+                    var resultGroups = questionsTemporary.Select(a => a).GroupBy(a => a.typelevel).ToArray();
                     int tempQuestionNum = 0;
                     double tempScores = 0;
                     foreach (var resultGroup in resultGroups)
@@ -698,7 +698,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                             if (dictInfos.Count > 0)
                             {
                                 var questionsOfthisType =
-                                    questionsTempory.Where(o => o.typelevel == resultGroup.Key).ToList();
+                                    questionsTemporary.Where(o => o.typelevel == resultGroup.Key).ToList();
                                 double tempScore2 = 0;
                                 foreach (var t in questionsOfthisType)
                                 {
