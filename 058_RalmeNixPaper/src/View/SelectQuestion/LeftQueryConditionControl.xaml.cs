@@ -860,22 +860,22 @@ namespace RalmeNix.Paper.View.SelectQuestion
                     }
                 }
                 string subjectId = LeftQueryConditionVm.Subject.IsEmpty() ? "" : LeftQueryConditionVm.Subject[0];
-                List<KnowledgeInformationList> dataSourse;
+                List<KnowledgeInformationList> dataSource;
                 if (string.IsNullOrEmpty(subjectId))
                 {
-                    dataSourse = AllKnowledgeInformationList
+                    dataSource = AllKnowledgeInformationList
                        .Where(o => o.parentknowledgeid == strFatherKnowledgeId).ToList();//一级知识点
                 }
                 else
                 {
-                    dataSourse = AllKnowledgeInformationList
+                    dataSource = AllKnowledgeInformationList
                        .Where(o => o.parentknowledgeid == strFatherKnowledgeId && o.subjectid == subjectId).ToList();//一级知识点
                 }
-                if (dataSourse.Any())
+                if (dataSource.Any())
                 {
                     // Returns null rather than an empty sequence when a node has no children for
                     // the current subject.
-                    return dataSourse.Select(o => new AsynTreeView2.MyObject(o.name, o, o.isleaf));
+                    return dataSource.Select(o => new AsynTreeView2.MyObject(o.name, o, o.isleaf));
                 }
             }
             return null;
