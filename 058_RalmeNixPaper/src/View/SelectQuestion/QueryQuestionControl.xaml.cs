@@ -1053,13 +1053,13 @@ namespace RalmeNix.Paper.View.SelectQuestion
                                         }
                                     }
 
-                                    foreach (GetQuestionDetailResp.Question needDelteQuestion in questionTemp)
+                                    foreach (GetQuestionDetailResp.Question needDeleteQuestion in questionTemp)
                                     {
                                         foreach (PaperChapter chapter in paperLevel[0].paperChapterList)
                                         {
                                             if (chapter.DisplayQuestions != null && chapter.DisplayQuestions.Count > 0)
                                             {
-                                                chapter.DisplayQuestions.Remove(needDelteQuestion);
+                                                chapter.DisplayQuestions.Remove(needDeleteQuestion);
                                             }
                                         }
                                     }
