@@ -1718,10 +1718,10 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 {
                     btnCancel.Style = null;
                 }
-                AiButton btnQsSlect = VisualTreeUtils.GetChildObject<AiButton>(gdQuestionDetail, "AiBtnSelect");
-                if (btnQsSlect != null)
+                AiButton btnQsSelect = VisualTreeUtils.GetChildObject<AiButton>(gdQuestionDetail, "AiBtnSelect");
+                if (btnQsSelect != null)
                 {
-                    btnQsSlect.Style = null;
+                    btnQsSelect.Style = null;
                 }
                 AiButton btnQsEdit = VisualTreeUtils.GetChildObject<AiButton>(gdQuestionDetail, "AiBtnEdit");
                 if (btnQsEdit != null)
