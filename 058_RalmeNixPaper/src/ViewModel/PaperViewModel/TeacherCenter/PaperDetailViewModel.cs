@@ -296,8 +296,8 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                     // Only a deadline still in the future but nearer than the answer time is
                     // refused. For example, with 10 minutes left and an answerDuration of 15, the
                     // push is blocked, while a deadline already in the past is let through.
-                    var timee = Convert.ToDateTime(item.finishTime) - BusinessLaunchCommonFactory.GetInstance().GetSystemTimeService().GetNow();
-                    if (timee.TotalMinutes > 0 && timee.TotalMinutes < item.answerDuration)
+                    var timeLeft = Convert.ToDateTime(item.finishTime) - BusinessLaunchCommonFactory.GetInstance().GetSystemTimeService().GetNow();
+                    if (timeLeft.TotalMinutes > 0 && timeLeft.TotalMinutes < item.answerDuration)
                     {
                         timeerror = true;
                         break;
