@@ -27,8 +27,8 @@ namespace CliperService.CliperService
             float xPageTop = (float)Application.Selection.get_Information(WdInformation.wdVerticalPositionRelativeToPage);
             int xPage = Convert.ToInt32(Application.Selection.get_Information(WdInformation.wdActiveEndPageNumber));
 
-            Range y_Ararge = y.Anchor.Paragraphs[1].Range;
-            Range rng_y = Application.ActiveDocument.Range(y_Ararge.Start, y_Ararge.Start);
+            Range yParaRange = y.Anchor.Paragraphs[1].Range;
+            Range rng_y = Application.ActiveDocument.Range(yParaRange.Start, yParaRange.Start);
             float y_Left = y.Left;
             rng_y.Select();
             float yPageLeft = (float)Application.Selection.get_Information(WdInformation.wdHorizontalPositionRelativeToPage);
