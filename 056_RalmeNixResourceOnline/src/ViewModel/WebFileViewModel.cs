@@ -754,7 +754,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
         /// </summary>
         private void ShowSearchResponse(bool b, SearchApiListResp resp, Exception arg3, bool bShowPageBtn = true)
         {
-            _searchApiVm_SreachEnd();
+            _searchApiVm_SearchEnd();
             if (!b)
             {
                 SearchCount++;
@@ -827,7 +827,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
         }
         #region 搜索事件处理
 
-        private void _searchApiVm_SreachEnd()
+        private void _searchApiVm_SearchEnd()
         {
             DispatcherUtils.Invoke((() =>
             {
