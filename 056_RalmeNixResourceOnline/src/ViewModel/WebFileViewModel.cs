@@ -609,13 +609,13 @@ namespace RalmeNix.ResourceOnline.ViewModel
         /// Bytes per second between the previous sample and this one. _currentTime is reset in
         /// UpLoadRes before each upload, so the first sample measures from the start of the upload.
         /// </summary>
-        private double GetSpeed(double curentSize)
+        private double GetSpeed(double currentSize)
         {
             var timeSpan = new TimeSpan(DateTime.Now.Ticks - _currentTime.Ticks);
             if (timeSpan.TotalSeconds > 0)
             {
                 _currentSize1 = _currentSize2;
-                _currentSize2 = curentSize;
+                _currentSize2 = currentSize;
                 var result = (_currentSize2 - _currentSize1) / timeSpan.TotalSeconds;
                 _currentTime = DateTime.Now;
                 return result;
@@ -623,7 +623,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
 
             // When no time has elapsed, the size is still recorded so the next sample measures
             // from here.
-            _currentSize2 = curentSize;
+            _currentSize2 = currentSize;
             return -1;
 
         }
