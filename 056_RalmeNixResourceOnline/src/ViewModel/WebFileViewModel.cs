@@ -442,7 +442,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
         }
 
         private bool _isCheckAllRun = false;
-        private int _refrehTime;
+        private int _refreshTime;
         private const int _speedRidio = 500;
 
         #endregion
@@ -576,9 +576,9 @@ namespace RalmeNix.ResourceOnline.ViewModel
 
             // For files over 2048000 bytes, only every 500th progress event reaches the UI.
             // Smaller files update on every event.
-            if (fileSize > 2048000 && _refrehTime % _speedRidio != 0)
+            if (fileSize > 2048000 && _refreshTime % _speedRidio != 0)
             {
-                _refrehTime++;
+                _refreshTime++;
                 return;
             }
 
@@ -602,7 +602,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                         InsertFiles[_importingIndex].UpProcess = rate;
                     });
             }
-            _refrehTime++;
+            _refreshTime++;
         }
 
         /// <summary>
