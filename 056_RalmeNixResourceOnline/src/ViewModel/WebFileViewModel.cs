@@ -443,7 +443,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
 
         private bool _isCheckAllRun = false;
         private int _refreshTime;
-        private const int _speedRidio = 500;
+        private const int _speedRatio = 500;
 
         #endregion
         #region 命令导入
@@ -576,7 +576,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
 
             // For files over 2048000 bytes, only every 500th progress event reaches the UI.
             // Smaller files update on every event.
-            if (fileSize > 2048000 && _refreshTime % _speedRidio != 0)
+            if (fileSize > 2048000 && _refreshTime % _speedRatio != 0)
             {
                 _refreshTime++;
                 return;
