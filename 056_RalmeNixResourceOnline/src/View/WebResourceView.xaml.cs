@@ -174,7 +174,7 @@ namespace RalmeNix.ResourceOnline.View
                     // Without unsaved edits the view closes straight away, with no prompt.
                     if (item.EditFlag == false)
                     {
-                        this.OnlineColse(item);
+                        this.OnlineClose(item);
 
                     }
                     else
@@ -187,7 +187,7 @@ namespace RalmeNix.ResourceOnline.View
                                 e.Handled = true;
                                 break;
                             case RalmeNix.UIResources.Enums.MsgResult.No:
-                            this.OnlineColse(item);
+                            this.OnlineClose(item);
                                 break;
                             // Any result other than Cancel or No is treated as Yes: save, then
                             // close only if the model reports that it can close.
@@ -212,7 +212,7 @@ namespace RalmeNix.ResourceOnline.View
                                 else
                                 {
                                     e.Handled = false;
-                                    this.OnlineColse(item);
+                                    this.OnlineClose(item);
                                 }
                                 break;
                         }
@@ -233,7 +233,7 @@ namespace RalmeNix.ResourceOnline.View
         /// The model is disposed before the window closes, so it is never left alive after the view
         /// is gone.
         /// </summary>
-        private void OnlineColse(ResOnlineViewModel resViewModel)
+        private void OnlineClose(ResOnlineViewModel resViewModel)
         {
             resViewModel.Dispose();
             this.CloseWin();
