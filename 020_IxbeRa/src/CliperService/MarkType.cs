@@ -32,7 +32,7 @@ namespace IxbeRa.CliperService
         Q_16后接分数 = 16,
         Q_17后接难度 = 17,
         /// <summary>
-        /// The earlier names of Q_13–Q_17 that PargraphMark still reads; same values, so a
+        /// The earlier names of Q_13–Q_17 that ParagraphMark still reads; same values, so a
         /// paragraph's mark is handled as in 044.
         /// </summary>
         Q_13简答要求 = Q_13后接填答,

@@ -50,7 +50,7 @@ namespace IxbeRa.CliperService
         /// <returns></returns>
         public static string GetPattByMarkType(MarkType markType)
         {
-            // Matches strings produced by PargraphMark.pMarDNA for one type. Values cannot contain
+            // Matches strings produced by ParagraphMark.pMarDNA for one type. Values cannot contain
             // "@", and positions may be negative.
             return string.Format(@"p\d+_{0}_@V[^@]*@V_@S[\-\d]+@S_@E[\-\d]+@E_@D[\-\d]+@D", markType.ToString().Substring(0, 4));
         }

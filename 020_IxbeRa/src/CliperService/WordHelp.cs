@@ -135,7 +135,7 @@ namespace IxbeRa.CliperService
         /// <param name="doc"></param>
         private void GetParMarkInf(NetOffice.WordApi.Document doc)
         {
-            var paragraphMarks = new List<PargraphMark>();
+            var paragraphMarks = new List<ParagraphMark>();
             if (doc != null)
             {
                 //段落索引是从1开始的，
@@ -144,7 +144,7 @@ namespace IxbeRa.CliperService
                 {
                     // Start and end are Word character offsets of the paragraph's range, kept for
                     // the later style marks.
-                    var paraMark = new PargraphMark(i, pArg.Range.Start, pArg.Range.End);
+                    var paraMark = new ParagraphMark(i, pArg.Range.Start, pArg.Range.End);
                     // Paragraphs inside tables are always typed as general text, and their text is
                     // not matched against the patterns.
                     if (pArg.Range.Tables.Count == 0)
@@ -211,7 +211,7 @@ namespace IxbeRa.CliperService
         /// Appends the paragraph's mark string. If "p" plus the index already occurs, it instead
         /// replaces the old entry for this index and type prefix.
         /// </summary>
-        private void AddOrModify(PargraphMark ParMark)
+        private void AddOrModify(ParagraphMark ParMark)
         {
             if (!ParagraphString.Contains("p" + ParMark.pPargraphIndex))
             {

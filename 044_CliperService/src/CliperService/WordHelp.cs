@@ -72,7 +72,7 @@ namespace CliperService.CliperService
 
             PrepareHandler.PrepareHandle(doc, bFormatCleard);
 
-            //为每一个段落建立索引，使用PargraphMark保存段落信息，构建文档段落字符串ParagraphString
+            //为每一个段落建立索引，使用ParagraphMark保存段落信息，构建文档段落字符串ParagraphString
             GetParMarkInf(doc);
 
             if (_breakDown)
@@ -160,12 +160,12 @@ namespace CliperService.CliperService
         }
 
         /// <summary>
-        /// 为每一个段落建立索引，使用PargraphMark保存段落信息，构建文档段落字符串ParagraphString
+        /// 为每一个段落建立索引，使用ParagraphMark保存段落信息，构建文档段落字符串ParagraphString
         /// </summary>
         /// <param name="doc"></param>
         private void GetParMarkInf(NetOffice.WordApi.Document doc)
         {
-            List<PargraphMark> aPargraphMarkList = new List<PargraphMark>();
+            List<ParagraphMark> aPargraphMarkList = new List<ParagraphMark>();
 
             if (doc == null)
             {
@@ -174,16 +174,16 @@ namespace CliperService.CliperService
             }
 
             int i = 1;
-            //对于整卷文档中的每一个段落构建PargraphMark类型，并添加到aPargraphMarkList中
+            //对于整卷文档中的每一个段落构建ParagraphMark类型，并添加到aPargraphMarkList中
             foreach (NetOffice.WordApi.Paragraph para in doc.Paragraphs)
             {
-                //对于段落构建PargraphMark
-                PargraphMark aPargraphMark = new PargraphMark(i, para.Range.Start, para.Range.End);
+                //对于段落构建ParagraphMark
+                ParagraphMark aPargraphMark = new ParagraphMark(i, para.Range.Start, para.Range.End);
 
                 if (para.Range.Tables.Count == 0)
                 {
                     #region 对段落设置段落标记
-                    //对于无表的段落添加段落标记信息，添加信息到PargraphMark中
+                    //对于无表的段落添加段落标记信息，添加信息到ParagraphMark中
                     string paragraphText = para.Range.Text;
                     aPargraphMark.NomalAndQuesParis(paragraphText);
                     // A plain paragraph right after an answer or analysis paragraph takes on that
@@ -194,7 +194,7 @@ namespace CliperService.CliperService
                             || aPargraphMarkList.Last().PMarkType == MarkType.Q_13后接填答
                             || aPargraphMarkList.Last().PMarkType == MarkType.Q_14后接选答))
                     {
-                        PargraphMark preMark = aPargraphMarkList.Last();
+                        ParagraphMark preMark = aPargraphMarkList.Last();
                         aPargraphMark.MatchIndex = preMark.MatchIndex;
                         aPargraphMark.PMarkType = preMark.PMarkType;
                     }
@@ -269,7 +269,7 @@ namespace CliperService.CliperService
         /// 添加段落标记对象信息到段落字符串中
         /// </summary>
         /// <param name="ParMark"></param>
-        private void AddOrModify(PargraphMark ParMark)
+        private void AddOrModify(ParagraphMark ParMark)
         {
             // A plain substring test: "p1" is also found inside "p12", so paragraph 1 would take
             // the replace branch once paragraph 12 exists.

@@ -346,7 +346,7 @@ namespace CliperService.MarkService
                 {
                     continue;
                 }
-                var pm = new PargraphMark(index, par.Range.Start, par.Range.End);
+                var pm = new ParagraphMark(index, par.Range.Start, par.Range.End);
                 pm.NomalAndQuesParis(par.Range.Text);
                 // A question-type heading is built here but not added to parList and does not
                 // become curInfo, so DivQueType never sees an Unkown block from this branch.

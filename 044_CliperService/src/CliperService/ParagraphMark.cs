@@ -7,7 +7,7 @@ namespace CliperService.CliperService
     /// Classifies one paragraph by the configured regular expressions and serialises the result
     /// into a token that the node tree is later built from.
     /// </summary>
-    public class PargraphMark
+    public class ParagraphMark
     {
         #region MyRegion
         /// <summary>
@@ -28,7 +28,7 @@ namespace CliperService.CliperService
         /// <summary>
         /// 段落编号
         /// </summary>
-        public PargraphMark(int gPargraphIndex, int int0, int int1)
+        public ParagraphMark(int gPargraphIndex, int int0, int int1)
         {
             this._pargraphIndex = gPargraphIndex;
             this._startPoint = int0;

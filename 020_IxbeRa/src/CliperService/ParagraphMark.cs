@@ -7,7 +7,7 @@ namespace IxbeRa.CliperService
     /// <summary>
     /// Holds one paragraph's detected mark: its type, its value and its character span.
     /// </summary>
-    public class PargraphMark
+    public class ParagraphMark
     {
         private int dStartPoint;
 
@@ -27,7 +27,7 @@ namespace IxbeRa.CliperService
         /// <summary>
         /// The last two arguments are the paragraph's start and end character positions.
         /// </summary>
-        public PargraphMark(int GPargraphIndex, int int_0, int int_1)
+        public ParagraphMark(int GPargraphIndex, int int_0, int int_1)
         {
             pargraphIndex = GPargraphIndex;
             StartPoint = int_0;
