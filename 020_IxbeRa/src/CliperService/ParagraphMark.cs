@@ -191,7 +191,7 @@ namespace IxbeRa.CliperService
             get { return MarkValue; }
         }
 
-        public int pPargraphIndex
+        public int pParagraphIndex
         {
             get { return pargraphIndex; }
         }

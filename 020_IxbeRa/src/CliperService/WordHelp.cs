@@ -213,7 +213,7 @@ namespace IxbeRa.CliperService
         /// </summary>
         private void AddOrModify(ParagraphMark ParMark)
         {
-            if (!ParagraphString.Contains("p" + ParMark.pPargraphIndex))
+            if (!ParagraphString.Contains("p" + ParMark.pParagraphIndex))
             {
                 ParagraphString += ParMark.pMarDNA;
             }
@@ -222,7 +222,7 @@ namespace IxbeRa.CliperService
                 // For example, index 3 with type N_00一般文本 gives the prefix "N_00", so the pattern
                 // finds "p3_N_00_@V…@V_@S…@S_@E…@E_@D…@D" with any value and signed numbers.
                 string OldMarkDNA = string.Format(@"p{0}_{1}_@V[^@]*@V_@S[\-\d]+@S_@E[\-\d]+@E_@D[\-\d]+@D",
-                                          ParMark.pPargraphIndex, ParMark.pMarkType.ToString().Substring(0, 4));
+                                          ParMark.pParagraphIndex, ParMark.pMarkType.ToString().Substring(0, 4));
                 ParagraphString = Regex.Replace(ParagraphString, OldMarkDNA, ParMark.pMarDNA);
             }
         }
