@@ -240,7 +240,7 @@ namespace CliperService.CliperService
         /// 题目段落指定编号，说明：
         /// 每道题目首先拆分为题目段落和小题段落，然后再分析要素
         /// </summary>
-        public int PPargraphIndex
+        public int PParagraphIndex
         {
             get
             {

@@ -273,14 +273,14 @@ namespace CliperService.CliperService
         {
             // A plain substring test: "p1" is also found inside "p12", so paragraph 1 would take
             // the replace branch once paragraph 12 exists.
-            if (!ParagraphString.Contains("p" + ParMark.PPargraphIndex))
+            if (!ParagraphString.Contains("p" + ParMark.PParagraphIndex))
             {
                 ParagraphString += ParMark.PMarDna;
             }
             else
             {
                 // The "@V" here matches the "@V" that PMarDna writes.
-                string patt_pdx = string.Format(@"p{0}_{1}_@V[^@]*@V_@S[\-\d]+@S_@E[\-\d]+@E_@D[\-\d]+@D", ParMark.PPargraphIndex, ParMark.PMarkType.ToString().Substring(0, 4));
+                string patt_pdx = string.Format(@"p{0}_{1}_@V[^@]*@V_@S[\-\d]+@S_@E[\-\d]+@E_@D[\-\d]+@D", ParMark.PParagraphIndex, ParMark.PMarkType.ToString().Substring(0, 4));
                 ParagraphString = Regex.Replace(ParagraphString, patt_pdx, ParMark.PMarDna);
             }
         }
