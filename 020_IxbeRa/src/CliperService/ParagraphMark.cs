@@ -17,7 +17,7 @@ namespace IxbeRa.CliperService
 
         private string MarkValue = "";
 
-        private int pargraphIndex = -1;
+        private int paragraphIndex = -1;
 
         private int StartPoint = -1;
 
@@ -29,7 +29,7 @@ namespace IxbeRa.CliperService
         /// </summary>
         public ParagraphMark(int GPargraphIndex, int int_0, int int_1)
         {
-            pargraphIndex = GPargraphIndex;
+            paragraphIndex = GPargraphIndex;
             StartPoint = int_0;
             EndPoint = int_1;
         }
@@ -163,7 +163,7 @@ namespace IxbeRa.CliperService
             get
             {
                 return string.Format("p{0}_{1}_@V{2}@V_@S{3}@S_@E{4}@E_@D{5}@D",
-                    pargraphIndex,
+                    paragraphIndex,
                     markType.ToString().Substring(0, 4),
                     MarkValue,
                     mStartPoint,
@@ -193,7 +193,7 @@ namespace IxbeRa.CliperService
 
         public int pParagraphIndex
         {
-            get { return pargraphIndex; }
+            get { return paragraphIndex; }
         }
 
         public string pSummary
