@@ -27,9 +27,9 @@ namespace IxbeRa.CliperService
         /// <summary>
         /// The last two arguments are the paragraph's start and end character positions.
         /// </summary>
-        public ParagraphMark(int GPargraphIndex, int int_0, int int_1)
+        public ParagraphMark(int GParagraphIndex, int int_0, int int_1)
         {
-            paragraphIndex = GPargraphIndex;
+            paragraphIndex = GParagraphIndex;
             StartPoint = int_0;
             EndPoint = int_1;
         }
