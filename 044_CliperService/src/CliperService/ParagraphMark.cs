@@ -18,7 +18,7 @@ namespace CliperService.CliperService
         private MarkType _markType;
         private int _endPoint = -1;
         private string _markValue = "";
-        private int _pargraphIndex = -1;
+        private int _paragraphIndex = -1;
         private int _startPoint = -1;
         private string _pargraphString = "";
         private int _matchIndex = -1;
@@ -30,7 +30,7 @@ namespace CliperService.CliperService
         /// </summary>
         public ParagraphMark(int gPargraphIndex, int int0, int int1)
         {
-            this._pargraphIndex = gPargraphIndex;
+            this._paragraphIndex = gPargraphIndex;
             this._startPoint = int0;
             this._endPoint = int1;
         }
@@ -202,7 +202,7 @@ namespace CliperService.CliperService
             // Only the first four characters of the enum name go into the token (for example
             // "Q_11"), and the number pattern in PattCollection must match this exact layout. A
             // mark value containing '@' would make the token unmatchable.
-            get { return string.Format("p{0}_{1}_@V{2}@V_@S{3}@S_@E{4}@E_@D{5}@D", this._pargraphIndex, this._markType.ToString().Substring(0, 4), this._markValue, MStartPoint, this._endPoint, this._dStartPoint); }
+            get { return string.Format("p{0}_{1}_@V{2}@V_@S{3}@S_@E{4}@E_@D{5}@D", this._paragraphIndex, this._markType.ToString().Substring(0, 4), this._markValue, MStartPoint, this._endPoint, this._dStartPoint); }
         }
 
 
@@ -244,7 +244,7 @@ namespace CliperService.CliperService
         {
             get
             {
-                return this._pargraphIndex;
+                return this._paragraphIndex;
             }
         }
 
