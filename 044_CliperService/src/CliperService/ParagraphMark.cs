@@ -28,9 +28,9 @@ namespace CliperService.CliperService
         /// <summary>
         /// 段落编号
         /// </summary>
-        public ParagraphMark(int gPargraphIndex, int int0, int int1)
+        public ParagraphMark(int gParagraphIndex, int int0, int int1)
         {
-            this._paragraphIndex = gPargraphIndex;
+            this._paragraphIndex = gParagraphIndex;
             this._startPoint = int0;
             this._endPoint = int1;
         }
