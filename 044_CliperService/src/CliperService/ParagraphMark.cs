@@ -20,7 +20,7 @@ namespace CliperService.CliperService
         private string _markValue = "";
         private int _paragraphIndex = -1;
         private int _startPoint = -1;
-        private string _pargraphString = "";
+        private string _paragraphString = "";
         private int _matchIndex = -1;
 
         #endregion MyRegion
@@ -47,7 +47,7 @@ namespace CliperService.CliperService
             // Loads the rule file on first use only; later calls return at once.
             PattCollection.InitMarkPatts();
 
-            _pargraphString = pargraphText;
+            _paragraphString = pargraphText;
 
             // 匹配对非试题部分的匹配
             foreach (MarkType item in PattCollection.NomalMarkTypePattDic.Keys)
