@@ -41,13 +41,13 @@ namespace CliperService.CliperService
         /// <summary>
         /// 使用正则表达式匹配段落要素，匹配大题题目段落和小题段落
         /// </summary>
-        /// <param name="pargraphText"></param>
-        public void NomalAndQuesParis(string pargraphText)
+        /// <param name="paragraphText"></param>
+        public void NomalAndQuesParis(string paragraphText)
         {
             // Loads the rule file on first use only; later calls return at once.
             PattCollection.InitMarkPatts();
 
-            _paragraphString = pargraphText;
+            _paragraphString = paragraphText;
 
             // 匹配对非试题部分的匹配
             foreach (MarkType item in PattCollection.NomalMarkTypePattDic.Keys)
@@ -55,7 +55,7 @@ namespace CliperService.CliperService
                 int k = 0;
                 foreach (string str1 in PattCollection.NomalMarkTypePattDic[item])
                 {
-                    if (TryMarkType(item, str1, pargraphText))
+                    if (TryMarkType(item, str1, paragraphText))
                     {
                         // Position of the matching pattern within its rule's list; the first match
                         // wins and stops all further checks.
@@ -76,7 +76,7 @@ namespace CliperService.CliperService
                     int k = 0;
                     foreach (string str1 in PattCollection.QuesMarkTypePattDic[key])
                     {
-                        if (TryMarkType(key, str1, pargraphText))
+                        if (TryMarkType(key, str1, paragraphText))
                         {
                             _matchIndex = k;
                             return;
@@ -94,7 +94,7 @@ namespace CliperService.CliperService
                     int k = 0;
                     foreach (string str1 in PattCollection.SelQuesMarkTypePattDic[key])
                     {
-                        if (TryMarkType(key, str1, pargraphText))
+                        if (TryMarkType(key, str1, paragraphText))
                         {
                             _matchIndex = k;
                             return;
