@@ -48,12 +48,12 @@ namespace IxbeRa.CliperService
         /// <summary>
         /// 普通类型，习题类型
         /// </summary>
-        /// <param name="PargraphText"></param>
-        public void NomalAndQuesParis(string PargraphText)
+        /// <param name="ParagraphText"></param>
+        public void NomalAndQuesParis(string ParagraphText)
         {
             // The summary keeps only the first 9 characters, even for text exactly 10 characters
             // long.
-            summary = PargraphText.Length >= 10 ? PargraphText.Substring(0, 9) : PargraphText;
+            summary = ParagraphText.Length >= 10 ? ParagraphText.Substring(0, 9) : ParagraphText;
             // The question rules run after the normal rules, so a question match overwrites the
             // type and value set by a normal match. Within one type, the first matching pattern
             // stops the loop.
@@ -61,7 +61,7 @@ namespace IxbeRa.CliperService
             {
                 foreach (string patt in PattCollection.NomalMarkTypePattDic[markType])
                 {
-                    if (TryMarkType(markType, patt, PargraphText))
+                    if (TryMarkType(markType, patt, ParagraphText))
                     {
                         break;
                     }
@@ -71,7 +71,7 @@ namespace IxbeRa.CliperService
             {
                 foreach (string patt in PattCollection.QuesMarkTypePattDic[markType])
                 {
-                    if (TryMarkType(markType, patt, PargraphText))
+                    if (TryMarkType(markType, patt, ParagraphText))
                     {
                         break;
                     }
@@ -83,16 +83,16 @@ namespace IxbeRa.CliperService
         /// 寻找标识类型
         /// </summary>
         /// <param name="patt"></param>
-        /// <param name="PargraphText"></param>
+        /// <param name="ParagraphText"></param>
         /// <returns></returns>
-        private bool TryMarkType(MarkType marktype, String patt, string PargraphText)
+        private bool TryMarkType(MarkType marktype, String patt, string ParagraphText)
         {
             if (patt.Trim() != "")
             {
                 try
                 {
                     //匹配后，修改对应的属性
-                    Match match = new Regex(patt).Match(PargraphText);
+                    Match match = new Regex(patt).Match(ParagraphText);
                     if (!match.Success)
                     {
                         return false;

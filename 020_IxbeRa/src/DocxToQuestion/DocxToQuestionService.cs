@@ -203,18 +203,18 @@ namespace IxbeRa.DocxToQuestion
             }
             private int dStartPoint = -1;
             public bool IsSmall { get; set; }
-            public MarkInfo(string styleName, MarkType marktype, string PargraphText)
+            public MarkInfo(string styleName, MarkType marktype, string ParagraphText)
             {
                 this.StyleName = styleName;
                 this.PattenIndex = -1;
-                this.Text = PargraphText;
+                this.Text = ParagraphText;
                 // Types below Q_10小题干开头 use the normal pattern table, others the question table.
                 // PattenIndex stays -1 when no pattern matches.
                 List<string> patts = (marktype < MarkType.Q_10小题干开头) ? PattCollection.NomalMarkTypePattDic[marktype] : PattCollection.QuesMarkTypePattDic[marktype];
                 int pattenIndex = 0;
                 foreach (string patt in patts)
                 {
-                    if (TryMarkType(marktype, patt, PargraphText))
+                    if (TryMarkType(marktype, patt, ParagraphText))
                     {
                         PattenIndex = pattenIndex;
                         break;
@@ -223,7 +223,7 @@ namespace IxbeRa.DocxToQuestion
                 }
             }
 
-            private bool TryMarkType(MarkType marktype, string patt, string PargraphText)
+            private bool TryMarkType(MarkType marktype, string patt, string ParagraphText)
             {
                 if (patt.Trim() == "")
                 {
@@ -232,12 +232,12 @@ namespace IxbeRa.DocxToQuestion
                 bool result;
                 try
                 {
-                    string local = PargraphText.TrimStart(new char[]
+                    string local = ParagraphText.TrimStart(new char[]
 					{
 						' '
 					});
                     Match match = new Regex(patt).Match(local);
-                    int lead = PargraphText.Length - local.Length;
+                    int lead = ParagraphText.Length - local.Length;
                     if (!match.Success)
                     {
                         result = false;
@@ -276,7 +276,7 @@ namespace IxbeRa.DocxToQuestion
                             case MarkType.N_07题型分组:
                                 // Ordinal search gives the mark position; if not found, -1 makes
                                 // GetValue return the whole text.
-                                this.dStartPoint = PargraphText.IndexOf(value,StringComparison.Ordinal);
+                                this.dStartPoint = ParagraphText.IndexOf(value,StringComparison.Ordinal);
                                 break;
                            default:
                                 this.MarkValue = Regex.Replace(value, "\\s+", "");

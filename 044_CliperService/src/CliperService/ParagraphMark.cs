@@ -112,7 +112,7 @@ namespace CliperService.CliperService
         /// Returns false for blank patterns, non-matching patterns and patterns that fail to
         /// compile, so one invalid rule cannot stop classification.
         /// </summary>
-        private bool TryMarkType(MarkType marktype, string patt, string PargraphText)
+        private bool TryMarkType(MarkType marktype, string patt, string ParagraphText)
         {
             if (patt.Trim() == "")
             {
@@ -120,7 +120,7 @@ namespace CliperService.CliperService
             }
             try
             {
-                Match mtPatt = new Regex(patt).Match(PargraphText);
+                Match mtPatt = new Regex(patt).Match(ParagraphText);
                 if (!mtPatt.Success)
                 {
                     return false;
