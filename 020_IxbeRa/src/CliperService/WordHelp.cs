@@ -175,7 +175,7 @@ namespace IxbeRa.CliperService
         /// </summary>
         private DocNode GenertNodesTreeRoot()
         {
-            var pargraphMarkAll = ParagraphString;
+            var paragraphMarkAll = ParagraphString;
             List<DocNode> RangeNodes = null;
             // Counts as failed until a tree is built.
             brekDown = true;
@@ -184,7 +184,7 @@ namespace IxbeRa.CliperService
             {
                 foreach (var row in PattCollection.RangePatts)
                 {
-                    GetRangeNodesByRangePattRow(pargraphMarkAll, row, ref RangeNodes);
+                    GetRangeNodesByRangePattRow(paragraphMarkAll, row, ref RangeNodes);
                 }
                 // RangeNodes stays null only when no row had a usable type and pattern. Rows that
                 // matched nothing still give an empty list, and so a root with no children.
