@@ -165,7 +165,7 @@ namespace CliperService.CliperService
         /// <param name="doc"></param>
         private void GetParMarkInf(NetOffice.WordApi.Document doc)
         {
-            List<ParagraphMark> aPargraphMarkList = new List<ParagraphMark>();
+            List<ParagraphMark> aParagraphMarkList = new List<ParagraphMark>();
 
             if (doc == null)
             {
@@ -174,7 +174,7 @@ namespace CliperService.CliperService
             }
 
             int i = 1;
-            //对于整卷文档中的每一个段落构建ParagraphMark类型，并添加到aPargraphMarkList中
+            //对于整卷文档中的每一个段落构建ParagraphMark类型，并添加到aParagraphMarkList中
             foreach (NetOffice.WordApi.Paragraph para in doc.Paragraphs)
             {
                 //对于段落构建ParagraphMark
@@ -189,12 +189,12 @@ namespace CliperService.CliperService
                     // A plain paragraph right after an answer or analysis paragraph takes on that
                     // type, so entries spanning several paragraphs stay one part.
                     if (aPargraphMark.PMarkType == MarkType.N_00一般文本
-                        && aPargraphMarkList.Count > 0
-                        && (aPargraphMarkList.Last().PMarkType == MarkType.Q_15后接解析
-                            || aPargraphMarkList.Last().PMarkType == MarkType.Q_13后接填答
-                            || aPargraphMarkList.Last().PMarkType == MarkType.Q_14后接选答))
+                        && aParagraphMarkList.Count > 0
+                        && (aParagraphMarkList.Last().PMarkType == MarkType.Q_15后接解析
+                            || aParagraphMarkList.Last().PMarkType == MarkType.Q_13后接填答
+                            || aParagraphMarkList.Last().PMarkType == MarkType.Q_14后接选答))
                     {
-                        ParagraphMark preMark = aPargraphMarkList.Last();
+                        ParagraphMark preMark = aParagraphMarkList.Last();
                         aPargraphMark.MatchIndex = preMark.MatchIndex;
                         aPargraphMark.PMarkType = preMark.PMarkType;
                     }
@@ -210,7 +210,7 @@ namespace CliperService.CliperService
                 //构建文档段落字符串ParagraphString
                 AddOrModify(aPargraphMark);
                 i++;
-                aPargraphMarkList.Add(aPargraphMark);
+                aParagraphMarkList.Add(aPargraphMark);
             }
 
 
