@@ -178,25 +178,25 @@ namespace CliperService.CliperService
             foreach (NetOffice.WordApi.Paragraph para in doc.Paragraphs)
             {
                 //对于段落构建ParagraphMark
-                ParagraphMark aPargraphMark = new ParagraphMark(i, para.Range.Start, para.Range.End);
+                ParagraphMark aParagraphMark = new ParagraphMark(i, para.Range.Start, para.Range.End);
 
                 if (para.Range.Tables.Count == 0)
                 {
                     #region 对段落设置段落标记
                     //对于无表的段落添加段落标记信息，添加信息到ParagraphMark中
                     string paragraphText = para.Range.Text;
-                    aPargraphMark.NomalAndQuesParis(paragraphText);
+                    aParagraphMark.NomalAndQuesParis(paragraphText);
                     // A plain paragraph right after an answer or analysis paragraph takes on that
                     // type, so entries spanning several paragraphs stay one part.
-                    if (aPargraphMark.PMarkType == MarkType.N_00一般文本
+                    if (aParagraphMark.PMarkType == MarkType.N_00一般文本
                         && aParagraphMarkList.Count > 0
                         && (aParagraphMarkList.Last().PMarkType == MarkType.Q_15后接解析
                             || aParagraphMarkList.Last().PMarkType == MarkType.Q_13后接填答
                             || aParagraphMarkList.Last().PMarkType == MarkType.Q_14后接选答))
                     {
                         ParagraphMark preMark = aParagraphMarkList.Last();
-                        aPargraphMark.MatchIndex = preMark.MatchIndex;
-                        aPargraphMark.PMarkType = preMark.PMarkType;
+                        aParagraphMark.MatchIndex = preMark.MatchIndex;
+                        aParagraphMark.PMarkType = preMark.PMarkType;
                     }
 
                     #endregion
@@ -204,13 +204,13 @@ namespace CliperService.CliperService
                 else
                 {
                     // Paragraphs inside tables are never matched against the rules.
-                    aPargraphMark.PMarkType = MarkType.N_00一般文本;
+                    aParagraphMark.PMarkType = MarkType.N_00一般文本;
                 }
 
                 //构建文档段落字符串ParagraphString
-                AddOrModify(aPargraphMark);
+                AddOrModify(aParagraphMark);
                 i++;
-                aParagraphMarkList.Add(aPargraphMark);
+                aParagraphMarkList.Add(aParagraphMark);
             }
 
 
