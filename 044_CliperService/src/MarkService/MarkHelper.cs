@@ -53,7 +53,7 @@ namespace CliperService.MarkService
             public int Start { get; set; }
             public int End { get; set; }
 
-            public void AddPargraph(string parName, Paragraph paragraph)
+            public void AddParagraph(string parName, Paragraph paragraph)
             {
                 if (parName == ConstStye.QueChoiceTitleStyle
                     ||parName == ConstStye.JudgeStyle
@@ -366,7 +366,7 @@ namespace CliperService.MarkService
                     //表格与非题型样式，如果前面已经有题了，则是题的子部分，否则跳过
                     if (curInfo != null)
                     {
-                        curInfo.AddPargraph(parName, par);
+                        curInfo.AddParagraph(parName, par);
                     }
                 }
                 else
@@ -410,7 +410,7 @@ namespace CliperService.MarkService
                                 // when a pattern matched, meaning MatchIndex is 0 or more.
                                 if (curInfo.MatchIndex != pm.MatchIndex)
                                 {
-                                    curInfo.AddPargraph(parName, par);
+                                    curInfo.AddParagraph(parName, par);
                                     //如果该段序号不为-1则当前序号和上一个段落序号不符，记录错误
                                     if (pm.MatchIndex >= 0)
                                     {
