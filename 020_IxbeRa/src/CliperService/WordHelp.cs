@@ -18,7 +18,7 @@ namespace IxbeRa.CliperService
         /// Set when a stage cannot go on. Start checks it after each parse stage and returns, so
         /// later stages are not run.
         /// </summary>
-        private bool brekDown;
+        private bool breakDown;
 
         /// <summary>
         /// Loads the mark patterns here, so PattCollection.RangePatts is filled before
@@ -66,13 +66,13 @@ namespace IxbeRa.CliperService
             PrepareHandle(msWordForImport);
             //解析段落标记[p1_00一般文本 123]
             GetParMarkInf(ThisDoc);
-            if (this.brekDown) { return; }
+            if (this.breakDown) { return; }
             //解意思模块树
             RootNode = GenertNodesTreeRoot();
-            if (this.brekDown) { return; }
+            if (this.breakDown) { return; }
             //如果试题栏在综合题栏里面，就把试题从综合题栏剔除。
             DeleteQueUnderComprehensive(RootNode);
-            if (this.brekDown) { return; }
+            if (this.breakDown) { return; }
             //给点文档段落添加样式标记###################################           
             AddNodeStyleMark(RootNode, ThisDoc);
         }
@@ -165,12 +165,12 @@ namespace IxbeRa.CliperService
             else
             {
                 // A null document stops Start before the tree is built.
-                brekDown = true;
+                breakDown = true;
             }
         }
 
         /// <summary>
-        /// Builds the node tree from all range patterns. brekDown is cleared only when a root is
+        /// Builds the node tree from all range patterns. breakDown is cleared only when a root is
         /// returned.
         /// </summary>
         private DocNode GenertNodesTreeRoot()
@@ -178,7 +178,7 @@ namespace IxbeRa.CliperService
             var paragraphMarkAll = ParagraphString;
             List<DocNode> RangeNodes = null;
             // Counts as failed until a tree is built.
-            brekDown = true;
+            breakDown = true;
 
             if (PattCollection.RangePatts.Count > 0)
             {
@@ -196,7 +196,7 @@ namespace IxbeRa.CliperService
                     LinkedList<DocNode> sortedDocNodes = new LinkedList<DocNode>(RangeNodes);
                     DocNode RootNode = new DocNode("文档根", NodeType.N_00DocRoot);
                     AddDocNodesToDocTree(RootNode, sortedDocNodes);
-                    brekDown = false;
+                    breakDown = false;
                     return RootNode;
                 }
                 else
