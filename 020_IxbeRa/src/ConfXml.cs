@@ -36,7 +36,7 @@ namespace IxbeRa
         public const string UnderLineEnd="</u>";
         public const string BoldLineStart="<b>";
         public const string BoldLineEnd="</b>";
-        public const string BrekDown="<br/>";
+        public const string BreakDown="<br/>";
         public const string SupTagStart="<sup>";
         public const string SupTagEnd="</sup>";
         public const string SubTagStart="<sub>";

@@ -48,7 +48,7 @@ namespace CliperService
         public const string BoldLineStart = "<b>";
         public const string BoldLineEnd = "</b";
 
-        public const string BrekDown = "<br/>";
+        public const string BreakDown = "<br/>";
 
         //上标
         public const string SupTagStart = "<sup>";

@@ -91,7 +91,7 @@ namespace IxbeRa.DocxToQuestion
                 foreach (XElement cell in row.Elements(W + "tc"))
                 {
                     _store.AddText(ConfXml.TableColStart
-                        + string.Join(ConfXml.BrekDown, cell.Elements(W + "p").Select(ParagraphHtml).ToArray())
+                        + string.Join(ConfXml.BreakDown, cell.Elements(W + "p").Select(ParagraphHtml).ToArray())
                         + ConfXml.TableColEnd);
                 }
                 _store.AddText(ConfXml.TableRowEnd);
@@ -183,7 +183,7 @@ namespace IxbeRa.DocxToQuestion
                 }
                 else if (element.Name == W + "br" || element.Name == W + "cr")
                 {
-                    html.AddText(ConfXml.BrekDown);
+                    html.AddText(ConfXml.BreakDown);
                 }
                 else if (element.Name == W + "drawing")
                 {
