@@ -81,14 +81,14 @@ namespace IxbeRa.DocxToQuestion
                     newDic.Add(string.Format("{0}_{1}_{2}", count++, preStyleName,curMarkInfo.IsSmall?"1":"0"), curMarkInfo.GetValue());
                 }
                 //前后标记值相同则，新增key
-                else if (curMarkInfo.PattenIndex != -1 && preMarkInfo.PattenIndex != -1 && curMarkInfo.PattenIndex == preMarkInfo.PattenIndex)
+                else if (curMarkInfo.PatternIndex != -1 && preMarkInfo.PatternIndex != -1 && curMarkInfo.PatternIndex == preMarkInfo.PatternIndex)
                 {
                     newDic.Add(string.Format("{0}_{1}_{2}", count++, preStyleName, curMarkInfo.IsSmall ? "1" : "0"), curMarkInfo.GetValue());
                 }
                 else if (newDic.Count > 0)
                 { 
                     //听说环节中的小题：B. For two days.上下两个段落均为小题，需要seek进来每个单独算一个小题
-                    if (preMarkInfo.IsSmall && curMarkInfo.IsSmall&&curMarkInfo.PattenIndex!=-1)
+                    if (preMarkInfo.IsSmall && curMarkInfo.IsSmall&&curMarkInfo.PatternIndex!=-1)
                     {
                         newDic.Add(string.Format("{0}_{1}_{2}", count++, preStyleName, curMarkInfo.IsSmall ? "1" : "0"), curMarkInfo.GetValue());
                     }
@@ -118,7 +118,7 @@ namespace IxbeRa.DocxToQuestion
                 MarkInfo minfo = new MarkInfo(styleName, MarkType.Q_11题干开头, text);
                 // A stem that does not match a full-question pattern is retried as a sub-question
                 // stem.
-                if (minfo.PattenIndex < 0)
+                if (minfo.PatternIndex < 0)
                 {
                     minfo = new MarkInfo(styleName, MarkType.Q_10小题干开头, text);
                     minfo.IsSmall = true;
@@ -142,7 +142,7 @@ namespace IxbeRa.DocxToQuestion
             {
                 MarkInfo minfo = new MarkInfo(styleName, MarkType.Q_14后接选答, text);
                 // Answers not matching choice-answer patterns are treated as fill-in answers.
-                if (minfo.PattenIndex < 0)//填空题
+                if (minfo.PatternIndex < 0)//填空题
                 {
                     minfo= new MarkInfo(styleName, MarkType.Q_13后接填答, text);
                 }
@@ -191,7 +191,7 @@ namespace IxbeRa.DocxToQuestion
                 get;
                 set;
             }
-            public int PattenIndex
+            public int PatternIndex
             {
                 get;
                 set;
@@ -206,17 +206,17 @@ namespace IxbeRa.DocxToQuestion
             public MarkInfo(string styleName, MarkType marktype, string ParagraphText)
             {
                 this.StyleName = styleName;
-                this.PattenIndex = -1;
+                this.PatternIndex = -1;
                 this.Text = ParagraphText;
                 // Types below Q_10小题干开头 use the normal pattern table, others the question table.
-                // PattenIndex stays -1 when no pattern matches.
+                // PatternIndex stays -1 when no pattern matches.
                 List<string> patts = (marktype < MarkType.Q_10小题干开头) ? PattCollection.NomalMarkTypePattDic[marktype] : PattCollection.QuesMarkTypePattDic[marktype];
                 int pattenIndex = 0;
                 foreach (string patt in patts)
                 {
                     if (TryMarkType(marktype, patt, ParagraphText))
                     {
-                        PattenIndex = pattenIndex;
+                        PatternIndex = pattenIndex;
                         break;
                     }
                     pattenIndex++;
