@@ -211,15 +211,15 @@ namespace IxbeRa.DocxToQuestion
                 // Types below Q_10小题干开头 use the normal pattern table, others the question table.
                 // PatternIndex stays -1 when no pattern matches.
                 List<string> patts = (marktype < MarkType.Q_10小题干开头) ? PattCollection.NomalMarkTypePattDic[marktype] : PattCollection.QuesMarkTypePattDic[marktype];
-                int pattenIndex = 0;
+                int patternIndex = 0;
                 foreach (string patt in patts)
                 {
                     if (TryMarkType(marktype, patt, ParagraphText))
                     {
-                        PatternIndex = pattenIndex;
+                        PatternIndex = patternIndex;
                         break;
                     }
-                    pattenIndex++;
+                    patternIndex++;
                 }
             }
 
