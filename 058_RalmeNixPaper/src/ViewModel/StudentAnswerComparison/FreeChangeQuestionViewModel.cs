@@ -333,7 +333,7 @@ namespace RalmeNix.Paper.ViewModel.StudentAnswerComparison
         /// </summary>
         /// <param name="paperLevel"></param>
         /// <returns></returns>
-        public ObservableCollection<Question> GetDisplayQuetionList(PaperLevel paperLevel)
+        public ObservableCollection<Question> GetDisplayQuestionList(PaperLevel paperLevel)
         {
             ObservableCollection<Question> displayQuestionList = new ObservableCollection<Question>();
 

@@ -167,14 +167,14 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter {
                 PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_AdvanceTo + "“" + PaperInfo.paperLevelList[1].levelName + "”";
                 PaperInfo.paperLevelList[0].IsSelectLeveled = true;
             }
-            PaperInfo.DisplayQuestions = GetDisplayQuetionList(PaperInfo.paperLevelList[0]);
+            PaperInfo.DisplayQuestions = GetDisplayQuestionList(PaperInfo.paperLevelList[0]);
         }
 
         /// <summary>
         /// Numbers questions 1..n across chapters, counting only those that convert to non-null.
         /// Null chapter question lists and null questions are skipped.
         /// </summary>
-        public ObservableCollection<Question> GetDisplayQuetionList(PaperLevel paperLevel) {
+        public ObservableCollection<Question> GetDisplayQuestionList(PaperLevel paperLevel) {
             ObservableCollection<Question> oQuestionList = new ObservableCollection<Question>();
             if (paperLevel == null || paperLevel.paperChapterList == null) {
                 return oQuestionList;

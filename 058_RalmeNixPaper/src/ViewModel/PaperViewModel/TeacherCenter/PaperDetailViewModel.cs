@@ -193,7 +193,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
             }
         }
 
-        public ObservableCollection<GetQuestionDetailResp.Question> GetDisplayQuetionList(PaperLevel paperLevel)
+        public ObservableCollection<GetQuestionDetailResp.Question> GetDisplayQuestionList(PaperLevel paperLevel)
         {
             ObservableCollection<GetQuestionDetailResp.Question> questionList = new ObservableCollection<GetQuestionDetailResp.Question>();
             if (paperLevel == null || paperLevel.paperChapterList == null)

@@ -322,7 +322,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
                 PaperInfo.BackHierarchyName = GlobalLanguageFactory.LanguageKeys.GlobalLanguage_AdvanceTo + "“" + PaperInfo.paperLevelList[1].levelName + "”";
                 PaperInfo.paperLevelList[0].IsSelectLeveled = true;
             }
-            PaperInfo.DisplayQuestions = GetDisplayQuetionList(PaperInfo.paperLevelList[0]);
+            PaperInfo.DisplayQuestions = GetDisplayQuestionList(PaperInfo.paperLevelList[0]);
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter {
         /// that convert to non-null. A null level gives an empty list; a level with a null chapter
         /// list throws.
         /// </summary>
-        public ObservableCollection<Question> GetDisplayQuetionList(PaperLevel paperLevel) {
+        public ObservableCollection<Question> GetDisplayQuestionList(PaperLevel paperLevel) {
             ObservableCollection<Question> oQuestionList = new ObservableCollection<Question>();
             if (paperLevel == null) {
                 return oQuestionList;
