@@ -255,7 +255,7 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
         /// 获取原来选中题目的所在显示页索引
         /// </summary>
         /// <returns></returns>
-        private int GetOldQuetionsPageIndex(ref int levelIndex)
+        private int GetOldQuestionsPageIndex(ref int levelIndex)
         {
             if (null == PaperDetailVm || null == PaperDetailVm.OldQuestion || null == PaperDetailVm.PaperInfo || CollectionUtils.IsEmpty(PaperDetailVm.PaperInfo.paperLevelList))
             {
@@ -309,7 +309,7 @@ namespace RalmeNix.Paper.View.StudentAnswerComparison
             var index = 0;
             // This runs before the null checks below because it does its own checks. When the
             // previous question is not found, index stays 0 and the first level is shown.
-            PagerCtrl.PageIndex = GetOldQuetionsPageIndex(ref index);
+            PagerCtrl.PageIndex = GetOldQuestionsPageIndex(ref index);
 
             if (null == PaperDetailVm || null == PaperDetailVm.PaperInfo ||
                 null == PaperDetailVm.PaperInfo.paperLevelList ||
