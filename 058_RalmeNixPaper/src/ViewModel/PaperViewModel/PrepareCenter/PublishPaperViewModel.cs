@@ -1130,7 +1130,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
         /// <summary>
         /// 设置试卷中已选择的试题验证查询条件之外的试题
         /// </summary>
-        public void SetSelectLayerQuestuionFuction()
+        public void SetSelectLayerQuestionFunction()
         {
             if (Paper == null || Paper.DisplayQuestions == null || Paper.DisplayQuestions.Count <= 0)
             {
@@ -2295,7 +2295,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                     CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(
                 ResourceSearchMsg.MSG_OPENEDPAPER, questionId);
 
-                    SetSelectLayerQuestuionFuction();
+                    SetSelectLayerQuestionFunction();
                 }
             }
             // The Save and Release flows both start or end with a forced collection.
