@@ -452,7 +452,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                 SmartOrganizeConditionModel existItem;
                 if (ConditionsVm.CheckConditions(out existItem))  
                 {
-                    AddConditionItemAnimtion(() => ConditionsVm.AddCondition());
+                    AddConditionItemAnimation(() => ConditionsVm.AddCondition());
                 }
                 else
                 {
@@ -491,7 +491,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                 {
                     if (ConditionsVm.CheckConditions(out existItem))
                     {
-                        AddConditionItemAnimtion(() =>
+                        AddConditionItemAnimation(() =>
                         {
                             ConditionsVm.AddCondition();
                             ConditionListCtrl.SelectedIndex = -1;
@@ -589,7 +589,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
         }
 
 
-        private void AddConditionItemAnimtion(Action callBack)
+        private void AddConditionItemAnimation(Action callBack)
         {
             // Scrolling first lets the last row's container exist and sit at its final position
             // before it is measured below.
