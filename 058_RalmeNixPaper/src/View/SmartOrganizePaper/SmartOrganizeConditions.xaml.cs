@@ -505,7 +505,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
 
                 if (ConditionsVm.CheckConditions(out existItem, item))
                 {
-                    SaveConditionItemChangesAnimtion(() =>
+                    SaveConditionItemChangesAnimation(() =>
                     {
                         // When the update changes nothing, selection and the Save button stay as
                         // they are, so the item remains in edit.
@@ -642,7 +642,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             #endregion
         }
 
-        private void SaveConditionItemChangesAnimtion(Action callBack)
+        private void SaveConditionItemChangesAnimation(Action callBack)
         {
             var index = ConditionListCtrl.SelectedIndex;
 
