@@ -559,7 +559,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
 
             if (!_isMergeConditions)
             {
-                LoadConditionItemAnimtion(() =>
+                LoadConditionItemAnimation(() =>
                 {
                     ConditionsVm.ModifyCondition(item);
 
@@ -569,7 +569,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             }
             else
             {
-                LoadConditionItemAnimtion(() =>
+                LoadConditionItemAnimation(() =>
                 {
                     ConditionsVm.MergeConditions(item);
                     _isMergeConditions = false;
@@ -699,7 +699,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             #endregion
         }
 
-        private void LoadConditionItemAnimtion(Action beforAnimation)
+        private void LoadConditionItemAnimation(Action beforAnimation)
         {
             // A frozen bitmap of the whole screen covers the UI while beforAnimation changes the
             // view model underneath. The change then appears only once the mask is removed at the
