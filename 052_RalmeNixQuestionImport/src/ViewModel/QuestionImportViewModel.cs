@@ -265,7 +265,7 @@ namespace RalmeNix.QuestionImport.ViewModel
             DocumentAnalyseManager.ReplaceQuestionSpace(qs);
             DocumentAnalyseManager.ReplaceQuestionFormula(qs);
             DocumentAnalyseManager.CompleteQuestionAnswer(qs);
-            DocumentAnalyseManager.ReplaceQuestionSpecialSymbal(qs);
+            DocumentAnalyseManager.ReplaceQuestionSpecialSymbol(qs);
             qs.wrongNum = "0";
             qs.correctRate = "";
             // Null item and answer lists are replaced with empty arrays, so later code can iterate

@@ -1636,7 +1636,7 @@ namespace RalmeNix.QuestionImport.ViewModel.WordAnalyse
         /// 替换特殊字符
         /// </summary>
         /// <param name="qs">试题</param>
-        public static void ReplaceQuestionSpecialSymbal(Question qs)
+        public static void ReplaceQuestionSpecialSymbol(Question qs)
         {
             if (qs == null || string.IsNullOrEmpty(qs.title))
             {
