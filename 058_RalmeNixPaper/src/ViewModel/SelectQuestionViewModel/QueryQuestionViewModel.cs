@@ -326,21 +326,21 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
         /// <summary>
         /// 全网错题是否选中
         /// </summary>
-        bool _isErroeQuestion;
+        bool _isErrorQuestion;
         public bool IsErrorQuestion
         {
             get
             {
-                if (_isErroeQuestion)
+                if (_isErrorQuestion)
                 {
                     IsSearchBoutique = false;
                     IsSearchFavorite = false;
                 }
-                return _isErroeQuestion;
+                return _isErrorQuestion;
             }
             set
             {
-                _isErroeQuestion = value;
+                _isErrorQuestion = value;
                 RaisePropertyChanged("IsErrorQuestion");
             }
         }
