@@ -25,11 +25,11 @@ namespace RalmeNix.Paper.Function
         /// <summary>
         /// Each level in the result becomes one level holding exactly one chapter. Every chapter of
         /// that level is merged into it, and the chapter metadata comes from the first chapter
-        /// only. When isGetUpgradeExcersice is true, questions show their degree and the first
+        /// only. When isGetUpgradeExercise is true, questions show their degree and the first
         /// level is not pre-selected.
         /// </summary>
         public static PaperList PaperStudentResultConvertPaperDetail(RalmeNix.JsonModel.Paper.StudentPaperResult.Paper paper
-            , string fontSize, HotType type, bool isGetUpgradeExcersice)
+            , string fontSize, HotType type, bool isGetUpgradeExercise)
         {
             PaperList paperDetail = new PaperList()
             {
@@ -218,7 +218,7 @@ namespace RalmeNix.Paper.Function
                                 paperQuestion.Sequence = n.ToString();
                                 chapter.paperQuestionList.Add(paperQuestion);
                                 QuestionResp.Question _question = PublishAchievementConvertQuestion(paperQuestion, type);
-                                _question.IsShowDegree = isGetUpgradeExcersice ? true : false;
+                                _question.IsShowDegree = isGetUpgradeExercise ? true : false;
                                 chapter.QuestionList.Add(_question);
                                 n++;
                             }
@@ -255,7 +255,7 @@ namespace RalmeNix.Paper.Function
             // Level switching applies only when there are at least two levels, since the "advance
             // to" label names the second level. In upgrade-exercise mode every level stays grey
             // and unselected.
-            if (paperDetail.paperLevelList != null && paperDetail.paperLevelList.Count > 1 && !isGetUpgradeExcersice)
+            if (paperDetail.paperLevelList != null && paperDetail.paperLevelList.Count > 1 && !isGetUpgradeExercise)
             {
                 paperDetail.paperLevelList[0].IsSelectLeveled = true;
                 object selectedBackground = System.Windows.Media.ColorConverter.ConvertFromString("#FFFFFF");
