@@ -323,8 +323,8 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
             // The next index is clamped to the last finished student, so an Exec call without a
             // prior CanExec check stays on the last student instead of running past the end. A
             // current student not in the list (-1) moves to index 0.
-            int temp = studentIdListCurrIndex < studentIdListLastIndex ? studentIdListCurrIndex +1 : studentIdListLastIndex;
-            string nextStudentId = studentIdList[temp];
+            int nextIndex = studentIdListCurrIndex < studentIdListLastIndex ? studentIdListCurrIndex +1 : studentIdListLastIndex;
+            string nextStudentId = studentIdList[nextIndex];
 
             this.CurrStuResult = this.AllStudentList.FirstOrDefault(o => object.Equals(o.studentId, nextStudentId));
             LoadData(true);
@@ -337,8 +337,8 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
             // A current index of 1 also falls to 0 here, the same result as subtracting one. If
             // the current student is not in the list, IndexOf gives -1 and this picks the first
             // finished student.
-            int temp = studentIdListCurrIndex > 1 ? studentIdListCurrIndex - 1 : 0;
-            string preStudentId = studentIdList[temp];
+            int prevIndex = studentIdListCurrIndex > 1 ? studentIdListCurrIndex - 1 : 0;
+            string preStudentId = studentIdList[prevIndex];
 
             this.CurrStuResult = this.AllStudentList.FirstOrDefault(o => object.Equals(o.studentId, preStudentId));
             LoadData(true);
