@@ -26,11 +26,11 @@ namespace RalmeNix.Paper.Function
         {
             // Builds the request for a new paper; paper type is "2", or "5" for a game exercise.
             AddMyPapeReq paper = new AddMyPapeReq();
-            AddinService.Interface.Context.IContext tmp = ContextService.AddInDataCtx;
-            if (tmp != null && tmp.CurrentCourseware != null)
+            AddinService.Interface.Context.IContext context = ContextService.AddInDataCtx;
+            if (context != null && context.CurrentCourseware != null)
             {
-                paper.bookId = tmp.CurrentCourseware.bookId;
-                paper.catalogId = tmp.CurrentCourseware.catalogId;
+                paper.bookId = context.CurrentCourseware.bookId;
+                paper.catalogId = context.CurrentCourseware.catalogId;
             }
             paper.paper = new PaperModel();
             paper.paper.share = view.share;
@@ -126,11 +126,11 @@ namespace RalmeNix.Paper.Function
             // Builds the request for an existing paper; type is "1", or "5" with the game fields
             // for a game exercise.
             ModifyMyPaperReq paper = new ModifyMyPaperReq();
-            AddinService.Interface.Context.IContext tmp = ContextService.AddInDataCtx;
-            if (tmp != null && tmp.CurrentCourseware != null)
+            AddinService.Interface.Context.IContext context = ContextService.AddInDataCtx;
+            if (context != null && context.CurrentCourseware != null)
             {
-                paper.bookId = tmp.CurrentCourseware.bookId;
-                paper.catalogId = tmp.CurrentCourseware.catalogId;
+                paper.bookId = context.CurrentCourseware.bookId;
+                paper.catalogId = context.CurrentCourseware.catalogId;
             }
             paper.paper = new PaperModel();
             paper.paper.share = view.share;
