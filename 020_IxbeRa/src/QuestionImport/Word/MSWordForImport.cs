@@ -181,11 +181,11 @@ namespace QuestionImport.Word
                     lastRang.InlineShapes[1].PictureFormat.CropRight = totalWidth - fw;
                 }
 
-                Selection ss = Document.Application.Selection;
+                Selection selection = Document.Application.Selection;
                 //将光标左移一个单位，再轮循
-                for (int index = ss.InlineShapes.Count; index < ss.InlineShapes.Count; index++)
+                for (int index = selection.InlineShapes.Count; index < selection.InlineShapes.Count; index++)
                 {
-                    ss.MoveLeft(WdUnits.wdCharacter, 1, WdMovementType.wdExtend);
+                    selection.MoveLeft(WdUnits.wdCharacter, 1, WdMovementType.wdExtend);
                 }
                 // The field is removed only after the picture is in place; any exception leaves
                 // the field untouched and is swallowed.
