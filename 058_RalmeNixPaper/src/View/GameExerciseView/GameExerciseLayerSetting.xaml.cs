@@ -38,8 +38,8 @@ namespace RalmeNix.Paper.View.GameExerciseView
             // Accepts only whole numbers 0 to 100 with no leading zero, e.g. "0", "7", "45",
             // "100"; "05", "101" and "" are rejected.
             Regex rx = new Regex(@"^(?:0|[1-9][0-9]?|100)$", RegexOptions.Compiled);
-            bool b = rx.IsMatch(tbx.Text);
-            if (b)
+            bool isValid = rx.IsMatch(tbx.Text);
+            if (isValid)
             {
                 int questionCount = gameExerciseLayerVm.QuestionNum;
                 if (questionCount > 0)
