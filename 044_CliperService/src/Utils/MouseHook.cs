@@ -46,7 +46,7 @@ namespace CliperService.Utils
         {
             if (nCode >= 0)
             {
-                if ((int)User32ImportUtils.WM_LBUTTONUP == (int)wParam || (int)User32ImportUtils.WM_RBUTTONUP == (int)wParam)
+                if (User32ImportUtils.WM_LBUTTONUP == (int)wParam || User32ImportUtils.WM_RBUTTONUP == (int)wParam)
                 {
                     User32ImportUtils.SetCursor(User32ImportUtils.LoadCursor(IntPtr.Zero,
                         User32ImportUtils.CursorType.IDC_ARROW));
