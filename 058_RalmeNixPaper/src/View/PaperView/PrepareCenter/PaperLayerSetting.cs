@@ -39,9 +39,9 @@ namespace RalmeNix.Paper.View.PaperView.PrepareCenter
                 int num = paperLayerSettingVm.QuestionNum;
                 if (num > 0)
                 {
-                    double obj = Convert.ToDouble(tb.Text) / 100.0 * num;
-                    obj = Math.Ceiling(obj);
-                    paperLayerSettingVm.Explain = string.Format(LanguageKeys.msg_NoticeObjectiveQuestions, num, (int) obj);
+                    double requiredCount = Convert.ToDouble(tb.Text) / 100.0 * num;
+                    requiredCount = Math.Ceiling(requiredCount);
+                    paperLayerSettingVm.Explain = string.Format(LanguageKeys.msg_NoticeObjectiveQuestions, num, (int) requiredCount);
                 } 
                 else
                 {
