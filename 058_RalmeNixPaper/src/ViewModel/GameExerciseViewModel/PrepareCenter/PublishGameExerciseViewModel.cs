@@ -1418,12 +1418,12 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<PublishGameReq, PublishGameResp>().
                 GetJsonData(rootObj, out rootObj2))
             {
-                if (rootObj2.serverResult.resultCode == 101598)
+                if (rootObj2.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.GameAlreadReleased)
                 {
                     MsgBoxService.MsgBoxService.ShowMsg(rootObj2.serverResult.resultMessage, MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
                     return;
                 }
-                if (rootObj2.serverResult.resultCode == 121323)
+                if (rootObj2.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.StudentHasNoSeat)
                 {
                     MsgBoxService.MsgBoxService.ShowMsg(rootObj2.serverResult.resultMessage,
                         MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt);
