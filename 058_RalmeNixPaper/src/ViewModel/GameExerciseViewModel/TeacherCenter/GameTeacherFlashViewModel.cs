@@ -142,7 +142,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
 
             // 101598 is the server code for which the teacher is asked to confirm pushing again;
             // only this path shows the success text as a tip.
-            if (code == 101598)
+            if (code == RalmeNix.JsonModel.Public.ResultCodeEnum.GameAlreadReleased)
             {
                 if (MsgBoxService.ShowMsg(LanguageKeys.Paper_GamePushAgain, MsgButton.OkCancel, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Layer) == MsgResult.OK)
                 {
@@ -152,7 +152,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
                     MsgBoxService.ShowMsg(msg, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Tip);
                 }
             }
-            else if (code == 121323)
+            else if (code == RalmeNix.JsonModel.Public.ResultCodeEnum.StudentHasNoSeat)
             {
                 // 121323 shows the same layered message as other failures; code 0 shows nothing.
                 MsgBoxService.ShowMsg(msg, MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.Layer);
@@ -302,7 +302,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.TeacherCenter
             else
             {
                 resultMsg = LanguageKeys.Paper_FailedPush;
-                if (rsp != null && rsp.serverResult != null && rsp.serverResult.resultCode == 101598)
+                if (rsp != null && rsp.serverResult != null && rsp.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.GameAlreadReleased)
                 {
                     resultMsg = rsp.serverResult.resultMessage;
                 }
