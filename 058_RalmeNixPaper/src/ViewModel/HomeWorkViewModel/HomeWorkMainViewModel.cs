@@ -853,7 +853,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             {
                 // Codes 121323 and -1 show the server's own message. Any other failure shows the
                 // generic release-failed text.
-                if (resp.serverResult.resultCode == 121323)
+                if (resp.serverResult.resultCode == ResultCodeEnum.StudentHasNoSeat)
                 {
                     MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OKModel);
                     return;
@@ -1075,12 +1075,12 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             {
                 // Game publishing adds code 101598 to the codes whose server message is shown
                 // directly.
-                if (resp.serverResult.resultCode == 101598)
+                if (resp.serverResult.resultCode == ResultCodeEnum.GameAlreadReleased)
                 {
                     MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OKModel);
                     return;
                 }
-                if (resp.serverResult.resultCode == 121323)
+                if (resp.serverResult.resultCode == ResultCodeEnum.StudentHasNoSeat)
                 {
                     MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.Confirm, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.OKModel);
                     return;
