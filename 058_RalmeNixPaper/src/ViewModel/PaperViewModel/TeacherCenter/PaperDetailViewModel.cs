@@ -327,11 +327,11 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                 // Only for this result code is the server's own message shown. The other known
                 // code maps to a local text, and every other failure gets the generic push-failed
                 // text.
-                if (resp.serverResult.resultCode == 121323)
+                if (resp.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.StudentHasNoSeat)
                 {
                     MsgBoxService.ShowMsg(resp.serverResult.resultMessage, UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowCommonDialog);
                 }
-                else if (resp.serverResult.resultCode == 102306)
+                else if (resp.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.ClassHasNoStudent)
                 {
                     MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_ClassHasNoStudent, UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowCommonDialog);
                 }
