@@ -215,10 +215,10 @@ namespace RalmeNix.QuestionImport.Service
         /// option numbers and any number past the last option is dropped; more than one valid
         /// answer turns the question into a multiple-choice question.
         /// </summary>
-        private static void BuildAnswer(GetQuestionDetailResp.Question cureQuestion, string answerStr)
+        private static void BuildAnswer(GetQuestionDetailResp.Question curQuestion, string answerStr)
         {
-            if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.SingleChoice)
-                || cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice))
+            if (curQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.SingleChoice)
+                || curQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice))
             {
                 IEnumerable<int> answerArray = GetAnswers(answerStr);
 
@@ -228,7 +228,7 @@ namespace RalmeNix.QuestionImport.Service
                     int temp;
                     if (!string.IsNullOrEmpty(ret.ToString(CultureInfo.InvariantCulture))
                         && int.TryParse(ret.ToString(CultureInfo.InvariantCulture), out temp)
-                        && cureQuestion.itemlist != null && temp < cureQuestion.itemlist.Length)
+                        && curQuestion.itemlist != null && temp < curQuestion.itemlist.Length)
                     {
                         newAnswerStr += ret + ",";
                     }
@@ -242,8 +242,8 @@ namespace RalmeNix.QuestionImport.Service
 
                     if (newAnswerStr.Split(',').Length > 1)
                     {
-                        cureQuestion.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice);
-                        cureQuestion.typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_Option;
+                        curQuestion.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.MutilChoice);
+                        curQuestion.typelevelname = LanguageFactory.LanguageKeys.GlobalLanguage_Option;
                         
                     }
                 }
@@ -253,7 +253,7 @@ namespace RalmeNix.QuestionImport.Service
                 answerStr = newAnswerStr;
             }
 
-            cureQuestion.answerlist = new GetQuestionDetailResp.Answerlist[]
+            curQuestion.answerlist = new GetQuestionDetailResp.Answerlist[]
             {
                 new GetQuestionDetailResp.Answerlist
                 {
@@ -262,9 +262,9 @@ namespace RalmeNix.QuestionImport.Service
                 }
             };
 
-            if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.TrueFalse))
+            if (curQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.TrueFalse))
             {
-                cureQuestion.itemlist = new GetQuestionDetailResp.Itemlist[]
+                curQuestion.itemlist = new GetQuestionDetailResp.Itemlist[]
                 {
                     new GetQuestionDetailResp.Itemlist { sequenceno = "0", content = LanguageFactory.LanguageKeys.GlobalLanguage_Correct },
                     new GetQuestionDetailResp.Itemlist { sequenceno = "1", content = LanguageFactory.LanguageKeys.GlobalLanguage_Wrong }
@@ -272,16 +272,16 @@ namespace RalmeNix.QuestionImport.Service
 
                 // The right check runs first, so when the text matches both patterns the wrong
                 // answer "1" wins. The keywords are checked in the untrimmed answer text.
-                if (!string.IsNullOrEmpty(cureQuestion.answerlist[0].content))
+                if (!string.IsNullOrEmpty(curQuestion.answerlist[0].content))
                 {
-                    cureQuestion.answerlist[0].content = cureQuestion.answerlist[0].content.Trim();
+                    curQuestion.answerlist[0].content = curQuestion.answerlist[0].content.Trim();
                     if (PattCollection.CountContainKeyWord(answerStr, PattCollection.JudgePatt.Right) > 0)
                     {
-                        cureQuestion.answerlist[0].content = "0";
+                        curQuestion.answerlist[0].content = "0";
                     }
                     if (PattCollection.CountContainKeyWord(answerStr, PattCollection.JudgePatt.Wrong) > 0)
                     {
-                        cureQuestion.answerlist[0].content = "1";
+                        curQuestion.answerlist[0].content = "1";
                     }
                 }
             }
@@ -289,19 +289,19 @@ namespace RalmeNix.QuestionImport.Service
             // Makes one answer per #BLANK# in the title. The single answer is split on comma,
             // semicolon or enumeration-comma marks; pieces beyond the blank count are joined onto
             // the last blank with no separator. With 2 blanks, "a,b,c" gives "a" and "bc".
-            if (cureQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.FillBlank))
+            if (curQuestion.typelevel == EnumUtils.EnumToString(QuestionLevelEnum.FillBlank))
             {
                 var regex = new Regex("#BLANK#", RegexOptions.IgnoreCase);
-                var matchCount = regex.Matches(cureQuestion.title).Count;
+                var matchCount = regex.Matches(curQuestion.title).Count;
                 if (matchCount > 0)
                 {
                     var list = new List<GetQuestionDetailResp.Answerlist>();
                     for (var i = 0; i < matchCount; i++)
                     {
-                        if (i < cureQuestion.answerlist.Length && cureQuestion.answerlist[i] != null)
+                        if (i < curQuestion.answerlist.Length && curQuestion.answerlist[i] != null)
                         {
-                            cureQuestion.answerlist[i].sequenceno = i.ToString(CultureInfo.InvariantCulture);
-                            list.Add(cureQuestion.answerlist[i]);
+                            curQuestion.answerlist[i].sequenceno = i.ToString(CultureInfo.InvariantCulture);
+                            list.Add(curQuestion.answerlist[i]);
                         }
                         else
                         {
@@ -342,7 +342,7 @@ namespace RalmeNix.QuestionImport.Service
                         }
                     }
 
-                    cureQuestion.answerlist = list.ToArray();
+                    curQuestion.answerlist = list.ToArray();
                 }
             }
         }
