@@ -727,22 +727,22 @@ namespace RalmeNix.ResourceOnline.ViewModel
             return ret;
         }
 
-        private void SaveProperties(Content locatContent,bool isUpdate=false)
+        private void SaveProperties(Content localContent,bool isUpdate=false)
         {
             // Book and catalog come from the open courseware only when creating new content.
             if ((!isUpdate) && (null != ContextService.AddInDataCtx.CurrentCourseware))
             {
-                locatContent.bookId = ContextService.AddInDataCtx.CurrentCourseware.bookId;
-                locatContent.catalogId = ContextService.AddInDataCtx.CurrentCourseware.catalogId;
+                localContent.bookId = ContextService.AddInDataCtx.CurrentCourseware.bookId;
+                localContent.catalogId = ContextService.AddInDataCtx.CurrentCourseware.catalogId;
             }
             ResourcePropertyControl.GetProperty(ResOnlineProperties, (shareRange, strSection, strGrade, strTerm, strSubject) =>
             {
-                locatContent.shareRange = shareRange;
-                locatContent.shareing = shareRange;
-                locatContent.schoolSection = strSection;
-                locatContent.gradeId = strGrade;
-                locatContent.termId = strTerm;
-                locatContent.subjectId = strSubject;
+                localContent.shareRange = shareRange;
+                localContent.shareing = shareRange;
+                localContent.schoolSection = strSection;
+                localContent.gradeId = strGrade;
+                localContent.termId = strTerm;
+                localContent.subjectId = strSubject;
             });
         }
 
