@@ -1483,23 +1483,23 @@ namespace RalmeNix.ResourceOnline.ViewModel
         /// When isUpdate is false, the current courseware's book and catalog are copied first.
         /// Sharing, section, grade, term and subject then come from the property panel.
         /// </summary>
-        private void SaveProperties(Content locatContent, bool isUpdate = false)
+        private void SaveProperties(Content localContent, bool isUpdate = false)
         {
             if (!isUpdate  && ContextService.AddInDataCtx.CurrentCourseware != null)
             {
-                locatContent.bookId = ContextService.AddInDataCtx.CurrentCourseware.bookId;
-                locatContent.catalogId = ContextService.AddInDataCtx.CurrentCourseware.catalogId;
+                localContent.bookId = ContextService.AddInDataCtx.CurrentCourseware.bookId;
+                localContent.catalogId = ContextService.AddInDataCtx.CurrentCourseware.catalogId;
             }
 
             ResourcePropertyControl.GetProperty(ResOnlineProperties, (string shareRange,
                 string strSection, string strGrade, string strTerm, string strSubject) =>
             {
-                locatContent.shareing = shareRange;
-                locatContent.shareRange = shareRange;
-                locatContent.schoolSection = strSection;
-                locatContent.gradeId = strGrade;
-                locatContent.termId = strTerm;
-                locatContent.subjectId = strSubject;
+                localContent.shareing = shareRange;
+                localContent.shareRange = shareRange;
+                localContent.schoolSection = strSection;
+                localContent.gradeId = strGrade;
+                localContent.termId = strTerm;
+                localContent.subjectId = strSubject;
             });
         }
 
@@ -1673,7 +1673,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 string subMediaFormat;
                 CheckContentType(fileformat, out contentType, out mediaformat, out subContentType, out subMediaFormat);
 
-                var locatContent = new Content
+                var localContent = new Content
                 {
                     encryptStatus = "1",
                     status = "1",
@@ -1696,11 +1696,11 @@ namespace RalmeNix.ResourceOnline.ViewModel
                 {
                     req.catalogId = ContextService.AddInDataCtx.CurrentCourseware.catalogId; 
                     req.bookId = ContextService.AddInDataCtx.CurrentCourseware.bookId;
-                    locatContent.bookId = ContextService.AddInDataCtx.CurrentCourseware.bookId;
-                    locatContent.catalogId = ContextService.AddInDataCtx.CurrentCourseware.catalogId;
+                    localContent.bookId = ContextService.AddInDataCtx.CurrentCourseware.bookId;
+                    localContent.catalogId = ContextService.AddInDataCtx.CurrentCourseware.catalogId;
                 }
-                SaveProperties(locatContent, false);
-                req.content = locatContent;
+                SaveProperties(localContent, false);
+                req.content = localContent;
                 var file = new ContentFile
                 {
                     fileName = string.IsNullOrEmpty(fileviewName)
