@@ -30,7 +30,7 @@ namespace IxbeRa
         public const string TableRowEnd="</tr>";
         public const string TableColStart="<td>";
         public const string TableColEnd="</td>";
-        public const string ItaticStart="<i>";
+        public const string ItalicStart="<i>";
         public const string ItaticEnd="</i>";
         public const string UnderLineStart="<u>";
         public const string UnderLineEnd="</u>";

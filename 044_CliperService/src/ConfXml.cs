@@ -39,7 +39,7 @@ namespace CliperService
         public const string TableColStart = "<td>";
         public const string TableColEnd = "</td>";
 
-        public const string ItaticStart = "<i>";
+        public const string ItalicStart = "<i>";
         public const string ItaticEnd = "</i>";
 
         public const string UnderLineStart = "<u>";

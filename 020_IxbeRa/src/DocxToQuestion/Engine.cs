@@ -297,7 +297,7 @@ namespace IxbeRa.DocxToQuestion
             }
             if (IsOn(properties.Element(W + "i")))
             {
-                html = ConfXml.ItaticStart + html + ConfXml.ItaticEnd;
+                html = ConfXml.ItalicStart + html + ConfXml.ItaticEnd;
             }
             if (IsOn(properties.Element(W + "b")))
             {
