@@ -31,7 +31,7 @@ namespace IxbeRa
         public const string TableColStart="<td>";
         public const string TableColEnd="</td>";
         public const string ItalicStart="<i>";
-        public const string ItaticEnd="</i>";
+        public const string ItalicEnd="</i>";
         public const string UnderLineStart="<u>";
         public const string UnderLineEnd="</u>";
         public const string BoldLineStart="<b>";

@@ -40,7 +40,7 @@ namespace CliperService
         public const string TableColEnd = "</td>";
 
         public const string ItalicStart = "<i>";
-        public const string ItaticEnd = "</i>";
+        public const string ItalicEnd = "</i>";
 
         public const string UnderLineStart = "<u>";
         public const string UnderLineEnd = "</u>";

@@ -297,7 +297,7 @@ namespace IxbeRa.DocxToQuestion
             }
             if (IsOn(properties.Element(W + "i")))
             {
-                html = ConfXml.ItalicStart + html + ConfXml.ItaticEnd;
+                html = ConfXml.ItalicStart + html + ConfXml.ItalicEnd;
             }
             if (IsOn(properties.Element(W + "b")))
             {
