@@ -114,10 +114,10 @@ namespace CliperService.CliperService
                 RangePatt patItem = GetRangePattItem(xmlEle);
                 if (patItem != null)
                 {
-                    XmlNodeList xmlSonns = xmlEle.GetElementsByTagName("ChildPatt");
-                    if (xmlSonns != null)
+                    XmlNodeList xmlSons = xmlEle.GetElementsByTagName("ChildPatt");
+                    if (xmlSons != null)
                     {
-                        foreach (XmlElement sonEle in xmlSonns)
+                        foreach (XmlElement sonEle in xmlSons)
                         {
                             RangePatt sonItem = GetRangePattItem(sonEle);
 
