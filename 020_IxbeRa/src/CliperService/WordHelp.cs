@@ -22,7 +22,7 @@ namespace IxbeRa.CliperService
 
         /// <summary>
         /// Loads the mark patterns here, so PattCollection.RangePatts is filled before
-        /// GenertNodesTreeRoot reads it.
+        /// GenerateNodesTreeRoot reads it.
         /// </summary>
         public WordHelp()
         {
@@ -68,7 +68,7 @@ namespace IxbeRa.CliperService
             GetParMarkInf(ThisDoc);
             if (this.breakDown) { return; }
             //解意思模块树
-            RootNode = GenertNodesTreeRoot();
+            RootNode = GenerateNodesTreeRoot();
             if (this.breakDown) { return; }
             //如果试题栏在综合题栏里面，就把试题从综合题栏剔除。
             DeleteQueUnderComprehensive(RootNode);
@@ -173,7 +173,7 @@ namespace IxbeRa.CliperService
         /// Builds the node tree from all range patterns. breakDown is cleared only when a root is
         /// returned.
         /// </summary>
-        private DocNode GenertNodesTreeRoot()
+        private DocNode GenerateNodesTreeRoot()
         {
             var paragraphMarkAll = ParagraphString;
             List<DocNode> RangeNodes = null;

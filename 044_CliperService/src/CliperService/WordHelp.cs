@@ -23,7 +23,7 @@ namespace CliperService.CliperService
         /// </summary>
         private bool _init = false;
         /// <summary>
-        /// Once set it is never reset except by GenertNodesTreeRoot, so a null document stops every
+        /// Once set it is never reset except by GenerateNodesTreeRoot, so a null document stops every
         /// later Start on this instance.
         /// </summary>
         private bool _breakDown = false;
@@ -81,7 +81,7 @@ namespace CliperService.CliperService
             }
 
             //根据段落基本信息构建节点树，RootNode为节点树根节点
-            RootNode = GenertNodesTreeRoot();
+            RootNode = GenerateNodesTreeRoot();
 
             if (_breakDown)
             {
@@ -223,7 +223,7 @@ namespace CliperService.CliperService
         /// 根据异性和回车将大题分解为题组节点
         /// </summary>
         /// <returns></returns>
-        private DocNode GenertNodesTreeRoot()
+        private DocNode GenerateNodesTreeRoot()
         {
             string temParagraphSting = ParagraphString;
 
