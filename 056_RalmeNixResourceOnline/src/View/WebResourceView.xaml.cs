@@ -291,7 +291,7 @@ namespace RalmeNix.ResourceOnline.View
                     if (resViewModel.CanSaveExecute())
                     {
                         //保存处理
-                        resViewModel.AsynBegionSaveOnlineRes(null,()=>{
+                        resViewModel.AsynBeginSaveOnlineRes(null,()=>{
                             var pus = new PushOnlineRes();
                             pus.Push(resViewModel.CurResDetails);
                         });

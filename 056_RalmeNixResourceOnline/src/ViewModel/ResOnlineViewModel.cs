@@ -214,7 +214,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
         /// </summary>
         public void Save()
         {
-            AsynBegionSaveOnlineRes();
+            AsynBeginSaveOnlineRes();
         }
 
         /// <summary>
@@ -241,7 +241,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             this.CurResDetails.contentNo = "";
             this.Title = saveAsTitle;
             _saveAsCompleted = saveAsCompleted;
-            this.AsynBegionSaveOnlineRes(shareRange);
+            this.AsynBeginSaveOnlineRes(shareRange);
         }
 
         /// <summary>
@@ -526,7 +526,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
         /// <summary>
         /// 异步保存在线资源
         /// </summary>
-        public void AsynBegionSaveOnlineRes(string saveAsShareRange = "", Action back = null)
+        public void AsynBeginSaveOnlineRes(string saveAsShareRange = "", Action back = null)
         {
             if (string.IsNullOrEmpty(OnlineUrl))
             {
@@ -873,7 +873,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
             if (CanSaveExecute())
             {
                 // null share range leaves the panel's sharing unchanged.
-                AsynBegionSaveOnlineRes(null, () =>
+                AsynBeginSaveOnlineRes(null, () =>
                 {
                     // A save can leave contentId null, in which case the id already in
                     // resourceInfo is used.
@@ -897,7 +897,7 @@ namespace RalmeNix.ResourceOnline.ViewModel
                         return;
                     this.CurResDetails.contentId = null;
                     this.CurResDetails.contentNo = "";
-                    this.AsynBegionSaveOnlineRes(null, () =>
+                    this.AsynBeginSaveOnlineRes(null, () =>
                     {
                         new FunctionClass.PushOnlineRes().Push(resourceInfo, true);
                     });
