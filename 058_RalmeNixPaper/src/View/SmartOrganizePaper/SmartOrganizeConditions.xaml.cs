@@ -268,7 +268,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             // Closing by clicking elsewhere discards the choices made in the selector, as Cancel
             // does.
             ChapterConditionVisibility();
-            RestoreSelectContrlParameter();
+            RestoreSelectControlParameter();
         }
 
         private void AiBtnOk_OnClick(object sender, RoutedEventArgs e)
@@ -297,7 +297,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                             // On "No" the selector is reset to the parameters still in use, so the
                             // panel does not keep the rejected choice.
                             ChapterConditionVisibility();
-                            RestoreSelectContrlParameter();
+                            RestoreSelectControlParameter();
                             return;
                         }
                     }
@@ -320,7 +320,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
         private void AiBtnCancel_OnClick(object sender, RoutedEventArgs e)
         {
             ChapterConditionVisibility();
-            RestoreSelectContrlParameter();
+            RestoreSelectControlParameter();
         }
 
         private void StudyFactorUserCtr_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
@@ -402,7 +402,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
             }
         }
 
-        private void RestoreSelectContrlParameter()
+        private void RestoreSelectControlParameter()
         {
             var parameterList = LeftQueryConditionCtrl.GetCurrentQueryParameters();
             if (parameterList == null)
