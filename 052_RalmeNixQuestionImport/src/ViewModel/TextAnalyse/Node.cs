@@ -56,7 +56,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
             parentNode.Children.Add(childNode);
         }
 
-        public static void InsertChid(Node parentNode, Node childNode, int index)
+        public static void InsertChild(Node parentNode, Node childNode, int index)
         {
             childNode.Parent = parentNode;
             parentNode.Children.Insert(index, childNode);

@@ -394,11 +394,11 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                         {
                             index = -1;
                         }
-                        Node.InsertChid(parent, node, index + 1);
+                        Node.InsertChild(parent, node, index + 1);
                     }
                     else
                     {
-                        Node.InsertChid(parent, node, 0);
+                        Node.InsertChild(parent, node, 0);
                     }
                     break;
 
@@ -419,7 +419,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                             // node before it is placed after fatherNode in the grandparent.
                             MoveChildren(adjacentNode, node);
                             var pos = grandfa.Children.IndexOf(fatherNode);
-                            Node.InsertChid(grandfa, node, pos + 1);
+                            Node.InsertChild(grandfa, node, pos + 1);
                         }
                     }
                     break;
@@ -436,7 +436,7 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
                         // directly after adjacentNode.
                         var pos = fa.Children.IndexOf(adjacentNode);
                         MoveChildren(adjacentNode, node);
-                        Node.InsertChid(fa, node, pos + 1);
+                        Node.InsertChild(fa, node, pos + 1);
                     }
                     break;
 
