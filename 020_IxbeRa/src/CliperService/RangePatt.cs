@@ -34,7 +34,7 @@ namespace IxbeRa.CliperService
 
         private string _patters;
 
-        public string Patters
+        public string Pattern
         {
             get { return _patters; }
             set { _patters = value; }

@@ -237,9 +237,9 @@ namespace IxbeRa.CliperService
         {
             // Rows with type UnKnown or an empty pattern add nothing, and RangeNodes is left as it
             // is.
-            if (rangePattRow.NodeType != NodeType.UnKnown && !string.IsNullOrEmpty(rangePattRow.Patters))
+            if (rangePattRow.NodeType != NodeType.UnKnown && !string.IsNullOrEmpty(rangePattRow.Pattern))
             {
-                string pMatchPatt = rangePattRow.Patters;
+                string pMatchPatt = rangePattRow.Pattern;
                 string Name = rangePattRow.NodeName;
                 NodeType NodeType = rangePattRow.NodeType;
                 if (pMatchPatt != "")

@@ -36,7 +36,7 @@ namespace CliperService.CliperService
             set { _nodeName = value; }
         }
 
-        public string Patters
+        public string Pattern
         {
             get { return _patters; }
             set { _patters = value; }

@@ -293,9 +293,9 @@ namespace CliperService.CliperService
         /// <param name="RangeNodes">分解出的节点集合</param>
         private void GetRangeNodesByRangePattRow(string string_0, RangePatt rangePattRow, ref List<DocNode> RangeNodes)
         {
-            if (rangePattRow.NodeType != NodeType.UnKnown && !string.IsNullOrEmpty(rangePattRow.Patters))
+            if (rangePattRow.NodeType != NodeType.UnKnown && !string.IsNullOrEmpty(rangePattRow.Pattern))
             {
-                string patter = rangePattRow.Patters;
+                string patter = rangePattRow.Pattern;
                 string nodeName = rangePattRow.NodeName;
                 NodeType nodeType = rangePattRow.NodeType;
 
