@@ -13,7 +13,7 @@ namespace IxbeRa.CliperService
             // Parsing is case-sensitive. An unknown type name throws and stops rule loading.
             _nodeType = (NodeType)Enum.Parse(typeof(NodeType), nodeType);
             _nodeName = nodeName;
-            _patters = patters;
+            _pattern = patters;
         }
 
         private NodeType _nodeType;
@@ -32,12 +32,12 @@ namespace IxbeRa.CliperService
             set { _nodeName = value; }
         }
 
-        private string _patters;
+        private string _pattern;
 
         public string Pattern
         {
-            get { return _patters; }
-            set { _patters = value; }
+            get { return _pattern; }
+            set { _pattern = value; }
         }
 
         private RangePatt _childPatt;

@@ -12,7 +12,7 @@ namespace CliperService.CliperService
 
         string _nodeName;
 
-        string _patters;
+        string _pattern;
 
         RangePatt _childPatt;
 
@@ -21,7 +21,7 @@ namespace CliperService.CliperService
             // Throws when the text is not a NodeType member name; case must match.
             _nodeType=(NodeType) Enum.Parse(typeof(NodeType),nodeType);
             _nodeName = nodeName;
-            _patters = patters;
+            _pattern = patters;
         }
 
         public NodeType NodeType
@@ -38,8 +38,8 @@ namespace CliperService.CliperService
 
         public string Pattern
         {
-            get { return _patters; }
-            set { _patters = value; }
+            get { return _pattern; }
+            set { _pattern = value; }
         }
 
         /// <summary>
