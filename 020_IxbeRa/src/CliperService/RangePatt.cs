@@ -8,12 +8,12 @@ namespace IxbeRa.CliperService
     /// </summary>
     public class RangePatt
     {
-        public RangePatt(string nodeType, string nodeName, string patters)
+        public RangePatt(string nodeType, string nodeName, string pattern)
         {
             // Parsing is case-sensitive. An unknown type name throws and stops rule loading.
             _nodeType = (NodeType)Enum.Parse(typeof(NodeType), nodeType);
             _nodeName = nodeName;
-            _pattern = patters;
+            _pattern = pattern;
         }
 
         private NodeType _nodeType;

@@ -16,12 +16,12 @@ namespace CliperService.CliperService
 
         RangePatt _childPatt;
 
-        public RangePatt(string nodeType, string nodeName, string patters)
+        public RangePatt(string nodeType, string nodeName, string pattern)
         {
             // Throws when the text is not a NodeType member name; case must match.
             _nodeType=(NodeType) Enum.Parse(typeof(NodeType),nodeType);
             _nodeName = nodeName;
-            _pattern = patters;
+            _pattern = pattern;
         }
 
         public NodeType NodeType
