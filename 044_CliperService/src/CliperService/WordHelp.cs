@@ -295,18 +295,18 @@ namespace CliperService.CliperService
         {
             if (rangePattRow.NodeType != NodeType.UnKnown && !string.IsNullOrEmpty(rangePattRow.Pattern))
             {
-                string patter = rangePattRow.Pattern;
+                string pattern = rangePattRow.Pattern;
                 string nodeName = rangePattRow.NodeName;
                 NodeType nodeType = rangePattRow.NodeType;
 
-                if (patter != "")
+                if (pattern != "")
                 {
                     if (RangeNodes == null)
                     {
                         RangeNodes = new List<DocNode>();
                     }
                     //根据匹配模式识别出节点
-                    MatchCollection mc = Regex.Matches(string_0, patter);
+                    MatchCollection mc = Regex.Matches(string_0, pattern);
 
                     if (mc.Count > 0)
                     {
