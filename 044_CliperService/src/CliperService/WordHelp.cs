@@ -437,10 +437,10 @@ namespace CliperService.CliperService
 
                 while (myEnumerator.MoveNext())
                 {
-                    DocNode subNodeType = (DocNode)myEnumerator.Current;
-                    if (subNodeType != null && NodeRangeUntils.IsQueChildRange(subNodeType.pType))
+                    DocNode subNode = (DocNode)myEnumerator.Current;
+                    if (subNode != null && NodeRangeUntils.IsQueChildRange(subNode.pType))
                     {
-                        calculatedEndPoint = subNodeType.pStartPoint - subNodeType.pdStartPoint - 1;
+                        calculatedEndPoint = subNode.pStartPoint - subNode.pdStartPoint - 1;
                         break;
                     }
                 }
