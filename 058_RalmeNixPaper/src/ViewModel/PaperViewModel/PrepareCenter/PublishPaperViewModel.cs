@@ -1973,7 +1973,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                                                 GetJsonData(req, out getAssignPaperResp, true)))
             {
                 //分发试卷失败
-                if (getAssignPaperResp.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.StudentHasNoSeat)
+                if (getAssignPaperResp.serverResult.resultCode == 121323)
                 {
                     //试题信息不完整
                     MsgBoxService.ShowMsg(getAssignPaperResp.serverResult.resultMessage,
