@@ -19,8 +19,8 @@ namespace RalmeNix.PrepareCenter
         private readonly string _schoolSection;
         private  ObservableCollection<SubjectInfo> _teachingSubjects;
         private  ObservableCollection<SubjectInfo> _otherSubjects;
-        private  SubjectInfo _selecetedTeachingSubject;
-        private  SubjectInfo _selecetedOtherSubject;
+        private  SubjectInfo _selectedTeachingSubject;
+        private  SubjectInfo _selectedOtherSubject;
         public SubjectInfo SelectdSubject
         {
             get { return SelctedTeahcingSubject ?? SelctedOtherSubject; }
@@ -47,27 +47,27 @@ namespace RalmeNix.PrepareCenter
         }
         public SubjectInfo SelctedTeahcingSubject
         {
-            get { return _selecetedTeachingSubject; }
+            get { return _selectedTeachingSubject; }
             set
             {
                 if (value!=null)
                 {
                     SelctedOtherSubject = null;
                 }
-                _selecetedTeachingSubject = value;
+                _selectedTeachingSubject = value;
                 OnPropertyChanged("SelctedTeahcingSubject");
             }
         }
         public SubjectInfo SelctedOtherSubject
         {
-            get { return _selecetedOtherSubject; }
+            get { return _selectedOtherSubject; }
             set
             {
                 if (value != null)
                 {
                     SelctedTeahcingSubject = null;
                 }
-                _selecetedOtherSubject = value;
+                _selectedOtherSubject = value;
                 OnPropertyChanged("SelctedOtherSubject");
             }
         }
