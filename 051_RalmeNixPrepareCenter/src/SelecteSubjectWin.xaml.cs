@@ -21,7 +21,7 @@ namespace RalmeNix.PrepareCenter
         private  ObservableCollection<SubjectInfo> _otherSubjects;
         private  SubjectInfo _selectedTeachingSubject;
         private  SubjectInfo _selectedOtherSubject;
-        public SubjectInfo SelectdSubject
+        public SubjectInfo SelectedSubject
         {
             get { return SelctedTeahcingSubject ?? SelctedOtherSubject; }
             set { }
@@ -142,7 +142,7 @@ namespace RalmeNix.PrepareCenter
 
         private void BtnOk_OnClick(object sender, RoutedEventArgs e)
         {
-            if (SelectdSubject==null)
+            if (SelectedSubject==null)
             {
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("PrepareCenter_PleaseSelectSubject"), string.Empty);
                 return;

@@ -71,11 +71,11 @@ namespace RalmeNix.PrepareCenter.Service
         {
             subjectId = null;
             var win = new SelecteSubjectWin(schoolSection) { Owner = Application.Current.MainWindow };
-            if (win.ShowDialog() != true || win.SelectdSubject == null)
+            if (win.ShowDialog() != true || win.SelectedSubject == null)
             {
                 return false;
             }
-            subjectId = win.SelectdSubject.subjectId;
+            subjectId = win.SelectedSubject.subjectId;
             return true;
         }
 
