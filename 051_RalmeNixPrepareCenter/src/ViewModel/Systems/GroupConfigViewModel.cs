@@ -423,10 +423,10 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                     }
                 case "-1":
                     {
-                        // avlaibleGroup marks the rows that contain at least one seated student.
+                        // availableGroup marks the rows that contain at least one seated student.
                         // InitGroup then creates one group for each marked row, numbered
                         // consecutively.
-                        int[] avlaibleGroup = new int[MAX_GROUP];
+                        int[] availableGroup = new int[MAX_GROUP];
                         //先获取StudentTable最大行
                         for (int i = 0; i < totalrow; i++)
                         {
@@ -443,15 +443,15 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                             {
                                 if (i < MAX_GROUP)
                                 {
-                                    avlaibleGroup[i] = 1;
+                                    availableGroup[i] = 1;
                                 }
                                 else
                                 {
-                                    avlaibleGroup[11] = i;
+                                    availableGroup[11] = i;
                                 }
                             }
                         }
-                        InitGroup(avlaibleGroup);
+                        InitGroup(availableGroup);
                         int nGroup = 1;
                         //按行划分
                         for (int i = 0; i < totalrow; i++)
@@ -462,7 +462,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                             {
                                 nGroup = MAX_GROUP;
                             }
-                            else if (avlaibleGroup[i] == 0)
+                            else if (availableGroup[i] == 0)
                             {
                                 continue;
                             }
@@ -700,12 +700,12 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
         /// <summary>
         /// 初始化小组
         /// </summary>
-        /// <param name="avlaibleGroup"></param>
-        private void InitGroup(int[] avlaibleGroup)
+        /// <param name="availableGroup"></param>
+        private void InitGroup(int[] availableGroup)
         {
             GroupList = new ObservableCollection<groupInfo>();
             int nGroup = 0;
-            foreach (int i in avlaibleGroup)
+            foreach (int i in availableGroup)
             {
                 if (i == 0)
                 {
