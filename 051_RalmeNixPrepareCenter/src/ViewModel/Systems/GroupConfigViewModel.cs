@@ -1043,8 +1043,8 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
             {
                 // Otherwise, unseated students go to their own TeamNo group if one exists. If not,
                 // they go to the group numbered Count - 1, and duplicates are skipped by userId.
-                int maxGoup = GroupList.Count - 1;
-                groupInfo tempGroup = GroupList.FirstOrDefault(item => item.groupNo == maxGoup.ToString());
+                int maxGroup = GroupList.Count - 1;
+                groupInfo tempGroup = GroupList.FirstOrDefault(item => item.groupNo == maxGroup.ToString());
                 if (tempGroup != null && tempGroup.studentInfoList != null)
                 {
                     foreach (studentInfo stu in studentInfos)
