@@ -46,7 +46,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 		void GroupConfigView_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
 		{
 			isDragFromDesk = false;
-            CancelSelectRetangle();//取消小组选框
+            CancelSelectRectangle();//取消小组选框
 		}
 
 		void GroupConfigView_Unloaded(object sender, RoutedEventArgs e)
@@ -123,7 +123,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 				}
 
 				clearSelection();
-				CancelSelectRetangle();
+				CancelSelectRectangle();
 				if (classGroupViewModel != null)
 				{
 					classGroupViewModel.UpdateRemainderNum();
@@ -287,7 +287,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 			}
 		}
 
-		private void CancelSelectRetangle()
+		private void CancelSelectRectangle()
 		{
 			maxRect = new Rect(0, 0, 0, 0);
 			PanelParent.Children.Clear();
