@@ -527,7 +527,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 
 					Rect selectrect = new Rect(startPoint, p2); //当前选框矩形
 
-					JugeCheboxSelect(ctr, selectrect, maxRect);  //最大矩形选框
+					JudgeCheckboxSelect(ctr, selectrect, maxRect);  //最大矩形选框
 					maxRect = selectrect;
 				}
 			}
@@ -572,7 +572,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 		/// </summary>
 		/// <param name="releateElem">the envoler of check box</param>
 		/// <param name="rangeRect">the range selected</param>
-		private void JugeCheboxSelect(UIElement releateElem, Rect rangeRect, Rect maxRect)
+		private void JudgeCheckboxSelect(UIElement releateElem, Rect rangeRect, Rect maxRect)
 		{
 			var items = VisualHelper.GetChildObjects<CheckBox>(itemsStudent);
 			foreach (var item in items)
