@@ -570,14 +570,14 @@ namespace RalmeNix.PrepareCenter.View.Systems
 		/// <summary>
 		/// 判断Check是否被选中
 		/// </summary>
-		/// <param name="releateElem">the envoler of check box</param>
+		/// <param name="relatedElem">the envoler of check box</param>
 		/// <param name="rangeRect">the range selected</param>
-		private void JudgeCheckboxSelect(UIElement releateElem, Rect rangeRect, Rect maxRect)
+		private void JudgeCheckboxSelect(UIElement relatedElem, Rect rangeRect, Rect maxRect)
 		{
 			var items = VisualHelper.GetChildObjects<CheckBox>(itemsStudent);
 			foreach (var item in items)
 			{
-				var p1 = item.TranslatePoint(new Point(0, 0), releateElem); //复选框相对于选框容器的位置
+				var p1 = item.TranslatePoint(new Point(0, 0), relatedElem); //复选框相对于选框容器的位置
 				var checkRect = new Rect(p1.X, p1.Y, item.ActualWidth, item.ActualHeight);
 
 				if (rangeRect.IntersectsWith(checkRect) && item.IsEnabled)
