@@ -96,7 +96,7 @@ namespace RalmeNix.PrepareCenter.Models
         public string contentKey { get; set; }
 
 
-        private ICommand _attahmentOperateCmd;
+        private ICommand _attachmentOperateCmd;
         /// <summary>
         /// 学案附件操作命令
         /// </summary>
@@ -105,7 +105,7 @@ namespace RalmeNix.PrepareCenter.Models
             get
             {
                 // The command is created once on first use and reused after that.
-                return _attahmentOperateCmd ?? (_attahmentOperateCmd = new RelayCommand<object>(AttachmentOperateCmdExec));
+                return _attachmentOperateCmd ?? (_attachmentOperateCmd = new RelayCommand<object>(AttachmentOperateCmdExec));
             }
         }
         /// <summary>
