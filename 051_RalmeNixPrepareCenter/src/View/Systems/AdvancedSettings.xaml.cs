@@ -59,8 +59,8 @@ namespace RalmeNix.PrepareCenter.View.Systems
         {
             // A JSON round trip makes a fresh copy of the cached config, so later edits in the
             // page do not change the cache.
-            var systemCofigStr = JsonConvertUtils.ObjToJson(BusinessLaunchCommonFactory.GetInstance().GetFunctionConfigService().GetSystemConfigCache().PreparationConfig, false);
-            PrepareCenterBootstrapper.PrepareContext.SystemConfig.PreparationConfig = JsonConvertUtils.JsonToObject<PreparationConfigModel>(systemCofigStr);
+            var systemConfigStr = JsonConvertUtils.ObjToJson(BusinessLaunchCommonFactory.GetInstance().GetFunctionConfigService().GetSystemConfigCache().PreparationConfig, false);
+            PrepareCenterBootstrapper.PrepareContext.SystemConfig.PreparationConfig = JsonConvertUtils.JsonToObject<PreparationConfigModel>(systemConfigStr);
         }
         
         public override bool SaveConfig()
