@@ -140,11 +140,11 @@ namespace RalmeNix.PrepareCenter.ViewModel.PopUpMsg
             var getMessageReq = new GetSystemPublishMessageReq {type = "2"};
             var loginInfo = BusinessLaunchCommonFactory.GetInstance().GetCceLoginService().GetCurrentLoginUser();
             getMessageReq.orgId = loginInfo.orgId;
-            OrderMethod orderMethd = new OrderMethod();
-            orderMethd.field = "createtime";
-            orderMethd.Method = EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc);
+            OrderMethod orderMethod = new OrderMethod();
+            orderMethod.field = "createtime";
+            orderMethod.Method = EnumUtils.EnumToString(OrderMethod.MethodEnum.Desc);
             getMessageReq.orderMethodList = new List<OrderMethod>();
-            getMessageReq.orderMethodList.Add(orderMethd);
+            getMessageReq.orderMethodList.Add(orderMethod);
             getMessageReq.pagination = new Pagination {
                 pageNo = pageNum.ToString(System.Globalization.CultureInfo.InvariantCulture),
                 numPerPage = _pageSize.ToString()
