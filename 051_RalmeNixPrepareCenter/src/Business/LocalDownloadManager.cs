@@ -74,7 +74,7 @@ namespace RalmeNix.PrepareCenter.Business
         {
             // Other modules hand over a ResourceInfo through this message; this object is the
             // token that UnRegisterMessage later removes.
-            CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register<object>(LocalDownloadMsg.MSG_ADDLOCALDOWNLOADTASK, AcceeptDownloadTask, this);
+            CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register<object>(LocalDownloadMsg.MSG_ADDLOCALDOWNLOADTASK, AcceptDownloadTask, this);
         }
 
         private void UnRegisterMessage()
@@ -86,7 +86,7 @@ namespace RalmeNix.PrepareCenter.Business
         /// 收到下载任务添加信息
         /// </summary>
         /// <param name="obj"></param>
-        private void AcceeptDownloadTask(object obj)
+        private void AcceptDownloadTask(object obj)
         {
             // Any payload that is not a ResourceInfo is ignored.
             var downloadRes = obj as ResourceInfo;
