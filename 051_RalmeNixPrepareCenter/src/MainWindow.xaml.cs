@@ -64,7 +64,7 @@ namespace RalmeNix.PrepareCenter
         /// <summary>
         /// 实时获取到的屏幕分辨率宽度
         /// </summary>
-        private readonly Size _curruntScreenSize;
+        private readonly Size _currentScreenSize;
 
         public const int MessageImportPaper = 0x834;
 
@@ -105,8 +105,8 @@ namespace RalmeNix.PrepareCenter
         {
 
             InitializeComponent();
-            _curruntScreenSize.Width = ScreenUtils.ScreenWorkPlace.Width;
-            _curruntScreenSize.Height = ScreenUtils.ScreenWorkPlace.Height;
+            _currentScreenSize.Width = ScreenUtils.ScreenWorkPlace.Width;
+            _currentScreenSize.Height = ScreenUtils.ScreenWorkPlace.Height;
             SetWinHeightByMonitor();
             Appid = appid;
             var mainWindowViewModel = new MainWindowViewModel();
