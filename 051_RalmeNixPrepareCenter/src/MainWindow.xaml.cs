@@ -690,8 +690,8 @@ namespace RalmeNix.PrepareCenter
         private void HistoryLesson_OnClick(object sender, RoutedEventArgs e)
         {
             var view = new TeachHistoryListView();
-            var viewMdel = view.DataContext as TeachHistoryListViewModel;
-            if (viewMdel != null) viewMdel.InitData();
+            var viewModel = view.DataContext as TeachHistoryListViewModel;
+            if (viewModel != null) viewModel.InitData();
             PlayerFactory.GetResourceLoader(view, AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter,
                 LanguageFactory.GetStringByKey("GlobalLanguage_TeachingRecords"),null,false).ShowAsDialog(Application.Current.MainWindow,
                    AddinService.Enum.ResourcePlayer.ResourceJoint.AppCenter);
