@@ -493,19 +493,19 @@ namespace RalmeNix.Courseware.ViewModel
         /// <summary>
         /// 按照级等关系查询目录，把查出来的父对象返回
         /// </summary>
-        /// <param name="catalogtTree"></param>
+        /// <param name="catalogTree"></param>
         /// <param name="parentCatalogId"></param>
         /// <returns></returns>
-        private CatalogInfo FindParentCatalog(ObservableCollection<CatalogInfo> catalogtTree, string parentCatalogId)
+        private CatalogInfo FindParentCatalog(ObservableCollection<CatalogInfo> catalogTree, string parentCatalogId)
         {
             // This is a depth-first search of the built tree, and the first catalogId match wins.
-            if (catalogtTree == null || catalogtTree.Count <= 0)
+            if (catalogTree == null || catalogTree.Count <= 0)
                 return null;
 
             if (string.IsNullOrEmpty(parentCatalogId))
                 return null;
 
-            foreach (CatalogInfo catalog in catalogtTree)
+            foreach (CatalogInfo catalog in catalogTree)
             {
                 if (catalog.catalogId == parentCatalogId)
                     return catalog;
@@ -707,13 +707,13 @@ namespace RalmeNix.Courseware.ViewModel
         /// <summary>
         /// 关闭所有目录
         /// </summary>
-        /// <param name="catalogtTree"></param>
-        private void CloseCatalog(ICollection<CatalogInfo> catalogtTree)
+        /// <param name="catalogTree"></param>
+        private void CloseCatalog(ICollection<CatalogInfo> catalogTree)
         {
-            if (catalogtTree == null || catalogtTree.Count <= 0)
+            if (catalogTree == null || catalogTree.Count <= 0)
                 return;
 
-            foreach (CatalogInfo catalog in catalogtTree)
+            foreach (CatalogInfo catalog in catalogTree)
             {
                 catalog.IsChecked = false;
                 catalog.IsExpanded = false;
@@ -724,11 +724,11 @@ namespace RalmeNix.Courseware.ViewModel
         /// <summary>
         /// 打开指定目录
         /// </summary>
-        /// <param name="catalogtTree"></param>
+        /// <param name="catalogTree"></param>
         /// <param name="list"></param>
-        private void OpenCatalog(ICollection<CatalogInfo> catalogtTree, ref List<CatalogInfo> list)
+        private void OpenCatalog(ICollection<CatalogInfo> catalogTree, ref List<CatalogInfo> list)
         {
-            if (catalogtTree == null || catalogtTree.Count <= 0)
+            if (catalogTree == null || catalogTree.Count <= 0)
                 return;
 
             if (list == null || list.Count <= 0)
@@ -737,7 +737,7 @@ namespace RalmeNix.Courseware.ViewModel
             // The last element is the outermost remaining ancestor. Matching it removes it, and
             // the final remaining node is checked while its ancestors are expanded.
             CatalogInfo firstCatalog = list[list.Count - 1];
-            foreach (CatalogInfo catalog in catalogtTree)
+            foreach (CatalogInfo catalog in catalogTree)
             {
                 if (catalog.catalogId == firstCatalog.catalogId)
                 {
@@ -758,16 +758,16 @@ namespace RalmeNix.Courseware.ViewModel
         /// <summary>
         /// 按照级等关系查询目录，把查出来的最小的子目录返回
         /// </summary>
-        /// <param name="catalogtTree"></param>
+        /// <param name="catalogTree"></param>
         /// <param name="pageId"></param>
         /// <param name="bCanEmptyPage">能否用空白页面</param>
         /// <returns></returns>
-        private CatalogInfo FindCatalogByPageId(ICollection<CatalogInfo> catalogtTree, int pageId, bool bCanEmptyPage = false)
+        private CatalogInfo FindCatalogByPageId(ICollection<CatalogInfo> catalogTree, int pageId, bool bCanEmptyPage = false)
         {
-            if (catalogtTree == null || catalogtTree.Count <= 0)
+            if (catalogTree == null || catalogTree.Count <= 0)
                 return null;
 
-            foreach (CatalogInfo catalog in catalogtTree)
+            foreach (CatalogInfo catalog in catalogTree)
             {
                 // With bCanEmptyPage, a catalog's own starting page number also counts as a match.
                 // By default, only pages listed in pageInfoList count.
@@ -797,17 +797,17 @@ namespace RalmeNix.Courseware.ViewModel
         /// <summary>
         /// 按照级等关系查询目录，把查出来的最小的子目录的PageNum返回
         /// </summary>
-        /// <param name="catalogtTree"></param>
+        /// <param name="catalogTree"></param>
         /// <param name="catalogId"></param>
         /// <returns></returns>
-        private string FindPageNumByCatalogId(ObservableCollection<CatalogInfo> catalogtTree, string catalogId)
+        private string FindPageNumByCatalogId(ObservableCollection<CatalogInfo> catalogTree, string catalogId)
         {
-            if (catalogtTree == null || catalogtTree.Count <= 0)
+            if (catalogTree == null || catalogTree.Count <= 0)
                 return null;
             if (string.IsNullOrEmpty(catalogId))
                 return null;
 
-            foreach (CatalogInfo catalog in catalogtTree)
+            foreach (CatalogInfo catalog in catalogTree)
             {
                 // The match is exact, and the pageNum of the first match anywhere in the tree is
                 // returned. That value may be null.
