@@ -541,8 +541,8 @@ namespace RalmeNix.Courseware.ViewModel
                     EpubControl = new Epub2Book { Name = "epub2Book" };
                     var dataBind = new Binding("BookPageViewList");
                     BindingOperations.SetBinding(EpubControl, Epub2Book.DataListProperty, dataBind);
-                    var contetKeyBind = new Binding("ContentKey");
-                    BindingOperations.SetBinding(EpubControl, Epub2Book.ContentKeyProperty, contetKeyBind);
+                    var contentKeyBind = new Binding("ContentKey");
+                    BindingOperations.SetBinding(EpubControl, Epub2Book.ContentKeyProperty, contentKeyBind);
                     // The page binding is two-way so that turning pages in the control updates
                     // CurrentPageNum and the catalog selection.
                     var currentPageBind = new Binding("CurrentPageNum") { Mode = BindingMode.TwoWay };
