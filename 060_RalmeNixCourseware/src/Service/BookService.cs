@@ -52,15 +52,15 @@ namespace RalmeNix.Courseware.Service
             if (jsonService.GetJsonData(reqBookAllPage, out resp, out errMsg, true))
             {
                 state = resp.bookCatalog.status;
-                GetBookAllPageResp cachebookCatalagResp;
-                CheckUpdate(reqBookAllPage.bookId, reqBookAllPage, resp, out cachebookCatalagResp);
-                if (cachebookCatalagResp != null)
+                GetBookAllPageResp cacheBookCatalogResp;
+                CheckUpdate(reqBookAllPage.bookId, reqBookAllPage, resp, out cacheBookCatalogResp);
+                if (cacheBookCatalogResp != null)
                 {
-                    if (cachebookCatalagResp.bookCatalog != null && cachebookCatalagResp.bookCatalog.catalogList != null)
+                    if (cacheBookCatalogResp.bookCatalog != null && cacheBookCatalogResp.bookCatalog.catalogList != null)
                     {
-                        conteId = cachebookCatalagResp.bookCatalog.contentId;
-                        contenKey = cachebookCatalagResp.bookCatalog.contentKey;
-                        foreach (var cataInfo in cachebookCatalagResp.bookCatalog.catalogList)
+                        conteId = cacheBookCatalogResp.bookCatalog.contentId;
+                        contenKey = cacheBookCatalogResp.bookCatalog.contentKey;
+                        foreach (var cataInfo in cacheBookCatalogResp.bookCatalog.catalogList)
                         {
                             if (isPrepare)
                             {
@@ -138,14 +138,14 @@ namespace RalmeNix.Courseware.Service
             string errMsg;
             if (jsonService.GetJsonData(reqBookAllPage, out resp, out errMsg, true))
             {
-                GetBookAllPageResp cachebookCatalagResp;
-                CheckUpdate(reqBookAllPage.bookId, reqBookAllPage, resp, out cachebookCatalagResp);
-                if (cachebookCatalagResp != null)
+                GetBookAllPageResp cacheBookCatalogResp;
+                CheckUpdate(reqBookAllPage.bookId, reqBookAllPage, resp, out cacheBookCatalogResp);
+                if (cacheBookCatalogResp != null)
                 {
-                    if (cachebookCatalagResp.bookCatalog != null && cachebookCatalagResp.bookCatalog.catalogList != null)
+                    if (cacheBookCatalogResp.bookCatalog != null && cacheBookCatalogResp.bookCatalog.catalogList != null)
                     {
                         conceyKey = resp.bookCatalog.contentKey;
-                        foreach (var cataInfo in cachebookCatalagResp.bookCatalog.catalogList)
+                        foreach (var cataInfo in cacheBookCatalogResp.bookCatalog.catalogList)
                         {
                             if (cataInfo.pageInfoList != null)
                             {
@@ -176,13 +176,13 @@ namespace RalmeNix.Courseware.Service
 
             var reqBookAllPage = new GetBookAllPageReq() { bookId = bookId };
 
-            GetBookAllPageResp cachebookCatalagResp;
-            CheckUpdate(reqBookAllPage.bookId, reqBookAllPage, resp, out cachebookCatalagResp);
-            if (cachebookCatalagResp != null)
+            GetBookAllPageResp cacheBookCatalogResp;
+            CheckUpdate(reqBookAllPage.bookId, reqBookAllPage, resp, out cacheBookCatalogResp);
+            if (cacheBookCatalogResp != null)
             {
-                if (cachebookCatalagResp.bookCatalog != null && cachebookCatalagResp.bookCatalog.catalogList != null)
+                if (cacheBookCatalogResp.bookCatalog != null && cacheBookCatalogResp.bookCatalog.catalogList != null)
                 {
-                    foreach (var cataInfo in cachebookCatalagResp.bookCatalog.catalogList)
+                    foreach (var cataInfo in cacheBookCatalogResp.bookCatalog.catalogList)
                     {
                         if (cataInfo.pageInfoList != null)
                         {
