@@ -220,7 +220,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                     }
                 }
                 // The extraction service reports through this worker. Its completion handler
-                // continues to AfterExract only when there is neither a Result nor an Error. A
+                // continues to AfterExtract only when there is neither a Result nor an Error. A
                 // worker that was cancelled stops silently; one that faulted calls Complete(false).
                 _analysisBackWork = new BackgroundWorker();
                 _analysisBackWork.RunWorkerCompleted += BkgrndOnRunWorkerCompleted;
@@ -243,7 +243,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             if (result == null && error == null)
             {
                 SetProcess(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_Unziped, 80);
-                AfterExract();
+                AfterExtract();
             }
             else if (error != null)
             {
@@ -263,7 +263,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             if (e.isSuccess)
             {
                 SetProcess(RalmeNix.Courseware.Language.LanguageFactory.LanguageKeys.CourseWare_Unziped, 80);
-                AfterExract();
+                AfterExtract();
             }
             else
             {
@@ -272,7 +272,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             }
         }
 
-        private void AfterExract()
+        private void AfterExtract()
         {
             string errMsg = string.Empty;
             if (IsCancel) return;
@@ -411,7 +411,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                     return false;
                 }
 
-                // The ref parameter is replaced with a new request. In AfterExract this overwrites
+                // The ref parameter is replaced with a new request. In AfterExtract this overwrites
                 // the field, discarding the metadata that the three-argument UploadFile may have
                 // set.
                 objUploading = new AddAndModifyContentReq();
