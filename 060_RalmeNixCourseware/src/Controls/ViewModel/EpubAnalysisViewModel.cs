@@ -257,7 +257,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void ExractComplete(object sender, MelroRex.LaunchUtils.Zipfile.CompleteEventArgs e)
+        void ExtractComplete(object sender, MelroRex.LaunchUtils.Zipfile.CompleteEventArgs e)
         {
             if (IsCancel) return;
             if (e.isSuccess)
