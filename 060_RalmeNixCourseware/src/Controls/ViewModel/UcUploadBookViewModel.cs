@@ -356,7 +356,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                         Process pr = new Process();
                         pr.StartInfo = pro;
                         pr.Start();
-                    }).BeginInvoke((iasyc) =>
+                    }).BeginInvoke((asyncResult) =>
                     {
                     }, null);
                 }
