@@ -339,7 +339,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             }
             return makerDir;
         }
-        public static void SartBookMaker()
+        public static void StartBookMaker()
         {
             string path = GetBookMaker();
             if (!string.IsNullOrEmpty(path))
