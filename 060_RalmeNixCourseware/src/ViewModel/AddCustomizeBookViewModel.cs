@@ -692,8 +692,8 @@ namespace RalmeNix.Courseware.ViewModel
             #endregion
 
 
-            IService<GetAllBookListReq, GetAllBookListRsp> knoledgebook = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetAllBookListReq, GetAllBookListRsp>();
-            knoledgebook.GetJsonData(req, (b, o, arg3) =>
+            IService<GetAllBookListReq, GetAllBookListRsp> knowledgeBook = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetAllBookListReq, GetAllBookListRsp>();
+            knowledgeBook.GetJsonData(req, (b, o, arg3) =>
             {
                 try
                 {
