@@ -66,7 +66,7 @@ namespace RalmeNix.Courseware.Controls.View
         /// </summary>
         public static DependencyProperty CurrentPageNumProperty =
             DependencyProperty.Register("CurrentPageNum", typeof(int), typeof(Epub2Book),
-                                        new PropertyMetadata(0, OnPageNumChangeed));
+                                        new PropertyMetadata(0, OnPageNumChanged));
 
         /// <summary>
         /// Sheets dependency property
@@ -125,7 +125,7 @@ namespace RalmeNix.Courseware.Controls.View
             }
         }
 
-        private static void OnPageNumChangeed(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPageNumChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // The turn-page message is sent for every change, including negative values, before
             // the range check below.
@@ -412,7 +412,7 @@ namespace RalmeNix.Courseware.Controls.View
 
         private void OnLeftPageTurned(object sender, RoutedEventArgs args)
         {
-            // IsturnPage stays true while CurrentPageNum is assigned, so OnPageNumChangeed does
+            // IsturnPage stays true while CurrentPageNum is assigned, so OnPageNumChanged does
             // not call TurnCertainPage for a change this control made itself.
             IsturnPage=true;
             CurrentSheetIndex--;
