@@ -97,14 +97,14 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             GetSearchCondition();//根据查询条件的复选框获取查询条件。
         }
 
-        ObservableCollection<TeachingPlan> _tecchPlanList;
+        ObservableCollection<TeachingPlan> _teachPlanList;
         /// <summary>
         /// 教案数据列表
         /// </summary>
         public ObservableCollection<TeachingPlan> TecchPlanList
         {
-            get { return _tecchPlanList; }
-            set { _tecchPlanList = value; this.RaisePropertyChanged("TecchPlanList"); }
+            get { return _teachPlanList; }
+            set { _teachPlanList = value; this.RaisePropertyChanged("TecchPlanList"); }
         }
         
         PaginationInfo _resourcePaperInfo;
