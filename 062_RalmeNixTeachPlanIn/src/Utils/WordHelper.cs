@@ -286,9 +286,9 @@ namespace RalmeNix.TeachPlanIn.Utils
                 {
                     return String.Empty;
                 }
-                IDictionaryEnumerator edumerator = fileUpRsp.succFiles.GetEnumerator();
-                edumerator.MoveNext();
-                return edumerator.Entry.Value.ToString();
+                IDictionaryEnumerator enumerator = fileUpRsp.succFiles.GetEnumerator();
+                enumerator.MoveNext();
+                return enumerator.Entry.Value.ToString();
             }
             catch (Exception )
             {
