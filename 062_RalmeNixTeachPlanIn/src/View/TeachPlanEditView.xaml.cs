@@ -175,7 +175,7 @@ namespace RalmeNix.TeachPlanIn.View
                 {
                     // The plan is refreshed and the modified flag cleared only when SaveTeachPlan
                     // reports success. A failed save leaves the edits flagged.
-                    _vm.RrfreshTeachInfo();
+                    _vm.RefreshTeachInfo();
                     TeachPlanCtl.IsModified = false;
 
                 }

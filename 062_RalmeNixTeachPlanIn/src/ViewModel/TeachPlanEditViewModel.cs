@@ -605,7 +605,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
         public bool AutoSet()
         {
             // The request asks for the template with teaching-plan set "1". This is the same
-            // request shape as RrfreshTeachInfo, except that one reads the set from configuration
+            // request shape as RefreshTeachInfo, except that one reads the set from configuration
             // and skips the template.
             GetTeachingPlanByPrepareLogIdReq req = new GetTeachingPlanByPrepareLogIdReq
             {
@@ -635,7 +635,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
         /// <summary>
         ///刷新教案基本信息
         /// </summary>
-        public void RrfreshTeachInfo()
+        public void RefreshTeachInfo()
         {
             // The teaching-plan set comes from app configuration, not a fixed value.
             String tmpteachingPlanSet = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigOptionalValue(ConfigKeyEnum.TeacherPlanWord_IsDefaultRich);
