@@ -134,7 +134,7 @@ namespace RalmeNix.GeneralFile.View.Public
                 return;
             }
             _isLoad = true;
-            AvErrorEnum avEror = AvErrorEnum.Success;
+            AvErrorEnum avError = AvErrorEnum.Success;
             if (_audioViewModel != null && _audioControl == null)
             {
                 var proxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
@@ -142,12 +142,12 @@ namespace RalmeNix.GeneralFile.View.Public
                 // types play the whole file.
                 if (_audioViewModel.ResourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.JOE)
                 {
-                    _audioControl = new AudioPlayControl(_audioViewModel.Uri, out avEror, _audioViewModel.ResourceInfo.StartTime,
+                    _audioControl = new AudioPlayControl(_audioViewModel.Uri, out avError, _audioViewModel.ResourceInfo.StartTime,
                         _audioViewModel.ResourceInfo.EndTime, proxy, true, _audioViewModel.ResourceInfo.HotId);
                 }
                 else
                 {
-                    _audioControl = new AudioPlayControl(_audioViewModel.Uri, out avEror, proxy, true);
+                    _audioControl = new AudioPlayControl(_audioViewModel.Uri, out avError, proxy, true);
                 }
 
                 //推送的文件通过本地播放能否播
@@ -161,7 +161,7 @@ namespace RalmeNix.GeneralFile.View.Public
 
                 // The player is attached on failure too; MsgPanel is hidden only on success so the
                 // error text shows over it.
-                if (avEror == AvErrorEnum.Success)
+                if (avError == AvErrorEnum.Success)
                 {
                     BorderAudio.Child = _audioControl;
                     MsgPanel.Visibility = Visibility.Hidden;
@@ -169,7 +169,7 @@ namespace RalmeNix.GeneralFile.View.Public
                 else
                 {
                     BorderAudio.Child = _audioControl;
-                    if (avEror == AvErrorEnum.ErrorAudioDevice)
+                    if (avError == AvErrorEnum.ErrorAudioDevice)
                     {
                         //声卡设备错误
                         ErrMsg = GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_AudioDeviceErr;
