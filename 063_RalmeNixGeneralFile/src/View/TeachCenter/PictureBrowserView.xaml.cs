@@ -875,7 +875,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
         public void Dispose()
         {
             //反注册
-            UnRegusterMsg();
+            UnRegisterMsg();
             //清理
             ImageViewer.Dispose();
             // Disabling before Close helps keep a late Elapsed tick from starting another count
@@ -1117,7 +1117,7 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
             messanger.Register<string>(AddinService.Message.TeachCenterBookMsg.MSG_LAYERTURNPAGE, TurnPage, this);
         }
 
-        private void UnRegusterMsg()
+        private void UnRegisterMsg()
         {
             Messanger messanger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             messanger.UnRegister(AddinService.Message.ResourcePlayerMsg.MSG_RESOURCEFULLSCREEN, this);
