@@ -74,7 +74,7 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
         /// This flag swallows the first text change after loading, which comes from the initial
         /// binding, so opening a file does not count as an edit.
         /// </summary>
-        bool fistload = true;
+        bool firstLoad = true;
 
         private void TextContent_OnTextChanged(object sender, TextChangedEventArgs e)
         {
@@ -85,9 +85,9 @@ namespace RalmeNix.GeneralFile.View.PrepareCenter
             }
             // The flag is never reset, so setting a second view model on the same view counts its
             // first load as an edit.
-            if(fistload)
+            if(firstLoad)
             {
-                fistload = false;
+                firstLoad = false;
                 return;
             }
 
