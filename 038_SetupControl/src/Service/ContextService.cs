@@ -18,7 +18,7 @@ namespace Setup.Service
             ? null
             : configure.DefultSetupPath + "\\" + configure.ProductName + "\\" + configure.ModuleName;
 
-        public static bool SetupConfigeExists()
+        public static bool SetupConfigExists()
         {
             return configure != null;
         }

@@ -24,7 +24,7 @@ namespace Setup.Control.ViewModel
         {
             // Without a setup configuration the title and log path are left unset; Start reports
             // the error itself.
-            if (!ContextService.SetupConfigeExists()) return;
+            if (!ContextService.SetupConfigExists()) return;
             Title = string.Format("{0}{1}....",LocalizationService.GetThemeRes("BeingInstalled"), ContextService.configure.ShortcutName);
             // The log folder sits under the install path, so the path must be chosen before this
             // view model is created.
@@ -109,7 +109,7 @@ namespace Setup.Control.ViewModel
             // The end panel reads this counter to decide whether to launch the program, so it is
             // reset before any step can log.
             MelroRex.LaunchUtils.Log.ErrorCount = 0;
-            if (!ContextService.SetupConfigeExists())
+            if (!ContextService.SetupConfigExists())
             {
                 worker.ReportProgress(0, LocalizationService.GetThemeRes("InstallErr"));
                 return;
