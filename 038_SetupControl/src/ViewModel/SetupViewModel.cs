@@ -94,8 +94,8 @@ namespace Setup.Control.ViewModel
             {
                 // Any failure, such as a relative or empty path, is swallowed and leaves the
                 // previous free-space text shown.
-                var drivInfo = new DriveInfo(Path.GetPathRoot(SetupPath));
-                var size = drivInfo.TotalFreeSpace;
+                var driveInfo = new DriveInfo(Path.GetPathRoot(SetupPath));
+                var size = driveInfo.TotalFreeSpace;
                 FreeSpace = string.Format("{0}:{1}",LocalizationService.GetThemeRes("AvailableSpace"), FileUtils.FileSize(size));
                 // The warning is only ever shown here; it is not hidden again if a later path has
                 // enough space.
