@@ -12,7 +12,7 @@ namespace Setup.Control.ViewModel
         {
             // Throws if no handler is subscribed; the panel host must attach before any step calls
             // this.
-            PanelChangeHandler(new PanelChagedArgs { Panel = setupPanel });
+            PanelChangeHandler(new PanelChangedArgs { Panel = setupPanel });
         }
     }
 }

@@ -8,9 +8,9 @@ namespace Core
     /// </summary>
     public static class MyEventHandler
     {
-        public delegate void PanelChangedHandler(PanelChagedArgs e);
+        public delegate void PanelChangedHandler(PanelChangedArgs e);
 
-        public class PanelChagedArgs : EventArgs
+        public class PanelChangedArgs : EventArgs
         {
             public ControlPanel Panel { get; set; }
         }

@@ -14,7 +14,7 @@ namespace Uninstall.Control.ViewModel
         {
             // Throws NullReferenceException if no handler is subscribed when a screen asks to
             // switch.
-            PanelChangeHandler(new MyEventHandler.PanelChagedArgs { Panel = setupPanel });
+            PanelChangeHandler(new MyEventHandler.PanelChangedArgs { Panel = setupPanel });
         }
     }
 }
