@@ -611,7 +611,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
             // or if any group exceeds totalCount / 4. In that case the caller falls back to the
             // snake layout.
             int personCount = totalCount / 4;
-            bool flag = true;
+            bool quadrantEmpty = true;
             for (int i = 0; i < StudentTable.Length / 2; i++)
             {
                 studentInfo[] students = StudentTable[i] as studentInfo[];
@@ -621,7 +621,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                     // A quadrant counts as empty only if every seat in it has no userId. Each
                     // check stops at the first empty quadrant, so students assigned earlier keep
                     // their TeamNo until the snake layout overwrites them.
-                    flag &= student.userId == null;
+                    quadrantEmpty &= student.userId == null;
                     if (student != null && student.userId != null)
                     {
                         student.TeamNo = 1;
@@ -629,18 +629,18 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                     }
                 }
             }
-            if (flag)
+            if (quadrantEmpty)
             {
                 return false;
             }
-            flag = true;
+            quadrantEmpty = true;
             for (int i = StudentTable.Length / 2; i < StudentTable.Length; i++)
             {
                 studentInfo[] students = StudentTable[i] as studentInfo[];
                 for (int j = 0; j < students.Length / 2; j++)
                 {
                     studentInfo student = students[j];
-                    flag &= student.userId == null;
+                    quadrantEmpty &= student.userId == null;
                     if (student != null && student.userId != null)
                     {
                         student.TeamNo = 2;
@@ -648,18 +648,18 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                     }
                 }
             }
-            if (flag)
+            if (quadrantEmpty)
             {
                 return false;
             }
-            flag = true;
+            quadrantEmpty = true;
             for (int i = 0; i < StudentTable.Length / 2; i++)
             {
                 studentInfo[] students = StudentTable[i] as studentInfo[];
                 for (int j = students.Length / 2; j < students.Length; j++)
                 {
                     studentInfo student = students[j];
-                    flag &= student.userId == null;
+                    quadrantEmpty &= student.userId == null;
                     if (student != null && student.userId != null)
                     {
                         student.TeamNo = 3;
@@ -667,18 +667,18 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                     }
                 }
             }
-            if (flag)
+            if (quadrantEmpty)
             {
                 return false;
             }
-            flag = true;
+            quadrantEmpty = true;
             for (int i = StudentTable.Length / 2; i < StudentTable.Length; i++)
             {
                 studentInfo[] students = StudentTable[i] as studentInfo[];
                 for (int j = students.Length / 2; j < students.Length; j++)
                 {
                     studentInfo student = students[j];
-                    flag &= student.userId == null;
+                    quadrantEmpty &= student.userId == null;
                     if (student != null && student.userId != null)
                     {
                         student.TeamNo = 4;
@@ -686,7 +686,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
                     }
                 }
             }
-            if (flag)
+            if (quadrantEmpty)
             {
                 return false;
             }
