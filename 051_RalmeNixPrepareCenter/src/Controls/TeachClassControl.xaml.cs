@@ -62,10 +62,10 @@ namespace RalmeNix.PrepareCenter.Controls
             }
 
             //左边班级信息额外处理
-            var tmp = this.DataContext as ClassInfo;
-            if (tmp != null)
+            var classInfo = this.DataContext as ClassInfo;
+            if (classInfo != null)
             {
-                _viewMode.ClassInfo = tmp;
+                _viewMode.ClassInfo = classInfo;
             }
 
             //设置自动适配两列（不一定要两列宽，要把WrapPanel的空白宽度改掉）
