@@ -1079,8 +1079,8 @@ namespace RalmeNix.Courseware.ViewModel
             {
                 _downLoadBookList = new ObservableCollection<RalmeNix.JsonModel.Book.GetAllBookList.BookInfo>();
             }
-            bool b = _downLoadBookList.Any(o => o.resourcesId == book.resourcesId);
-            if (!b)
+            bool alreadyListed = _downLoadBookList.Any(o => o.resourcesId == book.resourcesId);
+            if (!alreadyListed)
             {
                 book.ReqDownStatusTime = 0;
                 _downLoadBookList.Add(book);
