@@ -758,9 +758,9 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 }
                 else
                 {
-                    bool b = jSonService.GetJsonData(objUploading, out retMyContent, out returnMsg, true);
+                    bool saved = jSonService.GetJsonData(objUploading, out retMyContent, out returnMsg, true);
 
-                    if (b)
+                    if (saved)
                     {
                         // After the record is saved, the server may still need to unpack the book.
                         // If that fails, the whole save is reported as failed.
@@ -796,8 +796,8 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 }
                 else
                 {
-                    bool b = jSonService.GetJsonData(modifyData, out retMyContent, out returnMsg, true);
-                    if (!b)
+                    bool saved = jSonService.GetJsonData(modifyData, out retMyContent, out returnMsg, true);
+                    if (!saved)
                     {
                         RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SaveFailed"), RalmeNix.GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_Error"), ShowModes.ICON_EXCLAMATION);
 
