@@ -1050,21 +1050,21 @@ namespace RalmeNix.Courseware.Controls.ViewModel
             UpdateMyContentResp retMyContent;
             string returnMsg;
             var modifyData = GetUpdateMyContentReq(_modifyBook);
-            ContentFile c = new ContentFile();
+            ContentFile coverFile = new ContentFile();
             // The cover entry is added only when the request has no file list yet. An existing
             // list from an earlier analysis is sent unchanged.
             if (string.IsNullOrEmpty(_filePath) && !string.IsNullOrEmpty(CoverPath))
             {
                 FileInfo fileInfo = new FileInfo(CoverPath);
-                c.type = "2";   // 文件类型：封面文件
-                c.localPath = _uploadEpubCoverPath; //本地文件路径
-                c.fileName = FileUtils.GetFileName(_uploadEpubCoverPath);// fileName 文件名称
-                c.format = FileUtils.GetFileExtNonePoint(_uploadEpubCoverPath);// 文件格式
-                c.size = fileInfo.Length.ToString(); // 文件长度
+                coverFile.type = "2";   // 文件类型：封面文件
+                coverFile.localPath = _uploadEpubCoverPath; //本地文件路径
+                coverFile.fileName = FileUtils.GetFileName(_uploadEpubCoverPath);// fileName 文件名称
+                coverFile.format = FileUtils.GetFileExtNonePoint(_uploadEpubCoverPath);// 文件格式
+                coverFile.size = fileInfo.Length.ToString(); // 文件长度
                 if (modifyData.content.fileList == null)
                 {
                     modifyData.content.fileList = new List<ContentFile>();
-                    modifyData.content.fileList.Add(c);
+                    modifyData.content.fileList.Add(coverFile);
                 }
             }
             var jSonService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<UpdateMyContentReq, UpdateMyContentResp>();
