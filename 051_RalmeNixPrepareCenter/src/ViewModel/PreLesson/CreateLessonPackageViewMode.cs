@@ -1050,11 +1050,11 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                 if (resp != null && resp.serverResult.resultCode != 0)
                 {
                     Log.Write(Log.LogType.Error, "新增课例包列表错误", resp.serverResult.resultMessage);
-                    if (resp.serverResult.resultCode == 10010)
+                    if (resp.serverResult.resultCode == ResultCodeEnum.NetError)
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
-                    else if (resp.serverResult.resultCode == -1)
+                    else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
@@ -1102,11 +1102,11 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                 if (resp != null && resp.serverResult.resultCode != 0)
                 {
                     Log.Write(Log.LogType.Error, "新增课时错误", resp.serverResult.resultMessage);
-                    if (resp.serverResult.resultCode == 10010)
+                    if (resp.serverResult.resultCode == ResultCodeEnum.NetError)
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
-                    else if (resp.serverResult.resultCode == -1)
+                    else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
@@ -1165,11 +1165,11 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                 if (resp != null && resp.serverResult.resultCode != 0)
                 {
                     Log.Write(Log.LogType.Error, "把ppt课件和课例包关联", resp.serverResult.resultMessage);
-                    if (resp.serverResult.resultCode == 10010)
+                    if (resp.serverResult.resultCode == ResultCodeEnum.NetError)
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
-                    else if (resp.serverResult.resultCode == -1)
+                    else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
