@@ -7,6 +7,7 @@ using RalmeNix.GlobalLanguage;
 using RalmeNix.JsonModel.LessonPackage.DeleteLessonPackageList;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 using RalmeNix.JsonModel.LessonPackage.GetNewCount;
+using RalmeNix.JsonModel.Public;
 using RalmeNix.JsonModel.Task.CommonModel;
 using RalmeNix.JsonModel.Task.DeleteTask;
 using RalmeNix.JsonModel.Task.GetTaskInfo;
@@ -512,11 +513,11 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                         Log.Write(Log.LogType.Error, "获取课件包列表错误", resp.serverResult.resultMessage);
                         // Code 10010 and code -1 pop a message box; other non-zero codes are only
                         // logged.
-                        if (resp.serverResult.resultCode == 10010)//弹框提示重新登录
+                        if (resp.serverResult.resultCode == ResultCodeEnum.NetError)//弹框提示重新登录
                         {
                             MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AppMainPop);
                         }
-                        else if (resp.serverResult.resultCode == -1)
+                        else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
                         {
                             MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), ShowModes.AppMainPop);
                         }
@@ -622,11 +623,11 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                     if (resp.serverResult.resultCode != 0)
                     {
                         Log.Write(Log.LogType.Error, "获取任务记录错误", resp.serverResult.resultMessage);
-                        if (resp.serverResult.resultCode == 10010)//弹框提示重新登录
+                        if (resp.serverResult.resultCode == ResultCodeEnum.NetError)//弹框提示重新登录
                         {
                             MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AppMainPop);
                         }
-                        else if (resp.serverResult.resultCode == -1)
+                        else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
                         {
                             MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), ShowModes.AppMainPop);
                         }
