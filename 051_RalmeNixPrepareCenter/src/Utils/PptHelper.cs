@@ -803,9 +803,7 @@ namespace RalmeNix.PrepareCenter.Utils
 
                 enumerator.MoveNext();
 
-                string ftpPath = enumerator.Entry.Value.ToString();
-
-                return ftpPath;
+                return enumerator.Entry.Value.ToString();
             }
             catch (Exception)
             {
