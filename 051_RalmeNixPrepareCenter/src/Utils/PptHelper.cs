@@ -845,7 +845,7 @@ namespace RalmeNix.PrepareCenter.Utils
                 prepareLogInfo.subjectId = ContextService.AddInDataCtx.CurrentCourseware.subjectId;
                 prepareLogInfo.termId = ContextService.AddInDataCtx.CurrentCourseware.termId;
                 prepareLogInfo.gradeId = ContextService.AddInDataCtx.CurrentCourseware.gradeId;
-                var reqUpdatePreparelogInfo = new UpdatePreparelogInfoReq
+                return new UpdatePreparelogInfoReq
                 {
                     operateType = ((int)operaeType).ToString(),//更新PPT节点
                     chapterId = lessonPackageInfo.catalogId,
@@ -858,8 +858,6 @@ namespace RalmeNix.PrepareCenter.Utils
                     pptUrl = pptUrl,
                     prepareLogInfo = prepareLogInfo
                 };
-
-                return reqUpdatePreparelogInfo;
             }
 
             return null;
