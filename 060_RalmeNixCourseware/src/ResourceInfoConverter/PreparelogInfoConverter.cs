@@ -31,7 +31,7 @@ namespace RalmeNix.Courseware.ResourceInfoConverter
             if (prepareLogInfo == null) return null;
             // Hot type comes from the sub-content type, while file type comes from the extension.
             var resourceTypeService = BusinessFactory.GetInstance().GetResourceTypeService();
-            var resourceInfo = new ResourceInfo()
+            return new ResourceInfo()
             {
                 ResourceDetails = null,
                 Id = prepareLogInfo.preparelogId,
@@ -54,7 +54,6 @@ namespace RalmeNix.Courseware.ResourceInfoConverter
                     EncryptState = ResourceEncryptStatus.GetNotDecryption(),
                 }
             };
-            return resourceInfo;
         }
 
         #endregion
