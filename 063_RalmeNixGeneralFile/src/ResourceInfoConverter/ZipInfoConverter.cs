@@ -31,7 +31,7 @@ namespace RalmeNix.GeneralFile.ResourceInfoConverter
             }
             // The entry is marked not decrypted and typed as a zip-package hot type, and its path
             // is used as a non-stream URI.
-            var retValue = new ResourceInfo
+            return new ResourceInfo
                                {
                                    EncryptInfo =
                                        new ResourceEncryptInfo
@@ -53,7 +53,6 @@ namespace RalmeNix.GeneralFile.ResourceInfoConverter
                                                Uri = zipNodeInfo.Path
                                            }
                                };
-            return retValue;
         }
 
         /// <summary>
