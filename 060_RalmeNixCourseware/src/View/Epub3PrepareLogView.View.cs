@@ -1247,7 +1247,7 @@ namespace RalmeNix.Courseware.View
       /// </summary>
       private BookHot MakeNewHot(int x, int y, string hotResId, string hotTitle, string contentType, string resType, string subContentType, string resourceNo, string filePath = "")
       {
-         BookHot curHot = new BookHot
+         return new BookHot
          {
             hotId = "",
             top = y,
@@ -1263,7 +1263,6 @@ namespace RalmeNix.Courseware.View
             resourceCode = resourceNo,
             courseWareFileList = new List<RalmeNix.JsonModel.Teach.GetBookHotList.HotFile>() { new RalmeNix.JsonModel.Teach.GetBookHotList.HotFile() { fileUrl = filePath } }
          };
-         return curHot;
       }
 
       /// <summary>
