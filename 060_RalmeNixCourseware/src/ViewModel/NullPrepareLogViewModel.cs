@@ -723,7 +723,7 @@ namespace RalmeNix.Courseware.ViewModel
                         .GetResourceTypeService()
                         .SubContentTypeToResourceType(resource.subContentType);
             var prepareLog = ContextService.AddInDataCtx.CurrentCourseware;
-            var sr = new BatchAddStorageResources.StorageResource
+            return new BatchAddStorageResources.StorageResource
             {
                 courseHourId = prepareLog.courseHourId,
                 coursewareId = prepareLog.preparelogId,
@@ -740,7 +740,6 @@ namespace RalmeNix.Courseware.ViewModel
                 subContentType = resource.subContentType,
                 resourceCode = resource.resourceCode,
             };
-            return sr;
         }
 
         public void SaveComplete(bool bSuccess)
@@ -1096,13 +1095,12 @@ namespace RalmeNix.Courseware.ViewModel
             // Only a single dropped file is accepted; bReturnBreak tells the caller that a message
             // has already been shown.
             if (!CheckFileTypeAndEmploy(objs, out bReturnBreak)) return null;
-            var fileInfo = new CloudFileInfo
+            return new CloudFileInfo
             {
                 filePath = objs[0],
                 fileName = FileUtils.GetFileName(objs[0]),
                 format = FileUtils.GetFileExtNonePoint(objs[0])
             };
-            return fileInfo;
         }
 
         public object GetDragData(System.Windows.IDataObject data, out bool bReturnBreak)
@@ -1129,12 +1127,11 @@ namespace RalmeNix.Courseware.ViewModel
                 }));
                 return null;
             }
-            var transFile = new SearchApiResp
+            return new SearchApiResp
             {
                 twLocalPath = objs[0],
                 twTitle = FileUtils.GetFileName(objs[0])
             };
-            return transFile;
         }
 
         /// <summary>
@@ -1254,7 +1251,7 @@ namespace RalmeNix.Courseware.ViewModel
         /// </summary>
         public static resource ConvertStrongResourceToResCenterObj(StorageResource resSrc)
         {
-            var res = new resource
+            return new resource
             {
                 clickTimes = resSrc.clickTimes,
                 resourcesType = resSrc.contentType,
@@ -1293,12 +1290,11 @@ namespace RalmeNix.Courseware.ViewModel
                 subjectId = "",
                 subjectName = ""
             };
-            return res;
         }
 
         public resource ConvertBookHotToResCenterObj(BookHot hot)
         {
-            var res = new resource
+            return new resource
             {
                 resourcesType = hot.contentType,
                 creator = hot.createrId,
@@ -1327,7 +1323,6 @@ namespace RalmeNix.Courseware.ViewModel
                 subjectId = "",
                 subjectName = ""
             };
-            return res;
         }
     }
 }
