@@ -814,13 +814,13 @@ namespace RalmeNix.PrepareCenter.Utils
         /// <summary>
         /// 构建更新备课日志请求实体
         /// </summary>
-        /// <param name="operaeType"></param>
+        /// <param name="operateType"></param>
         /// <param name="lessonPackageInfo"></param>
         /// <param name="lessonResourceInfo"></param>
         /// <param name="pptMD5"></param>
         /// <param name="pptUrl"></param>
         /// <returns></returns>
-        private static UpdatePreparelogInfoReq BuildUpdatePreparelogInfoReq(PptOperateTypeEnum operaeType, LessonPackageInfo lessonPackageInfo, LessonResourceInfo lessonResourceInfo, string pptMD5 = "", string pptUrl = "")
+        private static UpdatePreparelogInfoReq BuildUpdatePreparelogInfoReq(PptOperateTypeEnum operateType, LessonPackageInfo lessonPackageInfo, LessonResourceInfo lessonResourceInfo, string pptMD5 = "", string pptUrl = "")
         {
             if (lessonPackageInfo != null && lessonResourceInfo != null)
             {
@@ -847,7 +847,7 @@ namespace RalmeNix.PrepareCenter.Utils
                 prepareLogInfo.gradeId = ContextService.AddInDataCtx.CurrentCourseware.gradeId;
                 return new UpdatePreparelogInfoReq
                 {
-                    operateType = ((int)operaeType).ToString(),//更新PPT节点
+                    operateType = ((int)operateType).ToString(),//更新PPT节点
                     chapterId = lessonPackageInfo.catalogId,
                     lessonPackageId = lessonPackageInfo.lessonPackageId,
                     isMyLessonPackage = lessonPackageCheck,
