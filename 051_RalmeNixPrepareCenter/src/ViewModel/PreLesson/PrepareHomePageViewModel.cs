@@ -601,8 +601,8 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                 if (resp.taskList.IsNotEmpty())
                 {
                     // A non-numeric taskNum leaves the total at 0 rather than throwing.
-                    Int32.TryParse(resp.taskNum, out int totaCount);
-                    CourseRecordTotalNum = totaCount;
+                    Int32.TryParse(resp.taskNum, out int totalCount);
+                    CourseRecordTotalNum = totalCount;
 
                     // Only the newest three tasks are shown, while CourseRecordTotalNum keeps the
                     // server total. For example, 7 tasks gives 3 rows and a total of 7.
