@@ -170,7 +170,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 
 		private bool isDragFromDesk { get; set; }
 
-		private Point dowmPoint { get; set; }
+		private Point downPoint { get; set; }
 
 		private void GroupConfigView_OnDrop(object sender, DragEventArgs e)
 		{
@@ -222,7 +222,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 		private void RCheckBox_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			isDragFromDesk = true;
-			dowmPoint = e.GetPosition(this);
+			downPoint = e.GetPosition(this);
 		}
 
 
@@ -234,7 +234,7 @@ namespace RalmeNix.PrepareCenter.View.Systems
 
 			if (isDragFromDesk)
 			{
-				if (Math.Abs(currentpoint.X - dowmPoint.X) > 2 || Math.Abs(currentpoint.Y - dowmPoint.Y) > 2)
+				if (Math.Abs(currentpoint.X - downPoint.X) > 2 || Math.Abs(currentpoint.Y - downPoint.Y) > 2)
 				{
 					var dragdatas = new List<RalmeNix.JsonModel.Topic.GetClassStudents.studentInfo>();
 
