@@ -35,14 +35,14 @@ namespace RalmeNix.PrepareCenter.Models
         /// contentId uses this backing field without raising a change notification, so changes made
         /// after binding are not shown.
         /// </summary>
-        private string _contentiId;
+        private string _contentId;
         /// <summary>
         /// 当前统一格式：资源编号_版本号
         /// </summary>
         public string contentId
         {
-            get { return _contentiId; }
-            set { _contentiId = value; }
+            get { return _contentId; }
+            set { _contentId = value; }
         }
 
         /// <summary>
