@@ -819,8 +819,8 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                 }
 
                 //classList也就知道了是否相同
-                var nullItemExiste = task.classList.Select(cl => item.classList.FirstOrDefault(o => o.classId.Equals(cl.classId) && o.schedule.Equals(cl.schedule) && o.taskView.Equals(cl.taskView))).Any(classItem => classItem == null);
-                if (nullItemExiste)
+                var nullItemExists = task.classList.Select(cl => item.classList.FirstOrDefault(o => o.classId.Equals(cl.classId) && o.schedule.Equals(cl.schedule) && o.taskView.Equals(cl.taskView))).Any(classItem => classItem == null);
+                if (nullItemExists)
                 {
                     return true;
                 }
