@@ -754,7 +754,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             bool isEditable = String.IsNullOrEmpty(sourceItem.LinkType) ? true : sourceItem.IsEditable;
             // Items from the custom tool become fixed flag "1". All other dropped items become
             // "2".
-            string fixFlage = sourceItem.IsCustomTool ? "1" : "2";
+            string fixFlag = sourceItem.IsCustomTool ? "1" : "2";
             switch (sourceItem.ItemType)
             {
                 case TeachPlanItemTypeEnum.Layer:
@@ -767,7 +767,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                         LinkType = sourceItem.LinkType,
                         IsEnable = sourceItem.IsEnable,
                         IsEditable = isEditable,
-                        FixFlag = fixFlage,
+                        FixFlag = fixFlag,
                         EditFlag = false,
                         IsLoaded = true
                     });
@@ -780,7 +780,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                         LinkType = sourceItem.LinkType,
                         IsEnable = sourceItem.IsEnable,
                         IsEditable = isEditable,
-                        FixFlag = fixFlage,
+                        FixFlag = fixFlag,
                         EditFlag = false,
                         IsLoaded = true
                     });
@@ -793,7 +793,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                         LinkType = sourceItem.LinkType,
                         IsEnable = sourceItem.IsEnable,
                         IsEditable = isEditable,
-                        FixFlag = fixFlage,
+                        FixFlag = fixFlag,
                         EditFlag = false,
                         IsLoaded = true
                     });
@@ -806,7 +806,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                         LinkType = sourceItem.LinkType,
                         IsEnable = sourceItem.IsEnable,
                         IsEditable = isEditable,
-                        FixFlag = fixFlage,
+                        FixFlag = fixFlag,
                         EditFlag = false,
                         IsLoaded = true
                     });
