@@ -78,11 +78,11 @@ namespace RalmeNix.PrepareCenter.View.Systems
                 //重新匹配校本素材功能图标可用性
                 RibbonManager.MatchModuleSetting();
             }
-            var recordCmmonService = BusinessLaunchCommonFactory.GetInstance().GetRecordCommonService();
-            SubmitUseRecordCommonReq req = recordCmmonService.GetReq(RecordCommonType.D作为资源进行修改保存);
+            var recordCommonService = BusinessLaunchCommonFactory.GetInstance().GetRecordCommonService();
+            SubmitUseRecordCommonReq req = recordCommonService.GetReq(RecordCommonType.D作为资源进行修改保存);
             // The usage record is sent whether or not the write succeeded.
             req.useRecordList[0].actionType = "4";
-            recordCmmonService.SubmitRecordCommon(RecordCommonType.D作为资源进行修改保存, req);
+            recordCommonService.SubmitRecordCommon(RecordCommonType.D作为资源进行修改保存, req);
             return saved;
         }
 
