@@ -21,10 +21,10 @@ namespace RalmeNix.PrepareCenter.Utils
         /// Converts older course records into lesson resources, one per record and in order. A null
         /// collection throws.
         /// </summary>
-        public static List<LessonResourceInfo> ToLessonPackage(ObservableCollection<OutdatedCourseRecord> sourList)
+        public static List<LessonResourceInfo> ToLessonPackage(ObservableCollection<OutdatedCourseRecord> sourceList)
         {
             var list = new List<LessonResourceInfo>();
-            foreach (var info in sourList)
+            foreach (var info in sourceList)
             {
                 list.Add(ToLessonPackageInfo(info));
             }
