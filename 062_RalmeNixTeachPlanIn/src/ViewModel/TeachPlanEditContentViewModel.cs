@@ -48,7 +48,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             // UnRegister(…, this).
             _messanger.Register<TeachingPlanInfo>(AddinService.Message.TeacherPlanMsg.MSG_TEACHPLANPROPERTYCHANGED, new Action<TeachingPlanInfo>(PropertiesChanged), this);
             _messanger.Register(AddinService.Message.DragDropMsg.MSG_DRAGSTART, new Action(StartDragCallback), this);
-            _messanger.Register(AddinService.Message.DragDropMsg.MSG_DROPCANCEL, new Action(DragCancellCallback), this);
+            _messanger.Register(AddinService.Message.DragDropMsg.MSG_DROPCANCEL, new Action(DragCancelCallback), this);
             _messanger.Register<IDropInfo>(AddinService.Message.DragDropMsg.MSG_DROPEND, new Action<IDropInfo>(DragEndCallback), this); 
         }
 
@@ -655,7 +655,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             }));
         }
 
-        private void DragCancellCallback()
+        private void DragCancelCallback()
         {
             // A cancelled drag passes null. InsertOrModifyDropItem then does nothing, and only the
             // cleanup runs.
@@ -674,7 +674,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             DispatcherUtils.Invoke(new Action(() =>
             {
                 // Sections are disabled while a drag is in progress. DragEndCallback or
-                // DragCancellCallback enables them again.
+                // DragCancelCallback enables them again.
                 SetItemEnable(false);
             }));
         }
