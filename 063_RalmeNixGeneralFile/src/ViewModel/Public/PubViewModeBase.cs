@@ -392,7 +392,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
 
             // Status is set before the checks below, so they can withdraw rename and property
             // editing that a package was just granted.
-            SetPropertieStatus(resourceInfo);
+            SetPropertyStatus(resourceInfo);
 
             //非云资源（无文件、文件未下载）不能重命名,设置属性
             if ((ResourceContent != null && !string.IsNullOrEmpty(ResourceContent.contentKey)) && !ResourceContent.contentKey.Trim().Equals("1"))
@@ -484,7 +484,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
         /// 根据传递过来数据内容设置按钮状态
         /// </summary>
         /// <param name="resourceInfo"></param>
-        private void SetPropertieStatus(ResourceInfo resourceInfo)
+        private void SetPropertyStatus(ResourceInfo resourceInfo)
         {
             if (resourceInfo == null)
             {
