@@ -375,15 +375,15 @@ namespace RalmeNix.Vote.View
         /// </summary>
         private int VoteMateSerial(VoteItem item, GetStudentVoteRsp recordResp, int childIndex, out int curIndex)
         {
-            VoteModel quetion = recordResp.voteInfo.childVoteList[childIndex];
-            if (quetion != null && quetion.itemList != null)
+            VoteModel question = recordResp.voteInfo.childVoteList[childIndex];
+            if (question != null && question.itemList != null)
             {
-                for (int i = 0; i < quetion.itemList.Count; i++)
+                for (int i = 0; i < question.itemList.Count; i++)
                 {
-                    if (item.sequenceNo == quetion.itemList[i].sequenceNo)
+                    if (item.sequenceNo == question.itemList[i].sequenceNo)
                     {
                         curIndex = i;
-                        return quetion.itemList[i].voteList.Count;
+                        return question.itemList[i].voteList.Count;
                     }
                 }
             }
