@@ -500,8 +500,8 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
                             answer.content = answerlist[0].content;
                             answer.sequenceno = i.ToString();
                             answers.Add(answer);
-                            var tempStuswntResultUnZipService = BusinessFactory.GetInstance().GetStudentPaperResultUnZipService();
-                            answers = tempStuswntResultUnZipService.AnalysisStudentResultContent(answers, questionType, isAutoMark);
+                            var tempStudentResultUnZipService = BusinessFactory.GetInstance().GetStudentPaperResultUnZipService();
+                            answers = tempStudentResultUnZipService.AnalysisStudentResultContent(answers, questionType, isAutoMark);
                             // For auto-marked questions ("1"), science words are replaced only
                             // when the unpacked content is non-empty; otherwise the content stays
                             // "".
@@ -509,7 +509,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
                             {
                                 if (!string.IsNullOrEmpty(answers[0].content))
                                 {
-                                    Answer.content = tempStuswntResultUnZipService.ReplaceScienceWord(answers[0].content);
+                                    Answer.content = tempStudentResultUnZipService.ReplaceScienceWord(answers[0].content);
                                 }
                             }
                             else
