@@ -48,7 +48,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
             // content are ignored.
             if (!(gridQuestion.DataContext is AllQuestionResultNumInfo))
                 return;
-            var alllQues = gridQuestion.DataContext as AllQuestionResultNumInfo;
+            var allQuestions = gridQuestion.DataContext as AllQuestionResultNumInfo;
             var vm = DataContext as AnswerStaticsViewModel;
             // The question statistics need both the loaded answer data and the current record; if
             // either is null the click does nothing.
@@ -62,7 +62,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
                 ClassId = vm._currentRecord.classId,
                 PublishId = vm._currentRecord.courseRecordId,
                 PaperLevelList = vm.QuestionAnswer.paperLevelList,
-                QuestionResultInfo = alllQues,
+                QuestionResultInfo = allQuestions,
                 SourceType = vm._currentRecord.courseRecordType,
                 ContentType = vm._currentRecord.ResType,
             };
