@@ -379,12 +379,12 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
             {
                 return;
             }
-            ITeachTaskPlayerServiceFactory servFactoty = CoreFactory.GetInstance().GetServiceFactory<ITeachTaskPlayerServiceFactory>();
-            if (servFactoty == null)
+            ITeachTaskPlayerServiceFactory serviceFactory = CoreFactory.GetInstance().GetServiceFactory<ITeachTaskPlayerServiceFactory>();
+            if (serviceFactory == null)
             {
                 return;
             }
-            ITeachTaskViewService service = servFactoty.GetTeachTaskViewService();
+            ITeachTaskViewService service = serviceFactory.GetTeachTaskViewService();
             if (service == null)
             {
                 return;
