@@ -1787,7 +1787,7 @@ namespace RalmeNix.TaskRecord.ViewModel
         /// <summary>
         /// Returns a new empty SuggestInfo, never null, when there is no list or no match.
         /// </summary>
-        private SuggestInfo GetSugggestInfoById(string suggestId)
+        private SuggestInfo GetSuggestInfoById(string suggestId)
         {
             if (TopicSuggestList == null)
             {
