@@ -1489,8 +1489,8 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
 
         private void BrowseCommand_Execute()
         {
-            var teachTaskPlayerServieFactory = CoreFactory.GetInstance().GetServiceFactory<ITeachTaskPlayerServiceFactory>();
-            if (teachTaskPlayerServieFactory == null)
+            var teachTaskPlayerServiceFactory = CoreFactory.GetInstance().GetServiceFactory<ITeachTaskPlayerServiceFactory>();
+            if (teachTaskPlayerServiceFactory == null)
             {
                 return;
             }
@@ -1501,7 +1501,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             taskInfo.TeachTaskShowType = TeachTaskShowType.FixedBrowse;
             //浏览类型
             taskInfo.TeachTaskUsageEnvironment = TeachTaskUsageEnvironment.Browse;
-            var playerService = teachTaskPlayerServieFactory.GetTeachTaskPlayerService(taskInfo, ContextService.CurrentLessonPackage, "");
+            var playerService = teachTaskPlayerServiceFactory.GetTeachTaskPlayerService(taskInfo, ContextService.CurrentLessonPackage, "");
             if (playerService == null)
             {
                 return;
