@@ -294,14 +294,14 @@ namespace RalmeNix.ResourcePlayer.ViewModel.SideBar
         /// </summary>
         private void GetRecommendResourceList()
         {
-            var _recomendResourceInfoServie = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetRecommendReq, GetRecommendResp>();
+            var recommendResourceInfoService = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetRecommendReq, GetRecommendResp>();
             GetRecommendReq recommendReq = new GetRecommendReq()
             {
                 chapterId = ContextService.AddInDataCtx.CurrentCourseware.catalogId,
                 resourceId = _resourceInfo.Id,
                 resourceType = BusinessFactory.GetInstance().GetResourceTypeService().SubContentTypeToResourceType(_resourceInfo.SubContentType),
             };
-             _recomendResourceInfoServie.GetJsonData(recommendReq, (b, resp, arg) =>
+             recommendResourceInfoService.GetJsonData(recommendReq, (b, resp, arg) =>
             {
                 if (!b)
                 {
