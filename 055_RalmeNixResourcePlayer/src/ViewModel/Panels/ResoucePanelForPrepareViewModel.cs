@@ -132,7 +132,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
             base.Load(resourceInfo, isMetaType, userControl, locationPosition);
             IRelease releaseInterface = InitResourceRelease(resourceInfo);
             IRename resourceRename = InitResourceRename(resourceInfo);
-            IResourcePreview resourcePrewview = InitResourcePreview(resourceInfo);
+            IResourcePreview resourcePreview = InitResourcePreview(resourceInfo);
 
             // The editor and downloader are held by weak reference. A collected target becomes
             // null here and is passed on as null.
@@ -142,7 +142,7 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Panels
 
             SaveAndLocalDownloadService saveService = new SaveAndLocalDownloadService(editer, localDownloader, resourceInfo,this);
 
-            BottomForPrepareViewModel = new ResourceBottomForPrepareViewModel(saveService, releaseInterface, resourcePrewview);
+            BottomForPrepareViewModel = new ResourceBottomForPrepareViewModel(saveService, releaseInterface, resourcePreview);
             BottomForPrepareViewModel.SetResourceInfo(resourceInfo);
             IBookView bookView = InitBookViewVisible(resourceInfo);
             if (bookView != null)
