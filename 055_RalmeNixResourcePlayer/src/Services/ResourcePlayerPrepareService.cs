@@ -574,7 +574,7 @@ namespace RalmeNix.ResourcePlayer.Services
         private Point GetCurrentWindowPosition(Window parentWindow)
         {
             const int offSet = 20;//偏移量
-            const double defauleOffset = 0;//默认向右偏移值
+            const double defaultOffset = 0;//默认向右偏移值
             // A null or maximized parent places the window at the screen origin.
             if (_parentWindow == null)
             {
@@ -586,8 +586,8 @@ namespace RalmeNix.ResourcePlayer.Services
                 return new Point(0, 0);
             }
 
-            double positionX = parentWindow.Left + defauleOffset;
-            double positionY = parentWindow.Top + defauleOffset;
+            double positionX = parentWindow.Left + defaultOffset;
+            double positionY = parentWindow.Top + defaultOffset;
 
             // A window that would overflow the work area by more than the 20 pixel allowance is
             // moved back to the top or left. With a zero default offset, the X shift has no
@@ -595,7 +595,7 @@ namespace RalmeNix.ResourcePlayer.Services
             if (positionY + parentWindow.ActualHeight - offSet > SystemParameters.WorkArea.Height)
             {
                 positionY = 0;
-                positionX += defauleOffset;
+                positionX += defaultOffset;
             }
             if (positionX + parentWindow.ActualWidth - offSet > SystemParameters.WorkArea.Width)
             {
