@@ -183,9 +183,9 @@ namespace RalmeNix.TeachTaskPlayer.Component
 				return null;
 			}
 			// Invoke runs the constructor, so any exception it throws reaches the caller.
-			var instace = constructorInfo.Invoke(null);
-			errorMessage = instace == null ? "Create instacne faild" : "";
-			return instace;
+			var instance = constructorInfo.Invoke(null);
+			errorMessage = instance == null ? "Create instacne faild" : "";
+			return instance;
 		}
 
 		/// <summary>
