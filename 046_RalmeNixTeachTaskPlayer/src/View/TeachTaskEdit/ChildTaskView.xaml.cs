@@ -255,7 +255,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
             var viewModel = DataContext as ChildTaskViewModel;
             if (viewModel != null)
             {
-                viewModel.ResfreshResource(obj);
+                viewModel.RefreshResource(obj);
             }
         }
 

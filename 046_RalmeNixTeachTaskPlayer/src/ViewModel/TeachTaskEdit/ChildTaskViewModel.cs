@@ -1699,7 +1699,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// 更新资源信息
         /// </summary>
         /// <param name="resource"></param>
-        public void ResfreshResource(resource resource)
+        public void RefreshResource(resource resource)
         {
             if(resource==null)
             {
