@@ -856,17 +856,17 @@ namespace RalmeNix.ClassTest.ViewModel
 	    private bool QuestionTypeIsAllowToAnswer(QuestionDetail question)
 	    {
 		    string typelevel;
-		    int itemLenth;
+		    int itemLength;
 		    if (CollectionUtils.IsEmpty(question.childquestionlist))
 		    {
 			    typelevel = question.typelevel;
-                itemLenth = question.itemlist == null ? 0 : question.itemlist.Length;
+                itemLength = question.itemlist == null ? 0 : question.itemlist.Length;
 		    }
 		    else
 		    {
 			    Childquestionlist child = question.childquestionlist[0];
 			    typelevel = child.typelevel;
-                itemLenth = child.itemlist == null ? 0 : child.itemlist.Length;
+                itemLength = child.itemlist == null ? 0 : child.itemlist.Length;
 		    }
 
 		    // A null type level or a missing option list (counted as 0 options) passes the length
@@ -874,7 +874,7 @@ namespace RalmeNix.ClassTest.ViewModel
 		    return (typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.SingQuestion) ||
 		            typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.MultipleQuestion) ||
 		            typelevel == EnumUtils.EnumToString(QuestionTypeLevelEnum.JudgeQuestion))
-               && itemLenth <= 10;
+               && itemLength <= 10;
 	    }
 
 	    /// <summary>
