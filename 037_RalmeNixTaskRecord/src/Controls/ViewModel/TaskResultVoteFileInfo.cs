@@ -28,7 +28,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
         }
 
 
-        public string FilrUrl
+        public string FileUrl
         {
             get;
             set;

@@ -337,8 +337,8 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
                                 {
                                     fileId = file.FileID,
                                     fileName = file.FileName,
-                                    localPath = file.FilrUrl,
-                                    fileUrl = file.FilrUrl,
+                                    localPath = file.FileUrl,
+                                    fileUrl = file.FileUrl,
                                     type = file.FileType
                                 });
                             }
@@ -706,7 +706,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
                     FileID = file.fileId,
                     FileType = file.fileType,
                     FileName = file.resultPicName,
-                    FilrUrl = file.fileUrl,
+                    FileUrl = file.fileUrl,
                     SubContentType = file.subContentType,
                     OriFileInfo = file
                 };
@@ -755,7 +755,7 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
                     FileID = file.fileId,
                     FileType = file.fileType,
                     FileName = file.fileName,
-                    FilrUrl = file.fileUrl,
+                    FileUrl = file.fileUrl,
                     SubContentType = file.subContentType,
                     OriFileInfo = file
                 };
