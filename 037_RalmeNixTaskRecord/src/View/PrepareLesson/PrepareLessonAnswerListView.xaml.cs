@@ -265,9 +265,9 @@ namespace RalmeNix.TaskRecord.View.PrepareLesson
                 else if (type == FormatType.RichText)
                 {
                     // Rich text is shown with the student's answer pictures rather than loadParam.
-                    var textPrama = model.GetAnswerPicture(stu);
+                    var textParam = model.GetAnswerPicture(stu);
                     PlayerFactory.GetResourceLoader(result, ResourceEnvironment.Station,
-                        ResourceShowType.AttachSamePanel, textPrama ,AddinService.Enum.ResourceFlow.ResourceFlowEnum.AnswerResourceView).ShowAsDialog(
+                        ResourceShowType.AttachSamePanel, textParam ,AddinService.Enum.ResourceFlow.ResourceFlowEnum.AnswerResourceView).ShowAsDialog(
                         VisualTreeUtils.GetAncestor<Window>(this), ResourceJoint.External_Page,
                         ResourceLevel.Second);
                 }
@@ -291,9 +291,9 @@ namespace RalmeNix.TaskRecord.View.PrepareLesson
                 }
                 else if (type == FormatType.RichText)
                 {
-                    var textPrama = model.GetAnswerPicture(stu);
+                    var textParam = model.GetAnswerPicture(stu);
                     CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(result,
-                        ResourceShowType.AttachInternalPage,textPrama, ResourceJoint.External_Page,
+                        ResourceShowType.AttachInternalPage,textParam, ResourceJoint.External_Page,
                         ResourceLevel.Second);
                 }
                 else
