@@ -229,10 +229,10 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
 
             // The configured normal-resource attachment limit caps how many files are taken from
             // the question.
-            int attacheLimit = BusinessFactory.GetInstance().GetGlobalConfigService().AttachLimitNormalRes;
+            int attachLimit = BusinessFactory.GetInstance().GetGlobalConfigService().AttachLimitNormalRes;
             // Reads the backing field directly. It holds the same value as QuestionDetail, because
             // that setter only assigns the field.
-            var filelist = QuestionConvertTopicInfoHelp.GetFilelists(_questionDetail, attacheLimit);
+            var filelist = QuestionConvertTopicInfoHelp.GetFilelists(_questionDetail, attachLimit);
             if (filelist == null || filelist.Count <= 0) return;
 
             // Each file becomes its own topic resource with a one-element file list. The file id
