@@ -366,11 +366,11 @@ namespace RalmeNix.Vote.View
             };
 
             GetStudentVoteRsp rsp;
-            string strErro;
+            string strError;
             //读取关联投票数据
-            if (!handleGetReq.GetJsonData(req, out rsp, out strErro) || rsp == null || rsp.voteInfo == null)
+            if (!handleGetReq.GetJsonData(req, out rsp, out strError) || rsp == null || rsp.voteInfo == null)
             {
-                Log.Write(Log.LogType.Error, strErro, "数据更新失败！");
+                Log.Write(Log.LogType.Error, strError, "数据更新失败！");
                 return;
             }
 
@@ -590,11 +590,11 @@ namespace RalmeNix.Vote.View
 
             DelVoteInfoServiceReq reqPara = new DelVoteInfoServiceReq();
             reqPara.publishId = _voteTaskResultViewModel.GetPublishId();
-            string strErro;
+            string strError;
             DelVoteInfoServiceResp resp;
-            if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DelVoteInfoServiceReq, DelVoteInfoServiceResp>().GetJsonData(reqPara, out resp, out strErro))
+            if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DelVoteInfoServiceReq, DelVoteInfoServiceResp>().GetJsonData(reqPara, out resp, out strError))
             {
-                Log.Write(Log.LogType.Error, strErro, "数据清空失败！");
+                Log.Write(Log.LogType.Error, strError, "数据清空失败！");
                 return;
             }
             // The view model is reloaded after the server delete so the chart starts from the
