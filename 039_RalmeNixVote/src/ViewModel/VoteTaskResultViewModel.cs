@@ -1580,11 +1580,11 @@ namespace RalmeNix.Vote.ViewModel
                 {
                     TeachTaskSuitClass suitClass = TeachTaskInfo.SuitClasses.FirstOrDefault(c => c.ClassId == applicable.ClassId);
                     string className = "";
-                    string cVisuial = "";
+                    string cVisual = "";
                     if (suitClass != null)
                     {
                         className = suitClass.ClassName;
-                        cVisuial = suitClass.IsVisiable ? LanguageFactory.GetStringByKey("TeachTaskPlayer_Show") : LanguageFactory.GetStringByKey("TeachTaskPlayer_Hide");
+                        cVisual = suitClass.IsVisiable ? LanguageFactory.GetStringByKey("TeachTaskPlayer_Show") : LanguageFactory.GetStringByKey("TeachTaskPlayer_Hide");
                     }
                     string suitableObj = LanguageFactory.GetStringByKey("GlobalLanguage_SuitableObject");
                     if (applicable.GroupInfos.Any())
@@ -1610,12 +1610,12 @@ namespace RalmeNix.Vote.ViewModel
                         suitableObj += groupCount;
                     }
                     TaskSettingInfo += suitableObj;
-                    if (!string.IsNullOrEmpty(cVisuial))
+                    if (!string.IsNullOrEmpty(cVisual))
                     {
                         // A full-width colon is used in Simplified Chinese and an ASCII colon
                         // otherwise.
                         string mh = bChinese ? "：" : ":";
-                        TaskSettingInfo += (fg + LanguageFactory.GetStringByKey("GlobalLanguage_Status") + mh + cVisuial);
+                        TaskSettingInfo += (fg + LanguageFactory.GetStringByKey("GlobalLanguage_Status") + mh + cVisual);
                     }
                 }
             }
