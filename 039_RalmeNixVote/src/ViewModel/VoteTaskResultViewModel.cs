@@ -1626,14 +1626,14 @@ namespace RalmeNix.Vote.ViewModel
                 string suitClasses = LanguageFactory.GetStringByKey("GlobalLanguage_SuitableClass");
                 for (int cls = 0; cls < TeachTaskInfo.SuitClasses.Count; cls++)
                 {
-                    string visuial = TeachTaskInfo.SuitClasses[cls].IsVisiable ? "(显示)" : "(不显示)";
+                    string visual = TeachTaskInfo.SuitClasses[cls].IsVisiable ? "(显示)" : "(不显示)";
                     if (cls == TeachTaskInfo.SuitClasses.Count - 1)
                     {
-                        suitClasses += (TeachTaskInfo.SuitClasses[cls].ClassName + visuial);
+                        suitClasses += (TeachTaskInfo.SuitClasses[cls].ClassName + visual);
                     }
                     else
                     {
-                        suitClasses += (TeachTaskInfo.SuitClasses[cls].ClassName + visuial) + ",";
+                        suitClasses += (TeachTaskInfo.SuitClasses[cls].ClassName + visual) + ",";
                     }
                 }
                 TaskSettingInfo += (suitClasses + fg);
