@@ -29,7 +29,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
         #region Members
 
         private readonly TeachTaskBrowseViewModel _teachTaskBrowseViewModel;
-        private TeachTaskInfo _currenTeachTaskInfo;
+        private TeachTaskInfo _currentTeachTaskInfo;
         private int _childIndex;
 
         #endregion
@@ -92,7 +92,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
         private void TeachTaskBorwseView_OnLoaded(object sender, RoutedEventArgs e)
         {
             _teachTaskBrowseViewModel.OwnWindowService = new GetOwnWindowService(this);
-            _teachTaskBrowseViewModel.SetTeachTaskInfo(_currenTeachTaskInfo, _childIndex, false);
+            _teachTaskBrowseViewModel.SetTeachTaskInfo(_currentTeachTaskInfo, _childIndex, false);
             ChildTaskBrowse.SetTeachTaskInfo(_teachTaskBrowseViewModel.CurrentTeachTaskInfo);
         }
 
@@ -145,7 +145,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskBrowse
 
         public void SetTeachTaskInfo(TeachTaskInfo teachTaskInfo)
         {
-            _currenTeachTaskInfo = teachTaskInfo;
+            _currentTeachTaskInfo = teachTaskInfo;
         }
 
         public void SetOpenChildIndex(int index)

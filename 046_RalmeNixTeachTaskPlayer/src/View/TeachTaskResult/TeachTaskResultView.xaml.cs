@@ -82,7 +82,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskResult
             // Made here, once the control exists, so the view model can find the window that owns
             // this view.
             _teachTaskResultViewModel.OwnWindowService = new GetOwnWindowService(this);
-            _teachTaskResultViewModel.SetTeachTaskInfo(_currenTeachTaskInfo, _classId, _childIndex);
+            _teachTaskResultViewModel.SetTeachTaskInfo(_currentTeachTaskInfo, _classId, _childIndex);
         }
 
         /// <summary>
@@ -93,10 +93,10 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskResult
         {
             // Only stored; it reaches the view model when the view loads, so calling this after
             // Loaded has no effect.
-            _currenTeachTaskInfo = teachTaskInfo;
+            _currentTeachTaskInfo = teachTaskInfo;
         }
 
-        private TeachTaskInfo _currenTeachTaskInfo;
+        private TeachTaskInfo _currentTeachTaskInfo;
         private int _childIndex;
         
         /// <summary>
