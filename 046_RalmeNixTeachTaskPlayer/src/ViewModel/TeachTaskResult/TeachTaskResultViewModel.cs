@@ -203,36 +203,36 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskResult
         /// <summary>
         /// 教学任务面板传递过来的信息
         /// </summary>
-        /// <param name="currenTeachTaskInfo"></param>
+        /// <param name="currentTeachTaskInfo"></param>
         /// <param name="classId"> </param>
         /// <param name="childTaskIndex"></param>
-        public void SetTeachTaskInfo(TeachTaskInfo currenTeachTaskInfo, string classId, int childTaskIndex)
+        public void SetTeachTaskInfo(TeachTaskInfo currentTeachTaskInfo, string classId, int childTaskIndex)
         {
-            CurrentTeachTaskInfo = currenTeachTaskInfo;
+            CurrentTeachTaskInfo = currentTeachTaskInfo;
 
             //默认列表是显示的
             IsShowList = true;
             IsShowTaskList = true;
-            if (currenTeachTaskInfo.TeachChildTaskInfos.Count == 0)
+            if (currentTeachTaskInfo.TeachChildTaskInfos.Count == 0)
             {
                 return;
             }
-            TeachChildTaskInfo currenTeachChildInfo = currenTeachTaskInfo.TeachChildTaskInfos[0];
+            TeachChildTaskInfo currenTeachChildInfo = currentTeachTaskInfo.TeachChildTaskInfos[0];
 
-            if (currenTeachTaskInfo.TeachChildTaskInfos.Count == 1) //如果只有一个任务
+            if (currentTeachTaskInfo.TeachChildTaskInfos.Count == 1) //如果只有一个任务
             {
                 // With a single subtask, its title is overwritten in place with the task title,
                 // which changes the shared TeachChildTaskInfo.
-                currenTeachChildInfo.Title = currenTeachTaskInfo.TaskTitle;
+                currenTeachChildInfo.Title = currentTeachTaskInfo.TaskTitle;
             }
 
             IsOnlyOneChildTask = CurrentTeachTaskInfo.TeachChildTaskInfos.Count == 1;
 
             CurrentTeachTaskInfo.IsChildExpanded = !IsOnlyOneChildTask;
             //设置选中的子任务
-            if (currenTeachTaskInfo.TeachChildTaskInfos.Count - 1 >= childTaskIndex)
+            if (currentTeachTaskInfo.TeachChildTaskInfos.Count - 1 >= childTaskIndex)
             {
-                SelecedChildTaskInfo = currenTeachTaskInfo.TeachChildTaskInfos[childTaskIndex];
+                SelecedChildTaskInfo = currentTeachTaskInfo.TeachChildTaskInfos[childTaskIndex];
             }
             else
             {
@@ -243,7 +243,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskResult
             SelecedChildTaskInfoChanged(classId, SelecedChildTaskInfo);
 
             //根据任务类型和任务显示方式选择是否显示列表
-            if (currenTeachTaskInfo.TeachTaskShowType == TeachTaskShowType.ChooseAndGuess ||
+            if (currentTeachTaskInfo.TeachTaskShowType == TeachTaskShowType.ChooseAndGuess ||
                 CurrentTeachTaskInfo.TeachTaskUsageEnvironment == TeachTaskUsageEnvironment.ElectronicBook)
             {
                 IsShowList = false;
