@@ -217,13 +217,13 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskResult
             {
                 return;
             }
-            TeachChildTaskInfo currenTeachChildInfo = currentTeachTaskInfo.TeachChildTaskInfos[0];
+            TeachChildTaskInfo currentTeachChildInfo = currentTeachTaskInfo.TeachChildTaskInfos[0];
 
             if (currentTeachTaskInfo.TeachChildTaskInfos.Count == 1) //如果只有一个任务
             {
                 // With a single subtask, its title is overwritten in place with the task title,
                 // which changes the shared TeachChildTaskInfo.
-                currenTeachChildInfo.Title = currentTeachTaskInfo.TaskTitle;
+                currentTeachChildInfo.Title = currentTeachTaskInfo.TaskTitle;
             }
 
             IsOnlyOneChildTask = CurrentTeachTaskInfo.TeachChildTaskInfos.Count == 1;
@@ -236,7 +236,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskResult
             }
             else
             {
-                SelecedChildTaskInfo = currenTeachChildInfo;
+                SelecedChildTaskInfo = currentTeachChildInfo;
             }
 
             //显示子任务结果页
