@@ -1204,7 +1204,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         }
         private string GetAppliableObjectBeenSettingInfo()
         {
-            var separater = "  ";
+            var separator = "  ";
             var setMsg = string.Empty;
             // The answer-time part comes first and is shown only for types that support it. Each
             // later part is joined with two spaces.
@@ -1217,7 +1217,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 }
                 else
                 {
-                    setMsg = setMsg + separater + timeMsg;
+                    setMsg = setMsg + separator + timeMsg;
                 }
             }
             // With no applicable objects, the summary holds at most the answer-time part.
@@ -1238,7 +1238,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 }
                 else
                 {
-                    setMsg = setMsg + separater + LanguageFactory.GetStringByKey("GlobalLanguage_AllowPeerAssessment") +"：" + info;
+                    setMsg = setMsg + separator + LanguageFactory.GetStringByKey("GlobalLanguage_AllowPeerAssessment") +"：" + info;
                 }
             }
             if (SystemConfigUtils.GetCanResubmit(CurrentTeachChildTaskInfo.TeachTaskType))
@@ -1250,7 +1250,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 }
                 else
                 {
-                    setMsg = setMsg + separater +LanguageFactory.GetStringByKey("GlobalLanguage_AllowRepeatedAnswer") + "：" + info;
+                    setMsg = setMsg + separator +LanguageFactory.GetStringByKey("GlobalLanguage_AllowRepeatedAnswer") + "：" + info;
                 }
             }
             if (SystemConfigUtils.GetAllowSendBack(CurrentTeachChildTaskInfo.TeachTaskType))
@@ -1262,7 +1262,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 }
                 else
                 {
-                    setMsg = setMsg + separater + LanguageFactory.GetStringByKey("TeachTaskPlayer_AutomaticallySendback") + "：" + info;
+                    setMsg = setMsg + separator + LanguageFactory.GetStringByKey("TeachTaskPlayer_AutomaticallySendback") + "：" + info;
                 }
             }
             if (SystemConfigUtils.IsSupportGleanWrongQuestion(CurrentTeachChildTaskInfo.TeachTaskType))
@@ -1274,20 +1274,20 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 }
                 else
                 {
-                    setMsg = setMsg + separater + LanguageFactory.GetStringByKey("GlobalLanguage_CollectErrsOnTime") + "：" + info;
+                    setMsg = setMsg + separator + LanguageFactory.GetStringByKey("GlobalLanguage_CollectErrsOnTime") + "：" + info;
                 }
             }
             return setMsg;
         }
         private string GetApplialeClassBeenSettingInfo()
         {
-            var separater = "，";
+            var separator = "，";
             var applicableMsg = string.Empty;
             foreach (var teachTaskApplicableObjectInfo in CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos)
             {
                 if (!string.IsNullOrEmpty(applicableMsg))
                 {
-                    applicableMsg += separater;
+                    applicableMsg += separator;
                 }
                 // This placeholder class name is used when _suitClasses is null or has no class
                 // with this id.
