@@ -51,17 +51,17 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
 
         private TaskActivetyTimeInfo _taskActivetyTimeInfo;
 
-        private Visibility _titlVisibility;
+        private Visibility _titleVisibility;
         /// <summary>
         /// 副标题显示
         /// </summary>
          [IgnoreModifyCheck]
         public Visibility TitleVisibility
         {
-            get { return _titlVisibility; }
+            get { return _titleVisibility; }
             set
             {
-                _titlVisibility = value;
+                _titleVisibility = value;
                 // The visibility is mirrored into the info object, so a replacement info created
                 // in SelectedTypeChanged can carry it over.
                 CurrentTeachChildTaskInfo.TitleVisibility = value;
