@@ -46,7 +46,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
             {
                 return;
             }
-            _setApplicableObjectViewModel.SetClassExplend(classInfo);
+            _setApplicableObjectViewModel.SetClassExpand(classInfo);
         }
 
         private void SetApplicableObjectView_OnLoaded(object sender, RoutedEventArgs e)

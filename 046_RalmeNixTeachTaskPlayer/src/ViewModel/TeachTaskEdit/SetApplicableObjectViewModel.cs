@@ -1729,7 +1729,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             //检查任务配置选项是否显示
             CheckSettingVisiable();
         }
-        public void SetClassExplend(TeachTaskClassInfo tc)
+        public void SetClassExpand(TeachTaskClassInfo tc)
         {
             if (tc == null)
             {
