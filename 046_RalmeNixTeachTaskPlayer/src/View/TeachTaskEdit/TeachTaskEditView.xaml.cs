@@ -174,7 +174,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
                 e.Cancel = false;
                 return;
             }
-            if (_teachTaskEditViewModel.ChecckIsModify())
+            if (_teachTaskEditViewModel.CheckIsModify())
             {
                 var result = BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(
                     GlobalLanguage.LanguageFactory.GetStringByKey("TeachTaskPlayer_ConfirmSaveCurrentEdit"),

@@ -2008,7 +2008,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             }
         }
 
-        public bool ChecckIsModify()
+        public bool CheckIsModify()
         {
             return IsModified;
         }
