@@ -194,21 +194,21 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         /// </summary>
         private void ResourceRe(object obj)
         {
-            ResourceInfo resreInfo = obj as ResourceInfo;
-            var resinfo= (resreInfo.ResourceDetails as GetContentInfoResp).content;
+            ResourceInfo refreshedResourceInfo = obj as ResourceInfo;
+            var resinfo= (refreshedResourceInfo.ResourceDetails as GetContentInfoResp).content;
             // The server flags a favorite with the string "1"; any other value, including null,
             // counts as not favorited.
             IsFavorite = resinfo.isFavority == "1";
             SideBarViewModel.Content.CreatorName = resinfo.CreatorName;
             // Fields are copied onto the existing object rather than replacing it, so other
             // holders of the same ResourceInfo see the refreshed values.
-            _resourceInfo.Id = resreInfo.Id;
-            _resourceInfo.SubContentType = resreInfo.SubContentType;
-            _resourceInfo.Title = resreInfo.Title;
-            _resourceInfo.No = resreInfo.No;
-            _resourceInfo.ResourceType = resreInfo.ResourceType;
-            _resourceInfo.ResourceDetails = resreInfo.ResourceDetails;
-            _resourceInfo.EncryptInfo = resreInfo.EncryptInfo;
+            _resourceInfo.Id = refreshedResourceInfo.Id;
+            _resourceInfo.SubContentType = refreshedResourceInfo.SubContentType;
+            _resourceInfo.Title = refreshedResourceInfo.Title;
+            _resourceInfo.No = refreshedResourceInfo.No;
+            _resourceInfo.ResourceType = refreshedResourceInfo.ResourceType;
+            _resourceInfo.ResourceDetails = refreshedResourceInfo.ResourceDetails;
+            _resourceInfo.EncryptInfo = refreshedResourceInfo.EncryptInfo;
             // The current user's own resources, as creator or author, never show the favorite
             // button; this only hides it and never shows it again.
             if (ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount == SideBarViewModel.Content.creatorId || _resourceInfo.AuthorId == ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount)
