@@ -965,12 +965,12 @@ namespace RalmeNix.TaskRecord.ViewModel
                 {
                     return;
                 }
-                var tmp = TopicSuggestList.Where(o => o.suggestId.Equals(suggestId));
-                if (!tmp.Any())
+                var matchingSuggests = TopicSuggestList.Where(o => o.suggestId.Equals(suggestId));
+                if (!matchingSuggests.Any())
                 {
                     return;
                 }
-                var suggest = tmp.FirstOrDefault();
+                var suggest = matchingSuggests.FirstOrDefault();
                 int count;
                 int.TryParse(suggest.ReplyNum, out count);
                 foreach (string rId in replyIdList)
@@ -1386,12 +1386,12 @@ namespace RalmeNix.TaskRecord.ViewModel
                 if (req.type == "2")
                 {
                     //回复
-                    var tmp = TopicSuggestList.Where(o => o.suggestId.Equals(req.suggestId));
-                    if (!tmp.Any())
+                    var matchingSuggests = TopicSuggestList.Where(o => o.suggestId.Equals(req.suggestId));
+                    if (!matchingSuggests.Any())
                     {
                         return;
                     }
-                    var suggest = tmp.FirstOrDefault();
+                    var suggest = matchingSuggests.FirstOrDefault();
                     int count;
                     int.TryParse(suggest.ReplyNum, out count);
                     // Provisional increment. The queued refetch replaces it with the true count
