@@ -1012,8 +1012,8 @@ namespace RalmeNix.TaskRecord.ViewModel
                         filterStudentList.Add(info);
                     }
                 }
-                var tmp = groupInfo.student4GroupList.Any(p => p.IsChecked);
-                groupInfo.IsChecked = tmp;
+                var hasCheckedStudent = groupInfo.student4GroupList.Any(p => p.IsChecked);
+                groupInfo.IsChecked = hasCheckedStudent;
             }
             SuggestDataCommandExecute();
         }
