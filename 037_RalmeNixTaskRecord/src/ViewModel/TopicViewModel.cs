@@ -1608,12 +1608,12 @@ namespace RalmeNix.TaskRecord.ViewModel
             {
                 // Students are ordered by orderno, and each is tagged with its group so SetUnGroup
                 // can find the owning group later.
-                var tmp = groupInfo.student4GroupList.OrderBy(stu => stu.orderno);
-                foreach (studentInfo stu in tmp)
+                var sortedStudents = groupInfo.student4GroupList.OrderBy(stu => stu.orderno);
+                foreach (studentInfo stu in sortedStudents)
                 {
                     stu.GroupId = groupInfo.groupId;
                 }
-                groupInfo.student4GroupList = tmp.ToList();
+                groupInfo.student4GroupList = sortedStudents.ToList();
                 // Only students whose status equals the 未发布 enum string are offered in the filter.
                 FilterStudentList.AddRange(from o in groupInfo.student4GroupList where o.status == EnumUtils.EnumToString(studentInfo.StuPubEnum.UnPublish) select o);
 
