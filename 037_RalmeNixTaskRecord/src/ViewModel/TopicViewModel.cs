@@ -1906,18 +1906,18 @@ namespace RalmeNix.TaskRecord.ViewModel
             int count = 0;
             foreach (groupInfo groupInfo in toGroupList)
             {
-                string tmp = GetGroupEnName(groupInfo.groupNo, groupInfo.groupName);
-                sbstr.Append(string.Format("{0},", tmp));
+                string groupName = GetGroupEnName(groupInfo.groupNo, groupInfo.groupName);
+                sbstr.Append(string.Format("{0},", groupName));
                 count++;
                 if (count <= 3)
                 {
                     if (count == 3)
                     {
-                        _toGroupStr.Append(string.Format("{0}....", tmp));
+                        _toGroupStr.Append(string.Format("{0}....", groupName));
                     }
                     else
                     {
-                        _toGroupStr.Append(string.Format("{0},", tmp));
+                        _toGroupStr.Append(string.Format("{0},", groupName));
                     }
                 }
             }
