@@ -1317,12 +1317,12 @@ namespace RalmeNix.TaskRecord.ViewModel
         {
             TopSuggestResp TopSuggestResp;
             var json = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<TopSuggestReq, TopSuggestResp>();
-            bool b = json.GetJsonData(req, out TopSuggestResp, true);
-            if (!b)
+            bool success = json.GetJsonData(req, out TopSuggestResp, true);
+            if (!success)
             {
                 MsgBoxService.ShowMsg(TopSuggestResp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModel);
             }
-            return b;
+            return success;
         }
         private void DelSuggestCommandExecute(object obj)
         {
@@ -1350,8 +1350,8 @@ namespace RalmeNix.TaskRecord.ViewModel
         {
             DeleteSuggestResp DeleteSuggestResp;
             var json = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteSuggestReq, DeleteSuggestResp>();
-            bool b = json.GetJsonData(req, out DeleteSuggestResp, true);
-            if (b)
+            bool success = json.GetJsonData(req, out DeleteSuggestResp, true);
+            if (success)
             {
                 MsgBoxService.ShowPopupMsg(LanguageKeys.TaskRecord_OpinionDeletionSuccess);
             }
@@ -1360,7 +1360,7 @@ namespace RalmeNix.TaskRecord.ViewModel
                 MsgBoxService.ShowMsg(DeleteSuggestResp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModel);
             }
 
-            return b;
+            return success;
         }
         private void SubmitSuggestEvaluate(object obj)
         {
