@@ -84,12 +84,12 @@ namespace RalmeNix.TaskRecord.View.Examination
             _vm.IsTeacherMode = ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.PrepareCenter;
             var moduleConfig = ContextService.AddInDataCtx.SystemConfig.PreparationConfig.ModuleSettings;
             //初始化操作按钮
-            var b = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.A_Paper].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.MutualEvaluation].IsLoad;
+            var isLoad = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.A_Paper].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.MutualEvaluation].IsLoad;
             // The mutual evaluation and resubmit boxes start from module configuration;
             // SetChildTaskInfo can hide them again when the task holds a game.
-            AiCheckBoxMutualEvaluation.Visibility = b ? Visibility.Visible : Visibility.Collapsed;
-            b = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.A_Paper].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.RepPub].IsLoad;
-            AiCheckBoxReSubmit.Visibility = b ? Visibility.Visible : Visibility.Collapsed;
+            AiCheckBoxMutualEvaluation.Visibility = isLoad ? Visibility.Visible : Visibility.Collapsed;
+            isLoad = moduleConfig[AddinService.Model.SystemConfig.ModuleKey.A_Paper].FunctionSettings[AddinService.Model.SystemConfig.FunctionKey.RepPub].IsLoad;
+            AiCheckBoxReSubmit.Visibility = isLoad ? Visibility.Visible : Visibility.Collapsed;
 
             //消息
             CoreFactory.GetInstance().GetMessangerService().GetMessanger().Register<string>(AddinService.Message.TeachLayerMsg.MSG_TOPLAYERCHANGED, TopLayerChangedCallback, this);
