@@ -306,7 +306,7 @@ namespace RalmeNix.TaskRecord.View.Examination
                     {
                         continue;
                     }
-                    var tmp = new TeachTaskGroupInfo { GroupId = group.groupId, GroupName = group.groupName, StudentInfos = new System.Collections.ObjectModel.ObservableCollection<TeachTaskStudentInfo>() };
+                    var groupInfo = new TeachTaskGroupInfo { GroupId = group.groupId, GroupName = group.groupName, StudentInfos = new System.Collections.ObjectModel.ObservableCollection<TeachTaskStudentInfo>() };
                     var cnt = 0;
                     foreach (var stu in group.student4GroupList)
                     {
@@ -315,7 +315,7 @@ namespace RalmeNix.TaskRecord.View.Examination
                         if (stu.status == EnumUtils.EnumToString(RalmeNix.JsonModel.TaskRecord.ParticipateStatus.Wait) || stu.status == EnumUtils.EnumToString(RalmeNix.JsonModel.TaskRecord.ParticipateStatus.Quit))
                         {
                             cnt++;
-                            tmp.StudentInfos.Add(new TeachTaskStudentInfo
+                            groupInfo.StudentInfos.Add(new TeachTaskStudentInfo
                             {
                                 StudentId = stu.studentId,
                                 StudentName = stu.studentName,
@@ -326,7 +326,7 @@ namespace RalmeNix.TaskRecord.View.Examination
                     // Groups with no student left after filtering are left out of the selector.
                     if (cnt > 0)
                     {
-                        teach.GroupInfos.Add(tmp);
+                        teach.GroupInfos.Add(groupInfo);
                     }
                 }
             }
