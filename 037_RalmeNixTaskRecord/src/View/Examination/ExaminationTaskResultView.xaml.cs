@@ -381,30 +381,30 @@ namespace RalmeNix.TaskRecord.View.Examination
         /// <param name="obj"></param>
         private bool MultipleStudentsSelectorCloseEvent(object obj)
         {
-            var tmp = obj as MultipleStudentsSelector;
-            if (tmp == null)
+            var selector = obj as MultipleStudentsSelector;
+            if (selector == null)
             {
                 return true;
             }
             // Unhooked first so a selector reused by another path does not call this handler
             // twice.
-            tmp.CloseEvent -= MultipleStudentsSelectorCloseEvent;
+            selector.CloseEvent -= MultipleStudentsSelectorCloseEvent;
 
-            if (!tmp.DialogResult)
+            if (!selector.DialogResult)
             {
                 return true;
             }
             // For several picks the button shows the first name and the count, for example
             // "Tom等3人". SelectedStudents must hold at least one entry when DialogResult is true.
-            if (tmp.SelectedStudentsId.Count > 1)
+            if (selector.SelectedStudentsId.Count > 1)
             {
-                BtnStudentSelector.Text = string.Format("{0}等{1}人", tmp.SelectedStudents[0].StudentName, tmp.SelectedStudentsId.Count);
+                BtnStudentSelector.Text = string.Format("{0}等{1}人", selector.SelectedStudents[0].StudentName, selector.SelectedStudentsId.Count);
             }
             else
             {
-                BtnStudentSelector.Text = tmp.SelectedStudents[0].StudentName;
+                BtnStudentSelector.Text = selector.SelectedStudents[0].StudentName;
             }
-            _vm.ClassResultViewModel.SelectedStudents(tmp.SelectedStudentsId);
+            _vm.ClassResultViewModel.SelectedStudents(selector.SelectedStudentsId);
             return true;
         }
         #region 发回重做相关
