@@ -442,10 +442,10 @@ namespace RalmeNix.TaskRecord.View.Examination
 
         private void BtnShowUnSubmitListOnClick(object sender, RoutedEventArgs e)
         {
-            var tmp = _vm.ClassResultViewModel;
+            var classResultViewModel = _vm.ClassResultViewModel;
             var vc = new UnsubmitStudentList
             {
-                DataContext = tmp.UnsubmitStudentList
+                DataContext = classResultViewModel.UnsubmitStudentList
             };
             if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
             {
