@@ -286,21 +286,21 @@ namespace RalmeNix.TaskRecord.View.Examination
 
         private void BtnStudentSelectorOnClick(object sender, RoutedEventArgs e)
         {
-            var tmpVm = _vm.ClassResultViewModel;
+            var classResultViewModel = _vm.ClassResultViewModel;
             // With no result yet, or no groups in it, there is nobody to choose.
-            if (tmpVm.PaperResult == null || CollectionUtils.IsEmpty(tmpVm.PaperResult.groupInfoList))
+            if (classResultViewModel.PaperResult == null || CollectionUtils.IsEmpty(classResultViewModel.PaperResult.groupInfoList))
             {
                 MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_NoAnsweredStudents"), true);
                 return;
             }
             // More than one group means a grouped list. With a single group its students are
             // listed flat.
-            var teach = new TeachTaskClassInfo { ClassId = _classId, GroupInfos = new System.Collections.ObjectModel.ObservableCollection<TeachTaskGroupInfo>(), IsGroup = tmpVm.PaperResult.groupInfoList.Count > 1 };
-            var selectIds = tmpVm.SelectStudentIdList;
+            var teach = new TeachTaskClassInfo { ClassId = _classId, GroupInfos = new System.Collections.ObjectModel.ObservableCollection<TeachTaskGroupInfo>(), IsGroup = classResultViewModel.PaperResult.groupInfoList.Count > 1 };
+            var selectIds = classResultViewModel.SelectStudentIdList;
             if (teach.IsGroup)
             {
                 //分组
-                foreach (var group in tmpVm.PaperResult.groupInfoList)
+                foreach (var group in classResultViewModel.PaperResult.groupInfoList)
                 {
                     if (CollectionUtils.IsEmpty(group.student4GroupList))
                     {
@@ -333,7 +333,7 @@ namespace RalmeNix.TaskRecord.View.Examination
             else
             {
                 //不分组
-                foreach (var stu in tmpVm.PaperResult.groupInfoList[0].student4GroupList)
+                foreach (var stu in classResultViewModel.PaperResult.groupInfoList[0].student4GroupList)
                 {
                     if (stu.status == EnumUtils.EnumToString(RalmeNix.JsonModel.TaskRecord.ParticipateStatus.Wait) || stu.status == EnumUtils.EnumToString(RalmeNix.JsonModel.TaskRecord.ParticipateStatus.Quit))
                     {
