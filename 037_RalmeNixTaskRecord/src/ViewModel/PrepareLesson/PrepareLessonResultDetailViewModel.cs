@@ -936,8 +936,8 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson {
                 ObservableCollection<TaskResultModel> taskResultModels = obj as ObservableCollection<TaskResultModel>;
                 //把选中的学生设置为选中，这样下次再点添加的时候就会出来是选中状态
                 foreach (TaskResultStuInfo stu in _allStudentList) {
-                    var ss = taskResultModels.Any(o => o.studentId == stu.studentId);
-                    stu.IsChoice = ss;
+                    var isSelected = taskResultModels.Any(o => o.studentId == stu.studentId);
+                    stu.IsChoice = isSelected;
                 }
 
                 // Indexes advance only when nothing is removed, so removing from the lists while
