@@ -1808,9 +1808,9 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             string errStr;
             // This is a blocking call on the caller's thread. Result code 101667 is shown as a
             // popup saying the activity cannot be resent, instead of the general error.
-            bool b = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendMessageAgainReq, SendMessageAgainResp>
+            bool success = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SendMessageAgainReq, SendMessageAgainResp>
                 ().GetJsonData(req, out resp, out errStr);
-            if (b == false)
+            if (success == false)
             {
                 if (resp != null && resp.serverResult != null && resp.serverResult.resultCode == RalmeNix.JsonModel.Public.ResultCodeEnum.ActivityEnd)
                 {
