@@ -104,11 +104,11 @@ namespace RalmeNix.ClassTest.BizHelper
             // Replacing the cached entry keeps an earlier model answer, possibly set through
             // GetQuestionStaticsInfo, but drops the earlier student answers, so restarting a
             // question starts collection from empty.
-            var temp = _allQuestionResults.FirstOrDefault(o => o.PublishId.Equals(_resultInfo.PublishId) && o.QuestionId.Equals(_resultInfo.QuestionId));
-            if (temp != null)
+            var cachedResult = _allQuestionResults.FirstOrDefault(o => o.PublishId.Equals(_resultInfo.PublishId) && o.QuestionId.Equals(_resultInfo.QuestionId));
+            if (cachedResult != null)
             {
-                _resultInfo.Answer = temp.Answer;
-                _allQuestionResults.Remove(temp);
+                _resultInfo.Answer = cachedResult.Answer;
+                _allQuestionResults.Remove(cachedResult);
             }
             // The entry is added to the cache before the type level is checked, so an unsupported
             // type throws below with the entry already cached and the device not started.
@@ -378,10 +378,10 @@ namespace RalmeNix.ClassTest.BizHelper
                 {
                     // Entries are matched back by publish and question id, because the request
                     // holds copies, not the cached models.
-                    var temp = _allQuestionResults.FirstOrDefault(o => o.PublishId.Equals(item.publishId) && o.QuestionId.Equals(item.questionId));
-                    if (temp != null)
+                    var cachedResult = _allQuestionResults.FirstOrDefault(o => o.PublishId.Equals(item.publishId) && o.QuestionId.Equals(item.questionId));
+                    if (cachedResult != null)
                     {
-                        temp.IsUploaded = true;
+                        cachedResult.IsUploaded = true;
                     }
                 }
             }
@@ -405,11 +405,11 @@ namespace RalmeNix.ClassTest.BizHelper
                 var child = question.childquestionlist[0];
                 qid = child.childid;
             }
-            var temp = _allQuestionResults.FirstOrDefault(o => o.PublishId.Equals(publishId) && o.QuestionId.Equals(qid));
-            if (temp != null && CollectionUtils.IsNotEmpty(temp.StudentAnswers))
+            var cachedResult = _allQuestionResults.FirstOrDefault(o => o.PublishId.Equals(publishId) && o.QuestionId.Equals(qid));
+            if (cachedResult != null && CollectionUtils.IsNotEmpty(cachedResult.StudentAnswers))
             {
                 // An entry whose answers are all empty counts as having no answers.
-                return temp.StudentAnswers.Any(o => !string.IsNullOrEmpty(o.Content));
+                return cachedResult.StudentAnswers.Any(o => !string.IsNullOrEmpty(o.Content));
             }
             return false;
         }
@@ -435,12 +435,12 @@ namespace RalmeNix.ClassTest.BizHelper
                 qid = child.childid;
                 itemCount = child.itemlist.Length;
             }
-            var temp = _allQuestionResults.FirstOrDefault(o => o.PublishId.Equals(publishId) && o.QuestionId.Equals(qid));
-            if (temp != null)
+            var cachedResult = _allQuestionResults.FirstOrDefault(o => o.PublishId.Equals(publishId) && o.QuestionId.Equals(qid));
+            if (cachedResult != null)
             {
                 if (!string.IsNullOrEmpty(modelAnswers))
                 {
-                    temp.Answer = modelAnswers;
+                    cachedResult.Answer = modelAnswers;
                     question.answerlist = new []
                     {
                         new Answerlist
@@ -450,13 +450,13 @@ namespace RalmeNix.ClassTest.BizHelper
                     };
                     // A newly supplied model answer re-marks every cached answer and flags the
                     // entry for upload again.
-                    QuestionAutoMark(temp);
-                    temp.IsUploaded = false;
+                    QuestionAutoMark(cachedResult);
+                    cachedResult.IsUploaded = false;
                 }
-                if (CollectionUtils.IsNotEmpty(temp.StudentAnswers))
+                if (CollectionUtils.IsNotEmpty(cachedResult.StudentAnswers))
                 {
                     var itemList = new List<LocaleQuestionItemStaticsModel>();
-                    var answerList = temp.StudentAnswers.Where(o=>!string.IsNullOrEmpty(o.Content)).Select(s => s.UserId).ToList();
+                    var answerList = cachedResult.StudentAnswers.Where(o=>!string.IsNullOrEmpty(o.Content)).Select(s => s.UserId).ToList();
                     if (answerList.Count == 0)
                     {
                         // Null is returned when no student sent non-empty content, the same result
@@ -466,13 +466,13 @@ namespace RalmeNix.ClassTest.BizHelper
                     for (var i = 0; i < itemCount; i++)
                     {
                         var result = 0;
-                        var userList=temp.StudentAnswers.Where(o => !string.IsNullOrEmpty(o.Content) && o.Content.Split(',').Contains(i.ToString())).Select(o => o.UserId).ToList();
-                        if (!string.IsNullOrEmpty(temp.Answer))
+                        var userList=cachedResult.StudentAnswers.Where(o => !string.IsNullOrEmpty(o.Content) && o.Content.Split(',').Contains(i.ToString())).Select(o => o.UserId).ToList();
+                        if (!string.IsNullOrEmpty(cachedResult.Answer))
                         {
                             // A nonzero value marks the option as right (2) or wrong (1). The
                             // option counts as right when its index appears in the model answer
                             // string.
-                            result = temp.Answer.Contains(i.ToString()) ? 2 : 1;
+                            result = cachedResult.Answer.Contains(i.ToString()) ? 2 : 1;
                         }
                         var item = new LocaleQuestionItemStaticsModel
                         {
@@ -487,16 +487,16 @@ namespace RalmeNix.ClassTest.BizHelper
                     var resultInfo = new LocaleQuestionStaticsModel
                     {
                         PublishId = publishId,
-                        QuestionId = temp.QuestionId,
-                        RowLabelType = temp.RowLabelType,
-                        TypeLevel = temp.TypeLevel,
-                        Answer = temp.Answer,
+                        QuestionId = cachedResult.QuestionId,
+                        RowLabelType = cachedResult.RowLabelType,
+                        TypeLevel = cachedResult.TypeLevel,
+                        Answer = cachedResult.Answer,
                         AnsweredStudentList = answerList,
                         ItemStaticsList = itemList
                     };
-                    if (!string.IsNullOrEmpty(temp.Answer))
+                    if (!string.IsNullOrEmpty(cachedResult.Answer))
                     {
-                        var rightCount = temp.StudentAnswers.Count(o=>o.MarkResult == 2);
+                        var rightCount = cachedResult.StudentAnswers.Count(o=>o.MarkResult == 2);
                         // Only answers with MarkResult 2 count as right; the divisor is students
                         // with non-empty content.
                         resultInfo.Accuracy = (Math.Round((double)rightCount/answerList.Count*100,2)).ToString();
@@ -626,12 +626,12 @@ namespace RalmeNix.ClassTest.BizHelper
             }
             // A cached entry is used in place of the server, so local unsent answers are never
             // overwritten.
-            var temp = _allQuestionResults.FirstOrDefault(o => o.PublishId == publishId && o.QuestionId == qId);
-            if (temp != null)
+            var cachedResult = _allQuestionResults.FirstOrDefault(o => o.PublishId == publishId && o.QuestionId == qId);
+            if (cachedResult != null)
             {
-                if (CollectionUtils.IsNotEmpty(temp.StudentAnswers))
+                if (CollectionUtils.IsNotEmpty(cachedResult.StudentAnswers))
                 {
-                    return temp.StudentAnswers.Any(o => !string.IsNullOrEmpty(o.Content));
+                    return cachedResult.StudentAnswers.Any(o => !string.IsNullOrEmpty(o.Content));
                 }
                 return false;
             }
