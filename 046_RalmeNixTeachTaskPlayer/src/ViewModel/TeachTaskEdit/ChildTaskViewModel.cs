@@ -1383,10 +1383,10 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 var taskApplicableObjectInfos = new List<TeachTaskApplicableObjectInfo>();
                 foreach (var suitClass in _suitClasses)
                 {
-                    var temp = GetClassSelecteAllObject(suitClass.ClassId, suitClass.ClassName);
-                    if (temp != null)
+                    var newApplicableObjectInfo = GetClassSelecteAllObject(suitClass.ClassId, suitClass.ClassName);
+                    if (newApplicableObjectInfo != null)
                     {
-                        taskApplicableObjectInfos.Add(temp);
+                        taskApplicableObjectInfos.Add(newApplicableObjectInfo);
                     }
                 
                 }
@@ -1420,20 +1420,20 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                 {
                     var tempSuitClass = _suitClasses.FirstOrDefault(c => c.ClassId == classId);
                     var className =  tempSuitClass==null?"":tempSuitClass.ClassName;
-                    var temp = GetClassSelecteAllObject(classId, className);
+                    var newApplicableObjectInfo = GetClassSelecteAllObject(classId, className);
                     // A newly added class copies the flags from the first existing class, so all
                     // classes stay aligned with the single set shown in the summary.
                     if (CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos.Any())
                     {
                         var applicableObjectInfo = CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos[0];
-                        temp.IsAllowEval = applicableObjectInfo.IsAllowEval;
-                        temp.CanResubmit = applicableObjectInfo.CanResubmit;
-                        temp.AutoSendBack = applicableObjectInfo.AutoSendBack;
-                        temp.GleanWrongQuestion = applicableObjectInfo.GleanWrongQuestion;
+                        newApplicableObjectInfo.IsAllowEval = applicableObjectInfo.IsAllowEval;
+                        newApplicableObjectInfo.CanResubmit = applicableObjectInfo.CanResubmit;
+                        newApplicableObjectInfo.AutoSendBack = applicableObjectInfo.AutoSendBack;
+                        newApplicableObjectInfo.GleanWrongQuestion = applicableObjectInfo.GleanWrongQuestion;
                     }
-                    if (temp != null)
+                    if (newApplicableObjectInfo != null)
                     {
-                        CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos.Add(temp);
+                        CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos.Add(newApplicableObjectInfo);
                     }
                 }
             }
@@ -1449,10 +1449,10 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
             // method is called.
             foreach (var suitClass in _suitClasses)
             {
-                var temp = GetClassSelecteAllObject(suitClass.ClassId, suitClass.ClassName);
-                if (temp != null)
+                var newApplicableObjectInfo = GetClassSelecteAllObject(suitClass.ClassId, suitClass.ClassName);
+                if (newApplicableObjectInfo != null)
                 {
-                    CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos.Add(temp);
+                    CurrentTeachChildTaskInfo.TeachTaskApplicableObjectInfos.Add(newApplicableObjectInfo);
                 }
             }
             CurrentTeachChildTaskInfo.ApplicableClass = GetApplialeClassBeenSettingInfo();
