@@ -161,11 +161,11 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 }
             };
             // The first row's label keeps only the text before the first '.' or ':', so "3.1"
-            // gives "3:"; Split always returns at least one element, so temp[0] exists.
-            var temp = questionByFive[questionByFiveIndex].orderNo.Split(new char[] { '.', ':' });
-            if (temp.Any())
+            // gives "3:"; Split always returns at least one element, so orderNoParts[0] exists.
+            var orderNoParts = questionByFive[questionByFiveIndex].orderNo.Split(new char[] { '.', ':' });
+            if (orderNoParts.Any())
             {
-                questionByFive[questionByFiveIndex].orderNo = temp[0] + ":";
+                questionByFive[questionByFiveIndex].orderNo = orderNoParts[0] + ":";
             }
             var questionListCount = questionList.Count;
             for (var i = 1; i < questionListCount; i++)
