@@ -1566,7 +1566,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
             // New group copies are built and TaskGroupList is swapped in one step on the UI
             // thread. Student objects are shared with AllTaskGroupList, so per-student edits show
             // up in both lists.
-            var temp = new ObservableCollection<TaskResultGroupInfo>();
+            var groupList = new ObservableCollection<TaskResultGroupInfo>();
             if (selStu != null && selStu.Count > 0)
             {
                 foreach (TaskResultGroupInfo groupInfo in AllTaskGroupList)
@@ -1595,7 +1595,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
 
                         if (groupInfo1.studentList.Count > 0)
                         {
-                            temp.Add(groupInfo1);
+                            groupList.Add(groupInfo1);
                         }
                     }
                 }
@@ -1621,30 +1621,30 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                     {
                         groupInfo1.studentList.Add(item);
                     }
-                    temp.Add(groupInfo1);
+                    groupList.Add(groupInfo1);
                 }
             }
             // At least one group is always selected, the first one by default. With a single
             // group, the collapse button is hidden.
-            if (temp.Count > 0)
+            if (groupList.Count > 0)
             {
                 //有一个分组的默认值
-                if (temp.Count(o => o.IsSelected) == 0)
+                if (groupList.Count(o => o.IsSelected) == 0)
                 {
-                    temp[0].IsSelected = true;
+                    groupList[0].IsSelected = true;
                 }
 
-                if (temp.Count == 1) //只有一个组,不需要收缩.
+                if (groupList.Count == 1) //只有一个组,不需要收缩.
                 {
-                    temp[0].GroupButtonVisibility = Visibility.Collapsed;
+                    groupList[0].GroupButtonVisibility = Visibility.Collapsed;
                 }
             }
 
-            CurrentStudentsCount = temp.SelectMany(g => g.studentList).Count();
+            CurrentStudentsCount = groupList.SelectMany(g => g.studentList).Count();
 
             DispatcherUtils.Invoke(() =>
                                    {
-                                       TaskGroupList = temp;
+                                       TaskGroupList = groupList;
                                        RaisePropertyChanged("TaskGroupList");
                                    });
         }
