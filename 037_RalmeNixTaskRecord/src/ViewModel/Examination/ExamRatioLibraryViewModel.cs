@@ -102,15 +102,15 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
         //发起讲评
         public void Load()
         {
-            var flag = 0;
+            var checkedCount = 0;
             // Checks every visible student, and the comparison starts once the count reaches two;
             // with three or more visible students all are checked, so the count test in
             // StartRatioCommand_Execute fails and a prompt is shown for each one past the second.
             foreach (var groupStudent in Student4GroupList.Where(o => o.IsVisibility == Visibility.Visible))
             {
                 groupStudent.IsChecked = true;
-                flag++;
-                if (flag == 2)
+                checkedCount++;
+                if (checkedCount == 2)
                 {
                     //2个默认学生命令讲评
                     StartRatioCommand_Execute();
