@@ -233,7 +233,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
             {
                 // Sequence numbers are zero-based and run across all levels, so two levels with 3
                 // and 2 questions give 0 to 4. Only the first student's paper sets the order.
-                int flag = 0;
+                int sequenceNo = 0;
                 foreach (LevelResultInfo levelResultInfo in groupInfoList[0].student4GroupList[0].paperLevelList)
                 {
                     if (levelResultInfo.questionResultNumInfoList == null
@@ -251,8 +251,8 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                             tmpquestion.questionId = questionResultNumInfo.childId;
                             tmpquestion.parentQuestionId = questionResultNumInfo.questionId;
                         }
-                        tmpquestion.sequenceNo = flag.ToString();
-                        flag++;
+                        tmpquestion.sequenceNo = sequenceNo.ToString();
+                        sequenceNo++;
                         sortedQuestions.Add(tmpquestion);
                     }
                 }
