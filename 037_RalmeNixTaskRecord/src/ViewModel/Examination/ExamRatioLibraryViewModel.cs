@@ -241,19 +241,19 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
                         continue;
                     foreach (questionResultNumInfo questionResultNumInfo in levelResultInfo.questionResultNumInfoList)
                     {
-                        GetComparedQuestionResultResp.sortedQuestion tmpquestion = new GetComparedQuestionResultResp.sortedQuestion();
+                        GetComparedQuestionResultResp.sortedQuestion sortedQuestion = new GetComparedQuestionResultResp.sortedQuestion();
                         if (string.IsNullOrEmpty(questionResultNumInfo.childId))
                         {
-                            tmpquestion.questionId = questionResultNumInfo.questionId;
+                            sortedQuestion.questionId = questionResultNumInfo.questionId;
                         }
                         else
                         {
-                            tmpquestion.questionId = questionResultNumInfo.childId;
-                            tmpquestion.parentQuestionId = questionResultNumInfo.questionId;
+                            sortedQuestion.questionId = questionResultNumInfo.childId;
+                            sortedQuestion.parentQuestionId = questionResultNumInfo.questionId;
                         }
-                        tmpquestion.sequenceNo = sequenceNo.ToString();
+                        sortedQuestion.sequenceNo = sequenceNo.ToString();
                         sequenceNo++;
-                        sortedQuestions.Add(tmpquestion);
+                        sortedQuestions.Add(sortedQuestion);
                     }
                 }
             }
