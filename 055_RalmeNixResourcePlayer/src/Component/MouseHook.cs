@@ -58,8 +58,8 @@ namespace RalmeNix.ResourcePlayer.Component
             if (nCode >= 0)
             {
                 // Either a left or a right button release counts as the end of a drag.
-                if ((int) DllImportUtils.User32ImportUtils.WM.LBUTTONUP == (int) wParam ||
-                    (int) DllImportUtils.User32ImportUtils.WM.RBUTTONUP == (int) wParam)
+                if (DllImportUtils.User32ImportUtils.WM.LBUTTONUP == (int) wParam ||
+                    DllImportUtils.User32ImportUtils.WM.RBUTTONUP == (int) wParam)
                 {
                     Log.Write(Log.LogType.Info, "全局钩子msg.");
                     DllImportUtils.User32ImportUtils.SetCursor(
