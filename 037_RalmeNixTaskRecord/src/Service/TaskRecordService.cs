@@ -33,8 +33,7 @@ namespace RalmeNix.TaskRecord.Service
     {
         public System.Windows.Controls.UserControl GetAnswerStatics(OutdatedCourseRecord answerResultMode, Func<bool> isTaskInProgress, string layerKey)
         {
-            RalmeNix.TaskRecord.View.Papper.TeachCenter.AnswerStatics answerStatics = new AnswerStatics(answerResultMode, layerKey, isTaskInProgress);
-            return answerStatics;
+            return new AnswerStatics(answerResultMode, layerKey, isTaskInProgress);
         }
 
         /// <summary>
