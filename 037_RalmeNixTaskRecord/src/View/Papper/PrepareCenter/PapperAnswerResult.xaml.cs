@@ -102,9 +102,7 @@ namespace RalmeNix.TaskRecord.View.Papper.PrepareCenter
             // The ContentPresenter holds the applied DataTemplate, so named template parts have to
             // be looked up through it.
             var contentPresenter = FindVisualChild<ContentPresenter>(listBoxItem);
-            AiListBox ctr = contentPresenter.ContentTemplate.FindName(aiListBoxName, contentPresenter) as AiListBox;
-
-            return ctr;
+            return contentPresenter.ContentTemplate.FindName(aiListBoxName, contentPresenter) as AiListBox;
         }
         /// <summary>
         /// Depth-first search that returns the first descendant of the requested type, or null when
