@@ -138,9 +138,7 @@ namespace RalmeNix.TeachTaskPlayer.Service
         {
             // Returns the teach-mode panel, not the prepare panel used by Show and ShowAsDialog;
             // the caller must place it in its own layout.
-            TeachTaskPanelForTeachView teachTaskPanelView = new TeachTaskPanelForTeachView(_teachTaskInfo, _classId, _childTaskIndex, layerKey);
-            
-            return teachTaskPanelView;
+            return new TeachTaskPanelForTeachView(_teachTaskInfo, _classId, _childTaskIndex, layerKey);
 
         }
 
