@@ -182,7 +182,7 @@ namespace RalmeNix.Aiplayer.View {
         private const double Delay = 1.0d;
         private const double TipsHeight = 30.0;
         private const double TipsWidth = 60.0;
-        private bool _doubleAnimtion = true;
+        private bool _doubleAnimation = true;
         /// <summary>
         /// Checked when a jump animation completes, to decide whether the fill keeps moving to the
         /// end.
@@ -327,7 +327,7 @@ namespace RalmeNix.Aiplayer.View {
             }
 
             if (ButtonState.State == ButtonState.States.Down || ButtonState.State == ButtonState.States.Move) {//如果state是down并且滚动条是拖动状态的时候
-                if (_doubleAnimtion)
+                if (_doubleAnimation)
                 {
                     if (_story != null) {
                         _story.Stop();
@@ -395,7 +395,7 @@ namespace RalmeNix.Aiplayer.View {
                     // Releasing outside the bar turns the flag off, so later drag moves stop
                     // updating Value until an InstantMove storyboard completes and sets it back
                     // on.
-                    _doubleAnimtion = false;
+                    _doubleAnimation = false;
                 }
 
                 ButtonState.State = ButtonState.States.None;
@@ -436,7 +436,7 @@ namespace RalmeNix.Aiplayer.View {
             // A drag only seeks while X stays within the canvas. Outside it the value keeps its
             // last in-range position.
             if (ButtonState.State == ButtonState.States.Down || (ButtonState.State == ButtonState.States.Move && point.X >= 0 && point.X <= SliderCanvas.ActualWidth)) {
-                if (_doubleAnimtion)
+                if (_doubleAnimation)
                 {
                     if (_story != null)
                     {
@@ -488,7 +488,7 @@ namespace RalmeNix.Aiplayer.View {
                     return;
                 // Drag updates check this flag and are skipped while this jump animation runs.
                 // Completed turns it back on.
-                _doubleAnimtion = false;
+                _doubleAnimation = false;
                 _story = new Storyboard();
                 var da = new DoubleAnimation(to,
                                                         new Duration(TimeSpan.FromMilliseconds(time)),
@@ -509,7 +509,7 @@ namespace RalmeNix.Aiplayer.View {
                 _story.Children.Add(da);
                 _story.Children.Add(da1);
                 _story.Completed += delegate {
-                    _doubleAnimtion = true;
+                    _doubleAnimation = true;
                     elem1.Width = to;
                     Canvas.SetLeft(elem2, to + AudioVideoSliderHelper.TransValueFromWidth(-1.0 * ThumbRadius));
                     if (CurrentStatus==MediaStatus.Running) {
