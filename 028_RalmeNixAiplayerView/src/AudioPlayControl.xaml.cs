@@ -83,7 +83,7 @@ namespace RalmeNix.Aiplayer.View
 
 		private bool _canAgainClick;
 
-		private bool _isRelocat;
+		private bool _isRelocated;
 
 		private IDownloadService _downLoad;
 
@@ -328,7 +328,7 @@ namespace RalmeNix.Aiplayer.View
 					}
 					this.CurrentPosition = 0;
 				}
-				else if (this.DbBeginTime > 0 && playTime < this.DbBeginTime && !this._isRelocat)
+				else if (this.DbBeginTime > 0 && playTime < this.DbBeginTime && !this._isRelocated)
 				{
 					this.CurrentPosition = 0;
 					// SeekTo takes a fraction of the whole duration, not seconds. For example, a
@@ -337,7 +337,7 @@ namespace RalmeNix.Aiplayer.View
 					this._myAvImpl.SeekTo(relocatePosition, true);
 					// This is set so the jump to the segment start happens once per playback. Stop
 					// clears it again.
-					this._isRelocat = true;
+					this._isRelocated = true;
 				}
 				else
 				{
@@ -562,7 +562,7 @@ namespace RalmeNix.Aiplayer.View
 			this.TextBlockCurrentTime.Text = "";
 			// Clearing these flags makes the next playback jump to the segment start and reapply
 			// the volume.
-			this._isRelocat = false;
+			this._isRelocated = false;
 			this._needSetVolume = true;
 		}
 
