@@ -428,7 +428,7 @@ namespace RalmeNix.Aiplayer.View
 			this._proxy = proxy;
 		}
 
-		public AudioPlayControl(string mediaUri, out AvErrorEnum avErrorEnum, double beginTime, double endeTime, IWebProxy proxy, bool isAutoStart = false, string hotId = null)
+		public AudioPlayControl(string mediaUri, out AvErrorEnum avErrorEnum, double beginTime, double endTime, IWebProxy proxy, bool isAutoStart = false, string hotId = null)
 		{
 			this.InitializeComponent();
 			this._hotId = hotId;
@@ -448,7 +448,7 @@ namespace RalmeNix.Aiplayer.View
 			{
 				this.DbBeginTime = beginTime;
 			}
-			this.DbEndTime = endeTime;
+			this.DbEndTime = endTime;
 			// The raw begin time is kept as the start offset used by Start.
 			this._dbPosition = beginTime;
 			this._isVolumeMoveing = false;
