@@ -70,7 +70,7 @@ namespace RalmeNix.Formula.ViewModel
         /// </summary>
         public bool HaveEdited { get; set; }
 
-        private bool HaveFomulaData { get; set; }
+        private bool HaveFormulaData { get; set; }
         #region 课件加载保存使用数据模型
 
         private GeometricDrawingBoardList _designModel;//格式化科技数据
@@ -136,7 +136,7 @@ namespace RalmeNix.Formula.ViewModel
                 return false;
             // Once formula data has been seen, the cached flag is reused and GetFormulaData is not
             // called again.
-            if (HaveFomulaData)
+            if (HaveFormulaData)
             {
                 return true;
             }
@@ -144,12 +144,12 @@ namespace RalmeNix.Formula.ViewModel
             // A null or empty formula string counts as no data, and saving is refused.
             if (string.IsNullOrEmpty(_thisEdit.GetFormulaData()))
             {
-                HaveFomulaData = false;
+                HaveFormulaData = false;
                 return false;
             }
             else
             {
-                HaveFomulaData = true;
+                HaveFormulaData = true;
                 return true;
             }
         }
