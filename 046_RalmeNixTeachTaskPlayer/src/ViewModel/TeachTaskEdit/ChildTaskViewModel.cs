@@ -488,11 +488,11 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     voteItem.ItemPoint = "0";
                     return;
                 }
-                var pintInt = int.Parse(point);
+                var pointValue = int.Parse(point);
                 // A score must be a whole number from 0 to 100. Any other value, including empty
                 // or non-numeric text, is reset to "0".
                 const int minIndex = 0, maxIndex = 100;
-                if (pintInt < minIndex || pintInt > maxIndex)
+                if (pointValue < minIndex || pointValue > maxIndex)
                 {
                     voteItem.ItemPoint = "0";
                     return;
