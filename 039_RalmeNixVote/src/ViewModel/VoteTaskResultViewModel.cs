@@ -598,11 +598,11 @@ namespace RalmeNix.Vote.ViewModel
                 double percent = 0;
                 for (int i = 0; i < rsp.itemList.Count; i++)
                 {
-                    var irsp = rsp.itemList[i];
+                    var responseItem = rsp.itemList[i];
                     info[2 + i] = new WritesInfo[hasScoreColumns ? 6 : 4];
                     info[2 + i][0] = new WritesInfo { text = "选项" + (i + 1), isBlod = true };
                     //获取选项内容
-                    string content = irsp.content.Replace("<br>", "\n");
+                    string content = responseItem.content.Replace("<br>", "\n");
                     content = SpecialSignConvert.CharsToSign(content);
                     var subtitleTitles = new Regex("<img(.*?)>", RegexOptions.IgnoreCase);
                     content = subtitleTitles.Replace(content, "{图片}");
@@ -611,21 +611,21 @@ namespace RalmeNix.Vote.ViewModel
                     {
                         // totalScore sums per-option total scores for the total row. The running percent
                         // sum is not written; that cell shows "-".
-                        totalScore += irsp.sum;
-                        percent += irsp.percent;
-                        voteCount += irsp.voteCount;
-                        info[2 + i][2] = new WritesInfo { text = irsp.score + "" };
-                        info[2 + i][3] = new WritesInfo { text = irsp.voteCount + "" };
+                        totalScore += responseItem.sum;
+                        percent += responseItem.percent;
+                        voteCount += responseItem.voteCount;
+                        info[2 + i][2] = new WritesInfo { text = responseItem.score + "" };
+                        info[2 + i][3] = new WritesInfo { text = responseItem.voteCount + "" };
                         // percent is a fraction, so 0.25 is written as "25%".
-                        info[2 + i][4] = new WritesInfo { text = (irsp.percent * 100) + "%" };
-                        info[2 + i][5] = new WritesInfo { text = irsp.sum + "" };
+                        info[2 + i][4] = new WritesInfo { text = (responseItem.percent * 100) + "%" };
+                        info[2 + i][5] = new WritesInfo { text = responseItem.sum + "" };
                     }
                     else
                     {
-                        percent += irsp.percent;
-                        voteCount += irsp.voteCount;
-                        info[2 + i][2] = new WritesInfo { text = irsp.voteCount + "" };
-                        info[2 + i][3] = new WritesInfo { text = (irsp.percent * 100) + "%" };
+                        percent += responseItem.percent;
+                        voteCount += responseItem.voteCount;
+                        info[2 + i][2] = new WritesInfo { text = responseItem.voteCount + "" };
+                        info[2 + i][3] = new WritesInfo { text = (responseItem.percent * 100) + "%" };
                     }
                 }
                 info[count - 2] = new WritesInfo[hasScoreColumns ? 6 : 4];
