@@ -814,18 +814,18 @@ namespace RalmeNix.Vote.ViewModel
                 {
                     for (int j = 0; j < rsp.voteInfo.childVoteList[i].itemList.Count; j++)
                     {
-                        VoteItem selitem = item.itemList[j];
+                        VoteItem voteItem = item.itemList[j];
                         int curIndex;
-                        selitem.voteCount = VoteMateSerial(selitem, rsp, i, out curIndex);
-                        selitem.receiveNum = rsp.voteInfo.receiveNum;
+                        voteItem.voteCount = VoteMateSerial(voteItem, rsp, i, out curIndex);
+                        voteItem.receiveNum = rsp.voteInfo.receiveNum;
                         // Rounded up to one decimal place. For example, 1 of 3 gives 33.333, then
                         // ceil(333.33)=334, then 33.4%. So shares never display lower than the
                         // true value.
-                        double cent = ((double)selitem.voteCount / (double)rsp.voteInfo.receiveNum) * 100;
+                        double cent = ((double)voteItem.voteCount / (double)rsp.voteInfo.receiveNum) * 100;
                         cent = Math.Ceiling(cent * 10) * 0.1;
-                        selitem.joinPercent = cent.ToString("0.0") + "%";
-                        selitem.groupList = curIndex < 0 ? (new ObservableCollection<GroupInfo>()) : rsp.voteInfo.childVoteList[i].itemList[curIndex].groupList;
-                        selitem.percent = curIndex < 0 ? 0 : rsp.voteInfo.childVoteList[i].itemList[curIndex].percent;
+                        voteItem.joinPercent = cent.ToString("0.0") + "%";
+                        voteItem.groupList = curIndex < 0 ? (new ObservableCollection<GroupInfo>()) : rsp.voteInfo.childVoteList[i].itemList[curIndex].groupList;
+                        voteItem.percent = curIndex < 0 ? 0 : rsp.voteInfo.childVoteList[i].itemList[curIndex].percent;
                     }
                     item.voteList = rsp.voteInfo.childVoteList[i].voteList;
                     item.groupList = rsp.voteInfo.childVoteList[i].groupList;
@@ -1305,32 +1305,32 @@ namespace RalmeNix.Vote.ViewModel
                         AxisXDataModel data = new AxisXDataModel();
                         // Indexed by position, so DesignModel.itemList must have at least as many
                         // options as the response child.
-                        VoteItem selitem = item.itemList[j];
+                        VoteItem voteItem = item.itemList[j];
                         int curIndex = 0;
-                        selitem.voteCount = VoteMateSerial(selitem, rsp, i, out curIndex);
-                        selitem.receiveNum = rsp.voteInfo.receiveNum;
+                        voteItem.voteCount = VoteMateSerial(voteItem, rsp, i, out curIndex);
+                        voteItem.receiveNum = rsp.voteInfo.receiveNum;
                         //选项占比计算
-                        double cent = ((double)selitem.voteCount / (double)rsp.voteInfo.receiveNum) * 100;
+                        double cent = ((double)voteItem.voteCount / (double)rsp.voteInfo.receiveNum) * 100;
 
                         cent = Math.Ceiling(cent * 10) * 0.1;
-                        selitem.joinPercent = cent.ToString("0.0") + "%";
+                        voteItem.joinPercent = cent.ToString("0.0") + "%";
                         //获取选中的组信息（交卷的学生）
-                        selitem.groupList = curIndex < 0 ? new ObservableCollection<GroupInfo>() : rsp.voteInfo.childVoteList[i].itemList[curIndex].groupList;
-                        selitem.percent = curIndex < 0 ? 0 : rsp.voteInfo.childVoteList[i].itemList[curIndex].percent;
+                        voteItem.groupList = curIndex < 0 ? new ObservableCollection<GroupInfo>() : rsp.voteInfo.childVoteList[i].itemList[curIndex].groupList;
+                        voteItem.percent = curIndex < 0 ? 0 : rsp.voteInfo.childVoteList[i].itemList[curIndex].percent;
                         //初始化直方图数据
-                        selitem.voteList = curIndex < 0 ? new ObservableCollection<messageReport>() : rsp.voteInfo.childVoteList[i].itemList[curIndex].voteList;
+                        voteItem.voteList = curIndex < 0 ? new ObservableCollection<messageReport>() : rsp.voteInfo.childVoteList[i].itemList[curIndex].voteList;
 
-                        selitem.voteType = item.voteType;
+                        voteItem.voteType = item.voteType;
                         //计划用sequenceNo做X轴分类的数据
-                        if (selitem.voteType.Equals("1"))
+                        if (voteItem.voteType.Equals("1"))
                         {
-                            data.Name = "选项" + selitem.sequenceNo;
+                            data.Name = "选项" + voteItem.sequenceNo;
                         }
                         else
                         {
-                            data.Name = selitem.score + LanguageFactory.GetStringByKey("GlobalLanguage_Score");
+                            data.Name = voteItem.score + LanguageFactory.GetStringByKey("GlobalLanguage_Score");
                         }
-                        data.Value = selitem.voteCount;
+                        data.Value = voteItem.voteCount;
                         // Bars shrink 9 pixels per option, down to a floor of 35 beyond 12
                         // options. For example, 5 options give 145-45=100, and 12 give 37.
                         if (count > 12)
@@ -1341,12 +1341,12 @@ namespace RalmeNix.Vote.ViewModel
                         {
                             data.BarWidth = 145 - count * 9;
                         }
-                        data.Tag = selitem;
+                        data.Tag = voteItem;
                         data.CurIndex = curIndex;
                      
-                        if (maxValue < selitem.voteCount)
+                        if (maxValue < voteItem.voteCount)
                         {
-                            maxValue = selitem.voteCount;
+                            maxValue = voteItem.voteCount;
                         }
                         AxisX.Datas.Add(data);
                     }
