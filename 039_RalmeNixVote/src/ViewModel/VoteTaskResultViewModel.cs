@@ -1077,54 +1077,54 @@ namespace RalmeNix.Vote.ViewModel
                 #region 投票子项
                 if (item.itemList != null)
                 {
-                    foreach (var ichild in item.itemList)
+                    foreach (var voteItem in item.itemList)
                     {
-                        ichild.IsLoaded = true;
-                        ichild.EditFlag = false;
+                        voteItem.IsLoaded = true;
+                        voteItem.EditFlag = false;
                         // An option without a voteList shows 0.0% and gets receiveNum 10 and an
                         // empty list, and grouping is skipped.
-                        if (ichild.voteList == null)
+                        if (voteItem.voteList == null)
                         {
-                            ichild.joinPercent = "0.0%";
-                            ichild.receiveNum = 10;
-                            ichild.voteList = new ObservableCollection<messageReport>();
+                            voteItem.joinPercent = "0.0%";
+                            voteItem.receiveNum = 10;
+                            voteItem.voteList = new ObservableCollection<messageReport>();
                             continue;
                         }
                         //组内成员
-                        var groupIds = ichild.voteList.GroupBy(g => g.groupId).Select(q => q.Key).ToList();
-                        if (ichild.groupList == null)
+                        var groupIds = voteItem.voteList.GroupBy(g => g.groupId).Select(q => q.Key).ToList();
+                        if (voteItem.groupList == null)
                         {
-                            ichild.groupList = new ObservableCollection<GroupInfo>();
+                            voteItem.groupList = new ObservableCollection<GroupInfo>();
                         }
                         foreach (string groupItemId in groupIds)
                         {
                             if (groupItemId != null)
                             { 
-                                ichild.groupList.Add(new GroupInfo()
+                                voteItem.groupList.Add(new GroupInfo()
                                 {
                                     groupId = groupItemId,
-                                    groupName = ichild.voteList.First(o => groupItemId.Equals(o.groupId)).groupName,
-                                    studentList = ichild.voteList.Where(o => groupItemId.Equals(o.groupId))
+                                    groupName = voteItem.voteList.First(o => groupItemId.Equals(o.groupId)).groupName,
+                                    studentList = voteItem.voteList.Where(o => groupItemId.Equals(o.groupId))
                                     .Select(student => new StudentInfo { studentId = student.studentId, studentName = student.studentName }).ToList()
                                 });
                             }
                             else
                             {
-                                ichild.groupList.Add(new GroupInfo()
+                                voteItem.groupList.Add(new GroupInfo()
                                 {
-                                    studentList = ichild.voteList.Where(student => student.groupId == null)
+                                    studentList = voteItem.voteList.Where(student => student.groupId == null)
                                 .Select(student => new StudentInfo { studentId = student.studentId, studentName = student.studentName }).ToList()
                                 }
                                     );
                             }
                         }
-                        ichild.receiveNum = vote.receiveNum;
-                        ichild.voteCount = ichild.voteList.Count;
+                        voteItem.receiveNum = vote.receiveNum;
+                        voteItem.voteCount = voteItem.voteList.Count;
                         // Same one-decimal round-up as elsewhere. For example, 2 of 30 gives
                         // 6.666, then 67, then 6.7%.
-                        double cent = ((double)ichild.voteList.Count / (double)vote.receiveNum) * 100;
+                        double cent = ((double)voteItem.voteList.Count / (double)vote.receiveNum) * 100;
                         cent = Math.Ceiling(cent * 10) * 0.1;
-                        ichild.joinPercent = cent.ToString("0.0") + "%";
+                        voteItem.joinPercent = cent.ToString("0.0") + "%";
                     }
                 #endregion
 
