@@ -232,10 +232,10 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                             SubContentType = EnumUtils.EnumToString(SubContentTypeEnum.OthersQuestion),
 
                         };
-                        var resouece =
+                        var resourceLoader =
                             PlayerFactory.GetResourceLoader(resource, ResourceEnvironment.Cache, ResourceShowType.None,
                                 null, ResourceFlowEnum.FromQuestionOrOtherModuleFormat);
-                        resouece.ShowAsDialog(Window.GetWindow(this), ResourceJoint.SingleScreen);
+                        resourceLoader.ShowAsDialog(Window.GetWindow(this), ResourceJoint.SingleScreen);
                     }
                 }
             }
