@@ -94,7 +94,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         private DateTime _currentTime;
         private double _currentSize1;
         private double _currentSize2;
-        public StudyFactorUserControl StaudyControl { get; set; }
+        public StudyFactorUserControl StudyControl { get; set; }
         private bool _flowerIsVisibity;
         private string _fileUpProcessName;
 
@@ -1674,7 +1674,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 out subMediaFormat);
                 // Only the first entry of each study option list is sent. An empty list, or no
                 // options at all, sends an empty string.
-                StudyFactorChangedArgs settingedOptions = StaudyControl.GetOptions();
+                StudyFactorChangedArgs settingedOptions = StudyControl.GetOptions();
                 req.content = new Content
                 {
                     encryptStatus = "1",
