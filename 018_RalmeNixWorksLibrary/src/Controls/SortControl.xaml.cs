@@ -126,7 +126,7 @@ namespace RalmeNix.WorksLibrary.Controls
         /// Reflects the current SortOrder into the radio buttons; a value outside the four cases
         /// leaves every radio as it is.
         /// </summary>
-        private void SetAiButtonStuart()
+        private void SetSortButtonStatus()
         {
             switch (SortOrder)
             {
@@ -168,7 +168,7 @@ namespace RalmeNix.WorksLibrary.Controls
         {
             // Runs on Loaded, so reopening the control shows the last submitted order rather than
             // any unsubmitted radio change.
-            SetAiButtonStuart();
+            SetSortButtonStatus();
         }
     }
 }
