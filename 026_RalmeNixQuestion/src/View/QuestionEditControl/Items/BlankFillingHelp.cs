@@ -42,7 +42,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             }
             // Non-formula images must be removed first; the next step then replaces the remaining
             // formula images with their code.
-            content = ReplaceSiceneWord(content);
+            content = RemoveNonFormulaImages(content);
             content = ReplaceLatexCode(content);
             return content;
         }
@@ -67,7 +67,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         /// </summary>
         /// <param name="content"></param>
         /// <returns></returns>
-        private static string ReplaceSiceneWord(string content)
+        private static string RemoveNonFormulaImages(string content)
         {
             if (string.IsNullOrEmpty(content))
             {
