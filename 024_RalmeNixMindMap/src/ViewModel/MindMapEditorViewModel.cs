@@ -114,7 +114,7 @@ namespace RalmeNix.MindMap.ViewModel
         private string _subjectId;
         private string _termId;
         private string _mindMapCode;
-        private string _mindMapTiltle = string.Empty;
+        private string _mindMapTitle = string.Empty;
         private GetMindMapDetailResp _detailResp;
         private ResourceInfo _resourceInfo;
         private readonly MindMapLocalService _service = new MindMapLocalService();
@@ -187,11 +187,11 @@ namespace RalmeNix.MindMap.ViewModel
         {
             get
             {
-                if (string.IsNullOrEmpty(_mindMapTiltle))
+                if (string.IsNullOrEmpty(_mindMapTitle))
                 {
-                    _mindMapTiltle = LanguageFactory.LanguageKeys.GlobalLanguage_MindMap + DateTime.Now.ToString("-yyyyMMdd-") + DateTime.Now.ToString("HHmm");
+                    _mindMapTitle = LanguageFactory.LanguageKeys.GlobalLanguage_MindMap + DateTime.Now.ToString("-yyyyMMdd-") + DateTime.Now.ToString("HHmm");
                 }
-                return _mindMapTiltle;
+                return _mindMapTitle;
             }
             set
             {
@@ -200,9 +200,9 @@ namespace RalmeNix.MindMap.ViewModel
                 // unchanged.
                 if (MapEditor != null && !MapEditor.IsChanged)
                 {
-                    MapEditor.IsChanged = !_mindMapTiltle.Equals(value.Trim());
+                    MapEditor.IsChanged = !_mindMapTitle.Equals(value.Trim());
                 }
-                _mindMapTiltle = value.Trim();
+                _mindMapTitle = value.Trim();
                 RaisePropertyChanged("MindMapTitle");
             }
         }
@@ -217,7 +217,7 @@ namespace RalmeNix.MindMap.ViewModel
             {
                 if (string.IsNullOrEmpty(_saveAsTitle))
                 {
-                    _saveAsTitle = _mindMapTiltle;
+                    _saveAsTitle = _mindMapTitle;
                 }
                 return _saveAsTitle;
             }
