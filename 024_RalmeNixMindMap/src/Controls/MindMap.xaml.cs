@@ -581,7 +581,7 @@ namespace RalmeNix.MindMap.Controls
         /// <summary>
         /// 压缩导图文件
         /// </summary>
-        /// <param name="mindmaPtr"></param>
+        /// <param name="mindMapPtr"></param>
         /// <param name="fileList">要压缩的文件列表</param>
         /// <param name="dirs"></param>
         /// <param name="rootDir">索引文件地址</param>
@@ -589,14 +589,14 @@ namespace RalmeNix.MindMap.Controls
         /// <param name="md5Code">返回的MD5</param>
         /// <param name="errorMessage"></param>
         /// <returns>获取输出文件地址</returns>
-        private bool SaveMmFile(IntPtr mindmaPtr, List<string> fileList, List<string> dirs, string rootDir, out string zipPath,
+        private bool SaveMmFile(IntPtr mindMapPtr, List<string> fileList, List<string> dirs, string rootDir, out string zipPath,
             out string md5Code, out string errorMessage)
         {
             var jsonString = "";
             //获取所用图形的数据
             IntPtr buf;
             int len;
-            CxImageExport.GetAllSubjectsJsonInfo(mindmaPtr, out buf, out len);
+            CxImageExport.GetAllSubjectsJsonInfo(mindMapPtr, out buf, out len);
             if (buf != IntPtr.Zero)
             {
                 jsonString = IntPtrUtils.IntPtrToString(buf, len);
