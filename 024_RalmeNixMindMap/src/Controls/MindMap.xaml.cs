@@ -2651,7 +2651,7 @@ namespace RalmeNix.MindMap.Controls
             // are passed to the native layout whenever a map is created or opened.
             _inFontHalfWidth = IntPtrUtils.GetHalfWidth();
             _inFontFullWidth = _inFontHalfWidth * 2;
-            _inFontFullHeight = IntPtrUtils.GetHeght();
+            _inFontFullHeight = IntPtrUtils.GetHeight();
         }
 
         /// <summary>

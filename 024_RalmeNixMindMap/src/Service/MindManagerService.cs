@@ -143,7 +143,7 @@ namespace RalmeNix.MindMap.Service
                 _inFontHalfWidth = IntPtrUtils.GetHalfWidth();
                 // A full-width character is taken as two half widths, e.g. 8 becomes 16.
                 _inFontFullWidth = _inFontHalfWidth * 2;
-                _inFontFullHeight = IntPtrUtils.GetHeght();
+                _inFontFullHeight = IntPtrUtils.GetHeight();
                 int iErrorlen;
                 IntPtr pErrormessage;
                 CxImageExport.NewMindMap(PCtxMindMap, MapBaseX, MapBaseY, _inFontHalfWidth, _inFontFullWidth,

@@ -52,7 +52,7 @@ namespace RalmeNix.MindMap.Utils
         /// 得到行高
         /// </summary>
         /// <returns></returns>
-        public static float GetHeght()
+        public static float GetHeight()
         {
             // Line height measured from the same sample glyph, so it matches the half width above.
             return (float)Measure("a", 16, "新宋体").Height;
