@@ -1249,7 +1249,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
             var editQuestion = VisualTreeUtils.GetParentObject<QuestionEdit>(this);
             if (editQuestion != null)
             {
-                editQuestion.Clsoing();
+                editQuestion.AskSaveOnClosing();
             }
         }
 

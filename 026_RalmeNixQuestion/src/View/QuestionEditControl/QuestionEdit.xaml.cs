@@ -239,7 +239,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
         /// <summary>
         /// 窗口关闭询问是否保存
         /// </summary>
-        public MsgResult Clsoing()
+        public MsgResult AskSaveOnClosing()
         {
             // _vm stays null if the content is not a PublishQuestionControl. In that case a Yes
             // answer shows the prompt but saves nothing.
@@ -310,7 +310,7 @@ namespace RalmeNix.Question.View.QuestionEditControl
             _isInBeforeClose = true;
             try
             {
-                result = Clsoing();
+                result = AskSaveOnClosing();
             }
             finally
             {
