@@ -400,16 +400,16 @@ namespace RalmeNix.WorksLibrary.Controls
 
             if (null == obj) return;
 
-            var thunbPath = obj as List<string>;
+            var thumbPaths = obj as List<string>;
 
-            if (null == thunbPath || thunbPath.Count < 4) return;
+            if (null == thumbPaths || thumbPaths.Count < 4) return;
 
 
-            string picUrl = thunbPath[0];
-            string snapshotUrl = thunbPath[1];
-            string fileMd5 = thunbPath[2];
+            string picUrl = thumbPaths[0];
+            string snapshotUrl = thumbPaths[1];
+            string fileMd5 = thumbPaths[2];
 
-            string fileName = thunbPath[3];
+            string fileName = thumbPaths[3];
 
             SavePictureReq savePictureReq = new SavePictureReq();
             PictureInfo pictureInfo = new PictureInfo();
