@@ -47,9 +47,9 @@ namespace RalmeNix.LearnToPractice.View
         ///     设置主题信息
         /// </summary>
         /// <param name="theme">主题信息</param>
-        public void SetThmemInfo(ThemeInformation theme)
+        public void SetThemeInfo(ThemeInformation theme)
         {
-            _intelligenceLearnTestEditViewModel.SetThmemInfo(theme);
+            _intelligenceLearnTestEditViewModel.SetThemeInfo(theme);
         }
 
         #endregion

@@ -528,7 +528,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
         /// 设置智能巩固练习信息
         /// </summary>
         /// <param name="theme"></param>
-        public void SetThmemInfo(ThemeInformation theme)
+        public void SetThemeInfo(ThemeInformation theme)
         {
             // A null theme leaves the earlier state unchanged. In that case InitBookCatalog
             // returns at once when no book id was ever set.

@@ -290,7 +290,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             ThemeInformation theme = obj as ThemeInformation;
             if (theme == null) return;
             IntelligenceLearnTestEditView view = new IntelligenceLearnTestEditView();
-            view.SetThmemInfo(theme);
+            view.SetThemeInfo(theme);
 
             bool maximized = false;
             if (Application.Current.MainWindow != null)
@@ -388,7 +388,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             themeInfo.BookCoverUri = bookInfo.BookCoverUri;
 
             IntelligenceLearnTestEditView view = new IntelligenceLearnTestEditView();
-            view.SetThmemInfo(themeInfo);
+            view.SetThemeInfo(themeInfo);
 
             bool maximized = false;
             // The list is refreshed before the editor opens, so it is already reloading while the
