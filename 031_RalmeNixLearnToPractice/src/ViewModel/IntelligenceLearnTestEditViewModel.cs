@@ -596,7 +596,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
             }
             NoDataVisibility = Visibility.Collapsed;
             _currentSelectedCatalogKnowledge = learnTestCatalog;
-            KnowledgeEditViewModel.SetKnowldgeInfo(learnTestCatalog);
+            KnowledgeEditViewModel.SetKnowledgeInfo(learnTestCatalog);
         }
 
         /// <summary>

@@ -751,7 +751,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
         /// 设置知识点信息
         /// </summary>
         /// <param name="learnTestCatalog">知识点对象</param>
-        public void SetKnowldgeInfo(LearnTestCatalog learnTestCatalog)
+        public void SetKnowledgeInfo(LearnTestCatalog learnTestCatalog)
         {
             // A null knowledge point leaves the previous one and its lists in place.
             if (learnTestCatalog == null)
