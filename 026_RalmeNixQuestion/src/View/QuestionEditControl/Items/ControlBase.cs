@@ -790,9 +790,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             var tipBinding = new Binding("TypeLevelEmptyToolTipContent");
             tbErrTips.SetBinding(TextBlock.TextProperty, tipBinding);
 
-            var tipBindingVisois = new Binding("TypeLevelEmptyToolTipContent");
-            tipBindingVisois.Converter = new TypeLevelEmptyToolTipVisibilityConvert();
-            tbErrTips.SetBinding(VisibilityProperty, tipBindingVisois);
+            var tipBindingVisibility = new Binding("TypeLevelEmptyToolTipContent");
+            tipBindingVisibility.Converter = new TypeLevelEmptyToolTipVisibilityConvert();
+            tbErrTips.SetBinding(VisibilityProperty, tipBindingVisibility);
 
             Grid.SetColumn(tbErrTips, 0);
             Grid.SetColumnSpan(tbErrTips, 2);
