@@ -434,7 +434,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
         /// 获取搜索请求对象
         /// </summary>
         /// <returns></returns>
-        private GetIntelligenceLearnTestListReq GetSearcheRequeset()
+        private GetIntelligenceLearnTestListReq GetSearchRequest()
         {
             GetIntelligenceLearnTestListReq req = new GetIntelligenceLearnTestListReq();
 
@@ -539,7 +539,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
         private void SearchThemeList()
         {
             //封装请求数据
-            GetIntelligenceLearnTestListReq req = GetSearcheRequeset();
+            GetIntelligenceLearnTestListReq req = GetSearchRequest();
             //发送请求
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetIntelligenceLearnTestListReq, GetIntelligenceLearnTestListResp>().GetJsonData(req, SearchThemeListCallBack, true);
         }
