@@ -50,7 +50,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
         private ICommand _closeCommand = null;
         private ICommand _exportCommand = null;
         private ICommand _canResubmitCommand;
-        private ICommand _picroCourseCommand;
+        private ICommand _microCourseCommand;
         #endregion
 
 
@@ -150,7 +150,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
 
         public ICommand MicroCourseCommand
         {
-            get { return _picroCourseCommand ?? (_picroCourseCommand = new RelayCommand(MicroCourseCommandExec, MicroCourseCommandCanExec)); }
+            get { return _microCourseCommand ?? (_microCourseCommand = new RelayCommand(MicroCourseCommandExec, MicroCourseCommandCanExec)); }
         }
         #endregion
 
