@@ -518,7 +518,7 @@ namespace RalmeNix.WorksLibrary.Helper
         /// Mind maps go through the player push service with sub type 70003, and they are pushed
         /// even if the window is null.
         /// </summary>
-        public static void PushMiadMap(ClassWorkItem pictureInfo, Window ownWind)
+        public static void PushMindMap(ClassWorkItem pictureInfo, Window ownWind)
         {
             var resourceInfo = new ResourceInfo
             {
@@ -540,7 +540,7 @@ namespace RalmeNix.WorksLibrary.Helper
             PlayerFactory.GetResourcePushService().PushResource(resourceInfo, ownWind, false);
         }
 
-        public static void PushMiadMap(PictureInfo pictureInfo, Window ownWind)
+        public static void PushMindMap(PictureInfo pictureInfo, Window ownWind)
         {
             var resourceInfo = new ResourceInfo
             {

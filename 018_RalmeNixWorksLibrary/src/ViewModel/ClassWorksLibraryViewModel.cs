@@ -755,7 +755,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                         CommonHelper.PushWorks(item, window);
                         break;
                     case WorksFileTypes.Aimap:
-                        CommonHelper.PushMiadMap(item, window);
+                        CommonHelper.PushMindMap(item, window);
                         break;
                     case WorksFileTypes.MicroVideoFile:
                         CommonHelper.PushMicroVideo(item, window);

@@ -1159,7 +1159,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                         CommonHelper.PushWorks(work, owner);
                         break;
                     case WorksFileTypes.MindMapFile:
-                        CommonHelper.PushMiadMap(work, owner);
+                        CommonHelper.PushMindMap(work, owner);
                         break;
                     case WorksFileTypes.MicroVideoFile:
                         CommonHelper.PushMicroVideo(work, owner);

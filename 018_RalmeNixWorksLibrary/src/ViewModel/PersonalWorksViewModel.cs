@@ -459,7 +459,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                         CommonHelper.PushWorks(workItem, ownWindow);
                         break;
                     case WorksFileTypes.MindMapFile:
-                        CommonHelper.PushMiadMap(workItem, ownWindow);
+                        CommonHelper.PushMindMap(workItem, ownWindow);
                         break;
                     case WorksFileTypes.MicroVideoFile:
                         CommonHelper.PushMicroVideo(workItem, ownWindow);

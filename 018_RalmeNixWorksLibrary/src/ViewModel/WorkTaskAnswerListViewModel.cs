@@ -1168,7 +1168,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                         CommonHelper.PushWorks(currentPicInfo, window);
                         break;
                     case WorksFileTypes.MindMapFile:
-                        CommonHelper.PushMiadMap(currentPicInfo, window);
+                        CommonHelper.PushMindMap(currentPicInfo, window);
                         break;
                     case WorksFileTypes.Video://视频： .mp4
                         CommonHelper.PushMicroVideo(currentPicInfo, window);

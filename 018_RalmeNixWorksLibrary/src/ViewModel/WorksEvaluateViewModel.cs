@@ -1641,7 +1641,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     break;
                 //思维导图
                 case WorksFileTypes.MED:
-                    PushMiadMap(CurrentSelectPicture, isGroup);
+                    PushMindMap(CurrentSelectPicture, isGroup);
                     break;
                 //视频
                 case WorksFileTypes.Video:
@@ -1733,7 +1733,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         /// </summary>
         /// <param name="pictureInfo"></param>
         /// <param name="isGroup"></param>
-        private void PushMiadMap(PictureInfo pictureInfo, bool isGroup)
+        private void PushMindMap(PictureInfo pictureInfo, bool isGroup)
         {
             ResourceInfo resource = new ResourceInfo
             {

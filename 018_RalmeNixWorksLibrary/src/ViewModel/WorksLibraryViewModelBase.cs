@@ -165,7 +165,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     case WorksFileTypes.MadMap:
                         {
                             var sourceInfo = obj;
-                            CommonHelper.PushMiadMap(sourceInfo, ownWindow);
+                            CommonHelper.PushMindMap(sourceInfo, ownWindow);
                             break;
                         }
                     case WorksFileTypes.MicroVideoFile:
@@ -222,7 +222,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     RemoteUri = pictureInfo.picUrl
                 }
             };
-            // Push is skipped without an owner window service. PushMiadMap has no such check and
+            // Push is skipped without an owner window service. PushMindMap has no such check and
             // dereferences it directly.
             if (OwnWindowService != null)
             {
@@ -265,7 +265,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         /// 推送心智地图
         /// </summary>
         /// <param name="pictureInfo"></param>
-        public void PushMiadMap(PictureInfo pictureInfo)
+        public void PushMindMap(PictureInfo pictureInfo)
         {
             var resourceInfo = new AddinService.Model.Resource.ResourceInfo
             {

@@ -973,7 +973,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                         CommonHelper.PushWorks(CurStuResult, owner);
                         break;
                     case WorksFileTypes.MindMapFile:
-                        CommonHelper.PushMiadMap(CurStuResult, owner);
+                        CommonHelper.PushMindMap(CurStuResult, owner);
                         break;
                     case WorksFileTypes.Video2:
                     case WorksFileTypes.Audio2:
