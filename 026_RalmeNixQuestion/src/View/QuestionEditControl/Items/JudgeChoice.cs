@@ -51,12 +51,12 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             // group apart from other questions on the screen.
             var guid = Guid.NewGuid().ToString();
             ItemList = new System.Collections.ObjectModel.ObservableCollection<ItemModel>();
-            var corre = new ItemModel();
-            corre.sequenceno = "0";
-            corre.IsSelected = true;
-            corre.content =LanguageFactory.LanguageKeys.GlobalLanguage_Correct;
-            corre.ThisGroupName = guid;
-            ItemList.Add(corre);
+            var correct = new ItemModel();
+            correct.sequenceno = "0";
+            correct.IsSelected = true;
+            correct.content =LanguageFactory.LanguageKeys.GlobalLanguage_Correct;
+            correct.ThisGroupName = guid;
+            ItemList.Add(correct);
 
             var wrong = new ItemModel();
             wrong.IsSelected = false;
