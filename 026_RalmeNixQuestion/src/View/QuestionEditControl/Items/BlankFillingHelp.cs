@@ -121,8 +121,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 if (!string.IsNullOrEmpty(imageType) && imageType.ToLower() == "lt")
                 {
                     string code = "";
-                    var countergg = new Regex(@"code=""([^""]+)""", RegexOptions.IgnoreCase);
-                    MatchCollection valuesgg = countergg.Matches(match.Value);
+                    var codeCounter = new Regex(@"code=""([^""]+)""", RegexOptions.IgnoreCase);
+                    MatchCollection valuesgg = codeCounter.Matches(match.Value);
                     if (valuesgg.Count >= 1)
                     {
                         code = valuesgg[0].Groups[1].Value;
