@@ -122,10 +122,10 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 {
                     string code = "";
                     var codeCounter = new Regex(@"code=""([^""]+)""", RegexOptions.IgnoreCase);
-                    MatchCollection valuesgg = codeCounter.Matches(match.Value);
-                    if (valuesgg.Count >= 1)
+                    MatchCollection codeValues = codeCounter.Matches(match.Value);
+                    if (codeValues.Count >= 1)
                     {
-                        code = valuesgg[0].Groups[1].Value;
+                        code = codeValues[0].Groups[1].Value;
                     }
                     // Replaces every identical copy of the tag at once; later matches of the same
                     // text find nothing left to replace.
