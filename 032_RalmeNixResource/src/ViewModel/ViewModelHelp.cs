@@ -216,10 +216,10 @@ namespace RalmeNix.Resource.ViewModel
                 HorizontalAlignment = System.Windows.HorizontalAlignment.Center,
             };
 
-            SolidColorBrush bluebb = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#74CC66"));
+            SolidColorBrush greenBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#74CC66"));
             Path tickBlue = new Path()
             {
-                Fill = bluebb,
+                Fill = greenBrush,
                 Stretch = Stretch.Uniform,
                 Width = 24,
                 Height = 16,
@@ -255,7 +255,7 @@ namespace RalmeNix.Resource.ViewModel
                         exChild.Margin = new Thickness(0, 2, 0, 0);
                         sp.Children.Add(exChild);
                     }
-                    scb = bluebb;
+                    scb = greenBrush;
 
                     break;
 
