@@ -217,7 +217,7 @@ namespace RalmeNix.Resource.ViewModel
             };
 
             SolidColorBrush greenBrush = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#74CC66"));
-            Path tickBlue = new Path()
+            Path greenTick = new Path()
             {
                 Fill = greenBrush,
                 Stretch = Stretch.Uniform,
@@ -246,7 +246,7 @@ namespace RalmeNix.Resource.ViewModel
             {
                 case AnswerState.Answered:
                     txblTips.Text = LanguageFactory.GetStringByKey("GlobalLanguage_Answered");
-                    sp.Children.Add(tickBlue);
+                    sp.Children.Add(greenTick);
                     sp.Children.Add(txblTips);
                     if (exChild != null)
                     {
