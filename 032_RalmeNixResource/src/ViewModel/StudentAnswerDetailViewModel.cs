@@ -311,7 +311,7 @@ namespace RalmeNix.Resource.ViewModel
 
     private void SelectStudentCommandExec()
     {
-      var ssselector = new SingleStudentSelector(this.ClassId)
+      var studentSelector = new SingleStudentSelector(this.ClassId)
       {
         StudentRange = this.allStudentList.Select(o => o.studentId).ToList()
       };
@@ -319,16 +319,16 @@ namespace RalmeNix.Resource.ViewModel
       //本地模式打开窗体
       if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.CommonWindow)
       {
-        AiPopupWin.Show(OwnWindowService.GetOwnWindow(), ssselector,
+        AiPopupWin.Show(OwnWindowService.GetOwnWindow(), studentSelector,
           new Thickness(0), LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"), ModelStatus.Ok, true, false, false, false);
-        SingleStudentSelectorCloseEvent(ssselector);
+        SingleStudentSelectorCloseEvent(studentSelector);
       }
       else
       {
-        ssselector.CloseEvent += new CloseEventHandler(SingleStudentSelectorCloseEvent);
+        studentSelector.CloseEvent += new CloseEventHandler(SingleStudentSelectorCloseEvent);
 
         CoreFactory.GetInstance().GetServiceFactory<ITeachCenterService>().LoadMedia(
-          ssselector, null, ResourceJoint.TaskPreview, LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"));
+          studentSelector, null, ResourceJoint.TaskPreview, LanguageFactory.GetStringByKey("GlobalLanguage_SelectStudents"));
       }
     }
 
