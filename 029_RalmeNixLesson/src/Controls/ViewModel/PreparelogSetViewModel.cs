@@ -993,9 +993,9 @@ namespace RalmeNix.Lesson.Controls.ViewModel
             }
             else
             {
-                var servicefactroy = CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachPlan.ITeachPlanServiceFactory>();
+                var serviceFactory = CoreFactory.GetInstance().GetServiceFactory<AddinService.Interface.TeachPlan.ITeachPlanServiceFactory>();
                 Window win = VisualTreeUtils.GetAncestor<Window>(sender);
-                servicefactroy.GetTeachPlanService().OpenTeachPlanView(win, CurLessonPackage,_IsShowBtn);
+                serviceFactory.GetTeachPlanService().OpenTeachPlanView(win, CurLessonPackage,_IsShowBtn);
             }
             
         }
