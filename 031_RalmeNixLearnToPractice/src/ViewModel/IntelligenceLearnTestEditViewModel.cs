@@ -340,7 +340,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                             // Delete, selection and the same-node checks all identify a knowledge
                             // point by the pair CatalogId plus ParentCatalogId, because the same
                             // knowledge id can sit under several chapters.
-                            var knownlege = new LearnTestCatalog
+                            var knowledge = new LearnTestCatalog
                             {
                                 ParentCatalogId = catalogInfo.catalogId,
                                 ParentCatalogName = catalogInfo.catalogName,
@@ -348,7 +348,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                                 CatalogName = knowledgeInfo.knowledgeName,
                                 IsKnowledge = true
                             };
-                            learnTestCatalog.ChildrenLearnTestCatalogs.Add(knownlege);
+                            learnTestCatalog.ChildrenLearnTestCatalogs.Add(knowledge);
                         }
                     }
 
@@ -370,7 +370,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                         learnTestCatalog.ChildrenLearnTestCatalogs.Clear();
                         foreach (var knowledgeInfo in catalogInfo.knowledgeInfoList)
                         {
-                            var knownlege = new LearnTestCatalog
+                            var knowledge = new LearnTestCatalog
                             {
                                 ParentCatalogId = catalogInfo.catalogId,
                                 ParentCatalogName = catalogInfo.catalogName,
@@ -378,7 +378,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                                 CatalogName = knowledgeInfo.knowledgeName,
                                 IsKnowledge = true
                             };
-                            learnTestCatalog.ChildrenLearnTestCatalogs.Add(knownlege);
+                            learnTestCatalog.ChildrenLearnTestCatalogs.Add(knowledge);
                         }
                     }
 
@@ -630,7 +630,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                             continue;
                         }
 
-                        var knownlege = new LearnTestCatalog
+                        var knowledge = new LearnTestCatalog
                         {
                             ParentCatalogId = learnTestCatalog.CatalogId,
                             ParentCatalogName = learnTestCatalog.CatalogName,
@@ -640,7 +640,7 @@ namespace RalmeNix.LearnToPractice.ViewModel
                             Level = learnTestCatalog.Level+1,
                             IsLeaf = true
                         };
-                        strKnowsAll.Add(knownlege);
+                        strKnowsAll.Add(knowledge);
                     }
 
                     if (strKnowsAll.Count == 0) return;
