@@ -212,7 +212,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         /// <summary>
         /// 加载题并设置行距
         /// </summary>
-        public void LoadQuestion(ControlBase newCt,string typeleval,int indexid,bool isOld)
+        public void LoadQuestion(ControlBase newCt,string typeLevel,int indexid,bool isOld)
         {
             // Old controls were already initialised and subscribed; doing it again would attach a
             // second score handler and a second delete handler.
