@@ -717,14 +717,14 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 };
                 // The same knowledgelist feeds two bindings. Converter parameter "0" gives the
                 // label text, and "1" gives the tooltip text.
-                var bklglres = new Binding("knowledgelist")
+                var knowledgeTextBinding = new Binding("knowledgelist")
                 {
                     Mode = BindingMode.OneWay,
                     NotifyOnSourceUpdated = true,
                     Converter = new KnowledgeListToStringConverter(),
                     ConverterParameter = "0"
                 };
-                lblSelectkf.SetBinding(TextBlock.TextProperty, bklglres);
+                lblSelectkf.SetBinding(TextBlock.TextProperty, knowledgeTextBinding);
                 spKnowledge.Children.Add(lblSelectkf);
 
                 //选择按钮
