@@ -747,14 +747,14 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                 btnSelectKf.Click += BtnSelectKnowledgeOnClick;
                 spKnowledge.Children.Add(btnSelectKf);
 
-                var bklglres1 = new Binding("knowledgelist")
+                var knowledgeToolTipBinding = new Binding("knowledgelist")
                 {
                     Mode = BindingMode.OneWay,
                     NotifyOnSourceUpdated = true,
                     Converter = new KnowledgeListToStringConverter(),
                     ConverterParameter = "1"
                 };
-                spKnowledge.SetBinding(ToolTipProperty, bklglres1);
+                spKnowledge.SetBinding(ToolTipProperty, knowledgeToolTipBinding);
 
 
                 // In edit mode the knowledge picker sits on the header line. In other modes it
