@@ -315,8 +315,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                 return;
             }
 
-            var drid = g.FindName("gdMediaControl") as Grid;
-            if (drid == null)
+            var mediaGrid = g.FindName("gdMediaControl") as Grid;
+            if (mediaGrid == null)
             {
                 return;
             }
@@ -325,10 +325,10 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
             DispatcherUtils.Invoke(ShowAudioVisible);
             _media.HorizontalAlignment = HorizontalAlignment.Left;
 
-            drid.Children.Add(_media);
+            mediaGrid.Children.Add(_media);
             // Recorded only after the player has been added, so CloseAudioPlay and the next
             // AudioPlay find it.
-            gdMedia = drid;//这里如果每个播放器都保持在同一个集合中，取这个DataContext还是不标准
+            gdMedia = mediaGrid;//这里如果每个播放器都保持在同一个集合中，取这个DataContext还是不标准
 
         }
 
