@@ -11,12 +11,12 @@ namespace RalmeNix.Lesson.Convert
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            string paream = parameter as string;
+            string partName = parameter as string;
 
             ObservableCollection<SubTask> result = value as ObservableCollection<SubTask>;
             // "Border" is shown for no sub-tasks or a single kind, and "Grid" is shown only when
             // the kinds differ, so the two parameters never show both parts at once.
-            if ("Border".Equals(paream))
+            if ("Border".Equals(partName))
             {
                 if (result == null || result.Count == 0)
                     return Visibility.Visible;
@@ -25,7 +25,7 @@ namespace RalmeNix.Lesson.Convert
                 else
                     return Visibility.Collapsed;
             }
-            else if ("Grid".Equals(paream))
+            else if ("Grid".Equals(partName))
             {
                 if (result == null || result.Count == 0 || isOneTaskType(result))
                     return Visibility.Collapsed;
