@@ -397,8 +397,8 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                             // processed again, it is the already resolved URI that gets resolved.
                             if (bcd.file.snapshotUrl == null)
                             {
-                                var ccsd = new FrameworkElement().TryFindResource("N_ImageDefault");
-                                bcd.file.snapshotUrl = ccsd.ToString();
+                                var defaultImage = new FrameworkElement().TryFindResource("N_ImageDefault");
+                                bcd.file.snapshotUrl = defaultImage.ToString();
                             }
                             else
                             bcd.file.snapshotUrl = ServerUriService.GetServerUriByRelativePathOrFileId(bcd.file.snapshotUrl,null);
@@ -909,8 +909,8 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                 var bcd = CurLessonPackage.resourceList[i];
                 if (bcd.file.snapshotUrl == null)
                 {
-                    var ccsd = new FrameworkElement().TryFindResource("N_ImageDefault");
-                    bcd.file.snapshotUrl = ccsd.ToString();
+                    var defaultImage = new FrameworkElement().TryFindResource("N_ImageDefault");
+                    bcd.file.snapshotUrl = defaultImage.ToString();
                 }
                 else
                     bcd.file.snapshotUrl = ServerUriService.GetServerUriByRelativePathOrFileId(bcd.file.snapshotUrl,null);
