@@ -986,13 +986,13 @@ namespace RalmeNix.MindMap.ViewModel
         /// <param name="obj"></param>
         private void RefreshAnswerResult(object obj)
         {
-            GetPushMindMapResultListResp ents = obj as GetPushMindMapResultListResp;
-            if (ents == null)
+            GetPushMindMapResultListResp resultResp = obj as GetPushMindMapResultListResp;
+            if (resultResp == null)
                 return;
             // Refresh messages for other pushes are ignored; a missing PushId is ignored too.
-            if (string.IsNullOrEmpty(ents.PushId) || ents.PushId != _detailResp.pushId)
+            if (string.IsNullOrEmpty(resultResp.PushId) || resultResp.PushId != _detailResp.pushId)
                 return;
-            ResultListResp = ents;
+            ResultListResp = resultResp;
 
             // Ids are collected before the list is refetched because the new Student objects start
             // unselected; GetPushResult uses these ids to mark them selected again.
