@@ -785,7 +785,7 @@ namespace RalmeNix.MindMap.Controls
         /// <summary>
         /// 加粗字体设置
         /// </summary>
-        public void ChangeTextBlodProperty()
+        public void ChangeTextBoldProperty()
         {
             ModifySubjectContent(ModifySubjectType.ModifyBlod);
         }

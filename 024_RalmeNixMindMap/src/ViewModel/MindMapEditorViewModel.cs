@@ -594,7 +594,7 @@ namespace RalmeNix.MindMap.ViewModel
 
         private void ChangeTextBlodPropertyExecute()
         {
-            MapEditor.ChangeTextBlodProperty();
+            MapEditor.ChangeTextBoldProperty();
         }
 
         private bool CmdAddMemCanExec()
