@@ -528,7 +528,7 @@ namespace RalmeNix.MindMap.ViewModel
 
         public ICommand CmdChangeTextBlodProperty
         {
-            get { return _cmdChangeTextBlodProperty ?? (_cmdChangeTextBlodProperty = new RelayCommand(ChangeTextBlodPropertyExecute)); }
+            get { return _cmdChangeTextBlodProperty ?? (_cmdChangeTextBlodProperty = new RelayCommand(ChangeTextBoldPropertyExecute)); }
         }
 
         public ICommand CmdAddMem
@@ -592,7 +592,7 @@ namespace RalmeNix.MindMap.ViewModel
             MapEditor.ShowSubjectContentEdit();
         }
 
-        private void ChangeTextBlodPropertyExecute()
+        private void ChangeTextBoldPropertyExecute()
         {
             MapEditor.ChangeTextBoldProperty();
         }
