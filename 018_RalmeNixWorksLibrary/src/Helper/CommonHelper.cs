@@ -575,8 +575,7 @@ namespace RalmeNix.WorksLibrary.Helper
             IService<ModifyPictureRecommendReq, ModifyPictureRecommendResp> service =
                 BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<ModifyPictureRecommendReq, ModifyPictureRecommendResp>();
             ModifyPictureRecommendResp resp;
-            var result = service.GetJsonData(request, out resp,out msg, true);
-            return result;
+            return service.GetJsonData(request, out resp,out msg, true);
         }
 
 
