@@ -2707,8 +2707,7 @@ namespace RalmeNix.MindMap.ViewModel
                 var statueFileTypeAndLength = CheckFileTypeAndLength(filepath, out newPath);
                 if (statueFileTypeAndLength == FileStatusEnum.Default)
                 {
-                    var statueFileCanRead = !FileUtils.IsCanRead(filepath) ? FileStatusEnum.NotRight : FileStatusEnum.Default;
-                    return statueFileCanRead;
+                    return !FileUtils.IsCanRead(filepath) ? FileStatusEnum.NotRight : FileStatusEnum.Default;
                 }
                 return statueFileTypeAndLength;
             }
