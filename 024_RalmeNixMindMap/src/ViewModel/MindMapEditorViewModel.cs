@@ -3271,8 +3271,7 @@ namespace RalmeNix.MindMap.ViewModel
 
         public bool ExportAchievement(string filePath)
         {
-            var isSaved = MapEditor.GetAchievementPicture(filePath);
-            return isSaved;
+            return MapEditor.GetAchievementPicture(filePath);
         }
 
         #endregion

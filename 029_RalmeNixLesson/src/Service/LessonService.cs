@@ -356,8 +356,7 @@ namespace RalmeNix.Lesson.Service
         /// <param name="isShowBtn">是否展示修改按钮</param>
         public UserControl GetPreparelogSet(bool isShowBtn)
         {
-            PreparelogSetView preparelogSet = new PreparelogSetView(isShowBtn);
-            return preparelogSet;
+            return new PreparelogSetView(isShowBtn);
         }
 
         /// <summary>
