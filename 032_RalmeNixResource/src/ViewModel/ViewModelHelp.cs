@@ -309,8 +309,7 @@ namespace RalmeNix.Resource.ViewModel
 
             string ext = FileUtils.GetFileExtNonePoint(value.ToString());
             FormatType typeFile = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt(ext.ToLower());
-            var iconAddress = BusinessFactory.GetInstance().GetResourceIconService().GetIconPathForCS(HotType.TypeFile, typeFile);
-            return iconAddress;
+            return BusinessFactory.GetInstance().GetResourceIconService().GetIconPathForCS(HotType.TypeFile, typeFile);
         }
 
         /// <summary>
