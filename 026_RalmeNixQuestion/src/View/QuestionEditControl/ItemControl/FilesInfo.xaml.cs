@@ -296,14 +296,14 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
             return Upload("");
         }
 
-        private void OnDataProcess(float radio, long curentValue, long totalValue)
+        private void OnDataProcess(float ratio, long curentValue, long totalValue)
         {
             if (progressbar != null)
             {
-                if (number * 10 < radio || radio > 99)
+                if (number * 10 < ratio || ratio > 99)
                 {
                     progressbar.Dispatcher.Invoke(new Action<DependencyProperty, object>(progressbar.SetValue), System.Windows.Threading.DispatcherPriority.Background, UIElement.VisibilityProperty, Visibility.Visible);
-                    progressbar.Dispatcher.Invoke(new Action<DependencyProperty, object>(progressbar.SetValue), System.Windows.Threading.DispatcherPriority.Background, RangeBase.ValueProperty, (double)radio);
+                    progressbar.Dispatcher.Invoke(new Action<DependencyProperty, object>(progressbar.SetValue), System.Windows.Threading.DispatcherPriority.Background, RangeBase.ValueProperty, (double)ratio);
                     number++;
                 }
             }

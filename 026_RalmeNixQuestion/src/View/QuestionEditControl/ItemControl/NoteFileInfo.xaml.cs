@@ -505,10 +505,10 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         /// <summary>
         /// OnDataProcess
         /// </summary>
-        /// <param name="radio"> radio</param>
+        /// <param name="ratio"> ratio</param>
         /// <param name="curentValue"> curentValue</param>
         /// <param name="totalValue"> totalValue</param>
-        private void OnDataProcess(float radio, long curentValue, long totalValue)
+        private void OnDataProcess(float ratio, long curentValue, long totalValue)
         {
             if (this._progressbar != null)
             {
@@ -516,7 +516,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                 // With number at 1, a ratio of 12 updates the bar and moves the next threshold to
                 // 20. A single jump from 12 to 45 advances the counter by only one step, so the
                 // following callbacks keep updating until the counter catches up.
-                if (this.number * 10 < radio || radio > 99)
+                if (this.number * 10 < ratio || ratio > 99)
                 {
                     // The progress callback is marshalled through the bar's Dispatcher at
                     // Background priority. Visibility is set on every throttled update, which
@@ -530,7 +530,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                         new Action<DependencyProperty, object>(this._progressbar.SetValue),
                         System.Windows.Threading.DispatcherPriority.Background,
                         RangeBase.ValueProperty,
-                        (double)radio);
+                        (double)ratio);
                     this.number++;
                 }
             }

@@ -491,10 +491,10 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         /// <summary>
         ///  显示文件上传的进度状态
         /// </summary>
-        /// <param name="radio"></param>
+        /// <param name="ratio"></param>
         /// <param name="curentValue"></param>
         /// <param name="totalValue"></param>
-        private void OnDataProcess(float radio, long curentValue, long totalValue)
+        private void OnDataProcess(float ratio, long curentValue, long totalValue)
         {
             if (progressbar != null)
             {
@@ -503,7 +503,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                 // passes 10 and redraws, and number becomes 2. A ratio of 18 is then skipped until
                 // one passes 20. Number goes up by only one per callback, so a jump from 5 to 45
                 // still needs three more callbacks to catch up.
-                if ((number * 10) < radio || radio > 99)
+                if ((number * 10) < ratio || ratio > 99)
                 {
                     // Invoke is synchronous and marshals to the bar's dispatcher, so the upload
                     // callback may run off the UI thread. The bar starts Collapsed in the template
@@ -515,7 +515,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                     progressbar.Dispatcher.Invoke(new Action<DependencyProperty, object>
                             (progressbar.SetValue),
                             DispatcherPriority.Background,
-                            ProgressBar.ValueProperty, (double)radio);
+                            ProgressBar.ValueProperty, (double)ratio);
                     number++;
                 }
             }

@@ -429,11 +429,11 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         /// number starting at 1, updates happen after about 10%, 20%, and so on, plus every report
         /// above 99%.
         /// </summary>
-        private void OnDataProcess(float radio, long curentValue, long totalValue)
+        private void OnDataProcess(float ratio, long curentValue, long totalValue)
         {
             if (progressbar != null)
             {
-                if ((this.number * 10 < radio || radio > 99))
+                if ((this.number * 10 < ratio || ratio > 99))
                 {
                     progressbar.Dispatcher.Invoke(new Action<DependencyProperty, object>(progressbar.SetValue),
                                                   System.Windows.Threading.DispatcherPriority.Background,
@@ -448,7 +448,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                                                   new object[]
                                                       {
                                                           ProgressBar.ValueProperty,
-                                                          (double)radio
+                                                          (double)ratio
                                                       });
                     this.number++;
                 }
