@@ -363,7 +363,7 @@ namespace RalmeNix.MindMap.Service
                     if (prepareActivityOperateResp != null)
                     {
                         //如果返回的报文，是因为班级没有学生
-                        if (prepareActivityOperateResp.serverResult.resultCode == 102306)
+                        if (prepareActivityOperateResp.serverResult.resultCode == ResultCodeEnum.ClassHasNoStudent)
                         {
                             ShowModes showMode;
                             // In the focus-prepare environment the prompt is centred; elsewhere it
