@@ -702,8 +702,8 @@ namespace RalmeNix.WorksLibrary.Helper
                         // DayOfWeek counts Sunday as 0, so it is mapped to 6 to make Monday the
                         // week start. Example: on a Sunday this goes back 6 days to the Monday; on
                         // a Wednesday (3) it goes back 2.
-                        var temp = date.DayOfWeek == DayOfWeek.Sunday ? 6 : (int)date.DayOfWeek - 1;
-                        startDateTime = date.AddDays(-temp).ToString("yyyy-MM-dd") + " 00:00:00"; 
+                        var daysSinceMonday = date.DayOfWeek == DayOfWeek.Sunday ? 6 : (int)date.DayOfWeek - 1;
+                        startDateTime = date.AddDays(-daysSinceMonday).ToString("yyyy-MM-dd") + " 00:00:00"; 
                         break;
                     case GetDataDateType.本月内:
                         // Goes back to day 1 of the current month. Example: on the 17th this
