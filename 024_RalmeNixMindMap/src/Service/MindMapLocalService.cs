@@ -486,26 +486,26 @@ namespace RalmeNix.MindMap.Service
             {
                 foreach (var teachTaskGroupInfo in classInfo.GroupInfos)
                 {
-                    TaskGroup ss = new TaskGroup();
-                    ss.groupId = teachTaskGroupInfo.GroupId;
-                    ss.student4GroupList = new List<TaskGrupStudent>();
+                    TaskGroup taskGroup = new TaskGroup();
+                    taskGroup.groupId = teachTaskGroupInfo.GroupId;
+                    taskGroup.student4GroupList = new List<TaskGrupStudent>();
                     foreach (var p in teachTaskGroupInfo.StudentInfos)
                     {
-                        ss.student4GroupList.Add(new TaskGrupStudent() { studentId = p.StudentId });
+                        taskGroup.student4GroupList.Add(new TaskGrupStudent() { studentId = p.StudentId });
                     }
-                    gradeTaskSaveClas.groupList.Add(ss);
+                    gradeTaskSaveClas.groupList.Add(taskGroup);
                 }
             }
             else
             {
 
-                TaskGroup ss = new TaskGroup();
-                ss.student4GroupList = new List<TaskGrupStudent>();
+                TaskGroup taskGroup = new TaskGroup();
+                taskGroup.student4GroupList = new List<TaskGrupStudent>();
                 foreach (var p in classInfo.StudentInfos)
                 {
-                    ss.student4GroupList.Add(new TaskGrupStudent() { studentId = p.StudentId });
+                    taskGroup.student4GroupList.Add(new TaskGrupStudent() { studentId = p.StudentId });
                 }
-                gradeTaskSaveClas.groupList.Add(ss);
+                gradeTaskSaveClas.groupList.Add(taskGroup);
             }
 
 
