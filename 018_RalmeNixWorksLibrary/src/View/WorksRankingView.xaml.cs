@@ -68,10 +68,10 @@ namespace RalmeNix.WorksLibrary.View
         /// <param name="viewModel"></param>
         public void SetViewModel(object viewModel)
         {
-            var temp = viewModel as WorksRankingViewModel;
+            var rankingViewModel = viewModel as WorksRankingViewModel;
             // Anything other than a WorksRankingViewModel is ignored, and no close-layer handler
             // is registered for it.
-            if (temp == null)
+            if (rankingViewModel == null)
             {
                 return;
             }
@@ -83,8 +83,8 @@ namespace RalmeNix.WorksLibrary.View
             _isOnDeskTeach = CoreFactory.GetInstance()
                        .GetServiceFactory<AddinService.Interface.TeachCenter.ITeachCenterService>().IsOnDeskTeach;
             // Ranking is always by like count, highest first, before the first load.
-            temp.LikeCountOrder = "DESC";           
-            this._viewModel = temp;
+            rankingViewModel.LikeCountOrder = "DESC";           
+            this._viewModel = rankingViewModel;
             this.DataContext = this._viewModel;
             _viewModel.StartGetData();
         }
@@ -158,9 +158,9 @@ namespace RalmeNix.WorksLibrary.View
         {
             // Reads the view model from DataContext, so paging also works for a view model given
             // to the two-argument constructor.
-            var temp = this.DataContext as WorksRankingViewModel;
+            var rankingViewModel = this.DataContext as WorksRankingViewModel;
             // true requests the next page instead of a reload.
-            if (temp != null) temp.StartGetData(true);
+            if (rankingViewModel != null) rankingViewModel.StartGetData(true);
         }
 
         private void worksListListBox_Selected(object sender, MouseButtonEventArgs e)
