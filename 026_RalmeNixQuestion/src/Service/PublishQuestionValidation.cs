@@ -111,14 +111,14 @@ namespace RalmeNix.Question.Service
                 {
                     // The child prefix is shown without its trailing ":" part. When the last ":"
                     // is at position 0, the prefix is left whole.
-                    string tt = childPrefix;
+                    string shownPrefix = childPrefix;
                     // If there is no ":", LastIndexOf returns -1. This is not 0, so Remove(-1)
                     // would be reached.
-                    if (tt.LastIndexOf(":", StringComparison.Ordinal) != 0)
+                    if (shownPrefix.LastIndexOf(":", StringComparison.Ordinal) != 0)
                     {
-                        tt = tt.Remove(tt.LastIndexOf(":", StringComparison.Ordinal));
+                        shownPrefix = shownPrefix.Remove(shownPrefix.LastIndexOf(":", StringComparison.Ordinal));
                     }
-                    MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_NoQuestionType"), tt), MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt);
+                    MsgBoxService.ShowMsg(string.Format(LanguageFactory.GetStringByKey("GlobalLanguage_NoQuestionType"), shownPrefix), MsgButton.OK, LanguageKeys.GlobalLanguage_Prompt);
                 }
                 else
                 {
