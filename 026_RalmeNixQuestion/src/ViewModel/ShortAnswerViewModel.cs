@@ -249,19 +249,19 @@ namespace RalmeNix.Question.ViewModel
             var index = int.Parse(model.sequenceno);
             if(index >= GistList.Count-1) return;
 
-            var m = GistList[index];
-            m.sequenceno = (index + 1).ToString();
+            var movedItem = GistList[index];
+            movedItem.sequenceno = (index + 1).ToString();
 
-            var n = GistList[index+1];
-            n.sequenceno = index.ToString();
+            var neighborItem = GistList[index+1];
+            neighborItem.sequenceno = index.ToString();
 
             // Each item is set one place down, e.g. from index 1 the items at 1 and 2 trade
             // places.
             GistList.Remove(GistList[index]);
-            GistList.Insert(index, n);
+            GistList.Insert(index, neighborItem);
 
             GistList.Remove(GistList[index + 1]);
-            GistList.Insert(index + 1, m);
+            GistList.Insert(index + 1, movedItem);
 
 
             ReCalculateIndex(false);
@@ -285,17 +285,17 @@ namespace RalmeNix.Question.ViewModel
             var index = int.Parse(model.sequenceno);
             if (index <= 0) return;
 
-            var m = GistList[index];
-            m.sequenceno = (index -1).ToString();
+            var movedItem = GistList[index];
+            movedItem.sequenceno = (index -1).ToString();
 
-            var n = GistList[index-1];
-            n.sequenceno = index.ToString();
+            var neighborItem = GistList[index-1];
+            neighborItem.sequenceno = index.ToString();
 
             GistList.Remove(GistList[index]);
-            GistList.Insert(index, n);
+            GistList.Insert(index, neighborItem);
 
             GistList.Remove(GistList[index-1]);
-            GistList.Insert(index-1, m);
+            GistList.Insert(index-1, movedItem);
 
             ReCalculateIndex(false);
         }
