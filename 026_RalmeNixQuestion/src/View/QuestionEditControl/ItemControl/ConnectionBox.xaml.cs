@@ -106,24 +106,24 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
         /// <returns></returns>
         public string[] ConvertLine(string line)
         {
-            var temp = line.Split(new char[] { '-' });
+            var ends = line.Split(new char[] { '-' });
 
-            var left = char.Parse(temp[0].Substring(0, 1));
+            var left = char.Parse(ends[0].Substring(0, 1));
             //因为B列和C列的应用使用相同的控件，A1 A2 B1 B2 C1 C2
             //界面已经修改，按照C //向左边偏移，所以这里需要修改
             //配置时A1应该能连到B1但A1和 B1离插件位置非常近。
             //所以要加+2，B1 //B2，C1，C2 本身在B列和C列就相差3个位置，加上移动的B列距离总共相差5个位置
             //（B列移动到C列位置需要2个位置，C列移动（但不会创建）到A1列需要3个位置）
             // 右边+2不会与原来数据冲突
-            if (left >= char.Parse("B") && (temp[1].Substring(0, 1) != "A"))//A列不移动，不需要增加
+            if (left >= char.Parse("B") && (ends[1].Substring(0, 1) != "A"))//A列不移动，不需要增加
             {
                 left += (char)2;
-                var right = char.Parse(temp[1].Substring(0, 1));
+                var right = char.Parse(ends[1].Substring(0, 1));
                 right += (char)2;
-                temp[0] = left.ToString() + temp[0].Substring(1);
-                temp[1] = right.ToString() + temp[1].Substring(1);
+                ends[0] = left.ToString() + ends[0].Substring(1);
+                ends[1] = right.ToString() + ends[1].Substring(1);
             }
-            return temp;
+            return ends;
         }
 
         /// <summary>
