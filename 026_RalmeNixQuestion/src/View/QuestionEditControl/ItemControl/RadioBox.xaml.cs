@@ -197,14 +197,14 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
             var sp = sender as FrameworkElement;
             if (sp != null)
             {
-                var temp =
+                var presenter =
                     VisualTreeHelper.GetParent((sp.Parent as StackPanel).Parent as Grid)
                         as ContentPresenter;
-                if (temp == null)
+                if (presenter == null)
                 {
                     return;
                 }
-                var item = temp.Content as CommonUIControl.QuestionControl.Core.ItemModel;
+                var item = presenter.Content as CommonUIControl.QuestionControl.Core.ItemModel;
                 if (item == null)
                 {
                     return;
