@@ -43,9 +43,9 @@ namespace RalmeNix.MindMap.Model
             // With a null or empty list pushMindMapList stays null, not an empty collection.
             if (this.JsonModel.pushMindMapList != null && this.JsonModel.pushMindMapList.Count > 0)
             {
-                var temp = from item in this.JsonModel.pushMindMapList
+                var pushVMs = from item in this.JsonModel.pushMindMapList
                            select new mindMapPushVM(item);
-                this.pushMindMapList = new ObservableCollection<mindMapPushVM>(temp);
+                this.pushMindMapList = new ObservableCollection<mindMapPushVM>(pushVMs);
             }
         }
 
