@@ -197,13 +197,13 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // CanResubmit is read as the value to send, so the toggle binding must already hold
             // the new state when the command runs. Local state changes only after the server
             // accepts it.
-            bool flag = CanResubmit;
+            bool canResubmit = CanResubmit;
             //提交请求
-            if (ModifyTaskAuthority(_teachChildTask.TaskId, _classId, "1", flag))
+            if (ModifyTaskAuthority(_teachChildTask.TaskId, _classId, "1", canResubmit))
             {
-                if (AnswerListViewModel != null) { AnswerListViewModel.CanResubmit = flag; }
-                TeachChildTaskInfo.SetCanResubmit(_teachChildTask, _classId, flag);
-                string msg = flag ? 
+                if (AnswerListViewModel != null) { AnswerListViewModel.CanResubmit = canResubmit; }
+                TeachChildTaskInfo.SetCanResubmit(_teachChildTask, _classId, canResubmit);
+                string msg = canResubmit ? 
                     LanguageFactory.GetStringByKey("GlobalLanguage_EnableDuplicateAnswerSuccess")
                     : LanguageFactory.GetStringByKey("GlobalLanguage_DisableDuplicateAnswerSuccess");
                 MsgBoxService.ShowPopupMsg(msg, true);
