@@ -257,7 +257,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         private bool ModifyTaskAuthority(string subTaskId, string cId, string operateType, bool isAllow)
         {
             //提交请求
-            SetSubTaskPropertyReq inout = new SetSubTaskPropertyReq()
+            SetSubTaskPropertyReq req = new SetSubTaskPropertyReq()
             {
                 subCourseTaskId = subTaskId,
                 classId = cId,
@@ -267,7 +267,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             string resultMsg;
             SetSubTaskPropertyResp resp;
             var service = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SetSubTaskPropertyReq, SetSubTaskPropertyResp>();
-            bool flag = service.GetJsonData(inout, out resp, out resultMsg, true);
+            bool flag = service.GetJsonData(req, out resp, out resultMsg, true);
             if (!flag)
                 MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OperationFail"), true);
             return flag;
