@@ -267,10 +267,10 @@ namespace RalmeNix.WorksLibrary.ViewModel
             string resultMsg;
             SetSubTaskPropertyResp resp;
             var service = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SetSubTaskPropertyReq, SetSubTaskPropertyResp>();
-            bool flag = service.GetJsonData(req, out resp, out resultMsg, true);
-            if (!flag)
+            bool isSuccess = service.GetJsonData(req, out resp, out resultMsg, true);
+            if (!isSuccess)
                 MsgBoxService.ShowPopupMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OperationFail"), true);
-            return flag;
+            return isSuccess;
         }
 
         /// <summary>
