@@ -1074,9 +1074,9 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 isLike = true;
             }
             pictureCommentResp resp;
-            bool flag = CommonHelper.CancelOrAddComment(workItem.Id, workItem.commentId, out resp, isLike);
+            bool isSuccess = CommonHelper.CancelOrAddComment(workItem.Id, workItem.commentId, out resp, isLike);
 
-            if (flag)
+            if (isSuccess)
             {
                 // isDelete "0" is treated as the work having been deleted, and the like count is
                 // left alone.
@@ -1127,8 +1127,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // Toggles between "1" and "0".
             string pictureRecommend = isRecommend ? defaultValue : value;
             string errMsg;
-            bool flag = CommonHelper.ModifyPictureRecommend(workItem.Id, pictureRecommend, out errMsg, EnumUtils.EnumToString(workItem.ResourceType));
-            if (flag)
+            bool isSuccess = CommonHelper.ModifyPictureRecommend(workItem.Id, pictureRecommend, out errMsg, EnumUtils.EnumToString(workItem.ResourceType));
+            if (isSuccess)
             {
                 workItem.isRecommend = isRecommend ? defaultValue : value;
                 //更新了缩略图视图中的未标记推荐的作品应该消失。但是列表图视图中的不会消失，所以先这样处理。
@@ -1184,8 +1184,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
             GetPicAndCatalogResp resp;
             IService<GetPicAndCatalogReq, GetPicAndCatalogResp> service = BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetPicAndCatalogReq, GetPicAndCatalogResp>();
             string errmsg;
-            bool flag = service.GetJsonData(req, out resp, out errmsg, true);
-            if (flag)
+            bool isSuccess = service.GetJsonData(req, out resp, out errmsg, true);
+            if (isSuccess)
             {
                 List<ClassPictureCatalog> pictureCatalogList = resp.pictureCatalogList;
                 if (pictureCatalogList != null)
