@@ -489,7 +489,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             };
 
             spScore.Children.Add(lblScore);
-            //19441文本框外发光是效果
+            //文本框外发光效果
             var scoreEffect = new TextEffect
             {
                 PositionStart = 0,
@@ -1390,8 +1390,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             }
 
             Grid.SetRow(rtbAnalay, RowIndex);
-            Grid.SetColumn(rtbAnalay, 1); //19445题目解析位置问题
-            Children.Add(rtbAnalay); //19445题目解析位置问题
+            Grid.SetColumn(rtbAnalay, 1);
+            Children.Add(rtbAnalay);
             RowIndex++;
 
             // The analysis file row is added last, and RowIndex is not advanced after it.
@@ -2179,7 +2179,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             content = QuestionConvertToEdit.GetImageHttpSrc(content);
             return content;
         }
-        //19457英语题目排版问题
+        //英语题目排版
         public static void ConvertToStandardFormat(Questionlist qs)
         {
             //XAML添加后转换问HTML格式存入数据库
