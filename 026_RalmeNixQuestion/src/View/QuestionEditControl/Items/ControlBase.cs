@@ -1375,23 +1375,23 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             Grid.SetColumn(lblNote, 0);
 
 
-            var rtbAnalay = new RichTextEditor { Name = "RichEditNode", };
-            rtbAnalay.SetBind("note", QuestionInfo);
+            var rtbAnalysis = new RichTextEditor { Name = "RichEditNode", };
+            rtbAnalysis.SetBind("note", QuestionInfo);
 
             if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() == LanguageType.en_US)
             {
                 lblNote.Margin = new Thickness(-4, -2, 0, 0);
-                rtbAnalay.Margin = new Thickness(-22, 0, 10, 0);
+                rtbAnalysis.Margin = new Thickness(-22, 0, 10, 0);
             }
             else
             {
                 lblNote.Margin = new Thickness(-1, -2, 0, 0);
-                rtbAnalay.Margin = new Thickness(-20, 0, 0, 0);
+                rtbAnalysis.Margin = new Thickness(-20, 0, 0, 0);
             }
 
-            Grid.SetRow(rtbAnalay, RowIndex);
-            Grid.SetColumn(rtbAnalay, 1);
-            Children.Add(rtbAnalay);
+            Grid.SetRow(rtbAnalysis, RowIndex);
+            Grid.SetColumn(rtbAnalysis, 1);
+            Children.Add(rtbAnalysis);
             RowIndex++;
 
             // The analysis file row is added last, and RowIndex is not advanced after it.
