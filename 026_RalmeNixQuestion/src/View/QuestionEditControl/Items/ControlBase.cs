@@ -1395,8 +1395,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             RowIndex++;
 
             // The analysis file row is added last, and RowIndex is not advanced after it.
-            var rowAnalayFile = new RowDefinition();
-            RowDefinitions.Add(rowAnalayFile);
+            var rowAnalysisFile = new RowDefinition();
+            RowDefinitions.Add(rowAnalysisFile);
 
             var finfo = new NoteFileInfo();
             finfo.Name = "NoteFileInfoCtrl";
