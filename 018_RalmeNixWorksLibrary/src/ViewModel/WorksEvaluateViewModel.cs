@@ -1145,7 +1145,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             IService<getPictureLikeClickReq, getPictureLikeClickResp> likeClickServer = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<getPictureLikeClickReq, getPictureLikeClickResp>();
             // Likes are fetched before comments, and comments are shown only when the like request
             // succeeded. If likes fail, only the like error is shown.
-            bool requestLickClick = likeClickServer.GetJsonData(recomReq, out likeClickResp);
+            bool requestLikeClick = likeClickServer.GetJsonData(recomReq, out likeClickResp);
 
             getPictureCommentReq commentReq = new getPictureCommentReq
             {
@@ -1158,7 +1158,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             DispatcherBeginInvoke(() =>
             {
                 LoadingVisibility = Visibility.Collapsed;
-                if (requestLickClick)
+                if (requestLikeClick)
                 {
                     LikeClickCount = likeClickResp.totalLikeClick;
                     LikeClickCreatorList = likeClickResp.LikeClickCreatorList;

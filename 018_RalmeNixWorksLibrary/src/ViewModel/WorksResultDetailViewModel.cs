@@ -1366,7 +1366,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             };
             var serviceLike = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<getPictureLikeClickReq, getPictureLikeClickResp>();
             //串行
-            var requestLickClick = serviceLike.GetJsonData(tagreqLike, out taglikeResp);
+            var requestLikeClick = serviceLike.GetJsonData(tagreqLike, out taglikeResp);
 
             var respComment = new getPictureCommentResp();
             var service = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<getPictureCommentReq, getPictureCommentResp>();
@@ -1375,7 +1375,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
             DispatcherBeginInvoke(new Action(() =>
             {
-                if (requestLickClick)//串行
+                if (requestLikeClick)//串行
                 {
                     //刷新总赞数
                     this.CurStuResult.likeCount = taglikeResp.totalLikeClick;
