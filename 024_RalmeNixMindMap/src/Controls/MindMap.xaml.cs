@@ -621,13 +621,13 @@ namespace RalmeNix.MindMap.Controls
             fileList.AddRange(dirs);
 
             //压缩文件
-            bool isSusess = CreateMindMapZipFile(zipPath, fileList, rootDir);
+            bool isSuccess = CreateMindMapZipFile(zipPath, fileList, rootDir);
             // The index file is deleted whether compression succeeds or fails, since it only
             // exists inside the archive.
             FileUtils.DeleteFile(jsonPath);
 
             //压缩是否成功
-            if (!isSusess)
+            if (!isSuccess)
             {
                 errorMessage = GlobalLanguageFactory.GetStringByKey("MindMap_CompressedFailed");
                 md5Code = string.Empty;
