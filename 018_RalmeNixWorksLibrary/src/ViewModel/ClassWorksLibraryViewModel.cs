@@ -212,13 +212,12 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
         private void WorksEvaluateCommandExcule(ClassWorkItem obj)
         {
-            var w = obj;
-            bool result = CommonHelper.OpenWorkShowView(w);
+            bool result = CommonHelper.OpenWorkShowView(obj);
             if (result)
             {
                 //查询作品在作品的库的第几页第几个
                 int index = CommonHelper.CalcWorkInWorksIndex(
-                    ClassWorksTList, w, ResourcePaperInfo.PageSize);
+                    ClassWorksTList, obj, ResourcePaperInfo.PageSize);
                 // The page count is TotalNum divided by PageSize, rounded up. 45 works at 20 per
                 // page gives 3 pages.
                 int allPage = TotalNum % StringUtils.ToInt(ResourcePaperInfo.PageSize) == 0
@@ -233,7 +232,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     PageIndex = index,
                     AllPage = allPage,
                     CatalogId = CatalogId,
-                    PicId = w.Id,
+                    PicId = obj.Id,
                     FileSortOrder = ((int)SortOrder).ToString(),
                     ViewTypeDetail = "list",
                     WorksCount = ClassWorksTList.Count(e => e.ResourceType != WorksFileTypes.WorksCatalog).ToString(),//文件（图片，视频，AIMAP）数量
