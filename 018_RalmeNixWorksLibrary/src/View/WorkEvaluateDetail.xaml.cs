@@ -343,17 +343,17 @@ namespace RalmeNix.WorksLibrary.View
             // register again, even when the payload below is rejected.
             msger.UnRegister(WorksLibraryMsg.MSG_MODIFYWORKSWORD, this);
             if (obj == null) return;
-            var p = obj as List<string>;
+            var payload = obj as List<string>;
             // The payload is [0] the new picture URL and [1] its MD5. A missing item means nothing
             // is saved.
-            if (p == null || p.Count < 2) return;
+            if (payload == null || payload.Count < 2) return;
             // An unchanged MD5 means the image was not modified, so nothing is submitted.
-            if (p[1].Equals(ViewModel.CurrentSelectPicture.fileMd5)) return;
+            if (payload[1].Equals(ViewModel.CurrentSelectPicture.fileMd5)) return;
             var req=new PrivateSubmitPicReq();
             var resp=new PrivateSubmitPicResp();
             req.pictureInfoList = new List<PictureInfo>();
-            this.ViewModel.CurrentSelectPicture.picUrl = p[0];
-            this.ViewModel.CurrentSelectPicture.fileMd5 = p[1];
+            this.ViewModel.CurrentSelectPicture.picUrl = payload[0];
+            this.ViewModel.CurrentSelectPicture.fileMd5 = payload[1];
             req.pictureInfoList.Add(this.ViewModel.CurrentSelectPicture);
             var jsonService = BusinessLaunchCommonFactory.GetInstance()
                 .GetJsonDataService<PrivateSubmitPicReq, PrivateSubmitPicResp>();
@@ -379,14 +379,14 @@ namespace RalmeNix.WorksLibrary.View
             var msger= CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             msger.UnRegister(MindMapMsg.MSG_MINDMAP_ADDTOWORKSLIBRARY, this);
             if (obj == null) return;
-            var p = obj as List<string>;
+            var payload = obj as List<string>;
             // The payload is [0] the file URL, [1] the snapshot URL, [2] the MD5 and [3] the name.
             // Fewer than four items means nothing is saved.
-            if (p == null || p.Count < 4) return;
-            var picUrl = p[0];
-            var snapshotUrl = p[1];
-            var fileMd5 = p[2];
-            var name = p[3];
+            if (payload == null || payload.Count < 4) return;
+            var picUrl = payload[0];
+            var snapshotUrl = payload[1];
+            var fileMd5 = payload[2];
+            var name = payload[3];
             var req=new PrivateSubmitPicReq();
             var resp=new PrivateSubmitPicResp();
             req.pictureInfoList = new List<PictureInfo>();
