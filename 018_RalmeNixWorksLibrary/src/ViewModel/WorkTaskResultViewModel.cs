@@ -310,9 +310,9 @@ namespace RalmeNix.WorksLibrary.ViewModel
         private void DisposeTaskRequireView()
         {
             if (TaskRequireView == null) return;
-            var d = TaskRequireView as ITeachChildTaskView;
-            if (d == null) return;
-            d.Dispose();
+            var childTaskView = TaskRequireView as ITeachChildTaskView;
+            if (childTaskView == null) return;
+            childTaskView.Dispose();
             TaskRequireView = null;
         }
 
