@@ -48,13 +48,13 @@ namespace RalmeNix.WorksLibrary.View
 
         private void RegisterMsg()
         {
-            var m = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
+            var messenger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
             // Unregistering before registering keeps a second Loaded (the control is re-added to a
             // tree) from subscribing the same callback twice.
-            m.UnRegister(TeachLayerMsg.MSG_TOPLAYERCHANGED, this);
-            m.Register<string>(TeachLayerMsg.MSG_TOPLAYERCHANGED, TeachTopLayerChangedCallback, this);
-            m.UnRegister(AddinService.Message.WorksLibraryMsg.MSG_RESULT_PICTURE_TOGGLE, this);
-            m.Register<RoutedPropertyChangedEventArgs<PictureViewStateChangedEventArgs>>(
+            messenger.UnRegister(TeachLayerMsg.MSG_TOPLAYERCHANGED, this);
+            messenger.Register<string>(TeachLayerMsg.MSG_TOPLAYERCHANGED, TeachTopLayerChangedCallback, this);
+            messenger.UnRegister(AddinService.Message.WorksLibraryMsg.MSG_RESULT_PICTURE_TOGGLE, this);
+            messenger.Register<RoutedPropertyChangedEventArgs<PictureViewStateChangedEventArgs>>(
                 AddinService.Message.WorksLibraryMsg.MSG_RESULT_PICTURE_TOGGLE, ViewVisibilityCallBack, this);
         }
 
@@ -87,8 +87,8 @@ namespace RalmeNix.WorksLibrary.View
         {
             // Only the top-layer message is released here; the picture-toggle subscription made in
             // RegisterMsg stays registered after unload.
-            var m = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
-            m.UnRegister(TeachLayerMsg.MSG_TOPLAYERCHANGED, this);
+            var messenger = CoreFactory.GetInstance().GetMessangerService().GetMessanger();
+            messenger.UnRegister(TeachLayerMsg.MSG_TOPLAYERCHANGED, this);
         }
 
         /// <summary>
@@ -146,11 +146,11 @@ namespace RalmeNix.WorksLibrary.View
 
         private void BtnCloseOnClick(object sender, RoutedEventArgs e)
         {
-            var m = CoreFactory.GetInstance().GetMessangerService();
+            var messengerService = CoreFactory.GetInstance().GetMessangerService();
             // Passing null clears the pupil choice on the listeners before the work list is told
             // to refresh.
-            m.GetMessanger().NotifyColleagues(PushMsg.MSG_PLChoiceStuCallBack, null);
-            m.GetMessanger().NotifyColleagues(PushMsg.MSG_Close_RefreshWorkList);
+            messengerService.GetMessanger().NotifyColleagues(PushMsg.MSG_PLChoiceStuCallBack, null);
+            messengerService.GetMessanger().NotifyColleagues(PushMsg.MSG_Close_RefreshWorkList);
             Close();
         }
 
