@@ -428,9 +428,9 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             qs.answerlist = new List<GetQuestionAddReq.Answerlist>();
             // This throws NullReferenceException if CreateItemContainer did not produce a
             // ConnectionBox.
-            string aa = ConnectionContiner.GetAnswer();
+            string answer = ConnectionContiner.GetAnswer();
             // The whole answer is stored as a single entry, with score 0 and sequence number "0".
-            qs.answerlist.Add(new GetQuestionAddReq.Answerlist() { content = aa, score = 0, sequenceno = "0" });
+            qs.answerlist.Add(new GetQuestionAddReq.Answerlist() { content = answer, score = 0, sequenceno = "0" });
         }
 
 
