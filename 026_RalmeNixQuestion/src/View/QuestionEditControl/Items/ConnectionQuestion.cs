@@ -78,12 +78,12 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
             var maxItems = 4;
             if (null != QuestionRuleList && QuestionRuleList.Count > 0)
             {
-                var list1 = QuestionRuleList.Where(o => o.questionType == QuestionInfo.typelevel).ToList();
+                var typeRules = QuestionRuleList.Where(o => o.questionType == QuestionInfo.typelevel).ToList();
                 // Convert.ToInt32 throws FormatException when itemCount holds text that is not a
                 // number.
-                if (list1.Any() && !string.IsNullOrEmpty(list1[0].itemCount) && Convert.ToInt32(list1[0].itemCount) < maxItems)
+                if (typeRules.Any() && !string.IsNullOrEmpty(typeRules[0].itemCount) && Convert.ToInt32(typeRules[0].itemCount) < maxItems)
                 {
-                    maxItems = Convert.ToInt32(list1[0].itemCount);
+                    maxItems = Convert.ToInt32(typeRules[0].itemCount);
                 }
             }
             for (int i = 0; i < maxItems; i++)
