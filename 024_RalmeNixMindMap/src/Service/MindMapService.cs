@@ -32,11 +32,11 @@ namespace RalmeNix.MindMap.Service
                 {
                     // Only the URI of the unzipped result is copied into a fresh ResourceInfo, so
                     // the view model receives no other field of the download result.
-                    AddinService.Model.Resource.ResourceInfo info2 = new AddinService.Model.Resource.ResourceInfo();
-                    info2.UriInfo = new AddinService.Model.Resource.ResourceUriInfo();
-                    info2.UriInfo.Uri = info.ResourceInfo.UriInfo.Uri;
+                    AddinService.Model.Resource.ResourceInfo unzippedInfo = new AddinService.Model.Resource.ResourceInfo();
+                    unzippedInfo.UriInfo = new AddinService.Model.Resource.ResourceUriInfo();
+                    unzippedInfo.UriInfo.Uri = info.ResourceInfo.UriInfo.Uri;
                     MindMapReadOnlyViewModel vm = new MindMapReadOnlyViewModel();
-                    vm.SetResourceInfo(info2);
+                    vm.SetResourceInfo(unzippedInfo);
 
                     MindMapReadOnlyView view = new MindMapReadOnlyView();
                     view.SetViewModel(vm);
