@@ -723,7 +723,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
 
             string msg;
             var result = CommonHelper.ModifyPictureRecommend(
-                workItem.Id, newRecommend, out msg, EnumUtils.EnumToString((WorksFileTypes) workItem.ResourceType));
+                workItem.Id, newRecommend, out msg, EnumUtils.EnumToString(workItem.ResourceType));
             if (result)
             {
                 workItem.isRecommend = isCancel ? notRecommend : isRecommend;
