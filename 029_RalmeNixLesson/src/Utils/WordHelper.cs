@@ -123,8 +123,8 @@ namespace RalmeNix.Lesson.Utils
             else
             {
                 IDownloadService downloadService = BusinessFactory.GetInstance().GetDownloadService();
-                bool b = downloadService.DownFileAttachTag(downloadPath, tpData.DownloadLocalPath, tpData, OnDownloadComplete);
-                if (!b)
+                bool isSuccess = downloadService.DownFileAttachTag(downloadPath, tpData.DownloadLocalPath, tpData, OnDownloadComplete);
+                if (!isSuccess)
                 {
                     curOpenFile.Remove(tpData.DownloadLocalPath);
                     // On a synchronous download failure this helper drops its service, so the same
@@ -138,15 +138,15 @@ namespace RalmeNix.Lesson.Utils
             }
         }
 
-        private void OnDownloadComplete(object oO, bool b, string arg3, object arg4)
+        private void OnDownloadComplete(object oO, bool isSuccess, string arg3, object arg4)
         {
             if (!(oO is TeachPlanDataInfo))
                 return;
             TeachPlanDataInfo tpData = ((TeachPlanDataInfo)oO);
-            // The hash is taken before b is checked, so it runs on whatever file exists at the
+            // The hash is taken before isSuccess is checked, so it runs on whatever file exists at the
             // path even after a failed download.
             tpData.fileMd5 = FileUtils.GetMd5HashFromFile(tpData.DownloadLocalPath);
-            if (!b)
+            if (!isSuccess)
             {
                 curOpenFile.Remove(tpData.DownloadLocalPath);
                 string str = string.Format("打开教案（pk:{0},名称:{1}）,文件下载错误,l:{2}",
