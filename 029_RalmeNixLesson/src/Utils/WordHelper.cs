@@ -138,11 +138,11 @@ namespace RalmeNix.Lesson.Utils
             }
         }
 
-        private void OnDownloadComplete(object oO, bool isSuccess, string arg3, object arg4)
+        private void OnDownloadComplete(object tag, bool isSuccess, string arg3, object arg4)
         {
-            if (!(oO is TeachPlanDataInfo))
+            if (!(tag is TeachPlanDataInfo))
                 return;
-            TeachPlanDataInfo tpData = ((TeachPlanDataInfo)oO);
+            TeachPlanDataInfo tpData = ((TeachPlanDataInfo)tag);
             // The hash is taken before isSuccess is checked, so it runs on whatever file exists at the
             // path even after a failed download.
             tpData.fileMd5 = FileUtils.GetMd5HashFromFile(tpData.DownloadLocalPath);
@@ -157,17 +157,17 @@ namespace RalmeNix.Lesson.Utils
                 return;
             }
 
-            _officeDocService.OpenDoc(tpData.DownloadLocalPath, oO, _callback);
+            _officeDocService.OpenDoc(tpData.DownloadLocalPath, tag, _callback);
         }
 
-        private void OnEmployChange(string s, object oO, ReturnVal isOk, bool isSameLastModify)
+        private void OnEmployChange(string filePath, object tag, ReturnVal isOk, bool isSameLastModify)
         {
-            if (!(oO is TeachPlanDataInfo))
+            if (!(tag is TeachPlanDataInfo))
                 return;
-            TeachPlanDataInfo tpData = ((TeachPlanDataInfo)oO);
+            TeachPlanDataInfo tpData = ((TeachPlanDataInfo)tag);
             // The callback may fire for other documents. Only the one whose path matches this data
             // object is handled here.
-            if (tpData.DownloadLocalPath != s)
+            if (tpData.DownloadLocalPath != filePath)
                 return;
 
             // Watching stops before the service reference is cleared. After this point
