@@ -449,19 +449,19 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                                         queryStuInfo.taskResult.resultPicList.Where(o => !o.fileType.ToLower().Equals("zip")));
                             }
                             //增加删除未提交数据
-                            var t = UnSubmitStudentList.FirstOrDefault(o => o.groupId.Equals(group.groupId));
-                            if (t != null)
+                            var unsubmittedGroup = UnSubmitStudentList.FirstOrDefault(o => o.groupId.Equals(group.groupId));
+                            if (unsubmittedGroup != null)
                             {
                                 // When the last student of a group is removed from the unsubmitted
                                 // list, the group entry is dropped as well, so empty groups never
                                 // show there.
-                                var q  = t.studentList.FirstOrDefault(o => o.studentId.Equals(stuInfo.studentId));
-                                if (q!=null)
+                                var unsubmittedStudent  = unsubmittedGroup.studentList.FirstOrDefault(o => o.studentId.Equals(stuInfo.studentId));
+                                if (unsubmittedStudent!=null)
                                 {
-                                    t.studentList.Remove(q);
-                                    if (t.studentList.Count==0)
+                                    unsubmittedGroup.studentList.Remove(unsubmittedStudent);
+                                    if (unsubmittedGroup.studentList.Count==0)
                                     {
-                                        UnSubmitStudentList.Remove(t);
+                                        UnSubmitStudentList.Remove(unsubmittedGroup);
                                     }
                                 }
                             }
@@ -484,13 +484,13 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         }
                         else if ("2".Equals(stuInfo.status))//增加未提交数据
                         {
-                            var t = UnSubmitStudentList.FirstOrDefault(o => o.groupId.Equals(group.groupId));
-                            if (t != null)
+                            var unsubmittedGroup = UnSubmitStudentList.FirstOrDefault(o => o.groupId.Equals(group.groupId));
+                            if (unsubmittedGroup != null)
                             {
-                                var o = t.studentList.Count(j => j.studentId.Equals(stuInfo.studentId));
-                                if (o == 0)
+                                var sameStudentCount = unsubmittedGroup.studentList.Count(j => j.studentId.Equals(stuInfo.studentId));
+                                if (sameStudentCount == 0)
                                 {
-                                    t.studentList.Add(new TaskResultModel
+                                    unsubmittedGroup.studentList.Add(new TaskResultModel
                                     {
                                         studentId = stuInfo.studentId
                                         ,
