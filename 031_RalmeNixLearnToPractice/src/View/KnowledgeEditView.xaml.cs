@@ -66,13 +66,13 @@ namespace RalmeNix.LearnToPractice.View
             // Any open edit is discarded without saving before the page changes, because the row
             // grids are rebuilt for the new page.
             CancelEdit();
-            KnowledgeEditViewModel c = this.DataContext as KnowledgeEditViewModel;
-            if (c == null)
+            KnowledgeEditViewModel vm = this.DataContext as KnowledgeEditViewModel;
+            if (vm == null)
             {
                 return;
             }
             var find = PagerCtrl.PageIndex;
-            c.DisplayPage(find);
+            vm.DisplayPage(find);
 
         }
 
