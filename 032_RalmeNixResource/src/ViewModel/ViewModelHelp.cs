@@ -337,8 +337,8 @@ namespace RalmeNix.Resource.ViewModel
             // Under an hour the "00:" prefix is cut off at the first colon, leaving mm:ss.
             if (ts.Hours == 0)
             {
-                var s = ts.ToString().IndexOf(':');
-                result = ts.ToString().Substring(s + 1);
+                var colonIndex = ts.ToString().IndexOf(':');
+                result = ts.ToString().Substring(colonIndex + 1);
             }
             return result;
         }
