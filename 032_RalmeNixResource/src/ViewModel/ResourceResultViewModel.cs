@@ -589,8 +589,8 @@ namespace RalmeNix.Resource.ViewModel
             {
                 // "Unsubmitted" means no answer list, or every answer has submitStatus "0". Other
                 // statuses count neither as submitted nor as unsubmitted.
-                var un = childGroup.student4GroupList.Any(s => s.contentAnswerList == null || s.contentAnswerList.All(a => "0".Equals(a.submitStatus)));
-                if (un)
+                var hasUnsubmitted = childGroup.student4GroupList.Any(s => s.contentAnswerList == null || s.contentAnswerList.All(a => "0".Equals(a.submitStatus)));
+                if (hasUnsubmitted)
                 {
                     var newGroup = new RatioGroupInfo { groupId = childGroup.groupId, groupName = childGroup.groupName, studentList = new ObservableCollection<TaskResultModel>() };
                     foreach (var stu in childGroup.student4GroupList.Where(stu => stu.contentAnswerList == null || stu.contentAnswerList.All(a => "0".Equals(a.submitStatus))).Select(stu => new TaskResultModel { studentId = stu.studentId, studentName = stu.studentName }))
