@@ -108,7 +108,7 @@ namespace RalmeNix.ResourceFlow.Component
         /// </summary>
         public void RunAsync()
         {
-            GetResourceDetials();
+            GetResourceDetails();
         }
 
         public void Cancel()
@@ -124,7 +124,7 @@ namespace RalmeNix.ResourceFlow.Component
         /// <summary>
         /// 异步访问资源详情
         /// </summary>
-        private void GetResourceDetials()
+        private void GetResourceDetails()
         {
             if (null == _resourceInfo)
             {
