@@ -71,7 +71,7 @@ namespace RalmeNix.Projection.Model
         /// </summary>
         /// <param name="socket"></param>
         /// <param name="imageData"></param>
-        public void RecviveControlData(Socket socket, byte[] imageData)
+        public void ReceiveControlData(Socket socket, byte[] imageData)
         {
             if (_currentSocketObj == null)
             {

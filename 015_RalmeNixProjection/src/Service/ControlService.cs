@@ -177,7 +177,7 @@ namespace RalmeNix.Projection.Service
             var curSession = _sessions[socket] as ControlSession;
             if (curSession != null)
             {
-                curSession.RecviveControlData(socket, data);
+                curSession.ReceiveControlData(socket, data);
                 ThreadPool.QueueWorkItem(ReadMsg, curSession, WorkItemPriority.Normal);
             }
         }
