@@ -351,7 +351,7 @@ namespace RalmeNix.Projection.Model
         /// </summary>
         /// <param name="socket"></param>
         /// <param name="imageData"></param>
-        public void RecviveImageData(Socket socket, byte[] imageData)
+        public void ReceiveImageData(Socket socket, byte[] imageData)
         {
             if (_currentSocketObj == null)
             {

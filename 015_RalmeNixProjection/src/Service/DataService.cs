@@ -211,7 +211,7 @@ namespace RalmeNix.Projection.Service
 
             DataSession curSession = _sessions[socket] as DataSession;
             if (curSession != null)
-                curSession.RecviveImageData(socket, imageData);
+                curSession.ReceiveImageData(socket, imageData);
 
         }
 
