@@ -489,7 +489,7 @@ namespace RalmeNix.Projection.Service
                     //准备投影
                 case ControlMsgType.PrepareProjectionInt32:
 
-                    PreparePorjection(msg.Content, socket);
+                    PrepareProjection(msg.Content, socket);
                     var destination = GetVirtualXmppDestination(msg, virtualXmppMeta);
                     if (!string.IsNullOrEmpty(destination))
                     {
@@ -532,7 +532,7 @@ namespace RalmeNix.Projection.Service
                         //如果来源是授课中心则不用响应
                         if (virtualXmppMeta.Source != ControlSourceEnum.TeacherCenter)
                         {
-                            ResponseShutdownAllPorjection(message, result, socket);
+                            ResponseShutdownAllProjection(message, result, socket);
                         }
 
                         SyncOtherApplication(socket);
@@ -647,7 +647,7 @@ namespace RalmeNix.Projection.Service
                         UpdateAllUserStatus("0");
 
                         var isSuccess = _projectionService.DataService.Sessions != null;
-                        ResponsePorjectionZoomIn(content, isSuccess, socket);
+                        ResponseProjectionZoomIn(content, isSuccess, socket);
                     }
                     else
                     {
@@ -707,7 +707,7 @@ namespace RalmeNix.Projection.Service
                         UpdateAllUserStatus("0");
 
                         var isSuccess = _projectionService.DataService.Sessions != null;
-                        ResponsePorjectionZoomOut(content, isSuccess, socket);
+                        ResponseProjectionZoomOut(content, isSuccess, socket);
                     }
                     else
                     {
@@ -733,7 +733,7 @@ namespace RalmeNix.Projection.Service
         /// </summary>
         /// <param name="content">准备投影消息</param>
         /// <param name="socket"></param>
-        private void PreparePorjection(byte[] content, Socket socket)
+        private void PrepareProjection(byte[] content, Socket socket)
         {
             Log.Write(LogType.Info, "ControlService.PreparePorjection Start", "准备投影" + SocketMsg.BytesToString(content));
 
@@ -762,7 +762,7 @@ namespace RalmeNix.Projection.Service
                 if (UserInfoList.Count >= ProjectionPanel.DefaultMaxProjection)
                 {
                     Log.Write(LogType.Error, "ControlService.PreparePorjection ", "投影人数超过 " + ProjectionPanel.DefaultMaxProjection);
-                    ResponsePreparePorjection(false, userInfo.ToStringWithOutStatus(), socket);
+                    ResponsePrepareProjection(false, userInfo.ToStringWithOutStatus(), socket);
                     return;
                 }
 
@@ -818,7 +818,7 @@ namespace RalmeNix.Projection.Service
                 });
             }
             //返回投影请求的回应
-            ResponsePreparePorjection(true, userInfo.ToStringWithOutStatus(), socket);
+            ResponsePrepareProjection(true, userInfo.ToStringWithOutStatus(), socket);
 
             AsyncInvokeUtils.Invoke(() =>
             {
@@ -1120,7 +1120,7 @@ namespace RalmeNix.Projection.Service
         /// <summary>
         /// 响应放大投影
         /// </summary>
-        private void ResponsePorjectionZoomIn(byte[] content, bool isSuccess, Socket socket)
+        private void ResponseProjectionZoomIn(byte[] content, bool isSuccess, Socket socket)
         {
             Log.Write(LogType.Info, "ControlService.ResponsePorjectionZoomIn 响应放大投影 Start", SocketMsg.BytesToString(content));
 
@@ -1145,7 +1145,7 @@ namespace RalmeNix.Projection.Service
         /// <summary>
         /// 响应缩小投影
         /// </summary>
-        private void ResponsePorjectionZoomOut(byte[] content, bool isSuccess, Socket socket)
+        private void ResponseProjectionZoomOut(byte[] content, bool isSuccess, Socket socket)
         {
             Log.Write(LogType.Info, "ControlService.ResponsePorjectionZoomOut 响应缩小投影 Start", SocketMsg.BytesToString(content));
 
@@ -1170,7 +1170,7 @@ namespace RalmeNix.Projection.Service
         /// <summary>
         /// 响应关闭全部投影
         /// </summary>
-        private void ResponseShutdownAllPorjection(string content, bool isSuccess, Socket socket)
+        private void ResponseShutdownAllProjection(string content, bool isSuccess, Socket socket)
         {
             Log.Write(LogType.Info, "ControlService.ResponseShutdownAllPorjection Start", "响应关闭全部投影");
 
@@ -1193,7 +1193,7 @@ namespace RalmeNix.Projection.Service
         /// <summary>
         /// 回应准备投影
         /// </summary>
-        private void ResponsePreparePorjection(bool isSuccess, string userInfo, Socket socket)
+        private void ResponsePrepareProjection(bool isSuccess, string userInfo, Socket socket)
         {
             Log.Write(LogType.Info, "ControlService.ResponsePreparePorjection Start", "回应准备投影");
 
