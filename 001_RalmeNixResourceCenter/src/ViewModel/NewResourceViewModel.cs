@@ -717,10 +717,10 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 resourceList = resoueceList
             };
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<RefreshDownloadStatusReq, RefreshDownloadStatusResp>()
-                .GetJsonData(req, RefueshDownLoadCallback, true);
+                .GetJsonData(req, RefreshDownLoadCallback, true);
         }
 
-        private void RefueshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, Exception arg3)
+        private void RefreshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, Exception arg3)
         {
             if (b && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
             {

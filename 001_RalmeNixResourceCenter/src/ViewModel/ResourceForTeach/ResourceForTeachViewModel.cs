@@ -829,12 +829,12 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
             {
                 resourceList = resourceList
             };
-            // The request is asynchronous. RefueshDownLoadCallback decides whether the timer fires
+            // The request is asynchronous. RefreshDownLoadCallback decides whether the timer fires
             // again.
-            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<RefreshDownloadStatusReq, RefreshDownloadStatusResp>().GetJsonData(objReq, RefueshDownLoadCallback);
+            BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<RefreshDownloadStatusReq, RefreshDownloadStatusResp>().GetJsonData(objReq, RefreshDownLoadCallback);
         }
 
-        private void RefueshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, Exception arg3)
+        private void RefreshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, Exception arg3)
         {
             // On failure, a null response or an empty list, the code falls through to clear the
             // flag, so polling stops until another download is queued.
