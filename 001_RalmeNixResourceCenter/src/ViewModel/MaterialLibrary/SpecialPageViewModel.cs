@@ -211,7 +211,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary
         /// <summary>
         /// 资源同步
         /// </summary>
-        public void SyscResource(Theme specialTreeModel)
+        public void SyncResource(Theme specialTreeModel)
         {
             // Status "2" means a sync is running: the user is warned, and the check below also
             // returns, since only "1" may start a download.
