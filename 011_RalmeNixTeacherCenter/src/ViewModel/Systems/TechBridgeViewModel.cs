@@ -168,7 +168,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.Systems
                 JsonModel.PrepareLog.QueryPrepareLogList.PrepareLogInfo preparelog = GetPreparelogByScheduleId(TeacherCenterBootstrapper.TeacherContext.CurrentLoginUser.UserInfo.scheduleId, out errormessage);
                 if (preparelog == null)
                 {
-                    preparelog = CreateDeafultPreparelog(out errormessage);
+                    preparelog = CreateDefaultPreparelog(out errormessage);
                     if (preparelog != null)
                     {
                         //查询成功的话，就用所有的备课本，并且将该备课本添加成为备课记录
@@ -385,7 +385,7 @@ namespace RalmeNix.TeacherCenter.ViewModel.Systems
         /// 创建一个预备课表
         /// </summary>
         /// <returns></returns>
-        private JsonModel.PrepareLog.QueryPrepareLogList.PrepareLogInfo CreateDeafultPreparelog(out string errormessage)
+        private JsonModel.PrepareLog.QueryPrepareLogList.PrepareLogInfo CreateDefaultPreparelog(out string errormessage)
         {
             AddPreparelogInfoReq addPreparelogInfoReq = new AddPreparelogInfoReq()
             {
