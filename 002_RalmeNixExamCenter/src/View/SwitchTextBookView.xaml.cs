@@ -184,7 +184,7 @@ namespace RalmeNix.ExamCenter.View
             // These steps run in this order for a reason: the fields are set from the theme id,
             // the defaults are prepared, the query control gets its data, and the header labels
             // are filled, all before the first search.
-            this._viewModel.InitFileds(_selectedthemeId);
+            this._viewModel.InitFields(_selectedthemeId);
             this._viewModel.SetPrepareDefault();
             bookQueryCtrl.SetData(this._viewModel.GetStudyFactorData(true));
             this.SetBookSelectedPropertiesText();

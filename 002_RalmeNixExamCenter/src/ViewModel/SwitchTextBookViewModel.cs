@@ -745,7 +745,7 @@ namespace RalmeNix.ExamCenter.ViewModel
             // Brings the selection list up to date before deleting, so the removal further down
             // works on current data.
             RefreshSelecteBookList();
-            // The book passed to InitFileds as in use can never be deleted. The user is told and
+            // The book passed to InitFields as in use can never be deleted. The user is told and
             // nothing is sent.
             if (!string.IsNullOrEmpty(_selectedthemeId) && _selectedthemeId == book.themeId)
             {
@@ -865,7 +865,7 @@ namespace RalmeNix.ExamCenter.ViewModel
         /// Records the theme currently in use, which blocks its deletion, and picks up the active
         /// language.
         /// </summary>
-        public void InitFileds(string usingThemeId)
+        public void InitFields(string usingThemeId)
         {
             _selectedthemeId = usingThemeId;
 
