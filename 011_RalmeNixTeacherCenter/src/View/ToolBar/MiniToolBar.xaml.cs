@@ -217,10 +217,10 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         #region 底部工具渲染
         /// <summary>
         /// In small mode the label is emptied, leaving the tooltip as the only text. When content
-        /// is given, it opens on mouse enter and, if bAutoCollpase is set, closes when the pointer
+        /// is given, it opens on mouse enter and, if bAutoCollapse is set, closes when the pointer
         /// leaves it.
         /// </summary>
-        private TeachToolBarButton GenerateToolButton(string strName, string textKey, string imgName, UserControl content = null, bool bHasTitle = false, bool bAutoCollpase = true)
+        private TeachToolBarButton GenerateToolButton(string strName, string textKey, string imgName, UserControl content = null, bool bHasTitle = false, bool bAutoCollapse = true)
         {
             var btn = new TeachToolBarButton
             {
@@ -243,7 +243,7 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
             }
             btn.MenuContent = content;
             btn.NotifyOpenWithMouseEnter = true;
-            if (bAutoCollpase)
+            if (bAutoCollapse)
             {
                 content.MouseLeave += (sender, args) =>
                 {
