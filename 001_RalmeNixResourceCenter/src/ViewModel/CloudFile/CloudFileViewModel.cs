@@ -518,13 +518,13 @@ namespace RalmeNix.ResourceCenter.ViewModel.CloudFile
             {
                 return;
             }
-            foreach (var expaededCatalog in _expandedCatalogs)
+            foreach (var expandedCatalog in _expandedCatalogs)
             {
                 foreach (var catalogInfo in CloudFileInfos)
                 {
-                    if (expaededCatalog.CatalogType == catalogInfo.CatalogType)
+                    if (expandedCatalog.CatalogType == catalogInfo.CatalogType)
                     {
-                        CloudCatalogInfo caloCatalogInfo = catalogInfo.GetCalogById(expaededCatalog.Id);
+                        CloudCatalogInfo caloCatalogInfo = catalogInfo.GetCalogById(expandedCatalog.Id);
                         if (caloCatalogInfo != null)
                         {
                             caloCatalogInfo.Expanded = true;
