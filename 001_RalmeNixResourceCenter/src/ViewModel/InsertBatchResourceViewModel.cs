@@ -308,12 +308,12 @@ namespace RalmeNix.ResourceCenter.ViewModel
                     return;
                 }
                 var req = new DeleteClassPictureReq();
-                var tempPicutureInfo = new RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog.Catalog2Picture();
-                tempPicutureInfo.picId = data.SavePictureInfo.picId;
-                tempPicutureInfo.resourceType = data.SavePictureInfo.resourceType;
+                var tempPictureInfo = new RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog.Catalog2Picture();
+                tempPictureInfo.picId = data.SavePictureInfo.picId;
+                tempPictureInfo.resourceType = data.SavePictureInfo.resourceType;
                 req.catalog2PictureList = new List<RalmeNix.JsonModel.WorksLibrary.savePictureToClassCatalog.Catalog2Picture>()
                     {
-                        tempPicutureInfo
+                        tempPictureInfo
                     };
                 RalmeNix.JsonModel.WorksLibrary.Evaluate.deletePictureCommentResp resp;
                 string msg;
