@@ -948,8 +948,8 @@ namespace RalmeNix.ExamCenter.View
                 }
                 DeleteSmartThemeInfoReq deleteReq = new DeleteSmartThemeInfoReq();
                 deleteReq.themeId = theme.themeId;
-                DeleteSmartThemeInfoResp repDelte;
-                bReturn = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteSmartThemeInfoReq, DeleteSmartThemeInfoResp>().GetJsonData(deleteReq, out repDelte);
+                DeleteSmartThemeInfoResp repDelete;
+                bReturn = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteSmartThemeInfoReq, DeleteSmartThemeInfoResp>().GetJsonData(deleteReq, out repDelete);
             }
             else
             {
@@ -962,8 +962,8 @@ namespace RalmeNix.ExamCenter.View
                 deleteReq.content.contentNo = theme.themeId;
                 deleteReq.content.subContentType = EnumUtils.EnumToString(JsonModel.Public.Enum.SubContentTypeEnum.SmartPaper);
                 deleteReq.content.shareRange = EnumUtils.EnumToString(JsonModel.Public.Enum.ShareRangeEnum.Private);
-                DeleteMyContentResp repDelte;
-                bReturn = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteMyContentReq, DeleteMyContentResp>().GetJsonData(deleteReq, out repDelte);
+                DeleteMyContentResp repDelete;
+                bReturn = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteMyContentReq, DeleteMyContentResp>().GetJsonData(deleteReq, out repDelete);
             }
             if (!bReturn)
             {
