@@ -83,11 +83,11 @@ namespace RalmeNix.ResourcePush.Control
                         var mindMap = new MindMapSnapShotControl();
                         // An empty path binds to the child's inherited DataContext, not to
                         // AnsweInfo as in the "0"/"1" case.
-                        var mindMapBingding = new Binding()
+                        var mindMapBinding = new Binding()
                         {
                             Path = new PropertyPath(""),
                         };
-                        BindingOperations.SetBinding(mindMap, MindMapSnapShotControl.ControlDataContentProperty, mindMapBingding);
+                        BindingOperations.SetBinding(mindMap, MindMapSnapShotControl.ControlDataContentProperty, mindMapBinding);
                         ratioControl.SnapShotPresenter.Child = mindMap;
                     }
                     else if (ratioControl.TaskType.Equals("6"))
@@ -98,11 +98,11 @@ namespace RalmeNix.ResourcePush.Control
                             VerticalAlignment = VerticalAlignment.Stretch
                         };
 
-                        var picSnapShotCtBingding = new Binding()
+                        var picSnapShotCtBinding = new Binding()
                         {
                             Path = new PropertyPath(""),
                         };
-                        BindingOperations.SetBinding(pictureSnapShotControl, PictrueSnapShotControl.ControlDataContentProperty, picSnapShotCtBingding);
+                        BindingOperations.SetBinding(pictureSnapShotControl, PictrueSnapShotControl.ControlDataContentProperty, picSnapShotCtBinding);
                         ratioControl.SnapShotPresenter.Child = pictureSnapShotControl;
                     }
                 }
