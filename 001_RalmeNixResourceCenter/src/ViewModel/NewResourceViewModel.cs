@@ -708,13 +708,13 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 }
             }
 
-            List<RefushResourceInfo> resoueceList = _downLoadResourceList.Select(
+            List<RefushResourceInfo> resourceList = _downLoadResourceList.Select(
                 resource => new RefushResourceInfo() { resourcesId = resource.resourcesId, resourcesType = resource.resourcesType }).ToList();
 
 
             RefreshDownloadStatusReq req = new RefreshDownloadStatusReq()
             {
-                resourceList = resoueceList
+                resourceList = resourceList
             };
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<RefreshDownloadStatusReq, RefreshDownloadStatusResp>()
                 .GetJsonData(req, RefreshDownLoadCallback, true);
