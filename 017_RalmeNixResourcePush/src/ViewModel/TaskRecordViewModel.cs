@@ -467,42 +467,42 @@ namespace RalmeNix.ResourcePush.ViewModel
             // Removed locally right away, without waiting for the server reply. A failed delete
             // only shows a message, and the next refresh brings the row back.
             TaskRecordList.Remove(obj);
-            var messgeSer = CoreFactory.GetInstance().GetMessangerService();
+            var messageSer = CoreFactory.GetInstance().GetMessangerService();
             // Each record type closes its own open window, so no window stays open for a deleted
             // task. Type 7 and unknown types send nothing.
             if (obj.courseRecordType=="0")
             {
-                messgeSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEPREPARELESSONWINAFTERDELETED);
+                messageSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEPREPARELESSONWINAFTERDELETED);
                 return;
             }
             if (obj.courseRecordType=="1")
             {
-                messgeSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSETOPICWINAFTERDELETED);
+                messageSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSETOPICWINAFTERDELETED);
                 return;
             }
             if (obj.courseRecordType=="2" || obj.courseRecordType == "3")
             {
-                messgeSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEPAPERWINAFTERDELETED);
+                messageSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEPAPERWINAFTERDELETED);
                 return;
             }
             if (obj.courseRecordType=="4")
             {
-                messgeSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEMINDMAPWINAFTERDELETED);
+                messageSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEMINDMAPWINAFTERDELETED);
                 return;
             }
             if (obj.courseRecordType=="5")
             {
-                messgeSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEVOTEWINAFTERDELETED);
+                messageSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEVOTEWINAFTERDELETED);
                 return;
             }
             if (obj.courseRecordType=="6")
             {
-                messgeSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSERESOURCEWINAFTERDELETED);
+                messageSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSERESOURCEWINAFTERDELETED);
                 return;
             }
             if (obj.courseRecordType=="8")
             {
-                messgeSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEMICROCOURSEWINAFTERDELETED);
+                messageSer.GetMessanger().NotifyColleagues(SystemMsg.MSG_CLOSEMICROCOURSEWINAFTERDELETED);
             }
         }
         /// <summary>
