@@ -398,10 +398,10 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             var cb = new CroppedBitmap(_bkImg, rect);
 
             // 构建ImageBrush类型的画刷,并将新建立的畸形BitmapSource做为其填充源图像
-            var b = new ImageBrush(cb);
-            // 将Border的背景设为画刷b
+            var brush = new ImageBrush(cb);
+            // 将Border的背景设为画刷brush
 
-                drawArea.Background = b;
+                drawArea.Background = brush;
             }
             catch (Exception exception)
             {
