@@ -792,8 +792,8 @@ namespace RalmeNix.ExamCenter.View
         /// <param name="e"></param>
         private void Grade_OnClick(object sender, RoutedEventArgs e)
         {
-            var v = sender as CheckBox;
-            if (v != null)
+            var checkBox = sender as CheckBox;
+            if (checkBox != null)
             {
               // Nothing is rebuilt until classes have been loaded.
               if (GradeList != null && _releaseClassList!=null)
