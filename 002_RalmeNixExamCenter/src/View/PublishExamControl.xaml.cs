@@ -276,15 +276,15 @@ namespace RalmeNix.ExamCenter.View
             // The paper total arrives as text and is cut at the first dot before parsing, so
             // "100.5" becomes 100; a parse failure is logged and rethrown, so the control is never
             // built.
-            var s = PaperInfo.paperList[0].totalScore;
-            if (s.Contains("."))
+            var totalScore = PaperInfo.paperList[0].totalScore;
+            if (totalScore.Contains("."))
             {
-                var point = s.IndexOf(".", StringComparison.Ordinal);
-                s = s.Substring(0, point);
+                var point = totalScore.IndexOf(".", StringComparison.Ordinal);
+                totalScore = totalScore.Substring(0, point);
             }
             try
             {
-                PaperTotalScore = int.Parse(s);
+                PaperTotalScore = int.Parse(totalScore);
             }
             catch (Exception e)
             {
