@@ -607,11 +607,11 @@ namespace RalmeNix.ExamCenter.View
                 req.isTimeLimit = (time == 0) ? "0" : "1";//判断测试时长，计算时间限制系数
                 if (time != 0)
                 {
-                    int s;
-                    Int32.TryParse(examTime.Text,out s);
+                    int minutes;
+                    Int32.TryParse(examTime.Text,out minutes);
                     // limitTime is sent in seconds and answerDuration in minutes, e.g. 90 minutes
                     // becomes "5400" and "90".
-                    req.limitTime = (s*60).ToString(CultureInfo.InvariantCulture);
+                    req.limitTime = (minutes*60).ToString(CultureInfo.InvariantCulture);
                     req.answerDuration = examTime.Text;
                 }
                 // The total sent is the read-only excellent upper box, which CalculateScoreLevel
