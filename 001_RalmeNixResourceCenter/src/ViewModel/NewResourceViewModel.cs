@@ -822,12 +822,12 @@ namespace RalmeNix.ResourceCenter.ViewModel
                             if (item != null)
                             {
                                 ResourceList.Remove(item);
-                                var m = new resource();
-                                m.contentNo = item.contentNo;
-                                m.subContentType = item.subContentType;
+                                var deletedResource = new resource();
+                                deletedResource.contentNo = item.contentNo;
+                                deletedResource.subContentType = item.subContentType;
 
                                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(
-                                    SystemMsg.MSG_RESOURCEDELETE, m);
+                                    SystemMsg.MSG_RESOURCEDELETE, deletedResource);
                                 CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(
                                     CloudDiskMsg.MSG_REFRESHMYCLOUDDISK);
                             }
