@@ -244,16 +244,16 @@ namespace RalmeNix.ResourceCenter.View
             }
             else
             {
-                var t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor);
-                this.txtArea.Text = t != null ? t.DictName : string.Empty;
-                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionFactor);
-                this.txtSection.Text = t != null ? t.DictName : string.Empty;
-                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeFactor);
-                this.txtGrade.Text = t != null ? t.DictName : string.Empty;
-                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.TermFactor);
-                this.txtTerm.Text = t != null ? t.DictName : string.Empty;
-                t = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectFactor);
-                this.txtSubject.Text = t != null ? t.DictName : string.Empty;
+                var factor = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.ShareRangeFactor);
+                this.txtArea.Text = factor != null ? factor.DictName : string.Empty;
+                factor = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.SectionFactor);
+                this.txtSection.Text = factor != null ? factor.DictName : string.Empty;
+                factor = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.GradeFactor);
+                this.txtGrade.Text = factor != null ? factor.DictName : string.Empty;
+                factor = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.TermFactor);
+                this.txtTerm.Text = factor != null ? factor.DictName : string.Empty;
+                factor = sts.FirstOrDefault(c => c.FactorModelType == FactorModel.SubjectFactor);
+                this.txtSubject.Text = factor != null ? factor.DictName : string.Empty;
             }
         }
 
