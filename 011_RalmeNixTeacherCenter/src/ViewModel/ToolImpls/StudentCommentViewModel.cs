@@ -1051,15 +1051,15 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                             originalStudentEvaluate.plusNum = studentEvaluate.plusNum;
 
                             int minusnum;
-                            int temp = 0;
+                            int absMinusNum = 0;
                             if (int.TryParse(studentEvaluate.minusNum, out minusnum))
                             {
                                 // minusNum is stored as an absolute value. A value that does not
                                 // parse becomes "0". Example: "-2" becomes "2".
-                                temp = Math.Abs(minusnum);
+                                absMinusNum = Math.Abs(minusnum);
                             }
 
-                            originalStudentEvaluate.minusNum = temp.ToString();
+                            originalStudentEvaluate.minusNum = absMinusNum.ToString();
                             originalStudentEvaluate.evaluateNum = studentEvaluate.evaluateNum;
                             originalStudentEvaluate.rank = studentEvaluate.rank;
                         }
