@@ -1389,19 +1389,19 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
 
             // When polling, shown requests the server no longer lists are dropped. New requests
             // are only counted as pending until ShowAskData shows them.
-            var temp = new List<StudentEvaluate>();
+            var droppedEvaluates = new List<StudentEvaluate>();
             foreach (var studentEvaluate in StudentAskEvaluateList)
             {
                 //如果rsp没有这个record
                 if (rsp.studentList.FirstOrDefault(o => Equals(o.recordId, studentEvaluate.recordId)) == null)
                 {
-                    temp.Add(studentEvaluate);
+                    droppedEvaluates.Add(studentEvaluate);
                 }
             }
 
-            if (temp.IsNotEmpty())
+            if (droppedEvaluates.IsNotEmpty())
             {
-                foreach (var studentEvaluate in temp)
+                foreach (var studentEvaluate in droppedEvaluates)
                 {
                     StudentAskEvaluateList.Remove(studentEvaluate);
                 }
