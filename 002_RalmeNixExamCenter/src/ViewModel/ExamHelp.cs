@@ -306,14 +306,14 @@ namespace RalmeNix.ExamCenter.ViewModel
             int childquestionorder = 1;
             foreach (Childquestionlist childquestion in qs.childquestionlist)
             {
-                var temp = new PaperSubQuestion
+                var subQuestion = new PaperSubQuestion
                 {
                     questionId = childquestion.childid,
                     questionScore = childquestion.defaultscore.ToString(CultureInfo.InvariantCulture),
                     questionSequence = childquestionorder.ToString(CultureInfo.InvariantCulture),
                     knowledgeList = new List<Knowledge>()
                 };
-                questionchilds.Add(temp);
+                questionchilds.Add(subQuestion);
                 childquestionorder++;
             }
             return questionchilds;
