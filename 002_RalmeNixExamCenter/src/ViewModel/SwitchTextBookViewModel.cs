@@ -347,9 +347,9 @@ namespace RalmeNix.ExamCenter.ViewModel
                 // Default section is the first SCHOOL_SECTION entry whose parent id is "0". This
                 // requires at least one such entry.
                 var lower = RalmeNix.BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetDictionaryConstValueService().GetAllDictionary().Where(o => o.dictTypeId == "SCHOOL_SECTION" && o.parentDictId != null && o.parentDictId == "0").ToList();
-                PropertyInfoModel tmp = new PropertyInfoModel() { PropertyFactor = PropertyFactorEnum.SectionFactor, DictId = lower[0].dictId, DictValue = lower[0].dictValue, DictName = lower[0].dictName, IsChecked = true };
-                CourseProperties.Add(tmp);
-                optionValues = tmp.DictValue;
+                PropertyInfoModel sectionProperty = new PropertyInfoModel() { PropertyFactor = PropertyFactorEnum.SectionFactor, DictId = lower[0].dictId, DictValue = lower[0].dictValue, DictName = lower[0].dictName, IsChecked = true };
+                CourseProperties.Add(sectionProperty);
+                optionValues = sectionProperty.DictValue;
             }
             else
             {
