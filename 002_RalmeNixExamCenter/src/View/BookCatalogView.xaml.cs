@@ -528,9 +528,9 @@ namespace RalmeNix.ExamCenter.View
                         TempQuestionList = new List<Question>();
                         foreach (var q in julei.LevelQuestions)
                         {
-                            Question temp = PaperFactory.GetPaperService.QuestionDetailConvertQuestionDetail(q);
-                            PaperFactory.GetPaperService.SetImageMillimetreConvertPixel(temp);
-                            TempQuestionList.Add(temp);
+                            Question question = PaperFactory.GetPaperService.QuestionDetailConvertQuestionDetail(q);
+                            PaperFactory.GetPaperService.SetImageMillimetreConvertPixel(question);
+                            TempQuestionList.Add(question);
                         }
                         // The type-level and property updates run only when a book is selected.
                         // Note that the PaperInfo lines above already read SelectedInRecentBook
