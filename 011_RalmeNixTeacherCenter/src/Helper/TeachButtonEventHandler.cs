@@ -746,20 +746,20 @@ namespace RalmeNix.TeacherCenter.Helper
                     {
                         try
                         {
-                            Bitmap temp = null;
+                            Bitmap screenBitmap = null;
                             // Below Vista, or on embedded Windows, the layered-window capture is
                             // tried first. A null result falls back to a full-screen grab.
                             if (!WindowsVersion.IsAboveVista || TeachToolbarHelper.IsEmbeddedWindows())
-                                temp = TeachToolbarHelper.CaptureLayerWindow();
-                            if (temp == null)
+                                screenBitmap = TeachToolbarHelper.CaptureLayerWindow();
+                            if (screenBitmap == null)
                             {
-                                temp = (Bitmap)CaptureImageUtils.CaptureScreen();
-                                Graphics g = Graphics.FromImage(temp);
-                                g.CopyFromScreen(0, 0, 0, 0, temp.Size);
+                                screenBitmap = (Bitmap)CaptureImageUtils.CaptureScreen();
+                                Graphics g = Graphics.FromImage(screenBitmap);
+                                g.CopyFromScreen(0, 0, 0, 0, screenBitmap.Size);
                             }
-                            // The GDI+ bitmap is converted to a WPF BitmapSource before temp is
+                            // The GDI+ bitmap is converted to a WPF BitmapSource before screenBitmap is
                             // disposed. The question window only gets the converted image.
-                            var hBitmap = temp.GetHbitmap();
+                            var hBitmap = screenBitmap.GetHbitmap();
                             BitmapSource screen;
                             try
                             {
@@ -770,7 +770,7 @@ namespace RalmeNix.TeacherCenter.Helper
                             {
                                 DeleteObject(hBitmap);
                             }
-                            temp.Dispose();
+                            screenBitmap.Dispose();
 
                             timer.Stop();
                             _questionWindow = new QuestionPictrueView(screen, isClassTest);
