@@ -103,13 +103,13 @@ namespace RalmeNix.TeacherCenter.Service
         {
             Type t = layer.GetType();
             var arr = LayerItemList.Where(o => o.Value.LayerType == layerType).ToList();
-            int z;
+            int zIndex;
             if (arr.Count > 0)
             {
                 // The extra -1 keeps Max from throwing on an empty sequence; with existing indexes
                 // 5000 and 5003 the new layer gets 5004, so each type keeps stacking upward from
                 // its own base.
-                z = arr.Select(item => item.Value.LayerZindex).Concat(new[] { -1 }).Max() + 1;
+                zIndex = arr.Select(item => item.Value.LayerZindex).Concat(new[] { -1 }).Max() + 1;
             }
             else
             {
@@ -118,19 +118,19 @@ namespace RalmeNix.TeacherCenter.Service
                 // above main layers. An unlisted type gets -1 and is never registered.
                 switch (layerType)
                 {
-                    case LayerType.MainLayer: z = 0; break;
-                    case LayerType.LayerMainLayerList: z = 4000; break;
-                    case LayerType.Courseware: z = 5000; break;
-                    case LayerType.HeaderLayer: z = 10000; break;
-                    case LayerType.PrepareBuffer: z = 20000; break;
-                    default: z = -1; break;
+                    case LayerType.MainLayer: zIndex = 0; break;
+                    case LayerType.LayerMainLayerList: zIndex = 4000; break;
+                    case LayerType.Courseware: zIndex = 5000; break;
+                    case LayerType.HeaderLayer: zIndex = 10000; break;
+                    case LayerType.PrepareBuffer: zIndex = 20000; break;
+                    default: zIndex = -1; break;
                 }
             }
-            if (z > -1)
+            if (zIndex > -1)
             {
-                InputItem(layerType, t, z, layer);
+                InputItem(layerType, t, zIndex, layer);
             }
-            return z;
+            return zIndex;
         }
         /// <summary>
         ///获取顶级图层
