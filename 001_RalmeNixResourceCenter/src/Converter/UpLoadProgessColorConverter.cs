@@ -32,10 +32,10 @@ namespace RalmeNix.ResourceCenter.Converter
             {
                 // A new brush is built on every call; the null checks only guard the cast from the
                 // parsed object.
-                var s = ColorConverter.ConvertFromString("#38A9F9");
-                if (s != null)
+                var uploadingColor = ColorConverter.ConvertFromString("#38A9F9");
+                if (uploadingColor != null)
                 {
-                    return new SolidColorBrush((Color)s);
+                    return new SolidColorBrush((Color)uploadingColor);
                 }
                 return null;
             }
