@@ -720,9 +720,9 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 .GetJsonData(req, RefreshDownLoadCallback, true);
         }
 
-        private void RefreshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, Exception arg3)
+        private void RefreshDownLoadCallback(bool isSuccess, RefreshDownloadStatusResp resp, Exception arg3)
         {
-            if (b && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
+            if (isSuccess && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
             {
                 for (int i = resp.resourceList.Count - 1; i > -1; i--)
                 {

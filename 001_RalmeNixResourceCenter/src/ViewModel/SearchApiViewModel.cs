@@ -190,14 +190,14 @@ namespace RalmeNix.ResourceCenter.ViewModel
         /// <param name="resp"></param>
         /// <param name="arg3"></param>
         /// <param name="bShowPageBtn">显示分页按钮</param>
-        private void ShowSearchResponse(bool b, SearchApiListResp resp, Exception arg3, bool bShowPageBtn = true)
+        private void ShowSearchResponse(bool isSuccess, SearchApiListResp resp, Exception arg3, bool bShowPageBtn = true)
         {
             //查询完了
             if (SearchEnd != null)
             {
                 SearchEnd(null, null);
             }
-            if (!b)
+            if (!isSuccess)
             {
                 // Incremented before the check: failures 1 to 3 retry, and the fourth shows the
                 // error.

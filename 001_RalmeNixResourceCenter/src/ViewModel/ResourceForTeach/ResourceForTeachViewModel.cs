@@ -834,11 +834,11 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<RefreshDownloadStatusReq, RefreshDownloadStatusResp>().GetJsonData(objReq, RefreshDownLoadCallback);
         }
 
-        private void RefreshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, Exception arg3)
+        private void RefreshDownLoadCallback(bool isSuccess, RefreshDownloadStatusResp resp, Exception arg3)
         {
             // On failure, a null response or an empty list, the code falls through to clear the
             // flag, so polling stops until another download is queued.
-            if (b&&resp!=null&&resp.resourceList!=null&&resp.resourceList.Count>0)
+            if (isSuccess&&resp!=null&&resp.resourceList!=null&&resp.resourceList.Count>0)
             {
                 // Only entries the server reports as DOWNLOADED are acted on. Any other status
                 // leaves the item queued for the next tick.
