@@ -71,7 +71,7 @@ namespace RalmeNix.TeacherCenter.View.TaskFake
         /// </summary>
         /// <param name="b"></param>
         /// <param name="resp"></param>
-        private void LoadCompleteImpl(bool b, GetTaskInfoResp resp)
+        private void LoadCompleteImpl(bool isSuccess, GetTaskInfoResp resp)
         {
             // Close is raised before the completion action, so listeners tear down the loading
             // view before the next view appears.
@@ -80,7 +80,7 @@ namespace RalmeNix.TeacherCenter.View.TaskFake
                 this.OnCloseEvent();
                 if (this._loadCompleteAction != null)
                 {
-                    this._loadCompleteAction.Invoke(b, resp, this._classId, this._selectedChildId);
+                    this._loadCompleteAction.Invoke(isSuccess, resp, this._classId, this._selectedChildId);
                 }
                 this.Dispose();
             });

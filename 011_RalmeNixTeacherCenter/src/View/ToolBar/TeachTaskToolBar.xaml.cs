@@ -246,11 +246,11 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         /// <summary>
         /// 获取云课件接口返回结果
         /// </summary>
-        private void GetCloudResourceCallback(bool b, QueryCloudResourceRsp resp, Exception ex)
+        private void GetCloudResourceCallback(bool isSuccess, QueryCloudResourceRsp resp, Exception ex)
         {
             // The cloud-disk header is added only when the count query returns at least one
             // resource.
-            if (b && CollectionUtils.IsNotEmpty(resp.resourceList))
+            if (isSuccess && CollectionUtils.IsNotEmpty(resp.resourceList))
             {
                 DispatcherUtils.Invoke(() =>
                 {
@@ -304,10 +304,10 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         /// <summary>
         /// 调用加载任务列表接口后的回调
         /// </summary>
-        private void LoadTaskListCallback(bool b, QueryTaskListResp resp, Exception arg3)
+        private void LoadTaskListCallback(bool isSuccess, QueryTaskListResp resp, Exception arg3)
         {
             //resultCode等于0时，调用成功
-            if (b && resp.serverResult.resultCode == 0)
+            if (isSuccess && resp.serverResult.resultCode == 0)
             {
                 //刷新控制器的数据
                 DispatcherUtils.Invoke(() =>

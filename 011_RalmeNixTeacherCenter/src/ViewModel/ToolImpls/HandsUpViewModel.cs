@@ -419,9 +419,9 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
         }
 
         //刷新抢答信息回调
-        private void RefreshHandsUpInfoCallback(bool b, GetStudentRaiseResp resp, Exception arg3)
+        private void RefreshHandsUpInfoCallback(bool isSuccess, GetStudentRaiseResp resp, Exception arg3)
         {
-            if (!b)
+            if (!isSuccess)
             {
                 // Logs the server's message when there is one, otherwise the exception.
                 Log.Write(Log.LogType.Error, resp != null && resp.serverResult != null ? (object)resp.serverResult.resultMessage : arg3, "获取抢答信息接口出错了~", "");
