@@ -531,13 +531,13 @@ namespace RalmeNix.Projection.ViewModel
         /// <summary>
         /// 更新学生列表之后的回调
         /// </summary>
-        private void GeStudentsCallback(bool b, GetClassStudentsResp resp, Exception ex)
+        private void GeStudentsCallback(bool isSuccess, GetClassStudentsResp resp, Exception ex)
         {
             // The table is cleared before the result is checked, so a failed load leaves the seat
             // chart empty.
             DispatcherUtils.Invoke(() => SeatTable.Clear());
 
-            if(!b)
+            if(!isSuccess)
             {
                 Log.Write(Log.LogType.Error, null != resp ? resp.serverResult.resultMessage : ex.StackTrace, "投影获取班级学生失败");
                 return;
