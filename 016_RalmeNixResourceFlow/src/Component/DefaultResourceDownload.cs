@@ -260,14 +260,14 @@ namespace RalmeNix.ResourceFlow.Component
             _downService.OnReturnComplete = OnReturnComplete;
         }
 
-        private void OnReturnComplete(bool b, string s, object arg3)
+        private void OnReturnComplete(bool isSuccess, string s, object arg3)
         {
             var args = new CompletedEventArgs
             {
                 ErrorMessage = s,
-                IsSuccess = b
+                IsSuccess = isSuccess
             };
-            if (!b)
+            if (!isSuccess)
             {
                 // Failure messages are replaced by localized text, offline getting its own
                 // message.
