@@ -77,10 +77,10 @@ namespace RalmeNix.ResourcePush.Control
         }
 
 
-        private void GetMindMapReadOnlyViewCallBack(bool b, UserControl userControl, string arg3)
+        private void GetMindMapReadOnlyViewCallBack(bool isSuccess, UserControl userControl, string arg3)
         {
             RatioControl.SetReturnMsg();
-            if (b)
+            if (isSuccess)
             {
 
                

@@ -722,11 +722,11 @@ namespace RalmeNix.ResourcePush.ViewModel
             service.GetJsonData(req, ModifyTaskAuthority_Callback, true);
         }
 
-        private void ModifyTaskAuthority_Callback(bool b, ModifyTaskAuthorityResp resp, Exception arg3)
+        private void ModifyTaskAuthority_Callback(bool isSuccess, ModifyTaskAuthorityResp resp, Exception arg3)
         {
             AsyncInvokeUtils.Invoke(() =>
             {
-                if (b)
+                if (isSuccess)
                 {
                     MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OperationSuccess);
                     RefushCommand.Execute(null);
