@@ -720,7 +720,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 .GetJsonData(req, RefreshDownLoadCallback, true);
         }
 
-        private void RefreshDownLoadCallback(bool isSuccess, RefreshDownloadStatusResp resp, Exception arg3)
+        private void RefreshDownLoadCallback(bool isSuccess, RefreshDownloadStatusResp resp, Exception exception)
         {
             if (isSuccess && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
             {

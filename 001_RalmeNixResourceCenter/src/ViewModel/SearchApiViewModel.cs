@@ -190,7 +190,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
         /// <param name="resp"></param>
         /// <param name="arg3"></param>
         /// <param name="bShowPageBtn">显示分页按钮</param>
-        private void ShowSearchResponse(bool isSuccess, SearchApiListResp resp, Exception arg3, bool bShowPageBtn = true)
+        private void ShowSearchResponse(bool isSuccess, SearchApiListResp resp, Exception exception, bool bShowPageBtn = true)
         {
             //查询完了
             if (SearchEnd != null)
@@ -221,11 +221,11 @@ namespace RalmeNix.ResourceCenter.ViewModel
                     ErrorVisiblity = Visibility.Visible;
                     PageVisiblity = Visibility.Collapsed;
                     //错误处理
-                    if (arg3 is WebException)
+                    if (exception is WebException)
                     {
                         // The WebException message is checked for "400" to pick the no-result text
                         // over the generic network error.
-                        ErrStr = arg3.Message.Contains("400") ? LanguageFactory.LanguageKeys.GlobalLanguage_NoNetWebResult : LanguageFactory.LanguageKeys.GlobalLanguage_NetWebError1;
+                        ErrStr = exception.Message.Contains("400") ? LanguageFactory.LanguageKeys.GlobalLanguage_NoNetWebResult : LanguageFactory.LanguageKeys.GlobalLanguage_NetWebError1;
                         Log.Write(Log.LogType.Error, "网络异常!", "GetMultiSearchListData");
                         LoadingVisiable = Visibility.Collapsed;
                         TreeVisiable = Visibility.Visible;

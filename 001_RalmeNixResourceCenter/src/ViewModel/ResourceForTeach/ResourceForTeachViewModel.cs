@@ -834,7 +834,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<RefreshDownloadStatusReq, RefreshDownloadStatusResp>().GetJsonData(objReq, RefreshDownLoadCallback);
         }
 
-        private void RefreshDownLoadCallback(bool isSuccess, RefreshDownloadStatusResp resp, Exception arg3)
+        private void RefreshDownLoadCallback(bool isSuccess, RefreshDownloadStatusResp resp, Exception exception)
         {
             // On failure, a null response or an empty list, the code falls through to clear the
             // flag, so polling stops until another download is queued.
