@@ -304,7 +304,7 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
         /// <summary>
         /// 调用加载任务列表接口后的回调
         /// </summary>
-        private void LoadTaskListCallback(bool isSuccess, QueryTaskListResp resp, Exception arg3)
+        private void LoadTaskListCallback(bool isSuccess, QueryTaskListResp resp, Exception exception)
         {
             //resultCode等于0时，调用成功
             if (isSuccess && resp.serverResult.resultCode == 0)
