@@ -404,7 +404,7 @@ namespace RalmeNix.ResourceFlow.Services
         /// <param name="result">上传安转状态</param>
         /// <param name="fileUpRsp">返回应答体</param>
         /// <param name="arg3">错误信息</param>
-        private void UploadCompletedCallback(bool result, FileUpRsp fileUpRsp, Exception arg3)
+        private void UploadCompletedCallback(bool result, FileUpRsp fileUpRsp, Exception exception)
         {
             if (result)
             {
