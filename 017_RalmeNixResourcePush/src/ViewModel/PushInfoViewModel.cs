@@ -722,7 +722,7 @@ namespace RalmeNix.ResourcePush.ViewModel
             service.GetJsonData(req, ModifyTaskAuthority_Callback, true);
         }
 
-        private void ModifyTaskAuthority_Callback(bool isSuccess, ModifyTaskAuthorityResp resp, Exception arg3)
+        private void ModifyTaskAuthority_Callback(bool isSuccess, ModifyTaskAuthorityResp resp, Exception exception)
         {
             AsyncInvokeUtils.Invoke(() =>
             {
@@ -733,7 +733,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                 }
                 else
                 {
-                    Log.Write(Log.LogType.Error, "操作失败：" + arg3, "操作失败");
+                    Log.Write(Log.LogType.Error, "操作失败：" + exception, "操作失败");
                     if (ContextService.AddInDataCtx.Environment == ResourceEnvironment.Home)
                     {
                         MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GlobalLanguage_OperationFail"),
