@@ -260,11 +260,11 @@ namespace RalmeNix.ResourceFlow.Component
             _downService.OnReturnComplete = OnReturnComplete;
         }
 
-        private void OnReturnComplete(bool isSuccess, string s, object arg3)
+        private void OnReturnComplete(bool isSuccess, string errorMessage, object arg3)
         {
             var args = new CompletedEventArgs
             {
-                ErrorMessage = s,
+                ErrorMessage = errorMessage,
                 IsSuccess = isSuccess
             };
             if (!isSuccess)
