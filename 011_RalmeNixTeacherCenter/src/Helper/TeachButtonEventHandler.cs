@@ -284,11 +284,11 @@ namespace RalmeNix.TeacherCenter.Helper
             });
         }
 
-        private void BroadCastCallback(string s)
+        private void BroadCastCallback(string status)
         {
             // "0" reports that the broadcast has stopped, and the button and context flag are
             // reset. Any other payload is ignored.
-            if (s != "0") return;
+            if (status != "0") return;
             if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.ScreenBroadCast))
             {
                 DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.ScreenBroadCast].IsWorking = false;
@@ -296,11 +296,11 @@ namespace RalmeNix.TeacherCenter.Helper
             TeacherCenterBootstrapper.TeacherContext.IsScreenOpen = false;
         }
 
-        private void SyncPadCallback(string s)
+        private void SyncPadCallback(string status)
         {
             // "0" reports that tablet sync has stopped. Page turning is ended for the current
             // courseware's book, when there is one, before the state is cleared.
-            if (s != "0") return;
+            if (status != "0") return;
             ITeachControlMessageService bizService = BusinessFactory.GetInstance().GeTeachControlMessageService();
             if (TeacherCenterBootstrapper.TeacherContext.CurrentCourseware != null)
             {
@@ -313,11 +313,11 @@ namespace RalmeNix.TeacherCenter.Helper
             TeacherCenterBootstrapper.TeacherContext.IsSyncPadOpen = false;
         }
 
-        private void LockScreenCallback(string s)
+        private void LockScreenCallback(string status)
         {
             // "0" reports that the student lock has ended. Any other value leaves the lock state
             // as it is.
-            if (s != "0") return;
+            if (status != "0") return;
             if (DesktopWindow.RightMiniToolBar.Buttons.ContainsKey(ToolBarButtons.Lock))
             {
                 DesktopWindow.RightMiniToolBar.Buttons[ToolBarButtons.Lock].IsWorking = false;
