@@ -42,7 +42,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             if (nCode >= 0)
             {
                 // 514: WM_LBUTTONUP, 517: WM_RBUTTONUP
-                if (514 == (int)wParam || 517 == (int)wParam)
+                if (User32ImportUtils.WM_LBUTTONUP == (int)wParam || User32ImportUtils.WM_RBUTTONUP == (int)wParam)
                 {
                     Log.Write(Log.LogType.Info, "全局钩子msg.");
                     //恢复指针样式
