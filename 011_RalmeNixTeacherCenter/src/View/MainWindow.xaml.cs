@@ -507,7 +507,7 @@ namespace RalmeNix.TeacherCenter.View
                 TeacherCenterBootstrapper.TeacherContext.IsUseDefineBook = false;
                 var preparelogType = MelroRex.LaunchUtils.EnumUtils.StringToEnum<RalmeNix.JsonModel.PrepareLog.Enums.PreparelogTypeEnum>(TeacherCenterBootstrapper.TeacherContext.CurrentCourseware.preparelogType);
                 // A preparelogType other than PPT or Word leaves the hot type at 0.
-                HotType hotType = (HotType)0;
+                HotType hotType = HotType.None;
                 switch (preparelogType)
                 {
                     case RalmeNix.JsonModel.PrepareLog.Enums.PreparelogTypeEnum.ppt:
