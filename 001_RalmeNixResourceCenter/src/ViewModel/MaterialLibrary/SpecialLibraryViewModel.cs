@@ -211,15 +211,15 @@ namespace RalmeNix.ResourceCenter.ViewModel.MaterialLibrary
         public void OpenTheme(JsonModel.ResourceOperate.getThemeList.Theme parenttheme) 
         {
             //默认选中专辑
-            SpecialTreeModel specialtreeodel = new SpecialTreeModel(parenttheme.themeName);
-            specialtreeodel.Id = parenttheme.themeId;
-            specialtreeodel.Name = parenttheme.themeName;
+            SpecialTreeModel specialTreeModel = new SpecialTreeModel(parenttheme.themeName);
+            specialTreeModel.Id = parenttheme.themeId;
+            specialTreeModel.Name = parenttheme.themeName;
             // Every node is marked "1" here, the same as the nodes built in FlashTree.
-            specialtreeodel.IsLeaf = "1";
-            specialtreeodel.ParentId = parenttheme.parentThemeId;
-            specialtreeodel.ShareRange = parenttheme.shareRange;
-            specialtreeodel.Downloadstatus = parenttheme.downloadstatus;
-            this.SelectedSpecial = specialtreeodel;
+            specialTreeModel.IsLeaf = "1";
+            specialTreeModel.ParentId = parenttheme.parentThemeId;
+            specialTreeModel.ShareRange = parenttheme.shareRange;
+            specialTreeModel.Downloadstatus = parenttheme.downloadstatus;
+            this.SelectedSpecial = specialTreeModel;
 
             SpecialTreeList = new ObservableCollection<SpecialTreeModel>();
             SpecialTreeList.Add(SelectedSpecial);
