@@ -123,17 +123,17 @@ namespace RalmeNix.TeacherCenter.Converters
                     {
                         return GetUserImage(stu);
                     }
-                    Border souter = parent.Parent as Border;
-                    if (souter is Border == false)
+                    Border outerBorder = parent.Parent as Border;
+                    if (outerBorder is Border == false)
                     {
                         return GetUserImage(stu);
                     }
-                    Grid pare = souter.Parent as Grid;
-                    if (pare is Grid == false)
+                    Grid parentGrid = outerBorder.Parent as Grid;
+                    if (parentGrid is Grid == false)
                     {
                         return GetUserImage(stu);
                     }
-                    pare.Background = null;
+                    parentGrid.Background = null;
                     currImg.Height = curImgSz;
                     currImg.Width = curImgSz;
                 }
