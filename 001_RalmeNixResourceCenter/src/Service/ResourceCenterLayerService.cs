@@ -91,8 +91,8 @@ namespace RalmeNix.ResourceCenter.Service
         {
             // Assumes the closing panel is the top of the stack; the Pop below removes the top
             // entry whatever the sender was.
-            var nowfrindow = (IResourceFloatPanelService)sender;
-            nowfrindow.CloseResourcePanel -= CloseWindow;
+            var closingPanel = (IResourceFloatPanelService)sender;
+            closingPanel.CloseResourcePanel -= CloseWindow;
 
             if (ResourceCenterPanel.Instance.Parent != null)
             {
