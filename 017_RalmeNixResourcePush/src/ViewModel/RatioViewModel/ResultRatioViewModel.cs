@@ -427,12 +427,12 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             var take = new List<int>(iRandCount);
             // A new Random is made on each call and seeded from the clock, so calls made very
             // close together can return the same sequence.
-            var randed = new Random();
+            var random = new Random();
             for (int i = 0; i <= iMax; i++)
                 list.Add(i);
             for (int m = 1; m <= iRandCount; m++)
             {
-                int indexofnum = randed.Next(0, list.Count);
+                int indexofnum = random.Next(0, list.Count);
                 int n = list[indexofnum];
                 take.Add(n);
                 // Each drawn value is removed from the pool, so it cannot come up twice.
