@@ -120,7 +120,7 @@ namespace RalmeNix.ResourcePush.Service
         {
             // Lower-cased so the size-limit lookup and image type detection do not depend on
             // extension case.
-            string extentio = FileUtils.GetFileExtNonePoint(FilePath).ToLower();
+            string extension = FileUtils.GetFileExtNonePoint(FilePath).ToLower();
 
             // 文件大小限制
             if (FileUtils.GetFileSizeByKb(FilePath) <= 0)
@@ -141,7 +141,7 @@ namespace RalmeNix.ResourcePush.Service
             }
                 
             // 文件大小限制
-            int limitedSize = BusinessFactory.GetInstance().GetUploadFileSizeConfigService().GetLimitedSize(extentio, false);
+            int limitedSize = BusinessFactory.GetInstance().GetUploadFileSizeConfigService().GetLimitedSize(extension, false);
             // limitedSize is in megabytes; a 12 MB file against a limit of 10 is refused and the
             // message shows 10.
             if(FileUtils.GetFileSizeByMb(FilePath) > limitedSize)
@@ -162,7 +162,7 @@ namespace RalmeNix.ResourcePush.Service
             }
 
             // 图片压缩
-            ImageCompressUtils.ImageType imageType = ImageCompressUtils.GetImageType(extentio);
+            ImageCompressUtils.ImageType imageType = ImageCompressUtils.GetImageType(extension);
             // GIF is left untouched, as is any extension not recognised as an image.
             if (imageType != ImageCompressUtils.ImageType.Gif && imageType != ImageCompressUtils.ImageType.None)
             {
