@@ -388,7 +388,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                 };
                 var service = BusinessLaunchCommonFactory.GetInstance()
                     .GetJsonDataService<GetContentPutAnswerReq, GetContentPutAnswerResp>();
-                service.GetJsonData(req, SearchStudentAnswerCallBask, true);
+                service.GetJsonData(req, SearchStudentAnswerCallBack, true);
             }
         }
 
@@ -435,7 +435,7 @@ namespace RalmeNix.ResourcePush.ViewModel
         /// <param name="result">调用结果</param>
         /// <param name="objResp">结果元数据</param>
         /// <param name="arg3">异常</param>
-        private void SearchStudentAnswerCallBask(bool result, GetContentPutAnswerResp objResp, Exception arg3)
+        private void SearchStudentAnswerCallBack(bool result, GetContentPutAnswerResp objResp, Exception arg3)
         {
             try
             {

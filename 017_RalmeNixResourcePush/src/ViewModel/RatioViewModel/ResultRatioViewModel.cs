@@ -794,7 +794,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
             if (BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetContentPutAnswerReq, GetContentPutAnswerResp>().
                 GetJsonData(req, out resp, out msg))
             {
-                SearchStudentAnswerCallBask(resp);
+                SearchStudentAnswerCallBack(resp);
             }
         }
 
@@ -802,7 +802,7 @@ namespace RalmeNix.ResourcePush.ViewModel.RatioViewModel
         /// 回调刷新学生提交状态
         /// </summary>
         /// <param name="objResp"></param>
-        private void SearchStudentAnswerCallBask(GetContentPutAnswerResp objResp)
+        private void SearchStudentAnswerCallBack(GetContentPutAnswerResp objResp)
         {
             try
             {
