@@ -24,7 +24,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
             bool isContainsZip = BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.ZipResource);
             bool isContainsPic = BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.CommonImage);
             bool isContainsAudio = BitUtils.IsContainMask((long)resourceCenterJoint, (long)ResourceCenterJoint.AudioResource);
-            List<string> reseourceCenterJointList=new List<string>();
+            List<string> resourceCenterJointList=new List<string>();
             
             // Every enum member whose bits are all set in the mask adds its sub-content types. A
             // combined member can therefore match too, and a zero-valued member would match any
@@ -39,9 +39,9 @@ namespace RalmeNix.ResourceCenter.ViewModel
                     {
                         // Several members can map to the same sub-content type, so duplicates are
                         // skipped to keep the list comparable with the stored one.
-                        if (reseourceCenterJointList.FirstOrDefault(o=>o.Equals(OneResourceCenterSubContentType))==null)
+                        if (resourceCenterJointList.FirstOrDefault(o=>o.Equals(OneResourceCenterSubContentType))==null)
                         {
-                            reseourceCenterJointList.Add(OneResourceCenterSubContentType);
+                            resourceCenterJointList.Add(OneResourceCenterSubContentType);
                         }
                     }
                 }
@@ -51,9 +51,9 @@ namespace RalmeNix.ResourceCenter.ViewModel
             // The comparison ignores order. Equal counts plus every new entry present in the
             // stored list means the same set, because the new list holds no duplicates.
             bool isInCome = true;
-            if (RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._subContentList.Count==reseourceCenterJointList.Count)
+            if (RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._subContentList.Count==resourceCenterJointList.Count)
             {
-                foreach (string o in reseourceCenterJointList)
+                foreach (string o in resourceCenterJointList)
                 {
                     if (RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._subContentList.FirstOrDefault(item=>item.Equals(o))==null)
                     {
@@ -76,7 +76,7 @@ namespace RalmeNix.ResourceCenter.ViewModel
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._isAllowEncryp = isContainsEncrypt;
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._isAllowZip = isContainsZip;
                 // The stored list is replaced by this new instance rather than edited in place.
-                RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._subContentList = reseourceCenterJointList;
+                RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._subContentList = resourceCenterJointList;
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._isAllowAudio = isContainsAudio;
                 RalmeNix.ResourceCenter.Service.ContextService.AddInDataCtx._isAllowPic = isContainsPic;
             }
