@@ -742,7 +742,7 @@ namespace RalmeNix.TeacherCenter.View
             }
             else
             {
-                RefreshWoringState(true);
+                RefreshWorkingState(true);
 
                 BorderBack.Visibility = Visibility.Visible;
                 // The magnifier image is frozen whenever another effect lies above it on the
@@ -753,7 +753,7 @@ namespace RalmeNix.TeacherCenter.View
             }
         }
 
-        private void RefreshWoringState(bool bCheck)
+        private void RefreshWorkingState(bool bCheck)
         {
             switch (EffectButtonStack.Peek())
             {
@@ -1005,7 +1005,7 @@ namespace RalmeNix.TeacherCenter.View
             }
             // The working flag of the button currently on top is cleared before the stack changes.
             // RefreshEffect then sets the flag of the new top button.
-            RefreshWoringState(false);
+            RefreshWorkingState(false);
             // Pressing a button already on the stack brings it back to the top rather than adding
             // it twice.
             if (EffectButtonStack.Contains(btnEffect))
@@ -1033,7 +1033,7 @@ namespace RalmeNix.TeacherCenter.View
             {
                 return;
             }
-            RefreshWoringState(false);
+            RefreshWorkingState(false);
             // Only the top button can be removed. A request for a button lower in the stack
             // changes nothing after its working flag is cleared.
             if (EffectButtonStack.Peek() != btnEffect)
