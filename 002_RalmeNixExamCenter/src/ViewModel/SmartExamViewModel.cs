@@ -337,9 +337,9 @@ namespace RalmeNix.ExamCenter.ViewModel
                 // The paper is also created as a new one when it belongs to a different, non-empty
                 // creator. Saving someone else's paper therefore makes a copy instead of modifying
                 // theirs.
-                var flag = !string.IsNullOrEmpty(paper.paperId) && paper.createUser != "" && paper.createUser != ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount;
+                var isOtherUsersPaper = !string.IsNullOrEmpty(paper.paperId) && paper.createUser != "" && paper.createUser != ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount;
                 //先做新增来处理
-                if ((string.IsNullOrEmpty(paper.paperId)) || flag)
+                if ((string.IsNullOrEmpty(paper.paperId)) || isOtherUsersPaper)
                 {
                     AddMyPapeReq req = AddinService.Interface.CoreService.PaperFactory.GetPaperService.GetSavePaper(paper, false);
                     // The server assigns a new id and code, so the client values are cleared from
