@@ -795,12 +795,12 @@ namespace RalmeNix.Projection.Service
 
             StartProjectionView(userInfo.UserId, userInfo.ScreenPosition);
 
-            bool flag = false;
+            bool isOnlyUser = false;
             lock (UserInfoList.SyncRoot)
             {
-                flag = UserInfoList.Count == 1 && socket != null;
+                isOnlyUser = UserInfoList.Count == 1 && socket != null;
             }
-            if (flag)
+            if (isOnlyUser)
             {
                 //发送当前网页给学生
                 AddinService.Model.ResourcePlayer.ResourceMetaType meta = new AddinService.Model.ResourcePlayer.ResourceMetaType();
