@@ -221,15 +221,15 @@ namespace RalmeNix.ResourceFlow.Component
             else
             {
                 // For a local Uri nothing is fetched; success just means the file exists.
-                bool flag = File.Exists(remoteUri);
+                bool fileExists = File.Exists(remoteUri);
                 string errorMeg = string.Empty;
-                if (!flag)
+                if (!fileExists)
                 {
                     errorMeg = LanguageFactory.GetStringByKey("ResourceFlow_DownloadFileError");
                 }
                 var args = new CompletedEventArgs
                                {
-                                   IsSuccess = flag,
+                                   IsSuccess = fileExists,
                                    ErrorMessage = errorMeg,
                                };
                 OnWorkerCompleted(this, args);
