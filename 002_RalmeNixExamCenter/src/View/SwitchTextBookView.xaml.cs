@@ -451,9 +451,9 @@ namespace RalmeNix.ExamCenter.View
         {
             this.btnSave.IsEnabled = false;
         }
-        private void EnableImport(bool flag)
+        private void EnableImport(bool isEnabled)
         {
-            this.btnSave.IsEnabled = flag;
+            this.btnSave.IsEnabled = isEnabled;
         }
         #endregion
 
