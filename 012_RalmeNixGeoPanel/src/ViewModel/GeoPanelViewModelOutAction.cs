@@ -128,9 +128,9 @@ namespace RalmeNix.GeoPanel.ViewModel
                 // GetProperty reports its values through a callback. shareRange stays empty unless
                 // that callback runs and supplies a value.
                 ResourcePropertyControl.GetProperty(Model.PrepareLessonProperties,
-                    (string temp, string strSection, string strGrade, string strTerm, string strSubject) =>
+                    (string strShareRange, string strSection, string strGrade, string strTerm, string strSubject) =>
                     {
-                        shareRange = temp;
+                        shareRange = strShareRange;
                     });
                 if (string.IsNullOrEmpty(shareRange))
                 {
