@@ -447,7 +447,7 @@ namespace RalmeNix.ResourcePush.ViewModel
 
                     SetStudentState(objResp.submitNum, objResp.noParticipate, objResp.nosubmitNum, objResp.failedNum);
 
-                    var temp = new ObservableCollection<ContentPutGroupInfo>();
+                    var groupList = new ObservableCollection<ContentPutGroupInfo>();
                     //组任务
                     if (objResp.contentPutGroupList != null && objResp.contentPutGroupList.Count > 0)
                     {
@@ -457,11 +457,11 @@ namespace RalmeNix.ResourcePush.ViewModel
                         // already bound to the UI survive each refresh.
                         if (ContentPutGroupList.Count == 0)
                         {
-                            temp = objResp.contentPutGroupList;
+                            groupList = objResp.contentPutGroupList;
                         }
                         else
                         {
-                            temp = ContentPutGroupList;
+                            groupList = ContentPutGroupList;
                             foreach (ContentPutGroupInfo contentPutGroupInfo in objResp.contentPutGroupList)
                             {
                                 foreach (MessageReport item in contentPutGroupInfo.studentAnswerList)
@@ -470,7 +470,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                                     // students who do not take part keep their earlier values.
                                     if (item.isParticipate == "1")
                                     {
-                                        ContentPutGroupInfo itemgroup = temp.FirstOrDefault(o => o.groupId == contentPutGroupInfo.groupId);
+                                        ContentPutGroupInfo itemgroup = groupList.FirstOrDefault(o => o.groupId == contentPutGroupInfo.groupId);
                                         if (itemgroup != null)
                                         {
                                             MessageReport student =
@@ -493,7 +493,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                         //班级任务
                         if (ContentPutGroupList.Count == 0)
                         {
-                            temp.Add(new ContentPutGroupInfo
+                            groupList.Add(new ContentPutGroupInfo
                             {
                                 putId = SelectTaskRecord.courseRecordId,
                                 studentAnswerList = objResp.contentPutClassList
@@ -501,14 +501,14 @@ namespace RalmeNix.ResourcePush.ViewModel
                         }
                         else
                         {
-                            temp = ContentPutGroupList;
+                            groupList = ContentPutGroupList;
 
                             foreach (MessageReport item in objResp.contentPutClassList)
                             {
                                 if (item.isParticipate == "1")
                                 {
                                     MessageReport @do =
-                                        temp[0].studentAnswerList.FirstOrDefault(o => o.studentId == item.studentId);
+                                        groupList[0].studentAnswerList.FirstOrDefault(o => o.studentId == item.studentId);
                                     if (@do != null)
                                     {
                                         @do.status = item.Status;
@@ -523,7 +523,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                     {
                         // If the response has neither group nor class lists, the current list is
                         // kept unchanged.
-                        temp = ContentPutGroupList;
+                        groupList = ContentPutGroupList;
                     }
 
                     
@@ -532,7 +532,7 @@ namespace RalmeNix.ResourcePush.ViewModel
                    // list.
                    DispatcherInvoke(() =>
                     {
-                        ContentPutGroupList = temp;
+                        ContentPutGroupList = groupList;
                         SetStudentChoicesStatus();
                         InnerResultStuInfoFilter();
                     });
