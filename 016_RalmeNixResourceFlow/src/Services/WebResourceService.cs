@@ -275,7 +275,7 @@ namespace RalmeNix.ResourceFlow.Services
                 req.content.subMediaFormat = subMediaFormat;
                 req.content.mediaformat = mediaformat;
                 req.content.description = string.Empty;
-                ((ContentBase)req.content).name = _resourceInfo.twTitle;
+                req.content.name = _resourceInfo.twTitle;
                 req.content.createUserId = loginInfo.loginId;
                 req.content.createUserName = loginInfo.UserInfo.userName;
                 req.content.fileList = new List<ContentFile>();
