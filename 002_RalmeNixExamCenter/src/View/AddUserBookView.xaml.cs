@@ -43,7 +43,7 @@ namespace RalmeNix.ExamCenter.View
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
-            ((Window)VisualTreeUtils.GetParentObject<UIResources.Controls.AiPopWin>(this)).Close();
+            VisualTreeUtils.GetParentObject<UIResources.Controls.AiPopWin>(this).Close();
         }
 
         void btnSave_Click(object sender, RoutedEventArgs e)
@@ -129,7 +129,7 @@ namespace RalmeNix.ExamCenter.View
                     Log.Write(Log.LogType.Error, ex.StackTrace, "无法发送刷新教材列表", "");
                 }
             }
-            ((Window)VisualTreeUtils.GetParentObject<UIResources.Controls.AiPopWin>(this)).Close();
+            VisualTreeUtils.GetParentObject<UIResources.Controls.AiPopWin>(this).Close();
         }
     }
 }
