@@ -342,7 +342,7 @@ namespace RalmeNix.TeacherCenter.View
                                 var panelView = newItem.Layer;
                                 if (panelView != null)
                                 {
-                                    ((IMedia)panelView).SetBigPlayEnable(true);
+                                    panelView.SetBigPlayEnable(true);
                                 }
                             }
                         }
@@ -357,14 +357,14 @@ namespace RalmeNix.TeacherCenter.View
                     }
                     else
                     {
-                        var keyzIndex = ((ILayer)resourcePanelView).GetZIndex();
-                        if (((IPrepareResourcePanelView)resourcePanelView).GetUIObject() != null)
+                        var keyzIndex = resourcePanelView.GetZIndex();
+                        if (resourcePanelView.GetUIObject() != null)
                         {
-                            ((IPrepareResourcePanelView)resourcePanelView).GetUIObject().Visibility = Visibility.Hidden;
+                            resourcePanelView.GetUIObject().Visibility = Visibility.Hidden;
                         }
                         // ContentGrid is chosen by the TeachState at the moment of closing, not at
                         // the moment the panel was added.
-                        ContentGrid.Children.Remove((UIElement)((IPrepareResourcePanelView)resourcePanelView).GetUIObject());
+                        ContentGrid.Children.Remove(resourcePanelView.GetUIObject());
                         // The second argument is false while RemoveAllPlayer is closing panels in
                         // a batch.
                         LayerManagerService.DeleteLayerItem(keyzIndex, !resourcePanelView.IsBatchClose);
@@ -573,7 +573,7 @@ namespace RalmeNix.TeacherCenter.View
                 if (player != null)
                 {
                     player.IsBatchClose = true;
-                    ((IPrepareResourcePanelView)player).Shutdown();
+                    player.Shutdown();
                 }
             }
 
@@ -587,14 +587,14 @@ namespace RalmeNix.TeacherCenter.View
                     if (player != null)
                     {
                         player.IsBatchClose = true;
-                        ((IPrepareResourcePanelView)player).Shutdown();
+                        player.Shutdown();
                     }
                 }
             }
             //停掉音频
             if (_audioResourcePanelView != null)
             {
-                ((IPrepareResourcePanelView)_audioResourcePanelView).Shutdown();
+                _audioResourcePanelView.Shutdown();
                 _audioResourcePanelView = null;
             }
         }
@@ -749,7 +749,7 @@ namespace RalmeNix.TeacherCenter.View
                     // drop window is closed before the new one takes its place.
                     if (_audioResourcePanelView != null)
                     {
-                        ((IMedia)_audioResourcePanelView).Pause();
+                        _audioResourcePanelView.Pause();
                     }
 
                     if (_teachAudioWin != null)
@@ -760,8 +760,8 @@ namespace RalmeNix.TeacherCenter.View
                     }
 
                     _audioResourcePanelView = resourcePanelView;
-                    ((IPrepareResourcePanelView)resourcePanelView).CloseEvent += resourcePanelView_Close;
-                    var uIObject = ((IPrepareResourcePanelView)resourcePanelView).GetUIObject();
+                    resourcePanelView.CloseEvent += resourcePanelView_Close;
+                    var uIObject = resourcePanelView.GetUIObject();
                     // Centres the audio control under the toolbar in WPF units. For example, a
                     // toolbar 1000 px wide at a scale of 1.25 is 800 units, so a 400-unit control
                     // gives (800 - 400) / 2 = 200. When the control is at least as wide as the
@@ -783,8 +783,8 @@ namespace RalmeNix.TeacherCenter.View
                 }
                 else
                 {
-                    ((IPrepareResourcePanelView)resourcePanelView).CloseEvent += resourcePanelView_Close;
-                    ContentGrid.Children.Add((UIElement)((IPrepareResourcePanelView)resourcePanelView).GetUIObject());
+                    resourcePanelView.CloseEvent += resourcePanelView_Close;
+                    ContentGrid.Children.Add(resourcePanelView.GetUIObject());
                     resourcePanelView.ResourcePrepareComplete += resourcePanelView_ResourcePrepareComplete;
 
                     LayerType layerType;
@@ -822,7 +822,7 @@ namespace RalmeNix.TeacherCenter.View
                     // The z-index is set on the UI thread.
                     DispatcherUtils.Invoke(() =>
                     {
-                        ((ILayer)resourcePanelView).SetZIndex(zindex);
+                        resourcePanelView.SetZIndex(zindex);
                     });
                 }
             }
@@ -896,9 +896,9 @@ namespace RalmeNix.TeacherCenter.View
                 .GetResourceLoader(resourceMetaType, reserve)
                 .ShowAsUserControl(this, joint, level);
 
-            ((IPrepareResourcePanelView)resourcePanelView).CloseEvent += resourcePanelView_Close;
+            resourcePanelView.CloseEvent += resourcePanelView_Close;
 
-            ContentGrid.Children.Add((UIElement)((IPrepareResourcePanelView)resourcePanelView).GetUIObject());
+            ContentGrid.Children.Add(resourcePanelView.GetUIObject());
             resourcePanelView.ResourcePrepareComplete += resourcePanelView_ResourcePrepareComplete;
         }
 
@@ -931,8 +931,8 @@ namespace RalmeNix.TeacherCenter.View
               .ShowAsUserControl(this, joint, level);// 此处设置播放器层级.
             if (resourcePanelView != null)
             {
-                ((IPrepareResourcePanelView)resourcePanelView).CloseEvent += resourcePanelView_Close;
-                UserControl uIObject = ((IPrepareResourcePanelView)resourcePanelView).GetUIObject();
+                resourcePanelView.CloseEvent += resourcePanelView_Close;
+                UserControl uIObject = resourcePanelView.GetUIObject();
                 ContentGrid.Children.Add(uIObject);
                 // The key is stored on both the panel and the control, so the layer can be found
                 // again later.
@@ -1002,7 +1002,7 @@ namespace RalmeNix.TeacherCenter.View
                     IResourcePanelView tempIResourcePanelView = item.Value.Layer;
                     if (tempIResourcePanelView != null)
                     {
-                        ((IMedia)tempIResourcePanelView).Pause();
+                        tempIResourcePanelView.Pause();
                     }
                 }
             }
@@ -1014,7 +1014,7 @@ namespace RalmeNix.TeacherCenter.View
                 if (resource.GetResourceTypeInfo().TypeFile == FormatType.Video ||
                     resource.GetResourceTypeInfo().TypeFile == FormatType.FlvAndF4v)
                 {
-                    ((IMedia)_audioResourcePanelView).Pause();
+                    _audioResourcePanelView.Pause();
                 }
             }
 
@@ -1055,12 +1055,12 @@ namespace RalmeNix.TeacherCenter.View
             // Panels from the ResourceMetaType and UserControl overloads get their z-index here.
             // The mapping differs from InnerLoadMedia: WordHot maps to Point, and PointRead has no
             // case of its own.
-            if (((ILayer)resource).GetZIndex() == -1)
+            if (resource.GetZIndex() == -1)
             {
                 int zindex = LayerManagerService.GetNewZindex(layerType, resource);
                 DispatcherUtils.Invoke(() =>
                 {
-                    ((ILayer)resource).SetZIndex(zindex);
+                    resource.SetZIndex(zindex);
                 });
             }
 
@@ -1200,7 +1200,7 @@ namespace RalmeNix.TeacherCenter.View
         {
             if (_audioResourcePanelView != null)
             {
-                ((IPrepareResourcePanelView)_audioResourcePanelView).Shutdown();
+                _audioResourcePanelView.Shutdown();
             }
         }
 
