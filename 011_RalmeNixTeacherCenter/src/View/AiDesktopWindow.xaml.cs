@@ -828,11 +828,11 @@ namespace RalmeNix.TeacherCenter.View
                 // layer is native media and fewer than three layers exist.
                 if (layerItem == null)
                 {
-                    ((Window)MainWin).Hide();
+                    MainWin.Hide();
                 }
                 else if (MainWin.LayerManagerService.LayerItemList.Count < 3 && layerItem.IsNativeMedia)
                 {
-                    ((Window)MainWin).Hide();
+                    MainWin.Hide();
                 }
             }
             else
@@ -1438,7 +1438,7 @@ namespace RalmeNix.TeacherCenter.View
                 }
                 DispatcherUtils.Invoke(new Action(() =>
                 {
-                    ((UIElement)PptButtons).Visibility = Visibility.Collapsed;
+                    PptButtons.Visibility = Visibility.Collapsed;
                 }));
                 if (TeacherCenterBootstrapper.TeacherContext.TeachState == TeachState.OnDesk)
                 {
@@ -1449,7 +1449,7 @@ namespace RalmeNix.TeacherCenter.View
             var layerItem = (LayerItem)topLayer;
             DispatcherUtils.Invoke(new Action(() =>
             {
-                ((UIElement)PptButtons).Visibility = NeedShowTurnPageButton(layerItem)
+                PptButtons.Visibility = NeedShowTurnPageButton(layerItem)
                     ? Visibility.Visible
                     : Visibility.Collapsed;
             }));
@@ -1470,7 +1470,7 @@ namespace RalmeNix.TeacherCenter.View
                 // normal layer has been shown yet.
                 if (!_bIsTopMostNative || _topNormalLayer == null)
                 {
-                    ((Window)MainWin).Hide();
+                    MainWin.Hide();
                 }
                 _bIsTopMostNative = true;
             }
@@ -1755,7 +1755,7 @@ namespace RalmeNix.TeacherCenter.View
             // Minimising hides the main window and raises AfterStateChanged.
             if (WindowState == WindowState.Minimized)
             {
-                ((Window)MainWin).Hide();
+                MainWin.Hide();
 
                 OnAfterStateChanged();
             }
