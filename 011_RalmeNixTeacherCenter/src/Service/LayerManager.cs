@@ -328,7 +328,7 @@ namespace RalmeNix.TeacherCenter.Service
                 {
                     // When every part of the key is empty the UI object's hash code is used so the
                     // entry still gets a distinct key.
-                    extendkey = ((IPrepareResourcePanelView)layer).GetUIObject().GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+                    extendkey = layer.GetUIObject().GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
                 }
                 layer.ExtendKey = extendkey;
             }
