@@ -223,7 +223,7 @@ namespace RalmeNix.ResourceCenter.Controls
         {
 
             //设置行为准则
-            var dictInfo = ((FrameworkElement) (sender as AiCheckBox)).DataContext as DictInfoViewModel;
+            var dictInfo = (sender as AiCheckBox).DataContext as DictInfoViewModel;
             // Rules for the clicked check box are applied to every item in its list. The handler
             // does nothing when no list or item context is found.
             var listview = VisualHelper.GetParentObject<AiListView>((sender as AiCheckBox), "");
