@@ -355,7 +355,7 @@ namespace RalmeNix.TeacherCenter.Service
             //在大窗体模式下隐藏的方式进行处理
             if (_mainWin != null && _mainWin.EffectWindow != null)
             {
-                IWinFormHostable winform = prev.Layer.GetUICotent() as IWinFormHostable;
+                IWinFormHostable winform = prev.Layer.GetUIContent() as IWinFormHostable;
                 if (winform != null && winform.IsWinFormHostable())
                 {
                     // The effect window is hidden while the hosted WinForms content is shadowed
@@ -628,7 +628,7 @@ namespace RalmeNix.TeacherCenter.Service
 
                     }
                     //保存win窗体绘制信息
-                    var view = item.Layer.GetUICotent() as UserControl;
+                    var view = item.Layer.GetUIContent() as UserControl;
                     // Marks are submitted only when the view's DataContext is an IBook; otherwise
                     // the temp file is written but not sent.
                     if (view != null && view.DataContext is IBook)

@@ -191,7 +191,7 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
                 ShowSwitchButton = false;
                 return;
             }
-            var view = topLayerItem.Layer.GetUICotent() as ITeachTaskPanelView;
+            var view = topLayerItem.Layer.GetUIContent() as ITeachTaskPanelView;
             // The switch button shows only while the bar is collapsed and the top layer's content
             // is a task panel.
             ShowSwitchButton = view != null && CkbExpandCollapse.IsChecked.HasValue && !CkbExpandCollapse.IsChecked.Value;
@@ -341,7 +341,7 @@ namespace RalmeNix.TeacherCenter.View.ToolBar
                 });
                 return;
             }
-            var teachTaskPanelView = layerItem.Layer.GetUICotent() as ITeachTaskPanelView;
+            var teachTaskPanelView = layerItem.Layer.GetUIContent() as ITeachTaskPanelView;
             DispatcherUtils.Invoke(() =>
             {
                 // This follows the same rule as unchecking: the button shows only when the bar is

@@ -62,7 +62,7 @@ namespace RalmeNix.ResourcePlayer.View.Panels
             return new Size(ActualWidth, ActualHeight);
         }
 
-        public object GetUICotent()
+        public object GetUIContent()
         {
             return _viewModel.ResourceContent;
         }
@@ -107,7 +107,7 @@ namespace RalmeNix.ResourcePlayer.View.Panels
 
         public void Active(object reserve)
         {
-            var active = GetUICotent() as IActive;
+            var active = GetUIContent() as IActive;
             if (active != null) active.Active(reserve);
         }
 
@@ -150,37 +150,37 @@ namespace RalmeNix.ResourcePlayer.View.Panels
 
         public void Resum()
         {
-            var media = GetUICotent() as IMedia;
+            var media = GetUIContent() as IMedia;
             if (media != null) media.Resum();
         }
 
         public void Pause()
         {
-            var media = GetUICotent() as IMedia;
+            var media = GetUIContent() as IMedia;
             if (media != null) media.Pause();
         }
 
         public void SetBigPlayEnable(bool enable)
         {
-            var media = GetUICotent() as IMedia;
+            var media = GetUIContent() as IMedia;
             if (media != null) media.SetBigPlayEnable(enable);
         }
 
         public void ShadowedWinForm(bool needCapture)
         {
-            var shadowed = GetUICotent() as IShadowedWinForm;
+            var shadowed = GetUIContent() as IShadowedWinForm;
             if (shadowed != null) shadowed.ShadowedWinForm(needCapture);
         }
 
         public void UnShadowedWinForm()
         {
-            var shadowed = GetUICotent() as IShadowedWinForm;
+            var shadowed = GetUIContent() as IShadowedWinForm;
             if (shadowed != null) shadowed.UnShadowedWinForm();
         }
 
         public void Minimize()
         {
-            var minimize = GetUICotent() as IMinimize;
+            var minimize = GetUIContent() as IMinimize;
             if (minimize != null) minimize.Minimize();
         }
 

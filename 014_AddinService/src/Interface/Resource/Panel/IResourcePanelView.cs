@@ -42,7 +42,7 @@ namespace AddinService.Interface.Resource.Panel
         /// <summary>
         /// Returns the hosted content as an object; callers cast it to the type they expect.
         /// </summary>
-        object GetUICotent();
+        object GetUIContent();
 
         /// <summary>
         ///     表示资源内容完成显示,比如从后台打开正文的类型,
