@@ -29,7 +29,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
         /// Uploads every local image in the content and swaps each old tag for one pointing at the
         /// server path. Returns the input unchanged when it is null, empty or has no img tag.
         /// </summary>
-        public string SaveImagList(string content)
+        public string SaveImageList(string content)
         {
             if (string.IsNullOrEmpty(content) || !content.Contains("<img"))
             {
@@ -330,7 +330,7 @@ namespace RalmeNix.BusinessCommon.HtmlService
         }
 
         /// <summary>
-        /// Same resizing pass as SaveImagList, but nothing is uploaded. Each tag is rebuilt from
+        /// Same resizing pass as SaveImageList, but nothing is uploaded. Each tag is rebuilt from
         /// its model, so resized images end up pointing at local temp files.
         /// </summary>
         public string ImageSizeConvert(string content)

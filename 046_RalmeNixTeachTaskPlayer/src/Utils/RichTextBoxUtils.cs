@@ -35,7 +35,7 @@ namespace RalmeNix.TeachTaskPlayer.Utils
                     // HTML. Other text goes straight to the image step.
                     returnContent = CommonUIControl.QuestionControl.XamlHtmlConvert.XamlToHtmlConverter.ConvertXamlToHtml(content);
                 }
-                returnContent = imageService.SaveImagList(returnContent);
+                returnContent = imageService.SaveImageList(returnContent);
             }
             catch (Exception e)
             {

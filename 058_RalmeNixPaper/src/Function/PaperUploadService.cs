@@ -77,21 +77,21 @@ namespace RalmeNix.Paper.Function
                     qs.background = qs.background.Replace(ServerConfig.ServerUriService.Remove80Port(ServerConfig.ServerUriService.ApacheUrl), "");
                 }
 
-                // SaveImagList is applied to every rich-text field: title, note, each option and
+                // SaveImageList is applied to every rich-text field: title, note, each option and
                 // each answer. Child questions get the same treatment below.
-                qs.title = imageSevice.SaveImagList(qs.title);
-                qs.note = imageSevice.SaveImagList(qs.note);
+                qs.title = imageSevice.SaveImageList(qs.title);
+                qs.note = imageSevice.SaveImageList(qs.note);
                 if (qs.itemlist != null)
                     if (qs.itemlist.Length != 0)
                         foreach (var item in qs.itemlist)
                         {
-                            item.content = imageSevice.SaveImagList(item.content);
+                            item.content = imageSevice.SaveImageList(item.content);
                         }
                 if (qs.answerlist != null)
                     if (qs.answerlist.Length != 0)
                         foreach (var answerInfo in qs.answerlist)
                         {
-                            answerInfo.content = imageSevice.SaveImagList(answerInfo.content);
+                            answerInfo.content = imageSevice.SaveImageList(answerInfo.content);
                         }
 
                 // Child questions get the same rewriting as the parent. The background image is
@@ -100,19 +100,19 @@ namespace RalmeNix.Paper.Function
                 {
                     foreach (var child in qs.childquestionlist)
                     {
-                        child.title = imageSevice.SaveImagList(child.title);
-                        child.note = imageSevice.SaveImagList(child.note);
+                        child.title = imageSevice.SaveImageList(child.title);
+                        child.note = imageSevice.SaveImageList(child.note);
                         if (child.itemlist != null)
                             if (child.itemlist.Length != 0)
                                 foreach (var item in child.itemlist)
                                 {
-                                    item.content = imageSevice.SaveImagList(item.content);
+                                    item.content = imageSevice.SaveImageList(item.content);
                                 }
                         if (child.answerlist != null)
                             if (child.answerlist.Length != 0)
                                 foreach (var answerInfo in child.answerlist)
                                 {
-                                    answerInfo.content = imageSevice.SaveImagList(answerInfo.content);
+                                    answerInfo.content = imageSevice.SaveImageList(answerInfo.content);
                                 }
                     }
                 }

@@ -509,7 +509,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                         string temValue = XamlToHtmlConverter.ConvertXamlToHtml(item.ItemContent);
                         // Images in the HTML are stored through the image service, and the value
                         // it returns is saved in place of the converted HTML.
-                        temValue = BusinessFactory.GetInstance().GetImageService().SaveImagList(temValue);
+                        temValue = BusinessFactory.GetInstance().GetImageService().SaveImageList(temValue);
                         temp.linkValue = temValue;
                     }
                     catch (Exception ex)

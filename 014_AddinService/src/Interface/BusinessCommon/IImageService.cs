@@ -23,7 +23,7 @@ namespace AddinService.Interface.BusinessCommon
         /// </summary>
         /// <param name="content">富文本编译器中的内容</param>
         /// <returns>替换后的富文本编译器中的内容</returns>
-        string SaveImagList(string content);
+        string SaveImageList(string content);
 
         /// <summary>
         /// 保存图片信息

@@ -279,11 +279,11 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
                 try
                 {
                     var imageOssService = BusinessFactory.GetInstance().GetImageService();
-                    // The edited XAML is converted back to HTML, then SaveImagList processes the
+                    // The edited XAML is converted back to HTML, then SaveImageList processes the
                     // images inside it. Any failure aborts publishing with an error box, and no
                     // request is sent.
                     content = XamlToHtmlConverter.ConvertXamlToHtml(TaskInfo.content);
-                    content = imageOssService.SaveImagList(content);
+                    content = imageOssService.SaveImageList(content);
                 }
                 catch (Exception ex)
                 {

@@ -2059,17 +2059,17 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
                     qs.background = qs.background.Replace(ServerUriService.ApacheUrl, "");
                     qs.background = qs.background.Replace(ServerUriService.Remove80Port(ServerUriService.ApacheUrl), "");
                 }
-                qs.title = imageServer.SaveImagList(qs.title);
-                qs.note = imageServer.SaveImagList(qs.note);
+                qs.title = imageServer.SaveImageList(qs.title);
+                qs.note = imageServer.SaveImageList(qs.note);
                 if (qs.itemlist != null && qs.itemlist.Count > 0)
                     foreach (var item in qs.itemlist)
                     {
-                        item.content = imageServer.SaveImagList(item.content);
+                        item.content = imageServer.SaveImageList(item.content);
                     }
                 if (qs.answerlist != null && qs.answerlist.Count > 0)
                     foreach (var item in qs.answerlist)
                     {
-                        item.content = imageServer.SaveImagList(item.content);
+                        item.content = imageServer.SaveImageList(item.content);
                     }
             }
             catch (Exception ex)
