@@ -804,7 +804,7 @@ namespace RalmeNix.Aiplayer.View
 			return 0;
 		}
 
-		public void RefeshPlayer(string mediaUri, double beginTime, double endTime)
+		public void RefreshPlayer(string mediaUri, double beginTime, double endTime)
 		{
 			this.MediaUri = mediaUri;
 			this.DbBeginTime = beginTime;

@@ -493,7 +493,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
 
             if (nextHotInfo != null)
             {
-                ele.RefeshPlayer(nextHotInfo.FileList[0].LocalPath, nextHotInfo.StartTime / 1000.0, nextHotInfo.EndTime / 1000.0);
+                ele.RefreshPlayer(nextHotInfo.FileList[0].LocalPath, nextHotInfo.StartTime / 1000.0, nextHotInfo.EndTime / 1000.0);
                 //hot变为激活状态
                 foreach (var child in GridContainer.Children)
                 {
