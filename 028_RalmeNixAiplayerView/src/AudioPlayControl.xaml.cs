@@ -235,7 +235,7 @@ namespace RalmeNix.Aiplayer.View
 				// maps to the same file and later runs skip the download. Slashes are turned into
 				// backslashes so Path.GetExtension sees a Windows path, e.g. ".../a/b.mp3" gives
 				// ".mp3".
-				this._localUri = AppDomain.CurrentDomain.BaseDirectory + "\\data\\mediaCache\\" + Md5Utils.GetMd5ValueByRomoteUrl(this.MediaUri) + Path.GetExtension(this.MediaUri.Replace('/', '\\'));
+				this._localUri = AppDomain.CurrentDomain.BaseDirectory + "\\data\\mediaCache\\" + Md5Utils.GetMd5ValueByRemoteUrl(this.MediaUri) + Path.GetExtension(this.MediaUri.Replace('/', '\\'));
 				if (!File.Exists(this._localUri))
 				{
 					Directory.CreateDirectory(Path.GetDirectoryName(this._localUri));
@@ -813,7 +813,7 @@ namespace RalmeNix.Aiplayer.View
 			// cached files.
 			if (this.MediaUri.StartsWith("http://"))
 			{
-				this._localUri = AppDomain.CurrentDomain.BaseDirectory + "\\data\\mediaCache\\" + Md5Utils.GetMd5ValueByRomoteUrl(this.MediaUri) + Path.GetExtension(this.MediaUri.Replace('/', '\\'));
+				this._localUri = AppDomain.CurrentDomain.BaseDirectory + "\\data\\mediaCache\\" + Md5Utils.GetMd5ValueByRemoteUrl(this.MediaUri) + Path.GetExtension(this.MediaUri.Replace('/', '\\'));
 				if (!File.Exists(this._localUri))
 				{
 					Directory.CreateDirectory(Path.GetDirectoryName(this._localUri));

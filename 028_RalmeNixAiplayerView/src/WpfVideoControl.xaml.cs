@@ -131,7 +131,7 @@ namespace RalmeNix.Aiplayer.View
             }
             if (_isCloudItem && _mediaUri.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
             {
-                var localUri = AppDomain.CurrentDomain.BaseDirectory + "\\data\\mediaCache\\" + Md5Utils.GetMd5ValueByRomoteUrl(_mediaUri) + Path.GetExtension(_mediaUri.Replace('/', '\\'));
+                var localUri = AppDomain.CurrentDomain.BaseDirectory + "\\data\\mediaCache\\" + Md5Utils.GetMd5ValueByRemoteUrl(_mediaUri) + Path.GetExtension(_mediaUri.Replace('/', '\\'));
                 Directory.CreateDirectory(Path.GetDirectoryName(localUri));
                 LabelDownLoadProcess.Text = "0.0%";
                 LabelDownLoadProcess.Visible = true;

@@ -4,7 +4,7 @@ namespace MelroRex.LaunchUtils
     public static class Md5Utils
     {
         /// <summary>The digest of a remote address, used as the name of its local copy.</summary>
-        public static string GetMd5ValueByRomoteUrl(string url)
+        public static string GetMd5ValueByRemoteUrl(string url)
         {
             return StringUtils.ToMD5(url);
         }

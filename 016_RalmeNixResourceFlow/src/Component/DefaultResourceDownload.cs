@@ -51,7 +51,7 @@ namespace RalmeNix.ResourceFlow.Component
             // With no Id, or for JuShouKe, the name comes from an MD5 of the remote Uri so
             // different sources do not share one file.
             if (string.IsNullOrEmpty(_resourceInfo.Id)||(_resourceInfo.TypeInfo != null && _resourceInfo.TypeInfo.TypeHot == AddinService.Enum.Resource.HotType.JuShouKe) )
-                ret = Md5Utils.GetMd5ValueByRomoteUrl(_resourceInfo.UriInfo.Uri) + "." + _resourceInfo.TypeInfo.FileExtension;
+                ret = Md5Utils.GetMd5ValueByRemoteUrl(_resourceInfo.UriInfo.Uri) + "." + _resourceInfo.TypeInfo.FileExtension;
             return ret;
         }
 
