@@ -23,7 +23,7 @@ namespace RalmeNix.TeachTaskPlayer.View.TeachTaskEdit
         /// Use this constructor for real work. The parameterless one leaves
         /// _setApplicableObjectViewModel null, and every handler below would then throw.
         /// </summary>
-        public SetApplicableObjectView(TeachChildTaskInfo teachChildTaskInfo, TeachTaskCategory teachTaskCategory, TaskActivetyTimeInfo taskActivetyTimeInfo)
+        public SetApplicableObjectView(TeachChildTaskInfo teachChildTaskInfo, TeachTaskCategory teachTaskCategory, TaskActivityTimeInfo taskActivetyTimeInfo)
         {
             InitializeComponent();
             _setApplicableObjectViewModel = new SetApplicableObjectViewModel();

@@ -49,7 +49,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         private TeachTaskCategory _teachTaskCategory;
         private readonly TeachTaskPart _teachTaskPart;
 
-        private TaskActivetyTimeInfo _taskActivetyTimeInfo;
+        private TaskActivityTimeInfo _taskActivetyTimeInfo;
 
         private Visibility _titleVisibility;
         /// <summary>
@@ -1538,7 +1538,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// 设置活动时间
         /// </summary>
         /// <param name="activetyTimeInfo"></param>
-        public void SetActiveTime(TaskActivetyTimeInfo activetyTimeInfo)
+        public void SetActiveTime(TaskActivityTimeInfo activetyTimeInfo)
         {
             _taskActivetyTimeInfo = activetyTimeInfo;
         }

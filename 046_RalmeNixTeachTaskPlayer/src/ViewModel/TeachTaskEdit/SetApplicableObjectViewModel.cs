@@ -32,7 +32,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         private int _oldAnswerTime;
         private bool _isSetAnswerTimeOk;
 
-        private TaskActivetyTimeInfo _taskActivetyTimeInfo;
+        private TaskActivityTimeInfo _taskActivetyTimeInfo;
 
         [IgnoreModifyCheck]
         public bool IsCanSetAnswerTime
@@ -1714,7 +1714,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// This must be called before Loaded. It stores the task and sets the options and their
         /// visibility, while the class list is filled only later in Loaded.
         /// </summary>
-        public void SetTaskInfo(TeachChildTaskInfo teachChildTaskInfo, TeachTaskCategory teachTaskCategory, TaskActivetyTimeInfo taskActivetyTimeInfo)
+        public void SetTaskInfo(TeachChildTaskInfo teachChildTaskInfo, TeachTaskCategory teachTaskCategory, TaskActivityTimeInfo taskActivetyTimeInfo)
         {
             _currentTeachChildTaskInfo = teachChildTaskInfo;
             _teachTaskCategory = teachTaskCategory;

@@ -1224,9 +1224,9 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
         /// 当前的活动时间对象
         /// </summary>
         /// <returns></returns>
-        private TaskActivetyTimeInfo GetCurrentActivetyTimeinfo()
+        private TaskActivityTimeInfo GetCurrentActivetyTimeinfo()
         {
-            return new TaskActivetyTimeInfo()
+            return new TaskActivityTimeInfo()
             {
                 IsActiveTimeNoLimit=IsActiveTimeNoLimit,
                 ActiveStartTime=ActiveStartTime,

@@ -2,7 +2,7 @@ using System;
 
 namespace AddinService.Model.TeachTask
 {
-   public class TaskActivetyTimeInfo
+   public class TaskActivityTimeInfo
     {
        /// <summary>
        /// 活动是否没有时间限制
@@ -13,7 +13,7 @@ namespace AddinService.Model.TeachTask
        /// Starts with no time limit, so the two DateTime properties keep default(DateTime) until
        /// they are set.
        /// </summary>
-       public TaskActivetyTimeInfo()
+       public TaskActivityTimeInfo()
        {
            this.IsActiveTimeNoLimit = true;
        }
