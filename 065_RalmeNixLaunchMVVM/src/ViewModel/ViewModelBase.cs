@@ -16,7 +16,7 @@ namespace RalmeNix.LaunchMVVM.ViewModel
         /// <summary>
         /// True inside a XAML designer.
         /// </summary>
-        public bool IsDeignTime
+        public bool IsDesignTime
         {
             get { return DesignMode.IsInDesignMode(); }
         }

@@ -94,11 +94,11 @@ namespace RalmeNix.TeacherCenter.ViewModel.Systems
         public TechBridgeViewModel()
         {
             //如果是设计时状态，则不执行构造逻辑
-            if (IsDeignTime)
+            if (IsDesignTime)
                 return;
 
             //默认是普通的讲台模式
-            if (!IsDeignTime)
+            if (!IsDesignTime)
             {
                 IsNormal = true;    //默认为是普通讲台模式
 

@@ -12,7 +12,7 @@ namespace RalmeNix.PrepareCenter.View.Ribbon
     /// </summary>
     public partial class RibbonView : UserControl
     {
-        public bool IsDeignTime
+        public bool IsDesignTime
         {
             // Reads the design-mode default from metadata, so the ribbon skips binding to
             // RibbonManager in the designer.
@@ -26,7 +26,7 @@ namespace RalmeNix.PrepareCenter.View.Ribbon
 
         private void ribbonView_Loaded(object sender, RoutedEventArgs e)
         {
-            if (IsDeignTime)
+            if (IsDesignTime)
             {
                 return;
             }

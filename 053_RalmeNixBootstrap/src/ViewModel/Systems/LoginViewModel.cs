@@ -512,7 +512,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
         public LoginViewModel()
         {
 
-            if (IsDeignTime)
+            if (IsDesignTime)
                 return;
             CurrentVirifyCode = "";
             VirifyVisible = Visibility.Collapsed;
@@ -660,7 +660,7 @@ namespace RalmeNix.Bootstrap.ViewModel.Systems
         /// </summary>
         private void LoadCommand_Execute()
         {
-            if (IsDeignTime)
+            if (IsDesignTime)
                 return;
             OrgListVisible = Visibility.Collapsed;
             //初始化本地FileList.xml中的版本号
