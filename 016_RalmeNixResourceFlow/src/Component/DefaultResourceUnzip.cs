@@ -98,7 +98,7 @@ namespace RalmeNix.ResourceFlow.Component
                     // twice on one instance raises the completion event twice.
                     _backgroundWorker.RunWorkerCompleted += _backgroundWorker_RunWorkerCompleted;
                     _backgroundWorker.ProgressChanged += _backgroundWorker_ProgressChanged;
-                    extraService.ExtractFileAync(_resourceInfo.UriInfo.Uri, _unZipPath, _backgroundWorker);
+                    extraService.ExtractFileAsync(_resourceInfo.UriInfo.Uri, _unZipPath, _backgroundWorker);
                 }
                 catch (Exception e1)
                 {

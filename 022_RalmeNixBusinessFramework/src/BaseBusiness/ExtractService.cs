@@ -88,7 +88,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
         private BackgroundWorker _bgWork;
         private string _willExtractFile;
         private string _extractDirectory;
-        public void ExtractFileAync(string willExtractFile, string extractDirectory, BackgroundWorker bgWork)
+        public void ExtractFileAsync(string willExtractFile, string extractDirectory, BackgroundWorker bgWork)
         {
             if (bgWork == null) throw new ArgumentNullException("bgWork");
             if (string.IsNullOrEmpty(willExtractFile)) throw new ArgumentNullException("willExtractFile");

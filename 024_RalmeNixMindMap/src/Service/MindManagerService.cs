@@ -66,7 +66,7 @@ namespace RalmeNix.MindMap.Service
             _analysisBackWork = new BackgroundWorker();
             _analysisBackWork.RunWorkerCompleted += _analysisBackWork_RunWorkerCompleted;
             // Unpacking runs on the worker; the next step happens in its completed handler.
-            BusinessFactory.GetInstance().GetExExtractService().ExtractFileAync(filePath, _extractDir, _analysisBackWork);
+            BusinessFactory.GetInstance().GetExExtractService().ExtractFileAsync(filePath, _extractDir, _analysisBackWork);
         }
 
         private void _analysisBackWork_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)

@@ -29,6 +29,6 @@ namespace AddinService.Interface.BusinessFramework
         /// <summary>
         /// Runs on the given BackgroundWorker, which can report progress and be cancelled.
         /// </summary>
-        void ExtractFileAync(string willExtractFile, string extractDirectory, System.ComponentModel.BackgroundWorker bgWork);
+        void ExtractFileAsync(string willExtractFile, string extractDirectory, System.ComponentModel.BackgroundWorker bgWork);
     }
 }

@@ -224,7 +224,7 @@ namespace RalmeNix.Courseware.Controls.ViewModel
                 // worker that was cancelled stops silently; one that faulted calls Complete(false).
                 _analysisBackWork = new BackgroundWorker();
                 _analysisBackWork.RunWorkerCompleted += BkgrndOnRunWorkerCompleted;
-                BusinessFactory.GetInstance().GetExExtractService().ExtractFileAync(path, _extractFilePath, _analysisBackWork);
+                BusinessFactory.GetInstance().GetExExtractService().ExtractFileAsync(path, _extractFilePath, _analysisBackWork);
             }
             catch (Exception ex)
             {
