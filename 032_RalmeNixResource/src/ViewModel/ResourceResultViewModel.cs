@@ -726,12 +726,12 @@ namespace RalmeNix.Resource.ViewModel
             };
             BusinessLaunchCommonFactory.GetInstance().
                 GetJsonDataService<GetContentTaskAnswerReq, GetContentTaskAnswerResp>()
-                .GetJsonData(req, SearchStudentAnswerCallBask, true);
+                .GetJsonData(req, SearchStudentAnswerCallBack, true);
         }
         /// <summary>
         /// 获取推送资源作答结果回调函数
         /// </summary>
-        private void SearchStudentAnswerCallBask(bool result, GetContentTaskAnswerResp objResp, Exception arg3)
+        private void SearchStudentAnswerCallBack(bool result, GetContentTaskAnswerResp objResp, Exception arg3)
         {
             try
             {
