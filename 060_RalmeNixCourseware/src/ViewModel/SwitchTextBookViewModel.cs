@@ -1091,7 +1091,7 @@ namespace RalmeNix.Courseware.ViewModel
         private Timer _refushDownStatusTimer;
         /// <summary>
         /// Runs on a System.Timers.Timer thread, not the UI thread. AutoReset is false, so each
-        /// tick fires once; the poll continues only when RefueshDownLoadCallback restarts the timer
+        /// tick fires once; the poll continues only when RefreshDownLoadCallback restarts the timer
         /// after a non-empty server answer with books still pending.
         /// </summary>
         private void RefushDownStatusTimerOnElapsed(object sender, ElapsedEventArgs e)
@@ -1136,11 +1136,11 @@ namespace RalmeNix.Courseware.ViewModel
 
             };
             var service = RalmeNix.BusinessCommon.BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<RalmeNix.JsonModel.ResourceOperate.RefreshDownloadStatus.RefreshDownloadStatusReq, RalmeNix.JsonModel.ResourceOperate.RefreshDownloadStatus.RefreshDownloadStatusResp>();
-            service.GetJsonData(req, RefueshDownLoadCallback, true);
+            service.GetJsonData(req, RefreshDownLoadCallback, true);
 
         }
 
-        private void RefueshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, System.Exception arg3)
+        private void RefreshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, System.Exception arg3)
         {
             if (b && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
             {

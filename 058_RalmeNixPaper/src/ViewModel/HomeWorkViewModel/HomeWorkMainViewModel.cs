@@ -1326,7 +1326,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
             };
             BusinessLaunchCommonFactory.GetInstance()
                 .GetJsonDataService<RefreshDownloadStatusReq, RefreshDownloadStatusResp>()
-                .GetJsonData(req, RefueshDownLoadCallback);
+                .GetJsonData(req, RefreshDownLoadCallback);
         }
 
         /// <summary>
@@ -1335,7 +1335,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
         /// <param name="b">if set to <c>true</c> [b].</param>
         /// <param name="resp">The resp.</param>
         /// <param name="arg3">The arg3.</param>
-        private void RefueshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, Exception arg3)
+        private void RefreshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, Exception arg3)
         {
             if (b && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
             {
