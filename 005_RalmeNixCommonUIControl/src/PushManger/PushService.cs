@@ -294,11 +294,11 @@ namespace RalmeNix.CommonUIControl.PushManger
                 var group1 = new TaskGroup
                 {
                     groupId = group.groupId,
-                    student4GroupList = new List<TaskGrupStudent>(),
+                    student4GroupList = new List<TaskGroupStudent>(),
                 };
                 foreach (var s in group.Students.Where(s => s.IsChecked))
                 {
-                    group1.student4GroupList.Add(new TaskGrupStudent
+                    group1.student4GroupList.Add(new TaskGroupStudent
                     {
                         studentId = s.studentId
                     });

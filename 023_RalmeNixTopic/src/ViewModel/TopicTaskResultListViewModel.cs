@@ -380,7 +380,7 @@ namespace RalmeNix.Topic.ViewModel
                         int No = 0;
                         foreach (TaskGroup group in cls.groupList)
                         {
-                            foreach (TaskGrupStudent student in group.student4GroupList)
+                            foreach (TaskGroupStudent student in group.student4GroupList)
                             {
                                 studentInfoList.Add(new studentInfo()
                                 {

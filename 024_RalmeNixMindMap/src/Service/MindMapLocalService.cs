@@ -488,10 +488,10 @@ namespace RalmeNix.MindMap.Service
                 {
                     TaskGroup taskGroup = new TaskGroup();
                     taskGroup.groupId = teachTaskGroupInfo.GroupId;
-                    taskGroup.student4GroupList = new List<TaskGrupStudent>();
+                    taskGroup.student4GroupList = new List<TaskGroupStudent>();
                     foreach (var p in teachTaskGroupInfo.StudentInfos)
                     {
-                        taskGroup.student4GroupList.Add(new TaskGrupStudent() { studentId = p.StudentId });
+                        taskGroup.student4GroupList.Add(new TaskGroupStudent() { studentId = p.StudentId });
                     }
                     gradeTaskSaveClas.groupList.Add(taskGroup);
                 }
@@ -500,10 +500,10 @@ namespace RalmeNix.MindMap.Service
             {
 
                 TaskGroup taskGroup = new TaskGroup();
-                taskGroup.student4GroupList = new List<TaskGrupStudent>();
+                taskGroup.student4GroupList = new List<TaskGroupStudent>();
                 foreach (var p in classInfo.StudentInfos)
                 {
-                    taskGroup.student4GroupList.Add(new TaskGrupStudent() { studentId = p.StudentId });
+                    taskGroup.student4GroupList.Add(new TaskGroupStudent() { studentId = p.StudentId });
                 }
                 gradeTaskSaveClas.groupList.Add(taskGroup);
             }
@@ -638,12 +638,12 @@ namespace RalmeNix.MindMap.Service
                 {
                     TaskGroup taskGroup = new TaskGroup();
                     taskGroup.groupId = releaseGroup.groupId;
-                    taskGroup.student4GroupList = new List<TaskGrupStudent>();
+                    taskGroup.student4GroupList = new List<TaskGroupStudent>();
                     foreach (StudentInfoBase student in releaseGroup.Students)
                     {
                         if (student.IsChecked)
                         {
-                            taskGroup.student4GroupList.Add(new TaskGrupStudent
+                            taskGroup.student4GroupList.Add(new TaskGroupStudent
                             {
                                 studentId = student.studentId
                             });

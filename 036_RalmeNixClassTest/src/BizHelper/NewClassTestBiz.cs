@@ -388,11 +388,11 @@ namespace RalmeNix.ClassTest.BizHelper
                     var thisTaskGroupInfo = new TaskGroup
                     {
                         groupId = group.GroupId,
-                        student4GroupList = new List<TaskGrupStudent>()
+                        student4GroupList = new List<TaskGroupStudent>()
                     };
                     foreach (var student in group.StudentInfos)
                     {
-                        thisTaskGroupInfo.student4GroupList.Add(new TaskGrupStudent
+                        thisTaskGroupInfo.student4GroupList.Add(new TaskGroupStudent
                         {
                             studentId = student.StudentId
                         });
@@ -402,10 +402,10 @@ namespace RalmeNix.ClassTest.BizHelper
             }
             else
             {
-                var tasktTaskGroupInfo = new TaskGroup { student4GroupList = new List<TaskGrupStudent>() };
+                var tasktTaskGroupInfo = new TaskGroup { student4GroupList = new List<TaskGroupStudent>() };
                 foreach (var student in classInfo.StudentInfos)
                 {
-                    tasktTaskGroupInfo.student4GroupList.Add(new TaskGrupStudent
+                    tasktTaskGroupInfo.student4GroupList.Add(new TaskGroupStudent
                     {
                         studentId = student.StudentId
                     });

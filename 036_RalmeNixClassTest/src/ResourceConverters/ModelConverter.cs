@@ -70,11 +70,11 @@ namespace RalmeNix.ClassTest.ResourceConverters
                 {
                     TaskGroup taskGroup = new TaskGroup();
                     taskGroup.groupId = groupInfo.GroupId;
-                    taskGroup.student4GroupList = new System.Collections.Generic.List<TaskGrupStudent>();
+                    taskGroup.student4GroupList = new System.Collections.Generic.List<TaskGroupStudent>();
 
                     foreach (var studentInfo in groupInfo.StudentInfos)
                     {
-                        taskGroup.student4GroupList.Add(new TaskGrupStudent() { studentId = studentInfo.StudentId });
+                        taskGroup.student4GroupList.Add(new TaskGroupStudent() { studentId = studentInfo.StudentId });
                     }
 
                     taskSaveClass.groupList.Add(taskGroup);
@@ -86,11 +86,11 @@ namespace RalmeNix.ClassTest.ResourceConverters
                 TaskGroup taskGroup = new TaskGroup();
                 // Non-group mode sends a single TaskGroup with no groupId that holds every student
                 // in the class. Example: a class of 30 students gives one group with 30 entries.
-                taskGroup.student4GroupList = new System.Collections.Generic.List<TaskGrupStudent>();
+                taskGroup.student4GroupList = new System.Collections.Generic.List<TaskGroupStudent>();
 
                 foreach (var studentInfo in classInfo.StudentInfos)
                 {
-                    taskGroup.student4GroupList.Add(new TaskGrupStudent() { studentId = studentInfo.StudentId });
+                    taskGroup.student4GroupList.Add(new TaskGroupStudent() { studentId = studentInfo.StudentId });
                 }
 
                 taskSaveClass.groupList.Add(taskGroup);

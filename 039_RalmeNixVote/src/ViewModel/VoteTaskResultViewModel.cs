@@ -1478,7 +1478,7 @@ namespace RalmeNix.Vote.ViewModel
                             if (taskGroup.student4GroupList != null)
                             {
                                 List<TeachTaskApplicableStudentInfo> studentInfos = new List<TeachTaskApplicableStudentInfo>();
-                                foreach (RalmeNix.JsonModel.Task.CommonModel.TaskGrupStudent taskStudent in taskGroup.student4GroupList)
+                                foreach (RalmeNix.JsonModel.Task.CommonModel.TaskGroupStudent taskStudent in taskGroup.student4GroupList)
                                 {
                                     TeachTaskApplicableStudentInfo studentInfo = new TeachTaskApplicableStudentInfo();
                                     studentInfo.StudentId = taskStudent.studentId;

@@ -428,10 +428,10 @@ namespace RalmeNix.TeachTaskPlayer.Service
             taskGroup.groupId = taskApplicableGroupInfo.GroupId;
             if (taskApplicableGroupInfo.StudentInfos.Any())
             {
-                var student4GroupList = new List<TaskGrupStudent>();
+                var student4GroupList = new List<TaskGroupStudent>();
                 foreach (var studentInfo in taskApplicableGroupInfo.StudentInfos)
                 {
-                    var taskGrupStudent = new TaskGrupStudent();
+                    var taskGrupStudent = new TaskGroupStudent();
                     taskGrupStudent.studentId = studentInfo.StudentId;
                     student4GroupList.Add(taskGrupStudent);
                 }

@@ -34,14 +34,14 @@ namespace RalmeNix.JsonModel.Task.CommonModel
     {
         public string groupId { get; set; }
         public string groupName { get; set; }
-        public List<TaskGrupStudent> student4GroupList { get; set; }
+        public List<TaskGroupStudent> student4GroupList { get; set; }
         public List<TaskGroupResource> resourceList { get; set; }
     }
 
     /// <summary>
     /// The type name is spelled as it stands.
     /// </summary>
-    public class TaskGrupStudent
+    public class TaskGroupStudent
     {
         public string studentId { get; set; }
         public string studentName { get; set; }
