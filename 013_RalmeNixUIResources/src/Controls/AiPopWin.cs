@@ -51,7 +51,7 @@ namespace RalmeNix.UIResources.Controls
         private Border _borderContent;
 
         public delegate void CloseEvent(object sender, CancelEventArgs e);
-        public delegate void MininizedEvent(object sender, RoutedEventArgs e);
+        public delegate void MinimizedEvent(object sender, RoutedEventArgs e);
 
         //标题栏是否显示
         public static readonly DependencyProperty ShowTitleBarProperty =
@@ -112,7 +112,7 @@ namespace RalmeNix.UIResources.Controls
         public event CloseEvent OnBeforeClose;
         //加载完事件，应对时机问题，导致控件无法创建
         public System.Action AfterLoaded { get; set; }
-        public event MininizedEvent OnMinimized;
+        public event MinimizedEvent OnMinimized;
 
         static AiPopWin()
         {

@@ -298,7 +298,7 @@ namespace RalmeNix.WorksLibrary.Controls
 
                 _insertWin = new AiPopWin(Application.Current.MainWindow, content, size, margin, RalmeNix.WorksLibrary.Language.LanguageFactory.LanguageKeys.WorksLibrary_UploadWorks, true, false, false, false, true, true, "UpLoadResource");
                 _insertWin.WindowStartupLocation = WindowStartupLocation.CenterScreen;
-                _insertWin.OnMinimized+=new AiPopWin.MininizedEvent(_insertWin_OnMinimized);
+                _insertWin.OnMinimized+=new AiPopWin.MinimizedEvent(_insertWin_OnMinimized);
                 _insertWin.Closed += new EventHandler(_insertWin_Closed);
                 _insertWin.Show();
             }
