@@ -23,7 +23,7 @@ namespace RalmeNix.BusinessCommon.RechTextServices
         /// Returns 0 for an environment that has no entry, so callers cannot tell a missing entry
         /// from a size of 0 unless they call IsContainEnvironment first.
         /// </summary>
-        public double GetFontSizeByRnvironment(AddinService.Enum.ResourcePlayer.ResourceEnvironment environment)
+        public double GetFontSizeByEnvironment(AddinService.Enum.ResourcePlayer.ResourceEnvironment environment)
         {
             if (RalmeNix.BusinessFramework.BaseBusiness.FontSizeBiz.FontSizeDic.ContainsKey(environment))
             {

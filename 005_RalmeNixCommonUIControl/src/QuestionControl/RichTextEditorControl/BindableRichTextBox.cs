@@ -273,7 +273,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.RichTextEditorControl
                 // environment and so matches the others.
                 if (BusinessFactory.GetInstance().GetFontSizeService().IsContainEnvironment(CurrentEnvironment))
                 {
-                    FontSize = BusinessFactory.GetInstance().GetFontSizeService().GetFontSizeByRnvironment(CurrentEnvironment);
+                    FontSize = BusinessFactory.GetInstance().GetFontSizeService().GetFontSizeByEnvironment(CurrentEnvironment);
                 }
             }
         }

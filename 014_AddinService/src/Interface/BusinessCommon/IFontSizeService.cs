@@ -19,7 +19,7 @@ namespace AddinService.Interface.BusinessCommon
         /// </summary>
         /// <param name="environment">环境</param>
         /// <returns>字号</returns>
-        double GetFontSizeByRnvironment(ResourceEnvironment environment);
+        double GetFontSizeByEnvironment(ResourceEnvironment environment);
 
         /// <summary>
         /// 设置字号
