@@ -89,7 +89,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 _downLoad.BCutHttp = true;
             }
             var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-            IWebProxy wwebProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+            IWebProxy wwebProxy = HttpProxyHelper.GetInstance().GetWebProxy();
             _downLoad = new HttpDownload(webHeaderCollection, wwebProxy, ServerLinkHelper.CanLinkToService)
             {
                 OnDataProcess = this.OnProcess
@@ -138,7 +138,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.BCutHttp = true;
                 }
                 var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpWebDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                                 {
@@ -185,7 +185,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.BCutHttp = true;
                 }
                 var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpWebDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                                 {
@@ -300,7 +300,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.BCutHttp = true;
                 }
                 var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                                 {
@@ -346,7 +346,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.BCutHttp = true;
                 }
                 var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                                 {
@@ -441,7 +441,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.BCutHttp = true;
                 }
                 var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                                 {
@@ -479,7 +479,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.BCutHttp = true;
                 }
                 var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                                 {
@@ -540,7 +540,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 // Cloud-drive requests use their own header set and send reqJson as the request
                 // body. The fallback branch below uses the plain download headers.
                 var webHeaderCollection = HttpHeaderHelps.GetAiDiskDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                                 {
@@ -584,7 +584,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.BCutHttp = true;
                 }
                 var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                 {
@@ -802,7 +802,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 _downLoad.BCutHttp = true;
             }
             var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-            IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+            IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
             _downLoad = new HttpDownload(webHeaderCollection, webProxy,
                                                    ServerLinkHelper.CanLinkToService)
                             {
@@ -841,7 +841,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.BCutHttp = true;
                 }
                 var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpWebDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                                 {
@@ -875,7 +875,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.BCutHttp = true;
                 }
                 var webHeaderCollection = HttpHeaderHelps.GetDownloadHttpHead();
-                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+                IWebProxy webProxy = HttpProxyHelper.GetInstance().GetWebProxy();
                 _downLoad = new HttpWebDownload(webHeaderCollection, webProxy,
                                                        ServerLinkHelper.CanLinkToService)
                                 {

@@ -49,7 +49,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
         public UpFileBiz()
         {
             var head = HttpHeaderHelps.GetUploadHttpHead();
-            var proxy = HttpProxyHelper.GetInstance().GetwWebProxy();
+            var proxy = HttpProxyHelper.GetInstance().GetWebProxy();
             // The header and proxy are read once here, so later changes to either are not seen by
             // this instance.
             _upLoad = new HttpUpLoad(head, proxy, ServerLinkHelper.CanLinkToService);

@@ -57,7 +57,7 @@ namespace RalmeNix.BusinessFramework.Remote
             {
                 return null;
             }
-            return HttpProxyHelper.GetInstance().GetwWebProxy();
+            return HttpProxyHelper.GetInstance().GetWebProxy();
         }
 
         private static void Add(WebHeaderCollection headers, string name, string value)

@@ -20,17 +20,17 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
         {
             return new HttpProxyHelper();
         }
-        public IWebProxy GetwWebProxy()
+        public IWebProxy GetWebProxy()
         {
             ProxyInfo proxyConfig = CurrentContext.Value.Proxy;
-            return GetwWebProxy(proxyConfig);
+            return GetWebProxy(proxyConfig);
         }
 
         /// <summary>
         ///根据配置文件的配置设置接口代理对象
         /// </summary>
         /// <param name="proxyConfig">代理配置</param>
-        public IWebProxy GetwWebProxy(ProxyInfo proxyConfig)
+        public IWebProxy GetWebProxy(ProxyInfo proxyConfig)
         {
             IWebProxy webProxy = null;
             // A null proxyConfig throws here; DontSetProxy and any unlisted type return null.

@@ -59,7 +59,7 @@ namespace RalmeNix.BusinessFramework.Services
         {
             // The search word is percent-encoded as UTF-8 bytes, matching ie=utf-8 in the URL.
             string strServerUrl = MusicListUrl + Uri.EscapeDataString(req.key);
-            var proxy = HttpProxyHelper.GetInstance().GetwWebProxy(CurrentContext.Value.Proxy);
+            var proxy = HttpProxyHelper.GetInstance().GetWebProxy(CurrentContext.Value.Proxy);
             var http = HttpManager.GetInstance().CreateHttp(null, proxy, ServerLinkHelper.CanLinkToService, NetType.HttpWeb);
             http.BCheck = false;
 
@@ -120,7 +120,7 @@ namespace RalmeNix.BusinessFramework.Services
         {
             // Here the key is a song id and is appended without encoding.
             string strServerUrl = MusicInfoUrl + req.key;
-            var proxy = HttpProxyHelper.GetInstance().GetwWebProxy(CurrentContext.Value.Proxy);
+            var proxy = HttpProxyHelper.GetInstance().GetWebProxy(CurrentContext.Value.Proxy);
             var http = HttpManager.GetInstance().CreateHttp(null, proxy, ServerLinkHelper.CanLinkToService, NetType.HttpWeb);
             http.BCheck = false;
 

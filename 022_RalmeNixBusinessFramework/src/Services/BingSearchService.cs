@@ -51,7 +51,7 @@ namespace RalmeNix.BusinessFramework.Services
         public int _pageIndx;
         public void GetListModel(SearchApiReq req, Action<bool, SearchApiListResp, Exception> callback)
         {
-            var proxy = HttpProxyHelper.GetInstance().GetwWebProxy(CurrentContext.Value.Proxy);
+            var proxy = HttpProxyHelper.GetInstance().GetWebProxy(CurrentContext.Value.Proxy);
             var http = HttpManager.GetInstance().CreateHttp(null, proxy, ServerLinkHelper.CanLinkToService,
                 NetType.HttpWeb);
             // Credentials can only be set when the created object is an HttpWeb; otherwise the

@@ -34,7 +34,7 @@ namespace RalmeNix.BusinessFramework.Services
 
         public void GetListModel(SearchApiReq req, Action<bool, SearchApiListResp, Exception> callback)
         {
-            var proxy = HttpProxyHelper.GetInstance().GetwWebProxy(CurrentContext.Value.Proxy);
+            var proxy = HttpProxyHelper.GetInstance().GetWebProxy(CurrentContext.Value.Proxy);
             HttpBase http = HttpManager.GetInstance().CreateHttp(null, proxy, ServerLinkHelper.CanLinkToService, NetType.WebResource, false);
 
             String reqStr = string.Empty;

@@ -114,7 +114,7 @@ namespace RalmeNix.BusinessCommon.ServerConfig
         }
 
 
-        public IWebProxy GetwWebProxy(ProxyInfo  PROXY_CONFIG)
+        public IWebProxy GetWebProxy(ProxyInfo  PROXY_CONFIG)
         {
             IWebProxy webproxy = null;
             // NoProxy, and any other type, returns null.

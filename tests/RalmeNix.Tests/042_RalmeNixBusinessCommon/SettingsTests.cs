@@ -83,7 +83,7 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
             var read = proxies.ReadProxyConfigInfo();
             Assert.Equal(ProxyType.Http, context.Proxy.Type);
             Assert.Equal(new[] { "10.1.2.3", "3128", "u", "p", "d" }, new[] { read.Address.Replace("http://", ""), read.Port, read.UserName, read.Password, read.Domain });
-            var web = (WebProxy)proxies.GetwWebProxy(read);
+            var web = (WebProxy)proxies.GetWebProxy(read);
             Assert.Equal("http://10.1.2.3:3128/", web.Address.ToString());
             Assert.Equal("u", ((NetworkCredential)web.Credentials).UserName);
             File.Delete(System.AppDomain.CurrentDomain.BaseDirectory + "Config/ProxyConfig.ini");

@@ -35,7 +35,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 
             // The proxy is resolved before the exam check, so a context without a usable Proxy
             // fails here even on an exam machine.
-            var webProxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(context.Proxy);
+            var webProxy = BusinessFactory.GetInstance().GetProxyService().GetWebProxy(context.Proxy);
 
           
             // -（学生考试机）如果以http,rmtp等协议，则无法播放
@@ -88,7 +88,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
             }
 
 
-            var webProxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(context.Proxy);
+            var webProxy = BusinessFactory.GetInstance().GetProxyService().GetWebProxy(context.Proxy);
 
 
             var videoControl = new AudioPlayControl(mediaUri, out avErrorEnum, webProxy, true);

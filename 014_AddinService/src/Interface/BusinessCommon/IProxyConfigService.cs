@@ -21,7 +21,7 @@ namespace AddinService.Interface.BusinessCommon
         /// </summary>
         /// <param name="PROXY_CONFIG">代理信息对象</param>
         /// <returns>Web代理对象</returns>
-        IWebProxy GetwWebProxy(ProxyInfo PROXY_CONFIG);
+        IWebProxy GetWebProxy(ProxyInfo PROXY_CONFIG);
 
         /// <summary>
         /// 读取Proxy配置文件信息

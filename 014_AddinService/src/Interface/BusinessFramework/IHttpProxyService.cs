@@ -8,6 +8,6 @@ namespace AddinService.Interface.BusinessFramework
     /// </summary>
     public interface IHttpProxyService
     {
-        IWebProxy GetwWebProxy(ProxyInfo proxyConfig);
+        IWebProxy GetWebProxy(ProxyInfo proxyConfig);
     }
 }

@@ -137,7 +137,7 @@ namespace RalmeNix.GeneralFile.View.Public
             AvErrorEnum avError = AvErrorEnum.Success;
             if (_audioViewModel != null && _audioControl == null)
             {
-                var proxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
+                var proxy = BusinessFactory.GetInstance().GetProxyService().GetWebProxy(ContextService.AddInDataCtx.Proxy);
                 // JOE resources play only the StartTime to EndTime segment and carry HotId; other
                 // types play the whole file.
                 if (_audioViewModel.ResourceInfo.TypeInfo.TypeFile == AddinService.Enum.Resource.FormatType.JOE)

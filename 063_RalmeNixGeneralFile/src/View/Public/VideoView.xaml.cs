@@ -88,7 +88,7 @@ namespace RalmeNix.GeneralFile.View.Public
                     // control.
                     var owner = viewmodel.Owner ?? (FrameworkElement)this;
                     
-                    var proxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
+                    var proxy = BusinessFactory.GetInstance().GetProxyService().GetWebProxy(ContextService.AddInDataCtx.Proxy);
                     // A null ResourceInfo counts as not a cloud item.
                     var isCloudItem = viewmodel.ResourceInfo != null && viewmodel.ResourceInfo.UsageEnvironment == ResourceEnvironment.CloudManagement;
                     _wpfVideoControl = new WpfVideoControl(owner, viewmodel.Uri,proxy, isCloudItem);

@@ -203,7 +203,7 @@ namespace RalmeNix.GeneralFile.View.Public
             {
                 var result = AvErrorEnum.Success;
 
-                var proxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
+                var proxy = BusinessFactory.GetInstance().GetProxyService().GetWebProxy(ContextService.AddInDataCtx.Proxy);
                 // Stimulus audio plays only the clip between StartTime and EndTime, keyed by
                 // HotId.
                 if (_audioViewModel.ResourceInfo.TypeInfo.TypeFile == FormatType.AudioVideoStImulus)

@@ -206,7 +206,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                         }
 
                         _media = null;
-                        var proxyavcore = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
+                        var proxyavcore = BusinessFactory.GetInstance().GetProxyService().GetWebProxy(ContextService.AddInDataCtx.Proxy);
                         AvErrorEnum errorEnum;
                         var path = new Uri(item.localpath, UriKind.RelativeOrAbsolute);
                         if (path.IsAbsoluteUri)

@@ -299,7 +299,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                     gdMedia.Children.Clear();
                 }
             }
-            IWebProxy proxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
+            IWebProxy proxy = BusinessFactory.GetInstance().GetProxyService().GetWebProxy(ContextService.AddInDataCtx.Proxy);
             _media = null;
             // localpath holds either a local file or, after upload, the server reference, and both
             // are resolved to a playable URL here.

@@ -287,7 +287,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                     gdMedia.Children.Clear();
                 }
             }
-                proxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(ContextService.AddInDataCtx.Proxy);
+                proxy = BusinessFactory.GetInstance().GetProxyService().GetWebProxy(ContextService.AddInDataCtx.Proxy);
             _media = null;
 
             var url = ServerUriService.GetServerUriByRelativePathOrFileId(file.localpath);

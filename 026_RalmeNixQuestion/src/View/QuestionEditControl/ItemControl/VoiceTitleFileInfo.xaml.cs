@@ -234,7 +234,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                             }
                         }
                         _media = null;
-                        IWebProxy tmpproxy = BusinessFactory.GetInstance().GetProxyService().GetwWebProxy(Service.ContextService.AddInDataCtx.Proxy);
+                        IWebProxy tmpproxy = BusinessFactory.GetInstance().GetProxyService().GetWebProxy(Service.ContextService.AddInDataCtx.Proxy);
                         // localpath holds a disk path before upload and a server-relative path or
                         // file id after it, so both forms go through this resolver.
                         var uri = ServerUriService.GetServerUriByRelativePathOrFileId(model.localpath, null);
