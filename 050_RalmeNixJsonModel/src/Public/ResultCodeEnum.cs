@@ -14,7 +14,7 @@ namespace RalmeNix.JsonModel.Public
         /// <summary>
         /// Client-side failure that never comes from the server.
         /// </summary>
-        public const int LoacalFailed = -1;
+        public const int LocalFailed = -1;
 
         /// <summary>
         /// 断网

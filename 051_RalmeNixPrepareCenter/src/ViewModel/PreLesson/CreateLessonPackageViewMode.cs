@@ -1054,7 +1054,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
-                    else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
+                    else if (resp.serverResult.resultCode == ResultCodeEnum.LocalFailed)
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
@@ -1106,7 +1106,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
-                    else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
+                    else if (resp.serverResult.resultCode == ResultCodeEnum.LocalFailed)
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
@@ -1169,7 +1169,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }
-                    else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
+                    else if (resp.serverResult.resultCode == ResultCodeEnum.LocalFailed)
                     {
                         MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), RalmeNix.UIResources.Enums.ShowModes.Screen);
                     }

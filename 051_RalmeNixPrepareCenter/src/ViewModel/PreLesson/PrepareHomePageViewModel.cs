@@ -517,7 +517,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                         {
                             MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AppMainPop);
                         }
-                        else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
+                        else if (resp.serverResult.resultCode == ResultCodeEnum.LocalFailed)
                         {
                             MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), ShowModes.AppMainPop);
                         }
@@ -627,7 +627,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                         {
                             MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AppMainPop);
                         }
-                        else if (resp.serverResult.resultCode == ResultCodeEnum.LoacalFailed)
+                        else if (resp.serverResult.resultCode == ResultCodeEnum.LocalFailed)
                         {
                             MsgBoxService.ShowMsg(resp.serverResult.resultMessage, LanguageFactory.GetStringByKey("GlobalLanguage_Warning"), ShowModes.AppMainPop);
                         }
