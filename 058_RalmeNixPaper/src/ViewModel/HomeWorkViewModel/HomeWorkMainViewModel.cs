@@ -796,7 +796,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
                 owner = OwnWindowService.GetOwnWindow();
             }
             // The auto-group setting is read once here and is also written into each request in
-            // AssaignPaperReqSet, so the dialog and the request agree.
+            // AssignPaperReqSet, so the dialog and the request agree.
             var isLayeredSet = GetSettingAutoGroup();
             var service = new PublicService(ContextService.AddInDataCtx, HotType.TestPaper, LanguageFactory.GetStringByKey("Paper_Publish"))
             {
@@ -820,7 +820,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
         {
 
             var req = new GetAssignPaperReq();
-            AssaignPaperReqSet(args.CurrentClass,req);
+            AssignPaperReqSet(args.CurrentClass,req);
             var isTimeFinish = false;
             // A time-limited assignment is refused when the finish time is still in the future but
             // is closer than the answer duration in minutes. For example, a finish time 30 minutes
@@ -878,7 +878,7 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
         /// </summary>
         /// <param name="releaseClass">The release class.</param>
         /// <param name="rootObj">The root obj.</param>
-        public void AssaignPaperReqSet(ReleaseClass releaseClass, GetAssignPaperReq rootObj)
+        public void AssignPaperReqSet(ReleaseClass releaseClass, GetAssignPaperReq rootObj)
         {
             rootObj.paperId = SelectActivitieResourceInfo.resourcesId;
             rootObj.isInClass = "0";//是否是课堂发布  暂时为0

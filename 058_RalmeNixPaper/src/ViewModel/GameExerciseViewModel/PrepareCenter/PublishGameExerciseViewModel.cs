@@ -1412,7 +1412,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         {
             PublishGameReq rootObj = new PublishGameReq();
             rootObj.gameId = this.Paper.gameId;
-            AssaignPaperReqSet(args.CurrentClass, rootObj);
+            AssignPaperReqSet(args.CurrentClass, rootObj);
 
             PublishGameResp rootObj2;
             if (!BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<PublishGameReq, PublishGameResp>().
@@ -1452,7 +1452,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
         /// Builds the single class entry of the publish request. isTimeRelease is "1" with the
         /// chosen time when timed release is on. Otherwise it is "0" with an empty time.
         /// </summary>
-        public void AssaignPaperReqSet(ReleaseClass currentClassGroup, PublishGameReq rootObj)
+        public void AssignPaperReqSet(ReleaseClass currentClassGroup, PublishGameReq rootObj)
         {
             Gameclass paperClass = new Gameclass();
             paperClass.classId = currentClassGroup.classId;

@@ -1934,7 +1934,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
         {
             GetAssignPaperReq req = new GetAssignPaperReq();
 
-            AssaignPaperReqSet(args.CurrentClass, req);
+            AssignPaperReqSet(args.CurrentClass, req);
 
             #region 此处判定当前时间如果超过班级希望完成时间，且限制答题时间将导致发布失败，需要拦截，给出提示
             // Publishing is blocked when there is still time before the finish time but less than
@@ -1999,7 +1999,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             CoreFactory.GetInstance().GetMessangerService().GetMessanger().NotifyColleagues(PaperMsg.MSG_REFRESHRECORDLIST, req.paperId);
         }
 
-        public void AssaignPaperReqSet(ReleaseClass releaseClass, GetAssignPaperReq rootObj)
+        public void AssignPaperReqSet(ReleaseClass releaseClass, GetAssignPaperReq rootObj)
         {
             // Fixed flags for an out-of-class publish. "1" means enabled and "0" disabled,
             // matching the per-class flags below.

@@ -241,7 +241,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                 MsgBoxService.ShowMsg(GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_CantPushPreview, UIResources.Enums.MsgButton.OK, GlobalLanguage.LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowCommonDialog);
                 return;
             }
-            // This value is stored on the instance because AssignPaper and AssaignPaperReqSet read
+            // This value is stored on the instance because AssignPaper and AssignPaperReqSet read
             // it later, including from the group dialog's submit callback.
             homeWorkOrExciseEnum = homeWorkOrExcise;
             if (!needGroup)
@@ -284,9 +284,9 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
             // back to its default.
             ReleaseClass releaseClass = needGroup ? args.CurrentClass : null;
             GetAssignPaperReq req = new GetAssignPaperReq();
-            AssaignPaperReqSet(releaseClass, req, needGroup);
+            AssignPaperReqSet(releaseClass, req, needGroup);
             bool timeerror = false;
-            // This check reads req.publishClassInfoList, so it depends on AssaignPaperReqSet
+            // This check reads req.publishClassInfoList, so it depends on AssignPaperReqSet
             // having run first. It passes when that list is empty, as it is after the early return
             // for groups with no students.
             foreach (var item in req.publishClassInfoList)
@@ -348,7 +348,7 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
             AssignPaper(args, true);
         }
 
-        public void AssaignPaperReqSet(ReleaseClass releaseClass, GetAssignPaperReq rootObj, bool needGroup)
+        public void AssignPaperReqSet(ReleaseClass releaseClass, GetAssignPaperReq rootObj, bool needGroup)
         {
             PushService pushService = new PushService();
             rootObj.paperId = PaperInfo.paperId;
