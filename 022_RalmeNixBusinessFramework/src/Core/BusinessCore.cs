@@ -78,7 +78,7 @@ namespace RalmeNix.BusinessFramework.Core
                                 isAttr = true;
                                 var portalInfo = new ProtalInfo
                                 {
-                                    IsFilterWhenPrviewTeach = jsonAttr.IsFilterWhenPreivewTeach,
+                                    IsFilterWhenPrviewTeach = jsonAttr.IsFilterWhenPreviewTeach,
                                     Module = jsonAttr.Module,
                                     PortalName = jsonAttr.ProtalName,
                                     IsNeedCache = jsonAttr.IsNeedCache,

@@ -17,7 +17,7 @@ namespace RalmeNix.JsonModel.Attributes
         /// <summary>
         ///  是否过滤数据在预览授课模式下
         /// </summary>
-        public bool IsFilterWhenPreivewTeach { get; set; }
+        public bool IsFilterWhenPreviewTeach { get; set; }
         /// <summary>
         /// m模块 
         /// </summary>
@@ -86,7 +86,7 @@ namespace RalmeNix.JsonModel.Attributes
         public PortalAttribute()
         {
             Module = ModuleEnum.Default;
-            IsFilterWhenPreivewTeach = false;
+            IsFilterWhenPreviewTeach = false;
             IsNeedCache = false;
             CacheType = CacheType.ResourceCache;
             IsContainRichText = false;

@@ -13,9 +13,9 @@ namespace RalmeNix.JsonModel.MicroCurriculum.PublishBatchMicroCourse
 
     /// <summary>
     /// The Portal attribute binds this request to the "publishBatchMicroCourse" call;
-    /// IsFilterWhenPreivewTeach is set false so the call is not filtered in preview teaching.
+    /// IsFilterWhenPreviewTeach is set false so the call is not filtered in preview teaching.
     /// </summary>
-    [Portal(ProtalName = "publishBatchMicroCourse", Module = RalmeNix.JsonModel.Enum.ModuleEnum.Default, IsFilterWhenPreivewTeach = false)]
+    [Portal(ProtalName = "publishBatchMicroCourse", Module = RalmeNix.JsonModel.Enum.ModuleEnum.Default, IsFilterWhenPreviewTeach = false)]
     public class PublishBatchMicroCourseReq : IReqBase
     {
         /// <summary>

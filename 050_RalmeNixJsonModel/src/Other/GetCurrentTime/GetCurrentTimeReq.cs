@@ -8,7 +8,7 @@ namespace RalmeNix.JsonModel.Other.GetCurrentTime
     /// <summary>
     /// 获取当前服务器时间
     /// </summary>
-    [Portal(ProtalName ="getCurrentTime", Module = ModuleEnum.Default, IsFilterWhenPreivewTeach = false)]
+    [Portal(ProtalName ="getCurrentTime", Module = ModuleEnum.Default, IsFilterWhenPreviewTeach = false)]
     public class GetCurrentTimeReq: IReqBase
     {
     }

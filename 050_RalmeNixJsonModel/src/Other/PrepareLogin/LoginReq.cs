@@ -8,7 +8,7 @@ namespace RalmeNix.JsonModel.Other.PrepareLogin
     /// <summary>
     /// 登录
     /// </summary>
-    [Portal(ProtalName = "prepareLogin", Module = ModuleEnum.Default, IsFilterWhenPreivewTeach = false)]
+    [Portal(ProtalName = "prepareLogin", Module = ModuleEnum.Default, IsFilterWhenPreviewTeach = false)]
     public class LoginReq : IReqBase
     {
         /// <summary>

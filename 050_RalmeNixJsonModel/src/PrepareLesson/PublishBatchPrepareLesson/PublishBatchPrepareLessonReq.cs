@@ -10,7 +10,7 @@ namespace RalmeNix.JsonModel.PrepareLesson.PublishBatchPrepareLesson
     /// <summary>
     /// 批量发布预习任务
     /// </summary>
-    [Portal(ProtalName = "publishBatchPrepareLesson", Module = ModuleEnum.Default, IsFilterWhenPreivewTeach = false)]
+    [Portal(ProtalName = "publishBatchPrepareLesson", Module = ModuleEnum.Default, IsFilterWhenPreviewTeach = false)]
     public class publishBatchPrepareLessonReq : IReqBase
     {
         /// <summary>

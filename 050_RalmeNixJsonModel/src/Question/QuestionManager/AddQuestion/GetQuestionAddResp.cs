@@ -8,7 +8,7 @@ using MelroRex.LaunchUtils;
 
 namespace RalmeNix.JsonModel.Question.QuestionManager.AddQuestion
 {
-    [Portal(ProtalName = "batchAddQuestion", Module = ModuleEnum.QuestionCenter, IsFilterWhenPreivewTeach = false)]
+    [Portal(ProtalName = "batchAddQuestion", Module = ModuleEnum.QuestionCenter, IsFilterWhenPreviewTeach = false)]
     public class GetQuestionAddResp : IOfflineResp, IRespBase, ISyncResp
     {
         private List<string> _afterSyncIdList;

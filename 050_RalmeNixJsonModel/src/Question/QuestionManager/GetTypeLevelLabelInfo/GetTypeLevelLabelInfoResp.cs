@@ -8,7 +8,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo
     /// <summary>
     /// 获取移动端所需要的类型标签列表
     /// </summary>
-   [Portal(ProtalName = "getTypeLevelLabelInfo", Module = ModuleEnum.Default, IsFilterWhenPreivewTeach = false)]
+   [Portal(ProtalName = "getTypeLevelLabelInfo", Module = ModuleEnum.Default, IsFilterWhenPreviewTeach = false)]
     public class GetTypeLevelLabelInfoResp : IRespBase
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion
     /// <summary>
     /// 修改试题响应
     /// </summary>
-    [Portal(ProtalName ="modifyQuestion",Module=ModuleEnum.QuestionCenter,IsFilterWhenPreivewTeach=false)]
+    [Portal(ProtalName ="modifyQuestion",Module=ModuleEnum.QuestionCenter,IsFilterWhenPreviewTeach=false)]
     public class ModifyQuestionResp:IRespBase,IOfflineResp
     {
         public List<String> questionIdList { get; set; }
