@@ -1611,7 +1611,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         /// 现在的上传比例
         /// </summary>
         private int _refrehTime;
-        const int _speedRidio = 500;
+        const int _speedRatio = 500;
         private void OnUpFileDataProcess(float dataProcess, long currentSize, long fileSize)
         {
             if (!IsInputing)
@@ -1628,7 +1628,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // Files over 2,048,000 bytes refresh the row only on every 500th progress callback, to
             // limit dispatcher traffic. For example, callbacks 1 to 499 are skipped and callback
             // 500 redraws. Smaller files refresh on every callback.
-            if (fileSize > 2048000 && _refrehTime % _speedRidio != 0)
+            if (fileSize > 2048000 && _refrehTime % _speedRatio != 0)
             {
                 _refrehTime++;
                 return;
