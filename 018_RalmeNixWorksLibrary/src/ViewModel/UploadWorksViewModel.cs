@@ -1610,7 +1610,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         /// <summary>
         /// 现在的上传比例
         /// </summary>
-        private int _refrehTime;
+        private int _refreshTime;
         const int _speedRatio = 500;
         private void OnUpFileDataProcess(float dataProcess, long currentSize, long fileSize)
         {
@@ -1628,9 +1628,9 @@ namespace RalmeNix.WorksLibrary.ViewModel
             // Files over 2,048,000 bytes refresh the row only on every 500th progress callback, to
             // limit dispatcher traffic. For example, callbacks 1 to 499 are skipped and callback
             // 500 redraws. Smaller files refresh on every callback.
-            if (fileSize > 2048000 && _refrehTime % _speedRatio != 0)
+            if (fileSize > 2048000 && _refreshTime % _speedRatio != 0)
             {
-                _refrehTime++;
+                _refreshTime++;
                 return;
             }
             var speed = GetSpeed(currentSize);
@@ -1649,7 +1649,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     file1.UpProcess = rate;
                 });
             }
-            _refrehTime++;
+            _refreshTime++;
         }
 
         private void AddContent(string ftpPath, string fileviewName = "")
