@@ -239,7 +239,7 @@ namespace RalmeNix.PrepareCenter
             // by the real control and the handler detaches itself, so the control is built once.
             if (RibbonManager.GetTab(Tabs.S_Exam).FrameContent is string)
             {
-               var userControl = ExamCentereFactory.GetExamCenterService().ShowExamCenterControl();
+               var userControl = ExamCenterFactory.GetExamCenterService().ShowExamCenterControl();
                 RibbonManager.GetTab(Tabs.S_Exam).FrameContent = userControl;
                 RibbonManager.GetTab(Tabs.S_Exam).SelectChanging -= tabExem_SelectChanging;
             }

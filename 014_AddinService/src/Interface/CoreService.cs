@@ -67,10 +67,7 @@ namespace AddinService.Interface
         //预设课程工厂类
         public static IPrepareCenterServiceFcatory PrepareCenterFactory { get { return CoreFactory.GetInstance().GetServiceFactory<IPrepareCenterServiceFcatory>(null); } }
 
-        /// <summary>
-        /// The property name is spelled as declared.
-        /// </summary>
-        public static IExamCenterServiceFactory ExamCentereFactory { get { return CoreFactory.GetInstance().GetServiceFactory<IExamCenterServiceFactory>(null); } }
+        public static IExamCenterServiceFactory ExamCenterFactory { get { return CoreFactory.GetInstance().GetServiceFactory<IExamCenterServiceFactory>(null); } }
 
         public static IMindMapServiceFactory MindMapFactory { get { return CoreFactory.GetInstance().GetServiceFactory<IMindMapServiceFactory>(null); } }
 
@@ -88,10 +85,7 @@ namespace AddinService.Interface
 
         public static ITeacherCenterServiceFactory TeacherCenterFactory { get { return CoreFactory.GetInstance().GetServiceFactory<ITeacherCenterServiceFactory>(null); } }
 
-        /// <summary>
-        /// The property name is spelled as declared.
-        /// </summary>
-        public static IResourceServiceFactory ResourceServiceFactoy { get { return CoreFactory.GetInstance().GetServiceFactory<IResourceServiceFactory>(null); } }
+        public static IResourceServiceFactory ResourceServiceFactory { get { return CoreFactory.GetInstance().GetServiceFactory<IResourceServiceFactory>(null); } }
 
         public static ITeachPlanServiceFactory TeachPlanServiceFactory { get { return CoreFactory.GetInstance().GetServiceFactory<ITeachPlanServiceFactory>(null); } }
 

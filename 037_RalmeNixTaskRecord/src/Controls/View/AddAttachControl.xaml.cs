@@ -272,7 +272,7 @@ namespace RalmeNix.TaskRecord.Controls.View
                     else
                     {
                         //获取资源详情
-                        CompletedEventArgs args = FlowFactory.GeResourceDetailsService().RunSync(_objRef);
+                        CompletedEventArgs args = FlowFactory.GetResourceDetailsService().RunSync(_objRef);
                         if (args.IsSuccess && args.ResourceInfo != null)
                         {
                             resourceInfo.fileUrl = args.ResourceInfo.UriInfo.Uri;
