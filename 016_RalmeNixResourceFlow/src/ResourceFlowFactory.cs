@@ -25,11 +25,7 @@ namespace RalmeNix.ResourceFlow
             return new WebResourceService();
         }
 
-        /// <summary>
-        /// The misspelled name comes from the interface, so renaming it here would break the
-        /// implementation.
-        /// </summary>
-        public IResourceDetailsService GeResourceDetailsService()
+        public IResourceDetailsService GetResourceDetailsService()
         {
             return new ResourceDetailsService();
         }

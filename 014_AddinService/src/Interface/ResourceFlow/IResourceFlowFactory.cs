@@ -11,10 +11,7 @@ namespace AddinService.Interface.ResourceFlow
         IResourceFlowService GetResourceFlowService();
         IResourceInfoService ResourceInfoService();
         IWebResourceService GetWebResourceService();
-        /// <summary>
-        /// The method is spelled "Ge..."; callers must use this exact name.
-        /// </summary>
-        IResourceDetailsService GeResourceDetailsService();
+        IResourceDetailsService GetResourceDetailsService();
         IOfflinePictureProvider GetOfflinePictureProvider();
     }
 }
