@@ -108,7 +108,7 @@ namespace RalmeNix.DBCommon.BookRef
         /// </summary>
         /// <param name="bookId"></param>
         /// <param name="prepareLogId"></param>
-        internal void  DeletetBookRef(string bookId, string prepareLogId){
+        internal void  DeleteBookRef(string bookId, string prepareLogId){
             // Both ids are required, so one blank id never widens the delete.
             if (string.IsNullOrEmpty(bookId)||string.IsNullOrEmpty(prepareLogId))
             {

@@ -33,11 +33,9 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
         /// </summary>
         /// <param name="bookId"></param>
         /// <param name="prepareLogId"></param>
-        internal void DeletetBookRef(string bookId, string prepareLogId)
+        internal void DeleteBookRef(string bookId, string prepareLogId)
         {
-            // The misspelled name DeletetBookRef matches the BookRefAccess method and must be kept
-            // in step with it.
-            new BookRefAccess().DeletetBookRef(bookId, prepareLogId);
+            new BookRefAccess().DeleteBookRef(bookId, prepareLogId);
         }
     }
 }
