@@ -38,9 +38,6 @@ namespace RalmeNix.JsonModel.Task.CommonModel
         public List<TaskGroupResource> resourceList { get; set; }
     }
 
-    /// <summary>
-    /// The type name is spelled as it stands.
-    /// </summary>
     public class TaskGroupStudent
     {
         public string studentId { get; set; }
