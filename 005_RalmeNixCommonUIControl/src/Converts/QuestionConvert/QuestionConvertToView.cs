@@ -448,21 +448,21 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     question.QuestionTypeLevelList = new ObservableCollection<ComboBoxItemcs>();
                     if (item.QuestionTypeLevelList != null && item.QuestionTypeLevelList.Count > 0)
                     {
-                        foreach (var item2 in item.QuestionTypeLevelList)
+                        foreach (var typeLevel in item.QuestionTypeLevelList)
                         {
-                            ComboBoxItemcs comboBoxItem = new ComboBoxItemcs(item2.Text,item2.Other);
+                            ComboBoxItemcs comboBoxItem = new ComboBoxItemcs(typeLevel.Text,typeLevel.Other);
                             question.QuestionTypeLevelList.Add(comboBoxItem);
                         }
                     }
                     if (item.itemlist != null && item.itemlist.Length>0)
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist> itemlist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Itemlist>();
-                        foreach (var item2 in item.itemlist)
+                        foreach (var option in item.itemlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist newItem = new AddQuestion.GetQuestionAddReq.Itemlist();
-                            newItem.sequenceno = item2.sequenceno;
-                            newItem.content = item2.content;
-                            newItem.colNo = item2.colNo;
+                            newItem.sequenceno = option.sequenceno;
+                            newItem.content = option.content;
+                            newItem.colNo = option.colNo;
                             itemlist.Add(newItem);
                         }
                         question.itemlist = itemlist;
@@ -471,13 +471,13 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         List<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist> answerlist =
                             new List<AddQuestion.GetQuestionAddReq.Answerlist>();
-                        foreach (var item2 in item.answerlist)
+                        foreach (var answer in item.answerlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist newAnswer = 
                                 new AddQuestion.GetQuestionAddReq.Answerlist();
-                            newAnswer.sequenceno = item2.sequenceno;
-                            newAnswer.score = item2.score;
-                            newAnswer.content = item2.content;
+                            newAnswer.sequenceno = answer.sequenceno;
+                            newAnswer.score = answer.score;
+                            newAnswer.content = answer.content;
                             answerlist.Add(newAnswer);
                         }
                         question.answerlist = answerlist;
@@ -486,15 +486,15 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList>
                             notefilelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.NoteFileList>();
-                        foreach (var item2 in item.noteFileList)
+                        foreach (var noteFile in item.noteFileList)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList newNote =
                                 new AddQuestion.GetQuestionAddReq.NoteFileList();
-                            newNote.filename = item2.filename;
-                            newNote.localpath = item2.localpath;
-                            newNote.islocalfile = item2.islocalfile;
-                            newNote.size = item2.size;
-                            newNote.type = item2.type;
+                            newNote.filename = noteFile.filename;
+                            newNote.localpath = noteFile.localpath;
+                            newNote.islocalfile = noteFile.islocalfile;
+                            newNote.size = noteFile.size;
+                            newNote.type = noteFile.type;
                             notefilelist.Add(newNote);
                         }
                         question.noteFileList = notefilelist;
@@ -505,15 +505,15 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist>
                             FileList =
                                 new ObservableCollection<AddQuestion.GetQuestionAddReq.Filelist>();
-                        foreach (var item2 in item.filelist)
+                        foreach (var file in item.filelist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist newNote =
                                 new AddQuestion.GetQuestionAddReq.Filelist();
-                            newNote.filename = item2.filename;
-                            newNote.localpath = item2.localpath;
-                            newNote.size = item2.size;
-                            newNote.islocalfile = item2.islocalfile;
-                            newNote.type = item2.type;
+                            newNote.filename = file.filename;
+                            newNote.localpath = file.localpath;
+                            newNote.size = file.size;
+                            newNote.islocalfile = file.islocalfile;
+                            newNote.type = file.type;
                             FileList.Add(newNote);
                         }
                         question.filelist = FileList;
@@ -552,14 +552,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             if (qs.itemlist != null && qs.itemlist.Count>0)
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist> itemlist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Itemlist>();
-                foreach (var item2 in qs.itemlist)
+                foreach (var option in qs.itemlist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist newItem = new AddQuestion.GetQuestionAddReq.Itemlist();
-                    newItem.sequenceno = item2.sequenceno;
-                    newItem.content = item2.content;
-                    newItem.colNo = item2.colNo;
-                    newItem.height = item2.height;
-                    newItem.width = item2.width;
+                    newItem.sequenceno = option.sequenceno;
+                    newItem.content = option.content;
+                    newItem.colNo = option.colNo;
+                    newItem.height = option.height;
+                    newItem.width = option.width;
                     itemlist.Add(newItem);
                 }
                 question.itemlist = itemlist.ToArray();
@@ -568,17 +568,17 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList>
                     notefilelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.NoteFileList>();
-                foreach (var item2 in qs.noteFileList)
+                foreach (var noteFile in qs.noteFileList)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList newNote =
                         new AddQuestion.GetQuestionAddReq.NoteFileList();
-                    newNote.filename = item2.filename;
-                    newNote.isCanDelete = item2.isCanDelete;//此处因为目前只有主观试题有图片和附件所有先添加这个字段
-                    newNote.isPlayState = item2.isPlayState;
-                    newNote.islocalfile = item2.islocalfile;
-                    newNote.localpath = item2.localpath;
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
+                    newNote.filename = noteFile.filename;
+                    newNote.isCanDelete = noteFile.isCanDelete;//此处因为目前只有主观试题有图片和附件所有先添加这个字段
+                    newNote.isPlayState = noteFile.isPlayState;
+                    newNote.islocalfile = noteFile.islocalfile;
+                    newNote.localpath = noteFile.localpath;
+                    newNote.size = noteFile.size;
+                    newNote.type = noteFile.type;
                     notefilelist.Add(newNote);
                 }
                 question.noteFileList = notefilelist;
@@ -587,13 +587,13 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 List<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist> answerlist =
                     new List<AddQuestion.GetQuestionAddReq.Answerlist>();
-                foreach (var item2 in qs.answerlist)
+                foreach (var answer in qs.answerlist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist newAnswer = 
                         new AddQuestion.GetQuestionAddReq.Answerlist();
-                    newAnswer.sequenceno = item2.sequenceno;
-                    newAnswer.score = item2.score;
-                    newAnswer.content = item2.content;
+                    newAnswer.sequenceno = answer.sequenceno;
+                    newAnswer.score = answer.score;
+                    newAnswer.content = answer.content;
                     answerlist.Add(newAnswer);
                 }
                 question.answerlist = answerlist.ToArray();
@@ -602,17 +602,17 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist>
                     filelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Filelist>();
-                foreach (var item2 in qs.filelist)
+                foreach (var file in qs.filelist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist newNote =
                         new AddQuestion.GetQuestionAddReq.Filelist();
-                    newNote.filename = item2.filename;
-                    newNote.isCanDelete = item2.isCanDelete;//此处因为目前只有主观试题有图片和附件所有先添加这个字段
-                    newNote.isPlayState = item2.isPlayState;
-                    newNote.islocalfile = item2.islocalfile;
-                    newNote.localpath = item2.localpath;
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
+                    newNote.filename = file.filename;
+                    newNote.isCanDelete = file.isCanDelete;//此处因为目前只有主观试题有图片和附件所有先添加这个字段
+                    newNote.isPlayState = file.isPlayState;
+                    newNote.islocalfile = file.islocalfile;
+                    newNote.localpath = file.localpath;
+                    newNote.size = file.size;
+                    newNote.type = file.type;
                     filelist.Add(newNote);
                 }
                 question.filelist = filelist;
@@ -701,14 +701,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             if (detail.itemlist != null && detail.itemlist.Count>0)
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist> itemlist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Itemlist>();
-                foreach (var item2 in detail.itemlist)
+                foreach (var option in detail.itemlist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist newItem = new AddQuestion.GetQuestionAddReq.Itemlist();
-                    newItem.sequenceno = item2.sequenceno;
-                    newItem.content = item2.content;
-                    newItem.colNo = item2.colNo;
-                    newItem.height = item2.height;
-                    newItem.width = item2.width;
+                    newItem.sequenceno = option.sequenceno;
+                    newItem.content = option.content;
+                    newItem.colNo = option.colNo;
+                    newItem.height = option.height;
+                    newItem.width = option.width;
                     itemlist.Add(newItem);
                 }
                 question.itemlist = itemlist;
@@ -719,13 +719,13 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 List<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist> answerlist =
                     new List<AddQuestion.GetQuestionAddReq.Answerlist>();
-                foreach (var item2 in detail.answerlist)
+                foreach (var answer in detail.answerlist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist newAnswer = 
                         new AddQuestion.GetQuestionAddReq.Answerlist();
-                    newAnswer.sequenceno = item2.sequenceno;
-                    newAnswer.score = item2.score;
-                    newAnswer.content = item2.content;
+                    newAnswer.sequenceno = answer.sequenceno;
+                    newAnswer.score = answer.score;
+                    newAnswer.content = answer.content;
                     answerlist.Add(newAnswer);
                 }
                 question.answerlist = answerlist;
@@ -738,14 +738,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist>
                     filelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Filelist>();
-                foreach (var item2 in detail.filelist)
+                foreach (var file in detail.filelist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist newNote =
                         new AddQuestion.GetQuestionAddReq.Filelist();
-                    newNote.filename = item2.filename;
-                    newNote.localpath = item2.localpath;
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
+                    newNote.filename = file.filename;
+                    newNote.localpath = file.localpath;
+                    newNote.size = file.size;
+                    newNote.type = file.type;
                     filelist.Add(newNote);
                 }
                 question.filelist = filelist;
@@ -754,17 +754,17 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList>
                     notefilelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.NoteFileList>();
-                foreach (var item2 in detail.noteFileList)
+                foreach (var noteFile in detail.noteFileList)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList newNote =
                         new AddQuestion.GetQuestionAddReq.NoteFileList();
-                    newNote.filename = item2.filename;
-                    newNote.isCanDelete = item2.isCanDelete;//此处因为目前只有主观试题有图片和附件所有先添加这个字段
-                    newNote.isPlayState = item2.isPlayState;
-                    newNote.islocalfile = item2.islocalfile;
-                    newNote.localpath = item2.localpath;
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
+                    newNote.filename = noteFile.filename;
+                    newNote.isCanDelete = noteFile.isCanDelete;//此处因为目前只有主观试题有图片和附件所有先添加这个字段
+                    newNote.isPlayState = noteFile.isPlayState;
+                    newNote.islocalfile = noteFile.islocalfile;
+                    newNote.localpath = noteFile.localpath;
+                    newNote.size = noteFile.size;
+                    newNote.type = noteFile.type;
                     notefilelist.Add(newNote);
                 }
                 question.noteFileList = notefilelist;
@@ -797,14 +797,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     if (item.itemlist != null && item.itemlist.Length>0)
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist> itemlist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Itemlist>();
-                        foreach (var item2 in item.itemlist)
+                        foreach (var option in item.itemlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist newItem = new AddQuestion.GetQuestionAddReq.Itemlist();
-                            newItem.sequenceno = item2.sequenceno;
-                            newItem.content = item2.content;
-                            newItem.colNo = item2.colNo;
-                            newItem.height = item2.height;
-                            newItem.width = item2.width;
+                            newItem.sequenceno = option.sequenceno;
+                            newItem.content = option.content;
+                            newItem.colNo = option.colNo;
+                            newItem.height = option.height;
+                            newItem.width = option.width;
                             itemlist.Add(newItem);
                         }
                         child.itemlist = itemlist.ToArray();
@@ -813,13 +813,13 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         List<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist> answerlist =
                             new List<AddQuestion.GetQuestionAddReq.Answerlist>();
-                        foreach (var item2 in item.answerlist)
+                        foreach (var answer in item.answerlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist newAnswer = 
                                 new AddQuestion.GetQuestionAddReq.Answerlist();
-                            newAnswer.sequenceno = item2.sequenceno;
-                            newAnswer.score = item2.score;
-                            newAnswer.content = item2.content;
+                            newAnswer.sequenceno = answer.sequenceno;
+                            newAnswer.score = answer.score;
+                            newAnswer.content = answer.content;
                             answerlist.Add(newAnswer);
                         }
                         child.answerlist = answerlist.ToArray();
@@ -828,14 +828,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList>
                             notefilelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.NoteFileList>();
-                        foreach (var item2 in item.noteFileList)
+                        foreach (var noteFile in item.noteFileList)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList newNote =
                                 new AddQuestion.GetQuestionAddReq.NoteFileList();
-                            newNote.filename = item2.filename;
-                            newNote.localpath = item2.localpath;
-                            newNote.size = item2.size;
-                            newNote.type = item2.type;
+                            newNote.filename = noteFile.filename;
+                            newNote.localpath = noteFile.localpath;
+                            newNote.size = noteFile.size;
+                            newNote.type = noteFile.type;
                             notefilelist.Add(newNote);
                         }
                         child.noteFileList = notefilelist;
@@ -844,14 +844,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist>
                             filelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Filelist>();
-                        foreach (var item2 in item.filelist)
+                        foreach (var file in item.filelist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist newNote =
                                 new AddQuestion.GetQuestionAddReq.Filelist();
-                            newNote.filename = item2.filename;
-                            newNote.localpath = item2.localpath;
-                            newNote.size = item2.size;
-                            newNote.type = item2.type;
+                            newNote.filename = file.filename;
+                            newNote.localpath = file.localpath;
+                            newNote.size = file.size;
+                            newNote.type = file.type;
                             filelist.Add(newNote);
                         }
                         child.filelist = filelist;
@@ -951,12 +951,12 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             if (detail.itemlist != null && detail.itemlist.Length>0)
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist> itemlist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Itemlist>();
-                foreach (var item2 in detail.itemlist)
+                foreach (var option in detail.itemlist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist newItem = new AddQuestion.GetQuestionAddReq.Itemlist();
-                    newItem.sequenceno = item2.sequenceno;
-                    newItem.content = item2.content;
-                    newItem.colNo = item2.colNo;
+                    newItem.sequenceno = option.sequenceno;
+                    newItem.content = option.content;
+                    newItem.colNo = option.colNo;
                     itemlist.Add(newItem);
                 }
                 question.itemlist = itemlist;
@@ -994,18 +994,18 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist>
                     filelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Filelist>();
-                foreach (var item2 in detail.filelist)
+                foreach (var file in detail.filelist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist newNote =
                         new AddQuestion.GetQuestionAddReq.Filelist();
-                    newNote.filename = item2.filename;
+                    newNote.filename = file.filename;
                     // islocalfile is set to true only for an absolute URI that does not contain
                     // the DLS redirect URL. Relative paths and paths through the redirect keep the
                     // default. The existing comments describe what these two cases mean for
                     // storage.
-                    if (UriHelper.IsAbsoluteUri(item2.localpath))
+                    if (UriHelper.IsAbsoluteUri(file.localpath))
                     {
-                        if (!item2.localpath.Contains(ServerUriService.DlsRedirectURL))
+                        if (!file.localpath.Contains(ServerUriService.DlsRedirectURL))
                         {
                             //在此处如果包含dls+重定向Url说明文件存储在备课系统服务器上
                             newNote.islocalfile = true;//文件存储在云端
@@ -1013,12 +1013,12 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     }
                     // The redirect URL is removed from the path whether or not it was found. A
                     // file's localpath must not be null here, or Replace throws.
-                    newNote.localpath = item2.localpath.Replace(ServerUriService.DlsRedirectURL, "");
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
+                    newNote.localpath = file.localpath.Replace(ServerUriService.DlsRedirectURL, "");
+                    newNote.size = file.size;
+                    newNote.type = file.type;
                     //备课文件来源标识，默认为0，指本地文件，1代表已购文件，2代表新备教材文件,3 各科资源文件include
-                    newNote.fileSourceFlag = item2.fileSourceFlag;
-                    newNote.streamPath = item2.streamPath;
+                    newNote.fileSourceFlag = file.fileSourceFlag;
+                    newNote.streamPath = file.streamPath;
                     filelist.Add(newNote);
                 }
                 question.filelist = filelist;
@@ -1028,24 +1028,24 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList>
                     notefilelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.NoteFileList>();
-                foreach (var item2 in detail.noteFileList)
+                foreach (var noteFile in detail.noteFileList)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList newNote =
                         new AddQuestion.GetQuestionAddReq.NoteFileList();
-                    if (UriHelper.IsAbsoluteUri(item2.localpath))
+                    if (UriHelper.IsAbsoluteUri(noteFile.localpath))
                     {
-                        if (!item2.localpath.Contains(ServerUriService.DlsRedirectURL))
+                        if (!noteFile.localpath.Contains(ServerUriService.DlsRedirectURL))
                         {
                             //在此处如果包含dls+重定向Url说明文件存储在备课系统服务器上
                             newNote.islocalfile = true;//文件存储在云端
                         }
                     }
-                    newNote.filename = item2.filename;
+                    newNote.filename = noteFile.filename;
                     // Same rule as files above: the redirect prefix is stripped, and localpath
                     // must be non-null.
-                    newNote.localpath = item2.localpath.Replace(ServerUriService.DlsRedirectURL, ""); 
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
+                    newNote.localpath = noteFile.localpath.Replace(ServerUriService.DlsRedirectURL, ""); 
+                    newNote.size = noteFile.size;
+                    newNote.type = noteFile.type;
                     notefilelist.Add(newNote);
                 }
                 question.noteFileList = notefilelist;
@@ -1075,12 +1075,12 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     if (item.itemlist!=null && item.itemlist.Length>0)
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist> itemlist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Itemlist>();
-                        foreach (var item2 in item.itemlist)
+                        foreach (var option in item.itemlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Itemlist newItem = new AddQuestion.GetQuestionAddReq.Itemlist();
-                            newItem.sequenceno = item2.sequenceno;
-                            newItem.content = item2.content;
-                            newItem.colNo = item2.colNo;
+                            newItem.sequenceno = option.sequenceno;
+                            newItem.content = option.content;
+                            newItem.colNo = option.colNo;
                             itemlist.Add(newItem);
                         }
                         child.itemlist = itemlist.ToArray();
@@ -1095,13 +1095,13 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         List<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist> answerlist =
                             new List<AddQuestion.GetQuestionAddReq.Answerlist>();
-                        foreach (var item2 in item.answerlist)
+                        foreach (var answer in item.answerlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Answerlist newAnswer = new
                                 AddQuestion.GetQuestionAddReq.Answerlist();
-                            newAnswer.sequenceno = item2.sequenceno;
-                            newAnswer.score = item2.score;
-                            newAnswer.content = item2.content;
+                            newAnswer.sequenceno = answer.sequenceno;
+                            newAnswer.score = answer.score;
+                            newAnswer.content = answer.content;
                             answerlist.Add(newAnswer);
                         }
                         child.answerlist = answerlist.ToArray();
@@ -1114,24 +1114,24 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList>
                             notefilelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.NoteFileList>();
-                        foreach (var item2 in item.noteFileList)
+                        foreach (var noteFile in item.noteFileList)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.NoteFileList newNote =
                                 new AddQuestion.GetQuestionAddReq.NoteFileList();
-                            if (UriHelper.IsAbsoluteUri(item2.localpath))
+                            if (UriHelper.IsAbsoluteUri(noteFile.localpath))
                             {
-                                if (!item2.localpath.Contains(ServerUriService.DlsRedirectURL))
+                                if (!noteFile.localpath.Contains(ServerUriService.DlsRedirectURL))
                                 {
                                     //在此处如果包含dls+重定向Url说明文件存储在备课系统服务器上
                                     newNote.islocalfile = true;//文件存储在云端
                                 }
                             }
-                            newNote.filename = item2.filename;
+                            newNote.filename = noteFile.filename;
                             // Child note files follow the same absolute-URI and redirect-prefix
                             // rules as the parent files.
-                            newNote.localpath = item2.localpath.Replace(ServerUriService.DlsRedirectURL, "");
-                            newNote.size = item2.size;
-                            newNote.type = item2.type;
+                            newNote.localpath = noteFile.localpath.Replace(ServerUriService.DlsRedirectURL, "");
+                            newNote.size = noteFile.size;
+                            newNote.type = noteFile.type;
                             notefilelist.Add(newNote);
                         }
                         child.noteFileList = notefilelist;
@@ -1140,24 +1140,24 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist>
                             filelist = new ObservableCollection<AddQuestion.GetQuestionAddReq.Filelist>();
-                        foreach (var item2 in item.fileList)
+                        foreach (var file in item.fileList)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.Filelist newNote =
                                 new AddQuestion.GetQuestionAddReq.Filelist();
-                            if (UriHelper.IsAbsoluteUri(item2.localpath))
+                            if (UriHelper.IsAbsoluteUri(file.localpath))
                             {
-                                if (!item2.localpath.Contains(ServerUriService.DlsRedirectURL))
+                                if (!file.localpath.Contains(ServerUriService.DlsRedirectURL))
                                 {
                                     //在此处如果包含dls+重定向Url说明文件存储在备课系统服务器上
                                     newNote.islocalfile = true;//文件存储在云端
                                 }
                             }
-                            newNote.filename = item2.filename;
+                            newNote.filename = file.filename;
                             // Child files follow the same rules, read here from the detail's
                             // fileList member.
-                            newNote.localpath = item2.localpath.Replace(ServerUriService.DlsRedirectURL, "");
-                            newNote.size = item2.size;
-                            newNote.type = item2.type;
+                            newNote.localpath = file.localpath.Replace(ServerUriService.DlsRedirectURL, "");
+                            newNote.size = file.size;
+                            newNote.type = file.type;
                             filelist.Add(newNote);
                         }
                         child.filelist = filelist;
@@ -1186,20 +1186,20 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 question.teachingmateriallist =
                     new List<AddQuestion.GetQuestionAddReq.TeachingMaterialInfo>();
-                foreach (var item2 in detail.teachingmateriallist)
+                foreach (var teachingMaterial in detail.teachingmateriallist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.TeachingMaterialInfo
                         newTameshiInfo =
                             new RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.TeachingMaterialInfo();
-                    newTameshiInfo.teachingmaterialid = item2.teachingmaterialid;
-                    newTameshiInfo.teachingmaterialName = item2.teachingmaterialname;
+                    newTameshiInfo.teachingmaterialid = teachingMaterial.teachingmaterialid;
+                    newTameshiInfo.teachingmaterialName = teachingMaterial.teachingmaterialname;
                     // chapterlist is always created, even when empty, so every textbook entry
                     // carries a non-null chapter list.
                     newTameshiInfo.chapterlist =
                     new List<AddQuestion.GetQuestionAddReq.ChapterInfo>();
-                    if (item2.chapterlist != null && item2.chapterlist.Count > 0)
+                    if (teachingMaterial.chapterlist != null && teachingMaterial.chapterlist.Count > 0)
                     {
-                        foreach (var chapter in item2.chapterlist)
+                        foreach (var chapter in teachingMaterial.chapterlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.ChapterInfo chapterInfo =
                             new AddQuestion.GetQuestionAddReq.ChapterInfo();
@@ -1262,15 +1262,15 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             if (detail.itemlist != null && detail.itemlist.Count>0)
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Itemlist> itemlist = new ObservableCollection<ModifyQuestionReq.Itemlist>();
-                foreach (var item2 in detail.itemlist)
+                foreach (var option in detail.itemlist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Itemlist newItem = new
                         ModifyQuestionReq.Itemlist();
-                    newItem.sequenceno = item2.sequenceno;
-                    newItem.content = item2.content;
-                    newItem.colNo = item2.colNo;
-                    newItem.width = item2.width;
-                    newItem.height = item2.height;
+                    newItem.sequenceno = option.sequenceno;
+                    newItem.content = option.content;
+                    newItem.colNo = option.colNo;
+                    newItem.width = option.width;
+                    newItem.height = option.height;
                     itemlist.Add(newItem);
                 }
                 question.itemlist = itemlist.ToArray();
@@ -1294,16 +1294,16 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 List<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Filelist>
                     filelist = new List<ModifyQuestionReq.Filelist>();
-                foreach (var item2 in detail.filelist)
+                foreach (var file in detail.filelist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Filelist newNote =
                         new ModifyQuestionReq.Filelist();
-                    newNote.filename = item2.filename;
-                    newNote.localpath = item2.localpath;
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
+                    newNote.filename = file.filename;
+                    newNote.localpath = file.localpath;
+                    newNote.size = file.size;
+                    newNote.type = file.type;
                     //备课文件来源标识，默认为0，指本地文件，1代表已购文件，2代表新备教材文件,3 各科资源文件include
-                    newNote.fileSourceFlag = item2.fileSourceFlag;
+                    newNote.fileSourceFlag = file.fileSourceFlag;
                     filelist.Add(newNote);
                 }
                 question.filelist = filelist.ToArray();
@@ -1335,15 +1335,15 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     if (item.itemlist!=null && item.itemlist.Length>0)
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Itemlist> itemlist = new ObservableCollection<ModifyQuestionReq.Itemlist>();
-                        foreach (var item2 in item.itemlist)
+                        foreach (var option in item.itemlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Itemlist newItem = 
                                 new ModifyQuestionReq.Itemlist();
-                            newItem.sequenceno = item2.sequenceno;
-                            newItem.content = item2.content;
-                            newItem.colNo = item2.colNo;
-                            newItem.height = item2.height;
-                            newItem.width = item2.width;
+                            newItem.sequenceno = option.sequenceno;
+                            newItem.content = option.content;
+                            newItem.colNo = option.colNo;
+                            newItem.height = option.height;
+                            newItem.width = option.width;
                             itemlist.Add(newItem);
                         }
                         child.itemlist = itemlist.ToArray();
@@ -1352,13 +1352,13 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         List<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Answerlist> answerlist =
                             new List<ModifyQuestionReq.Answerlist>();
-                        foreach (var item2 in item.answerlist)
+                        foreach (var answer in item.answerlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Answerlist newAnswer = new
                                 ModifyQuestionReq.Answerlist();
-                            newAnswer.sequenceno = item2.sequenceno;
-                            newAnswer.score = item2.score;
-                            newAnswer.content = item2.content;
+                            newAnswer.sequenceno = answer.sequenceno;
+                            newAnswer.score = answer.score;
+                            newAnswer.content = answer.content;
                             answerlist.Add(newAnswer);
                         }
                         child.answerlist = answerlist.ToArray();
@@ -1367,16 +1367,16 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.NoteFileList>
                             notefilelist = new ObservableCollection<ModifyQuestionReq.NoteFileList>();
-                        foreach (var item2 in item.noteFileList)
+                        foreach (var noteFile in item.noteFileList)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.NoteFileList newNote =
                                 new ModifyQuestionReq.NoteFileList();
-                            newNote.filename = item2.filename;
+                            newNote.filename = noteFile.filename;
                             // Child file paths have the Apache URL stripped here, while the
                             // parent's files above keep their path as given.
-                            newNote.localpath = item2.localpath.Replace(ServerUriService.ApacheUrl, "");
-                            newNote.size = item2.size;
-                            newNote.type = item2.type;
+                            newNote.localpath = noteFile.localpath.Replace(ServerUriService.ApacheUrl, "");
+                            newNote.size = noteFile.size;
+                            newNote.type = noteFile.type;
                             notefilelist.Add(newNote);
                         }
                         child.noteFileList = notefilelist;
@@ -1385,14 +1385,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         List<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Filelist>
                             filelist = new List<ModifyQuestionReq.Filelist>();
-                        foreach (var item2 in item.filelist)
+                        foreach (var file in item.filelist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Filelist newNote =
                                 new ModifyQuestionReq.Filelist();
-                            newNote.filename = item2.filename;
-                            newNote.localpath = item2.localpath.Replace(ServerUriService.ApacheUrl, "");
-                            newNote.size = item2.size;
-                            newNote.type = item2.type;
+                            newNote.filename = file.filename;
+                            newNote.localpath = file.localpath.Replace(ServerUriService.ApacheUrl, "");
+                            newNote.size = file.size;
+                            newNote.type = file.type;
                             filelist.Add(newNote);
                         }
                         child.filelist = filelist;
@@ -1420,14 +1420,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.NoteFileList>
                     notefilelist = new ObservableCollection<ModifyQuestionReq.NoteFileList>();
-                foreach (var item2 in detail.noteFileList)
+                foreach (var noteFile in detail.noteFileList)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.NoteFileList newNote =
                         new ModifyQuestionReq.NoteFileList();
-                    newNote.filename = item2.filename;
-                    newNote.localpath = item2.localpath;
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
+                    newNote.filename = noteFile.filename;
+                    newNote.localpath = noteFile.localpath;
+                    newNote.size = noteFile.size;
+                    newNote.type = noteFile.type;
                     notefilelist.Add(newNote);
                 }
                 question.noteFileList = notefilelist;
@@ -1476,23 +1476,23 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                 List<RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.TeachingMaterialInfo>
                     knowlegelist =
                     new List<AddQuestion.GetQuestionAddReq.TeachingMaterialInfo>();
-                foreach (var item2 in detail.teachingmateriallist)
+                foreach (var teachingMaterial in detail.teachingmateriallist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.TeachingMaterialInfo
                         newTameshiInfo =
                             new RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.TeachingMaterialInfo();
-                    newTameshiInfo.teachingmaterialid = item2.teachingmaterialid;
-                    newTameshiInfo.teachingmaterialName = item2.teachingmaterialname;
+                    newTameshiInfo.teachingmaterialid = teachingMaterial.teachingmaterialid;
+                    newTameshiInfo.teachingmaterialName = teachingMaterial.teachingmaterialname;
                     newTameshiInfo.chapterlist =
                     new List<AddQuestion.GetQuestionAddReq.ChapterInfo>();
-                    if (item2.chapterlist != null && item2.chapterlist.Count > 0)
+                    if (teachingMaterial.chapterlist != null && teachingMaterial.chapterlist.Count > 0)
                     {
-                        foreach (var temp2 in item2.chapterlist)
+                        foreach (var chapter in teachingMaterial.chapterlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.AddQuestion.GetQuestionAddReq.ChapterInfo temp =
                                 new AddQuestion.GetQuestionAddReq.ChapterInfo();
-                            temp.chapterid = temp2.chapterid;
-                            temp.chapterName = temp2.chaptername;
+                            temp.chapterid = chapter.chapterid;
+                            temp.chapterName = chapter.chaptername;
                             newTameshiInfo.chapterlist.Add(temp);
                         }
                     }
@@ -1519,15 +1519,15 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Itemlist> itemlist =
                     new ObservableCollection<ModifyQuestionReq.Itemlist>();
-                foreach (var item2 in detail.itemlist)
+                foreach (var option in detail.itemlist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Itemlist newItem = new
                         ModifyQuestionReq.Itemlist();
-                    newItem.sequenceno = item2.sequenceno;
-                    newItem.content = item2.content;
-                    newItem.colNo = item2.colNo;
-                    newItem.width = item2.width;
-                    newItem.height = item2.height;
+                    newItem.sequenceno = option.sequenceno;
+                    newItem.content = option.content;
+                    newItem.colNo = option.colNo;
+                    newItem.width = option.width;
+                    newItem.height = option.height;
                     itemlist.Add(newItem);
                 }
                 question.itemlist = itemlist.ToArray();
@@ -1551,17 +1551,17 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 List<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Filelist>
                     filelist = new List<ModifyQuestionReq.Filelist>();
-                foreach (var item2 in detail.filelist)
+                foreach (var file in detail.filelist)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Filelist newNote =
                         new ModifyQuestionReq.Filelist();
-                    newNote.filename = item2.filename;
+                    newNote.filename = file.filename;
                     // The DLS redirect prefix is removed from every file and note path. Each
                     // localpath must be non-null.
-                    newNote.localpath = item2.localpath.Replace(ServerUriService.DlsRedirectURL, "");
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
-                    newNote.fileSourceFlag = item2.fileSourceFlag;
+                    newNote.localpath = file.localpath.Replace(ServerUriService.DlsRedirectURL, "");
+                    newNote.size = file.size;
+                    newNote.type = file.type;
+                    newNote.fileSourceFlag = file.fileSourceFlag;
                     filelist.Add(newNote);
                 }
                 question.filelist = filelist.ToArray();
@@ -1570,14 +1570,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
             {
                 ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.NoteFileList>
                     notefilelist = new ObservableCollection<ModifyQuestionReq.NoteFileList>();
-                foreach (var item2 in detail.noteFileList)
+                foreach (var noteFile in detail.noteFileList)
                 {
                     RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.NoteFileList newNote =
                         new ModifyQuestionReq.NoteFileList();
-                    newNote.filename = item2.filename;
-                    newNote.localpath = item2.localpath.Replace(ServerUriService.DlsRedirectURL, "");
-                    newNote.size = item2.size;
-                    newNote.type = item2.type;
+                    newNote.filename = noteFile.filename;
+                    newNote.localpath = noteFile.localpath.Replace(ServerUriService.DlsRedirectURL, "");
+                    newNote.size = noteFile.size;
+                    newNote.type = noteFile.type;
                     notefilelist.Add(newNote);
                 }
                 question.noteFileList = notefilelist;
@@ -1603,15 +1603,15 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     if (item.itemlist != null && item.itemlist.Length>0)
                     {
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Itemlist> itemlist = new ObservableCollection<ModifyQuestionReq.Itemlist>();
-                        foreach (var item2 in item.itemlist)
+                        foreach (var option in item.itemlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Itemlist newItem =
                                 new ModifyQuestionReq.Itemlist();
-                            newItem.sequenceno = item2.sequenceno;
-                            newItem.content = item2.content;
-                            newItem.colNo = item2.colNo;
-                            newItem.height = item2.height;
-                            newItem.width = item2.width;
+                            newItem.sequenceno = option.sequenceno;
+                            newItem.content = option.content;
+                            newItem.colNo = option.colNo;
+                            newItem.height = option.height;
+                            newItem.width = option.width;
                             itemlist.Add(newItem);
                         }
                         child.itemlist = itemlist.ToArray();
@@ -1620,13 +1620,13 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         List<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Answerlist> answerlist =
                             new List<ModifyQuestionReq.Answerlist>();
-                        foreach (var item2 in item.answerlist)
+                        foreach (var answer in item.answerlist)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Answerlist newAnswer =
                                 new ModifyQuestionReq.Answerlist();
-                            newAnswer.sequenceno = item2.sequenceno;
-                            newAnswer.score = item2.score;
-                            newAnswer.content = item2.content;
+                            newAnswer.sequenceno = answer.sequenceno;
+                            newAnswer.score = answer.score;
+                            newAnswer.content = answer.content;
                             answerlist.Add(newAnswer);
                         }
                         child.answerlist = answerlist.ToArray();
@@ -1636,16 +1636,16 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                         ObservableCollection<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.NoteFileList>
                             notefilelist =
                             new ObservableCollection<ModifyQuestionReq.NoteFileList>();
-                        foreach (var item2 in item.noteFileList)
+                        foreach (var noteFile in item.noteFileList)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.NoteFileList newNote =
                                 new ModifyQuestionReq.NoteFileList();
-                            newNote.filename = item2.filename;
+                            newNote.filename = noteFile.filename;
                             // Child note and file paths follow the same prefix rule. The child
                             // list member here is fileList.
-                            newNote.localpath = item2.localpath.Replace(ServerUriService.DlsRedirectURL, "");
-                            newNote.size = item2.size;
-                            newNote.type = item2.type;
+                            newNote.localpath = noteFile.localpath.Replace(ServerUriService.DlsRedirectURL, "");
+                            newNote.size = noteFile.size;
+                            newNote.type = noteFile.type;
                             notefilelist.Add(newNote);
                         }
                         child.noteFileList = notefilelist;
@@ -1654,14 +1654,14 @@ namespace RalmeNix.CommonUIControl.Converts.QuestionConvert
                     {
                         List<RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Filelist>
                             filelist =new List<ModifyQuestionReq.Filelist>();
-                        foreach (var item2 in item.fileList)
+                        foreach (var file in item.fileList)
                         {
                             RalmeNix.JsonModel.Question.QuestionManager.ModifyQuestion.ModifyQuestionReq.Filelist newNote =
                                 new ModifyQuestionReq.Filelist();
-                            newNote.filename = item2.filename;
-                            newNote.localpath = item2.localpath.Replace(ServerUriService.DlsRedirectURL, "");
-                            newNote.size = item2.size;
-                            newNote.type = item2.type;
+                            newNote.filename = file.filename;
+                            newNote.localpath = file.localpath.Replace(ServerUriService.DlsRedirectURL, "");
+                            newNote.size = file.size;
+                            newNote.type = file.type;
                             filelist.Add(newNote);
                         }
                         child.filelist = filelist;
