@@ -422,9 +422,9 @@ namespace RalmeNix.CommonUIControl.PropertyControl
                     new List<MyKnownledge>();
                 if (SelectKnowledgeList != null)
                 {
-                    foreach (var temp in SelectKnowledgeList)
+                    foreach (var knowledge in SelectKnowledgeList)
                     {
-                        var tempKnow = new MyKnownledge(temp.DictName, temp.DictId);
+                        var tempKnow = new MyKnownledge(knowledge.DictName, knowledge.DictId);
                         list.Add(tempKnow);
 
                     }
@@ -495,10 +495,10 @@ namespace RalmeNix.CommonUIControl.PropertyControl
         {
             if (SelectKnowledgeList != null)
             {
-                var temp = sender as System.Windows.Shapes.Path;
-                if (temp != null)
+                var deleteIcon = sender as System.Windows.Shapes.Path;
+                if (deleteIcon != null)
                 {
-                    var model = temp.DataContext as PropertyInfoModel;
+                    var model = deleteIcon.DataContext as PropertyInfoModel;
                     // The delete icon's DataContext is the knowledge model to remove.
                     SelectKnowledgeList.Remove(model);
                     RefreshKnowledge();
@@ -523,24 +523,24 @@ namespace RalmeNix.CommonUIControl.PropertyControl
             selectBookCatalog.SelectChapterList = new ObservableCollection<PropertyInfoModel>();
             if (SelectChapterList != null && SelectChapterList.Count > 0)
             {
-                foreach (var temp in SelectChapterList)
+                foreach (var chapter in SelectChapterList)
                 {
                     var newModel = new BookCatalogNode();
-                    newModel.BookId = temp.BookId;
-                    newModel.BookName = temp.BookName;
+                    newModel.BookId = chapter.BookId;
+                    newModel.BookName = chapter.BookName;
                     newModel.CatalogNode=new JsonModel.Book.GetAllBookList.CatalogInfo();
-                    newModel.CatalogNode.catalogId = temp.DictId;
+                    newModel.CatalogNode.catalogId = chapter.DictId;
                     // The catalog name is sent as "book/chapter" so that the dialog can show the
                     // existing picks.
-                    newModel.CatalogNode.catalogName = temp.BookName+"/"+temp.ChapterName;
+                    newModel.CatalogNode.catalogName = chapter.BookName+"/"+chapter.ChapterName;
                     selectBookCatalog.SelectCatalog.Add(newModel);
 
                     var newChapterModel=new PropertyInfoModel();
-                    newChapterModel.BookId = temp.BookId;
-                    newChapterModel.BookName = temp.BookName;
-                    newChapterModel.ChapterName = temp.ChapterName;
-                    newChapterModel.DictId = temp.DictId;
-                    newChapterModel.DictName =temp.ChapterName;
+                    newChapterModel.BookId = chapter.BookId;
+                    newChapterModel.BookName = chapter.BookName;
+                    newChapterModel.ChapterName = chapter.ChapterName;
+                    newChapterModel.DictId = chapter.DictId;
+                    newChapterModel.DictName =chapter.ChapterName;
                     
                     newChapterModel.PropertyFactor = PropertyFactorEnum.ChapterFactor;
                     selectBookCatalog.SelectChapterList.Add(newChapterModel);
@@ -568,13 +568,13 @@ namespace RalmeNix.CommonUIControl.PropertyControl
                     SelectChapterList.Clear();
                     if (selectBookCatalog.SelectChapterList != null && selectBookCatalog.SelectChapterList.Count>0)
                     {
-                        foreach (var temp in selectBookCatalog.SelectChapterList)
+                        foreach (var chapter in selectBookCatalog.SelectChapterList)
                         {
-                            temp.PropertyFactor = PropertyFactorEnum.ChapterFactor;
+                            chapter.PropertyFactor = PropertyFactorEnum.ChapterFactor;
                             // The dialog's own models are reused rather than copied. The next line
                             // changes their DictName to "book/name" in place.
-                            var newModel = temp;
-                            newModel.DictName = temp.BookName+"/"+temp.DictName;
+                            var newModel = chapter;
+                            newModel.DictName = chapter.BookName+"/"+chapter.DictName;
                             SelectChapterList.Add(newModel);
                         }
                     }
@@ -591,10 +591,10 @@ namespace RalmeNix.CommonUIControl.PropertyControl
         {
             if (SelectChapterList != null&& SelectChapterList.Count>0)
             {
-                var temp = sender as System.Windows.Shapes.Path;
-                if (temp != null)
+                var deleteIcon = sender as System.Windows.Shapes.Path;
+                if (deleteIcon != null)
                 {
-                    var model = temp.DataContext as PropertyInfoModel;
+                    var model = deleteIcon.DataContext as PropertyInfoModel;
                     SelectChapterList.Remove(model);
                     RefreshChapter();
                 }
