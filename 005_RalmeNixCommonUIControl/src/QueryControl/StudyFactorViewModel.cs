@@ -227,14 +227,14 @@ namespace RalmeNix.CommonUIControl.QueryControl
                     // Subjects are merged by display name, so the same subject under several
                     // sections shares one entry whose DictValue holds the ids joined by commas,
                     // e.g. "3" becomes "3,17".
-                    var tmp = SubjectList.FirstOrDefault(item => item.DictName == subject.subjectName);
-                    if (tmp != null)
+                    var subjectEntry = SubjectList.FirstOrDefault(item => item.DictName == subject.subjectName);
+                    if (subjectEntry != null)
                     {
                         // The joined string is split, so only an id already in the list counts as
                         // present and is not appended.
-                        if (tmp.DictValue.Split(',').Contains(subject.subjectId))
+                        if (subjectEntry.DictValue.Split(',').Contains(subject.subjectId))
                             continue;
-                        tmp.DictValue = tmp.DictValue + "," + subject.subjectId;
+                        subjectEntry.DictValue = subjectEntry.DictValue + "," + subject.subjectId;
                     }
                     else
                         SubjectList.Add(new DictInfoViewModel(new DictInfo() { dictId = subject.subjectId, dictValue = subject.subjectId, dictName = subject.subjectName }, FactorModel.SubjectFactor));
@@ -295,21 +295,21 @@ namespace RalmeNix.CommonUIControl.QueryControl
 
                 foreach (var subject in section.subjectList)
                 {
-                    var tmp = SubjectList.FirstOrDefault(item => item.DictName == subject.subjectName);
-                    if (tmp != null)
+                    var subjectEntry = SubjectList.FirstOrDefault(item => item.DictName == subject.subjectName);
+                    if (subjectEntry != null)
                     {
-                        var idArr = tmp.DictValue.Split(',');
+                        var idArr = subjectEntry.DictValue.Split(',');
                         // A single id means this section was the entry's only owner, so the whole
                         // entry goes.
                         if (idArr.Count() <= 1)
                         {
-                            SubjectList.Remove(tmp);
+                            SubjectList.Remove(subjectEntry);
                             continue;
                         }
 
                         // Rejoins the remaining ids with commas, e.g. "3,17" minus "17" gives "3".
                         var newValue = idArr.Where(str => str != subject.subjectId).Aggregate("", (current, str) => string.IsNullOrEmpty(current) ? str : current + "," + str);
-                        tmp.DictValue = newValue;
+                        subjectEntry.DictValue = newValue;
                     }
                 }
             }
@@ -336,20 +336,20 @@ namespace RalmeNix.CommonUIControl.QueryControl
             {
                 // Grades are merged by display name like subjects; a same-named grade in another
                 // section adds its value to the existing entry.
-                var tmp = GradeList.FirstOrDefault(o => o.DictName == grade.dictName);
-                if (tmp != null)
+                var gradeEntry = GradeList.FirstOrDefault(o => o.DictName == grade.dictName);
+                if (gradeEntry != null)
                 {
-                    if (tmp.DictValue == grade.dictValue)
+                    if (gradeEntry.DictValue == grade.dictValue)
                     {
-                        if (tmp.DictId != null && !tmp.DictId.Split(',').Contains(grade.dictId))
-                            tmp.DictId = tmp.DictId + "," + grade.dictId;
+                        if (gradeEntry.DictId != null && !gradeEntry.DictId.Split(',').Contains(grade.dictId))
+                            gradeEntry.DictId = gradeEntry.DictId + "," + grade.dictId;
                         continue;
                     }
-                    else if (!tmp.DictValue.Contains(grade.dictValue))
+                    else if (!gradeEntry.DictValue.Contains(grade.dictValue))
                     {
-                        tmp.DictValue = tmp.DictValue + "," + grade.dictValue;
-                        if (tmp.DictId != null && !tmp.DictId.Split(',').Contains(grade.dictId))
-                            tmp.DictId = tmp.DictId + "," + grade.dictId;
+                        gradeEntry.DictValue = gradeEntry.DictValue + "," + grade.dictValue;
+                        if (gradeEntry.DictId != null && !gradeEntry.DictId.Split(',').Contains(grade.dictId))
+                            gradeEntry.DictId = gradeEntry.DictId + "," + grade.dictId;
                         continue;
                     }
                 }
@@ -399,18 +399,18 @@ namespace RalmeNix.CommonUIControl.QueryControl
                         o => o.dictTypeId == "SCHOOL_SECTION" && o.parentDictId != null && o.parentDictId == sectionId);
                 foreach (var grade in grades)
                 {
-                    var tmp = GradeList.FirstOrDefault(o => o.DictId != null && o.DictId.Split(',').Contains(grade.dictId));
-                    if (tmp != null)
+                    var gradeEntry = GradeList.FirstOrDefault(o => o.DictId != null && o.DictId.Split(',').Contains(grade.dictId));
+                    if (gradeEntry != null)
                     {
-                        var idArr = tmp.DictId.Split(',');
+                        var idArr = gradeEntry.DictId.Split(',');
                         if (idArr.Count() > 1)
                         {
                             var newId = idArr.Where(str => str != grade.dictId).Aggregate("", (current, str) => string.IsNullOrEmpty(current) ? str : current + "," + str);
-                            tmp.DictId = newId;
+                            gradeEntry.DictId = newId;
                         }
                         else
                         {
-                            GradeList.Remove(tmp);
+                            GradeList.Remove(gradeEntry);
                         }
                     }
                 }
@@ -427,10 +427,10 @@ namespace RalmeNix.CommonUIControl.QueryControl
             DictInfoViewModel shareRangeObj = null;
             if (shareRangeId == AddResourceShareingEnum.None)
             {
-                var tmp = ShareRangeList.FirstOrDefault(o => o.DictValue == null);
-                if (tmp != null)
+                var allEntry = ShareRangeList.FirstOrDefault(o => o.DictValue == null);
+                if (allEntry != null)
                 {
-                    ShareRangeList.Remove(tmp);
+                    ShareRangeList.Remove(allEntry);
                 }
             }
             else
