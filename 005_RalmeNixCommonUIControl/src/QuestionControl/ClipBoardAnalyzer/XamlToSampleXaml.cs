@@ -149,8 +149,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ClipBoardAnalyzer
                         return;
                     }
 
-                    string temp = content.ToString();
-                    if (temp.StartsWith("<Paragraph"))
+                    string currentContent = content.ToString();
+                    if (currentContent.StartsWith("<Paragraph"))
                     {
                         content.Append("</Span></Paragraph>");
                     }
