@@ -381,17 +381,17 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls {
           Header = nodeTag.name,
           Tag = nodeTag
         };
-        bool flag = nodeTag.name.Contains(this._txt);
+        bool nameContainsKey = nodeTag.name.Contains(this._txt);
         // Only a branch that leads to a match is attached; a branch with no match is built and
         // then dropped.
         if (isContainKey) {
           treeViewItem.Items.Add(curItem);
           treeViewItem.IsExpanded = true;
         }
-        if (flag)
+        if (nameContainsKey)
           this.KnownledgeTreeView.SetItemNotLoaded(treeViewItem, false);
         // Once a match is seen, every ancestor above it counts as on the match path.
-        this.RecuFindFather(treeViewItem, isContainKey | flag);
+        this.RecuFindFather(treeViewItem, isContainKey | nameContainsKey);
       } else {
         // The lazy-load placeholder "*" is removed before real children are added, so it never
         // shows next to them.
