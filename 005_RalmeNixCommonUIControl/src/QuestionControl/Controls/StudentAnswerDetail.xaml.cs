@@ -115,9 +115,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.Controls
         /// <summary>
         /// 获取做题信息回调
         /// </summary>
-        private void GetQuestionAnswerStatsCallback(bool b, GetQuestionAnswerStatsResp resp, Exception arg3)
+        private void GetQuestionAnswerStatsCallback(bool isSuccess, GetQuestionAnswerStatsResp resp, Exception arg3)
         {
-            if (b)
+            if (isSuccess)
             {
                 DispatcherUtils.Invoke(() =>
                 {
