@@ -375,7 +375,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ImageResizing
             if (element == null) return;
 
             Rect rect = _prCropMask.RectInterior;
-            bool flag = false;
+            bool isOutOfBounds = false;
             double x = rect.Left;
             double y = rect.Top;
             double width = rect.Width;
@@ -384,25 +384,25 @@ namespace RalmeNix.CommonUIControl.QuestionControl.ImageResizing
             {
                 x = element.RenderSize.Width;
                 width = 0;
-                flag = true;
+                isOutOfBounds = true;
             }
             if (rect.Top > element.RenderSize.Height)
             {
                 y = element.RenderSize.Height;
                 height = 0;
-                flag = true;
+                isOutOfBounds = true;
             }
             if (rect.Right > element.RenderSize.Width)
             {
                 width = Math.Max(0, element.RenderSize.Width - x);
-                flag = true;
+                isOutOfBounds = true;
             }
             if (rect.Bottom > element.RenderSize.Height)
             {
                 height = Math.Max(0, element.RenderSize.Height - y);
-                flag = true;
+                isOutOfBounds = true;
             }
-            if (flag)
+            if (isOutOfBounds)
             {
                 _prCropMask.RectInterior = new Rect(0, 0, width + x, height + y);
             }
