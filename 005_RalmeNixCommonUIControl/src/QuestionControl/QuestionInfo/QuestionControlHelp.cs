@@ -407,11 +407,11 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
                                 }
                             }
                         }
-                        var tmp = answers.ToString();
-                        if (tmp.Length > 0)
+                        var answersText = answers.ToString();
+                        if (answersText.Length > 0)
                         {
-                            tmp = tmp.Substring(0, tmp.Length - 1);
-                            stb.Append(tmp + "，");
+                            answersText = answersText.Substring(0, answersText.Length - 1);
+                            stb.Append(answersText + "，");
                         }
                     }
                     else
@@ -473,9 +473,9 @@ namespace RalmeNix.CommonUIControl.QuestionControl.QuestionInfo
 
                           if (answerStr.ToString().Length > 0 && answerlists.Count > 1)
                           {
-                              var tmp = answerStr.ToString();
-                              tmp = tmp.Substring(0, tmp.Length - 1);
-                              answerStr = new StringBuilder(tmp);
+                              var answerText = answerStr.ToString();
+                              answerText = answerText.Substring(0, answerText.Length - 1);
+                              answerStr = new StringBuilder(answerText);
                           }
                          
                           answerStr.Append("】，");
