@@ -88,37 +88,37 @@ namespace RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert
             simsunBU = simsunBU.Replace(' ', '\u00A0');
             string endsimsunBU = "</u></font>";
 
-            // flag is set when the text already starts with a recognised tag. In that case no
+            // startsWithTag is set when the text already starts with a recognised tag. In that case no
             // plain prefix needs to be split off before tokenising.
-            bool flag = false;
+            bool startsWithTag = false;
             if (oldHtml.IndexOf(i) == 0)
             {
-                flag = true;
+                startsWithTag = true;
             }
             if (oldHtml.IndexOf(b, StringComparison.Ordinal) == 0)
             {
-                flag = true;
+                startsWithTag = true;
             }
             if (oldHtml.IndexOf(u, StringComparison.Ordinal) == 0)
             {
-                flag = true;
+                startsWithTag = true;
             }
             if (oldHtml.IndexOf(timesNewRoman, StringComparison.Ordinal) == 0)
             {
-                flag = true;
+                startsWithTag = true;
             }
             if (oldHtml.IndexOf(centurygothic, StringComparison.Ordinal) == 0)
             {
-                flag = true;
+                startsWithTag = true;
             }
             if (oldHtml.IndexOf(simsun, StringComparison.Ordinal) == 0)
             {
-                flag = true;
+                startsWithTag = true;
             }
             // Text that starts with plain content is split at the earliest recognised tag. The
             // prefix goes to newHtml and oldHtml keeps the rest. Example: "ab<i>x</i>" gives
             // newHtml "ab" and oldHtml "<i>x</i>".
-            if (!flag && !string.IsNullOrEmpty(oldHtml.Trim()))
+            if (!startsWithTag && !string.IsNullOrEmpty(oldHtml.Trim()))
             {
                 List<int> indexList = new List<int>();
 
