@@ -71,20 +71,20 @@ namespace RalmeNix.CommonUIControl.StudentSelector
                     {
                         foreach (var groupInfo in resp.groupList)
                         {
-                            var ss = resp.studentInfoList.Where(s => s.teamId == groupInfo.groupId).ToList();
+                            var groupStudents = resp.studentInfoList.Where(s => s.teamId == groupInfo.groupId).ToList();
 
-                            if (ss.Any())
+                            if (groupStudents.Any())
                             {
                                 var gInfo = new TeachTaskGroupInfo();
 
                                 // userType "2" marks the team leader. Moving the first such
                                 // student to index 0 lists the leader first in the group.
-                                var studentInfo = ss.FirstOrDefault(s => s.userType == "2");
+                                var studentInfo = groupStudents.FirstOrDefault(s => s.userType == "2");
 
                                 if (null != studentInfo)
                                 {
-                                    ss.Remove(studentInfo);
-                                    ss.Insert(0, studentInfo);
+                                    groupStudents.Remove(studentInfo);
+                                    groupStudents.Insert(0, studentInfo);
 
                                     // ChargeId is set even if the leader falls outside
                                     // studentRange and is left out of StudentInfos.
@@ -96,12 +96,12 @@ namespace RalmeNix.CommonUIControl.StudentSelector
                                 gInfo.ClassId = resp.classId;
 
                                 gInfo.GroupId = groupInfo.groupId;
-                                // ss is non-empty here, so ss[0] exists. The group name comes from
+                                // groupStudents is non-empty here, so groupStudents[0] exists. The group name comes from
                                 // the first student, who is the leader if there is one.
-                                gInfo.GroupName = ss[0].teamName;
+                                gInfo.GroupName = groupStudents[0].teamName;
                                 // A null studentRange keeps every student, but an empty list keeps
                                 // none.
-                                foreach (var studentInfo1 in ss.Where(studentInfo1 => null == studentRange || studentRange.Any(o => o.Equals(studentInfo1.userId))))
+                                foreach (var studentInfo1 in groupStudents.Where(studentInfo1 => null == studentRange || studentRange.Any(o => o.Equals(studentInfo1.userId))))
                                 {
                                     if (null != selectedStudents && selectedStudents.Any(o => o.Equals(studentInfo1.userId)))
                                     {
