@@ -523,7 +523,7 @@ namespace IxbeRa.CliperService
                         }
 
                         var m = 200; //左右移动至多200字
-                        var temp = 0.0f;
+                        var previousPosition = 0.0f;
                         // Moves right one character at a time until the cursor is within 4 points
                         // of left past the anchor. For example, with left1 50 and left 100 it
                         // stops at x ≥ 146. If the position stops growing, the line has ended and
@@ -540,13 +540,13 @@ namespace IxbeRa.CliperService
                                     break;
                                 }
 
-                                if (nl - temp < 0.000001) //浮点数计算误差
+                                if (nl - previousPosition < 0.000001) //浮点数计算误差
                                 {
                                     //到头了
                                     reachEnd = true;
                                     break;
                                 }
-                                temp = nl;
+                                previousPosition = nl;
                                 wordForImport.Application.Selection.MoveRight(
                                     NetOffice.WordApi.Enums.WdUnits.wdCharacter);
                             }
@@ -560,7 +560,7 @@ namespace IxbeRa.CliperService
                         else if (left < 0)
                         {
                             var reachEnd = false;
-                            temp = float.MaxValue;
+                            previousPosition = float.MaxValue;
                             while (m-- > 0)
                             {
                                 var nl = (float)wordForImport.Application.Selection.get_Information(
@@ -570,13 +570,13 @@ namespace IxbeRa.CliperService
                                     break;
                                 }
 
-                                if (nl - temp > 0.000001) //浮点数计算误差
+                                if (nl - previousPosition > 0.000001) //浮点数计算误差
                                 {
                                     reachEnd = true;
                                     break;
                                 }
 
-                                temp = nl;
+                                previousPosition = nl;
                                 wordForImport.Application.Selection.MoveLeft(
                                     NetOffice.WordApi.Enums.WdUnits.wdCharacter);
                             }
