@@ -770,9 +770,9 @@ namespace RalmeNix.TaskRecord.Controls.ViewModel
             return false;
         }
 
-        private void AddVoteCallback(bool b, AddOrUpdateTaskResp resp, Exception arg3)
+        private void AddVoteCallback(bool isSuccess, AddOrUpdateTaskResp resp, Exception arg3)
         {
-            if (b)
+            if (isSuccess)
             {
                 // The window is closed through the dispatcher. In interactive mode the new task,
                 // identified by courseTaskId, is then opened asynchronously.
