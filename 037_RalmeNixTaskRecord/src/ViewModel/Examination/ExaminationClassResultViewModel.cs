@@ -460,7 +460,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
         /// Full load path: replaces PaperResult as a whole, reapplies the score visibility and
         /// counts, and starts polling after the first load only.
         /// </summary>
-        private void GetPapperResult_Callback(bool b, GetPaperAnswerResultResp resp, Exception arg3)
+        private void GetPapperResult_Callback(bool isSuccess, GetPaperAnswerResultResp resp, Exception arg3)
         {
 
             var isPad = (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
@@ -520,7 +520,7 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
         /// instead of replacing it, so per-student UI state such as IsChecked and IsVisibility
         /// survives.
         /// </summary>
-        private void RefreshGetResult_Callback(bool b, GetPaperAnswerResultResp resp, Exception arg3)
+        private void RefreshGetResult_Callback(bool isSuccess, GetPaperAnswerResultResp resp, Exception arg3)
         {
             var isPad = (ContextService.AddInDataCtx.Environment == ResourceEnvironment.TeachCenter
                 && ContextService.AddInDataCtx.TeachModel == TeachModel.Self);
