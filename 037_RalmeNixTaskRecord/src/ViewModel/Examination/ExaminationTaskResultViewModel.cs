@@ -396,13 +396,13 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
         /// <summary> 
         /// 修改任务查看权限回调/检测手动结束后不能修改任务查看权限回调
         /// </summary>
-        private void ModifyTaskAuthority_Callback(bool b, SetSubTaskPropertyResp resp, Exception arg3)
+        private void ModifyTaskAuthority_Callback(bool isSuccess, SetSubTaskPropertyResp resp, Exception arg3)
         {
             // The callback may run off the UI thread, so the message box is marshalled to the
             // dispatcher.
             AsyncInvokeUtils.Invoke(() =>
             {
-                if (b == false)
+                if (isSuccess == false)
                 {
                     // The message box is shown on the client or the server screen, to match the
                     // environment the add-in runs in.
@@ -483,9 +483,9 @@ namespace RalmeNix.TaskRecord.ViewModel.Examination
         /// <summary> 
         /// 关闭当前作业回调
         /// </summary>
-        private void EndExercise_Callback(bool b, SetSubTaskPropertyResp sendControlMessageResp, Exception arg3)
+        private void EndExercise_Callback(bool isSuccess, SetSubTaskPropertyResp sendControlMessageResp, Exception arg3)
         {
-            if (b)
+            if (isSuccess)
             {
                 DispatcherUtils.Invoke(() =>
                 {
