@@ -225,12 +225,12 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
             }
         }
         public bool IsGameExercise { get; set; }
-        private void GetQuestionAnswerRankCallback(bool b, GetQuestionAnswerRankResp resp, Exception arg3)
+        private void GetQuestionAnswerRankCallback(bool isSuccess, GetQuestionAnswerRankResp resp, Exception arg3)
         {
             // Callbacks are marshalled to the UI thread because they set bound properties.
             DispatcherUtils.Invoke(() =>
             {
-                if (b == true)
+                if (isSuccess == true)
                 {
                     // A successful reply without a list keeps the previous ranking on screen.
                     if (resp.getQuestionAnswerRankList != null)
@@ -253,11 +253,11 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
                 }
             });
         }
-        private void GetQuestionAnswerResultCallback(bool b, GetQuestionAnswerResp resp, Exception arg3)
+        private void GetQuestionAnswerResultCallback(bool isSuccess, GetQuestionAnswerResp resp, Exception arg3)
         {
             DispatcherUtils.Invoke(() =>
             {
-                if (b == true)
+                if (isSuccess == true)
                 {
                     // A failed reply keeps the previous statistics.
                     QuestionAnswer = resp;
