@@ -796,11 +796,11 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         #endregion
 
         #region 修改任务权限回调
-        private void ModifyTaskAuthority_Callback(bool b, ModifyTaskAuthorityResp resp, Exception arg3)
+        private void ModifyTaskAuthority_Callback(bool isSuccess, ModifyTaskAuthorityResp resp, Exception arg3)
         {
             AsyncInvokeUtils.Invoke(() =>
             {
-                if (b)
+                if (isSuccess)
                 {
                     MsgBoxService.MsgBoxService.ShowPopupMsg(LanguageFactory.LanguageKeys.GlobalLanguage_OperationSuccess);
                     RefreshPapperResult();
@@ -1214,11 +1214,11 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         #endregion
 
         #region 刷新试卷答题结果回调
-        private void GetPapperResult_Callback(bool b, GetPaperAnswerResultResp resp, Exception arg3)
+        private void GetPapperResult_Callback(bool isSuccess, GetPaperAnswerResultResp resp, Exception arg3)
         {
             try
             {
-                if (b)
+                if (isSuccess)
                 {
                     // ConvertResult runs on the callback thread before any UI updates.
                     GetPaperResultDetails.ConvertResult(ref resp, IsComparisonAnswer);
@@ -1700,9 +1700,9 @@ namespace RalmeNix.TaskRecord.ViewModel.Papper
         #endregion
 
         #region 提前结束试卷答题回调
-        private void EndExercise_Callback(bool b, SendControlMessageResp sendControlMessageResp, Exception arg3)
+        private void EndExercise_Callback(bool isSuccess, SendControlMessageResp sendControlMessageResp, Exception arg3)
         {
-            if (b)
+            if (isSuccess)
             {
                 DispatcherUtils.Invoke(() =>
                 {
