@@ -53,9 +53,9 @@ namespace CliperService.CliperService
             foreach (MarkType item in PattCollection.NomalMarkTypePattDic.Keys)
             {
                 int k = 0;
-                foreach (string str1 in PattCollection.NomalMarkTypePattDic[item])
+                foreach (string pattern in PattCollection.NomalMarkTypePattDic[item])
                 {
-                    if (TryMarkType(item, str1, paragraphText))
+                    if (TryMarkType(item, pattern, paragraphText))
                     {
                         // Position of the matching pattern within its rule's list; the first match
                         // wins and stops all further checks.
@@ -74,9 +74,9 @@ namespace CliperService.CliperService
                 foreach (MarkType key in PattCollection.QuesMarkTypePattDic.Keys)
                 {
                     int k = 0;
-                    foreach (string str1 in PattCollection.QuesMarkTypePattDic[key])
+                    foreach (string pattern in PattCollection.QuesMarkTypePattDic[key])
                     {
-                        if (TryMarkType(key, str1, paragraphText))
+                        if (TryMarkType(key, pattern, paragraphText))
                         {
                             _matchIndex = k;
                             return;
@@ -92,9 +92,9 @@ namespace CliperService.CliperService
                 foreach (MarkType key in PattCollection.SelQuesMarkTypePattDic.Keys)
                 {
                     int k = 0;
-                    foreach (string str1 in PattCollection.SelQuesMarkTypePattDic[key])
+                    foreach (string pattern in PattCollection.SelQuesMarkTypePattDic[key])
                     {
-                        if (TryMarkType(key, str1, paragraphText))
+                        if (TryMarkType(key, pattern, paragraphText))
                         {
                             _matchIndex = k;
                             return;
