@@ -18,14 +18,14 @@ namespace CliperService
         {
             get
             {
-                var temp =
+                var directory =
                     Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-                if (!string.IsNullOrEmpty(temp) && !temp.EndsWith("\\"))
+                if (!string.IsNullOrEmpty(directory) && !directory.EndsWith("\\"))
                 {
-                    temp += "\\";
+                    directory += "\\";
                 }
 
-                return temp;
+                return directory;
             }
         }
 
