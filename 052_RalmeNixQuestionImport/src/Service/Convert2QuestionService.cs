@@ -132,10 +132,10 @@ namespace RalmeNix.QuestionImport.Service
 
                         for (var i = 0; i < itemArray.Count; i++)
                         {
-                            var str1 = itemArray[i];
+                            var itemText = itemArray[i];
                             itemList.Add(new GetQuestionDetailResp.Itemlist
                             {
-                                content = str1,
+                                content = itemText,
                                 sequenceno = (i + itemCount).ToString(CultureInfo.InvariantCulture)
                             });
                         }
@@ -225,10 +225,10 @@ namespace RalmeNix.QuestionImport.Service
                 var newAnswerStr = "";
                 foreach (var ret in answerArray)
                 {
-                    int temp;
+                    int optionIndex;
                     if (!string.IsNullOrEmpty(ret.ToString(CultureInfo.InvariantCulture))
-                        && int.TryParse(ret.ToString(CultureInfo.InvariantCulture), out temp)
-                        && curQuestion.itemlist != null && temp < curQuestion.itemlist.Length)
+                        && int.TryParse(ret.ToString(CultureInfo.InvariantCulture), out optionIndex)
+                        && curQuestion.itemlist != null && optionIndex < curQuestion.itemlist.Length)
                     {
                         newAnswerStr += ret + ",";
                     }
