@@ -50,8 +50,8 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
             var reg = new Regex(strRegex);
             content = reg.Replace(content, "");
 
-            const string str1 = @"[A-Za-z]";
-            var reg1 = new Regex(str1);
+            const string letterPattern = @"[A-Za-z]";
+            var reg1 = new Regex(letterPattern);
             var matches = reg1.Matches(content);
             var answerList = new List<int>();
             foreach (Match match in matches)
@@ -540,18 +540,18 @@ namespace RalmeNix.QuestionImport.ViewModel.TextAnalyse
             {
                 question.typelevel = EnumUtils.EnumToString(QuestionLevelEnum.TrueFalse);
                 question.typelevelname = LanguageKeys.GlobalLanguage_JudgeQuestion;
-                var item1 =new Itemlist
+                var correctItem =new Itemlist
                                {
                                    sequenceno = "0",
                                    content = LanguageKeys.GlobalLanguage_Correct
                                };
-                Itemlist item2= new Itemlist
+                Itemlist wrongItem= new Itemlist
                                     {
                                         sequenceno = "1",
                                         content = LanguageKeys.GlobalLanguage_Wrong
                                     };
                 
-                question.itemlist = new[] {item1,item2};
+                question.itemlist = new[] {correctItem,wrongItem};
                 if (!String.IsNullOrEmpty(question.answerlist[0].content))
                 {
                     question.answerlist[0].content = question.answerlist[0].content.Trim();
