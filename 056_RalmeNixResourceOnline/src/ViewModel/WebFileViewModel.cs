@@ -752,10 +752,10 @@ namespace RalmeNix.ResourceOnline.ViewModel
         /// Failures are retried up to three times in a row. On the fourth, an error is shown.
         /// SearchCount is reset only by a new search or a success.
         /// </summary>
-        private void ShowSearchResponse(bool b, SearchApiListResp resp, Exception arg3, bool bShowPageBtn = true)
+        private void ShowSearchResponse(bool isSuccess, SearchApiListResp resp, Exception arg3, bool bShowPageBtn = true)
         {
             _searchApiVm_SearchEnd();
-            if (!b)
+            if (!isSuccess)
             {
                 SearchCount++;
                 if (SearchCount <= 3)
