@@ -491,10 +491,10 @@ namespace RalmeNix.Paper.View.CustomControl
                     ContentPresenter presenter = depObj as ContentPresenter;
                     if (presenter != null)
                     {
-                        var temp= presenter.ContentTemplate;
-                        if (temp != null)
+                        var template= presenter.ContentTemplate;
+                        if (template != null)
                         {
-                            Grid gdQuestion = temp.FindName("gdquestion", presenter) as Grid;
+                            Grid gdQuestion = template.FindName("gdquestion", presenter) as Grid;
 
                             if (gdQuestion != null)
                             {
@@ -565,10 +565,10 @@ namespace RalmeNix.Paper.View.CustomControl
                     ContentPresenter presenter = depObj as ContentPresenter;
                     if (presenter != null)
                     {
-                        var temp = presenter.ContentTemplate;
-                        if (temp != null)
+                        var template = presenter.ContentTemplate;
+                        if (template != null)
                         {
-                            Grid gdQuestion = temp.FindName("gdquestion", presenter) as Grid;
+                            Grid gdQuestion = template.FindName("gdquestion", presenter) as Grid;
 
                             if (gdQuestion != null)
                             {
