@@ -249,15 +249,15 @@ namespace RalmeNix.Paper.View
                             }
                             else
                             {
-                                bool flag = false;
+                                bool hasQuestion = false;
                                 foreach (PaperChapter paperChapter in paperLevel.paperChapterList)
                                 {
                                     if (paperChapter.DisplayQuestions!=null && paperChapter.DisplayQuestions.Count > 0)
                                     {
-                                        flag = true;
+                                        hasQuestion = true;
                                     }
                                 }
-                                if (!flag)
+                                if (!hasQuestion)
                                 {
                                     MsgBoxService.ShowMsg(title + LanguageFactory.GetStringByKey("Paper_NoQuestionSelected"), MsgButton.OK, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, ShowModes.AboveDialog);
                                     return;
@@ -398,15 +398,15 @@ namespace RalmeNix.Paper.View
                 }
                 else
                 {
-                    bool flag = false;
+                    bool hasQuestion = false;
                     foreach (PaperChapter paperChapter in paperLevel.paperChapterList)
                     {
                         if (paperChapter.DisplayQuestions != null && paperChapter.DisplayQuestions.Count > 0)
                         {
-                            flag = true;
+                            hasQuestion = true;
                         }
                     }
-                    if (!flag)
+                    if (!hasQuestion)
                     {
                         if (BusinessLaunchCommonFactory.GetInstance().GetLanguageService().GetCurrentLanguageType() != AddinService.Enum.LanguageType.en_US)
                         {
