@@ -286,36 +286,36 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 string gradeId = "";
                 string chapterPeriodId = "";
                 string termId = "";
-                // The flag records whether the current courseware gave any study factor at all.
+                // hasStudyFactor records whether the current courseware gave any study factor at all.
                 // Only when it gave none does the first teaching info fill the values in.
-                bool flag = false;
+                bool hasStudyFactor = false;
                 if (ContextService.AddInDataCtx.CurrentCourseware != null)
                 {
 
                     if (!string.IsNullOrEmpty(ContextService.AddInDataCtx.CurrentCourseware.schoolSection))
                     {
-                        flag = true;
+                        hasStudyFactor = true;
                         chapterPeriodId = ContextService.AddInDataCtx.CurrentCourseware.schoolSection;
                     }
                     if (!string.IsNullOrEmpty(ContextService.AddInDataCtx.CurrentCourseware.gradeId))
                     {
-                        flag = true;
+                        hasStudyFactor = true;
                         gradeId = ContextService.AddInDataCtx.CurrentCourseware.gradeId;
                     }
                     if (!string.IsNullOrEmpty(ContextService.AddInDataCtx.CurrentCourseware.subjectId))
                     {
-                        flag = true;
+                        hasStudyFactor = true;
                         subjectI = ContextService.AddInDataCtx.CurrentCourseware.subjectId;
                     }
                     if (!string.IsNullOrEmpty(ContextService.AddInDataCtx.CurrentCourseware.termId))
                     {
-                        flag = true;
+                        hasStudyFactor = true;
                         termId = ContextService.AddInDataCtx.CurrentCourseware.termId;
                     }
                 }
                 // The fallback reads only UserTeachingInfos[0]. Fields that are empty there stay
                 // as empty strings, and InitData then leaves those lists unset.
-                if (!flag && ContextService.AddInDataCtx.UserTeachingInfos != null && ContextService.AddInDataCtx.UserTeachingInfos.Count > 0)
+                if (!hasStudyFactor && ContextService.AddInDataCtx.UserTeachingInfos != null && ContextService.AddInDataCtx.UserTeachingInfos.Count > 0)
                 {
                     if (!string.IsNullOrEmpty(ContextService.AddInDataCtx.UserTeachingInfos[0].paragraphId))
                     {
@@ -353,8 +353,8 @@ namespace RalmeNix.Paper.View.SelectQuestion
                 return;
             }
             //赋值共享范围
-            object obj1 = TryFindResource("GlobalLanguage_Range");
-            string rangStr = obj1 as string;
+            object resource = TryFindResource("GlobalLanguage_Range");
+            string rangStr = resource as string;
             string rangStr1 = QueryQuestionVm.Range != null ? QueryQuestionVm.Range.TypeName : string.Empty;
             // The header text is the resource label followed straight by the value, with nothing
             // between. The tooltip shows only the value.
@@ -362,8 +362,8 @@ namespace RalmeNix.Paper.View.SelectQuestion
             txtArea.ToolTip = rangStr1;
 
             //赋值试题类型
-            obj1 = TryFindResource("GlobalLanguage_QuestionType");
-            rangStr = obj1 as string;
+            resource = TryFindResource("GlobalLanguage_QuestionType");
+            rangStr = resource as string;
             rangStr1 = string.Empty;
             foreach (ResourceTypeCustom questionType in QueryQuestionVm.QuestionTypeLevel)
             {
@@ -376,8 +376,8 @@ namespace RalmeNix.Paper.View.SelectQuestion
             txtQuestionType.Text = rangStr + rangStr1;
             txtQuestionType.ToolTip = rangStr1;
             //赋值难度
-            obj1 = TryFindResource("GlobalLanguage_Difficult");
-            rangStr = obj1 as string;
+            resource = TryFindResource("GlobalLanguage_Difficult");
+            rangStr = resource as string;
             rangStr1 = string.Empty;
             foreach (ResourceTypeCustom questionDifficult in QueryQuestionVm.DifficultChecks)
             {
@@ -393,14 +393,14 @@ namespace RalmeNix.Paper.View.SelectQuestion
             txtDifficult.Text = rangStr + rangStr1;
             txtDifficult.ToolTip = rangStr1;
             //赋值排序
-            obj1 = TryFindResource("Paper_Order");
-            rangStr = obj1 as string;
+            resource = TryFindResource("Paper_Order");
+            rangStr = resource as string;
             rangStr1 = QueryQuestionVm.Order != null ? QueryQuestionVm.Order.TypeName : string.Empty;
             txtOrder.Text = rangStr + rangStr1;
             txtOrder.ToolTip = rangStr1;
             //赋值关键字
-            obj1 = TryFindResource("GlobalLanguage_KeyWord");
-            rangStr = obj1 as string;
+            resource = TryFindResource("GlobalLanguage_KeyWord");
+            rangStr = resource as string;
             rangStr1 = QueryQuestionVm.SearchKey != null ? QueryQuestionVm.SearchKey : string.Empty;
             txtKeyWord.Text = rangStr + rangStr1;
             // The keyword tooltip is set only when there is text. After the text is cleared, the
