@@ -62,28 +62,28 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                 string gradeIdDefault = "";
                 string termIdDefault = "";
 
-                bool flag = false;
+                bool hasStudyFactor = false;
                 if (ContextService.AddInDataCtx.CurrentCourseware != null)
                 {
                     if (!string.IsNullOrEmpty(ContextService.AddInDataCtx.CurrentCourseware.schoolSection))
                     {
-                        flag = true;
+                        hasStudyFactor = true;
                         sectionIdDefault = ContextService.AddInDataCtx.CurrentCourseware.schoolSection;
                     }
                     if (!string.IsNullOrEmpty(ContextService.AddInDataCtx.CurrentCourseware.gradeId))
                     {
-                        flag = true;
+                        hasStudyFactor = true;
                         gradeIdDefault = ContextService.AddInDataCtx.CurrentCourseware.gradeId;
                     }
                     if (!string.IsNullOrEmpty(ContextService.AddInDataCtx.CurrentCourseware.subjectId))
                     {
-                        flag = true;
+                        hasStudyFactor = true;
                         subjectIdDefault = ContextService.AddInDataCtx.CurrentCourseware.subjectId;
 
                     }
                     if (!string.IsNullOrEmpty(ContextService.AddInDataCtx.CurrentCourseware.termId))
                     {
-                        flag = true;
+                        hasStudyFactor = true;
                         termIdDefault = ContextService.AddInDataCtx.CurrentCourseware.termId;
                     }
                 }
@@ -91,7 +91,7 @@ namespace RalmeNix.Paper.View.SmartOrganizePaper
                 // The teaching info is a fallback only when the current courseware supplied none
                 // of the four fields. If the courseware gives even one of them, the rest stay
                 // empty and are not filled from the teaching info.
-                if (!flag)
+                if (!hasStudyFactor)
                 {
                     if (ContextService.AddInDataCtx.UserTeachingInfos != null &&
                         ContextService.AddInDataCtx.UserTeachingInfos.Count > 0)
