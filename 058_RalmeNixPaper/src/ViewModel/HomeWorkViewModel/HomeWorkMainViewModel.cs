@@ -1332,12 +1332,12 @@ namespace RalmeNix.Paper.ViewModel.HomeWorkViewModel
         /// <summary>
         /// 刷新下载状态回调
         /// </summary>
-        /// <param name="b">if set to <c>true</c> [b].</param>
+        /// <param name="isSuccess">if set to <c>true</c> [is success].</param>
         /// <param name="resp">The resp.</param>
         /// <param name="arg3">The arg3.</param>
-        private void RefreshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, Exception arg3)
+        private void RefreshDownLoadCallback(bool isSuccess, RefreshDownloadStatusResp resp, Exception arg3)
         {
-            if (b && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
+            if (isSuccess && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
             {
                 // Only entries reporting DownloadSucceed are handled. The matching row in
                 // HomeWorkList is updated so the view shows the new status, and the resource
