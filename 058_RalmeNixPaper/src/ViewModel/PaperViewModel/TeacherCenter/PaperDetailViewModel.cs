@@ -209,16 +209,16 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.TeacherCenter
                 {
                     if (question != null)
                     {
-                        var temp = QuestionModelConverter.PublishConvertQuestion(question);
+                        var displayQuestion = QuestionModelConverter.PublishConvertQuestion(question);
 
-                        if (temp != null)
+                        if (displayQuestion != null)
                         {
                             count++;
                             // Numbering runs across all chapters of the level and starts at 1. It
                             // counts only the questions that were actually added, so the sequence
                             // has no gaps.
-                            temp.questionsequence = count.ToString(CultureInfo.InvariantCulture);
-                            questionList.Add(temp);
+                            displayQuestion.questionsequence = count.ToString(CultureInfo.InvariantCulture);
+                            questionList.Add(displayQuestion);
                         }
                     }
                 }
