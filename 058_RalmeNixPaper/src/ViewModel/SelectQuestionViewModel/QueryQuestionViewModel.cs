@@ -941,16 +941,16 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                     return;
                 }
 
-                var temp = new List<ResourceTypeCustom>();
+                var difficulties = new List<ResourceTypeCustom>();
 
                 foreach (var degree in resp.DegreeList)
                 {
-                    temp.Add(new ResourceTypeCustom() { TypeName = degree.degreeName, DisplayTypeName = degree.degreeName, TypeId = degree.degreeId });
+                    difficulties.Add(new ResourceTypeCustom() { TypeName = degree.degreeName, DisplayTypeName = degree.degreeName, TypeId = degree.degreeId });
                 }
                 // The list is bound to the UI, so items are added through the dispatcher.
                 DispatcherUtils.Invoke(() =>
                 {
-                    DifficultList.AddRange(temp);
+                    DifficultList.AddRange(difficulties);
                 });
             }, true);
             // This runs before the callback, so index 0 is always "all".
@@ -1446,8 +1446,8 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                 i++;
                                 if (m != null)
                                 {
-                                    var tmp = PaperQuestionConvert.QuestionResourceConvertQuestionDetail(m);
-                                    ReplaceCloudPlatformImageSrc(tmp);
+                                    var questionDetail = PaperQuestionConvert.QuestionResourceConvertQuestionDetail(m);
+                                    ReplaceCloudPlatformImageSrc(questionDetail);
                                     int size = 0;
                                     if (!string.IsNullOrEmpty(QuestionPaperInfo.PageSize))
                                     {
@@ -1455,8 +1455,8 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                     }
                                     // Sequence numbers continue across pages: with page size 10,
                                     // the first question of page 2 is numbered 11.
-                                    tmp.questionsequence = (i + (QuestionPaperInfo.PageIndex - 1) * size).ToString(CultureInfo.InvariantCulture);
-                                    DisplayQuestions.Add(tmp);
+                                    questionDetail.questionsequence = (i + (QuestionPaperInfo.PageIndex - 1) * size).ToString(CultureInfo.InvariantCulture);
+                                    DisplayQuestions.Add(questionDetail);
                                 }
                             }
                         }
@@ -1775,17 +1775,17 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                         item.note = imageService.ReplaceImageSrc(item.note, true);
                         if (item.itemlist != null && item.itemlist.Any())
                         {
-                            foreach (var item1 in item.itemlist)
+                            foreach (var option in item.itemlist)
                             {
-                                item1.content = imageService.ReplaceImageSrc(item1.content, true);
+                                option.content = imageService.ReplaceImageSrc(option.content, true);
                             }
                         }
 
                         if (item.answerlist != null && item.answerlist.Any())
                         {
-                            foreach (var item1 in item.answerlist)
+                            foreach (var answer in item.answerlist)
                             {
-                                item1.content = imageService.ReplaceImageSrc(item1.content, true);
+                                answer.content = imageService.ReplaceImageSrc(answer.content, true);
                             }
                         }
                     }
@@ -1970,7 +1970,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
 
         bool VerifySelectedQuestion()
         {
-            bool flag = false;
+            bool hasQuestion = false;
             if (SelectQuestionNumberStatisticsVm != null && SelectQuestionNumberStatisticsVm.PaperLevelList != null)
             {
                 if (SelectQuestionNumberStatisticsVm.PaperLevelList.Count > 0)
@@ -1989,7 +1989,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                     {
                                         if (item.DisplayQuestions.Count > 0)
                                         {
-                                            flag = true;
+                                            hasQuestion = true;
                                         }
                                     }
                                 }
@@ -1999,7 +1999,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                     }
                 }
             }
-            return flag;
+            return hasQuestion;
         }
         #endregion
         /// <summary>
@@ -2320,26 +2320,26 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                     if (j <= tempQuestion.childQuestionList.Count - 1)
                                     {
                                         var item = currentQuestion.childquestionlist[j];
-                                        var item1 = tempQuestion.childQuestionList[j];
-                                        if (item.fileList != null && item.fileList.Count > 0 && item1.fileList != null && item1.fileList.Count > 0)
+                                        var reportedChild = tempQuestion.childQuestionList[j];
+                                        if (item.fileList != null && item.fileList.Count > 0 && reportedChild.fileList != null && reportedChild.fileList.Count > 0)
                                         {
                                             for (int i = 0; i < item.fileList.Count; i++)
                                             {
-                                                if (i <= item1.fileList.Count - 1)
+                                                if (i <= reportedChild.fileList.Count - 1)
                                                 {
-                                                    item.fileList[i].localpath = item1.fileList[i].localPath;
-                                                    item.fileList[i].streamPath = item1.fileList[i].streamPath;
+                                                    item.fileList[i].localpath = reportedChild.fileList[i].localPath;
+                                                    item.fileList[i].streamPath = reportedChild.fileList[i].streamPath;
                                                 }
                                             }
                                         }
-                                        if (item.noteFileList != null && item.noteFileList.Count > 0 && item1.noteFileList != null && item1.noteFileList.Count > 0)
+                                        if (item.noteFileList != null && item.noteFileList.Count > 0 && reportedChild.noteFileList != null && reportedChild.noteFileList.Count > 0)
                                         {
                                             for (int i = 0; i < item.noteFileList.Count; i++)
                                             {
-                                                if (i <= item1.noteFileList.Count - 1)
+                                                if (i <= reportedChild.noteFileList.Count - 1)
                                                 {
-                                                    item.noteFileList[i].localpath = item1.noteFileList[i].localPath;
-                                                    item.noteFileList[i].streamPath = item1.noteFileList[i].streamPath;
+                                                    item.noteFileList[i].localpath = reportedChild.noteFileList[i].localPath;
+                                                    item.noteFileList[i].streamPath = reportedChild.noteFileList[i].streamPath;
                                                 }
                                             }
                                         }
@@ -2371,13 +2371,13 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 //将选中主题试卷试题保存到统计栏
                 if (IsSelectQuestion())
                 {
-                    bool flag = false;
+                    bool confirmed = false;
                     switch (MsgBoxService
                         .MsgBoxService
                         .ShowMsg(LanguageKeys.Paper_EmptyTheSelectedQuestions, MsgButton.OkCancel, LanguageFactory.LanguageKeys.GlobalLanguage_Prompt))
                     {
                         case MsgResult.OK:
-                            flag = true;
+                            confirmed = true;
                             break;
                         case MsgResult.Cancel:
                             IsCheckedAll = false;
@@ -2388,7 +2388,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
 
                     }
 
-                    if (flag)
+                    if (confirmed)
                     {
                         if (SelectQuestionNumberStatisticsVm == null || SelectQuestionNumberStatisticsVm.PaperLevelList == null
                             || SelectQuestionNumberStatisticsVm.PaperLevelList.Count <= 0)
@@ -2470,7 +2470,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
 
         bool IsSelectQuestion()
         {
-            bool flag = false;
+            bool hasQuestion = false;
             if (SelectQuestionNumberStatisticsVm == null || SelectQuestionNumberStatisticsVm.PaperLevelList == null
                 || SelectQuestionNumberStatisticsVm.PaperLevelList.Count <= 0)
                 return false;
@@ -2482,12 +2482,12 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                     {
                         if (item.DisplayQuestions != null && item.DisplayQuestions.Count > 0)
                         {
-                            flag = true;
+                            hasQuestion = true;
                         }
                     }
                 }
             }
-            return flag;
+            return hasQuestion;
         }
 
         /// <summary>
@@ -2502,7 +2502,7 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                 return false;
             else
             {
-                bool flag = false;
+                bool found = false;
                 foreach (var paperLevel in SelectQuestionNumberStatisticsVm.PaperLevelList)
                 {
                     if (paperLevel.paperChapterList != null && paperLevel.paperChapterList.Count > 0)
@@ -2515,14 +2515,14 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                 {
                                     if (item.questionid == qs.questionid)
                                     {
-                                        flag = true;
+                                        found = true;
                                     }
                                 }
                             }
                         }
                     }
                 }
-                return flag;
+                return found;
             }
         }
 
@@ -2554,9 +2554,9 @@ namespace RalmeNix.Paper.ViewModel.SelectQuestionViewModel
                                     var qs = paperChapter.DisplayQuestions.Where(o => o.questionid == item.questionid).ToList();
                                     if (qs.Count > 0)
                                     {
-                                        foreach (var item1 in qs)
+                                        foreach (var question in qs)
                                         {
-                                            temps.Add(item1);
+                                            temps.Add(question);
                                         }
                                     }
 
