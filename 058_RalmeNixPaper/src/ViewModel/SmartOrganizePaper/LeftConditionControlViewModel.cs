@@ -393,10 +393,10 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
             if (!any)
             {
                 parent.IsSelectedForAsncyTree = false;
-                var item1 = CurrentConditions.FirstOrDefault(o => o.ConditionId.Equals(node.CatalogNode.catalogId));
-                if (item1 != null)
+                var nodeCondition = CurrentConditions.FirstOrDefault(o => o.ConditionId.Equals(node.CatalogNode.catalogId));
+                if (nodeCondition != null)
                 {
-                    CurrentConditions.Remove(item1);
+                    CurrentConditions.Remove(nodeCondition);
                 }
                 var item = CurrentConditions.FirstOrDefault(o => o.ConditionId.Equals(parent.CatalogNode.catalogId));
                 if (item != null)
@@ -724,10 +724,10 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
             if (!any)
             {
                 parent.IsSelectedForAsncyTree = false;
-                var item1 = CurrentConditions.FirstOrDefault(o => o.ConditionId.Equals(kNode.knowledgeid) && o.ConditionType == ConditionTypeEnum.Knownledge);
-                if (item1 != null)
+                var nodeCondition = CurrentConditions.FirstOrDefault(o => o.ConditionId.Equals(kNode.knowledgeid) && o.ConditionType == ConditionTypeEnum.Knownledge);
+                if (nodeCondition != null)
                 {
-                    CurrentConditions.Remove(item1);
+                    CurrentConditions.Remove(nodeCondition);
                 }
                 var item = CurrentConditions.FirstOrDefault(o => o.ConditionId.Equals(parent.knowledgeid) && o.ConditionType == ConditionTypeEnum.Knownledge);
                 if (item != null)
