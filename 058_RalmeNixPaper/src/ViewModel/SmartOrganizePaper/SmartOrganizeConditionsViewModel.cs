@@ -667,12 +667,12 @@ AddQuestionCount > MaxQuestionCount)
                 }
                 // An empty or missing list leaves the types empty and TypeLevel unchanged.
                 if (resp == null || resp.TypeInfoList == null || resp.TypeInfoList.Count <= 0) return;
-                var temp =
+                var typeItems =
                        resp.TypeInfoList.Select(t => new ComboBoxItemcs(t.TypeLevelName, t.TypeLevelId, t));
                 DispatcherUtils.Invoke(
                                        () =>
                                        {
-                                           QuestionTypelevelList.AddRange(temp);
+                                           QuestionTypelevelList.AddRange(typeItems);
                                            // Selecting the first type cascades to its labels and
                                            // then to the count.
                                            TypeLevel = QuestionTypelevelList[0];
@@ -701,11 +701,11 @@ AddQuestionCount > MaxQuestionCount)
                 {
                     // On failure or an empty list, only the unrestricted entry remains.
                     if (!b || resp.DegreeList == null || resp.DegreeList.Count <= 0) return;
-                    var temp =
+                    var degreeItems =
                         resp.DegreeList.Select(d => new ComboBoxItemcs(d.degreeName, d.degreeId)).ToList();
                     DispatcherUtils.Invoke(() =>
                     {
-                        QuestionDegreeList.AddRange(temp);
+                        QuestionDegreeList.AddRange(degreeItems);
                         // The unrestricted entry is selected by default.
                         Degree = QuestionDegreeList[0];
                     });
