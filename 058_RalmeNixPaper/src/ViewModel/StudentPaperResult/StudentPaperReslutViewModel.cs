@@ -1038,7 +1038,7 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                 // Result "1" marks wrong and "2" right. One wrong blank makes the whole question
                 // "1".
                 item.result = "2";
-                int tmp = 0;
+                int blankIndex = 0;
                 foreach (MarkBalnkResult mbr in question.MarkBalnkResultList)
                 {
                     var cmr = new ChildMarkResult()
@@ -1052,10 +1052,10 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                     }
                     // Blank sequence numbers are zero-based and follow the order of
                     // MarkBalnkResultList.
-                    cmr.sequenceNo = tmp + "";
+                    cmr.sequenceNo = blankIndex + "";
                     cmr.score = mbr.CorrectScores;
                     item.childMarkResultList.Add(cmr);
-                    tmp++;
+                    blankIndex++;
                 }
             }
             else
