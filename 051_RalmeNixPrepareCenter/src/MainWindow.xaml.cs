@@ -1141,9 +1141,9 @@ namespace RalmeNix.PrepareCenter
         /// The callback may arrive off the UI thread, so the broadcast is marshalled through the
         /// dispatcher. The response body and the exception are ignored.
         /// </summary>
-        private void TestServerCallback(bool b, GetCurrentTimeResp getCurrentTimeResp, Exception arg3)
+        private void TestServerCallback(bool isSuccess, GetCurrentTimeResp getCurrentTimeResp, Exception arg3)
         {
-            if (b)
+            if (isSuccess)
             {
                 DispatcherUtils.Invoke(() =>
                 {
