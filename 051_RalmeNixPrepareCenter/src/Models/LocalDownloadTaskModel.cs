@@ -247,9 +247,9 @@ namespace RalmeNix.PrepareCenter.Models
         /// The first argument is the success flag and the second is the error text that gets
         /// logged. The third argument is not used.
         /// </summary>
-        private void OnReturnComplete(bool b, string s, object arg3)
+        private void OnReturnComplete(bool isSuccess, string s, object arg3)
         {
-            if (b)
+            if (isSuccess)
             {
                 DownloadState = LocalDownloadState.Downloaded;
                 // Usage is reported only after a successful download. A failure records nothing.
@@ -284,7 +284,7 @@ namespace RalmeNix.PrepareCenter.Models
             // The owner is notified last, after DownloadState has already been updated.
             if (_downloadComplete != null)
             {
-                _downloadComplete.Invoke(SessionId, b);
+                _downloadComplete.Invoke(SessionId, isSuccess);
             }
         }
 
