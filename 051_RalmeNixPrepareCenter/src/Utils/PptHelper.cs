@@ -280,7 +280,7 @@ namespace RalmeNix.PrepareCenter.Utils
         /// Download callback. The tag must be the LessonPackagePptInfo passed to DownFileAttachTag.
         /// Each failure path releases the claimed path in curOpenFile before returning.
         /// </summary>
-        private void OnDownloadComplete(object o, bool b, string arg3, object arg4)
+        private void OnDownloadComplete(object o, bool isSuccess, string arg3, object arg4)
         {
             if (!(o is LessonPackagePptInfo))
             {
@@ -294,7 +294,7 @@ namespace RalmeNix.PrepareCenter.Utils
             string pk = pptInfo.LessonPackageInfo != null ? pptInfo.LessonPackageInfo.resourcesId : pptInfo.LessonPackageInfo2.lessonPackageId;
             string record = pptInfo.PptInfo != null ? pptInfo.PptInfo.courseRecordId : pptInfo.PptInfo2.resourceId;
 
-            if (!b)
+            if (!isSuccess)
             {
                 curOpenFile.Remove(pptInfo.PptLocalFilePath);
 
