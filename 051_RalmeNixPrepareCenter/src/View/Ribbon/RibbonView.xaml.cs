@@ -50,11 +50,11 @@ namespace RalmeNix.PrepareCenter.View.Ribbon
             {
                 return;
             }
-            bool flag;
-            // A Tag that does not parse leaves flag false, so the click is treated as a tab that
+            bool isSelected;
+            // A Tag that does not parse leaves isSelected false, so the click is treated as a tab that
             // is not yet selected.
-            bool.TryParse(g.Tag.ToString(), out flag);
-            if (flag)
+            bool.TryParse(g.Tag.ToString(), out isSelected);
+            if (isSelected)
             {
                 return;
             }
