@@ -617,17 +617,17 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
                     // already loaded.
                     if (resp.teachingRecordList != null && resp.teachingRecordList.Count > 0)
                     {
-                        var temp = new ObservableCollection<TeachingRecord>();
+                        var records = new ObservableCollection<TeachingRecord>();
                         foreach (var rec in resp.teachingRecordList)
                         {
-                            temp.Add(rec);
+                            records.Add(rec);
                         }
                         // Results are copied into a separate collection first, so only the
                         // AddRange and the visibility change run on the UI thread.
                         DispatcherUtils.Invoke(() =>
                         {
                             NullDataVisible = Visibility.Collapsed;
-                            TeachingRecordList.AddRange(temp);
+                            TeachingRecordList.AddRange(records);
                         });
                     }
                     else
