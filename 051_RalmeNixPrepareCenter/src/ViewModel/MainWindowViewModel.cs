@@ -661,12 +661,12 @@ namespace RalmeNix.PrepareCenter.ViewModel
         /// <summary>
         /// 提交检测设备信息
         /// </summary>
-        /// <param name="b"></param>
+        /// <param name="isSuccess"></param>
         /// <param name="submitDeviceInfoResp"></param>
         /// <param name="arg3"></param>
-        private void SubmitDeviceInfoCallback(bool b, SubmitDeviceInfoResp submitDeviceInfoResp, Exception arg3)
+        private void SubmitDeviceInfoCallback(bool isSuccess, SubmitDeviceInfoResp submitDeviceInfoResp, Exception arg3)
         {
-            if (!b)
+            if (!isSuccess)
             {
                 // Assumes that a failed response still carries serverResult.
                 Log.Write(Log.LogType.Error, "提交设备信息失败!" + submitDeviceInfoResp.serverResult.resultMessage);
@@ -676,12 +676,12 @@ namespace RalmeNix.PrepareCenter.ViewModel
         /// <summary>
         /// 提交设备软件信息
         /// </summary>
-        /// <param name="b"></param>
+        /// <param name="isSuccess"></param>
         /// <param name="submitDeviceInfoResp"></param>
         /// <param name="arg3"></param>
-        private void SubmitDeviceAnSoftwareCallback(bool b, SubmitDeviceAndSoftWareResp submitDeviceInfoResp, Exception arg3)
+        private void SubmitDeviceAnSoftwareCallback(bool isSuccess, SubmitDeviceAndSoftWareResp submitDeviceInfoResp, Exception arg3)
         {
-            if (!b)
+            if (!isSuccess)
             {
                 Log.Write(Log.LogType.Error, "提交软件信息失败!" + submitDeviceInfoResp.serverResult.resultMessage);
             }
