@@ -806,7 +806,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                 req.content.fileList.Add(item);
 
                 req.content.localPath = pptServerPath;
-                BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddAndModifyContentReq, AddAndModifyContentResp>().GetJsonData(req, (bool b, AddAndModifyContentResp resp, Exception arg3) =>
+                BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddAndModifyContentReq, AddAndModifyContentResp>().GetJsonData(req, (bool isSuccess, AddAndModifyContentResp resp, Exception arg3) =>
                 {
                     DispatcherUtils.BeginInvoke(() =>
                     {
@@ -817,7 +817,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.PreLesson
                         // On failure, the placeholder row and placeholder selection are removed.
                         // If the response carries no error code and no exception, execution falls
                         // through and the list is still reloaded.
-                        if (!b)
+                        if (!isSuccess)
                         {
                             if (PrepareLogList != null && PrepareLogList.Count > 0 && PrepareLogList[0].preparelogId == "-1")
                             {
