@@ -339,12 +339,12 @@ namespace RalmeNix.PrepareCenter.ViewModel
         }
 
         /// <summary>
-        /// Handles the first page. A failed call (b false) leaves the lists empty and the loading
+        /// Handles the first page. A failed call (isSuccess false) leaves the lists empty and the loading
         /// indicator visible.
         /// </summary>
-        private void Callback(bool b, GetAllClassListResp resp, Exception arg3)
+        private void Callback(bool isSuccess, GetAllClassListResp resp, Exception arg3)
         {
-            if (b)
+            if (isSuccess)
             {
                 DispatcherUtils.Invoke(new Action(() =>
                 {
@@ -486,9 +486,9 @@ namespace RalmeNix.PrepareCenter.ViewModel
             IsInitClass = false;
         }
 
-        private void GetClassNextPageCallback(bool b, GetAllClassListResp resp, Exception e)
+        private void GetClassNextPageCallback(bool isSuccess, GetAllClassListResp resp, Exception e)
         {
-            if (!b)
+            if (!isSuccess)
             {
                 return;
             }
