@@ -339,7 +339,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
             });
         }
 
-        private void Callback(bool b, DeleteCacheResp deleteCacheResp)
+        private void Callback(bool isSuccess, DeleteCacheResp deleteCacheResp)
         {
             DispatcherUtils.BeginInvoke(() =>
             {
