@@ -50,7 +50,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
             var req = new GetSyncListReq();
             BusinessFactory.GetInstance().GetSyncListService().GetSyncList(req, Callback);
         }
-        private void Callback(bool b, GetSyncListResp getSyncListResp)
+        private void Callback(bool isSuccess, GetSyncListResp getSyncListResp)
         {
             // Existing items are updated in place, not replaced, so bound rows keep their identity
             // between refreshes.
@@ -58,7 +58,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.Systems
             {
                 SysncWorks = new ObservableCollection<SyncWork>();
             }
-            if (b && getSyncListResp != null)
+            if (isSuccess && getSyncListResp != null)
             {
                 foreach (var syncItem in getSyncListResp.SyncList)
                 {
