@@ -530,44 +530,44 @@ namespace RalmeNix.Courseware.View
 			helpPanel.Children[1].IsEnabled = true;
 			helpPanel.Children[2].IsEnabled = false;
 			helpPanel.Children[3].IsEnabled = false;
-			var temp = grid.Tag as CatalogInfo;
+			var tagCatalog = grid.Tag as CatalogInfo;
 			// A catalog with no Parent stops here, so only "new chapter" and "new section" are
 			// left enabled.
-			if (temp == null || temp.Parent == null)
+			if (tagCatalog == null || tagCatalog.Parent == null)
 				return;
-			if (!temp.IsSon)
+			if (!tagCatalog.IsSon)
 			{
-				CatalogInfo tmpCatalog = temp.Parent;
+				CatalogInfo tmpCatalog = tagCatalog.Parent;
 				// New section is turned off when the parent's own Parent has a name, which limits
 				// how deep sections can nest.
 				if (tmpCatalog.Parent.catalogName!=null)
 					helpPanel.Children[1].IsEnabled = false;
-				if (tmpCatalog.childTeachMaterialCatalogList.IndexOf(temp) != 0)
+				if (tmpCatalog.childTeachMaterialCatalogList.IndexOf(tagCatalog) != 0)
 				{
 					helpPanel.Children[2].IsEnabled = true;
 				}
-				if (!(tmpCatalog.childTeachMaterialCatalogList.IndexOf(temp)==tmpCatalog.childTeachMaterialCatalogList.Count-1))
+				if (!(tmpCatalog.childTeachMaterialCatalogList.IndexOf(tagCatalog)==tmpCatalog.childTeachMaterialCatalogList.Count-1))
 				{
 					helpPanel.Children[3].IsEnabled = true;
 				}
 			}
 			else
 			{
-				BookInfo book = temp.ParentBook;
+				BookInfo book = tagCatalog.ParentBook;
 				helpPanel.Children[1].IsEnabled = true;      //可以新建节
 				//这里小节属于内嵌结构
-				if (book.teachMaterialCatalogList.IndexOf(temp) != 0)
+				if (book.teachMaterialCatalogList.IndexOf(tagCatalog) != 0)
 				{
 					helpPanel.Children[2].IsEnabled = true;
 				}
-				if (book.teachMaterialCatalogList.IndexOf(temp) != book.teachMaterialCatalogList.Count - 1)
+				if (book.teachMaterialCatalogList.IndexOf(tagCatalog) != book.teachMaterialCatalogList.Count - 1)
 				{
 					helpPanel.Children[3].IsEnabled = true;
 				}
 			}
 			// A catalog whose isHaveCourseHour is "1" never offers "new section", whatever its
 			// position.
-			if (temp.isHaveCourseHour == "1")
+			if (tagCatalog.isHaveCourseHour == "1")
 				helpPanel.Children[1].IsEnabled = false;
 		}
 
@@ -620,9 +620,9 @@ namespace RalmeNix.Courseware.View
 			// false to the next. Example: an item at index 2 looks at index 1 when the flag is
 			// true and index 3 when false. Returns true only when a rendered "GdContent" grid is
 			// bound to that neighbour.
-			int tmp = list.Items.IndexOf(pItem.DataContext);
-			tmp = bDnClick ? tmp - 1 : tmp + 1;
-			object pNextpItem = list.Items[tmp];
+			int index = list.Items.IndexOf(pItem.DataContext);
+			index = bDnClick ? index - 1 : index + 1;
+			object pNextpItem = list.Items[index];
 			List<Grid> pstuffList = list.GetChildObjects<Grid>("GdContent");
 			foreach (Grid dr in pstuffList)
 			{
