@@ -248,9 +248,9 @@ namespace RalmeNix.Courseware.View
                             var curProperty = CourseProperties[i];
                             if (curProperty.PropertyFactor != keyValuePair.Value)
                                 continue;
-                            var temp = CourseProperties[index];
+                            var displacedProperty = CourseProperties[index];
                             CourseProperties[index] = curProperty;
-                            CourseProperties[i] = temp;
+                            CourseProperties[i] = displacedProperty;
                             isDone = true;
                             break;
                         }
