@@ -751,10 +751,10 @@ namespace RalmeNix.Courseware.View
             AddHotFromRes(ptDst, res);
         }
 
-        void OperateCompletedCallBack(bool b, string s, int arg3, object arg4)
+        void OperateCompletedCallBack(bool isSuccess, string s, int arg3, object arg4)
         {
             //操作成功后将数据添加到热区
-            if (!b)
+            if (!isSuccess)
                 return;
             RalmeNix.JsonModel.WebSearch.SearchApiResp swr = arg4 as RalmeNix.JsonModel.WebSearch.SearchApiResp;
             // The content info is fetched by the returned id so the hot is built from full server
