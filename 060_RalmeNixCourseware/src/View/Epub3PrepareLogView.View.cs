@@ -975,9 +975,9 @@ namespace RalmeNix.Courseware.View
       /// "20001". It then adds a hot spot at the stored cell on the UI thread. _ptCloudRefPos must
       /// have been set before the web operation started.
       /// </summary>
-      private void OperateCompletedCallBack(bool b, string s, int arg3, object arg4)
+      private void OperateCompletedCallBack(bool isSuccess, string s, int arg3, object arg4)
       {
-         if (!b) return;
+         if (!isSuccess) return;
          SearchApiResp resWeb = arg4 as SearchApiResp;
          GetContentInfoReq req = new GetContentInfoReq {contentId = resWeb.twId, subContentType = "20001" };
          BusinessLaunchCommonFactory bus = BusinessLaunchCommonFactory.GetInstance();
