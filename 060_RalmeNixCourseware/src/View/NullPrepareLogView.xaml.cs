@@ -550,10 +550,10 @@ namespace RalmeNix.Courseware.View
             }
         }
 
-        private void OperateCompletedCallBack(bool b, string s, int arg3, object arg4)
+        private void OperateCompletedCallBack(bool isSuccess, string s, int arg3, object arg4)
         {
             // A failed web operation is dropped without any message.
-            if (!b) return;
+            if (!isSuccess) return;
             SearchApiResp webRes = arg4 as SearchApiResp;
             //加载真正的资源ID
             GetContentInfoReq req = new GetContentInfoReq();
@@ -753,17 +753,17 @@ namespace RalmeNix.Courseware.View
 
             if (resList.Visibility == Visibility.Visible)
             {
-                var ss = pGrid.Tag as StorageCatalog;
-                if (ss == null) return;
-                ss.OpenVisible = Visibility.Visible;
-                ss.CloseVisible = Visibility.Collapsed;
+                var catalog = pGrid.Tag as StorageCatalog;
+                if (catalog == null) return;
+                catalog.OpenVisible = Visibility.Visible;
+                catalog.CloseVisible = Visibility.Collapsed;
             }
             else
             {
-                var ss = pGrid.Tag as StorageCatalog;
-                if (ss == null) return;
-                ss.OpenVisible = Visibility.Collapsed;
-                ss.CloseVisible = Visibility.Visible;
+                var catalog = pGrid.Tag as StorageCatalog;
+                if (catalog == null) return;
+                catalog.OpenVisible = Visibility.Collapsed;
+                catalog.CloseVisible = Visibility.Visible;
             }
         }
 
