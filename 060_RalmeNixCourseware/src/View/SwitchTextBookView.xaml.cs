@@ -854,11 +854,11 @@ namespace RalmeNix.Courseware.View
         /// <summary>
         /// 开启排斥选项
         /// </summary>
-        /// <param name="flag"></param>
-        private void EnableImport(bool flag)
+        /// <param name="isEnabled"></param>
+        private void EnableImport(bool isEnabled)
         {
-            this.btnUpload.IsEnabled = flag;
-            this.btnSave.IsEnabled = flag;
+            this.btnUpload.IsEnabled = isEnabled;
+            this.btnSave.IsEnabled = isEnabled;
         }
 
         #endregion
