@@ -827,12 +827,12 @@ namespace RalmeNix.Courseware.ViewModel
         /// </summary>
         /// <param name="srcRes">移动的目录</param>
         /// <param name="dstCatalog">置于该目录之前</param>
-        /// <param name="flag">是否降级移动</param>
-        internal void DoMove(CatalogInfo srcRes, CatalogInfo dstCatalog, bool flag)
+        /// <param name="withinParent">是否降级移动</param>
+        internal void DoMove(CatalogInfo srcRes, CatalogInfo dstCatalog, bool withinParent)
         {
-            // flag true moves within srcRes.Parent's child list; false moves among the book's
+            // withinParent true moves within srcRes.Parent's child list; false moves among the book's
             // top-level chapters. srcRes is reinserted before dstCatalog.
-            if (flag)
+            if (withinParent)
             {
                 var parent = srcRes.Parent;
                 int srcIndex = parent.childTeachMaterialCatalogList.IndexOf(srcRes);
