@@ -394,14 +394,14 @@ namespace RalmeNix.Courseware.ViewModel
         /// <summary>
         /// 获取图书分页内容
         /// </summary>
-        /// <param name="b"></param>
+        /// <param name="isSuccess"></param>
         /// <param name="resp"></param>
         /// <param name="arg3"></param>
-        private void GetBookCatalogCallBack(bool b, GetBookAllPageResp resp, Exception arg3)
+        private void GetBookCatalogCallBack(bool isSuccess, GetBookAllPageResp resp, Exception arg3)
         {
             // On failure, any server message is shown, then the screen is closed, so a half-loaded
             // book is never displayed.
-            if (!b)
+            if (!isSuccess)
             {
                 if (resp != null)
                 {
@@ -839,9 +839,9 @@ namespace RalmeNix.Courseware.ViewModel
             if (name.Length > 50 && catalog != null)
             {
                 string catalogName = catalog.catalogName;
-                string temp = name.Replace(catalogName, "");
+                string nameWithoutCatalog = name.Replace(catalogName, "");
 
-                int maxCatalogName = 50 - temp.Length;
+                int maxCatalogName = 50 - nameWithoutCatalog.Length;
                 catalogName = catalogName.Substring(0, maxCatalogName);
                 name = name.Replace(catalog.catalogName, catalogName);
             }
