@@ -321,9 +321,9 @@ namespace RalmeNix.Courseware.ViewModel
         /// closes the screen. Otherwise nothing happens, so any further checks must be started by
         /// the caller.
         /// </summary>
-        private void AsyncCallbackComplete(bool b, QueryPrepareLogListResp resp, Exception ex)
+        private void AsyncCallbackComplete(bool isSuccess, QueryPrepareLogListResp resp, Exception ex)
         {
-            if (!b)
+            if (!isSuccess)
             {
                 // The callback may report failure with a null resp, with an exception, or with
                 // both; each is logged on its own.
@@ -368,12 +368,12 @@ namespace RalmeNix.Courseware.ViewModel
         /// <summary>
         /// 获取课件列表的回调
         /// </summary>
-        /// <param name="b"></param>
+        /// <param name="isSuccess"></param>
         /// <param name="resp"></param>
         /// <param name="arg3"></param>
-        private void GetPrepareLogListCallback(bool b, QueryPrepareLogListResp resp, Exception arg3)
+        private void GetPrepareLogListCallback(bool isSuccess, QueryPrepareLogListResp resp, Exception arg3)
         {
-            if (!b)
+            if (!isSuccess)
             {
                 // Only a non-zero server result code is shown to the user; exceptions are only
                 // logged.
