@@ -195,7 +195,7 @@ namespace RalmeNix.Courseware.ViewModel
             string strbookId = ContextService.AddInDataCtx.CurrentCourseware.bookId;
             string strDnLocalPath = string.Empty;
             BookService.DownloadHotXmlFile(strbookId, CurPageInfo, ref strDnLocalPath,
-                                           delegate(bool b, string s, object arg3)
+                                           delegate(bool isSuccess, string s, object arg3)
                                            {
                                                _eLoadData |= LoadDataEnum.LoadPageXml;
                                                if (bShowPage)
@@ -206,7 +206,7 @@ namespace RalmeNix.Courseware.ViewModel
 
                                                // Hotspots are parsed only when the download reports
                                                // success. pageNum must convert to an integer.
-                                               if (b)
+                                               if (isSuccess)
                                                {
                                                    InternalHotList = BookService.GetinlayHotPoint(strbookId, System.Convert.ToInt32(CurPageInfo.pageNum), strDnLocalPath);
                                                }
