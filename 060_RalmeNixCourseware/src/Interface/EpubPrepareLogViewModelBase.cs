@@ -388,9 +388,9 @@ namespace RalmeNix.Courseware.Interface
                 var version = BusinessLaunchCommonFactory.GetInstance();
                 var jsonService = version.GetJsonDataService<GetBookAllPageReq, GetBookAllPageResp>();
 
-                jsonService.GetJsonData(req, delegate(bool b, GetBookAllPageResp resp, Exception arg3)
+                jsonService.GetJsonData(req, delegate(bool isSuccess, GetBookAllPageResp resp, Exception arg3)
                 {
-                    if (b == false)
+                    if (isSuccess == false)
                     {
                         _eLoadData |= LoadDataEnum.LoadErr;
                         // A failed response may carry a server error or an exception, or both.
@@ -448,9 +448,9 @@ namespace RalmeNix.Courseware.Interface
 
             var version = BusinessLaunchCommonFactory.GetInstance();
             var jsonService = version.GetJsonDataService<GetBookHotListReq, GetBookHotListResp>();
-            jsonService.GetJsonData(req, delegate(bool b, GetBookHotListResp resp, Exception arg3)
+            jsonService.GetJsonData(req, delegate(bool isSuccess, GetBookHotListResp resp, Exception arg3)
             {
-                if (b == false)
+                if (isSuccess == false)
                 {
                     // On failure the service is given null rather than a stale list.
                     var failCourcewareService = CoreFactory.GetInstance().GetServiceFactory<ICourcewareServiceFactory>()
@@ -591,10 +591,10 @@ namespace RalmeNix.Courseware.Interface
             var version = BusinessLaunchCommonFactory.GetInstance();
             var jsonService = version.GetJsonDataService<BatchInsertBookHotReq, BatchInsertBookHotResp>();
 
-            jsonService.GetJsonData(req, delegate (bool b, BatchInsertBookHotResp resp, Exception arg3)
+            jsonService.GetJsonData(req, delegate (bool isSuccess, BatchInsertBookHotResp resp, Exception arg3)
             {
                 ++SaveCallBackIndex;
-                if (b == false)
+                if (isSuccess == false)
                 {
                     if (SaveCallBackIndex == 2) StorageResourceViewModel.SaveComplete(false);
                     if (resp != null && resp.serverResult.resultCode != 0)
