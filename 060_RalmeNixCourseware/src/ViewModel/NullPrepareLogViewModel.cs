@@ -330,9 +330,9 @@ namespace RalmeNix.Courseware.ViewModel
                 return;
             var index = StorageResourcesList.storageCatalogList.IndexOf(oCatalog);
             var upItem = StorageResourcesList.storageCatalogList[index - 1];
-            var tmp = oCatalog.sortNo;
+            var sortNo = oCatalog.sortNo;
             oCatalog.sortNo = upItem.sortNo;
-            upItem.sortNo = tmp;
+            upItem.sortNo = sortNo;
             DoEditCatalog();
         }
 
@@ -343,9 +343,9 @@ namespace RalmeNix.Courseware.ViewModel
                 return;
             var index = StorageResourcesList.storageCatalogList.IndexOf(oCatalog);
             var dnItem = StorageResourcesList.storageCatalogList[index + 1];
-            var tmp = oCatalog.sortNo;
+            var sortNo = oCatalog.sortNo;
             oCatalog.sortNo = dnItem.sortNo;
-            dnItem.sortNo = tmp;
+            dnItem.sortNo = sortNo;
             DoEditCatalog();
         }
 
@@ -440,9 +440,9 @@ namespace RalmeNix.Courseware.ViewModel
                     var itemCount = StorageResourcesList.rootStorageResourceList.Count - 1;
                     for (var i = itemCount; i >= 0; i--)
                     {
-                        var temp = StorageResourcesList.rootStorageResourceList[i];
-                        var number = int.Parse(temp.orderNo);
-                        temp.orderNo = "" + (number + 1);
+                        var existingResource = StorageResourcesList.rootStorageResourceList[i];
+                        var number = int.Parse(existingResource.orderNo);
+                        existingResource.orderNo = "" + (number + 1);
                         if (i <= indx)
                         {
                             storageResource.catalogId = StorageResourcesList.rootCatalogId;
@@ -494,9 +494,9 @@ namespace RalmeNix.Courseware.ViewModel
                         var itemCount = cat.storageResourceList.Count - 1;
                         for (var i = itemCount; i >= 0; i--)
                         {
-                            var temp = cat.storageResourceList[i];
-                            var number = int.Parse(temp.orderNo);
-                            temp.orderNo = "" + (number + 1);
+                            var existingResource = cat.storageResourceList[i];
+                            var number = int.Parse(existingResource.orderNo);
+                            existingResource.orderNo = "" + (number + 1);
                             if (i <= indx)
                             {
                                 storageResource.catalogId = cat.catalogId;
@@ -981,9 +981,9 @@ namespace RalmeNix.Courseware.ViewModel
                     var sec = System.Convert.ToInt32(list[j].orderNo);
                     if (fir <= sec)
                         continue;
-                    var tmp = list[i];
+                    var storageResource = list[i];
                     list[i] = list[j];
-                    list[j] = tmp;
+                    list[j] = storageResource;
                 }
             }
         }
@@ -999,16 +999,16 @@ namespace RalmeNix.Courseware.ViewModel
                     // repeated inside the inner loop but gives the same result each time.
                     if (bSortRes && list[i].storageResourceList != null)
                     {
-                        var temp = list[i].storageResourceList;
-                        SortRes(ref temp);
+                        var resourceList = list[i].storageResourceList;
+                        SortRes(ref resourceList);
                     }
                     var fir = System.Convert.ToInt32(list[i].sortNo);
                     var sec = System.Convert.ToInt32(list[j].sortNo);
                     if (fir <= sec)
                         continue;
-                    var tmp = list[i];
+                    var catalog = list[i];
                     list[i] = list[j];
-                    list[j] = tmp;
+                    list[j] = catalog;
                 }
             }
         }
@@ -1034,9 +1034,9 @@ namespace RalmeNix.Courseware.ViewModel
                 if (indx == count - 1) return;
                 other = oList[indx + 1];
             }
-            var tmp = oResource.orderNo;
+            var orderNo = oResource.orderNo;
             oResource.orderNo = other.orderNo;
-            other.orderNo = tmp;
+            other.orderNo = orderNo;
             _isResEdit = true;
             SortRes(ref oList);
             RaisePropertyChanged("StorageResourcesList");
@@ -1089,8 +1089,8 @@ namespace RalmeNix.Courseware.ViewModel
             // Typed in-app drags are checked before file drops, in the order resource, BookHot,
             // StorageResource.
             if (!data.GetDataPresent(DataFormats.FileDrop)) return null;
-            var tmp = data.GetData(DataFormats.FileDrop);
-            var objs = tmp as string[];
+            var fileDropData = data.GetData(DataFormats.FileDrop);
+            var objs = fileDropData as string[];
             if (objs == null || objs.Length == 0) return null;
             // Only a single dropped file is accepted; bReturnBreak tells the caller that a message
             // has already been shown.
@@ -1116,8 +1116,8 @@ namespace RalmeNix.Courseware.ViewModel
             if (storageRes != null)
                 return storageRes;
             if (!data.GetDataPresent(System.Windows.DataFormats.FileDrop)) return null;
-            var tmp = data.GetData(System.Windows.DataFormats.FileDrop);
-            var objs = tmp as string[];
+            var fileDropData = data.GetData(System.Windows.DataFormats.FileDrop);
+            var objs = fileDropData as string[];
             if (objs == null || objs.Length == 0) return null;
             if (!CheckFileTypeAndEmploy(objs, out bReturnBreak))
             {
