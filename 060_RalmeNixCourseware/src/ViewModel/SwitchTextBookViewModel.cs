@@ -1140,9 +1140,9 @@ namespace RalmeNix.Courseware.ViewModel
 
         }
 
-        private void RefreshDownLoadCallback(bool b, RefreshDownloadStatusResp resp, System.Exception arg3)
+        private void RefreshDownLoadCallback(bool isSuccess, RefreshDownloadStatusResp resp, System.Exception arg3)
         {
-            if (b && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
+            if (isSuccess && resp != null && resp.resourceList != null && resp.resourceList.Count > 0)
             {
                 // Books reported as downloaded are looked up in the poll list by resourcesId, marked
                 // with the downloaded value and removed from it. When the lookup finds nothing,
