@@ -85,13 +85,13 @@ namespace RalmeNix.TeachPlanIn.Export
                         }
                         else
                         {
-                            string temp = "<ol>";
+                            string listHtml = "<ol>";
                             foreach (var item in jsonList.StorageResourcesList)
                             {
-                                temp += $"<li>{HttpUtility.HtmlEncode(item.storageResourceName)}</li>";
+                                listHtml += $"<li>{HttpUtility.HtmlEncode(item.storageResourceName)}</li>";
                             }
-                            temp += "</ol>";
-                            htmlStr = template1.Replace("@value", temp);
+                            listHtml += "</ol>";
+                            htmlStr = template1.Replace("@value", listHtml);
                         }
                         break;
                     default:
