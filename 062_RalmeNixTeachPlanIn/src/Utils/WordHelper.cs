@@ -128,7 +128,7 @@ namespace RalmeNix.TeachPlanIn.Utils
         /// Download callback. The MD5 taken here is the baseline compared when the document is
         /// released.
         /// </summary>
-        private void OnDownloadComplete(object oO, bool b, string arg3, object arg4)
+        private void OnDownloadComplete(object oO, bool isSuccess, string arg3, object arg4)
         {
             if (!(oO is TeachPlanDataInfo))
             {
@@ -136,7 +136,7 @@ namespace RalmeNix.TeachPlanIn.Utils
             }
             var data = (TeachPlanDataInfo)oO;
             data.fileMd5 = FileUtils.GetMd5HashFromFile(data.DownloadLocalPath);
-            if (!b)
+            if (!isSuccess)
             {
                 curOpenFile.Remove(data.DownloadLocalPath);
                 string message = string.Format("打开教案（pk:{0},名称:{1}）,文件下载错误,l:{2}", data.CurrenteachPlanInfo.teachingPlanId, data.CurrenteachPlanInfo.title, data.CurrenteachPlanInfo.fileUrl);
@@ -351,9 +351,9 @@ namespace RalmeNix.TeachPlanIn.Utils
         {
             BusinessLaunchCommonFactory.GetInstance()
                 .GetJsonDataService<AddTeachingPlanReq, AddTeachingPlanResp>().GetJsonData(req,
-                delegate (bool b, AddTeachingPlanResp resp, Exception arg3)
+                delegate (bool isSuccess, AddTeachingPlanResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         if (resp != null && resp.serverResult.resultCode != 0)
                         {
@@ -398,9 +398,9 @@ namespace RalmeNix.TeachPlanIn.Utils
         {
             BusinessLaunchCommonFactory.GetInstance()
                 .GetJsonDataService<ModifyTeachingPlanReq, ModifyTeachingPlanResp>().GetJsonData(req,
-                delegate (bool b, ModifyTeachingPlanResp resp, Exception arg3)
+                delegate (bool isSuccess, ModifyTeachingPlanResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         if (resp != null && resp.serverResult.resultCode != 0)
                         {
