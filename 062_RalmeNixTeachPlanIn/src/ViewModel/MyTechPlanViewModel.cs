@@ -525,12 +525,12 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                     if (sfd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         IDownloadService downloadService = BusinessFactory.GetInstance().GetDownloadService();
-                        downloadService.OnReturnComplete += delegate(bool b, string name, object arg3)
+                        downloadService.OnReturnComplete += delegate(bool isSuccess, string name, object arg3)
                         {
                             // A failure is reported only when the download says it failed and the
                             // target file is also missing. A failed flag with an existing file
                             // still counts as success.
-                            if (!b && !string.IsNullOrEmpty(name)
+                            if (!isSuccess && !string.IsNullOrEmpty(name)
                                 && !FileUtils.Exists(name))
                             {
                                 Log.Write(Log.LogType.Error, "OnDownTemplateComplete error", "下载Word文件失败", "");
