@@ -284,12 +284,12 @@ namespace RalmeNix.TeachPlanIn.ViewModel
         /// <summary>
         /// 上传完成
         /// </summary>
-        /// <param name="b"></param>
+        /// <param name="isSuccess"></param>
         /// <param name="resp"></param>
         /// <param name="ex"></param>
-        private void OnUploadDataComplete(bool b, FileUpRsp resp, Exception ex = null)
+        private void OnUploadDataComplete(bool isSuccess, FileUpRsp resp, Exception ex = null)
         {
-            if (!b)
+            if (!isSuccess)
             {
                 _loading.Visibility = Visibility.Hidden;
                 _officeContent.Visibility = Visibility.Visible;
