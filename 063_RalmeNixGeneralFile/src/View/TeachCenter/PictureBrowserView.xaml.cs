@@ -1069,9 +1069,9 @@ namespace RalmeNix.GeneralFile.View.TeachCenter
                     // taken from the resource being pushed.
                     if (picInfo.ResouceInfo != null && picInfo.ResouceInfo is ResourceInfo)
                     {
-                        var temp = picInfo.ResouceInfo as ResourceInfo;
+                        var wrappedResource = picInfo.ResouceInfo as ResourceInfo;
                         //友展
-                        imgRes.UriInfo.RemoteUri = temp.UriInfo.Uri;
+                        imgRes.UriInfo.RemoteUri = wrappedResource.UriInfo.Uri;
                     }
                     else if (string.IsNullOrEmpty(imgRes.UriInfo.Uri) && resourceInfo != null && resourceInfo.UriInfo != null)//正常课件推送
                     {
