@@ -101,10 +101,10 @@ namespace RalmeNix.GeneralFile.ViewModel.PrepareCenter
                 }
                 else
                 {
-                    var tt = OwnWindowService.GetSource() as ImagePlayerView;
-                    if (tt != null)
+                    var imagePlayerView = OwnWindowService.GetSource() as ImagePlayerView;
+                    if (imagePlayerView != null)
                     {
-                        _angle = tt.ImageUserControl.ImageViewer.Degree;
+                        _angle = imagePlayerView.ImageUserControl.ImageViewer.Degree;
                     }
                 }
                 return _angle;
@@ -120,10 +120,10 @@ namespace RalmeNix.GeneralFile.ViewModel.PrepareCenter
                 // stored either.
                 if (ContextService.AddInDataCtx.Environment != ResourceEnvironment.Test)
                 {
-                    var tt = OwnWindowService.GetSource() as ImagePlayerView;
-                    if (tt != null)
+                    var imagePlayerView = OwnWindowService.GetSource() as ImagePlayerView;
+                    if (imagePlayerView != null)
                     {
-                        tt.ImageUserControl.ImageViewer.Degree = value;
+                        imagePlayerView.ImageUserControl.ImageViewer.Degree = value;
                     }
                 }
             }
