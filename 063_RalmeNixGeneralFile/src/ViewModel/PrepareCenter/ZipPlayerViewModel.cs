@@ -397,7 +397,7 @@ namespace RalmeNix.GeneralFile.ViewModel.PrepareCenter {
             if (RootDirctory == null || !Directory.Exists(RootDirctory)) {
                 return;
             }
-            bool flag = false;
+            bool pastZipRoot = false;
             string[] strs = RootDirctory.Split('\\');
             ZipRootInfos.Clear();
             ZipNodeInfo node = new ZipNodeInfo { Name = LanguageFactory.GetStringByKey("GeneralFile_RootDirectory"), Path = ZipRootDirctory, IsDirctory = true, };
@@ -409,12 +409,12 @@ namespace RalmeNix.GeneralFile.ViewModel.PrepareCenter {
                 } else {
                     nowDirctory = nowDirctory + @"\" + str;
                 }
-                if (flag) {
+                if (pastZipRoot) {
                     node = new ZipNodeInfo(str, nowDirctory, true, string.Empty, string.Empty, false);
                     ZipRootInfos.Add(node);
                 }
                 if ((nowDirctory) == (ZipRootDirctory)) {
-                    flag = true;
+                    pastZipRoot = true;
                 }
             }
             for (int i = 0; i < ZipRootInfos.Count - 1; i++) {
