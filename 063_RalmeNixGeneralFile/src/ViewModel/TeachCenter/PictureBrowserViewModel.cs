@@ -271,7 +271,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
                 PictureInfos = new List<PictureInfo>();
                 foreach (var info in infos)
                 {
-                    var tmp = new PictureInfo
+                    var pictureInfo = new PictureInfo
                     {
                         ContentID = info.Id,
                         ContentNo = info.No,
@@ -287,28 +287,28 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
                     };
                     if (info.EncryptInfo != null)
                     {
-                        tmp.EncryptStates = info.EncryptInfo.EncryptState.ToString();
-                        tmp.ContentKey = info.EncryptInfo.ContentKey;
+                        pictureInfo.EncryptStates = info.EncryptInfo.EncryptState.ToString();
+                        pictureInfo.ContentKey = info.EncryptInfo.ContentKey;
                         // For encrypted content, a trailing "dcf" suffix with its dot (4
                         // characters) is cut, so "a.jpg.dcf" becomes "a.jpg".
-                        if (tmp.PictureUri.EndsWith("dcf"))
+                        if (pictureInfo.PictureUri.EndsWith("dcf"))
                         {
-                            tmp.PictureUri = tmp.PictureUri.Substring(0, tmp.PictureUri.Length - 4);
+                            pictureInfo.PictureUri = pictureInfo.PictureUri.Substring(0, pictureInfo.PictureUri.Length - 4);
                         }
                     }
                     // An existing local download path takes precedence over any computed path.
                     if (!string.IsNullOrEmpty(info.UriInfo.LocalDownloadPath))
                     {
-                        tmp.PictureUri = info.UriInfo.LocalDownloadPath;
+                        pictureInfo.PictureUri = info.UriInfo.LocalDownloadPath;
                     }
 
                     // A matching id also marks the picture as selected, besides a match on the
                     // remote URI.
                     if (!string.IsNullOrEmpty(resourceInfo.Id) && resourceInfo.Id.Equals(info.Id))
                     {
-                        tmp.IsSelected = true;
+                        pictureInfo.IsSelected = true;
                     }
-                    PictureInfos.Add(tmp);
+                    PictureInfos.Add(pictureInfo);
                 }
             }
             else
