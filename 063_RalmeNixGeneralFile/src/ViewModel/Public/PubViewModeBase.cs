@@ -730,11 +730,11 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
             return true;
         }
 
-        private void OnUpdateDataComplete(bool b, FileUpRsp rsp, Exception arg3)
+        private void OnUpdateDataComplete(bool isSuccess, FileUpRsp rsp, Exception arg3)
         {
             // When the upload fails, InterPubSave is never reached, so IsAsySaving is cleared here
             // and the callback is not called.
-            if (!b)
+            if (!isSuccess)
             {
                 IsAsySaving = false;
                 RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("GeneralFile_UploadFileFailed"),
@@ -771,10 +771,10 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
                     string uri = enu.Entry.Value.ToString();
                     // The save reuses the mode, local-download flag and share range stored by
                     // SaveAsyn, because the upload callback carries none of them.
-                    var bb = InterPubSave(uri, _isSaveAs, _isLocalDownload, SaveAsshareRange);
+                    var isSaved = InterPubSave(uri, _isSaveAs, _isLocalDownload, SaveAsshareRange);
                     if (_asynSaveCallback != null)
                     {
-                        _asynSaveCallback(bb);
+                        _asynSaveCallback(isSaved);
                     }
                 }
             }
