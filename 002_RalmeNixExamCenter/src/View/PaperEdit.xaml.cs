@@ -652,18 +652,18 @@ namespace RalmeNix.ExamCenter.View
                 }
                 if (paper != null && paper.AllQuestionList != null)
                 {
-                    var list3 = paper.AllQuestionList.Where(o => o.questioncode == questionDetail.questioncode).ToList();
+                    var matchingQuestions = paper.AllQuestionList.Where(o => o.questioncode == questionDetail.questioncode).ToList();
                     //编辑不能在跨级  所以姐姐和展示是一样的 试卷类型的题 也不能跨级
-                    if (list3.Count > 0)
+                    if (matchingQuestions.Count > 0)
                     {
-                        var index = paper.AllQuestionList.IndexOf(list3[0]);
+                        var index = paper.AllQuestionList.IndexOf(matchingQuestions[0]);
                         // Editing cannot move a question to another level, so the paper-wide and
                         // shown entry are the same object here.
-                        var displayIndex = paper.DisplayQuestions.IndexOf(list3[0]);
-                        questionDetail.LevelId = list3[0].LevelId;
-                        questionDetail.questionsequence = list3[0].questionsequence;
-                        paper.AllQuestionList.Remove(list3[0]);
-                        paper.DisplayQuestions.Remove(list3[0]);
+                        var displayIndex = paper.DisplayQuestions.IndexOf(matchingQuestions[0]);
+                        questionDetail.LevelId = matchingQuestions[0].LevelId;
+                        questionDetail.questionsequence = matchingQuestions[0].questionsequence;
+                        paper.AllQuestionList.Remove(matchingQuestions[0]);
+                        paper.DisplayQuestions.Remove(matchingQuestions[0]);
                         paper.DisplayQuestions.Insert(displayIndex, questionDetail);
                         paper.AllQuestionList.Insert(index, questionDetail);
                         if (paper.DisplayQuestions == null)
@@ -688,10 +688,10 @@ namespace RalmeNix.ExamCenter.View
                             {
                                 viewModel.TempQuestionList.Remove(tempList[0]);
                             }
-                            if (list3.Count > 0)
+                            if (matchingQuestions.Count > 0)
                             {
-                                tempQuestion.LevelId = list3[0].LevelId;
-                                tempQuestion.questionsequence = list3[0].questionsequence;
+                                tempQuestion.LevelId = matchingQuestions[0].LevelId;
+                                tempQuestion.questionsequence = matchingQuestions[0].questionsequence;
                             }
                             viewModel.TempQuestionList.Add(tempQuestion);
                         }
