@@ -91,7 +91,7 @@ namespace RalmeNix.ExamCenter.ViewModel
             listDictionaryFactorIndex.Add(1, PropertyFactorEnum.SectionFactor);
             listDictionaryFactorIndex.Add(2, PropertyFactorEnum.TermFactor);
             listDictionaryFactorIndex.Add(3, PropertyFactorEnum.GradeFactor);
-            foreach (var temp in listDictionaryFactorIndex)
+            foreach (var slotFactor in listDictionaryFactorIndex)
             {
                 for (var i = 0; i < CourseProperties.Count; i++)
                 {
@@ -99,12 +99,12 @@ namespace RalmeNix.ExamCenter.ViewModel
                     // If the slot already holds the wanted factor, nothing moves; otherwise the
                     // first match at or after that slot is swapped in. For example, if grade is at
                     // index 1, it is swapped with section found at index 3.
-                    if (i == temp.Key && CourseProperties[i].PropertyFactor != temp.Value)
+                    if (i == slotFactor.Key && CourseProperties[i].PropertyFactor != slotFactor.Value)
                     {
                         for (var j = i; j < CourseProperties.Count; j++)
                         {
                             var propertyInfoModel = CourseProperties[j];
-                            if (propertyInfoModel.PropertyFactor == temp.Value)
+                            if (propertyInfoModel.PropertyFactor == slotFactor.Value)
                             {
                                 var tempModel = CourseProperties[i];
                                 CourseProperties[i] = propertyInfoModel;
