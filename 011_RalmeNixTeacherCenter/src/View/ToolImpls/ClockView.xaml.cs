@@ -949,10 +949,10 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
 
             // Canvas.GetLeft/GetTop return NaN when no position was ever set, which would make the
             // animation's From invalid, so NaN is treated as 0.
-            var temp = Canvas.GetLeft(this);
-            var curLeft = double.IsNaN(temp) ? 0 : temp;
-            temp = Canvas.GetTop(this);
-            var curTop = double.IsNaN(temp) ? 0 : temp;
+            var position = Canvas.GetLeft(this);
+            var curLeft = double.IsNaN(position) ? 0 : position;
+            position = Canvas.GetTop(this);
+            var curTop = double.IsNaN(position) ? 0 : position;
 
             // Returns to the last position the title bar was dragged to, otherwise centres the
             // 350x206 clock: e.g. OwnerWidth 1920 gives left (1920-350)/2 = 785.
