@@ -220,18 +220,18 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
             // and do not advance index, so the offset counts only shown rows.
             var model = _vm.FirstCharList[LstFirstChars.SelectedIndex];
             var index = 0;
-            foreach (var temp in _vm.StudentEvaluateRankList)
+            foreach (var studentEvaluate in _vm.StudentEvaluateRankList)
             {
-                if (temp.Visible == Visibility.Collapsed)
+                if (studentEvaluate.Visible == Visibility.Collapsed)
                     continue;
-                if (string.IsNullOrEmpty(temp.PinYin))
-                    temp.PinYin=NameHelper.WholeChars(temp);
+                if (string.IsNullOrEmpty(studentEvaluate.PinYin))
+                    studentEvaluate.PinYin=NameHelper.WholeChars(studentEvaluate);
                 if (string.CompareOrdinal("#", model.FirstChar) == 0)
                 {
                     // The "#" entry catches names whose first character is not found after
                     // position 0 of FirstChars, i.e. it is either absent (-1) or the first entry
                     // (0). An empty PinYin would throw in First().
-                    if (_vm.FirstChars.IndexOf(temp.PinYin.First()) < 1)
+                    if (_vm.FirstChars.IndexOf(studentEvaluate.PinYin.First()) < 1)
                     {
                         // Rows are laid out five per line, each line 166 units tall. Example: the
                         // 12th shown row has index 11, so 11 / 5 = 2 and the view scrolls to
@@ -242,9 +242,9 @@ namespace RalmeNix.TeacherCenter.View.ToolImpls
                     }
                 }
                 else
-                    if (temp.studentId == "0")
+                    if (studentEvaluate.studentId == "0")
                         continue;
-                    else if (temp.PinYin.StartsWith(model.FirstChar))
+                    else if (studentEvaluate.PinYin.StartsWith(model.FirstChar))
                     {
                         // The whole-class row is shown first but skipped above without counting,
                         // so this row's place is index + 1.
