@@ -314,13 +314,13 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
             }
         }
 
-        private void IsWholeClassRandomCommand_OnExecute(bool b)
+        private void IsWholeClassRandomCommand_OnExecute(bool wholeClassRandom)
         {
-            if (b == IsWholeClassRandom)
+            if (wholeClassRandom == IsWholeClassRandom)
             {
                 return;
             }
-            IsWholeClassRandom = b;
+            IsWholeClassRandom = wholeClassRandom;
             StudentStatuses.Clear();
             IsRunning = false;
             // Switching between the whole class and online students only resets to one pick and
