@@ -886,10 +886,10 @@ namespace RalmeNix.WorksLibrary.ViewModel
             string fileNameExt = FileUtils.GetFileExtNonePoint(filepath);
             if (fileNameExt == "xls" || fileNameExt == "xlsx")
             {
-                bool flag = false;
+                bool hasContent = false;
                 try
                 {
-                    flag = ReadExcel(filepath);
+                    hasContent = ReadExcel(filepath);
                 }
                 catch (COMException cex)
                 {
@@ -906,7 +906,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
                     Log.Write(Log.LogType.Exception, "验证EXCEL文件是否空时异常,异常信息:" + ige.Message, "验证EXCEL文件是否空时异常", "ReadExcel");
                 }
                 // A workbook with no visible sheet holding content is reported as an empty file.
-                if (flag == false)//空文件
+                if (hasContent == false)//空文件
                 {
                     return FileStatusEnum.NullFile;
                 }
