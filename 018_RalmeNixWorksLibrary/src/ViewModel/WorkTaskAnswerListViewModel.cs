@@ -637,7 +637,7 @@ namespace RalmeNix.WorksLibrary.ViewModel
         /// <summary>
         /// 刷新UI,主要用于处理增量更新数据下来后的UI呈现
         /// </summary>
-        private void UIPresent(bool flag = false)
+        private void UIPresent(bool stalePicturesRemoved = false)
         {
             if (_resp != null)
             {
@@ -674,9 +674,9 @@ namespace RalmeNix.WorksLibrary.ViewModel
                                 {
                                     fromGrp.pictureResultList = new List<PictureInfo>();
                                 }
-                                if (!flag)
+                                if (!stalePicturesRemoved)
                                 {
-                                    flag = true;
+                                    stalePicturesRemoved = true;
                                     for (int i = fromGrp.pictureResultList.Count - 1; i >= 0; i--)
                                     {
                                         if (fromGrp.pictureResultList[i].creatorId == pictureResultInfo.creatorId)
