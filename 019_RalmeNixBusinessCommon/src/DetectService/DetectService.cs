@@ -367,14 +367,14 @@ namespace RalmeNix.BusinessCommon.DetectService
                 version2 = version2.Remove(pos);
             }
             int v;
-            bool b = int.TryParse(version2, out v);
+            bool isParsed = int.TryParse(version2, out v);
             DeviceAndSoftWareList.Add(new DeviceAndSoftWare
             {
                 deviceId = CurDeviceInfo.deviceId,
                 softName = softwareName,
-                softVersion = b ? GetOfficeVersion(v) : version2
+                softVersion = isParsed ? GetOfficeVersion(v) : version2
             });
-            if (b)
+            if (isParsed)
             {
                 if (v < iStandardVersion)
                     return 0;
