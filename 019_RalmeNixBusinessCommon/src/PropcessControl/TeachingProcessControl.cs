@@ -218,7 +218,7 @@ namespace RalmeNix.BusinessCommon.PropcessControl
             // Drops collected entries first, so only live parts are sorted and run.
             RemovePart(ref _startTeachingParts);
 
-            bool flag = true;
+            bool success = true;
             error = new RuntimeErrorInfo();
 
             if (_startTeachingParts != null)
@@ -262,7 +262,7 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                             {
                                 Log.Write(Log.LogType.Error, error.ErrorMessage, "TeachingService.StartClass",
                                                       "");
-                                flag = false;
+                                success = false;
                                 // Stops the run here, unlike FinishClass, which runs every part
                                 // even after a failure.
                                 break;
@@ -284,7 +284,7 @@ namespace RalmeNix.BusinessCommon.PropcessControl
             // still goes through a queue.
             _isStartTeaching = false;
 
-            return flag;
+            return success;
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace RalmeNix.BusinessCommon.PropcessControl
         public bool FinishClass(IContext context, out string errorMessage)
         {
             RemovePart(ref _finishClassParts);
-            bool flag = true;
+            bool allSucceeded = true;
 
             if (_finishClassParts != null)
             {
@@ -335,7 +335,7 @@ namespace RalmeNix.BusinessCommon.PropcessControl
                             {
                                 Log.Write(Log.LogType.Error, errorMessage, finishClassPart.GetType().FullName,
                                           "TeachingService.FinishClass");
-                                flag = false;
+                                allSucceeded = false;
                             }
                         }
                     }
@@ -351,7 +351,7 @@ namespace RalmeNix.BusinessCommon.PropcessControl
 
             // Always empty on return; failure messages reach only the log, not the caller.
             errorMessage = string.Empty;
-            return flag;
+            return allSucceeded;
         }
 
         #endregion
