@@ -239,9 +239,9 @@ namespace RalmeNix.BusinessCommon.Ribbon
 						TabData.SelectChangingHandler selectChanging = this.SelectChanging;
 						if (this.SelectChanging != null)
 						{
-							bool flag = true;
-							selectChanging(ref flag, true);
-							if (!flag)
+							bool canChange = true;
+							selectChanging(ref canChange, true);
+							if (!canChange)
 							{
 								return;
 							}
