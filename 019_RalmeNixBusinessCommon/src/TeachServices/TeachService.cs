@@ -359,14 +359,14 @@ namespace RalmeNix.BusinessCommon.TeachServices
             IUpLoadService svc = BusinessFactory.GetInstance().GetUpLoadService();
             // The handler runs when the upload finishes; this method returns before that, so the
             // caller gets no result.
-            svc.OnDataComplete += delegate(bool b, FileUpRsp resp, Exception exception)
+            svc.OnDataComplete += delegate(bool isSuccess, FileUpRsp resp, Exception exception)
             {
                 if (resp == null)
                 {
                     Log.Write(Log.LogType.Error, "文件上传失败:", exception.Message);
                     return;
                 }
-                if (!b)
+                if (!isSuccess)
                 {
                     Log.Write(Log.LogType.Error, "文件上传失败:" + resp.serverResult.resultMessage);
                     return;
