@@ -633,9 +633,9 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                 {
                     if (string.Compare(TaskGroupList[j].groupId, TaskGroupList[i].groupId) > 0)
                     {
-                        var temp = TaskGroupList[j];
+                        var swappedGroup = TaskGroupList[j];
                         TaskGroupList[j] = TaskGroupList[i];
-                        TaskGroupList[i] = temp;
+                        TaskGroupList[i] = swappedGroup;
                     }
                 }
             }
