@@ -277,9 +277,9 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         // The edit commands expect the bound element to be an AiTextBox whose
                         // DataContext is the item being edited. AddTaskReply instead expects a
                         // TextBox whose Tag is the parent TaskTalk.
-                        string tmp = (obj as AiTextBox).Text.Trim();
+                        string replyText = (obj as AiTextBox).Text.Trim();
 
-                        if (string.IsNullOrEmpty(tmp))
+                        if (string.IsNullOrEmpty(replyText))
                         {
                             if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
                             {
@@ -296,7 +296,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         Reply tmpReply = obj.DataContext as Reply;
 
                         // When the trimmed text matches the current reply, no request is sent.
-                        if (tmp.Equals(tmpReply.replyContent))
+                        if (replyText.Equals(tmpReply.replyContent))
                         {
                             return;
                         }
@@ -307,7 +307,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                             taskTalkId = _taskTaskResp.task.taskTalkId,
                             talkId = tmpReply.talkId,
                             replyId = tmpReply.replyId,
-                            replyContent = tmp,
+                            replyContent = replyText,
                             talkType = "5"
                         };
 
@@ -387,8 +387,8 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                 {
                     _addTaskReply = new RelayCommand<FrameworkElement>((FrameworkElement obj) =>
                     {
-                        string tmp = (obj as TextBox).Text.Trim();
-                        if (string.IsNullOrEmpty(tmp))
+                        string replyText = (obj as TextBox).Text.Trim();
+                        if (string.IsNullOrEmpty(replyText))
                         {
                             if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
                             {
@@ -409,7 +409,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         {
                             talkId = tmpTalk.talkId,
                             taskTalkId = _taskTaskResp.task.taskTalkId,
-                            replyContent = tmp,
+                            replyContent = replyText,
                             talkType = "5"
                         };
 
@@ -442,8 +442,8 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                 {
                     _editComment = new RelayCommand<FrameworkElement>((FrameworkElement obj) =>
                     {
-                        string tmp = (obj as AiTextBox).Text.Trim();
-                        if (string.IsNullOrEmpty(tmp))
+                        string commentText = (obj as AiTextBox).Text.Trim();
+                        if (string.IsNullOrEmpty(commentText))
                         {
                             if (ContextService.AddInDataCtx.Environment == AddinService.Enum.ResourcePlayer.ResourceEnvironment.TeachCenter)
                             {
@@ -459,7 +459,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         TaskTalk tmptalk = obj.DataContext as TaskTalk;
                         // The comparison uses the decoded talkContent, so text that equals what is
                         // on screen sends nothing.
-                        if (tmp.Equals(tmptalk.talkContent))
+                        if (commentText.Equals(tmptalk.talkContent))
                         {
                             return;
                         }
@@ -468,7 +468,7 @@ namespace RalmeNix.MicroCurriculum.ViewModel
                         {
                             taskTalkId = _taskTaskResp.task.taskTalkId,
                             talkId = tmptalk.talkId,
-                            content = tmp.SignReplace()
+                            content = commentText.SignReplace()
                         };
 
                         string err;
@@ -704,9 +704,9 @@ namespace RalmeNix.MicroCurriculum.ViewModel
             List<string> tmpList = new List<string>();
             if (StuSelectedIdList != null)
             {
-                foreach (string tmp in StuSelectedIdList)
+                foreach (string studentId in StuSelectedIdList)
                 {
-                    tmpList.Add(tmp);
+                    tmpList.Add(studentId);
                 }
             }
             return tmpList;
