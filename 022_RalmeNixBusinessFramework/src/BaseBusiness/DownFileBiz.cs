@@ -433,7 +433,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
             }
 
             //下资源
-            bool flag;
+            bool isSuccess;
             if (!FileUtils.IsEmploy(strLocUrl))
             {
                 if (_downLoad != null)
@@ -452,12 +452,12 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 string tmplocalPath = strLocUrl;
                 string error;
                 System.Exception exception;
-                // Blocks until the transfer ends. The result is taken from the flag, and the error
+                // Blocks until the transfer ends. The result is taken from isSuccess, and the error
                 // and exception outputs are not used afterwards.
-                flag = HttpManager.GetInstance().SyncAddHttp(_downLoad,out error,out exception);
+                isSuccess = HttpManager.GetInstance().SyncAddHttp(_downLoad,out error,out exception);
                 // The file is only cached if it is actually on disk after a reported success.
                 // Otherwise cacheLocalPath keeps the empty string set by CheckCache.
-                if(flag && FileUtils.Exists(tmplocalPath))
+                if(isSuccess && FileUtils.Exists(tmplocalPath))
                 {
                     cacheLocalPath = this.SaveFileInfo(strServerUrl, tmplocalPath, md5Code, resourceId, subContentType, partionInfo, nonCache);
 
@@ -467,7 +467,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                     _downLoad.OnDataComplete = OnReturnComplete;
                     // Reports strLocUrl, not the cache copy, as the path. The cache path is given
                     // to the caller only through the return value.
-                    _downLoad.OnDataComplete(flag, strLocUrl, null);
+                    _downLoad.OnDataComplete(isSuccess, strLocUrl, null);
                 }
 
 
