@@ -175,11 +175,11 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                     {
                         if(item.paperChapterList!=null)
                         {
-                            foreach (var item1 in item.paperChapterList)
+                            foreach (var chapter in item.paperChapterList)
                             {
-                                if (item1.paperQuestionList != null)
+                                if (chapter.paperQuestionList != null)
                                 {
-                                    foreach (var question in item1.paperQuestionList)
+                                    foreach (var question in chapter.paperQuestionList)
                                     {
                                         questions.Add(question);
                                     }
@@ -188,11 +188,11 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                         }
                         if(item.paperLevelList!=null)
                         {
-                            foreach (var item1 in item.paperLevelList)
+                            foreach (var level in item.paperLevelList)
                             {
                                 // Levels must have a non-null paperChapterList here; only the
                                 // question lists are null-checked.
-                                foreach (var childItem in item1.paperChapterList)
+                                foreach (var childItem in level.paperChapterList)
                                 {
                                     if (childItem.paperQuestionList != null)
                                     {
@@ -292,21 +292,21 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 {
                     if (item.paperChapterList != null)
                     {
-                        foreach (var item1 in item.paperChapterList)
+                        foreach (var chapter in item.paperChapterList)
                         {
-                            if (item1.paperQuestionList == null)
+                            if (chapter.paperQuestionList == null)
                                 continue;
-                            foreach (var item2 in item1.paperQuestionList)
+                            foreach (var question in chapter.paperQuestionList)
                             {
-                                questionIds.Add(item2.questionId);
+                                questionIds.Add(question.questionId);
                             }
                         }
                     }
                     if (item.paperLevelList != null)
                     {
-                        foreach (var item1 in item.paperLevelList)
+                        foreach (var level in item.paperLevelList)
                         {
-                            foreach (var childItem in item1.paperChapterList)
+                            foreach (var childItem in level.paperChapterList)
                             {
                                 if (childItem.paperQuestionList != null)
                                 {
@@ -331,27 +331,27 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
                 {
                     if (item.paperChapterList != null)
                     {
-                        foreach (var item1 in item.paperChapterList)
+                        foreach (var chapter in item.paperChapterList)
                         {
-                            if (item1.paperQuestionList == null)
+                            if (chapter.paperQuestionList == null)
                                 continue;
-                            for (int i = 0; i < item1.paperQuestionList.Count; i++)
+                            for (int i = 0; i < chapter.paperQuestionList.Count; i++)
                             {
-                                var quesId = item1.paperQuestionList[i].questionId;
+                                var quesId = chapter.paperQuestionList[i].questionId;
                                 // Questions with no local detail are left as they came in the
                                 // paper response.
                                 if (questionDictionary.ContainsKey(quesId))
                                 {
-                                    item1.paperQuestionList[i] = QuestionModelConverter.QuestionConvertPublish(questionDictionary[quesId]);
+                                    chapter.paperQuestionList[i] = QuestionModelConverter.QuestionConvertPublish(questionDictionary[quesId]);
                                 }
                             }
                         }
                     }
                     if (item.paperLevelList != null)
                     {
-                        foreach (var item1 in item.paperLevelList)
+                        foreach (var level in item.paperLevelList)
                         {
-                            foreach (var childItem in item1.paperChapterList)
+                            foreach (var childItem in level.paperChapterList)
                             {
                                 if (childItem.paperQuestionList == null)
                                     continue;
