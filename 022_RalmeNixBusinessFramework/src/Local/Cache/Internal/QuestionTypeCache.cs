@@ -72,17 +72,17 @@ namespace RalmeNix.BusinessFramework.Local.Cache.Internal
             resp.ParagraphId = req.SubjectSectionInfo.paragraphId;
             resp.SubjectId = req.SubjectSectionInfo.subjectId;
             resp.TypeInfoList = new List<TypeLevelInfo>();
-            foreach (var item2 in subjectInfoList[0].typeLevelList)
+            foreach (var typeLevel in subjectInfoList[0].typeLevelList)
             {
                 TypeLevelInfo t = new TypeLevelInfo();
-                t.TypeLevelId = item2.typeLevelId;
-                t.TypeLevelName = item2.typeLevelName;
+                t.TypeLevelId = typeLevel.typeLevelId;
+                t.TypeLevelName = typeLevel.typeLevelName;
                 t.TypeLevelLabelList = new List<RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo.TypeLevelLabelInfo>();
-                if (item2.typeLevelLabelList != null && item2.typeLevelLabelList.Count > 0)
+                if (typeLevel.typeLevelLabelList != null && typeLevel.typeLevelLabelList.Count > 0)
                 {
-                    foreach (var item3 in item2.typeLevelLabelList)
+                    foreach (var label in typeLevel.typeLevelLabelList)
                     {
-                        RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo.TypeLevelLabelInfo l = new RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo.TypeLevelLabelInfo() { TypeLevelLabelId = item3.typeLevelLabelId, TypeLevelLabelName = item3.typeLevelLabelName, TypeKey = item3.typeKey };
+                        RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo.TypeLevelLabelInfo l = new RalmeNix.JsonModel.Question.QuestionManager.GetTypeLevelLabelInfo.TypeLevelLabelInfo() { TypeLevelLabelId = label.typeLevelLabelId, TypeLevelLabelName = label.typeLevelLabelName, TypeKey = label.typeKey };
                         t.TypeLevelLabelList.Add(l);
                     }
                     // Type levels with no labels are left out of the result, so a subject whose
