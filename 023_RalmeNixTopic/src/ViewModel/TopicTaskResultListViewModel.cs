@@ -358,9 +358,9 @@ namespace RalmeNix.Topic.ViewModel
             };
 
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetSubTaskGroupInfoReq, GetSubTaskGroupInfoResp>().GetJsonData(req,
-                delegate(bool b, GetSubTaskGroupInfoResp getSubTaskGroupInfoResp, Exception arg3)
+                delegate(bool isSuccess, GetSubTaskGroupInfoResp getSubTaskGroupInfoResp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
@@ -439,10 +439,10 @@ namespace RalmeNix.Topic.ViewModel
             }
             
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetTopicSuggestNumReq, GetTopicSuggestNumResp>().GetJsonData(req,
-                (b, resp, arg3) =>
+                (isSuccess, resp, arg3) =>
                 {
                     //连接服务器失败不作操作
-                    if (!b || resp == null)
+                    if (!isSuccess || resp == null)
                     {
                         return;
                     }
@@ -610,9 +610,9 @@ namespace RalmeNix.Topic.ViewModel
             req.count = int.Parse(PageSizeListMode);
 
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetTopicSuggestListReq, GetTopicSuggestListResp>().GetJsonData(req,
-                delegate(bool b, GetTopicSuggestListResp resp, Exception arg3)
+                delegate(bool isSuccess, GetTopicSuggestListResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         _isDataLoading = false;
                         return;
@@ -716,9 +716,9 @@ namespace RalmeNix.Topic.ViewModel
             req.count = 9999;
 
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetTopicSuggestListReq, GetTopicSuggestListResp>().GetJsonData(req,
-                delegate (bool b, GetTopicSuggestListResp resp, Exception arg3)
+                delegate (bool isSuccess, GetTopicSuggestListResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
@@ -763,9 +763,9 @@ namespace RalmeNix.Topic.ViewModel
             req.count = publishUserIds.Count + 1;
 
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetSuggestFileListReq, GetSuggestFileListResp>().GetJsonData(req,
-                delegate(bool b, GetSuggestFileListResp resp, Exception arg3)
+                delegate(bool isSuccess, GetSuggestFileListResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
@@ -835,9 +835,9 @@ namespace RalmeNix.Topic.ViewModel
                 suggestId = suggestId
             };
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<GetSuggestReplyListReq, GetSuggestReplyListResp>().GetJsonData(req,
-                delegate(bool b, GetSuggestReplyListResp resp, Exception arg3)
+                delegate(bool isSuccess, GetSuggestReplyListResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
@@ -1182,9 +1182,9 @@ namespace RalmeNix.Topic.ViewModel
                 }
             };
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<TopSuggestReq, TopSuggestResp>().GetJsonData(req,
-                delegate(bool b, TopSuggestResp resp, Exception arg3)
+                delegate(bool isSuccess, TopSuggestResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
@@ -1225,9 +1225,9 @@ namespace RalmeNix.Topic.ViewModel
                 }
             };
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteSuggestReq, DeleteSuggestResp>().GetJsonData(req,
-                delegate(bool b, DeleteSuggestResp resp, Exception arg3)
+                delegate(bool isSuccess, DeleteSuggestResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
@@ -1466,9 +1466,9 @@ namespace RalmeNix.Topic.ViewModel
                 }
             };
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DelSuggestReplyReq, DelSuggestReplyResp>().GetJsonData(req,
-                delegate(bool b, DelSuggestReplyResp resp, Exception arg3)
+                delegate(bool isSuccess, DelSuggestReplyResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
@@ -1497,9 +1497,9 @@ namespace RalmeNix.Topic.ViewModel
                 type = "4"
             };
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SubmitTopicSuggestReplyReq, SubmitTopicSuggestReplyResp>().GetJsonData(req,
-                delegate(bool b, SubmitTopicSuggestReplyResp resp, Exception arg3)
+                delegate(bool isSuccess, SubmitTopicSuggestReplyResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
@@ -1562,9 +1562,9 @@ namespace RalmeNix.Topic.ViewModel
                 type = "2"
             };
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<SubmitTopicSuggestReplyReq, SubmitTopicSuggestReplyResp>().GetJsonData(req,
-                delegate(bool b, SubmitTopicSuggestReplyResp resp, Exception arg3)
+                delegate(bool isSuccess, SubmitTopicSuggestReplyResp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
@@ -1621,9 +1621,9 @@ namespace RalmeNix.Topic.ViewModel
                 req.Suggest.fileList = attachFileInfoList.ToList();
             }
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<PublishSuggestReq, PublishSuggesRsp>().GetJsonData(req,
-                delegate(bool b, PublishSuggesRsp resp, Exception arg3)
+                delegate(bool isSuccess, PublishSuggesRsp resp, Exception arg3)
                 {
-                    if (!b)
+                    if (!isSuccess)
                     {
                         return;
                     }
