@@ -397,11 +397,11 @@ namespace RalmeNix.Question.View.QuestionEditControl.ItemControl
                                 //创建进度条
                                 Grid ocl =
                                  (Grid)VisualTreeHelper.GetChild(panel.Children[i] as ContentPresenter, 0);
-                                foreach (var xx in ocl.Children)
+                                foreach (var child in ocl.Children)
                                 {
-                                    if (xx is ProgressBar)
+                                    if (child is ProgressBar)
                                     {
-                                        progressbar = xx as ProgressBar;
+                                        progressbar = child as ProgressBar;
                                         break;
                                     }
                                 }
