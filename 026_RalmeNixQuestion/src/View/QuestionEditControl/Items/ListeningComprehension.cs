@@ -159,8 +159,8 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
 
                 GetTypeLevelLabelInfoResp resp;
                 // If the call fails the cache stays null, so the next child retries the request.
-                bool flag = jsonService.GetJsonData(req, out resp, true);
-                if (!flag)
+                bool isSuccess = jsonService.GetJsonData(req, out resp, true);
+                if (!isSuccess)
                 {
                     return;
                 }
