@@ -261,15 +261,15 @@ namespace RalmeNix.Lesson.Controls.ViewModel
 
                 if (resp.taskList != null && resp.taskList.Count > 0)
                 {
-                    var temp = new ObservableCollection<Task>();
+                    var pageTasks = new ObservableCollection<Task>();
                     foreach (var item in resp.taskList)
                     {
                         // showSeq is the 1-based position across all pages loaded so far. For
                         // example, with 6 tasks already loaded, the second item of page 2 gets 0+1
                         // for its index, plus 6 loaded, plus 1, which is 8.
-                        item.showSeq = temp.Count + TaskList.Count + 1;
+                        item.showSeq = pageTasks.Count + TaskList.Count + 1;
                         item.enable = true;
-                        temp.Add(item);
+                        pageTasks.Add(item);
                     }
 
                     // Items are built off the UI thread and appended in one step on it.
@@ -278,14 +278,14 @@ namespace RalmeNix.Lesson.Controls.ViewModel
                         {
                             NullDataVisible = Visibility.Collapsed;
                             //追加下一页话题
-                            TaskList.AddRange(temp);
+                            TaskList.AddRange(pageTasks);
                             // Raised explicitly so bindings on the TaskList property refresh as
                             // well as the collection observers.
                             this.RaisePropertyChanged("TaskList");
                             // onDataLoaded runs only when the page had items. An empty page never
                             // calls it.
                             if (onDataLoaded != null)
-                                onDataLoaded(temp.Count);
+                                onDataLoaded(pageTasks.Count);
                         });
                 }
                 else
@@ -390,9 +390,9 @@ namespace RalmeNix.Lesson.Controls.ViewModel
             sourceTask.sequenceNo = dstTask.sequenceNo;
             dstTask.sequenceNo = tempN;
 
-            var temp = sourceTask.showSeq;
+            var sourceShowSeq = sourceTask.showSeq;
             sourceTask.showSeq = dstTask.showSeq;
-            dstTask.showSeq = temp;
+            dstTask.showSeq = sourceShowSeq;
 
             // Only the two affected tasks are sent, each with its new sequence number.
             var req = new UpdateTaskViewReq { courseTaskList = new List<CourseTaskOrder>() };
