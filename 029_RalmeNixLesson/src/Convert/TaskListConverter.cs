@@ -36,11 +36,11 @@ namespace RalmeNix.Lesson.Convert
             {
                 var item = list[i];
                 bool exists = false;
-                foreach (var item2 in subTaskList)
+                foreach (var keptSubTask in subTaskList)
                 {
                     // Comparison is by subActivityType only, with a case-sensitive Equals; a null
                     // type on the item throws.
-                    if (!item.subActivityType.Equals(item2.subActivityType))
+                    if (!item.subActivityType.Equals(keptSubTask.subActivityType))
                     {
                         continue;
                     }
