@@ -203,17 +203,17 @@ namespace RalmeNix.Lesson.Utils
         /// ppt下载的回调
         /// </summary>
         /// <param name="obj"></param>
-        /// <param name="b"></param>
+        /// <param name="isSuccess"></param>
         /// <param name="arg3"></param>
         /// <param name="arg4"></param>
-        private void OnDownloadComplete(object obj, bool b, string arg3, object arg4)
+        private void OnDownloadComplete(object obj, bool isSuccess, string arg3, object arg4)
         {
             // The download service hands back the LessonPackagePptInfo passed as the tag in
             // OpenPPT. Any other object is ignored.
             if (!(obj is LessonPackagePptInfo)) return;
 
             var pptInfo = obj as LessonPackagePptInfo;
-            if (!b)
+            if (!isSuccess)
             {
                 // On a download or decryption failure the open-guard entry is released so the user
                 // can retry.
@@ -438,7 +438,7 @@ namespace RalmeNix.Lesson.Utils
                 return;
             }
             
-            var temp = packagePptInfo.CurrentResourceInfo.primaryObject as LessonPackageInfo;
+            var lessonPackageInfo = packagePptInfo.CurrentResourceInfo.primaryObject as LessonPackageInfo;
             var currentCwd = packagePptInfo.CurrentCourseTaskRecordInfo.primaryObject as LessonResourceInfo;
             // The stored MD5 advances only after a successful upload. A failed upload keeps the
             // old hash, so the next close is seen as modified again.
@@ -447,12 +447,12 @@ namespace RalmeNix.Lesson.Utils
             // An empty string is returned when the response lists no uploaded files.
             var ftp = GetFtpPath(fileUpRsp);
             //获取课件详情用于更新课件统计信息
-            var updatePreparelogInfoReq = BuildUpdatePreparelogInfoReq(PptOperateTypeEnum.Update, temp, currentCwd,
+            var updatePreparelogInfoReq = BuildUpdatePreparelogInfoReq(PptOperateTypeEnum.Update, lessonPackageInfo, currentCwd,
                 tempMd5, ftp);
             //课件更新  课件包详情也更新。课件封面 以课件包为优先
-            if (temp != null && temp.catalogId != null)
+            if (lessonPackageInfo != null && lessonPackageInfo.catalogId != null)
             {
-                updatePreparelogInfoReq.catalogId = temp.catalogId;
+                updatePreparelogInfoReq.catalogId = lessonPackageInfo.catalogId;
             }
             var jsonDataService =
               BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<UpdatePreparelogInfoReq, UpdatePreparelogInfoResp>();
@@ -513,11 +513,11 @@ namespace RalmeNix.Lesson.Utils
             if (result == MsgResult.Cancel)
                 return;
          
-            var temp = currentResourceInfo.primaryObject as LessonPackageInfo;
+            var lessonPackageInfo = currentResourceInfo.primaryObject as LessonPackageInfo;
             var currentCwd = currentCourseTaskRecordInfo.primaryObject as LessonResourceInfo;
-            var updatePreparelogInfoReq = BuildUpdatePreparelogInfoReq(PptOperateTypeEnum.Delete, temp, currentCwd);
+            var updatePreparelogInfoReq = BuildUpdatePreparelogInfoReq(PptOperateTypeEnum.Delete, lessonPackageInfo, currentCwd);
             // 删除ppt以后，要刷新目录信息。若是共享的课件，则修改的是共享者的目录信息
-            updatePreparelogInfoReq.catalogId = temp.catalogId;
+            updatePreparelogInfoReq.catalogId = lessonPackageInfo.catalogId;
             if (updatePreparelogInfoReq.isMyLessonPackage == "1")
             {
                 // This static flag carries ownership into the callback, which chooses between the
