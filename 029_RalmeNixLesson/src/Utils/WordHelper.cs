@@ -257,12 +257,12 @@ namespace RalmeNix.Lesson.Utils
                 });
             };
             FileUpRsp fileUpRsp;
-            bool b = upLoadService.UpFileSync(ServerUriService.HttpUploadPath, s, out fileUpRsp, false, true);
+            bool isSuccess = upLoadService.UpFileSync(ServerUriService.HttpUploadPath, s, out fileUpRsp, false, true);
             // The path is released right after the upload attempt, whether it succeeded or failed,
             // so the user can reopen the plan.
             if (tpData.CurrenteachPlanInfo != null && curOpenFile.Contains(tpData.DownloadLocalPath))
                 curOpenFile.Remove(tpData.DownloadLocalPath);
-            if (!b)
+            if (!isSuccess)
             {
                 Log.Write(Log.LogType.Error, "教案上传出错:" + s);
                 return;
