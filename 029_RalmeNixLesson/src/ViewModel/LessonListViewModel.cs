@@ -553,16 +553,16 @@ namespace RalmeNix.Lesson.ViewModel
                               // Rows are copied into a temporary list off the UI thread. They are
                               // then appended in one dispatcher call, which works after the clear
                               // that was done earlier.
-                              var temp = new ObservableCollection<LessonPackageInfo>();
+                              var pageLessonPackages = new ObservableCollection<LessonPackageInfo>();
                               foreach (var bd in resp.lessonPackageList)
                               {
-                                  temp.Add(bd);
+                                  pageLessonPackages.Add(bd);
                               }
                                DispatcherUtils.Invoke(delegate
                               {
                                   SearchNullDataVisible = Visibility.Collapsed;
                                   NullDataVisible = Visibility.Collapsed;
-                                  LessonPackageList.AddRange(temp);
+                                  LessonPackageList.AddRange(pageLessonPackages);
                               });
                           }
                           else
