@@ -436,7 +436,7 @@ namespace RalmeNix.Lesson.ViewModel
 
                 TotalCount = resp.totalNum;
 
-                var temp = new ObservableCollection<PrepareLogInfo>();
+                var pagePrepareLogs = new ObservableCollection<PrepareLogInfo>();
 
                 // When the server reports a count but sends no list, the count and the empty hint
                 // are updated and the rows stay as cleared above.
@@ -461,7 +461,7 @@ namespace RalmeNix.Lesson.ViewModel
                         }); 
 
                     }
-                    temp.Add(prepareLogInfo);
+                    pagePrepareLogs.Add(prepareLogInfo);
                 }
                 // The list is cleared again here as well as at the start, because with appendData
                 // false a request that finishes late would otherwise add its page to rows already
@@ -470,7 +470,7 @@ namespace RalmeNix.Lesson.ViewModel
                 {
                     if (!appendData)
                         PrepareLogList.Clear();
-                    PrepareLogList.AddRange(temp);
+                    PrepareLogList.AddRange(pagePrepareLogs);
                 });
 
             }, true);
