@@ -92,7 +92,7 @@ namespace RalmeNix.LearnToPractice.Utils
                 {
                     if (teachingMaterialInfo != null)
                     {
-                        var info2 = new GetQuestionDetailResp.TeachingMaterialInfo
+                        var teachingMaterial = new GetQuestionDetailResp.TeachingMaterialInfo
                         {
                             teachingmaterialid = teachingMaterialInfo.teachingMaterialID,
                             teachingmaterialname = teachingMaterialInfo.teachingMaterialName,
@@ -110,9 +110,9 @@ namespace RalmeNix.LearnToPractice.Utils
                                     chapterid = chapterInfo.chapterId,
                                     chaptername = chapterInfo.chapterName
                                 };
-                                info2.chapterlist.Add(item);
+                                teachingMaterial.chapterlist.Add(item);
                             }
-                            info.teachingmateriallist.Add(info2);
+                            info.teachingmateriallist.Add(teachingMaterial);
                         }
                     }
                 }
@@ -122,17 +122,17 @@ namespace RalmeNix.LearnToPractice.Utils
             if ((qsDetail.itemList != null) && (qsDetail.itemList.Count > 0))
             {
                 var itemList = new List<GetQuestionDetailResp.Itemlist>();
-                foreach (var item2 in qsDetail.itemList)
+                foreach (var sourceItem in qsDetail.itemList)
                 {
-                    var item3 = new GetQuestionDetailResp.Itemlist
+                    var convertedItem = new GetQuestionDetailResp.Itemlist
                     {
-                        content = item2.content,
-                        sequenceno = item2.sequenceNo,
-                        colNo = item2.colNo,
-                        width = item2.width,
-                        height = item2.height
+                        content = sourceItem.content,
+                        sequenceno = sourceItem.sequenceNo,
+                        colNo = sourceItem.colNo,
+                        width = sourceItem.width,
+                        height = sourceItem.height
                     };
-                    itemList.Add(item3);
+                    itemList.Add(convertedItem);
                 }
                 info.itemlist = itemList.ToArray();
             }
@@ -194,13 +194,13 @@ namespace RalmeNix.LearnToPractice.Utils
                 var answerList = new List<GetQuestionDetailResp.Answerlist>();
                 foreach (var answer in qsDetail.answerList)
                 {
-                    var item2 = new GetQuestionDetailResp.Answerlist
+                    var answerItem = new GetQuestionDetailResp.Answerlist
                     {
                         content = answer.content,
                         score = answer.score.ToDouble(),
                         sequenceno = answer.sequenceNo
                     };
-                    answerList.Add(item2);
+                    answerList.Add(answerItem);
                 }
                 info.answerlist = answerList.ToArray();
             }
@@ -263,17 +263,17 @@ namespace RalmeNix.LearnToPractice.Utils
                     if ((childQuestion.itemList != null) && (childQuestion.itemList.Count > 0))
                     {
                         var itemList = new List<GetQuestionDetailResp.Itemlist>();
-                        foreach (var item2 in childQuestion.itemList)
+                        foreach (var sourceItem in childQuestion.itemList)
                         {
-                            var item3 = new GetQuestionDetailResp.Itemlist
+                            var convertedItem = new GetQuestionDetailResp.Itemlist
                             {
-                                content = item2.content,
-                                sequenceno = item2.sequenceNo,
-                                colNo = item2.colNo,
-                                width = item2.width,
-                                height = item2.height
+                                content = sourceItem.content,
+                                sequenceno = sourceItem.sequenceNo,
+                                colNo = sourceItem.colNo,
+                                width = sourceItem.width,
+                                height = sourceItem.height
                             };
-                            itemList.Add(item3);
+                            itemList.Add(convertedItem);
                         }
                         Childquestion.itemlist = itemList.ToArray();
                     }
@@ -282,11 +282,11 @@ namespace RalmeNix.LearnToPractice.Utils
                         var answers = new List<GetQuestionDetailResp.Answerlist>();
                         foreach (var answer in childQuestion.answerList)
                         {
-                            var item2 = new GetQuestionDetailResp.Answerlist();
-                            item2.content = answer.content;
-                            item2.score = answer.score;
-                            item2.sequenceno = answer.sequenceNo;
-                            answers.Add(item2);
+                            var answerItem = new GetQuestionDetailResp.Answerlist();
+                            answerItem.content = answer.content;
+                            answerItem.score = answer.score;
+                            answerItem.sequenceno = answer.sequenceNo;
+                            answers.Add(answerItem);
                         }
                         Childquestion.answerlist = answers.ToArray();
                     }
