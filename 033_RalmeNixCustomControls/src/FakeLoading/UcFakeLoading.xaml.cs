@@ -48,7 +48,7 @@ namespace RalmeNix.CustomControls.FakeLoading
         /// Listeners hear of the close first, then the callback gets _actionObject, then the timer
         /// is released.
         /// </summary>
-        private void LoadCompleteImpl(bool b)
+        private void LoadCompleteImpl(bool isSuccess)
         {
             DispatcherUtils.Invoke(() =>
             {
