@@ -389,10 +389,10 @@ namespace RalmeNix.Bootstrap
                 AddRandomCodeReq req = new AddRandomCodeReq();
                 req.randomCode = _guid;
 
-                bool b = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddRandomCodeReq, AddRandomCodeResp>().GetJsonData(req, out var rep, out _, true);
+                bool isSuccess = BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<AddRandomCodeReq, AddRandomCodeResp>().GetJsonData(req, out var rep, out _, true);
                 var vm = this.DataContext as LoginViewModel;
                 
-                if (!b)
+                if (!isSuccess)
                 {
                     // Result code 10010 is the only failure whose server message is shown to the
                     // user; all failures are logged.
