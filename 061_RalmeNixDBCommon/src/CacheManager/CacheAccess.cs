@@ -457,14 +457,14 @@ namespace RalmeNix.DBCommon.CacheManager
           
             // An md5 is unused when no remaining T_FILEREF row has it; for example, with list [a,
             // b, a] and remaining refs [b], a is removed and appears twice.
-            var info1 = from md51 in md5Codes
+            var md5RefStates = from md51 in md5Codes
                         select
                             new
                             {
                                 md51,
                                 isZero = refMd5CodeList.All(md52 => md51 != md52)
                             };
-            var md5CodeDel = info1.Where(x => x.isZero == true).Select(x => x.md51).ToList<string>();
+            var md5CodeDel = md5RefStates.Where(x => x.isZero == true).Select(x => x.md51).ToList<string>();
 
             foreach (string md5 in md5CodeDel)
             {
