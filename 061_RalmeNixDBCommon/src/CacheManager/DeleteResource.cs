@@ -108,7 +108,7 @@ namespace RalmeNix.DBCommon.CacheManager
             }
             Dictionary<HashSet<string>, SQLiteParameter[]> dicDelSQL = new Dictionary<HashSet<string>, SQLiteParameter[]>();
 
-            var info1 = from md51 in md5Codes
+            var md5RefStates = from md51 in md5Codes
                         select
                             new
                             {
@@ -117,7 +117,7 @@ namespace RalmeNix.DBCommon.CacheManager
                             };
             // Md5s left with no T_FILEREF row are deleted from T_FILE in one transaction; the
             // files on disk stay in place.
-            var md5CodeDel = info1.Where(x => x.isZero == true).Select(x => x.md51).ToList<string>();
+            var md5CodeDel = md5RefStates.Where(x => x.isZero == true).Select(x => x.md51).ToList<string>();
             foreach (string md5 in md5CodeDel)
             {
                 StringBuilder sqlMd5 = new StringBuilder();
