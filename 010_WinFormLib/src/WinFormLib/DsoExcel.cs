@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelroRex.LaunchUtils;
+using MelroRex.LaunchUtils.DllImportUtils;
 using Microsoft.Office.Interop.Excel;
 using System.Timers;
 using Timer = System.Timers.Timer;
@@ -163,16 +164,17 @@ namespace WinFormLib
                         // and no other instance holds a file.
                         if (bExit && 1 == nCount && 0 == ListOpenFile.Count)
                         {
+                            // Only the process of the hosted Excel window is killed, not another
+                            // Excel the user has open.
+                            int pid = GetExcelProcessId(app);
                             // Armed before Quit so a hung Quit is still followed by a kill three
                             // seconds later.
-                            KillProcessInTimer();
+                            KillProcessInTimer(pid);
                             try
                             {
                                 app.Quit();
                                 //强制关闭进程
-                                Process[] myproc = Process.GetProcessesByName("EXCEL");
-                                if (0 != myproc.Length)
-                                    myproc[0].Kill();
+                                KillExcelProcess(pid);
                             }
                             catch (Exception ex)
                             {
@@ -193,9 +195,9 @@ namespace WinFormLib
         }
 
         /// <summary>
-        /// One-shot fallback that ends an EXCEL process 3000 ms later, on a thread-pool thread.
+        /// One-shot fallback that ends the EXCEL process pid 3000 ms later, on a thread-pool thread.
         /// </summary>
-        private void KillProcessInTimer()
+        private void KillProcessInTimer(int pid)
         {
             //timer
             Timer time = new Timer(3000);
@@ -208,9 +210,7 @@ namespace WinFormLib
                 try
                 {
                     //强制关闭进程
-                    Process[] myproc = Process.GetProcessesByName("EXCEL");
-                    if (0 != myproc.Length)
-                        myproc[0].Kill();
+                    KillExcelProcess(pid);
                 }
                 catch (Exception ex)
                 {
@@ -219,6 +219,30 @@ namespace WinFormLib
             };
             time.AutoReset = false;
             time.Enabled = true;
+        }
+
+        private static int GetExcelProcessId(Microsoft.Office.Interop.Excel.Application app)
+        {
+            try
+            {
+                IntPtr pid;
+                User32ImportUtils.GetWindowThreadProcessId(new IntPtr(app.Hwnd), out pid);
+                return (int)pid;
+            }
+            catch (Exception)
+            {
+                return 0;
+            }
+        }
+
+        private static void KillExcelProcess(int pid)
+        {
+            if (pid == 0) return;
+            foreach (Process p in Process.GetProcessesByName("EXCEL"))
+            {
+                if (p.Id == pid)
+                    p.Kill();
+            }
         }
     }
 }

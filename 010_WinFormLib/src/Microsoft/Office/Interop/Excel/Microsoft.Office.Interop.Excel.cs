@@ -25,8 +25,8 @@ namespace Microsoft.Office.Interop.Excel
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// Declares only Workbooks, the default value and Quit; other members of the Excel application
-    /// are not available through this type.
+    /// Declares only Workbooks, the default value, Quit and Hwnd; other members of the Excel
+    /// application are not available through this type.
     /// </summary>
     [ComImport, Guid("000208D5-0000-0000-C000-000000000046"), TypeIdentifier, DefaultMember("_Default")]
     public interface _Application
@@ -42,6 +42,9 @@ namespace Microsoft.Office.Interop.Excel
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x12e)]
         void Quit();
+
+        [DispId(0x185)]
+        int Hwnd { [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime), DispId(0x185)] get; }
     }
 }
 
