@@ -784,7 +784,6 @@ namespace RalmeNix.TeacherCenter.View
                 else
                 {
                     resourcePanelView.CloseEvent += resourcePanelView_Close;
-                    ContentGrid.Children.Add(resourcePanelView.GetUIObject());
                     resourcePanelView.ResourcePrepareComplete += resourcePanelView_ResourcePrepareComplete;
 
                     LayerType layerType;
@@ -817,6 +816,7 @@ namespace RalmeNix.TeacherCenter.View
                             layerType = LayerType.Layer;
                             break;
                     }
+                    ContentGrid.Children.Add(resourcePanelView.GetUIObject());
                     // 重要：保证zindex的规则
                     int zindex = LayerManagerService.GetNewZindex(layerType, resourcePanelView);
                     // The z-index is set on the UI thread.
