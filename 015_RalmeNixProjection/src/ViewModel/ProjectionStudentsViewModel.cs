@@ -210,14 +210,13 @@ namespace RalmeNix.Projection.ViewModel
             }
 
             // If every slot is taken, GetFirstBlanks returns DefaultMaxProjection; nothing is
-            // stored, but AddStudentProjection still runs with that out-of-range index.
+            // stored and no projection is started.
             int i = GetFirstBlanks();
             if (i < ProjectionPanel.DefaultMaxProjection)
             {
                 _selectedStudents[i] = student;
+                AddStudentProjection(student, i);
             }
-            
-            AddStudentProjection(student, i);
 
             // HasEmptySpot turns false once every slot holds a student.
             HasEmptySpot = GetFirstBlanks() < ProjectionPanel.DefaultMaxProjection;
@@ -240,8 +239,7 @@ namespace RalmeNix.Projection.ViewModel
                 return;
             }
 
-            // If the student is not found, i ends at DefaultMaxProjection and the cancel message
-            // is sent with that value.
+            // If the student is not found, i ends at DefaultMaxProjection and nothing is cancelled.
             int i = 0;
             for (; i < ProjectionPanel.DefaultMaxProjection; i++)
             {
@@ -254,7 +252,10 @@ namespace RalmeNix.Projection.ViewModel
                 }
             }
 
-            CancelStudentProjection(student.userId, i);
+            if (i < ProjectionPanel.DefaultMaxProjection)
+            {
+                CancelStudentProjection(student.userId, i);
+            }
 
             HasEmptySpot = GetFirstBlanks() < ProjectionPanel.DefaultMaxProjection;
         }
