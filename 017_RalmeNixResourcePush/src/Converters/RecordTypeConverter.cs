@@ -44,10 +44,10 @@ namespace RalmeNix.ResourcePush.Converters
                 case "20":
                     convertString = LanguageFactory.LanguageKeys.GlobalLanguage_MindMap;
                     break; ;
-                // Code 5 shares the group discussion label with code 9, although the icon
-                // converter shows Play for it.
+                // Code 5 has no kind of its own here: it gets the Other label, as the icon
+                // converter gives it the Play icon of unlisted codes.
                 case "5":
-                    convertString = LanguageFactory.LanguageKeys.GlobalLanguage_GroupDiscussion;
+                    convertString = LanguageFactory.LanguageKeys.GlobalLanguage_Other;
                     break;
                 case "8":
                     convertString = LanguageFactory.LanguageKeys.GlobalLanguage_Other;
