@@ -357,8 +357,8 @@ namespace RalmeNix.UIResources.Controls
         /// <param name="url">图片路径</param>
         private void Queue(string url)
         {
-            // Zero means no decode size on that axis; the picture then decodes at full size on
-            // that axis.
+            // Zero means no decode size on that axis; with both zero the picture decodes at full
+            // size.
             var iWidth = 0;
             var iHeight = 0;
             // An explicit Width wins over ActualWidth. ActualWidth is 0 before layout, so a load
@@ -383,7 +383,9 @@ namespace RalmeNix.UIResources.Controls
             // the Source that is current at that time.
             if (_bLoaded)
             {
-                ImageQueue.Queue(this, url, iWidth, iHeight);
+                // Only one decode size is passed, width first, so the decoder keeps the picture's
+                // aspect ratio instead of squeezing it to the control's.
+                ImageQueue.Queue(this, url, iWidth, iWidth != 0 ? 0 : iHeight);
             }
         }
 
