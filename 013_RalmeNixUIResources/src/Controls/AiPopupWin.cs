@@ -10,7 +10,8 @@ namespace RalmeNix.UIResources.Controls
 {
     /// <summary>
     /// Shows one popup at a time, optionally over a semi-transparent mask window that covers the
-    /// owner. The static fields hold only the latest popup and mask.
+    /// owner. The static fields hold only the latest popup and mask; a modal Show puts back the
+    /// ones it replaced when it returns.
     /// </summary>
     public static class AiPopupWin
     {
@@ -72,6 +73,8 @@ namespace RalmeNix.UIResources.Controls
             bool showTitleBar = true, bool showBottomBar = true, bool canResize = true, bool canSetPosition = false,
             bool showMiniButton = false, bool showCloseButton = true, bool showBack = true)
         {
+            var lastWin = _win;
+            var lastMask = _winMask;
             // #88000000 is black with alpha 0x88, about 53% opaque, which dims the owner.
             _winMask = new Window
             {
@@ -130,6 +133,10 @@ namespace RalmeNix.UIResources.Controls
             {
                 _win.ShowDialog();
             }
+            // A popup shown from inside another has closed; the outer one becomes current again so
+            // its close still closes its own mask.
+            _win = lastWin;
+            _winMask = lastMask;
         }
 
         /// <summary>
@@ -181,6 +188,8 @@ namespace RalmeNix.UIResources.Controls
             string title = "", ModelStatus showMode = ModelStatus.Model,
             bool showTitleBar = true, bool showBottomBar = true, bool canResize = true, bool canSetPosition = false)
         {
+            var lastWin = _win;
+            var lastMask = _winMask;
             _winMask = new Window
             {
                 Name = "_winMask",
@@ -236,6 +245,8 @@ namespace RalmeNix.UIResources.Controls
             else
             {
                 _winMask.ShowDialog();
+                _win = lastWin;
+                _winMask = lastMask;
             }
         }
 
@@ -256,6 +267,8 @@ namespace RalmeNix.UIResources.Controls
             string title = "", ModelStatus showMode = ModelStatus.Model,
             bool showTitleBar = true, bool showBottomBar = true, bool canResize = true, bool canSetPosition = false)
         {
+            var lastWin = _win;
+            var lastMask = _winMask;
             _winMask = new Window
             {
                 Name = "_winMask",
@@ -304,6 +317,8 @@ namespace RalmeNix.UIResources.Controls
             {
                 _winMask.ShowDialog();
             }
+            _win = lastWin;
+            _winMask = lastMask;
         }
 
         /// <summary>
