@@ -208,8 +208,8 @@ namespace RalmeNix.GeoPanel.ViewModel
 
             var ret = User32ImportUtils.SendMessage(geoWindowHandle, 0x111, (IntPtr)0xE123, IntPtr.Zero);
 
-            // A zero result reports failure through SyncEnd, but execution continues. If the file
-            // exists, SaveCore can call SyncEnd a second time.
+            // A zero result means the command was not handled: failure is reported through
+            // SyncEnd, and the template file at the save path is not uploaded.
             if (ret == IntPtr.Zero)
             {
                 invoker.SyncEnd(GlobalLanguage.LanguageFactory.GetStringByKey("GeoPanel_SaveFailure"),
@@ -219,9 +219,10 @@ namespace RalmeNix.GeoPanel.ViewModel
             #region 判断保存是否成功(几何文件保存路径)
 
             var fInfo = new FileInfo(Model.SavePath);
-            // The file's presence is the only proof the save worked. If it is missing, nothing is
-            // uploaded and a failure is reported unless one was already reported above.
-            if (fInfo.Exists)
+            // The file's presence proves the save worked only when the command was handled. If it
+            // is missing, nothing is uploaded and a failure is reported unless one was already
+            // reported above.
+            if (ret != IntPtr.Zero && fInfo.Exists)
             {
                 //完成保存后清掉当前剪切板
                 DispatcherUtils.Invoke(Clipboard.Clear);
