@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using RalmeNix.Core;
 using RalmeNix.Core.Interface.Addin;
 using Xunit;
@@ -11,6 +12,14 @@ namespace RalmeNix.Tests.Core
     }
 
     public interface IUnknownTestFactory : IServiceFactoryBase
+    {
+    }
+
+    public interface IUnstartedTestFactory : IServiceFactoryBase
+    {
+    }
+
+    public interface ILockOrderTestFactory : IServiceFactoryBase
     {
     }
 
@@ -46,6 +55,30 @@ namespace RalmeNix.Tests.Core
         public void FactoryWithNeitherRegistrationNorManifestIsNull()
         {
             Assert.Null(CoreFactory.GetInstance().GetServiceFactory<IUnknownTestFactory>());
+        }
+
+        [Fact]
+        public void LookupWaitingForTheManifestsDoesNotBlockRegistration()
+        {
+            var core = CoreFactory.GetInstance();
+            var manifests = core.ManifestMetaProvide().GetManifestMetaList();
+            var lookup = new Thread(() => core.GetServiceFactory<IUnstartedTestFactory>()) { IsBackground = true };
+            var register = new Thread(() => core.RegisterServiceFactory<ILockOrderTestFactory>(() => null)) { IsBackground = true };
+            bool registered;
+            // Held as the startup thread holds it while an immediate add-in's Start registers.
+            lock (manifests.SyncRoot)
+            {
+                lookup.Start();
+                for (var i = 0; i < 200 && (lookup.ThreadState & ThreadState.WaitSleepJoin) == 0; i++)
+                {
+                    Thread.Sleep(10);
+                }
+                register.Start();
+                registered = register.Join(2000);
+            }
+            Assert.True(lookup.Join(5000) && register.Join(5000));
+            core.UnRegisterServiceFactory<ILockOrderTestFactory>();
+            Assert.True(registered);
         }
     }
 }

@@ -102,9 +102,17 @@ namespace RalmeNix.Core.Services.Addin
                     }
                     else
                     {
-                        // Runs inside the service table lock; the plugin's Start registering on
-                        // this thread works because the lock is reentrant.
-                        TryStartAddin(typeof(TIServiceFactory).FullName);
+                        // Runs with the service table lock let go, so the locks are taken in the
+                        // startup thread's order (manifests, then service table) and not the reverse.
+                        Monitor.Exit(ServiceTable.SyncRoot);
+                        try
+                        {
+                            TryStartAddin(typeof(TIServiceFactory).FullName);
+                        }
+                        finally
+                        {
+                            Monitor.Enter(ServiceTable.SyncRoot);
+                        }
 
                         if (ServiceTable.Contains(typeof(TIServiceFactory).FullName))
                         {
@@ -263,7 +271,8 @@ namespace RalmeNix.Core.Services.Addin
             }
             lock (ManifestMetaCache.SyncRoot)
             {
-                if (
+                // Checked again here, as two lookups of the same service can both get this far.
+                if (!IsRegisterServiceFactory(serviceFactoryFullName) &&
                     ManifestMetaCache[serviceFactoryFullName] is IManifestMeta manifestMeta)
                 {
                     // A class name that fails to create or is not an IAddIn is skipped silently.
