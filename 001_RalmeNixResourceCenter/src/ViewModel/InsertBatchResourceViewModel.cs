@@ -829,7 +829,9 @@ namespace RalmeNix.ResourceCenter.ViewModel
         /// </summary>
         private void NotifyUploadFinish()
         {
-            DispatcherUtils.Invoke(() =>
+            // Queued, not awaited: StartUpLoad may call this while holding _lockObj, and a retry
+            // in the summary dialog calls StartUpLoad on the UI thread.
+            DispatcherUtils.BeginInvoke(() =>
             {
                 var owner = OwnWindowService.GetOwnWindow();
                 if (owner == null)
