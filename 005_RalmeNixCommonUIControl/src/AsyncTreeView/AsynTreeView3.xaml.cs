@@ -66,6 +66,8 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
         private static double itemDelayInSeconds = 0.05;
         private TreeViewItem _itemRoot = new TreeViewItem();
         private Boolean _isRootItemVisible = false;
+        // Root additions queued by a load started before the last ResetTree are dropped.
+        private int _rootLoadVersion = 0;
         private Boolean _searchTheme = false;
         /// <summary>
         /// 展开第一个节点
@@ -341,6 +343,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                 }
             }
 
+            _rootLoadVersion++;
             this.asynTree.Items.Clear();
         }
 
@@ -590,6 +593,7 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
             
             try
             {
+                int loadVersion = _rootLoadVersion;
                 var temItems = actGetItems(strID);
                 // An empty or null result is treated as a failure: the root is marked not loaded,
                 // and the exception ends up at EndInvoke.
@@ -600,14 +604,20 @@ namespace RalmeNix.CommonUIControl.AsyncTreeView
                         Thread.Sleep(TimeSpan.FromSeconds(itemDelayInSeconds).Milliseconds);
                         if (GetCancelState(_itemRoot))
                         {
-                            // Entries already queued stay. Only the loaded flag is cleared, so
-                            // loading can start again.
+                            // Entries already queued are dropped by the version check. Only the
+                            // loaded flag is cleared here, so loading can start again.
                             this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() => ResetRootTreeItem()));
                             break;
                         }
                         // UI objects may only be built on the dispatcher thread, so each add is
                         // queued there.
-                        this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, actAddRootItem, item);
+                        this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new Action(() =>
+                        {
+                            if (loadVersion == _rootLoadVersion)
+                            {
+                                actAddRootItem(item);
+                            }
+                        }));
                     }
                 }
                 else
