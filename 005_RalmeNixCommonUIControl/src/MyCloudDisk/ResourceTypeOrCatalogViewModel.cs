@@ -310,6 +310,7 @@ namespace RalmeNix.CommonUIControl.MyCloudDisk
                                                     newOne.BookImage = DefaultLogo;
                                                 }
                                             };
+                                            service1.DownFile(fileUrl, logoPath, null, book.bookId, EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum.CoverImage), "BookLogo_", false);
                                         }
                                     }
                                 }
