@@ -658,9 +658,9 @@ namespace RalmeNix.CommonUIControl.PropertyControl
             {
             
                 var strOrgExistence = BusinessFactory.GetInstance().GetAppConfigService().GetAppConfigNecessaryValue(ConfigKeyEnum.AppConfig_RootOrgExistence, false);
-                // The school option is added only for users whose org type is not ORG_SCHOOL; it
-                // is also the one preselected.
-                if (!currentUser.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.School)))
+                // The school option is added only for users whose org type is ORG_SCHOOL; it is
+                // also the one preselected.
+                if (currentUser.orgType.Equals(EnumUtils.EnumToString(OrganizationTypeEnum.School)))
                 {
                     RangeList.Add(new PropertyInfoModel()
                     {
