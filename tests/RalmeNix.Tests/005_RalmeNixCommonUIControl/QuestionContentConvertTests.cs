@@ -82,5 +82,13 @@ namespace RalmeNix.Tests.CommonUIControl
             Assert.Equal("plain <b>html</b> & text", XamlToHtmlConverter.ConvertXamlToHtml("plain <b>html</b> & text"));
             Assert.Equal(string.Empty, XamlToHtmlConverter.ConvertXamlToHtml(null));
         }
+
+        [Fact]
+        public void AParagraphWithAFormulaAndATableKeepsItsContent()
+        {
+            const string xaml = Root + "<Paragraph>x <Image Source=\"f.png\" Uid=\"lt\" /><Table><TableRowGroup /></Table></Paragraph></FlowDocument>";
+
+            Assert.Equal(xaml, FormulaDisplayHelp.FormulaConvert(xaml));
+        }
     }
 }

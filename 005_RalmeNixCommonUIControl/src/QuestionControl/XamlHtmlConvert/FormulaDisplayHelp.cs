@@ -58,8 +58,8 @@ namespace RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert
         /// <summary>
         /// Splits a paragraph at images whose uid is not "lt"/"sw" and wraps the text between them
         /// in centred spans. The whole is wrapped in a bottom-aligned span. Images with uid
-        /// "lt"/"sw" stay inside the text pieces. A paragraph that contains a &lt;Table&gt; yields
-        /// an empty string.
+        /// "lt"/"sw" stay inside the text pieces. A paragraph that contains a &lt;Table&gt; keeps
+        /// its content as it is.
         /// </summary>
         public static string ReplaceParagraphContent(string oldParagraphContent)
         {
@@ -80,6 +80,7 @@ namespace RalmeNix.CommonUIControl.QuestionControl.XamlHtmlConvert
             //获取Image
             if (IsExistTable(oldParagraphContent))
             {
+                newString = "<Paragraph>" + oldParagraphContent + "</Paragraph>";
             }
             else
             {
