@@ -764,8 +764,6 @@ namespace RalmeNix.Courseware.ViewModel
                                             // The callback then switches to the file only if it
                                             // exists.
                                             book.bookImage1 = DefaultLogo;
-                                            // Only the completion handler is set here. No download
-                                            // is started in this method.
                                             downService.OnReturnComplete = (result, msg, obj) =>
                                             {
                                                 if (result){
@@ -774,6 +772,7 @@ namespace RalmeNix.Courseware.ViewModel
                                                 else
                                                     book.bookImage1 = DefaultLogo;
                                             };
+                                            downService.DownFile(logoUri, logoPath, null, book.bookId, EnumUtils.EnumToString(RalmeNix.JsonModel.Public.Enum.SubContentTypeEnum.CoverImage), "BookLogo_", false);
                                         }
                                     }
                                 }
