@@ -83,7 +83,7 @@ namespace RalmeNix.ClassTest.BizHelper
                     // Only the first listed answer is used as the model answer.
                     _resultInfo.Answer = question.answerlist[0].content;
                 }
-                itemCount = question.itemlist.Length;
+                itemCount = question.itemlist == null ? 0 : question.itemlist.Length;
             }
             else
             {
@@ -98,7 +98,7 @@ namespace RalmeNix.ClassTest.BizHelper
                 {
                     _resultInfo.Answer = child.answerlist[0].content;
                 }
-                itemCount = child.itemlist.Length;
+                itemCount = child.itemlist == null ? 0 : child.itemlist.Length;
             }
 
             // Replacing the cached entry keeps an earlier model answer, possibly set through
@@ -427,13 +427,13 @@ namespace RalmeNix.ClassTest.BizHelper
             if (CollectionUtils.IsEmpty(question.childquestionlist))
             {
                 qid = question.questionid;
-                itemCount = question.itemlist.Length;
+                itemCount = question.itemlist == null ? 0 : question.itemlist.Length;
             }
             else
             {
                 var child = question.childquestionlist[0];
                 qid = child.childid;
-                itemCount = child.itemlist.Length;
+                itemCount = child.itemlist == null ? 0 : child.itemlist.Length;
             }
             var cachedResult = _allQuestionResults.FirstOrDefault(o => o.PublishId.Equals(publishId) && o.QuestionId.Equals(qid));
             if (cachedResult != null)
