@@ -250,6 +250,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
             // around; for example with 5 students, "Down" from index 4 stops here.
             if (paramerter == "Up" && index == 0)
             {
+                UserAnswerConvert(userAnswerInfo);
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_CurStudentIsFirst"),
                     MsgButton.OK,
                     LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, model);
@@ -257,6 +258,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PaperAnswerStatics
             }
             if (paramerter == "Down" && index == (tempListUserAnswerInfo.Count - 1))
             {
+                UserAnswerConvert(userAnswerInfo);
                 MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TaskRecord_CurStudentIsLast"),
                     MsgButton.OK,
                     LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, model);
