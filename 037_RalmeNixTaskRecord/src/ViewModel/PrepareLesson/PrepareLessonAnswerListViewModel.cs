@@ -1256,8 +1256,10 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
 
                             // The lambda below runs later on the dispatcher, so it works from
                             // these captured references. stuInfo is in the same scope, so each
-                            // iteration captures its own copy.
+                            // iteration captures its own copy. The snapshot comparison is made
+                            // here, before stuInfo takes the new taskResult below.
                             var info = queryStuInfo;
+                            var snapShotChanged = !hasLocalData || SnapShotInfoCompare(stuInfo, info);
                             //trace:快照没有变更界面没有刷新.
                             DispatcherUtils.BeginInvoke(() =>
                                                         {
@@ -1269,7 +1271,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                                                                  * 2、界面显示的列表中存在数据,返回数据是第二次请求的,比较快照发生变化才更新.(SnapShotInfoCompare)
                                                                  * 
                                                                  */
-                                                                if (!hasLocalData || (hasLocalData && SnapShotInfoCompare(stuInfo, info)))
+                                                                if (snapShotChanged)
                                                                 {
                                                                     stuInfo.ResultSnapShot = controlCreater.CreaterSnapShot(info, true);
                                                                 }
