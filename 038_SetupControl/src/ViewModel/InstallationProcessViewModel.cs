@@ -150,7 +150,7 @@ namespace Setup.Control.ViewModel
 
             var path = ContextService.SetupPath;
             // When ProgramDirectoryName is empty the path is SetupPath with no trailing separator,
-            // so the batch name is appended directly.
+            // so the batch name is joined with Path.Combine, which adds one where it is missing.
             if (!string.IsNullOrEmpty(ContextService.configure.ProgramDirectoryName))
             {
                 path = path + "\\" + ContextService.configure.ProgramDirectoryName + "\\";
@@ -158,7 +158,7 @@ namespace Setup.Control.ViewModel
 
             if (!string.IsNullOrEmpty(ContextService.configure.BatFileName))
             {
-                var batFilePath = path + ContextService.configure.BatFileName;
+                var batFilePath = Path.Combine(path, ContextService.configure.BatFileName);
                 if (MelroRex.LaunchUtils.FileUtils.Exists(batFilePath))
                 {
                     ExBatFile(batFilePath);
