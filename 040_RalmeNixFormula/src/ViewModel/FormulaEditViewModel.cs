@@ -489,8 +489,8 @@ namespace RalmeNix.Formula.ViewModel
                 MsgBoxService.ShowMsg(boardResp.serverResult.resultMessage, MsgButton.OK, LanguageKeys.GlobalLanguage_Error);
                 return false;
             }
-            // The board id is stored before the image is added, so if the image call fails the id
-            // stays set and a later save goes down the update path.
+            // The board id is stored before the image is added; if the image call fails it is
+            // cleared again, since the update path needs the board's image loaded in DesignModel.
             FormulaId = boardResp.boardId;
             FormulaTitle = req.name;
             //添加形体图形
@@ -513,6 +513,7 @@ namespace RalmeNix.Formula.ViewModel
                     "添加画板图片失败",
                     string.Format("平台返回信息：code={0} message={1}", resp.serverResult.resultCode, resp.serverResult.resultMessage), "");
                 MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.OK, LanguageKeys.GlobalLanguage_Error);
+                FormulaId = string.Empty;
                 return false;
             }
             ImgPath = imgPath;
