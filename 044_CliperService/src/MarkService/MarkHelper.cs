@@ -303,7 +303,7 @@ namespace CliperService.MarkService
                     comprehensive = queInfo;
                 }
                 //没遍历过综合题，直接添加该记录
-                if (comprehensive == null)
+                if (comprehensive == null || comprehensive == queInfo)
                 {
                     newList.Add(queInfo);
                 }

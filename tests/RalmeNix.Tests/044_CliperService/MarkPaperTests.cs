@@ -72,5 +72,21 @@ namespace RalmeNix.Tests.CliperService
 
             Assert.Equal(new[] { "F9判断题", "F4答案" }, Styles(doc));
         }
+
+        [Fact]
+        public void TheSubQuestionsOfAComprehensiveQuestionShareItsOneNote()
+        {
+            var doc = Paper("阅读短文，回答问题。", "(1) 短文写了什么季节？", "答案：春天", "(2) 作者喜欢什么？", "答案：花");
+            doc.CopyStylesFromTemplate(System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Import.dotx"));
+            var styles = new[] { "F7综合题", "F8简答题", "F4答案", "F8简答题", "F4答案" };
+            for (var i = 0; i < styles.Length; i++)
+            {
+                doc.Paragraphs[i + 1].Style = styles[i];
+            }
+
+            new MarkHelper().Start(doc, 2052);
+
+            Assert.Equal(new[] { "综合题" }, doc.Comments.Select(c => c.Range.Text).ToArray());
+        }
     }
 }
