@@ -1135,6 +1135,7 @@ namespace RalmeNix.TeachTaskPlayer.ViewModel.TeachTaskEdit
                     break;
                 case TeachTaskCategory.Cooperation:
                     IsPersonal = false;
+                    TeachTaskCategory = TeachTaskCategory.Cooperation;
                     break;
                 default:
                     IsPersonal = true;
