@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using RalmeNix.JsonModel.Attributes;
 using RalmeNix.JsonModel.MicroCurriculum;
 using RalmeNix.JsonModel.PrepareLog.DeleteStorageCatalog;
+using RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList;
 using Xunit;
 
 namespace RalmeNix.Tests.JsonModel
@@ -55,6 +56,15 @@ namespace RalmeNix.Tests.JsonModel
             Assert.Equal("Week 1", resp.title);
             Assert.False(resp.IsResubmit);
             Assert.Equal("0", resp.IsOver);
+        }
+
+        /// <summary>061's offline question bank counts each type by its code and names the count by the code read back.</summary>
+        [Fact]
+        public void TheRepeatQuestionTypeHasItsOwnCodeAndReadsBack()
+        {
+            Assert.Equal("9", QuestionLevelType.Repeat.EnumToString());
+            Assert.Equal(QuestionLevelType.Repeat, QuestionLevelType.Repeat.EnumToString().StringToEnum<QuestionLevelType>());
+            Assert.Equal(QuestionLevelType.Connection, "8".StringToEnum<QuestionLevelType>());
         }
     }
 }

@@ -55,7 +55,7 @@ namespace RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList
         /// <summary>
         /// 复述题
         /// </summary>
-        [EnumDescription("8")]
+        [EnumDescription("9")]
         Repeat,
         [EnumDescription("9")]
         SelectEqual
