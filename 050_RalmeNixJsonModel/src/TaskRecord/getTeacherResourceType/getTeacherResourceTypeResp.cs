@@ -7,10 +7,9 @@ using Newtonsoft.Json;
 namespace RalmeNix.JsonModel.TaskRecord.getTeacherResourceType
 {
     /// <summary>
-    /// This response is bound to the getRecordOfTeachingActivity portal name, not
-    /// getTeacherResourceType.
+    /// Response of the getTeacherResourceType portal.
     /// </summary>
-    [Portal(ProtalName = "getRecordOfTeachingActivity")]
+    [Portal(ProtalName = "getTeacherResourceType")]
     public class getTeacherResourceTypeResp : IRespBase
     {
         public string evaluateType { get; set; }
