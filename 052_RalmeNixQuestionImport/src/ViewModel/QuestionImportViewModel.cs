@@ -308,10 +308,10 @@ namespace RalmeNix.QuestionImport.ViewModel
             {
                 return null;
             }
-            // Only the first entry of the response is used.
+            // The response lists every type level of the subject; the entry of the asked one is used.
             if (resp.TypeInfoList != null && resp.TypeInfoList.Count > 0)
             {
-                return resp.TypeInfoList[0];
+                return resp.TypeInfoList.FirstOrDefault(o => o.TypeLevelId == typeLevel);
             }
             return null;
         }
