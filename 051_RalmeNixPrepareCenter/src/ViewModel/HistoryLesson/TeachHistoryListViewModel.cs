@@ -518,6 +518,10 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
             set { _loadingVisibility = value; RaisePropertyChanged(() => LoadingVisibility); }
         }
 
+        // Counts the searches that clear the list; the reply of a search started before the last
+        // clear is dropped, so it cannot add rows of the old filters.
+        private int _searchVersion;
+
         /// <summary>
         /// When clearData is true, the list is cleared and the first page's results are appended.
         /// When it is false, results are appended to the existing list, for loading further pages;
@@ -532,9 +536,11 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
             LoadingVisibility = Visibility.Visible;
             if (clearData)
             {
+                _searchVersion++;
                 TeachingRecordList.Clear();
                 CurPageIndex = 1;
             }
+            int searchVersion = _searchVersion;
             var req = new GetTeachRecordListReq();
             //班级
             if (SelectedClass != null && !string.IsNullOrEmpty(SelectedClass.DictValue))
@@ -600,7 +606,7 @@ namespace RalmeNix.PrepareCenter.ViewModel.HistoryLesson
                     // The loading indicator is hidden before b is checked, so it also clears when
                     // the call fails.
                     DispatcherUtils.Invoke(() => { LoadingVisibility = Visibility.Collapsed; });
-                    if (!b)
+                    if (!b || searchVersion != _searchVersion)
                     {
                         return;
                     }
