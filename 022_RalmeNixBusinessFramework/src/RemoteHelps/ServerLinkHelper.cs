@@ -261,7 +261,7 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                 CanLinkToService = true;
                 return;
             }
-            catch (WebException ex)
+            catch (Exception ex)
             {
                 Log.Write(Log.LogType.Info, ex.StackTrace, "网络心跳异常：" + _currentUrl);
                 CanLinkToService = false;

@@ -137,6 +137,16 @@ namespace RalmeNix.Tests.BusinessFramework
         }
 
         [Fact]
+        public void LinkCheckAnsweredWithAWebPageInsteadOfTheTimeFindsNoLink()
+        {
+            var page = "signin-" + Guid.NewGuid().ToString("N") + ".html";
+            File.WriteAllText(Path.Combine(portal.Host.FilesFolder, page), "<html><body>Sign in to use the network</body></html>");
+
+            Assert.False(ServerLinkHelper.TryLinkServerUrl(portal.Host.BaseUrl + "dls/" + page, 5000, out string time));
+            Assert.False(ServerLinkHelper.CanLinkToService);
+        }
+
+        [Fact]
         public void CachedReplyIsReadBackOffline()
         {
             AppConfigBiz.InitServerConfig();
