@@ -151,14 +151,16 @@ namespace RalmeNix.BusinessFramework.Services
             }
             string key = SyncTask.GetKey(syncTask);
             SyncItem si = new SyncItem() { SyncTask = syncTask, State = SyncState.Completed };
-            // This path takes no lock on SyncRoot, unlike the other writers.
-            if (!SyncList.ContainsKey(key))
+            lock (SyncList.SyncRoot)
             {
-                SyncList.Add(key, si);
-            }
-            else
-            {
-                SyncList[key] = si;
+                if (!SyncList.ContainsKey(key))
+                {
+                    SyncList.Add(key, si);
+                }
+                else
+                {
+                    SyncList[key] = si;
+                }
             }
         }
   
