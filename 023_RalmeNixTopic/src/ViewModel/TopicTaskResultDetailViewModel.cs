@@ -236,11 +236,15 @@ namespace RalmeNix.Topic.ViewModel
                     DispatcherUtils.Invoke(() =>
                     {
                         FileList.AddRange(resp.fileExtList);
-                        // FileList[0] throws when the response has no files, so a student with
-                        // nothing attached cannot be shown this way. Selecting the first file also
-                        // runs OnAttachmentSelectedChanged, which builds the viewer for it.
-                        CurFile = FileList[0];
+                        // A failed request or a student with no files leaves CurFile null, which
+                        // clears the viewer. Selecting the first file also runs
+                        // OnAttachmentSelectedChanged, which builds the viewer for it.
+                        CurFile = FileList.FirstOrDefault();
                     });
+                    if (CurFile == null)
+                    {
+                        return;
+                    }
 
                     // This stub carries only the ids needed to look the suggestion up again. The
                     // real SuggestInfo arrives later from SetCurUserSuggest, so CurSuggestInfo
