@@ -57,8 +57,9 @@ namespace RalmeNix.WorksLibrary.Controls
                     Button s = (sender as Button);
                     object dataContext = s.DataContext;
 
-                    // Source is set to the button's DataContext, the discussion item, so handlers
-                    // up the tree read the item from e.Source rather than the button.
+                    // Source is set to the button's DataContext, the discussion item. Routing sets
+                    // e.Source to this control, so handlers up the tree read the item from
+                    // e.OriginalSource.
                     var args = new RoutedEventArgs()
                     {
                         RoutedEvent = DelContentEvent,
