@@ -24,7 +24,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         {
             get
             {
-                return GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_SingleOption");
+                return GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_ListeningQuestion");
             }
             set
             {
