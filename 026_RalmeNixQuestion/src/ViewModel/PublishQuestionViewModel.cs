@@ -1316,8 +1316,8 @@ namespace RalmeNix.Question.ViewModel
         {
             switch (RalmeNix.BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageKeys.Question_CloseEditQuestion, RalmeNix.UIResources.Enums.MsgButton.YesNo, LanguageKeys.msg_QuestionsEdit, RalmeNix.UIResources.Enums.ShowModes.Modal))
             {
-                // Both Yes and No cancel the close; only other results let it proceed.
-                case RalmeNix.UIResources.Enums.MsgResult.Yes: e.Cancel = true; break;
+                // Yes lets the close proceed; No cancels it.
+                case RalmeNix.UIResources.Enums.MsgResult.Yes: e.Cancel = false; break;
                 case RalmeNix.UIResources.Enums.MsgResult.No: e.Cancel = true; break;
                 default: break;
             }
