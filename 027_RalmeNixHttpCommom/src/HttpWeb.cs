@@ -68,13 +68,13 @@ namespace RalmeNix.HttpCommom
             {
                 return;
             }
-            HttpWebRequest winc = WebRequest.Create(ServerUrl) as HttpWebRequest;
-            SetHttpInfo(ref winc);
             string returnValue = null;
             Exception exce = null;
             bool success = false;
             try
             {
+                HttpWebRequest winc = WebRequest.Create(ServerUrl) as HttpWebRequest;
+                SetHttpInfo(ref winc);
                 if (BCutHttp)
                 {
                     winc.Abort();
@@ -122,10 +122,10 @@ namespace RalmeNix.HttpCommom
         {
             ex = null;
             bool success;
-            HttpWebRequest winc = WebRequest.Create(ServerUrl) as HttpWebRequest;
-            SetHttpInfo(ref winc);
             try
             {
+                HttpWebRequest winc = WebRequest.Create(ServerUrl) as HttpWebRequest;
+                SetHttpInfo(ref winc);
                 using (HttpWebResponse wpResponse = winc.GetResponse() as HttpWebResponse)
                 {
                     using (Stream responseStream = wpResponse.GetResponseStream())

@@ -97,5 +97,21 @@ namespace RalmeNix.Tests.HttpCommom
             Assert.Equal(_content, File.ReadAllBytes(local));
             Assert.False(File.Exists(local + ".tmp"));
         }
+
+        [Theory]
+        [InlineData("not an address")]
+        [InlineData("ftp://localhost/search")]
+        public void WebRequestToABadAddressReportsFailureAndCompletes(string address)
+        {
+            bool? ok = null;
+
+            var web = new HttpWeb(new WebHeaderCollection(), null, true);
+            web.SetParam(address);
+            web.OnDataComplete = (b, s, e) => ok = b;
+            web.DoWork();
+
+            Assert.False(ok);
+            Assert.Equal(WorkState.Complete, web.WorkState);
+        }
     }
 }
