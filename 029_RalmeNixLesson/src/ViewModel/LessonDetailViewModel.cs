@@ -329,13 +329,16 @@ namespace RalmeNix.Lesson.ViewModel
                         {
                             if (resp.FolderList != null) FolderList = new ObservableCollection<Folder>(resp.FolderList);
                             else FolderList = new ObservableCollection<Folder>();
-                            FolderList[FolderList.Count - 1].FolderVisibility = Visibility.Collapsed;
-                            FolderList[FolderList.Count - 1].IsSelected = true;
-                            // On a first-page load the last folder is the one whose resources are
-                            // shown. It is hidden from the folder path and selected, and it takes
-                            // the fresh page of resources. If the server returns no folders, the
-                            // list is empty, and indexing Count - 1 throws here.
-                            FolderList[FolderList.Count - 1].ResourceList = new ObservableCollection<Resource>(resp.resourceList);
+                            if (FolderList.Count > 0)
+                            {
+                                FolderList[FolderList.Count - 1].FolderVisibility = Visibility.Collapsed;
+                                FolderList[FolderList.Count - 1].IsSelected = true;
+                                // On a first-page load the last folder is the one whose resources are
+                                // shown. It is hidden from the folder path and selected, and it takes
+                                // the fresh page of resources. If the server returns no folders, the
+                                // list stays empty.
+                                FolderList[FolderList.Count - 1].ResourceList = new ObservableCollection<Resource>(resp.resourceList);
+                            }
                             EmptyResource = FolderList.Count == 1 && FolderList[0].ResourceList.Count < 1 ? Visibility.Visible : Visibility.Collapsed;
                         }
                         else
@@ -343,13 +346,13 @@ namespace RalmeNix.Lesson.ViewModel
                             // An appended page goes into the last folder's existing ResourceList.
                             // The add runs on the UI dispatcher because the bound collection is
                             // changed in place rather than replaced through the property setter.
-                            DispatcherUtils.Invoke(()=>FolderList[FolderList.Count - 1].ResourceList.AddRange(resp.resourceList));
+                            DispatcherUtils.Invoke(()=>{ if (FolderList.Count > 0) FolderList[FolderList.Count - 1].ResourceList.AddRange(resp.resourceList); });
                         }
 
                         // DefaultTotalCount comes from the last folder's folderTotal, while
                         // TotalCount comes from the response's totalNum. TotalCount also raises
                         // ResourceCount, so the formatted count label updates.
-                        DefaultTotalCount = FolderList[FolderList.Count - 1].folderTotal.ToInt();
+                        DefaultTotalCount = FolderList.Count > 0 ? FolderList[FolderList.Count - 1].folderTotal.ToInt() : 0;
                         TotalCount = resp.totalNum.ToInt();
                     }
                 });
