@@ -5,7 +5,7 @@ using System;
 namespace RalmeNix.Question.View.QuestionEditControl.Items
 {
     /// <summary>
-    /// 听力题
+    /// 听录题（语音回答题）
     /// </summary>
     public class VoiceQuestion : ControlBase
     {
@@ -24,7 +24,7 @@ namespace RalmeNix.Question.View.QuestionEditControl.Items
         {
             get
             {
-                return GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_ListeningQuestion");
+                return GlobalLanguage.LanguageFactory.GetStringByKey("GlobalLanguage_ListenAndRepeat");
             }
             set
             {
