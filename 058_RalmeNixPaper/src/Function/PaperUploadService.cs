@@ -500,8 +500,8 @@ namespace RalmeNix.Paper.Function
         }
 
         /// <summary>
-        /// Returns the saved question ids in the same order as the input, or null when the add
-        /// request fails or anything throws.
+        /// Returns the saved question ids in the same order as the input, or null when the add or
+        /// modify request fails or anything throws.
         /// </summary>
         public static List<string> BatchQuestionSave(List<GetQuestionDetailResp.Question> tempQuestionList)
         {
@@ -559,6 +559,7 @@ namespace RalmeNix.Paper.Function
                     {
                         MsgBoxService.ShowPopupMsg(Language.LanguageFactory.LanguageKeys.Paper_FailedToModify,
                             Language.LanguageFactory.LanguageKeys.Paper_FailedToModify, UIResources.Enums.MessageImage.Warn, false);
+                        return null;
                     }
                     //试题导入成功
                     if (resp.questionIdList != null)
