@@ -432,8 +432,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                     }
                 }
             }
-            // This rebuilds QuestionList with the fixed per-type defaults. The entries just typed
-            // are replaced, while the new scores stay on the questions and in the totals.
+            // This rebuilds QuestionList, keeping the entries just typed, and recounts the totals.
             SetSelectQuestionInfo();
         }
         /// <summary>
@@ -519,6 +518,9 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
             //按分类分类
             var typelevelGroups = resultNumbers.Select(a => a).GroupBy(a => a.typelevel).ToArray();
 
+            // A score typed for a type stays on its rebuilt row, so a later pass does not put it
+            // back to the default.
+            var typedScores = QuestionList == null ? new Dictionary<string, string>() : QuestionList.ToDictionary(o => o.QuestionId, o => o.QuestionDefaultScore);
             if (QuestionList == null)
             {
                 QuestionList = new ObservableCollection<ModifyQuestionScoreInfo>();
@@ -539,9 +541,9 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                 if (dictInfos.Count > 0)
                 {
                     ModifyQuestionScoreInfo modifyQuestionScoreInfo = new ModifyQuestionScoreInfo();
-                    // Each known type gets a fixed default score. Any custom score in QuestionList
-                    // is lost on every recount. A dictionary value not handled here still adds
-                    // summary text but no score row.
+                    // Each known type gets a fixed default score, unless a score was typed for it
+                    // before. A dictionary value not handled here still adds summary text but no
+                    // score row.
                     switch (dictInfos[0].dictValue)
                     {
                         case "1":
@@ -594,6 +596,8 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                             QuestionList.Add(modifyQuestionScoreInfo);
                             break;
                     }
+                    if (typedScores.ContainsKey(item.Key))
+                        modifyQuestionScoreInfo.QuestionDefaultScore = typedScores[item.Key];
 
                     // Number of questions of this type, shown with the dictionary name. The
                     // entries are appended one after another, each followed by padding spaces.

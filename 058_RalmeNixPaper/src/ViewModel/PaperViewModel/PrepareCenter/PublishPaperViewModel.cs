@@ -851,6 +851,9 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
             QuestionTypeList = new List<string>();
             GetQuestionTypeList(questions);
 
+            // A score typed for a type stays on its rebuilt row, so a later pass does not put it
+            // back to the default.
+            var typedScores = QuestionList == null ? new Dictionary<string, string>() : QuestionList.ToDictionary(o => o.QuestionId, o => o.QuestionDefaultScore);
             if (QuestionList == null)
             {
                 QuestionList = new ObservableCollection<ModifyQuestionScoreInfo>();
@@ -876,9 +879,8 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                             modifyQuestionScoreInfo.QuestionName = LanguageFactory.GetStringByKey("GlobalLanguage_SingleOption");
                             modifyQuestionScoreInfo.QuestionId = "1";
                             modifyQuestionScoreInfo.QuestionOtherName = LanguageFactory.GetStringByKey("GlobalLanguage_Question1");
-                            // These are the per-type starting scores shown in the edit list. They
-                            // are reset each time this runs, so typed values are lost on
-                            // recompute.
+                            // These are the per-type starting scores shown in the edit list. A
+                            // score typed for the type before replaces them below.
                             modifyQuestionScoreInfo.QuestionDefaultScore = "2";
                             QuestionList.Add(modifyQuestionScoreInfo);
                             break;
@@ -925,6 +927,8 @@ namespace RalmeNix.Paper.ViewModel.PaperViewModel.PrepareCenter
                             QuestionList.Add(modifyQuestionScoreInfo);
                             break;
                     }
+                    if (typedScores.ContainsKey(s))
+                        modifyQuestionScoreInfo.QuestionDefaultScore = typedScores[s];
                     List<JsonModel.Question.QuestionManager.QuestionDetail.GetQuestionDetailResp.Question> typeQuestions = questions.Where(o => o.typelevel == s).ToList();
                     if (typeQuestions.Count > 0)
                         SelectQuestionInfo += string.Format("{0}：{1}" + LanguageFactory.GetStringByKey("GlobalLanguage_Question1") + "      ", list[0].dictName, typeQuestions.Count());
