@@ -585,9 +585,9 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
             {
                 if (MsgBoxService.ShowMsg("已存在相同组卷条件，是否合并？\n（注：合并后需重新指定题量）", MsgButton.OkCancel, LanguageKeys.GlobalLanguage_Prompt, ShowModes.OK) == MsgResult.Cancel)
                 {
+                    sameItem = null;
                     return false;
                 }
-                sameItem = null;
                 return false;
             }
             else
