@@ -688,13 +688,6 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
             FontSizeChangeService = PlayerFactory.GetFontSizeChangeService(resourceInfo);
             FontSizeChangeService.Visibility = resourceInfo.UsageEnvironment == ResourceEnvironment.Classroom ? Visibility.Visible : Visibility.Collapsed;
             
-            // When the resource already carries a result response, it is shown at once with no
-            // request.
-            if (resourceInfo.ResourceDetails is GetStudentPaperResultResp)
-            {
-                GetStudentPaperResultResp getStudentPaperResultResp = resourceInfo.ResourceDetails as GetStudentPaperResultResp;
-                LoadData(getStudentPaperResultResp);
-            }
             // Reserve is either a StudentResultParam or a value whose ToString is the student id.
             // A null Reserve throws here.
             StudentResultParam studentResultParam = resourceInfo.AddInfo.Reserve as StudentResultParam;
@@ -717,6 +710,13 @@ namespace RalmeNix.Paper.ViewModel.StudentPaperResult
                 this.AllStudentList = studentResultParam.AllStudentList;
                 this.ClassId = studentResultParam.ClassId;
                 StudentResultParam = studentResultParam;
+            }
+            // When the resource already carries a result response, it is shown at once with no
+            // request, once the student and parameters are set.
+            if (resourceInfo.ResourceDetails is GetStudentPaperResultResp)
+            {
+                GetStudentPaperResultResp getStudentPaperResultResp = resourceInfo.ResourceDetails as GetStudentPaperResultResp;
+                LoadData(getStudentPaperResultResp);
             }
             
         }
