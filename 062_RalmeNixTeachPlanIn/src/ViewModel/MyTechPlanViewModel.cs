@@ -516,7 +516,7 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             if (ret)
             {
                 // 线上的
-                if (!string.IsNullOrEmpty(getTeachingPlanByPrepareLogIdResp.teachingPlan.fileUrl))
+                if (getTeachingPlanByPrepareLogIdResp.teachingPlan != null && !string.IsNullOrEmpty(getTeachingPlanByPrepareLogIdResp.teachingPlan.fileUrl))
                 {
                     System.Windows.Forms.SaveFileDialog sfd = new System.Windows.Forms.SaveFileDialog();
                     sfd.Filter = LanguageFactory.LanguageKeys.GlobalLanguage_WordDoc + @"  (*.doc, *.docx)|*.doc;*.docx;";
