@@ -130,7 +130,8 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
         /// </summary>
         public virtual void Save(Action<bool> saveAsCompleted = null)
         {
-            SaveSyn(null);
+            var isSaved = SaveSyn(null);
+            if (saveAsCompleted != null) saveAsCompleted(isSaved);
         }
 
         public void Save()
