@@ -479,6 +479,14 @@ namespace RalmeNix.Tests.ResourcePlayer
         }
 
         [Fact]
+        public void AnSwfEntryOfAZipPackageInThePrepareCentreFindsTheFlashViewModel()
+        {
+            // 063 PrepareCenter/ZipPlayerViewModel.OpenNode opens an entry (ZipInfoConverter: ZipPackage) with PreLoad and None.
+            Assert.Equal(new[] { "RalmeNix.GeneralFile.ViewModel.Public.FlashViewModel" },
+                Find(HotType.ZipPackage, FormatType.Swf, ResourceEnvironment.PreLoad, ResourceShowType.None, ComposePartType.ViewModel).Distinct());
+        }
+
+        [Fact]
         public void AnMp3IsAnAudioFileThatTheAudioPanelAndViewTake()
         {
             var format = BusinessFactory.GetInstance().GetResourceTypeService().GetFormatTypeByExt("mp3");

@@ -16,7 +16,7 @@ namespace RalmeNix.GeneralFile.ViewModel.Public {
                     UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreCreate |
                                          AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreLoad |
                                          AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreVerify)]
-    [ResourceContract(TypeHot = HotType.ResourceLibrary,
+    [ResourceContract(TypeHot = HotType.ZipPackage,
                     TypeFile = FormatType.Swf,
                     UsageEnvironment = AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreCreate |
                                          AddinService.Enum.ResourcePlayer.ResourceEnvironment.PreLoad |
