@@ -17,14 +17,14 @@ namespace RalmeNix.DBCommon.BuninessQueue
     public class ReplaceCondition : SQLiteFunction
     {
         /// <summary>
-        /// SQLite scalar function that inserts a queue row from the SyncTask passed as its only
-        /// argument and returns the new row id.
+        /// SQLite scalar function that inserts a queue row from the SyncTask whose JSON text is its
+        /// only argument and returns the new row id.
         /// </summary>
         public override object Invoke(object[] args)
         {
-            // If the argument is not a SyncTask, this cast gives null and the parameter reads
-            // below throw.
-            SyncTask businessQueue = args[0] as SyncTask;
+            // SQLite passes only text, numbers and blobs, so the task comes as its JSON text; an
+            // argument that holds no task gives null and the parameter reads below throw.
+            SyncTask businessQueue = JsonConvertUtils.JsonToObject<SyncTask>(args[0] as string);
 
             
             StringBuilder sqlBuilder = new StringBuilder();

@@ -89,6 +89,17 @@ namespace RalmeNix.Tests.DBCommon
         }
 
         [Fact]
+        public void QueueFunctionInsertsTheTaskItIsGivenInSql()
+        {
+            var task = new SyncTask { ReqType = 1, ReqModeType = "save", UserAccoount = "t001", ReqJson = "{\"v\":1}" };
+            var ds = SQLiteHelper.Query("SELECT ReplaceCondition(@in_Task)", new System.Data.SQLite.SQLiteParameter("@in_Task", task.ObjToJson()));
+
+            var queued = Assert.Single(new BusinessAccess().GetQueues("t001"));
+            Assert.Equal(queued.QueueNo, ObjectConvertHelper.GetLong(ds.Tables[0].Rows[0][0]));
+            Assert.Equal("{\"v\":1}", queued.ReqJson);
+        }
+
+        [Fact]
         public void OlderCopyDoesNotOverwriteANewerCachedResource()
         {
             var access = new ResourceAccess();
