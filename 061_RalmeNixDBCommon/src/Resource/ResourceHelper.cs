@@ -224,6 +224,7 @@ namespace RalmeNix.DBCommon.Resource
                             case SubContentTypeEnum.voiceInDesk:
                             case SubContentTypeEnum.roleAndEffect:
                             case SubContentTypeEnum.EXERCISE:
+                            case SubContentTypeEnum.GameExercise:
                                 // Each sub-type skipped here belongs to another category, so it is
                                 // kept out of the "other" filter.
                                 continue;
