@@ -32,10 +32,13 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                 return null;
 
             if (paperInfoPath.Length <= 0) return null;
-            StreamReader jsonTxtReader = new StreamReader(File.OpenRead(paperInfoPath));
-            jsonTxtReader.BaseStream.Seek(0, SeekOrigin.Begin);
-            // Only the first line is parsed, so the whole JSON must sit on one line.
-            GetPaperInfoResp paperInfoResp= JsonConvertUtils.JsonToObject<GetPaperInfoResp>(jsonTxtReader.ReadLine());
+            GetPaperInfoResp paperInfoResp;
+            using (StreamReader jsonTxtReader = new StreamReader(File.OpenRead(paperInfoPath)))
+            {
+                jsonTxtReader.BaseStream.Seek(0, SeekOrigin.Begin);
+                // Only the first line is parsed, so the whole JSON must sit on one line.
+                paperInfoResp= JsonConvertUtils.JsonToObject<GetPaperInfoResp>(jsonTxtReader.ReadLine());
+            }
             if (paperInfoResp == null||paperInfoResp.paperList==null) return null;
             resp.paperList = new List<PaperList>();
 
