@@ -39,6 +39,9 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
 
         private bool first = true;
 
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         public int MaxImageWidth
         {
             get { return this.maxtImageWidth; }
@@ -517,7 +520,9 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
                 {
                     Bitmap bmp = new Bitmap(strImagePath);
                     System.Windows.Controls.Image image = new System.Windows.Controls.Image();
-                    BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    IntPtr hBitmap = bmp.GetHbitmap();
+                    BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    DeleteObject(hBitmap);
 
                     PngBitmapEncoder pngEncoder = new PngBitmapEncoder();
 
@@ -573,7 +578,9 @@ namespace RalmeNix.CommonUIControl.AiRichTextBox
             {
                 Bitmap bmp = new Bitmap(strImagePath);
                 System.Windows.Controls.Image image = new System.Windows.Controls.Image();
-                BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bmp.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                IntPtr hBitmap = bmp.GetHbitmap();
+                BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                DeleteObject(hBitmap);
 
                 PngBitmapEncoder pngEncoder = new PngBitmapEncoder();
                 pngEncoder.Frames.Add(BitmapFrame.Create(bitmapSource));
