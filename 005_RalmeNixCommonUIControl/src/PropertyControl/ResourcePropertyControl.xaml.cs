@@ -147,6 +147,11 @@ namespace RalmeNix.CommonUIControl.PropertyControl
                     // shown.
                     if (CheckItemSourceInvalid(newObs))
                     {
+                        // Only a new source drops the knowledge points taken from the old one.
+                        // Loaded and Refresh rerun on the same source, whose knowledge points
+                        // already live only in SelectKnowledgeList.
+                        propertyControl?.SelectKnowledgeList.Clear();
+                        propertyControl?.DisplayKnowledgeList.Clear();
                         propertyControl?.RefreshCheckState();
                     }
                 }
@@ -732,7 +737,7 @@ namespace RalmeNix.CommonUIControl.PropertyControl
         {
             ResetData();
             // ResetData runs before the null and empty check. A missing or empty source still
-            // clears the grade, subject and knowledge lists and unchecks every section and term.
+            // clears the grade and subject lists and unchecks every section and term.
             if (ItemSource == null || ItemSource.Count==0) return;
             var obProperties = ItemSource;
             //选择共享范围
@@ -768,8 +773,8 @@ namespace RalmeNix.CommonUIControl.PropertyControl
             {
                 var sectionTemp = SectionList.FirstOrDefault(o => o.DictValue == sectionProperty.DictValue);
                 // If the stored section value is not in SectionList, the method ends here.
-                // Knowledge, chapters, grade, term and subject are then left as ResetData cleared
-                // them.
+                // Grade, term and subject are then left as ResetData cleared them, and knowledge
+                // and chapters are not refreshed.
                 if (sectionTemp == null) return;
                 sectionTemp.IsChecked = true;
                 sectionProperty.IsChecked = true;
@@ -1157,9 +1162,8 @@ namespace RalmeNix.CommonUIControl.PropertyControl
             GradeList.Clear();
             //重置 学科
             SubjectList.Clear();
-            // Knowledge lists are cleared here, but chapter lists are not.
-            SelectKnowledgeList.Clear();
-            DisplayKnowledgeList.Clear();
+            // Knowledge and chapter lists are not cleared here: RefreshCheckState has moved them
+            // out of ItemSource, so they hold the only copy.
         }
         /// <summary>
         /// 生成属性名称的文本说明信息
