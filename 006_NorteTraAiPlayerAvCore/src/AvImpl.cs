@@ -183,12 +183,14 @@ namespace NorteTra.AiPlayer.AvCore
         //与dementor.dll交互时使用
 
         private readonly ErrorCallback ErrorCallback;
+        private readonly Libav.ReSetMediaUrlCallBack ResetMediaUrlCallBack;
 
         public AvImpl(IntPtr handle)
         {
-            // Held in a readonly field so the delegate passed to native code stays reachable for
+            // Held in readonly fields so the delegates passed to native code stay reachable for
             // the object's lifetime.
             ErrorCallback = OnErrorCallback;
+            ResetMediaUrlCallBack = OnResetMediaUrlCallBack;
 
             _handle = handle;
             InitData();
@@ -226,6 +228,7 @@ namespace NorteTra.AiPlayer.AvCore
         public AvImpl(RenderCallback wpfRender, Action<int> errorCallback)
         {
             ErrorCallback = OnErrorCallback;
+            ResetMediaUrlCallBack = OnResetMediaUrlCallBack;
             // Held weakly; the caller must keep its own reference to errorCallback or errors stop
             // being reported.
             _callback = new WeakReference(errorCallback);
@@ -238,6 +241,7 @@ namespace NorteTra.AiPlayer.AvCore
         public AvImpl()
         {
             ErrorCallback = OnErrorCallback;
+            ResetMediaUrlCallBack = OnResetMediaUrlCallBack;
             InitData();
             _mediaList = new Dictionary<string, string>();
         }
@@ -474,9 +478,9 @@ namespace NorteTra.AiPlayer.AvCore
 
                 // Uses the mode from the previous Play or SetAudioMode, not nMediaType.
                 int nCodecType = _bIsAudio ? CodecFileTypeAudio : CodecFileTypeVideo;
-                // Passes ErrorCallback from the field, which keeps the delegate reachable while
-                // native code holds it.
-                if (Libav.initialize(_pAvplay, _pSource, OnResetMediaUrlCallBack, ErrorCallback, InitVol) != 0)
+                // Passes both callbacks from their fields, which keeps the delegates reachable
+                // while native code holds them.
+                if (Libav.initialize(_pAvplay, _pSource, ResetMediaUrlCallBack, ErrorCallback, InitVol) != 0)
                 {
                     FreePlayer();
                     return AvErrorEnum.ErrorInitPlayer;
