@@ -610,11 +610,13 @@ namespace RalmeNix.Aiplayer.View
 		{
 			// If the server audio URL fails to load, the same path is retried once on the
 			// alternate server URL. The result of that second attempt is what gets returned.
-			if (this.InitializationPlaySource() == AvErrorEnum.err_http_media_load_failed)
+			AvErrorEnum avErrorEnum = this.InitializationPlaySource();
+			if (avErrorEnum == AvErrorEnum.err_http_media_load_failed)
 			{
 				this.MediaUri = this.MediaUri.Replace(ServerUriService.HTTP_AUDIO_URL, ServerUriService.SYS_HTTP_AUDIO_URL);
+				avErrorEnum = this.InitializationPlaySource();
 			}
-			return this.InitializationPlaySource();
+			return avErrorEnum;
 		}
 
 		private AvErrorEnum InitializationPlaySource()
