@@ -224,13 +224,8 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
         #region 销毁
         public new void Dispose()
         {
-            // The event handlers are cleared only when no resource type is known; otherwise they
-            // stay attached.
-            if (_resourceInfo == null || _resourceInfo.TypeInfo == null)
-            {
-                FullScreenEvent = null;
-                Close = null;
-            }
+            FullScreenEvent = null;
+            Close = null;
         }
         #endregion
 
