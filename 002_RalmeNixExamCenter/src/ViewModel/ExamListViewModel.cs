@@ -360,7 +360,7 @@ namespace RalmeNix.ExamCenter.ViewModel
             }
 
             var req = new DeleteClassExamAnalysisReq();
-            req.classId = classInfo.classId;
+            req.classId = classInfo != null ? classInfo.classId : examInfo.classId;
             req.publishId = examInfo.publishId;
             BusinessLaunchCommonFactory.GetInstance().GetJsonDataService<DeleteClassExamAnalysisReq, DeleteClassExamAnalysisResp>().GetJsonData(req,
                                                                                                                      DeleteClassExamCallBack,
