@@ -327,13 +327,14 @@ namespace RalmeNix.TeacherCenter.ViewModel.ToolImpls
                 .GetJsonDataService<BatchSubmitEvaluateReq, BatchSubmitEvaluateRsp>()
                 .GetJsonData(req, (b, rsp, arg3) =>
                 {
-                    // Only failures are reported. A success does not refresh the list here, so the
-                    // counts shown stay as they were until GetDataList runs again.
+                    // A failure is reported. A success merges the new ranks and counts into the
+                    // listed rows in place.
                     if (!b || rsp == null || (rsp.serverResult.resultCode != 0 && rsp.serverResult.resultCode != 200))
                     {
                         BusinessCommon.MsgBoxService.MsgBoxService.ShowMsg(LanguageFactory.GetStringByKey("TeacherCenter_EvaluationFailed") + (rsp != null ? rsp.serverResult.resultMessage : arg3.Message), LanguageFactory.LanguageKeys.GlobalLanguage_Prompt, UIResources.Enums.ShowModes.ShowInApplication);
                         return;
                     }
+                    GetDataList(false);
                 });
         }
     }
