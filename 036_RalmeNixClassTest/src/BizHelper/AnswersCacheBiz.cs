@@ -211,9 +211,9 @@ namespace RalmeNix.ClassTest.BizHelper
             }
             if (_resultInfo != null)
             {
-                // Right-or-wrong signals are parsed as digits ("3"), all others as letters ("1"); the
-                // question's RowLabelType is not used here.
-                var typeLevel = _resultInfo.TypeLevel == QuestionTypeLevelEnum.JudgeQuestion.EnumToString()
+                // Right-or-wrong signals, and choices whose RowLabelType is not "1" (the device was
+                // started on numbers for them), are parsed as digits ("3"); others as letters ("1").
+                var typeLevel = _resultInfo.TypeLevel == QuestionTypeLevelEnum.JudgeQuestion.EnumToString() || _resultInfo.RowLabelType != "1"
                     ? "3"
                     : "1";
                 if (_resultInfo.StudentAnswers == null)

@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using AddinService.Enum.Question;
+using AddinService.Interface.BusinessFramework;
 using AddinService.Interface.ClassTest;
+using RalmeNix.BusinessCommon;
 using RalmeNix.Core;
 using RalmeNix.JsonModel.LessonPackage.GetLessonPackageList;
 using RalmeNix.JsonModel.ResourceOperate.getQuestionResourceList;
@@ -19,8 +22,8 @@ namespace RalmeNix.Tests.ClassTest
     // registers it (Start merges its language dictionary through WPF first, which Mono lacks). Only the
     // first step of publishing runs here: the question it makes and sends; the reply's handler names the
     // WPF message box (and the paper and task models after it, WPF types in 050), so it does not JIT.
-    // Collecting the clickers' answers and the per-option statistics (AnswersCacheBiz) take 050's
-    // question detail, a model with WPF fields: read, not run here.
+    // Starting the clickers' collection and the per-option statistics (AnswersCacheBiz) take 050's
+    // question detail, a model with WPF fields: read, not run here; a clicker's answer is run.
     public class ClassTestServiceTests
     {
         [Theory]
@@ -28,6 +31,34 @@ namespace RalmeNix.Tests.ClassTest
         [InlineData(QuestionTypeLevelEnum.JudgeQuestion, "3", 2)]
         public void PublishingSendsTheQuestionOfTheCaptureWithItsTypeAndOptions(QuestionTypeLevelEnum type, string typeLevel, int items) =>
             LaunchDomain.RunInCopy(new Publish { Type = type, TypeLevel = typeLevel, Items = items }.Run);
+
+        [Fact]
+        public void AKeypadsDigitForANumberedChoiceIsMarkedAsThatOption() => LaunchDomain.RunInCopy(NumberedChoice);
+
+        private static void NumberedChoice()
+        {
+            // A single choice numbered 1, 2, 3 … (row label "2"), its answer the second option; the keypad
+            // started on numbers sends "2" for it. AnswersCacheBiz and its model are reached as the
+            // collection reaches them, without 050's question (WPF fields).
+            var addin = Assembly.LoadFile(BuiltAddins.Scan(typeof(IClassTestServiceFactory)).FullPath);
+            var cacheType = addin.GetType("RalmeNix.ClassTest.BizHelper.AnswersCacheBiz");
+            var cache = Activator.CreateInstance(cacheType, true);
+            var result = Activator.CreateInstance(addin.GetType("RalmeNix.ClassTest.Model.QuestionAnswerResultModel"), true);
+            foreach (var p in new[] { "TypeLevel:1", "RowLabelType:2", "Answer:1" })
+                result.GetType().GetProperty(p.Split(':')[0]).SetValue(result, p.Split(':')[1]);
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            cacheType.GetField("_resultInfo", flags).SetValue(cache, result);
+            cacheType.GetField("_studentList", flags).SetValue(cache, new List<string> { "stu1" });
+            cacheType.GetField("_commandType", flags).SetValue(cache, CommandType.Answer);
+            var devices = BusinessFactory.GetInstance().GetAnswerDeviceBusinessService();
+            ((Dictionary<string, string>)devices.GetType().GetField("dicDeviceToStudent", flags).GetValue(devices)).Add("stu1", "dev1");
+
+            cacheType.GetMethod("AnswerDeviceMsgOnRecived", flags).Invoke(cache, new object[] { new AnswerDeviceMessager { At = CommandType.Answer, DeviceId = "dev1", AnswerInfo = "2" } });
+
+            var answer = ((IEnumerable<object>)result.GetType().GetProperty("StudentAnswers").GetValue(result)).Single();
+            Assert.Equal("1", answer.GetType().GetProperty("Content").GetValue(answer));
+            Assert.Equal(2, answer.GetType().GetProperty("MarkResult").GetValue(answer));
+        }
 
         [Serializable]
         private sealed class Publish
