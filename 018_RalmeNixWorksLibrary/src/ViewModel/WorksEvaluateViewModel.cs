@@ -1800,14 +1800,14 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 int tempPictureListIndex = TempPictureLsit.IndexOf(CurrentSelectPicture) ;
                 // Within the window, the selection just moves right. An IndexOf of -1 selects item
                 // 0.
-                if (tempPictureListIndex + 1 < limitShowCount)
+                if (tempPictureListIndex + 1 < TempPictureLsit.Count)
                 {
                     CurrentSelectPicture = TempPictureLsit[tempPictureListIndex + 1];
                 }
                 else
                 {
                     // At the window edge, the oldest thumbnail is dropped so the next work can be
-                    // appended and the window stays at limitShowCount items.
+                    // appended and the window keeps its size.
                     TempPictureLsit.RemoveAt(0);
                     int pictureListIndex = PictureLsit.IndexOf(CurrentSelectPicture);
                     // The next work is already loaded when the current one is not last in

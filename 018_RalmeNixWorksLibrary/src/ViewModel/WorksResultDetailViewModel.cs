@@ -327,8 +327,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
         }
 
         /// <summary>
-        /// limitShowCount is the number of items shown at once in the attachment strip. The paging
-        /// and delete logic assume a window of exactly this size.
+        /// limitShowCount is the most items shown at once in the attachment strip; a list with
+        /// fewer items shows them all.
         /// </summary>
         private static int limitShowCount = 4;
 
@@ -1571,9 +1571,8 @@ namespace RalmeNix.WorksLibrary.ViewModel
                 else
                 {
                     // Going back past the first shown item drops the last slot and inserts the
-                    // previous data item at the front. This assumes the window is full at four
-                    // items; with fewer, RemoveAt(3) throws.
-                    TempPictureLsit.RemoveAt(limitShowCount - 1);
+                    // previous data item at the front.
+                    TempPictureLsit.RemoveAt(TempPictureLsit.Count - 1);
 
                     int curIndex = pictureList.IndexOf(CurStuResult);
 
@@ -1610,15 +1609,15 @@ namespace RalmeNix.WorksLibrary.ViewModel
             {
                 var index = TempPictureLsit.IndexOf(CurStuResult);
                 //当前项不是视图中显示的最后一项时
-                if (index + 1 < limitShowCount)
+                if (index + 1 < TempPictureLsit.Count)
                 {
                     CurStuResult = TempPictureLsit[index + 1];
                     SelectedAttachment = CurStuResult;
                 }
                 else
                 {
-                    // Going forward past the fourth slot drops the front item and appends the next
-                    // data item. At the end of the list it wraps to item 0.
+                    // Going forward past the last shown slot drops the front item and appends the
+                    // next data item. At the end of the list it wraps to item 0.
                     TempPictureLsit.RemoveAt(0);
 
                     int curIndex = pictureList.IndexOf(CurStuResult);
