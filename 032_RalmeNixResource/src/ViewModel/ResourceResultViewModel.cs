@@ -1050,10 +1050,10 @@ namespace RalmeNix.Resource.ViewModel
                 IsCanPublishNewTask = false;
                 IsCanRatioVisibility = Visibility.Collapsed;
             }
-            // Loaded requires SetTeachTaskInfo to have been called with a non-null task;
-            // _teachTaskInfo is read without a check.
-            IsOperatorVisiable = _teachTaskInfo.TeachTaskShowType != TeachTaskShowType.Browse && ContextService.AddInDataCtx.TeachModel != TeachModel.Blackboard;
-            if (_teachTaskInfo.TeachTaskShowType == TeachTaskShowType.Browse)
+            // A resource opened directly has no task (SetTeachTaskInfo got null); it is not a
+            // browse.
+            IsOperatorVisiable = (_teachTaskInfo == null || _teachTaskInfo.TeachTaskShowType != TeachTaskShowType.Browse) && ContextService.AddInDataCtx.TeachModel != TeachModel.Blackboard;
+            if (_teachTaskInfo != null && _teachTaskInfo.TeachTaskShowType == TeachTaskShowType.Browse)
             {
                 NotVisible = Visibility.Collapsed;
             }
