@@ -53,7 +53,7 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
 
         /// <summary>
         /// This is true while ModifyCondition or MergeConditions fills the selectors. It is cleared
-        /// only by the AvailableQuestionCount setter.
+        /// by the AvailableQuestionCount setter, or when the count request fails.
         /// </summary>
         private bool _isLoadingCondition = false;
 
@@ -302,6 +302,8 @@ namespace RalmeNix.Paper.ViewModel.SmartOrganizePaper
                 {
                     if (!b)
                     {
+                        // No count arrives to end loading mode, so it ends here.
+                        _isLoadingCondition = false;
                         DispatcherUtils.Invoke(
                             () =>
                                 MsgBoxService.ShowMsg(resp.serverResult.resultMessage, MsgButton.OK, "",
