@@ -1662,6 +1662,7 @@ namespace RalmeNix.Paper.ViewModel.GameExerciseViewModel.PrepareCenter
                             var result = saveAsDialog.ShowDialog(PaperLanguageFactory.LanguageKeys.Paper_SaveAsGame, fileName, null, null);
                             if (result.Status == SaveAsStatus.Ok)
                             {
+                                Paper.title = result.Name;
                                 if (SavePaper(SaveTypeEnum.SaveAs))
                                 {
                                     return true;
