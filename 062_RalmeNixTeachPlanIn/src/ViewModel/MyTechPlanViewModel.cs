@@ -659,10 +659,10 @@ namespace RalmeNix.TeachPlanIn.ViewModel
             var teachingPlan = textBlock.Tag as TeachingPlan;
             if (teachingPlan == null)
                 return;
-            // A plan flagged as having no teaching record opens a class's teaching record. Any
+            // A plan flagged as having a teaching record opens a class's teaching record. Any
             // other flag value opens the lesson package for the plan's book, catalog and course
             // hour.
-            if (teachingPlan.isHaveTeachingRecord == EnumUtils.EnumToString(BooleanEnum.False))
+            if (teachingPlan.isHaveTeachingRecord == EnumUtils.EnumToString(BooleanEnum.True))
             {
                 var teachPlanRecords = GetLastTeachRecordOfEachClass(teachingPlan.teachingRecordList);
 
