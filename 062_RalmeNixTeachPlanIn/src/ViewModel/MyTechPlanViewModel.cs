@@ -860,6 +860,10 @@ namespace RalmeNix.TeachPlanIn.ViewModel
                             IsLoaded = true;
                     });
                 }
+                else
+                {
+                    DispatcherUtils.Invoke(() => LoadingVisibility = Visibility.Collapsed);
+                }
             }
         }
 
