@@ -314,7 +314,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
             else
             {
                 // Without a list, the single picture of the resource is shown; for a downloadable
-                // URI its local name is id plus file extension, which needs TypeInfo to be set.
+                // URI its local name is id plus file extension, or the id alone without TypeInfo.
                 var list = resourceInfo.AddInfo.Reserve as List<PictureInfo> ?? new List<PictureInfo>
                     {
                         new PictureInfo
@@ -323,7 +323,7 @@ namespace RalmeNix.GeneralFile.ViewModel.TeachCenter
                             ContentNo = resourceInfo.No,
                             PictureTitle = resourceInfo.Title,
                             RemoteUrl = resourceInfo.UriInfo.IsDownloadUri()? resourceInfo.UriInfo.Uri : "",
-                            PictureUri = resourceInfo.UriInfo.IsDownloadUri()? resourcePath + resourceInfo.Id + resourceInfo.TypeInfo.FileExtension : resourceInfo.UriInfo.Uri,
+                            PictureUri = resourceInfo.UriInfo.IsDownloadUri()? resourcePath + resourceInfo.Id + (resourceInfo.TypeInfo != null ? resourceInfo.TypeInfo.FileExtension : "") : resourceInfo.UriInfo.Uri,
                             HotType = resourceInfo.TypeInfo != null ? resourceInfo.TypeInfo.TypeHot : HotType.Undefined
                         }
                     };
