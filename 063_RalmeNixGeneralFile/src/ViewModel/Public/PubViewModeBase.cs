@@ -204,9 +204,10 @@ namespace RalmeNix.GeneralFile.ViewModel.Public
         public virtual void SaveAs(string saveAsTitle, string saveAsShareRange, Action<bool, ResourceInfo, string> saveAsCompleted = null)
         {
             SaveAsTitle = saveAsTitle;
-            SaveSyn(null, true, false, saveAsShareRange);
+            var isSaved = SaveSyn(null, true, false, saveAsShareRange);
             // Clearing Properties makes the next read regenerate the list.
             this.Properties = null;
+            if (saveAsCompleted != null) saveAsCompleted(isSaved, ResourceInfo, saveAsTitle);
         }
 
 
