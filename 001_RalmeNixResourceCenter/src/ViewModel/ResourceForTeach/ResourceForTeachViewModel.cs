@@ -487,6 +487,7 @@ namespace RalmeNix.ResourceCenter.ViewModel.ResourceForTeach
                 pagination = new Pagination() { numPerPage = pageSize, pageNo = pageIndex.ToString() },
                 resourceType = MelroRex.LaunchUtils.EnumUtils.EnumToString(ResourceType.Courseware),
                 requestType = "1",
+                resourceName = KeyWords,
                 userid =
                     ContextService.AddInDataCtx.CurrentLoginUser.UserInfo.userAccount
             };
