@@ -173,9 +173,13 @@ namespace RalmeNix.BusinessFramework.RemoteHelps
                 RequestState rs = new RequestState();
                 rs.request = req;
                 ThreadPool.RegisterWaitForSingleObject(req.BeginGetResponse(RespCallback, rs).AsyncWaitHandle, TimeoutCallback, req, timeOut, true);
-                // Blocks until a callback signals; both callbacks set the event on every path they
-                // handle.
-                allDone.WaitOne();
+                // Blocks until a callback signals, at most the timeout: a reply whose body stalls
+                // after its headers is aborted and counts as no link.
+                if (!allDone.WaitOne(timeOut))
+                {
+                    req.Abort();
+                    throw new WebException(url, WebExceptionStatus.Timeout);
+                }
                 // After a WebException in RespCallback the response is null, so this throws and
                 // the catch marks the link as down.
                 rs.response.Close();

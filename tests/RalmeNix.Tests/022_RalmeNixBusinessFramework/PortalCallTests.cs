@@ -147,6 +147,39 @@ namespace RalmeNix.Tests.BusinessFramework
         }
 
         [Fact]
+        public void LinkCheckWhoseReplyStallsAfterItsHeadersEndsWithinItsTimeoutAndFindsNoLink()
+        {
+            var server = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            server.Start();
+            System.Net.Sockets.TcpClient client = null;
+            var serving = System.Threading.Tasks.Task.Run(() =>
+            {
+                client = server.AcceptTcpClient();
+                var stream = client.GetStream();
+                var request = new byte[4096];
+                stream.Read(request, 0, request.Length);
+                // The headers at once, then none of the 100-byte body they announce.
+                var head = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: 100\r\n\r\n");
+                stream.Write(head, 0, head.Length);
+            });
+            try
+            {
+                var url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)server.LocalEndpoint).Port + "/portal/ClientApi/getCurrentTime";
+                var probe = System.Threading.Tasks.Task.Run(() => ServerLinkHelper.TryLinkServerUrl(url, 1000, out string time));
+
+                Assert.True(probe.Wait(15000));
+                Assert.False(probe.Result);
+                Assert.False(ServerLinkHelper.CanLinkToService);
+            }
+            finally
+            {
+                serving.Wait(5000);
+                client?.Close();
+                server.Stop();
+            }
+        }
+
+        [Fact]
         public void CachedReplyIsReadBackOffline()
         {
             AppConfigBiz.InitServerConfig();
