@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Text.RegularExpressions;
 using MelroRex.LaunchUtils;
 using RalmeNix.JsonModel.Paper.GetPaperInfo;
 using File = System.IO.File;
@@ -12,6 +13,12 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
     /// </summary>
     internal class PaperInfoBiz
     {
+        /// <summary>
+        /// A "/" inside the src value of an image tag; only these become "\", so the question text
+        /// and the tags themselves ("</p>", "<br/>", "/>") keep their slashes.
+        /// </summary>
+        private const string ImgSrcSlash = @"(?<=<img src=""[^""]*)/";
+
         /// <summary>
         /// directoryPath is the archive file. It is extracted next to itself into a folder named
         /// after it without the extension, so D:\p\exam.7z unpacks into D:\p\exam.
@@ -74,15 +81,14 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                 //如果习题中包含附带的图片信息
                                 if (paperQuestionList.title.Contains(@"<img src="))
                                 {
-                                    // Image sources are prefixed with the paper folder. The next
-                                    // line turns every "/" in the whole text into "\", which also
-                                    // turns closing tags into "<\". That is why those tags are
-                                    // restored afterwards.
+                                    // Image sources are prefixed with the paper folder, and the
+                                    // "/" in each image source becomes "\"; the rest of the text
+                                    // keeps its slashes.
                                     paperQuestionList.title = paperQuestionList.title.Replace(@"<img src=""",
                                         @"<img src=""" + paperProfilePath + @"\");
-                                    paperQuestionList.title = paperQuestionList.title.Replace("/", @"\");
-                                    // Undoes the slash swap for closing tags, so "<\p>" becomes
-                                    // "</p>" again.
+                                    paperQuestionList.title = Regex.Replace(paperQuestionList.title, ImgSrcSlash, @"\");
+                                    // A closing tag written with a backslash, "<\p>", becomes
+                                    // "</p>".
                                     if (paperQuestionList.title.Contains(@"<\"))
                                     {
                                         paperQuestionList.title = paperQuestionList.title.Replace(@"<\",
@@ -94,7 +100,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                 {
                                     paperQuestionList.note = paperQuestionList.note.Replace(@"<img src=""",
                                         @"<img src=""" + paperProfilePath + @"\");
-                                    paperQuestionList.note = paperQuestionList.note.Replace("/", @"\");
+                                    paperQuestionList.note = Regex.Replace(paperQuestionList.note, ImgSrcSlash, @"\");
                                     if (paperQuestionList.note.Contains(@"<\"))
                                     {
                                         paperQuestionList.note = paperQuestionList.note.Replace(@"<\",
@@ -114,7 +120,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                                 paperQuestionList.itemList[i].content.Replace(@"<img src=""",
                                                     @"<img src=""" + paperProfilePath + @"\");
                                             paperQuestionList.itemList[i].content =
-                                                paperQuestionList.itemList[i].content.Replace("/", @"\");
+                                                Regex.Replace(paperQuestionList.itemList[i].content, ImgSrcSlash, @"\");
                                             if (paperQuestionList.itemList[i].content.Contains(@"<\"))
                                             {
                                                 paperQuestionList.itemList[i].content =
@@ -156,7 +162,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                         {
                                             childQuestion.title = childQuestion.title.Replace(@"<img src=""",
                                                 @"<img src=""" + paperProfilePath + @"\");
-                                            childQuestion.title = childQuestion.title.Replace("/", @"\");
+                                            childQuestion.title = Regex.Replace(childQuestion.title, ImgSrcSlash, @"\");
                                             if (childQuestion.title.Contains(@"<\"))
                                             {
                                                 childQuestion.title = childQuestion.title.Replace(@"<\",
@@ -168,7 +174,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                         {
                                             childQuestion.note = childQuestion.note.Replace(@"<img src=""",
                                                 @"<img src=""" + paperProfilePath + @"\");
-                                            childQuestion.note = childQuestion.note.Replace("/", @"\");
+                                            childQuestion.note = Regex.Replace(childQuestion.note, ImgSrcSlash, @"\");
                                             if (childQuestion.note.Contains(@"<\"))
                                             {
                                                 childQuestion.note = childQuestion.note.Replace(@"<\",
@@ -186,7 +192,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                                         childQuestion.itemList[i].content.Replace(@"<img src=""",
                                                             @"<img src=""" + paperProfilePath + @"\");
                                                     childQuestion.itemList[i].content =
-                                                        childQuestion.itemList[i].content.Replace("/", @"\");
+                                                        Regex.Replace(childQuestion.itemList[i].content, ImgSrcSlash, @"\");
                                                     if (childQuestion.itemList[i].content.Contains(@"<\"))
                                                     {
                                                         childQuestion.itemList[i].content =
@@ -232,13 +238,12 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                         foreach (var paperQuestionList in paperChapterList.paperQuestionList)
                         {
                             paperQuestionList.isChecked = true;
-                            // Same image path rewrite as in the leveled branch. Every "/" becomes
-                            // "\", and then closing tags are restored.
+                            // Same image path rewrite as in the leveled branch.
                             if (paperQuestionList.title.Contains(@"<img src="))
                             {
                                 paperQuestionList.title = paperQuestionList.title.Replace(@"<img src=""",
                                     @"<img src=""" + paperProfilePath + @"\");
-                                paperQuestionList.title = paperQuestionList.title.Replace("/", @"\");
+                                paperQuestionList.title = Regex.Replace(paperQuestionList.title, ImgSrcSlash, @"\");
                                 if (paperQuestionList.title.Contains(@"<\"))
                                 {
                                     paperQuestionList.title = paperQuestionList.title.Replace(@"<\",
@@ -250,7 +255,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                             {
                                 paperQuestionList.note = paperQuestionList.note.Replace(@"<img src=""",
                                     @"<img src=""" + paperProfilePath + @"\");
-                                paperQuestionList.note = paperQuestionList.note.Replace("/", @"\");
+                                paperQuestionList.note = Regex.Replace(paperQuestionList.note, ImgSrcSlash, @"\");
                                 if (paperQuestionList.note.Contains(@"<\"))
                                 {
                                     paperQuestionList.note = paperQuestionList.note.Replace(@"<\",
@@ -268,7 +273,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                             paperQuestionList.itemList[i].content.Replace(@"<img src=""",
                                                 @"<img src=""" + paperProfilePath + @"\");
                                         paperQuestionList.itemList[i].content =
-                                            paperQuestionList.itemList[i].content.Replace("/", @"\");
+                                            Regex.Replace(paperQuestionList.itemList[i].content, ImgSrcSlash, @"\");
                                         if (paperQuestionList.itemList[i].content.Contains(@"<\"))
                                         {
                                             paperQuestionList.itemList[i].content =
@@ -306,7 +311,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                     {
                                         childQuestion.title = childQuestion.title.Replace(@"<img src=""",
                                             @"<img src=""" + paperProfilePath + @"\");
-                                        childQuestion.title = childQuestion.title.Replace("/", @"\");
+                                        childQuestion.title = Regex.Replace(childQuestion.title, ImgSrcSlash, @"\");
                                         if (childQuestion.title.Contains(@"<\"))
                                         {
                                             childQuestion.title = childQuestion.title.Replace(@"<\",
@@ -318,7 +323,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                     {
                                         childQuestion.note = childQuestion.note.Replace(@"<img src=""",
                                             @"<img src=""" + paperProfilePath + @"\");
-                                        childQuestion.note = childQuestion.note.Replace("/", @"\");
+                                        childQuestion.note = Regex.Replace(childQuestion.note, ImgSrcSlash, @"\");
                                         if (childQuestion.note.Contains(@"<\"))
                                         {
                                             childQuestion.note = childQuestion.note.Replace(@"<\",
@@ -336,7 +341,7 @@ namespace RalmeNix.BusinessFramework.BaseBusiness
                                                     childQuestion.itemList[i].content.Replace(@"<img src=""",
                                                         @"<img src=""" + paperProfilePath + @"\");
                                                 childQuestion.itemList[i].content =
-                                                    childQuestion.itemList[i].content.Replace("/", @"\");
+                                                    Regex.Replace(childQuestion.itemList[i].content, ImgSrcSlash, @"\");
                                                 if (childQuestion.itemList[i].content.Contains(@"<\"))
                                                 {
                                                     childQuestion.itemList[i].content =
