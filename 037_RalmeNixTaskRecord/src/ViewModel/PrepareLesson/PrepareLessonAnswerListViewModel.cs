@@ -621,11 +621,9 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                     <PrepareLessonResultListReq, PrepareLessonResultListResp>().
                     GetJsonData(req, (result, resp, ex) =>
                                      {
-                                         // The callback runs only on success. On failure _resp is
-                                         // reset so the next request is a full one. IsRefreshing
-                                         // is not cleared on this path, so AutoRefresh keeps
-                                         // skipping until LoadData or SetTopCommandExecute runs
-                                         // again.
+                                         // On failure _resp is reset so the next request is a
+                                         // full one. The callback runs on both paths, so
+                                         // IsRefreshing is cleared and polling goes on.
                                          if (result)
                                          {
                                              //回写是否再次提交.
@@ -644,6 +642,10 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                                              _resp = null;
                                              Log.Write(Log.LogType.Error, ex.Message, "获取预习成果列表增量数据出错",
                                                  "GetPrepareLessonResultList()");
+                                             if (callback != null)
+                                             {
+                                                 callback();
+                                             }
                                          }
 
                                          // The loading indicator is hidden whether or not the
