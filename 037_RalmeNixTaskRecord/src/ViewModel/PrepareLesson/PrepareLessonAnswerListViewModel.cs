@@ -1285,6 +1285,9 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                             if (queryStuInfo.taskResult != null &&
                                 !string.IsNullOrEmpty(queryStuInfo.taskResult.createUserId))
                             {                                
+                                // The shown picture list is kept for the comparison below, made
+                                // before stuInfo takes the new taskResult.
+                                var oldPicList = stuInfo.taskResult != null ? stuInfo.taskResult.resultPicList : null;
                                 stuInfo.taskResult = queryStuInfo.taskResult;
                                 stuInfo.taskResult.resultContent =
                                     SpecialSignConvert.CharsToSign(queryStuInfo.taskResult.resultContent);
@@ -1323,7 +1326,7 @@ namespace RalmeNix.TaskRecord.ViewModel.PrepareLesson
                                     // ResultPicListCompare reports a change. Entries with the
                                     // "zip" file type are always left out of the displayed list.
                                     if (!hasLocalData ||
-                                        (hasLocalData && ResultPicListCompare(stuInfo.taskResult.resultPicList, queryStuInfo.taskResult.resultPicList)))
+                                        (hasLocalData && ResultPicListCompare(oldPicList, queryStuInfo.taskResult.resultPicList)))
                                     {
                                         stuInfo.taskResult.resultPicList = new ObservableCollection<ResultPicList>(
                                             queryStuInfo.taskResult.resultPicList.Where(
