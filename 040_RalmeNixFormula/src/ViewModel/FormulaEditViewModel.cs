@@ -348,10 +348,17 @@ namespace RalmeNix.Formula.ViewModel
         {
             // Clearing the id before saving makes InterSave take the create branch, so save-as
             // always produces a new board on the platform instead of overwriting the one that was
-            // opened.
+            // opened. A failed save-as puts back the opened board's id and title.
+            string formulaId = FormulaId, formulaTitle = FormulaTitle;
             FormulaId = string.Empty;
             FormulaTitle = saveAsTitle;
-            return InterSave(isLocalDownload, saveAsShareRange);
+            bool result = InterSave(isLocalDownload, saveAsShareRange);
+            if (!result)
+            {
+                FormulaId = formulaId;
+                FormulaTitle = formulaTitle;
+            }
+            return result;
         }
 
         /// <summary>
