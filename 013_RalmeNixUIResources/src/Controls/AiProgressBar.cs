@@ -46,9 +46,8 @@ namespace RalmeNix.UIResources.Controls
         
         void AiProgressBar_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Both handlers are removed on unload, so a control that is loaded again will not
-            // redraw its text on value changes.
-            this.Loaded -= new RoutedEventHandler(AiProgressBar_Loaded);
+            // The ValueChanged handler is removed on unload; Loaded attaches it again when the
+            // control is loaded again.
             this.ValueChanged -= new RoutedPropertyChangedEventHandler<double>(AiProgressBar_ValueChanged);
         }
         #endregion
