@@ -101,6 +101,17 @@ namespace RalmeNix.ResourcePlayer.Component
         }
 
         /// <summary>
+        /// 从栈中移除指定的资源播放窗口，其余窗口保持原有顺序
+        /// </summary>
+        /// <param name="window">资源播放窗口</param>
+        public void Remove(ResouceWindow window)
+        {
+            var rest = _storage.Where(storage => !ReferenceEquals(storage.Window.Target, window)).Reverse().ToList();
+            _storage.Clear();
+            rest.ForEach(_storage.Push);
+        }
+
+        /// <summary>
         /// 预览最顶层的资源窗口的内容
         /// </summary>
         /// <returns>最顶层的资源窗口的内容</returns>

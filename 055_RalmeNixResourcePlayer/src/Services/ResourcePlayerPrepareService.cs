@@ -321,9 +321,9 @@ namespace RalmeNix.ResourcePlayer.Services
             if (_resouceWindow != null)
             {
                 _resouceWindow.Close();
+                // Only this panel's window leaves the storage, wherever it sits in the stack.
+                WindowStorage.Remove(_resouceWindow);
                 _resouceWindow = null;
-                // Pop assumes the window being closed is the most recently pushed one.
-                WindowStorage.Pop();
             }
             return true;
         }
