@@ -37,11 +37,11 @@ namespace RalmeNix.ResourcePlayer.View.Title
             return this;
         }
         /// <summary>
-        /// Returns prepare even though this is the teach title bar.
+        /// The teach title bar reports the teaching environment, as the teach bottom bar does.
         /// </summary>
         public ResourceEnvironment GetEnvironment()
         {
-            return ResourceEnvironment.PrepareCenter;
+            return ResourceEnvironment.LocalTeaching;
         }
     }
 }
