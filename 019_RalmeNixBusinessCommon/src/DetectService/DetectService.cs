@@ -59,8 +59,9 @@ namespace RalmeNix.BusinessCommon.DetectService
                     if (complete != null)
                     {
                         // The callback runs asynchronously on a thread-pool thread, not the UI
-                        // thread, so UI callers must marshal back themselves.
-                        complete.BeginInvoke(arrResult, null, null);
+                        // thread, so UI callers must marshal back themselves. A run that threw
+                        // hands over no results, so a partly filled array is never shown.
+                        complete.BeginInvoke(e.Error == null ? arrResult : null, null, null);
                     }
                 };
             _backgroundWorker.RunWorkerAsync();
