@@ -246,8 +246,9 @@ namespace RalmeNix.ResourcePlayer.ViewModel.Bottom
 
         private void PushCommand_Execute(string needGroup)
         {
-            // Grouping is wanted unless the command parameter equals the string form of
-            // BooleanEnum.False, so a null or other parameter means grouping.
+            // Grouping is wanted only when the command parameter equals the string form of
+            // BooleanEnum.False ("0", the advanced push button); "1" (push to all) or any other
+            // parameter pushes without grouping.
             PushService.Push(_resourceInfo, needGroup == MelroRex.LaunchUtils.EnumUtils.EnumToString(BooleanEnum.False));
         }
         private void FontSizeChangeCommand_Execute()
