@@ -55,6 +55,7 @@ namespace RalmeNix.Aiplayer.DownLoad
             try
             {
                 var request = (HttpWebRequest)WebRequest.Create(_httpUrl);
+                request.Proxy = _proxy;
                 // Total size comes from a request with no Range header, so it is the full length;
                 // equal to the local length means nothing is left to fetch.
                 var totalSizeLong = request.GetResponse().ContentLength;
@@ -71,6 +72,7 @@ namespace RalmeNix.Aiplayer.DownLoad
                 {
                     request.GetResponse().Close();
                     request = (HttpWebRequest)WebRequest.Create(_httpUrl);
+                    request.Proxy = _proxy;
                     request.AddRange((int)lStartPos);
                     if (((HttpWebResponse)request.GetResponse()).StatusCode != HttpStatusCode.PartialContent)
                     {

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using PortalServer;
 using RalmeNix.Aiplayer.DownLoad;
@@ -37,6 +39,54 @@ namespace RalmeNix.Tests.AiplayerDownLoad
                 Assert.Equal(content, File.ReadAllBytes(local));
                 Assert.Equal("bytes=7000-", portal.Requests.Last().Headers["Range"]);
             }
+        }
+
+        [Fact]
+        public void ADownloadGoesThroughTheProxyItIsGiven()
+        {
+            var content = Enumerable.Range(0, 20000).Select(i => (byte)(i * 11)).ToArray();
+            var local = Path.Combine(_temp.Path, "video.mp4");
+            var port = FreePort();
+            // The proxy the network requires: it answers any address asked of it, which is not reachable otherwise.
+            using (var proxy = new HttpListener())
+            {
+                proxy.Prefixes.Add("http://*:" + port + "/");
+                proxy.Start();
+                string asked = null;
+                new Thread(() =>
+                {
+                    try
+                    {
+                        var context = proxy.GetContext();
+                        asked = context.Request.RawUrl;
+                        context.Response.ContentLength64 = content.Length;
+                        context.Response.OutputStream.Write(content, 0, content.Length);
+                        context.Response.Close();
+                    }
+                    catch (Exception) // closed at the end of the test
+                    {
+                    }
+                }) { IsBackground = true }.Start();
+                var done = new ManualResetEvent(false);
+                bool? ok = null;
+                var download = new HttpDownLoad(new WebProxy("http://127.0.0.1:" + port + "/")) { OnDataComplete = (b, s, e) => { ok = b; done.Set(); } };
+
+                download.StartDownload(local, "http://media.invalid/res/video.mp4");
+
+                Assert.True(done.WaitOne(20000));
+                Assert.True(ok);
+                Assert.Equal(content, File.ReadAllBytes(local));
+                Assert.Equal("http://media.invalid/res/video.mp4", asked);
+            }
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
         }
     }
 }
