@@ -144,6 +144,7 @@ namespace RalmeNix.Aiplayer.DownLoad
         {
             _strFileName = strFileName;
             _httpUrl = httpUrl;
+            _downloadAbort = false;
             _worker.RunWorkerAsync();
         }
 

@@ -42,6 +42,43 @@ namespace RalmeNix.Tests.AiplayerDownLoad
         }
 
         [Fact]
+        public void ADownloadStartedAfterAnAbortedOneRunsToTheEnd()
+        {
+            var content = Enumerable.Range(0, 20000).Select(i => (byte)(i * 7)).ToArray();
+            Directory.CreateDirectory(Path.Combine(_temp.Path, "files", "res"));
+            File.WriteAllBytes(Path.Combine(_temp.Path, "files", "res", "video.mp4"), content);
+            var local = Path.Combine(_temp.Path, "video.mp4");
+            using (var portal = new PortalHost(Path.Combine(_temp.Path, "data"), Path.Combine(_temp.Path, "files")))
+            {
+                portal.Start();
+                var url = portal.BaseUrl + "dls/download/res/video.mp4";
+                var done = new ManualResetEvent(false);
+                bool? ok = null;
+                HttpDownLoad download = null;
+                var first = true;
+                download = new HttpDownLoad(null)
+                {
+                    OnDataProcess = (p, got, total) => { if (first) download.DownloadAbort(); },
+                    OnDataComplete = (b, s, e) => { ok = b; done.Set(); }
+                };
+                download.StartDownload(local, url);
+                Assert.True(SpinWait.SpinUntil(() => portal.Requests.Count > 0 && !File.Exists(local), 20000)); // aborted: the file is gone
+                first = false;
+
+                // The worker is free again once the aborted run has returned.
+                Assert.True(SpinWait.SpinUntil(() =>
+                {
+                    try { download.StartDownload(local, url); return true; }
+                    catch (InvalidOperationException) { return false; }
+                }, 20000));
+
+                Assert.True(done.WaitOne(20000));
+                Assert.True(ok);
+                Assert.Equal(content, File.ReadAllBytes(local));
+            }
+        }
+
+        [Fact]
         public void ADownloadGoesThroughTheProxyItIsGiven()
         {
             var content = Enumerable.Range(0, 20000).Select(i => (byte)(i * 11)).ToArray();
