@@ -66,10 +66,10 @@ namespace CliperService.MarkService
 
                 if (parName == ConstStye.QueChoiceItemStyle)
                 {
-                    // Options are accepted only while the block's type is Unkown or MulitChoice.
-                    // For any other type the paragraph is recorded as an error and End is left
-                    // unchanged.
-                    if (QueType != QueType.Unkown && QueType !=QueType.MulitChoice)
+                    // Options are accepted only while the block's type is Unkown, SingleChoice or
+                    // MulitChoice. For any other type the paragraph is recorded as an error and End
+                    // is left unchanged.
+                    if (QueType != QueType.Unkown && QueType != QueType.SingleChoice && QueType !=QueType.MulitChoice)
                     {
                         ErrInfoList.Add(new ErrInfo()
                         {

@@ -63,6 +63,18 @@ namespace RalmeNix.Tests.CliperService
         }
 
         [Fact]
+        public void TheOptionsOfAChoiceQuestionAreItsOwnSoNothingIsNotedMissing()
+        {
+            var doc = Paper("一、选择题", "1. 下列数中，哪一个是质数？", "A. 4\vB. 5", "答案：B");
+
+            new WordHelp().Start(doc, false);
+            new MarkHelper().Start(doc, 1033);
+
+            Assert.Equal(new[] { "F0题型", "F2选择题题干", "F3选项", "F3选项", "F4答案" }, Styles(doc));
+            Assert.Equal(new[] { "Choice" }, doc.Comments.Select(c => c.Range.Text).ToArray());
+        }
+
+        [Fact]
         public void AQuestionWithoutAHeadingIsTypedByTheTextOfItsOwnAnswer()
         {
             var doc = Paper("1. 地球绕着太阳转。", "答案：对");
