@@ -118,10 +118,10 @@ namespace CliperService.MarkService
                 var queText = docRange.Text;
 
                 var note = lan==2052 ? QueType.EnumToString() : QueType.EnumToEnglishString();
-                // Unknown is checked together with MulitChoice because GetParInfo never assigns
-                // MulitChoice. Blocks opened by a question-type heading are therefore held to the
-                // choice rules.
-                if (QueType == QueType.MulitChoice || QueType == QueType.Unkown)
+                // GetParInfo types a choice question SingleChoice and never assigns MulitChoice.
+                // Unknown is checked as well, so blocks opened by a question-type heading are held
+                // to the choice rules.
+                if (QueType == QueType.SingleChoice || QueType == QueType.MulitChoice || QueType == QueType.Unkown)
                 {
                     if (AnswerList.Count == 0)
                     {

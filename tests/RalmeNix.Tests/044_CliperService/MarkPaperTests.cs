@@ -75,6 +75,19 @@ namespace RalmeNix.Tests.CliperService
         }
 
         [Fact]
+        public void AChoiceQuestionWithoutAnswerOrOptionsIsNotedForBoth()
+        {
+            var doc = Paper("一、选择题", "1. 下列数中，哪一个是质数？");
+
+            new WordHelp().Start(doc, false);
+            new MarkHelper().Start(doc, 1033);
+
+            Assert.Equal(new[] { "F0题型", "F2选择题题干" }, Styles(doc));
+            Assert.Equal(new[] { "Choice\r\nPlease add answer for this question\r\nThere is no option for choice question" },
+                doc.Comments.Select(c => c.Range.Text).ToArray());
+        }
+
+        [Fact]
         public void AQuestionWithoutAHeadingIsTypedByTheTextOfItsOwnAnswer()
         {
             var doc = Paper("1. 地球绕着太阳转。", "答案：对");
