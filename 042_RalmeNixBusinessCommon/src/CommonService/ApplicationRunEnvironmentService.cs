@@ -26,13 +26,13 @@ namespace RalmeNix.BusinessCommon.CommonService
             // parsed as XML.
             if (!File.Exists(SystemConstValue.USERINFO_FILE))
             {
-                // The folder must exist before Save, otherwise Save throws for a missing
-                // directory.
-                Directory.CreateDirectory(SystemConstValue.USER_PATH);
                 //创建用户文件
                 XElement xele = new XElement("Users");
                 try
                 {
+                    // The folder must exist before Save, otherwise Save throws for a missing
+                    // directory.
+                    Directory.CreateDirectory(SystemConstValue.USER_PATH);
                     xele.Save(SystemConstValue.USERINFO_FILE);
                 }
                 catch (Exception ex)
@@ -53,13 +53,13 @@ namespace RalmeNix.BusinessCommon.CommonService
                 catch (Exception ex)
                 {
                     Log.Write(Log.LogType.Error, ex.Message, "CheckUser", "");
-                    FileInfo fileInfo = new FileInfo(SystemConstValue.USERINFO_FILE);
-                    // A corrupt file is deleted and rewritten as an empty Users root, so any user
-                    // entries in it are lost.
-                    fileInfo.Delete();
                     XElement xele = new XElement("Users");
                     try
                     {
+                        FileInfo fileInfo = new FileInfo(SystemConstValue.USERINFO_FILE);
+                        // A corrupt file is deleted and rewritten as an empty Users root, so any user
+                        // entries in it are lost.
+                        fileInfo.Delete();
                         xele.Save(SystemConstValue.USERINFO_FILE);
                     }
                     catch (Exception ex2)

@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using AddinService.Enum;
 using AddinService.Enum.ScreenCast;
 using AddinService.Model;
@@ -114,6 +116,30 @@ namespace RalmeNix.Tests.BusinessLaunchCommon
             Assert.Equal("en_US", language.ReadLanguage());
             Assert.False(language.WriteLanguage(""));
             Assert.Equal("en_US", language.ReadLanguage());
+        });
+
+        [Fact]
+        public void AUserFolderThatCannotBeMadeFailsTheUserCheckWithItsMessage() => LaunchDomain.Run(() =>
+        {
+            var appData = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            var blocked = appData + "-blocked"; // a file where %AppData% should be a folder
+            File.WriteAllText(blocked, "");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", blocked);
+            try
+            {
+                // The launcher's first loading part runs this check.
+                var checkUser = typeof(SystemConstValue).Assembly.GetType("RalmeNix.BusinessCommon.CommonService.ApplicationRunEnvironmentService")
+                    .GetMethod("CheckUser", BindingFlags.NonPublic | BindingFlags.Static);
+                var args = new object[] { null };
+
+                Assert.False((bool)checkUser.Invoke(null, args));
+                Assert.NotEmpty((string)args[0]);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", appData);
+                File.Delete(blocked);
+            }
         });
     }
 }
